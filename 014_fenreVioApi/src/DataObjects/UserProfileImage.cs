@@ -1,0 +1,62 @@
+using System;
+using System.Threading.Tasks;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Runtime.Serialization;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using fenreVio.Extensions;
+
+namespace fenreVio.Api.DataObjects
+{
+    public class UserProfileImage : WebDataObject
+    {
+        [JsonConverter(typeof(StringEnumConverter))]
+        public enum Sizes
+        {
+            [EnumMember(Value = "small")] Small,
+            [EnumMember(Value = "medium")] Medium,
+            [EnumMember(Value = "large")] Large
+        }
+
+        public string ImageUrl { get; set; }
+
+        public bool Generic { get; set; }
+
+        /// <summary>
+        /// Cached for seven days under the bare id; the size is not part of the key, so a cached
+        /// image of one size is returned for any size asked.
+        /// </summary>
+        public static async Task<UserProfileImage> GetImage(IFenrevioApiService api, string id, Sizes size, bool force = false)
+        {
+            // force removes the cached entry so the next call fetches again.
+            if (force)
+                await api.SecureCache.InvalidateObject<UserProfileImage>(id);
+
+            return await api.SecureCache.GetOrFetchObject(id, async () => await FetchImage(api, id, size), DateTimeOffset.Now + TimeSpan.FromDays(7));
+        }
+
+        protected static async Task<UserProfileImage> FetchImage(IFenrevioApiService api, string id, Sizes size)
+        {
+            // The size is sent as its EnumMember text, e.g. Medium becomes "medium".
+            return await DefaultPolicy.ExecuteAsync(async () => await api.Service.GetProfileImage(id, size.GetAttribute<EnumMemberAttribute>().Value));
+        }
+
+        /// <summary>
+        /// Returns false instead of throwing when the delete fails after retries.
+        /// </summary>
+        public static async Task<bool> DeleteImage(IFenrevioApiService api, string id)
+        {
+            try
+            {
+                await DefaultPolicy.ExecuteAsync(async () => await api.Service.DeleteProfileImage(id));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            return true;
+        }
+    }
+}

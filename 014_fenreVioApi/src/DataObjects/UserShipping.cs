@@ -1,0 +1,15 @@
+namespace fenreVio.Api.DataObjects
+{
+    /// <summary>
+    /// Shipping address fields.
+    /// </summary>
+    public class UserShipping : WebDataObject
+    {
+        public string Address { get; set; }
+        public string Address2 { get; set; }
+        public string State { get; set; }
+        public string City { get; set; }
+        public string Country { get; set; }
+        public string Zip { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using fenreVio.Analytics;
+using fenreVio.Api;
+using fenreVio.Api.DataObjects;
+using Shire.Core.Util.Share;
+using System.Threading.Tasks;
+
+namespace Shire.Core.Analytics
+{
+	/// <summary>
+	/// Core analytics interface that encapsulates the fenreVio.Analytics.IAnalytics interface and
+	/// the fenreVio.Api.Analytics.IApiAnalytics interface.
+	/// </summary>
+	public interface ICoreAnalytics : IAnalytics, IApiAnalytics
+	{
+		/// <summary>
+		/// Both versions are passed as strings, exactly as given.
+		/// </summary>
+		Task UpdatedApp(string previousVersion, string updatedVersion);
+		Task MissingDashboardTiles(int softwareNumber);
+		Task CompletedWorkout(Workout workout);
+		Task RatedWorkout(Workout workout, int rating);
+		Task SharedWorkout(Workout workout, SocialShareProvider socialNetwork);
+		Task WVSCacheMiss(string url);
+		/// <summary>
+		/// Reports how long a web view load took, in seconds, and whether it was served from cache.
+		/// </summary>
+		Task WebViewFinishedLoading(string url, double seconds, bool loadedInCache);
+	}
+}

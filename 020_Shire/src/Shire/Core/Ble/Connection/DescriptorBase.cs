@@ -1,0 +1,16 @@
+using System;
+using System.Linq;
+using Shire.Core.Ble.KnownTypes;
+
+namespace Shire.Core.Ble.Connection
+{
+	public abstract class DescriptorBase : IDescriptor
+	{
+		public abstract Guid Id { get; }
+
+		/// <summary>
+		/// Name is resolved through KnownDescriptors on every read.
+		/// </summary>
+		public string Name { get { return KnownDescriptors.Lookup(Id).Name; } }
+	}
+}

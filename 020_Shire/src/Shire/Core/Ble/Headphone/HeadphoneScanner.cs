@@ -1,0 +1,53 @@
+using System;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Runtime.CompilerServices;
+using Acr.Logging;
+
+namespace Shire.Core.Ble.Headphone
+{
+    /// <summary>
+    /// DeviceState and ConnectionState have the same three values but are separate types, so they
+    /// cannot be assigned to each other without a cast.
+    /// </summary>
+    public enum DeviceState
+    {
+        Disconnected,
+        Connecting,
+        Connected
+    }
+
+    public enum ConnectionState
+    {
+        Disconnected,
+        Connecting,
+        Connected
+    }
+
+    public enum BondState
+    {
+        Unbonded,
+        Bonding,
+        Bonded
+    }
+
+    public interface IHeadphone
+    {
+        string Name { get; }
+        Guid Id { get; }
+        int Rssi { get; }
+        BondState BondState { get; }
+    }
+
+
+    public interface IHeadphoneScanner : IDisposable
+    {
+        /// <summary>
+        /// Without a requested length the implementation picks the scan length. Ended fires when
+        /// the scan stops.
+        /// </summary>
+        IObservable<IHeadphone> ScanWithFilter(HeadphoneDeviceFilterBase filter, int? requestedScanSeconds = null);
+        void StopScan();
+        event EventHandler Ended;
+    }
+}

@@ -1,0 +1,14 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Shire.Core.ConnectedApps.Services
+{
+    public interface IConnectedAppAuthorizationService
+    {
+        /// <summary>
+        /// Links or unlinks the connected app for the current user.
+        /// </summary>
+        Task AuthorizeAsync(CancellationToken cancellationToken = default);
+        Task DeauthorizeAsync(CancellationToken cancellationToken = default);
+    }
+}

@@ -1,0 +1,14 @@
+using Shire.Core.Util;
+
+namespace Shire.Core.FitPro.Console.BitFields
+{
+    public interface ICalorieMultiplierRecoverable 
+    {
+        /// <summary>
+        /// Saves the calorie multiplier state so it can be given back later through Recover.
+        /// </summary>
+        CalorieMultiplierRecoveryInfo GetRecoveryInfo();
+
+        void Recover(CalorieMultiplierRecoveryInfo calorieMultiplierRecoveryInfo);
+    }
+}

@@ -1,0 +1,12 @@
+using Shire.Core.Ble.Connection.Mocks;
+
+namespace Shire.Core.FitPro.Console.Mock.Nonconnected
+{
+    public interface INonconnectedFitProConsole : FenreVioProConsole
+    {
+        /// <summary>
+        /// Tells which kind of mock stands in for the console.
+        /// </summary>
+        MockDevice.MockType MockType { get; }
+    }
+}

@@ -1,0 +1,49 @@
+namespace Shire.Core.FitPro.Console.Mock.Nonconnected
+{
+    using Shire.Core.Ble.Connection.Mocks;
+    using Shire.Core.FitPro.Equipment.DataObjects;
+
+    /// <summary>
+    /// An implementation of a mock Treadmill FitProConsole that is not connected to anything.
+    /// </summary>
+    public class NonconnectedTreadmillFitProConsole : MockTreadmillFitProConsole, INonconnectedFitProConsole
+    {
+        /// <inheritdoc cref="INonconnectedFitProConsole.MockType"/>
+        public MockDevice.MockType MockType => MockDevice.MockType.Treadmill;
+
+        /// <summary>
+        /// Initializes a new <see cref="NonconnectedTreadmillFitProConsole"/> instance. This is the default instance of a
+        /// mock FitProConsole that can be used to test if you do not have the physical hardware available.
+        /// </summary>
+        /// <param name="options">
+        /// The MockFitProConsoleOptions to use in the setup of this instance. New instances will be created from these
+        /// options, so the values provided in options <b>will not</b> affect anything outside this object. Provide
+        /// <c>null</c> for default options.
+        /// </param>
+        /// <param name="console">
+        /// The MockEquipmentConsole instance to be shared between this FitProConsole and the MockEquipmentNetworkClient
+        /// used by it. If both FitProConsole and MockEquipmentNetworkClient use the same console, this allows them to
+        /// communicate by using the console as a shared medium. Provide <c>null</c> for a console that does not
+        /// communicate with anything.
+        /// </param>
+        public NonconnectedTreadmillFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null)
+            : base(options, console)
+        {
+        }
+
+        /// <inheritdoc/>
+        protected override SystemDeviceInfo GetDefaultSystemDeviceInfo()
+        {
+            // This class overrides only the device info and keeps the base serial number, unlike
+            // the sleep, strength, stretch and yoga mocks, which each return their own fixed
+            // serial.
+            return new SystemDeviceInfo
+            {
+                Model = 123,
+                PartNumber = 424110,
+                IsMarketTypeClub = false,
+                ConsoleName = "Nonconnected Treadmill"
+            };
+        }
+    }
+}

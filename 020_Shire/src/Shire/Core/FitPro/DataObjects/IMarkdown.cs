@@ -1,0 +1,10 @@
+namespace Shire.Core.FitPro.DataObjects
+{
+    public interface IMarkdown
+    {
+        /// <summary>
+        /// Returns the object's content as a markdown string.
+        /// </summary>
+        string Markdown();
+    }
+}

@@ -1,0 +1,13 @@
+using Shire.Core.FitPro.Communication;
+using System;
+
+namespace Shire.Core.FitPro.DataObjects
+{
+    public interface IWearableDataObjectWriter
+    {
+        /// <summary>
+        /// Returns a write request for the given index as a communication object.
+        /// </summary>
+        FenreVioProCommunication CreateWriteRequest(Index index);
+    }
+}

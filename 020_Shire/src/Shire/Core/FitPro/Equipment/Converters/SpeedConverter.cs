@@ -1,0 +1,24 @@
+using System;
+using System.Linq;
+
+namespace Shire.Core.FitPro.Equipment.Converters
+{
+    public class SpeedConverter : ConverterBase<double>
+    {
+        public SpeedConverter() : base(2)
+        {
+        }
+
+        public override byte[] Convert(double data)
+        {
+            // Hundredths are kept in two bytes, e.g. 8.05 becomes 805; the truncating cast can
+            // drop one hundredth when the double is inexact.
+            return BitConverter.GetBytes((int) (data*100)).Take(2).ToArray();
+        }
+
+        public override double Convert(byte[] bytes)
+        {
+            return BitConverter.ToUInt16(bytes, 0)/100d;
+        }
+    }
+}

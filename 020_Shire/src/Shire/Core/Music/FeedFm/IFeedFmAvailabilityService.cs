@@ -1,0 +1,19 @@
+using Shire.Core.Ble.Headphone;
+using fenreVio.Api.DataObjects;
+using MvvmCross.Platform;
+
+namespace Shire.Core.Music.FeedFm
+{
+    public interface IFeedFmAvailabilityService {
+        /// <summary>
+        /// Music may be enabled for one workout and not another, so the check takes the workout.
+        /// </summary>
+        bool IsFeedFmFeatureEnabledForWorkout(Workout workout);
+
+        bool IsFeedFmFeatureEnabledForDevice();
+
+        bool ShouldUseStationChangeViewModels();
+
+        bool ShouldShowStationChanger();
+    }
+}

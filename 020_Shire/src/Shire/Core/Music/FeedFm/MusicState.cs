@@ -1,0 +1,32 @@
+namespace Shire.Core.Music.FeedFm
+{
+    /// <summary>
+    /// Simulcast audio states.
+    /// </summary>
+    public enum MusicState
+    {
+        /// <summary>
+        /// Members have no explicit numbers, so each value follows declaration order. Inserting or
+        /// reordering a state shifts the integer of every later one, which breaks any stored or
+        /// compared value.
+        /// </summary>
+        Available,
+        AvailableOfflineOnly,
+        Complete,
+        Idle,
+        Loading,
+        PausedManually,
+        PausedForMusicRegion,
+        PausedByHeadphoneRemoval,
+        PausedDisabled,
+        Playing,
+        Ready,
+        RequestingSkip,
+        Stalled,
+        Stopped,
+        Unavailable,
+        Uninitialized,
+        Waiting,
+        Off,
+    }
+}

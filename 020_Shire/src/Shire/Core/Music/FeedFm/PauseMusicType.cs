@@ -1,0 +1,14 @@
+namespace Shire.Core.Music.FeedFm
+{
+    /// <summary>
+    /// Why music was paused. None means it is not paused.
+    /// </summary>
+    public enum PauseMusicType
+    {
+        None,
+        ManualPause,
+        TemporaryPause,
+        Disabled,
+        HeadphonesRemoved,
+    }
+}

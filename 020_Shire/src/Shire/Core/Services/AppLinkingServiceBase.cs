@@ -1,0 +1,130 @@
+using System;
+using fenreVio.Logger;
+using MvvmCross.Platform;
+using MvvmCross.Plugins.WebBrowser;
+
+namespace Shire.Core.Services
+{
+    public sealed class AppLinkingConstants
+    {
+        public const string CoachScheme = "ifitcoach";
+        public const string CardioScheme = "ifitcardio";
+        public const string SleepScheme = "ifitsleep";
+        public const string EldaviaScheme = "ifitaltra";
+        public const string FusionScheme = "ifitfusion";
+        public const string AppLinkHost = "applink";
+        public const string CoachString = "Coach App";
+        public const string CardioString = "Cardio App";
+        public const string SleepString = "Sleep App";
+        public const string EldaviaString = "Eldavia IQ App";
+        public const string FusionString = "Fusion CST App";
+    }
+
+    /// <summary>
+    /// Base class for StoreLinkingService and SocialLinkingService, which are
+    /// responsible for handling incoming applink URLs from external sources
+    /// and opening applink-compatible URLs to external sources, respectively.
+    /// 
+    /// This abstract base class holds methods and members that are common to both.
+    /// </summary>
+    public abstract class AppLinkingServiceBase : IAppLinking
+    {
+        private const string Tag = "AppLinking";
+        private string AppScheme;
+        private Func<string, bool> AppStateValidationHandler;
+        private Func<Uri, bool> ViewModelNavigationHandler;
+
+        private bool externalRequestIsPending;
+
+        /// <summary>
+        /// Initializes the service with information necessary to perform AppLinkUrl navigation
+        /// and routing. Called by LaunchingForegroundService after app intro is finished.
+        /// </summary>
+        /// <param name="OurAppScheme">URL scheme for this app, such as "ifitcoach".</param>
+        /// <param name="AppWillAllowViewModelNavigation">Function which evaluates the state of
+        /// the app and validates that it is safe to navigate to a new part of the app.</param>
+        /// <param name="ShowViewModelForUri">Function which navigates to a new ViewModel
+        /// based on an http://applink/ URL</param>
+        public void Init(string OurAppScheme, Func<string, bool> AppWillAllowViewModelNavigation, Func<Uri, bool> ShowViewModelForUri)
+        {
+            AppScheme = OurAppScheme;
+            AppStateValidationHandler = AppWillAllowViewModelNavigation;
+            ViewModelNavigationHandler = ShowViewModelForUri;
+        }
+
+        /// <summary>
+        /// This method is called as a catch-all when the service receives
+        /// any URL.
+        /// 
+        /// Passes the URL along to the service's ViewModelNavigationHandler
+        /// (as defined when Init was called).
+        /// </summary>
+        /// <returns><c>true</c>, if external link request was handled, <c>false</c> otherwise.</returns>
+        /// <param name="appLinkUrl">The URL that this link service has received.</param>
+        public virtual bool HandleExternalLinkRequest(string appLinkUrl)
+        {
+            // new Uri throws on a malformed string, and callers other than OpenLinkUrl do not
+            // check it first.
+            return ViewModelNavigationHandler(new Uri(appLinkUrl));
+        }
+
+        /// <summary>
+        /// This method is called within link coordinator services that want to send the user to a new
+        /// screen. This method will determine whether to handle the URL within this app or open some external URL,
+        /// and open the URL while restricting navigation from ViewModels that should not be Interrupted.
+        /// </summary>
+        /// <returns><c>true</c>, if the link url was opened, <c>false</c> otherwise.</returns>
+        /// <param name="destUrlString">Destination URL.</param>
+        /// <param name="fallbackUrlString">Fallback URL to open,
+        /// if the destination URL should not be opened.</param>
+        public virtual bool OpenLinkUrl(string destUrlString, string fallbackUrlString = null)
+        {
+            // The app state is checked before the URL is parsed, so a refused navigation returns
+            // false even for a malformed URL.
+            if (!AppStateValidationHandler(destUrlString))
+                return false;
+
+            Uri destUrl = null;
+            try
+            {
+                destUrl = new Uri(destUrlString);
+            }
+            catch (Exception)
+            {
+                Log.Error(Tag, "Invalid URL passed to AppLinkingServiceBase.OpenLinkUrl()");
+                return false;
+            }
+
+            // This is a prefix test on the app scheme, so any scheme the app scheme starts with is
+            // treated as internal. With "ifitcoach", both "ifitcoach" and "fenrevio" match.
+            if (AppScheme.StartsWith(destUrl.Scheme.ToLowerInvariant()))
+            {
+                return HandleExternalLinkRequest(destUrlString);
+            }
+            var useFallback = ShouldOpenFallback(destUrlString);
+            // If the fallback is wanted but none was given, nothing is opened and false is
+            // returned.
+            if (useFallback && string.IsNullOrEmpty(fallbackUrlString))
+            {
+                return false;
+            }
+            
+            // else navigate to external urls
+            Mvx.Resolve<IMvxWebBrowserTask>().ShowWebPage(useFallback ? fallbackUrlString : destUrlString);
+
+            return true;
+        }
+
+        /// <summary>
+        /// Determines whether the service should open the destination URL
+        /// or attempt to open the fallback url instead.
+        /// </summary>
+        /// <returns><c>true</c>, if the fallback URL should open, <c>false</c> otherwise.</returns>
+        /// <param name="destUrl">Destination URL.</param>
+        protected abstract bool ShouldOpenFallback(string destUrl);
+
+        public void ProcessPendingLinkRequests()
+        {
+        }
+    }
+}

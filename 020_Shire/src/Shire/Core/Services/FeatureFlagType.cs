@@ -1,0 +1,14 @@
+namespace Shire.Core.Services
+{
+    /// <summary>
+    /// The type of value a feature flag holds.
+    /// </summary>
+    public enum FeatureFlagType
+    {
+        Bool,
+        String,
+        Int,
+        WebviewUrl
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace Shire.Core.Services
+{
+    /// <summary>
+    /// Clears stored browser cookies.
+    /// </summary>
+    public interface IClearCookiesService
+    {
+        void ClearCookies();
+    }
+}

@@ -1,0 +1,29 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System;
+
+namespace Shire.Core.Services
+{
+    /// <summary>
+    /// Flags can be synced from remote and also toggled locally.
+    /// </summary>
+    public interface IFeatureFlagManager
+    {
+        /// <summary>
+        /// By default a sync may be skipped if one ran recently; pass true to force it.
+        /// </summary>
+        Task SyncRemoteFlags(bool ignoreRecentSync = false);
+        bool IsFeatureEnabled(FeatureFlags flag);
+        void ToggleFeature(FeatureFlags flag, bool enable);
+        string GetString(FeatureFlags flag);
+        /// <summary>
+        /// The fallback defaults to 0.
+        /// </summary>
+        int GetInt(FeatureFlags flag, int fallback = 0);
+        IDictionary<string, string> GetAllUsedFlags();
+        /// <summary>
+        /// Emits the flag dictionary when URL values are updated.
+        /// </summary>
+        IObservable<IDictionary<string, string>> WhenUrlsUpdated { get; }
+    }
+}

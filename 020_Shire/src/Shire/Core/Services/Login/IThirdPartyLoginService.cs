@@ -1,0 +1,24 @@
+using fenreVio.Api;
+using fenreVio.Api.DataObjects;
+using System;
+using System.Threading.Tasks;
+
+namespace Shire.Core.Services.Login
+{
+    /// <summary>
+    /// Facebook and Google sign-in; disposable.
+    /// </summary>
+    public interface IThirdPartyLoginService : IDisposable
+    {
+        Task<LoginResult> LoginWithFacebook();
+        Task<User> GetUserInfoFromFacebook(User user);
+
+        Task<LoginResult> LoginWithGoogle();
+        Task<User> GetUserInfoFromGoogle(User user);
+
+        /// <summary>
+        /// Returns whether a Facebook access token was generated and cached.
+        /// </summary>
+        Task<bool> GenerateAndCacheFacebookAccessToken();
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.ComponentModel;
+using fenreVio.Api.DataObjects.Workout.Control;
+using MvvmCross.Core.ViewModels;
+
+namespace Shire.Core.Services.Playback.Decorators
+{
+    /// <summary>
+    /// A decorator that modifies a control and raises property-change notifications; it is applied
+    /// only while Enabled is set.
+    /// </summary>
+    public interface IControlDecorator : IDisposable, IMvxNotifyPropertyChanged, INotifyPropertyChanged
+    {
+        bool Enabled { get; set; }
+
+        void Decorate(Control control);
+    }
+}

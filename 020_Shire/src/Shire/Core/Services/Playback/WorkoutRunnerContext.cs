@@ -1,0 +1,31 @@
+using MvvmCross;
+using fenreVio.Api.DataObjects.LiveWorkouts;
+using fenreVio.Api.DataObjects.Workout;
+
+namespace Shire.Core.Services.Playback
+{
+	public class WorkoutRunnerContext
+	{
+		public Workout.WorkoutContext Context { get; set; }
+
+		public WorkoutInfo ScheduleInfo { get; set; }
+
+		/// <summary>
+		/// On-demand needs no schedule; any other context is valid only with schedule info
+		/// attached.
+		/// </summary>
+		public bool IsValid => Context == Workout.WorkoutContext.OnDemand || ScheduleInfo != null;
+
+		public WorkoutRunnerContext(Workout.WorkoutContext context, WorkoutInfo scheduleInfo)
+		{
+			Context = context;
+			ScheduleInfo = scheduleInfo;
+		}
+
+		/// <summary>
+		/// Shared single instance with mutable properties, so changing it affects every user of the
+		/// default.
+		/// </summary>
+		public static WorkoutRunnerContext DefaultOnDemandContext { get; } = new WorkoutRunnerContext(Workout.WorkoutContext.OnDemand, null);
+	}
+}

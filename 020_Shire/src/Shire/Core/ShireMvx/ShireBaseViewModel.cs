@@ -1,0 +1,113 @@
+using System;
+using System.Threading.Tasks;
+using MvvmCross.Core.ViewModels;
+using System.Reactive.Disposables;
+using MvvmCross.Core.Views;
+using System.Reactive.Subjects;
+using System.Collections.Specialized;
+using System.Reactive.Linq;
+using Shire.Core.ShireMvx.PresentationHints;
+using fenreVio.Analytics;
+using MvvmCross.FieldBinding;
+
+namespace Shire.Core.ShireMvx
+{
+    /// <summary>
+    /// Tracks whether the screen is visible. Showing it calls OnViewShown; hiding or disposing it
+    /// calls OnViewHidden.
+    /// </summary>
+    public abstract class ShireBaseViewModel : MvxViewModel, IVisible, IDisposable
+    {
+        protected int viewShownCount{ get; set; }
+        private bool _visible = false;
+
+        protected bool isDisposed = false;
+
+        public virtual object ArbitraryData { get; set; }
+
+        /// <summary>
+        /// Each read builds a new command.
+        /// </summary>
+        public IMvxCommand CloseViewModel
+        {
+            get
+            {
+                return new MvxCommand(DoClose);
+            }
+        }
+        public Type ParentType { get; set; }
+        public WeakReference<IMvxView> View { get; set; }
+
+        public virtual bool IsVisible
+        {
+            get
+            {
+                return _visible;
+            }
+            set
+            {
+                // Setting the same value again, or any value after disposal, is ignored, so the
+                // hooks fire only on a real change.
+                if (_visible == value || isDisposed) return;
+                _visible = value;
+                if (_visible)
+                {
+                    // The returned task is not awaited, so any code in an override after its first
+                    // await runs after the setter returns.
+                    OnViewShown();
+                }
+                else
+                {
+                    OnViewHidden();
+                }
+            }
+        }
+
+        /// <summary>
+        /// OnViewHidden runs even if the view was never shown or is already hidden, so overrides
+        /// must allow a repeated hide.
+        /// </summary>
+        public virtual void Dispose()
+        {
+            isDisposed = true;
+            OnViewHidden();
+        }
+
+        protected virtual void DoClose()
+        {
+            Close(this);
+        }
+
+        public virtual async Task OnViewShown()
+        {
+            viewShownCount++;
+            await Task.Delay (0);
+        }
+
+        protected virtual void OnViewHidden()
+        {
+        }
+
+        /// <summary>
+        /// A null property is ignored. The handler is never removed.
+        /// </summary>
+        public void RegisterChangedCallback (INotifyChange property, string propertyName)
+        {
+            if (property != null) {
+                property.Changed += (o, s) => {
+                    RaisePropertyChanged (propertyName);
+                };
+            }
+        }
+
+        /// <summary>
+        /// Unlike RegisterChangedCallback, this does not check for null.
+        /// </summary>
+        public void RegisterCollectionChangedCallback (INotifyCollectionChanged property, string propertyName)
+        {
+            property.CollectionChanged += (o, s) => {
+                RaisePropertyChanged (propertyName);
+            };
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Shire.Core.Usb.Connection
+{
+    /// <summary>
+    /// USB device connection with observable state.
+    /// </summary>
+    public interface IUsbDevice : IDisposable
+    {
+        IObservable<bool> WhenConnectionStateChanged { get; }
+
+        bool IsConnected { get; }
+
+        void Connect();
+
+        void Disconnect();
+    }
+}

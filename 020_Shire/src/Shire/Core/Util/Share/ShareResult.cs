@@ -1,0 +1,13 @@
+namespace Shire.Core.Util.Share
+{
+    /// <summary>
+    /// Undefined means the platform returned no clear share outcome.
+    /// </summary>
+    public enum ShareResult
+    {
+        Success,
+        Cancelled,
+        Failed,
+        Undefined
+    }
+}

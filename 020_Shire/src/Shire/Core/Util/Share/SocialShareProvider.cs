@@ -1,0 +1,11 @@
+namespace Shire.Core.Util.Share
+{
+    /// <summary>
+    /// Supported share targets.
+    /// </summary>
+    public enum SocialShareProvider
+    {
+        Facebook,
+        Twitter
+    }
+}

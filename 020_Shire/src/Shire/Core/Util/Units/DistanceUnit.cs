@@ -1,0 +1,14 @@
+namespace Shire.Core.Util.Units
+{
+    /// <summary>
+    /// Distance units.
+    /// </summary>
+    public enum DistanceUnit
+    {
+        Mi,
+        Km,
+        M,
+        Ft,
+        In
+    }
+}

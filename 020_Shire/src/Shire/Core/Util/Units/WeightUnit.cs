@@ -1,0 +1,11 @@
+namespace Shire.Core.Util.Units
+{
+    /// <summary>
+    /// Weight units.
+    /// </summary>
+    public enum WeightUnit
+    {
+        Lb,
+        Kg
+    }
+}

@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using Shire.Core.Analytics;
+using Shire.Core.Services;
+using Shire.Core.Util.Extensions;
+using fenreVio.Api;
+using MvvmCross.Platform;
+using System.Linq;
+using System;
+using fenreVio.Logger;
+using MvvmCross.Platform.Core;
+
+
+namespace Shire.Core.WebView
+{
+    /// <summary>
+    /// Caches preloaded web views by URL. Each entry has a TTL counted down on a 5-second timer and
+    /// is evicted only once off screen.
+    /// </summary>
+    public abstract class BaseWebViewStore : IWebViewStore
+    {
+        protected const int TimerIntervalInSeconds = 5;
+        public const int DefaultWebviewTTL = 45;
+
+        private readonly ICoreAnalytics coreAnalytics;
+
+        private IDictionary<string, WebViewStoreObject> Store { get; set; }
+        public bool VerboseMode { get; set; }
+        public bool Contains(IWebView webView)
+        {
+            if (Store == null) return false;
+            return Store.Any(x => x.Value.WebView == webView);
+        }
+        private readonly object storeLock = new object();
+
+        protected BaseWebViewStore(ICoreAnalytics coreAnalytics)
+        {
+            this.coreAnalytics = coreAnalytics;
+            Store = new Dictionary<string, WebViewStoreObject>();
+
+            IFenrevioApiService fenrevioApi;
+            if (Mvx.TryResolve<IFenrevioApiService>(out fenrevioApi))
+            {
+                // Cached pages belong to the old API environment, so all of them are dropped when
+                // it changes.
+                fenrevioApi.WhenApiEnvironmentChanged.SubscribeWithErrorLogging(obj =>
+                {
+                    FlushAll();
+                });
+            }
+        }
+
+        protected abstract IWebView CreateAndLoadWebView(string url);
+        protected abstract void TimerStart();
+        protected abstract void TimerStop();
+
+        protected void TimerElapsedEvent()
+        {
+            // Look and make sure the viewmodel is destroyed... if not, refresh again
+            lock (storeLock)
+            {
+                // Works on a copy, because entries are removed while iterating.
+                foreach (var pair in Store.ToList())
+                {
+                    if (pair.Value.ttlRemaining <= 0)
+                    {
+                        /// we feel like in certain cases (2.3.4 android 2.5 devices, accidentally messaging the main thread here causes crashes, so we have added additional
+                        /// checking in order to make sure this never happens
+                        Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
+                        {
+                            if (!pair.Value.WebView.ViewHasSuperview)
+                            {
+                                // remove reference to the viewmodel...
+                                pair.Value.WebView.DidNavigateDelegate = null;
+
+                                Store.Remove(pair.Key);
+                                Log.Trace(LogConstants.WebView, string.Format("TTL is up: Removing webview from store: {0}", pair.Key));
+                                if (Store.Count == 0)
+                                {
+                                    // The timer stops only when the store empties; PreloadWebView
+                                    // restarts it.
+                                    TimerStop();
+                                }
+                            }
+                        });
+                    }
+                    else {
+                        // 5 seconds is the timer interval
+                        pair.Value.ttlRemaining -= TimerIntervalInSeconds;
+                    }
+                }
+            }
+        }
+
+        public virtual void PreloadWebView(string url, IDictionary<string, string> configs, int ttlSeconds = DefaultWebviewTTL)
+        {
+            if (string.IsNullOrEmpty(url)) { return; }
+            // The key includes the verbose suffix, so lookups must apply the same transform.
+            var urlToUse = AppendVerboseModifierIfRequired(url);
+            lock (storeLock)
+            {
+                if (!Store.ContainsKey(urlToUse))
+                {
+                    var webView = CreateAndLoadWebView(urlToUse);
+                    var newStore = new WebViewStoreObject(urlToUse, webView, configs);
+                    newStore.ttlRemaining = ttlSeconds;
+                    webView.DidNavigateDelegate = newStore;
+                    Store[urlToUse] = newStore;
+                    Log.Trace(LogConstants.WebView, string.Format("WVS stored url: {0}", urlToUse));
+                }
+                else {
+                    // An existing URL only gets its TTL refreshed; the page is not reloaded.
+                    Store[urlToUse].ttlRemaining = ttlSeconds;
+                }
+            }
+
+            TimerStart();
+        }
+
+        protected string AppendVerboseModifierIfRequired(string url)
+        {
+            // Appends the suffix only once. Urls that already have a query get "?verbose" appended
+            // literally.
+            if (VerboseMode && url?.Contains("?verbose") != true)
+            {
+                return $"{url}?verbose";
+            }
+            return url;
+        }
+
+        /// <summary>
+        /// On a hit, the cached view is handed out and its delegate cleared, so preload configs are
+        /// never sent. A miss caches the new view with TTL 0, so the next timer tick makes it
+        /// eligible for eviction.
+        /// </summary>
+        protected IWebView FetchOrCreateWebView(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                // An empty url is never cached.
+                return CreateAndLoadWebView(url);
+            }
+            IWebView view;
+            lock (storeLock)
+            {
+                try
+                {
+                    view = Store[url].WebView;
+                    view.DidNavigateDelegate = null;
+                    Log.Trace(LogConstants.WebView, string.Format("WVS found webview for url: {0}", url));
+                }
+                catch (KeyNotFoundException)
+                {
+                    view = CreateAndLoadWebView(url);
+                    coreAnalytics?.WVSCacheMiss(url);
+                    Log.Trace(LogConstants.WebView, string.Format("WVS DIDN'T find a webview for url: {0}", url));
+                    Store[url] = new WebViewStoreObject(url, view, null);
+                }
+            }
+            return view;
+        }
+
+        public void FlushAll()
+        {
+            Log.Trace(LogConstants.WebView, "Flushing WVS");
+            lock (storeLock)
+            {
+                foreach (var item in Store)
+                {
+                    item.Value.WebView.DidNavigateDelegate = null;
+                }
+                Store.Clear();
+            }
+            TimerStop();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace Shire.Core.WebView
+{
+    /// <summary>
+    /// Preloaded web views held for ttlSeconds, 45 by default.
+    /// </summary>
+    public interface IWebViewStore
+    {
+        bool VerboseMode { set; }
+
+        void PreloadWebView(string url, IDictionary<string, string> configs, int ttlSeconds = 45);
+
+        /// <summary>
+        /// Removes every preloaded view.
+        /// </summary>
+        void FlushAll();
+
+        bool Contains(IWebView view);
+    }
+}

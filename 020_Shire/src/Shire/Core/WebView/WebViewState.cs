@@ -1,0 +1,17 @@
+using System;
+
+namespace Shire.Core.WebView
+{
+    [Flags]
+    public enum WebViewState
+    {
+        /// <summary>
+        /// Bit values, so states can be combined.
+        /// </summary>
+        Unknown = 1,
+        Loading = 1 << 1,
+        Loaded = 1 << 2,
+        Errored = 1 << 3,
+        Disposed = 1 << 4,
+    }
+}

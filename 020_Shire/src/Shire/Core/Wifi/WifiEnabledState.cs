@@ -1,0 +1,14 @@
+namespace Shire.Core.Wifi
+{
+    /// <summary>
+    /// Wifi radio states.
+    /// </summary>
+    public enum WifiEnabledState
+    {
+        Enabling,
+        Enabled,
+        Disabling,
+        Disabled,
+        Unknown
+    }
+}

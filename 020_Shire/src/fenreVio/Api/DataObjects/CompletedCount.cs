@@ -1,0 +1,10 @@
+namespace fenreVio.Api.DataObjects
+{
+    /// <summary>
+    /// Holds a single completion count returned by the service.
+    /// </summary>
+    public class CompletedCount
+    {
+        public long Count { get; set; }
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Threading.Tasks;
+using System.Reactive.Linq;
+using System.Threading;
+
+namespace fenreVio.CrashReporter
+{
+	/// <summary>
+	/// Helpers that run an async handler for each item of a stream; items are not awaited one after
+	/// another, so handlers can overlap.
+	/// </summary>
+	static class ObservableExtensions
+	{
+		const string Tag = "Observable";
+
+		static void EmptyAction(object obj = null) { }
+
+		/// <summary>
+		/// An implementation of ISubscribe that handles Action<Task> calls
+		/// </summary>
+		/// <param name="observable">Observable.</param>
+		/// <param name="onNext">On next.</param>
+		/// <param name="onError">On error.</param>
+		/// <param name="onCompleted">On completed.</param>
+		/// <typeparam name="T">The 1st type parameter.</typeparam>
+		internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable,
+			Func<T, Task> onNext,
+			Action<Exception> onError,
+			Action onCompleted)
+		{
+			// Select wraps each item in an un-awaited Task, so an exception thrown inside onNext
+			// goes to that task and never reaches onError; only errors from the source stream do.
+			return observable
+				.Select(async x =>
+				{
+					await onNext(x);
+				})
+				.Subscribe(EmptyAction, onError, onCompleted);
+		}
+
+		internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable,
+			Func<T, Task> onNext,
+			Action<Exception> onError)
+		{
+			return observable
+				.Select(async x =>
+				{
+					await onNext(x);
+				})
+				.Subscribe(EmptyAction, onError);
+		}
+
+		internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable,
+			Func<T, Task> onNext,
+			Action onCompleted)
+		{
+			return observable
+				.Select(async x =>
+				{
+					await onNext(x);
+				})
+				.Subscribe(EmptyAction, onCompleted);
+		}
+
+		internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable,
+			Func<T, Task> onNext)
+		{
+			// With no onError, an error from the source stream is rethrown by Rx's default
+			// handler.
+			return observable
+				.Select(async x =>
+				{
+					await onNext(x);
+				})
+				.Subscribe();
+		}
+
+		internal static IDisposable SubscribeAsyncWithErrorLogging<T>(this IObservable<T> observable,
+			Func<T, Task> onNext)
+		{
+			return observable
+				.Select(async x =>
+				{
+					await onNext(x);
+				})
+				.Subscribe(EmptyAction, ex => {
+					fenreVio.Logger.Log.Error(Tag, $"{ex}");
+				});
+		}
+
+		internal static IDisposable SubscribeAsyncWithErrorLogging<T>(this IObservable<T> obs,
+			Func<T, Task> onNext,
+			Action onCompleted)
+		{
+			return SubscribeAsync<T>(obs, onNext,  ex => { fenreVio.Logger.Log.Error(Tag, $"{ex}"); }, onCompleted);
+		}
+
+		/// <summary>
+		/// Returns nothing; the subscription ends only when the token is cancelled or the stream
+		/// ends.
+		/// </summary>
+		internal static void SubscribeAsyncWithErrorLogging<T>(this IObservable<T> observable,
+			Func<T, Task> onNext,
+			CancellationToken token)
+		{
+			observable
+				.Select(async x =>
+				{
+					await onNext(x);
+				})
+				.Subscribe(EmptyAction, ex => {
+					fenreVio.Logger.Log.Error(Tag, $"{ex}");
+				}, token);
+		}
+
+	}
+}

@@ -1,0 +1,11 @@
+namespace Wolf.Android.Music.FeedFm
+{
+    /// <summary>
+    /// Tabs in the FeedFm music panel.
+    /// </summary>
+    public enum ActiveTab
+    {
+        Music,
+        VolumeMixer
+    }
+}

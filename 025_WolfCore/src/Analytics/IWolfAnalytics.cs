@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using fenreVio.Analytics;
+using fenreVio.Api;
+using fenreVio.Api.DataObjects;
+using Shire.Core.Analytics;
+using Shire.Core.FitPro;
+
+namespace Wolf.Core.Analytics
+{
+    /// <summary>
+    /// Wolf-specific events on top of the shared analytics and FitPro event interfaces.
+    /// </summary>
+    public interface IWolfAnalytics : ICoreAnalytics, IAnalytics, IApiAnalytics, FenreVioProEventHandler
+    {
+        Task StartedWorkout(Workout workout, AnalyticsSource analyticsSource);
+        Task VideoFailedToLoadInWorkout(string workoutId, string brightcoveVideoId);
+        Task EndedWorkoutWithLoadingWorkoutBackButton();
+        Task SavedDrawMap();
+        /// <summary>
+        /// Unlike the class, this declaration has no default arguments, so callers through the
+        /// interface must pass all three.
+        /// </summary>
+        Task Fatality(string message, string exceptionType, bool isPermanent);
+        Task X22WithX11Firmware();
+        Task GoalTimeUpdated(string workoutId, int originalGoalTime, int newGoalTime);
+        Task SuccessfulInAppPurchase(IDictionary<string, string> info);
+        Task SuccessfulIapFailedApi(IDictionary<string, string> info);
+        Task OnboardingVideoSkipped();
+        Task OnboardingVideoWasntSkipped();
+    }
+}

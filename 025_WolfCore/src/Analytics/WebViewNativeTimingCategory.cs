@@ -1,0 +1,10 @@
+namespace Wolf.Core.Analytics
+{
+    /// <summary>
+    /// Categories for timing web view loads.
+    /// </summary>
+    public enum WebViewNativeTimingCategory
+    {
+        InitialView,
+    }
+}

@@ -1,0 +1,470 @@
+#region Using
+
+using System;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Akavache;
+using Akavache.Sqlite3.Internal;
+using fenreVio.Api;
+using fenreVio.Api.Atlassian;
+using fenreVio.Api.Brightcove;
+using fenreVio.Api.Environments;
+using fenreVio.Api.Gateway;
+using fenreVio.Api.Google;
+using fenreVio.Api.Util;
+using fenreVio.Api.Zendesk;
+using fenreVio.Collections;
+using fenreVio.CrashReporter;
+using fenreVio.Logger;
+using fenreVio.Logger.Files;
+using fenreVio.Raygun;
+using Newtonsoft.Json;
+using Plugin.Connectivity;
+using Plugin.Connectivity.Abstractions;
+using Plugin.DeviceInfo;
+using PCLStorage;
+using Shire.Core.Analytics;
+using Shire.Core.Api.Facebook;
+using Shire.Core.Api.CyberSource.Service;
+using Shire.Core.FitPro;
+using Shire.Core.PropertyDependency.Cache;
+using Shire.Core.PropertyDependency.Registrars;
+using Shire.Core.Services;
+using Shire.Core.Services.Fatality;
+using Shire.Core.Services.Maps;
+using Shire.Core.Services.Update.Ble;
+using Shire.Core.Services.Update.Firmware;
+using Shire.Core.Services.Update.Updater;
+using Shire.Core.Util;
+using Shire.Core.Util.Hardware;
+using Shire.Core.WebView;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Platform;
+using Wolf.Core.Analytics;
+using Wolf.Core.Services;
+using Wolf.Core.Services.FanVolume;
+using Wolf.Core.Services.GeoLocation;
+using Wolf.Core.Services.Sharing;
+using Wolf.Core.Services.WorkoutContainer;
+using Wolf.Core.Util;
+using Wolf.Core.Util.Dashboard;
+using Wolf.Core.Util.WolfEnvironments;
+#endregion
+namespace Wolf.Core
+{
+    public static class CommonWolfAppSetup
+    {
+        private const string Tag                      = "Startup";
+        public const string LogFolderName             = ".wolflogs";
+        public const string SecretCacheFileName       = "secret.db";
+
+        private const string AkavacheApplicationName  = "wolf";
+        const int LocalMachineValidationTimeoutSeconds = 10;
+        const string CorruptionCheckKey = "IsTheDatabaseFine";
+
+        private const string TrustedPublicKeyHash     = "edbac7601985cfab0bce5120852cae9f8e4f1805";
+        private const string TrustedCertificateHash   = "ce6ee7ea5bc6ca8f5299575ece620b6c617cce67";
+
+        private static IFilesystemProvider AkavacheFilesystemProvider
+        {
+            get { return Splat.DependencyResolverMixins.GetService<IFilesystemProvider>(Splat.Locator.Current); }
+        }
+        public static string SecretCacheDirectory
+        {
+            get { return AkavacheFilesystemProvider.GetDefaultSecretCacheDirectory(); }
+        }
+        public static string LocalMachineCacheDirectory { get { return AkavacheFilesystemProvider.GetDefaultLocalMachineCacheDirectory(); } }
+
+        public static void SetupLogger()
+        {
+            Log.AddTag("BleData");
+            Log.Trace(Tag, $"Current local date & time is {DateTime.Now}. Current UTC date & time is {DateTime.UtcNow}.");
+        }
+
+        public static async Task<ILocalSettings> SharedSetup(Action nukeDbs, Action nukeLocalMachine)
+        {
+            bool isDebug = false;
+            bool isAutomatedTesting = false;
+            Log.Trace(Tag, "Entering Shared Setup, Debug State: " + isDebug);
+            // Init Akavache
+            BlobCache.ApplicationName = AkavacheApplicationName;
+            Mvx.ConstructAndRegisterSingleton<IViewModelNotifyChangedCache, ViewModelNotifyChangedCache>();
+            Mvx.ConstructAndRegisterSingleton<INotifyChangedRegistrar, NotifyChangedRegistrar>();
+            IBlobCacheService blobCacheService = InitializeCaches();
+
+            // Recovery from a corrupt database can replace the cache service, so the pair returned
+            // here must be used from now on. The one created just above may already be disposed.
+            var (localSettings, outCacheService) = await InitializeLocalSettings(blobCacheService, isDebug, isAutomatedTesting, nukeDbs).ConfigureAwait(false);
+            blobCacheService = outCacheService;
+
+            // This must run before DetermineEnvironment. On a new build it can rewrite
+            // EnvironmentToUse, which DetermineEnvironment then reads.
+            bool doResetEnvironment = UpdateStartupEnvironment(localSettings);
+
+            IFenrevioEnvironment environmentToUse = DetermineEnvironment(localSettings);
+
+            Log.Trace(Tag, "Creating FenrevioApiService: " + environmentToUse);
+            var fenrevioApi = new fenreVio.Api.FenrevioApiService(blobCacheService, environmentToUse, Mvx.Resolve<IAuthenticatedHttpClientHandlerFactory>(), !isDebug, isDebug);
+
+            Log.Trace(Tag, "Initializing API Cache");
+            // The API cache is initialised before ResetEnvironment, so the reset acts on a loaded
+            // cache.
+            await fenrevioApi.InitCache().ConfigureAwait(false);
+
+            // This is true only when the build number changed and the stored environment differed
+            // from the target. A restart on the same build never resets users and cache.
+            if (doResetEnvironment)
+            {
+                Log.Trace("DeviceAdmin", "Reseting environment users and cache");
+                await fenrevioApi.ResetEnvironment().ConfigureAwait(false);
+            }
+
+            Log.Trace(Tag, "Registering API");
+            // This must be registered before WolfAnalytics is built below, because that
+            // constructor resolves IFenrevioApiService from the container.
+            Mvx.RegisterSingleton<IFenrevioApiService>(fenrevioApi);
+
+            Mvx.RegisterSingleton<ICrashReporter>(new RaygunCrashReporter(Mvx.Resolve<IRaygunClient>(), fenrevioApi, Mvx.Resolve<ILogFileService>(), Mvx.Resolve<fenreVio.Files.IFileService>(), isDebug));
+
+            Mvx.LazyConstructAndRegisterSingleton<IIFitGatewayApiService, FenreVioGatewayApiService>();
+            // The Google, Brightcove and workout estimation services capture
+            // blobCacheService.LocalMachine from the cache service current at this point. That is
+            // the one after any recovery.
+            Mvx.LazyConstructAndRegisterSingleton<IGoogleApiService>(() => new GoogleApiService(blobCacheService.LocalMachine, "GOOGLE_MAPS_CLIENT_ID", null, null));
+            Log.Trace(Tag, "Registering Facebook API");
+            Mvx.RegisterSingleton<IFacebookGraphAPI>(FacebookGraphAPI.Factory());
+            Mvx.LazyConstructAndRegisterSingleton<IGeoLocationService, GeoLocationService>();
+
+            string serviceDeskUrl = isDebug ? "https://servicedesk-debug.example/rest/api/2" : "https://servicedesk.example/rest/api/2";
+            Mvx.RegisterSingleton<IAtlassianApiService>(new AtlassianApiService(CommonWolfAppSetupConstants.AtlassianUsernameKeys, CommonWolfAppSetupConstants.AtlassianPasswordKeys, "12000", serviceDeskUrl));
+
+            Mvx.LazyConstructAndRegisterSingleton<IZendeskApiService, ZendeskApiService>();
+
+            Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://cms.api.brightcove.com"));
+            Mvx.RegisterSingleton<IBrightcoveMetricsService>(new BrightcoveMetricsService(CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://metrics.brightcove.com/v2"));
+            Mvx.LazyConstructAndRegisterSingleton<IFileDownloaderFactory, FileDownloaderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<IPreferenceResolver, PreferenceResolver>();
+            Mvx.RegisterType<IRouteElevationService, RouteElevationService>();
+            Mvx.RegisterType<IElevationGainWorkoutControlService, ElevationGainWorkoutControlService>();
+
+            Mvx.LazyConstructAndRegisterSingleton<ITransactionRunner, TransactionRunner>();
+
+            Mvx.LazyConstructAndRegisterSingleton<IMembershipSettings, WolfMembershipSettings>();
+            Mvx.LazyConstructAndRegisterSingleton<IWorkoutContainerFactory, WorkoutContainerFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<IVideoService, VideoService>();
+            Mvx.RegisterType<IVideoBufferMonitoringService, VideoBufferMonitoringService>();
+            Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();
+            Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
+            Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
+            Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
+            Log.Trace(Tag, "Registering FatalityService");
+            Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
+            Log.Trace(Tag, "Registering FatalityHandler");
+            Mvx.ConstructAndRegisterSingleton<IFatalityHandler, FatalityHandler>();
+            Log.Trace(Tag, "Registering FanVolumeHandler");
+            Mvx.ConstructAndRegisterSingleton<IFanVolumeHandler, FanVolumeHandler>();
+            Log.Trace(Tag, "Registering CalibrationDialogService");
+            Mvx.RegisterSingleton(new CalibrationDialogService(localSettings));
+
+            // This resolves the ILocalSettings registered in InitializeLocalSettings and the
+            // IFenrevioApiService registered above. Moving this block earlier would make those
+            // resolves fail.
+            var wolfAnalytics = new WolfAnalytics(Mvx.Resolve<IFenrevioApiService>(),
+                                                  Mvx.Resolve<ILocalSettings>(),
+                                                  Mvx.Resolve<IHardwareInfo>(),
+                                                  Mvx.Resolve<AppVersionService>(),
+                                                  Mvx.Resolve<ISchedulerService>());
+            wolfAnalytics.Initialize(environmentToUse.SegmentId, CrossDeviceInfo.Current.Id, fenrevioApi.CurrentlyAuthenticatedUserId);
+            Log.Trace(Tag, $"Registering WolfAnalytics with id: {environmentToUse.SegmentId}");
+            Mvx.RegisterSingleton<IWolfAnalytics>(wolfAnalytics);
+            // One analytics instance is shared under five interfaces, so a consumer of any of them
+            // sees the same initialised state.
+            Mvx.RegisterSingleton<ICoreAnalytics>(wolfAnalytics);
+            Mvx.RegisterSingleton<fenreVio.Analytics.IAnalytics>(wolfAnalytics);
+            Mvx.RegisterSingleton<FenreVioProEventHandler>(wolfAnalytics);
+            Mvx.RegisterSingleton<IApiAnalytics>(wolfAnalytics);
+
+            Log.Trace(Tag, "Registering WolfSharingService");
+            Mvx.RegisterType<IWolfSharingService, WolfSharingService>();
+
+            Mvx.ConstructAndRegisterSingleton<IDataFetcher, DataFetcher>();
+
+            Mvx.ConstructAndRegisterSingleton<IProgramWorkoutManager, ProgramWorkoutManager>();
+
+            Log.Trace(Tag, "Registering UploadWorkoutLogsService");
+            Mvx.ConstructAndRegisterSingleton<IUploadWorkoutLogsService, UploadWorkoutLogsService>();
+            Mvx.ConstructAndRegisterSingleton<IAppLifecycleService, AppLifecycleService>();
+
+            Log.Trace(Tag, "Registering IWorkoutEstimationCache");
+            Mvx.RegisterSingleton<IWorkoutEstimationCache>(() => new WorkoutEstimationCache(blobCacheService.LocalMachine));
+
+            Log.Trace(Tag, "Registering FeedbackService");
+            Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
+
+            Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
+            Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
+            Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
+            return localSettings;
+        }
+
+        /// <summary>
+        /// Updates LocalSettings.EnvironmentToUse if client's build number doesn't match LocalSettings.BuildNumber
+        /// </summary>
+        /// <param name="localSettings">LocalSettings to update</param>
+        /// <returns>true iff new install AND EnvironmentToUse changed</returns>
+        static bool UpdateStartupEnvironment(ILocalSettings localSettings)
+        {
+            Log.Trace("DeviceAdmin", $"LocalSettings target environment {localSettings.EnvironmentToUse}");
+
+            bool isNewInstall = IsNewAppBuild(localSettings);
+            Log.Trace("DeviceAdmin", $"App is new install: {isNewInstall}");
+
+            Environments targetEnvironment = GetTargetEnvironment(localSettings);
+
+            bool hasEnvironmentChanged = (targetEnvironment != localSettings.EnvironmentToUse);
+            Log.Trace("DeviceAdmin", $"Target environment matches local: {hasEnvironmentChanged}");
+
+            if (isNewInstall)
+            {
+                Log.Trace("DeviceAdmin", "Setting local environment to target environment");
+                localSettings.EnvironmentToUse = targetEnvironment;
+            }
+
+            // Both conditions are required. A new install that already targets the same
+            // environment reports false, and so does a changed environment on an old build.
+            return (hasEnvironmentChanged && isNewInstall);
+        }
+        /// <param name="localSettings">Local settings that store the EnvironmentEnum</param>
+        /// <returns>The production environment</returns>
+        static Environments GetTargetEnvironment(ILocalSettings localSettings)
+        {
+            Log.Trace("DeviceAdmin", "Submission build, targeting prod environment");
+            return Environments.Prod;
+        }
+        /// <summary>
+        /// updates localSettings.BuildNumber to app.buildNumber if it has changed, logs result
+        /// </summary>
+        /// <param name="localSettings">local settings to be checked for buildNumber</param>
+        /// <returns>true if app build number doesn't match localSettings buildNumber</returns>
+        static bool IsNewAppBuild(ILocalSettings localSettings)
+        {
+            AppVersionService versionService;
+            if (Mvx.TryResolve(out versionService))
+            {
+                Log.Trace(Tag, $"App version: {versionService.AppVersion}.{versionService.BuildNumber}");
+                Log.Trace("DeviceAdmin", $"LocalSettings build number: {localSettings.BuildNumber}");
+
+                if (localSettings.BuildNumber == versionService.BuildNumber)
+                {
+                    return false;
+                }
+
+                // The new build number is stored here, so the next launch on the same build
+                // returns false.
+                localSettings.BuildNumber = versionService.BuildNumber;
+            }
+            else
+            {
+                Log.Trace("DeviceAdmin", "Failed to resolve AppVersionService");
+            }
+            // If AppVersionService cannot be resolved, nothing is stored. Every launch then counts
+            // as a new build and the environment is forced to the target each time.
+            return true;
+        }
+        /// <summary>
+        /// This reads ILocalSettings from the container, so it can run only after SharedSetup has
+        /// registered it. The BLE update services are registered only when the device is not
+        /// built-in.
+        /// </summary>
+        static void BuiltInOrBleSpecificSetup()
+        {
+            if (!Mvx.Resolve<ILocalSettings>().IsBuiltIn)
+            {
+                Mvx.LazyConstructAndRegisterSingleton<IBleConsoleService, BleConsoleService>();
+                Mvx.LazyConstructAndRegisterSingleton<IDfuConnectionService, DfuConnectionService>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleMachineDisconnect, BleMachineDisconnect>();
+                Mvx.LazyConstructAndRegisterSingleton<IFirmwareCreator, BleFirmwareCreator>();
+                Mvx.LazyConstructAndRegisterSingleton<IUpdater, BleUpdaterService>();
+                Mvx.LazyConstructAndRegisterSingleton<IFirmwareFactoryService, FirmwareFactoryService>();
+
+                Mvx.LazyConstructAndRegisterSingleton<ICheckUpdateService, CheckUpdateBleService>();
+                Mvx.LazyConstructAndRegisterSingleton<ILaunchUpdate, LaunchBleUpdateService>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleSoftwareNumberCompatibilityService, BleSoftwareNumberCompatibilityService>();
+            }
+        }
+        /// <summary>
+        /// This switches the live API to the environment now in localSettings. Analytics is
+        /// initialised again so events go to the matching SegmentId.
+        /// </summary>
+        public static void UpdateEnvironment(ILocalSettings localSettings)
+        {
+            Log.Trace("DeviceAdmin", "Updating environment");
+            IFenrevioEnvironment appliedEnvironment = DetermineEnvironment(localSettings);
+            IFenrevioApiService fenrevioApi = Mvx.Resolve<IFenrevioApiService>();
+            fenrevioApi.SwitchEnvironment(appliedEnvironment);
+            ((fenreVio.Analytics.IAnalytics)Mvx.Resolve<IWolfAnalytics>()).Initialize(appliedEnvironment.SegmentId, CrossDeviceInfo.Current.Id, fenrevioApi.CurrentlyAuthenticatedUserId);
+        }
+        private static IFenrevioEnvironment DetermineEnvironment(ILocalSettings localSettings)
+        {
+            var raygunInfo = Mvx.Resolve<IRaygunInfo>();
+            IFenrevioEnvironment environment;
+            switch (localSettings.EnvironmentToUse)
+            {
+                case Environments.Prod:
+                    environment = new WolfProdEnvironment(TrustedPublicKeyHash,
+                                                          TrustedCertificateHash,
+                                                          raygunInfo);
+                    Log.Trace(Tag, "Using Prod environment.");
+                    break;
+
+                case Environments.Test:
+                    environment = new WolfTestEnvironment(TrustedPublicKeyHash,
+                                                          TrustedCertificateHash,
+                                                          raygunInfo);
+                    Log.Trace(Tag, "Using Test environment.");
+                    break;
+
+                case Environments.Dev:
+                    environment = new WolfDevEnvironment(TrustedPublicKeyHash,
+                                                         TrustedCertificateHash,
+                                                         raygunInfo);
+                    Log.Trace(Tag, "Using Dev environment.");
+                    break;
+
+                // Any value other than Prod, Test or Dev starts from the Test environment. A
+                // non-empty CustomApiUrl then overrides its API settings. Without one, Test is
+                // used as it stands.
+                default:
+                    environment = new WolfTestEnvironment(TrustedPublicKeyHash,
+                                                          TrustedCertificateHash,
+                                                          raygunInfo);
+                    if (!String.IsNullOrEmpty(localSettings.CustomApiUrl))
+                    {
+                        environment.ConfigureViperSettings(localSettings.CustomApiUrl);
+                        Log.Trace(Tag, $"Overwriting environment with CustomApi: {localSettings.CustomApiUrl}");
+                    }
+                    else
+                    {
+                        Log.Error(Tag, "ERROR: No Api specified. Defaulting to Test.");
+                    }
+                    break;
+            }
+            return environment;
+        }
+
+        public static void  SharedFinalSetup()
+        {
+            Log.Trace(Tag, "Registering SafetyKeyHandler");
+            Mvx.ConstructAndRegisterSingleton<ISafetyKeyHandler, SafetyKeyHandler>();
+            BuiltInOrBleSpecificSetup();
+
+            Mvx.ConstructAndRegisterSingleton<IDormantUpdateChecker, DormantUpdateChecker>();
+
+            ILocalSettings localSettings;
+            IWebViewStore browser;
+            // TryResolve is used so that this final step still completes when either the settings
+            // or the web view store is not registered.
+            if (Mvx.TryResolve(out localSettings) &&
+                Mvx.TryResolve(out browser))
+            {
+                browser.VerboseMode = localSettings.IsWebviewVerboseMode;
+            }
+        }
+
+        private static async Task<(LocalSettings, IBlobCacheService)> InitializeLocalSettings(IBlobCacheService cacheService, bool isDebug, bool isAutomatedTesting, Action nukeDb)
+        {
+            Log.Trace(Tag, "Initializing localSettings");
+            LocalSettings localSettings;
+            // When settings are already registered, the existing instance is reused rather than
+            // loaded again. The cast requires that instance to be the concrete LocalSettings type.
+            if (Mvx.TryResolve(out ILocalSettings localSettingsResult))
+            {
+                Log.Trace(Tag, "ERROR - LOCALSETTINGS ALREADY INITIALIZED");
+                Log.Trace(Tag, "Console set: " + (localSettingsResult.Console != null));
+                Log.Trace(Tag, "Console connected: " + (localSettingsResult.Console?.Connection != null));
+                localSettings = (LocalSettings)localSettingsResult;
+            }
+            else
+            {
+                Log.Trace(Tag, "Verified settings clear");
+                try
+                {
+                    localSettings = await LocalSettings.LoadLocalSettings(cacheService.Secure).ConfigureAwait(false);
+
+                }
+                catch (SQLiteException ex)
+                {
+                    Log.Error(Tag, $"CommonWolfAppSetup: InitializeLocalSettings: SQLiteException: SQLite3.Result: {ex.Result} | Exception: {ex.GetBaseException()}");
+                    Log.Fatal(Tag, "Malformed DB Error", ex);
+                    Log.Error(Tag, "Triggered error report");
+                    // The order matters. First the databases are deleted, then the old cache
+                    // service is disposed, then Akavache and the caches are rebuilt and the
+                    // settings are loaded again. If this second load also throws, the exception is
+                    // not caught here.
+                    nukeDb();
+                    if (Mvx.TryResolve(out BlobCacheService oldCache))
+                    {
+                        oldCache.Dispose();
+                    }
+                    // Akavache is re-registered in Splat after the deletion, so the new BlobCache
+                    // instances open fresh files instead of the deleted ones.
+                    InitializeAkavache();
+                    cacheService = InitializeCaches();
+                    localSettings = await LocalSettings.LoadLocalSettings(cacheService.Secure).ConfigureAwait(false);
+                    Log.Trace(Tag, "Recovered from corrupt cache");
+                }
+            }
+
+            Log.Trace(Tag, "Registering settings");
+            // The settings are registered under both interfaces as one instance.
+            Mvx.RegisterSingleton<ILocalSettings>(localSettings);
+            Mvx.RegisterSingleton<fenreVio.Video.IVideoQualitySettings>(localSettings);
+            // These flags are written on every startup, after loading. Any stored values are
+            // always overwritten with the values passed in.
+            localSettings.InDebugMode = isDebug;
+            localSettings.MockDevicesEnabled = isDebug;
+            localSettings.IsAutomatedTestingMode = isAutomatedTesting;
+
+            return (localSettings, cacheService);
+        }
+
+        private static void InitializeAkavache()
+        {
+            DependencyResolverMixin.InitializeAkavache(Splat.Locator.CurrentMutable);
+            // The application name is set again after re-initialisation so the rebuilt caches use
+            // the same name as the first ones.
+            BlobCache.ApplicationName = AkavacheApplicationName;
+        }
+
+        public static IBlobCacheService InitializeCaches()
+        {
+            Log.Trace(Tag, "Initializing caches");
+            // The secure cache is paired with the in-memory cache. Registering the service as a
+            // singleton replaces any earlier registration, so later resolves get this instance.
+            var cacheService = new BlobCacheService(BlobCache.Secure, BlobCache.InMemory);
+            Mvx.RegisterSingleton<IBlobCacheService>(cacheService);
+            return cacheService;
+        }
+
+        public static void LogCacheStatus(IBlobCache cache, string prefix)
+        {
+            // The status check runs in the background and the caller does not wait for it. Only
+            // SQLite errors are caught and logged, so any other exception stays inside the
+            // unobserved task.
+            Task.Run(async () =>
+            {
+                try
+                {
+                    var keys = await cache.GetAllKeys().FirstAsync();
+                    // If GetAllKeys yields null, the count in the message is empty rather than
+                    // zero.
+                    Log.Trace("DeviceAdmin", $"{prefix} cache key count is {keys?.CountSafe()}");
+                }
+                catch (SQLiteException ex)
+                {
+                    Log.Error("DeviceAdmin", $"Could not check status of {cache}, is it corrupt?", ex);
+                }
+            });
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Wolf.Core.Controls.NavigationDrawer
+{
+    public enum ContentView
+    {
+        None,
+        Navigation,
+        Accounts
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Globalization;
+using MvvmCross.Platform.Converters;
+using Shire.Core.Ble.Connection;
+using Wolf.Core.Resources;
+
+namespace Wolf.Core.Converters {
+
+    public class DeviceStatePairStringConverter : MvxValueConverter<DeviceState, string>
+    {
+
+        protected override string Convert(DeviceState value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Button text names the next action, so a connected device reads as disconnect and
+            // both unpaired and paired offer connect.
+            switch(value)
+            {
+                case DeviceState.Unpaired:
+                case DeviceState.Paired:
+                    return AppStrings.connect.ToUpper();
+                case DeviceState.Attempting:
+                    return AppStrings.connecting.ToUpper();
+                case DeviceState.Connected:
+                    return AppStrings.disconnect.ToUpper();
+                default:
+                    // Any new DeviceState value throws here until it is mapped, rather than
+                    // showing blank text.
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Wolf.Core.Hollywood
+{
+    public interface IVideoPlayerErrorHandler
+    {
+        Task HandleVideoPlayerError(Exception exception);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Wolf.Core.Interfaces
+{
+	public interface INeedsWebViewSetup
+	{
+		void WhenNeedsWebViewSetup(bool hasInternet);
+	}
+}

@@ -1,0 +1,13 @@
+namespace Wolf.Core
+{
+    /// <summary>
+    /// Apps IAppLauncherService can open without a name string.
+    /// </summary>
+    public enum LaunchableApp
+    {
+        WifiSettings,
+        BleSettings,
+        Settings,
+        EruUpdate
+    };
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Wolf.Core.Media
+{
+    public interface IMusicVolumeMutedBehavior : IDisposable
+    {
+        void PlayOnUnmute();
+        void PauseOnMute();
+        IObservable<bool> FeedFmStateChanged { get; }
+    }    
+}

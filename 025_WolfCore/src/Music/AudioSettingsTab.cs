@@ -1,0 +1,8 @@
+namespace Wolf.Core.Music
+{
+    public enum AudioSettingsTab
+    {
+        FeedFm,
+        VolumeMixer
+    }
+}

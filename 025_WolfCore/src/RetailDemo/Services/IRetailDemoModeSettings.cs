@@ -1,0 +1,9 @@
+using System;
+
+namespace Wolf.Core.RetailDemo.Services
+{
+    public interface IRetailDemoModeSettings : IDisposable
+    {
+        bool HasDisplayedRdmDeletionDialog { get; set; }
+    }
+}

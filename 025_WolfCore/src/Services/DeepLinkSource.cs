@@ -1,0 +1,8 @@
+namespace Wolf.Core.Services
+{
+    public enum DeepLinkSource
+    {
+        Unknown,
+        Notification
+    }
+}

@@ -1,0 +1,57 @@
+using MvvmCross.Platform.Core;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Console.Equipmentless;
+using Pelrenia.Core.Util;
+using Shire.Core.Services;
+
+namespace Wolf.Core.Services;
+
+/// <summary>
+/// Swaps an equipment-free strength console in as the current console during a workout and puts the
+/// physical console back afterwards.
+/// </summary>
+public class EquipmentlessConsoleService : IEquipmentlessConsoleService
+{
+    private readonly IFitnessConsoleManager fitnessConsoleManager;
+    private readonly ICurrentConsoleService currentConsoleService;
+
+    public bool HasInstantiatedConsole => StrengthWorkoutEquipmentlessConsole?.Initialized == true;
+    public EquipmentlessConsoleBase? StrengthWorkoutEquipmentlessConsole { get; private set; }
+    public StrengthWorkoutCalorieBurnEstimator? CalorieBurnEstimator { get; private set; }
+
+    public EquipmentlessConsoleService(IFitnessConsoleManager fitnessConsoleManager, ICurrentConsoleService currentConsoleService)
+    {
+        this.fitnessConsoleManager = fitnessConsoleManager;
+        this.currentConsoleService = currentConsoleService;
+    }
+
+    public Task ReinstantiateConsoleWithWorkout(bool isStrength, bool isTimeGoal, IList<WorkoutSegment> segments,
+        double userKg, double userAge, bool userMale, double? averageHeartRate)
+    {
+        // An existing console is kept and the new workout data is ignored; call CleanUpConsole
+        // first to rebuild.
+        if (StrengthWorkoutEquipmentlessConsole != null) return Task.CompletedTask;
+        CalorieBurnEstimator = StrengthWorkoutCalorieBurnEstimator.FromWorkout(isStrength, isTimeGoal, segments, userKg, userAge, userMale, averageHeartRate);
+
+        // Assigning Console also updates the console manager through CurrentConsoleService.
+        currentConsoleService.Console = StrengthWorkoutEquipmentlessConsole = new StrengthWorkoutEquipmentlessConsole(CalorieBurnEstimator);
+        return StrengthWorkoutEquipmentlessConsole.InitializeConsole();
+    }
+
+    public bool EquipmentlessConsoleOverrideEnabled => HasInstantiatedConsole;
+
+    public void CleanUpConsole()
+    {
+        // The physical console is restored only when one exists; otherwise Console keeps pointing
+        // at the disposed instance.
+        if (StrengthWorkoutEquipmentlessConsole != null && fitnessConsoleManager.PhysicalConsole != null)
+        {
+            currentConsoleService.Console = fitnessConsoleManager.PhysicalConsole;
+        }
+        CalorieBurnEstimator?.DisposeIfDisposable();
+        CalorieBurnEstimator = null;
+        StrengthWorkoutEquipmentlessConsole?.CleanUpWorkout(); // clean up workout before disposing!
+        StrengthWorkoutEquipmentlessConsole?.Dispose();
+        StrengthWorkoutEquipmentlessConsole = null;
+    }
+}

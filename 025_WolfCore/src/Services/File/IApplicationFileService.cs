@@ -1,0 +1,10 @@
+namespace Wolf.Core.Services.File
+{
+    /// <summary>
+    /// Clears the application's files.
+    /// </summary>
+    public interface IApplicationFileService
+    {
+        void Clear();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Wolf.Core.Services
+{
+    public interface IConsoleErrorHandler
+    {
+        PastConsoleError? GetLastConsoleError();
+    }
+}

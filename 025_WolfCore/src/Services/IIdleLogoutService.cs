@@ -1,0 +1,7 @@
+namespace Wolf.Core.Services
+{
+    public interface IIdleLogoutService
+    {
+        void SetActive(bool active);
+    }
+}

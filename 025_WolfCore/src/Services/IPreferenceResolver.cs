@@ -1,0 +1,28 @@
+using System.Threading.Tasks;
+using Shire.Core.FitPro.Equipment.DataObjects;
+using Shire.Core.Util;
+using Shire.Core.Util.Unit;
+
+namespace Wolf.Core.Services
+{
+    /// <summary>
+    /// Resolves user and console preferences used for workout estimates.
+    /// </summary>
+    public interface IPreferenceResolver
+    {
+        ConsoleType ConsoleType { get; }
+        /// <summary>
+        /// Units are in the names: kilograms and meters.
+        /// </summary>
+        Task<double> UserWeightKgs();
+        Task<double> UserHeightMeters();
+        /// <summary>
+        /// returns if user has imperial as preferred
+        /// true => Metric
+        /// false => Imperial
+        /// </summary>
+        /// <returns>the task that contains the result</returns>
+        Task<bool> IsMetric();
+        Task<IWorkoutEstimator> GetEstimator();
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Threading.Tasks;
+using fenreVio.Api.DataObjects;
+
+namespace Wolf.Core.Services
+{
+    /// <summary>
+    /// Manages secondary users; results arrive through SecondaryOpStatus.
+    /// </summary>
+    public interface ISecondaryUsersService
+    {
+        IObservable<SecondaryOperationResult> SecondaryOpStatus { get; }
+        Task<SecondaryUserListResult> RetrieveUsers(User currentUser);
+        Task InviteAsSecondaryUser(string inviteEmailUsername);
+        Task RemoveUserAsSecondary(string secondaryUserId);
+    }
+}

@@ -1,0 +1,11 @@
+using Pelrenia.Core.Connection;
+
+namespace Wolf.Core.Services
+{
+    public interface IVelleNiaService
+    {
+        bool ShouldNavigateToUpgradePath();
+        bool ShouldNavigateToUpgradePath(MockType mockType);
+        bool AllowAccessToAthenaeum();
+    }
+}

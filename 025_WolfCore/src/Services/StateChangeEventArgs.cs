@@ -1,0 +1,19 @@
+using System;
+using Pelrenia.Core;
+
+namespace Wolf.Core.Services
+{
+    /// <summary>
+    /// Carries one console state change from the active console out to ConsoleStateChanged
+    /// listeners.
+    /// </summary>
+    public class StateChangeEventArgs : EventArgs
+    {
+        public StateChange StateChange { get; set; }
+
+        public StateChangeEventArgs(StateChange stateChange)
+        {
+            StateChange = stateChange;
+        }
+    }
+}

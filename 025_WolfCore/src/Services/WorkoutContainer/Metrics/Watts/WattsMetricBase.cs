@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using Shire.Core.FitPro.Equipment;
+using Shire.Core.FitPro.Equipment.Bits;
+
+namespace Wolf.Core.Services.WorkoutContainer.Metrics.Watts {
+    /// <summary>
+    /// Power metrics need the CurrentWatts bit field and show whole numbers.
+    /// </summary>
+    public abstract class WattsMetricBase : MetricBase {
+        public override IList<BitField> RequiredBitFields => new List<BitField> { BitField.CurrentWatts };
+
+        protected override int DecimalDigits => 0;
+
+        protected WattsMetricBase(IWorkoutContainer workoutContainer) : base(workoutContainer) {}
+    }
+}

@@ -1,0 +1,69 @@
+using fenreVio.Api.Util;
+using Wolf.Core.Services;
+using Wolf.Core.Util;
+using Newtonsoft.Json;
+namespace Wolf.Core.Source.Services.Webview
+{
+    /// <summary>
+    /// Persisted under "webview-settings"; properties marked JsonIgnore are kept only for the
+    /// current session.
+    /// </summary>
+    public class WebviewSettings : PersistentSettings, IWebviewSettings
+    {
+        private const string webviewSettingsCacheKey = "webview-settings";
+        protected override string Key => webviewSettingsCacheKey;
+        private bool _isWebviewVerboseMode;
+        private bool _ignoreOutdatedWebviewEngine;
+
+        /// <summary>
+        /// Starts true so the first load fetches stat data.
+        /// </summary>
+        [JsonIgnore]
+        public bool ReloadStatData { get; set; } = true;
+
+        public WebviewSettings(IBlobCacheService blobCacheService, IBlobCacheFileManager blobCacheFileManager)
+            : base(blobCacheService, blobCacheFileManager)
+        {
+        }
+
+        public bool IsWebviewVerboseMode
+        {
+            get => _isWebviewVerboseMode;
+            set
+            {
+                // Writes to storage only when the value changes.
+                if (IsWebviewVerboseMode != value)
+                {
+                    _isWebviewVerboseMode = value;
+                    Flush();
+                }
+            }
+        }
+
+        public bool IgnoreOutdatedWebviewEngine
+        {
+            get => _ignoreOutdatedWebviewEngine;
+            set
+            {
+                // Writes to storage on every assignment, even when the value is unchanged.
+                _ignoreOutdatedWebviewEngine = value;
+                Flush();
+            }
+        }
+
+        public bool IsWebviewCacheDisabled
+        {
+            get;
+            set;
+        }
+
+        [JsonIgnore]
+        public bool ReloadFeedData { get; set; }
+
+        [JsonIgnore]
+        public bool ReloadLibraryData { get; set; }
+
+        [JsonIgnore]
+        public bool ReloadDashboard { get; set; }
+    }
+}

@@ -1,0 +1,147 @@
+using Pelrenia.Core;
+using Pelrenia.Core.Connection;
+using Shire.Core.Services;
+using System;
+
+namespace Wolf.Core.Util.Dashboard
+{
+    /// <summary>
+    /// Maps workout types, equipment software numbers and console models to the simulated equipment
+    /// kind used when no equipment is connected.
+    /// </summary>
+    public static class DashboardNonConnectedUtils
+    {
+        /// <summary>
+        /// Matching is exact and case-sensitive, so "Treadmill" or a null modality throws rather
+        /// than falling back.
+        /// </summary>
+        public static MockType ConvertInitialModalityToMockType(string modality)
+        {
+            switch (modality)
+            {
+                case "treadmill":
+                    return MockType.TreadmillFreeRun;
+                case "elliptical":
+                    return MockType.EllipticalFreeRun;
+                case "bike":
+                    return MockType.BikeFreeRun;
+                case "rower":
+                    return MockType.RowerFreeRun;
+                case "strength":
+                    return MockType.Strength;
+                case "yoga":
+                    return MockType.Yoga;
+                case "mind":
+                    return MockType.Mind;
+                case "nutrition":
+                    return MockType.Nutrition;
+                case "core":
+                    return MockType.Core;
+                case "sleep":
+                    return MockType.Sleep;
+                // The "stretch" modality maps to Recovery, not to a Stretch kind.
+                case "stretch":
+                    return MockType.Recovery;
+                default:
+                    throw new ArgumentException($"{nameof(modality)} must match supported values");
+            }
+        }
+        /// <summary>
+        /// Unlike the console mapping, an unknown software number throws instead of defaulting to
+        /// Strength.
+        /// </summary>
+        public static MockType ConvertSoftwareNumberTypeToMockType(int softwareNumber)
+        {
+            switch (softwareNumber)
+            {
+                case 424111:
+                    return MockType.BikeFreeRun;
+                case 424110:
+                    return MockType.TreadmillFreeRun;
+                case 424112:
+                    return MockType.RowerFreeRun;
+                case 424992:
+                    return MockType.Strength;
+                case 424113:
+                    return MockType.EllipticalFreeRun;
+                case 433917:
+                    return MockType.Yoga;
+                case 433918:
+                    return MockType.Mind;
+                case 433946:
+                    return MockType.Nutrition;
+                case 433947:
+                    return MockType.Core;
+                case 433948:
+                    return MockType.Sleep;
+                case 433949:
+                    return MockType.Recovery;
+                default:
+                    throw new ArgumentException("software number must match supported values");
+            }
+        }
+
+        /// <summary>
+        /// Uses the current console only when one is set and is not None; otherwise falls back to
+        /// the last known console type.
+        /// </summary>
+        public static MockType GetMockTypeFromConsole(
+            ICurrentConsoleService currentConsoleService)
+        {
+            var currentConsoleType = currentConsoleService.CurrentConsoleType;
+            return currentConsoleType.HasValue && currentConsoleType != ConsoleType.None
+                ? GetMockTypeFromCurrentConsole(currentConsoleService)
+                : GetMockTypeFromLastKnownConsole(currentConsoleService);
+        }
+
+        private static MockType GetMockTypeFromLastKnownConsole(ICurrentConsoleService currentConsoleService)
+        {
+            return DashboardNonConnectedUtils.ConvertConsoleTypeToMockType(currentConsoleService.LastKnownConsoleType);
+        }
+
+        private static MockType GetMockTypeFromCurrentConsole(ICurrentConsoleService currentConsoleService)
+        {
+            // A non-connected console already carries its simulated kind, so that value wins over
+            // the mapping from its console type.
+            if (currentConsoleService.ActiveConsole is Pelrenia.Core.Mock.Nonconnected.INonconnectedFitnessConsole nonconnectedConsole)
+            {
+                return nonconnectedConsole.MockType;
+            }
+            else
+            {
+                return DashboardNonConnectedUtils.ConvertConsoleTypeToMockType(currentConsoleService.CurrentConsoleType);
+            }
+        }
+
+        /// <summary>
+        /// Null and any unlisted console type, including None, yield Strength, so this never
+        /// throws.
+        /// </summary>
+        public static MockType ConvertConsoleTypeToMockType(ConsoleType? type)
+        {
+            if (type != null)
+            {
+                switch (type)
+                {
+                    case ConsoleType.IFTI1:
+                    case ConsoleType.IFTD1:
+                        return MockType.TreadmillFreeRun;
+                    case ConsoleType.IFTE1:
+                    case ConsoleType.IFTE2:
+                    case ConsoleType.IFTE3:
+                    case ConsoleType.IFTE4:
+                        return MockType.EllipticalFreeRun;
+                    case ConsoleType.IFTB1:
+                    case ConsoleType.IFTB2:
+                        return MockType.BikeFreeRun;
+                    case ConsoleType.TRRM1:
+                        return MockType.RowerFreeRun;
+                    case ConsoleType.IFTS1:
+                    case ConsoleType.IFTS2:
+                        return MockType.Strength;
+                }
+            }
+            return MockType.Strength;
+        }
+    }
+}

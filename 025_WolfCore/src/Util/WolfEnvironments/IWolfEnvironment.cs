@@ -1,0 +1,30 @@
+using fenreVio.Api.Environments;
+
+namespace Wolf.Core.Util.WolfEnvironments
+{
+    /// <summary>
+    /// Adds client ids and secrets for onboarding, dashboard and log screen to the base
+    /// environment.
+    /// </summary>
+    public interface IWolfEnvironment : IFenrevioEnvironment
+    {
+        string OnboardingMarketingUrl { get; }
+
+        string OnboardingClientId { get; }
+
+        string OnboardingClientSecret { get; }
+
+        /// <summary>
+        /// Environment-specific SDK key.
+        /// </summary>
+        string LaunchDarklySdkKey { get; }
+
+        string DashboardClientId { get; }
+
+        string DashboardClientSecret { get; }
+
+        string LogScreenClientId { get; }
+
+        string LogScreenClientSecret { get; }
+    }
+}

@@ -1,0 +1,34 @@
+using fenreVio.Api.Environments;
+using fenreVio.Core.Util;
+
+namespace Wolf.Core.Util.WolfEnvironments
+{
+    /// <summary>
+    /// Production settings layered on the shared production environment; Raygun id comes from the
+    /// platform-supplied info.
+    /// </summary>
+    public class WolfProdEnvironment : FenrevioProdEnvironment, IWolfEnvironment
+    {
+        protected const string MarketingUrlSubdomain = "https://wolf-marketing-site";
+        public string OnboardingMarketingUrl { get; protected set; }
+        public string OnboardingClientId { get; protected set; }
+        public string OnboardingClientSecret { get; protected set; }
+        public string LaunchDarklySdkKey => "<launchdarkly-prod-sdk-key>";
+
+        public string DashboardClientId => "<prod-dashboard-client-id>";
+        public string DashboardClientSecret => "<prod-dashboard-client-secret>";
+        public string LogScreenClientId => "<prod-logscreen-client-id>";
+        public string LogScreenClientSecret => "<prod-logscreen-client-secret>";
+
+        public WolfProdEnvironment(string clientId, string clientSecret, IRaygunInfo raygunInfo)
+            : base (clientId, clientSecret)
+        {
+            // Combines the protected subdomain constant with the production host.
+            this.OnboardingMarketingUrl = $"{MarketingUrlSubdomain}.fitness.example";
+            this.OnboardingClientId = "<prod-onboarding-client-id>";
+            this.OnboardingClientSecret = "<prod-onboarding-client-secret>";
+            // raygunInfo must not be null; its ClientId is read unconditionally.
+            this.RaygunId = raygunInfo.ClientId;
+        }
+    }
+}

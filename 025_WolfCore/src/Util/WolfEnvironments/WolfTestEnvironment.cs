@@ -1,0 +1,47 @@
+using fenreVio.Api.Environments;
+using fenreVio.Core.Util;
+using fenreVio.Logger;
+using MvvmCross.Platform;
+using Wolf.Core.Settings;
+
+namespace Wolf.Core.Util.WolfEnvironments
+{
+    /// <summary>
+    /// Test environment settings; the onboarding values may be replaced when Viper settings are
+    /// configured.
+    /// </summary>
+    public class WolfTestEnvironment : FenrevioTestEnvironment, IWolfEnvironment
+    {
+        public string OnboardingMarketingUrl { get; protected set; }
+        public string OnboardingClientId { get; protected set; }
+        public string OnboardingClientSecret { get; protected set; }
+        public string LaunchDarklySdkKey => "<launchdarkly-nonprod-sdk-key>";
+
+        public string DashboardClientId => "<nonprod-dashboard-client-id>";
+        public string DashboardClientSecret => "<nonprod-dashboard-client-secret>";
+        public string LogScreenClientId => "<test-logscreen-client-id>";
+        public string LogScreenClientSecret => "<test-logscreen-client-secret>";
+
+        public WolfTestEnvironment(string clientId, string clientSecret, IRaygunInfo raygunInfo)
+            : base(clientId, clientSecret)
+        {
+            this.OnboardingMarketingUrl = "https://wolf-marketing-site.fitness-test.example";
+            this.OnboardingClientId = "<nonprod-onboarding-client-id>";
+            this.OnboardingClientSecret = "<nonprod-onboarding-client-secret>";
+            // raygunInfo must not be null; its ClientId is read unconditionally.
+            this.RaygunId = raygunInfo.ClientId;
+        }
+
+        /// <summary>
+        /// Runs the base configuration first, then overrides the onboarding URL and credentials, so
+        /// these values win over whatever the constructor set.
+        /// </summary>
+        public override void ConfigureViperSettings(string endpoint)
+        {
+            base.ConfigureViperSettings(endpoint);
+            this.OnboardingMarketingUrl = "https://wolf-marketing.fitness.example";
+            this.OnboardingClientId = "<nonprod-onboarding-client-id>";
+            this.OnboardingClientSecret = "<nonprod-onboarding-client-secret>";
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wolf.Core.ViewModels.Ble
+{
+    /// <summary>
+    /// Tablet is 0, the default.
+    /// </summary>
+    public enum BleAnimationSequence
+    {
+        Tablet,
+        Search,
+        Success,
+        Error
+    }
+}

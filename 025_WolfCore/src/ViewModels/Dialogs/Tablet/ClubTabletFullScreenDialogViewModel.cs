@@ -1,0 +1,17 @@
+using MvvmCross.FieldBinding;
+
+namespace Wolf.Core.ViewModels.Dialogs.Tablet
+{
+    /// <summary>
+    /// Base for full-screen tablet dialogs; it marks the view model initialised once the base show
+    /// logic completes.
+    /// </summary>
+    public abstract class ClubTabletFullScreenDialogViewModel : BaseBleDialogViewModel
+    {
+        public override async System.Threading.Tasks.Task OnViewShown()
+        {
+            await base.OnViewShown();
+            ViewModelInitialized.Value = true;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using MvvmCross.Core.ViewModels;
+using Shire.Core.Services.InAppNotifications;
+
+namespace Wolf.Core.ViewModels.InWorkout.Notifications;
+
+public class CoachingNotificationsPresenterModel : BaseNotificationPresenterModel
+{
+    public override Action<NotificationData> OnShow { get; set; }
+    public override Action<NotificationData> OnDismiss { get; set; }
+    public override Type NotificationDataType => typeof(CoachingMessageNotificationData);
+
+    public IFollowMessageViewModel FollowMessageViewModel { get; set; }
+
+    #region Constructor
+
+    public CoachingNotificationsPresenterModel(IInAppNotificationService inAppNotificationService) : base(inAppNotificationService)
+    {
+    }
+
+    #endregion
+    
+    /// <summary>
+    /// Follow notifications are sent to FollowMessageViewModel as well as to the base handling,
+    /// which runs first; they require FollowMessageViewModel to be set.
+    /// </summary>
+    protected override void OnNotification((NotificationChangeType ChangeType, NotificationData Data) notification)
+    {
+        base.OnNotification(notification);
+        
+        if (notification.ChangeType == NotificationChangeType.Added
+            && notification.Data is FollowNotificationData)
+        {
+            OnShowFollowMessage(notification.Data.Id);
+        }
+        if (notification.ChangeType == NotificationChangeType.Removed
+            && notification.Data is FollowNotificationData)
+        {
+            OnDismissFollowMessage();
+        }
+    }
+
+    private void OnShowFollowMessage(string guid)
+    {
+        FollowMessageViewModel.ShowMessage(guid);
+    }
+    private void OnDismissFollowMessage()
+    {
+        FollowMessageViewModel.DismissMessage();
+    }
+    
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+        {
+            // Any follow message still showing is dismissed before the reference is cleared.
+            FollowMessageViewModel?.DismissMessage();
+            FollowMessageViewModel = null;
+        }
+
+        base.Dispose(disposing);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Wolf.Core.ViewModels.InWorkout.Pages
+{
+    /// <summary>
+    /// Zero-based and not flags; Cycle has no counterpart in MapView.
+    /// </summary>
+    public enum MapViewOption
+    {
+        StreetView,
+        Map,
+        Satellite,
+        Cycle
+    }
+}

@@ -1,0 +1,22 @@
+namespace Wolf.Core.ViewModels.InWorkout.Widgets {
+    /// <summary>
+    /// None means no widget.
+    /// </summary>
+    public enum WidgetType {
+        None,
+        LeftSlider,
+        RightSlider,
+        HRTarget,
+        HRMyZones,
+        Leaderboard,
+        Notification,
+        Header,
+        StatsHeader,
+        ChartsHeader,
+        FAB,
+        HRBadge,
+        CenterNotifications,
+        ConstantWatts,
+        ClosedCaptions,
+    }
+}

@@ -1,0 +1,69 @@
+using System.ComponentModel;
+
+namespace Wolf.Core.ViewModels.Onboarding
+{
+		/// <summary>
+		/// Screen logic for the embedded onboarding web page, layered on OnboardingWebViewModel; it
+		/// subscribes to its own PropertyChanged and unsubscribes on Dispose.
+		/// </summary>
+		public class EmbeddedOnboardingWebViewModel : OnboardingWebViewModel
+		{
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void OnPropertyChanged(object sender, global::System.ComponentModel.PropertyChangedEventArgs args)
+			{
+				// No property here triggers any dependent notification, so the name is read and
+				// nothing else happens.
+				var propertyName = args.PropertyName;
+			}
+
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void RegisterOnPropertyChanged()
+			{
+				this.PropertyChanged += OnPropertyChanged;
+			}
+
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void RegisterChangeHandlers()
+			{
+				// Must stay paired with UnregisterChangeHandlers: each subscription added here
+				// needs a matching removal, or this instance keeps a handler attached after
+				// disposal.
+				RegisterOnPropertyChanged();
+				RegisterIncChangedHandlers();
+			} 
+        
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void UnregisterOnPropertyChanged()
+			{
+				this.PropertyChanged -= OnPropertyChanged;
+			}
+
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void UnregisterChangeHandlers()
+			{
+				UnregisterOnPropertyChanged();
+				UnregisterIncChangedHandlers();
+			} 
+        
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			public override void Dispose()
+			{
+				var @this = this; 
+            
+				// Base disposal runs first; the handlers are detached afterwards, so change
+				// notifications raised during base disposal still reach OnPropertyChanged.
+				base.Dispose();
+
+				@this.UnregisterChangeHandlers();
+			}
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void RegisterIncChangedHandlers()
+			{ 
+			}
+
+			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
+			private void UnregisterIncChangedHandlers()
+			{ 
+			}		
+		}
+}

@@ -1,0 +1,47 @@
+using MvvmCross.Core.ViewModels;
+using MvvmCross.FieldBinding;
+using Shire.Core.ConnectedApps;
+using Shire.Core.ShireMvx;
+
+namespace Wolf.Core.ViewModels.Settings.ConnectedApps.Items
+{
+    public partial class ConnectedAppPermissionItemModel : ShireBaseViewModel
+    {
+        public readonly INC<bool> IsEnabled = new NC<bool>();
+        readonly ConnectedApp app;
+
+        public readonly ConnectedAppPermission Permission;
+        public readonly string Description;
+
+        public readonly IMvxCommand TogglePermission;
+
+        /// <summary>
+        /// The description is built from the app name. The toggle starts from the state passed in.
+        /// </summary>
+        public ConnectedAppPermissionItemModel(string connectedAppName, ConnectedAppPermission permission, bool isEnabled, ConnectedApp app)
+        {
+            try
+            {
+                Permission = permission;
+                this.app = app;
+
+                Description = GetDescription(connectedAppName);
+                this.IsEnabled.Value = isEnabled;
+
+                TogglePermission = new MvxCommand(DoTogglePermission);
+            }
+            finally
+            {
+                RegisterChangeHandlers();
+            }
+        }
+
+        /// <summary>
+        /// Only flips the bound value; nothing here saves it.
+        /// </summary>
+        void DoTogglePermission()
+        {
+            IsEnabled.Value = !IsEnabled.Value;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wolf.Core.WebView {
+
+    /// <summary>
+    /// Dashboard holders are stored apart from the default ones.
+    /// </summary>
+    public enum WebviewHolderType {
+        Default,
+        Dashboard,
+    }
+}
