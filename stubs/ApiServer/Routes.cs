@@ -1,0 +1,251 @@
+// The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
+// console workout lists and workouts (the product API); helpdesk tickets under /zendesk, video token
+// and sources under /brightcove, the caller's country under /maxmind.
+using System;
+using System.Linq;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace ApiServer
+{
+    static class Routes
+    {
+        static IResult Error(int status, string error, string message)
+            => Results.Json(new JsonObject { ["error"] = error, ["message"] = message }, statusCode: status);
+
+        static AuthenticationHeaderValue Auth(HttpRequest req)
+            => AuthenticationHeaderValue.TryParse(req.Headers.Authorization.ToString(), out var a) ? a : null;
+
+        /// <summary>(id, secret) from a Basic header, else null.</summary>
+        static (string Id, string Secret)? Basic(HttpRequest req)
+        {
+            var a = Auth(req);
+            if (a == null || !a.Scheme.Equals("Basic", StringComparison.OrdinalIgnoreCase) || a.Parameter == null)
+                return null;
+            try
+            {
+                var text = Encoding.UTF8.GetString(Convert.FromBase64String(a.Parameter));
+                var colon = text.IndexOf(':');
+                return colon < 0 ? null : (text[..colon], text[(colon + 1)..]);
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
+        }
+
+        static string Bearer(HttpRequest req)
+        {
+            var a = Auth(req);
+            return a != null && a.Scheme.Equals("Bearer", StringComparison.OrdinalIgnoreCase) ? a.Parameter : null;
+        }
+
+        /// <summary>A request of the product API is let in with a user's token or the app's client credentials.</summary>
+        static bool ClientOrUser(HttpRequest req, Store store)
+        {
+            var basic = Basic(req);
+            return basic != null ? store.IsClient(basic.Value.Id, basic.Value.Secret) : store.UserForToken(Bearer(req)) != null;
+        }
+
+        static async Task<JsonObject> Body(HttpRequest req)
+        {
+            if (req.HasFormContentType)
+            {
+                var form = await req.ReadFormAsync();
+                var o = new JsonObject();
+                foreach (var f in form)
+                    o[f.Key] = f.Value.ToString();
+                return o;
+            }
+            try
+            {
+                return (await JsonNode.ParseAsync(req.Body))?.AsObject();
+            }
+            catch (System.Text.Json.JsonException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>The user as /v1/me and /v1/users/{id} show it: no password, settings or preferences.</summary>
+        static JsonObject PublicUser(JsonObject user)
+        {
+            var o = user.DeepClone().AsObject();
+            o.Remove("password");
+            o.Remove("settings");
+            o.Remove("preferences");
+            return o;
+        }
+
+        public static void Map(WebApplication app, Store store)
+        {
+            app.MapPost("/oauth/token", async (HttpRequest req) =>
+            {
+                var body = await Body(req);
+                if (body == null)
+                    return Error(400, "invalid_request", "a JSON or form body is required");
+                var basic = Basic(req);
+                var clientId = (string)body["client_id"] ?? basic?.Id;
+                var clientSecret = (string)body["client_secret"] ?? basic?.Secret;
+                if (!store.IsClient(clientId, clientSecret))
+                    return Error(401, "invalid_client", "unknown client or wrong client secret");
+
+                switch ((string)body["grant_type"])
+                {
+                    case "password":
+                        var user = store.UserByLogin((string)body["username"]);
+                        if (user == null || (string)user["password"] != (string)body["password"])
+                            return Error(403, "invalid_grant", "Invalid username or password.");
+                        return Results.Json(store.IssueToken((string)user["id"]));
+                    case "refresh_token":
+                        var token = store.Refresh((string)body["refresh_token"]);
+                        return token == null ? Error(403, "invalid_grant", "Invalid refresh token.") : Results.Json(token);
+                    default:
+                        return Error(400, "unsupported_grant_type", $"grant type '{body["grant_type"]}' is not supported");
+                }
+            });
+
+            app.MapGet("/v1/me", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                return user == null ? Error(401, "unauthorized", "a valid bearer token is required") : Results.Json(PublicUser(user));
+            });
+
+            foreach (var part in new[] { "settings", "preferences" })
+            {
+                app.MapGet($"/v1/users/{{id}}/{part}", (string id, HttpRequest req) =>
+                {
+                    var user = store.UserForToken(Bearer(req));
+                    if (user == null)
+                        return Error(401, "unauthorized", "a valid bearer token is required");
+                    if ((string)user["id"] != id)
+                        return Error(403, "forbidden", $"the {part} of another user");
+                    lock (store.Gate)
+                    {
+                        var o = (user[part]?.DeepClone() ?? new JsonObject()).AsObject();
+                        o["id"] = id;
+                        return Results.Json(o);
+                    }
+                });
+
+                app.MapPut($"/v1/users/{{id}}/{part}", async (string id, HttpRequest req) =>
+                {
+                    var user = store.UserForToken(Bearer(req));
+                    if (user == null)
+                        return Error(401, "unauthorized", "a valid bearer token is required");
+                    if ((string)user["id"] != id)
+                        return Error(403, "forbidden", $"the {part} of another user");
+                    var body = await Body(req);
+                    if (body == null)
+                        return Error(400, "invalid_request", "a JSON body is required");
+                    lock (store.Gate)
+                    {
+                        var stored = user[part] as JsonObject;
+                        if (stored == null)
+                            user[part] = stored = new JsonObject();
+                        foreach (var kv in body.ToList())
+                            if (kv.Key != "id")
+                                stored[kv.Key] = kv.Value?.DeepClone();
+                        var o = stored.DeepClone().AsObject();
+                        o["id"] = id;
+                        return Results.Json(o);
+                    }
+                });
+            }
+
+            app.MapGet("/v1/consoles/{software}/workouts", (string software, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var console = store.Seed["consoles"][software];
+                return console == null ? Error(404, "not_found", $"no console {software}") : Results.Json(console);
+            });
+
+            app.MapGet("/v1/workouts", (HttpRequest req) =>
+            {
+                var ids = req.Query["ids"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                if (ids.Length == 0)
+                    return Error(400, "invalid_request", "ids is required");
+                if (ids.Length > 14)
+                    return Error(400, "invalid_request", "at most 14 ids a request");
+                var trim = req.Query["trim"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                var all = store.Seed["workouts"].AsArray();
+                var found = new JsonArray();
+                foreach (var id in ids)
+                {
+                    var w = all.FirstOrDefault(x => (string)x["id"] == id);
+                    if (w == null)
+                        continue;
+                    var o = w.DeepClone().AsObject();
+                    foreach (var field in trim)
+                        o.Remove(field);
+                    found.Add(o);
+                }
+                return Results.Json(found);
+            });
+
+            app.MapGet("/v1/workouts/{id}", (string id) =>
+            {
+                var w = store.Seed["workouts"].AsArray().FirstOrDefault(x => (string)x["id"] == id);
+                return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(w);
+            });
+
+            // Helpdesk: a feedback ticket.
+            app.MapPost("/zendesk/api/v2/requests", async (HttpRequest req) =>
+            {
+                var body = await Body(req);
+                var request = body?["request"] as JsonObject;
+                if (request == null)
+                    return Error(400, "invalid_request", "a request object is required");
+                var email = (string)request["requester"]?["email"];
+                if (string.IsNullOrWhiteSpace(email) || !email.Contains('@'))
+                    return Error(422, "RecordInvalid", "requester email is invalid");
+                if (string.IsNullOrWhiteSpace((string)request["comment"]?["body"]))
+                    return Error(422, "RecordInvalid", "comment body is required");
+                var ticket = store.AddTicket(request.DeepClone().AsObject());
+                ticket["url"] = $"{req.Scheme}://{req.Host}{req.PathBase}/zendesk/api/v2/requests/{ticket["id"]}.json";
+                return Results.Json(new JsonObject { ["request"] = ticket.DeepClone() }, statusCode: 201);
+            });
+
+            // Video service: client-credentials token, then a video's sources.
+            app.MapPost("/brightcove/oauth/v3/access_token", async (HttpRequest req) =>
+            {
+                var basic = Basic(req);
+                var body = await Body(req);
+                if (basic == null || !store.IsClient(basic.Value.Id, basic.Value.Secret, "clients", store.Seed["brightcove"]))
+                    return Error(401, "invalid_client", "unknown client or wrong client secret");
+                if ((string)body?["grant_type"] != "client_credentials")
+                    return Error(400, "unsupported_grant_type", "grant_type must be client_credentials");
+                return Results.Json(store.IssueVideoToken());
+            });
+
+            app.MapGet("/brightcove/cms/v1/accounts/{account}/videos/{video}/sources", (string account, string video, HttpRequest req) =>
+            {
+                if (!store.IsVideoToken(Bearer(req)))
+                    return Error(401, "UNAUTHORIZED", "a valid bearer token is required");
+                var sources = store.Seed["brightcove"]["accounts"][account]?[video];
+                return sources == null ? Error(404, "RESOURCE_NOT_FOUND", $"no video {video} in account {account}") : Results.Json(sources);
+            });
+
+            // Country service: the caller's country from its address.
+            app.MapGet("/maxmind/geoip/v2.1/country/me", (HttpRequest req, HttpContext ctx) =>
+            {
+                var basic = Basic(req);
+                var accounts = store.Seed["maxmind"]["accounts"].AsArray();
+                if (basic == null || !accounts.Any(a => (string)a["account_id"] == basic.Value.Id && (string)a["license_key"] == basic.Value.Secret))
+                    return Error(401, "AUTHORIZATION_INVALID", "unknown account or wrong license key");
+                var ip = ctx.Connection.RemoteIpAddress?.ToString();
+                var iso = (string)store.Seed["maxmind"]["countries"][ip ?? ""] ?? (string)store.Seed["maxmind"]["default_country"];
+                return Results.Json(new JsonObject
+                {
+                    ["country"] = new JsonObject { ["iso_code"] = iso },
+                    ["traits"] = new JsonObject { ["ip_address"] = ip },
+                });
+            });
+        }
+    }
+}

@@ -1,0 +1,120 @@
+// The stand-in server's data: the seed file's accounts, consoles, workouts and service accounts,
+// plus what requests add (tokens, tickets, changed settings). Kept in memory while the server runs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
+
+namespace ApiServer
+{
+    public class Store
+    {
+        public readonly object Gate = new object();
+        public JsonObject Seed { get; private set; }
+        public int TokenExpiresIn { get; private set; }
+
+        /// <summary>access token -> (user id, expiry); refresh token -> user id.</summary>
+        readonly Dictionary<string, (string UserId, DateTimeOffset ExpiresAt)> accessTokens = new();
+        readonly Dictionary<string, string> refreshTokens = new();
+        readonly Dictionary<string, DateTimeOffset> videoTokens = new();
+        public readonly List<JsonObject> Tickets = new();
+        int nextTicketId;
+
+        public static Store Load(string seedPath, string tokenExpiresIn)
+        {
+            seedPath ??= Path.Combine(AppContext.BaseDirectory, "seed.json");
+            var seed = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
+            return new Store
+            {
+                Seed = seed,
+                TokenExpiresIn = tokenExpiresIn != null ? int.Parse(tokenExpiresIn) : (int?)seed["token_expires_in"] ?? 7200,
+                nextTicketId = (int?)seed["zendesk"]?["first_ticket_id"] ?? 1,
+            };
+        }
+
+        public IEnumerable<JsonObject> Users => Seed["users"].AsArray().Select(u => u.AsObject());
+
+        public JsonObject User(string id) => Users.FirstOrDefault(u => (string)u["id"] == id);
+
+        /// <summary>A user by user name or e-mail, compared without case.</summary>
+        public JsonObject UserByLogin(string login)
+            => Users.FirstOrDefault(u => string.Equals((string)u["username"], login, StringComparison.OrdinalIgnoreCase)
+                                      || string.Equals((string)u["email"], login, StringComparison.OrdinalIgnoreCase));
+
+        public bool IsClient(string id, string secret, string list = "clients", JsonNode under = null)
+            => (under ?? Seed)[list].AsArray().Any(c => (string)c["client_id"] == id && (string)c["client_secret"] == secret);
+
+        static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
+
+        public JsonObject IssueToken(string userId)
+        {
+            lock (Gate)
+            {
+                var access = NewToken();
+                var refresh = NewToken();
+                accessTokens[access] = (userId, DateTimeOffset.UtcNow.AddSeconds(TokenExpiresIn));
+                refreshTokens[refresh] = userId;
+                return new JsonObject
+                {
+                    ["access_token"] = access,
+                    ["refresh_token"] = refresh,
+                    ["token_type"] = "bearer",
+                    ["expires_in"] = TokenExpiresIn,
+                };
+            }
+        }
+
+        /// <summary>Trades a refresh token (used once) for a new pair; null when it is unknown.</summary>
+        public JsonObject Refresh(string refreshToken)
+        {
+            lock (Gate)
+            {
+                if (refreshToken == null || !refreshTokens.Remove(refreshToken, out var userId))
+                    return null;
+                return IssueToken(userId);
+            }
+        }
+
+        /// <summary>The user an unexpired access token belongs to, else null.</summary>
+        public JsonObject UserForToken(string accessToken)
+        {
+            lock (Gate)
+            {
+                if (accessToken != null && accessTokens.TryGetValue(accessToken, out var t) && t.ExpiresAt > DateTimeOffset.UtcNow)
+                    return User(t.UserId);
+                return null;
+            }
+        }
+
+        public JsonObject IssueVideoToken()
+        {
+            var expiresIn = (int?)Seed["brightcove"]["token_expires_in"] ?? 300;
+            lock (Gate)
+            {
+                var token = NewToken();
+                videoTokens[token] = DateTimeOffset.UtcNow.AddSeconds(expiresIn);
+                return new JsonObject { ["access_token"] = token, ["token_type"] = "Bearer", ["expires_in"] = expiresIn };
+            }
+        }
+
+        public bool IsVideoToken(string token)
+        {
+            lock (Gate)
+                return token != null && videoTokens.TryGetValue(token, out var expiresAt) && expiresAt > DateTimeOffset.UtcNow;
+        }
+
+        public JsonObject AddTicket(JsonObject request)
+        {
+            lock (Gate)
+            {
+                request["id"] = nextTicketId++;
+                request["status"] = "new";
+                request["created_at"] = DateTimeOffset.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+                Tickets.Add(request);
+                return request;
+            }
+        }
+    }
+}
