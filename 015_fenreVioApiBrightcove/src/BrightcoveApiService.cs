@@ -32,6 +32,7 @@ namespace fenreVio.Api.Brightcove
         /// </summary>
         readonly SemaphoreSlim ssToken = new SemaphoreSlim(1, 1);
         private string basicAuth;
+        private string oauthEndpoint;
         private BrightcoveAuthToken token;
         /// <summary>
         /// Snake-case names map JSON keys such as access_token and expires_in onto the PascalCase
@@ -46,23 +47,24 @@ namespace fenreVio.Api.Brightcove
         /// <summary>
         /// The string arrays are turned into plain strings by TransformString before use.
         /// </summary>
-        public BrightcoveApiService(IBlobCache cache, string[] encodedId, string[] encodedSecret, string[] encodedAccountId, string endpoint = "https://cms.api.brightcove.com")
+        public BrightcoveApiService(IBlobCache cache, string[] encodedId, string[] encodedSecret, string[] encodedAccountId, string endpoint = "https://cms.api.brightcove.com", string oauthEndpoint = BrightcoveConstants.OAuthEndpoint)
         {
-            Initialize(cache, encodedId.TransformString(), encodedSecret.TransformString(), encodedAccountId.TransformString(), endpoint);
+            Initialize(cache, encodedId.TransformString(), encodedSecret.TransformString(), encodedAccountId.TransformString(), endpoint, oauthEndpoint);
         }
-        public BrightcoveApiService(IBlobCache cache, string clientId, string clientSecret, string accountId, string endpoint = "https://cms.api.brightcove.com")
+        public BrightcoveApiService(IBlobCache cache, string clientId, string clientSecret, string accountId, string endpoint = "https://cms.api.brightcove.com", string oauthEndpoint = BrightcoveConstants.OAuthEndpoint)
         {
-            Initialize(cache, clientId, clientSecret, accountId, endpoint);
+            Initialize(cache, clientId, clientSecret, accountId, endpoint, oauthEndpoint);
         }
 
-        private void Initialize(IBlobCache cache, string clientId, string clientSecret, string accountId, string endpoint = "https://cms.api.brightcove.com")
+        private void Initialize(IBlobCache cache, string clientId, string clientSecret, string accountId, string endpoint = "https://cms.api.brightcove.com", string oauthEndpoint = BrightcoveConstants.OAuthEndpoint)
         {
             Cache = cache;
+            this.oauthEndpoint = oauthEndpoint;
             AccountId = accountId;
             // Client credentials are Base64-encoded as "id:secret" for the Basic header of the
             // token request.
             basicAuth = string.Concat(clientId, ":", clientSecret).Base64Encoding();
-            var refitSettings = new RefitSettings { JsonSerializerSettings = jsonSettings };
+            var refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer(jsonSettings));
 
             var authHandler = new AuthenticatedHttpClientHandler(GetToken);
 
@@ -111,7 +113,7 @@ namespace fenreVio.Api.Brightcove
                 // checked, so failures show up as a token that is null or invalid.
                 return await DefaultPolicies.DefaultPolicy.ExecuteAsync(async () =>
                 {
-                    var response = await httpClient.PostAsync("https://oauth.brightcove.com/v3/access_token", content);
+                    var response = await httpClient.PostAsync(oauthEndpoint, content);
                     var body = await response.Content.ReadAsStringAsync();
                     var result = JsonConvert.DeserializeObject<BrightcoveAuthToken>(body, jsonSettings);
                     return result;

@@ -39,7 +39,7 @@ namespace fenreVio.Api.Brightcove
         {
             // Keys are interface method names, so the strings used below must match the method
             // names in IBrightcoveApi exactly.
-            methodImpls = requestBuilder.InterfaceHttpMethods.ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
+            methodImpls = typeof(IBrightcoveApi).GetMethods().Select(m => m.Name).ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
             Client = client;
         }
 

@@ -19,7 +19,7 @@ namespace fenreVio.Api.MaxMind
         {
             // Builds one request function per interface method once, keyed by method name, so each
             // call is just a lookup.
-            methodImpls = requestBuilder.InterfaceHttpMethods.ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
+            methodImpls = typeof(IMaxMindApi).GetMethods().Select(m => m.Name).ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
             Client = client;
         }
 

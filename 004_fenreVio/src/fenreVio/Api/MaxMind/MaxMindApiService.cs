@@ -34,14 +34,13 @@ namespace fenreVio.Api.MaxMind
             licenseKey = licenseKey ?? LicenseKeys.TransformString();
 
             // Snake-case mapping lets a JSON field such as iso_code bind to IsoCode.
-            var settings = new RefitSettings()
-                {
-                    JsonSerializerSettings = new JsonSerializerSettings
+            var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(
+                    new JsonSerializerSettings
                     {
                         ContractResolver = new SnakeCasePropertyNamesContractResolver(),
                         NullValueHandling = NullValueHandling.Ignore,
                     }
-                };
+                ));
 
             // Basic credentials are "accountId:licenseKey" in Base64, e.g. "a:b" becomes "YTpi".
             var plainTextBytes = Encoding.UTF8.GetBytes(accountId + ":" + licenseKey);

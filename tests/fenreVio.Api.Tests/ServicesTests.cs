@@ -1,0 +1,35 @@
+using System.Threading.Tasks;
+using Akavache;
+using fenreVio.Api.Brightcove;
+using fenreVio.Api.MaxMind;
+using fenreVio.Api.Zendesk;
+using fenreVio.Api.Zendesk.DataObjects;
+using Xunit;
+
+namespace fenreVio.Api.Tests
+{
+    /// <summary>Job 5: the helpdesk ticket, a video's sources and the country, each through its part's client.</summary>
+    public class ServicesTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public ServicesTests(ApiServerFixture server) => this.server = server;
+
+        [Fact]
+        public async Task Feedback_ticket_video_sources_and_country()
+        {
+            var ticket = await Request.Create("runner", "Rita Runner", "runner@example.com", "treadmill", "Belt slips",
+                "The belt slips at 10 km/h.", new ZendeskApiService(server.Url + "zendesk"));
+            Assert.True(ticket.request.id > 0);
+            Assert.EndsWith($"/zendesk/api/v2/requests/{ticket.request.id}.json", ticket.request.url);
+
+            var video = new BrightcoveApiService(new InMemoryBlobCache(), "bc-client", "bc-secret", "bc-account",
+                server.Url + "brightcove/cms", server.Url + "brightcove/oauth/v3/access_token");
+            var sources = await VideoSource.GetSourcesForVideo(video, "vid-100");
+            Assert.Equal(1280, VideoSource.GetQuality(sources, VideoSource.Quality.High).Width);
+
+            var country = await new MaxMindApiService(server.Url + "maxmind/geoip/v2.1", "4711", "lk-test-key").Service.GetCountryResponse();
+            Assert.Equal("US", country.Country.IsoCode);
+        }
+    }
+}
