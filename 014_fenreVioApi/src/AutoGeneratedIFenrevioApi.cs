@@ -38,7 +38,7 @@ namespace fenreVio.Api
             // Maps each interface method name to the function that builds and sends its request.
             // Names are the keys, so two interface methods with the same name (an overload) make
             // ToDictionary throw here, and the client cannot be built.
-            methodImpls = requestBuilder.InterfaceHttpMethods.ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
+            methodImpls = typeof(IFenrevioApi).GetMethods().Select(m => m.Name).ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
             // This is set after the dictionary is built, so if building a request function throws,
             // no half-made instance is returned.
             Client = client;

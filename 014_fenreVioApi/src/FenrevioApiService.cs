@@ -14,7 +14,6 @@ using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Environments;
-using fenreVio.Api.Exceptions.Http;
 using fenreVio.Api.Gateway;
 using fenreVio.Api.Support;
 using fenreVio.Api.Util;
@@ -165,10 +164,7 @@ namespace fenreVio.Api
                 baseAddress = environment.DebugEndpoint;
             }
 
-            RefitSettings refitSettings = new RefitSettings
-            {
-                JsonSerializerSettings = JsonSerializerSettings
-            };
+            RefitSettings refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer(JsonSerializerSettings));
             userInitiatedClient = new HttpClient( authHandler ) { BaseAddress = new Uri( baseAddress ) };
 
             if (isDebug || this._useDebugEndpoint) {
@@ -221,7 +217,7 @@ namespace fenreVio.Api
             }
             catch (Exception e)
             {
-                Log.Trace( Constants.ApiTag, $"Error initializing cache: {e.ToString()}" );
+                Log.Trace( LogTags.Api, $"Error initializing cache: {e.ToString()}" );
                 throw;
             }
             finally
@@ -232,7 +228,7 @@ namespace fenreVio.Api
 
         public async Task ResetEnvironment()
         {
-            Log.Trace(Constants.ApiTag, $"Resetting environment, # of authed users: {AuthenticatedUsers?.Count}");
+            Log.Trace(LogTags.Api, $"Resetting environment, # of authed users: {AuthenticatedUsers?.Count}");
             // Logout(true) runs only when users are loaded. Both caches are wiped either way.
             if (AuthenticatedUsers?.Count > 0)
             {
@@ -304,13 +300,13 @@ namespace fenreVio.Api
                     return LoginResult.InvalidPassword;
                 }
 
-                Log.Error( Constants.ApiTag, "Failure to Authenticate", ex.GetBaseException() );
+                Log.Error( LogTags.Api, "Failure to Authenticate", ex.GetBaseException() );
                 return LoginResult.UnknownFailure;
             }
             catch (Exception ex)
             {
 
-                Log.Error(Constants.ApiTag, "Failure to Authenticate", ex.GetBaseException());
+                Log.Error(LogTags.Api, "Failure to Authenticate", ex.GetBaseException());
                 return LoginResult.UnknownFailure;
             }
         }
@@ -365,7 +361,7 @@ namespace fenreVio.Api
                     catch (Exception jex)
                     {
                         // no need to catch this, falls through to login failed anyways
-                        Log.Error(Constants.ApiTag, "Failed deserializing non-fenreVio user", jex.GetBaseException());
+                        Log.Error(LogTags.Api, "Failed deserializing non-fenreVio user", jex.GetBaseException());
                     }
                 }
 
@@ -373,7 +369,7 @@ namespace fenreVio.Api
             }
             catch (Exception ex)
             {
-                Log.Error( Constants.ApiTag, "Failed AuthenticateViaProvider", ex.GetBaseException() );
+                Log.Error( LogTags.Api, "Failed AuthenticateViaProvider", ex.GetBaseException() );
                 return LoginResult.UnknownFailure;
             }
         }
@@ -402,7 +398,7 @@ namespace fenreVio.Api
             }
             catch (ApiException ex)
             {
-                Log.Error(Constants.ApiTag, $"Failed to login with {provider} due to AuthenticateAfterTokenUpdate", ex.GetBaseException());
+                Log.Error(LogTags.Api, $"Failed to login with {provider} due to AuthenticateAfterTokenUpdate", ex.GetBaseException());
                 return LoginResult.UnknownFailure;
             }
             catch (Exceptions.SubscriptionTypeNotSupportedException)
@@ -411,7 +407,7 @@ namespace fenreVio.Api
             }
             catch (FormatException ex)
             {
-                Log.Error(Constants.ApiTag, $"Failed to login due to {ex.Message}", ex);
+                Log.Error(LogTags.Api, $"Failed to login due to {ex.Message}", ex);
                 return LoginResult.UnknownFailure;
             }
             return LoginResult.Success;
@@ -450,7 +446,7 @@ namespace fenreVio.Api
             {
                 // Any failure, including a missing cache key or a failed refresh, returns null
                 // instead of throwing, so callers must handle a null token.
-                Log.Error( Constants.ApiTag, "FenrevioApiService: GetToken Exception", ex.GetBaseException() );
+                Log.Error( LogTags.Api, "FenrevioApiService: GetToken Exception", ex.GetBaseException() );
                 return null;
             }
             finally
@@ -487,7 +483,7 @@ namespace fenreVio.Api
             }
 
             if (logoutAllUsers) {
-                Log.Trace(Constants.ApiTag, "Logging out all users");
+                Log.Trace(LogTags.Api, "Logging out all users");
 
                 // Removes the id list and every AuthToken. Per-user User entries are left in the
                 // cache.
@@ -499,7 +495,7 @@ namespace fenreVio.Api
             } else {
                 await RemoveAuthenticatedUserFromCache(CurrentlyAuthenticatedUser);
 
-                Log.Trace(Constants.ApiTag, "Logged out current user");
+                Log.Trace(LogTags.Api, "Logged out current user");
             }
 
             // Both branches clear the stored current id, and the setter publishes null.
@@ -520,7 +516,7 @@ namespace fenreVio.Api
             var authenticatedUser = AuthenticatedUsers?.FirstOrDefault(user => user != null && (userNameOrEmail.Equals(user.Username) || userNameOrEmail.Equals(user.Email)));
             if (authenticatedUser != null)
             {
-                Log.Trace(Constants.ApiTag, $"Logging out user: {authenticatedUser.Id}");
+                Log.Trace(LogTags.Api, $"Logging out user: {authenticatedUser.Id}");
 
                 await RemoveAuthenticatedUserFromCache(authenticatedUser);
 
@@ -530,7 +526,7 @@ namespace fenreVio.Api
             }
             else
             {
-                Log.Trace(Constants.ApiTag, "Logging out user: none");
+                Log.Trace(LogTags.Api, "Logging out user: none");
             }
         }
 
@@ -672,7 +668,7 @@ namespace fenreVio.Api
             }
             catch (KeyNotFoundException e)
             {
-                Log.Error(Constants.ApiTag, $"Error Removing Cached User:{user.Id} - {e.Message}", e);
+                Log.Error(LogTags.Api, $"Error Removing Cached User:{user.Id} - {e.Message}", e);
             }
             finally
             {

@@ -18,6 +18,9 @@ namespace Akavache
         public static IObservable<Unit> InsertObject<T>(this IBlobCache blobCache, string key, T value, DateTimeOffset? absoluteExpiration = null)
             => Objects(blobCache).InsertObject(key, value, absoluteExpiration);
 
+        public static IObservable<Unit> InsertObjects<T>(this IBlobCache blobCache, IDictionary<string, T> keyValuePairs, DateTimeOffset? absoluteExpiration = null)
+            => keyValuePairs.ToObservable().SelectMany(kv => blobCache.InsertObject(kv.Key, kv.Value, absoluteExpiration)).LastOrDefaultAsync().Select(_ => Unit.Default);
+
         public static IObservable<T> GetObject<T>(this IBlobCache blobCache, string key)
             => Objects(blobCache).GetObject<T>(key);
 
@@ -31,14 +34,14 @@ namespace Akavache
             => Objects(blobCache).InvalidateAllObjects<T>();
 
         /// <summary>The cached object, or else the fetched one, which is then stored.</summary>
-        public static IObservable<T> GetOrFetchObject<T>(this IBlobCache blobCache, string key, Func<IObservable<T>> fetchFunc, DateTimeOffset? absoluteExpiration = null)
+        public static IObservable<T> GetOrFetchObject<T>(this IBlobCache blobCache, string key, Func<IObservable<T>> fetchFunc, DateTimeOffset? expiration = null)
         {
             return blobCache.GetObject<T>(key).Catch<T, KeyNotFoundException>(_ =>
-                fetchFunc().Take(1).SelectMany(value => blobCache.InsertObject(key, value, absoluteExpiration).Select(__ => value)));
+                fetchFunc().Take(1).SelectMany(value => blobCache.InsertObject(key, value, expiration).Select(__ => value)));
         }
 
-        public static IObservable<T> GetOrFetchObject<T>(this IBlobCache blobCache, string key, Func<Task<T>> fetchFunc, DateTimeOffset? absoluteExpiration = null)
-            => blobCache.GetOrFetchObject(key, () => fetchFunc().ToObservable(), absoluteExpiration);
+        public static IObservable<T> GetOrFetchObject<T>(this IBlobCache blobCache, string key, Func<Task<T>> fetchFunc, DateTimeOffset? expiration = null)
+            => blobCache.GetOrFetchObject(key, () => fetchFunc().ToObservable(), expiration);
 
         /// <summary>
         /// Gives the cached object first (when there is one), then fetches (when fetchPredicate, given the

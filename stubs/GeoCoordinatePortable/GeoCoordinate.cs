@@ -23,6 +23,8 @@ namespace GeoCoordinatePortable
 
         public double Longitude { get; set; }
 
+        public bool IsUnknown => double.IsNaN(Latitude) || double.IsNaN(Longitude);
+
         /// <summary>Distance in meters along the earth's surface (haversine).</summary>
         public double GetDistanceTo(GeoCoordinate other)
         {

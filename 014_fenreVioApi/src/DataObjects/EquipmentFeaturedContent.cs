@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Runtime.Serialization;
 using Akavache;
-using fenreVio.SystemExtensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Refit;

@@ -1,7 +1,6 @@
 using Akavache;
 using fenreVio.Collections;
 using fenreVio.Extensions;
-using fenreVio.Support;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Polly;

@@ -1,5 +1,4 @@
 using System;
-using fenreVio.Support;
 using System.Threading.Tasks;
 using Polly;
 

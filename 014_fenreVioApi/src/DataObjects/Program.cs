@@ -9,7 +9,6 @@ using System.Runtime.Serialization;
 using System.Collections.ObjectModel;
 using Akavache;
 using fenreVio.Api;
-using fenreVio.Api.Validation;
 using fenreVio.Collections;
 using fenreVio.Extensions;
 using Newtonsoft.Json;

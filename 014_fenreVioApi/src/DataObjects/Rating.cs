@@ -3,7 +3,6 @@ using System.Reactive.Subjects;
 using System.Reactive.Linq;
 using Akavache;
 using fenreVio.Api;
-using fenreVio.Api.Validation;
 using fenreVio.Collections;
 using fenreVio.Extensions;
 using Newtonsoft.Json;

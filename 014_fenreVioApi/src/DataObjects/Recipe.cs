@@ -8,7 +8,6 @@ using System.Reactive.Linq;
 using System.Runtime.Serialization;
 using Akavache;
 using fenreVio.Api;
-using fenreVio.Api.Validation;
 using fenreVio.Collections;
 using fenreVio.Extensions;
 

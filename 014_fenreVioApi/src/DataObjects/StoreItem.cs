@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using fenreVio.Api.DataObjects.Interfaces;
 
 using fenreVio.Logger;
 using fenreVio.Api.Gateway.DataObjects;

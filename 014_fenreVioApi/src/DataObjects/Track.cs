@@ -1,7 +1,4 @@
-using fenreVio.Api.Gateway.DataObjects.Interfaces;
 using System;
-using fenreVio.Api.DataObjects.Interfaces;
-using fenreVio.Api.Serialization;
 
 using Akavache;
 using System.Reactive.Linq;

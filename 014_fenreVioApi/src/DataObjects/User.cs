@@ -8,8 +8,6 @@ using System.Net.Http;
 
 using Akavache;
 
-using fenreVio.Api.Extensions;
-using fenreVio.Api.JsonObjects;
 using fenreVio.Api.Support;
 using fenreVio.Api.Util;
 using fenreVio.Extensions;

@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Linq;
+using Akavache;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

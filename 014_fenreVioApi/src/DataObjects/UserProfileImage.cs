@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Reactive;
 using System.Reactive.Linq;
+using Akavache;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

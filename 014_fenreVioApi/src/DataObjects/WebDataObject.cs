@@ -1,4 +1,5 @@
 using System;
+using Polly;
 using System.Threading.Tasks;
 using System.Net.Http;
 using Refit;
@@ -37,6 +38,6 @@ namespace fenreVio.Api.DataObjects {
         /// Waits 2, 4, then 8 seconds between the three retries; only WebException triggers a
         /// retry.
         /// </summary>
-        public static Polly.Policy DefaultPolicy = Polly.Policy.Handle<System.Net.WebException>().WaitAndRetryAsync(3, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)));
+        public static Polly.AsyncPolicy DefaultPolicy = Polly.Policy.Handle<System.Net.WebException>().WaitAndRetryAsync(3, retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)));
     }
 }

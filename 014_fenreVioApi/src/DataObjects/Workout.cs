@@ -16,6 +16,8 @@ using Polly;
 using System.Net.Http;
 using fenreVio.Extensions;
 using MathNet.Numerics;
+using fenreVio.Collections;
+using MoreLinq;
 
 namespace fenreVio.Api.DataObjects
 {

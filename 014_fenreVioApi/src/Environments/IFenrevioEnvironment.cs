@@ -6,13 +6,6 @@ using MoreLinq;
 
 namespace fenreVio.Api.Environments
 {
-    public enum Environments
-    {
-        Prod,
-        Test,
-        Custom
-    }
-
     public static class EnvironmentsExtension
     {
         /// <summary>
@@ -43,21 +36,6 @@ namespace fenreVio.Api.Environments
         {
             return Enum.GetValues(typeof(Environments)).Cast<Environments>();
         }
-    }
-
-    public interface IFenrevioEnvironment
-    {
-        string Name { get; }
-        string BaseSite { get;  }
-        string Endpoint { get; }
-        string DebugEndpoint { get; }
-        string ClientId { get; }
-        string ClientSecret { get; }
-        string SegmentId { get; }
-        string BaseGatewayAPIUrl { get; }
-
-        string MoesifApplicationId { get; }
-        string RaygunId { get; }
     }
 
     public abstract class FenrevioBaseEnvironment : IFenrevioEnvironment

@@ -10,11 +10,6 @@ using fenreVio.Api.DataObjects;
 
 namespace fenreVio.Api.Gateway
 {
-    public interface IIFitGatewayApiService
-    {
-        IIFitGatewayApi Service { get; }
-    }
-
     /// <summary>
     /// Every method looks up a request function by its interface method name, so renaming an
     /// interface method without matching the key throws KeyNotFoundException at call time.
@@ -30,7 +25,7 @@ namespace fenreVio.Api.Gateway
         {
             // One function is built per interface method up front. Argument arrays must match the
             // parameter order of the interface declaration.
-            methodImpls = requestBuilder.InterfaceHttpMethods.ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
+            methodImpls = typeof(IIFitGatewayApi).GetMethods().Select(m => m.Name).ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
             Client = client;
         }
         
