@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Akavache;
+using fenreVio.Api.DataObjects;
+using fenreVio.Api.Environments;
+using fenreVio.Api.Support;
+using Xunit;
+
+namespace fenreVio.Api.Tests
+{
+    /// <summary>Jobs 1-4 through FenrevioApiService and the data objects, against the stand-in server.</summary>
+    public class FenrevioApiServiceTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public FenrevioApiServiceTests(ApiServerFixture server) => this.server = server;
+
+        [Fact]
+        public async Task Job1_sign_in_keeps_and_refreshes_the_token_and_a_wrong_password_is_refused()
+        {
+            var api = TestSupport.NewService(server.Url);
+            Assert.Equal(LoginResult.InvalidPassword, await api.Login("runner@example.com", "wrong"));
+            Assert.False(api.HasLoggedInUser);
+
+            Assert.Equal(LoginResult.Success, await api.Login("runner@example.com", "stride-4-miles"));
+            var first = api.Token.AccessToken;
+            Assert.Equal(first, (await api.SecureCache.GetObject<AuthToken>("u1-auth-token")).AccessToken);
+            Assert.Equal(first, await api.GetToken());
+
+            // Under an hour left: the next GetToken refreshes, keeps the new token, and the server takes it.
+            api.Token.CreatedAt = DateTime.Now.AddHours(-2);
+            var refreshed = await api.GetToken();
+            Assert.NotEqual(first, refreshed);
+            Assert.Equal(refreshed, (await api.SecureCache.GetObject<AuthToken>("u1-auth-token")).AccessToken);
+            Assert.Equal("u1", (await api.Service.Me()).Id);
+        }
+
+        [Fact]
+        public async Task Job2_me_settings_preferences_sign_out_and_accounts_kept_apart()
+        {
+            var api = TestSupport.NewService(server.Url);
+            Assert.Equal(LoginResult.Success, await api.Login("runner", "stride-4-miles"));
+            Assert.Equal(LoginResult.Success, await api.Login("cyclist@example.com", "pedal-hard"));
+
+            var me = await User.GetMe(api);
+            Assert.Equal("cyclist", me.Username);
+            Assert.Equal("imperial", me.Settings.UnitSystem);
+            Assert.Equal("beginner", me.Preferences.FitnessLevel);
+
+            me.Settings.UnitSystem = "metric";
+            await me.UpdateSettings(api);
+            Assert.Equal("metric", (await me.GetSettings(api, force: true)).UnitSystem);
+
+            await api.SwitchUser("u1");
+            var runner = await User.GetMe(api);
+            Assert.Equal("runner", runner.Username);
+            Assert.Equal("endurance", runner.Preferences.FitnessGoal);
+            Assert.Equal(new[] { "u1", "u2" }, (await api.GetAuthenticatedUsers()).Select(u => u.Id).OrderBy(x => x));
+
+            await api.Logout();
+            Assert.False(api.HasLoggedInUser);
+            Assert.Equal("u2", (await api.GetAuthenticatedUsers()).Single().Id);
+            await Assert.ThrowsAsync<KeyNotFoundException>(async () => await api.SecureCache.GetObject<AuthToken>("u1-auth-token"));
+        }
+
+        [Fact]
+        public async Task Job3_console_workouts_and_workouts_by_id_come_from_the_cache_the_second_time()
+        {
+            var api = TestSupport.NewService(server.Url);
+            var console = await ConsoleWorkouts.Get(api, 392570);
+            var ids = console.Groups.SelectMany(g => g.WorkoutIds).ToList();
+            Assert.Equal(new[] { "w-hill-1", "w-hill-2", "w-map-1" }, ids);
+
+            var workouts = await Workout.GetWorkouts(api, ids);
+            Assert.Equal(ids, workouts.Select(w => w.Id));
+            Assert.Equal(Workout.TargetType.Meters, workouts[1].Target);
+            Assert.Equal(4, workouts[0].Controls.Count);
+            var map = await Workout.Get(api, "w-map-1");
+            Assert.True(map.Geo.Path.LatLngAtMeter(10000).Latitude > 41.744);
+
+            // Offline, the client refuses to send, so these can only come from the cache.
+            await TestSupport.Offline(async () =>
+            {
+                Assert.Equal(ids, (await Workout.GetWorkouts(api, ids)).Select(w => w.Id));
+                Assert.Equal("River Path", (await Workout.Get(api, "w-map-1")).Title);
+                // Not cached: refused before sending (Refit 16 wraps the handler's exception).
+                var refused = await Assert.ThrowsAnyAsync<Exception>(() => Workout.Get(api, "w-ride-1"));
+                Assert.IsType<ConnectivityException>(refused.InnerException);
+            });
+        }
+
+        [Fact]
+        public async Task Job4_switch_environment_to_the_stand_in_and_reset_it()
+        {
+            // Nothing listens on port 9 of this machine: sign-in fails until the switch.
+            var api = TestSupport.NewService("http://127.0.0.1:9/");
+            Assert.Equal(LoginResult.UnknownFailure, await api.Login("runner", "stride-4-miles"));
+
+            IFenrevioEnvironment announced = null;
+            using (api.WhenApiEnvironmentChanged.Subscribe(e => announced = e))
+                api.SwitchEnvironment(TestSupport.Environment(server.Url));
+            Assert.Equal(server.Url, announced.Endpoint);
+            Assert.Equal(LoginResult.Success, await api.Login("runner", "stride-4-miles"));
+
+            await api.ResetEnvironment();
+            Assert.False(api.HasLoggedInUser);
+            Assert.Empty(await api.GetAuthenticatedUsers());
+            Assert.Empty(await api.SecureCache.GetAllKeys());
+        }
+
+        [Fact]
+        public async Task A_premium_non_equipment_account_is_refused_and_not_kept()
+        {
+            var api = TestSupport.NewService(server.Url);
+            Assert.Equal(LoginResult.SubscriptionTypeNotSupported, await api.Login("streamer", "videos-only"));
+            Assert.Null(api.Token);
+            Assert.Empty(await api.GetAuthenticatedUsers());
+        }
+    }
+}
