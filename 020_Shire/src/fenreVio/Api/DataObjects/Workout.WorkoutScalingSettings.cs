@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Shire.Core.Source.Api.FenreVio.Api.DataObjects;
 
 namespace fenreVio.Api.DataObjects
 {

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using Refit;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.ConsoleAppsUpdates;
+using static fenreVio.Api.DataObjects.ConsoleAppsUpdates;
 
 namespace fenreVio.Api.Gateway
 {
