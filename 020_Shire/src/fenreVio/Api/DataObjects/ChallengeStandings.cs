@@ -7,7 +7,6 @@ using fenreVio.Extensions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Polly;
-using fenreVio.Api.Support.Client;
 using Akavache;
 
 namespace fenreVio.Api.DataObjects

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Polly;
 using Newtonsoft.Json;
-using fenreVio.Api.Support.Client;
 using fenreVio.Collections;
 using Akavache;
 using System.Reactive.Linq;

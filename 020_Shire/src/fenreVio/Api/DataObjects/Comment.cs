@@ -1,4 +1,5 @@
 using System;
+using Akavache;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -10,7 +11,6 @@ using System.Collections.ObjectModel;
 using fenreVio.Collections;
 using System.Runtime.Serialization;
 using Polly;
-using fenreVio.System;
 
 namespace fenreVio.Api.DataObjects
 {

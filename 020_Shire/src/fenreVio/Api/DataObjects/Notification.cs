@@ -1,4 +1,5 @@
 using System;
+using Akavache;
 using fenreVio.Extensions;
 using fenreVio.Api.Util;
 using fenreVio.Collections;

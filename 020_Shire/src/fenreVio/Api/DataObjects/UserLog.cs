@@ -7,7 +7,6 @@ using Newtonsoft.Json.Converters;
 using Akavache;
 using fenreVio.Api.Util;
 using System.Reactive.Linq;
-using fenreVio.Api.Resources;
 using System.Runtime.Serialization;
 
 namespace fenreVio.Api.DataObjects
