@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
+using Akavache;
 using System.Threading.Tasks;
 using fenreVio.Api.Util;
 using fenreVio.Extensions;
