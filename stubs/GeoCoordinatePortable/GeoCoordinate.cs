@@ -23,6 +23,16 @@ namespace GeoCoordinatePortable
 
         public double Longitude { get; set; }
 
+        public double Altitude { get; set; }
+
+        public double Course { get; set; } = double.NaN;
+
+        public double HorizontalAccuracy { get; set; } = double.NaN;
+
+        public double VerticalAccuracy { get; set; } = double.NaN;
+
+        public double Speed { get; set; } = double.NaN;
+
         public bool IsUnknown => double.IsNaN(Latitude) || double.IsNaN(Longitude);
 
         /// <summary>Distance in meters along the earth's surface (haversine).</summary>

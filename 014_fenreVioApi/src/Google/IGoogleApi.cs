@@ -1,0 +1,24 @@
+using System.Threading.Tasks;
+using Refit;
+
+namespace fenreVio.Api.Google
+{
+    /// <summary>
+    /// The maps web services, relative to GoogleApiService's endpoint; every reply is JSON with a
+    /// status field.
+    /// </summary>
+    public interface IGoogleApi
+    {
+        [Get("/place/autocomplete/json")]
+        Task<PlaceAutoComplete> PlaceAutoComplete(string input, string key, string language = null);
+
+        [Get("/geocode/json")]
+        Task<Geocode> ReverseGeocode(string latlng, string key, string language = null);
+
+        [Get("/geocode/json")]
+        Task<Geocode> GeocodeByPlaceId([AliasAs("place_id")] string placeId, string key, string language = null);
+
+        [Get("/directions/json")]
+        Task<Directions> Directions(string origin, string destination, string mode, string key, string language = null);
+    }
+}
