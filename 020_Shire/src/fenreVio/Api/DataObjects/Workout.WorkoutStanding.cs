@@ -6,7 +6,6 @@ using Akavache;
 using fenreVio.Collections;
 using fenreVio.Extensions;
 using Newtonsoft.Json;
-using Shire.Core.Source.Api.FenreVio.Api.DataObjects;
 using Polly;
 
 namespace fenreVio.Api.DataObjects
