@@ -1,0 +1,7 @@
+namespace Pelrenia.Core.DataObjects
+{
+    public interface IMarkdown
+    {
+        string Markdown();
+    }
+}

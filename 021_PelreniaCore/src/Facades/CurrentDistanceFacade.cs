@@ -1,0 +1,29 @@
+using System;
+using System.Threading.Tasks;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
+
+namespace Pelrenia.Core.Facades
+{
+    [FacadeFitnessType(FitnessValue.CurrentDistance)]
+    public class CurrentDistanceFacade : ReadOnlyValueFacade<double>, ICurrentDistanceFacade
+    {
+        public override FitnessValue Type => FitnessValue.CurrentDistance;
+
+        public override double Convert(object raw)
+        {
+            if (!ObjectExtensions.IsNumber(raw))
+                throw new ArgumentException($"Cannot convert value {raw} with type {raw?.GetType()} to CurrentDistance");
+
+            return System.Convert.ToDouble(raw);
+        }
+
+        public IObservable<FitnessValueChange<double>> ObserveCurrentDistanceChanges() => ObserveChanges();
+        public double GetMostRecentCurrentDistance() => GetMostRecentValue();
+        public async Task<double> GetCurrentDistanceAsync() => await GetValueAsync();
+
+        public CurrentDistanceFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
+        {
+        }
+    }
+}

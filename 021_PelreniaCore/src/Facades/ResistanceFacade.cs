@@ -1,0 +1,31 @@
+using System;
+using System.Threading.Tasks;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
+
+namespace Pelrenia.Core.Facades
+{
+    [FacadeFitnessType(FitnessValue.Resistance)]
+    public class ResistanceFacade : ReadWriteValueFacade<double>, IResistanceFacade
+    {
+        public override FitnessValue Type => FitnessValue.Resistance;
+
+        public override double Convert(object raw)
+        {
+            if (!ObjectExtensions.IsNumber(raw))
+                throw new ArgumentException($"Cannot convert value {raw} with type {raw?.GetType()} to Resistance");
+
+            return System.Convert.ToDouble(raw);
+        }
+
+        public IObservable<FitnessValueChange<double>> ObserveResistanceChanges() => ObserveChanges();
+        public double GetMostRecentResistance() => GetMostRecentValue();
+        public async Task<double> GetResistanceAsync() => await GetValueAsync();
+        public void SetResistance(double resistance) => SetValue(resistance);
+        public async Task<bool> SetResistanceAsync(double resistance) => await SetValueAsync(resistance);
+
+        public ResistanceFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
+        {
+        }
+    }
+}

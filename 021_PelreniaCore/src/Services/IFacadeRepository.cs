@@ -1,0 +1,11 @@
+using System;
+using Pelrenia.Core.Facades;
+
+namespace Pelrenia.Core.Services
+{
+    public interface IFacadeRepository
+    {
+        IReadOnlyValueFacade GetFacade(FitnessValue value);
+        IObservable<FitnessValueChange<double>> ObserveMetricChanges(FitnessValue value);
+    }
+}
