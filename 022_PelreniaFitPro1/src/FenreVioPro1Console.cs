@@ -6,7 +6,6 @@ using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Bits.Converters;
 using Pelrenia.FitPro1.Commands;
 using Pelrenia.FitPro1.Communication;
-using Pelrenia.FitPro1.Commands.Outgoing;
 using Pelrenia.FitPro1.DataObjects;
 using System;
 using System.Reactive.Linq;

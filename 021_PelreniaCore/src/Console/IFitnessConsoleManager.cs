@@ -36,7 +36,7 @@ namespace Pelrenia.Core.Console
         /// The current console when it is a real machine, otherwise null.
         /// </summary>
         public IFitnessConsole PhysicalConsole =>
-            CurrentConsole is Mock.MockFitnessConsoleBase ? null : CurrentConsole;
+            CurrentConsole is Pelrenia.Core.Mock.MockFitnessConsoleBase ? null : CurrentConsole;
 
         public IObservable<IFitnessConsole> WhenConsoleChanged => currentConsole.Skip(1);
 

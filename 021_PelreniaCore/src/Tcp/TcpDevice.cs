@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Pelrenia.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Connection.Characteristic;
 using Pelrenia.Core.Ble.Connection.Service;
-using Pelrenia.Core.Ble.DataObjects;
 using Pelrenia.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.Scan;
 using Pelrenia.Core.Tcp;

@@ -1,15 +1,12 @@
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Pelrenia.Core;
-using Pelrenia.Core.Collections;
 using Pelrenia.Core.Communication;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.DataObjects;
-using Pelrenia.Core.Logging;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Bits.Converters;
 using Pelrenia.FitPro1.Commands;
-using Pelrenia.FitPro1.Commands.Outgoing;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;

@@ -1,6 +1,6 @@
 using System;
 
-namespace Pelrenia.Core
+namespace Pelrenia.Core.Console
 {
     /// <summary>
     /// A value given for a fitness value lies outside what that value can hold.
