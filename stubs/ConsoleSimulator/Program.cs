@@ -1,0 +1,42 @@
+// Stand-in for a treadmill's console board (no hardware here): serves FitPro1 over TCP on 127.0.0.1.
+using System;
+using System.Threading;
+
+namespace ConsoleSimulator
+{
+    public static class Program
+    {
+        /// <summary>
+        /// ConsoleSimulator [--port N] (default 34567). Runs until Ctrl+C.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            var port = TreadmillBoard.DefaultPort;
+            for (var i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out var p))
+                    port = p;
+                else if (args[i] == "--help")
+                {
+                    System.Console.WriteLine("ConsoleSimulator [--port N]   (127.0.0.1, default port 34567)");
+                    return 0;
+                }
+            }
+
+            using (var board = new TreadmillBoard())
+            using (var done = new ManualResetEventSlim())
+            {
+                board.Start(port);
+                System.Console.WriteLine($"Console simulator listening on 127.0.0.1:{board.Port}");
+                System.Console.CancelKeyPress += (s, e) =>
+                {
+                    e.Cancel = true;
+                    done.Set();
+                };
+                done.Wait();
+            }
+
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,480 @@
+// Stand-in for a treadmill's console board (no hardware here): keeps a table of field values,
+// answers the FitPro1 start-up commands, applies writes, answers reads from its table, and moves
+// its values as a running belt would. Speaks the virtual-console TCP framing: every frame is
+// BE CE <len> <payload>, a message goes as an FE 02 <len> <count> packet and 20-byte packets.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Commands;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
+
+namespace ConsoleSimulator
+{
+    public class TreadmillBoard : IDisposable
+    {
+        public const int DefaultPort = 34567;
+        private const int PacketSize = 20;
+
+        // The board's identity.
+        public const int SerialNumber = 0x00C0FFEE;
+        public const int Model = 0x9C41;
+        public const int PartNumber = 0x5B795;
+        public const int MasterLibraryVersion = 3;
+        public const string ConsoleName = "Sim Treadmill";
+        public const string BrainboardSerial = "SIM0001";
+
+        internal static readonly BitField[] SupportedFields =
+        {
+            BitField.Kph, BitField.Grade, BitField.Volume, BitField.Pulse, BitField.RunningTime,
+            BitField.WorkoutMode, BitField.ActualKph, BitField.ActualIncline, BitField.CurrentTime,
+            BitField.CurrentDistance, BitField.CurrentCalories, BitField.GoalTime, BitField.Weight,
+            BitField.MaxGrade, BitField.MinGrade, BitField.MaxKph, BitField.MinKph, BitField.IdleTimeout,
+            BitField.PauseTimeout, BitField.SystemUnits, BitField.MaxWeight, BitField.WarmupTimeout,
+            BitField.CoolDownTimeout, BitField.IsClubUnit
+        };
+
+        private static readonly Command[] SupportedCommands =
+        {
+            Command.ReadWriteData, Command.SupportedDevices, Command.DeviceInfo, Command.SystemInfo,
+            Command.VersionInfo, Command.SupportedCommands, Command.VerifySecurity, Command.SerialNumber,
+            Command.Calibrate
+        };
+
+        private readonly object tableLock = new object();
+        private readonly Dictionary<BitField, object> table = new Dictionary<BitField, object>();
+        private readonly CancellationTokenSource stop = new CancellationTokenSource();
+        private TcpListener listener;
+        private Timer belt;
+        private DateTime lastTick;
+        private double distanceMeters;
+        private double runningSeconds;
+
+        public int Port { get; private set; }
+
+        /// <summary>
+        /// How fast the belt follows the set speed (kph per second) and the deck the set grade
+        /// (percent per second).
+        /// </summary>
+        public double Acceleration { get; set; } = 4;
+        public double InclineRate { get; set; } = 2;
+
+        /// <summary>
+        /// True once a client has unlocked the board with the right security hash.
+        /// </summary>
+        public bool Unlocked { get; private set; }
+
+        public TreadmillBoard()
+        {
+            table[BitField.Kph] = 0d;
+            table[BitField.ActualKph] = 0d;
+            table[BitField.Grade] = 0d;
+            table[BitField.ActualIncline] = 0d;
+            table[BitField.MaxKph] = 20d;
+            table[BitField.MinKph] = 0.8;
+            table[BitField.MaxGrade] = 15d;
+            table[BitField.MinGrade] = -3d;
+            table[BitField.WorkoutMode] = WorkoutMode.Idle;
+            table[BitField.Pulse] = new Pulse(0, 0, 0, Pulse.Source.None);
+            table[BitField.Volume] = 5;
+            table[BitField.RunningTime] = 0;
+            table[BitField.CurrentTime] = 0;
+            table[BitField.CurrentDistance] = 0;
+            table[BitField.CurrentCalories] = 0d;
+            table[BitField.GoalTime] = 0;
+            table[BitField.Weight] = 75d;
+            table[BitField.IdleTimeout] = 600;
+            table[BitField.PauseTimeout] = 300;
+            table[BitField.WarmupTimeout] = 180;
+            table[BitField.CoolDownTimeout] = 180;
+            table[BitField.SystemUnits] = true;
+            table[BitField.MaxWeight] = 159d;
+            table[BitField.IsClubUnit] = false;
+        }
+
+        internal object Get(BitField field)
+        {
+            lock (tableLock)
+                return table.TryGetValue(field, out var value) ? value : null;
+        }
+
+        /// <summary>
+        /// A key pressed on the console itself: the field is set as a write would set it.
+        /// </summary>
+        internal void Press(BitField field, object value)
+        {
+            lock (tableLock)
+                Write(field, value);
+        }
+
+        /// <summary>
+        /// Listens on 127.0.0.1 (port 0 takes a free one).
+        /// </summary>
+        public void Start(int port = DefaultPort)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            Port = ((IPEndPoint) listener.LocalEndpoint).Port;
+            lastTick = DateTime.UtcNow;
+            belt = new Timer(_ => Tick(), null, 100, 100);
+            Task.Run(AcceptLoop);
+        }
+
+        private async Task AcceptLoop()
+        {
+            while (!stop.IsCancellationRequested)
+            {
+                TcpClient client;
+                try
+                {
+                    client = await listener.AcceptTcpClientAsync(stop.Token);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+
+                _ = Task.Run(() => Serve(client));
+            }
+        }
+
+        private async Task Serve(TcpClient client)
+        {
+            using (client)
+            {
+                var stream = client.GetStream();
+                var header = new byte[3];
+                var packets = new List<byte[]>();
+                var expected = 0;
+                try
+                {
+                    while (!stop.IsCancellationRequested)
+                    {
+                        await stream.ReadExactlyAsync(header, stop.Token);
+                        if (header[0] != 0xBE || header[1] != 0xCE)
+                            return;
+
+                        var payload = new byte[header[2]];
+                        await stream.ReadExactlyAsync(payload, stop.Token);
+
+                        if (payload.Length >= 4 && payload[0] == 0xFE)
+                        {
+                            packets.Clear();
+                            expected = payload[3] - 1;
+                            continue;
+                        }
+
+                        packets.Add(payload);
+                        if (payload[0] != 0xFF && packets.Count < expected)
+                            continue;
+
+                        var message = packets.SelectMany(p => p.Skip(2).Take(p[1])).ToArray();
+                        packets.Clear();
+
+                        var reply = Handle(Unwrap(message));
+                        if (reply != null)
+                        {
+                            var frames = Frame(reply);
+                            await stream.WriteAsync(frames, 0, frames.Length, stop.Token);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    // The client went away.
+                }
+            }
+        }
+
+        /// <summary>
+        /// Drops the 02 04 02 len prefix of the Bluetooth format.
+        /// </summary>
+        private static byte[] Unwrap(byte[] message)
+        {
+            if (message.Length >= 4 && message[0] == 0x02 && message[1] == 0x04 && message[2] == 0x02)
+                return message.Skip(4).Take(message[3]).ToArray();
+            return message;
+        }
+
+        /// <summary>
+        /// The reply as the console expects it: prefixed, split into packets, each padded to 20
+        /// bytes and framed.
+        /// </summary>
+        private static byte[] Frame(byte[] reply)
+        {
+            var content = new byte[] { 0x02, 0x04, 0x02, (byte) reply.Length }.Concat(reply).ToArray();
+            var group = new FitProCommunicationGroup(content);
+            using (var ms = new MemoryStream())
+            {
+                foreach (var packet in group.RequestBytes)
+                {
+                    ms.Write(new byte[] { 0xBE, 0xCE, PacketSize });
+                    var padded = new byte[PacketSize];
+                    Array.Copy(packet, padded, packet.Length);
+                    ms.Write(padded);
+                }
+
+                return ms.ToArray();
+            }
+        }
+
+        private static byte[] Reply(Device device, Command id, CmdStatus status, byte[] data = null)
+        {
+            data = data ?? new byte[0];
+            var bytes = new byte[data.Length + 5];
+            bytes[0] = (byte) device;
+            bytes[1] = (byte) bytes.Length;
+            bytes[2] = (byte) id;
+            bytes[3] = (byte) status;
+            data.CopyTo(bytes, 4);
+            bytes[bytes.Length - 1] = EquipmentUtil.GetCheckSum(bytes);
+            return bytes;
+        }
+
+        private byte[] Handle(byte[] cmd)
+        {
+            if (cmd.Length < 4 || cmd[1] > cmd.Length)
+                return null;
+
+            var device = (Device) cmd[0];
+            var id = (Command) cmd[2];
+            if (cmd[cmd[1] - 1] != EquipmentUtil.GetCheckSum(cmd))
+                return Reply(device, id, CmdStatus.UnknownFailure);
+
+            if (device != Device.Main && device != Device.Treadmill)
+                return Reply(device, id, CmdStatus.DevNotSupported);
+
+            var content = cmd.Skip(3).Take(cmd[1] - 4).ToArray();
+            switch (id)
+            {
+                case Command.DeviceInfo:
+                    return Reply(device, id, CmdStatus.Done, DeviceInfo(device));
+                case Command.SupportedDevices:
+                    return Reply(device, id, CmdStatus.Done, new byte[] { 1, (byte) Device.Treadmill });
+                case Command.SupportedCommands:
+                    return Reply(device, id, CmdStatus.Done, SupportedCommands.Select(x => (byte) x).ToArray());
+                case Command.SystemInfo:
+                    return Reply(device, id, CmdStatus.Done, SystemInfo());
+                case Command.VersionInfo:
+                    return Reply(device, id, CmdStatus.Done, VersionInfo());
+                case Command.SerialNumber:
+                    var serial = System.Text.Encoding.ASCII.GetBytes(BrainboardSerial);
+                    return Reply(device, id, CmdStatus.Done, new[] { (byte) serial.Length }.Concat(serial).ToArray());
+                case Command.VerifySecurity:
+                    return VerifySecurity(device, id, content);
+                case Command.ReadWriteData:
+                    return ReadWriteData(device, id, content);
+                case Command.Calibrate:
+                    return Reply(device, id, CmdStatus.Done);
+                default:
+                    return Reply(device, id, CmdStatus.CmdNotSupported);
+            }
+        }
+
+        private static byte[] DeviceInfo(Device device)
+        {
+            using (var ms = new MemoryStream())
+            using (var bw = new BinaryWriter(ms))
+            {
+                bw.Write((byte) 1); // software version
+                bw.Write((byte) 1); // hardware version
+                bw.Write((uint) SerialNumber);
+                bw.Write((ushort) Manufacturer.ICON);
+                var fields = device == Device.Treadmill ? SupportedFields : new BitField[0];
+                var sections = fields.Length == 0 ? 0 : fields.Max(x => (int) x) / 8 + 1;
+                bw.Write((byte) sections);
+                for (var i = 0; i < sections; i++)
+                    bw.Write(EquipmentUtil.GetHeaderDataBitBytesForSection(fields.Where(x => (int) x / 8 == i).Select(x => (int) x)));
+                return ms.ToArray();
+            }
+        }
+
+        private static byte[] SystemInfo()
+        {
+            using (var ms = new MemoryStream())
+            using (var bw = new BinaryWriter(ms))
+            {
+                bw.Write((ushort) 32);    // config size
+                bw.Write((byte) SystemDeviceInfo.SystemConfiguration.SingleMaster);
+                bw.Write((uint) Model);
+                bw.Write((uint) PartNumber);
+                bw.Write((ushort) 250);   // cpu use, thousandths
+                bw.Write((byte) 6);       // tasks
+                bw.Write((ushort) 10);    // interval time
+                bw.Write((uint) 48000000); // cpu frequency
+                bw.Write((ushort) 100);   // polling frequency
+                bw.Write(true);           // metric by default
+                bw.Write((byte) 0);       // home market
+                bw.Write((byte) 1);       // config lib version
+                bw.Write((byte) SystemDeviceInfo.SystemLanguage.English);
+                bw.Write((byte) 0);       // no MCU name
+                var name = System.Text.Encoding.ASCII.GetBytes(ConsoleName);
+                bw.Write((byte) name.Length);
+                bw.Write(name);
+                return ms.ToArray();
+            }
+        }
+
+        private static byte[] VersionInfo()
+        {
+            using (var ms = new MemoryStream())
+            using (var bw = new BinaryWriter(ms))
+            {
+                bw.Write((byte) MasterLibraryVersion);
+                bw.Write((ushort) 12);   // build
+                bw.Write(new byte[17]);  // no BLE library
+                bw.Write((byte) 1);      // config tool version
+                bw.Write((ushort) 0);    // BLE SDK version
+                return ms.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Unlocks when the hash and key match the board's own serial, part and model numbers.
+        /// </summary>
+        private byte[] VerifySecurity(Device device, Command id, byte[] content)
+        {
+            var hash = EquipmentUtil.CalculateSecurityHash(SerialNumber, PartNumber, Model);
+            var key = content.Length >= 36 ? BitConverter.ToInt32(content, 32) : -1;
+            Unlocked = content.Length >= 36 && content.Take(32).SequenceEqual(hash) && key == 8 * MasterLibraryVersion;
+            return Reply(device, id, Unlocked ? CmdStatus.Done : CmdStatus.Failed, new[] { (byte) (Unlocked ? 1 : 0) });
+        }
+
+        private static List<BitField> FieldsOf(byte[] content, ref int index)
+        {
+            var fields = new List<BitField>();
+            int sections = content[index++];
+            for (var s = 0; s < sections; s++, index++)
+                for (var bit = 0; bit < 8; bit++)
+                    if ((content[index] & (1 << bit)) != 0)
+                        fields.Add((BitField) (s * 8 + bit));
+            return fields;
+        }
+
+        private byte[] ReadWriteData(Device device, Command id, byte[] content)
+        {
+            try
+            {
+                var index = 0;
+                var writes = FieldsOf(content, ref index);
+                var written = new List<(BitField, object)>();
+                foreach (var field in writes)
+                {
+                    var converter = field.GetConverter();
+                    written.Add((field, converter.BytesToData(content.Skip(index).Take(converter.Size).ToArray())));
+                    index += converter.Size;
+                }
+
+                var reads = FieldsOf(content, ref index);
+                if (writes.Concat(reads).Any(x => !SupportedFields.Contains(x)))
+                    return Reply(device, id, CmdStatus.Failed);
+
+                lock (tableLock)
+                {
+                    foreach (var (field, value) in written)
+                        Write(field, value);
+
+                    var data = reads.SelectMany(x => x.GetConverter().DataToBytes(table[x])).ToArray();
+                    return Reply(device, id, CmdStatus.Done, data);
+                }
+            }
+            catch (Exception)
+            {
+                return Reply(device, id, CmdStatus.Failed);
+            }
+        }
+
+        private void Write(BitField field, object value)
+        {
+            switch (field)
+            {
+                case BitField.Kph:
+                    var kph = (double) value;
+                    table[field] = kph <= 0 ? 0 : Math.Min(Math.Max(kph, (double) table[BitField.MinKph]), (double) table[BitField.MaxKph]);
+                    // Setting a speed on an idle belt starts it.
+                    if (kph > 0 && (WorkoutMode) table[BitField.WorkoutMode] == WorkoutMode.Idle)
+                        table[BitField.WorkoutMode] = WorkoutMode.Running;
+                    break;
+                case BitField.Grade:
+                    table[field] = Math.Min(Math.Max((double) value, (double) table[BitField.MinGrade]), (double) table[BitField.MaxGrade]);
+                    break;
+                case BitField.WorkoutMode:
+                    var mode = (WorkoutMode) value;
+                    table[field] = mode == WorkoutMode.Resume ? WorkoutMode.Running : mode;
+                    if (mode == WorkoutMode.Pause || mode == WorkoutMode.Results || mode == WorkoutMode.Idle)
+                        table[BitField.Kph] = 0d;
+                    if (mode == WorkoutMode.Idle)
+                    {
+                        distanceMeters = 0;
+                        runningSeconds = 0;
+                        table[BitField.RunningTime] = 0;
+                        table[BitField.CurrentTime] = 0;
+                        table[BitField.CurrentDistance] = 0;
+                        table[BitField.CurrentCalories] = 0d;
+                    }
+                    break;
+                default:
+                    table[field] = value;
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The belt and deck move toward their set points; while running the clocks, distance,
+        /// calories and pulse follow.
+        /// </summary>
+        private void Tick()
+        {
+            lock (tableLock)
+            {
+                var now = DateTime.UtcNow;
+                var seconds = (now - lastTick).TotalSeconds;
+                lastTick = now;
+
+                var actual = (double) table[BitField.ActualKph];
+                var set = (double) table[BitField.Kph];
+                actual = Approach(actual, set, Acceleration * seconds);
+                table[BitField.ActualKph] = Math.Round(actual, 2);
+
+                table[BitField.ActualIncline] = Math.Round(
+                    Approach((double) table[BitField.ActualIncline], (double) table[BitField.Grade], InclineRate * seconds), 2);
+
+                if ((WorkoutMode) table[BitField.WorkoutMode] != WorkoutMode.Running)
+                    return;
+
+                var meters = actual / 3.6 * seconds;
+                distanceMeters += meters;
+                runningSeconds += seconds;
+                table[BitField.CurrentDistance] = (int) distanceMeters;
+                table[BitField.RunningTime] = (int) runningSeconds;
+                table[BitField.CurrentTime] = (int) runningSeconds;
+
+                // About one kilocalorie per kilogram and kilometre.
+                table[BitField.CurrentCalories] = (double) table[BitField.CurrentCalories] + (double) table[BitField.Weight] * meters / 1000d;
+
+                // The hand-grip pulse rises with speed.
+                var pulse = (int) Math.Round(70 + actual * 6);
+                table[BitField.Pulse] = new Pulse(pulse, pulse, 0, Pulse.Source.Hand);
+            }
+        }
+
+        private static double Approach(double current, double target, double step) =>
+            current < target ? Math.Min(target, current + step) : Math.Max(target, current - step);
+
+        public void Dispose()
+        {
+            stop.Cancel();
+            belt?.Dispose();
+            listener?.Stop();
+        }
+    }
+}
