@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;
-using Shire.Core.Util;
 
 namespace Pelrenia.Core.Mock
 {
