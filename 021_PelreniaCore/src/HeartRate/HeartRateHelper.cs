@@ -7,7 +7,6 @@ using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
 using fenreVio.Logger;
-using Shire.Core.Ble.HeartRate;
 using Pelrenia.Core.Ble;
 using Pelrenia.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Service;

@@ -38,6 +38,7 @@ namespace Pelrenia.Core.Ble.Connection
         public int Rssi { get; set; }
         public HashSet<KnownService> SupportedServices { get; }
         public string Name => PlatformDevice.Name;
+        public int StrengthPercentage => fenreVio.Mathematics.MathUtils.Clamp(140 + Rssi, 0, 100);
 
         protected string _pairKey;
         public string PairKey
@@ -131,6 +132,11 @@ namespace Pelrenia.Core.Ble.Connection
 
             return disconnected;
         }
+
+        /// <summary>
+        /// Forgets the pairing; the platform does it where it keeps pairings.
+        /// </summary>
+        public virtual Task<bool> RemoveBond() => Task.FromResult(true);
 
         public void WasDisconnected()
         {

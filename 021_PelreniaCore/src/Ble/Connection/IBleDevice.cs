@@ -33,6 +33,7 @@ namespace Pelrenia.Core.Ble.Connection
         Guid Id { get; }
         string Name { get; }
         int Rssi { get; set; }
+        int StrengthPercentage { get; }
         string PairKey { get; }
         bool IsMock { get; }
         DeviceState State { get; }
@@ -43,6 +44,7 @@ namespace Pelrenia.Core.Ble.Connection
         HashSet<KnownService> SupportedServices { get; }
         Task<bool> Connect();
         Task<bool> Disconnect(bool forced = false);
+        Task<bool> RemoveBond();
         Task<List<IService>> GetServices();
         void Write(ICharacteristic characteristic, byte[] bytes);
         Task<bool> WriteAsync(ICharacteristic characteristic, byte[] bytes, bool withResponse = true);
@@ -54,7 +56,9 @@ namespace Pelrenia.Core.Ble.Connection.Characteristic
     public interface ICharacteristic
     {
         Guid Id { get; }
-        IObservable<byte[]> WhenValueUpdated { get; }
+        int PropertiesRaw { get; }
+        IObservable<byte[]> WhenDataChanged { get; }
+        System.Threading.Tasks.Task StartUpdates();
     }
 }
 

@@ -26,4 +26,25 @@ namespace Pelrenia.Core.Ble.KnownTypes
         /// </summary>
         public static readonly KnownService HeartRate = new KnownService("Heart Rate", new Guid("0000180D-0000-1000-8000-00805F9B34FB"));
     }
+
+    public struct KnownCharacteristic
+    {
+        public string Name { get; private set; }
+        public Guid Id { get; private set; }
+
+        public KnownCharacteristic(string name, Guid id) : this()
+        {
+            Name = name;
+            Id = id;
+        }
+    }
+
+    /// <summary>
+    /// The standard heart-rate characteristics (0x2A37, 0x2A38).
+    /// </summary>
+    public static class KnownCharacteristics
+    {
+        public static readonly KnownCharacteristic HeartRateMeasurement = new KnownCharacteristic("Heart Rate Measurement", new Guid("00002A37-0000-1000-8000-00805F9B34FB"));
+        public static readonly KnownCharacteristic BodySensorLocation = new KnownCharacteristic("Body Sensor Location", new Guid("00002A38-0000-1000-8000-00805F9B34FB"));
+    }
 }
