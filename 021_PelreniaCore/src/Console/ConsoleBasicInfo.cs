@@ -68,8 +68,9 @@ namespace Pelrenia.Core.Console
                     property.SetValue(this, value);
                 }
 
-                values.TryGetValue(type, out var old);
-                if (Equals(old, value) && values.ContainsKey(type))
+                // The first value of a field comes as a change from itself.
+                var old = values.TryGetValue(type, out var held) ? held : value;
+                if (Equals(held, value) && values.ContainsKey(type))
                     return false;
 
                 values[type] = value;

@@ -1,0 +1,111 @@
+using System;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using Pelrenia.Core.Connection;
+using Pelrenia.Core.Services.Fatality;
+using Pelrenia.FitPro1;
+using Pelrenia.FitPro1.Commands;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
+using Xunit;
+
+namespace Pelrenia.Tests
+{
+    public class ProtocolRuleTests
+    {
+        [Fact]
+        public void ChecksumIsTheByteSumAndABadOneIsRejected()
+        {
+            var request = new VersionInfoCmd(Device.Main, true, false).GetRequestBytes();
+            Assert.Equal(new byte[] { 0x02, 0x06, 0x84, 0x01, 0x00, 0x8D }, request);
+
+            // 02 07 84 02 03 0C, then their sum.
+            var reply = new byte[] { 0x02, 0x07, 0x84, 0x02, 0x03, 0x0C, 0x9E };
+            Assert.True(EquipmentUtil.IsValidCommandResponse(reply, Command.VersionInfo, true));
+            reply[6]++;
+            Assert.False(EquipmentUtil.IsValidCommandResponse(reply, Command.VersionInfo, true));
+            reply[6]--;
+            Assert.False(EquipmentUtil.IsValidCommandResponse(reply, Command.DeviceInfo, true));
+        }
+
+        [Fact]
+        public void MessagesSplitInto20BytePacketsAndJoinBack()
+        {
+            var reply = Enumerable.Range(1, 36).Select(x => (byte) x).ToArray();
+            var content = new byte[] { 0x02, 0x04, 0x02, (byte) reply.Length }.Concat(reply).ToArray();
+
+            var packets = new FitProCommunicationGroup(content).RequestBytes;
+            Assert.Equal(new byte[] { 0xFE, 0x02, 40, 4 }, packets[0]);
+            Assert.Equal(new[] { 0, 1, 0xFF }, packets.Skip(1).Select(p => (int) p[0]));
+            Assert.Equal(new[] { 18, 18, 4 }, packets.Skip(1).Select(p => (int) p[1]));
+            Assert.All(packets.Skip(1), p => Assert.Equal(20, p.Length));
+
+            // Replies come back the same way, each packet padded to 20 bytes.
+            var received = new FitProCommunicationGroup(content);
+            received.ResponsePackets.AddRange(packets.Select(p => p.Concat(new byte[20 - p.Length]).ToArray()));
+            Assert.Equal(reply, received.ResponseBytesClean);
+
+            var shortReply = new byte[] { 0x04, 0x05, 0x81, 0x02, 0x8C };
+            var one = new FitProCommunicationGroup(new byte[] { 0x02, 0x04, 0x02, 5 }.Concat(shortReply).ToArray());
+            var single = one.RequestBytes;
+            one.ResponsePackets.AddRange(single.Select(p => p.Concat(new byte[20 - p.Length]).ToArray()));
+            Assert.Equal(shortReply, one.ResponseBytesClean);
+        }
+
+        [Fact]
+        public async Task LostRepliesBecomeAFatalityAndAReplyRecoversIt()
+        {
+            var connection = new SilentConnection();
+            var fatality = new FatalityService(new TestEventHandler());
+            var adapter = new FitProCommunicationAdapter(connection, fatality);
+            var failed = adapter.WhenCommsFailed.FirstAsync().Timeout(TimeSpan.FromSeconds(5)).ToTask();
+
+            for (var i = 0; i < 3; i++)
+            {
+                var comm = new FitProCommunication(new DeviceInfoCmd(Device.Main).GetRequestBytes())
+                    { Timeout = TimeSpan.FromMilliseconds(50), ShouldRetryCount = 1 };
+                await Assert.ThrowsAsync<Exception>(() => adapter.Fetch(comm));
+                Assert.Equal(i == 2, fatality.InFatalState);
+            }
+
+            Assert.True(await failed);
+            // Each lost exchange was sent once more before it was given up.
+            Assert.Equal(6, connection.Sent.Count(p => p[0] == 0xFE));
+
+            connection.Answer = true;
+            await adapter.Fetch(new FitProCommunication(new DeviceInfoCmd(Device.Main).GetRequestBytes()));
+            Assert.False(fatality.InFatalState);
+        }
+
+        /// <summary>
+        /// A link whose board never answers, until told to answer with an empty DeviceInfo reply.
+        /// </summary>
+        private class SilentConnection : BaseConnection, IDeviceConnection
+        {
+            public readonly System.Collections.Generic.List<byte[]> Sent = new System.Collections.Generic.List<byte[]>();
+            public bool Answer { get; set; }
+
+            public Task SendBytes(byte[] bytes)
+            {
+                Sent.Add(bytes);
+                if (Answer && bytes[0] == 0xFF)
+                {
+                    var reply = new byte[] { 0x02, 0x04, 0x02, 5, 0x02, 0x05, 0x81, 0x02, 0x8A };
+                    Task.Run(() =>
+                    {
+                        foreach (var packet in new FitProCommunicationGroup(reply).RequestBytes)
+                            whenValueUpdated.OnNext(packet.Concat(new byte[20 - packet.Length]).ToArray());
+                    });
+                }
+                return Task.CompletedTask;
+            }
+
+            public Task SendBytesWithReadDelay(byte[] bytes, TimeSpan delay) => SendBytes(bytes);
+            public Task<bool> Disconnect() => Task.FromResult(true);
+            public void Dispose() { }
+        }
+    }
+}
