@@ -58,6 +58,8 @@ namespace MvvmCross.Platform
             return false;
         }
 
+        public static bool TryResolve(Type type, out object resolved) => container.TryResolve(type, out resolved);
+
         public static T GetSingleton<T>() where T : class => (T)container.GetSingleton(typeof(T));
 
         public static T Create<T>() where T : class => (T)container.Create(typeof(T));
