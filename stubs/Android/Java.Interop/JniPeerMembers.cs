@@ -1,0 +1,130 @@
+// Stand-in for Java.Interop (Java.Interop.dll): JniPeerMembers and its method and field accessors.
+// No JVM here: building the members never throws, a call does nothing and returns the type's default
+// (the null reference for objects), StartCreateInstance gives the null reference.
+using System;
+
+namespace Java.Interop
+{
+	public class JniType
+	{
+		public JniType (string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; }
+
+		public JniObjectReference PeerReference => default;
+	}
+
+	public class JniPeerMembers
+	{
+		public JniPeerMembers (string jniPeerTypeName, Type managedPeerType)
+		{
+			JniPeerTypeName = jniPeerTypeName;
+			ManagedPeerType = managedPeerType;
+			JniPeerType = new JniType (jniPeerTypeName);
+			InstanceMethods = new JniInstanceMethods (this);
+			StaticMethods = new JniStaticMethods (this);
+			InstanceFields = new JniInstanceFields (this);
+			StaticFields = new JniStaticFields (this);
+		}
+
+		public string JniPeerTypeName { get; }
+		public Type ManagedPeerType { get; }
+		public JniType JniPeerType { get; }
+		public JniInstanceMethods InstanceMethods { get; }
+		public JniStaticMethods StaticMethods { get; }
+		public JniInstanceFields InstanceFields { get; }
+		public JniStaticFields StaticFields { get; }
+
+		public sealed class JniInstanceMethods
+		{
+			internal JniInstanceMethods (JniPeerMembers members)
+			{
+				Members = members;
+			}
+
+			public JniPeerMembers Members { get; }
+
+			public unsafe JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValue* parameters) => default;
+			public unsafe void FinishCreateInstance (string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters) { }
+
+			public unsafe void InvokeVirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
+			public unsafe JniObjectReference InvokeVirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
+			public unsafe bool InvokeVirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
+			public unsafe int InvokeVirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe long InvokeVirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe float InvokeVirtualSingleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe double InvokeVirtualDoubleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+
+			public unsafe void InvokeNonvirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
+			public unsafe JniObjectReference InvokeNonvirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
+			public unsafe bool InvokeNonvirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
+			public unsafe int InvokeNonvirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe long InvokeNonvirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe float InvokeNonvirtualSingleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe double InvokeNonvirtualDoubleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+
+			public unsafe void InvokeAbstractVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
+			public unsafe JniObjectReference InvokeAbstractObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
+			public unsafe bool InvokeAbstractBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
+			public unsafe int InvokeAbstractInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe long InvokeAbstractInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+		}
+
+		public sealed class JniStaticMethods
+		{
+			internal JniStaticMethods (JniPeerMembers members)
+			{
+				Members = members;
+			}
+
+			public JniPeerMembers Members { get; }
+
+			public unsafe void InvokeVoidMethod (string encodedMember, JniArgumentValue* parameters) { }
+			public unsafe JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValue* parameters) => default;
+			public unsafe bool InvokeBooleanMethod (string encodedMember, JniArgumentValue* parameters) => false;
+			public unsafe int InvokeInt32Method (string encodedMember, JniArgumentValue* parameters) => 0;
+			public unsafe long InvokeInt64Method (string encodedMember, JniArgumentValue* parameters) => 0;
+		}
+
+		public sealed class JniInstanceFields
+		{
+			internal JniInstanceFields (JniPeerMembers members)
+			{
+				Members = members;
+			}
+
+			public JniPeerMembers Members { get; }
+
+			public long GetInt64Value (string encodedMember, IJavaPeerable self) => 0;
+			public int GetInt32Value (string encodedMember, IJavaPeerable self) => 0;
+			public bool GetBooleanValue (string encodedMember, IJavaPeerable self) => false;
+			public JniObjectReference GetObjectValue (string encodedMember, IJavaPeerable self) => default;
+			public void SetValue (string encodedMember, IJavaPeerable self, long value) { }
+			public void SetValue (string encodedMember, IJavaPeerable self, int value) { }
+			public void SetValue (string encodedMember, IJavaPeerable self, bool value) { }
+			public void SetValue (string encodedMember, IJavaPeerable self, JniObjectReference value) { }
+		}
+
+		public sealed class JniStaticFields
+		{
+			internal JniStaticFields (JniPeerMembers members)
+			{
+				Members = members;
+			}
+
+			public JniPeerMembers Members { get; }
+
+			public JniObjectReference GetObjectValue (string encodedMember) => default;
+			public bool GetBooleanValue (string encodedMember) => false;
+			public int GetInt32Value (string encodedMember) => 0;
+			public long GetInt64Value (string encodedMember) => 0;
+			public void SetValue (string encodedMember, JniObjectReference value) { }
+			public void SetValue (string encodedMember, bool value) { }
+			public void SetValue (string encodedMember, int value) { }
+			public void SetValue (string encodedMember, long value) { }
+		}
+	}
+}

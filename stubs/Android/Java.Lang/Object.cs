@@ -1,0 +1,71 @@
+// Stand-in for Java.Lang.Object (Mono.Android): the base of every Java peer. No JVM here: a peer's
+// handle stays zero, so constructing and disposing one does nothing, and GetObject of handle zero is null.
+using System;
+using Android.Runtime;
+using Java.Interop;
+
+namespace Java.Lang
+{
+	[Register ("java/lang/Object", DoNotGenerateAcw = true)]
+	public partial class Object : IJavaObject, IJavaPeerable, IDisposable
+	{
+		static readonly JniPeerMembers _members = new XAPeerMembers ("java/lang/Object", typeof (Object));
+
+		IntPtr handle;
+
+		public Object ()
+		{
+		}
+
+		public Object (IntPtr handle, JniHandleOwnership transfer)
+		{
+			SetHandle (handle, transfer);
+		}
+
+		public IntPtr Handle => handle;
+
+		public JniObjectReference PeerReference => new JniObjectReference (handle);
+
+		public virtual JniPeerMembers JniPeerMembers => _members;
+
+		protected virtual IntPtr ThresholdClass => IntPtr.Zero;
+
+		protected virtual Type ThresholdType => typeof (Object);
+
+		public bool IsDisposed { get; private set; }
+
+		protected void SetHandle (IntPtr value, JniHandleOwnership transfer)
+		{
+			handle = value;
+		}
+
+		/// <summary>The managed peer of a Java reference; Java null (handle zero) gives null.</summary>
+		public static T GetObject<T> (IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+		{
+			// no JVM: no Java object exists, so no handle has a peer
+			return null;
+		}
+
+		public static T GetObject<T> (IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+		{
+			return GetObject<T> (handle, transfer);
+		}
+
+		public static Object GetObject (IntPtr handle, JniHandleOwnership transfer)
+		{
+			return GetObject<Object> (handle, transfer);
+		}
+
+		public void Dispose ()
+		{
+			Dispose (true);
+			GC.SuppressFinalize (this);
+		}
+
+		protected virtual void Dispose (bool disposing)
+		{
+			IsDisposed = true;
+			handle = IntPtr.Zero;
+		}
+	}
+}
