@@ -171,13 +171,13 @@ namespace Com.Google.Android.Exoplayer2.Source {
 		/// getSupportedTypes
 		/// </java-name>
 		[global::Android.Runtime.Register("getSupportedTypes", "()[I", "")]
-		public unsafe global::Com.Google.Android.Exoplayer2.Source.ContentType[] GetSupportedTypes() {
+		public unsafe global::Com.Google.Android.Exoplayer2.ContentType[] GetSupportedTypes() {
 			const global::System.String __id = "getSupportedTypes.()[I";
 			// No argument block is passed because the Java method takes no parameters.
 			JniObjectReference __return = _members.InstanceMethods.InvokeAbstractObjectMethod(__id, this, null);
 			// The Java int array is copied into ContentType values, and the local array reference
 			// is released during the copy.
-			return (global::Com.Google.Android.Exoplayer2.Source.ContentType[])JNIEnv.GetArray(__return.Handle, JniHandleOwnership.TransferLocalRef, typeof(global::Com.Google.Android.Exoplayer2.Source.ContentType));
+			return (global::Com.Google.Android.Exoplayer2.ContentType[])JNIEnv.GetArray(__return.Handle, JniHandleOwnership.TransferLocalRef, typeof(global::Com.Google.Android.Exoplayer2.ContentType));
 		}
 
 		/// <java-name>

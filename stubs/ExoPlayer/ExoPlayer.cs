@@ -1,0 +1,451 @@
+// Stand-in for the types of the ExoPlayer Java library (2.12+) that its binding, part 007, names and does
+// not hold (the binding generator made them from the Java library). Compiled into 007.
+// No JVM: plain peers (handle zero); only the members the parts call.
+using System;
+using Android.Runtime;
+using Java.Interop;
+
+namespace Com.Google.Android.Exoplayer2
+{
+	public enum PlaybackState
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.STATE_IDLE")]
+		Idle = 1,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.STATE_BUFFERING")]
+		Buffering = 2,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.STATE_READY")]
+		Ready = 3,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.STATE_ENDED")]
+		Ended = 4,
+	}
+
+	public enum RepeatMode
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.REPEAT_MODE_OFF")]
+		Off = 0,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.REPEAT_MODE_ONE")]
+		One = 1,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.REPEAT_MODE_ALL")]
+		All = 2,
+	}
+
+	public enum PlaybackSuppressionReason
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.PLAYBACK_SUPPRESSION_REASON_NONE")]
+		None = 0,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.PLAYBACK_SUPPRESSION_REASON_TRANSIENT_AUDIO_FOCUS_LOSS")]
+		TransientAudioFocusLoss = 1,
+	}
+
+	public enum TrackType
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_NONE")]
+		None = -2,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_UNKNOWN")]
+		Unknown = -1,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_DEFAULT")]
+		Default = 0,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_AUDIO")]
+		Audio = 1,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_VIDEO")]
+		Video = 2,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_TEXT")]
+		Text = 3,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_METADATA")]
+		Metadata = 4,
+	}
+
+	[Register ("com/google/android/exoplayer2/ExoPlaybackException", DoNotGenerateAcw = true)]
+	public sealed partial class ExoPlaybackException : Java.Lang.Exception
+	{
+		internal ExoPlaybackException (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/Format", DoNotGenerateAcw = true)]
+	public sealed partial class Format : Java.Lang.Object
+	{
+		internal Format (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/FormatHolder", DoNotGenerateAcw = true)]
+	public sealed partial class FormatHolder : Java.Lang.Object
+	{
+		internal FormatHolder (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/MediaItem", DoNotGenerateAcw = true)]
+	public sealed partial class MediaItem : Java.Lang.Object
+	{
+		internal MediaItem (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		[Register ("com/google/android/exoplayer2/MediaItem$AdsConfiguration", DoNotGenerateAcw = true)]
+		public sealed partial class AdsConfiguration : Java.Lang.Object
+		{
+			internal AdsConfiguration (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		}
+
+		[Register ("com/google/android/exoplayer2/MediaItem$LiveConfiguration", DoNotGenerateAcw = true)]
+		public sealed partial class LiveConfiguration : Java.Lang.Object
+		{
+			internal LiveConfiguration (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		}
+	}
+
+	[Register ("com/google/android/exoplayer2/PlaybackParameters", DoNotGenerateAcw = true)]
+	public sealed partial class PlaybackParameters : Java.Lang.Object
+	{
+		internal PlaybackParameters (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/PlayerMessage", DoNotGenerateAcw = true)]
+	public sealed partial class PlayerMessage : Java.Lang.Object
+	{
+		internal PlayerMessage (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		[Register ("com/google/android/exoplayer2/PlayerMessage$Target", "", "Com.Google.Android.Exoplayer2.PlayerMessage/ITargetInvoker")]
+		public partial interface ITarget : IJavaObject, IJavaPeerable
+		{
+		}
+	}
+
+	[Register ("com/google/android/exoplayer2/RendererConfiguration", DoNotGenerateAcw = true)]
+	public sealed partial class RendererConfiguration : Java.Lang.Object
+	{
+		internal RendererConfiguration (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/Timeline", DoNotGenerateAcw = true)]
+	public abstract partial class Timeline : Java.Lang.Object
+	{
+		protected Timeline (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/Player$EventListener", "", "Com.Google.Android.Exoplayer2.IPlayerEventListenerInvoker")]
+	public partial interface IPlayerEventListener : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/Player$DeviceComponent", "", "Com.Google.Android.Exoplayer2.IPlayerDeviceComponentInvoker")]
+	public partial interface IPlayerDeviceComponent : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/Player$MetadataComponent", "", "Com.Google.Android.Exoplayer2.IPlayerMetadataComponentInvoker")]
+	public partial interface IPlayerMetadataComponent : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/Player$TextComponent", "", "Com.Google.Android.Exoplayer2.IPlayerTextComponentInvoker")]
+	public partial interface IPlayerTextComponent : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/Player$VideoComponent", "", "Com.Google.Android.Exoplayer2.IPlayerVideoComponentInvoker")]
+	public partial interface IPlayerVideoComponent : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/RendererCapabilities", "", "Com.Google.Android.Exoplayer2.IRendererCapabilitiesInvoker")]
+	public partial interface IRendererCapabilities : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Audio
+{
+	[Register ("com/google/android/exoplayer2/audio/AudioAttributes", DoNotGenerateAcw = true)]
+	public sealed partial class AudioAttributes : Java.Lang.Object
+	{
+		internal AudioAttributes (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/audio/AuxEffectInfo", DoNotGenerateAcw = true)]
+	public sealed partial class AuxEffectInfo : Java.Lang.Object
+	{
+		internal AuxEffectInfo (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/audio/AudioListener", "", "Com.Google.Android.Exoplayer2.Audio.IAudioListenerInvoker")]
+	public partial interface IAudioListener : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Decoder
+{
+	[Register ("com/google/android/exoplayer2/decoder/DecoderInputBuffer", DoNotGenerateAcw = true)]
+	public partial class DecoderInputBuffer : Java.Lang.Object
+	{
+		protected DecoderInputBuffer (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/decoder/Decoder", "", "Com.Google.Android.Exoplayer2.Decoder.IDecoderInvoker")]
+	public partial interface IDecoder : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Drm
+{
+	[Register ("com/google/android/exoplayer2/drm/DrmSessionEventListener$EventDispatcher", DoNotGenerateAcw = true)]
+	public partial class DrmSessionEventListenerEventDispatcher : Java.Lang.Object
+	{
+		protected DrmSessionEventListenerEventDispatcher (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/drm/DrmSessionManagerProvider", "", "Com.Google.Android.Exoplayer2.Drm.IDrmSessionManagerProviderInvoker")]
+	public partial interface IDrmSessionManagerProvider : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/drm/ExoMediaCrypto", "", "Com.Google.Android.Exoplayer2.Drm.IExoMediaCryptoInvoker")]
+	public partial interface IExoMediaCrypto : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Extractor
+{
+	[Register ("com/google/android/exoplayer2/extractor/PositionHolder", DoNotGenerateAcw = true)]
+	public sealed partial class PositionHolder : Java.Lang.Object
+	{
+		internal PositionHolder (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/extractor/SeekMap$SeekPoints", DoNotGenerateAcw = true)]
+	public sealed partial class SeekMapSeekPoints : Java.Lang.Object
+	{
+		internal SeekMapSeekPoints (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/extractor/ExtractorsFactory", "", "Com.Google.Android.Exoplayer2.Extractor.IExtractorsFactoryInvoker")]
+	public partial interface IExtractorsFactory : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/extractor/TrackOutput", "", "Com.Google.Android.Exoplayer2.Extractor.ITrackOutputInvoker")]
+	public partial interface ITrackOutput : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Mediacodec
+{
+	[Register ("com/google/android/exoplayer2/mediacodec/MediaCodecInfo", DoNotGenerateAcw = true)]
+	public sealed partial class MediaCodecInfo : Java.Lang.Object
+	{
+		internal MediaCodecInfo (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Metadata
+{
+	[Register ("com/google/android/exoplayer2/metadata/Metadata", DoNotGenerateAcw = true)]
+	public sealed partial class Metadata : Java.Lang.Object
+	{
+		internal Metadata (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Offline
+{
+	[Register ("com/google/android/exoplayer2/offline/StreamKey", DoNotGenerateAcw = true)]
+	public sealed partial class StreamKey : Java.Lang.Object
+	{
+		internal StreamKey (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Source
+{
+	[Register ("com/google/android/exoplayer2/source/MediaSource$MediaPeriodId", DoNotGenerateAcw = true)]
+	public sealed partial class MediaSourceMediaPeriodId : Java.Lang.Object
+	{
+		internal MediaSourceMediaPeriodId (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/MediaSourceEventListener$EventDispatcher", DoNotGenerateAcw = true)]
+	public partial class MediaSourceEventListenerEventDispatcher : Java.Lang.Object
+	{
+		protected MediaSourceEventListenerEventDispatcher (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/TrackGroup", DoNotGenerateAcw = true)]
+	public sealed partial class TrackGroup : Java.Lang.Object
+	{
+		internal TrackGroup (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/TrackGroupArray", DoNotGenerateAcw = true)]
+	public sealed partial class TrackGroupArray : Java.Lang.Object
+	{
+		internal TrackGroupArray (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/MediaSource", "", "Com.Google.Android.Exoplayer2.Source.IMediaSourceInvoker")]
+	public partial interface IMediaSource : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/source/MediaSourceFactory", "", "Com.Google.Android.Exoplayer2.Source.IMediaSourceFactoryInvoker")]
+	public partial interface IMediaSourceFactory : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/source/MediaPeriod", "", "Com.Google.Android.Exoplayer2.Source.IMediaPeriodInvoker")]
+	public partial interface IMediaPeriod : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Source.Ads
+{
+	[Register ("com/google/android/exoplayer2/source/ads/AdsMediaSource", DoNotGenerateAcw = true)]
+	public sealed partial class AdsMediaSource : Java.Lang.Object
+	{
+		internal AdsMediaSource (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/ads/AdsLoader$AdViewProvider", "", "Com.Google.Android.Exoplayer2.Source.Ads.IAdsLoaderAdViewProviderInvoker")]
+	public partial interface IAdsLoaderAdViewProvider : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/source/ads/AdsLoader$EventListener", "", "Com.Google.Android.Exoplayer2.Source.Ads.IAdsLoaderEventListenerInvoker")]
+	public partial interface IAdsLoaderEventListener : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Source.Chunk
+{
+	[Register ("com/google/android/exoplayer2/source/chunk/Chunk", DoNotGenerateAcw = true)]
+	public abstract partial class Chunk : Java.Lang.Object
+	{
+		protected Chunk (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/chunk/MediaChunk", DoNotGenerateAcw = true)]
+	public abstract partial class MediaChunk : Chunk
+	{
+		protected MediaChunk (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/chunk/MediaChunkIterator", "", "Com.Google.Android.Exoplayer2.Source.Chunk.IMediaChunkIteratorInvoker")]
+	public partial interface IMediaChunkIterator : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Source.Hls.Playlist
+{
+	[Register ("com/google/android/exoplayer2/source/hls/playlist/HlsMasterPlaylist", DoNotGenerateAcw = true)]
+	public sealed partial class HlsMasterPlaylist : Java.Lang.Object
+	{
+		internal HlsMasterPlaylist (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/source/hls/playlist/HlsMediaPlaylist", DoNotGenerateAcw = true)]
+	public sealed partial class HlsMediaPlaylist : Java.Lang.Object
+	{
+		internal HlsMediaPlaylist (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Text
+{
+	[Register ("com/google/android/exoplayer2/text/Cue", DoNotGenerateAcw = true)]
+	public sealed partial class Cue : Java.Lang.Object
+	{
+		internal Cue (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Trackselection
+{
+	public enum SelectionReason
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.SELECTION_REASON_UNKNOWN")]
+		Unknown = 0,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.SELECTION_REASON_INITIAL")]
+		Initial = 1,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.SELECTION_REASON_MANUAL")]
+		Manual = 2,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.SELECTION_REASON_ADAPTIVE")]
+		Adaptive = 3,
+	}
+
+	[Register ("com/google/android/exoplayer2/trackselection/ExoTrackSelection$Definition", DoNotGenerateAcw = true)]
+	public sealed partial class ExoTrackSelectionDefinition : Java.Lang.Object
+	{
+		internal ExoTrackSelectionDefinition (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/trackselection/TrackSelectionArray", DoNotGenerateAcw = true)]
+	public sealed partial class TrackSelectionArray : Java.Lang.Object
+	{
+		internal TrackSelectionArray (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/trackselection/TrackSelector", DoNotGenerateAcw = true)]
+	public abstract partial class TrackSelector : Java.Lang.Object
+	{
+		protected TrackSelector (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Upstream
+{
+	[Register ("com/google/android/exoplayer2/upstream/Allocation", DoNotGenerateAcw = true)]
+	public sealed partial class Allocation : Java.Lang.Object
+	{
+		internal Allocation (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/upstream/DataSpec", DoNotGenerateAcw = true)]
+	public sealed partial class DataSpec : Java.Lang.Object
+	{
+		internal DataSpec (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/upstream/HttpDataSource$RequestProperties", DoNotGenerateAcw = true)]
+	public sealed partial class HttpDataSourceRequestProperties : Java.Lang.Object
+	{
+		internal HttpDataSourceRequestProperties (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/upstream/ParsingLoadable", DoNotGenerateAcw = true)]
+	public sealed partial class ParsingLoadable : Java.Lang.Object
+	{
+		internal ParsingLoadable (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		[Register ("com/google/android/exoplayer2/upstream/ParsingLoadable$Parser", "", "Com.Google.Android.Exoplayer2.Upstream.ParsingLoadable/IParserInvoker")]
+		public partial interface IParser : IJavaObject, IJavaPeerable
+		{
+		}
+	}
+
+	[Register ("com/google/android/exoplayer2/upstream/DataSource", "", "Com.Google.Android.Exoplayer2.Upstream.IDataSourceInvoker")]
+	public partial interface IDataSource : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/upstream/LoadErrorHandlingPolicy", "", "Com.Google.Android.Exoplayer2.Upstream.ILoadErrorHandlingPolicyInvoker")]
+	public partial interface ILoadErrorHandlingPolicy : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Util
+{
+	[Register ("com/google/android/exoplayer2/util/TimestampAdjuster", DoNotGenerateAcw = true)]
+	public sealed partial class TimestampAdjuster : Java.Lang.Object
+	{
+		internal TimestampAdjuster (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/util/Clock", "", "Com.Google.Android.Exoplayer2.Util.IClockInvoker")]
+	public partial interface IClock : IJavaObject, IJavaPeerable
+	{
+	}
+}
