@@ -2,6 +2,7 @@
 // not hold (the binding generator made them from the Java library). Compiled into 007.
 // No JVM: plain peers (handle zero); only the members the parts call.
 using System;
+using System.Collections.Generic;
 using Android.Runtime;
 using Java.Interop;
 
@@ -408,10 +409,44 @@ namespace Com.Google.Android.Exoplayer2.Upstream
 		internal DataSpec (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
+	/// <summary>The request headers a factory gives each data source it makes.</summary>
 	[Register ("com/google/android/exoplayer2/upstream/HttpDataSource$RequestProperties", DoNotGenerateAcw = true)]
 	public sealed partial class HttpDataSourceRequestProperties : Java.Lang.Object
 	{
-		internal HttpDataSourceRequestProperties (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		readonly Dictionary<string, string> properties = new Dictionary<string, string> ();
+
+		public HttpDataSourceRequestProperties () { }
+
+		public void ClearAndSet (IDictionary<string, string> properties)
+		{
+			lock (this.properties) {
+				this.properties.Clear ();
+				if (properties != null)
+					foreach (var property in properties)
+						this.properties [property.Key] = property.Value;
+			}
+		}
+	}
+
+	/// <summary>An HTTP data source factory that hands its default request properties to each source it makes.</summary>
+	[Register ("com/google/android/exoplayer2/upstream/HttpDataSource$BaseFactory", DoNotGenerateAcw = true)]
+	public abstract partial class HttpDataSourceBaseFactory : Java.Lang.Object, IHttpDataSourceFactory
+	{
+		readonly HttpDataSourceRequestProperties defaultRequestProperties = new HttpDataSourceRequestProperties ();
+
+		protected HttpDataSourceBaseFactory (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public HttpDataSourceRequestProperties DefaultRequestProperties => defaultRequestProperties;
+
+		public IHttpDataSourceFactory SetDefaultRequestProperties (IDictionary<string, string> p0)
+		{
+			defaultRequestProperties.ClearAndSet (p0);
+			return this;
+		}
+
+		public IDataSource CreateDataSource () => CreateDataSourceInternal (defaultRequestProperties);
+
+		protected abstract IHttpDataSource CreateDataSourceInternal (HttpDataSourceRequestProperties defaultRequestProperties);
 	}
 
 	[Register ("com/google/android/exoplayer2/upstream/ParsingLoadable", DoNotGenerateAcw = true)]
