@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Java.Interop;
 using Java.Lang;
 

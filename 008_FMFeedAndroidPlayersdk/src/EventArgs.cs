@@ -3,7 +3,6 @@ using System;
 using Android.Runtime;
 using FM.Feed.Android.Playersdk.Models;
 using Java.Lang;
-using Java.Util.Functions;
 using Kotlin;
 using Square.OkHttp3;
 

@@ -1,10 +1,11 @@
 using System;
 using Android.Runtime;
+using Java.Interop;
 
 namespace FM.Feed.Android.Playersdk {
 	// Metadata.xml XPath interface reference: path="/api/package[@name='fm.feed.android.playersdk']/interface[@name='MixingAudioPlayer.EventListener']"
 	[Register ("fm/feed/android/playersdk/MixingAudioPlayer$EventListener", "", "FM.Feed.Android.Playersdk.IMixingAudioPlayerEventListenerInvoker")]
-	internal partial interface IMixingAudioPlayerEventListener : global::Android.Runtime.IJavaObject {
+	public partial interface IMixingAudioPlayerEventListener : global::Android.Runtime.IJavaObject {
 
 		// Metadata.xml XPath method reference: path="/api/package[@name='fm.feed.android.playersdk']/interface[@name='MixingAudioPlayer.EventListener']/method[@name='onPlayFailedToPrepare' and count(parameter)=2 and parameter[1][@type='fm.feed.android.playersdk.models.Play'] and parameter[2][@type='java.lang.Exception']]"
 		[Register ("onPlayFailedToPrepare", "(Lfm/feed/android/playersdk/models/Play;Ljava/lang/Exception;)V", "GetOnPlayFailedToPrepare_Lfm_feed_android_playersdk_models_Play_Ljava_lang_Exception_Handler:FM.Feed.Android.Playersdk.IMixingAudioPlayerEventListenerInvoker, fenreVio.Feed.FM.Android")]

@@ -2,7 +2,6 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 using FM.Feed.Android.Playersdk.Models;
-using Kotlin.Jvm.Internal;
 
 namespace FM.Feed.Android.Playersdk
 {

@@ -265,7 +265,7 @@ public sealed class PlayerError : global::Java.Lang.Enum {
 			__args [0] = new JniArgumentValue (code);
 			// A nonvirtual call with this Companion as the receiver. The result's local reference
 			// is then owned by GetObject.
-			var __rm = _members.InstanceMethods.InvokeNonvirtualObjectMethod (id_fromCode_I, this, __args);
+			var __rm = _members.InstanceMethods.InvokeNonvirtualObjectMethod ("fromCode.(I)Lfm/feed/android/playersdk/PlayerError;", this, __args);
 			return global::Java.Lang.Object.GetObject<global::FM.Feed.Android.Playersdk.PlayerError> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 		}
 
@@ -280,7 +280,7 @@ public sealed class PlayerError : global::Java.Lang.Enum {
 			// A null error is passed to Java as a null reference. Otherwise the cast to Throwable
 			// reads the Java handle that backs the error.
 			__args [0] = new JniArgumentValue (error == null ? IntPtr.Zero : ((global::Java.Lang.Throwable) error).Handle);
-			var __rm = _members.InstanceMethods.InvokeNonvirtualObjectMethod (id_fromError_Lfm_feed_android_playersdk_models_webservice_FeedFMError_, this, __args);
+			var __rm = _members.InstanceMethods.InvokeNonvirtualObjectMethod ("fromError.(Lfm/feed/android/playersdk/models/webservice/FeedFMError;)Lfm/feed/android/playersdk/PlayerError;", this, __args);
 			// Wraps the returned constant. The local reference is released by GetObject, not here.
 			return global::Java.Lang.Object.GetObject<global::FM.Feed.Android.Playersdk.PlayerError> (__rm.Handle, JniHandleOwnership.TransferLocalRef);
 		}

@@ -1,7 +1,6 @@
 using System;
 using Android.Runtime;
 using FM.Feed.Android.Playersdk.Models;
-using Kotlin.Jvm.Internal;
 
 namespace FM.Feed.Android.Playersdk
 {

@@ -3,7 +3,6 @@ using Android.Runtime;
 using Java.Interop;
 using Java.Lang;
 using FM.Feed.Android.Playersdk.Models;
-using Kotlin.Jvm.Internal;
 
 namespace FM.Feed.Android.Playersdk
 {

@@ -1,7 +1,5 @@
 using System;
 using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Java.Interop;
 using Java.Lang;
 using Square.OkHttp3;

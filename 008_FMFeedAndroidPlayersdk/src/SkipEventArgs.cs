@@ -1,7 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
-using Kotlin.Jvm.Internal;
 
 namespace FM.Feed.Android.Playersdk
 {

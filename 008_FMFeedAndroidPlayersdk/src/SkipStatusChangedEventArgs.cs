@@ -1,5 +1,4 @@
 using System;
-using Kotlin.Jvm.Internal;
 namespace FM.Feed.Android.Playersdk
 {
 	/// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Android.Runtime;
 
 namespace Java.Interop
 {

@@ -1,8 +1,8 @@
 using System;
-using VALMEBEX.Feed.Android.Playersdk.Models;
+using FM.Feed.Android.Playersdk.Models;
 using Java.Lang;
 
-namespace VALMEBEX.Feed.Android.Playersdk
+namespace FM.Feed.Android.Playersdk
 {
     /// <summary>
     /// Event data for a track that could not be prepared. Values are stored once in the constructor
