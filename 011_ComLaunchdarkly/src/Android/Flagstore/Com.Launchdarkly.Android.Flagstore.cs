@@ -124,13 +124,13 @@ namespace Com.Launchdarkly.Android.Flagstore
 			string? p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer)!;
 			// The managed collection is turned into a new Java collection, and its local handle is
 			// returned to Java, which then owns it.
-			IntPtr __ret = JavaCollection<global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener>.ToLocalJniHandle (__this.GetListenersByKey (p0));
+			IntPtr __ret = JavaCollection<global::Com.Launchdarkly.Android.IFeatureFlagChangeListener>.ToLocalJniHandle (__this.GetListenersByKey (p0));
 			return __ret;
 		}
 #pragma warning restore 0169
 
 		IntPtr id_getListenersByKey_Ljava_lang_String_;
-		public unsafe global::System.Collections.Generic.ICollection<global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener> GetListenersByKey (string? p0)
+		public unsafe global::System.Collections.Generic.ICollection<global::Com.Launchdarkly.Android.IFeatureFlagChangeListener> GetListenersByKey (string? p0)
 		{
 			if (id_getListenersByKey_Ljava_lang_String_ == IntPtr.Zero)
 				id_getListenersByKey_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "getListenersByKey", "(Ljava/lang/String;)Ljava/util/Collection;");
@@ -141,7 +141,7 @@ namespace Com.Launchdarkly.Android.Flagstore
 			__args [0] = new JValue (native_p0);
 			// The returned collection is wrapped with ownership of the local ref, so it stays
 			// valid after native_p0 is freed below.
-			var __rm = JavaCollection<global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener>.FromJniHandle (JNIEnv.CallObjectMethod (Handle, id_getListenersByKey_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef)!;
+			var __rm = JavaCollection<global::Com.Launchdarkly.Android.IFeatureFlagChangeListener>.FromJniHandle (JNIEnv.CallObjectMethod (Handle, id_getListenersByKey_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef)!;
 			JNIEnv.DeleteLocalRef (native_p0);
 			return __rm;
 		}
@@ -188,13 +188,13 @@ namespace Com.Launchdarkly.Android.Flagstore
 		{
 			global::Com.Launchdarkly.Android.Flagstore.IFlagStoreManager __this = global::Java.Lang.Object.GetObject<global::Com.Launchdarkly.Android.Flagstore.IFlagStoreManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer)!;
-			global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener? p1 = global::Java.Lang.Object.GetObject<global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			global::Com.Launchdarkly.Android.IFeatureFlagChangeListener? p1 = global::Java.Lang.Object.GetObject<global::Com.Launchdarkly.Android.IFeatureFlagChangeListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.RegisterListener (p0, p1);
 		}
 #pragma warning restore 0169
 
 		IntPtr id_registerListener_Ljava_lang_String_Lcom_launchdarkly_android_FeatureFlagChangeListener_;
-		public unsafe void RegisterListener (string? p0, global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener? p1)
+		public unsafe void RegisterListener (string? p0, global::Com.Launchdarkly.Android.IFeatureFlagChangeListener? p1)
 		{
 			if (id_registerListener_Ljava_lang_String_Lcom_launchdarkly_android_FeatureFlagChangeListener_ == IntPtr.Zero)
 				id_registerListener_Ljava_lang_String_Lcom_launchdarkly_android_FeatureFlagChangeListener_ = JNIEnv.GetMethodID (class_ref, "registerListener", "(Ljava/lang/String;Lcom/launchdarkly/android/FeatureFlagChangeListener;)V");
@@ -254,13 +254,13 @@ namespace Com.Launchdarkly.Android.Flagstore
 		{
 			global::Com.Launchdarkly.Android.Flagstore.IFlagStoreManager __this = global::Java.Lang.Object.GetObject<global::Com.Launchdarkly.Android.Flagstore.IFlagStoreManager> (jnienv, native__this, JniHandleOwnership.DoNotTransfer)!;
 			string? p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer)!;
-			global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener? p1 = global::Java.Lang.Object.GetObject<global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener> (native_p1, JniHandleOwnership.DoNotTransfer);
+			global::Com.Launchdarkly.Android.IFeatureFlagChangeListener? p1 = global::Java.Lang.Object.GetObject<global::Com.Launchdarkly.Android.IFeatureFlagChangeListener> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.UnRegisterListener (p0, p1);
 		}
 #pragma warning restore 0169
 
 		IntPtr id_unRegisterListener_Ljava_lang_String_Lcom_launchdarkly_android_FeatureFlagChangeListener_;
-		public unsafe void UnRegisterListener (string? p0, global::Com.Launchdarkly.Android.Flagstore.IFeatureFlagChangeListener? p1)
+		public unsafe void UnRegisterListener (string? p0, global::Com.Launchdarkly.Android.IFeatureFlagChangeListener? p1)
 		{
 			if (id_unRegisterListener_Ljava_lang_String_Lcom_launchdarkly_android_FeatureFlagChangeListener_ == IntPtr.Zero)
 				id_unRegisterListener_Ljava_lang_String_Lcom_launchdarkly_android_FeatureFlagChangeListener_ = JNIEnv.GetMethodID (class_ref, "unRegisterListener", "(Ljava/lang/String;Lcom/launchdarkly/android/FeatureFlagChangeListener;)V");
