@@ -1,5 +1,6 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Plugins.Visibility converters (MvxVisibilityValueConverter,
-// MvxInvertedVisibilityValueConverter): a truthy value shows, a falsy one collapses; the native value comes
+// MvxInvertedVisibilityValueConverter, MvxInvertedInvisibilityValueConverter): a truthy value shows, a falsy one
+// collapses (or hides); the native value comes
 // from the platform's IMvxNativeVisibility.
 using System;
 using System.Globalization;
@@ -57,5 +58,12 @@ namespace MvvmCross.Plugins.Visibility
     {
         protected override MvxVisibility Convert(object value, object parameter, CultureInfo culture)
             => IsATrueValue(value) ? MvxVisibility.Collapsed : MvxVisibility.Visible;
+    }
+
+    /// <summary>A truthy value hides (keeping the space), a falsy one shows.</summary>
+    public class MvxInvertedInvisibilityValueConverter : MvxBaseVisibilityValueConverter
+    {
+        protected override MvxVisibility Convert(object value, object parameter, CultureInfo culture)
+            => IsATrueValue(value) ? MvxVisibility.Hidden : MvxVisibility.Visible;
     }
 }
