@@ -1,8 +1,11 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.BindingContext: the binding context a view owns (IMvxDataConsumer,
-// IMvxBindingContext, IMvxBindingContextOwner, MvxBindingContext): its data context (the view model), the
-// bindings made on it, and the bindings delayed until a data context is first set.
+// IMvxBindingContext, IMvxBindingContextOwner, MvxBindingContext, MvxTaskBasedBindingContext): its data context
+// (the view model), the bindings made on it - each moved to a new data context when it changes - and the
+// bindings delayed until a data context is first set.
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
+using MvvmCross.Binding.Bindings;
 
 namespace MvvmCross.Binding.BindingContext
 {
@@ -17,7 +20,7 @@ namespace MvvmCross.Binding.BindingContext
 
         void DelayBind(Action action);
 
-        void RegisterBinding(object target, IDisposable binding);
+        void RegisterBinding(object target, IMvxUpdateableBinding binding);
 
         void ClearAllBindings();
     }
@@ -30,7 +33,7 @@ namespace MvvmCross.Binding.BindingContext
     public class MvxBindingContext : IMvxBindingContext
     {
         private readonly List<Action> delayedActions = new List<Action>();
-        private readonly List<KeyValuePair<object, IDisposable>> bindings = new List<KeyValuePair<object, IDisposable>>();
+        private readonly List<KeyValuePair<object, IMvxUpdateableBinding>> bindings = new List<KeyValuePair<object, IMvxUpdateableBinding>>();
         private object dataContext;
 
         public MvxBindingContext()
@@ -66,9 +69,9 @@ namespace MvvmCross.Binding.BindingContext
                 delayedActions.Add(action);
         }
 
-        public void RegisterBinding(object target, IDisposable binding)
+        public void RegisterBinding(object target, IMvxUpdateableBinding binding)
         {
-            bindings.Add(new KeyValuePair<object, IDisposable>(target, binding));
+            bindings.Add(new KeyValuePair<object, IMvxUpdateableBinding>(target, binding));
         }
 
         public void ClearAllBindings()
@@ -81,12 +84,43 @@ namespace MvvmCross.Binding.BindingContext
 
         protected virtual void OnDataContextChange()
         {
+            UpdateBindings(bindings.ToArray(), dataContext);
+
             if (dataContext == null || delayedActions.Count == 0)
                 return;
             var actions = delayedActions.ToArray();
             delayedActions.Clear();
             foreach (var action in actions)
                 action();
+        }
+
+        protected virtual void UpdateBindings(KeyValuePair<object, IMvxUpdateableBinding>[] toUpdate, object newDataContext)
+        {
+            foreach (var binding in toUpdate)
+                binding.Value.DataContext = newDataContext;
+        }
+    }
+
+    /// <summary>Moves its bindings to a new data context on a worker task, unless asked to run synchronously.</summary>
+    public class MvxTaskBasedBindingContext : MvxBindingContext
+    {
+        public MvxTaskBasedBindingContext()
+        {
+        }
+
+        public MvxTaskBasedBindingContext(object dataContext)
+            : base(dataContext)
+        {
+        }
+
+        public bool RunSynchronously { get; set; }
+
+        protected override void UpdateBindings(KeyValuePair<object, IMvxUpdateableBinding>[] toUpdate, object newDataContext)
+        {
+            if (RunSynchronously)
+                base.UpdateBindings(toUpdate, newDataContext);
+            else
+                Task.Run(() => base.UpdateBindings(toUpdate, newDataContext));
         }
     }
 }

@@ -1,8 +1,12 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.Bindings.Target: the target side of a binding (IMvxTargetBinding,
-// MvxTargetBinding, MvxConvertingTargetBinding, MvxPropertyInfoTargetBinding, MvxTargetChangedEventArgs):
+// MvxTargetBinding, MvxConvertingTargetBinding, MvxPropertyInfoTargetBinding, MvxEventNameTargetBinding,
+// MvxTargetChangedEventArgs):
 // it sets the value on the target and reports the target's own changes.
 using System;
+using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
+using System.Windows.Input;
 using MvvmCross.Platform.Platform;
 
 namespace MvvmCross.Binding.Bindings.Target
@@ -107,9 +111,15 @@ namespace MvvmCross.Binding.Bindings.Target
         }
     }
 
-    /// <summary>Binds a property of the target, found by reflection.</summary>
+    /// <summary>
+    /// Binds a property of the target, found by reflection; the target's "{Property}Changed" event, when it has
+    /// one, reports the target's own changes.
+    /// </summary>
     public class MvxPropertyInfoTargetBinding : MvxConvertingTargetBinding
     {
+        private EventInfo changedEvent;
+        private Delegate changedHandler;
+
         public MvxPropertyInfoTargetBinding(object target, PropertyInfo targetPropertyInfo)
             : base(target)
         {
@@ -126,6 +136,78 @@ namespace MvvmCross.Binding.Bindings.Target
         {
             TargetPropertyInfo.SetValue(target, value);
         }
+
+        public override void SubscribeToEvents()
+        {
+            var target = Target;
+            changedEvent = target?.GetType().GetEvent(TargetPropertyInfo.Name + "Changed");
+            if (changedEvent == null)
+                return;
+            changedHandler = MvxEventHandlers.Create(changedEvent.EventHandlerType, OnTargetChanged);
+            changedEvent.AddEventHandler(target, changedHandler);
+        }
+
+        private void OnTargetChanged()
+        {
+            var target = Target;
+            if (target != null)
+                FireValueChanged(TargetPropertyInfo.GetValue(target));
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing && changedHandler != null)
+            {
+                var target = Target;
+                if (target != null)
+                    changedEvent.RemoveEventHandler(target, changedHandler);
+                changedHandler = null;
+            }
+            base.Dispose(isDisposing);
+        }
+    }
+
+    /// <summary>Binds a command to an event of the target: raising the event executes the command when it can.</summary>
+    public class MvxEventNameTargetBinding : MvxTargetBinding
+    {
+        private readonly EventInfo targetEvent;
+        private readonly Delegate handler;
+        private ICommand command;
+
+        public MvxEventNameTargetBinding(object target, EventInfo targetEvent)
+            : base(target)
+        {
+            this.targetEvent = targetEvent;
+            handler = MvxEventHandlers.Create(targetEvent.EventHandlerType, OnEvent);
+            targetEvent.AddEventHandler(target, handler);
+        }
+
+        public override Type TargetType => typeof(ICommand);
+
+        public override MvxBindingMode DefaultMode => MvxBindingMode.OneWay;
+
+        public override void SetValue(object value)
+        {
+            command = value as ICommand;
+        }
+
+        private void OnEvent()
+        {
+            var toExecute = command;
+            if (toExecute != null && toExecute.CanExecute(null))
+                toExecute.Execute(null);
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing)
+            {
+                var target = Target;
+                if (target != null)
+                    targetEvent.RemoveEventHandler(target, handler);
+            }
+            base.Dispose(isDisposing);
+        }
     }
 
     public class MvxPropertyInfoTargetBinding<TView> : MvxPropertyInfoTargetBinding where TView : class
@@ -136,5 +218,17 @@ namespace MvvmCross.Binding.Bindings.Target
         }
 
         protected TView View => Target as TView;
+    }
+
+    /// <summary>A handler of any event delegate type that calls an action, whatever the event passes.</summary>
+    public static class MvxEventHandlers
+    {
+        public static Delegate Create(Type eventHandlerType, Action action)
+        {
+            var invoke = eventHandlerType.GetMethod("Invoke");
+            var parameters = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+            var body = Expression.Invoke(Expression.Constant(action));
+            return Expression.Lambda(eventHandlerType, body, parameters).Compile();
+        }
     }
 }
