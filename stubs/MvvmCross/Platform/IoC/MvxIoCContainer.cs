@@ -24,15 +24,37 @@ namespace MvvmCross.Platform.IoC
             public object Resolve() => instance;
         }
 
+        /// <summary>Built on first resolve, once; a failed build is tried again on the next resolve.</summary>
         private sealed class LazySingletonResolver : IResolver
         {
-            private readonly Lazy<object> lazy;
-            public LazySingletonResolver(Func<object> constructor)
-            {
-                lazy = new Lazy<object>(constructor, System.Threading.LazyThreadSafetyMode.ExecutionAndPublication);
-            }
+            private readonly Func<object> constructor;
+            private readonly object buildLock = new object();
+            private object instance;
+            private bool constructing;
+
+            public LazySingletonResolver(Func<object> constructor) { this.constructor = constructor; }
             public bool IsSingleton => true;
-            public object Resolve() => lazy.Value;
+
+            public object Resolve()
+            {
+                lock (buildLock)
+                {
+                    if (instance != null)
+                        return instance;
+                    if (constructing)
+                        throw new MvxIoCResolveException("Circular reference while building a lazy singleton");
+                    constructing = true;
+                    try
+                    {
+                        instance = constructor();
+                    }
+                    finally
+                    {
+                        constructing = false;
+                    }
+                    return instance;
+                }
+            }
         }
 
         private sealed class ConstructingResolver : IResolver
@@ -106,9 +128,15 @@ namespace MvvmCross.Platform.IoC
             return resolver.Resolve();
         }
 
+        /// <summary>A new instance from a type registration (not a singleton).</summary>
         public object Create(Type type)
         {
-            return Resolve(type);
+            IResolver resolver;
+            lock (lockObject)
+                resolvers.TryGetValue(type, out resolver);
+            if (resolver == null || resolver.IsSingleton)
+                throw new MvxIoCResolveException("No type registration for {0}", type.FullName);
+            return resolver.Resolve();
         }
 
         /// <summary>
@@ -147,15 +175,17 @@ namespace MvvmCross.Platform.IoC
                 {
                     return constructor.Invoke(arguments);
                 }
-                catch (TargetInvocationException e)
+                catch (TargetInvocationException e) when (e.InnerException != null)
                 {
-                    throw new MvxIoCResolveException(e.InnerException, "Failed to construct {0}", type.FullName);
+                    // The constructor's own exception, as thrown.
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    throw;
                 }
             }
 
-            var missing = constructors.Last().GetParameters().Length == 0
-                ? string.Empty
-                : string.Join(", ", constructors[0].GetParameters().Where(p => !CanResolve(p.ParameterType)).Select(p => p.ParameterType.Name));
+            var missing = string.Join(", ", constructors[0].GetParameters()
+                .Where(p => !CanResolve(p.ParameterType) && !p.HasDefaultValue)
+                .Select(p => p.ParameterType.Name));
             throw new MvxIoCResolveException("Failed to construct {0}: cannot resolve {1}", type.FullName, missing);
         }
 
