@@ -1,6 +1,5 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Core.ViewModels.IMvxBundle / MvxBundle: the string dictionary that
-// carries navigation parameters and presentation values, and reads them back into objects.
-using System;
+// carries navigation parameters and presentation values.
 using System.Collections.Generic;
 using MvvmCross.Core.Platform;
 
@@ -11,10 +10,6 @@ namespace MvvmCross.Core.ViewModels
         IDictionary<string, string> Data { get; }
 
         void Write(object toStore);
-
-        T Read<T>() where T : new();
-
-        object Read(Type type);
     }
 
     public class MvxBundle : IMvxBundle
@@ -36,9 +31,5 @@ namespace MvvmCross.Core.ViewModels
             foreach (var pair in toStore.ToSimplePropertyDictionary())
                 Data[pair.Key] = pair.Value;
         }
-
-        public T Read<T>() where T : new() => (T)Read(typeof(T));
-
-        public object Read(Type type) => MvxSimplePropertyDictionaryExtensionMethods.Read(Data, type);
     }
 }
