@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.Binders: value converters found by name (IMvxValueConverterLookup,
 // MvxValueConverterRegistry, filled from assemblies: a converter class is known by its name less the
-// "ValueConverter"/"Converter" ending, unless [MvxUnconventional]), the default target name of a view type
+// "ValueConverter"/"Converter" ending, and also less an "Mvx" prefix, unless [MvxUnconventional]), the default target name of a view type
 // (IMvxBindingNameLookup, MvxBindingNameRegistry), and MvxBindingBuilder that registers them in IoC.
 using System;
 using System.Collections.Generic;
@@ -57,7 +57,12 @@ namespace MvvmCross.Binding.Binders
                     if (!typeof(IMvxValueConverter).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.IsGenericTypeDefinition
                         || type.GetCustomAttribute<MvxUnconventionalAttribute>(true) != null || type.GetConstructor(Type.EmptyTypes) == null)
                         continue;
-                    AddOrOverwrite(ConverterName(type), (IMvxValueConverter)Activator.CreateInstance(type));
+                    var name = ConverterName(type);
+                    var converter = (IMvxValueConverter)Activator.CreateInstance(type);
+                    AddOrOverwrite(name, converter);
+                    // MvvmCross's own converters are also known without their "Mvx" prefix ("Visibility").
+                    if (name.StartsWith("Mvx", StringComparison.Ordinal) && name.Length > 3)
+                        AddOrOverwrite(name.Substring(3), converter);
                 }
             }
         }

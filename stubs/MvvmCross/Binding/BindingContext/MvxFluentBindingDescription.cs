@@ -201,6 +201,7 @@ namespace MvvmCross.Binding.BindingContext
     }
 
     /// <summary>Wraps a bound command so that it executes (and asks) with the binding's parameter.</summary>
+    [MvvmCross.Platform.IoC.MvxUnconventional]
     public class MvxCommandParameterValueConverter : IMvxValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

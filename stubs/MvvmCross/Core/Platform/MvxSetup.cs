@@ -1,10 +1,14 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Core.Platform.MvxSetup: the start-up order of an app. Primary: a fresh
 // IoC container, debug trace. Secondary: plugins, the app (created, initialized - it registers its app start),
-// views container, view dispatcher (from the host's presenter), view-model loader, view lookup, lifetime
-// monitor, last chance. The host then starts the app through IMvxAppStart.
+// views container, view dispatcher (from the host's presenter), view-model loader, binding builder (target
+// factories, converters by name), view lookup, lifetime monitor, last chance. The host then starts the app
+// through IMvxAppStart.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using MvvmCross.Binding.Binders;
+using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
@@ -35,6 +39,7 @@ namespace MvvmCross.Core.Platform
             InitializeViewsContainer();
             InitializeViewDispatcher();
             InitializeViewModelLoader();
+            InitializeBindingBuilder();
             InitializeViewLookup();
             InitializeLifetimeMonitor();
             InitializeLastChance();
@@ -99,6 +104,66 @@ namespace MvvmCross.Core.Platform
         protected virtual void InitializeViewModelLoader()
         {
             Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
+        }
+
+        protected virtual void InitializeBindingBuilder()
+        {
+            new MvxBindingBuilder().DoRegistration();
+            FillTargetFactories(Mvx.Resolve<IMvxTargetBindingFactoryRegistry>());
+            var converters = Mvx.Resolve<MvxValueConverterRegistry>();
+            converters.Fill(ValueConverterAssemblies);
+            FillValueConverters(converters);
+            FillBindingNames(Mvx.Resolve<IMvxBindingNameRegistry>());
+        }
+
+        protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
+        {
+        }
+
+        protected virtual void FillValueConverters(IMvxValueConverterRegistry registry)
+        {
+        }
+
+        protected virtual void FillBindingNames(IMvxBindingNameRegistry registry)
+        {
+        }
+
+        /// <summary>
+        /// Where the converters known by name are found: the setup's and the app's assemblies and the assemblies
+        /// they use that are built on this one (and this one).
+        /// </summary>
+        protected virtual IEnumerable<Assembly> ValueConverterAssemblies
+        {
+            get
+            {
+                var mvx = typeof(MvxSetup).GetTypeInfo().Assembly;
+                var found = new List<Assembly> { mvx };
+                var toVisit = new Queue<Assembly>();
+                toVisit.Enqueue(GetType().GetTypeInfo().Assembly);
+                if (Mvx.TryResolve(out IMvxApplication app))
+                    toVisit.Enqueue(app.GetType().GetTypeInfo().Assembly);
+                while (toVisit.Count > 0)
+                {
+                    var assembly = toVisit.Dequeue();
+                    if (found.Contains(assembly))
+                        continue;
+                    var references = assembly.GetReferencedAssemblies();
+                    if (!references.Any(r => r.Name == mvx.GetName().Name))
+                        continue;
+                    found.Add(assembly);
+                    foreach (var reference in references)
+                    {
+                        try
+                        {
+                            toVisit.Enqueue(Assembly.Load(reference));
+                        }
+                        catch (Exception e) when (e is System.IO.FileNotFoundException || e is System.IO.FileLoadException || e is BadImageFormatException)
+                        {
+                        }
+                    }
+                }
+                return found;
+            }
         }
 
         protected virtual void InitializeViewLookup()

@@ -1,7 +1,9 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.Bindings.Target.Construction: the registry of named target-binding
-// factories (IMvxTargetBindingFactoryRegistry, MvxTargetBindingFactoryRegistry, RegisterCustomBindingFactory).
+// factories (IMvxTargetBindingFactoryRegistry, MvxTargetBindingFactoryRegistry, RegisterCustomBindingFactory,
+// RegisterPropertyInfoBindingFactory).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace MvvmCross.Binding.Bindings.Target.Construction
 {
@@ -50,6 +52,17 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
             Func<TView, IMvxTargetBinding> creator) where TView : class
         {
             registry.RegisterFactory(typeof(TView), customName, target => creator((TView)target));
+        }
+
+        /// <summary>Binds the named property of the target type through a binding type built from (target, property).</summary>
+        public static void RegisterPropertyInfoBindingFactory(this IMvxTargetBindingFactoryRegistry registry, Type bindingType, Type targetType,
+            string targetName)
+        {
+            registry.RegisterFactory(targetType, targetName, target =>
+            {
+                var property = target.GetType().GetProperty(targetName, BindingFlags.Public | BindingFlags.Instance);
+                return (IMvxTargetBinding)Activator.CreateInstance(bindingType, target, property);
+            });
         }
     }
 }
