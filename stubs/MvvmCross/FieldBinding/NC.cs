@@ -8,6 +8,8 @@ namespace MvvmCross.FieldBinding
     public interface INotifyChange
     {
         event EventHandler Changed;
+
+        Type ValueType { get; }
     }
 
     public interface INotifyChange<T> : INotifyChange
@@ -34,6 +36,8 @@ namespace MvvmCross.FieldBinding
         }
 
         public event EventHandler Changed;
+
+        public Type ValueType => typeof(T);
 
         public T Value
         {

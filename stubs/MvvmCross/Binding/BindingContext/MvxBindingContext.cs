@@ -30,7 +30,7 @@ namespace MvvmCross.Binding.BindingContext
         IMvxBindingContext BindingContext { get; set; }
     }
 
-    public class MvxBindingContext : IMvxBindingContext
+    public class MvxBindingContext : IMvxBindingContext, IDisposable
     {
         private readonly List<Action> delayedActions = new List<Action>();
         private readonly List<KeyValuePair<object, IMvxUpdateableBinding>> bindings = new List<KeyValuePair<object, IMvxUpdateableBinding>>();
@@ -80,6 +80,12 @@ namespace MvvmCross.Binding.BindingContext
             bindings.Clear();
             foreach (var binding in toDispose)
                 binding.Value.Dispose();
+        }
+
+        public void Dispose()
+        {
+            ClearAllBindings();
+            delayedActions.Clear();
         }
 
         protected virtual void OnDataContextChange()

@@ -23,7 +23,7 @@ namespace MvvmCross.Binding.BindingContext
         void ApplyTo(IMvxBindingContext context);
     }
 
-    public class MvxFluentBindingDescription<TTarget, TSource> : IMvxApplicableTo where TTarget : class
+    public class MvxFluentBindingDescription<TTarget, TSource> : IMvxApplicableTo
     {
         private readonly TTarget target;
         private string targetName;
@@ -131,7 +131,7 @@ namespace MvvmCross.Binding.BindingContext
         }
     }
 
-    public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> : IMvxApplicable where TOwningTarget : class, IMvxBindingContextOwner
+    public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> : IMvxApplicable, IDisposable
     {
         private readonly TOwningTarget bindingContextOwner;
         private readonly List<IMvxApplicableTo> descriptions = new List<IMvxApplicableTo>();
@@ -141,7 +141,12 @@ namespace MvvmCross.Binding.BindingContext
             this.bindingContextOwner = bindingContextOwner;
         }
 
-        public MvxFluentBindingDescription<TOwningTarget, TSource> Bind() => Bind(bindingContextOwner);
+        public MvxFluentBindingDescription<TOwningTarget, TSource> Bind()
+        {
+            var description = new MvxFluentBindingDescription<TOwningTarget, TSource>(bindingContextOwner);
+            descriptions.Add(description);
+            return description;
+        }
 
         public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
         {
@@ -152,8 +157,15 @@ namespace MvvmCross.Binding.BindingContext
 
         public void Apply()
         {
+            var context = ((IMvxBindingContextOwner)bindingContextOwner).BindingContext;
             foreach (var description in descriptions)
-                description.ApplyTo(bindingContextOwner.BindingContext);
+                description.ApplyTo(context);
+            descriptions.Clear();
+        }
+
+        /// <summary>Drops the descriptions not applied.</summary>
+        public void Dispose()
+        {
             descriptions.Clear();
         }
     }
