@@ -102,6 +102,8 @@ namespace Pelrenia.Core
         AverageGrade,
         Calories,
         ActualDistance,
-        AveragePulse
+        AveragePulse,
+        Incline,
+        RpmResistance
     }
 }
