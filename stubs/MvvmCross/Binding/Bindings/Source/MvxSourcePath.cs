@@ -1,11 +1,13 @@
 // Stand-in for MvvmCross 5.x source bindings (MvvmCross.Binding.Bindings.Source): a dotted member path read from a
 // source object ("User.Name", "Title.Value"), watched for changes along the way (INotifyPropertyChanged of each
-// object on the path, and the Changed event of the bindable fields, INotifyChange, whose Value is read).
+// object on the path, and the Changed event of the bindable fields, INotifyChange, whose Value is read). A public
+// method with at most one parameter at the end of the path reads as a command that calls it (method binding).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 
 namespace MvvmCross.Binding.Bindings.Source
@@ -170,10 +172,19 @@ namespace MvvmCross.Binding.Bindings.Source
                 case FieldInfo field:
                     value = field.GetValue(owner);
                     return true;
-                default:
-                    value = null;
-                    return false;
             }
+
+            var method = owner.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == member && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1);
+            if (method != null)
+            {
+                value = method.GetParameters().Length == 0
+                    ? new MvxCommand(() => method.Invoke(owner, null))
+                    : (object)new MvxCommand<object>(parameter => method.Invoke(owner, new[] { parameter }));
+                return true;
+            }
+            value = null;
+            return false;
         }
 
         private static bool TryWrite(object owner, string member, object value)
