@@ -65,7 +65,11 @@ namespace Com.Google.Android.Exoplayer2
 	[Register ("com/google/android/exoplayer2/Format", DoNotGenerateAcw = true)]
 	public sealed partial class Format : Java.Lang.Object
 	{
+		public Format () { }
 		internal Format (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public int Height { get; set; }
+		public string SampleMimeType { get; set; }
 	}
 
 	[Register ("com/google/android/exoplayer2/FormatHolder", DoNotGenerateAcw = true)]
@@ -271,16 +275,35 @@ namespace Com.Google.Android.Exoplayer2.Source
 		protected MediaSourceEventListenerEventDispatcher (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
+	/// <summary>The formats of one group of tracks carrying the same content.</summary>
 	[Register ("com/google/android/exoplayer2/source/TrackGroup", DoNotGenerateAcw = true)]
 	public sealed partial class TrackGroup : Java.Lang.Object
 	{
-		internal TrackGroup (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		readonly Format [] formats;
+
+		public TrackGroup (params Format [] formats)
+		{
+			this.formats = formats ?? new Format [0];
+		}
+
+		public int Length => formats.Length;
+
+		public Format GetFormat (int index) => formats [index];
 	}
 
 	[Register ("com/google/android/exoplayer2/source/TrackGroupArray", DoNotGenerateAcw = true)]
 	public sealed partial class TrackGroupArray : Java.Lang.Object
 	{
-		internal TrackGroupArray (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		readonly TrackGroup [] trackGroups;
+
+		public TrackGroupArray (params TrackGroup [] trackGroups)
+		{
+			this.trackGroups = trackGroups ?? new TrackGroup [0];
+		}
+
+		public int Length => trackGroups.Length;
+
+		public TrackGroup Get (int index) => trackGroups [index];
 	}
 
 	[Register ("com/google/android/exoplayer2/source/MediaSource", "", "Com.Google.Android.Exoplayer2.Source.IMediaSourceInvoker")]

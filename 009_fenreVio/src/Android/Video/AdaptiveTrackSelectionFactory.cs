@@ -2,7 +2,7 @@ using Com.Google.Android.Exoplayer2.Trackselection;
 using Com.Google.Android.Exoplayer2.Upstream;
 using fenreVio.Video;
 
-namespace fenreVio.Android.Video
+namespace fenreVio.Video.Android
 {
     /// <summary>
     /// Adaptive quality comes only from the injected quality settings; nothing is fixed here.
@@ -16,13 +16,12 @@ namespace fenreVio.Android.Video
             this.videoQualitySettings = videoQualitySettings;
         }
 
-        public ITrackSelectionFactory CreateAdaptiveTrackSelectionFactory(IBandwidthMeter bandwidthMeter)
+        public IExoTrackSelectionFactory CreateAdaptiveTrackSelectionFactory()
         {
             // The four settings pass straight into ExoPlayer's AdaptiveTrackSelection.Factory, so
             // their units and ranges are ExoPlayer's: durations in milliseconds, and the fraction
             // scales the measured bandwidth before a track is picked.
             return new AdaptiveTrackSelection.Factory(
-                bandwidthMeter,
                 videoQualitySettings.MinDurationForQualityIncreaseMs,
                 videoQualitySettings.MaxDurationForQualityDecreaseMs,
                 videoQualitySettings.MinDurationToRetainAfterDiscardMs,

@@ -1,6 +1,6 @@
 using Java.Lang;
 
-namespace fenreVio.Android.Video
+namespace fenreVio.Extensions.Android
 {
     public static class JavaExtensions
     {

@@ -2,7 +2,6 @@ using System;
 using Akavache.Sqlite3;
 using Akavache;
 using System.Linq;
-using Java.Nio.Channels;
 
 namespace fenreVio.Video.Android
 {

@@ -7,9 +7,7 @@ using Com.Google.Android.Exoplayer2.Text;
 using Com.Google.Android.Exoplayer2.Video;
 using Com.Google.Android.Exoplayer2.Source;
 using Com.Google.Android.Exoplayer2.Trackselection;
-using Com.Google.Android.Exoplayer2.Analytics;
 using Com.Google.Android.Exoplayer2.Drm;
-using Com.Google.Android.Exoplayer2.Upstream.Cache;
 
 namespace fenreVio.Video.Android
 {

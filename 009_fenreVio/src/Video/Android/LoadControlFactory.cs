@@ -1,4 +1,5 @@
 using fenreVio.ExoPlayer.Extensions;
+using fenreVio.Extensions.Android;
 using fenreVio.Logger;
 using Java.Lang;
 using System;
