@@ -1,0 +1,64 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
+
+namespace fenreVio.Extensions.Android
+{
+    public static class ViewExtensions
+    {
+        /// <summary>
+        /// Hides the soft keyboard of the activity's focused view; does nothing when no view has focus.
+        /// </summary>
+        public static void DismissKeyboard(this Activity activity)
+        {
+            var focusedView = activity?.CurrentFocus;
+            if (focusedView == null)
+            {
+                return;
+            }
+
+            var inputMethodManager = activity.GetSystemService(Context.InputMethodService) as InputMethodManager;
+            inputMethodManager?.HideSoftInputFromWindow(focusedView.WindowToken, HideSoftInputFlags.None);
+        }
+
+        /// <summary>
+        /// Sets the text only when it differs, so an unchanged value causes no relayout.
+        /// </summary>
+        public static void SetTextIfChanged(this TextView textView, string text)
+        {
+            if (textView.Text != text)
+            {
+                textView.Text = text;
+            }
+        }
+
+        /// <summary>
+        /// The y coordinate of the view's bottom edge on screen.
+        /// </summary>
+        public static int GetAbsoluteBottom(this View view)
+        {
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            return location[1] + view.Height;
+        }
+
+        /// <summary>
+        /// Whether a down touch and an up touch make one click at the same place: both exist and the
+        /// finger moved no further than the touch slop.
+        /// </summary>
+        public static bool TouchesRepresentClick(this View view, MotionEvent downEvent, MotionEvent upEvent)
+        {
+            if (downEvent == null || upEvent == null)
+            {
+                return false;
+            }
+
+            var touchSlop = ViewConfiguration.Get(view.Context).ScaledTouchSlop;
+            return Math.Abs(upEvent.GetX() - downEvent.GetX()) <= touchSlop
+                && Math.Abs(upEvent.GetY() - downEvent.GetY()) <= touchSlop;
+        }
+    }
+}

@@ -1,0 +1,149 @@
+// Stand-in for the Android view types (Mono.Android) the app's view helpers use: Android.Views,
+// Android.Views.InputMethods, Android.Widget, Android.Graphics.Color, AndroidX ContextCompat.
+// No window system here: nothing is laid out, drawn or focused; a view's size and position are zero.
+using System;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.OS
+{
+	[Register ("android/os/IBinder", "", "Android.OS.IBinderInvoker")]
+	public partial interface IBinder : IJavaObject
+	{
+	}
+}
+
+namespace Android.Graphics
+{
+	/// <summary>An ARGB color.</summary>
+	public partial struct Color
+	{
+		readonly int argb;
+
+		public Color (int argb)
+		{
+			this.argb = argb;
+		}
+
+		public int ToArgb () => argb;
+
+		public static explicit operator int (Color color) => color.argb;
+	}
+}
+
+namespace Android.Views
+{
+	[Register ("android/view/ContextThemeWrapper", DoNotGenerateAcw = true)]
+	public partial class ContextThemeWrapper : ContextWrapper
+	{
+		public ContextThemeWrapper (Context baseContext) : base (baseContext) { }
+		protected ContextThemeWrapper (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+
+	[Register ("android/view/View", DoNotGenerateAcw = true)]
+	public partial class View : Java.Lang.Object
+	{
+		readonly Context context;
+
+		public View (Context context)
+		{
+			this.context = context;
+		}
+
+		protected View (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public Context Context => context;
+
+		/// <summary>Laid out height; nothing is laid out here.</summary>
+		public virtual int Height => 0;
+
+		/// <summary>The window the view is attached to; none here.</summary>
+		public virtual Android.OS.IBinder WindowToken => null;
+
+		/// <summary>Writes the view's top-left corner on screen into location[0..1]; nothing is on screen here.</summary>
+		public virtual void GetLocationOnScreen (int [] location)
+		{
+			location [0] = 0;
+			location [1] = 0;
+		}
+	}
+
+	[Register ("android/view/MotionEvent", DoNotGenerateAcw = true)]
+	public sealed partial class MotionEvent : Java.Lang.Object
+	{
+		readonly float x;
+		readonly float y;
+
+		MotionEvent (float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public float GetX () => x;
+		public float GetY () => y;
+	}
+
+	[Register ("android/view/ViewConfiguration", DoNotGenerateAcw = true)]
+	public partial class ViewConfiguration : Java.Lang.Object
+	{
+		const int TouchSlopDp = 8;
+
+		readonly int scaledTouchSlop;
+
+		ViewConfiguration (int scaledTouchSlop)
+		{
+			this.scaledTouchSlop = scaledTouchSlop;
+		}
+
+		/// <summary>The configuration for a context; at density 1 (no display here) a dp is a pixel.</summary>
+		public static ViewConfiguration Get (Context context) => new ViewConfiguration (TouchSlopDp);
+
+		/// <summary>How far, in pixels, a touch may move and still count as a tap.</summary>
+		public int ScaledTouchSlop => scaledTouchSlop;
+	}
+}
+
+namespace Android.Views.InputMethods
+{
+	[Flags]
+	public enum HideSoftInputFlags
+	{
+		None = 0,
+		ImplicitOnly = 1,
+		NotAlways = 2,
+	}
+
+	[Register ("android/view/inputmethod/InputMethodManager", DoNotGenerateAcw = true)]
+	public sealed partial class InputMethodManager : Java.Lang.Object
+	{
+		internal InputMethodManager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		/// <summary>Hides the soft keyboard of that window; no keyboard is shown here, so it hides nothing.</summary>
+		public bool HideSoftInputFromWindow (Android.OS.IBinder windowToken, HideSoftInputFlags flags) => false;
+	}
+}
+
+namespace Android.Widget
+{
+	[Register ("android/widget/TextView", DoNotGenerateAcw = true)]
+	public partial class TextView : Android.Views.View
+	{
+		public TextView (Context context) : base (context) { }
+		protected TextView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public virtual string Text { get; set; }
+	}
+}
+
+namespace AndroidX.Core.Content
+{
+	[Register ("androidx/core/content/ContextCompat", DoNotGenerateAcw = true)]
+	public partial class ContextCompat : Java.Lang.Object
+	{
+		protected ContextCompat (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		/// <summary>The color resource's ARGB value; no resources are packaged here, so the default, 0.</summary>
+		public static int GetColor (Context context, int id) => 0;
+	}
+}
