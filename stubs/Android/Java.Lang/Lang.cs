@@ -32,6 +32,8 @@ namespace Java.Lang
 
 		public Integer (int value) { this.value = value; }
 
+		public static Integer ValueOf (int i) => new Integer (i);
+
 		public int IntValue () => value;
 
 		public override string ToString () => value.ToString ();
@@ -46,6 +48,8 @@ namespace Java.Lang
 
 		public Float (float value) { this.value = value; }
 
+		public static Float ValueOf (float f) => new Float (f);
+
 		public float FloatValue () => value;
 
 		public override string ToString () => value.ToString (System.Globalization.CultureInfo.InvariantCulture);
@@ -59,6 +63,8 @@ namespace Java.Lang
 		readonly bool value;
 
 		public Boolean (bool value) { this.value = value; }
+
+		public static Boolean ValueOf (bool b) => new Boolean (b);
 
 		public bool BooleanValue () => value;
 
