@@ -23,6 +23,8 @@ namespace Android.Content
 		/// <summary>The system service of that name; none runs here, so null.</summary>
 		public abstract Java.Lang.Object GetSystemService (string name);
 
+		public abstract Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter);
+
 		public abstract void UnregisterReceiver (BroadcastReceiver receiver);
 	}
 
@@ -49,7 +51,17 @@ namespace Android.Content
 
 		public override Java.Lang.Object GetSystemService (string name) => baseContext?.GetSystemService (name);
 
-		/// <summary>Unregisters a receiver; one never registered is an IllegalArgumentException, as on Android.</summary>
+		/// <summary>Registers a receiver for the filter's broadcasts; none is sent here, and no sticky broadcast is returned.</summary>
+		public override Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter)
+		{
+			if (baseContext != null)
+				return baseContext.RegisterReceiver (receiver, filter);
+			lock (registeredReceivers)
+				registeredReceivers.Add (receiver);
+			return null;
+		}
+
+		/// <summary>Unregisters a receiver; one not registered is an IllegalArgumentException, as on Android.</summary>
 		public override void UnregisterReceiver (BroadcastReceiver receiver)
 		{
 			if (baseContext != null) {
@@ -73,6 +85,19 @@ namespace Android.Content
 		public Intent (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
 		public virtual string Action { get; set; }
+	}
+
+	[Register ("android/content/IntentFilter", DoNotGenerateAcw = true)]
+	public partial class IntentFilter : Java.Lang.Object
+	{
+		readonly List<string> actions = new List<string> ();
+
+		public IntentFilter () { }
+
+		public IntentFilter (string action)
+		{
+			actions.Add (action);
+		}
 	}
 
 	[Register ("android/content/BroadcastReceiver", DoNotGenerateAcw = true)]

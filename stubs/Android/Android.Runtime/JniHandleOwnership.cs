@@ -38,16 +38,10 @@ namespace Android.Runtime
 	{
 		readonly long value;
 
-		public static JValue Zero => default;
-
 		public JValue (bool value) { this.value = value ? 1 : 0; }
-		public JValue (sbyte value) { this.value = value; }
-		public JValue (char value) { this.value = value; }
-		public JValue (short value) { this.value = value; }
 		public JValue (int value) { this.value = value; }
 		public JValue (long value) { this.value = value; }
 		public JValue (float value) { this.value = BitConverter.SingleToInt32Bits (value); }
-		public JValue (double value) { this.value = BitConverter.DoubleToInt64Bits (value); }
 		public JValue (IntPtr value) { this.value = value.ToInt64 (); }
 		public JValue (IJavaObject value) { this.value = value == null ? 0 : value.Handle.ToInt64 (); }
 	}
@@ -65,12 +59,9 @@ namespace Android.Runtime
 
 	public static class TypeManager
 	{
-		static readonly List<string []> packages = new List<string []> ();
-
+		/// <summary>Registers how Java names of these packages map to managed types; with no JVM no Java object is ever wrapped, so nothing is kept.</summary>
 		public static void RegisterPackages (string [] packages, Converter<string, Type> [] lookups)
 		{
-			lock (TypeManager.packages)
-				TypeManager.packages.Add (packages);
 		}
 
 		/// <summary>Each mapping is "javaName:ManagedTypeName"; gives the managed name of javaType, or null.</summary>

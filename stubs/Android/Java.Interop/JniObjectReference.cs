@@ -12,8 +12,6 @@ namespace Java.Interop
 		}
 
 		public IntPtr Handle { get; }
-
-		public bool IsValid => Handle != IntPtr.Zero;
 	}
 
 	public struct JniArgumentValue
@@ -21,15 +19,10 @@ namespace Java.Interop
 		readonly long value;
 
 		public JniArgumentValue (bool value) { this.value = value ? 1 : 0; }
-		public JniArgumentValue (sbyte value) { this.value = value; }
-		public JniArgumentValue (char value) { this.value = value; }
-		public JniArgumentValue (short value) { this.value = value; }
 		public JniArgumentValue (int value) { this.value = value; }
 		public JniArgumentValue (long value) { this.value = value; }
 		public JniArgumentValue (float value) { this.value = BitConverter.SingleToInt32Bits (value); }
-		public JniArgumentValue (double value) { this.value = BitConverter.DoubleToInt64Bits (value); }
 		public JniArgumentValue (IntPtr value) { this.value = value.ToInt64 (); }
-		public JniArgumentValue (JniObjectReference value) { this.value = value.Handle.ToInt64 (); }
 	}
 
 	public interface IJavaPeerable : IDisposable

@@ -21,7 +21,6 @@ namespace Java.Interop
 	{
 		public JniPeerMembers (string jniPeerTypeName, Type managedPeerType)
 		{
-			JniPeerTypeName = jniPeerTypeName;
 			ManagedPeerType = managedPeerType;
 			JniPeerType = new JniType (jniPeerTypeName);
 			InstanceMethods = new JniInstanceMethods (this);
@@ -30,7 +29,6 @@ namespace Java.Interop
 			StaticFields = new JniStaticFields (this);
 		}
 
-		public string JniPeerTypeName { get; }
 		public Type ManagedPeerType { get; }
 		public JniType JniPeerType { get; }
 		public JniInstanceMethods InstanceMethods { get; }
@@ -55,8 +53,6 @@ namespace Java.Interop
 			public unsafe bool InvokeVirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
 			public unsafe int InvokeVirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 			public unsafe long InvokeVirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-			public unsafe float InvokeVirtualSingleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-			public unsafe double InvokeVirtualDoubleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 
 			public unsafe void InvokeNonvirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
 			public unsafe JniObjectReference InvokeNonvirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
@@ -64,12 +60,9 @@ namespace Java.Interop
 			public unsafe int InvokeNonvirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 			public unsafe long InvokeNonvirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 			public unsafe float InvokeNonvirtualSingleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
-			public unsafe double InvokeNonvirtualDoubleMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 
 			public unsafe void InvokeAbstractVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
 			public unsafe JniObjectReference InvokeAbstractObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
-			public unsafe bool InvokeAbstractBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
-			public unsafe int InvokeAbstractInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 			public unsafe long InvokeAbstractInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 		}
 
@@ -84,9 +77,6 @@ namespace Java.Interop
 
 			public unsafe void InvokeVoidMethod (string encodedMember, JniArgumentValue* parameters) { }
 			public unsafe JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValue* parameters) => default;
-			public unsafe bool InvokeBooleanMethod (string encodedMember, JniArgumentValue* parameters) => false;
-			public unsafe int InvokeInt32Method (string encodedMember, JniArgumentValue* parameters) => 0;
-			public unsafe long InvokeInt64Method (string encodedMember, JniArgumentValue* parameters) => 0;
 		}
 
 		public sealed class JniInstanceFields
@@ -99,13 +89,7 @@ namespace Java.Interop
 			public JniPeerMembers Members { get; }
 
 			public long GetInt64Value (string encodedMember, IJavaPeerable self) => 0;
-			public int GetInt32Value (string encodedMember, IJavaPeerable self) => 0;
-			public bool GetBooleanValue (string encodedMember, IJavaPeerable self) => false;
-			public JniObjectReference GetObjectValue (string encodedMember, IJavaPeerable self) => default;
 			public void SetValue (string encodedMember, IJavaPeerable self, long value) { }
-			public void SetValue (string encodedMember, IJavaPeerable self, int value) { }
-			public void SetValue (string encodedMember, IJavaPeerable self, bool value) { }
-			public void SetValue (string encodedMember, IJavaPeerable self, JniObjectReference value) { }
 		}
 
 		public sealed class JniStaticFields
@@ -119,12 +103,7 @@ namespace Java.Interop
 
 			public JniObjectReference GetObjectValue (string encodedMember) => default;
 			public bool GetBooleanValue (string encodedMember) => false;
-			public int GetInt32Value (string encodedMember) => 0;
-			public long GetInt64Value (string encodedMember) => 0;
-			public void SetValue (string encodedMember, JniObjectReference value) { }
 			public void SetValue (string encodedMember, bool value) { }
-			public void SetValue (string encodedMember, int value) { }
-			public void SetValue (string encodedMember, long value) { }
 		}
 	}
 }

@@ -32,8 +32,6 @@ namespace Java.Lang
 
 		protected virtual Type ThresholdType => typeof (Object);
 
-		public bool IsDisposed { get; private set; }
-
 		protected void SetHandle (IntPtr value, JniHandleOwnership transfer)
 		{
 			handle = value;
@@ -64,7 +62,6 @@ namespace Java.Lang
 
 		protected virtual void Dispose (bool disposing)
 		{
-			IsDisposed = true;
 			handle = IntPtr.Zero;
 		}
 	}
