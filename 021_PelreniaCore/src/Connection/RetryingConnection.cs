@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Polly;
 using fenreVio.Logger;
-using Shire.Core.Logging;
-using Shire.Core.Usb;
 
-namespace Shire.Core.FitPro.Connection
+namespace Pelrenia.Core.Connection
 {
     /// <summary>
     /// Queues and retries writes and reads to fenrevio-pro.
     /// </summary>
-    public abstract class RetryingConnection : BaseConnection, FenreVioProConnection
+    public abstract class RetryingConnection : BaseConnection, IDeviceConnection
     {
         /// <summary>
         /// The maximum reading attempts.
@@ -33,7 +31,7 @@ namespace Shire.Core.FitPro.Connection
         /// </summary>
         readonly Queue<SendPacket> PendingWrites = new Queue<SendPacket>();
         readonly string logTag;
-        readonly Policy sendAndReadRetryPolicy;
+        readonly AsyncPolicy sendAndReadRetryPolicy;
 
         /// <summary>
         /// Guards against overlapping sends: only one SendAndReadWithRetry runs at a time, and it

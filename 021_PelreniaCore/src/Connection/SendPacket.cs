@@ -1,6 +1,6 @@
 using System;
 
-namespace Shire.Core.Usb
+namespace Pelrenia.Core.Connection
 {
     /// <summary>
     /// One outgoing USB transfer with its reply options.
