@@ -95,8 +95,12 @@ namespace fenreVio.Api.Tests
         [Fact]
         public async Task Job4_switch_environment_to_the_stand_in_and_reset_it()
         {
-            // Nothing listens on port 9 of this machine: sign-in fails until the switch.
-            var api = TestSupport.NewService("http://127.0.0.1:9/");
+            // A port nothing listens on: sign-in fails until the switch.
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var closedPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var api = TestSupport.NewService($"http://127.0.0.1:{closedPort}/");
             Assert.Equal(LoginResult.UnknownFailure, await api.Login("runner", "stride-4-miles"));
 
             IFenrevioEnvironment announced = null;
