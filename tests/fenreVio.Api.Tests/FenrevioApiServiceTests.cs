@@ -44,6 +44,8 @@ namespace fenreVio.Api.Tests
             var api = TestSupport.NewService(server.Url);
             Assert.Equal(LoginResult.Success, await api.Login("runner", "stride-4-miles"));
             Assert.Equal(LoginResult.Success, await api.Login("cyclist@example.com", "pedal-hard"));
+            // An account already kept is matched by name or e-mail, any case, without asking the server.
+            Assert.Equal(LoginResult.AlreadyLoggedIn, await api.Login("RUNNER@example.com", "not-checked-again"));
 
             var me = await User.GetMe(api);
             Assert.Equal("cyclist", me.Username);
