@@ -21,7 +21,7 @@ namespace fenreVio.Api.Zendesk
             };
             // Each service owns a new HttpClient, so one should be created and reused rather than
             // made per request.
-            zendeskApi = Refit.RestService.For<IZendeskApi>(client);
+            zendeskApi = Refit.RestService.For<IZendeskApi>(client, new Refit.RefitSettings { TransportExceptionFactory = (request, exception, token) => exception });
         }
 
         public IZendeskApi Service => zendeskApi;

@@ -164,7 +164,7 @@ namespace fenreVio.Api
                 baseAddress = environment.DebugEndpoint;
             }
 
-            RefitSettings refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer(JsonSerializerSettings));
+            RefitSettings refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer(JsonSerializerSettings)) { TransportExceptionFactory = (request, exception, token) => exception };
             userInitiatedClient = new HttpClient( authHandler ) { BaseAddress = new Uri( baseAddress ) };
 
             if (isDebug || this._useDebugEndpoint) {
@@ -177,7 +177,7 @@ namespace fenreVio.Api
             // snake_case JSON settings.
             gatewayApiClient = new HttpClient( authHandler ) { BaseAddress = new Uri( environment.BaseGatewayAPIUrl ) };
 
-            gatewayApi = RestService.For<IIFitGatewayApi>( gatewayApiClient );
+            gatewayApi = RestService.For<IIFitGatewayApi>( gatewayApiClient, new RefitSettings { TransportExceptionFactory = (request, exception, token) => exception } );
 
             _environment = environment;
 

@@ -64,7 +64,7 @@ namespace fenreVio.Api.Brightcove
             // Client credentials are Base64-encoded as "id:secret" for the Basic header of the
             // token request.
             basicAuth = string.Concat(clientId, ":", clientSecret).Base64Encoding();
-            var refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer(jsonSettings));
+            var refitSettings = new RefitSettings(new NewtonsoftJsonContentSerializer(jsonSettings)) { TransportExceptionFactory = (request, exception, token) => exception };
 
             var authHandler = new AuthenticatedHttpClientHandler(GetToken);
 

@@ -88,9 +88,8 @@ namespace fenreVio.Api.Tests
             {
                 Assert.Equal(ids, (await Workout.GetWorkouts(api, ids)).Select(w => w.Id));
                 Assert.Equal("River Path", (await Workout.Get(api, "w-map-1")).Title);
-                // Not cached: refused before sending (Refit 16 wraps the handler's exception).
-                var refused = await Assert.ThrowsAnyAsync<Exception>(() => Workout.Get(api, "w-ride-1"));
-                Assert.IsType<ConnectivityException>(refused.InnerException);
+                // Not cached: refused before sending.
+                await Assert.ThrowsAsync<ConnectivityException>(() => Workout.Get(api, "w-ride-1"));
             });
         }
 

@@ -47,7 +47,7 @@ namespace fenreVio.Api.Gateway
         {
             // Each service instance creates its own HttpClient, and it is never disposed here.
             var httpClient = new HttpClient {BaseAddress = new Uri(url)};
-            Service = RestService.For<IIFitGatewayApi>(httpClient);
+            Service = RestService.For<IIFitGatewayApi>(httpClient, new RefitSettings { TransportExceptionFactory = (request, exception, token) => exception });
         }
     }
 }

@@ -33,7 +33,7 @@ namespace fenreVio.Api.Google
             {
                 ContractResolver = new SnakeCasePropertyNamesContractResolver(),
                 NullValueHandling = NullValueHandling.Ignore,
-            }));
+            })) { TransportExceptionFactory = (request, exception, token) => exception };
             var client = new HttpClient(new NativeMessageHandler()) { BaseAddress = new Uri(endpoint ?? Url) };
             Service = RestService.For<IGoogleApi>(client, settings);
         }

@@ -40,7 +40,7 @@ namespace fenreVio.Api.MaxMind
                         ContractResolver = new SnakeCasePropertyNamesContractResolver(),
                         NullValueHandling = NullValueHandling.Ignore,
                     }
-                ));
+                )) { TransportExceptionFactory = (request, exception, token) => exception };
 
             // Basic credentials are "accountId:licenseKey" in Base64, e.g. "a:b" becomes "YTpi".
             var plainTextBytes = Encoding.UTF8.GetBytes(accountId + ":" + licenseKey);
