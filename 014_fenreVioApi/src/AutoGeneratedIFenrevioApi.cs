@@ -1451,6 +1451,12 @@ namespace fenreVio.Api
             return (Task<fenreVio.Api.DataObjects.UserStats>)methodImpls["GetUserStats"](Client, arguments);
         }
 
+        public virtual Task<string> GetUserStatsString(long? before, long? after, string activity_log_type, bool? workout_based)
+        {
+            var arguments = new object[] { before, after, activity_log_type, workout_based };
+            return (Task<string>)methodImpls["GetUserStatsString"](Client, arguments);
+        }
+
         /// <remarks>
         /// Gets the details for a user's profile image and returns a redirect to the image histroy at /file/xxxx
         /// </remarks>

@@ -1662,6 +1662,13 @@ namespace fenreVio.Api
         [Headers ("Authorization: Bearer")]
         Task<UserStats> GetUserStats(long? before, long? after, string activity_log_type, bool? workout_based);
 
+        /// <summary>
+        /// The same stats as GetUserStats, as the JSON text the server sends.
+        /// </summary>
+        [Get("/v1/me/stats")]
+        [Headers ("Authorization: Bearer")]
+        Task<string> GetUserStatsString(long? before, long? after, string activity_log_type, bool? workout_based);
+
         #region User Images
         /// <summary>
         /// Gets the profile image.
