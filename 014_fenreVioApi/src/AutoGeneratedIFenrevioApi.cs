@@ -7,6 +7,7 @@ using Refit;
 using Newtonsoft.Json;
 using System.Reactive;
 using fenreVio.Api.DataObjects;
+using RefitInternalGenerated;
 
 namespace fenreVio.Api
 {

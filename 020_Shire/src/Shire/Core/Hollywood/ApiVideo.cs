@@ -1,10 +1,11 @@
+using Akavache;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Api.Gateway;
 using JetBrains.Annotations;
 using Newtonsoft.Json;

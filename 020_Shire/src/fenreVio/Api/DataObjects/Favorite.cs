@@ -1,6 +1,4 @@
 using Akavache;
-using fenreVio.Api.Support.Attributes;
-using fenreVio.Api.Support.Web;
 using fenreVio.Extensions;
 using Polly;
 using Refit;

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using fenreVio.Extensions;
+using Shire.Core;
 
 namespace fenreVio.Api.DataObjects
 {

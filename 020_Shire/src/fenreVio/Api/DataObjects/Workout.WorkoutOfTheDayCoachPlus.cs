@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Akavache;
 using fenreVio.Extensions;
 using Newtonsoft.Json;
-using Shire.Core.Source.Api.FenreVio.Api.DataObjects;
 using Polly;
 
 namespace fenreVio.Api.DataObjects

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using Shire.Core;
 
 namespace fenreVio.Api.DataObjects
 {

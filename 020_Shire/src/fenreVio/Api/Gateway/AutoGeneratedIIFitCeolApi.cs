@@ -12,7 +12,7 @@ namespace fenreVio.Api.Gateway
     /// <inheritdoc />
     [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
     [global::System.Diagnostics.DebuggerNonUserCode]
-    [global::Shire.Core.RefitInternalGenerated.Preserve]
+    [global::RefitInternalGenerated.Preserve]
     [global::System.Reflection.Obfuscation(Exclude=true)]
     [global::System.Diagnostics.CodeAnalysis.SuppressMessage(
      "Refit.SourceGenerator", 

@@ -1,4 +1,4 @@
-using fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
 using Refit;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-using fenreVio.Api.DataObjects.Psychic;
+using static fenreVio.Api.DataObjects.Psychic;
 using Refit;
 using System.Threading.Tasks;
 
