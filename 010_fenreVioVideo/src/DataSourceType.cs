@@ -14,6 +14,11 @@ namespace fenreVio.Video
         /// <summary>
         /// Supported Android only. Use Cronet library to fetch media content.
         /// </summary>
-        Cronet
+        Cronet,
+
+        /// <summary>
+        /// No type was chosen (an unset or unknown setting); the player uses the default.
+        /// </summary>
+        None
     }
 }

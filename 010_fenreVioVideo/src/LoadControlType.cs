@@ -25,6 +25,11 @@ namespace fenreVio.Video
         /// the player will begin to show buffering indicators which may look like the video stopped playing,
         /// but does ensure that the buffer is never starved.
         /// </summary>
-        Drip
+        Drip,
+
+        /// <summary>
+        /// No type was chosen (an unset or unknown setting); the player uses the default.
+        /// </summary>
+        None
     }
 }
