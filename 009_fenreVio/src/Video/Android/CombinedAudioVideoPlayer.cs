@@ -216,9 +216,9 @@ namespace fenreVio.Video.Android
 
         public void Pause(PlayerType playerType = PlayerType.Both)
         {
+            UpdatePosition();
             if (Affects(playerType, PlayerType.Video)) VideoPlayer?.Pause();
             if (Affects(playerType, PlayerType.Audio)) AudioPlayer?.Pause();
-            UpdatePosition();
         }
 
         public void Stop(PlayerType playerType = PlayerType.Both)
@@ -327,15 +327,16 @@ namespace fenreVio.Video.Android
         }
 
         /// <summary>
-        /// Records where the video is, and publishes the position and the resolution when they
-        /// changed.
+        /// Publishes the position and the resolution when they changed, and records the position
+        /// while the video plays (a player just loaded, still at 0, keeps the last one).
         /// </summary>
         private void UpdatePosition()
         {
             if (VideoPlayer == null) return;
 
             var seconds = VideoPositionSeconds;
-            LastVideoPositionSeconds = (int)seconds;
+            if (VideoPlayer.PlayWhenReady)
+                LastVideoPositionSeconds = (int)seconds;
             if (seconds != lastPublishedPosition)
             {
                 lastPublishedPosition = seconds;
