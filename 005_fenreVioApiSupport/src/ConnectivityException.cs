@@ -11,5 +11,10 @@ namespace fenreVio.Api.Support
         : base(msg)
       {
       }
+
+      public ConnectivityException(string msg, Exception innerException)
+        : base(msg, innerException)
+      {
+      }
    }
 }

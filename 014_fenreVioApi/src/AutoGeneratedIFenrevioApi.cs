@@ -637,6 +637,12 @@ namespace fenreVio.Api
                 /// <remarks>
                 /// Create a private activity log.  Note that the deletion of a private activity log may affect the user's statistics.
                 /// </remarks>
+        public virtual Task<fenreVio.Api.DataObjects.ActivityLog> CreateActivityLogAnonymous(fenreVio.Api.DataObjects.ActivityLog activityLog)
+        {
+            var arguments = new object[] { activityLog };
+            return (Task<fenreVio.Api.DataObjects.ActivityLog>)methodImpls["CreateActivityLogAnonymous"](Client, arguments);
+        }
+
         public virtual Task<fenreVio.Api.DataObjects.ActivityLog> CreatePrivateActivityLog(fenreVio.Api.DataObjects.ActivityLog activityLog)
         {
             var arguments = new object[] { activityLog };
@@ -664,11 +670,11 @@ namespace fenreVio.Api
                 /// <remarks>
                 /// Search activity logs query parameters.
                 /// </remarks>
-        public virtual Task<List<fenreVio.Api.DataObjects.ActivityLog>> SearchActivityLogs(long? before, long? after, string type, string workout_id, string list_workout_id, string page, string per_page, string trim)
+        public virtual Task<List<fenreVio.Api.DataObjects.ActivityLog>> SearchActivityLogs(long? before, long? after, string type, string workout_id, string list_workout_id, string page, string per_page, string trim, bool filter_redundant)
         {
             // page and per_page are strings, not numbers, so the caller formats them. A null is
             // treated like any other absent argument.
-            var arguments = new object[] { before, after, type, workout_id, list_workout_id, page, per_page, trim };
+            var arguments = new object[] { before, after, type, workout_id, list_workout_id, page, per_page, trim, filter_redundant };
             return (Task<List<fenreVio.Api.DataObjects.ActivityLog>>)methodImpls["SearchActivityLogs"](Client, arguments);
         }
 
@@ -858,10 +864,10 @@ namespace fenreVio.Api
                 /// <remarks>
                 /// Create a new equipment record for the user.
                 /// </remarks>
-        public virtual Task<fenreVio.Api.DataObjects.UserEquipment> CreateUserEquipment(fenreVio.Api.DataObjects.UserEquipment equipment)
+        public virtual Task<fenreVio.Api.DataObjects.UserEquipment> CreateOrUpdateUserEquipment(fenreVio.Api.DataObjects.UserEquipment equipment)
         {
             var arguments = new object[] { equipment };
-            return (Task<fenreVio.Api.DataObjects.UserEquipment>)methodImpls["CreateUserEquipment"](Client, arguments);
+            return (Task<fenreVio.Api.DataObjects.UserEquipment>)methodImpls["CreateOrUpdateUserEquipment"](Client, arguments);
         }
 
                 /// <remarks>
@@ -995,11 +1001,9 @@ namespace fenreVio.Api
         /// <remarks>
         /// Used to purchase a membership directly through the store.
         /// </remarks>
-        public virtual Task<fenreVio.Api.DataObjects.Order> CreateOrder(fenreVio.Api.DataObjects.Order order, string promoCode)
+        public virtual Task<fenreVio.Api.DataObjects.Order> CreateOrder(fenreVio.Api.DataObjects.Order.Cart order)
         {
-            // The order object comes before promoCode. Its position in the array must match the
-            // interface even though the body is usually listed last elsewhere.
-            var arguments = new object[] { order, promoCode };
+            var arguments = new object[] { order };
             return (Task<fenreVio.Api.DataObjects.Order>)methodImpls["CreateOrder"](Client, arguments);
         }
 
@@ -1610,9 +1614,9 @@ namespace fenreVio.Api
         /// <remarks>
         /// Returns a list of workouts which were favorite'd by the calling user
         /// </remarks>
-        public virtual Task<List<fenreVio.Api.DataObjects.Workout>> GetWorkoutFavorites()
+        public virtual Task<List<fenreVio.Api.DataObjects.Workout>> GetWorkoutFavorites(int page, int per_page, string not_type)
         {
-            var arguments = new object[] {  };
+            var arguments = new object[] { page, per_page, not_type };
             return (Task<List<fenreVio.Api.DataObjects.Workout>>)methodImpls["GetWorkoutFavorites"](Client, arguments);
         }
 

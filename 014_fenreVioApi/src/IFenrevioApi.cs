@@ -705,6 +705,13 @@ namespace fenreVio.Api
         [Post("/v1/activity_logs")]
         Task<ActivityLog> CreateActivityLog([Body(BodySerializationMethod.Serialized)]ActivityLog activityLog);
 
+        /// <summary>
+        /// Creates an ActivityLog for no signed-in user (client credentials)
+        /// </summary>
+        [Headers ("Authorization: Basic")]
+        [Post("/v1/activity_logs?trim=stats")]
+        Task<ActivityLog> CreateActivityLogAnonymous([Body(BodySerializationMethod.Serialized)]ActivityLog activityLog);
+
 
         /// <summary>
         /// Creates a private activity log
@@ -746,10 +753,11 @@ namespace fenreVio.Api
         /// <param name="page">-the page to display</param>
         /// <param name="per_page">-items to display per page</param>
         /// <param name="trim">-comma delimited list of ActivityLog children to trim</param>
+        /// <param name="filter_redundant">-leave out redundant logs</param>
         [Get("/v1/activity_logs")]
         [Headers ("Authorization: Bearer")]
         Task<List<ActivityLog>> SearchActivityLogs(long? before, long? after, string type, string workout_id,
-            string list_workout_id, string page, string per_page, string trim);
+            string list_workout_id, string page, string per_page, string trim, bool filter_redundant);
 
 
         /// <summary>
@@ -969,7 +977,7 @@ namespace fenreVio.Api
         /// <param name="equipment">user equipment to be created</param>
         [Headers ("Authorization: Bearer")]
         [Post("/v1/user_equipments")]
-        Task<UserEquipment> CreateUserEquipment(UserEquipment equipment);
+        Task<UserEquipment> CreateOrUpdateUserEquipment(UserEquipment equipment);
 
 
         /// <summary>
@@ -1112,11 +1120,10 @@ namespace fenreVio.Api
         /// Creates a new order for the user
         /// </summary>
         /// <returns>the created order</returns>
-        /// <param name="order">An order data class with new order information</param>
-        /// <param name="promoCode">String Promo code to process</param>
+        /// <param name="order">The cart: items and promo code</param>
         [Post("/v1/orders/")]
         [Headers ("Authorization: Bearer")]
-        Task<Order> CreateOrder([Body(BodySerializationMethod.Serialized)] Order order, string promoCode);
+        Task<Order> CreateOrder([Body(BodySerializationMethod.Serialized)] Order.Cart order);
 
 
         /// <summary>
@@ -1857,7 +1864,7 @@ namespace fenreVio.Api
         /// <returns>List of workouts favorited by the user</returns>
         [Headers ("Authorization: Bearer")]
         [Get("/v1/workouts/user_favorites")]
-        Task<List<Workout>> GetWorkoutFavorites();
+        Task<List<Workout>> GetWorkoutFavorites(int page, int per_page, string not_type);
         #endregion
 
         #region Workout Groups

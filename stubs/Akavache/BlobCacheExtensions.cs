@@ -43,6 +43,21 @@ namespace Akavache
         public static IObservable<T> GetOrFetchObject<T>(this IBlobCache blobCache, string key, Func<Task<T>> fetchFunc, DateTimeOffset? expiration = null)
             => blobCache.GetOrFetchObject(key, () => fetchFunc().ToObservable(), expiration);
 
+        /// <summary>The cached object when there is one (not expired); else the fetched one, which is then stored.</summary>
+        public static async Task<T> GetThenFetchIfNecessary<T>(this IBlobCache blobCache, string key, Func<Task<T>> fetchFunc, DateTimeOffset? expiration = null)
+        {
+            try
+            {
+                return await blobCache.GetObject<T>(key);
+            }
+            catch (KeyNotFoundException)
+            {
+            }
+            var value = await fetchFunc();
+            await blobCache.InsertObject(key, value, expiration);
+            return value;
+        }
+
         /// <summary>
         /// Gives the cached object first (when there is one), then fetches (when fetchPredicate, given the
         /// entry's creation time, allows), stores and gives the fetched one.

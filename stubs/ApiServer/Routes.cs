@@ -1,5 +1,5 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
-// console workout lists and workouts (the product API); helpdesk tickets under /zendesk, video token
+// console workout lists (the product API), workouts (the gateway's workout service); helpdesk tickets under /zendesk, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
 using System.Linq;
@@ -165,14 +165,19 @@ namespace ApiServer
                 return console == null ? Error(404, "not_found", $"no console {software}") : Results.Json(console);
             });
 
-            app.MapGet("/v1/workouts", (HttpRequest req) =>
+            // Workouts are served by the gateway's workout service.
+            app.MapGet("/lycan/v1/workouts", (HttpRequest req) =>
             {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var ids = req.Query["ids"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
                 if (ids.Length == 0)
                     return Error(400, "invalid_request", "ids is required");
                 if (ids.Length > 14)
                     return Error(400, "invalid_request", "at most 14 ids a request");
-                var trim = req.Query["trim"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                // trim names fields as the service's own (camelCase) names; the stored workouts are snake_case
+                var trim = req.Query["trim"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                    .Select(f => string.Concat(f.Select(c => char.IsUpper(c) ? "_" + char.ToLowerInvariant(c) : c.ToString())));
                 var all = store.Seed["workouts"].AsArray();
                 var found = new JsonArray();
                 foreach (var id in ids)
@@ -188,8 +193,10 @@ namespace ApiServer
                 return Results.Json(found);
             });
 
-            app.MapGet("/v1/workouts/{id}", (string id) =>
+            app.MapGet("/lycan/v1/workouts/{id}", (string id, HttpRequest req) =>
             {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var w = store.Seed["workouts"].AsArray().FirstOrDefault(x => (string)x["id"] == id);
                 return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(w);
             });

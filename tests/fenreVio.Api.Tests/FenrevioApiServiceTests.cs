@@ -80,16 +80,16 @@ namespace fenreVio.Api.Tests
             Assert.Equal(ids, workouts.Select(w => w.Id));
             Assert.Equal(Workout.TargetType.Meters, workouts[1].Target);
             Assert.Equal(4, workouts[0].Controls.Count);
-            var map = await Workout.Get(api, "w-map-1");
+            var map = await Workout.Get(api, "w-map-1", 392570);
             Assert.True(map.Geo.Path.LatLngAtMeter(10000).Latitude > 41.744);
 
             // Offline, the client refuses to send, so these can only come from the cache.
             await TestSupport.Offline(async () =>
             {
                 Assert.Equal(ids, (await Workout.GetWorkouts(api, ids)).Select(w => w.Id));
-                Assert.Equal("River Path", (await Workout.Get(api, "w-map-1")).Title);
+                Assert.Equal("River Path", (await Workout.Get(api, "w-map-1", 392570)).Title);
                 // Not cached: refused before sending.
-                await Assert.ThrowsAsync<ConnectivityException>(() => Workout.Get(api, "w-ride-1"));
+                await Assert.ThrowsAsync<ConnectivityException>(() => Workout.Get(api, "w-ride-1", 392570));
             });
         }
 

@@ -17,12 +17,19 @@ namespace fenreVio.Api.Tests
         public const string ClientId = "wolf-console";
         public const string ClientSecret = "wolf-console-secret";
 
-        /// <summary>The app's own way to a local server: an environment pointed at it by ConfigureViperSettings.</summary>
-        public static IFenrevioEnvironment Environment(string url)
+        /// <summary>
+        /// The app's own way to a local server: an environment pointed at it by ConfigureViperSettings;
+        /// its gateway (a fixed host in every environment) is the same server here.
+        /// </summary>
+        public static IFenrevioEnvironment Environment(string url) => new LocalEnvironment(url);
+
+        class LocalEnvironment : FenrevioTestEnvironment
         {
-            var env = new FenrevioTestEnvironment(ClientId, ClientSecret);
-            env.ConfigureViperSettings(url);
-            return env;
+            public LocalEnvironment(string url) : base(TestSupport.ClientId, TestSupport.ClientSecret)
+            {
+                ConfigureViperSettings(url);
+                BaseGatewayAPIUrl = url;
+            }
         }
 
         public static FenrevioApiService NewService(string url)

@@ -20,9 +20,11 @@ using Polly;
 
 using Splat;
 
+using Shire.Core;
+
 namespace fenreVio.Api.DataObjects
 {
-	public class User : WebDataObject
+	public class User : WebDataObject, IDeepCloneable<User>
 	{
 		#region Constants
 		public const double DefaultWeightKgs  = 83.91;
@@ -150,6 +152,8 @@ namespace fenreVio.Api.DataObjects
 
 		[JsonConverter(typeof(StringEnumConverter))]
 		public SubscriptionTypes SubscriptionType { get; set; }
+
+		public bool IsVelleNiaUser { get; set; }
 
 		[JsonConverter(typeof(fenreVio.Api.Util.YearMonthDayConverter))]
 		public DateTime? Expiration { get; set; }
@@ -314,6 +318,29 @@ namespace fenreVio.Api.DataObjects
 		}
 
 		/// <summary>
+		/// A copy of the user whose changes leave this one as it is: values are copied, the
+		/// objects the user holds are copied through JSON.
+		/// </summary>
+		public User DeepClone() {
+			var clone = (User)MemberwiseClone();
+			clone.WorkoutDays = WorkoutDays?.ToArray();
+			clone.Device = CloneThroughJson(Device);
+			clone.Billing = CloneThroughJson(Billing);
+			clone.Shipping = CloneThroughJson(Shipping);
+			clone.Settings = CloneThroughJson(Settings);
+			clone.Preferences = CloneThroughJson(Preferences);
+			return clone;
+		}
+
+		object IDeepCloneable.DeepClone() {
+			return DeepClone();
+		}
+
+		static T CloneThroughJson<T>(T value) where T : class {
+			return value == null ? null : JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value));
+		}
+
+		/// <summary>
 		/// Returns a markdown string representing the user.
 		/// </summary>
 		/// <returns>The markdown.</returns>
@@ -413,7 +440,7 @@ namespace fenreVio.Api.DataObjects
 			return result;
 		} // Task
 
-		protected static async Task<User> FetchMe(IFenrevioApiService api) {
+		public static async Task<User> FetchMe(IFenrevioApiService api) {
 			return await WebDataObject.DefaultPolicy.ExecuteAsync(async () => {
 				return await api.Service.Me();
 			});

@@ -83,7 +83,7 @@ namespace fenreVio.Api.DataObjects
             {
                 // Workout is re-fetched on every call, including cache hits, and force is not
                 // passed on.
-                result.Workout = await Workout.Get(api, result.WorkoutId, false);
+                result.Workout = await Workout.Get(api, result.WorkoutId, softwareNumber, false);
                 if (roundWorkoutInclineControls)
                     result.Workout?.RoundInclineControls(0.5);
             }
@@ -119,7 +119,7 @@ namespace fenreVio.Api.DataObjects
                 var tasks = new List<Task<Workout>>();
                 foreach (var i in result)
                 {
-                    var w = Workout.Get(api, i.WorkoutId, false);
+                    var w = Workout.Get(api, i.WorkoutId, softwareNumber, false);
                     tasks.Add(w);
                 }
 

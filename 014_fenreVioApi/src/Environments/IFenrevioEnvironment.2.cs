@@ -23,6 +23,8 @@ namespace fenreVio.Api.Environments
     {
         string Name { get; }
 
+        Environments EnvironmentType { get; }
+
         string BaseSite { get; }
 
         string Endpoint { get; }
@@ -31,6 +33,8 @@ namespace fenreVio.Api.Environments
         /// Used in place of Endpoint when UseDebugEndpoint is set on the API service.
         /// </summary>
         string DebugEndpoint { get; }
+
+        string SpeedTestEndpoint { get; }
 
         string ClientId { get; }
 
@@ -46,6 +50,8 @@ namespace fenreVio.Api.Environments
         string MoesifApplicationId { get; }
 
         string RaygunId { get; }
+
+        string FacebookAppId { get; }
 
         void ConfigureViperSettings(string endpoint);
     } 

@@ -43,9 +43,11 @@ namespace fenreVio.Api.Environments
         protected IDictionary<string, string> Properties;
 
         public string Name { get; protected set; }
+        public Environments EnvironmentType { get; protected set; }
         public string BaseSite { get; protected set; }
         public string Endpoint { get; protected set; }
         public string DebugEndpoint { get; protected set; }
+        public string SpeedTestEndpoint { get; protected set; }
         public string ClientId { get; }
         public string ClientSecret { get; }
         public string SegmentId { get; protected set; }
@@ -53,6 +55,7 @@ namespace fenreVio.Api.Environments
 
         public string MoesifApplicationId { get; protected set; }
         public string RaygunId { get; protected set; }
+        public string FacebookAppId { get; protected set; }
 
         /// <summary>
         /// Reflection sets every writable string property to empty first, so properties a subclass
@@ -73,6 +76,7 @@ namespace fenreVio.Api.Environments
         public virtual void ConfigureViperSettings(string endpoint)
         {
             Name = "Custom";
+            EnvironmentType = Environments.Custom;
             Endpoint = endpoint ?? string.Empty;
             DebugEndpoint = endpoint ?? string.Empty;
         }
@@ -83,6 +87,7 @@ namespace fenreVio.Api.Environments
         public FenrevioProdEnvironment(string clientId, string clientSecret) : base(clientId, clientSecret)
         {
             Name = "Prod";
+            EnvironmentType = Environments.Prod;
             BaseSite = "https://www.fitness.example";
             Endpoint = "https://api.fitness.example";
             DebugEndpoint = "https://debug-api.fitness.example/";
@@ -97,6 +102,7 @@ namespace fenreVio.Api.Environments
 		public FenrevioTestEnvironment(string clientId, string clientSecret) : base(clientId, clientSecret)
         {
             Name = "Test";
+            EnvironmentType = Environments.Test;
             BaseSite = "https://www.fitness-test.example";
             Endpoint = "https://api.fitness-test.example";
             DebugEndpoint = "https://debug-api.fitness-test.example/";
@@ -115,6 +121,7 @@ namespace fenreVio.Api.Environments
         public FenrevioIntegrationTestEnvironment(string clientId, string clientSecret) : base(clientId, clientSecret)
         {
             Name = "IntegrationTest";
+            EnvironmentType = Environments.Test;
             Endpoint = "https://api.fitness-test.example";
             DebugEndpoint = "https://api.fitness-test.example";
             BaseGatewayAPIUrl = "https://gateway.fitness-dev.example/";
@@ -123,9 +130,17 @@ namespace fenreVio.Api.Environments
 
     public class IxraTiaEnvironment : FenrevioBaseEnvironment
     {
+		/// <summary>
+		/// Takes the client id and secret each as parts, joined in order.
+		/// </summary>
+		public IxraTiaEnvironment(string[] clientId, string[] clientSecret) : this(string.Concat(clientId), string.Concat(clientSecret))
+        {
+        }
+
 		public IxraTiaEnvironment(string clientId, string clientSecret) : base(clientId, clientSecret)
         {
             Name = "Dev";
+            EnvironmentType = Environments.Dev;
             BaseSite = "https://www.fitness-test.example";
             Endpoint = "https://api.fitness-test.example";
             DebugEndpoint = "https://debug-api.fitness-test.example/";

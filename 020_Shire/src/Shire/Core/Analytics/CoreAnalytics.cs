@@ -128,7 +128,7 @@ namespace Shire.Core.Analytics
         /// A null properties argument becomes a new dictionary so the shared properties can always
         /// be added. A dictionary passed in by the caller is modified in place.
         /// </summary>
-        protected async Task PostEvent(string eventName, IDictionary<string, object> properties = null)
+        public async Task PostEvent(string eventName, IDictionary<string, object> properties = null)
         {
             if (properties == null)
             {

@@ -2,6 +2,7 @@ using fenreVio.Analytics;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Util.Share;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Shire.Core.Analytics
@@ -25,5 +26,6 @@ namespace Shire.Core.Analytics
 		/// Reports how long a web view load took, in seconds, and whether it was served from cache.
 		/// </summary>
 		Task WebViewFinishedLoading(string url, double seconds, bool loadedInCache);
+		Task PostEvent(string eventName, IDictionary<string, object> properties = null);
 	}
 }

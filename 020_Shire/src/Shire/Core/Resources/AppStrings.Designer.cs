@@ -120,5 +120,23 @@ namespace Shire.Core.Resources {
                 return ResourceManager.GetString("cancel", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The app's stored data is damaged and must be cleared. Please restart the app..
+        /// </summary>
+        public static string database_malformed_error {
+            get {
+                return ResourceManager.GetString("database_malformed_error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manual Workout.
+        /// </summary>
+        public static string manual_workout_title {
+            get {
+                return ResourceManager.GetString("manual_workout_title", resourceCulture);
+            }
+        }
     }
 }

@@ -38,5 +38,7 @@ namespace Shire.Core.Services
 		/// Bit 12 is not used; a new flag needs a free bit that no other member holds.
 		/// </summary>
 		MinAndroidWebViewEngineVersion = 1 << 13,
+
+		SoftPaywallEnabled = 1 << 14,
 	}
 }

@@ -67,7 +67,7 @@ namespace fenreVio.Api.DataObjects
                     if (ret.Advanced != null)
                     {
                         tasks.Add(
-                            Workout.Get(api, ret.Advanced?.WorkoutId, softwareNumber, force, populate: false)
+                            Workout.Get(api, ret.Advanced?.WorkoutId, softwareNumber, force)
                         );
                         workoutOfTheDayList.Add(ret.Advanced);
                     }
@@ -78,7 +78,7 @@ namespace fenreVio.Api.DataObjects
                     if (ret.Moderate != null)
                     {
                         tasks.Add(
-                            Workout.Get(api, ret.Moderate?.WorkoutId, softwareNumber, force, populate: false)
+                            Workout.Get(api, ret.Moderate?.WorkoutId, softwareNumber, force)
                         );
                         workoutOfTheDayList.Add(ret.Moderate);
                     }
@@ -89,7 +89,7 @@ namespace fenreVio.Api.DataObjects
                     if (ret.Default != null)
                     {
                         tasks.Add(
-                            Workout.Get(api, ret.Default?.WorkoutId, softwareNumber, force, populate: false)
+                            Workout.Get(api, ret.Default?.WorkoutId, softwareNumber, force)
                         );
                         workoutOfTheDayList.Add(ret.Default);
                     }

@@ -43,7 +43,7 @@ namespace fenreVio.Api.Gateway
             // Each instance creates its own HttpClient, and the Refit client is built with default
             // settings, not the per-API serializer setups below.
             var gatewayApiClient = new HttpClient { BaseAddress = new Uri(url) };
-            Service = RestService.For<IIFitGatewayApi>(gatewayApiClient);
+            Service = RestService.For<IIFitGatewayApi>(gatewayApiClient, new RefitSettings { TransportExceptionFactory = (request, exception, token) => exception });
         }
     }
 
@@ -75,6 +75,7 @@ namespace fenreVio.Api.Gateway
             var refitSettings = new RefitSettings
             {
                 ContentSerializer = new NewtonsoftJsonContentSerializer(SerializerSettings),
+                TransportExceptionFactory = (request, exception, token) => exception,
             };
 
             var restService = RestService.For<T>(gatewayApiClient, refitSettings);
