@@ -593,6 +593,14 @@ namespace fenreVio.Api
         /// This shares ssToken with RefreshToken, so only one refresh runs at a time. Any failure
         /// gives null instead of throwing.
         /// </summary>
+        public string GetTokenSynchronously()
+        {
+            string token = null;
+            // Runs GetToken on the thread pool and blocks the caller until it finishes.
+            Task.Run(async () => token = await GetToken()).Wait();
+            return token;
+        }
+
         public async Task<string> GetToken()
         {
             try
@@ -784,6 +792,23 @@ Logout(bool logoutAllUsers = false)
             await SecureCache.Invalidate(CurrentlyAuthenticatedUserIdKey);
             CurrentlyAuthenticatedUser = null;
             Token = null;
+        }
+
+        public async Task<bool> DeleteAccount()
+        {
+            try
+            {
+                await Service.DeleteUser(CurrentlyAuthenticatedUserId);
+            }
+            catch (Refit.ApiException e)
+            {
+                Log.Error("Api", $"Account {CurrentlyAuthenticatedUserId} not deleted: {(int)e.StatusCode}", e);
+                return false;
+            }
+
+            Log.Trace("Api", "Deleted the account of user: " + CurrentlyAuthenticatedUserId);
+            await Logout(false);
+            return true;
         }
 
         public async Task Logout(String userNameOrEmail)

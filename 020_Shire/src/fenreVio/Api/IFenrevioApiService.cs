@@ -89,6 +89,11 @@ namespace fenreVio.Api
 
 		Task<string> GetToken();
 
+		/// <summary>
+		/// Blocking counterpart of GetToken for callers that cannot await.
+		/// </summary>
+		string GetTokenSynchronously();
+
 		Task<string> RefreshToken();
 
 		/// <summary>
@@ -98,6 +103,12 @@ namespace fenreVio.Api
 		Task Logout(bool logoutAllUsers = false);
 
 		Task Logout(string userNameOrEmail);
+
+		/// <summary>
+		/// Deletes the signed-in user's account on the server, then signs it out here. False when
+		/// the server refuses.
+		/// </summary>
+		Task<bool> DeleteAccount();
 
 		Task<List<User>> GetAuthenticatedUsers();
 
