@@ -64,6 +64,7 @@ namespace fenreVio.Tests
 				var sent = Assert.Single(reporter.Sent);
 				var exception = Assert.IsType<InvalidOperationException>(sent.Exception);
 				Assert.Equal("boom", exception.Message);
+				Assert.Equal("late", exception.InnerException.Message);
 				Assert.Equal(new[] { "Mobile", "Workout", "Crash" }, sent.Tags);
 				Assert.Equal("console lost", sent.CustomData["message"]);
 				var logUrl = Assert.Single((List<string>)sent.CustomData["s3-logs"]);

@@ -90,7 +90,8 @@ namespace fenreVio.CrashReporter
                     }
                     if (innerExceptionMapping.TryGetValue("InnerException", out object baseException) && baseException == null)
                     {
-                        mapping["InnerException"] = new Exception();
+                        innerExceptionMapping["InnerException"] = new Exception();
+                        mapping["InnerException"] = innerExceptionMapping;
                         return mapping;
                     }
                     mapping["InnerException"] = PopulateMissingData(innerExceptionMapping);
