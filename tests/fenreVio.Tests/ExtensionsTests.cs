@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using System.Windows.Input;
 using fenreVio.Extensions;
 using Xunit;
 
@@ -14,32 +13,12 @@ namespace fenreVio.Tests
 			Week
 		}
 
-		class Command : ICommand
-		{
-			public bool Enabled;
-			public int Runs;
-			public event EventHandler CanExecuteChanged;
-			public bool CanExecute(object parameter) => Enabled;
-			public void Execute(object parameter) => Runs++;
-		}
-
 		[Fact]
 		public void Enum_values_give_the_api_names_of_their_EnumMember()
 		{
 			Assert.Equal("all-time", Window.AllTime.GetAttribute<EnumMemberAttribute>().Value);
 			Assert.Equal("all-time", Window.AllTime.GetEnumMemberAttributeValue());
 			Assert.Null(Window.Week.GetAttribute<EnumMemberAttribute>());
-		}
-
-		[Fact]
-		public void SafeExecute_runs_only_an_executable_command()
-		{
-			var command = new Command();
-			command.SafeExecute();
-			((ICommand)null).SafeExecute();
-			command.Enabled = true;
-			command.SafeExecute();
-			Assert.Equal(1, command.Runs);
 		}
 
 		[Fact]

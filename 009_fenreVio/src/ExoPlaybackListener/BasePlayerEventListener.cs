@@ -25,6 +25,10 @@ namespace fenreVio.ExoPlaybackListener
         {
         }
 
+        public virtual void OnPositionDiscontinuity(DiscontinuityReason reason)
+        {
+        }
+
         public virtual void OnTracksChanged(TrackGroupArray trackGroups, TrackSelectionArray trackSelections)
         {
         }

@@ -344,7 +344,7 @@ namespace fenreVio.Video.Android
             }
 
             var format = VideoPlayer.VideoFormat;
-            var resolution = format == null ? string.Empty : $"{format.Height}p";
+            var resolution = format == null ? string.Empty : ResolutionUtils.GetVideoResolution(format.Height);
             if (resolution != VideoResolution)
             {
                 VideoResolution = resolution;
@@ -421,7 +421,7 @@ namespace fenreVio.Video.Android
                 avPlayer.isBufferingChanged.OnNext(state == PlaybackState.Buffering);
             }
 
-            public void OnPositionDiscontinuity(DiscontinuityReason reason) => lastDiscontinuity = (VideoStutterReason)(int)reason;
+            public override void OnPositionDiscontinuity(DiscontinuityReason reason) => lastDiscontinuity = (VideoStutterReason)(int)reason;
         }
     }
 }
