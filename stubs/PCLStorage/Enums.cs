@@ -8,7 +8,6 @@ namespace PCLStorage
 	{
 		GenerateUniqueName,
 		ReplaceExisting,
-		FailIfExists,
 		OpenIfExists
 	}
 
@@ -17,9 +16,7 @@ namespace PCLStorage
 	/// </summary>
 	public enum NameCollisionOption
 	{
-		GenerateUniqueName,
-		ReplaceExisting,
-		FailIfExists
+		ReplaceExisting
 	}
 
 	public enum ExistenceCheckResult
@@ -32,7 +29,6 @@ namespace PCLStorage
 	public enum FileAccess
 	{
 		Read,
-		ReadAndWrite,
-		ReadWrite = ReadAndWrite
+		ReadAndWrite
 	}
 }

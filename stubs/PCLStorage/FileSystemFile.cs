@@ -53,17 +53,13 @@ namespace PCLStorage
 		public Task MoveAsync(string newPath, NameCollisionOption collisionOption = NameCollisionOption.ReplaceExisting, CancellationToken cancellationToken = default(CancellationToken))
 		{
 			cancellationToken.ThrowIfCancellationRequested();
-			var option = collisionOption == NameCollisionOption.ReplaceExisting
-				? CreationCollisionOption.ReplaceExisting
-				: (collisionOption == NameCollisionOption.FailIfExists ? CreationCollisionOption.FailIfExists : CreationCollisionOption.GenerateUniqueName);
-			var target = FileSystemFolder.UniquePathIfNeeded(newPath, option, File.Exists);
-			if (File.Exists(target))
+			if (File.Exists(newPath))
 			{
-				File.Delete(target);
+				File.Delete(newPath);
 			}
 
-			File.Move(Path, target);
-			Path = target;
+			File.Move(Path, newPath);
+			Path = newPath;
 			return Task.CompletedTask;
 		}
 	}

@@ -109,9 +109,9 @@ namespace PCLStorage
 
 		/// <summary>
 		/// The path to create at: with GenerateUniqueName an existing name gets " (2)", " (3)" ...
-		/// before its extension; FailIfExists throws on an existing name.
+		/// before its extension.
 		/// </summary>
-		internal static string UniquePathIfNeeded(string path, CreationCollisionOption option, Func<string, bool> exists)
+		static string UniquePathIfNeeded(string path, CreationCollisionOption option, Func<string, bool> exists)
 		{
 			if (!exists(path))
 			{
@@ -120,8 +120,6 @@ namespace PCLStorage
 
 			switch (option)
 			{
-				case CreationCollisionOption.FailIfExists:
-					throw new IOException($"{path} already exists");
 				case CreationCollisionOption.GenerateUniqueName:
 					var directory = System.IO.Path.GetDirectoryName(path) ?? string.Empty;
 					var name = System.IO.Path.GetFileNameWithoutExtension(path);
