@@ -1,13 +1,12 @@
 namespace fenreVio.Logger
 {
 	/// <summary>
-	/// Which tags <see cref="Log"/> lets through to the logger.
+	/// How <see cref="Log"/> treats tags; its name also stands in the log layouts for a line
+	/// without a tag.
 	/// </summary>
 	public enum TagMode
 	{
 		/// <summary>No filtering: every tag is logged.</summary>
-		None,
-		/// <summary>Only the tags added with <see cref="Log.AddTag"/> are logged.</summary>
-		AddedTagsOnly
+		None
 	}
 }
