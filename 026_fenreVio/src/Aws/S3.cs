@@ -10,23 +10,17 @@ namespace fenreVio.Aws.Core
 	/// </summary>
 	public static class S3
 	{
-		static string accessKey;
-		static string secretKey;
-
 		/// <summary>
 		/// Where uploaded objects are kept; a folder in the temp directory unless set.
 		/// </summary>
 		public static string BucketPath { get; set; } = Path.Combine(Path.GetTempPath(), "fenreVio-s3");
 
-		public static bool IsInitialized => accessKey != null && secretKey != null;
-
 		/// <summary>
-		/// Takes the credentials as the app holds them; they are kept, never decoded here.
+		/// Takes the credentials as the app holds them; the folder-backed bucket needs none, so they
+		/// are neither kept nor decoded.
 		/// </summary>
 		public static void Initialize(string key, string secret)
 		{
-			accessKey = key;
-			secretKey = secret;
 		}
 
 		/// <summary>

@@ -16,7 +16,7 @@ namespace fenreVio.Extensions
 		private static readonly Regex UsernameRegex = new Regex(@"^[A-Za-z0-9][A-Za-z0-9._-]*$", RegexOptions.Compiled);
 
 		public const int MinimumUsernameLength = 4;
-		public const int MaximumUsernameLength = 30;
+		private const int MaximumUsernameLength = 30;
 
 		private const int ActivationCodeGroupLength = 4;
 		private const int ActivationCodeLength = 16;

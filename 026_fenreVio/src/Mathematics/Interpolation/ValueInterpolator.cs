@@ -16,6 +16,7 @@ namespace fenreVio.Mathematics.Interpolation
 		Timer timer;
 		T setValue;
 		T startValue;
+		T interpolatedValue;
 		int step;
 
 		protected ValueInterpolator(TimeSpan duration, int steps, T initialValue)
@@ -24,15 +25,13 @@ namespace fenreVio.Mathematics.Interpolation
 			this.steps = Math.Max(1, steps);
 			setValue = initialValue;
 			startValue = initialValue;
-			InterpolatedValue = initialValue;
+			interpolatedValue = initialValue;
 			step = this.steps;
 		}
 
 		public event EventHandler<T> InterpolatedValueChanged;
 
 		public bool Paused { get; set; }
-
-		public T InterpolatedValue { get; private set; }
 
 		/// <summary>
 		/// The value to move to; setting it starts a new run of steps from the current value.
@@ -45,8 +44,8 @@ namespace fenreVio.Mathematics.Interpolation
 				lock (sync)
 				{
 					setValue = value;
-					startValue = InterpolatedValue;
-					step = IsCloseEnough(InterpolatedValue, value) ? steps - 1 : 0;
+					startValue = interpolatedValue;
+					step = IsCloseEnough(interpolatedValue, value) ? steps - 1 : 0;
 				}
 			}
 		}
@@ -78,7 +77,7 @@ namespace fenreVio.Mathematics.Interpolation
 
 				step++;
 				value = step >= steps ? setValue : Interpolate(startValue, setValue, Ease((double)step / steps));
-				InterpolatedValue = value;
+				interpolatedValue = value;
 			}
 
 			InterpolatedValueChanged?.Invoke(this, value);
