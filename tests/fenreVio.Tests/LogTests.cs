@@ -30,5 +30,19 @@ namespace fenreVio.Tests
 
 			Assert.Equal(new[] { (LogLevel.Trace, "Workout", "started", (Exception)null), (LogLevel.Error, "Api", "failed", error) }, logger.Lines);
 		}
+
+		[Fact]
+		public void AddedTagsOnly_mode_lets_only_added_tags_through()
+		{
+			var logger = new RecordingLogger();
+			Log.SetupLogger(logger, TagMode.AddedTagsOnly);
+			Log.AddTag("BleData");
+
+			Log.Info("BleData", "kept");
+			Log.Info("Other", "dropped");
+			Log.Fatal(null, "dropped too");
+
+			Assert.Equal(new[] { "kept" }, logger.Lines.ConvertAll(x => x.Text));
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace fenreVio.Logger
 {
@@ -9,25 +10,28 @@ namespace fenreVio.Logger
 	public static class Log
 	{
 		private static readonly object sync = new object();
+		private static readonly HashSet<string> tags = new HashSet<string>();
 		private static ILogger logger;
+		private static TagMode tagMode = TagMode.None;
 
-		/// <summary>
-		/// Every tag is logged (<see cref="TagMode.None"/> is the only mode).
-		/// </summary>
 		public static void SetupLogger(ILogger logger, TagMode tagMode)
 		{
 			lock (sync)
 			{
 				Log.logger = logger;
+				Log.tagMode = tagMode;
 			}
 		}
 
 		/// <summary>
-		/// Names a tag the app logs; tags are not filtered, so every line is logged whether its tag
-		/// was added or not.
+		/// Adds a tag to those logged when the mode is <see cref="TagMode.AddedTagsOnly"/>.
 		/// </summary>
 		public static void AddTag(string tag)
 		{
+			lock (sync)
+			{
+				tags.Add(tag);
+			}
 		}
 
 		public static void Trace(string tag, string message, Exception exception = null) => Write(LogLevel.Trace, tag, message, exception);
@@ -48,9 +52,13 @@ namespace fenreVio.Logger
 			lock (sync)
 			{
 				target = logger;
+				if (target == null || (tagMode == TagMode.AddedTagsOnly && (tag == null || !tags.Contains(tag))))
+				{
+					return;
+				}
 			}
 
-			target?.Log(level, tag, message, exception);
+			target.Log(level, tag, message, exception);
 		}
 	}
 }

@@ -1,12 +1,13 @@
 namespace fenreVio.Logger
 {
 	/// <summary>
-	/// How <see cref="Log"/> treats tags; its name also stands in the log layouts for a line
-	/// without a tag.
+	/// Which tags <see cref="Log"/> lets through to the logger.
 	/// </summary>
 	public enum TagMode
 	{
 		/// <summary>No filtering: every tag is logged.</summary>
-		None
+		None,
+		/// <summary>Only the tags added with <see cref="Log.AddTag"/> are logged.</summary>
+		AddedTagsOnly
 	}
 }
