@@ -1,10 +1,8 @@
 // Stands in for Akavache's BlobCache: the app's shared caches. InMemory lives in memory only;
-// LocalMachine, UserAccount and Secure are kept in files under the user's local data folder.
+// Secure is kept in a file under the user's local data folder.
 using System;
 using System.IO;
-using System.Reactive;
 using System.Reactive.Concurrency;
-using System.Reactive.Linq;
 using System.Reflection;
 using Akavache.Sqlite3;
 
@@ -13,7 +11,7 @@ namespace Akavache
     public static class BlobCache
     {
         static string applicationName;
-        static IBlobCache inMemory, localMachine, userAccount;
+        static IBlobCache inMemory;
         static ISecureBlobCache secure;
 
         public static string ApplicationName
@@ -22,48 +20,13 @@ namespace Akavache
             set => applicationName = value;
         }
 
-        public static IScheduler TaskpoolScheduler { get; set; } = System.Reactive.Concurrency.TaskPoolScheduler.Default;
+        public static IScheduler TaskpoolScheduler { get; } = System.Reactive.Concurrency.TaskPoolScheduler.Default;
 
-        public static IBlobCache InMemory
-        {
-            get => inMemory ?? (inMemory = new InMemoryBlobCache());
-            set => inMemory = value;
-        }
+        public static IBlobCache InMemory => inMemory ?? (inMemory = new InMemoryBlobCache());
 
-        public static IBlobCache LocalMachine
-        {
-            get => localMachine ?? (localMachine = new SQLitePersistentBlobCache(CacheFile("blobs.db")));
-            set => localMachine = value;
-        }
-
-        public static IBlobCache UserAccount
-        {
-            get => userAccount ?? (userAccount = new SQLitePersistentBlobCache(CacheFile("userblobs.db")));
-            set => userAccount = value;
-        }
-
-        public static ISecureBlobCache Secure
-        {
-            get => secure ?? (secure = new SQLiteEncryptedBlobCache(CacheFile("secret.db")));
-            set => secure = value;
-        }
+        public static ISecureBlobCache Secure => secure ?? (secure = new SQLiteEncryptedBlobCache(CacheFile("secret.db")));
 
         static string CacheFile(string name)
             => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), ApplicationName, "BlobCache", name);
-
-        /// <summary>Flushes and disposes the shared caches that were opened.</summary>
-        public static IObservable<Unit> Shutdown()
-        {
-            foreach (var cache in new[] { inMemory, localMachine, userAccount, secure })
-            {
-                if (cache == null)
-                    continue;
-                cache.Flush().Catch(Observable.Return(Unit.Default)).Wait();
-                cache.Dispose();
-            }
-            inMemory = localMachine = userAccount = null;
-            secure = null;
-            return Observable.Return(Unit.Default);
-        }
     }
 }

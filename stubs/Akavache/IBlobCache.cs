@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive;
-using System.Reactive.Concurrency;
 
 namespace Akavache
 {
@@ -27,8 +26,6 @@ namespace Akavache
         IObservable<Unit> Vacuum();
 
         IObservable<Unit> Shutdown { get; }
-
-        IScheduler Scheduler { get; }
     }
 
     public interface ISecureBlobCache : IBlobCache

@@ -34,10 +34,10 @@ namespace Akavache
 
         public InMemoryBlobCache(IScheduler scheduler)
         {
-            Scheduler = scheduler ?? BlobCache.TaskpoolScheduler;
+            this.scheduler = scheduler ?? BlobCache.TaskpoolScheduler;
         }
 
-        public IScheduler Scheduler { get; }
+        readonly IScheduler scheduler;
 
         public IObservable<Unit> Shutdown => shutdown;
 
@@ -54,7 +54,7 @@ namespace Akavache
         {
             if (disposed)
                 return Observable.Throw<T>(new ObjectDisposedException(GetType().Name));
-            return Observable.Start(work, Scheduler);
+            return Observable.Start(work, scheduler);
         }
 
         static bool IsLive(CacheEntry e) => e.ExpiresAt == null || e.ExpiresAt.Value > DateTimeOffset.Now;

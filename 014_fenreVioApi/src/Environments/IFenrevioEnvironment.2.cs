@@ -34,8 +34,6 @@ namespace fenreVio.Api.Environments
         /// </summary>
         string DebugEndpoint { get; }
 
-        string SpeedTestEndpoint { get; }
-
         string ClientId { get; }
 
         string ClientSecret { get; }

@@ -47,7 +47,6 @@ namespace fenreVio.Api.Environments
         public string BaseSite { get; protected set; }
         public string Endpoint { get; protected set; }
         public string DebugEndpoint { get; protected set; }
-        public string SpeedTestEndpoint { get; protected set; }
         public string ClientId { get; }
         public string ClientSecret { get; }
         public string SegmentId { get; protected set; }

@@ -21,8 +21,6 @@ namespace fenreVio.Api.Google
         public class Route
         {
             public List<Leg> Legs { get; set; } = new List<Leg>();
-
-            public Polyline OverviewPolyline { get; set; }
         }
 
         public List<Route> Routes { get; set; } = new List<Route>();
@@ -34,8 +32,8 @@ namespace fenreVio.Api.Google
         }
 
         /// <summary>
-        /// The first route's points, step by step (finer than its overview line, which is used when
-        /// it has no steps); empty when there is no route. Every point follows the road.
+        /// The first route's points, step by step; empty when there is no route. Every point follows
+        /// the road.
         /// </summary>
         public static List<LatLng> GetRouteFromDirections(Directions directions)
         {
@@ -53,9 +51,6 @@ namespace fenreVio.Api.Google
                         points.Add(p);
                 }
             }
-            if (points.Count == 0)
-                points = route.OverviewPolyline?.Decode() ?? new List<LatLng>();
-
             points.ForEach(p => p.SnappedToRoad = true);
             return points;
         }

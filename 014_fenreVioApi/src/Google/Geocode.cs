@@ -12,8 +12,6 @@ namespace fenreVio.Api.Google
         {
             public string LongName { get; set; }
 
-            public string ShortName { get; set; }
-
             public List<string> Types { get; set; } = new List<string>();
         }
 

@@ -61,16 +61,8 @@ namespace Akavache.Sqlite3
     {
         public enum Result
         {
-            OK = 0,
             Error = 1,
-            Busy = 5,
-            Locked = 6,
-            ReadOnly = 8,
-            IOError = 10,
             Corrupt = 11,
-            Full = 13,
-            CannotOpen = 14,
-            NotADb = 26,
         }
     }
 }

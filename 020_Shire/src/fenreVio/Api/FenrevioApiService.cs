@@ -593,14 +593,6 @@ namespace fenreVio.Api
         /// This shares ssToken with RefreshToken, so only one refresh runs at a time. Any failure
         /// gives null instead of throwing.
         /// </summary>
-        public string GetTokenSynchronously()
-        {
-            string token = null;
-            // Runs GetToken on the thread pool and blocks the caller until it finishes.
-            Task.Run(async () => token = await GetToken()).Wait();
-            return token;
-        }
-
         public async Task<string> GetToken()
         {
             try
@@ -649,6 +641,14 @@ namespace fenreVio.Api
             {
                 this.ssToken.Release();
             }            
+        }
+
+        public string GetTokenSynchronously()
+        {
+            string token = null;
+            // Runs GetToken on the thread pool and blocks the caller until it finishes.
+            Task.Run(async () => token = await GetToken()).Wait();
+            return token;
         }
 
         public virtual async Task<String> RefreshToken()
