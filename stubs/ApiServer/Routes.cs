@@ -246,7 +246,9 @@ namespace ApiServer
                 if (basic == null || !accounts.Any(a => (string)a["account_id"] == basic.Value.Id && (string)a["license_key"] == basic.Value.Secret))
                     return Error(401, "AUTHORIZATION_INVALID", "unknown account or wrong license key");
                 var ip = ctx.Connection.RemoteIpAddress?.ToString();
-                var iso = (string)store.Seed["maxmind"]["countries"][ip ?? ""] ?? (string)store.Seed["maxmind"]["default_country"];
+                var iso = (string)store.Seed["maxmind"]["countries"][ip ?? ""];
+                if (iso == null)
+                    return Error(404, "IP_ADDRESS_NOT_FOUND", $"no country for {ip}");
                 return Results.Json(new JsonObject
                 {
                     ["country"] = new JsonObject { ["iso_code"] = iso },
