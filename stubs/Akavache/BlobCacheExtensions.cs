@@ -64,7 +64,7 @@ namespace Akavache
         /// </summary>
         public static IObservable<T> GetAndFetchLatest<T>(this IBlobCache blobCache, string key, Func<IObservable<T>> fetchFunc,
             Func<DateTimeOffset, bool> fetchPredicate = null, DateTimeOffset? absoluteExpiration = null,
-            bool shouldInvalidateOnError = false, Func<T, bool> cacheValidationPredicate = null)
+            bool shouldInvalidateOnError = false)
         {
             var fetch = Observable.Defer(() => blobCache.GetCreatedAt(key))
                 .Select(createdAt => createdAt == null || fetchPredicate == null || fetchPredicate(createdAt.Value))
@@ -76,9 +76,7 @@ namespace Akavache
                         fetched = fetched.Catch<T, Exception>(ex => blobCache.InvalidateObject<T>(key).SelectMany(__ => Observable.Throw<T>(ex)));
                     return fetched;
                 })
-                .SelectMany(value => cacheValidationPredicate != null && !cacheValidationPredicate(value)
-                    ? Observable.Return(value)
-                    : blobCache.InsertObject(key, value, absoluteExpiration).Select(__ => value));
+                .SelectMany(value => blobCache.InsertObject(key, value, absoluteExpiration).Select(__ => value));
 
             var cached = blobCache.GetObject<T>(key).Catch<T, KeyNotFoundException>(_ => Observable.Empty<T>());
             return cached.Concat(fetch).Replay().RefCount();
@@ -86,7 +84,7 @@ namespace Akavache
 
         public static IObservable<T> GetAndFetchLatest<T>(this IBlobCache blobCache, string key, Func<Task<T>> fetchFunc,
             Func<DateTimeOffset, bool> fetchPredicate = null, DateTimeOffset? absoluteExpiration = null,
-            bool shouldInvalidateOnError = false, Func<T, bool> cacheValidationPredicate = null)
-            => blobCache.GetAndFetchLatest(key, () => fetchFunc().ToObservable(), fetchPredicate, absoluteExpiration, shouldInvalidateOnError, cacheValidationPredicate);
+            bool shouldInvalidateOnError = false)
+            => blobCache.GetAndFetchLatest(key, () => fetchFunc().ToObservable(), fetchPredicate, absoluteExpiration, shouldInvalidateOnError);
     }
 }
