@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Akavache;
 using fenreVio.Api.Brightcove;
@@ -25,8 +26,9 @@ namespace fenreVio.Api.Tests
 
             var video = new BrightcoveApiService(new InMemoryBlobCache(), "bc-client", "bc-secret", "bc-account",
                 server.Url + "brightcove/cms", server.Url + "brightcove/oauth/v3/access_token");
-            var sources = await VideoSource.GetSourcesForVideo(video, "vid-100");
-            Assert.Equal(1280, VideoSource.GetQuality(sources, VideoSource.Quality.High).Width);
+            // As the download cache picks it: the largest https MP4 of the video's sources.
+            var sources = await VideoSource.FetchSourcesForVideo(video, "vid-100");
+            Assert.Equal(1280, VideoSource.GetLowestToHighestQualitySources(sources).Last().Width);
 
             var country = await new MaxMindApiService(server.Url + "maxmind/geoip/v2.1", "4711", "lk-test-key").Service.GetCountryResponse();
             Assert.Equal("US", country.Country.IsoCode);
