@@ -28,6 +28,11 @@ namespace Pelrenia.Tests
             var table = new Table(new double[] { 0, 10 }, new double[] { 50, 150 });
             Assert.Equal(100, CalorieFormulas.EstimateCyclicalWatts(70, 0, 5, table), 6);
             Assert.Equal(7.850, CalorieFormulas.Bike(70, 60, 100), 3);
+
+            // Off the machine, a belt at 1 mph (1.609 kph) scales the new calories by the event's multiplier.
+            var events = new System.Collections.Generic.List<CalorieMultiplierEvent>
+                { new CalorieMultiplierEvent { Start = 0, End = 60, Multiplier = 3 } };
+            Assert.Equal(16, CalorieMultiplierCalculator.CalculateOffEquipmentBeltMachineCalories(30, 12, 10, 10, events, 1.609344), 6);
         }
 
         [Fact]

@@ -90,12 +90,10 @@ namespace Pelrenia.Core.Util.Calories
             double decoratedDelta;
             var rawDelta = newRawCalories - previousRawCalories;
 
-            // The belt speed is read in mph here, so the near-1 mph check below tests a walking
-            // pace.
-            var mph = UnitUtil.EnsureMph(SpeedUnit.Mph, kph, 1);
+            var mph = UnitUtil.EnsureMph(SpeedUnit.Kph, kph, 1);
 
-            // The multiplier applies only when an event is active and the speed is within 1 of 1
-            // mph. Otherwise the raw delta passes through unchanged.
+            // The multiplier applies only when an event is active and the speed in mph is almost
+            // equal to 1.0 at one decimal place. Otherwise the raw delta passes through unchanged.
             if(currentEvent != null && mph.AlmostEqual(1, 1))
             {
                 // Despite the name, this is the new running total, not a delta.
