@@ -128,10 +128,6 @@ namespace Pelrenia.FitPro2.Core
 
         public void SetValue(FitnessValue type, object value) => SetValueAsync(type, value);
 
-        public void SetTargetWatts(int target) => SetValue(FitnessValue.WattGoal, target);
-
-        public void ToggleConstantWattsMode(bool enabled) => SetValue(FitnessValue.WattGoal, enabled ? basicInfo.Watts : 0);
-
         public void Dispose()
         {
             initializedSub.Dispose();

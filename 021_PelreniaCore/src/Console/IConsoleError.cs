@@ -3,11 +3,10 @@ using System;
 namespace Pelrenia.Core.Console
 {
     /// <summary>
-    /// An error a console reports, with a text the user can read.
+    /// An error a console reports.
     /// </summary>
     public interface IConsoleError
     {
-        string UserFriendlyLocalizedDescription { get; }
     }
 
     /// <summary>

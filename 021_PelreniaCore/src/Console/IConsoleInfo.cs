@@ -27,10 +27,8 @@ namespace Pelrenia.Core.Console
         bool SupportsVerticalGain { get; }
         bool SupportsVerticalNet { get; }
         bool SupportsStartRequested { get; }
-        bool SupportsRequireStartRequested { get; }
         bool SupportsKeyPressObserved { get; }
         bool SupportsPulse { get; }
-        bool SupportsConstantWatts { get; }
 
         double MaxKph { get; }
         double MinKph { get; }

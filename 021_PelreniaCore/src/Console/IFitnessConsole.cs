@@ -24,8 +24,6 @@ namespace Pelrenia.Core.Console
         Task<bool> SetValueAsync(FitnessValue type, object value);
         void SetValue(FitnessValue type, object value);
 
-        void SetTargetWatts(int target);
-        void ToggleConstantWattsMode(bool enabled);
     }
 
     public interface ICalibrateIncline

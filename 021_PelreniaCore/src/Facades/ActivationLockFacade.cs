@@ -18,12 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveActivationLockChanges() => ObserveChanges();
-        public int GetMostRecentActivationLock() => GetMostRecentValue();
-        public async Task<int> GetActivationLockAsync() => await GetValueAsync();
-        public void SetActivationLock(int activationLock) => SetValue(activationLock);
-        public async Task<bool> SetActivationLockAsync(int activationLock) => await SetValueAsync(activationLock);
-
         public ActivationLockFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

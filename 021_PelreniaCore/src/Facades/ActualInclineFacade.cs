@@ -19,8 +19,6 @@ namespace Pelrenia.Core.Facades
         }
 
         public IObservable<FitnessValueChange<double>> ObserveActualInclineChanges() => ObserveChanges();
-        public double GetMostRecentActualIncline() => GetMostRecentValue();
-        public async Task<double> GetActualInclineAsync() => await GetValueAsync();
 
         public ActualInclineFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {

@@ -20,7 +20,6 @@ namespace Pelrenia.Core.Facades
 
         public IObservable<FitnessValueChange<double>> ObserveActualKphChanges() => ObserveChanges();
         public double GetMostRecentActualKph() => GetMostRecentValue();
-        public async Task<double> GetActualKphAsync() => await GetValueAsync();
 
         public ActualKphFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {

@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveAverageWattsChanges() => ObserveChanges();
-        public int GetMostRecentAverageWatts() => GetMostRecentValue();
-        public async Task<int> GetAverageWattsAsync() => await GetValueAsync();
-
         public AverageWattsFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

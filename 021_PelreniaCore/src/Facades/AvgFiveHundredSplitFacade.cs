@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveAvgFiveHundredSplitChanges() => ObserveChanges();
-        public int GetMostRecentAvgFiveHundredSplit() => GetMostRecentValue();
-        public async Task<int> GetAvgFiveHundredSplitAsync() => await GetValueAsync();
-
         public AvgFiveHundredSplitFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveAvgSpeedChanges() => ObserveChanges();
-        public double GetMostRecentAvgSpeed() => GetMostRecentValue();
-        public async Task<double> GetAvgSpeedAsync() => await GetValueAsync();
-
         public AvgSpeedFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

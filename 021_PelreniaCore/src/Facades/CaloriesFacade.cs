@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveCaloriesChanges() => ObserveChanges();
-        public double GetMostRecentCalories() => GetMostRecentValue();
-        public async Task<double> GetCaloriesAsync() => await GetValueAsync();
-
         public CaloriesFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -20,8 +20,6 @@ namespace Pelrenia.Core.Facades
 
         public IObservable<FitnessValueChange<ConsoleState>> ObserveConsoleStateChanges() => ObserveChanges();
         public ConsoleState GetMostRecentConsoleState() => GetMostRecentValue();
-        public async Task<ConsoleState> GetConsoleStateAsync() => await GetValueAsync();
-        public void SetConsoleState(ConsoleState consoleState) => SetValue(consoleState);
         public async Task<bool> SetConsoleStateAsync(ConsoleState consoleState) => await SetValueAsync(consoleState);
 
         public ConsoleStateFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)

@@ -18,12 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveCoolDownTimeoutChanges() => ObserveChanges();
-        public int GetMostRecentCoolDownTimeout() => GetMostRecentValue();
-        public async Task<int> GetCoolDownTimeoutAsync() => await GetValueAsync();
-        public void SetCoolDownTimeout(int coolDownTimeout) => SetValue(coolDownTimeout);
-        public async Task<bool> SetCoolDownTimeoutAsync(int coolDownTimeout) => await SetValueAsync(coolDownTimeout);
-
         public CoolDownTimeoutFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

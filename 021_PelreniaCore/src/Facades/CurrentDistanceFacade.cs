@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveCurrentDistanceChanges() => ObserveChanges();
-        public double GetMostRecentCurrentDistance() => GetMostRecentValue();
-        public async Task<double> GetCurrentDistanceAsync() => await GetValueAsync();
-
         public CurrentDistanceFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -19,8 +19,6 @@ namespace Pelrenia.Core.Facades
         }
 
         public IObservable<FitnessValueChange<int>> ObserveCurrentTimeChanges() => ObserveChanges();
-        public int GetMostRecentCurrentTime() => GetMostRecentValue();
-        public async Task<int> GetCurrentTimeAsync() => await GetValueAsync();
 
         public CurrentTimeFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {

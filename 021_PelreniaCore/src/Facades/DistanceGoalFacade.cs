@@ -18,12 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveDistanceGoalChanges() => ObserveChanges();
-        public int GetMostRecentDistanceGoal() => GetMostRecentValue();
-        public async Task<int> GetDistanceGoalAsync() => await GetValueAsync();
-        public void SetDistanceGoal(int distanceGoal) => SetValue(distanceGoal);
-        public async Task<bool> SetDistanceGoalAsync(int distanceGoal) => await SetValueAsync(distanceGoal);
-
         public DistanceGoalFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

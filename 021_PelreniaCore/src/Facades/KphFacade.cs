@@ -20,8 +20,6 @@ namespace Pelrenia.Core.Facades
 
         public IObservable<FitnessValueChange<double>> ObserveKphChanges() => ObserveChanges();
         public double GetMostRecentKph() => GetMostRecentValue();
-        public async Task<double> GetKphAsync() => await GetValueAsync();
-        public void SetKph(double kph) => SetValue(kph);
         public async Task<bool> SetKphAsync(double kph) => await SetValueAsync(kph);
 
         public KphFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)

@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveMaxKphChanges() => ObserveChanges();
-        public double GetMostRecentMaxKph() => GetMostRecentValue();
-        public async Task<double> GetMaxKphAsync() => await GetValueAsync();
-
         public MaxKphFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveMaxResistanceLevelChanges() => ObserveChanges();
-        public double GetMostRecentMaxResistanceLevel() => GetMostRecentValue();
-        public async Task<double> GetMaxResistanceLevelAsync() => await GetValueAsync();
-
         public MaxResistanceLevelFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveMinKphChanges() => ObserveChanges();
-        public double GetMostRecentMinKph() => GetMostRecentValue();
-        public async Task<double> GetMinKphAsync() => await GetValueAsync();
-
         public MinKphFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -18,12 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveResistanceChanges() => ObserveChanges();
-        public double GetMostRecentResistance() => GetMostRecentValue();
-        public async Task<double> GetResistanceAsync() => await GetValueAsync();
-        public void SetResistance(double resistance) => SetValue(resistance);
-        public async Task<bool> SetResistanceAsync(double resistance) => await SetValueAsync(resistance);
-
         public ResistanceFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -20,8 +20,6 @@ namespace Pelrenia.Core.Facades
 
         public IObservable<FitnessValueChange<int>> ObserveVolumeChanges() => ObserveChanges();
         public int GetMostRecentVolume() => GetMostRecentValue();
-        public async Task<int> GetVolumeAsync() => await GetValueAsync();
-        public void SetVolume(int volume) => SetValue(volume);
         public async Task<bool> SetVolumeAsync(int volume) => await SetValueAsync(volume);
 
         public VolumeFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)

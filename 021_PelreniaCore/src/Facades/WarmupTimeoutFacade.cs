@@ -18,12 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveWarmupTimeoutChanges() => ObserveChanges();
-        public int GetMostRecentWarmupTimeout() => GetMostRecentValue();
-        public async Task<int> GetWarmupTimeoutAsync() => await GetValueAsync();
-        public void SetWarmupTimeout(int warmupTimeout) => SetValue(warmupTimeout);
-        public async Task<bool> SetWarmupTimeoutAsync(int warmupTimeout) => await SetValueAsync(warmupTimeout);
-
         public WarmupTimeoutFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

@@ -19,10 +19,7 @@ namespace Pelrenia.Core.Facades
         }
 
         public IObservable<FitnessValueChange<int>> ObserveWattGoalChanges() => ObserveChanges();
-        public int GetMostRecentWattGoal() => GetMostRecentValue();
-        public async Task<int> GetWattGoalAsync() => await GetValueAsync();
         public void SetWattGoal(int wattGoal) => SetValue(wattGoal);
-        public async Task<bool> SetWattGoalAsync(int wattGoal) => await SetValueAsync(wattGoal);
 
         public WattGoalFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {

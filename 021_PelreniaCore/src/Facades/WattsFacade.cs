@@ -18,10 +18,6 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToInt32(raw);
         }
 
-        public IObservable<FitnessValueChange<int>> ObserveWattsChanges() => ObserveChanges();
-        public int GetMostRecentWatts() => GetMostRecentValue();
-        public async Task<int> GetWattsAsync() => await GetValueAsync();
-
         public WattsFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)
         {
         }

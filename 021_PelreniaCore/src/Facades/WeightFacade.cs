@@ -18,10 +18,7 @@ namespace Pelrenia.Core.Facades
             return System.Convert.ToDouble(raw);
         }
 
-        public IObservable<FitnessValueChange<double>> ObserveWeightChanges() => ObserveChanges();
-        public double GetMostRecentWeight() => GetMostRecentValue();
         public async Task<double> GetWeightAsync() => await GetValueAsync();
-        public void SetWeight(double weight) => SetValue(weight);
         public async Task<bool> SetWeightAsync(double weight) => await SetValueAsync(weight);
 
         public WeightFacade(IFitnessConsoleManager fitnessConsoleManager) : base(fitnessConsoleManager)

@@ -27,7 +27,6 @@ namespace Pelrenia.Core.HeartRate
     public interface IHeartRateConnection : IDisposable
     {
         IBleDevice Device { get; }
-        HeartRateBodyLocation BodyLocation { get; }
         IObservable<int> WhenHeartRateChange { get; }
         bool Initialized { get; }
         IObservable<bool> WhenInitialized { get; }

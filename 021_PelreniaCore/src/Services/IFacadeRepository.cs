@@ -6,6 +6,5 @@ namespace Pelrenia.Core.Services
     public interface IFacadeRepository
     {
         IReadOnlyValueFacade GetFacade(FitnessValue value);
-        IObservable<FitnessValueChange<double>> ObserveMetricChanges(FitnessValue value);
     }
 }

@@ -339,10 +339,6 @@ namespace Pelrenia.FitPro1.Console
 
         public void SetValue(FitnessValue type, object value) => SetValueAsync(type, value);
 
-        public void SetTargetWatts(int target) => SetValue(FitnessValue.WattGoal, target);
-
-        public void ToggleConstantWattsMode(bool enabled) => SetValue(FitnessValue.IsConstantWattsMode, enabled);
-
         /// <summary>
         /// Asks the machine to calibrate its incline and reports the status it answers.
         /// </summary>

@@ -24,8 +24,6 @@ namespace Pelrenia.Core.Ble.Connection
     {
         string CommonIdentifier { get; }
         string Name { get; }
-        object NativeDevice { get; }
-        string ShortIdentifier { get; }
     }
 
     public interface IBleDevice : IDisposable, ICloneable

@@ -64,7 +64,6 @@ namespace Pelrenia.Core.Facades
         IIsClubUnitFacade IsClubUnitFacade { get; }
         IIsReadyToDisconnectFacade IsReadyToDisconnectFacade { get; }
         IIsConstantWattsModeFacade IsConstantWattsModeFacade { get; }
-        IMaxRpmFacade MaxRpmFacade { get; }
     }
 
     /// <summary>
@@ -150,6 +149,5 @@ namespace Pelrenia.Core.Facades
         public IIsClubUnitFacade IsClubUnitFacade => Get<IIsClubUnitFacade>();
         public IIsReadyToDisconnectFacade IsReadyToDisconnectFacade => Get<IIsReadyToDisconnectFacade>();
         public IIsConstantWattsModeFacade IsConstantWattsModeFacade => Get<IIsConstantWattsModeFacade>();
-        public IMaxRpmFacade MaxRpmFacade => Get<IMaxRpmFacade>();
     }
 }
