@@ -19,8 +19,5 @@ namespace Pelrenia.FitPro2.Core
     internal interface FenreVioPro2ConsoleBasicInfo : IConsoleBasicInfo
     {
         DeviceType DeviceType { get; }
-        WorkoutState? LatestWorkoutState { get; }
-        bool HasReceivedValueForFeatureId(FeatureId featureId);
-        bool SetValue(FeatureId featureId, FitnessValue fitnessValue, object value);
     }
 }

@@ -29,7 +29,6 @@ namespace Pelrenia.FitPro2.Core
 
         private readonly FitProUsbConsoleCommunicationAdapter adapter;
         private readonly FitPro2ConsoleBasicInfo basicInfo;
-        private readonly IFitnessConsoleManager fitnessConsoleManager;
         private readonly HashSet<FeatureId> features = new HashSet<FeatureId>();
         private readonly Subject<IConsoleInfo> whenConsoleInitialized = new Subject<IConsoleInfo>();
         private readonly IDisposable initializedSub;
@@ -47,7 +46,6 @@ namespace Pelrenia.FitPro2.Core
         {
             this.adapter = adapter;
             this.basicInfo = basicInfo;
-            this.fitnessConsoleManager = fitnessConsoleManager;
 
             initializedSub = adapter.Connection.Initialized
                 ? Observable.Return(true).Subscribe(_ => Task.Run(Initialize))
