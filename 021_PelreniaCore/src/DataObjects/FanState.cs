@@ -7,6 +7,9 @@ namespace Pelrenia.Core.DataObjects
         Medium = 2,
         High = 3,
         Auto = 4,
+        /// <summary>
+        /// Unknown is separate from Off, so an unread state is not shown as the fan being off.
+        /// </summary>
         Unknown = 5,
         Unavailable = 6
     }

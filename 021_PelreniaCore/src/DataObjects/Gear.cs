@@ -13,6 +13,10 @@ namespace Pelrenia.Core.DataObjects
         public int GearOption { get; set; }
         public int MaxGear { get; set; }
 
+        /// <summary>
+        /// Two gears are equal when all three fields match; a null or non-Gear object is never
+        /// equal.
+        /// </summary>
         public override bool Equals(object obj)
         {
             if (obj == null) return false;
@@ -22,6 +26,10 @@ namespace Pelrenia.Core.DataObjects
                    gear.MaxGear == MaxGear;
         }
 
+        /// <summary>
+        /// The hash is taken from ToString, which prints the same three fields Equals compares, so
+        /// equal gears hash alike.
+        /// </summary>
         public override int GetHashCode()
         {
             return ToString().GetHashCode();
