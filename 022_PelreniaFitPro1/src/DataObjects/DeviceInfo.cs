@@ -28,21 +28,6 @@ namespace Pelrenia.FitPro1.DataObjects
         }
     }
 
-    public class VersionInfo
-    {
-        public int MasterLibraryVersion { get; set; }
-        public int MasterLibraryBuild { get; set; }
-        public int ConfigToolVersion { get; set; }
-        public int BleSdkVersion { get; set; }
-        public string IconBleLibVersion { get; set; }
-    }
-
-    public class SecurityInfo
-    {
-        public int UnlockedKey { get; set; }
-        public bool IsUnlocked { get; set; }
-    }
-
     /// <summary>
     /// The console system's configuration as SystemInfo reports it.
     /// </summary>

@@ -1,4 +1,4 @@
-namespace Shire.Core.FitPro.Equipment.DataObjects
+namespace Pelrenia.FitPro1.DataObjects
 {
     public class VersionInfo
     {
