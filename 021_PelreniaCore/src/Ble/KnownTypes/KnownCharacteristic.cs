@@ -1,6 +1,6 @@
 using System;
 
-namespace Shire.Core.Ble.KnownTypes
+namespace Pelrenia.Core.Ble.KnownTypes
 {
     public struct KnownCharacteristic
     {

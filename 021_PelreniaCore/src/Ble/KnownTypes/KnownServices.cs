@@ -1,0 +1,26 @@
+using System;
+
+namespace Pelrenia.Core.Ble.KnownTypes
+{
+    public static class KnownServices
+    {
+        /// <summary>
+        /// The FitPro console service. The tree names no id for it, so this one is the project's own.
+        /// </summary>
+        public static readonly KnownService FitPro = new KnownService("FitPro", new Guid("5A63C50B-0000-4BE2-977A-6F88475AD74B"));
+
+        /// <summary>
+        /// The standard Bluetooth heart-rate service (0x180D).
+        /// </summary>
+        public static readonly KnownService HeartRate = new KnownService("Heart Rate", new Guid("0000180D-0000-1000-8000-00805F9B34FB"));
+    }
+
+    /// <summary>
+    /// The standard heart-rate characteristics (0x2A37, 0x2A38).
+    /// </summary>
+    public static class KnownCharacteristics
+    {
+        public static readonly KnownCharacteristic HeartRateMeasurement = new KnownCharacteristic("Heart Rate Measurement", new Guid("00002A37-0000-1000-8000-00805F9B34FB"));
+        public static readonly KnownCharacteristic BodySensorLocation = new KnownCharacteristic("Body Sensor Location", new Guid("00002A38-0000-1000-8000-00805F9B34FB"));
+    }
+}
