@@ -2,6 +2,9 @@ namespace Pelrenia.Core.DataObjects
 {
     public interface IMarkdown
     {
+        /// <summary>
+        /// Returns the object's content as a markdown string.
+        /// </summary>
         string Markdown();
     }
 }
