@@ -29,7 +29,6 @@ namespace Pelrenia.FitPro2.Core
 
         private readonly FitProUsbConsoleCommunicationAdapter adapter;
         private readonly FitPro2ConsoleBasicInfo basicInfo;
-        private readonly IFitnessConsoleManager fitnessConsoleManager;
         private readonly HashSet<FeatureId> features = new HashSet<FeatureId>();
         private readonly Subject<IConsoleInfo> whenConsoleInitialized = new Subject<IConsoleInfo>();
         private readonly IDisposable initializedSub;
@@ -47,7 +46,6 @@ namespace Pelrenia.FitPro2.Core
         {
             this.adapter = adapter;
             this.basicInfo = basicInfo;
-            this.fitnessConsoleManager = fitnessConsoleManager;
 
             initializedSub = adapter.Connection.Initialized
                 ? Observable.Return(true).Subscribe(_ => Task.Run(Initialize))
@@ -127,10 +125,6 @@ namespace Pelrenia.FitPro2.Core
         }
 
         public void SetValue(FitnessValue type, object value) => SetValueAsync(type, value);
-
-        public void SetTargetWatts(int target) => SetValue(FitnessValue.WattGoal, target);
-
-        public void ToggleConstantWattsMode(bool enabled) => SetValue(FitnessValue.WattGoal, enabled ? basicInfo.Watts : 0);
 
         public void Dispose()
         {
