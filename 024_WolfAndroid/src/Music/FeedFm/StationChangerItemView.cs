@@ -9,7 +9,6 @@ using Android.Widget;
 using Java.Lang;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.BindingContext;
-using Wolf.Android.Resources;
 using Wolf.Android.Util;
 using Wolf.Android.Views;
 using Wolf.Core.Music.ViewModels;
@@ -20,7 +19,7 @@ using Shire.Android.Converters;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using Wolf.Core.Resources;
-using R = Wolf.Android.Resources.Resource;
+using R = Wolf.Android.Resource;
 
 
 namespace Wolf.Android.Music.FeedFm

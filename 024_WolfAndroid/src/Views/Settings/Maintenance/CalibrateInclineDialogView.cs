@@ -21,7 +21,7 @@ namespace Wolf.Android.Views.Settings.Maintenance
     {
         protected override int LayoutId => Resource.Layout.view_connection_calibrate_incline_dialog;
 
-        protected override int MeasuredWidthDimenRes => Resource.Dimen.aerobic_calibrate_dialog_width;
+        protected override int MeasuredWidthDimenRes => Resource.Dimension.aerobic_calibrate_dialog_width;
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {

@@ -4,7 +4,6 @@ using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Splat;
-using Wolf.Android.Resources;
 using Wolf.Core.Controls;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
 using Color = Android.Graphics.Color;
