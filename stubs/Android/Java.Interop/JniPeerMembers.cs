@@ -1,6 +1,7 @@
 // Stand-in for Java.Interop (Java.Interop.dll): JniPeerMembers and its method and field accessors.
 // No JVM here: building the members never throws, a call does nothing and returns the type's default
-// (the null reference for objects), StartCreateInstance gives the null reference.
+// (the null reference for objects), StartCreateInstance gives the null reference; calls on a class that a
+// library stand-in implements go to it (JniManagedClasses).
 using System;
 
 namespace Java.Interop
@@ -36,6 +37,9 @@ namespace Java.Interop
 		public JniInstanceFields InstanceFields { get; }
 		public JniStaticFields StaticFields { get; }
 
+		/// <summary>The managed implementation of this class, when a library stand-in registered one.</summary>
+		internal JniManagedClass Managed => JniManagedClasses.Find (this);
+
 		public sealed class JniInstanceMethods
 		{
 			internal JniInstanceMethods (JniPeerMembers members)
@@ -45,13 +49,13 @@ namespace Java.Interop
 
 			public JniPeerMembers Members { get; }
 
-			public unsafe JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValue* parameters) => default;
-			public unsafe void FinishCreateInstance (string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters) { }
+			public unsafe JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValue* parameters) => Members.Managed != null ? new JniObjectReference (JniManagedClasses.NewHandle ()) : default;
+			public unsafe void FinishCreateInstance (string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters) { if (Members.Managed != null) JniManagedClasses.Bind (self); }
 
-			public unsafe void InvokeVirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
-			public unsafe JniObjectReference InvokeVirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => default;
-			public unsafe bool InvokeVirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => false;
-			public unsafe int InvokeVirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
+			public unsafe void InvokeVirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => Members.Managed?.InvokeInstance (encodedMember, self);
+			public unsafe JniObjectReference InvokeVirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => JniManagedClasses.ToReference (Members.Managed?.InvokeInstance (encodedMember, self));
+			public unsafe bool InvokeVirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => Members.Managed?.InvokeInstance (encodedMember, self) is bool result && result;
+			public unsafe int InvokeVirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => Members.Managed?.InvokeInstance (encodedMember, self) is int result ? result : 0;
 			public unsafe long InvokeVirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) => 0;
 
 			public unsafe void InvokeNonvirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValue* parameters) { }
@@ -75,8 +79,8 @@ namespace Java.Interop
 
 			public JniPeerMembers Members { get; }
 
-			public unsafe void InvokeVoidMethod (string encodedMember, JniArgumentValue* parameters) { }
-			public unsafe JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValue* parameters) => default;
+			public unsafe void InvokeVoidMethod (string encodedMember, JniArgumentValue* parameters) => Members.Managed?.InvokeStatic (encodedMember);
+			public unsafe JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValue* parameters) => JniManagedClasses.ToReference (Members.Managed?.InvokeStatic (encodedMember));
 		}
 
 		public sealed class JniInstanceFields

@@ -1,5 +1,6 @@
 // Stand-in for Java.Lang.Object (Mono.Android): the base of every Java peer. No JVM here: a peer's
-// handle stays zero, so constructing and disposing one does nothing, and GetObject of handle zero is null.
+// handle stays zero, so constructing and disposing one does nothing, and GetObject of handle zero is null
+// (only peers of the classes a library stand-in implements get handles: Java.Interop.JniManagedClasses).
 using System;
 using Android.Runtime;
 using Java.Interop;
@@ -40,8 +41,8 @@ namespace Java.Lang
 		/// <summary>The managed peer of a Java reference; Java null (handle zero) gives null.</summary>
 		public static T GetObject<T> (IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
 		{
-			// no JVM: no Java object exists, so no handle has a peer
-			return null;
+			// no JVM: only the peers of classes a library stand-in implements have handles
+			return JniManagedClasses.Peer (handle) as T;
 		}
 
 		public static T GetObject<T> (IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject

@@ -1,0 +1,86 @@
+// Stand-in hook of the Java.Interop layer: Java classes whose behaviour a library stand-in supplies on the
+// .NET side. There is no JVM, so a binding's calls into Java do nothing; for a class registered here
+// (by its JNI name) they go to its managed implementation instead: creating an instance gives the new peer
+// a handle, instance and static calls are answered by the implementation, and a peer it returns reaches the
+// binding through its handle (Java.Lang.Object.GetObject finds the peer again). Only peers cross this way.
+using System;
+using System.Collections.Generic;
+
+namespace Java.Interop
+{
+	/// <summary>The managed side of one Java class. The member is the binding's "name.(signature)return" string.</summary>
+	public abstract class JniManagedClass
+	{
+		/// <summary>An instance method of the class called on the peer; answers a peer, bool or int (or null).</summary>
+		public virtual object InvokeInstance (string encodedMember, IJavaPeerable self) => null;
+
+		/// <summary>A static method of the class; answers a peer, bool or int (or null).</summary>
+		public virtual object InvokeStatic (string encodedMember) => null;
+	}
+
+	public static class JniManagedClasses
+	{
+		static readonly object sync = new object ();
+		static readonly Dictionary<string, JniManagedClass> classes = new Dictionary<string, JniManagedClass> ();
+		static readonly Dictionary<IntPtr, WeakReference> peers = new Dictionary<IntPtr, WeakReference> ();
+		static long lastHandle;
+
+		public static void Register (string jniTypeName, JniManagedClass implementation)
+		{
+			lock (sync)
+				classes [jniTypeName] = implementation;
+		}
+
+		/// <summary>A fresh handle for a peer made on the managed side (it is bound once it crosses).</summary>
+		public static IntPtr NewHandle ()
+		{
+			lock (sync)
+				return new IntPtr (++lastHandle);
+		}
+
+		internal static JniManagedClass Find (JniPeerMembers members)
+		{
+			lock (sync)
+				return classes.Count != 0 && classes.TryGetValue (members.JniPeerType.Name, out var implementation) ? implementation : null;
+		}
+
+		internal static void Bind (IJavaPeerable peer)
+		{
+			var handle = peer.PeerReference.Handle;
+			if (handle == IntPtr.Zero)
+				return;
+			lock (sync) {
+				peers [handle] = new WeakReference (peer);
+				if (peers.Count % 256 == 0)
+					Prune ();
+			}
+		}
+
+		/// <summary>The peer a handle stands for; handle zero (Java null) and unknown handles give null.</summary>
+		internal static object Peer (IntPtr handle)
+		{
+			if (handle == IntPtr.Zero)
+				return null;
+			lock (sync)
+				return peers.TryGetValue (handle, out var reference) ? reference.Target : null;
+		}
+
+		internal static JniObjectReference ToReference (object value)
+		{
+			if (!(value is IJavaPeerable peer) || peer.PeerReference.Handle == IntPtr.Zero)
+				return default;
+			Bind (peer);
+			return peer.PeerReference;
+		}
+
+		static void Prune ()
+		{
+			var dead = new List<IntPtr> ();
+			foreach (var entry in peers)
+				if (!entry.Value.IsAlive)
+					dead.Add (entry.Key);
+			foreach (var handle in dead)
+				peers.Remove (handle);
+		}
+	}
+}
