@@ -12,7 +12,7 @@ namespace Wolf.Core.ViewModels
     /// <summary>
     /// Base for screens that react to connectivity loss by showing a no-internet dialog or screen.
     /// </summary>
-    [ImplementPropertyChanged]
+    [AddINotifyPropertyChangedInterface]
     public abstract class BaseInternetConnectionViewModel : BaseViewModel
     {
         public readonly INC<bool> ConnectedToInternet = new NC<bool>(true);

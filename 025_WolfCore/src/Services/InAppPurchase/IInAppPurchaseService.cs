@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Akavache;
 using fenreVio.Api;
 using Plugin.InAppBilling;
-using Plugin.InAppBilling.Abstractions;
 
 
 namespace Wolf.Core.Services.InAppPurchase

@@ -12,7 +12,6 @@ using Wolf.Core.Services.FitnessDevice;
 using Wolf.Core.Services.LogOut;
 using Wolf.Core.ViewModels.Settings.FitbitSettings;
 using Wolf.Core.WebView;
-using static Xamarin.Essentials.Permissions;
 using Device = Pelrenia.FitPro1.Fds.Device;
 using Wolf.Core.Services.Workout;
 

@@ -10,7 +10,7 @@ namespace Wolf.Core.ViewModels.InternetError
     /// <summary>
     /// Full-screen no-internet view that closes itself once connectivity returns.
     /// </summary>
-    [ImplementPropertyChanged]
+    [AddINotifyPropertyChangedInterface]
     public class InternetErrorViewModel : BaseViewModel
 	{
 		public string InternetText = AppStrings.internet_connection_error;

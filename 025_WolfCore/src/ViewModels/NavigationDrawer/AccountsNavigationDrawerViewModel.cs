@@ -52,7 +52,7 @@ using Shire.Core.ShireMvx.PropertyDependency.Helpers;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
 {
-	[ImplementPropertyChanged]
+	[AddINotifyPropertyChangedInterface]
     public class AccountsNavigationDrawerViewModel : BaseNavigationDrawerViewModel
     {
         /// <summary>

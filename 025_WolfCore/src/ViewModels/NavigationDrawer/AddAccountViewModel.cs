@@ -11,7 +11,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 	/// <summary>
 	/// Dialog that invites someone as a secondary user by the text entered.
 	/// </summary>
-	[ImplementPropertyChanged]
+	[AddINotifyPropertyChangedInterface]
 	public class AddAccountViewModel : BaseViewModel
 	{
 		protected readonly ISecondaryUsersService secondaryUserService;

@@ -14,7 +14,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 	/// Confirmation screen for removing a secondary user, filled from the user id passed in
 	/// navigation.
 	/// </summary>
-	[ImplementPropertyChanged]
+	[AddINotifyPropertyChangedInterface]
     public class RemoveAccountViewModel : BaseViewModel
 	{
 			

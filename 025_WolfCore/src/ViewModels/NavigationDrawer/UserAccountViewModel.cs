@@ -14,7 +14,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 	/// Holds up to four account slots for drawer bindings, with derived availability, active and
 	/// username properties.
 	/// </summary>
-	[ImplementPropertyChanged]
+	[AddINotifyPropertyChangedInterface]
 	public abstract class UserAccountViewModel : BaseViewModel
 	{
 		public readonly INC<User> User1 = new NC<User>();

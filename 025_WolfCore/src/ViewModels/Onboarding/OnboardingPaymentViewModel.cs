@@ -278,7 +278,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 					return false;
 				}
 			}
-			catch (Plugin.InAppBilling.Abstractions.InAppBillingPurchaseException ex)
+			catch (Plugin.InAppBilling.InAppBillingPurchaseException ex)
 			{
 				Log.Fatal(Tag, "IAB error making native purchase.", ex);
 				await HandlePurchaseException(ex);
@@ -305,10 +305,10 @@ namespace Wolf.Core.ViewModels.Onboarding
 			return true;
 		}
 
-        private async Task HandlePurchaseException(Plugin.InAppBilling.Abstractions.InAppBillingPurchaseException exception)
+        private async Task HandlePurchaseException(Plugin.InAppBilling.InAppBillingPurchaseException exception)
         {
             // Some purchase errors have special handling
-            if (exception.PurchaseError != Plugin.InAppBilling.Abstractions.PurchaseError.UserCancelled)
+            if (exception.PurchaseError != Plugin.InAppBilling.PurchaseError.UserCancelled)
             {
                 Log.Fatal(Tag, $"IAB error making native IAP, purchase error: {exception.PurchaseError}", exception);
                 Log.Error(Tag, $"InAppBillingPurchaseException making purchase, purchase error: {exception.PurchaseError}", exception);
@@ -318,15 +318,15 @@ namespace Wolf.Core.ViewModels.Onboarding
             {
                 // Cancelling is not an error: no dialog is shown, so the permit and spinner must
                 // be reset here.
-                case Plugin.InAppBilling.Abstractions.PurchaseError.UserCancelled:
+                case Plugin.InAppBilling.PurchaseError.UserCancelled:
                     Log.Trace(Tag, "User cancelled purchase");
                     await iapService.CloseConnection();
                     IsProcessing.Value = false;
                     processingPurchaseRequest?.Release();
                     break;
 
-                case Plugin.InAppBilling.Abstractions.PurchaseError.BillingUnavailable:
-                case Plugin.InAppBilling.Abstractions.PurchaseError.AppStoreUnavailable:
+                case Plugin.InAppBilling.PurchaseError.BillingUnavailable:
+                case Plugin.InAppBilling.PurchaseError.AppStoreUnavailable:
                     ShowBillingError(AppStrings.onboarding_payment_connecting_to_store_error, $"Error purchasing subscription: {exception}");
                     break;
 

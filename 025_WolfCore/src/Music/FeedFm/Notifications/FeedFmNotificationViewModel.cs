@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 
-using Acr.Settings;
 
 using DependsOn;
 

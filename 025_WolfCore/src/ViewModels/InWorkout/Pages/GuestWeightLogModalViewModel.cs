@@ -18,7 +18,6 @@ using Shire.Core.PropertyDependency.Attributes;
 using Wolf.Core.ExtensionInterfaces;
 using Wolf.Core.Extensions;
 using UnitConversion;
-using WeakEvent;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -10,7 +10,6 @@ using Wolf.Core.Extensions;
 using Shire.Core.PropertyDependency.Attributes;
 using Pelrenia.Core.Util;
 using Wolf.Core.ExtensionInterfaces;
-using WeakEvent;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -14,7 +14,6 @@ using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Prelogin.Login;
 using DependsOn;
-using Acr.UserDialogs;
 using Wolf.Core.Analytics;
 using fenreVio.Api;
 using fenreVio.Logger;
