@@ -212,7 +212,14 @@ namespace Com.Launchdarkly.Android
 		{
 		}
 
-		public override void Close () => ChangeMode (ConnectionInformationConnectionMode.Shutdown);
+		/// <summary>Shuts the client down; the next Init makes a new one.</summary>
+		public override void Close ()
+		{
+			lock (initSync)
+				if (Instance == this)
+					Instance = null;
+			ChangeMode (ConnectionInformationConnectionMode.Shutdown);
+		}
 
 		void ChangeMode (ConnectionInformationConnectionMode newMode)
 		{
