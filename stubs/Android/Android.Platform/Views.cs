@@ -13,24 +13,6 @@ namespace Android.OS
 	}
 }
 
-namespace Android.Graphics
-{
-	/// <summary>An ARGB color.</summary>
-	public partial struct Color
-	{
-		readonly int argb;
-
-		public Color (int argb)
-		{
-			this.argb = argb;
-		}
-
-		public int ToArgb () => argb;
-
-		public static explicit operator int (Color color) => color.argb;
-	}
-}
-
 namespace Android.Views
 {
 	[Register ("android/view/ContextThemeWrapper", DoNotGenerateAcw = true)]
@@ -38,34 +20,6 @@ namespace Android.Views
 	{
 		public ContextThemeWrapper (Context baseContext) : base (baseContext) { }
 		protected ContextThemeWrapper (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
-
-	[Register ("android/view/View", DoNotGenerateAcw = true)]
-	public partial class View : Java.Lang.Object
-	{
-		readonly Context context;
-
-		public View (Context context)
-		{
-			this.context = context;
-		}
-
-		protected View (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-
-		public Context Context => context;
-
-		/// <summary>Laid out height; nothing is laid out here.</summary>
-		public virtual int Height => 0;
-
-		/// <summary>The window the view is attached to; none here.</summary>
-		public virtual Android.OS.IBinder WindowToken => null;
-
-		/// <summary>Writes the view's top-left corner on screen into location[0..1]; nothing is on screen here.</summary>
-		public virtual void GetLocationOnScreen (int [] location)
-		{
-			location [0] = 0;
-			location [1] = 0;
-		}
 	}
 
 	[Register ("android/view/MotionEvent", DoNotGenerateAcw = true)]
@@ -121,18 +75,6 @@ namespace Android.Views.InputMethods
 
 		/// <summary>Hides the soft keyboard of that window; no keyboard is shown here, so it hides nothing.</summary>
 		public bool HideSoftInputFromWindow (Android.OS.IBinder windowToken, HideSoftInputFlags flags) => false;
-	}
-}
-
-namespace Android.Widget
-{
-	[Register ("android/widget/TextView", DoNotGenerateAcw = true)]
-	public partial class TextView : Android.Views.View
-	{
-		public TextView (Context context) : base (context) { }
-		protected TextView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-
-		public virtual string Text { get; set; }
 	}
 }
 
