@@ -12,7 +12,7 @@ using Android.OS;
 
 namespace Android.Runtime
 {
-	public static class HostEnvironment
+	public static partial class HostEnvironment
 	{
 		static string dataFolder;
 
