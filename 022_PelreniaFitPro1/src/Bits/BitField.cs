@@ -4,7 +4,7 @@ namespace Pelrenia.FitPro1.Bits
 {
     /// <summary>
     /// The bitfield verb, containing bitfield commands and their return values</summary>
-    internal enum BitField
+    public enum BitField
     {
         /// <summary>
         /// The current speed of the machine.</summary>

@@ -7,7 +7,7 @@ namespace Pelrenia.FitPro1.Communication
     /// Outcome of a command: whether it succeeded, whether the user started it, and which bit
     /// fields changed.
     /// </summary>
-    class CommandCommItemResult
+    public class CommandCommItemResult
     {
         public bool Successful { get; set; }
         public bool UserInitiated { get; set; }

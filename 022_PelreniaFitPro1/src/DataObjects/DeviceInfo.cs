@@ -9,7 +9,7 @@ namespace Pelrenia.FitPro1.DataObjects
     /// <summary>
     /// What a device reports about itself: versions, serial, maker and the fields it supports.
     /// </summary>
-    class DeviceInfo : IDisposable
+    public class DeviceInfo : IDisposable
     {
         public Device Device { get; set; }
         public int SoftwareVersion { get; set; }

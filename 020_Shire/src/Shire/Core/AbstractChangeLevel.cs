@@ -1,4 +1,4 @@
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Services;
 using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Services.Playback;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using fenreVio.Files;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Core;
+using PCLStorage;
 
 namespace Shire.Core
 {

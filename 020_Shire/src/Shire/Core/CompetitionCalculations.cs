@@ -4,6 +4,7 @@ using fenreVio.Api.DataObjects;
 using MathNet.Numerics;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Api.Google.Elevations;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core
 {

@@ -1,5 +1,5 @@
 using System;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Services.Playback;
 using Shire.Core.Source.Api.FenreVio.Gateway.DataObjects;
 

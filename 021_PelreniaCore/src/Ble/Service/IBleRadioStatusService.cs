@@ -3,11 +3,17 @@ using System;
 namespace Pelrenia.Core.Ble.Service
 {
     /// <summary>
-    /// Whether the Bluetooth radio is on (the platform supplies it).
+    /// Disposable because it exposes a radio-state observable that holds subscriptions.
     /// </summary>
-    public interface IBleRadioStatusService
+    public interface IBleRadioStatusService : IDisposable
     {
         bool IsBluetoothRadioEnabled();
+
+        /// <summary>
+        /// onCancel is optional and may be null.
+        /// </summary>
+        void RequestEnableBluetooth(bool notifyIfCannotEnable, Action onCancel = null);
+
         IObservable<bool> WhenBluetoothRadioEnabledChanged { get; }
     }
 }

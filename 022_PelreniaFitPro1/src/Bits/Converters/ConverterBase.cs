@@ -3,7 +3,7 @@ using System;
 namespace Pelrenia.FitPro1.Bits.Converters
 {
     /// <summary>
-    /// A field converter of fixed size for values of type T.
+    /// Size is the field width in bytes, used by subclasses that pad or trim their output.
     /// </summary>
     public abstract class ConverterBase<T> : IBitFieldConverter<T>
     {
@@ -14,14 +14,24 @@ namespace Pelrenia.FitPro1.Bits.Converters
 
         public int Size { get; protected set; }
 
-        public Type DataType { get; } = typeof(T);
+        public Type DataType { get; } = typeof (T);
 
         public abstract byte[] Convert(T data);
 
+        /// <summary>
+        /// The untyped entry points cast to T, so passing an object of another type throws
+        /// InvalidCastException.
+        /// </summary>
+        public byte[] DataToBytes(object data)
+        {
+            return Convert((T) data);
+        }
+
+        public object BytesToData(byte[] bytes)
+        {
+            return Convert(bytes);
+        }
+
         public abstract T Convert(byte[] bytes);
-
-        public byte[] DataToBytes(object data) => Convert((T) data);
-
-        public object BytesToData(byte[] bytes) => Convert(bytes);
     }
 }

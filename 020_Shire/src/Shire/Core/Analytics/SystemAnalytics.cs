@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Shire.Core.Source.Util;
+using Shire.Core.Source.Util.SystemResources;
 
 namespace Shire.Core.Analytics
 {

@@ -5,11 +5,12 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 using Shire.Core.Ble.Connection;
-using Shire.Core.Ble.Services;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.Logging;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.Connection;
 
 namespace Shire.Core.Ble
 {

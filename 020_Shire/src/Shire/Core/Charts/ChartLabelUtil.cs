@@ -1,5 +1,6 @@
 using System;
 using Shire.Core.Util.Units;
+using UnitConversion;
 
 namespace Shire.Core.Charts
 {

@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Interfaces;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.Charts
 {

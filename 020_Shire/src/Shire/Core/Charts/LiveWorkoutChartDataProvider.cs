@@ -4,9 +4,10 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.Charts;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Util;
 using Console = Shire.Core.FitPro.Console.FenreVioProConsole;
+using Shire.Core.Services;
 
 namespace Shire.Core.Charts
 {

@@ -11,6 +11,8 @@ using Shire.Core.Mqtt;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
 
 namespace Shire.Core.Competitions
 {

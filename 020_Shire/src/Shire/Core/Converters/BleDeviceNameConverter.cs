@@ -4,6 +4,7 @@ using System.Globalization;
 using Shire.Core.Services;
 using Shire.Core.Ble.Utils;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Utils;
 
 namespace Shire.Core.Converters
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using MvvmCross.Platform.Converters;
-using Shire.Core.I18n;
 
 namespace Shire.Core.Converters
 {

@@ -2,13 +2,15 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Console.Mock;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
-using fenreVio.Api.DataObjects.Workout;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using fenreVio.Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Pelrenia.Core.Console;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Extensions
 {

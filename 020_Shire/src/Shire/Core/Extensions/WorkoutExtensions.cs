@@ -11,6 +11,8 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using MathNet.Numerics;
 using MoreLinq;
+using Pelrenia.Core.Console;
+using UnitConversion;
 
 namespace Shire.Core.Extensions
 {

@@ -9,6 +9,7 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Support;
 using Refit;
+using Shire.Core.FitPro.Console;
 
 namespace Shire.Core.FitPro
 {

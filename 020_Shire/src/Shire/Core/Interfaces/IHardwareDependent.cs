@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Shire.Core.FitPro.Equipment.Bits;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.Interfaces
 {

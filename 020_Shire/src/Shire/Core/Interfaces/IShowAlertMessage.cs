@@ -1,4 +1,3 @@
-using Shire.Core.DataObjects;
 using MvvmCross.Binding.BindingContext;
 
 namespace Shire.Core.Interfaces

@@ -1,5 +1,4 @@
 using System;
-using Shire.Core.DataObjects;
 using MvvmCross.Binding.BindingContext;
 
 namespace Shire.Core.Interfaces

@@ -6,8 +6,6 @@ using MvvmCross.Platform.Core;
 
 using fenreVio.Api.Google;
 using fenreVio.Api.Util;
-using fenreVio.Api.Raw;
-using fenreVio.SystemExtensions;
 
 using Newtonsoft.Json;
 

@@ -1,6 +1,7 @@
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Music.FeedFm;
 using System;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Music
 {

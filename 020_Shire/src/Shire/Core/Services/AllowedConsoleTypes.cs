@@ -5,7 +5,6 @@ using System.Text;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Threading;
 using fenreVio.Logger;
-using Shire.Core.FitPro.Equipment.Util;
 using Acr;
 
 namespace Shire.Core.Services

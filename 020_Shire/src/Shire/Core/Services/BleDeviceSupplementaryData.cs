@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Logger;
 using Newtonsoft.Json;
-using Shire.Core.FitPro.Manager;
 using Shire.Core.Util;
 
 namespace Shire.Core.Services

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using fenreVio.Api.DataObjects;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util;
-using Shire.Core.ViewModels.Equipment.EliteSpecific.Pickers;
 using Shire.Core.Charts;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using fenreVio.Video;
@@ -17,6 +16,7 @@ using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Threading.Tasks.Dataflow;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services
 {

@@ -10,6 +10,8 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
 
 #endregion
 

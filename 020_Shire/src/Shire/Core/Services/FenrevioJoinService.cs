@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.Support.Extensions;
 using fenreVio.Logger;
 using Plugin.Connectivity.Abstractions;
 

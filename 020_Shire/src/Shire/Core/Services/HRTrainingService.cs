@@ -10,7 +10,6 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Gateway.DataObjects;
 using fenreVio.Collections;
 using fenreVio.Logger;
-using fenreVio.Math;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Hollywood;
@@ -22,6 +21,7 @@ using Shire.Core.Services.Pulse;
 using Shire.Core.Util.Extensions;
 using static Shire.Core.FitPro.Console.MetricChange;
 using static fenreVio.Api.DataObjects.Workout.Control;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services
 {

@@ -16,6 +16,7 @@ using System.Linq;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Threading.Tasks.Dataflow;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services
 {

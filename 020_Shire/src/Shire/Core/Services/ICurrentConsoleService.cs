@@ -4,9 +4,9 @@ using Shire.Core.Util.Hardware;
 using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Connection;
-using Pelrenia.Core.Usb;
 using System;
 using System.Threading.Tasks;
+using Shire.Core.Usb.Connection;
 
 namespace Shire.Core.Services
 {

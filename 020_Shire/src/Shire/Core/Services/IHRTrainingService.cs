@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using Shire.Core.ConnectedApps.HealthKit;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Services.Playback;
 using Shire.Core.Services.Playback.ChangeLevel;
 using System;

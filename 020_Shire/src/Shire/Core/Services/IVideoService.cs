@@ -1,9 +1,7 @@
 using fenreVio.Video;
 using System;
-using fenreVio.Video.Progressiveflex;
 using System.Reactive.Subjects;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.Network;
 using System.Reactive.Threading;
 using System.Reactive.Linq;
 

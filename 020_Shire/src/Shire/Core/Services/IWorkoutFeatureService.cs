@@ -1,7 +1,6 @@
 using System;
 using fenreVio.Api.DataObjects;
-using Shire.Core.Features;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Reactive.Subjects;
 

@@ -5,6 +5,7 @@ using Shire.Core.Charts;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services
 {

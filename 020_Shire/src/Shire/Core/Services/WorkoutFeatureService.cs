@@ -6,19 +6,16 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Support;
 using fenreVio.Formatters;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Core.Extensions;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.Types;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.Equipment.Util;
-using Shire.Core.FitPro.Metrics;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using ConsoleType = Shire.Core.FitPro.Equipment.DataObjects.ConsoleType;
-using WorkoutType = Shire.Core.Api.FenreVio.DataObjects.WorkoutType;
+using WorkoutType = fenreVio.Api.DataObjects.WorkoutType;
+using Shire.Core.Charts;
 
 namespace Shire.Core.Services
 {

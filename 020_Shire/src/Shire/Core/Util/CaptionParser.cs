@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 
 namespace Shire.Core.Util
 {

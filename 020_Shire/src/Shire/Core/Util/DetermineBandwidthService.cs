@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Collections.Generic;
+using Shire.Core.Services;
 
 namespace Shire.Core.Util
 {

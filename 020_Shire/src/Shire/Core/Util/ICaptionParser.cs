@@ -1,5 +1,4 @@
-using fenreVio.Api.DataObjects.Workout;
-using fenreVio.Api.DataObjects.Caption;
+using static fenreVio.Api.DataObjects.Workout;
 
 namespace Shire.Core.Util
 {

@@ -4,10 +4,8 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Acr.DeviceInfo;
 using Akavache;
-using fenreVio.Api.Extensions;
 using fenreVio.Logger;
 using Polly;
-using Shire.Core.Exceptions;
 using System.Threading;
 
 namespace Shire.Core.Util

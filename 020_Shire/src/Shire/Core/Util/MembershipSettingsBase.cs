@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using System.Collections.Generic;
+using Shire.Core.Services;
 
 namespace Shire.Core.Util
 {

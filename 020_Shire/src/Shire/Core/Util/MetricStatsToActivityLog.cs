@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.Extensions;
 using fenreVio.Extensions;
 using fenreVio.Logger;
 using MoreLinq;
 using MathNet.Numerics;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Util
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.Extensions;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 using MoreLinq;
@@ -14,6 +13,9 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Shire.Core.Util.WorkoutSegmentation;
+using Pelrenia.Core.Util;
+using Pelrenia.Core.Util.Calories;
+using UnitConversion;
 
 namespace Shire.Core.Util
 {

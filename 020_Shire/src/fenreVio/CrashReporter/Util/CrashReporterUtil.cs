@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using System.Linq;
 using System.Collections.Generic;
 using Shire.Core.CrashReporter;
+using PCLStorage;
 
 namespace fenreVio.CrashReporter.Util
 {

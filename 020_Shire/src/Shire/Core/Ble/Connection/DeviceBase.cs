@@ -13,6 +13,9 @@ using Shire.Core.Ble.KnownTypes;
 using Shire.Core.Ble.Utils;
 using Shire.Core.Ble.Scan;
 using System.Text;
+using Pelrenia.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.Scan;
+using Pelrenia.Core.Ble.Utils;
 
 namespace Shire.Core.Ble.Connection
 {

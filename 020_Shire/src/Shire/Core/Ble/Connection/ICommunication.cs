@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Shire.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.KnownTypes;
 
 namespace Shire.Core.Ble.Connection
 {

@@ -4,6 +4,7 @@ using Shire.Core.Ble.KnownTypes;
 using System.Threading.Tasks;
 using System.Linq;
 using MoreLinq;
+using Pelrenia.Core.Ble.KnownTypes;
 
 namespace Shire.Core.Ble.Connection
 {

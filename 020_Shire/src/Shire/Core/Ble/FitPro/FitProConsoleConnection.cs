@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Services;
+using Pelrenia.Core.Ble.Service;
 
 namespace Shire.Core.Ble.FitPro
 {

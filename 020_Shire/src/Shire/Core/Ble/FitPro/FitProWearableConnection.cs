@@ -6,6 +6,8 @@ using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.KnownTypes;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.Services;
+using Pelrenia.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.Service;
 
 namespace Shire.Core.Ble.FitPro
 {

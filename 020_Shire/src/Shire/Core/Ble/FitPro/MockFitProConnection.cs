@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Connection;
+using Pelrenia.Core.Connection;
 
 namespace Shire.Core.Ble.FitPro
 {

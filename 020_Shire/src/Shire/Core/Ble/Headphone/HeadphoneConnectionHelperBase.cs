@@ -10,6 +10,7 @@ using fenreVio.Logger;
 using Shire.Core.Analytics;
 using Shire.Core.Services;
 using Shire.Core.Util;
+using Pelrenia.Core.Ble.Service;
 
 namespace Shire.Core.Ble.Headphone
 {

@@ -2,6 +2,7 @@ using System.Linq;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.KnownTypes;
 
 namespace Shire.Core.Ble.HeartRate
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.HeartRate;
 
 namespace Shire.Core.Ble.HeartRate
 {

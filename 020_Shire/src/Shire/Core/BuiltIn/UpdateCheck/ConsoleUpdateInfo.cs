@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using fenreVio.Files;
 using fenreVio.Logger;
 using Newtonsoft.Json;
+using PCLStorage;
 
 namespace Shire.Core.BuiltIn.UpdateCheck
 {

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Files;
 using fenreVio.Logger;
+using PCLStorage;
 
 namespace Shire.Core.BuiltIn.UpdateCheck
 {

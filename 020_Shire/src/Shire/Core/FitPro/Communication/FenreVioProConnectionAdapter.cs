@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Connection;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.Communication
 {

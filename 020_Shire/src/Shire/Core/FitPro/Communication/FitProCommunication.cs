@@ -7,6 +7,9 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.Core.Util;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.Communication
 {

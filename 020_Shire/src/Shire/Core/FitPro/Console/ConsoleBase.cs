@@ -16,6 +16,9 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

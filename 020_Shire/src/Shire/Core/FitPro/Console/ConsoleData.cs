@@ -4,6 +4,9 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using System;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -1,4 +1,5 @@
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -7,6 +7,9 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.FitPro.Console.BitFields;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -16,6 +16,11 @@ using Shire.Core.Services.Fatality;
 using Shire.Core.Services;
 using fenreVio.Logger;
 using fenreVio.Logger.Files;
+using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -1,5 +1,7 @@
 using System;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

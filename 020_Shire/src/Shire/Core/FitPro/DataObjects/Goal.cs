@@ -1,5 +1,8 @@
 using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.Core.Util;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,4 +1,5 @@
 using Shire.Core.FitPro.Communication;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

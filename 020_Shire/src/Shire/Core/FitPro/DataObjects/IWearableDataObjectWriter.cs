@@ -1,5 +1,6 @@
 using Shire.Core.FitPro.Communication;
 using System;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

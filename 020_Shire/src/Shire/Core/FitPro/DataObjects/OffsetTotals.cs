@@ -1,5 +1,7 @@
 using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
+using Pelrenia.Core.Util;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.DataObjects;
 
 namespace Shire.Core.FitPro.DataObjects
 {

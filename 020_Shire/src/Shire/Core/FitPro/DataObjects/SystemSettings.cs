@@ -2,6 +2,9 @@ using System;
 using System.Linq;
 using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.Core.Util;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,5 +1,7 @@
 using System;
 using Shire.Core.FitPro.Communication;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

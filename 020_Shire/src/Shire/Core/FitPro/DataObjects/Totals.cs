@@ -1,4 +1,6 @@
 using Shire.Core.FitPro.Communication;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,6 +1,9 @@
 using System;
 using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.Core.Util;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,5 +1,6 @@
 using System;
 using Shire.Core.FitPro.Communication;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,4 +1,5 @@
 using Shire.Core.FitPro.Equipment.Commands;
+using Shire.Core.RenneRix.Updater;
 
 namespace Shire.Core.FitPro.Updater
 {

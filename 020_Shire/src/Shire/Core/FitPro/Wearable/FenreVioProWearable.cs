@@ -4,6 +4,7 @@ using Shire.Core.FitPro.DataObjects;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Connection;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.Wearable
 {

@@ -9,6 +9,8 @@ using GeoCoordinatePortable;
 using System.Reactive.Subjects;
 using System;
 using Acr.DeviceInfo;
+using Pelrenia.FitPro1.Communication;
+using Shire.Core.RenneRix.DataObjects;
 
 namespace Shire.Core.FitPro.Wearable
 {

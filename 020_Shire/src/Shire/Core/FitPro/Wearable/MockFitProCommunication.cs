@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Shire.Core.FitPro.Communication;
 using System.Threading.Tasks;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.FitPro.Wearable
 {

@@ -1,6 +1,5 @@
 using fenreVio.Api;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions;
 using System.Reactive.Linq;
 using Rxs = System.Reactive.Subjects;
 using Shire.Core.Util.Extensions;

@@ -1,4 +1,5 @@
 using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -1,5 +1,6 @@
 using Shire.Core.RenneRix.Communication;
 using System;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Shire.Core.RenneRix.Communication;
 using System;
+using Pelrenia.Core.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

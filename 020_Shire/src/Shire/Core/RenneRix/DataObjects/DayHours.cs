@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Shire.Core.RenneRix.Communication;
+using Pelrenia.Core.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

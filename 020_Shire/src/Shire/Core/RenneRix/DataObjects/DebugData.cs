@@ -1,4 +1,6 @@
 using Shire.Core.RenneRix.Communication;
+using Pelrenia.Core.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

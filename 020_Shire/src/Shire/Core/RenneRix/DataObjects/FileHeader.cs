@@ -1,5 +1,7 @@
 using Shire.Core.RenneRix.Communication;
 using System;
+using Pelrenia.Core.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

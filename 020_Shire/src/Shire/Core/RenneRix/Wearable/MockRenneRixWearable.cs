@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Shire.Core.RenneRix.Communication;
 using Shire.Core.RenneRix.Connection;
 using Shire.Core.RenneRix.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.Wearable
 {

@@ -6,6 +6,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using Shire.Core.Util;
 using System.Threading.Tasks;
+using UnitConversion;
 
 namespace Shire.Core.Services.Charts
 {

@@ -7,6 +7,7 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.Util.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Collections.Generic;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.Charts
 {

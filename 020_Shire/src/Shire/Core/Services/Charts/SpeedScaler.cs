@@ -1,4 +1,5 @@
 using Shire.Core.Util.Units;
+using UnitConversion;
 
 namespace Shire.Core.Services.Charts
 {

@@ -9,6 +9,7 @@ using fenreVio.Logger;
 using Shire.Core.Api.FenreVio.DataObjects;
 using static Shire.Core.Api.FenreVio.DataObjects.CohortMetric;
 using Workout = fenreVio.Api.DataObjects.Workout;
+using Shire.Core.Util;
 
 namespace Shire.Core.Services.Competition
 {

@@ -11,6 +11,7 @@ using Pelrenia.Core;
 using Pelrenia.Core.Facades;
 using Pelrenia.Core.Util;
 using Shire.Core.Extensions;
+using Shire.Core.Util;
 
 namespace Shire.Core.Services.Competition
 {

@@ -5,6 +5,7 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.Extensions;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Competition
 {

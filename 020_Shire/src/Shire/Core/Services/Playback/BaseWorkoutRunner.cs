@@ -20,17 +20,19 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Services.Playback.Decorators;
 using fenreVio.Collections;
 using fenreVio.Mathematics;
-using Shire.Core.FitPro.Console.BitFields.Properties;
 using Shire.Core.Services.Playback.ChangeLevel;
 using Shire.Core.Util.Units;
 using fenreVio.Logger;
 using static fenreVio.Api.DataObjects.Workout;
 using static fenreVio.Api.DataObjects.Workout.Control;
-using Shire.Core.User;
 using Shire.Core.Util;
 using System.ComponentModel;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
+using UnitConversion;
 
 namespace Shire.Core.Services.Playback
 {

@@ -1,8 +1,10 @@
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using Shire.Core.Util.Units;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnitConversion;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

@@ -2,6 +2,7 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.Playback
 {

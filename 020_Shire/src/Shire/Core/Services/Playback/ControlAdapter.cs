@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Collections;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
@@ -12,10 +12,10 @@ using MoreLinq;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Services.Playback.Decorators;
-using Shire.Core.UI;
-using Shire.Core.UI.Settings;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using UnitConversion;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback {
 	public class ControlAdapter : IControlAdapter {

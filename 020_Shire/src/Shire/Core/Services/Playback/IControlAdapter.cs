@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout.Control;
-using Shire.Core.FitPro.Console.MetricChange;
+using static fenreVio.Api.DataObjects.Workout.Control;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Services.Playback.Decorators;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

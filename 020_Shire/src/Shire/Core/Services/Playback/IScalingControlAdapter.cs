@@ -1,7 +1,8 @@
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using System;
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

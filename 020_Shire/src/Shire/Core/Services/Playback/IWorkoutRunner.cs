@@ -1,10 +1,11 @@
 using System;
 using fenreVio.Api.DataObjects;
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
+using Shire.Core.Charts;
 
 namespace Shire.Core.Services.Playback
 {

@@ -2,6 +2,7 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using System;
+using UnitConversion;
 
 namespace Shire.Core.Services.Playback
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.Playback
 {

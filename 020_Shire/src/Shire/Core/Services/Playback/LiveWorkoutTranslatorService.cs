@@ -14,10 +14,11 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.Services.Playback.Bits;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
 
 namespace Shire.Core.Services.Playback
 {

@@ -6,10 +6,10 @@ using fenreVio.Logger;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.Services.Playback.Adapters;
 using Shire.Core.Util.Extensions;
 
 using Workout = fenreVio.Api.DataObjects.Workout;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.Playback
 {

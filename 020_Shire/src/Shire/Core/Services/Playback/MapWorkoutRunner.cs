@@ -7,6 +7,7 @@ using fenreVio.Logger;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.Playback
 {

@@ -10,6 +10,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.Playback
 {

@@ -12,6 +12,8 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
 
 namespace Shire.Core.Services.Playback
 {

@@ -1,4 +1,5 @@
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

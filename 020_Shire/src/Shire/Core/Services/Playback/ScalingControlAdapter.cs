@@ -8,7 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using ControlType = fenreVio.Api.DataObjects.Workout.Control.ControlType;
 using fenreVio.Collections;
 using fenreVio.Logger;
@@ -22,6 +22,7 @@ using Shire.Core.Services.Playback.ChangeLevel;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using UnitConversion;
 
 namespace Shire.Core.Services.Playback
 {

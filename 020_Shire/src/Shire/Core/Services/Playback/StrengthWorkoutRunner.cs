@@ -1,7 +1,7 @@
 using System;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using Shire.Core.FitPro.Console;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.FitPro.Equipment.Bits;
 using fenreVio.Logger;

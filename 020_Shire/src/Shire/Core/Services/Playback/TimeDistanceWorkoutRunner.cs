@@ -1,11 +1,11 @@
 using System;
 using OperationState = fenreVio.Api.DataObjects.Workout.Control.OperationState;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using System.Linq;
-using fenreVio.Api.DataObjects.Workout;
-using Shire.Core.FitPro.Console.MetricChange;
+using static fenreVio.Api.DataObjects.Workout;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using fenreVio.Logger;
@@ -14,6 +14,7 @@ using Shire.Core.Services.Playback.ChangeLevel;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Weighting = fenreVio.Api.DataObjects.Workout.Control.Weighting;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.Services.Playback
 {

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.FitPro.Console;
 using fenreVio.Video;
 using MvvmCross.Platform;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

@@ -24,6 +24,10 @@ using Shire.Core.Util.Units;
 using MathNet.Numerics;
 using MoreLinq;
 using MvvmCross.Platform;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
+using UnitConversion;
 
 #endregion
 

@@ -1,6 +1,6 @@
 using MvvmCross;
-using fenreVio.Api.DataObjects.LiveWorkouts;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.Workout;
 
 namespace Shire.Core.Services.Playback
 {

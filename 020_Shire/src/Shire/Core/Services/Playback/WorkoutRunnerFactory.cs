@@ -1,5 +1,5 @@
 using System;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;

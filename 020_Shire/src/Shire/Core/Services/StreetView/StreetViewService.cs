@@ -18,6 +18,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Point = fenreVio.Api.DataObjects.StreetViewPoints.Point;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Services.StreetView
 {

@@ -3,6 +3,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Services;
 using Shire.Core.Extensions;
 using fenreVio.Api.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Util.EffortScore
 {

@@ -1,4 +1,5 @@
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.Util.EffortScore
 {

@@ -1,4 +1,5 @@
 using System;
+using Akavache.Sqlite3;
 
 namespace Shire.Core.Util.Extensions
 {

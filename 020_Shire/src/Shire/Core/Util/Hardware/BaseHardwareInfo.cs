@@ -1,6 +1,7 @@
 using Acr.DeviceInfo;
 using System;
 using System.Threading.Tasks;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.Util.Hardware
 {

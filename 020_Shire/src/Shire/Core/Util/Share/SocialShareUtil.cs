@@ -1,6 +1,5 @@
 using Shire.Core.Util.Facebook;
 using Shire.Core.Util.Share;
-using Shire.Core.Util.Twitter;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using MvvmCross.Platform.Converters;
 using Shire.Core.Converters;
+using UnitConversion;
 
 namespace Shire.Core.Util.Units
 {

@@ -2,6 +2,7 @@ using MvvmCross.Platform.Converters;
 using Shire.Core.Converters;
 using System;
 using System.Globalization;
+using UnitConversion;
 
 namespace Shire.Core.Util.Units
 {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static fenreVio.Api.DataObjects.Workout;
+using Pelrenia.Core.Util.Calories;
 
 namespace Shire.Core.Util.WorkoutSegmentation
 {

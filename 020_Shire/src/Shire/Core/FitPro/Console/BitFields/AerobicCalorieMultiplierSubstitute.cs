@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Util.Calories;
+using Pelrenia.FitPro1.Bits;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.FitPro.Console.BitFields
 {

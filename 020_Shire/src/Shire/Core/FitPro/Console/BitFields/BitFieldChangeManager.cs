@@ -9,8 +9,9 @@ using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.Equipment.FitSpec.FitSpec06;
-using Shire.Core.FitPro.Equipment.Interfaces;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console.BitFields
 {

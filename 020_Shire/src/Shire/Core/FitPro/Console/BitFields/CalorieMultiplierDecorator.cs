@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console.BitFields
 {

@@ -4,6 +4,8 @@ using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console.BitFields
 {

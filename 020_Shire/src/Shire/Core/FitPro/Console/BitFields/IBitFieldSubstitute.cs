@@ -1,8 +1,8 @@
 using System;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.Source.MvxExtensions;
 using Shire.Core.Source.Util;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console.BitFields
 {

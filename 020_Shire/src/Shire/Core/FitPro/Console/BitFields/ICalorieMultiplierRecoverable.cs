@@ -1,4 +1,5 @@
 using Shire.Core.Util;
+using Pelrenia.Core.Util.Calories;
 
 namespace Shire.Core.FitPro.Console.BitFields
 {

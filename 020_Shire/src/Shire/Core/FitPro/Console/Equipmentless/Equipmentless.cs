@@ -1,27 +1,18 @@
 using System;
 using System.Collections.Concurrent;
 using Acr.Logging;
-using FitnessAACharacteristic;
 using fenreVio.Api.DataObjects;
-using Shire.Core.Ble.Device.DataObjects;
 using Shire.Core.Ble.HeartRate;
-using Shire.Core.Exceptions;
-using Shire.Core.FitPro.Exceptions;
-using Shire.Core.FitPro.Console.Mock.Generic;
 using Shire.Core.FitPro.Console.Mock.Nonconnected;
-using Shire.Core.FitPro.Console.Predefined;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.Equipment.Wrappers.AdditionalMetrics;
 using Shire.Core.Source.Api.FenreVio.Gateway.DataObjects;
 using Shire.Core.Source.Util;
 using Shire.Core.Services.Playback;
-using Shire.Core.Source.FitPro.Equipment.DataObjects;
-using Shire.Core.Source.FitPro.Exceptions;
-using Shire.Core.Source.MvxExtensions;
 using Shire.Core.Util;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

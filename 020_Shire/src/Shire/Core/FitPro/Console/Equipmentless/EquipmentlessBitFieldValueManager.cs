@@ -1,3 +1,7 @@
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.Core.Util.Calories;
+using Pelrenia.FitPro1.Bits;
 namespace Shire.Core.FitPro.Console.Equipmentless
 {
     using System;

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using fenreVio.Extensions;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.ResourceManager;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

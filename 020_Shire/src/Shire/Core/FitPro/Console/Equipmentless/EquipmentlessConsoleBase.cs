@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Reactive.Subjects;
-using fenreVio.Logger.Core;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
@@ -9,6 +8,9 @@ using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using fenreVio.Analytics;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

@@ -1,5 +1,6 @@
 using System;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

@@ -1,5 +1,7 @@
 using System;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

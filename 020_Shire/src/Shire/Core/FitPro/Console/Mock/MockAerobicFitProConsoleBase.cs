@@ -3,6 +3,8 @@ using fenreVio.Mathematics;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Average = fenreVio.Mathematics.Average;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

@@ -8,6 +8,9 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

@@ -7,19 +7,20 @@ using fenreVio.Logger;
 using fenreVio.Mathematics;
 using Polly;
 using Shire.Core.Ble.FitPro;
-using Shire.Core.Data.Users;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.Equipment.ValueCodecs;
-using Shire.Core.FitPro.Essentials.Backup.Logging;
-using Shire.Core.FitPro.Essentials.Logging;
 using Shire.Core.Util.Units;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.DataObjects;
+using UnitConversion;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

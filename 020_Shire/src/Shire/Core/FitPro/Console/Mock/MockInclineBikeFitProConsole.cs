@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using fenreVio.Mathematics;
-using fenreVio.Mathematics.Units;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Gear = Shire.Core.FitPro.Equipment.DataObjects.Gear;
+using Gear = Pelrenia.Core.DataObjects.Gear;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

@@ -2,6 +2,9 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Collections.Generic;
 using fenreVio.Mathematics;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

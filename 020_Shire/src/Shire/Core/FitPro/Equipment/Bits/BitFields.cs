@@ -8,6 +8,10 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Equipment.Converters;
 using fenreVio.Extensions;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Bits.Converters;
 
 namespace Shire.Core.FitPro.Equipment.Bits
 {

@@ -1,3 +1,4 @@
+using Pelrenia.FitPro1.Bits;
 namespace Shire.Core.FitPro.Equipment.Bits
 {
     public interface IBitFieldValueUpdater

@@ -1,6 +1,9 @@
 using System;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Equipment.Bits
 {

@@ -1,5 +1,4 @@
 using System;
-using fenreVio.Api.Support.Logger;
 using fenreVio.Logger;
 
 namespace Shire.Core.FitPro.Equipment.Communication

@@ -5,10 +5,10 @@ using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Commands;
-using Shire.Core.FitPro.Equipment.Support;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.Equipment.Devices;
 using System.Collections.Concurrent;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Equipment.Communication
 {

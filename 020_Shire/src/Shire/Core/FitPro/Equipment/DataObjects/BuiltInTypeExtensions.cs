@@ -1,8 +1,5 @@
 using fenreVio.Extensions;
 using Org.BouncyCastle.Security;
-using Shire.Core.Ble.Firmware.Argon.Updated;
-using Shire.Core.Ble.Firmware.Virus.Data;
-using Shire.Core.FitPro.Equipment.Models;
 
 namespace Shire.Core.FitPro.Equipment.DataObjects
 {

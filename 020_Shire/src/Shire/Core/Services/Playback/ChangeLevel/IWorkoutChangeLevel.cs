@@ -1,6 +1,6 @@
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Source.Api.FenreVio.Gateway.DataObjects;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using System;
 
 namespace Shire.Core.Services.Playback.ChangeLevel

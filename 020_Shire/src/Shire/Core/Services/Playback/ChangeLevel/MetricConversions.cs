@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout.Control;
-using Shire.Core.FitPro.Console.MetricChange;
+using static fenreVio.Api.DataObjects.Workout.Control;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Util.Units;
+using Pelrenia.FitPro1.Bits;
+using UnitConversion;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {

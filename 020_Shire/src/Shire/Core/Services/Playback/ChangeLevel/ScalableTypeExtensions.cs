@@ -1,6 +1,8 @@
-using fenreVio.Api.DataObjects.Workout.Control;
-using Shire.Core.FitPro.Console.MetricChange;
+using static fenreVio.Api.DataObjects.Workout.Control;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.Bits;
+using Pelrenia.FitPro1.Bits;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {

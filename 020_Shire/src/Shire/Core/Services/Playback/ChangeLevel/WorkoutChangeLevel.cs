@@ -3,10 +3,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
-using fenreVio.Api.ivy;
 using Shire.Core.Api;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -18,6 +17,10 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using System;
 using System.Reactive.Subjects;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Shire.Core.Charts;
+using UnitConversion;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {

@@ -1,8 +1,10 @@
 using System;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Newtonsoft.Json;
 using Shire.Core.FitPro.Equipment.Bits;
 using MvvmCross.Core.ViewModels;
+using Pelrenia.FitPro1.Bits;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback.Decorators {
     public class UserOverrideInclineDecorator : UserOverrideDecorator {

@@ -1,7 +1,8 @@
 using System;
 using System.ComponentModel;
-using fenreVio.Api.DataObjects.Workout.Control;
+using static fenreVio.Api.DataObjects.Workout.Control;
 using MvvmCross.Core.ViewModels;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback.Decorators
 {

@@ -13,6 +13,7 @@ using Shire.Core.Ble.KnownTypes;
 using Shire.Core.Services.Update.Firmware;
 using Shire.Core.Services.Update.Updater;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Ble.KnownTypes;
 
 namespace Shire.Core.Services.Update.Ble
 {

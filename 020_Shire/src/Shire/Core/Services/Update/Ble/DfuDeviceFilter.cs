@@ -3,6 +3,7 @@ using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.Connection;
 using System.Collections.Generic;
 using Shire.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.KnownTypes;
 
 namespace Shire.Core.Services.Update.Ble
 {

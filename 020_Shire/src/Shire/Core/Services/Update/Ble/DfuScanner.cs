@@ -1,4 +1,3 @@
-using Shire.Core.Ble.BleFailureException;
 using Shire.Core.Ble.Scan;
 using fenreVio.Logger;
 using System;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using fenreVio.Analytics;
 using fenreVio.Api.DataObjects;
-using fenreVio.SystemExtensions;
 using Shire.Core.Util;
 using PCLStorage;
 using Tuple = System.Tuple;

@@ -9,6 +9,7 @@ using Shire.Core.Ble.Scan;
 using System.Runtime.CompilerServices;
 using Shire.Core.Services.Update.Ble;
 using MvvmCross.Platform;
+using Pelrenia.Core.Ble.Service;
 
 namespace Shire.Core.Services.Update.Updater
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Shire.Core.FitPro.Equipment.Bits;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Console.BitFields.Filters
 {

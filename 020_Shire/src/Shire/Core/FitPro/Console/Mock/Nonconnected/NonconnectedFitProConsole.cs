@@ -1,5 +1,6 @@
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 {

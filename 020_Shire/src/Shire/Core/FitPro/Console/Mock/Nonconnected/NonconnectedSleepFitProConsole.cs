@@ -1,3 +1,4 @@
+using Pelrenia.FitPro1.DataObjects;
 namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 {
     using Shire.Core.Ble.Connection.Mocks;

@@ -3,7 +3,7 @@ using System.Threading;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 
-namespace Shire.Core.Util {
+namespace Pelrenia.FitPro1.Utils {
 	/// <summary>
 	/// Times repeated operations and logs the running average every logFrequency samples;
 	/// logFrequency must not be zero, or End throws on the modulo.
