@@ -138,5 +138,176 @@ namespace Shire.Core.Resources {
                 return ResourceManager.GetString("manual_workout_title", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warm up at an easy pace. Active Pulse starts adjusting your workout to your heart rate after the warm-up..
+        /// </summary>
+        public static string active_pulse_warmup_message_1 {
+            get {
+                return ResourceManager.GetString("active_pulse_warmup_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your heart rate is above your target zone. Easing off to bring it back..
+        /// </summary>
+        public static string scale_down_message_1 {
+            get {
+                return ResourceManager.GetString("scale_down_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Slowing things down to keep you in your target zone..
+        /// </summary>
+        public static string scale_down_message_2 {
+            get {
+                return ResourceManager.GetString("scale_down_message_2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your heart rate is below your target zone. Picking up the intensity..
+        /// </summary>
+        public static string scale_up_message_1 {
+            get {
+                return ResourceManager.GetString("scale_up_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This workout is not set up for Active Pulse, so your heart rate will not adjust it..
+        /// </summary>
+        public static string workout_not_active_pulse_optimized_message_1 {
+            get {
+                return ResourceManager.GetString("workout_not_active_pulse_optimized_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Got it.
+        /// </summary>
+        public static string workout_not_active_pulse_optimized_button {
+            get {
+                return ResourceManager.GetString("workout_not_active_pulse_optimized_button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cool-down finished. Great work, {{FIRSTNAME}}!.
+        /// </summary>
+        public static string end_of_cooldown_message_1 {
+            get {
+                return ResourceManager.GetString("end_of_cooldown_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You changed a setting. Adaptive training will follow your changes for the rest of this workout..
+        /// </summary>
+        public static string first_manual_adjustment_message_1 {
+            get {
+                return ResourceManager.GetString("first_manual_adjustment_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have reached the maximum speed you set..
+        /// </summary>
+        public static string max_speed_limits_reached_message_1 {
+            get {
+                return ResourceManager.GetString("max_speed_limits_reached_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have reached the speed limit set for this machine..
+        /// </summary>
+        public static string speed_governor_limits_reached_message_1 {
+            get {
+                return ResourceManager.GetString("speed_governor_limits_reached_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change limit.
+        /// </summary>
+        public static string speed_limit_button {
+            get {
+                return ResourceManager.GetString("speed_limit_button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Let's warm up, {{FIRSTNAME}}. Adaptive training will adjust your workout as you go..
+        /// </summary>
+        public static string start_of_warmup_message_1 {
+            get {
+                return ResourceManager.GetString("start_of_warmup_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skip warm-up.
+        /// </summary>
+        public static string start_of_warmup_button {
+            get {
+                return ResourceManager.GetString("start_of_warmup_button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adaptive training is adjusting your workout. Turn it off to take over the controls..
+        /// </summary>
+        public static string turn_off_adaptive_training_message_1 {
+            get {
+                return ResourceManager.GetString("turn_off_adaptive_training_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turn off.
+        /// </summary>
+        public static string turn_off_adaptive_training_button {
+            get {
+                return ResourceManager.GetString("turn_off_adaptive_training_button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Changing the settings yourself? Turn on adaptive training and let the workout adjust for you..
+        /// </summary>
+        public static string turn_on_adaptive_training_message_1 {
+            get {
+                return ResourceManager.GetString("turn_on_adaptive_training_message_1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Turn on.
+        /// </summary>
+        public static string turn_on_adaptive_training_button {
+            get {
+                return ResourceManager.GetString("turn_on_adaptive_training_button", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Something went wrong. Please try again..
+        /// </summary>
+        public static string global_error_default_message {
+            get {
+                return ResourceManager.GetString("global_error_default_message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check your network settings.
+        /// </summary>
+        public static string internet_check_settings {
+            get {
+                return ResourceManager.GetString("internet_check_settings", resourceCulture);
+            }
+        }
     }
 }
