@@ -1,24 +1,130 @@
 namespace Pelrenia.Core
 {
     /// <summary>
-    /// The kind of machine a console drives.
+    /// Numeric values are fixed; keep existing numbers when adding members.
     /// </summary>
     public enum ConsoleType
     {
-        Unknown = 0,
-        Treadmill,
-        InclineTrainer,
-        Elliptical,
-        Bike,
+        Treadmill = 0,
+        InclineTrainer = 1,
+        Elliptical = 2,
+        Bike = 3,
+        Strider = 4,
+        FreeStrider = 5,
+        VerticalElliptical = 6,
+        SpinBike = 7,
+        Rower = 8,
+        /// <summary>
+        /// None is last at 9, not 0, so a zero value means Treadmill.
+        /// </summary>
+        None = 9,
+
+        // the other machine kinds and models 020, 023, 024 and 025 name
+        Unknown,
         FitnessBike,
         ExerciseBike,
-        SpinBike,
-        VerticalElliptical,
-        FreeStrider,
         Striding,
         Stepper,
-        Rower,
-        Mirror
+        Mirror,
+        AE225,
+        AE5000,
+        AE7,
+        Aerobic,
+        AirCruiser,
+        AmmMonochrome,
+        Android_EXP,
+        Android_EXP2,
+        Android_GM,
+        Android_GS,
+        Android_ICON,
+        Android_POLARIS_MISSION_AZ,
+        Android_STRENGTH_MIRROR,
+        Android_STRIDE_P20,
+        Android_VIBE,
+        Android_VIBE2,
+        BIKE,
+        BIKE_1west,
+        BareBonesElliptical,
+        BareBonesTreadmill15,
+        BareBonesTreadmill75,
+        BikeEliptical,
+        BikeElite,
+        BikeExercise,
+        BikeHome,
+        BikeHomeBeta,
+        BikeOrbital,
+        BikePlus,
+        BikePro,
+        BikeStandard,
+        Converge,
+        CrewRower,
+        Cross,
+        Cycle,
+        CycleCommercial,
+        Default,
+        E7,
+        ESRide,
+        ElliptiBike,
+        EllipticalCommercial,
+        EllipticalPro,
+        Equipmentless,
+        ExerciseBikePro,
+        FREE,
+        FmConsole,
+        FreeCycleBike,
+        Gemini,
+        HEAElliptical,
+        HciTouch,
+        Hybrid,
+        HybridBike,
+        IFTB1,
+        IFTB2,
+        IFTD1,
+        IFTE1,
+        IFTE2,
+        IFTE3,
+        IFTE4,
+        IFTI1,
+        IFTS1,
+        IFTS2,
+        IrConsole,
+        Krypto,
+        Mini,
+        NONE,
+        NTEX7,
+        NTL,
+        NightLightElliptical,
+        NoLiveFitnessAccessory,
+        Orbital,
+        Prive3X,
+        Prive4,
+        Prive6,
+        Pursue4,
+        RowerStandard,
+        SMR_1goodman,
+        SPINNING_BIKE_CONSOLE,
+        Schwinn424,
+        SelfPoweredBike,
+        SelfPoweredElliptical,
+        SpVirtual,
+        StrengthMirror,
+        StrengthXT,
+        StriderCommercial,
+        SunsetElliptical,
+        SunsetRow,
+        TOOL_1east,
+        TRRM1,
+        TreadmillCommercial,
+        TreadmillCurved,
+        TreadmillMinimum,
+        TreadmillS10,
+        TreadmillStandard,
+        TreadmillZwift,
+        Tred,
+        UNKNOWN,
+        Undefined,
+        Unspecified,
+        WolfVaultE3
     }
 
     public static class ConsoleTypeExtensions
@@ -38,6 +144,7 @@ namespace Pelrenia.Core
                 case ConsoleType.SpinBike:
                 case ConsoleType.VerticalElliptical:
                 case ConsoleType.FreeStrider:
+                case ConsoleType.Strider:
                 case ConsoleType.Striding:
                 case ConsoleType.Stepper:
                 case ConsoleType.Rower:
@@ -46,5 +153,19 @@ namespace Pelrenia.Core
                     return false;
             }
         }
+
+        /// <summary>
+        /// Machines with a moving belt (speed and incline set by the console).
+        /// </summary>
+        public static bool IsBeltBasedMachine(this ConsoleType type) =>
+            type == ConsoleType.Treadmill || type == ConsoleType.InclineTrainer;
+
+        public static bool IsRower(this ConsoleType type) => type == ConsoleType.Rower;
+
+        public static bool IsBike(this ConsoleType type) =>
+            type == ConsoleType.Bike || type == ConsoleType.FitnessBike || type == ConsoleType.ExerciseBike || type == ConsoleType.SpinBike;
+
+        public static bool IsElliptical(this ConsoleType type) =>
+            type == ConsoleType.Elliptical || type == ConsoleType.VerticalElliptical;
     }
 }

@@ -35,6 +35,14 @@ namespace Pelrenia.Core.Console
         double MaxIncline { get; }
         double MinIncline { get; }
         double MaxResistanceLevel { get; }
+        double MinResistanceLevel { get; }
+        int MinGear { get; }
+        int MaxGear { get; }
+        double MaxWeight { get; }
+        bool IsClubUnit { get; }
+        int WarmUpTimeoutSeconds { get; }
+        int CoolDownTimeoutSeconds { get; }
+        int PauseTimeoutSeconds { get; }
     }
 
     /// <summary>
@@ -80,5 +88,19 @@ namespace Pelrenia.Core.Console
         public double MaxIncline => Console?.LatestBasicInfo?.MaxGrade ?? 0;
         public double MinIncline => Console?.LatestBasicInfo?.MinGrade ?? 0;
         public double MaxResistanceLevel => Console?.LatestBasicInfo?.MaxResistanceLevel ?? 0;
+        public double MinResistanceLevel => 1;
+        public int MinGear => CanSetGear ? 1 : 0;
+        public int MaxGear => CanSetGear ? Console?.LatestBasicInfo?.Gear?.MaxGear ?? 0 : 0;
+        public double MaxWeight => Number(FitnessValue.MaxWeight);
+        public bool IsClubUnit => Console?.LatestBasicInfo?.IsClubUnit ?? false;
+        public int WarmUpTimeoutSeconds => Console?.LatestBasicInfo?.WarmUpTimeoutSeconds ?? 0;
+        public int CoolDownTimeoutSeconds => Console?.LatestBasicInfo?.CoolDownTimeoutSeconds ?? 0;
+        public int PauseTimeoutSeconds => (int) Number(FitnessValue.PauseTimeout);
+
+        private double Number(FitnessValue type)
+        {
+            var info = Console?.LatestBasicInfo;
+            return info != null && info.HasValue(type) ? System.Convert.ToDouble(info.GetValue(type)) : 0;
+        }
     }
 }

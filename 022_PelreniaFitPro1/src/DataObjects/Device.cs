@@ -17,7 +17,17 @@ namespace Pelrenia.FitPro1.DataObjects
         FreeStrider = 0x0A,
         Rower = 0x0B,
         Mirror = 0x0C,
-        FitnessWeightMachine = 0x0D
+        FitnessWeightMachine = 0x0D,
+        Equipmentless = 0x0E
+    }
+
+    public static class DeviceExtensions
+    {
+        /// <summary>
+        /// Devices with a moving belt (the console sets speed and incline).
+        /// </summary>
+        public static bool IsBeltBasedMachine(this Device device) =>
+            device == Device.Treadmill || device == Device.InclineTrainer;
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core;
 
 namespace fenreVio.Api.Gateway.DataObjects
 {

@@ -2,7 +2,6 @@ using System;
 using MvvmCross.Platform.Converters;
 using System.Globalization;
 using Shire.Core.Services;
-using Shire.Core.Ble.Utils;
 using Shire.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Utils;
 

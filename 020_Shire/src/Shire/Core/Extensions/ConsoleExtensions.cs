@@ -11,6 +11,8 @@ using System.Linq;
 using System.Text;
 using Pelrenia.Core.Console;
 using fenreVio.Api.DataObjects;
+using Pelrenia.Core;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.Extensions
 {

@@ -13,6 +13,7 @@ using MathNet.Numerics;
 using MoreLinq;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using Pelrenia.Core;
 
 namespace Shire.Core.Extensions
 {

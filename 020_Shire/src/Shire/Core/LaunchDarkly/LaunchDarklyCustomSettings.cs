@@ -1,4 +1,5 @@
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core;
 
 namespace Shire.Core.LaunchDarkly
 {

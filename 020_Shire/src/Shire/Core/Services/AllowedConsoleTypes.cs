@@ -6,6 +6,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Threading;
 using fenreVio.Logger;
 using Acr;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services
 {

@@ -12,6 +12,8 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 #endregion
 

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
+using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

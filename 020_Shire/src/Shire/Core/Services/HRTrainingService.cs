@@ -22,6 +22,9 @@ using Shire.Core.Util.Extensions;
 using static Shire.Core.FitPro.Console.MetricChange;
 using static fenreVio.Api.DataObjects.Workout.Control;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

@@ -8,6 +8,7 @@ using Shire.Core.Services.Playback;
 using Shire.Core.Services.Playback.ChangeLevel;
 using System;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services
 {

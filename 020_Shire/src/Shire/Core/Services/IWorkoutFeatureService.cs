@@ -3,6 +3,7 @@ using fenreVio.Api.DataObjects;
 using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Reactive.Subjects;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services
 {

@@ -13,6 +13,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

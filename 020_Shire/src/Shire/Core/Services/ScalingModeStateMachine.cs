@@ -10,7 +10,7 @@ using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;
 using Console = System.Console;
-using ConsoleType = fenreVio.Api.DataObjects.ConsoleType;
+using ConsoleType = Pelrenia.Core.ConsoleType;
 using Exception = System.Exception;
 
 namespace Shire.Core.Services

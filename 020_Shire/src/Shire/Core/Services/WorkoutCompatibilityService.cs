@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Extensions;
 using WorkoutType = fenreVio.Api.DataObjects.Workout.WorkoutType;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services
 {

@@ -13,7 +13,7 @@ using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
-using ConsoleType = Shire.Core.FitPro.Equipment.DataObjects.ConsoleType;
+using ConsoleType = Pelrenia.Core.ConsoleType;
 using WorkoutType = fenreVio.Api.DataObjects.WorkoutType;
 using Shire.Core.Charts;
 

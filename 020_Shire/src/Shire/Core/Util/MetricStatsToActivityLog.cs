@@ -10,6 +10,7 @@ using MathNet.Numerics;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
 
 namespace Shire.Core.Util
 {

@@ -16,6 +16,7 @@ using Shire.Core.Util.WorkoutSegmentation;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;
 using UnitConversion;
+using Pelrenia.Core;
 
 namespace Shire.Core.Util
 {

@@ -10,7 +10,6 @@ using Org.BouncyCastle.Crypto.Macs;
 using Org.BouncyCastle.Crypto.Digests;
 using System.Threading.Tasks;
 using Shire.Core.Ble.KnownTypes;
-using Shire.Core.Ble.Utils;
 using Shire.Core.Ble.Scan;
 using System.Text;
 using Pelrenia.Core.Ble.KnownTypes;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.DataObjects;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.Core.Util;

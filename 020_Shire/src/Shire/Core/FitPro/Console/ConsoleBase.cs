@@ -6,7 +6,6 @@ using Shire.Core.FitPro.Console.BitFields.Filters;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using System;
@@ -19,6 +18,7 @@ using System.Threading.Tasks;
 using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.DataObjects;
+using Pelrenia.Core;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -7,6 +7,8 @@ using System;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.FitPro1.Bits;
+using Pelrenia.Core;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

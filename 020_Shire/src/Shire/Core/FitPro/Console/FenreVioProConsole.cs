@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.FitPro.Console.BitFields;

@@ -8,7 +8,6 @@ using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.FitPro;
@@ -21,6 +20,9 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using Pelrenia.FitPro1.DataObjects;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -1,4 +1,3 @@
-using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
 using Pelrenia.Core.Util;
 using Pelrenia.FitPro1.Communication;

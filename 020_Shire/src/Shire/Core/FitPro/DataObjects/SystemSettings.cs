@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.Core.Util;

@@ -1,5 +1,4 @@
 using System;
-using Shire.Core.Ble.Utils;
 using Shire.Core.FitPro.Communication;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.Core.Util;

@@ -1,4 +1,3 @@
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.RenneRix.Updater;
 
 namespace Shire.Core.FitPro.Updater

@@ -42,11 +42,11 @@ namespace Shire.Core.FitPro.Wearable
 		/// </summary>
 		Task<Shire.Core.FitPro.DataObjects.DailyDay> GetDailyOneDay(int dayOfWeek);
 		Task<Shire.Core.FitPro.DataObjects.DailyDays> GetDailyAll();
-		Task<Shire.Core.FitPro.DataObjects.DayHours> GetHourForDay(int dayOfWeek);
+		Task<Shire.Core.RenneRix.DataObjects.DayHours> GetHourForDay(int dayOfWeek);
 		/// <summary>
 		/// Reads every hour file; NumHourFiles gives their count.
 		/// </summary>
-		Task<List<Shire.Core.FitPro.DataObjects.DayHours>> GetHourAll();
+		Task<List<Shire.Core.RenneRix.DataObjects.DayHours>> GetHourAll();
 		Task<Shire.Core.FitPro.DataObjects.HeartRate> GetHeartRateForDay(int day);
 		/// <summary>
 		/// Reads every heart rate file; NumHeartRateFiles gives their count.

@@ -11,6 +11,8 @@ using System;
 using Acr.DeviceInfo;
 using Pelrenia.FitPro1.Communication;
 using Shire.Core.RenneRix.DataObjects;
+using Index = Shire.Core.FitPro.DataObjects.Index;
+using Version = Shire.Core.FitPro.DataObjects.Version;
 
 namespace Shire.Core.FitPro.Wearable
 {

@@ -1,6 +1,7 @@
 using Shire.Core.RenneRix.Communication;
 using System;
 using Shire.Core.FitPro.DataObjects;
+using Index = Shire.Core.FitPro.DataObjects.Index;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -3,6 +3,7 @@ using Shire.Core.RenneRix.Communication;
 using System;
 using Pelrenia.Core.DataObjects;
 using Shire.Core.FitPro.DataObjects;
+using Index = Shire.Core.FitPro.DataObjects.Index;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -33,6 +33,8 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using UnitConversion;
+using Pelrenia.Core;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.Playback
 {

@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Services.Playback.Decorators;

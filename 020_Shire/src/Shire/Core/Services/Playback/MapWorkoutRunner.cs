@@ -8,6 +8,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Console;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.Playback
 {

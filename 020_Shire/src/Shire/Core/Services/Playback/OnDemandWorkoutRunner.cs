@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
-using BitField = Shire.Core.FitPro.Equipment.Bits.BitField;
+using BitField = Pelrenia.FitPro1.Bits.BitField;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Console;
@@ -11,6 +11,7 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Console;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.Playback
 {

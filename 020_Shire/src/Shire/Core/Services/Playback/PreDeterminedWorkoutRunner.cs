@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using BitField = Shire.Core.FitPro.Equipment.Bits.BitField;
+using BitField = Pelrenia.FitPro1.Bits.BitField;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using MathNet.Numerics;
@@ -14,6 +14,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback
 {

@@ -23,6 +23,10 @@ using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using UnitConversion;
+using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
+using Pelrenia.Core;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

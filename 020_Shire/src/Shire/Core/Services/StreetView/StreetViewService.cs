@@ -19,6 +19,8 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Point = fenreVio.Api.DataObjects.StreetViewPoints.Point;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.StreetView
 {

@@ -12,6 +12,7 @@ using Shire.Core.Util.Extensions;
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
 using fenreVio.Logger;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Util.Events
 {

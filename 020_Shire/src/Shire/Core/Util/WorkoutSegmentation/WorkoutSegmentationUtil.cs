@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using static fenreVio.Api.DataObjects.Workout;
 using Pelrenia.Core.Util.Calories;
+using Pelrenia.Core;
 
 namespace Shire.Core.Util.WorkoutSegmentation
 {

@@ -6,13 +6,14 @@ using Shire.Core.Ble.HeartRate;
 using Shire.Core.FitPro.Console.Mock.Nonconnected;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Source.Api.FenreVio.Gateway.DataObjects;
 using Shire.Core.Source.Util;
 using Shire.Core.Services.Playback;
 using Shire.Core.Util;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

@@ -4,7 +4,6 @@ using System.Reactive.Subjects;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using fenreVio.Analytics;
@@ -78,14 +77,14 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 		protected EquipmentlessConsoleBase(IEquipmentlessWorkoutCalorieBurnEstimator calorieBurnEstimator)
 		{
 			this.bitFieldValueManager = new EquipmentlessBitFieldValueManager(calorieBurnEstimator);
-			this.SystemDeviceInfo = new Shire.Core.FitPro.Equipment.DataObjects.SystemDeviceInfo
+			this.SystemDeviceInfo = new Pelrenia.FitPro1.DataObjects.SystemDeviceInfo
 			{
-				Configuration = Shire.Core.FitPro.Equipment.DataObjects.SystemDeviceInfo.SystemConfiguration.Master,
-				DefaultLanguage = Shire.Core.FitPro.Equipment.DataObjects.SystemDeviceInfo.SystemLanguage.None,
+				Configuration = Pelrenia.FitPro1.DataObjects.SystemDeviceInfo.SystemConfiguration.Master,
+				DefaultLanguage = Pelrenia.FitPro1.DataObjects.SystemDeviceInfo.SystemLanguage.None,
 				ConsoleName = this.GetType().Name,
 			};
 			this.PrimaryDevice = new Shire.Core.FitPro.Equipment.DataObjects.DeviceInfo();
-			this.VersionInfo = new Shire.Core.FitPro.Equipment.DataObjects.VersionInfo();
+			this.VersionInfo = new Pelrenia.FitPro1.DataObjects.VersionInfo();
 			this.ConsoleInfo = new EquipmentlessConsoleInfo();
 			// The console acts as its own equipment console; LatestBasicInfo is built from it, so
 			// this assignment must come first.

@@ -1,6 +1,7 @@
 using System;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
 
 namespace Shire.Core.FitPro.Console.Equipmentless
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.FitPro1.Bits;

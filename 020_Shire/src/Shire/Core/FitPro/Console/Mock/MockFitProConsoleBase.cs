@@ -11,7 +11,6 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Units;
 using MvvmCross.Platform;
@@ -21,6 +20,7 @@ using Pelrenia.Core.DataObjects;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.DataObjects;
 using UnitConversion;
+using Pelrenia.Core;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

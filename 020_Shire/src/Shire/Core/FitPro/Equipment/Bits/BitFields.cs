@@ -5,7 +5,6 @@ using System.Reactive.Subjects;
 using System.Reflection;
 using Shire.Core.FitPro.Equipment.DataObjects;
 
-using Shire.Core.FitPro.Equipment.Converters;
 using fenreVio.Extensions;
 using Shire.Core.FitPro.DataObjects;
 using Pelrenia.Core.Console;

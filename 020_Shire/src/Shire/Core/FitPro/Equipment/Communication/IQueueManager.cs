@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Collections.Concurrent;
 using Pelrenia.FitPro1.Communication;

@@ -21,6 +21,9 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Shire.Core.Charts;
 using UnitConversion;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {
