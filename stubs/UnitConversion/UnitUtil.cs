@@ -11,6 +11,15 @@ namespace UnitConversion
         KilometerPerHour = Kph
     }
 
+    public enum DistanceUnit
+    {
+        M = 0,
+        Km = 1,
+        Mi = 2,
+        Ft = 3,
+        In = 4
+    }
+
     public static class UnitUtil
     {
         private const double MetersPerMile = 1609.344;
@@ -25,10 +34,83 @@ namespace UnitConversion
             }
         }
 
+        private static double FromMps(SpeedUnit unit, double mps)
+        {
+            switch (unit)
+            {
+                case SpeedUnit.Kph: return mps * 3.6;
+                case SpeedUnit.Mph: return mps * 3600d / MetersPerMile;
+                default: return mps;
+            }
+        }
+
+        private static double MetersPer(DistanceUnit unit)
+        {
+            switch (unit)
+            {
+                case DistanceUnit.Km: return 1000d;
+                case DistanceUnit.Mi: return MetersPerMile;
+                case DistanceUnit.Ft: return 0.3048;
+                case DistanceUnit.In: return 0.0254;
+                default: return 1d;
+            }
+        }
+
+        /// <summary>
+        /// The value rounded to the decimals; a negative count leaves it as it is.
+        /// </summary>
+        public static double Round(double value, int decimals) => decimals < 0 ? value : Math.Round(value, decimals);
+
         /// <summary>
         /// The speed, given in the unit, in meters per second.
         /// </summary>
         public static double EnsureMps(SpeedUnit unit, double value) => ToMps(unit, value);
+
+        /// <summary>
+        /// The speed, given in the unit, in kilometers per hour (rounded when decimals are given).
+        /// </summary>
+        public static double EnsureKph(SpeedUnit unit, double value, int decimals = -1) =>
+            Round(ToMps(unit, value) * 3.6, decimals);
+
+        /// <summary>
+        /// The speed converted from one unit to another (rounded when decimals are given).
+        /// </summary>
+        public static double Ensure(SpeedUnit from, SpeedUnit to, double value, int decimals = -1) =>
+            Round(FromMps(to, ToMps(from, value)), decimals);
+
+        /// <summary>
+        /// The distance converted from one unit to another (rounded when decimals are given).
+        /// </summary>
+        public static double Ensure(DistanceUnit from, DistanceUnit to, double value, int decimals = -1) =>
+            Round(value * MetersPer(from) / MetersPer(to), decimals);
+
+        public static double EnsureMeters(DistanceUnit unit, double value, int decimals = -1) =>
+            Ensure(unit, DistanceUnit.M, value, decimals);
+
+        public static double EnsureMiles(DistanceUnit unit, double value, int decimals = -1) =>
+            Ensure(unit, DistanceUnit.Mi, value, decimals);
+
+        public static SpeedUnit GetSpeedUnit(bool useMetric) => useMetric ? SpeedUnit.Kph : SpeedUnit.Mph;
+
+        /// <summary>
+        /// Kilometers or miles.
+        /// </summary>
+        public static DistanceUnit GetDistanceUnit(bool useMetric) => useMetric ? DistanceUnit.Km : DistanceUnit.Mi;
+
+        /// <summary>
+        /// Meters or feet.
+        /// </summary>
+        public static DistanceUnit GetSmallDistanceUnit(bool useMetric) => useMetric ? DistanceUnit.M : DistanceUnit.Ft;
+
+        /// <summary>
+        /// Seconds per kilometer (Kph), mile (Mph) or meter (Mps) at the speed given in the unit; 0 when
+        /// standing still.
+        /// </summary>
+        public static double PaceSecondsPerDistanceFromSpeed(SpeedUnit unit, double speed)
+        {
+            if (speed <= 0) return 0;
+            return unit == SpeedUnit.Mps ? 1d / speed : 3600d / speed;
+        }
 
         /// <summary>
         /// The speed, given in the unit, in miles per hour, rounded to the decimals.

@@ -6,6 +6,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
 using Pelrenia.Core;
+using IConsoleBasicInfo = Shire.Core.FitPro.Console.IConsoleBasicInfo;
 
 namespace Shire.Core
 {

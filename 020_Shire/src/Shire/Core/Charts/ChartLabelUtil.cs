@@ -1,6 +1,7 @@
 using System;
 using Shire.Core.Util.Units;
 using UnitConversion;
+using DistanceUnit = UnitConversion.DistanceUnit;
 
 namespace Shire.Core.Charts
 {

@@ -13,6 +13,8 @@ using Shire.Core.Util;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using IConsoleBasicInfo = Shire.Core.FitPro.Console.IConsoleBasicInfo;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Competitions
 {

@@ -13,6 +13,7 @@ using Pelrenia.Core.Console;
 using fenreVio.Api.DataObjects;
 using Pelrenia.Core;
 using Pelrenia.FitPro1.DataObjects;
+using IConsoleBasicInfo = Shire.Core.FitPro.Console.IConsoleBasicInfo;
 
 namespace Shire.Core.Extensions
 {

@@ -14,6 +14,7 @@ using MoreLinq;
 using Pelrenia.Core.Console;
 using UnitConversion;
 using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Extensions
 {

@@ -14,6 +14,7 @@ using Pelrenia.Core.Console;
 using UnitConversion;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion
 

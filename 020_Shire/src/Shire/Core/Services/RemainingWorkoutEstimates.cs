@@ -14,6 +14,7 @@ using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
 using fenreVio.CrashReporter;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services
 {

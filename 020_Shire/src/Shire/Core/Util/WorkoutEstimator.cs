@@ -17,6 +17,7 @@ using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;
 using UnitConversion;
 using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Util
 {

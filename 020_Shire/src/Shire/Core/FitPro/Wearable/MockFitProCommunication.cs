@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Shire.Core.FitPro.Communication;
 using System.Threading.Tasks;
 using Pelrenia.FitPro1.Communication;
+using Pelrenia.Core.Connection;
 
 namespace Shire.Core.FitPro.Wearable
 {
@@ -62,6 +63,6 @@ namespace Shire.Core.FitPro.Wearable
 		public byte[] ResponseBytes { get; }
 		public byte[] ResponseBytesClean { get; }
 		public byte[] FormattedBytes { get; }
-		public FitProCommunication.FormatType Format { set; get; }
+		public ConnectionType Format { set; get; }
 	}
 }

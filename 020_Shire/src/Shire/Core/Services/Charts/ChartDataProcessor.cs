@@ -7,6 +7,7 @@ using Shire.Core.Util.Units;
 using Shire.Core.Util;
 using System.Threading.Tasks;
 using UnitConversion;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Charts
 {

@@ -1,5 +1,6 @@
 using Shire.Core.Util.Units;
 using UnitConversion;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Charts
 {

@@ -35,6 +35,7 @@ using Pelrenia.FitPro1.Communication;
 using UnitConversion;
 using Pelrenia.Core;
 using fenreVio.CrashReporter;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnitConversion;
 using fenreVio.Api.DataObjects;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {

@@ -17,6 +17,8 @@ using Shire.Core.Util.Units;
 using UnitConversion;
 using fenreVio.Api.DataObjects;
 using Pelrenia.Core.Util;
+using Control = fenreVio.Api.DataObjects.Workout.Control;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback {
 	public class ControlAdapter : IControlAdapter {

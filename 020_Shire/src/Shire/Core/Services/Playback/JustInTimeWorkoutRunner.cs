@@ -3,6 +3,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using System;
 using UnitConversion;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {

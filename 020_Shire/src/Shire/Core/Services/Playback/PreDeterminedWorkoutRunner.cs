@@ -15,6 +15,7 @@ using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
 using Pelrenia.Core.Util;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {

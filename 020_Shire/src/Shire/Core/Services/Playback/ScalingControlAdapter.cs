@@ -27,6 +27,7 @@ using Pelrenia.Core.Util;
 using fenreVio.CrashReporter;
 using Pelrenia.Core;
 using Pelrenia.FitPro1.DataObjects;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {

@@ -30,6 +30,7 @@ using Pelrenia.FitPro1.Communication;
 using UnitConversion;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion
 

@@ -14,7 +14,7 @@ namespace Shire.Core.Util.Units
         protected override double Convert(double value, Type targetType, object parameter, CultureInfo culture)
         {            
             var useMetric = parameter.GetBool(false);
-            return UnitUtil.Ensure(DistanceUnit.M, UnitUtil.GetDistanceUnit(useMetric), value, 2);            
+            return UnitUtil.Ensure(UnitConversion.DistanceUnit.M, UnitUtil.GetDistanceUnit(useMetric), value, 2);            
         }
 
         /// <summary>

@@ -15,8 +15,8 @@ namespace Shire.Core.Util.Units
         protected override int Convert(double value, Type targetType, object parameter, CultureInfo culture)
         {
             var useMetric = parameter.GetBool(false);
-            SpeedUnit unit = UnitUtil.GetSpeedUnit(useMetric);
-            var convertedValue = UnitUtil.Ensure(SpeedUnit.Mps, unit, value);
+            UnitConversion.SpeedUnit unit = UnitUtil.GetSpeedUnit(useMetric);
+            var convertedValue = UnitUtil.Ensure(UnitConversion.SpeedUnit.Mps, unit, value);
             return UnitUtil.PaceSecondsPerDistanceFromSpeed(unit, convertedValue);
         }
     }

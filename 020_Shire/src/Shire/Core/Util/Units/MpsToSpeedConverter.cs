@@ -13,7 +13,7 @@ namespace Shire.Core.Util.Units
             // GetBool falls back to false, so a missing parameter gives mph.
             var useMetric = parameter.GetBool(false);
 
-            return UnitUtil.Ensure(SpeedUnit.Mps, useMetric ? SpeedUnit.Kph : SpeedUnit.Mph, value, 1).ToString();
+            return UnitUtil.Ensure(UnitConversion.SpeedUnit.Mps, useMetric ? UnitConversion.SpeedUnit.Kph : UnitConversion.SpeedUnit.Mph, value, 1).ToString();
         }
 
     }

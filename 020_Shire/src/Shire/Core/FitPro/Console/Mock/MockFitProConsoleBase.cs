@@ -21,6 +21,7 @@ using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.DataObjects;
 using UnitConversion;
 using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.FitPro.Console.Mock
 {

@@ -7,6 +7,7 @@ using Shire.Core.Util.Units;
 using Pelrenia.FitPro1.Bits;
 using UnitConversion;
 using fenreVio.Api.DataObjects;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {

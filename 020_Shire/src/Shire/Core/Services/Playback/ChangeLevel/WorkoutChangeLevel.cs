@@ -24,6 +24,7 @@ using UnitConversion;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
 using fenreVio.CrashReporter;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {
