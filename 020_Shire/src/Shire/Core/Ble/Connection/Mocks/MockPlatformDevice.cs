@@ -1,3 +1,4 @@
+using Pelrenia.Core.Connection;
 using Shire.Core.Ble.Connection;
 using System;
 
@@ -17,7 +18,7 @@ namespace Shire.Core.Ble.Connection.Mocks
             }
         }
 
-		public MockPlatformDevice(string name, MockDevice.MockType type)
+		public MockPlatformDevice(string name, MockType type)
 		{
 			Name = name;
 			// The first 32 bits hold the type value and the rest are zero. For example, type value

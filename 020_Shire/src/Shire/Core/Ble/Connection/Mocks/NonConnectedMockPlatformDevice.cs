@@ -1,3 +1,4 @@
+using Pelrenia.Core.Connection;
 namespace Shire.Core.Ble.Connection.Mocks
 {
     public class NonConnectedMockPlatformDevice : IPlatformDevice
@@ -7,7 +8,7 @@ namespace Shire.Core.Ble.Connection.Mocks
         public string ShortIdentifier => CommonIdentifier;
         public object NativeDevice { get; }
 
-        public NonConnectedMockPlatformDevice(string name, MockDevice.MockType type)
+        public NonConnectedMockPlatformDevice(string name, MockType type)
         {
             Name = name;
             // The id is derived from the mock type, so every device of one type shares the same

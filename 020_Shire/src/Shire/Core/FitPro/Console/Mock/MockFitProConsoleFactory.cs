@@ -1,3 +1,4 @@
+using Pelrenia.Core.Connection;
 using System;
 using Shire.Core.Ble.Connection.Mocks;
 
@@ -14,28 +15,28 @@ namespace Shire.Core.FitPro.Console.Mock
         /// shared by reference, so tick state recorded by one console is seen by any other console
         /// given the same instance.
         /// </summary>
-        public static FenreVioProConsole GetMockConsole(MockDevice.MockType type, MockFitProConsoleOptions options, MockEquipmentConsole mockConsole = null)
+        public static FenreVioProConsole GetMockConsole(MockType type, MockFitProConsoleOptions options, MockEquipmentConsole mockConsole = null)
         {
             switch (type)
             {
-                case MockDevice.MockType.Treadmill:
+                case MockType.Treadmill:
                     return new MockTreadmillFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Bike:
+                case MockType.Bike:
                     return new MockBikeFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Elliptical:
+                case MockType.Elliptical:
                     return new MockEllipticalFitProConsole(options, mockConsole);
                 // A vertical elliptical request is served by the Hiit console class.
-                case MockDevice.MockType.VerticalElliptical:
+                case MockType.VerticalElliptical:
                     return new MockHiitFitProConsole(options, mockConsole);
-                case MockDevice.MockType.FreeStrider:
+                case MockType.FreeStrider:
                     return new MockFreeStriderFitProConsole(options, mockConsole);
-                case MockDevice.MockType.SpinBike:
+                case MockType.SpinBike:
                     return new MockSpinBikeFitProConsole(options, mockConsole);
-                case MockDevice.MockType.InclineBike:
+                case MockType.InclineBike:
                     return new MockInclineBikeFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Rower:
+                case MockType.Rower:
                     return new MockRowerFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Hybrid:
+                case MockType.Hybrid:
                     return new MockHybridFitProConsole(options, mockConsole);
                 // Any type without a case, including values outside the enum, ends here instead of
                 // returning null.

@@ -1,3 +1,4 @@
+using Pelrenia.Core.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 
 namespace Shire.Core.FitPro.Console.Mock.Nonconnected
@@ -7,6 +8,6 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
         /// <summary>
         /// Tells which kind of mock stands in for the console.
         /// </summary>
-        MockDevice.MockType MockType { get; }
+        MockType MockType { get; }
     }
 }

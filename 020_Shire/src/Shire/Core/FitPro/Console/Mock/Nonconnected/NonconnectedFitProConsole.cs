@@ -1,3 +1,4 @@
+using Pelrenia.Core.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.FitPro.Equipment.DataObjects;
 
@@ -5,7 +6,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 {
     public class NonconnectedBikeFitProConsole : MockBikeFitProConsole, INonconnectedFitProConsole
     {
-        public MockDevice.MockType MockType => MockDevice.MockType.Bike;
+        public MockType MockType => MockType.Bike;
 
         public NonconnectedBikeFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {
@@ -25,7 +26,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 
     public class NonconnectedCoreFitProConsole : MockTreadmillFitProConsole, INonconnectedFitProConsole
     {
-        public MockDevice.MockType MockType => MockDevice.MockType.Core;
+        public MockType MockType => MockType.Core;
 
         public NonconnectedCoreFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {
@@ -50,7 +51,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 
     public class NonconnectedEllipticalFitProConsole : MockEllipticalFitProConsole, INonconnectedFitProConsole
     {
-        public MockDevice.MockType MockType => MockDevice.MockType.Elliptical;
+        public MockType MockType => MockType.Elliptical;
 
         public NonconnectedEllipticalFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {
@@ -77,34 +78,34 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
         /// <param name="options">Options for mock equipment.</param>
         /// <param name="mockConsole">If a previous mock equipment exists, pass it in here to use its equipment definition.</param>
         /// <returns>A mock fitpro connection.</returns>
-        public static INonconnectedFitProConsole GetMockConsole(MockDevice.MockType type,
+        public static INonconnectedFitProConsole GetMockConsole(MockType type,
             MockFitProConsoleOptions options, MockEquipmentConsole mockConsole = null)
         {
             switch (type)
             {
-                case MockDevice.MockType.Treadmill:
+                case MockType.Treadmill:
                     return new NonconnectedTreadmillFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Bike:
+                case MockType.Bike:
                     return new NonconnectedBikeFitProConsole(options, mockConsole);
-                case MockDevice.MockType.HeadlessBike:
+                case MockType.HeadlessBike:
                     return new NonconnectedFitProHeadlessBikeConsole(options, mockConsole);
-                case MockDevice.MockType.Elliptical:
+                case MockType.Elliptical:
                     return new NonconnectedEllipticalFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Rower:
+                case MockType.Rower:
                     return new NonconnectedRowerFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Strength:
+                case MockType.Strength:
                     return new NonconnectedStrengthFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Yoga:
+                case MockType.Yoga:
                     return new NonconnectedYogaFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Mind:
+                case MockType.Mind:
                     return new NonconnectedMindFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Nutrition:
+                case MockType.Nutrition:
                     return new NonconnectedNutritionFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Core:
+                case MockType.Core:
                     return new NonconnectedCoreFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Sleep:
+                case MockType.Sleep:
                     return new NonconnectedSleepFitProConsole(options, mockConsole);
-                case MockDevice.MockType.Stretch:
+                case MockType.Stretch:
                     return new NonconnectedStretchFitProConsole(options, mockConsole);
                 default:
                     // Any type without a case here throws, so a new mock type needs its own case.
@@ -119,7 +120,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
     /// </summary>
     public class NonconnectedFitProHeadlessBikeConsole : MockBikeFitProConsole, INonconnectedFitProConsole
     {
-        public MockDevice.MockType MockType => MockDevice.MockType.Bike;
+        public MockType MockType => MockType.Bike;
 
         public NonconnectedFitProHeadlessBikeConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {
@@ -143,7 +144,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
     /// </summary>
     public class NonconnectedMindFitProConsole : MockTreadmillFitProConsole, INonconnectedFitProConsole
     {
-        public MockDevice.MockType MockType => MockDevice.MockType.Mind;
+        public MockType MockType => MockType.Mind;
 
         public NonconnectedMindFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {
@@ -167,7 +168,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 
     public class NonconnectedNutritionFitProConsole : MockTreadmillFitProConsole, INonconnectedFitProConsole
     {
-        public MockDevice.MockType MockType => MockDevice.MockType.Nutrition;
+        public MockType MockType => MockType.Nutrition;
 
         public NonconnectedNutritionFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {

@@ -1,6 +1,7 @@
 namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 {
     using Shire.Core.Ble.Connection.Mocks;
+    using Pelrenia.Core.Connection;
     using Shire.Core.FitPro.Equipment.DataObjects;
 
     /// <summary>
@@ -9,7 +10,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
     public class NonconnectedStretchFitProConsole : MockTreadmillFitProConsole, INonconnectedFitProConsole
     {
         /// <inheritdoc cref="INonconnectedFitProConsole.MockType"/>
-        public MockDevice.MockType MockType => MockDevice.MockType.Stretch;
+        public MockType MockType => MockType.Stretch;
 
         /// <summary>
         /// Initializes a new <see cref="NonconnectedStretchFitProConsole"/> instance. This is the default instance of a

@@ -1,6 +1,7 @@
 namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 {
     using Shire.Core.Ble.Connection.Mocks;
+    using Pelrenia.Core.Connection;
     using Shire.Core.FitPro.Equipment.DataObjects;
 
     /// <summary>
@@ -9,7 +10,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
     public class NonconnectedYogaFitProConsole : MockTreadmillFitProConsole, INonconnectedFitProConsole
     {
         /// <inheritdoc cref="INonconnectedFitProConsole.MockType"/>
-        public MockDevice.MockType MockType => MockDevice.MockType.Yoga;
+        public MockType MockType => MockType.Yoga;
 
         /// <summary>
         /// Initializes a new <see cref="NonconnectedYogaFitProConsole"/> instance. This is the default instance of a
