@@ -1,4 +1,5 @@
-using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {
@@ -6,16 +7,16 @@ namespace Shire.Core.RenneRix.DataObjects
     {
         public CurrentTotals() { }
 
-        public CurrentTotals(IRenneRixCommunication comm) : base(comm)
+        public CurrentTotals(FenreVioProCommunication comm) : base(comm)
         {
             Parse(comm, sz: 3);
         }
 
         #region Static methods
 
-        public static IRenneRixCommunication CreateReadRequest(Index index)
+        public static FenreVioProCommunication CreateReadRequest(Index index)
         {
-            return new RenneRixCommunication(index.GetIndexesForFileType(Index.FileType.Goal)[0],
+            return new FitProCommunication(index.GetIndexesForFileType(Index.FileType.Goal)[0],
                 true,
                 Offset,
                 44);

@@ -1,4 +1,5 @@
-using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
 using System;
 
 namespace Shire.Core.RenneRix.DataObjects
@@ -22,13 +23,13 @@ namespace Shire.Core.RenneRix.DataObjects
         
         public bool FoundHours;
 
-        public DailyDay(IRenneRixCommunication comm, int year, int offset = 0) : base(comm)
+        public DailyDay(FenreVioProCommunication comm, int year, int offset = 0) : base(comm)
         {
             Year = year;
             Parse(comm, offset: offset, sz: 3);
         }
 
-        public override void Parse(IRenneRixCommunication comm, int offset = 0, int sz = 3)
+        public override void Parse(FenreVioProCommunication comm, int offset = 0, int sz = 3)
         {
             Month = comm.GetByteAtIndex(offset);
             Day = comm.GetByteAtIndex(offset + 1);
@@ -50,12 +51,12 @@ namespace Shire.Core.RenneRix.DataObjects
 
         #region Static methods
 
-        public static IRenneRixCommunication CreateReadRequest(Index index, int dayOfWeek)
+        public static FenreVioProCommunication CreateReadRequest(Index index, int dayOfWeek)
         {
             var fileIndex = index.GetIndexesForFileType(Index.FileType.Day)[0];
             // Seven days in the day file, each 33 bytes long
             var offset = Offset + LengthOfDay * dayOfWeek;
-            return new RenneRixCommunication(fileIndex, true, offset, LengthOfDay);
+            return new FitProCommunication(fileIndex, true, offset, LengthOfDay);
         }
 
         #endregion

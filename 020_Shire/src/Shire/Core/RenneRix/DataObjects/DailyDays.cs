@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
 using System;
 
 namespace Shire.Core.RenneRix.DataObjects
@@ -10,22 +11,22 @@ namespace Shire.Core.RenneRix.DataObjects
 
         public DailyDays() { }
 
-        public DailyDays(IRenneRixCommunication comm, int year) : base(comm)
+        public DailyDays(FenreVioProCommunication comm, int year) : base(comm)
         {
             Parse(comm, year);
         }
 
         #region Static methods
 
-        public static IRenneRixCommunication CreateReadRequest(Index index)
+        public static FenreVioProCommunication CreateReadRequest(Index index)
         {
-            return new RenneRixCommunication(index.GetIndexesForFileType(Index.FileType.Goal)[0],
+            return new FitProCommunication(index.GetIndexesForFileType(Index.FileType.Goal)[0],
                 true,
                 Offset,
                 7 * DailyDay.LengthOfDay);
         }
 
-        public void Parse(IRenneRixCommunication comm, int year)
+        public void Parse(FenreVioProCommunication comm, int year)
         {
             for (var i = 0; i < 7; i++) {
                 var offset = Offset + i * DailyDay.LengthOfDay;

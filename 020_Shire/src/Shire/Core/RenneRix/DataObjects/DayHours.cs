@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {
@@ -11,20 +12,20 @@ namespace Shire.Core.RenneRix.DataObjects
 
         public readonly List<Hour> Hours = new List<Hour>();
 
-        public DayHours(IRenneRixCommunication comm) : base(comm)
+        public DayHours(FenreVioProCommunication comm) : base(comm)
         {
             Parse(comm);
         }
 
         #region Static methods
 
-        public static IRenneRixCommunication CreateReadRequest(Index index, int dayOfWeek)
+        public static FenreVioProCommunication CreateReadRequest(Index index, int dayOfWeek)
         {
             var fileIndex = index.GetIndexesForFileType(Index.FileType.Hour)[dayOfWeek];
-            return new RenneRixCommunication(fileIndex, true, 0, 572);
+            return new FitProCommunication(fileIndex, true, 0, 572);
         }
 
-        public void Parse(IRenneRixCommunication comm)
+        public void Parse(FenreVioProCommunication comm)
         {
             Day = comm.GetByteAtIndex(28);
             Month = comm.GetByteAtIndex(29);

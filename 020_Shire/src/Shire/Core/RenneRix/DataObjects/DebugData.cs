@@ -1,4 +1,5 @@
-using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {
@@ -8,22 +9,22 @@ namespace Shire.Core.RenneRix.DataObjects
 
         public DebugData() { }
 
-        public DebugData(IRenneRixCommunication comm, FileHeader header) : base(comm)
+        public DebugData(FenreVioProCommunication comm, FileHeader header) : base(comm)
         {
             Parse(comm, header);
         }
 
         #region Static methods
 
-        public static IRenneRixCommunication CreateReadRequest(Index index, FileHeader header)
+        public static FenreVioProCommunication CreateReadRequest(Index index, FileHeader header)
         {
-            return new RenneRixCommunication(index.GetIndexesForFileType(Index.FileType.Debug)[0],
+            return new FitProCommunication(index.GetIndexesForFileType(Index.FileType.Debug)[0],
                 true,
                 Offset,
                 header.FileSize);
         }
 
-        public void Parse(IRenneRixCommunication comm, FileHeader header)
+        public void Parse(FenreVioProCommunication comm, FileHeader header)
         {
             var bytes = new byte[header.FileSize-Offset];
             for(var i=0; i<header.FileSize - Offset; i++)

@@ -1,4 +1,5 @@
-using Shire.Core.RenneRix.Communication;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
 using System;
 
 namespace Shire.Core.RenneRix.DataObjects
@@ -19,19 +20,19 @@ namespace Shire.Core.RenneRix.DataObjects
         /// <summary>
         /// The raw data from the communication is set automatically in the super constructor.
         /// </summary>
-        public FileHeader(IRenneRixCommunication comm) : base(comm)
+        public FileHeader(FenreVioProCommunication comm) : base(comm)
         {
             Parse(comm);
         }
 
         #region Static methods
 
-        public static IRenneRixCommunication CreateReadRequest(int fileIndex)
+        public static FenreVioProCommunication CreateReadRequest(int fileIndex)
         {
-            return new RenneRixCommunication(fileIndex, true, 0, 44);
+            return new FitProCommunication(fileIndex, true, 0, 44);
         }
 
-        public void Parse(IRenneRixCommunication comm)
+        public void Parse(FenreVioProCommunication comm)
         {
             // Filename is a string of bytes terminated by a null - 19 bytes total
             var b = comm.GetByteAtIndex(0);

@@ -1,8 +1,10 @@
 using System;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using Shire.Core.RenneRix.Communication;
-using Shire.Core.RenneRix.Connection;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
+using Shire.Core.FitPro.Connection;
+using Shire.Core.FitPro.Wearable;
 
 namespace Shire.Core.RenneRix.Updater
 {
@@ -40,9 +42,9 @@ namespace Shire.Core.RenneRix.Updater
         protected readonly Subject<int> whenUploadFirmwareProgress = new Subject<int>();
 
         private FirmwareFile firmwareFile;
-        private IRenneRixWearableConnection connection;
+        private FenreVioProWearableConnection connection;
 
-        public FirmwareUploader(IRenneRixWearableConnection connection, FirmwareFile firmwareFile)
+        public FirmwareUploader(FenreVioProWearableConnection connection, FirmwareFile firmwareFile)
         {
             this.connection = connection;
             this.firmwareFile = firmwareFile;

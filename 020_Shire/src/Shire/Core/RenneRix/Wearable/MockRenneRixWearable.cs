@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Shire.Core.RenneRix.Communication;
-using Shire.Core.RenneRix.Connection;
+using Shire.Core.FitPro.Communication;
+using Shire.Core.FitPro.DataObjects;
+using Shire.Core.FitPro.Connection;
+using Shire.Core.FitPro.Wearable;
 using Shire.Core.RenneRix.DataObjects;
 
 namespace Shire.Core.RenneRix.Wearable
 {
-    public class MockRenneRixWearable : RenneRixWearable
+    public class MockRenneRixWearable : FitProWearable
     {
         public override bool HasIndex => true;
         public override int NumHourFiles => dayHours.Count;
@@ -51,7 +53,7 @@ namespace Shire.Core.RenneRix.Wearable
         private SystemSettings system = new SystemSettings();
         private OffsetTotals offsetTotals = new OffsetTotals();
 
-        public MockRenneRixWearable(IRenneRixWearableConnection connection, IRenneRixConnectionAdapter adapter) : base(connection, adapter)
+        public MockRenneRixWearable(FenreVioProWearableConnection connection, FenreVioProConnectionAdapter adapter) : base(connection, adapter)
         {
             CreateMockMessages();
 
@@ -65,9 +67,9 @@ namespace Shire.Core.RenneRix.Wearable
             messages.AddMessage(message1);
         }
 
-        private IRenneRixCommunication CreateMockWriteCommunication()
+        private FenreVioProCommunication CreateMockWriteCommunication()
         {
-            return new MockRenneRixCommunication();
+            return new MockFitProCommunication();
         }
 
 
@@ -189,48 +191,48 @@ namespace Shire.Core.RenneRix.Wearable
             return 99;
         }
 
-        public override async Task<IRenneRixCommunication> SetTime(Time time)
+        public override async Task<FenreVioProCommunication> SetTime(Time time)
         {
             this.time = time;
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetGoal(Goal goal)
+        public override async Task<FenreVioProCommunication> SetGoal(Goal goal)
         {
             this.goal = goal;
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetUser(User user)
+        public override async Task<FenreVioProCommunication> SetUser(User user)
         {
             this.user = user;
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetPopup(Popup popup)
+        public override async Task<FenreVioProCommunication> SetPopup(Popup popup)
         {
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetSystem(SystemSettings system)
+        public override async Task<FenreVioProCommunication> SetSystem(SystemSettings system)
         {
             this.system = system;
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetMessages(Messages messages)
+        public override async Task<FenreVioProCommunication> SetMessages(Messages messages)
         {
             this.messages = messages;
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetOffsetTotals(OffsetTotals offsetTotals)
+        public override async Task<FenreVioProCommunication> SetOffsetTotals(OffsetTotals offsetTotals)
         {
             this.offsetTotals = offsetTotals;
             return CreateMockWriteCommunication();
         }
 
-        public override async Task<IRenneRixCommunication> SetWatchCalibration(WearableWatchCalibrate calibration)
+        public override async Task<FenreVioProCommunication> SetWatchCalibration(WearableWatchCalibrate calibration)
         {
             return CreateMockWriteCommunication();
         }
