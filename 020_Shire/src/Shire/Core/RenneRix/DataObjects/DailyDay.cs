@@ -1,6 +1,7 @@
 using Shire.Core.FitPro.Communication;
 using Shire.Core.FitPro.DataObjects;
 using System;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

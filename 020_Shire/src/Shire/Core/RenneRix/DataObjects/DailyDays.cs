@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using Shire.Core.FitPro.Communication;
 using Shire.Core.FitPro.DataObjects;
 using System;
+using Pelrenia.Core.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

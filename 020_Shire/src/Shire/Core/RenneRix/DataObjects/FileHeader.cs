@@ -1,6 +1,8 @@
 using Shire.Core.FitPro.Communication;
 using Shire.Core.FitPro.DataObjects;
 using System;
+using Pelrenia.Core.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

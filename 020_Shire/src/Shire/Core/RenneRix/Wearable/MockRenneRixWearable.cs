@@ -5,6 +5,7 @@ using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.FitPro.Wearable;
 using Shire.Core.RenneRix.DataObjects;
+using Shire.Core.FitPro.DataObjects;
 
 namespace Shire.Core.RenneRix.Wearable
 {

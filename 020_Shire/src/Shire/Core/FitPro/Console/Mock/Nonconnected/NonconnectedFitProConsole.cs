@@ -1,6 +1,7 @@
 using Pelrenia.Core.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console.Mock.Nonconnected
 {
