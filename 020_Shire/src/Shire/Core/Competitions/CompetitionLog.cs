@@ -11,6 +11,10 @@ using Shire.Core.Mqtt;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
+using IConsoleBasicInfo = Shire.Core.FitPro.Console.IConsoleBasicInfo;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Competitions
 {

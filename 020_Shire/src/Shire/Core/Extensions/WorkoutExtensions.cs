@@ -11,6 +11,10 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using MathNet.Numerics;
 using MoreLinq;
+using Pelrenia.Core.Console;
+using UnitConversion;
+using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Extensions
 {

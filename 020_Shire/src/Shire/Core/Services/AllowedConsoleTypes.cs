@@ -5,8 +5,8 @@ using System.Text;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Threading;
 using fenreVio.Logger;
-using Shire.Core.FitPro.Equipment.Util;
 using Acr;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services
 {

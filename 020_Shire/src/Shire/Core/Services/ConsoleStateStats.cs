@@ -10,6 +10,11 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion
 

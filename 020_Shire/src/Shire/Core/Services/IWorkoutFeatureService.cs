@@ -1,9 +1,9 @@
 using System;
 using fenreVio.Api.DataObjects;
-using Shire.Core.Features;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Reactive.Subjects;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services
 {

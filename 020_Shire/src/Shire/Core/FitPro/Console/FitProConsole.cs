@@ -8,7 +8,6 @@ using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.FitPro;
@@ -16,6 +15,14 @@ using Shire.Core.Services.Fatality;
 using Shire.Core.Services;
 using fenreVio.Logger;
 using fenreVio.Logger.Files;
+using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -6,6 +6,8 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using Shire.Core.Util;
 using System.Threading.Tasks;
+using UnitConversion;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Charts
 {

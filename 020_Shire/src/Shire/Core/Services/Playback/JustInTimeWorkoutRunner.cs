@@ -2,6 +2,8 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using System;
+using UnitConversion;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {
