@@ -229,7 +229,7 @@ namespace Android.Content
 				return inflater ?? (inflater = new Android.Views.PhoneLayoutInflater (this));
 			if (name == WindowService)
 				return Android.Views.WindowManagerImpl.Instance;
-			return baseContext?.GetSystemService (name);
+			return baseContext?.GetSystemService (name) ?? SystemService (name);
 		}
 
 		/// <summary>Registers a receiver for the filter's broadcasts; no sticky broadcast is returned.</summary>

@@ -1,0 +1,793 @@
+// Stand-in for the device APIs (Mono.Android): Bluetooth, Wi-Fi, network state, audio, USB, power. There is
+// no radio, USB bus or audio hardware here: an adapter is present but off, no device is bonded or found,
+// no USB device is attached, audio focus is granted and volumes are kept; the network is reported
+// connected (the machine's own). These are quiet stand-ins, so the app's code runs past them.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.Bluetooth
+{
+	public enum Bond
+	{
+		None = 10,
+		Bonding = 11,
+		Bonded = 12,
+	}
+
+	public enum State
+	{
+		Off = 10,
+		TurningOn = 11,
+		On = 12,
+		TurningOff = 13,
+	}
+
+	public enum ProfileType
+	{
+		Headset = 1,
+		A2dp = 2,
+		Health = 3,
+		Gatt = 7,
+	}
+
+	public enum ProfileState
+	{
+		Disconnected = 0,
+		Connecting = 1,
+		Connected = 2,
+		Disconnecting = 3,
+	}
+
+	public enum MajorDeviceClass
+	{
+		Misc = 0,
+		Computer = 256,
+		Phone = 512,
+		Networking = 768,
+		AudioVideo = 1024,
+		Peripheral = 1280,
+		Imaging = 1536,
+		Wearable = 1792,
+		Toy = 2048,
+		Health = 2304,
+		Uncategorized = 7936,
+	}
+
+	public enum DeviceClass
+	{
+		AudioVideoHeadphones = 1048,
+		AudioVideoWearableHeadset = 1028,
+		AudioVideoLoudspeaker = 1044,
+		AudioVideoHandsfree = 1032,
+		AudioVideoPortableAudio = 1052,
+		AudioVideoCarAudio = 1056,
+		HealthPulseRate = 2328,
+	}
+
+	[Register ("android/bluetooth/BluetoothClass", DoNotGenerateAcw = true)]
+	public sealed partial class BluetoothClass : Java.Lang.Object
+	{
+		internal BluetoothClass () { }
+		public MajorDeviceClass MajorDeviceClass => MajorDeviceClass.Uncategorized;
+		public DeviceClass DeviceClass => 0;
+		public bool HasService (int service) => false;
+	}
+
+	[Register ("android/bluetooth/BluetoothDevice", DoNotGenerateAcw = true)]
+	public sealed partial class BluetoothDevice : Java.Lang.Object, Android.OS.IParcelable
+	{
+		public const string ActionFound = "android.bluetooth.device.action.FOUND";
+		public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
+		public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
+		public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
+		public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
+		public const string ExtraRssi = "android.bluetooth.device.extra.RSSI";
+		public const string ExtraBondState = "android.bluetooth.device.extra.BOND_STATE";
+		public const string ExtraPreviousBondState = "android.bluetooth.device.extra.PREVIOUS_BOND_STATE";
+
+		internal BluetoothDevice (string address) { Address = address; }
+
+		public string Address { get; }
+		public string Name => null;
+		public Bond BondState => Bond.None;
+		public BluetoothClass BluetoothClass { get; } = new BluetoothClass ();
+		public BluetoothDeviceType Type => BluetoothDeviceType.Unknown;
+
+		/// <summary>No radio: bonding cannot start.</summary>
+		public bool CreateBond () => false;
+	}
+
+	public enum BluetoothDeviceType
+	{
+		Unknown = 0,
+		Classic = 1,
+		Le = 2,
+		Dual = 3,
+	}
+
+	[Register ("android/bluetooth/BluetoothProfile", "", "Android.Bluetooth.IBluetoothProfileInvoker")]
+	public partial interface IBluetoothProfile : IJavaObject
+	{
+		IList<BluetoothDevice> ConnectedDevices { get; }
+		ProfileState GetConnectionState (BluetoothDevice device);
+	}
+
+	[Register ("android/bluetooth/BluetoothProfile$ServiceListener", "", "Android.Bluetooth.IBluetoothProfileServiceListenerInvoker")]
+	public partial interface IBluetoothProfileServiceListener : IJavaObject
+	{
+		void OnServiceConnected (ProfileType profile, IBluetoothProfile proxy);
+		void OnServiceDisconnected (ProfileType profile);
+	}
+
+	[Register ("android/bluetooth/BluetoothHeadset", DoNotGenerateAcw = true)]
+	public sealed partial class BluetoothHeadset : Java.Lang.Object, IBluetoothProfile
+	{
+		public const string ActionConnectionStateChanged = "android.bluetooth.headset.profile.action.CONNECTION_STATE_CHANGED";
+		internal BluetoothHeadset () { }
+		public IList<BluetoothDevice> ConnectedDevices => new List<BluetoothDevice> ();
+		public ProfileState GetConnectionState (BluetoothDevice device) => ProfileState.Disconnected;
+	}
+
+	[Register ("android/bluetooth/BluetoothA2dp", DoNotGenerateAcw = true)]
+	public sealed partial class BluetoothA2dp : Java.Lang.Object, IBluetoothProfile
+	{
+		public const string ActionConnectionStateChanged = "android.bluetooth.a2dp.profile.action.CONNECTION_STATE_CHANGED";
+		internal BluetoothA2dp () { }
+		public IList<BluetoothDevice> ConnectedDevices => new List<BluetoothDevice> ();
+		public ProfileState GetConnectionState (BluetoothDevice device) => ProfileState.Disconnected;
+	}
+
+	/// <summary>The Bluetooth adapter: present, off; it finds and bonds nothing.</summary>
+	[Register ("android/bluetooth/BluetoothAdapter", DoNotGenerateAcw = true)]
+	public sealed partial class BluetoothAdapter : Java.Lang.Object
+	{
+		public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
+		public const string ActionDiscoveryStarted = "android.bluetooth.adapter.action.DISCOVERY_STARTED";
+		public const string ActionDiscoveryFinished = "android.bluetooth.adapter.action.DISCOVERY_FINISHED";
+		public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
+		public const string ActionConnectionStateChanged = "android.bluetooth.adapter.action.CONNECTION_STATE_CHANGED";
+		public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
+		public const string ExtraPreviousState = "android.bluetooth.adapter.extra.PREVIOUS_STATE";
+
+		static readonly BluetoothAdapter defaultAdapter = new BluetoothAdapter ();
+
+		BluetoothAdapter () { }
+
+		public static BluetoothAdapter DefaultAdapter => defaultAdapter;
+
+		public bool IsEnabled => false;
+		public bool IsDiscovering => false;
+		public State State => State.Off;
+		public string Name => null;
+		public string Address => "02:00:00:00:00:00";
+		public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice> ();
+		public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => null;
+		public bool Enable () => false;
+		public bool Disable () => false;
+		public bool StartDiscovery () => false;
+		public bool CancelDiscovery () => false;
+		public BluetoothDevice GetRemoteDevice (string address) => new BluetoothDevice (address);
+		public ProfileState GetProfileConnectionState (ProfileType profile) => ProfileState.Disconnected;
+		public bool GetProfileProxy (Context context, IBluetoothProfileServiceListener listener, ProfileType profile) => false;
+		public void CloseProfileProxy (ProfileType profile, IBluetoothProfile proxy) { }
+		public static bool CheckBluetoothAddress (string address) => address != null && address.Length == 17;
+	}
+
+	[Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
+	public partial class BluetoothGattDescriptor : Java.Lang.Object
+	{
+		public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions) { }
+		public static IList<byte> EnableNotificationValue => new byte [] { 1, 0 };
+		public static IList<byte> DisableNotificationValue => new byte [] { 0, 0 };
+	}
+
+	[Flags]
+	public enum GattDescriptorPermission
+	{
+		Read = 1,
+		Write = 16,
+	}
+}
+
+namespace Android.Bluetooth.LE
+{
+	[Register ("android/bluetooth/le/BluetoothLeScanner", DoNotGenerateAcw = true)]
+	public sealed partial class BluetoothLeScanner : Java.Lang.Object
+	{
+		internal BluetoothLeScanner () { }
+		public void StartScan (ScanCallback callback) { }
+		public void StopScan (ScanCallback callback) { }
+	}
+
+	[Register ("android/bluetooth/le/ScanRecord", DoNotGenerateAcw = true)]
+	public sealed partial class ScanRecord : Java.Lang.Object
+	{
+		internal ScanRecord () { }
+		public string DeviceName => null;
+		public byte [] GetBytes () => new byte [0];
+	}
+}
+
+namespace Android.Net
+{
+	public enum ConnectivityType
+	{
+		Mobile = 0,
+		Wifi = 1,
+		Ethernet = 9,
+	}
+
+	[Register ("android/net/NetworkInfo", DoNotGenerateAcw = true)]
+	public partial class NetworkInfo : Java.Lang.Object
+	{
+		internal NetworkInfo () { }
+
+		public bool IsConnected => true;
+		public bool IsConnectedOrConnecting => true;
+		public bool IsAvailable => true;
+		public ConnectivityType Type => ConnectivityType.Ethernet;
+		public string TypeName => "ETHERNET";
+		public string ExtraInfo => null;
+		public NetworkInfo.State GetState () => NetworkInfo.State.Connected;
+		public DetailedState GetDetailedState () => DetailedState.Connected;
+
+		[Register ("android/net/NetworkInfo$DetailedState", DoNotGenerateAcw = true)]
+		public sealed partial class DetailedState : Java.Lang.Enum
+		{
+			readonly string name;
+			DetailedState (string name) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { this.name = name; }
+			public static DetailedState Authenticating { get; } = new DetailedState ("AUTHENTICATING");
+			public static DetailedState Blocked { get; } = new DetailedState ("BLOCKED");
+			public static DetailedState CaptivePortalCheck { get; } = new DetailedState ("CAPTIVE_PORTAL_CHECK");
+			public static DetailedState Connected { get; } = new DetailedState ("CONNECTED");
+			public static DetailedState Connecting { get; } = new DetailedState ("CONNECTING");
+			public static DetailedState Disconnected { get; } = new DetailedState ("DISCONNECTED");
+			public static DetailedState Disconnecting { get; } = new DetailedState ("DISCONNECTING");
+			public static DetailedState Failed { get; } = new DetailedState ("FAILED");
+			public static DetailedState Idle { get; } = new DetailedState ("IDLE");
+			public static DetailedState ObtainingIpaddr { get; } = new DetailedState ("OBTAINING_IPADDR");
+			public static DetailedState Scanning { get; } = new DetailedState ("SCANNING");
+			public static DetailedState Suspended { get; } = new DetailedState ("SUSPENDED");
+			public static DetailedState VerifyingPoorLink { get; } = new DetailedState ("VERIFYING_POOR_LINK");
+			public override string ToString () => name;
+		}
+
+		[Register ("android/net/NetworkInfo$State", DoNotGenerateAcw = true)]
+		public sealed partial class State : Java.Lang.Enum
+		{
+			State () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
+			public static State Connected { get; } = new State ();
+			public static State Connecting { get; } = new State ();
+			public static State Disconnected { get; } = new State ();
+			public static State Unknown { get; } = new State ();
+		}
+	}
+
+	public partial class ConnectivityManager
+	{
+		public const string ConnectivityAction = "android.net.conn.CONNECTIVITY_CHANGE";
+		internal ConnectivityManager () { }
+		public virtual NetworkInfo ActiveNetworkInfo => new NetworkInfo ();
+	}
+
+	public abstract partial class Uri
+	{
+		/// <summary>A URI from its text (kept as given).</summary>
+		public static Uri Parse (string uriString) => new StringUri (uriString);
+
+		public static Uri FromFile (Java.IO.File file) => new StringUri ("file://" + file.AbsolutePath);
+
+		public abstract string Scheme { get; }
+		public abstract string Host { get; }
+		public abstract string Path { get; }
+		public abstract string Query { get; }
+		public abstract string Fragment { get; }
+		public abstract IList<string> PathSegments { get; }
+		public abstract string GetQueryParameter (string key);
+
+		sealed class StringUri : Uri
+		{
+			readonly string text;
+			readonly System.Uri uri;
+
+			internal StringUri (string text) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+			{
+				this.text = text;
+				System.Uri.TryCreate (text, UriKind.Absolute, out uri);
+			}
+
+			public override string Scheme => uri?.Scheme;
+			public override string Host => uri?.Host;
+			public override string Path => uri == null ? text : System.Uri.UnescapeDataString (uri.AbsolutePath);
+			public override string Query => uri == null || uri.Query.Length == 0 ? null : System.Uri.UnescapeDataString (uri.Query.Substring (1));
+			public override string Fragment => uri == null || uri.Fragment.Length == 0 ? null : uri.Fragment.Substring (1);
+			public override IList<string> PathSegments => (Path ?? "").Split (new [] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+
+			public override string GetQueryParameter (string key)
+			{
+				if (uri == null || uri.Query.Length < 2)
+					return null;
+				foreach (var pair in uri.Query.Substring (1).Split ('&')) {
+					var eq = pair.IndexOf ('=');
+					var name = System.Uri.UnescapeDataString (eq < 0 ? pair : pair.Substring (0, eq));
+					if (name == key)
+						return eq < 0 ? "" : System.Uri.UnescapeDataString (pair.Substring (eq + 1).Replace ('+', ' '));
+				}
+				return null;
+			}
+
+			public override string ToString () => text;
+		}
+	}
+}
+
+namespace Android.Net.Wifi
+{
+	public enum WifiState
+	{
+		Disabling = 0,
+		Disabled = 1,
+		Enabling = 2,
+		Enabled = 3,
+		Unknown = 4,
+	}
+
+	public enum GroupCipherType
+	{
+		Wep40 = 0,
+		Wep104 = 1,
+		Tkip = 2,
+		Ccmp = 3,
+	}
+
+	public enum PairwiseCipherType
+	{
+		None = 0,
+		Tkip = 1,
+		Ccmp = 2,
+	}
+
+	public enum KeyManagementType
+	{
+		None = 0,
+		WpaPsk = 1,
+		WpaEap = 2,
+		Ieee8021x = 3,
+	}
+
+	public enum WifiMode
+	{
+		Full = 1,
+		ScanOnly = 2,
+		FullHighPerf = 3,
+		FullLowLatency = 4,
+	}
+
+	/// <summary>Wi-Fi: no radio here; it is off and knows no network.</summary>
+	[Register ("android/net/wifi/WifiManager", DoNotGenerateAcw = true)]
+	public partial class WifiManager : Java.Lang.Object
+	{
+		public const string ExtraWifiState = "wifi_state";
+		public const string WifiStateChangedAction = "android.net.wifi.WIFI_STATE_CHANGED";
+		public const string ScanResultsAvailableAction = "android.net.wifi.SCAN_RESULTS";
+		public const string NetworkStateChangedAction = "android.net.wifi.STATE_CHANGE";
+
+		internal WifiManager () { }
+
+		public virtual bool IsWifiEnabled => false;
+		public virtual WifiState WifiState => WifiState.Disabled;
+		public virtual bool SetWifiEnabled (bool enabled) => false;
+		public virtual bool StartScan () => false;
+		public virtual IList<ScanResult> ScanResults => new List<ScanResult> ();
+		public virtual IList<WifiConfiguration> ConfiguredNetworks => new List<WifiConfiguration> ();
+		public virtual int AddNetwork (WifiConfiguration config) => -1;
+		public virtual bool EnableNetwork (int netId, bool attemptConnect) => false;
+		public virtual bool RemoveNetwork (int netId) => false;
+		public virtual bool Disconnect () => false;
+		public virtual bool Reconnect () => false;
+		public virtual bool SaveConfiguration () => false;
+		public static int CalculateSignalLevel (int rssi, int numLevels) => rssi <= -100 ? 0 : rssi >= -55 ? numLevels - 1 : (int) ((rssi + 100) * (numLevels - 1) / 45f);
+		public virtual WifiLock CreateWifiLock (WifiMode lockType, string tag) => new WifiLock ();
+
+		[Register ("android/net/wifi/WifiManager$WifiLock", DoNotGenerateAcw = true)]
+		public partial class WifiLock : Java.Lang.Object
+		{
+			internal WifiLock () { }
+			public bool IsHeld { get; private set; }
+			public void Acquire () => IsHeld = true;
+			public void Release () => IsHeld = false;
+			public void SetReferenceCounted (bool refCounted) { }
+		}
+	}
+
+	[Register ("android/net/wifi/ScanResult", DoNotGenerateAcw = true)]
+	public partial class ScanResult : Java.Lang.Object
+	{
+		internal ScanResult () { }
+		public string Ssid { get; set; }
+		public string Bssid { get; set; }
+		public string Capabilities { get; set; }
+		public int Level { get; set; }
+		public int Frequency { get; set; }
+	}
+
+	[Register ("android/net/wifi/WifiConfiguration", DoNotGenerateAcw = true)]
+	public partial class WifiConfiguration : Java.Lang.Object
+	{
+		public WifiConfiguration () { }
+		public string Ssid { get; set; }
+		public string Bssid { get; set; }
+		public string PreSharedKey { get; set; }
+		public int NetworkId { get; set; } = -1;
+		public bool HiddenSSID { get; set; }
+		public IList<string> WepKeys { get; } = new string [4];
+		public int WepTxKeyIndex { get; set; }
+		public Java.Util.BitSet AllowedKeyManagement { get; } = new Java.Util.BitSet ();
+		public Java.Util.BitSet AllowedGroupCiphers { get; } = new Java.Util.BitSet ();
+		public Java.Util.BitSet AllowedPairwiseCiphers { get; } = new Java.Util.BitSet ();
+		public Java.Util.BitSet AllowedProtocols { get; } = new Java.Util.BitSet ();
+		public Java.Util.BitSet AllowedAuthAlgorithms { get; } = new Java.Util.BitSet ();
+		public WifiEnterpriseConfig EnterpriseConfig { get; set; } = new WifiEnterpriseConfig ();
+	}
+
+	[Register ("android/net/wifi/WifiEnterpriseConfig", DoNotGenerateAcw = true)]
+	public partial class WifiEnterpriseConfig : Java.Lang.Object
+	{
+		public WifiEnterpriseConfig () { }
+		public string Identity { get; set; }
+		public string AnonymousIdentity { get; set; }
+		public string Password { get; set; }
+		public WifiEapMethod EapMethod { get; set; }
+		public WifiPhase2Method Phase2Method { get; set; }
+	}
+
+	public enum WifiEapMethod
+	{
+		None = -1,
+		Peap = 0,
+		Tls = 1,
+		Ttls = 2,
+		Pwd = 3,
+	}
+
+	public enum WifiPhase2Method
+	{
+		None = 0,
+		Pap = 1,
+		Mschap = 2,
+		Mschapv2 = 3,
+		Gtc = 4,
+	}
+}
+
+namespace Java.Util
+{
+	[Register ("java/util/BitSet", DoNotGenerateAcw = true)]
+	public partial class BitSet : Java.Lang.Object
+	{
+		readonly HashSet<int> bits = new HashSet<int> ();
+		public BitSet () { }
+		public void Set (int bitIndex) => bits.Add (bitIndex);
+		public void Clear (int bitIndex) => bits.Remove (bitIndex);
+		public void Clear () => bits.Clear ();
+		public bool Get (int bitIndex) => bits.Contains (bitIndex);
+	}
+}
+
+namespace Android.Media
+{
+	public enum AudioFocus
+	{
+		None = 0,
+		Gain = 1,
+		GainTransient = 2,
+		GainTransientMayDuck = 3,
+		GainTransientExclusive = 4,
+		Loss = -1,
+		LossTransient = -2,
+		LossTransientCanDuck = -3,
+	}
+
+	public enum AudioFocusRequest
+	{
+		Failed = 0,
+		Granted = 1,
+		Delayed = 2,
+	}
+
+	[Flags]
+	public enum VolumeNotificationFlags
+	{
+		None = 0,
+		ShowUi = 1,
+		AllowRingerModes = 2,
+		PlaySound = 4,
+		RemoveSoundAndVibrate = 8,
+		Vibrate = 16,
+	}
+
+	public enum AudioUsageKind
+	{
+		Unknown = 0,
+		Media = 1,
+		Game = 14,
+	}
+
+	public enum AudioContentType
+	{
+		Unknown = 0,
+		Speech = 1,
+		Music = 2,
+		Movie = 3,
+		Sonification = 4,
+	}
+
+	/// <summary>Audio: no hardware; focus is granted, volumes are kept (0..15 per stream).</summary>
+	[Register ("android/media/AudioManager", DoNotGenerateAcw = true)]
+	public partial class AudioManager : Java.Lang.Object
+	{
+		public const string ActionAudioBecomingNoisy = "android.media.AUDIO_BECOMING_NOISY";
+		public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
+		public const string VolumeChangedAction = "android.media.VOLUME_CHANGED_ACTION";
+
+		readonly Dictionary<Stream, int> volumes = new Dictionary<Stream, int> ();
+
+		internal AudioManager () { }
+
+		public virtual int GetStreamVolume (Stream streamType) => volumes.TryGetValue (streamType, out var v) ? v : 7;
+		public virtual int GetStreamMaxVolume (Stream streamType) => 15;
+		public virtual int GetStreamMinVolume (Stream streamType) => 0;
+		public virtual void SetStreamVolume (Stream streamType, int index, VolumeNotificationFlags flags) => volumes [streamType] = Math.Max (0, Math.Min (15, index));
+		public virtual AudioFocusRequest RequestAudioFocus (IOnAudioFocusChangeListener l, Stream streamType, AudioFocus durationHint) => AudioFocusRequest.Granted;
+		public virtual AudioFocusRequest RequestAudioFocus (AudioFocusRequestClass focusRequest) => AudioFocusRequest.Granted;
+		public virtual AudioFocusRequest AbandonAudioFocus (IOnAudioFocusChangeListener l) => AudioFocusRequest.Granted;
+		public virtual AudioFocusRequest AbandonAudioFocusRequest (AudioFocusRequestClass focusRequest) => AudioFocusRequest.Granted;
+		public virtual bool IsMusicActive => false;
+		public virtual bool BluetoothA2dpOn => false;
+		public virtual bool WiredHeadsetOn => false;
+		public virtual bool SpeakerphoneOn { get; set; }
+
+		[Register ("android/media/AudioManager$OnAudioFocusChangeListener", "", "Android.Media.AudioManager/IOnAudioFocusChangeListenerInvoker")]
+		public partial interface IOnAudioFocusChangeListener : IJavaObject
+		{
+			void OnAudioFocusChange (AudioFocus focusChange);
+		}
+	}
+
+	[Register ("android/media/AudioFocusRequest", DoNotGenerateAcw = true)]
+	public sealed partial class AudioFocusRequestClass : Java.Lang.Object
+	{
+		internal AudioFocusRequestClass () { }
+
+		[Register ("android/media/AudioFocusRequest$Builder", DoNotGenerateAcw = true)]
+		public sealed partial class Builder : Java.Lang.Object
+		{
+			public Builder (AudioFocus focusGain) { }
+			public Builder SetAudioAttributes (AudioAttributes attributes) => this;
+			public Builder SetAcceptsDelayedFocusGain (bool acceptsDelayedFocusGain) => this;
+			public Builder SetOnAudioFocusChangeListener (AudioManager.IOnAudioFocusChangeListener listener) => this;
+			public Builder SetWillPauseWhenDucked (bool pauseOnDuck) => this;
+			public AudioFocusRequestClass Build () => new AudioFocusRequestClass ();
+		}
+	}
+
+	[Register ("android/media/AudioAttributes", DoNotGenerateAcw = true)]
+	public sealed partial class AudioAttributes : Java.Lang.Object
+	{
+		internal AudioAttributes () { }
+
+		[Register ("android/media/AudioAttributes$Builder", DoNotGenerateAcw = true)]
+		public partial class Builder : Java.Lang.Object
+		{
+			public Builder () { }
+			public Builder SetUsage (AudioUsageKind usage) => this;
+			public Builder SetContentType (AudioContentType contentType) => this;
+			public AudioAttributes Build () => new AudioAttributes ();
+		}
+	}
+
+	/// <summary>No media stack: a player that prepares nothing and plays nothing.</summary>
+	[Register ("android/media/MediaPlayer", DoNotGenerateAcw = true)]
+	public partial class MediaPlayer : Java.Lang.Object
+	{
+		public MediaPlayer () { }
+		public static MediaPlayer Create (Android.Content.Context context, int resid) => new MediaPlayer ();
+		public static MediaPlayer Create (Android.Content.Context context, Android.Net.Uri uri) => new MediaPlayer ();
+		public virtual bool IsPlaying => false;
+		public virtual bool Looping { get; set; }
+		public virtual int Duration => 0;
+		public virtual int CurrentPosition => 0;
+		public virtual void SetDataSource (string path) { }
+		public virtual void SetDataSource (Android.Content.Context context, Android.Net.Uri uri) { }
+		public virtual void SetAudioStreamType (Stream streamtype) { }
+		public virtual void SetAudioAttributes (AudioAttributes attributes) { }
+		public virtual void SetVolume (float leftVolume, float rightVolume) { }
+		public virtual void Prepare () { }
+		public virtual void PrepareAsync () { }
+		public virtual void Start () { }
+		public virtual void Pause () { }
+		public virtual void Stop () { }
+		public virtual void Reset () { }
+		public virtual void Release () { }
+		public virtual void SeekTo (int msec) { }
+		public event EventHandler Completion;
+		public event EventHandler Prepared;
+	}
+
+	[Register ("android/media/MediaMetadataRetriever", DoNotGenerateAcw = true)]
+	public partial class MediaMetadataRetriever : Java.Lang.Object
+	{
+		public MediaMetadataRetriever () { }
+		public virtual void SetDataSource (string path) { }
+		public virtual void SetDataSource (string uri, IDictionary<string, string> headers) { }
+		public virtual string ExtractMetadata (MetadataKey keyCode) => null;
+		public virtual Android.Graphics.Bitmap GetFrameAtTime (long timeUs) => null;
+		public virtual void Release () { }
+	}
+
+	public enum MetadataKey
+	{
+		Duration = 9,
+		VideoWidth = 18,
+		VideoHeight = 19,
+	}
+}
+
+namespace Android.Hardware.Usb
+{
+	[Register ("android/hardware/usb/UsbDevice", DoNotGenerateAcw = true)]
+	public partial class UsbDevice : Java.Lang.Object, Android.OS.IParcelable
+	{
+		internal UsbDevice () { }
+		public virtual string DeviceName => null;
+		public virtual int DeviceId => 0;
+		public virtual int VendorId => 0;
+		public virtual int ProductId => 0;
+		public virtual int InterfaceCount => 0;
+		public virtual UsbInterface GetInterface (int index) => null;
+	}
+
+	[Register ("android/hardware/usb/UsbInterface", DoNotGenerateAcw = true)]
+	public partial class UsbInterface : Java.Lang.Object
+	{
+		internal UsbInterface () { }
+		public virtual int EndpointCount => 0;
+		public virtual UsbEndpoint GetEndpoint (int index) => null;
+	}
+
+	[Register ("android/hardware/usb/UsbEndpoint", DoNotGenerateAcw = true)]
+	public partial class UsbEndpoint : Java.Lang.Object
+	{
+		internal UsbEndpoint () { }
+	}
+
+	[Register ("android/hardware/usb/UsbDeviceConnection", DoNotGenerateAcw = true)]
+	public partial class UsbDeviceConnection : Java.Lang.Object
+	{
+		internal UsbDeviceConnection () { }
+		public virtual bool ClaimInterface (UsbInterface intf, bool force) => false;
+		public virtual int BulkTransfer (UsbEndpoint endpoint, byte [] buffer, int length, int timeout) => -1;
+		public virtual void Close () { }
+	}
+
+	/// <summary>The USB bus: nothing is attached here.</summary>
+	[Register ("android/hardware/usb/UsbManager", DoNotGenerateAcw = true)]
+	public partial class UsbManager : Java.Lang.Object
+	{
+		public const string ActionUsbDeviceAttached = "android.hardware.usb.action.USB_DEVICE_ATTACHED";
+		public const string ActionUsbDeviceDetached = "android.hardware.usb.action.USB_DEVICE_DETACHED";
+		public const string ExtraDevice = "device";
+		public const string ExtraPermissionGranted = "permission";
+
+		internal UsbManager () { }
+
+		public virtual IDictionary<string, UsbDevice> DeviceList => new Dictionary<string, UsbDevice> ();
+		public virtual bool HasPermission (UsbDevice device) => false;
+		public virtual void RequestPermission (UsbDevice device, Android.App.PendingIntent pi) { }
+		public virtual UsbDeviceConnection OpenDevice (UsbDevice device) => null;
+	}
+}
+
+namespace Android.OS
+{
+	[Flags]
+	public enum WakeLockFlags
+	{
+		Partial = 1,
+		ScreenDim = 6,
+		ScreenBright = 10,
+		Full = 26,
+		AcquireCausesWakeup = 268435456,
+		OnAfterRelease = 536870912,
+	}
+
+	[Register ("android/os/PowerManager", DoNotGenerateAcw = true)]
+	public sealed partial class PowerManager : Java.Lang.Object
+	{
+		internal PowerManager () { }
+		public bool IsInteractive => true;
+		public bool IsScreenOn => true;
+		public bool IsIgnoringBatteryOptimizations (string packageName) => true;
+		public WakeLock NewWakeLock (WakeLockFlags levelAndFlags, string tag) => new WakeLock ();
+
+		[Register ("android/os/PowerManager$WakeLock", DoNotGenerateAcw = true)]
+		public sealed partial class WakeLock : Java.Lang.Object
+		{
+			internal WakeLock () { }
+			public bool IsHeld { get; private set; }
+			public void Acquire () => IsHeld = true;
+			public void Acquire (long timeout) => IsHeld = true;
+			public void Release () => IsHeld = false;
+			public void SetReferenceCounted (bool value) { }
+		}
+	}
+
+	[Register ("android/os/Process", DoNotGenerateAcw = true)]
+	public partial class Process : Java.Lang.Object
+	{
+		Process () { }
+		public static int MyPid () => System.Diagnostics.Process.GetCurrentProcess ().Id;
+		public static int MyUid () => 10000;
+		public static int MyTid () => System.Threading.Thread.CurrentThread.ManagedThreadId;
+
+		/// <summary>Killing the app's own process ends the host.</summary>
+		public static void KillProcess (int pid)
+		{
+			if (pid == MyPid ())
+				System.Environment.Exit (0);
+		}
+
+		public static void SetThreadPriority (ThreadPriority priority) { }
+	}
+
+	public enum ThreadPriority
+	{
+		Default = 0,
+		Background = 10,
+		Foreground = -2,
+		Display = -4,
+		UrgentDisplay = -8,
+		Audio = -16,
+		UrgentAudio = -19,
+	}
+
+	[Register ("android/os/RemoteException", DoNotGenerateAcw = true)]
+	public partial class RemoteException : Java.Lang.Exception
+	{
+		public RemoteException () { }
+		public RemoteException (string message) : base (message) { }
+	}
+
+	[Register ("android/os/OperationCanceledException", DoNotGenerateAcw = true)]
+	public partial class OperationCanceledException : Java.Lang.RuntimeException
+	{
+		public OperationCanceledException () { }
+		public OperationCanceledException (string message) : base (message) { }
+	}
+}
+
+namespace Android.Content
+{
+	public partial class ContextWrapper
+	{
+		static readonly Dictionary<string, Func<Java.Lang.Object>> services = new Dictionary<string, Func<Java.Lang.Object>> {
+			[AudioService] = () => audioManager,
+			[WifiService] = () => wifiManager,
+			[UsbService] = () => usbManager,
+			[PowerService] = () => powerManager,
+			[ConnectivityService] = () => connectivityManager,
+			[InputMethodService] = () => inputMethodManager,
+		};
+
+		static readonly Android.Media.AudioManager audioManager = new Android.Media.AudioManager ();
+		static readonly Android.Net.Wifi.WifiManager wifiManager = new Android.Net.Wifi.WifiManager ();
+		static readonly Android.Hardware.Usb.UsbManager usbManager = new Android.Hardware.Usb.UsbManager ();
+		static readonly Android.OS.PowerManager powerManager = new Android.OS.PowerManager ();
+		static readonly Android.Net.ConnectivityManager connectivityManager = new Android.Net.ConnectivityManager ();
+		static readonly Android.Views.InputMethods.InputMethodManager inputMethodManager = new Android.Views.InputMethods.InputMethodManager (IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+
+		internal static Java.Lang.Object SystemService (string name) => name != null && services.TryGetValue (name, out var make) ? make () : null;
+	}
+}
