@@ -112,6 +112,8 @@ namespace Android.Views
 
 		public virtual IFactory2 Factory2 { get; set; }
 
+		public static LayoutInflater FromContext (Context context) => From (context);
+
 		public static LayoutInflater From (Context context)
 			=> context?.GetSystemService (Context.LayoutInflaterService) as LayoutInflater ?? new PhoneLayoutInflater (context);
 

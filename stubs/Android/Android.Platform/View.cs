@@ -491,6 +491,8 @@ namespace Android.Views
 				return;
 			IsAttachedToWindow = true;
 			OnAttachedToWindow ();
+			if (Parent == null)
+				treeObserver?.Schedule ();
 		}
 
 		internal virtual void DispatchDetachedFromWindow ()

@@ -192,8 +192,7 @@ namespace Android.Webkit
 		public virtual void ResumeTimers () { }
 		public virtual void Destroy () { interfaces.Clear (); }
 		public virtual void SetInitialScale (int scaleInPercent) { }
-		public virtual void SetLayerType (LayerType layerType, Paint paint) { }
-
+		
 		public virtual void AddJavascriptInterface (Java.Lang.Object @object, string name) => interfaces [name] = @object;
 
 		public virtual void RemoveJavascriptInterface (string name) => interfaces.Remove (name);
@@ -216,13 +215,6 @@ namespace Android.Webkit
 		}
 
 		public virtual HitTestResult GetHitTestResult () => new HitTestResult ();
-	}
-
-	public enum LayerType
-	{
-		None = 0,
-		Software = 1,
-		Hardware = 2,
 	}
 
 	public enum ClientError
