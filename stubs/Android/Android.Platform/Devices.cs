@@ -772,7 +772,7 @@ namespace Android.Content
 {
 	public partial class ContextWrapper
 	{
-		static readonly Dictionary<string, Func<Java.Lang.Object>> services = new Dictionary<string, Func<Java.Lang.Object>> {
+		internal static readonly Dictionary<string, Func<Java.Lang.Object>> services = new Dictionary<string, Func<Java.Lang.Object>> {
 			[AudioService] = () => audioManager,
 			[WifiService] = () => wifiManager,
 			[UsbService] = () => usbManager,
