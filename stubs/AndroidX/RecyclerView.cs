@@ -1,0 +1,157 @@
+// Stand-in for AndroidX RecyclerView (Xamarin.AndroidX.RecyclerView): RecyclerView, its Adapter, ViewHolder,
+// LayoutManager, ItemDecoration and scroll listener, LinearLayoutManager, GridLayoutManager.
+// No screen here, so nothing is recycled: the view holds one item view per adapter position, made through the
+// adapter (OnCreateViewHolder, OnBindViewHolder) when the adapter is set and again on each change it notifies.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace AndroidX.RecyclerView.Widget
+{
+	[Register ("androidx/recyclerview/widget/RecyclerView", DoNotGenerateAcw = true)]
+	public partial class RecyclerView : ViewGroup
+	{
+		Adapter adapter;
+		LayoutManager layoutManager;
+		readonly List<ViewHolder> holders = new List<ViewHolder> ();
+
+		public RecyclerView (Context context) : base (context) { }
+		public RecyclerView (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		public RecyclerView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+		protected RecyclerView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public virtual Adapter GetAdapter () => adapter;
+
+		public virtual void SetAdapter (Adapter value)
+		{
+			if (adapter == value)
+				return;
+			adapter?.Detach (this);
+			adapter = value;
+			adapter?.Attach (this);
+			Populate ();
+		}
+
+		public LayoutManager GetLayoutManager () => layoutManager;
+
+		public virtual void SetLayoutManager (LayoutManager layout)
+		{
+			layoutManager = layout;
+		}
+
+		public ViewHolder FindViewHolderForAdapterPosition (int position) =>
+			position >= 0 && position < holders.Count ? holders [position] : null;
+
+		// one item view per position, in order
+		internal void Populate ()
+		{
+			foreach (var holder in holders)
+				RemoveView (holder.ItemView);
+			holders.Clear ();
+			if (adapter == null)
+				return;
+			for (var position = 0; position < adapter.ItemCount; position++) {
+				var holder = adapter.OnCreateViewHolder (this, adapter.GetItemViewType (position));
+				holder.ItemViewType = adapter.GetItemViewType (position);
+				holder.AdapterPosition = position;
+				adapter.OnBindViewHolder (holder, position);
+				holders.Add (holder);
+				AddView (holder.ItemView);
+			}
+		}
+
+		[Register ("androidx/recyclerview/widget/RecyclerView$Adapter", DoNotGenerateAcw = true)]
+		public abstract partial class Adapter : Java.Lang.Object
+		{
+			readonly List<RecyclerView> views = new List<RecyclerView> ();
+
+			protected Adapter () { }
+			protected Adapter (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+			public abstract int ItemCount { get; }
+			public virtual int GetItemViewType (int position) => 0;
+			public virtual long GetItemId (int position) => -1;
+			public abstract ViewHolder OnCreateViewHolder (ViewGroup parent, int viewType);
+			public abstract void OnBindViewHolder (ViewHolder holder, int position);
+
+			internal void Attach (RecyclerView view) => views.Add (view);
+			internal void Detach (RecyclerView view) => views.Remove (view);
+
+			void Changed ()
+			{
+				foreach (var view in views.ToArray ())
+					view.Populate ();
+			}
+
+			public void NotifyDataSetChanged () => Changed ();
+			public void NotifyItemChanged (int position) => Changed ();
+			public void NotifyItemInserted (int position) => Changed ();
+			public void NotifyItemRemoved (int position) => Changed ();
+			public void NotifyItemRangeChanged (int positionStart, int itemCount) => Changed ();
+		}
+
+		[Register ("androidx/recyclerview/widget/RecyclerView$ViewHolder", DoNotGenerateAcw = true)]
+		public abstract partial class ViewHolder : Java.Lang.Object
+		{
+			protected ViewHolder (View itemView)
+			{
+				ItemView = itemView ?? throw new Java.Lang.IllegalArgumentException ("itemView may not be null");
+			}
+
+			protected ViewHolder (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+			public View ItemView { get; set; }
+			public int AdapterPosition { get; internal set; } = -1;
+			public int LayoutPosition => AdapterPosition;
+			public int ItemViewType { get; internal set; }
+		}
+
+		[Register ("androidx/recyclerview/widget/RecyclerView$LayoutManager", DoNotGenerateAcw = true)]
+		public abstract partial class LayoutManager : Java.Lang.Object
+		{
+			protected LayoutManager () { }
+			protected LayoutManager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+		}
+	}
+
+	[Register ("androidx/recyclerview/widget/LinearLayoutManager", DoNotGenerateAcw = true)]
+	public partial class LinearLayoutManager : RecyclerView.LayoutManager
+	{
+		public const int Horizontal = 0;
+		public const int Vertical = 1;
+
+		public LinearLayoutManager (Context context) : this (context, Vertical, false) { }
+
+		public LinearLayoutManager (Context context, int orientation, bool reverseLayout)
+		{
+			Orientation = orientation;
+			ReverseLayout = reverseLayout;
+		}
+
+		protected LinearLayoutManager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public int Orientation { get; set; }
+		public bool ReverseLayout { get; set; }
+	}
+
+	[Register ("androidx/recyclerview/widget/GridLayoutManager", DoNotGenerateAcw = true)]
+	public partial class GridLayoutManager : LinearLayoutManager
+	{
+		public GridLayoutManager (Context context, int spanCount) : base (context)
+		{
+			SpanCount = spanCount;
+		}
+
+		public GridLayoutManager (Context context, int spanCount, int orientation, bool reverseLayout) : base (context, orientation, reverseLayout)
+		{
+			SpanCount = spanCount;
+		}
+
+		protected GridLayoutManager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public int SpanCount { get; set; }
+	}
+}

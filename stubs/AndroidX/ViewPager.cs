@@ -1,0 +1,153 @@
+// Stand-in for AndroidX ViewPager (Xamarin.AndroidX.ViewPager): ViewPager and PagerAdapter. No screen here:
+// the pager holds the pages its adapter makes for the current item and the one on each side, and changing
+// the current item raises PageSelected.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace AndroidX.ViewPager.Widget
+{
+	[Register ("androidx/viewpager/widget/ViewPager", DoNotGenerateAcw = true)]
+	public partial class ViewPager : ViewGroup
+	{
+		PagerAdapter adapter;
+		int currentItem;
+		readonly Dictionary<int, Java.Lang.Object> pages = new Dictionary<int, Java.Lang.Object> ();
+
+		public ViewPager (Context context) : base (context) { }
+		public ViewPager (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		protected ViewPager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public event EventHandler<PageSelectedEventArgs> PageSelected;
+		public event EventHandler<PageScrolledEventArgs> PageScrolled;
+		public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
+
+		public virtual PagerAdapter Adapter {
+			get => adapter;
+			set {
+				DestroyPages ();
+				adapter = value;
+				adapter?.Attach (this);
+				currentItem = 0;
+				Populate ();
+			}
+		}
+
+		public virtual int CurrentItem {
+			get => currentItem;
+			set => SetCurrentItem (value, true);
+		}
+
+		public virtual void SetCurrentItem (int item, bool smoothScroll)
+		{
+			if (adapter == null || adapter.Count == 0)
+				return;
+			item = Math.Max (0, Math.Min (item, adapter.Count - 1));
+			var changed = item != currentItem;
+			currentItem = item;
+			Populate ();
+			if (changed)
+				PageSelected?.Invoke (this, new PageSelectedEventArgs (item));
+		}
+
+		public int OffscreenPageLimit { get; set; } = 1;
+
+		void DestroyPages ()
+		{
+			if (adapter == null)
+				return;
+			adapter.StartUpdate (this);
+			foreach (var page in pages)
+				adapter.DestroyItem (this, page.Key, page.Value);
+			pages.Clear ();
+			adapter.FinishUpdate (this);
+		}
+
+		// the pages within the offscreen limit of the current item exist; the others do not
+		internal void Populate ()
+		{
+			if (adapter == null)
+				return;
+			adapter.StartUpdate (this);
+			var first = Math.Max (0, currentItem - OffscreenPageLimit);
+			var last = Math.Min (adapter.Count - 1, currentItem + OffscreenPageLimit);
+			foreach (var position in new List<int> (pages.Keys))
+				if (position < first || position > last) {
+					adapter.DestroyItem (this, position, pages [position]);
+					pages.Remove (position);
+				}
+			for (var position = first; position <= last; position++)
+				if (!pages.ContainsKey (position))
+					pages [position] = adapter.InstantiateItem (this, position);
+			if (pages.TryGetValue (currentItem, out var current))
+				adapter.SetPrimaryItem (this, currentItem, current);
+			adapter.FinishUpdate (this);
+		}
+
+		internal void DataSetChanged ()
+		{
+			DestroyPages ();
+			if (adapter != null && currentItem >= adapter.Count)
+				currentItem = Math.Max (0, adapter.Count - 1);
+			Populate ();
+		}
+
+		public partial class PageSelectedEventArgs : EventArgs
+		{
+			public PageSelectedEventArgs (int position) { Position = position; }
+			public int Position { get; }
+		}
+
+		public partial class PageScrolledEventArgs : EventArgs
+		{
+			public PageScrolledEventArgs (int position, float positionOffset, int positionOffsetPixels)
+			{
+				Position = position;
+				PositionOffset = positionOffset;
+				PositionOffsetPixels = positionOffsetPixels;
+			}
+
+			public int Position { get; }
+			public float PositionOffset { get; }
+			public int PositionOffsetPixels { get; }
+		}
+
+		public partial class PageScrollStateChangedEventArgs : EventArgs
+		{
+			public PageScrollStateChangedEventArgs (int state) { State = state; }
+			public int State { get; }
+		}
+	}
+
+	[Register ("androidx/viewpager/widget/PagerAdapter", DoNotGenerateAcw = true)]
+	public abstract partial class PagerAdapter : Java.Lang.Object
+	{
+		public const int PositionNone = -2;
+		public const int PositionUnchanged = -1;
+
+		readonly List<ViewPager> pagers = new List<ViewPager> ();
+
+		protected PagerAdapter () { }
+		protected PagerAdapter (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public abstract int Count { get; }
+		public abstract bool IsViewFromObject (View view, Java.Lang.Object @object);
+		public virtual Java.Lang.Object InstantiateItem (ViewGroup container, int position) => throw new Java.Lang.UnsupportedOperationException ("Required method instantiateItem was not overridden");
+		public virtual void DestroyItem (ViewGroup container, int position, Java.Lang.Object @object) => throw new Java.Lang.UnsupportedOperationException ("Required method destroyItem was not overridden");
+		public virtual void StartUpdate (ViewGroup container) { }
+		public virtual void FinishUpdate (ViewGroup container) { }
+		public virtual void SetPrimaryItem (ViewGroup container, int position, Java.Lang.Object @object) { }
+		public virtual int GetItemPosition (Java.Lang.Object @object) => PositionUnchanged;
+
+		public virtual void NotifyDataSetChanged ()
+		{
+			foreach (var pager in pagers.ToArray ())
+				pager.DataSetChanged ();
+		}
+
+		internal void Attach (ViewPager pager) => pagers.Add (pager);
+	}
+}
