@@ -15,6 +15,16 @@ using Android.Views;
 
 namespace AndroidX.Fragment.App
 {
+	// the lifecycle states a fragment moves through, in order
+	static class LifecycleState
+	{
+		internal const int Initializing = 0;
+		internal const int Created = 1;
+		internal const int ActivityCreated = 2;
+		internal const int Started = 3;
+		internal const int Resumed = 4;
+	}
+
 	[Register ("androidx/fragment/app/Fragment", DoNotGenerateAcw = true)]
 	public partial class Fragment : Java.Lang.Object
 	{
@@ -34,10 +44,10 @@ namespace AndroidX.Fragment.App
 		public FragmentManager ParentFragmentManager => FragmentManager;
 		public Fragment ParentFragment => FragmentManager?.Parent;
 		public FragmentManager ChildFragmentManager => childFragmentManager ??= new FragmentManager (null, this);
-		public bool IsAdded => FragmentManager != null && state > FragmentManager.Initializing;
+		public bool IsAdded => FragmentManager != null && state > LifecycleState.Initializing;
 		public bool IsHidden { get; internal set; }
 		public bool IsVisible => IsAdded && !IsHidden && View != null;
-		public bool IsResumed => state == FragmentManager.Resumed;
+		public bool IsResumed => state == LifecycleState.Resumed;
 		public bool IsRemoving { get; internal set; }
 		public virtual bool UserVisibleHint { get; set; } = true;
 		public bool RetainInstance { get; set; }
@@ -66,11 +76,11 @@ namespace AndroidX.Fragment.App
 		internal virtual void MoveUp (int to, ViewGroup container)
 		{
 			switch (to) {
-			case FragmentManager.Created:
+			case LifecycleState.Created:
 				OnAttach (Activity);
 				OnCreate (null);
 				break;
-			case FragmentManager.ActivityCreated:
+			case LifecycleState.ActivityCreated:
 				View = OnCreateView (OnGetLayoutInflater (null), container, null);
 				if (View != null) {
 					container?.AddView (View);
@@ -80,10 +90,10 @@ namespace AndroidX.Fragment.App
 				}
 				OnActivityCreated (null);
 				break;
-			case FragmentManager.Started:
+			case LifecycleState.Started:
 				OnStart ();
 				break;
-			case FragmentManager.Resumed:
+			case LifecycleState.Resumed:
 				OnResume ();
 				break;
 			}
@@ -93,20 +103,20 @@ namespace AndroidX.Fragment.App
 		internal virtual void MoveDown (int from)
 		{
 			switch (from) {
-			case FragmentManager.Resumed:
+			case LifecycleState.Resumed:
 				OnPause ();
 				break;
-			case FragmentManager.Started:
+			case LifecycleState.Started:
 				OnStop ();
 				break;
-			case FragmentManager.ActivityCreated:
-				childFragmentManager?.Dispatch (FragmentManager.Initializing);
+			case LifecycleState.ActivityCreated:
+				childFragmentManager?.Dispatch (LifecycleState.Initializing);
 				OnDestroyView ();
 				if (View?.Parent is ViewGroup parent)
 					parent.RemoveView (View);
 				View = null;
 				break;
-			case FragmentManager.Created:
+			case LifecycleState.Created:
 				OnDestroy ();
 				OnDetach ();
 				break;
@@ -140,37 +150,37 @@ namespace AndroidX.Fragment.App
 		protected override void OnCreate (Bundle savedInstanceState)
 		{
 			base.OnCreate (savedInstanceState);
-			SupportFragmentManager.Dispatch (FragmentManager.Created);
+			SupportFragmentManager.Dispatch (LifecycleState.Created);
 		}
 
 		protected override void OnStart ()
 		{
 			base.OnStart ();
-			SupportFragmentManager.Dispatch (FragmentManager.ActivityCreated);
-			SupportFragmentManager.Dispatch (FragmentManager.Started);
+			SupportFragmentManager.Dispatch (LifecycleState.ActivityCreated);
+			SupportFragmentManager.Dispatch (LifecycleState.Started);
 		}
 
 		protected override void OnResume ()
 		{
 			base.OnResume ();
-			SupportFragmentManager.Dispatch (FragmentManager.Resumed);
+			SupportFragmentManager.Dispatch (LifecycleState.Resumed);
 		}
 
 		protected override void OnPause ()
 		{
-			SupportFragmentManager.Dispatch (FragmentManager.Started);
+			SupportFragmentManager.Dispatch (LifecycleState.Started);
 			base.OnPause ();
 		}
 
 		protected override void OnStop ()
 		{
-			SupportFragmentManager.Dispatch (FragmentManager.ActivityCreated);
+			SupportFragmentManager.Dispatch (LifecycleState.ActivityCreated);
 			base.OnStop ();
 		}
 
 		protected override void OnDestroy ()
 		{
-			SupportFragmentManager.Dispatch (FragmentManager.Initializing);
+			SupportFragmentManager.Dispatch (LifecycleState.Initializing);
 			base.OnDestroy ();
 		}
 	}
@@ -179,12 +189,6 @@ namespace AndroidX.Fragment.App
 	[Register ("androidx/fragment/app/FragmentManager", DoNotGenerateAcw = true)]
 	public partial class FragmentManager : Java.Lang.Object
 	{
-		internal const int Initializing = 0;
-		internal const int Created = 1;
-		internal const int ActivityCreated = 2;
-		internal const int Started = 3;
-		internal const int Resumed = 4;
-
 		readonly FragmentActivity host;
 		readonly List<Fragment> added = new List<Fragment> ();
 		readonly List<FragmentTransaction> pending = new List<FragmentTransaction> ();
@@ -233,7 +237,7 @@ namespace AndroidX.Fragment.App
 
 		internal void Commit (FragmentTransaction transaction, bool now)
 		{
-			if (now || state >= Started) {
+			if (now || state >= LifecycleState.Started) {
 				ExecutePendingTransactions ();
 				Run (transaction, false);
 			} else {
@@ -245,13 +249,13 @@ namespace AndroidX.Fragment.App
 		internal void Dispatch (int newState)
 		{
 			state = newState;
-			if (state >= ActivityCreated)
+			if (state >= LifecycleState.ActivityCreated)
 				ExecutePendingTransactions ();
 			foreach (var fragment in added.ToList ())
 				fragment.MoveTo (Target (fragment), Container (fragment));
 		}
 
-		int Target (Fragment fragment) => fragment.IsRemoving ? Initializing : state;
+		int Target (Fragment fragment) => fragment.IsRemoving ? LifecycleState.Initializing : state;
 
 		ViewGroup Container (Fragment fragment)
 		{
@@ -329,7 +333,7 @@ namespace AndroidX.Fragment.App
 			if (!added.Contains (fragment))
 				return;
 			fragment.IsRemoving = true;
-			fragment.MoveTo (Initializing, null);
+			fragment.MoveTo (LifecycleState.Initializing, null);
 			added.Remove (fragment);
 			fragment.FragmentManager = null;
 		}
@@ -482,7 +486,7 @@ namespace AndroidX.Fragment.App
 
 		internal override void MoveUp (int to, ViewGroup container)
 		{
-			if (to == FragmentManager.ActivityCreated && ShowsDialog) {
+			if (to == LifecycleState.ActivityCreated && ShowsDialog) {
 				// the view goes into the dialog, not into a container of the activity
 				base.MoveUp (to, null);
 				if (View != null && View.Parent == null)
@@ -490,15 +494,15 @@ namespace AndroidX.Fragment.App
 				return;
 			}
 			base.MoveUp (to, container);
-			if (to == FragmentManager.Started && !dismissed)
+			if (to == LifecycleState.Started && !dismissed)
 				Dialog?.Show ();
 		}
 
 		internal override void MoveDown (int from)
 		{
-			if (from == FragmentManager.Started)
+			if (from == LifecycleState.Started)
 				Dialog?.Hide ();
-			if (from == FragmentManager.ActivityCreated && Dialog != null) {
+			if (from == LifecycleState.ActivityCreated && Dialog != null) {
 				var dialog = Dialog;
 				Dialog = null;
 				dismissed = true;
