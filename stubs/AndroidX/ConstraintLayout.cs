@@ -50,6 +50,7 @@ namespace AndroidX.ConstraintLayout.Widget
 			public int EndToEnd { get; set; } = Unset;
 			public float GuidePercent { get; set; } = Unset;
 			public int GuideBegin { get; set; } = Unset;
+			public int GuideEnd { get; set; } = Unset;
 			public float HorizontalBias { get; set; } = 0.5f;
 			public float VerticalBias { get; set; } = 0.5f;
 			public int HorizontalChainStyle { get; set; }
@@ -62,7 +63,7 @@ namespace AndroidX.ConstraintLayout.Widget
 				p.LeftToLeft = LeftToLeft; p.LeftToRight = LeftToRight; p.RightToLeft = RightToLeft; p.RightToRight = RightToRight;
 				p.TopToTop = TopToTop; p.TopToBottom = TopToBottom; p.BottomToTop = BottomToTop; p.BottomToBottom = BottomToBottom;
 				p.StartToStart = StartToStart; p.StartToEnd = StartToEnd; p.EndToStart = EndToStart; p.EndToEnd = EndToEnd;
-				p.GuidePercent = GuidePercent; p.GuideBegin = GuideBegin; p.HorizontalBias = HorizontalBias; p.VerticalBias = VerticalBias;
+				p.GuidePercent = GuidePercent; p.GuideBegin = GuideBegin; p.GuideEnd = GuideEnd; p.HorizontalBias = HorizontalBias; p.VerticalBias = VerticalBias;
 				p.HorizontalChainStyle = HorizontalChainStyle; p.MatchConstraintDefaultWidth = MatchConstraintDefaultWidth;
 				p.MatchConstraintPercentWidth = MatchConstraintPercentWidth; p.MatchConstraintPercentHeight = MatchConstraintPercentHeight;
 			}
@@ -184,12 +185,14 @@ namespace AndroidX.ConstraintLayout.Widget
 			var p = Get (guidelineID);
 			p.GuidePercent = ratio;
 			p.GuideBegin = ConstraintLayout.LayoutParams.Unset;
+			p.GuideEnd = ConstraintLayout.LayoutParams.Unset;
 		}
 
 		public void SetGuidelineBegin (int guidelineID, int margin)
 		{
 			var p = Get (guidelineID);
 			p.GuideBegin = margin;
+			p.GuideEnd = ConstraintLayout.LayoutParams.Unset;
 			p.GuidePercent = ConstraintLayout.LayoutParams.Unset;
 		}
 

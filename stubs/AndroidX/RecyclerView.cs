@@ -42,6 +42,10 @@ namespace AndroidX.RecyclerView.Widget
 			layoutManager = layout;
 		}
 
+		public void AddItemDecoration (ItemDecoration decor) => decorations.Add (decor);
+
+		readonly List<ItemDecoration> decorations = new List<ItemDecoration> ();
+
 		public ViewHolder FindViewHolderForAdapterPosition (int position) =>
 			position >= 0 && position < holders.Count ? holders [position] : null;
 
@@ -114,6 +118,32 @@ namespace AndroidX.RecyclerView.Widget
 		{
 			protected LayoutManager () { }
 			protected LayoutManager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+			public virtual bool SupportsPredictiveItemAnimations () => false;
+
+			/// <summary>Lays out the item views; nothing is measured here, so it places nothing.</summary>
+			public virtual void OnLayoutChildren (Recycler recycler, State state) { }
+		}
+
+		[Register ("androidx/recyclerview/widget/RecyclerView$ItemDecoration", DoNotGenerateAcw = true)]
+		public abstract partial class ItemDecoration : Java.Lang.Object
+		{
+			protected ItemDecoration () { }
+			protected ItemDecoration (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+			public virtual void GetItemOffsets (Android.Graphics.Rect outRect, View view, RecyclerView parent, State state) => outRect.Set (0, 0, 0, 0);
+		}
+
+		[Register ("androidx/recyclerview/widget/RecyclerView$Recycler", DoNotGenerateAcw = true)]
+		public sealed partial class Recycler : Java.Lang.Object
+		{
+			internal Recycler () { }
+		}
+
+		[Register ("androidx/recyclerview/widget/RecyclerView$State", DoNotGenerateAcw = true)]
+		public partial class State : Java.Lang.Object
+		{
+			public State () { }
 		}
 	}
 
@@ -131,10 +161,32 @@ namespace AndroidX.RecyclerView.Widget
 			ReverseLayout = reverseLayout;
 		}
 
+		public LinearLayoutManager (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this (context) { }
+
+		/// <summary>Scrolls so that item sits at that offset; nothing is laid out here, so nothing moves.</summary>
+		public virtual void ScrollToPositionWithOffset (int position, int offset) { }
+
+		/// <summary>The last item wholly on screen; nothing is laid out here, so none (-1, RecyclerView.NoPosition).</summary>
+		public virtual int FindLastCompletelyVisibleItemPosition () => -1;
+
 		protected LinearLayoutManager (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
 		public int Orientation { get; set; }
 		public bool ReverseLayout { get; set; }
+	}
+
+	[Register ("androidx/recyclerview/widget/DividerItemDecoration", DoNotGenerateAcw = true)]
+	public partial class DividerItemDecoration : RecyclerView.ItemDecoration
+	{
+		public const int Horizontal = 0;
+		public const int Vertical = 1;
+
+		public DividerItemDecoration (Context context, int orientation)
+		{
+			Orientation = orientation;
+		}
+
+		public int Orientation { get; set; }
 	}
 
 	[Register ("androidx/recyclerview/widget/GridLayoutManager", DoNotGenerateAcw = true)]

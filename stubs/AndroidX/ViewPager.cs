@@ -49,8 +49,36 @@ namespace AndroidX.ViewPager.Widget
 			var changed = item != currentItem;
 			currentItem = item;
 			Populate ();
-			if (changed)
-				PageSelected?.Invoke (this, new PageSelectedEventArgs (item));
+			if (!changed)
+				return;
+			foreach (var listener in pageChangeListeners.ToArray ())
+				listener.OnPageSelected (item);
+			PageSelected?.Invoke (this, new PageSelectedEventArgs (item));
+		}
+
+		readonly List<IOnPageChangeListener> pageChangeListeners = new List<IOnPageChangeListener> ();
+
+		public virtual void AddOnPageChangeListener (IOnPageChangeListener listener) => pageChangeListeners.Add (listener);
+
+		public virtual void RemoveOnPageChangeListener (IOnPageChangeListener listener) => pageChangeListeners.Remove (listener);
+
+		public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
+
+		protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams () => new LayoutParams ();
+
+		[Register ("androidx/viewpager/widget/ViewPager$LayoutParams", DoNotGenerateAcw = true)]
+		public new partial class LayoutParams : ViewGroup.LayoutParams
+		{
+			public LayoutParams () : base (MatchParent, MatchParent) { }
+			public LayoutParams (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		}
+
+		[Register ("androidx/viewpager/widget/ViewPager$OnPageChangeListener", "", "AndroidX.ViewPager.Widget.ViewPager/IOnPageChangeListenerInvoker")]
+		public partial interface IOnPageChangeListener : IJavaObject
+		{
+			void OnPageScrolled (int position, float positionOffset, int positionOffsetPixels);
+			void OnPageSelected (int position);
+			void OnPageScrollStateChanged (int state);
 		}
 
 		public int OffscreenPageLimit { get; set; } = 1;

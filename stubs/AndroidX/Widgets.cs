@@ -17,6 +17,10 @@ namespace AndroidX.CardView.Widget
 		public CardView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public CardView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected CardView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public Android.Content.Res.ColorStateList CardBackgroundColor { get; private set; }
+
+		public virtual void SetCardBackgroundColor (int color) => CardBackgroundColor = Android.Content.Res.ColorStateList.ValueOf (new Android.Graphics.Color (color));
 	}
 }
 
@@ -28,6 +32,13 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 		public SwipeRefreshLayout (Context context) : base (context) { }
 		public SwipeRefreshLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		protected SwipeRefreshLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		/// <summary>Raised when the user pulls to refresh (no touch screen here).</summary>
+		public event EventHandler Refresh;
+
+		public virtual bool Refreshing { get; set; }
+
+		public virtual void SetColorSchemeResources (params int [] colorResIds) { }
 	}
 }
 
@@ -40,6 +51,32 @@ namespace AndroidX.PercentLayout.Widget
 		public PercentRelativeLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public PercentRelativeLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected PercentRelativeLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
+
+		[Register ("androidx/percentlayout/widget/PercentRelativeLayout$LayoutParams", DoNotGenerateAcw = true)]
+		public new partial class LayoutParams : RelativeLayout.LayoutParams
+		{
+			public LayoutParams (Context c, IAttributeSet attrs) : base (c, attrs) { }
+			public LayoutParams (int width, int height) : base (width, height) { }
+
+			public PercentLayoutHelper.PercentLayoutInfo PercentLayoutInfo { get; } = new PercentLayoutHelper.PercentLayoutInfo ();
+		}
+	}
+
+	[Register ("androidx/percentlayout/widget/PercentLayoutHelper", DoNotGenerateAcw = true)]
+	public partial class PercentLayoutHelper : Java.Lang.Object
+	{
+		PercentLayoutHelper () { }
+
+		[Register ("androidx/percentlayout/widget/PercentLayoutHelper$PercentLayoutInfo", DoNotGenerateAcw = true)]
+		public partial class PercentLayoutInfo : Java.Lang.Object
+		{
+			public PercentLayoutInfo () { }
+
+			public float WidthPercent { get; set; } = -1;
+			public float HeightPercent { get; set; } = -1;
+		}
 	}
 }
 

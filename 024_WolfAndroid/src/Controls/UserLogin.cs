@@ -6,6 +6,7 @@ using Android.Views;
 using Android.Widget;
 using Shire.Android.Controls;
 using fenreVio.Api.DataObjects;
+using Refractored.Controls;
 using LinearLayout = Android.Widget.LinearLayout;
 
 namespace Wolf.Android.Controls

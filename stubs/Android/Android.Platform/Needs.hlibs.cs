@@ -13,3 +13,76 @@ namespace Java.Lang
 		public UnsupportedOperationException (string message) : base (message) { }
 	}
 }
+
+namespace Android.Accounts
+{
+	[Register ("android/accounts/Account", DoNotGenerateAcw = true)]
+	public partial class Account : Java.Lang.Object
+	{
+		public Account (string name, string type)
+		{
+			Name = name;
+			Type = type;
+		}
+
+		public string Name { get; }
+		public string Type { get; }
+	}
+}
+
+namespace Android.Animation
+{
+	[Register ("android/animation/TimeInterpolator", "", "Android.Animation.ITimeInterpolatorInvoker")]
+	public partial interface ITimeInterpolator : IJavaObject
+	{
+		float GetInterpolation (float input);
+	}
+
+	[Register ("android/animation/Animator", DoNotGenerateAcw = true)]
+	public abstract partial class Animator : Java.Lang.Object
+	{
+		protected Animator () { }
+
+		[Register ("android/animation/Animator$AnimatorListener", "", "Android.Animation.Animator/IAnimatorListenerInvoker")]
+		public partial interface IAnimatorListener : IJavaObject
+		{
+			void OnAnimationStart (Animator animation);
+			void OnAnimationEnd (Animator animation);
+			void OnAnimationCancel (Animator animation);
+			void OnAnimationRepeat (Animator animation);
+		}
+	}
+
+	[Register ("android/animation/AnimatorSet", DoNotGenerateAcw = true)]
+	public sealed partial class AnimatorSet : Animator
+	{
+		public AnimatorSet () { }
+	}
+}
+
+namespace Android.Views.Animations
+{
+	[Register ("android/view/animation/Interpolator", "", "Android.Views.Animations.IInterpolatorInvoker")]
+	public partial interface IInterpolator : Android.Animation.ITimeInterpolator
+	{
+	}
+}
+
+namespace AndroidX.Core.Content
+{
+	public partial class ContextCompat
+	{
+		public static Android.Graphics.Drawables.Drawable GetDrawable (Context context, int id) => context.GetDrawable (id);
+
+		public static Android.Content.Res.ColorStateList GetColorStateList (Context context, int id) => context.GetColorStateList (id);
+	}
+}
+
+namespace Android.Views
+{
+	public partial class View
+	{
+		/// <summary>Whether the view can scroll left (negative) or right; nothing is laid out here, so no.</summary>
+		public virtual bool CanScrollHorizontally (int direction) => false;
+	}
+}

@@ -13,8 +13,6 @@ using Android.Views.Animations;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
-using AndroidX.Core.Content.Res;
-using AndroidX.Core.View;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.AppBar;

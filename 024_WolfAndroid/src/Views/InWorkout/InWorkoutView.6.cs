@@ -73,7 +73,6 @@ using LinearLayout = Android.Widget.LinearLayout;
 using View = Android.Views.View;
 using ViewPager = AndroidX.ViewPager.Widget.ViewPager;
 using ViewStates = Android.Views.ViewStates;
-using AndroidX.Core.View;
 using Wolf.Android.Adapters;
 using Wolf.Android.Controls.BackwardsCompatibleTextViews;
 using Wolf.Android.Views.InWorkout.Bike;

@@ -8,7 +8,6 @@ using Shire.Android.Extensions;
 using Wolf.Android.Controls;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Dialogs.Progress;
-using AndroidX.AppCompat.Content.Res;
 using MvvmCross.Platform;
 using Wolf.Android.Services.Theme;
 using Wolf.Core.Services.Theming;

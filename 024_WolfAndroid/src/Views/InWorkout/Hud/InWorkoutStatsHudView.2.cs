@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.App;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

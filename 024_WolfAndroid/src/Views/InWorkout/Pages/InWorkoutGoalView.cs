@@ -22,12 +22,10 @@ using Shire.Core.Drawing.Animation;
 using Shire.Android.Controls;
 using Wolf.Core.ViewModels;
 using Wolf.Core.Services;
-using Android.Support.Percent;
 using static Android.Widget.AdapterView;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Content;
-using Android.Support.V7.Widget.Helper;
 using Android.Graphics.Drawables.Shapes;
 using Android.Annotation;
 

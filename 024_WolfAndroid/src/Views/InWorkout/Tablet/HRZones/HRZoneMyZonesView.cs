@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.CardView.Widget;
-using AndroidX.Lifecycle;
 using fenreVio.Api.Support.ViewModels.Base;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android;
