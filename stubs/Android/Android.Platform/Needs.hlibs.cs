@@ -86,3 +86,19 @@ namespace Android.Views
 		public virtual bool CanScrollHorizontally (int direction) => false;
 	}
 }
+
+namespace Android.Graphics
+{
+	[Register ("android/graphics/DashPathEffect", DoNotGenerateAcw = true)]
+	public partial class DashPathEffect : PathEffect
+	{
+		public DashPathEffect (float [] intervals, float phase)
+		{
+			Intervals = intervals;
+			Phase = phase;
+		}
+
+		public float [] Intervals { get; }
+		public float Phase { get; }
+	}
+}
