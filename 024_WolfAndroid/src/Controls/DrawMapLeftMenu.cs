@@ -13,7 +13,6 @@ using Wolf.Android.Controls.DrawMap;
 using MvvmCross;
 using Wolf.Core.Models;
 using Wolf.Core.ViewModels.DrawMap;
-using MvvmCross.UI;
 
 namespace Wolf.Android.Controls
 {

@@ -3,7 +3,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using MvvmCross.UI;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Android.Controls.DrawMap;

@@ -97,7 +97,7 @@ namespace Wolf.Android.Controls
             followIcon.SetImageResource(2131231599);
             followText = view.FindViewById<FenrevioTextView>(Resource.Id.FollowText);
 
-            BindingContext = new MvxAndroidBindingContext(Context, Context, null);
+            BindingContext = new MvxAndroidBindingContext(Context, (MvvmCross.Binding.Droid.Views.IMvxLayoutInflaterHolder)Context, null);
             // The bindings are created only once a DataContext is supplied, not during
             // construction.
             BindingContext.DelayBind(BindProperties);

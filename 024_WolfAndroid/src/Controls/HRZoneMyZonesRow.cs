@@ -103,7 +103,7 @@ namespace Wolf.Android.Controls
                 }
             }
 
-            BindingContext = new MvxAndroidBindingContext(Context, Context, null);
+            BindingContext = new MvxAndroidBindingContext(Context, (MvvmCross.Binding.Droid.Views.IMvxLayoutInflaterHolder)Context, null);
             // Bindings wait for a DataContext, so an unbound row keeps the inflated defaults.
             BindingContext.DelayBind(BindProperties);
         }

@@ -18,7 +18,6 @@ using MvvmCross.Binding;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.Droid.Views;
-using MvvmCross.Binding.Views;
 using MvvmCross.Core;
 using Shire.Android.Controls;
 using Shire.Android.Converters;

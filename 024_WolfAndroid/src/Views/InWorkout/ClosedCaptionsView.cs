@@ -13,7 +13,6 @@ using fenreVio.Extensions.Android;
 using fenreVio.Logger;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platform;
-using MvvmCross.ViewModels;
 using Shire.Android;
 using Shire.Android.Controls;
 using Shire.Core.ShireMvx;

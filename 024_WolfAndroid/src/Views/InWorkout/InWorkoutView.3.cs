@@ -91,7 +91,6 @@ using Shire.Android.Controls;
 using Shire.Core.Converters;
 using Shire.Android.Binding;
 using Shire.Android.ShireMvx;
-using MvvmCross.Droid.Views.Attributes;
 using Shire.Core.ShireMvx;
 using Wolf.Core.ViewModels.InWorkout.Notification.TickerTape;
 using Wolf.Android.Views.InWorkout.Hud.Interfaces;

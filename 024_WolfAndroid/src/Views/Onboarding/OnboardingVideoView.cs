@@ -10,7 +10,6 @@ using fenreVio.Extensions.Android;
 
 using MvvmCross.Binding;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.Droid.Support.V7.AppCompat;
 using MvvmCross.Platform.Core;
 
 using Shire.Android.Controls;

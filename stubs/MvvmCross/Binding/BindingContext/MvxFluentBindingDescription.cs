@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.BindingContext fluent bindings (MvxFluentBindingDescriptionSet,
 // MvxFluentBindingDescription, MvxBindingContextOwnerExtensions): set.Bind(view).For(v => v.Text)
-// .To(vm => vm.Title).OneWay().WithConversion(...); set.Apply() makes the bindings on the owner's binding context.
+// .To(vm => vm.Title).OneWay().WithConversion(...); set.Apply() makes the bindings on the owner's binding context
+// (a description's own Apply() makes just that one).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,9 +34,23 @@ namespace MvvmCross.Binding.BindingContext
         private string converterName;
         private object converterParameter;
 
+        private readonly IMvxBindingContextOwner bindingContextOwner;
+
         public MvxFluentBindingDescription(TTarget target)
         {
             this.target = target;
+        }
+
+        public MvxFluentBindingDescription(IMvxBindingContextOwner bindingContextOwner, TTarget target)
+            : this(target)
+        {
+            this.bindingContextOwner = bindingContextOwner;
+        }
+
+        /// <summary>Makes this one binding on the binding context of the owner whose set described it.</summary>
+        public void Apply()
+        {
+            ApplyTo(bindingContextOwner.BindingContext);
         }
 
         public MvxFluentBindingDescription<TTarget, TSource> For(string targetPropertyName)
@@ -143,14 +158,14 @@ namespace MvvmCross.Binding.BindingContext
 
         public MvxFluentBindingDescription<TOwningTarget, TSource> Bind()
         {
-            var description = new MvxFluentBindingDescription<TOwningTarget, TSource>(bindingContextOwner);
+            var description = new MvxFluentBindingDescription<TOwningTarget, TSource>((IMvxBindingContextOwner)bindingContextOwner, bindingContextOwner);
             descriptions.Add(description);
             return description;
         }
 
         public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
         {
-            var description = new MvxFluentBindingDescription<TChildTarget, TSource>(childTarget);
+            var description = new MvxFluentBindingDescription<TChildTarget, TSource>((IMvxBindingContextOwner)bindingContextOwner, childTarget);
             descriptions.Add(description);
             return description;
         }

@@ -7,7 +7,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.Droid.Shared.Attributes;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.NavigationDrawer;

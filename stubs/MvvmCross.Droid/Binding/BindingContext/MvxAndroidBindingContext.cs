@@ -1,0 +1,240 @@
+// Stand-in for MvvmCross 5.x MvvmCross.Binding.Droid.BindingContext (IMvxAndroidBindingContext,
+// MvxAndroidBindingContext, the BindingInflate extensions) and MvvmCross.Binding.Droid.Views.IMvxLayoutInflaterHolder:
+// a binding context that inflates layouts through a layout inflater whose factory makes each view (by its class
+// name, short names through the setup's namespace abbreviations) and binds its "MvxBind" attribute
+// ("Text Name; Click Save, Mode=OneWay, Converter=Visibility, ConverterParameter=x") to the context's data context.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+using MvvmCross.Binding.Binders;
+using MvvmCross.Binding.BindingContext;
+using MvvmCross.Binding.Bindings;
+using MvvmCross.Binding.Droid.Views;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Converters;
+using MvvmCross.Platform.Platform;
+
+namespace MvvmCross.Binding.Droid.Views
+{
+    public interface IMvxLayoutInflaterHolder
+    {
+        LayoutInflater LayoutInflater { get; }
+    }
+}
+
+namespace MvvmCross.Binding.Droid.BindingContext
+{
+    public interface IMvxAndroidBindingContext : IMvxBindingContext, IMvxLayoutInflaterHolder
+    {
+        IMvxLayoutInflaterHolder LayoutInflaterHolder { get; set; }
+
+        View BindingInflate(int resourceId, ViewGroup viewGroup);
+
+        View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot);
+    }
+
+    public class MvxAndroidBindingContext : MvxBindingContext, IMvxAndroidBindingContext
+    {
+        private readonly Context droidContext;
+
+        public MvxAndroidBindingContext(Context droidContext, IMvxLayoutInflaterHolder layoutInflaterHolder, object source = null)
+            : base(source)
+        {
+            this.droidContext = droidContext;
+            LayoutInflaterHolder = layoutInflaterHolder;
+        }
+
+        public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; set; }
+
+        public LayoutInflater LayoutInflater => LayoutInflaterHolder?.LayoutInflater;
+
+        public View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
+
+        /// <summary>Inflates the layout; its views' MvxBind attributes are bound on this context.</summary>
+        public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
+        {
+            var inflater = LayoutInflater ?? (droidContext != null ? LayoutInflater.From(droidContext) : null);
+            if (inflater == null)
+                throw new InvalidOperationException("No layout inflater for the binding context");
+            var bindingInflater = inflater.CloneInContext(droidContext ?? inflater.Context);
+            bindingInflater.Factory2 = new MvxBindingLayoutInflaterFactory(this);
+            using (MvxAndroidBindingContextHelpers.Push(this))
+                return bindingInflater.Inflate(resourceId, viewGroup, attachToRoot);
+        }
+    }
+
+    public static class MvxAndroidBindingContextOwnerExtensions
+    {
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup)
+            => ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup);
+
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup, bool attachToRoot)
+            => ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup, attachToRoot);
+    }
+
+    /// <summary>The layout inflater's factory during a binding inflate: makes the view, then binds its MvxBind attribute.</summary>
+    public class MvxBindingLayoutInflaterFactory : Java.Lang.Object, LayoutInflater.IFactory2
+    {
+        private readonly IMvxBindingContext bindingContext;
+
+        public MvxBindingLayoutInflaterFactory(IMvxBindingContext bindingContext)
+        {
+            this.bindingContext = bindingContext;
+        }
+
+        public View OnCreateView(View parent, string name, Context context, IAttributeSet attrs)
+        {
+            if (!Mvx.TryResolve(out IMvxAndroidViewBinder binder))
+                return null;
+            var view = binder.CreateView(name, context, attrs);
+            if (view != null)
+                binder.BindView(view, attrs, bindingContext);
+            return view;
+        }
+    }
+
+    /// <summary>Makes the views named in layouts and binds their MvxBind attributes.</summary>
+    public interface IMvxAndroidViewBinder
+    {
+        View CreateView(string name, Context context, IAttributeSet attrs);
+
+        void BindView(View view, IAttributeSet attrs, IMvxBindingContext bindingContext);
+    }
+
+    public class MvxAndroidViewBinder : IMvxAndroidViewBinder
+    {
+        private readonly IDictionary<string, string> abbreviations;
+        private readonly Assembly[] assemblies;
+        private readonly Dictionary<string, Type> resolved = new Dictionary<string, Type>();
+
+        public MvxAndroidViewBinder(IDictionary<string, string> abbreviations, IEnumerable<Assembly> assemblies)
+        {
+            this.abbreviations = abbreviations;
+            this.assemblies = assemblies.Distinct().ToArray();
+        }
+
+        public View CreateView(string name, Context context, IAttributeSet attrs)
+        {
+            var type = Resolve(name);
+            if (type == null)
+                return null;
+            var withAttributes = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
+            if (withAttributes != null)
+                return (View)withAttributes.Invoke(new object[] { context, attrs });
+            var withContext = type.GetConstructor(new[] { typeof(Context) });
+            return withContext != null ? (View)withContext.Invoke(new object[] { context }) : null;
+        }
+
+        /// <summary>The view class of a layout tag: a full name, an abbreviated one ("wolf.X"), or an Android widget's.</summary>
+        private Type Resolve(string name)
+        {
+            lock (resolved)
+            {
+                if (resolved.TryGetValue(name, out var known))
+                    return known;
+                var candidates = new List<string>();
+                var dot = name.IndexOf('.');
+                if (dot < 0)
+                {
+                    candidates.Add("Android.Widget." + name);
+                    candidates.Add("Android.Views." + name);
+                    candidates.Add("Android.Webkit." + name);
+                    candidates.Add("MvvmCross.Binding.Droid.Views." + name);
+                }
+                else
+                {
+                    if (abbreviations != null && abbreviations.TryGetValue(name.Substring(0, dot), out var ns))
+                        candidates.Add(ns + name.Substring(dot));
+                    candidates.Add(name);
+                }
+                Type found = null;
+                foreach (var candidate in candidates)
+                {
+                    found = assemblies.Select(a => a.GetType(candidate, false, true)).FirstOrDefault(t => t != null && typeof(View).IsAssignableFrom(t));
+                    if (found != null)
+                        break;
+                }
+                resolved[name] = found;
+                return found;
+            }
+        }
+
+        public void BindView(View view, IAttributeSet attrs, IMvxBindingContext bindingContext)
+        {
+            if (attrs == null)
+                return;
+            for (var i = 0; i < attrs.AttributeCount; i++)
+            {
+                if (attrs.GetAttributeName(i) != "MvxBind")
+                    continue;
+                foreach (var description in MvxBindingDescriptionText.Parse(attrs.GetAttributeValue(i)))
+                    description.Bind(view, bindingContext);
+            }
+        }
+    }
+
+    /// <summary>One binding of an MvxBind text: target, source path, converter, converter parameter, mode.</summary>
+    public class MvxBindingDescriptionText
+    {
+        public string TargetName { get; set; }
+
+        public string SourcePath { get; set; }
+
+        public string ConverterName { get; set; }
+
+        public string ConverterParameter { get; set; }
+
+        public MvxBindingMode Mode { get; set; } = MvxBindingMode.Default;
+
+        public static IEnumerable<MvxBindingDescriptionText> Parse(string text)
+        {
+            foreach (var part in (text ?? string.Empty).Split(';'))
+            {
+                var clauses = part.Split(',').Select(c => c.Trim()).ToArray();
+                if (clauses.Length == 0 || clauses[0].Length == 0)
+                    continue;
+                var head = clauses[0].Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                var description = new MvxBindingDescriptionText
+                {
+                    TargetName = head[0],
+                    SourcePath = head.Length > 1 ? head[1].Trim() : string.Empty
+                };
+                foreach (var clause in clauses.Skip(1))
+                {
+                    var split = clause.IndexOf('=');
+                    if (split < 0)
+                        continue;
+                    var key = clause.Substring(0, split).Trim();
+                    var value = clause.Substring(split + 1).Trim().Trim('\'', '"');
+                    if (key == "Converter")
+                        description.ConverterName = value;
+                    else if (key == "ConverterParameter")
+                        description.ConverterParameter = value;
+                    else if (key == "Mode" && Enum.TryParse(value, out MvxBindingMode mode))
+                        description.Mode = mode;
+                }
+                yield return description;
+            }
+        }
+
+        public void Bind(object target, IMvxBindingContext bindingContext)
+        {
+            var targetBinding = MvxTargetBindings.Create(target, TargetName);
+            if (targetBinding == null)
+            {
+                MvxBindingTrace.Trace(MvxTraceLevel.Error, "Failed to create target binding for {0} on {1}", TargetName, target.GetType().Name);
+                return;
+            }
+            IMvxValueConverter converter = null;
+            if (ConverterName != null && Mvx.TryResolve(out IMvxValueConverterLookup lookup))
+                converter = lookup.Find(ConverterName);
+            var binding = new MvxFullBinding(bindingContext.DataContext, SourcePath, targetBinding, Mode, converter, ConverterParameter);
+            bindingContext.RegisterBinding(target, binding);
+        }
+    }
+}
