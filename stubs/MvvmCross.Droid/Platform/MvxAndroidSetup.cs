@@ -9,10 +9,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
+using Android.OS;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Binding.Droid;
 using MvvmCross.Binding.Droid.BindingContext;
@@ -70,27 +70,15 @@ namespace MvvmCross.Droid.Platform
         void OnViewNewIntent(Activity activity);
     }
 
-    /// <summary>
-    /// Runs actions on the UI thread: at once when called there, else posted to the UI thread's synchronization
-    /// context (the one current when the setup was made); with none, on the calling thread.
-    /// </summary>
+    /// <summary>Runs actions on the UI thread (the main looper's): at once when called there, else posted to it.</summary>
     public class MvxAndroidMainThreadDispatcher : MvxMainThreadDispatcher
     {
-        private readonly SynchronizationContext uiContext;
-        private readonly int uiThreadId;
-
-        public MvxAndroidMainThreadDispatcher(SynchronizationContext uiContext, int uiThreadId)
-        {
-            this.uiContext = uiContext;
-            this.uiThreadId = uiThreadId;
-        }
-
         public override bool RequestMainThreadAction(Action action, bool maskExceptions = true)
         {
-            if (uiContext == null || Thread.CurrentThread.ManagedThreadId == uiThreadId)
+            if (Looper.MainLooper == null || Looper.MainLooper.IsCurrentThread)
                 ExceptionMaskedAction(action, maskExceptions);
             else
-                uiContext.Post(_ => ExceptionMaskedAction(action, maskExceptions), null);
+                Application.SynchronizationContext.Post(_ => ExceptionMaskedAction(action, maskExceptions), null);
             return true;
         }
     }
@@ -98,14 +86,10 @@ namespace MvvmCross.Droid.Platform
     public abstract class MvxAndroidSetup : MvxSetup, IMvxAndroidGlobals
     {
         private readonly Context applicationContext;
-        private readonly SynchronizationContext uiContext;
-        private readonly int uiThreadId;
 
         protected MvxAndroidSetup(Context applicationContext)
         {
             this.applicationContext = applicationContext;
-            uiContext = SynchronizationContext.Current;
-            uiThreadId = Thread.CurrentThread.ManagedThreadId;
         }
 
         public Context ApplicationContext => applicationContext;
@@ -134,7 +118,7 @@ namespace MvvmCross.Droid.Platform
             if (!Mvx.CanResolve<IMvxAndroidViewPresenter>())
                 Mvx.RegisterSingleton(presenter);
             Mvx.RegisterSingleton<IMvxViewPresenter>(presenter);
-            return new MvxViewDispatcher(presenter, new MvxAndroidMainThreadDispatcher(uiContext, uiThreadId));
+            return new MvxViewDispatcher(presenter, new MvxAndroidMainThreadDispatcher());
         }
 
         protected virtual IMvxAndroidViewPresenter CreateViewPresenter() => new MvxAndroidViewPresenter();
@@ -143,7 +127,7 @@ namespace MvvmCross.Droid.Platform
         protected override void InitializeBindingBuilder()
         {
             base.InitializeBindingBuilder();
-            Mvx.RegisterSingleton<IMvxAndroidViewBinder>(new MvxAndroidViewBinder(ViewNamespaceAbbreviations, ViewAssemblies));
+            Mvx.RegisterSingleton<IMvxAndroidViewBinder>(new MvxAndroidViewBinder(ViewNamespaceAbbreviations));
         }
 
         /// <summary>The Android views' own bindings (Text, Click, Visible, Checked, ItemsSource ...).</summary>
@@ -157,9 +141,8 @@ namespace MvvmCross.Droid.Platform
         protected virtual IDictionary<string, string> ViewNamespaceAbbreviations
             => new Dictionary<string, string> { ["Mvx"] = "MvvmCross.Binding.Droid.Views" };
 
-        /// <summary>Where view classes named in layouts are looked for.</summary>
-        protected virtual IEnumerable<Assembly> ViewAssemblies
-            => new[] { ExecutableAssembly, typeof(MvxAndroidSetup).GetTypeInfo().Assembly, typeof(Android.Views.View).GetTypeInfo().Assembly };
+        /// <summary>Where the views are looked for: the app's assembly.</summary>
+        protected virtual IEnumerable<Assembly> ViewAssemblies => new[] { ExecutableAssembly };
 
         /// <summary>Pairs each Mvx view class of the view assemblies with the view-model type its ViewModel property names.</summary>
         protected override void InitializeViewLookup()
@@ -254,16 +237,12 @@ namespace MvvmCross.Droid.Platform
                     return;
                 }
                 initialized = true;
-                var uiContext = SynchronizationContext.Current;
                 initialization = Task.Run(() => setup.InitializeFromSplashScreen());
                 initialization.ContinueWith(t =>
                 {
                     if (t.IsFaulted)
                         MvxTrace.Trace(MvxTraceLevel.Error, "mvx", "Setup failed: {0}", t.Exception);
-                    if (uiContext != null)
-                        uiContext.Post(_ => FireComplete(), null);
-                    else
-                        FireComplete();
+                    new MvxAndroidMainThreadDispatcher().RequestMainThreadAction(FireComplete);
                 });
             }
         }

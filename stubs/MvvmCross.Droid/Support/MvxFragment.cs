@@ -4,7 +4,8 @@
 // context's data context, inflates its layout through that context (BindingInflate) and clears its bindings when its
 // view is destroyed.
 using System;
-using Android.App;
+using Fragment = AndroidX.Fragment.App.Fragment;
+using DialogFragment = AndroidX.Fragment.App.DialogFragment;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;

@@ -34,7 +34,8 @@ namespace MvvmCross.Droid.Views
             OnLifetimeEvent(activity, (listener, a) => listener.OnCreate(a));
             if (androidView.ViewModel != null)
                 return;
-            var viewModelType = MvxViewModelTypes.ForView(androidView.GetType());
+            var viewModelType = MvxViewModelTypes.ForView(androidView.GetType())
+                                ?? (Mvx.Resolve<IMvxViewsContainer>() as MvxAndroidViewsContainer)?.GetViewModelType(androidView.GetType());
             androidView.ViewModel = Mvx.Resolve<IMvxAndroidViewModelLoader>().Load(activity.Intent, null, viewModelType);
         }
 

@@ -84,10 +84,9 @@ namespace MvvmCross.Droid.Views
             var request = text != null ? MvxRequestText.Read(text) : null;
             if (request == null)
             {
-                var viewModelType = viewModelTypeHint ?? GetViewModelType(intent?.ComponentType);
-                if (viewModelType == null || viewModelType.IsInterface || viewModelType.IsAbstract)
-                    throw new MvxException("No view-model request in the intent and no view-model type for {0}", intent?.ComponentType);
-                request = MvxViewModelRequest.GetDefaultRequest(viewModelType);
+                if (viewModelTypeHint == null || viewModelTypeHint.IsInterface || viewModelTypeHint.IsAbstract)
+                    throw new MvxException("No view-model request in the intent and no view-model type for it");
+                request = MvxViewModelRequest.GetDefaultRequest(viewModelTypeHint);
             }
             return Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(request, savedState);
         }

@@ -1,7 +1,7 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.Droid.BindingContext (IMvxAndroidBindingContext,
 // MvxAndroidBindingContext, the BindingInflate extensions) and MvvmCross.Binding.Droid.Views.IMvxLayoutInflaterHolder:
 // a binding context that inflates layouts through a layout inflater whose factory makes each view (by its class
-// name, short names through the setup's namespace abbreviations) and binds its "MvxBind" attribute
+// name, short prefixes through the setup's namespace abbreviations) and binds its "MvxBind" attribute
 // ("Text Name; Click Save, Mode=OneWay, Converter=Visibility, ConverterParameter=x") to the context's data context.
 using System;
 using System.Collections.Generic;
@@ -62,7 +62,7 @@ namespace MvvmCross.Binding.Droid.BindingContext
             if (inflater == null)
                 throw new InvalidOperationException("No layout inflater for the binding context");
             var bindingInflater = inflater.CloneInContext(droidContext ?? inflater.Context);
-            bindingInflater.Factory2 = new MvxBindingLayoutInflaterFactory(this);
+            bindingInflater.Factory2 = new MvxBindingLayoutInflaterFactory(this, bindingInflater);
             using (MvxAndroidBindingContextHelpers.Push(this))
                 return bindingInflater.Inflate(resourceId, viewGroup, attachToRoot);
         }
@@ -81,27 +81,30 @@ namespace MvvmCross.Binding.Droid.BindingContext
     public class MvxBindingLayoutInflaterFactory : Java.Lang.Object, LayoutInflater.IFactory2
     {
         private readonly IMvxBindingContext bindingContext;
+        private readonly LayoutInflater inflater;
 
-        public MvxBindingLayoutInflaterFactory(IMvxBindingContext bindingContext)
+        public MvxBindingLayoutInflaterFactory(IMvxBindingContext bindingContext, LayoutInflater inflater)
         {
             this.bindingContext = bindingContext;
+            this.inflater = inflater;
         }
 
-        public View OnCreateView(View parent, string name, Context context, IAttributeSet attrs)
+        public View OnCreateView(View parent, string name, Context context, IAttributeSet attrs) => OnCreateView(name, context, attrs);
+
+        public View OnCreateView(string name, Context context, IAttributeSet attrs)
         {
             if (!Mvx.TryResolve(out IMvxAndroidViewBinder binder))
                 return null;
-            var view = binder.CreateView(name, context, attrs);
-            if (view != null)
-                binder.BindView(view, attrs, bindingContext);
+            var view = inflater.CreateView(binder.FullName(name), null, attrs);
+            binder.BindView(view, attrs, bindingContext);
             return view;
         }
     }
 
-    /// <summary>Makes the views named in layouts and binds their MvxBind attributes.</summary>
+    /// <summary>The class names of layouts' views (short prefixes expanded) and the binding of their MvxBind attributes.</summary>
     public interface IMvxAndroidViewBinder
     {
-        View CreateView(string name, Context context, IAttributeSet attrs);
+        string FullName(string name);
 
         void BindView(View view, IAttributeSet attrs, IMvxBindingContext bindingContext);
     }
@@ -109,64 +112,24 @@ namespace MvvmCross.Binding.Droid.BindingContext
     public class MvxAndroidViewBinder : IMvxAndroidViewBinder
     {
         private readonly IDictionary<string, string> abbreviations;
-        private readonly Assembly[] assemblies;
-        private readonly Dictionary<string, Type> resolved = new Dictionary<string, Type>();
 
-        public MvxAndroidViewBinder(IDictionary<string, string> abbreviations, IEnumerable<Assembly> assemblies)
+        public MvxAndroidViewBinder(IDictionary<string, string> abbreviations)
         {
             this.abbreviations = abbreviations;
-            this.assemblies = assemblies.Distinct().ToArray();
         }
 
-        public View CreateView(string name, Context context, IAttributeSet attrs)
+        /// <summary>"wolf.X" is "Wolf.Android.Controls.X" when "wolf" abbreviates that namespace.</summary>
+        public string FullName(string name)
         {
-            var type = Resolve(name);
-            if (type == null)
-                return null;
-            var withAttributes = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
-            if (withAttributes != null)
-                return (View)withAttributes.Invoke(new object[] { context, attrs });
-            var withContext = type.GetConstructor(new[] { typeof(Context) });
-            return withContext != null ? (View)withContext.Invoke(new object[] { context }) : null;
-        }
-
-        /// <summary>The view class of a layout tag: a full name, an abbreviated one ("wolf.X"), or an Android widget's.</summary>
-        private Type Resolve(string name)
-        {
-            lock (resolved)
-            {
-                if (resolved.TryGetValue(name, out var known))
-                    return known;
-                var candidates = new List<string>();
-                var dot = name.IndexOf('.');
-                if (dot < 0)
-                {
-                    candidates.Add("Android.Widget." + name);
-                    candidates.Add("Android.Views." + name);
-                    candidates.Add("Android.Webkit." + name);
-                    candidates.Add("MvvmCross.Binding.Droid.Views." + name);
-                }
-                else
-                {
-                    if (abbreviations != null && abbreviations.TryGetValue(name.Substring(0, dot), out var ns))
-                        candidates.Add(ns + name.Substring(dot));
-                    candidates.Add(name);
-                }
-                Type found = null;
-                foreach (var candidate in candidates)
-                {
-                    found = assemblies.Select(a => a.GetType(candidate, false, true)).FirstOrDefault(t => t != null && typeof(View).IsAssignableFrom(t));
-                    if (found != null)
-                        break;
-                }
-                resolved[name] = found;
-                return found;
-            }
+            var dot = name.IndexOf('.');
+            if (dot > 0 && abbreviations != null && abbreviations.TryGetValue(name.Substring(0, dot), out var ns))
+                return ns + name.Substring(dot);
+            return name;
         }
 
         public void BindView(View view, IAttributeSet attrs, IMvxBindingContext bindingContext)
         {
-            if (attrs == null)
+            if (view == null || attrs == null)
                 return;
             for (var i = 0; i < attrs.AttributeCount; i++)
             {
