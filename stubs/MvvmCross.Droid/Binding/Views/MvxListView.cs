@@ -12,9 +12,18 @@ using MvvmCross.Binding.Attributes;
 
 namespace MvvmCross.Binding.Droid.Views
 {
-    /// <summary>Runs an item command with the item at the tapped position.</summary>
-    internal static class MvxItemCommands
+    /// <summary>What the Mvx adapter views share: the adapter from the layout's templates, item commands, adapter swaps.</summary>
+    internal static class MvxAdapterViews
     {
+        public static void Init(AdapterView view, Context context, IAttributeSet attrs, IMvxAdapter adapter, Func<ICommand> itemClick, Func<ICommand> itemLongClick)
+        {
+            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            adapter.DropDownItemTemplateId = MvxAttributeHelpers.ReadDropDownListItemTemplateId(context, attrs);
+            view.ItemClick += (s, e) => Execute(itemClick(), adapter, e.Position);
+            view.ItemLongClick += (s, e) => Execute(itemLongClick(), adapter, e.Position);
+        }
+
+        /// <summary>Runs an item command with the item at the tapped position.</summary>
         public static void Execute(ICommand command, IMvxAdapter adapter, int position)
         {
             if (command == null || adapter == null)
@@ -23,6 +32,21 @@ namespace MvvmCross.Binding.Droid.Views
             if (item == null || !command.CanExecute(item))
                 return;
             command.Execute(item);
+        }
+
+        /// <summary>Hands the old adapter's items and templates to the new one; false when it is the same adapter.</summary>
+        public static bool Replace(IMvxAdapter existing, IMvxAdapter value)
+        {
+            if (existing == value)
+                return false;
+            if (value != null && existing != null)
+            {
+                value.ItemsSource = existing.ItemsSource;
+                value.ItemTemplateId = existing.ItemTemplateId;
+                value.DropDownItemTemplateId = existing.DropDownItemTemplateId;
+                existing.ItemsSource = null;
+            }
+            return true;
         }
     }
 
@@ -38,10 +62,8 @@ namespace MvvmCross.Binding.Droid.Views
         {
             if (adapter == null)
                 return;
-            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            MvxAdapterViews.Init(this, context, attrs, adapter, () => ItemClick, () => ItemLongClick);
             Adapter = adapter;
-            base.ItemClick += (s, e) => MvxItemCommands.Execute(ItemClick, Adapter, e.Position);
-            base.ItemLongClick += (s, e) => MvxItemCommands.Execute(ItemLongClick, Adapter, e.Position);
         }
 
         protected MvxListView(IntPtr javaReference, JniHandleOwnership transfer)
@@ -54,17 +76,8 @@ namespace MvvmCross.Binding.Droid.Views
             get => base.Adapter as IMvxAdapter;
             set
             {
-                var existing = Adapter;
-                if (existing == value)
-                    return;
-                if (value != null && existing != null)
-                {
-                    value.ItemsSource = existing.ItemsSource;
-                    value.ItemTemplateId = existing.ItemTemplateId;
-                }
-                base.Adapter = value;
-                if (existing != null)
-                    existing.ItemsSource = null;
+                if (MvxAdapterViews.Replace(Adapter, value))
+                    base.Adapter = value;
             }
         }
 
@@ -98,10 +111,8 @@ namespace MvvmCross.Binding.Droid.Views
         {
             if (adapter == null)
                 return;
-            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            MvxAdapterViews.Init(this, context, attrs, adapter, () => ItemClick, () => ItemLongClick);
             Adapter = adapter;
-            base.ItemClick += (s, e) => MvxItemCommands.Execute(ItemClick, Adapter, e.Position);
-            base.ItemLongClick += (s, e) => MvxItemCommands.Execute(ItemLongClick, Adapter, e.Position);
         }
 
         public new IMvxAdapter Adapter
@@ -109,17 +120,8 @@ namespace MvvmCross.Binding.Droid.Views
             get => base.Adapter as IMvxAdapter;
             set
             {
-                var existing = Adapter;
-                if (existing == value)
-                    return;
-                if (value != null && existing != null)
-                {
-                    value.ItemsSource = existing.ItemsSource;
-                    value.ItemTemplateId = existing.ItemTemplateId;
-                }
-                base.Adapter = value;
-                if (existing != null)
-                    existing.ItemsSource = null;
+                if (MvxAdapterViews.Replace(Adapter, value))
+                    base.Adapter = value;
             }
         }
 
@@ -154,10 +156,9 @@ namespace MvvmCross.Binding.Droid.Views
         {
             if (adapter == null)
                 return;
-            adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
-            adapter.DropDownItemTemplateId = MvxAttributeHelpers.ReadDropDownListItemTemplateId(context, attrs);
+            MvxAdapterViews.Init(this, context, attrs, adapter, () => null, () => null);
             Adapter = adapter;
-            ItemSelected += (s, e) => MvxItemCommands.Execute(HandleItemSelected, Adapter, e.Position);
+            ItemSelected += (s, e) => MvxAdapterViews.Execute(HandleItemSelected, Adapter, e.Position);
         }
 
         public new IMvxAdapter Adapter
@@ -165,16 +166,8 @@ namespace MvvmCross.Binding.Droid.Views
             get => base.Adapter as IMvxAdapter;
             set
             {
-                var existing = Adapter;
-                if (existing == value)
-                    return;
-                if (value != null && existing != null)
-                {
-                    value.ItemsSource = existing.ItemsSource;
-                    value.ItemTemplateId = existing.ItemTemplateId;
-                    value.DropDownItemTemplateId = existing.DropDownItemTemplateId;
-                }
-                base.Adapter = value;
+                if (MvxAdapterViews.Replace(Adapter, value))
+                    base.Adapter = value;
             }
         }
 
