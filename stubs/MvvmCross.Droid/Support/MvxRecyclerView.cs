@@ -86,11 +86,6 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
                 command.Execute(item);
         }
 
-        public virtual void OnViewRecycled()
-        {
-            DataContext = null;
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -191,11 +186,6 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         {
             if (holder is MvxRecyclerViewHolder bindable)
                 bindable.DataContext = GetItem(position);
-        }
-
-        public override void OnViewRecycled(Java.Lang.Object holder)
-        {
-            (holder as MvxRecyclerViewHolder)?.OnViewRecycled();
         }
 
         protected override void Dispose(bool disposing)
