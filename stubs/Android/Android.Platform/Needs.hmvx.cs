@@ -77,12 +77,21 @@ namespace Android.Widget
 		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
+		/// <summary>Told of item taps (as well as the ItemClick event).</summary>
+		public IOnItemClickListener OnItemClickListener { get; set; }
+
 		/// <summary>The user's tap on the item at that position.</summary>
 		public virtual bool PerformItemClick (View view, int position, long id)
 		{
 			var handler = ItemClick;
 			handler?.Invoke (this, new ItemClickEventArgs (this, view, position, id));
-			return handler != null;
+			OnItemClickListener?.OnItemClick (this, view, position, id);
+			return handler != null || OnItemClickListener != null;
+		}
+
+		public partial interface IOnItemClickListener : IJavaObject
+		{
+			void OnItemClick (AdapterView parent, View view, int position, long id);
 		}
 
 		public virtual bool PerformItemLongClick (View view, int position, long id)
@@ -180,6 +189,36 @@ namespace Android.Widget
 		protected AbsListView (Context context) : base (context) { }
 		protected AbsListView (Context context, Android.Util.IAttributeSet attrs) : base (context, attrs) { }
 		protected AbsListView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		/// <summary>The first item shown; every item is laid out here, so the one scrolled to.</summary>
+		public int FirstVisiblePosition { get; private set; }
+
+		public event EventHandler<ScrollEventArgs> Scroll;
+
+		public virtual void SetFriction (float friction) { }
+
+		/// <summary>Scrolls to the item: it becomes the first visible one, and Scroll is raised.</summary>
+		public virtual void SmoothScrollToPositionFromTop (int position, int offset)
+		{
+			FirstVisiblePosition = position;
+			Scroll?.Invoke (this, new ScrollEventArgs (this, position, Math.Max (0, ChildCount - position), ChildCount));
+		}
+
+		public class ScrollEventArgs : EventArgs
+		{
+			public ScrollEventArgs (AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount)
+			{
+				View = view;
+				FirstVisibleItem = firstVisibleItem;
+				VisibleItemCount = visibleItemCount;
+				TotalItemCount = totalItemCount;
+			}
+
+			public AbsListView View { get; }
+			public int FirstVisibleItem { get; }
+			public int VisibleItemCount { get; }
+			public int TotalItemCount { get; }
+		}
 	}
 
 	public partial class ListView : AbsListView
@@ -189,12 +228,16 @@ namespace Android.Widget
 		protected ListView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
 		public virtual void AddHeaderView (View v) { }
+
+		public virtual int DividerHeight { get; set; }
 	}
 
 	public partial class GridView : AbsListView
 	{
 		public GridView (Context context) : base (context) { }
 		public GridView (Context context, Android.Util.IAttributeSet attrs) : base (context, attrs) { }
+
+		public virtual void SetVerticalSpacing (int verticalSpacing) { }
 	}
 
 	public abstract partial class AbsSpinner : AdapterView<ISpinnerAdapter>

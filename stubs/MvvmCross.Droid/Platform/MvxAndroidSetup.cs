@@ -196,7 +196,7 @@ namespace MvvmCross.Droid.Platform
         public static MvxAndroidSetupSingleton EnsureSingletonAvailable(Context applicationContext)
         {
             lock (LockObject)
-                return instance ??= new MvxAndroidSetupSingleton(applicationContext);
+                return instance ??= new MvxAndroidSetupSingleton(applicationContext ?? Application.Context);
         }
 
         /// <summary>Runs the setup now, on this thread, unless it has run.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.BindingContext fluent bindings (MvxFluentBindingDescriptionSet,
 // MvxFluentBindingDescription, MvxBindingContextOwnerExtensions): set.Bind(view).For(v => v.Text)
 // .To(vm => vm.Title).OneWay().WithConversion(...); set.Apply() makes the bindings on the owner's binding context
-// (a description's own Apply() makes just that one).
+// (descriptions chain: .Bind(next) describes the set's next binding, and a description's Apply() applies its set).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,23 +34,27 @@ namespace MvvmCross.Binding.BindingContext
         private string converterName;
         private object converterParameter;
 
-        private readonly IMvxBindingContextOwner bindingContextOwner;
+        private readonly IMvxFluentBindingDescriptionSet<TSource> set;
 
         public MvxFluentBindingDescription(TTarget target)
         {
             this.target = target;
         }
 
-        public MvxFluentBindingDescription(IMvxBindingContextOwner bindingContextOwner, TTarget target)
+        public MvxFluentBindingDescription(IMvxFluentBindingDescriptionSet<TSource> set, TTarget target)
             : this(target)
         {
-            this.bindingContextOwner = bindingContextOwner;
+            this.set = set;
         }
 
-        /// <summary>Makes this one binding on the binding context of the owner whose set described it.</summary>
+        /// <summary>Describes the next binding of the same set.</summary>
+        public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
+            => set.Bind(childTarget);
+
+        /// <summary>Applies the set this description belongs to.</summary>
         public void Apply()
         {
-            ApplyTo(bindingContextOwner.BindingContext);
+            set.Apply();
         }
 
         public MvxFluentBindingDescription<TTarget, TSource> For(string targetPropertyName)
@@ -146,7 +150,13 @@ namespace MvvmCross.Binding.BindingContext
         }
     }
 
-    public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> : IMvxApplicable, IDisposable
+    /// <summary>A set of binding descriptions for one source type, applied together.</summary>
+    public interface IMvxFluentBindingDescriptionSet<TSource> : IMvxApplicable
+    {
+        MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class;
+    }
+
+    public class MvxFluentBindingDescriptionSet<TOwningTarget, TSource> : IMvxFluentBindingDescriptionSet<TSource>, IDisposable
     {
         private readonly TOwningTarget bindingContextOwner;
         private readonly List<IMvxApplicableTo> descriptions = new List<IMvxApplicableTo>();
@@ -158,14 +168,14 @@ namespace MvvmCross.Binding.BindingContext
 
         public MvxFluentBindingDescription<TOwningTarget, TSource> Bind()
         {
-            var description = new MvxFluentBindingDescription<TOwningTarget, TSource>((IMvxBindingContextOwner)bindingContextOwner, bindingContextOwner);
+            var description = new MvxFluentBindingDescription<TOwningTarget, TSource>(this, bindingContextOwner);
             descriptions.Add(description);
             return description;
         }
 
         public MvxFluentBindingDescription<TChildTarget, TSource> Bind<TChildTarget>(TChildTarget childTarget) where TChildTarget : class
         {
-            var description = new MvxFluentBindingDescription<TChildTarget, TSource>((IMvxBindingContextOwner)bindingContextOwner, childTarget);
+            var description = new MvxFluentBindingDescription<TChildTarget, TSource>(this, childTarget);
             descriptions.Add(description);
             return description;
         }
