@@ -4,7 +4,7 @@
 // trace, the Android globals. Secondary (the core's order): plugins, the app (CreateApp), the views container, the
 // view dispatcher over CreateViewPresenter's presenter and the UI thread, the view-model loader, the binding builder
 // with the Android target bindings (FillTargetFactories) and the layouts' view maker, the view lookup
-// (view classes to view models), the lifetime monitor, InitializeLastChance. The singleton runs it once a process.
+// (activity classes to view models), the lifetime monitor, InitializeLastChance. The singleton runs it once a process.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -144,7 +144,7 @@ namespace MvvmCross.Droid.Platform
         /// <summary>Where the views are looked for: the app's assembly.</summary>
         protected virtual IEnumerable<Assembly> ViewAssemblies => new[] { ExecutableAssembly };
 
-        /// <summary>Pairs each Mvx view class of the view assemblies with the view-model type its ViewModel property names.</summary>
+        /// <summary>Pairs each Mvx activity class of the view assemblies with the view-model type its ViewModel property names.</summary>
         protected override void InitializeViewLookup()
         {
             var container = Mvx.Resolve<IMvxViewsContainer>();
@@ -161,7 +161,7 @@ namespace MvvmCross.Droid.Platform
                 }
                 foreach (var viewType in types)
                 {
-                    if (viewType.IsAbstract || viewType.IsInterface || !typeof(IMvxView).IsAssignableFrom(viewType))
+                    if (viewType.IsAbstract || !typeof(IMvxView).IsAssignableFrom(viewType) || !typeof(Activity).IsAssignableFrom(viewType))
                         continue;
                     var viewModelType = MvxViewModelTypes.ForView(viewType);
                     if (viewModelType != null)
