@@ -13,3 +13,44 @@ namespace Java.Lang
 		public UnsupportedOperationException (string message) : base (message) { }
 	}
 }
+
+namespace Android.Accounts
+{
+	[Register ("android/accounts/Account", DoNotGenerateAcw = true)]
+	public partial class Account : Java.Lang.Object
+	{
+		public Account (string name, string type)
+		{
+			Name = name;
+			Type = type;
+		}
+
+		public string Name { get; }
+		public string Type { get; }
+	}
+}
+
+namespace Android.Views
+{
+	public partial class View
+	{
+		/// <summary>Whether the view can scroll left (negative) or right; nothing is laid out here, so no.</summary>
+		public virtual bool CanScrollHorizontally (int direction) => false;
+	}
+}
+
+namespace Android.Graphics
+{
+	[Register ("android/graphics/DashPathEffect", DoNotGenerateAcw = true)]
+	public partial class DashPathEffect : PathEffect
+	{
+		public DashPathEffect (float [] intervals, float phase)
+		{
+			Intervals = intervals;
+			Phase = phase;
+		}
+
+		public float [] Intervals { get; }
+		public float Phase { get; }
+	}
+}
