@@ -118,12 +118,23 @@ namespace MvvmCross.Binding.Droid.BindingContext
             this.abbreviations = abbreviations;
         }
 
-        /// <summary>"wolf.X" is "Wolf.Android.Controls.X" when "wolf" abbreviates that namespace.</summary>
+        /// <summary>
+        /// "wolf.X" is "Wolf.Android.Controls.X" when "wolf" abbreviates that namespace; a bare Mvx view name
+        /// ("MvxListView", "MvxRecyclerView") is MvvmCross's view.
+        /// </summary>
         public string FullName(string name)
         {
             var dot = name.IndexOf('.');
             if (dot > 0 && abbreviations != null && abbreviations.TryGetValue(name.Substring(0, dot), out var ns))
                 return ns + name.Substring(dot);
+            if (dot < 0)
+            {
+                foreach (var mvxNamespace in new[] { typeof(MvxListView).Namespace, typeof(MvvmCross.Droid.Support.V7.RecyclerView.MvxRecyclerView).Namespace })
+                {
+                    if (typeof(MvxListView).Assembly.GetType(mvxNamespace + "." + name) != null)
+                        return mvxNamespace + "." + name;
+                }
+            }
             return name;
         }
 
