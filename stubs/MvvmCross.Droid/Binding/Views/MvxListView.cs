@@ -1,6 +1,6 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.Droid.Views list views (MvxListView, MvxGridView, MvxSpinner) and
-// MvxImageView: adapter views over an Mvx adapter, with the bindable ItemsSource and ItemTemplateId (the
-// MvxItemTemplate attribute of the layout), and ItemClick/ItemLongClick commands run with the tapped item.
+// MvxImageView: adapter views over an Mvx adapter whose item template is the layout's MvxItemTemplate attribute,
+// with a bindable ItemsSource, and an ItemClick command run with the tapped item.
 using System;
 using System.Collections;
 using System.Windows.Input;
@@ -15,12 +15,11 @@ namespace MvvmCross.Binding.Droid.Views
     /// <summary>What the Mvx adapter views share: the adapter from the layout's templates, item commands, adapter swaps.</summary>
     internal static class MvxAdapterViews
     {
-        public static void Init(AdapterView view, Context context, IAttributeSet attrs, IMvxAdapter adapter, Func<ICommand> itemClick, Func<ICommand> itemLongClick)
+        public static void Init(AdapterView view, Context context, IAttributeSet attrs, IMvxAdapter adapter, Func<ICommand> itemClick)
         {
             adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             adapter.DropDownItemTemplateId = MvxAttributeHelpers.ReadDropDownListItemTemplateId(context, attrs);
             view.ItemClick += (s, e) => Execute(itemClick(), adapter, e.Position);
-            view.ItemLongClick += (s, e) => Execute(itemLongClick(), adapter, e.Position);
         }
 
         /// <summary>Runs an item command with the item at the tapped position.</summary>
@@ -62,7 +61,7 @@ namespace MvvmCross.Binding.Droid.Views
         {
             if (adapter == null)
                 return;
-            MvxAdapterViews.Init(this, context, attrs, adapter, () => ItemClick, () => ItemLongClick);
+            MvxAdapterViews.Init(this, context, attrs, adapter, () => ItemClick);
             Adapter = adapter;
         }
 
@@ -88,15 +87,7 @@ namespace MvvmCross.Binding.Droid.Views
             set => Adapter.ItemsSource = value;
         }
 
-        public int ItemTemplateId
-        {
-            get => Adapter.ItemTemplateId;
-            set => Adapter.ItemTemplateId = value;
-        }
-
         public new ICommand ItemClick { get; set; }
-
-        public new ICommand ItemLongClick { get; set; }
     }
 
     public class MvxGridView : GridView
@@ -111,7 +102,7 @@ namespace MvvmCross.Binding.Droid.Views
         {
             if (adapter == null)
                 return;
-            MvxAdapterViews.Init(this, context, attrs, adapter, () => ItemClick, () => ItemLongClick);
+            MvxAdapterViews.Init(this, context, attrs, adapter, () => ItemClick);
             Adapter = adapter;
         }
 
@@ -132,15 +123,7 @@ namespace MvvmCross.Binding.Droid.Views
             set => Adapter.ItemsSource = value;
         }
 
-        public int ItemTemplateId
-        {
-            get => Adapter.ItemTemplateId;
-            set => Adapter.ItemTemplateId = value;
-        }
-
         public new ICommand ItemClick { get; set; }
-
-        public new ICommand ItemLongClick { get; set; }
     }
 
     /// <summary>A spinner over an Mvx adapter; HandleSelected runs with the item the user selects.</summary>
@@ -156,7 +139,7 @@ namespace MvvmCross.Binding.Droid.Views
         {
             if (adapter == null)
                 return;
-            MvxAdapterViews.Init(this, context, attrs, adapter, () => null, () => null);
+            MvxAdapterViews.Init(this, context, attrs, adapter, () => null);
             Adapter = adapter;
             ItemSelected += (s, e) => MvxAdapterViews.Execute(HandleItemSelected, Adapter, e.Position);
         }
