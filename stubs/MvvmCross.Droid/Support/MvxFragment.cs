@@ -55,14 +55,10 @@ namespace MvvmCross.Droid.Support.V4
         {
         }
 
-        /// <summary>Loads the view model (a splash screen has none).</summary>
-        internal virtual bool LoadsViewModel => true;
-
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            if (LoadsViewModel)
-                this.OnViewCreate(bundle);
+            this.OnViewCreate(bundle);
         }
 
         protected override void OnNewIntent(Intent intent)

@@ -26,13 +26,18 @@ namespace MvvmCross.Droid.Views
     /// <summary>What an Mvx activity does at each point of its lifecycle.</summary>
     public static class MvxActivityViewExtensions
     {
-        /// <summary>Makes sure the setup has run, then loads the view model from the intent unless one is set.</summary>
+        /// <summary>
+        /// Makes sure the setup has run, then loads the view model from the intent unless one is set (a splash
+        /// screen, which runs the setup itself, has none).
+        /// </summary>
         public static void OnViewCreate(this IMvxAndroidView androidView, Bundle bundle)
         {
             var activity = (Activity)androidView;
-            MvxAndroidSetupSingleton.EnsureSingletonAvailable(activity.ApplicationContext).EnsureInitialized();
+            var isSplashScreen = androidView is IMvxSetupMonitor;
+            if (!isSplashScreen)
+                MvxAndroidSetupSingleton.EnsureSingletonAvailable(activity.ApplicationContext).EnsureInitialized();
             OnLifetimeEvent(activity, (listener, a) => listener.OnCreate(a));
-            if (androidView.ViewModel != null)
+            if (isSplashScreen || androidView.ViewModel != null)
                 return;
             var viewModelType = MvxViewModelTypes.ForView(androidView.GetType())
                                 ?? (Mvx.Resolve<IMvxViewsContainer>() as MvxAndroidViewsContainer)?.GetViewModelType(androidView.GetType());
@@ -70,8 +75,6 @@ namespace MvvmCross.Droid.Views
         {
             this.resourceId = resourceId;
         }
-
-        internal override bool LoadsViewModel => false;
 
         protected override void OnCreate(Bundle bundle)
         {
