@@ -100,13 +100,20 @@ namespace MvvmCross.Binding.Bindings
             if (isUpdatingTarget || source == null)
                 return;
             var value = e.Value;
-            if (converter != null)
+            try
             {
-                value = converter.ConvertBack(value, source.ValueType ?? typeof(object), converterParameter, CultureInfo.CurrentUICulture);
-                if (value == MvxBindingConstant.UnsetValue)
-                    return;
+                if (converter != null)
+                {
+                    value = converter.ConvertBack(value, source.ValueType ?? typeof(object), converterParameter, CultureInfo.CurrentUICulture);
+                    if (value == MvxBindingConstant.UnsetValue)
+                        return;
+                }
+                source.TrySetValue(value);
             }
-            source.TrySetValue(value);
+            catch (Exception exception)
+            {
+                MvxBindingTrace.Trace(MvxTraceLevel.Error, "Problem seen during binding execution for {0} - problem {1}", sourcePath, exception);
+            }
         }
 
         public void Dispose()
