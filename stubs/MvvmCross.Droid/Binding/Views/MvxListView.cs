@@ -1,6 +1,6 @@
-// Stand-in for MvvmCross 5.x MvvmCross.Binding.Droid.Views list views (MvxListView, MvxGridView, MvxSpinner) and
-// MvxImageView: adapter views over an Mvx adapter whose item template is the layout's MvxItemTemplate attribute,
-// with a bindable ItemsSource, and an ItemClick command run with the tapped item.
+// Stand-in for MvvmCross 5.x MvvmCross.Binding.Droid.Views list views (MvxListView, MvxGridView, MvxSpinner: adapter
+// views over an Mvx adapter whose item template is the layout's MvxItemTemplate attribute, with a bindable
+// ItemsSource, and an ItemClick command run with the tapped item) and MvxImageView (an image named by a drawable name).
 using System;
 using System.Collections;
 using System.Windows.Input;
@@ -176,7 +176,7 @@ namespace MvvmCross.Binding.Droid.Views
         public ICommand HandleItemSelected { get; set; }
     }
 
-    /// <summary>An image view whose image is named by a URL or a drawable name (no images are fetched or packaged here).</summary>
+    /// <summary>An image view whose image is named by a drawable name.</summary>
     public class MvxImageView : ImageView
     {
         public MvxImageView(Context context)
@@ -194,8 +194,17 @@ namespace MvvmCross.Binding.Droid.Views
         {
         }
 
-        public string ImageUrl { get; set; }
+        private string drawableName;
 
-        public string DrawableName { get; set; }
+        /// <summary>Shows the drawable resource of that name.</summary>
+        public string DrawableName
+        {
+            get => drawableName;
+            set
+            {
+                drawableName = value;
+                SetImageResource(string.IsNullOrEmpty(value) ? 0 : Resources?.GetIdentifier(value, "drawable", Context?.PackageName) ?? 0);
+            }
+        }
     }
 }
