@@ -42,6 +42,7 @@ namespace Android.Content
 		public const string AlarmService = "alarm";
 		public const string AudioService = "audio";
 		public const string BluetoothService = "bluetooth";
+		public const string CaptioningService = "captioning";
 		public const string ClipboardService = "clipboard";
 		public const string ConnectivityService = "connectivity";
 		public const string DisplayService = "display";
@@ -443,6 +444,10 @@ namespace Android.Content
 		public virtual IList<string> GetStringArrayListExtra (string name) => extras?.GetStringArrayList (name);
 		public virtual Java.Lang.Object GetParcelableExtra (string name) => extras?.GetParcelable (name);
 		public virtual Java.IO.ISerializable GetSerializableExtra (string name) => extras?.GetSerializable (name);
+		public virtual short GetShortExtra (string name, short defaultValue) => extras == null ? defaultValue : extras.GetShort (name);
+
+		/// <summary>The activity that would handle the intent: no other app is installed here, so only the app's own named class.</summary>
+		public virtual ComponentName ResolveActivity (Android.Content.PM.PackageManager pm) => ComponentType != null ? Component : null;
 	}
 
 	[Register ("android/content/IntentFilter", DoNotGenerateAcw = true)]
@@ -582,21 +587,81 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
+		Activities = 1,
+		Receivers = 2,
+		Services = 4,
+		MetaData = 128,
 		MatchDefaultOnly = 65536,
 	}
 
-	/// <summary>The installed packages: none are installed here, so no intent resolves to an activity.</summary>
+	/// <summary>The installed packages: only the app itself is installed here; no intent resolves to another app.</summary>
 	[Register ("android/content/pm/PackageManager", DoNotGenerateAcw = true)]
 	public partial class PackageManager : Java.Lang.Object
 	{
 		internal PackageManager () { }
 
 		public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+
+		public virtual IList<ResolveInfo> QueryIntentServices (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+
+		public virtual Intent GetLaunchIntentForPackage (string packageName) => null;
+
+		/// <summary>The app's own package (version from the host); any other is NameNotFoundException.</summary>
+		public virtual PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
+		{
+			if (packageName != HostEnvironment.PackageName)
+				throw new NameNotFoundException (packageName);
+			return new PackageInfo { PackageName = packageName, VersionName = HostEnvironment.VersionName, VersionCode = HostEnvironment.VersionCode, LongVersionCode = HostEnvironment.VersionCode };
+		}
+
+		public virtual ApplicationInfo GetApplicationInfo (string packageName, PackageInfoFlags flags)
+		{
+			if (packageName != HostEnvironment.PackageName)
+				throw new NameNotFoundException (packageName);
+			return new ApplicationInfo { PackageName = packageName, DataDir = HostEnvironment.DataFolder, MetaData = new Bundle () };
+		}
+
+		public virtual bool HasSystemFeature (string name) => false;
+
+		[Register ("android/content/pm/PackageManager$NameNotFoundException", DoNotGenerateAcw = true)]
+		public partial class NameNotFoundException : Android.Util.AndroidException
+		{
+			public NameNotFoundException () { }
+			public NameNotFoundException (string name) : base (name) { }
+		}
+	}
+
+	[Register ("android/content/pm/PackageInfo", DoNotGenerateAcw = true)]
+	public partial class PackageInfo : Java.Lang.Object
+	{
+		public PackageInfo () { }
+		public string PackageName { get; set; }
+		public string VersionName { get; set; }
+		public int VersionCode { get; set; }
+		public long LongVersionCode { get; set; }
+		public long FirstInstallTime { get; set; }
+		public long LastUpdateTime { get; set; }
 	}
 
 	[Register ("android/content/pm/ResolveInfo", DoNotGenerateAcw = true)]
 	public partial class ResolveInfo : Java.Lang.Object
 	{
 		public ResolveInfo () { }
+		public ActivityInfo ActivityInfo { get; set; }
+		public ServiceInfo ServiceInfo { get; set; }
 	}
+
+	[Register ("android/content/pm/ComponentInfo", DoNotGenerateAcw = true)]
+	public partial class ComponentInfo : Java.Lang.Object
+	{
+		public ComponentInfo () { }
+		public string Name { get; set; }
+		public string PackageName { get; set; }
+	}
+
+	[Register ("android/content/pm/ActivityInfo", DoNotGenerateAcw = true)]
+	public partial class ActivityInfo : ComponentInfo { public ActivityInfo () { } }
+
+	[Register ("android/content/pm/ServiceInfo", DoNotGenerateAcw = true)]
+	public partial class ServiceInfo : ComponentInfo { public ServiceInfo () { } }
 }

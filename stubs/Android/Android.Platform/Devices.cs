@@ -207,6 +207,8 @@ namespace Android.Bluetooth.LE
 		internal ScanRecord () { }
 		public string DeviceName => null;
 		public byte [] GetBytes () => new byte [0];
+		public Android.Util.SparseArray ManufacturerSpecificData => new Android.Util.SparseArray ();
+		public byte [] GetManufacturerSpecificData (int manufacturerId) => null;
 	}
 }
 
@@ -385,6 +387,10 @@ namespace Android.Net.Wifi
 		public virtual int AddNetwork (WifiConfiguration config) => -1;
 		public virtual bool EnableNetwork (int netId, bool attemptConnect) => false;
 		public virtual bool RemoveNetwork (int netId) => false;
+		public virtual bool DisableNetwork (int netId) => false;
+
+		/// <summary>No Wi-Fi connection: an empty connection info (network id -1).</summary>
+		public virtual WifiInfo ConnectionInfo => new WifiInfo ();
 		public virtual bool Disconnect () => false;
 		public virtual bool Reconnect () => false;
 		public virtual bool SaveConfiguration () => false;
@@ -400,6 +406,30 @@ namespace Android.Net.Wifi
 			public void Release () => IsHeld = false;
 			public void SetReferenceCounted (bool refCounted) { }
 		}
+	}
+
+	[Register ("android/net/wifi/WifiInfo", DoNotGenerateAcw = true)]
+	public partial class WifiInfo : Java.Lang.Object
+	{
+		internal WifiInfo () { }
+		public virtual string SSID => "<unknown ssid>";
+		public virtual string BSSID => null;
+		public virtual int Rssi => -127;
+		public virtual int IpAddress => 0;
+		public virtual int NetworkId => -1;
+		public virtual int LinkSpeed => -1;
+		public virtual int Frequency => -1;
+		public virtual string MacAddress => "02:00:00:00:00:00";
+		public virtual SupplicantState SupplicantState => SupplicantState.Disconnected;
+	}
+
+	[Register ("android/net/wifi/SupplicantState", DoNotGenerateAcw = true)]
+	public sealed partial class SupplicantState : Java.Lang.Enum
+	{
+		SupplicantState () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
+		public static SupplicantState Completed { get; } = new SupplicantState ();
+		public static SupplicantState Disconnected { get; } = new SupplicantState ();
+		public static SupplicantState Scanning { get; } = new SupplicantState ();
 	}
 
 	[Register ("android/net/wifi/ScanResult", DoNotGenerateAcw = true)]
@@ -584,6 +614,7 @@ namespace Android.Media
 			public Builder () { }
 			public Builder SetUsage (AudioUsageKind usage) => this;
 			public Builder SetContentType (AudioContentType contentType) => this;
+			public Builder SetLegacyStreamType (Stream streamType) => this;
 			public AudioAttributes Build () => new AudioAttributes ();
 		}
 	}
@@ -601,6 +632,7 @@ namespace Android.Media
 		public virtual int CurrentPosition => 0;
 		public virtual void SetDataSource (string path) { }
 		public virtual void SetDataSource (Android.Content.Context context, Android.Net.Uri uri) { }
+		public virtual void SetDataSource (Java.IO.FileDescriptor fd) { }
 		public virtual void SetAudioStreamType (Stream streamtype) { }
 		public virtual void SetAudioAttributes (AudioAttributes attributes) { }
 		public virtual void SetVolume (float leftVolume, float rightVolume) { }
@@ -668,6 +700,7 @@ namespace Android.Hardware.Usb
 	{
 		internal UsbDeviceConnection () { }
 		public virtual bool ClaimInterface (UsbInterface intf, bool force) => false;
+		public virtual bool ReleaseInterface (UsbInterface intf) => false;
 		public virtual int BulkTransfer (UsbEndpoint endpoint, byte [] buffer, int length, int timeout) => -1;
 		public virtual void Close () { }
 	}

@@ -858,6 +858,12 @@ namespace Java.Net
 
 namespace Java.IO
 {
+	[Register ("java/io/FileDescriptor", DoNotGenerateAcw = true)]
+	public sealed partial class FileDescriptor : Java.Lang.Object
+	{
+		public FileDescriptor () { }
+	}
+
 	[Register ("java/io/FileInputStream", DoNotGenerateAcw = true)]
 	public partial class FileInputStream : Java.Lang.Object, ICloseable
 	{
@@ -873,6 +879,7 @@ namespace Java.IO
 		public FileInputStream (File file) : this (file.Path) { }
 
 		public System.IO.Stream Stream => stream;
+		public FileDescriptor FD => new FileDescriptor ();
 		public int Read (byte [] b) { var n = stream.Read (b, 0, b.Length); return n == 0 ? -1 : n; }
 		public void Close () => stream.Dispose ();
 	}

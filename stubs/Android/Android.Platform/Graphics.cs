@@ -82,6 +82,7 @@ namespace Android.Graphics
 		public static Color Magenta => new Color (unchecked ((int) 0xffff00ff));
 		public static Color Gray => new Color (unchecked ((int) 0xff888888));
 		public static Color DarkGray => new Color (unchecked ((int) 0xff444444));
+		public static Color DimGray => new Color (unchecked ((int) 0xff696969));
 		public static Color LightGray => new Color (unchecked ((int) 0xffcccccc));
 	}
 
@@ -151,6 +152,29 @@ namespace Android.Graphics
 		public virtual Shader SetShader (Shader shader) => Shader = shader;
 		public virtual PathEffect PathEffect { get; set; }
 		public virtual Align TextAlign { get; set; }
+		public virtual Cap StrokeCap { get; set; }
+		public virtual Join StrokeJoin { get; set; }
+		public virtual bool UnderlineText { get; set; }
+		public virtual bool StrikeThruText { get; set; }
+		public virtual bool FakeBoldText { get; set; }
+
+		[Register ("android/graphics/Paint$Cap", DoNotGenerateAcw = true)]
+		public sealed partial class Cap : Java.Lang.Enum
+		{
+			Cap () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
+			public static Cap Butt { get; } = new Cap ();
+			public static Cap Round { get; } = new Cap ();
+			public static Cap Square { get; } = new Cap ();
+		}
+
+		[Register ("android/graphics/Paint$Join", DoNotGenerateAcw = true)]
+		public sealed partial class Join : Java.Lang.Enum
+		{
+			Join () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
+			public static Join Bevel { get; } = new Join ();
+			public static Join Miter { get; } = new Join ();
+			public static Join Round { get; } = new Join ();
+		}
 
 		/// <summary>Text width: no font metrics here, so a size-based estimate.</summary>
 		public virtual float MeasureText (string text) => (text?.Length ?? 0) * TextSize * 0.5f;
@@ -237,6 +261,8 @@ namespace Android.Graphics
 		public int Width () => Right - Left;
 		public int Height () => Bottom - Top;
 		public int CenterX () => (Left + Right) / 2;
+		public void Offset (int dx, int dy) => Set (Left + dx, Top + dy, Right + dx, Bottom + dy);
+		public bool Contains (int x, int y) => x >= Left && x < Right && y >= Top && y < Bottom;
 		public int CenterY () => (Top + Bottom) / 2;
 
 		public void Set (int left, int top, int right, int bottom)
@@ -333,6 +359,7 @@ namespace Android.Graphics.Drawables
 		public virtual void SetTint (int tintColor) { }
 		public virtual void SetTintList (ColorStateList tint) { }
 		public virtual Drawable Mutate () => this;
+		public virtual Drawable Current => this;
 		public virtual void Draw (Canvas canvas) { }
 		public virtual void InvalidateSelf () { }
 		public virtual bool SetVisible (bool visible, bool restart) => true;

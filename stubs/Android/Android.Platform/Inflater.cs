@@ -373,9 +373,11 @@ namespace Android.Views
 
 		public virtual void SetDimAmount (float amount) => Attributes.DimAmount = amount;
 
-		public virtual void SetStatusBarColor (Android.Graphics.Color color) { }
+		public virtual void SetStatusBarColor (Android.Graphics.Color color) => StatusBarColor = color;
+		public virtual Android.Graphics.Color StatusBarColor { get; set; }
+		public virtual Android.Graphics.Color NavigationBarColor { get; set; }
 
-		public virtual void SetNavigationBarColor (Android.Graphics.Color color) { }
+		public virtual void SetNavigationBarColor (Android.Graphics.Color color) => NavigationBarColor = color;
 
 		public virtual void SetWindowAnimations (int resId) { }
 

@@ -176,8 +176,9 @@ namespace Android.Content.Res
 		public int GetDimensionPixelSize (int index, int defValue) => (int) Math.Round (GetDimension (index, defValue));
 		public int GetDimensionPixelOffset (int index, int defValue) => (int) GetDimension (index, defValue);
 		public int GetLayoutDimension (int index, int defValue) => GetDimensionPixelSize (index, defValue);
-		public int GetColor (int index, int defValue) => HasValue (index) ? ResourceTable.ParseColor (values [index], defValue) : defValue;
-		public ColorStateList GetColorStateList (int index) => HasValue (index) ? ColorStateList.ValueOf (new Color (GetColor (index, 0))) : null;
+		public Color GetColor (int index, int defValue) => new Color (HasValue (index) ? ResourceTable.ParseColor (values [index], defValue) : defValue);
+		public Color GetColor (int index, Color defValue) => GetColor (index, defValue.ToArgb ());
+		public ColorStateList GetColorStateList (int index) => HasValue (index) ? ColorStateList.ValueOf (GetColor (index, 0)) : null;
 		public string GetString (int index) => Resolved (index);
 		public string GetText (int index) => Resolved (index);
 		public Java.Lang.ICharSequence GetTextFormatted (int index) => HasValue (index) ? new Java.Lang.String (Resolved (index)) : null;
@@ -335,7 +336,7 @@ namespace Android.Util
 			}
 		}
 
-		public float GetFloat () => BitConverter.ToSingle (BitConverter.GetBytes (Data), 0);
+		public float Float => BitConverter.ToSingle (BitConverter.GetBytes (Data), 0);
 	}
 
 	public enum DataType

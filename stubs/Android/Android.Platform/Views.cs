@@ -19,6 +19,8 @@ namespace Android.Views
 	public partial class ContextThemeWrapper : ContextWrapper
 	{
 		public ContextThemeWrapper (Context baseContext) : base (baseContext) { }
+		public ContextThemeWrapper (Context @base, int themeResId) : base (@base) { }
+		public ContextThemeWrapper (Context @base, Android.Content.Res.Resources.Theme theme) : base (@base) { }
 		protected ContextThemeWrapper (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 
@@ -55,6 +57,11 @@ namespace Android.Views
 
 		/// <summary>How far, in pixels, a touch may move and still count as a tap.</summary>
 		public int ScaledTouchSlop => scaledTouchSlop;
+
+		public static float ScrollFriction => 0.015f;
+		public static int LongPressTimeout => 500;
+		public static int TapTimeout => 100;
+		public static int DoubleTapTimeout => 300;
 	}
 }
 
@@ -68,6 +75,14 @@ namespace Android.Views.InputMethods
 		NotAlways = 2,
 	}
 
+	[Flags]
+	public enum ShowFlags
+	{
+		None = 0,
+		Implicit = 1,
+		Forced = 2,
+	}
+
 	[Register ("android/view/inputmethod/InputMethodManager", DoNotGenerateAcw = true)]
 	public sealed partial class InputMethodManager : Java.Lang.Object
 	{
@@ -75,6 +90,12 @@ namespace Android.Views.InputMethods
 
 		/// <summary>Hides the soft keyboard of that window; no keyboard is shown here, so it hides nothing.</summary>
 		public bool HideSoftInputFromWindow (Android.OS.IBinder windowToken, HideSoftInputFlags flags) => false;
+
+		/// <summary>Shows the soft keyboard for the view; there is none here.</summary>
+		public bool ShowSoftInput (Android.Views.View view, ShowFlags flags) => false;
+		public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
+		public bool IsActive => false;
+		public bool IsAcceptingText => false;
 	}
 }
 

@@ -44,6 +44,7 @@ namespace Android.Views
 		LightStatusBar = 8192,
 	}
 
+	[Flags]
 	public enum StatusBarVisibility
 	{
 		Visible = 0,
@@ -55,6 +56,8 @@ namespace Android.Views
 		MotionEventActions action;
 
 		/// <summary>A touch event at (x, y).</summary>
+		public static MotionEvent Obtain (MotionEvent other) => new MotionEvent (other.GetX (), other.GetY ()) { action = other.action };
+
 		public static MotionEvent Obtain (long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
 			=> new MotionEvent (x, y) { action = action };
 
@@ -173,7 +176,24 @@ namespace Android.Views
 			}
 		}
 
-		public virtual SystemUiFlags SystemUiVisibility { get; set; }
+		public virtual StatusBarVisibility SystemUiVisibility { get; set; }
+		public virtual ViewOverlay Overlay => new ViewOverlay ();
+		public virtual bool HorizontalFadingEdgeEnabled { get; set; }
+		public virtual int HorizontalFadingEdgeLength { get; set; }
+		public virtual bool VerticalFadingEdgeEnabled { get; set; }
+		public virtual Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
+		public virtual PorterDuff.Mode BackgroundTintMode { get; set; }
+		protected virtual int [] OnCreateDrawableState (int extraSpace) => new int [extraSpace];
+		protected static int [] MergeDrawableStates (int [] baseState, int [] additionalState) { additionalState.CopyTo (baseState, baseState.Length - additionalState.Length); return baseState; }
+		public virtual void RefreshDrawableState () { }
+		protected virtual void OnScrollChanged (int l, int t, int oldl, int oldt) { }
+
+		public static partial class MeasureSpec
+		{
+			public static int GetMode (int measureSpec) => measureSpec & unchecked ((int) 0xc0000000);
+			public static int GetSize (int measureSpec) => measureSpec & 0x3fffffff;
+			public static int MakeMeasureSpec (int size, MeasureSpecMode mode) => (size & 0x3fffffff) | (int) mode;
+		}
 		public virtual TouchDelegate TouchDelegate { get; set; }
 		public virtual Android.Graphics.Drawables.Drawable Foreground { get; set; }
 		public virtual bool ClipToOutline { get; set; }
@@ -187,6 +207,22 @@ namespace Android.Views
 		public virtual void SetLayerType (Android.Views.LayerType layerType, Paint paint) { }
 
 		public static View Inflate (Context context, int resource, ViewGroup root) => LayoutInflater.From (context).Inflate (resource, root);
+	}
+
+	public enum MeasureSpecMode
+	{
+		Unspecified = 0,
+		Exactly = 1073741824,
+		AtMost = int.MinValue,
+	}
+
+	[Register ("android/view/ViewOverlay", DoNotGenerateAcw = true)]
+	public partial class ViewOverlay : Java.Lang.Object
+	{
+		internal ViewOverlay () { }
+		public virtual void Add (Android.Graphics.Drawables.Drawable drawable) { }
+		public virtual void Remove (Android.Graphics.Drawables.Drawable drawable) { }
+		public virtual void Clear () { }
 	}
 
 	public enum LayerType
@@ -324,6 +360,16 @@ namespace Android.Widget
 		public virtual int NumStars { get; set; } = 5;
 		public virtual float StepSize { get; set; } = 0.5f;
 		public virtual bool IsIndicator { get; set; }
+
+		public partial class RatingBarChangeEventArgs : EventArgs
+		{
+			public RatingBarChangeEventArgs (RatingBar ratingBar, float rating, bool fromUser) { RatingBar = ratingBar; Rating = rating; FromUser = fromUser; }
+			public RatingBar RatingBar { get; }
+			public float Rating { get; }
+			public bool FromUser { get; }
+		}
+
+		public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
 	}
 }
 
@@ -439,6 +485,7 @@ namespace Android.Graphics.Drawables
 		public virtual int NumberOfLayers => layers.Length;
 		public virtual Drawable GetDrawable (int index) => layers [index];
 		public virtual Drawable FindDrawableByLayerId (int id) => null;
+		public virtual void SetLayerInset (int index, int l, int t, int r, int b) { }
 	}
 
 	[Register ("android/graphics/drawable/TransitionDrawable", DoNotGenerateAcw = true)]
@@ -456,6 +503,8 @@ namespace Android.Graphics.Drawables
 	{
 		public StateListDrawable () { }
 		public virtual void AddState (int [] stateSet, Drawable drawable) { }
+		public virtual void SetEnterFadeDuration (int ms) { }
+		public virtual void SetExitFadeDuration (int ms) { }
 	}
 }
 

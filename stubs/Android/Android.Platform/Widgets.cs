@@ -22,6 +22,15 @@ namespace Android.Widget
 		Vertical = 1,
 	}
 
+	[Flags]
+	public enum ShowDividers
+	{
+		None = 0,
+		Beginning = 1,
+		Middle = 2,
+		End = 4,
+	}
+
 	public enum ToastLength
 	{
 		Short = 0,
@@ -71,6 +80,8 @@ namespace Android.Widget
 
 		public virtual Orientation Orientation { get; set; }
 		public virtual float WeightSum { get; set; } = -1;
+		public virtual ShowDividers ShowDividers { get; set; }
+		public virtual void SetDividerDrawable (Drawable divider) { }
 		public virtual void SetGravity (GravityFlags gravity) { }
 		public virtual void SetHorizontalGravity (GravityFlags gravity) { }
 		public virtual void SetVerticalGravity (GravityFlags gravity) { }

@@ -25,6 +25,10 @@ namespace Android.Runtime
 		/// <summary>The app's package name.</summary>
 		public static string PackageName { get; set; } = "app";
 
+		/// <summary>The app's version (its package's versionName and versionCode).</summary>
+		public static string VersionName { get; set; } = "1.0";
+		public static int VersionCode { get; set; } = 1;
+
 		/// <summary>Called when the app starts an activity: (caller, intent, request code or -1).</summary>
 		public static Action<Context, Intent, int> StartActivityHandler { get; set; }
 

@@ -54,6 +54,16 @@ namespace Java.Lang
 			return GetObject<Object> (handle, transfer);
 		}
 
+		// the conversions Mono.Android gives between Java boxes and .NET values
+		public static implicit operator Object (int value) => new Integer (value);
+		public static implicit operator Object (float value) => new Float (value);
+		public static implicit operator Object (bool value) => new Boolean (value);
+		public static implicit operator Object (string value) => value == null ? null : new String (value);
+		public static explicit operator int (Object value) => value is Integer i ? i.IntValue () : value is Float f ? (int) f.FloatValue () : throw new InvalidCastException ();
+		public static explicit operator float (Object value) => value is Float f ? f.FloatValue () : value is Integer i ? i.IntValue () : throw new InvalidCastException ();
+		public static explicit operator bool (Object value) => value is Boolean b ? b.BooleanValue () : throw new InvalidCastException ();
+		public static explicit operator string (Object value) => value?.ToString ();
+
 		public void Dispose ()
 		{
 			Dispose (true);

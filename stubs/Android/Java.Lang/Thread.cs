@@ -13,6 +13,8 @@ namespace Java.Lang
 		protected Thread (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
 		/// <summary>The handler every thread without its own hands its uncaught exception to; none until one is set.</summary>
+		public static void Sleep (long millis) => System.Threading.Thread.Sleep ((int) millis);
+
 		public static IUncaughtExceptionHandler DefaultUncaughtExceptionHandler {
 			get => defaultUncaughtExceptionHandler;
 			set => defaultUncaughtExceptionHandler = value;
