@@ -512,7 +512,8 @@ namespace Android.Views.Animations
 	public partial class AnimationSet : Animation
 	{
 		public AnimationSet (bool shareInterpolator) { }
-		public virtual void AddAnimation (Animation a) { }
+		public virtual IList<Animation> Animations { get; } = new List<Animation> ();
+		public virtual void AddAnimation (Animation a) => Animations.Add (a);
 	}
 
 	/// <summary>An animation resource: its XML is not interpreted (nothing is drawn); it runs as an animation that takes no time.</summary>

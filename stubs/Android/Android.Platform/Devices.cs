@@ -18,6 +18,10 @@ namespace Android.Bluetooth
 
 	public enum State
 	{
+		Disconnected = 0,
+		Connecting = 1,
+		Connected = 2,
+		Disconnecting = 3,
 		Off = 10,
 		TurningOn = 11,
 		On = 12,
@@ -107,6 +111,12 @@ namespace Android.Bluetooth
 		Dual = 3,
 	}
 
+	public static partial class BluetoothProfile
+	{
+		public const string ExtraState = "android.bluetooth.profile.extra.STATE";
+		public const string ExtraPreviousState = "android.bluetooth.profile.extra.PREVIOUS_STATE";
+	}
+
 	[Register ("android/bluetooth/BluetoothProfile", "", "Android.Bluetooth.IBluetoothProfileInvoker")]
 	public partial interface IBluetoothProfile : IJavaObject
 	{
@@ -178,7 +188,8 @@ namespace Android.Bluetooth
 	[Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
 	public partial class BluetoothGattDescriptor : Java.Lang.Object
 	{
-		public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions) { }
+		public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions) { Uuid = uuid; }
+		public Java.Util.UUID Uuid { get; }
 		public static IList<byte> EnableNotificationValue => new byte [] { 1, 0 };
 		public static IList<byte> DisableNotificationValue => new byte [] { 0, 0 };
 	}
@@ -421,6 +432,12 @@ namespace Android.Net.Wifi
 		public virtual int Frequency => -1;
 		public virtual string MacAddress => "02:00:00:00:00:00";
 		public virtual SupplicantState SupplicantState => SupplicantState.Disconnected;
+	}
+
+	public partial class WifiInfo
+	{
+		public static Android.Net.NetworkInfo.DetailedState GetDetailedStateOf (SupplicantState suppState)
+			=> suppState == SupplicantState.Completed ? Android.Net.NetworkInfo.DetailedState.Connected : suppState == SupplicantState.Scanning ? Android.Net.NetworkInfo.DetailedState.Scanning : Android.Net.NetworkInfo.DetailedState.Disconnected;
 	}
 
 	[Register ("android/net/wifi/SupplicantState", DoNotGenerateAcw = true)]

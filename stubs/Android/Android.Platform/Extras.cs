@@ -837,6 +837,9 @@ namespace Java.Util
 	public abstract partial class AbstractMap : Java.Lang.Object
 	{
 		protected AbstractMap () { }
+		public abstract int Size ();
+		public abstract ICollection<Java.Lang.Object> KeySet ();
+		public abstract ICollection<Java.Lang.Object> Values ();
 	}
 }
 
@@ -882,5 +885,16 @@ namespace Java.IO
 		public FileDescriptor FD => new FileDescriptor ();
 		public int Read (byte [] b) { var n = stream.Read (b, 0, b.Length); return n == 0 ? -1 : n; }
 		public void Close () => stream.Dispose ();
+	}
+}
+
+namespace Android.Accounts
+{
+	[Register ("android/accounts/Account", DoNotGenerateAcw = true)]
+	public partial class Account : Java.Lang.Object, Android.OS.IParcelable
+	{
+		public Account (string name, string type) { Name = name; Type = type; }
+		public string Name { get; }
+		public string Type { get; }
 	}
 }

@@ -733,6 +733,7 @@ namespace Android.App
 		View customView;
 		string [] items;
 		EventHandler<DialogClickEventArgs> itemsHandler;
+		bool singleChoice;
 
 		protected AlertDialog (Context context) : base (context) { }
 		protected AlertDialog (Context context, int themeResId) : base (context, themeResId) { }
@@ -760,7 +761,7 @@ namespace Android.App
 			for (var i = 0; items != null && i < items.Length; i++) {
 				var which = i;
 				var item = new TextView (Context) { Id = Android.Resource.Id.Text1, Text = items [i] };
-				item.Click += (s, e) => { itemsHandler?.Invoke (this, new DialogClickEventArgs (which)); Dismiss (); };
+				item.Click += (s, e) => { itemsHandler?.Invoke (this, new DialogClickEventArgs (which)); if (!singleChoice) Dismiss (); };
 				panel.AddView (item);
 			}
 			foreach (var which in new [] { (int) DialogButtonType.Positive, (int) DialogButtonType.Negative, (int) DialogButtonType.Neutral }) {
@@ -818,6 +819,9 @@ namespace Android.App
 			public virtual Builder SetNeutralButton (string text, EventHandler<DialogClickEventArgs> handler) => With (d => d.SetButton ((int) DialogButtonType.Neutral, text, handler));
 			public virtual Builder SetNeutralButton (int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton (context.GetString (textId), handler);
 			public virtual Builder SetItems (string [] items, EventHandler<DialogClickEventArgs> handler) => With (d => { d.items = items; d.itemsHandler = handler; });
+
+			/// <summary>Items of which one is checked; a click tells the handler and leaves the dialog open.</summary>
+			public virtual Builder SetSingleChoiceItems (string [] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => With (d => { d.items = items; d.itemsHandler = handler; d.singleChoice = true; });
 
 			public virtual AlertDialog Create ()
 			{

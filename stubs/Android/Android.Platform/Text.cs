@@ -197,6 +197,7 @@ namespace Android.Text
 	[Register ("android/text/TextPaint", DoNotGenerateAcw = true)]
 	public partial class TextPaint : Android.Graphics.Paint
 	{
+		public int [] DrawableState { get; set; }
 		public TextPaint () { }
 		public TextPaint (Android.Graphics.PaintFlags flags) : base (flags) { }
 	}

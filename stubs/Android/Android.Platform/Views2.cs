@@ -186,6 +186,7 @@ namespace Android.Views
 		protected virtual int [] OnCreateDrawableState (int extraSpace) => new int [extraSpace];
 		protected static int [] MergeDrawableStates (int [] baseState, int [] additionalState) { additionalState.CopyTo (baseState, baseState.Length - additionalState.Length); return baseState; }
 		public virtual void RefreshDrawableState () { }
+		public int [] GetDrawableState () => OnCreateDrawableState (0);
 		protected virtual void OnScrollChanged (int l, int t, int oldl, int oldt) { }
 
 		public static partial class MeasureSpec
@@ -437,6 +438,7 @@ namespace Android.Graphics
 			public int InSampleSize { get; set; }
 			public bool InMutable { get; set; }
 			public bool InScaled { get; set; }
+			public bool InPreferQualityOverSpeed { get; set; }
 			public Bitmap.Config InPreferredConfig { get; set; }
 			public int OutWidth { get; set; }
 			public int OutHeight { get; set; }

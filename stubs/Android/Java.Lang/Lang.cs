@@ -65,6 +65,8 @@ namespace Java.Lang
 		public Boolean (bool value) { this.value = value; }
 
 		public static Boolean ValueOf (bool b) => new Boolean (b);
+		public static Boolean True { get; } = new Boolean (true);
+		public static Boolean False { get; } = new Boolean (false);
 
 		public bool BooleanValue () => value;
 
