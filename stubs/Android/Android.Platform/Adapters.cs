@@ -81,9 +81,58 @@ namespace Android.Widget
 		public override Java.Lang.Object GetItem (int position) => this [position] as Java.Lang.Object;
 	}
 
-	[Register ("android/widget/ArrayAdapter", DoNotGenerateAcw = true)]
-	public partial class ArrayAdapter : BaseAdapter
+	[Register ("android/widget/Filterable", "", "Android.Widget.IFilterableInvoker")]
+	public partial interface IFilterable : IJavaObject
 	{
+		Filter Filter { get; }
+	}
+
+	/// <summary>Filters an adapter's items: the work off the main thread, the result published on it.</summary>
+	[Register ("android/widget/Filter", DoNotGenerateAcw = true)]
+	public abstract partial class Filter : Java.Lang.Object
+	{
+		protected Filter () { }
+
+		protected abstract FilterResults PerformFiltering (Java.Lang.ICharSequence constraint);
+		protected abstract void PublishResults (Java.Lang.ICharSequence constraint, FilterResults results);
+
+		public void InvokeFilter (Java.Lang.ICharSequence constraint)
+		{
+			var handler = new Android.OS.Handler (Android.OS.Looper.MainLooper);
+			System.Threading.Tasks.Task.Run (() => {
+				var results = PerformFiltering (constraint);
+				handler.Post (() => PublishResults (constraint, results));
+			});
+		}
+
+		public void InvokeFilter (string constraint) => InvokeFilter (constraint == null ? null : new Java.Lang.String (constraint));
+
+		[Register ("android/widget/Filter$FilterResults", DoNotGenerateAcw = true)]
+		public partial class FilterResults : Java.Lang.Object
+		{
+			public FilterResults () { }
+			public int Count { get; set; }
+			public Java.Lang.Object Values { get; set; }
+		}
+	}
+
+	[Register ("android/widget/HeaderViewListAdapter", DoNotGenerateAcw = true)]
+	public partial class HeaderViewListAdapter : BaseAdapter
+	{
+		public HeaderViewListAdapter (IList<ListView.FixedViewInfo> headerViewInfos, IList<ListView.FixedViewInfo> footerViewInfos, IListAdapter adapter) { WrappedAdapter = adapter; }
+		public IListAdapter WrappedAdapter { get; }
+		public override int Count => WrappedAdapter?.Count ?? 0;
+		public override Java.Lang.Object GetItem (int position) => WrappedAdapter?.GetItem (position);
+		public override long GetItemId (int position) => WrappedAdapter?.GetItemId (position) ?? position;
+		public override View GetView (int position, View convertView, ViewGroup parent) => WrappedAdapter?.GetView (position, convertView, parent);
+	}
+
+	[Register ("android/widget/ArrayAdapter", DoNotGenerateAcw = true)]
+	public partial class ArrayAdapter : BaseAdapter, IFilterable
+	{
+		/// <summary>Filtering keeps every item here (no prefix filter).</summary>
+		public virtual Filter Filter => null;
+
 		readonly Context context;
 		readonly int resource;
 		readonly List<object> items;
@@ -375,6 +424,13 @@ namespace Android.Widget
 		public virtual bool RemoveHeaderView (View v) => false;
 		public virtual bool RemoveFooterView (View v) => false;
 		public virtual void SetSelectionFromTop (int position, int y) => SetSelection (position);
+
+		[Register ("android/widget/ListView$FixedViewInfo", DoNotGenerateAcw = true)]
+		public partial class FixedViewInfo : Java.Lang.Object
+		{
+			public FixedViewInfo (ListView outerInstance) { }
+			public View View { get; set; }
+		}
 	}
 
 	[Register ("android/widget/GridView", DoNotGenerateAcw = true)]

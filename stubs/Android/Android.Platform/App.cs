@@ -137,6 +137,9 @@ namespace Android.App
 		public virtual bool IsFinishing { get; private set; }
 		public virtual bool IsDestroyed { get; private set; }
 		public virtual bool IsChangingConfigurations => false;
+		public virtual bool IsTaskRoot => true;
+		public virtual ActionBar ActionBar { get; private set; }
+		public virtual void SetActionBar (Toolbar toolbar) => ActionBar = toolbar == null ? null : new ActionBar ();
 		public virtual bool HasWindowFocus => resumed;
 		internal bool IsCreated { get; private set; }
 		internal bool IsStarted => started;
@@ -227,6 +230,7 @@ namespace Android.App
 		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
 		protected virtual void OnSaveInstanceState (Bundle outState) { }
 		protected virtual void OnRestoreInstanceState (Bundle savedInstanceState) { }
+		public virtual void OnRestoreInstanceState (Bundle savedInstanceState, PersistableBundle persistentState) => OnRestoreInstanceState (savedInstanceState);
 		protected virtual void OnUserLeaveHint () { }
 		protected virtual void OnTitleChanged (Java.Lang.ICharSequence title, Android.Graphics.Color color) { }
 		public virtual void OnAttachedToWindow () { }
@@ -335,6 +339,18 @@ namespace Android.App
 		internal void PerformBackPressed () => OnBackPressed ();
 
 		internal void PerformActivityResult (int requestCode, Result resultCode, Intent data) => OnActivityResult (requestCode, resultCode, data);
+	}
+
+	[Register ("android/app/ActionBar", DoNotGenerateAcw = true)]
+	public partial class ActionBar : Java.Lang.Object
+	{
+		internal ActionBar () { }
+		public virtual string Title { get; set; }
+		public virtual bool IsShowing { get; private set; } = true;
+		public virtual void Show () => IsShowing = true;
+		public virtual void Hide () => IsShowing = false;
+		public virtual void SetDisplayHomeAsUpEnabled (bool showHomeAsUp) { }
+		public virtual void SetDisplayShowTitleEnabled (bool showTitle) { }
 	}
 
 	[Register ("android/app/Service", DoNotGenerateAcw = true)]

@@ -778,6 +778,13 @@ namespace Java.Lang
 		public override string ToString () => "class " + Name;
 	}
 
+	[Register ("java/lang/InterruptedException", DoNotGenerateAcw = true)]
+	public partial class InterruptedException : Exception
+	{
+		public InterruptedException () { }
+		public InterruptedException (string message) : base (message) { }
+	}
+
 	[Register ("java/lang/NoSuchFieldException", DoNotGenerateAcw = true)]
 	public partial class NoSuchFieldException : ReflectiveOperationException
 	{
@@ -856,6 +863,18 @@ namespace Java.Net
 		public string Path => uri.AbsolutePath;
 		public string Query => uri.Query.Length > 0 ? uri.Query.Substring (1) : null;
 		public override string ToString () => uri.ToString ();
+	}
+}
+
+namespace Java.Net
+{
+	[Register ("java/net/URLEncoder", DoNotGenerateAcw = true)]
+	public partial class URLEncoder : Java.Lang.Object
+	{
+		URLEncoder () { }
+
+		/// <summary>application/x-www-form-urlencoded: spaces as '+'.</summary>
+		public static string Encode (string s, string enc) => System.Net.WebUtility.UrlEncode (s);
 	}
 }
 

@@ -401,6 +401,14 @@ namespace Android.Views
 		ActivityTransitions = 13,
 	}
 
+	public enum WindowRotationAnimation
+	{
+		Rotate = 0,
+		Crossfade = 1,
+		Jumpcut = 2,
+		Seamless = 3,
+	}
+
 	sealed class PhoneWindow : Window
 	{
 		internal PhoneWindow (Context context) : base (context) { }
@@ -420,6 +428,7 @@ namespace Android.Views
 		public int X { get; set; }
 		public int Y { get; set; }
 		public int WindowAnimations { get; set; }
+		public WindowRotationAnimation RotationAnimation { get; set; }
 	}
 }
 

@@ -259,6 +259,12 @@ namespace Android.OS
 		public void Send (Message message) => target?.SendMessage (message);
 	}
 
+	[Register ("android/os/PersistableBundle", DoNotGenerateAcw = true)]
+	public sealed partial class PersistableBundle : Java.Lang.Object, IParcelable
+	{
+		public PersistableBundle () { }
+	}
+
 	[Register ("android/os/Parcelable", "", "Android.OS.IParcelableInvoker")]
 	public partial interface IParcelable : IJavaObject
 	{

@@ -177,6 +177,8 @@ namespace Android.Views
 		}
 
 		public virtual StatusBarVisibility SystemUiVisibility { get; set; }
+		public virtual ViewOutlineProvider OutlineProvider { get; set; } = ViewOutlineProvider.Background;
+		public virtual void PostInvalidateOnAnimation () { }
 		public virtual ViewOverlay Overlay => new ViewOverlay ();
 		public virtual bool HorizontalFadingEdgeEnabled { get; set; }
 		public virtual int HorizontalFadingEdgeLength { get; set; }
@@ -215,6 +217,32 @@ namespace Android.Views
 		Unspecified = 0,
 		Exactly = 1073741824,
 		AtMost = int.MinValue,
+	}
+
+	[Register ("android/view/ViewOutlineProvider", DoNotGenerateAcw = true)]
+	public abstract partial class ViewOutlineProvider : Java.Lang.Object
+	{
+		protected ViewOutlineProvider () { }
+		public abstract void GetOutline (View view, Outline outline);
+
+		sealed class Fixed : ViewOutlineProvider
+		{
+			public override void GetOutline (View view, Outline outline) { }
+		}
+
+		public static ViewOutlineProvider Background { get; } = new Fixed ();
+		public static ViewOutlineProvider Bounds { get; } = new Fixed ();
+		public static ViewOutlineProvider PaddedBounds { get; } = new Fixed ();
+	}
+
+	[Register ("android/graphics/Outline", DoNotGenerateAcw = true)]
+	public sealed partial class Outline : Java.Lang.Object
+	{
+		public Outline () { }
+		public float Alpha { get; set; }
+		public void SetRect (int left, int top, int right, int bottom) { }
+		public void SetRoundRect (int left, int top, int right, int bottom, float radius) { }
+		public void SetOval (int left, int top, int right, int bottom) { }
 	}
 
 	[Register ("android/view/ViewOverlay", DoNotGenerateAcw = true)]
@@ -547,6 +575,12 @@ namespace Android.Text.Style
 	{
 		public StyleSpan (TypefaceStyle style) { Style = style; }
 		public TypefaceStyle Style { get; }
+	}
+
+	[Register ("android/text/style/StrikethroughSpan", DoNotGenerateAcw = true)]
+	public partial class StrikethroughSpan : CharacterStyle
+	{
+		public StrikethroughSpan () { }
 	}
 
 	[Register ("android/text/style/TypefaceSpan", DoNotGenerateAcw = true)]

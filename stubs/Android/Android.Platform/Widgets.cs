@@ -342,6 +342,10 @@ namespace Android.Widget
 		public virtual bool LinksClickable { get; set; }
 		public virtual int AutoLinkMask { get; set; }
 		public virtual string Error { get; set; }
+		public virtual int CompoundPaddingLeft => PaddingLeft;
+		public virtual int CompoundPaddingTop => PaddingTop;
+		public virtual int ExtendedPaddingTop => PaddingTop;
+		public virtual int ExtendedPaddingBottom => PaddingBottom;
 		public virtual bool Editable => false;
 		public virtual int SelectionStart => -1;
 		public virtual int SelectionEnd => -1;
@@ -787,6 +791,20 @@ namespace Android.Widget
 		public virtual bool FullScroll (FocusSearchDirection direction) => true;
 		public virtual void SmoothScrollTo (int x, int y) => ScrollTo (x, y);
 		public virtual void SmoothScrollBy (int dx, int dy) => ScrollBy (dx, dy);
+	}
+
+	[Register ("android/widget/Toolbar", DoNotGenerateAcw = true)]
+	public partial class Toolbar : ViewGroup
+	{
+		public Toolbar (Context context) : base (context) { }
+		public Toolbar (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		protected Toolbar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public virtual string Title { get; set; }
+		public virtual string Subtitle { get; set; }
+		public virtual Drawable NavigationIcon { get; set; }
+		public virtual IMenu Menu { get; } = new SimpleMenu ();
+		public virtual void SetContentInsetsAbsolute (int contentInsetLeft, int contentInsetRight) { }
 	}
 
 	[Register ("android/widget/Toast", DoNotGenerateAcw = true)]
