@@ -917,3 +917,32 @@ namespace Android.Accounts
 		public string Type { get; }
 	}
 }
+
+namespace Java.Util
+{
+	/// <summary>Time zones: this machine's (IANA ids).</summary>
+	[Register ("java/util/TimeZone", DoNotGenerateAcw = true)]
+	public partial class TimeZone : Java.Lang.Object
+	{
+		readonly TimeZoneInfo info;
+
+		TimeZone (TimeZoneInfo info) { this.info = info; }
+
+		public static TimeZone Default => new TimeZone (TimeZoneInfo.Local);
+		public static TimeZone GetTimeZone (string id) { try { return new TimeZone (TimeZoneInfo.FindSystemTimeZoneById (id)); } catch (TimeZoneNotFoundException) { return new TimeZone (TimeZoneInfo.Utc); } }
+		public static string [] GetAvailableIDs () => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (TimeZoneInfo.GetSystemTimeZones (), z => z.Id));
+		public static string [] GetAvailableIDs (int rawOffset) => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (TimeZoneInfo.GetSystemTimeZones (), z => (int) z.BaseUtcOffset.TotalMilliseconds == rawOffset), z => z.Id));
+		public string ID => info.Id;
+		public string DisplayName => info.DisplayName;
+		public int RawOffset => (int) info.BaseUtcOffset.TotalMilliseconds;
+	}
+}
+
+namespace Java.Lang
+{
+	[Register ("java/lang/ClassLoader", DoNotGenerateAcw = true)]
+	public abstract partial class ClassLoader : Object
+	{
+		protected ClassLoader () { }
+	}
+}

@@ -185,7 +185,7 @@ namespace Android.Views
 		public virtual bool VerticalFadingEdgeEnabled { get; set; }
 		public virtual Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
 		public virtual PorterDuff.Mode BackgroundTintMode { get; set; }
-		protected virtual int [] OnCreateDrawableState (int extraSpace) => new int [extraSpace];
+		public virtual int [] OnCreateDrawableState (int extraSpace) => new int [extraSpace];
 		protected static int [] MergeDrawableStates (int [] baseState, int [] additionalState) { additionalState.CopyTo (baseState, baseState.Length - additionalState.Length); return baseState; }
 		public virtual void RefreshDrawableState () { }
 		public int [] GetDrawableState () => OnCreateDrawableState (0);
