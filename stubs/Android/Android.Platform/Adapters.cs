@@ -379,9 +379,6 @@ namespace Android.Widget
 	public enum ChoiceMode
 	{
 		None = 0,
-		Single = 1,
-		Multiple = 2,
-		MultipleModal = 3,
 	}
 
 	[Register ("android/widget/AbsListView", DoNotGenerateAcw = true)]
@@ -452,9 +449,6 @@ namespace Android.Widget
 	public enum StretchMode
 	{
 		NoStretch = 0,
-		StretchSpacing = 1,
-		StretchColumnWidth = 2,
-		StretchSpacingUniform = 3,
 	}
 
 	[Register ("android/widget/AbsSpinner", DoNotGenerateAcw = true)]

@@ -344,10 +344,6 @@ namespace Android.Animation
 	public enum LayoutTransitionType
 	{
 		ChangeAppearing = 0,
-		ChangeDisappearing = 1,
-		Appearing = 2,
-		Disappearing = 3,
-		Changing = 4,
 	}
 }
 
@@ -473,14 +469,11 @@ namespace Android.Views.Animations
 	public enum RepeatMode
 	{
 		Restart = 1,
-		Reverse = 2,
 	}
 
 	public enum Dimension
 	{
 		Absolute = 0,
-		RelativeToSelf = 1,
-		RelativeToParent = 2,
 	}
 
 	[Register ("android/view/animation/AlphaAnimation", DoNotGenerateAcw = true)]

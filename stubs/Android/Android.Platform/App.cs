@@ -20,7 +20,6 @@ namespace Android.App
 	public enum Result
 	{
 		Canceled = 0,
-		FirstUser = 1,
 		Ok = -1,
 	}
 
@@ -99,10 +98,6 @@ namespace Android.App
 
 	public enum TrimMemory
 	{
-		Complete = 80,
-		Moderate = 60,
-		Background = 40,
-		UiHidden = 20,
 		RunningCritical = 15,
 		RunningLow = 10,
 		RunningModerate = 5,
@@ -380,24 +375,19 @@ namespace Android.App
 
 	public enum StartCommandResult
 	{
-		StickyCompatibility = 0,
 		Sticky = 1,
-		NotSticky = 2,
-		RedeliverIntent = 3,
 	}
 
 	[Flags]
 	public enum StartCommandFlags
 	{
 		Redelivery = 1,
-		Retry = 2,
 	}
 
 	[Flags]
 	public enum StopForegroundFlags
 	{
 		Remove = 1,
-		Detach = 2,
 	}
 
 	[Register ("android/app/PendingIntent", DoNotGenerateAcw = true)]
@@ -500,7 +490,6 @@ namespace Android.App
 	public enum UiOptions
 	{
 		None = 0,
-		SplitActionBarWhenNarrow = 1,
 	}
 
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -589,9 +578,6 @@ namespace Android.Content.PM
 	[Flags]
 	public enum ConfigChanges
 	{
-		Mcc = 1,
-		Mnc = 2,
-		Locale = 4,
 		Touchscreen = 8,
 		Keyboard = 16,
 		KeyboardHidden = 32,
@@ -602,8 +588,6 @@ namespace Android.Content.PM
 		ScreenSize = 1024,
 		SmallestScreenSize = 2048,
 		Density = 4096,
-		LayoutDirection = 8192,
-		ColorMode = 16384,
 		FontScale = 1073741824,
 	}
 
@@ -612,32 +596,19 @@ namespace Android.Content.PM
 		Unspecified = -1,
 		Landscape = 0,
 		Portrait = 1,
-		User = 2,
 		Behind = 3,
-		Sensor = 4,
-		Nosensor = 5,
 		SensorLandscape = 6,
 		SensorPortrait = 7,
-		ReverseLandscape = 8,
-		ReversePortrait = 9,
-		FullSensor = 10,
-		UserLandscape = 11,
-		UserPortrait = 12,
-		FullUser = 13,
-		Locked = 14,
 	}
 
 	public enum LaunchMode
 	{
-		Multiple = 0,
 		SingleTop = 1,
 		SingleTask = 2,
-		SingleInstance = 3,
 	}
 
 	public enum Permission
 	{
-		Denied = -1,
 		Granted = 0,
 	}
 
@@ -645,13 +616,6 @@ namespace Android.Content.PM
 	public enum ForegroundService
 	{
 		TypeNone = 0,
-		TypeDataSync = 1,
-		TypeMediaPlayback = 2,
-		TypePhoneCall = 4,
-		TypeLocation = 8,
-		TypeConnectedDevice = 16,
-		TypeMediaProjection = 32,
-		TypeManifest = -1,
 	}
 
 	[Register ("android/content/pm/ApplicationInfo", DoNotGenerateAcw = true)]
@@ -669,6 +633,5 @@ namespace Android.Content.PM
 	public enum ApplicationInfoFlags
 	{
 		System = 1,
-		Debuggable = 2,
 	}
 }

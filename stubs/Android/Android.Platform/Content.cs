@@ -14,24 +14,13 @@ namespace Android.Content
 	public enum FileCreationMode
 	{
 		Private = 0,
-		WorldReadable = 1,
-		WorldWriteable = 2,
 		Append = 32768,
-		MultiProcess = 4,
 	}
 
 	[Flags]
 	public enum Bind
 	{
-		None = 0,
 		AutoCreate = 1,
-		DebugUnbind = 2,
-		NotForeground = 4,
-		AboveClient = 8,
-		AllowOomManagement = 16,
-		WaivePriority = 32,
-		Important = 64,
-		AdjustWithActivity = 128,
 	}
 
 	[Register ("android/content/Context", DoNotGenerateAcw = true)]
@@ -269,31 +258,9 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		GrantReadUriPermission = 1,
-		GrantWriteUriPermission = 2,
-		FromBackground = 4,
-		IncludeStoppedPackages = 32,
-		ReceiverRegisteredOnly = 1073741824,
-		LaunchAdjacent = 4096,
-		RetainInRecents = 8192,
-		TaskOnHome = 16384,
 		ClearTask = 32768,
-		NoAnimation = 65536,
-		ReorderToFront = 131072,
-		NoUserAction = 262144,
-		NewDocument = 524288,
-		ClearWhenTaskReset = 524288,
-		LaunchedFromHistory = 1048576,
-		ResetTaskIfNeeded = 2097152,
-		BroughtToFront = 4194304,
-		ExcludeFromRecents = 8388608,
-		PreviousIsTop = 16777216,
-		ForwardResult = 33554432,
 		ClearTop = 67108864,
-		MultipleTask = 134217728,
 		NewTask = 268435456,
-		SingleTop = 536870912,
-		NoHistory = 1073741824,
 	}
 
 	[Register ("android/content/ComponentName", DoNotGenerateAcw = true)]
@@ -587,11 +554,7 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		Activities = 1,
-		Receivers = 2,
-		Services = 4,
 		MetaData = 128,
-		MatchDefaultOnly = 65536,
 	}
 
 	/// <summary>The installed packages: only the app itself is installed here; no intent resolves to another app.</summary>

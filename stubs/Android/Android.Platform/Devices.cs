@@ -19,21 +19,15 @@ namespace Android.Bluetooth
 	public enum State
 	{
 		Disconnected = 0,
-		Connecting = 1,
 		Connected = 2,
-		Disconnecting = 3,
 		Off = 10,
-		TurningOn = 11,
 		On = 12,
-		TurningOff = 13,
 	}
 
 	public enum ProfileType
 	{
 		Headset = 1,
 		A2dp = 2,
-		Health = 3,
-		Gatt = 7,
 	}
 
 	public enum ProfileState
@@ -41,21 +35,11 @@ namespace Android.Bluetooth
 		Disconnected = 0,
 		Connecting = 1,
 		Connected = 2,
-		Disconnecting = 3,
 	}
 
 	public enum MajorDeviceClass
 	{
-		Misc = 0,
-		Computer = 256,
-		Phone = 512,
-		Networking = 768,
 		AudioVideo = 1024,
-		Peripheral = 1280,
-		Imaging = 1536,
-		Wearable = 1792,
-		Toy = 2048,
-		Health = 2304,
 		Uncategorized = 7936,
 	}
 
@@ -63,11 +47,6 @@ namespace Android.Bluetooth
 	{
 		AudioVideoHeadphones = 1048,
 		AudioVideoWearableHeadset = 1028,
-		AudioVideoLoudspeaker = 1044,
-		AudioVideoHandsfree = 1032,
-		AudioVideoPortableAudio = 1052,
-		AudioVideoCarAudio = 1056,
-		HealthPulseRate = 2328,
 	}
 
 	[Register ("android/bluetooth/BluetoothClass", DoNotGenerateAcw = true)]
@@ -106,9 +85,6 @@ namespace Android.Bluetooth
 	public enum BluetoothDeviceType
 	{
 		Unknown = 0,
-		Classic = 1,
-		Le = 2,
-		Dual = 3,
 	}
 
 	public static partial class BluetoothProfile
@@ -198,7 +174,6 @@ namespace Android.Bluetooth
 	public enum GattDescriptorPermission
 	{
 		Read = 1,
-		Write = 16,
 	}
 }
 
@@ -227,8 +202,6 @@ namespace Android.Net
 {
 	public enum ConnectivityType
 	{
-		Mobile = 0,
-		Wifi = 1,
 		Ethernet = 9,
 	}
 
@@ -357,7 +330,6 @@ namespace Android.Net.Wifi
 
 	public enum PairwiseCipherType
 	{
-		None = 0,
 		Tkip = 1,
 		Ccmp = 2,
 	}
@@ -372,10 +344,7 @@ namespace Android.Net.Wifi
 
 	public enum WifiMode
 	{
-		Full = 1,
-		ScanOnly = 2,
 		FullHighPerf = 3,
-		FullLowLatency = 4,
 	}
 
 	/// <summary>Wi-Fi: no radio here; it is off and knows no network.</summary>
@@ -492,20 +461,12 @@ namespace Android.Net.Wifi
 
 	public enum WifiEapMethod
 	{
-		None = -1,
 		Peap = 0,
-		Tls = 1,
-		Ttls = 2,
-		Pwd = 3,
 	}
 
 	public enum WifiPhase2Method
 	{
 		None = 0,
-		Pap = 1,
-		Mschap = 2,
-		Mschapv2 = 3,
-		Gtc = 4,
 	}
 }
 
@@ -527,11 +488,7 @@ namespace Android.Media
 {
 	public enum AudioFocus
 	{
-		None = 0,
 		Gain = 1,
-		GainTransient = 2,
-		GainTransientMayDuck = 3,
-		GainTransientExclusive = 4,
 		Loss = -1,
 		LossTransient = -2,
 		LossTransientCanDuck = -3,
@@ -541,34 +498,22 @@ namespace Android.Media
 	{
 		Failed = 0,
 		Granted = 1,
-		Delayed = 2,
 	}
 
 	[Flags]
 	public enum VolumeNotificationFlags
 	{
-		None = 0,
-		ShowUi = 1,
-		AllowRingerModes = 2,
 		PlaySound = 4,
-		RemoveSoundAndVibrate = 8,
-		Vibrate = 16,
 	}
 
 	public enum AudioUsageKind
 	{
-		Unknown = 0,
 		Media = 1,
-		Game = 14,
 	}
 
 	public enum AudioContentType
 	{
-		Unknown = 0,
-		Speech = 1,
-		Music = 2,
 		Movie = 3,
-		Sonification = 4,
 	}
 
 	/// <summary>Audio: no hardware; focus is granted, volumes are kept (0..15 per stream).</summary>
@@ -679,8 +624,6 @@ namespace Android.Media
 	public enum MetadataKey
 	{
 		Duration = 9,
-		VideoWidth = 18,
-		VideoHeight = 19,
 	}
 }
 
@@ -745,12 +688,7 @@ namespace Android.OS
 	[Flags]
 	public enum WakeLockFlags
 	{
-		Partial = 1,
-		ScreenDim = 6,
 		ScreenBright = 10,
-		Full = 26,
-		AcquireCausesWakeup = 268435456,
-		OnAfterRelease = 536870912,
 	}
 
 	[Register ("android/os/PowerManager", DoNotGenerateAcw = true)]
@@ -795,12 +733,6 @@ namespace Android.OS
 	public enum ThreadPriority
 	{
 		Default = 0,
-		Background = 10,
-		Foreground = -2,
-		Display = -4,
-		UrgentDisplay = -8,
-		Audio = -16,
-		UrgentAudio = -19,
 	}
 
 	[Register ("android/os/RemoteException", DoNotGenerateAcw = true)]

@@ -478,10 +478,7 @@ namespace Android.App
 
 	public enum AlarmType
 	{
-		RtcWakeup = 0,
-		Rtc = 1,
 		ElapsedRealtimeWakeup = 2,
-		ElapsedRealtime = 3,
 	}
 
 	/// <summary>Alarms are not delivered here; the time zone set is the process's own.</summary>
@@ -499,12 +496,7 @@ namespace Android.App
 
 	public enum NotificationImportance
 	{
-		None = 0,
-		Min = 1,
-		Low = 2,
 		Default = 3,
-		High = 4,
-		Max = 5,
 	}
 
 	[Register ("android/app/NotificationChannel", DoNotGenerateAcw = true)]

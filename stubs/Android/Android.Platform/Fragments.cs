@@ -477,10 +477,7 @@ namespace Android.App
 
 	public enum DialogFragmentStyle
 	{
-		Normal = 0,
-		NoTitle = 1,
 		NoFrame = 2,
-		NoInput = 3,
 	}
 
 	[Register ("android/app/DialogFragment", DoNotGenerateAcw = true)]

@@ -90,13 +90,6 @@ namespace Android.Graphics
 	public enum PaintFlags
 	{
 		AntiAlias = 1,
-		FilterBitmap = 2,
-		Dither = 4,
-		UnderlineText = 8,
-		StrikeThruText = 16,
-		FakeBoldText = 32,
-		LinearText = 64,
-		SubpixelText = 128,
 	}
 
 	public enum TypefaceStyle

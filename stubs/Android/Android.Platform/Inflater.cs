@@ -255,42 +255,20 @@ namespace Android.Views
 	[Flags]
 	public enum WindowManagerFlags
 	{
-		AllowLockWhileScreenOn = 1,
 		DimBehind = 2,
 		NotFocusable = 8,
 		NotTouchable = 16,
-		NotTouchModal = 32,
 		KeepScreenOn = 128,
-		LayoutInScreen = 256,
-		LayoutNoLimits = 512,
 		Fullscreen = 1024,
-		ForceNotFullscreen = 2048,
-		Secure = 8192,
-		ShowWhenLocked = 524288,
-		TurnScreenOn = 2097152,
-		DismissKeyguard = 4194304,
-		HardwareAccelerated = 16777216,
-		TranslucentStatus = 67108864,
-		TranslucentNavigation = 134217728,
-		DrawsSystemBarBackgrounds = int.MinValue,
 	}
 
 	[Flags]
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
-		AdjustUnspecified = 0,
-		StateUnchanged = 1,
 		StateHidden = 2,
 		StateAlwaysHidden = 3,
-		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		MaskState = 15,
 		AdjustResize = 16,
-		AdjustPan = 32,
 		AdjustNothing = 48,
-		MaskAdjust = 240,
-		IsForwardNavigation = 256,
 	}
 
 	/// <summary>An activity's or dialog's window: a decor view holding the content frame (android:id/content).</summary>
@@ -386,27 +364,12 @@ namespace Android.Views
 
 	public enum WindowFeatures
 	{
-		OptionsPanel = 0,
 		NoTitle = 1,
-		Progress = 2,
-		LeftIcon = 3,
-		RightIcon = 4,
-		IndeterminateProgress = 5,
-		ContextMenu = 6,
-		CustomTitle = 7,
-		ActionBar = 8,
-		ActionBarOverlay = 9,
-		ActionModeOverlay = 10,
-		ContentTransitions = 12,
-		ActivityTransitions = 13,
 	}
 
 	public enum WindowRotationAnimation
 	{
 		Rotate = 0,
-		Crossfade = 1,
-		Jumpcut = 2,
-		Seamless = 3,
 	}
 
 	sealed class PhoneWindow : Window

@@ -13,62 +13,12 @@ namespace Android.Views
 {
 	public enum Keycode
 	{
-		Unknown = 0,
-		Home = 3,
 		Back = 4,
-		Num0 = 7,
-		Num1 = 8,
-		Num2 = 9,
-		Num3 = 10,
-		Num4 = 11,
-		Num5 = 12,
-		Num6 = 13,
-		Num7 = 14,
-		Num8 = 15,
-		Num9 = 16,
-		DpadUp = 19,
-		DpadDown = 20,
-		DpadLeft = 21,
-		DpadRight = 22,
-		DpadCenter = 23,
-		VolumeUp = 24,
-		VolumeDown = 25,
-		Power = 26,
-		A = 29,
-		Tab = 61,
-		Space = 62,
-		Enter = 66,
-		Del = 67,
-		Menu = 82,
-		MediaPlayPause = 85,
-		MediaStop = 86,
-		MediaNext = 87,
-		MediaPrevious = 88,
-		MediaPlay = 126,
-		MediaPause = 127,
-		Escape = 111,
-		F1 = 131,
-		F2 = 132,
-		F3 = 133,
-		F4 = 134,
-		F5 = 135,
-		F6 = 136,
-		F7 = 137,
-		F8 = 138,
-		F9 = 139,
-		F10 = 140,
-		F11 = 141,
-		F12 = 142,
-		VolumeMute = 164,
-		ButtonA = 96,
-		ButtonB = 97,
 	}
 
 	public enum KeyEventActions
 	{
 		Down = 0,
-		Up = 1,
-		Multiple = 2,
 	}
 
 	[Register ("android/view/KeyEvent", DoNotGenerateAcw = true)]
@@ -174,9 +124,6 @@ namespace Android.Views
 	public enum SurfaceOrientation
 	{
 		Rotation0 = 0,
-		Rotation90 = 1,
-		Rotation180 = 2,
-		Rotation270 = 3,
 	}
 }
 
@@ -197,18 +144,8 @@ namespace Android.Views.InputMethods
 	[Flags]
 	public enum ImeAction
 	{
-		ImeNull = 0,
-		Unspecified = 0,
-		None = 1,
-		Go = 2,
-		Search = 3,
-		Send = 4,
 		Next = 5,
 		Done = 6,
-		Previous = 7,
-		ImeMaskAction = 255,
-		ImeFlagNoExtractUi = 268435456,
-		ImeFlagNoFullscreen = 33554432,
 	}
 }
 
@@ -216,13 +153,7 @@ namespace Android.Media
 {
 	public enum Stream
 	{
-		VoiceCall = 0,
-		System = 1,
-		Ring = 2,
 		Music = 3,
-		Alarm = 4,
-		Notification = 5,
-		NotificationDefault = -2,
 	}
 }
 

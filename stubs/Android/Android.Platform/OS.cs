@@ -363,21 +363,11 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
-		Base = 1,
-		Kitkat = 19,
-		KitkatWatch = 20,
 		Lollipop = 21,
-		LollipopMr1 = 22,
 		M = 23,
 		N = 24,
-		NMr1 = 25,
 		O = 26,
-		OMr1 = 27,
-		P = 28,
 		Q = 29,
-		R = 30,
-		S = 31,
-		CurDevelopment = 10000,
 	}
 
 	/// <summary>The device's build: a generic device on API level 29 (Android 10).</summary>

@@ -230,29 +230,20 @@ namespace Android.Content.Res
 
 	public enum Orientation
 	{
-		Undefined = 0,
 		Portrait = 1,
 		Landscape = 2,
-		Square = 3,
 	}
 
 	[Flags]
 	public enum UiMode
 	{
 		TypeNormal = 1,
-		TypeTelevision = 4,
 		NightNo = 16,
-		NightYes = 32,
-		NightMask = 48,
-		TypeMask = 15,
 	}
 
 	[Flags]
 	public enum ScreenLayout
 	{
-		SizeSmall = 1,
-		SizeNormal = 2,
-		SizeLarge = 3,
 		SizeXlarge = 4,
 		SizeMask = 15,
 	}
@@ -294,13 +285,7 @@ namespace Android.Util
 
 	public enum DisplayMetricsDensity
 	{
-		Low = 120,
 		Medium = 160,
-		Tv = 213,
-		High = 240,
-		Xhigh = 320,
-		Xxhigh = 480,
-		Xxxhigh = 640,
 	}
 
 	public enum ComplexUnitType
@@ -342,26 +327,11 @@ namespace Android.Util
 	public enum DataType
 	{
 		Null = 0,
-		Reference = 1,
-		Attribute = 2,
-		String = 3,
-		Float = 4,
-		Dimension = 5,
-		Fraction = 6,
-		IntDec = 16,
-		IntHex = 17,
-		IntBoolean = 18,
-		IntColorArgb8 = 28,
 	}
 
 	public enum LogPriority
 	{
 		Verbose = 2,
-		Debug = 3,
-		Info = 4,
-		Warn = 5,
-		Error = 6,
-		Assert = 7,
 	}
 
 	/// <summary>The system log: lines go to HostEnvironment.LogWriter (none: nowhere, as logcat is unseen).</summary>

@@ -72,16 +72,10 @@ namespace Android.Text
 	[Flags]
 	public enum SpanTypes
 	{
-		Composing = 256,
 		ExclusiveExclusive = 33,
 		ExclusiveInclusive = 34,
 		InclusiveExclusive = 17,
 		InclusiveInclusive = 18,
-		Paragraph = 51,
-		PointMark = 34,
-		MarkPoint = 17,
-		MarkMark = 17,
-		PointPoint = 34,
 	}
 
 	/// <summary>Text with spans (ranges holding style objects).</summary>
@@ -171,26 +165,9 @@ namespace Android.Text
 	[Flags]
 	public enum InputTypes
 	{
-		Null = 0,
-		ClassText = 1,
 		ClassNumber = 2,
 		ClassPhone = 3,
-		ClassDatetime = 4,
-		NumberFlagSigned = 4096,
-		NumberFlagDecimal = 8192,
 		TextVariationEmailAddress = 32,
-		TextVariationPassword = 128,
-		TextVariationVisiblePassword = 144,
-		TextVariationPersonName = 96,
-		TextVariationUri = 16,
-		TextVariationWebPassword = 224,
-		NumberVariationPassword = 16,
-		TextFlagCapCharacters = 4096,
-		TextFlagCapWords = 8192,
-		TextFlagCapSentences = 16384,
-		TextFlagAutoCorrect = 32768,
-		TextFlagAutoComplete = 65536,
-		TextFlagMultiLine = 131072,
 		TextFlagNoSuggestions = 524288,
 	}
 

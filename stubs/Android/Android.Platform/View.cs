@@ -23,16 +23,11 @@ namespace Android.Views
 	[Flags]
 	public enum GravityFlags
 	{
-		NoGravity = 0,
 		CenterHorizontal = 1,
-		Left = 3,
-		Right = 5,
-		FillHorizontal = 7,
 		CenterVertical = 16,
 		Center = 17,
 		Top = 48,
 		Bottom = 80,
-		FillVertical = 112,
 		Fill = 119,
 		Start = 8388611,
 		End = 8388613,
@@ -735,8 +730,6 @@ namespace Android.Views
 
 	public enum DescendantFocusability
 	{
-		BeforeDescendants = 131072,
-		AfterDescendants = 262144,
 		BlockDescendants = 393216,
 	}
 }

@@ -71,14 +71,11 @@ namespace Android.Views.InputMethods
 	public enum HideSoftInputFlags
 	{
 		None = 0,
-		ImplicitOnly = 1,
-		NotAlways = 2,
 	}
 
 	[Flags]
 	public enum ShowFlags
 	{
-		None = 0,
 		Implicit = 1,
 		Forced = 2,
 	}

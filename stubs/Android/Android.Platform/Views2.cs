@@ -18,24 +18,14 @@ namespace Android.Views
 		Up = 1,
 		Move = 2,
 		Cancel = 3,
-		Outside = 4,
-		PointerDown = 5,
-		PointerUp = 6,
-		HoverMove = 7,
-		Scroll = 8,
-		HoverEnter = 9,
-		HoverExit = 10,
 		Mask = 255,
 	}
 
 	[Flags]
 	public enum SystemUiFlags
 	{
-		Visible = 0,
-		LowProfile = 1,
 		HideNavigation = 2,
 		Fullscreen = 4,
-		LightNavigationBar = 16,
 		LayoutStable = 256,
 		LayoutHideNavigation = 512,
 		LayoutFullscreen = 1024,
@@ -48,7 +38,6 @@ namespace Android.Views
 	public enum StatusBarVisibility
 	{
 		Visible = 0,
-		Hidden = 1,
 	}
 
 	public sealed partial class MotionEvent
@@ -215,8 +204,6 @@ namespace Android.Views
 	public enum MeasureSpecMode
 	{
 		Unspecified = 0,
-		Exactly = 1073741824,
-		AtMost = int.MinValue,
 	}
 
 	[Register ("android/view/ViewOutlineProvider", DoNotGenerateAcw = true)]
@@ -257,8 +244,6 @@ namespace Android.Views
 	public enum LayerType
 	{
 		None = 0,
-		Software = 1,
-		Hardware = 2,
 	}
 
 	[Register ("android/view/TouchDelegate", DoNotGenerateAcw = true)]
@@ -502,9 +487,6 @@ namespace Android.Graphics.Drawables
 	public enum ShapeType
 	{
 		Rectangle = 0,
-		Oval = 1,
-		Line = 2,
-		Ring = 3,
 	}
 
 	[Register ("android/graphics/drawable/LayerDrawable", DoNotGenerateAcw = true)]
@@ -597,7 +579,6 @@ namespace Android.Text
 	public enum FromHtmlOptions
 	{
 		ModeLegacy = 0,
-		ModeCompact = 63,
 	}
 
 	/// <summary>HTML text: the tags are dropped (no styling is drawn here) and entities decoded.</summary>
@@ -706,11 +687,7 @@ namespace Android.App
 	[Flags]
 	public enum PendingIntentFlags
 	{
-		OneShot = 1073741824,
-		NoCreate = 536870912,
-		CancelCurrent = 268435456,
 		UpdateCurrent = 134217728,
-		Immutable = 67108864,
 		Mutable = 33554432,
 	}
 

@@ -28,17 +28,11 @@ namespace Android.Webkit
 	public enum CacheModes
 	{
 		Default = -1,
-		Normal = 0,
-		CacheElseNetwork = 1,
-		NoCache = 2,
-		CacheOnly = 3,
 	}
 
 	public enum MixedContentHandling
 	{
-		AlwaysAllow = 0,
 		NeverAllow = 1,
-		CompatibilityMode = 2,
 	}
 
 	[Register ("android/webkit/WebSettings", DoNotGenerateAcw = true)]
@@ -80,8 +74,6 @@ namespace Android.Webkit
 		public enum RenderPriority
 		{
 			Normal = 0,
-			High = 1,
-			Low = 2,
 		}
 	}
 
@@ -220,9 +212,6 @@ namespace Android.Webkit
 	public enum ClientError
 	{
 		Unknown = -1,
-		HostLookup = -2,
-		Timeout = -8,
-		Connect = -6,
 	}
 
 	[Register ("android/webkit/WebResourceRequest", "", "Android.Webkit.IWebResourceRequestInvoker")]

@@ -25,10 +25,7 @@ namespace Android.Widget
 	[Flags]
 	public enum ShowDividers
 	{
-		None = 0,
 		Beginning = 1,
-		Middle = 2,
-		End = 4,
 	}
 
 	public enum ToastLength
@@ -111,29 +108,11 @@ namespace Android.Widget
 
 	public enum LayoutRules
 	{
-		TrueValue = -1,
-		LeftOf = 0,
-		RightOf = 1,
-		Above = 2,
-		Below = 3,
-		AlignBaseline = 4,
-		AlignLeft = 5,
-		AlignTop = 6,
-		AlignRight = 7,
-		AlignBottom = 8,
 		AlignParentLeft = 9,
 		AlignParentTop = 10,
 		AlignParentRight = 11,
 		AlignParentBottom = 12,
 		CenterInParent = 13,
-		CenterHorizontal = 14,
-		CenterVertical = 15,
-		StartOf = 16,
-		EndOf = 17,
-		AlignStart = 18,
-		AlignEnd = 19,
-		AlignParentStart = 20,
-		AlignParentEnd = 21,
 	}
 
 	[Register ("android/widget/RelativeLayout", DoNotGenerateAcw = true)]
@@ -370,15 +349,12 @@ namespace Android.Widget
 		public enum BufferType
 		{
 			Normal = 0,
-			Spannable = 1,
-			Editable = 2,
 		}
 	}
 
 	public enum AutoSizeTextType
 	{
 		None = 0,
-		Uniform = 1,
 	}
 
 	[Register ("android/widget/EditText", DoNotGenerateAcw = true)]
@@ -837,11 +813,6 @@ namespace Android.Views
 	public enum FocusSearchDirection
 	{
 		Backward = 1,
-		Forward = 2,
-		Left = 17,
-		Up = 33,
-		Right = 66,
-		Down = 130,
 	}
 
 	public partial class View
