@@ -407,45 +407,20 @@ namespace Android.App
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class ActivityAttribute : Attribute
 	{
-		public bool AllowEmbedded { get; set; }
-		public bool AllowTaskReparenting { get; set; }
-		public bool AlwaysRetainTaskState { get; set; }
-		public bool AutoRemoveFromRecents { get; set; }
-		public string Banner { get; set; }
 		public bool ClearTaskOnLaunch { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
 		public string Description { get; set; }
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
-		public bool ExcludeFromRecents { get; set; }
 		public bool Exported { get; set; }
-		public bool FinishOnCloseSystemDialogs { get; set; }
-		public bool FinishOnTaskLaunch { get; set; }
-		public bool HardwareAccelerated { get; set; }
 		public string Icon { get; set; }
-		public bool Immersive { get; set; }
 		public string Label { get; set; }
 		public LaunchMode LaunchMode { get; set; }
-		public string Logo { get; set; }
 		public bool MainLauncher { get; set; }
-		public int MaxRecents { get; set; }
-		public bool MultiProcess { get; set; }
 		public string Name { get; set; }
 		public bool NoHistory { get; set; }
-		public Type ParentActivity { get; set; }
 		public string Permission { get; set; }
-		public string Process { get; set; }
-		public bool ResizeableActivity { get; set; }
-		public string RoundIcon { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
-		public bool ShowForAllUsers { get; set; }
-		public bool ShowWhenLocked { get; set; }
-		public bool StateNotNeeded { get; set; }
-		public bool SupportsPictureInPicture { get; set; }
-		public string TaskAffinity { get; set; }
 		public string Theme { get; set; }
-		public bool TurnScreenOn { get; set; }
-		public UiOptions UiOptions { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
 	}
 
@@ -453,38 +428,13 @@ namespace Android.App
 	public sealed partial class ApplicationAttribute : Attribute
 	{
 		public bool AllowBackup { get; set; }
-		public bool AllowClearUserData { get; set; }
-		public bool AllowTaskReparenting { get; set; }
-		public Type BackupAgent { get; set; }
-		public string Banner { get; set; }
-		public bool Debuggable { get; set; }
 		public string Description { get; set; }
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
-		public bool ExtractNativeLibs { get; set; }
-		public bool FullBackupContent { get; set; }
-		public bool HardwareAccelerated { get; set; }
 		public string Icon { get; set; }
-		public bool KillAfterRestore { get; set; }
 		public string Label { get; set; }
-		public bool LargeHeap { get; set; }
-		public string Logo { get; set; }
-		public Type ManageSpaceActivity { get; set; }
 		public string Name { get; set; }
-		public string NetworkSecurityConfig { get; set; }
 		public string Permission { get; set; }
-		public bool Persistent { get; set; }
-		public string Process { get; set; }
-		public bool RequestLegacyExternalStorage { get; set; }
-		public bool ResizeableActivity { get; set; }
-		public bool RestoreAnyVersion { get; set; }
-		public string RoundIcon { get; set; }
-		public bool SupportsRtl { get; set; }
-		public string TaskAffinity { get; set; }
 		public string Theme { get; set; }
-		public UiOptions UiOptions { get; set; }
-		public bool UsesCleartextTraffic { get; set; }
-		public bool VMSafeMode { get; set; }
 	}
 
 	public enum UiOptions
@@ -495,17 +445,12 @@ namespace Android.App
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class ServiceAttribute : Attribute
 	{
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
 		public bool Exported { get; set; }
-		public ForegroundService ForegroundServiceType { get; set; }
 		public string Icon { get; set; }
-		public bool IsolatedProcess { get; set; }
 		public string Label { get; set; }
 		public string Name { get; set; }
 		public string Permission { get; set; }
-		public string Process { get; set; }
-		public bool StopWithTask { get; set; }
 		public string Description { get; set; }
 	}
 
@@ -518,26 +463,12 @@ namespace Android.App
 		}
 
 		public string [] Actions { get; }
-		public bool AutoVerify { get; set; }
 		public string [] Categories { get; set; }
 		public string DataHost { get; set; }
-		public string [] DataHosts { get; set; }
-		public string DataMimeType { get; set; }
-		public string [] DataMimeTypes { get; set; }
-		public string DataPath { get; set; }
-		public string [] DataPaths { get; set; }
-		public string DataPathPattern { get; set; }
-		public string [] DataPathPatterns { get; set; }
 		public string DataPathPrefix { get; set; }
-		public string [] DataPathPrefixes { get; set; }
-		public string DataPort { get; set; }
-		public string [] DataPorts { get; set; }
 		public string DataScheme { get; set; }
-		public string [] DataSchemes { get; set; }
 		public string Icon { get; set; }
 		public string Label { get; set; }
-		public int Priority { get; set; }
-		public string RoundIcon { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Assembly | AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
@@ -559,7 +490,6 @@ namespace Android.App
 		public UsesPermissionAttribute () { }
 		public UsesPermissionAttribute (string name) { Name = name; }
 		public string Name { get; set; }
-		public int MaxSdkVersion { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Assembly, AllowMultiple = true)]
@@ -568,8 +498,6 @@ namespace Android.App
 		public UsesFeatureAttribute () { }
 		public UsesFeatureAttribute (string name) { Name = name; }
 		public string Name { get; set; }
-		public bool Required { get; set; }
-		public int GLESVersion { get; set; }
 	}
 }
 

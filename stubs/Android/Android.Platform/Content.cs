@@ -26,29 +26,17 @@ namespace Android.Content
 	[Register ("android/content/Context", DoNotGenerateAcw = true)]
 	public abstract partial class Context : Java.Lang.Object
 	{
-		public const string AccessibilityService = "accessibility";
-		public const string ActivityService = "activity";
 		public const string AlarmService = "alarm";
 		public const string AudioService = "audio";
-		public const string BluetoothService = "bluetooth";
 		public const string CaptioningService = "captioning";
 		public const string ClipboardService = "clipboard";
 		public const string ConnectivityService = "connectivity";
-		public const string DisplayService = "display";
-		public const string DownloadService = "download";
 		public const string InputMethodService = "input_method";
-		public const string JobSchedulerService = "jobscheduler";
-		public const string KeyguardService = "keyguard";
 		public const string LayoutInflaterService = "layout_inflater";
 		public const string LocationService = "location";
-		public const string MediaSessionService = "media_session";
 		public const string NotificationService = "notification";
 		public const string PowerService = "power";
-		public const string SensorService = "sensor";
-		public const string StorageService = "storage";
-		public const string TelephonyService = "phone";
 		public const string UsbService = "usb";
-		public const string VibratorService = "vibrator";
 		public const string WifiService = "wifi";
 		public const string WindowService = "window";
 
@@ -287,37 +275,18 @@ namespace Android.Content
 	[Register ("android/content/Intent", DoNotGenerateAcw = true)]
 	public partial class Intent : Java.Lang.Object, IParcelable
 	{
-		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ActionView = "android.intent.action.VIEW";
-		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionSendto = "android.intent.action.SENDTO";
-		public const string ActionDial = "android.intent.action.DIAL";
-		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
 		public const string ActionLocaleChanged = "android.intent.action.LOCALE_CHANGED";
-		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
-		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
-		public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
-		public const string ActionTimeChanged = "android.intent.action.TIME_SET";
 		public const string ActionTimezoneChanged = "android.intent.action.TIMEZONE_CHANGED";
-		public const string ActionMyPackageReplaced = "android.intent.action.MY_PACKAGE_REPLACED";
-		public const string ActionPackageReplaced = "android.intent.action.PACKAGE_REPLACED";
 		public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
-		public const string ActionMediaButton = "android.intent.action.MEDIA_BUTTON";
-		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
 		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string CategoryDefault = "android.intent.category.DEFAULT";
-		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
-		public const string CategoryHome = "android.intent.category.HOME";
-		public const string CategoryLeanbackLauncher = "android.intent.category.LEANBACK_LAUNCHER";
-		public const string CategoryOpenable = "android.intent.category.OPENABLE";
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
-		public const string ExtraEmail = "android.intent.extra.EMAIL";
-		public const string ExtraStream = "android.intent.extra.STREAM";
 		public const string ExtraTitle = "android.intent.extra.TITLE";
 		public const string ExtraIntent = "android.intent.extra.INTENT";
-		public const string ExtraKeyEvent = "android.intent.extra.KEY_EVENT";
 
 		Bundle extras;
 		readonly List<string> categories = new List<string> ();
@@ -537,14 +506,12 @@ namespace Android.Content
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class BroadcastReceiverAttribute : Attribute
 	{
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
 		public bool Exported { get; set; }
 		public string Icon { get; set; }
 		public string Label { get; set; }
 		public string Name { get; set; }
 		public string Permission { get; set; }
-		public string Process { get; set; }
 		public string Description { get; set; }
 	}
 }

@@ -63,12 +63,8 @@ namespace Android.Bluetooth
 	{
 		public const string ActionFound = "android.bluetooth.device.action.FOUND";
 		public const string ActionBondStateChanged = "android.bluetooth.device.action.BOND_STATE_CHANGED";
-		public const string ActionAclConnected = "android.bluetooth.device.action.ACL_CONNECTED";
-		public const string ActionAclDisconnected = "android.bluetooth.device.action.ACL_DISCONNECTED";
 		public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 		public const string ExtraRssi = "android.bluetooth.device.extra.RSSI";
-		public const string ExtraBondState = "android.bluetooth.device.extra.BOND_STATE";
-		public const string ExtraPreviousBondState = "android.bluetooth.device.extra.PREVIOUS_BOND_STATE";
 
 		internal BluetoothDevice (string address) { Address = address; }
 
@@ -130,9 +126,7 @@ namespace Android.Bluetooth
 	public sealed partial class BluetoothAdapter : Java.Lang.Object
 	{
 		public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
-		public const string ActionDiscoveryStarted = "android.bluetooth.adapter.action.DISCOVERY_STARTED";
 		public const string ActionDiscoveryFinished = "android.bluetooth.adapter.action.DISCOVERY_FINISHED";
-		public const string ActionRequestEnable = "android.bluetooth.adapter.action.REQUEST_ENABLE";
 		public const string ActionConnectionStateChanged = "android.bluetooth.adapter.action.CONNECTION_STATE_CHANGED";
 		public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
 		public const string ExtraPreviousState = "android.bluetooth.adapter.extra.PREVIOUS_STATE";
@@ -253,7 +247,6 @@ namespace Android.Net
 
 	public partial class ConnectivityManager
 	{
-		public const string ConnectivityAction = "android.net.conn.CONNECTIVITY_CHANGE";
 		internal ConnectivityManager () { }
 		public virtual NetworkInfo ActiveNetworkInfo => new NetworkInfo ();
 	}
@@ -352,9 +345,6 @@ namespace Android.Net.Wifi
 	public partial class WifiManager : Java.Lang.Object
 	{
 		public const string ExtraWifiState = "wifi_state";
-		public const string WifiStateChangedAction = "android.net.wifi.WIFI_STATE_CHANGED";
-		public const string ScanResultsAvailableAction = "android.net.wifi.SCAN_RESULTS";
-		public const string NetworkStateChangedAction = "android.net.wifi.STATE_CHANGE";
 
 		internal WifiManager () { }
 
@@ -520,9 +510,7 @@ namespace Android.Media
 	[Register ("android/media/AudioManager", DoNotGenerateAcw = true)]
 	public partial class AudioManager : Java.Lang.Object
 	{
-		public const string ActionAudioBecomingNoisy = "android.media.AUDIO_BECOMING_NOISY";
 		public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
-		public const string VolumeChangedAction = "android.media.VOLUME_CHANGED_ACTION";
 
 		readonly Dictionary<Stream, int> volumes = new Dictionary<Stream, int> ();
 
@@ -672,7 +660,6 @@ namespace Android.Hardware.Usb
 		public const string ActionUsbDeviceAttached = "android.hardware.usb.action.USB_DEVICE_ATTACHED";
 		public const string ActionUsbDeviceDetached = "android.hardware.usb.action.USB_DEVICE_DETACHED";
 		public const string ExtraDevice = "device";
-		public const string ExtraPermissionGranted = "permission";
 
 		internal UsbManager () { }
 

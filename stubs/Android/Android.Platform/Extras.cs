@@ -582,7 +582,6 @@ namespace Android.Locations
 	{
 		public const string GpsProvider = "gps";
 		public const string NetworkProvider = "network";
-		public const string PassiveProvider = "passive";
 
 		internal LocationManager () { }
 

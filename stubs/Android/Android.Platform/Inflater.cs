@@ -413,7 +413,6 @@ namespace Android
 			public const int Message = 16908299;
 			public const int Progress = 16908301;
 			public const int Text1 = 16908308;
-			public const int Text2 = 16908309;
 			public const int Title = 16908310;
 		}
 	}

@@ -622,9 +622,6 @@ namespace Android.Provider
 		public const string ActionSettings = "android.settings.SETTINGS";
 		public const string ActionWifiSettings = "android.settings.WIFI_SETTINGS";
 		public const string ActionBluetoothSettings = "android.settings.BLUETOOTH_SETTINGS";
-		public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-		public const string ActionLocaleSettings = "android.settings.LOCALE_SETTINGS";
-		public const string ActionDateSettings = "android.settings.DATE_SETTINGS";
 
 		[Register ("android/provider/Settings$Secure", DoNotGenerateAcw = true)]
 		public sealed partial class Secure : Java.Lang.Object
@@ -639,7 +636,6 @@ namespace Android.Provider
 		{
 			public const string AdbEnabled = "adb_enabled";
 			public const string DevelopmentSettingsEnabled = "development_settings_enabled";
-			public const string AutoTime = "auto_time";
 			public static int GetInt (ContentResolver cr, string name, int def) => def;
 			public static int GetInt (ContentResolver cr, string name) => throw new SettingNotFoundException (name);
 			public static string GetString (ContentResolver resolver, string name) => null;
