@@ -20,7 +20,6 @@ namespace Android.App
 	public enum Result
 	{
 		Canceled = 0,
-		FirstUser = 1,
 		Ok = -1,
 	}
 
@@ -99,10 +98,6 @@ namespace Android.App
 
 	public enum TrimMemory
 	{
-		Complete = 80,
-		Moderate = 60,
-		Background = 40,
-		UiHidden = 20,
 		RunningCritical = 15,
 		RunningLow = 10,
 		RunningModerate = 5,
@@ -137,6 +132,9 @@ namespace Android.App
 		public virtual bool IsFinishing { get; private set; }
 		public virtual bool IsDestroyed { get; private set; }
 		public virtual bool IsChangingConfigurations => false;
+		public virtual bool IsTaskRoot => true;
+		public virtual ActionBar ActionBar { get; private set; }
+		public virtual void SetActionBar (Toolbar toolbar) => ActionBar = toolbar == null ? null : new ActionBar ();
 		public virtual bool HasWindowFocus => resumed;
 		internal bool IsCreated { get; private set; }
 		internal bool IsStarted => started;
@@ -227,6 +225,7 @@ namespace Android.App
 		protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data) { }
 		protected virtual void OnSaveInstanceState (Bundle outState) { }
 		protected virtual void OnRestoreInstanceState (Bundle savedInstanceState) { }
+		public virtual void OnRestoreInstanceState (Bundle savedInstanceState, PersistableBundle persistentState) => OnRestoreInstanceState (savedInstanceState);
 		protected virtual void OnUserLeaveHint () { }
 		protected virtual void OnTitleChanged (Java.Lang.ICharSequence title, Android.Graphics.Color color) { }
 		public virtual void OnAttachedToWindow () { }
@@ -337,6 +336,18 @@ namespace Android.App
 		internal void PerformActivityResult (int requestCode, Result resultCode, Intent data) => OnActivityResult (requestCode, resultCode, data);
 	}
 
+	[Register ("android/app/ActionBar", DoNotGenerateAcw = true)]
+	public partial class ActionBar : Java.Lang.Object
+	{
+		internal ActionBar () { }
+		public virtual string Title { get; set; }
+		public virtual bool IsShowing { get; private set; } = true;
+		public virtual void Show () => IsShowing = true;
+		public virtual void Hide () => IsShowing = false;
+		public virtual void SetDisplayHomeAsUpEnabled (bool showHomeAsUp) { }
+		public virtual void SetDisplayShowTitleEnabled (bool showTitle) { }
+	}
+
 	[Register ("android/app/Service", DoNotGenerateAcw = true)]
 	public abstract partial class Service : ContextWrapper
 	{
@@ -364,24 +375,19 @@ namespace Android.App
 
 	public enum StartCommandResult
 	{
-		StickyCompatibility = 0,
 		Sticky = 1,
-		NotSticky = 2,
-		RedeliverIntent = 3,
 	}
 
 	[Flags]
 	public enum StartCommandFlags
 	{
 		Redelivery = 1,
-		Retry = 2,
 	}
 
 	[Flags]
 	public enum StopForegroundFlags
 	{
 		Remove = 1,
-		Detach = 2,
 	}
 
 	[Register ("android/app/PendingIntent", DoNotGenerateAcw = true)]
@@ -401,45 +407,20 @@ namespace Android.App
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class ActivityAttribute : Attribute
 	{
-		public bool AllowEmbedded { get; set; }
-		public bool AllowTaskReparenting { get; set; }
-		public bool AlwaysRetainTaskState { get; set; }
-		public bool AutoRemoveFromRecents { get; set; }
-		public string Banner { get; set; }
 		public bool ClearTaskOnLaunch { get; set; }
 		public ConfigChanges ConfigurationChanges { get; set; }
 		public string Description { get; set; }
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
-		public bool ExcludeFromRecents { get; set; }
 		public bool Exported { get; set; }
-		public bool FinishOnCloseSystemDialogs { get; set; }
-		public bool FinishOnTaskLaunch { get; set; }
-		public bool HardwareAccelerated { get; set; }
 		public string Icon { get; set; }
-		public bool Immersive { get; set; }
 		public string Label { get; set; }
 		public LaunchMode LaunchMode { get; set; }
-		public string Logo { get; set; }
 		public bool MainLauncher { get; set; }
-		public int MaxRecents { get; set; }
-		public bool MultiProcess { get; set; }
 		public string Name { get; set; }
 		public bool NoHistory { get; set; }
-		public Type ParentActivity { get; set; }
 		public string Permission { get; set; }
-		public string Process { get; set; }
-		public bool ResizeableActivity { get; set; }
-		public string RoundIcon { get; set; }
 		public ScreenOrientation ScreenOrientation { get; set; }
-		public bool ShowForAllUsers { get; set; }
-		public bool ShowWhenLocked { get; set; }
-		public bool StateNotNeeded { get; set; }
-		public bool SupportsPictureInPicture { get; set; }
-		public string TaskAffinity { get; set; }
 		public string Theme { get; set; }
-		public bool TurnScreenOn { get; set; }
-		public UiOptions UiOptions { get; set; }
 		public SoftInput WindowSoftInputMode { get; set; }
 	}
 
@@ -447,60 +428,29 @@ namespace Android.App
 	public sealed partial class ApplicationAttribute : Attribute
 	{
 		public bool AllowBackup { get; set; }
-		public bool AllowClearUserData { get; set; }
-		public bool AllowTaskReparenting { get; set; }
-		public Type BackupAgent { get; set; }
-		public string Banner { get; set; }
-		public bool Debuggable { get; set; }
 		public string Description { get; set; }
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
-		public bool ExtractNativeLibs { get; set; }
-		public bool FullBackupContent { get; set; }
-		public bool HardwareAccelerated { get; set; }
 		public string Icon { get; set; }
-		public bool KillAfterRestore { get; set; }
 		public string Label { get; set; }
-		public bool LargeHeap { get; set; }
-		public string Logo { get; set; }
-		public Type ManageSpaceActivity { get; set; }
 		public string Name { get; set; }
-		public string NetworkSecurityConfig { get; set; }
 		public string Permission { get; set; }
-		public bool Persistent { get; set; }
-		public string Process { get; set; }
-		public bool RequestLegacyExternalStorage { get; set; }
-		public bool ResizeableActivity { get; set; }
-		public bool RestoreAnyVersion { get; set; }
-		public string RoundIcon { get; set; }
-		public bool SupportsRtl { get; set; }
-		public string TaskAffinity { get; set; }
 		public string Theme { get; set; }
-		public UiOptions UiOptions { get; set; }
-		public bool UsesCleartextTraffic { get; set; }
-		public bool VMSafeMode { get; set; }
 	}
 
 	public enum UiOptions
 	{
 		None = 0,
-		SplitActionBarWhenNarrow = 1,
 	}
 
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class ServiceAttribute : Attribute
 	{
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
 		public bool Exported { get; set; }
-		public ForegroundService ForegroundServiceType { get; set; }
 		public string Icon { get; set; }
-		public bool IsolatedProcess { get; set; }
 		public string Label { get; set; }
 		public string Name { get; set; }
 		public string Permission { get; set; }
-		public string Process { get; set; }
-		public bool StopWithTask { get; set; }
 		public string Description { get; set; }
 	}
 
@@ -513,26 +463,12 @@ namespace Android.App
 		}
 
 		public string [] Actions { get; }
-		public bool AutoVerify { get; set; }
 		public string [] Categories { get; set; }
 		public string DataHost { get; set; }
-		public string [] DataHosts { get; set; }
-		public string DataMimeType { get; set; }
-		public string [] DataMimeTypes { get; set; }
-		public string DataPath { get; set; }
-		public string [] DataPaths { get; set; }
-		public string DataPathPattern { get; set; }
-		public string [] DataPathPatterns { get; set; }
 		public string DataPathPrefix { get; set; }
-		public string [] DataPathPrefixes { get; set; }
-		public string DataPort { get; set; }
-		public string [] DataPorts { get; set; }
 		public string DataScheme { get; set; }
-		public string [] DataSchemes { get; set; }
 		public string Icon { get; set; }
 		public string Label { get; set; }
-		public int Priority { get; set; }
-		public string RoundIcon { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Assembly | AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
@@ -554,7 +490,6 @@ namespace Android.App
 		public UsesPermissionAttribute () { }
 		public UsesPermissionAttribute (string name) { Name = name; }
 		public string Name { get; set; }
-		public int MaxSdkVersion { get; set; }
 	}
 
 	[AttributeUsage (AttributeTargets.Assembly, AllowMultiple = true)]
@@ -563,8 +498,6 @@ namespace Android.App
 		public UsesFeatureAttribute () { }
 		public UsesFeatureAttribute (string name) { Name = name; }
 		public string Name { get; set; }
-		public bool Required { get; set; }
-		public int GLESVersion { get; set; }
 	}
 }
 
@@ -573,9 +506,6 @@ namespace Android.Content.PM
 	[Flags]
 	public enum ConfigChanges
 	{
-		Mcc = 1,
-		Mnc = 2,
-		Locale = 4,
 		Touchscreen = 8,
 		Keyboard = 16,
 		KeyboardHidden = 32,
@@ -586,8 +516,6 @@ namespace Android.Content.PM
 		ScreenSize = 1024,
 		SmallestScreenSize = 2048,
 		Density = 4096,
-		LayoutDirection = 8192,
-		ColorMode = 16384,
 		FontScale = 1073741824,
 	}
 
@@ -596,32 +524,19 @@ namespace Android.Content.PM
 		Unspecified = -1,
 		Landscape = 0,
 		Portrait = 1,
-		User = 2,
 		Behind = 3,
-		Sensor = 4,
-		Nosensor = 5,
 		SensorLandscape = 6,
 		SensorPortrait = 7,
-		ReverseLandscape = 8,
-		ReversePortrait = 9,
-		FullSensor = 10,
-		UserLandscape = 11,
-		UserPortrait = 12,
-		FullUser = 13,
-		Locked = 14,
 	}
 
 	public enum LaunchMode
 	{
-		Multiple = 0,
 		SingleTop = 1,
 		SingleTask = 2,
-		SingleInstance = 3,
 	}
 
 	public enum Permission
 	{
-		Denied = -1,
 		Granted = 0,
 	}
 
@@ -629,13 +544,6 @@ namespace Android.Content.PM
 	public enum ForegroundService
 	{
 		TypeNone = 0,
-		TypeDataSync = 1,
-		TypeMediaPlayback = 2,
-		TypePhoneCall = 4,
-		TypeLocation = 8,
-		TypeConnectedDevice = 16,
-		TypeMediaProjection = 32,
-		TypeManifest = -1,
 	}
 
 	[Register ("android/content/pm/ApplicationInfo", DoNotGenerateAcw = true)]
@@ -653,6 +561,5 @@ namespace Android.Content.PM
 	public enum ApplicationInfoFlags
 	{
 		System = 1,
-		Debuggable = 2,
 	}
 }

@@ -14,51 +14,29 @@ namespace Android.Content
 	public enum FileCreationMode
 	{
 		Private = 0,
-		WorldReadable = 1,
-		WorldWriteable = 2,
 		Append = 32768,
-		MultiProcess = 4,
 	}
 
 	[Flags]
 	public enum Bind
 	{
-		None = 0,
 		AutoCreate = 1,
-		DebugUnbind = 2,
-		NotForeground = 4,
-		AboveClient = 8,
-		AllowOomManagement = 16,
-		WaivePriority = 32,
-		Important = 64,
-		AdjustWithActivity = 128,
 	}
 
 	[Register ("android/content/Context", DoNotGenerateAcw = true)]
 	public abstract partial class Context : Java.Lang.Object
 	{
-		public const string AccessibilityService = "accessibility";
-		public const string ActivityService = "activity";
 		public const string AlarmService = "alarm";
 		public const string AudioService = "audio";
-		public const string BluetoothService = "bluetooth";
+		public const string CaptioningService = "captioning";
 		public const string ClipboardService = "clipboard";
 		public const string ConnectivityService = "connectivity";
-		public const string DisplayService = "display";
-		public const string DownloadService = "download";
 		public const string InputMethodService = "input_method";
-		public const string JobSchedulerService = "jobscheduler";
-		public const string KeyguardService = "keyguard";
 		public const string LayoutInflaterService = "layout_inflater";
 		public const string LocationService = "location";
-		public const string MediaSessionService = "media_session";
 		public const string NotificationService = "notification";
 		public const string PowerService = "power";
-		public const string SensorService = "sensor";
-		public const string StorageService = "storage";
-		public const string TelephonyService = "phone";
 		public const string UsbService = "usb";
-		public const string VibratorService = "vibrator";
 		public const string WifiService = "wifi";
 		public const string WindowService = "window";
 
@@ -268,31 +246,9 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		GrantReadUriPermission = 1,
-		GrantWriteUriPermission = 2,
-		FromBackground = 4,
-		IncludeStoppedPackages = 32,
-		ReceiverRegisteredOnly = 1073741824,
-		LaunchAdjacent = 4096,
-		RetainInRecents = 8192,
-		TaskOnHome = 16384,
 		ClearTask = 32768,
-		NoAnimation = 65536,
-		ReorderToFront = 131072,
-		NoUserAction = 262144,
-		NewDocument = 524288,
-		ClearWhenTaskReset = 524288,
-		LaunchedFromHistory = 1048576,
-		ResetTaskIfNeeded = 2097152,
-		BroughtToFront = 4194304,
-		ExcludeFromRecents = 8388608,
-		PreviousIsTop = 16777216,
-		ForwardResult = 33554432,
 		ClearTop = 67108864,
-		MultipleTask = 134217728,
 		NewTask = 268435456,
-		SingleTop = 536870912,
-		NoHistory = 1073741824,
 	}
 
 	[Register ("android/content/ComponentName", DoNotGenerateAcw = true)]
@@ -319,37 +275,18 @@ namespace Android.Content
 	[Register ("android/content/Intent", DoNotGenerateAcw = true)]
 	public partial class Intent : Java.Lang.Object, IParcelable
 	{
-		public const string ActionMain = "android.intent.action.MAIN";
 		public const string ActionView = "android.intent.action.VIEW";
-		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionSendto = "android.intent.action.SENDTO";
-		public const string ActionDial = "android.intent.action.DIAL";
-		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
 		public const string ActionLocaleChanged = "android.intent.action.LOCALE_CHANGED";
-		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
-		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
-		public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
-		public const string ActionTimeChanged = "android.intent.action.TIME_SET";
 		public const string ActionTimezoneChanged = "android.intent.action.TIMEZONE_CHANGED";
-		public const string ActionMyPackageReplaced = "android.intent.action.MY_PACKAGE_REPLACED";
-		public const string ActionPackageReplaced = "android.intent.action.PACKAGE_REPLACED";
 		public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
-		public const string ActionMediaButton = "android.intent.action.MEDIA_BUTTON";
-		public const string ActionGetContent = "android.intent.action.GET_CONTENT";
 		public const string ActionChooser = "android.intent.action.CHOOSER";
 		public const string CategoryDefault = "android.intent.category.DEFAULT";
-		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
-		public const string CategoryHome = "android.intent.category.HOME";
-		public const string CategoryLeanbackLauncher = "android.intent.category.LEANBACK_LAUNCHER";
-		public const string CategoryOpenable = "android.intent.category.OPENABLE";
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
-		public const string ExtraEmail = "android.intent.extra.EMAIL";
-		public const string ExtraStream = "android.intent.extra.STREAM";
 		public const string ExtraTitle = "android.intent.extra.TITLE";
 		public const string ExtraIntent = "android.intent.extra.INTENT";
-		public const string ExtraKeyEvent = "android.intent.extra.KEY_EVENT";
 
 		Bundle extras;
 		readonly List<string> categories = new List<string> ();
@@ -443,6 +380,10 @@ namespace Android.Content
 		public virtual IList<string> GetStringArrayListExtra (string name) => extras?.GetStringArrayList (name);
 		public virtual Java.Lang.Object GetParcelableExtra (string name) => extras?.GetParcelable (name);
 		public virtual Java.IO.ISerializable GetSerializableExtra (string name) => extras?.GetSerializable (name);
+		public virtual short GetShortExtra (string name, short defaultValue) => extras == null ? defaultValue : extras.GetShort (name);
+
+		/// <summary>The activity that would handle the intent: no other app is installed here, so only the app's own named class.</summary>
+		public virtual ComponentName ResolveActivity (Android.Content.PM.PackageManager pm) => ComponentType != null ? Component : null;
 	}
 
 	[Register ("android/content/IntentFilter", DoNotGenerateAcw = true)]
@@ -565,14 +506,12 @@ namespace Android.Content
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed partial class BroadcastReceiverAttribute : Attribute
 	{
-		public bool DirectBootAware { get; set; }
 		public bool Enabled { get; set; }
 		public bool Exported { get; set; }
 		public string Icon { get; set; }
 		public string Label { get; set; }
 		public string Name { get; set; }
 		public string Permission { get; set; }
-		public string Process { get; set; }
 		public string Description { get; set; }
 	}
 }
@@ -582,21 +521,77 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		MatchDefaultOnly = 65536,
+		MetaData = 128,
 	}
 
-	/// <summary>The installed packages: none are installed here, so no intent resolves to an activity.</summary>
+	/// <summary>The installed packages: only the app itself is installed here; no intent resolves to another app.</summary>
 	[Register ("android/content/pm/PackageManager", DoNotGenerateAcw = true)]
 	public partial class PackageManager : Java.Lang.Object
 	{
 		internal PackageManager () { }
 
 		public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+
+		public virtual IList<ResolveInfo> QueryIntentServices (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+
+		public virtual Intent GetLaunchIntentForPackage (string packageName) => null;
+
+		/// <summary>The app's own package (version from the host); any other is NameNotFoundException.</summary>
+		public virtual PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
+		{
+			if (packageName != HostEnvironment.PackageName)
+				throw new NameNotFoundException (packageName);
+			return new PackageInfo { PackageName = packageName, VersionName = HostEnvironment.VersionName, VersionCode = HostEnvironment.VersionCode, LongVersionCode = HostEnvironment.VersionCode };
+		}
+
+		public virtual ApplicationInfo GetApplicationInfo (string packageName, PackageInfoFlags flags)
+		{
+			if (packageName != HostEnvironment.PackageName)
+				throw new NameNotFoundException (packageName);
+			return new ApplicationInfo { PackageName = packageName, DataDir = HostEnvironment.DataFolder, MetaData = new Bundle () };
+		}
+
+		public virtual bool HasSystemFeature (string name) => false;
+
+		[Register ("android/content/pm/PackageManager$NameNotFoundException", DoNotGenerateAcw = true)]
+		public partial class NameNotFoundException : Android.Util.AndroidException
+		{
+			public NameNotFoundException () { }
+			public NameNotFoundException (string name) : base (name) { }
+		}
+	}
+
+	[Register ("android/content/pm/PackageInfo", DoNotGenerateAcw = true)]
+	public partial class PackageInfo : Java.Lang.Object
+	{
+		public PackageInfo () { }
+		public string PackageName { get; set; }
+		public string VersionName { get; set; }
+		public int VersionCode { get; set; }
+		public long LongVersionCode { get; set; }
+		public long FirstInstallTime { get; set; }
+		public long LastUpdateTime { get; set; }
 	}
 
 	[Register ("android/content/pm/ResolveInfo", DoNotGenerateAcw = true)]
 	public partial class ResolveInfo : Java.Lang.Object
 	{
 		public ResolveInfo () { }
+		public ActivityInfo ActivityInfo { get; set; }
+		public ServiceInfo ServiceInfo { get; set; }
 	}
+
+	[Register ("android/content/pm/ComponentInfo", DoNotGenerateAcw = true)]
+	public partial class ComponentInfo : Java.Lang.Object
+	{
+		public ComponentInfo () { }
+		public string Name { get; set; }
+		public string PackageName { get; set; }
+	}
+
+	[Register ("android/content/pm/ActivityInfo", DoNotGenerateAcw = true)]
+	public partial class ActivityInfo : ComponentInfo { public ActivityInfo () { } }
+
+	[Register ("android/content/pm/ServiceInfo", DoNotGenerateAcw = true)]
+	public partial class ServiceInfo : ComponentInfo { public ServiceInfo () { } }
 }

@@ -22,6 +22,12 @@ namespace Android.Widget
 		Vertical = 1,
 	}
 
+	[Flags]
+	public enum ShowDividers
+	{
+		Beginning = 1,
+	}
+
 	public enum ToastLength
 	{
 		Short = 0,
@@ -71,6 +77,8 @@ namespace Android.Widget
 
 		public virtual Orientation Orientation { get; set; }
 		public virtual float WeightSum { get; set; } = -1;
+		public virtual ShowDividers ShowDividers { get; set; }
+		public virtual void SetDividerDrawable (Drawable divider) { }
 		public virtual void SetGravity (GravityFlags gravity) { }
 		public virtual void SetHorizontalGravity (GravityFlags gravity) { }
 		public virtual void SetVerticalGravity (GravityFlags gravity) { }
@@ -100,29 +108,11 @@ namespace Android.Widget
 
 	public enum LayoutRules
 	{
-		TrueValue = -1,
-		LeftOf = 0,
-		RightOf = 1,
-		Above = 2,
-		Below = 3,
-		AlignBaseline = 4,
-		AlignLeft = 5,
-		AlignTop = 6,
-		AlignRight = 7,
-		AlignBottom = 8,
 		AlignParentLeft = 9,
 		AlignParentTop = 10,
 		AlignParentRight = 11,
 		AlignParentBottom = 12,
 		CenterInParent = 13,
-		CenterHorizontal = 14,
-		CenterVertical = 15,
-		StartOf = 16,
-		EndOf = 17,
-		AlignStart = 18,
-		AlignEnd = 19,
-		AlignParentStart = 20,
-		AlignParentEnd = 21,
 	}
 
 	[Register ("android/widget/RelativeLayout", DoNotGenerateAcw = true)]
@@ -331,6 +321,10 @@ namespace Android.Widget
 		public virtual bool LinksClickable { get; set; }
 		public virtual int AutoLinkMask { get; set; }
 		public virtual string Error { get; set; }
+		public virtual int CompoundPaddingLeft => PaddingLeft;
+		public virtual int CompoundPaddingTop => PaddingTop;
+		public virtual int ExtendedPaddingTop => PaddingTop;
+		public virtual int ExtendedPaddingBottom => PaddingBottom;
 		public virtual bool Editable => false;
 		public virtual int SelectionStart => -1;
 		public virtual int SelectionEnd => -1;
@@ -355,15 +349,12 @@ namespace Android.Widget
 		public enum BufferType
 		{
 			Normal = 0,
-			Spannable = 1,
-			Editable = 2,
 		}
 	}
 
 	public enum AutoSizeTextType
 	{
 		None = 0,
-		Uniform = 1,
 	}
 
 	[Register ("android/widget/EditText", DoNotGenerateAcw = true)]
@@ -778,6 +769,20 @@ namespace Android.Widget
 		public virtual void SmoothScrollBy (int dx, int dy) => ScrollBy (dx, dy);
 	}
 
+	[Register ("android/widget/Toolbar", DoNotGenerateAcw = true)]
+	public partial class Toolbar : ViewGroup
+	{
+		public Toolbar (Context context) : base (context) { }
+		public Toolbar (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		protected Toolbar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		public virtual string Title { get; set; }
+		public virtual string Subtitle { get; set; }
+		public virtual Drawable NavigationIcon { get; set; }
+		public virtual IMenu Menu { get; } = new SimpleMenu ();
+		public virtual void SetContentInsetsAbsolute (int contentInsetLeft, int contentInsetRight) { }
+	}
+
 	[Register ("android/widget/Toast", DoNotGenerateAcw = true)]
 	public partial class Toast : Java.Lang.Object
 	{
@@ -808,11 +813,6 @@ namespace Android.Views
 	public enum FocusSearchDirection
 	{
 		Backward = 1,
-		Forward = 2,
-		Left = 17,
-		Up = 33,
-		Right = 66,
-		Down = 130,
 	}
 
 	public partial class View
