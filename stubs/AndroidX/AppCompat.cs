@@ -51,7 +51,7 @@ namespace AndroidX.AppCompat.App
 
 			public Builder SetTitle (string title) => With (d => d.SetTitle (title));
 			public Builder SetMessage (string message) => With (d => d.SetMessage (message));
-			public Builder SetView (View view) => With (d => d.SetView (view));
+			public Builder SetView (Android.Views.View view) => With (d => d.SetView (view));
 			public Builder SetCancelable (bool cancelable) => With (d => d.SetCancelable (cancelable));
 			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler) => With (d => d.SetButton ((int) Android.App.DialogButtonType.Positive, text, handler));
 			public Builder SetNegativeButton (string text, EventHandler<DialogClickEventArgs> handler) => With (d => d.SetButton ((int) Android.App.DialogButtonType.Negative, text, handler));
@@ -119,5 +119,57 @@ namespace AndroidX.AppCompat.Widget
 		public Toolbar (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public Toolbar (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected Toolbar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
+}
+
+namespace AndroidX.AppCompat.View.Menu
+{
+	/// <summary>A menu of items (filled by a menu inflater) with the callback its selections go to.</summary>
+	[Register ("androidx/appcompat/view/menu/MenuBuilder", DoNotGenerateAcw = true)]
+	public partial class MenuBuilder : Java.Lang.Object, IMenu
+	{
+		readonly List<IMenuItem> items = new List<IMenuItem> ();
+		ICallback callback;
+
+		public MenuBuilder (Context context)
+		{
+			Context = context;
+		}
+
+		public Context Context { get; }
+
+		public void SetCallback (ICallback cb) => callback = cb;
+
+		public int Size () => items.Count;
+		public IMenuItem GetItem (int index) => items [index];
+		public IMenuItem FindItem (int id) => items.Find (i => i.ItemId == id);
+		public void Clear () => items.Clear ();
+
+		[Register ("androidx/appcompat/view/menu/MenuBuilder$Callback", "", "AndroidX.AppCompat.View.Menu.MenuBuilder/ICallbackInvoker")]
+		public partial interface ICallback : IJavaObject
+		{
+			bool OnMenuItemSelected (MenuBuilder menu, IMenuItem item);
+			void OnMenuModeChange (MenuBuilder menu);
+		}
+	}
+
+	/// <summary>Shows a menu as a popup by its anchor view; no window is shown here.</summary>
+	[Register ("androidx/appcompat/view/menu/MenuPopupHelper", DoNotGenerateAcw = true)]
+	public partial class MenuPopupHelper : Java.Lang.Object
+	{
+		public MenuPopupHelper (Context context, MenuBuilder menu, Android.Views.View anchorView)
+		{
+			Menu = menu;
+			AnchorView = anchorView;
+		}
+
+		public MenuBuilder Menu { get; }
+		public Android.Views.View AnchorView { get; }
+		public bool ForceShowIcon { get; private set; }
+		public bool IsShowing { get; private set; }
+
+		public void SetForceShowIcon (bool forceShowIcon) => ForceShowIcon = forceShowIcon;
+
+		public void Show () => IsShowing = true;
 	}
 }

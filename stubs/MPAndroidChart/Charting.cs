@@ -392,6 +392,15 @@ namespace MikePhil.Charting.Data
 
 		public Entry GetEntryForIndex (int index) => values [index];
 
+		public bool AddEntry (Entry e)
+		{
+			if (e == null)
+				return false;
+			values.Add (e);
+			CalcMinMax (e);
+			return true;
+		}
+
 		/// <summary>Adds the entry at its place by x.</summary>
 		public void AddEntryOrdered (Entry e)
 		{
@@ -441,10 +450,23 @@ namespace MikePhil.Charting.Data
 			this.dataSets = new List<ILineDataSet> (dataSets);
 		}
 
+		public LineData (IList<ILineDataSet> dataSets)
+		{
+			this.dataSets = new List<ILineDataSet> (dataSets);
+		}
+
 		public IList<ILineDataSet> DataSets => dataSets;
 		public int DataSetCount => dataSets.Count;
+		public int EntryCount => dataSets.Sum (s => s.EntryCount);
+
+		public ILineDataSet GetDataSetByIndex (int index) => index >= 0 && index < dataSets.Count ? dataSets [index] : null;
 
 		public void AddDataSet (ILineDataSet dataSet) => dataSets.Add (dataSet);
+
+		public bool RemoveDataSet (ILineDataSet dataSet) => dataSets.Remove (dataSet);
+
+		/// <summary>Adds the entry to the data set at that index (none there: nothing is added).</summary>
+		public void AddEntry (Entry e, int dataSetIndex) => GetDataSetByIndex (dataSetIndex)?.AddEntry (e);
 
 		public void NotifyDataChanged ()
 		{
@@ -456,6 +478,8 @@ namespace MikePhil.Charting.Data
 
 namespace MikePhil.Charting.Interfaces.Datasets
 {
+	using MikePhil.Charting.Data;
+
 	[Register ("com/github/mikephil/charting/interfaces/datasets/ILineDataSet", "", "MikePhil.Charting.Interfaces.Datasets.ILineDataSetInvoker")]
 	public partial interface ILineDataSet : IJavaObject
 	{
@@ -466,6 +490,7 @@ namespace MikePhil.Charting.Interfaces.Datasets
 		float YMax { get; }
 		float XMin { get; }
 		float XMax { get; }
+		bool AddEntry (Entry e);
 		void NotifyDataSetChanged ();
 	}
 }

@@ -54,3 +54,11 @@ namespace Android.Graphics
 		public float Phase { get; }
 	}
 }
+
+namespace Android.Views
+{
+	public abstract partial class ViewGroup
+	{
+		public virtual void SetClipToPadding (bool clipToPadding) => ClipToPadding = clipToPadding;
+	}
+}
