@@ -183,6 +183,14 @@ namespace AndroidX.Fragment.App
 			SupportFragmentManager.Dispatch (LifecycleState.Initializing);
 			base.OnDestroy ();
 		}
+
+		/// <summary>Back pops the fragment back stack first; with none to pop, the activity handles it.</summary>
+		public override void OnBackPressed ()
+		{
+			if (SupportFragmentManager.PopBackStackImmediate ())
+				return;
+			base.OnBackPressed ();
+		}
 	}
 
 	/// <summary>The fragments of an activity (or of a parent fragment), and the transactions on them.</summary>
@@ -419,6 +427,8 @@ namespace AndroidX.Fragment.App
 		public const int StyleNoInput = 3;
 
 		bool dismissed;
+		bool viewDestroyed;
+		bool cancelable = true;
 
 		public DialogFragment () { }
 		protected DialogFragment (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
@@ -426,7 +436,14 @@ namespace AndroidX.Fragment.App
 		public Dialog Dialog { get; private set; }
 		public bool ShowsDialog { get; set; } = true;
 		public int Theme { get; private set; }
-		public bool Cancelable { get; set; } = true;
+
+		public bool Cancelable {
+			get => cancelable;
+			set {
+				cancelable = value;
+				Dialog?.SetCancelable (value);
+			}
+		}
 
 		public void SetStyle (int style, int theme)
 		{
@@ -453,15 +470,22 @@ namespace AndroidX.Fragment.App
 			manager.BeginTransaction ().Add (this, tag).CommitNow ();
 		}
 
-		public virtual void Dismiss () => DismissInternal ();
-		public virtual void DismissAllowingStateLoss () => DismissInternal ();
+		public virtual void Dismiss () => DismissInternal (false);
+		public virtual void DismissAllowingStateLoss () => DismissInternal (false);
 
-		void DismissInternal ()
+		// dismisses the dialog (OnDismiss is called once, here or by the dialog) and removes the fragment
+		void DismissInternal (bool fromOnDismiss)
 		{
 			if (dismissed)
 				return;
 			dismissed = true;
-			Dialog?.Dismiss ();
+			if (Dialog != null) {
+				Dialog.SetOnDismissListener (null);
+				Dialog.Dismiss ();
+				if (!fromOnDismiss)
+					OnDismiss (Dialog);
+			}
+			viewDestroyed = true;
 			FragmentManager?.BeginTransaction ().Remove (this).CommitAllowingStateLoss ();
 		}
 
@@ -469,15 +493,15 @@ namespace AndroidX.Fragment.App
 
 		public virtual void OnDismiss (IDialogInterface dialog)
 		{
-			if (!dismissed)
-				DismissInternal ();
+			if (!viewDestroyed)
+				DismissInternal (true);
 		}
 
 		public override LayoutInflater OnGetLayoutInflater (Bundle savedInstanceState)
 		{
 			if (ShowsDialog && Dialog == null) {
 				Dialog = OnCreateDialog (savedInstanceState);
-				Dialog?.SetCancelable (Cancelable);
+				Dialog?.SetCancelable (cancelable);
 				Dialog?.SetOnCancelListener (this);
 				Dialog?.SetOnDismissListener (this);
 			}
@@ -494,8 +518,10 @@ namespace AndroidX.Fragment.App
 				return;
 			}
 			base.MoveUp (to, container);
-			if (to == LifecycleState.Started && !dismissed)
-				Dialog?.Show ();
+			if (to == LifecycleState.Started && Dialog != null) {
+				viewDestroyed = false;
+				Dialog.Show ();
+			}
 		}
 
 		internal override void MoveDown (int from)
@@ -503,10 +529,13 @@ namespace AndroidX.Fragment.App
 			if (from == LifecycleState.Started)
 				Dialog?.Hide ();
 			if (from == LifecycleState.ActivityCreated && Dialog != null) {
+				viewDestroyed = true;
 				var dialog = Dialog;
-				Dialog = null;
-				dismissed = true;
+				dialog.SetOnDismissListener (null);
 				dialog.Dismiss ();
+				if (!dismissed)
+					OnDismiss (dialog);
+				Dialog = null;
 			}
 			base.MoveDown (from);
 		}
