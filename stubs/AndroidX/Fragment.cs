@@ -395,6 +395,10 @@ namespace AndroidX.Fragment.App
 		public FragmentTransaction Hide (Fragment fragment) => With (OpKind.Hide, 0, fragment, null);
 		public FragmentTransaction Show (Fragment fragment) => With (OpKind.Show, 0, fragment, null);
 
+		// no screen here: animations are not played, and operations run in the order they were added
+		public FragmentTransaction SetCustomAnimations (int enter, int exit) => this;
+		public FragmentTransaction SetReorderingAllowed (bool reorderingAllowed) => this;
+
 		public FragmentTransaction AddToBackStack (string name)
 		{
 			AddedToBackStack = true;

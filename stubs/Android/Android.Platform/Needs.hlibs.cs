@@ -14,22 +14,6 @@ namespace Java.Lang
 	}
 }
 
-namespace Android.Accounts
-{
-	[Register ("android/accounts/Account", DoNotGenerateAcw = true)]
-	public partial class Account : Java.Lang.Object
-	{
-		public Account (string name, string type)
-		{
-			Name = name;
-			Type = type;
-		}
-
-		public string Name { get; }
-		public string Type { get; }
-	}
-}
-
 namespace Android.Views
 {
 	public partial class View
