@@ -1,5 +1,5 @@
 // Stand-in for AndroidX AppCompat (Xamarin.AndroidX.AppCompat): AppCompatActivity, AlertDialog, the AppCompat
-// widgets (AppCompatTextView, SwitchCompat, Toolbar ...), MenuBuilder and AppCompatResources.
+// widgets (AppCompatTextView, SwitchCompat, AppCompatCheckBox, AppCompatImageView), MenuBuilder and AppCompatResources.
 // The widgets are the stubs/Android widgets they extend.
 using System;
 using System.Collections.Generic;
@@ -110,15 +110,6 @@ namespace AndroidX.AppCompat.Widget
 		public AppCompatImageView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public AppCompatImageView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected AppCompatImageView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
-
-	[Register ("androidx/appcompat/widget/Toolbar", DoNotGenerateAcw = true)]
-	public partial class Toolbar : ViewGroup
-	{
-		public Toolbar (Context context) : base (context) { }
-		public Toolbar (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public Toolbar (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-		protected Toolbar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 }
 

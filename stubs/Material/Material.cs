@@ -1,6 +1,6 @@
 // Stand-in for Material Components for Android (Xamarin.Google.Android.Material): TextInputLayout,
-// TextInputEditText, MaterialButton, FloatingActionButton, AppBarLayout, TabLayout, BottomNavigationView,
-// BadgeDrawable, Snackbar. The widgets are the stubs/Android widgets they extend; nothing is drawn.
+// MaterialButton, AppBarLayout, Snackbar. The widgets are the stubs/Android widgets they
+// extend; nothing is drawn.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -39,15 +39,6 @@ namespace Google.Android.Material.TextField
 		public virtual global::Android.Graphics.Typeface Typeface { get; set; }
 		public virtual global::Android.Graphics.Drawables.Drawable PasswordVisibilityToggleDrawable { get; set; }
 	}
-
-	[Register ("com/google/android/material/textfield/TextInputEditText", DoNotGenerateAcw = true)]
-	public partial class TextInputEditText : EditText
-	{
-		public TextInputEditText (Context context) : base (context) { }
-		public TextInputEditText (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public TextInputEditText (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-		protected TextInputEditText (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
 }
 
 namespace Google.Android.Material.Button
@@ -59,18 +50,6 @@ namespace Google.Android.Material.Button
 		public MaterialButton (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public MaterialButton (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected MaterialButton (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
-}
-
-namespace Google.Android.Material.FloatingActionButton
-{
-	[Register ("com/google/android/material/floatingactionbutton/FloatingActionButton", DoNotGenerateAcw = true)]
-	public partial class FloatingActionButton : ImageButton
-	{
-		public FloatingActionButton (Context context) : base (context) { }
-		public FloatingActionButton (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public FloatingActionButton (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-		protected FloatingActionButton (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
 }
 
@@ -112,39 +91,6 @@ namespace Google.Android.Material.AppBar
 			public AppBarLayout AppBarLayout { get; }
 			public int VerticalOffset { get; }
 		}
-	}
-}
-
-namespace Google.Android.Material.Tabs
-{
-	[Register ("com/google/android/material/tabs/TabLayout", DoNotGenerateAcw = true)]
-	public partial class TabLayout : HorizontalScrollView
-	{
-		public TabLayout (Context context) : base (context) { }
-		public TabLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public TabLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-		protected TabLayout (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
-}
-
-namespace Google.Android.Material.BottomNavigation
-{
-	[Register ("com/google/android/material/bottomnavigation/BottomNavigationView", DoNotGenerateAcw = true)]
-	public partial class BottomNavigationView : FrameLayout
-	{
-		public BottomNavigationView (Context context) : base (context) { }
-		public BottomNavigationView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-		public BottomNavigationView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-		protected BottomNavigationView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-	}
-}
-
-namespace Google.Android.Material.Badge
-{
-	[Register ("com/google/android/material/badge/BadgeDrawable", DoNotGenerateAcw = true)]
-	public partial class BadgeDrawable : global::Android.Graphics.Drawables.Drawable
-	{
-		internal BadgeDrawable () { }
 	}
 }
 

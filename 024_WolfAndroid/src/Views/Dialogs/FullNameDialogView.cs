@@ -1,7 +1,5 @@
 using Android.OS;
 using Android.Views;
-using Google.Android.Material.BottomNavigation;
-using Google.Android.Material.Tabs;
 using Google.Android.Material.TextField;
 using fenreVio.Extensions.Android;
 using MvvmCross;

@@ -16,7 +16,6 @@ using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.AppBar;
-using Google.Android.Material.Badge;
 using Google.Android.Material.Button;
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;

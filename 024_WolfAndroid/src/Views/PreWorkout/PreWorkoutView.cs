@@ -26,7 +26,6 @@ using System.Reactive.Linq;
 using System.Reactive;
 using System.Reactive.Subjects;
 using Google.Android.Material.AppBar;
-using Google.Android.Material.FloatingActionButton;
 using Wolf.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Android.Converters;

@@ -20,7 +20,6 @@ using Wolf.Core;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Library;
 using AndroidX.CoordinatorLayout.Widget;
-using Google.Android.Material.FloatingActionButton;
 using static Android.Resource;
 using static Android.Resource.Attribute;
 using static Android.Views.View;
