@@ -84,10 +84,7 @@ namespace AndroidX.ConstraintLayout.Widget
 		public const int End = 7;
 		public const int ChainSpread = 0;
 		public const int ChainSpreadInside = 1;
-		public const int ChainPacked = 2;
 		public const int MatchConstraintSpread = 0;
-		public const int MatchConstraintWrap = 1;
-		public const int MatchConstraintPercent = 2;
 
 		readonly Dictionary<int, ConstraintLayout.LayoutParams> constraints = new Dictionary<int, ConstraintLayout.LayoutParams> ();
 

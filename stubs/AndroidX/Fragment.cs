@@ -41,16 +41,11 @@ namespace AndroidX.Fragment.App
 		public int Id { get; internal set; }
 		public View View { get; private set; }
 		public FragmentManager FragmentManager { get; internal set; }
-		public FragmentManager ParentFragmentManager => FragmentManager;
-		public Fragment ParentFragment => FragmentManager?.Parent;
 		public FragmentManager ChildFragmentManager => childFragmentManager ??= new FragmentManager (null, this);
 		public bool IsAdded => FragmentManager != null && state > LifecycleState.Initializing;
 		public bool IsHidden { get; internal set; }
 		public bool IsVisible => IsAdded && !IsHidden && View != null;
-		public bool IsResumed => state == LifecycleState.Resumed;
-		public bool IsRemoving { get; internal set; }
-		public virtual bool UserVisibleHint { get; set; } = true;
-		public bool RetainInstance { get; set; }
+		internal bool IsRemoving { get; set; }
 
 		public virtual void OnAttach (Context context) { }
 		public virtual void OnCreate (Bundle savedInstanceState) { }
@@ -65,7 +60,6 @@ namespace AndroidX.Fragment.App
 		public virtual void OnDestroy () { }
 		public virtual void OnDetach () { }
 		public virtual void OnSaveInstanceState (Bundle outState) { }
-		public virtual void OnHiddenChanged (bool hidden) { }
 
 		/// <summary>The inflater the fragment's view is made with: its activity's.</summary>
 		public virtual LayoutInflater OnGetLayoutInflater (Bundle savedInstanceState) => LayoutInflater.From (Activity);
@@ -219,8 +213,6 @@ namespace AndroidX.Fragment.App
 
 		public Fragment FindFragmentByTag (string tag) => added.LastOrDefault (f => f.Tag == tag);
 
-		public Fragment FindFragmentById (int id) => added.LastOrDefault (f => f.Id == id);
-
 		public bool ExecutePendingTransactions ()
 		{
 			var ran = pending.Count > 0;
@@ -231,8 +223,6 @@ namespace AndroidX.Fragment.App
 			}
 			return ran;
 		}
-
-		public void PopBackStack () => PopBackStackImmediate ();
 
 		public bool PopBackStackImmediate ()
 		{
@@ -308,7 +298,6 @@ namespace AndroidX.Fragment.App
 						op.Fragment.IsHidden = hide;
 						if (op.Fragment.View != null)
 							op.Fragment.View.Visibility = hide ? ViewStates.Gone : ViewStates.Visible;
-						op.Fragment.OnHiddenChanged (hide);
 					}
 					break;
 				}
@@ -407,7 +396,6 @@ namespace AndroidX.Fragment.App
 
 		public int Commit () => Run (false);
 		public int CommitAllowingStateLoss () => Run (false);
-		public void CommitNow () => Run (true);
 		public void CommitNowAllowingStateLoss () => Run (true);
 
 		int Run (bool now)
@@ -466,12 +454,6 @@ namespace AndroidX.Fragment.App
 		{
 			dismissed = false;
 			return transaction.Add (this, tag).Commit ();
-		}
-
-		public void ShowNow (FragmentManager manager, string tag)
-		{
-			dismissed = false;
-			manager.BeginTransaction ().Add (this, tag).CommitNow ();
 		}
 
 		public virtual void Dismiss () => DismissInternal (false);

@@ -35,8 +35,6 @@ namespace AndroidX.RecyclerView.Widget
 			Populate ();
 		}
 
-		public LayoutManager GetLayoutManager () => layoutManager;
-
 		public virtual void SetLayoutManager (LayoutManager layout)
 		{
 			layoutManager = layout;
@@ -45,9 +43,6 @@ namespace AndroidX.RecyclerView.Widget
 		public void AddItemDecoration (ItemDecoration decor) => decorations.Add (decor);
 
 		readonly List<ItemDecoration> decorations = new List<ItemDecoration> ();
-
-		public ViewHolder FindViewHolderForAdapterPosition (int position) =>
-			position >= 0 && position < holders.Count ? holders [position] : null;
 
 		// one item view per position, in order
 		internal void Populate ()
@@ -59,7 +54,6 @@ namespace AndroidX.RecyclerView.Widget
 				return;
 			for (var position = 0; position < adapter.ItemCount; position++) {
 				var holder = adapter.OnCreateViewHolder (this, adapter.GetItemViewType (position));
-				holder.ItemViewType = adapter.GetItemViewType (position);
 				holder.AdapterPosition = position;
 				adapter.OnBindViewHolder (holder, position);
 				holders.Add (holder);
@@ -91,10 +85,6 @@ namespace AndroidX.RecyclerView.Widget
 			}
 
 			public void NotifyDataSetChanged () => Changed ();
-			public void NotifyItemChanged (int position) => Changed ();
-			public void NotifyItemInserted (int position) => Changed ();
-			public void NotifyItemRemoved (int position) => Changed ();
-			public void NotifyItemRangeChanged (int positionStart, int itemCount) => Changed ();
 		}
 
 		[Register ("androidx/recyclerview/widget/RecyclerView$ViewHolder", DoNotGenerateAcw = true)]
@@ -109,8 +99,6 @@ namespace AndroidX.RecyclerView.Widget
 
 			public View ItemView { get; set; }
 			public int AdapterPosition { get; internal set; } = -1;
-			public int LayoutPosition => AdapterPosition;
-			public int ItemViewType { get; internal set; }
 		}
 
 		[Register ("androidx/recyclerview/widget/RecyclerView$LayoutManager", DoNotGenerateAcw = true)]

@@ -153,9 +153,6 @@ namespace AndroidX.ViewPager.Widget
 	[Register ("androidx/viewpager/widget/PagerAdapter", DoNotGenerateAcw = true)]
 	public abstract partial class PagerAdapter : Java.Lang.Object
 	{
-		public const int PositionNone = -2;
-		public const int PositionUnchanged = -1;
-
 		readonly List<ViewPager> pagers = new List<ViewPager> ();
 
 		protected PagerAdapter () { }
@@ -168,7 +165,6 @@ namespace AndroidX.ViewPager.Widget
 		public virtual void StartUpdate (ViewGroup container) { }
 		public virtual void FinishUpdate (ViewGroup container) { }
 		public virtual void SetPrimaryItem (ViewGroup container, int position, Java.Lang.Object @object) { }
-		public virtual int GetItemPosition (Java.Lang.Object @object) => PositionUnchanged;
 
 		public virtual void NotifyDataSetChanged ()
 		{
