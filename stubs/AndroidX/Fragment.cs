@@ -41,16 +41,11 @@ namespace AndroidX.Fragment.App
 		public int Id { get; internal set; }
 		public View View { get; private set; }
 		public FragmentManager FragmentManager { get; internal set; }
-		public FragmentManager ParentFragmentManager => FragmentManager;
-		public Fragment ParentFragment => FragmentManager?.Parent;
 		public FragmentManager ChildFragmentManager => childFragmentManager ??= new FragmentManager (null, this);
 		public bool IsAdded => FragmentManager != null && state > LifecycleState.Initializing;
 		public bool IsHidden { get; internal set; }
 		public bool IsVisible => IsAdded && !IsHidden && View != null;
-		public bool IsResumed => state == LifecycleState.Resumed;
-		public bool IsRemoving { get; internal set; }
-		public virtual bool UserVisibleHint { get; set; } = true;
-		public bool RetainInstance { get; set; }
+		internal bool IsRemoving { get; set; }
 
 		public virtual void OnAttach (Context context) { }
 		public virtual void OnCreate (Bundle savedInstanceState) { }
@@ -65,7 +60,6 @@ namespace AndroidX.Fragment.App
 		public virtual void OnDestroy () { }
 		public virtual void OnDetach () { }
 		public virtual void OnSaveInstanceState (Bundle outState) { }
-		public virtual void OnHiddenChanged (bool hidden) { }
 
 		/// <summary>The inflater the fragment's view is made with: its activity's.</summary>
 		public virtual LayoutInflater OnGetLayoutInflater (Bundle savedInstanceState) => LayoutInflater.From (Activity);
@@ -183,6 +177,14 @@ namespace AndroidX.Fragment.App
 			SupportFragmentManager.Dispatch (LifecycleState.Initializing);
 			base.OnDestroy ();
 		}
+
+		/// <summary>Back pops the fragment back stack first; with none to pop, the activity handles it.</summary>
+		public override void OnBackPressed ()
+		{
+			if (SupportFragmentManager.PopBackStackImmediate ())
+				return;
+			base.OnBackPressed ();
+		}
 	}
 
 	/// <summary>The fragments of an activity (or of a parent fragment), and the transactions on them.</summary>
@@ -211,8 +213,6 @@ namespace AndroidX.Fragment.App
 
 		public Fragment FindFragmentByTag (string tag) => added.LastOrDefault (f => f.Tag == tag);
 
-		public Fragment FindFragmentById (int id) => added.LastOrDefault (f => f.Id == id);
-
 		public bool ExecutePendingTransactions ()
 		{
 			var ran = pending.Count > 0;
@@ -223,8 +223,6 @@ namespace AndroidX.Fragment.App
 			}
 			return ran;
 		}
-
-		public void PopBackStack () => PopBackStackImmediate ();
 
 		public bool PopBackStackImmediate ()
 		{
@@ -300,7 +298,6 @@ namespace AndroidX.Fragment.App
 						op.Fragment.IsHidden = hide;
 						if (op.Fragment.View != null)
 							op.Fragment.View.Visibility = hide ? ViewStates.Gone : ViewStates.Visible;
-						op.Fragment.OnHiddenChanged (hide);
 					}
 					break;
 				}
@@ -387,6 +384,10 @@ namespace AndroidX.Fragment.App
 		public FragmentTransaction Hide (Fragment fragment) => With (OpKind.Hide, 0, fragment, null);
 		public FragmentTransaction Show (Fragment fragment) => With (OpKind.Show, 0, fragment, null);
 
+		// no screen here: animations are not played, and operations run in the order they were added
+		public FragmentTransaction SetCustomAnimations (int enter, int exit) => this;
+		public FragmentTransaction SetReorderingAllowed (bool reorderingAllowed) => this;
+
 		public FragmentTransaction AddToBackStack (string name)
 		{
 			AddedToBackStack = true;
@@ -395,7 +396,6 @@ namespace AndroidX.Fragment.App
 
 		public int Commit () => Run (false);
 		public int CommitAllowingStateLoss () => Run (false);
-		public void CommitNow () => Run (true);
 		public void CommitNowAllowingStateLoss () => Run (true);
 
 		int Run (bool now)
@@ -419,6 +419,8 @@ namespace AndroidX.Fragment.App
 		public const int StyleNoInput = 3;
 
 		bool dismissed;
+		bool viewDestroyed;
+		bool cancelable = true;
 
 		public DialogFragment () { }
 		protected DialogFragment (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
@@ -426,7 +428,14 @@ namespace AndroidX.Fragment.App
 		public Dialog Dialog { get; private set; }
 		public bool ShowsDialog { get; set; } = true;
 		public int Theme { get; private set; }
-		public bool Cancelable { get; set; } = true;
+
+		public bool Cancelable {
+			get => cancelable;
+			set {
+				cancelable = value;
+				Dialog?.SetCancelable (value);
+			}
+		}
 
 		public void SetStyle (int style, int theme)
 		{
@@ -447,21 +456,22 @@ namespace AndroidX.Fragment.App
 			return transaction.Add (this, tag).Commit ();
 		}
 
-		public void ShowNow (FragmentManager manager, string tag)
-		{
-			dismissed = false;
-			manager.BeginTransaction ().Add (this, tag).CommitNow ();
-		}
+		public virtual void Dismiss () => DismissInternal (false);
+		public virtual void DismissAllowingStateLoss () => DismissInternal (false);
 
-		public virtual void Dismiss () => DismissInternal ();
-		public virtual void DismissAllowingStateLoss () => DismissInternal ();
-
-		void DismissInternal ()
+		// dismisses the dialog (OnDismiss is called once, here or by the dialog) and removes the fragment
+		void DismissInternal (bool fromOnDismiss)
 		{
 			if (dismissed)
 				return;
 			dismissed = true;
-			Dialog?.Dismiss ();
+			if (Dialog != null) {
+				Dialog.SetOnDismissListener (null);
+				Dialog.Dismiss ();
+				if (!fromOnDismiss)
+					OnDismiss (Dialog);
+			}
+			viewDestroyed = true;
 			FragmentManager?.BeginTransaction ().Remove (this).CommitAllowingStateLoss ();
 		}
 
@@ -469,15 +479,15 @@ namespace AndroidX.Fragment.App
 
 		public virtual void OnDismiss (IDialogInterface dialog)
 		{
-			if (!dismissed)
-				DismissInternal ();
+			if (!viewDestroyed)
+				DismissInternal (true);
 		}
 
 		public override LayoutInflater OnGetLayoutInflater (Bundle savedInstanceState)
 		{
 			if (ShowsDialog && Dialog == null) {
 				Dialog = OnCreateDialog (savedInstanceState);
-				Dialog?.SetCancelable (Cancelable);
+				Dialog?.SetCancelable (cancelable);
 				Dialog?.SetOnCancelListener (this);
 				Dialog?.SetOnDismissListener (this);
 			}
@@ -494,8 +504,10 @@ namespace AndroidX.Fragment.App
 				return;
 			}
 			base.MoveUp (to, container);
-			if (to == LifecycleState.Started && !dismissed)
-				Dialog?.Show ();
+			if (to == LifecycleState.Started && Dialog != null) {
+				viewDestroyed = false;
+				Dialog.Show ();
+			}
 		}
 
 		internal override void MoveDown (int from)
@@ -503,10 +515,13 @@ namespace AndroidX.Fragment.App
 			if (from == LifecycleState.Started)
 				Dialog?.Hide ();
 			if (from == LifecycleState.ActivityCreated && Dialog != null) {
+				viewDestroyed = true;
 				var dialog = Dialog;
-				Dialog = null;
-				dismissed = true;
+				dialog.SetOnDismissListener (null);
 				dialog.Dismiss ();
+				if (!dismissed)
+					OnDismiss (dialog);
+				Dialog = null;
 			}
 			base.MoveDown (from);
 		}
