@@ -156,9 +156,7 @@ namespace Android.Animation
 
 		public virtual int RepeatCount { get; set; }
 		public virtual ValueAnimatorRepeatMode RepeatMode { get; set; } = ValueAnimatorRepeatMode.Restart;
-		public virtual float AnimatedFraction => IsRunning ? 0 : 1;
 		public virtual long CurrentPlayTime { get; set; }
-		public virtual void SetEvaluator (ITypeEvaluator value) { }
 
 		public virtual Java.Lang.Object AnimatedValue => Box (animatedValue);
 
@@ -185,8 +183,6 @@ namespace Android.Animation
 		public static ValueAnimator OfPropertyValuesHolder (params PropertyValuesHolder [] values) { var a = new ValueAnimator (); a.SetValues (values); return a; }
 
 		public virtual void AddUpdateListener (IAnimatorUpdateListener listener) => updateListeners.Add (listener);
-		public virtual void RemoveUpdateListener (IAnimatorUpdateListener listener) => updateListeners.Remove (listener);
-		public virtual void RemoveAllUpdateListeners () => updateListeners.Clear ();
 
 		internal override void OnEnd ()
 		{
@@ -292,7 +288,6 @@ namespace Android.Animation
 
 		public AnimatorSet () { }
 
-		public IList<Animator> ChildAnimations => children.ToList ();
 		public new AnimatorSet SetDuration (long duration) { Duration = duration; return this; }
 		public void PlayTogether (params Animator [] items) => children.AddRange (items);
 		public void PlayTogether (ICollection<Animator> items) => children.AddRange (items);
@@ -337,7 +332,6 @@ namespace Android.Animation
 	public partial class LayoutTransition : Java.Lang.Object
 	{
 		public LayoutTransition () { }
-		public virtual void EnableTransitionType (LayoutTransitionType transitionType) { }
 		public virtual void SetDuration (long duration) { }
 	}
 
@@ -387,16 +381,12 @@ namespace Android.Views.Animations
 
 		public virtual long Duration { get; set; }
 		public virtual long StartOffset { get; set; }
-		public virtual bool FillAfter { get; set; }
-		public virtual bool FillBefore { get; set; } = true;
-		public virtual bool FillEnabled { get; set; }
 		public virtual int RepeatCount { get; set; }
 		public virtual RepeatMode RepeatMode { get; set; } = RepeatMode.Restart;
 		public virtual IInterpolator Interpolator { get; set; }
 		public virtual bool HasStarted { get; private set; }
 		public virtual bool HasEnded { get; private set; }
 		public virtual void SetInterpolator (Context context, int resID) { }
-		public virtual void SetAnimationListener (IAnimationListener listener) => this.listener = listener;
 		public virtual void Cancel () => Finish ();
 		public virtual void Reset () { HasStarted = false; HasEnded = false; }
 		public virtual void Start () { }
@@ -517,8 +507,6 @@ namespace Android.Views.Animations
 	{
 		AnimationUtils () { }
 		public static Animation LoadAnimation (Context context, int id) => new ResourceAnimation ();
-		public static IInterpolator LoadInterpolator (Context context, int id) => new LinearInterpolator ();
-		public static long CurrentAnimationTimeMillis () => SystemClock.UptimeMillis ();
 	}
 }
 
@@ -569,15 +557,11 @@ namespace Android.Views
 		}
 
 		public ViewPropertyAnimator Alpha (float value) => To ("alpha", value);
-		public ViewPropertyAnimator AlphaBy (float value) => To ("alpha", view.Alpha + value);
 		public ViewPropertyAnimator TranslationX (float value) => To ("translationX", value);
 		public ViewPropertyAnimator TranslationY (float value) => To ("translationY", value);
-		public ViewPropertyAnimator TranslationXBy (float value) => To ("translationX", view.TranslationX + value);
-		public ViewPropertyAnimator TranslationYBy (float value) => To ("translationY", view.TranslationY + value);
 		public ViewPropertyAnimator ScaleX (float value) => To ("scaleX", value);
 		public ViewPropertyAnimator ScaleY (float value) => To ("scaleY", value);
 		public ViewPropertyAnimator Rotation (float value) => To ("rotation", value);
-		public ViewPropertyAnimator RotationBy (float value) => To ("rotation", view.Rotation + value);
 		public ViewPropertyAnimator X (float value) => To ("x", value);
 		public ViewPropertyAnimator Y (float value) => To ("y", value);
 		public ViewPropertyAnimator SetDuration (long duration) => this;

@@ -148,11 +148,8 @@ namespace Android.Bluetooth
 		public bool Disable () => false;
 		public bool StartDiscovery () => false;
 		public bool CancelDiscovery () => false;
-		public BluetoothDevice GetRemoteDevice (string address) => new BluetoothDevice (address);
 		public ProfileState GetProfileConnectionState (ProfileType profile) => ProfileState.Disconnected;
 		public bool GetProfileProxy (Context context, IBluetoothProfileServiceListener listener, ProfileType profile) => false;
-		public void CloseProfileProxy (ProfileType profile, IBluetoothProfile proxy) { }
-		public static bool CheckBluetoothAddress (string address) => address != null && address.Length == 17;
 	}
 
 	[Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
@@ -160,8 +157,6 @@ namespace Android.Bluetooth
 	{
 		public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions) { Uuid = uuid; }
 		public Java.Util.UUID Uuid { get; }
-		public static IList<byte> EnableNotificationValue => new byte [] { 1, 0 };
-		public static IList<byte> DisableNotificationValue => new byte [] { 0, 0 };
 	}
 
 	[Flags]
@@ -205,11 +200,9 @@ namespace Android.Net
 		internal NetworkInfo () { }
 
 		public bool IsConnected => true;
-		public bool IsConnectedOrConnecting => true;
 		public bool IsAvailable => true;
 		public ConnectivityType Type => ConnectivityType.Ethernet;
 		public string TypeName => "ETHERNET";
-		public string ExtraInfo => null;
 		public NetworkInfo.State GetState () => NetworkInfo.State.Connected;
 		public DetailedState GetDetailedState () => DetailedState.Connected;
 
@@ -256,7 +249,6 @@ namespace Android.Net
 		/// <summary>A URI from its text (kept as given).</summary>
 		public static Uri Parse (string uriString) => new StringUri (uriString);
 
-		public static Uri FromFile (Java.IO.File file) => new StringUri ("file://" + file.AbsolutePath);
 
 		public abstract string Scheme { get; }
 		public abstract string Host { get; }
@@ -387,7 +379,6 @@ namespace Android.Net.Wifi
 		public virtual int Rssi => -127;
 		public virtual int IpAddress => 0;
 		public virtual int NetworkId => -1;
-		public virtual int LinkSpeed => -1;
 		public virtual int Frequency => -1;
 		public virtual string MacAddress => "02:00:00:00:00:00";
 		public virtual SupplicantState SupplicantState => SupplicantState.Disconnected;
@@ -443,10 +434,8 @@ namespace Android.Net.Wifi
 	{
 		public WifiEnterpriseConfig () { }
 		public string Identity { get; set; }
-		public string AnonymousIdentity { get; set; }
 		public string Password { get; set; }
 		public WifiEapMethod EapMethod { get; set; }
-		public WifiPhase2Method Phase2Method { get; set; }
 	}
 
 	public enum WifiEapMethod
@@ -518,16 +507,11 @@ namespace Android.Media
 
 		public virtual int GetStreamVolume (Stream streamType) => volumes.TryGetValue (streamType, out var v) ? v : 7;
 		public virtual int GetStreamMaxVolume (Stream streamType) => 15;
-		public virtual int GetStreamMinVolume (Stream streamType) => 0;
 		public virtual void SetStreamVolume (Stream streamType, int index, VolumeNotificationFlags flags) => volumes [streamType] = Math.Max (0, Math.Min (15, index));
 		public virtual AudioFocusRequest RequestAudioFocus (IOnAudioFocusChangeListener l, Stream streamType, AudioFocus durationHint) => AudioFocusRequest.Granted;
 		public virtual AudioFocusRequest RequestAudioFocus (AudioFocusRequestClass focusRequest) => AudioFocusRequest.Granted;
 		public virtual AudioFocusRequest AbandonAudioFocus (IOnAudioFocusChangeListener l) => AudioFocusRequest.Granted;
 		public virtual AudioFocusRequest AbandonAudioFocusRequest (AudioFocusRequestClass focusRequest) => AudioFocusRequest.Granted;
-		public virtual bool IsMusicActive => false;
-		public virtual bool BluetoothA2dpOn => false;
-		public virtual bool WiredHeadsetOn => false;
-		public virtual bool SpeakerphoneOn { get; set; }
 
 		[Register ("android/media/AudioManager$OnAudioFocusChangeListener", "", "Android.Media.AudioManager/IOnAudioFocusChangeListenerInvoker")]
 		public partial interface IOnAudioFocusChangeListener : IJavaObject
@@ -548,7 +532,6 @@ namespace Android.Media
 			public Builder SetAudioAttributes (AudioAttributes attributes) => this;
 			public Builder SetAcceptsDelayedFocusGain (bool acceptsDelayedFocusGain) => this;
 			public Builder SetOnAudioFocusChangeListener (AudioManager.IOnAudioFocusChangeListener listener) => this;
-			public Builder SetWillPauseWhenDucked (bool pauseOnDuck) => this;
 			public AudioFocusRequestClass Build () => new AudioFocusRequestClass ();
 		}
 	}
@@ -583,7 +566,6 @@ namespace Android.Media
 		public virtual void SetDataSource (string path) { }
 		public virtual void SetDataSource (Android.Content.Context context, Android.Net.Uri uri) { }
 		public virtual void SetDataSource (Java.IO.FileDescriptor fd) { }
-		public virtual void SetAudioStreamType (Stream streamtype) { }
 		public virtual void SetAudioAttributes (AudioAttributes attributes) { }
 		public virtual void SetVolume (float leftVolume, float rightVolume) { }
 		public virtual void Prepare () { }
@@ -604,7 +586,6 @@ namespace Android.Media
 		public MediaMetadataRetriever () { }
 		public virtual void SetDataSource (string path) { }
 		public virtual void SetDataSource (string uri, IDictionary<string, string> headers) { }
-		public virtual string ExtractMetadata (MetadataKey keyCode) => null;
 		public virtual Android.Graphics.Bitmap GetFrameAtTime (long timeUs) => null;
 		public virtual void Release () { }
 	}
@@ -633,8 +614,6 @@ namespace Android.Hardware.Usb
 	public partial class UsbInterface : Java.Lang.Object
 	{
 		internal UsbInterface () { }
-		public virtual int EndpointCount => 0;
-		public virtual UsbEndpoint GetEndpoint (int index) => null;
 	}
 
 	[Register ("android/hardware/usb/UsbEndpoint", DoNotGenerateAcw = true)]
@@ -649,7 +628,6 @@ namespace Android.Hardware.Usb
 		internal UsbDeviceConnection () { }
 		public virtual bool ClaimInterface (UsbInterface intf, bool force) => false;
 		public virtual bool ReleaseInterface (UsbInterface intf) => false;
-		public virtual int BulkTransfer (UsbEndpoint endpoint, byte [] buffer, int length, int timeout) => -1;
 		public virtual void Close () { }
 	}
 
@@ -682,9 +660,6 @@ namespace Android.OS
 	public sealed partial class PowerManager : Java.Lang.Object
 	{
 		internal PowerManager () { }
-		public bool IsInteractive => true;
-		public bool IsScreenOn => true;
-		public bool IsIgnoringBatteryOptimizations (string packageName) => true;
 		public WakeLock NewWakeLock (WakeLockFlags levelAndFlags, string tag) => new WakeLock ();
 
 		[Register ("android/os/PowerManager$WakeLock", DoNotGenerateAcw = true)]
@@ -704,8 +679,6 @@ namespace Android.OS
 	{
 		Process () { }
 		public static int MyPid () => System.Diagnostics.Process.GetCurrentProcess ().Id;
-		public static int MyUid () => 10000;
-		public static int MyTid () => System.Threading.Thread.CurrentThread.ManagedThreadId;
 
 		/// <summary>Killing the app's own process ends the host.</summary>
 		public static void KillProcess (int pid)
@@ -714,7 +687,6 @@ namespace Android.OS
 				System.Environment.Exit (0);
 		}
 
-		public static void SetThreadPriority (ThreadPriority priority) { }
 	}
 
 	public enum ThreadPriority

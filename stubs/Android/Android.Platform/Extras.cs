@@ -25,7 +25,6 @@ namespace Android.Views
 		public GestureDetector (Context context, IOnGestureListener listener) : this (listener) { }
 		public GestureDetector (Context context, IOnGestureListener listener, Handler handler) : this (listener) { }
 
-		public virtual bool IsLongpressEnabled { get; set; } = true;
 
 		/// <summary>A down then up counts as a single tap; other motions are not recognised here.</summary>
 		public virtual bool OnTouchEvent (MotionEvent ev)
@@ -76,8 +75,6 @@ namespace Android.Views
 		public virtual ISurfaceTextureListener SurfaceTextureListener { get; set; }
 		public virtual SurfaceTexture SurfaceTexture => null;
 		public virtual bool IsAvailable => false;
-		public virtual Bitmap GetBitmap (int width, int height) => null;
-		public virtual void SetTransform (Matrix transform) { }
 
 		[Register ("android/view/TextureView$SurfaceTextureListener", "", "Android.Views.TextureView/ISurfaceTextureListenerInvoker")]
 		public partial interface ISurfaceTextureListener : IJavaObject
@@ -173,8 +170,6 @@ namespace Android.Graphics.Drawables
 		public ShapeDrawable (Shapes.Shape s) { Shape = s; }
 		public virtual Shapes.Shape Shape { get; set; }
 		public virtual Paint Paint { get; } = new Paint ();
-		public virtual void SetIntrinsicWidth (int width) { }
-		public virtual void SetIntrinsicHeight (int height) { }
 	}
 }
 
@@ -221,7 +216,6 @@ namespace Android.Views.Animations
 	{
 		protected virtual void ApplyTransformation (float interpolatedTime, Transformation t) { }
 		public virtual void Initialize (int width, int height, int parentWidth, int parentHeight) { }
-		public virtual bool WillChangeBounds () => true;
 	}
 }
 
@@ -236,15 +230,12 @@ namespace Android.Transitions
 		public virtual Transition SetInterpolator (Android.Animation.ITimeInterpolator interpolator) => this;
 		public virtual Transition AddTarget (View target) => this;
 		public virtual Transition AddTarget (int targetId) => this;
-		public virtual Transition ExcludeTarget (View target, bool exclude) => this;
 	}
 
 	[Register ("android/transition/TransitionSet", DoNotGenerateAcw = true)]
 	public partial class TransitionSet : Transition
 	{
 		public TransitionSet () { }
-		public virtual TransitionSet AddTransition (Transition transition) => this;
-		public virtual TransitionSet SetOrdering (int ordering) => this;
 	}
 
 	[Register ("android/transition/AutoTransition", DoNotGenerateAcw = true)]
@@ -311,8 +302,6 @@ namespace Android.Widget
 		public virtual int Height { get; set; }
 		public virtual bool Focusable { get; set; }
 		public virtual bool OutsideTouchable { get; set; }
-		public virtual bool Touchable { get; set; } = true;
-		public virtual int AnimationStyle { get; set; }
 		public virtual float Elevation { get; set; }
 		public virtual bool IsShowing { get; private set; }
 		public virtual void SetBackgroundDrawable (Android.Graphics.Drawables.Drawable background) { }
@@ -321,7 +310,6 @@ namespace Android.Widget
 		public virtual void ShowAsDropDown (View anchor) => Show ();
 		public virtual void ShowAsDropDown (View anchor, int xoff, int yoff) => Show ();
 		public virtual void ShowAsDropDown (View anchor, int xoff, int yoff, GravityFlags gravity) => Show ();
-		public virtual void ShowAtLocation (View parent, GravityFlags gravity, int x, int y) => Show ();
 		public virtual void Update () { }
 		public virtual void Update (int x, int y, int width, int height) { }
 
@@ -394,8 +382,6 @@ namespace Android.Widget
 		public virtual View CurrentView => GetChildAt (DisplayedChild);
 		public virtual Android.Views.Animations.Animation InAnimation { get; set; }
 		public virtual Android.Views.Animations.Animation OutAnimation { get; set; }
-		public virtual void SetInAnimation (Context context, int resourceID) { }
-		public virtual void SetOutAnimation (Context context, int resourceID) { }
 		public virtual void ShowNext () => DisplayedChild = ChildCount == 0 ? 0 : (DisplayedChild + 1) % ChildCount;
 	}
 
@@ -487,9 +473,6 @@ namespace Android.App
 	{
 		internal AlarmManager () { }
 		public virtual void Set (AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-		public virtual void SetExact (AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-		public virtual void SetExactAndAllowWhileIdle (AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-		public virtual void SetRepeating (AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation) { }
 		public virtual void Cancel (PendingIntent operation) { }
 		public virtual void SetTimeZone (string timeZone) { }
 	}
@@ -507,11 +490,6 @@ namespace Android.App
 		public string Name { get; }
 		public NotificationImportance Importance { get; set; }
 		public string Description { get; set; }
-		public int LockscreenVisibility { get; set; }
-		public void SetShowBadge (bool showBadge) { }
-		public void SetSound (Android.Net.Uri sound, Android.Media.AudioAttributes audioAttributes) { }
-		public void EnableVibration (bool vibration) { }
-		public void EnableLights (bool lights) { }
 	}
 
 	/// <summary>Notifications are kept by id; none is shown here.</summary>
@@ -524,13 +502,9 @@ namespace Android.App
 		internal NotificationManager () { }
 
 		public virtual void CreateNotificationChannel (NotificationChannel channel) => channels [channel.Id] = channel;
-		public virtual NotificationChannel GetNotificationChannel (string channelId) => channels.TryGetValue (channelId, out var c) ? c : null;
-		public virtual void DeleteNotificationChannel (string channelId) => channels.Remove (channelId);
 		public virtual void Notify (int id, Notification notification) => shown [id] = notification;
 		public virtual void Notify (string tag, int id, Notification notification) => shown [id] = notification;
 		public virtual void Cancel (int id) => shown.Remove (id);
-		public virtual void CancelAll () => shown.Clear ();
-		public virtual bool AreNotificationsEnabled () => true;
 	}
 
 	/// <summary>Work in the background, progress and result on the main loop.</summary>
@@ -586,9 +560,6 @@ namespace Android.Locations
 		internal LocationManager () { }
 
 		public virtual bool IsProviderEnabled (string provider) => false;
-		public virtual bool IsLocationEnabled => false;
-		public virtual IList<string> AllProviders => new List<string> ();
-		public virtual Location GetLastKnownLocation (string provider) => null;
 	}
 
 	[Register ("android/location/Location", DoNotGenerateAcw = true)]
@@ -599,7 +570,6 @@ namespace Android.Locations
 		public double Latitude { get; set; }
 		public double Longitude { get; set; }
 		public double Altitude { get; set; }
-		public float Accuracy { get; set; }
 		public long Time { get; set; }
 	}
 }
@@ -623,7 +593,6 @@ namespace Android.Content
 	{
 		internal ClipboardManager () { }
 		public virtual ClipData PrimaryClip { get; set; }
-		public virtual bool HasPrimaryClip => PrimaryClip != null;
 	}
 
 	public partial class ContextWrapper
@@ -689,9 +658,6 @@ namespace Android.Gestures
 		public GestureOverlayView (Context context, IAttributeSet attrs) : base (context, attrs) { }
 
 		public virtual void AddOnGesturePerformedListener (IOnGesturePerformedListener listener) => listeners.Add (listener);
-		public virtual void RemoveOnGesturePerformedListener (IOnGesturePerformedListener listener) => listeners.Remove (listener);
-		public virtual void RemoveAllOnGesturePerformedListeners () => listeners.Clear ();
-		public virtual bool GestureVisible { get; set; } = true;
 
 		[Register ("android/gesture/GestureOverlayView$OnGesturePerformedListener", "", "Android.Gestures.GestureOverlayView/IOnGesturePerformedListenerInvoker")]
 		public partial interface IOnGesturePerformedListener : IJavaObject
@@ -759,7 +725,6 @@ namespace Java.Lang
 		public static Class FromType (Type type) => new Class (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { type = type };
 
 		public string Name => type?.FullName;
-		public string SimpleName => type?.Name;
 
 		/// <summary>No JVM class backs the type: it declares no Java field or method.</summary>
 		public Reflect.Field GetDeclaredField (string name) => throw new NoSuchFieldException (name);
@@ -920,12 +885,10 @@ namespace Java.Util
 		TimeZone (TimeZoneInfo info) { this.info = info; }
 
 		public static TimeZone Default => new TimeZone (TimeZoneInfo.Local);
-		public static TimeZone GetTimeZone (string id) { try { return new TimeZone (TimeZoneInfo.FindSystemTimeZoneById (id)); } catch (TimeZoneNotFoundException) { return new TimeZone (TimeZoneInfo.Utc); } }
 		public static string [] GetAvailableIDs () => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (TimeZoneInfo.GetSystemTimeZones (), z => z.Id));
 		public static string [] GetAvailableIDs (int rawOffset) => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (TimeZoneInfo.GetSystemTimeZones (), z => (int) z.BaseUtcOffset.TotalMilliseconds == rawOffset), z => z.Id));
 		public string ID => info.Id;
 		public string DisplayName => info.DisplayName;
-		public int RawOffset => (int) info.BaseUtcOffset.TotalMilliseconds;
 	}
 }
 

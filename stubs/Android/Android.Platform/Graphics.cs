@@ -42,11 +42,6 @@ namespace Android.Graphics
 		public override string ToString () => "#" + argb.ToString ("x8");
 
 		public static Color Argb (int alpha, int red, int green, int blue) => new Color (red, green, blue, alpha);
-		public static Color Rgb (int red, int green, int blue) => new Color (red, green, blue);
-		public static int GetAlphaComponent (int color) => (color >> 24) & 0xff;
-		public static int GetRedComponent (int color) => (color >> 16) & 0xff;
-		public static int GetGreenComponent (int color) => (color >> 8) & 0xff;
-		public static int GetBlueComponent (int color) => color & 0xff;
 
 		/// <summary>"#rrggbb", "#aarrggbb" or a color name (red, blue, white ...).</summary>
 		public static Color ParseColor (string colorString)
@@ -106,19 +101,11 @@ namespace Android.Graphics
 		Typeface (TypefaceStyle style) { Style = style; }
 
 		public virtual TypefaceStyle Style { get; }
-		public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-		public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
 
 		public static Typeface Default { get; } = new Typeface (TypefaceStyle.Normal);
-		public static Typeface DefaultBold { get; } = new Typeface (TypefaceStyle.Bold);
-		public static Typeface Monospace { get; } = new Typeface (TypefaceStyle.Normal);
-		public static Typeface SansSerif { get; } = new Typeface (TypefaceStyle.Normal);
-		public static Typeface Serif { get; } = new Typeface (TypefaceStyle.Normal);
 
 		public static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (style);
 		public static Typeface Create (string familyName, TypefaceStyle style) => new Typeface (style);
-		public static Typeface DefaultFromStyle (TypefaceStyle style) => new Typeface (style);
-		public static Typeface CreateFromAsset (Android.Content.Res.AssetManager mgr, string path) => new Typeface (TypefaceStyle.Normal);
 		public static Typeface CreateFromFile (string path) => new Typeface (TypefaceStyle.Normal);
 	}
 
@@ -138,18 +125,14 @@ namespace Android.Graphics
 		public virtual Typeface Typeface { get; set; }
 		public virtual Typeface SetTypeface (Typeface typeface) => Typeface = typeface;
 		public virtual void SetStyle (Style style) { }
-		public virtual void SetARGB (int a, int r, int g, int b) => Color = new Color (r, g, b, a);
 		public virtual void SetShadowLayer (float radius, float dx, float dy, Color shadowColor) { }
 		public virtual ColorFilter ColorFilter { get; set; }
 		public virtual Shader Shader { get; set; }
-		public virtual Shader SetShader (Shader shader) => Shader = shader;
 		public virtual PathEffect PathEffect { get; set; }
 		public virtual Align TextAlign { get; set; }
 		public virtual Cap StrokeCap { get; set; }
 		public virtual Join StrokeJoin { get; set; }
 		public virtual bool UnderlineText { get; set; }
-		public virtual bool StrikeThruText { get; set; }
-		public virtual bool FakeBoldText { get; set; }
 
 		[Register ("android/graphics/Paint$Cap", DoNotGenerateAcw = true)]
 		public sealed partial class Cap : Java.Lang.Enum
@@ -164,7 +147,6 @@ namespace Android.Graphics
 		public sealed partial class Join : Java.Lang.Enum
 		{
 			Join () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
-			public static Join Bevel { get; } = new Join ();
 			public static Join Miter { get; } = new Join ();
 			public static Join Round { get; } = new Join ();
 		}
@@ -179,7 +161,6 @@ namespace Android.Graphics
 		{
 			Style () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
 			public static Style Fill { get; } = new Style ();
-			public static Style FillAndStroke { get; } = new Style ();
 			public static Style Stroke { get; } = new Style ();
 		}
 
@@ -223,8 +204,6 @@ namespace Android.Graphics
 			public static Mode Src { get; } = new Mode ();
 			public static Mode SrcAtop { get; } = new Mode ();
 			public static Mode SrcIn { get; } = new Mode ();
-			public static Mode SrcOver { get; } = new Mode ();
-			public static Mode DstIn { get; } = new Mode ();
 			public static Mode Screen { get; } = new Mode ();
 		}
 	}
@@ -304,8 +283,6 @@ namespace Android.Graphics
 		public virtual void Translate (float dx, float dy) { }
 		public virtual void Rotate (float degrees) { }
 		public virtual void Scale (float sx, float sy) { }
-		public virtual void DrawColor (Color color) { }
-		public virtual void DrawLine (float startX, float startY, float stopX, float stopY, Paint paint) { }
 		public virtual void DrawRect (float left, float top, float right, float bottom, Paint paint) { }
 		public virtual void DrawRect (RectF rect, Paint paint) { }
 		public virtual void DrawRect (Rect rect, Paint paint) { }
@@ -319,7 +296,6 @@ namespace Android.Graphics
 		public virtual void DrawPath (Path path, Paint paint) { }
 		public virtual bool ClipRect (RectF rect) => true;
 		public virtual bool ClipRect (Rect rect) => true;
-		public virtual bool ClipPath (Path path) => true;
 	}
 
 	[Register ("android/graphics/Path", DoNotGenerateAcw = true)]
@@ -341,8 +317,6 @@ namespace Android.Graphics.Drawables
 		protected Drawable () { }
 		protected Drawable (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
-		public virtual int IntrinsicWidth => -1;
-		public virtual int IntrinsicHeight => -1;
 		public virtual int Alpha { get; set; } = 255;
 		public virtual Rect Bounds { get; set; } = new Rect ();
 		public virtual void SetBounds (int left, int top, int right, int bottom) => Bounds = new Rect (left, top, right, bottom);
@@ -351,7 +325,6 @@ namespace Android.Graphics.Drawables
 		public virtual void ClearColorFilter () { }
 		public virtual void SetTint (int tintColor) { }
 		public virtual void SetTintList (ColorStateList tint) { }
-		public virtual Drawable Mutate () => this;
 		public virtual Drawable Current => this;
 		public virtual void Draw (Canvas canvas) { }
 		public virtual void InvalidateSelf () { }

@@ -33,8 +33,6 @@ namespace Android.Views
 		public KeyEventActions Action { get; }
 		public Keycode KeyCode { get; }
 		public int RepeatCount { get; set; }
-		public bool IsLongPress => false;
-		public int UnicodeChar => 0;
 		public long EventTime => Android.OS.SystemClock.UptimeMillis ();
 	}
 
@@ -109,16 +107,13 @@ namespace Android.Views
 	{
 		internal Display () { }
 
-		public int DisplayId => 0;
 		public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
 		public int Width => 1920;
 		public int Height => 1080;
-		public float RefreshRate => 60;
 
 		public void GetMetrics (Android.Util.DisplayMetrics outMetrics) { outMetrics.WidthPixels = Width; outMetrics.HeightPixels = Height; }
 		public void GetRealMetrics (Android.Util.DisplayMetrics outMetrics) => GetMetrics (outMetrics);
 		public void GetSize (Android.Graphics.Point outSize) { outSize.X = Width; outSize.Y = Height; }
-		public void GetRealSize (Android.Graphics.Point outSize) => GetSize (outSize);
 	}
 
 	public enum SurfaceOrientation

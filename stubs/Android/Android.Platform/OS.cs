@@ -55,7 +55,6 @@ namespace Android.OS
 
 		public void Quit () => Queue.Quit ();
 
-		public void QuitSafely () => Queue.Quit ();
 	}
 
 	/// <summary>The messages posted to a looper, in order of due time (then of posting).</summary>
@@ -196,7 +195,6 @@ namespace Android.OS
 			return true;
 		}
 
-		public bool PostAtFrontOfQueue (Action action) => Post (action);
 
 		public void RemoveCallbacks (Action action) => Looper.Queue.Remove (this, action, null);
 		public void RemoveCallbacks (Java.Lang.IRunnable r) => Looper.Queue.Remove (this, null, r);
@@ -241,7 +239,6 @@ namespace Android.OS
 		public static Message Obtain (Handler h, int what) => new Message { Target = h, What = what };
 		public static Message Obtain (Handler h, int what, Java.Lang.Object obj) => new Message { Target = h, What = what, Obj = obj };
 		public static Message Obtain (Handler h, int what, int arg1, int arg2) => new Message { Target = h, What = what, Arg1 = arg1, Arg2 = arg2 };
-		public void SendToTarget () => Target.SendMessage (this);
 		public void Recycle () { }
 	}
 
@@ -253,7 +250,6 @@ namespace Android.OS
 		public Messenger (Handler target) { this.target = target; }
 		public Messenger (IBinder target) { }
 
-		public IBinder Binder => null;
 
 		/// <summary>Sends to the handler; a messenger over a binder reaches no process here.</summary>
 		public void Send (Message message) => target?.SendMessage (message);
@@ -313,23 +309,12 @@ namespace Android.OS
 		public void PutBoolean (string key, bool value) => map [key] = value;
 		public void PutDouble (string key, double value) => map [key] = value;
 		public void PutFloat (string key, float value) => map [key] = value;
-		public void PutShort (string key, short value) => map [key] = value;
-		public void PutByte (string key, sbyte value) => map [key] = value;
-		public void PutChar (string key, char value) => map [key] = value;
 		public void PutBundle (string key, Bundle value) => map [key] = value;
 		public void PutParcelable (string key, IParcelable value) => map [key] = value;
-		public void PutParcelableArray (string key, IParcelable [] value) => map [key] = value;
 		public void PutSerializable (string key, Java.IO.ISerializable value) => map [key] = value;
 		public void PutStringArray (string key, string [] value) => map [key] = value;
 		public void PutIntArray (string key, int [] value) => map [key] = value;
-		public void PutLongArray (string key, long [] value) => map [key] = value;
-		public void PutBooleanArray (string key, bool [] value) => map [key] = value;
-		public void PutDoubleArray (string key, double [] value) => map [key] = value;
-		public void PutFloatArray (string key, float [] value) => map [key] = value;
-		public void PutByteArray (string key, byte [] value) => map [key] = value;
 		public void PutStringArrayList (string key, IList<string> value) => map [key] = value;
-		public void PutIntegerArrayList (string key, IList<Java.Lang.Integer> value) => map [key] = value;
-		public void PutCharSequence (string key, Java.Lang.ICharSequence value) => map [key] = value?.ToString ();
 
 		public string GetString (string key) => Get<string> (key, null);
 		public string GetString (string key, string defaultValue) => Get (key, defaultValue);
@@ -344,21 +329,12 @@ namespace Android.OS
 		public float GetFloat (string key) => Get (key, 0f);
 		public float GetFloat (string key, float defaultValue) => Get (key, defaultValue);
 		public short GetShort (string key) => Get<short> (key, 0);
-		public char GetChar (string key) => Get (key, '\0');
 		public Bundle GetBundle (string key) => Get<Bundle> (key, null);
 		public Java.Lang.Object GetParcelable (string key) => Get<IParcelable> (key, null) as Java.Lang.Object;
-		public IParcelable [] GetParcelableArray (string key) => Get<IParcelable []> (key, null);
 		public Java.IO.ISerializable GetSerializable (string key) => Get<Java.IO.ISerializable> (key, null);
 		public string [] GetStringArray (string key) => Get<string []> (key, null);
 		public int [] GetIntArray (string key) => Get<int []> (key, null);
-		public long [] GetLongArray (string key) => Get<long []> (key, null);
-		public bool [] GetBooleanArray (string key) => Get<bool []> (key, null);
-		public double [] GetDoubleArray (string key) => Get<double []> (key, null);
-		public float [] GetFloatArray (string key) => Get<float []> (key, null);
-		public byte [] GetByteArray (string key) => Get<byte []> (key, null);
 		public IList<string> GetStringArrayList (string key) => Get<IList<string>> (key, null);
-		public IList<Java.Lang.Integer> GetIntegerArrayList (string key) => Get<IList<Java.Lang.Integer>> (key, null);
-		public string GetCharSequence (string key) => Get<string> (key, null);
 	}
 
 	public enum BuildVersionCodes
@@ -379,21 +355,16 @@ namespace Android.OS
 		public static string Brand => "generic";
 		public static string Device => "generic";
 		public static string Display => "generic";
-		public static string Fingerprint => "generic/generic/generic:10/QQ3A/1:user/release-keys";
 		public static string Hardware => "generic";
 		public static string Host => "localhost";
 		public static string Id => "QQ3A";
 		public static string Manufacturer => "unknown";
 		public static string Model => "generic";
-		public static string Product => "generic";
 		public static string Serial => "unknown";
 		public static string Tags => "release-keys";
 		public static string Type => "user";
 		public static string User => "android";
-		public static string CpuAbi => "x86_64";
-		public static IList<string> SupportedAbis => new [] { "x86_64" };
 		public static long Time => 0;
-		public static string GetSerial () => Serial;
 
 		[Register ("android/os/Build$VERSION", DoNotGenerateAcw = true)]
 		public partial class VERSION : Java.Lang.Object
@@ -402,8 +373,6 @@ namespace Android.OS
 			public static string Release => "10";
 			public static string Sdk => "29";
 			public static string Incremental => "1";
-			public static string Codename => "REL";
-			public static string SecurityPatch => "2020-06-05";
 		}
 	}
 
@@ -412,20 +381,9 @@ namespace Android.OS
 	public partial class Environment : Java.Lang.Object
 	{
 		public const string MediaMounted = "mounted";
-		public static string DirectoryDownloads => "Download";
-		public static string DirectoryDocuments => "Documents";
-		public static string DirectoryMusic => "Music";
-		public static string DirectoryMovies => "Movies";
-		public static string DirectoryPictures => "Pictures";
 
 		public static Java.IO.File ExternalStorageDirectory => new Java.IO.File (HostEnvironment.Folder ("external"));
-		public static Java.IO.File DataDirectory => new Java.IO.File (HostEnvironment.Folder ());
 		public static Java.IO.File RootDirectory => new Java.IO.File (HostEnvironment.Folder ());
-		public static Java.IO.File DownloadCacheDirectory => new Java.IO.File (HostEnvironment.Folder ("cache"));
-		public static string ExternalStorageState => MediaMounted;
-		public static bool IsExternalStorageEmulated => true;
-		public static bool IsExternalStorageRemovable => false;
-		public static Java.IO.File GetExternalStoragePublicDirectory (string type) => new Java.IO.File (HostEnvironment.Folder ("external", type));
 	}
 
 	[Register ("android/os/SystemClock", DoNotGenerateAcw = true)]
@@ -434,7 +392,6 @@ namespace Android.OS
 		static readonly System.Diagnostics.Stopwatch boot = System.Diagnostics.Stopwatch.StartNew ();
 		public static long ElapsedRealtime () => boot.ElapsedMilliseconds;
 		public static long UptimeMillis () => boot.ElapsedMilliseconds;
-		public static long ElapsedRealtimeNanos () => boot.ElapsedTicks * (1000000000L / System.Diagnostics.Stopwatch.Frequency);
 		public static void Sleep (long ms) => System.Threading.Thread.Sleep ((int) ms);
 	}
 }

@@ -96,17 +96,13 @@ namespace Android.Content.Res
 			return slash < 0 ? ResourceTable.GetId (defType, name) : ResourceTable.GetId (name.Substring (0, slash).Split (':').Last (), name.Substring (slash + 1));
 		}
 
-		public virtual string GetResourceName (int resid) => ResourceTable.GetName (resid) is string n ? HostEnvironment.PackageName + ":" + n : throw NotFound (resid);
 
 		public virtual string GetResourceEntryName (int resid) => (ResourceTable.GetName (resid) ?? throw NotFound (resid)).Split ('/').Last ();
 
-		public virtual string GetResourceTypeName (int resid) => (ResourceTable.GetName (resid) ?? throw NotFound (resid)).Split ('/').First ();
 
 		public Theme NewTheme () => new Theme (this);
 
-		public virtual TypedArray ObtainAttributes (IAttributeSet set, int [] attrs) => new TypedArray (this, set, attrs);
 
-		public virtual TypedArray ObtainTypedArray (int id) => new TypedArray (this, null, new int [0]);
 
 		[Register ("android/content/res/Resources$Theme", DoNotGenerateAcw = true)]
 		public sealed partial class Theme : Java.Lang.Object
@@ -118,7 +114,6 @@ namespace Android.Content.Res
 			public TypedArray ObtainStyledAttributes (int [] attrs) => new TypedArray (Resources, null, attrs);
 			public TypedArray ObtainStyledAttributes (int resid, int [] attrs) => new TypedArray (Resources, null, attrs);
 			public TypedArray ObtainStyledAttributes (IAttributeSet set, int [] attrs, int defStyleAttr, int defStyleRes) => new TypedArray (Resources, set, attrs);
-			public void ApplyStyle (int resId, bool force) { }
 
 			/// <summary>Theme attributes are not resolved here (no theme is applied): false.</summary>
 			public bool ResolveAttribute (int resid, TypedValue outValue, bool resolveRefs) => false;
@@ -155,7 +150,6 @@ namespace Android.Content.Res
 
 		public Resources Resources { get; }
 		public int Length () => values.Length;
-		public int IndexCount => values.Count (v => v != null);
 
 		public int GetIndex (int at)
 		{
@@ -175,7 +169,6 @@ namespace Android.Content.Res
 		public float GetDimension (int index, float defValue) => HasValue (index) ? ResourceTable.ParseDimension (values [index], defValue) : defValue;
 		public int GetDimensionPixelSize (int index, int defValue) => (int) Math.Round (GetDimension (index, defValue));
 		public int GetDimensionPixelOffset (int index, int defValue) => (int) GetDimension (index, defValue);
-		public int GetLayoutDimension (int index, int defValue) => GetDimensionPixelSize (index, defValue);
 		public Color GetColor (int index, int defValue) => new Color (HasValue (index) ? ResourceTable.ParseColor (values [index], defValue) : defValue);
 		public Color GetColor (int index, Color defValue) => GetColor (index, defValue.ToArgb ());
 		public ColorStateList GetColorStateList (int index) => HasValue (index) ? ColorStateList.ValueOf (GetColor (index, 0)) : null;
@@ -200,7 +193,6 @@ namespace Android.Content.Res
 
 		public static ColorStateList ValueOf (Color color) => new ColorStateList (new [] { new int [0] }, new [] { color.ToArgb () });
 
-		public int GetColorForState (int [] stateSet, int defaultColor) => DefaultColor;
 	}
 
 	[Register ("android/content/res/AssetManager", DoNotGenerateAcw = true)]
@@ -259,12 +251,9 @@ namespace Android.Content.Res
 		public float FontScale { get; set; } = 1;
 		public UiMode UiMode { get; set; } = UiMode.TypeNormal | UiMode.NightNo;
 		public ScreenLayout ScreenLayout { get; set; } = ScreenLayout.SizeXlarge;
-		public int ScreenWidthDp { get; set; } = 1920;
-		public int ScreenHeightDp { get; set; } = 1080;
 		public int SmallestScreenWidthDp { get; set; } = 1080;
 		public int DensityDpi { get; set; } = 160;
 		public void SetLocale (Java.Util.Locale locale) => Locale = locale;
-		public bool IsLayoutSizeAtLeast (ScreenLayout size) => (ScreenLayout & ScreenLayout.SizeMask) >= size;
 	}
 }
 
@@ -369,7 +358,5 @@ namespace Android.Util
 		public static int Wtf (string tag, string msg) => Write ("A", tag, msg);
 		public static int Wtf (string tag, string msg, Java.Lang.Throwable tr) => Write ("A", tag, msg, tr);
 		public static int WriteLine (LogPriority priority, string tag, string msg) => Write (priority.ToString ().Substring (0, 1), tag, msg);
-		public static bool IsLoggable (string tag, LogPriority level) => HostEnvironment.LogWriter != null;
-		public static string GetStackTraceString (Java.Lang.Throwable tr) => tr?.ToString () ?? "";
 	}
 }

@@ -192,7 +192,6 @@ namespace Android.Text
 			readonly string name;
 			TruncateAt (string name) : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { this.name = name; }
 			public static TruncateAt End { get; } = new TruncateAt ("END");
-			public static TruncateAt Marquee { get; } = new TruncateAt ("MARQUEE");
 			public static TruncateAt Middle { get; } = new TruncateAt ("MIDDLE");
 			public static TruncateAt Start { get; } = new TruncateAt ("START");
 			public override string ToString () => name;

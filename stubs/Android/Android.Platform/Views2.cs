@@ -56,9 +56,7 @@ namespace Android.Views
 		public float RawY => GetY ();
 		public float GetX (int pointerIndex) => GetX ();
 		public float GetY (int pointerIndex) => GetY ();
-		public int PointerCount => 1;
 		public long EventTime => SystemClock.UptimeMillis ();
-		public long DownTime => SystemClock.UptimeMillis ();
 		public void Recycle () { }
 	}
 
@@ -72,13 +70,10 @@ namespace Android.Views
 
 		internal ViewTreeObserver () { }
 
-		public bool IsAlive => true;
 
 		public void AddOnGlobalLayoutListener (IOnGlobalLayoutListener listener) { layoutListeners.Add (listener); Schedule (); }
 		public void RemoveOnGlobalLayoutListener (IOnGlobalLayoutListener victim) => layoutListeners.Remove (victim);
-		public void RemoveGlobalOnLayoutListener (IOnGlobalLayoutListener victim) => layoutListeners.Remove (victim);
 		public void AddOnPreDrawListener (IOnPreDrawListener listener) { preDrawListeners.Add (listener); Schedule (); }
-		public void RemoveOnPreDrawListener (IOnPreDrawListener victim) => preDrawListeners.Remove (victim);
 
 		internal void Schedule ()
 		{
@@ -171,7 +166,6 @@ namespace Android.Views
 		public virtual ViewOverlay Overlay => new ViewOverlay ();
 		public virtual bool HorizontalFadingEdgeEnabled { get; set; }
 		public virtual int HorizontalFadingEdgeLength { get; set; }
-		public virtual bool VerticalFadingEdgeEnabled { get; set; }
 		public virtual Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
 		public virtual PorterDuff.Mode BackgroundTintMode { get; set; }
 		public virtual int [] OnCreateDrawableState (int extraSpace) => new int [extraSpace];
@@ -182,7 +176,6 @@ namespace Android.Views
 
 		public static partial class MeasureSpec
 		{
-			public static int GetMode (int measureSpec) => measureSpec & unchecked ((int) 0xc0000000);
 			public static int GetSize (int measureSpec) => measureSpec & 0x3fffffff;
 			public static int MakeMeasureSpec (int size, MeasureSpecMode mode) => (size & 0x3fffffff) | (int) mode;
 		}
@@ -195,8 +188,6 @@ namespace Android.Views
 		public virtual bool IsInEditMode => false;
 		public virtual void GetHitRect (Rect outRect) => outRect.Set (Left, Top, Right, Bottom);
 		public virtual void GetWindowVisibleDisplayFrame (Rect outRect) => outRect.Set (0, 0, 1920, 1080);
-		public virtual bool GetGlobalVisibleRect (Rect r) { r.Set (0, 0, Width, Height); return IsShown; }
-		public virtual void SetLayerType (Android.Views.LayerType layerType, Paint paint) { }
 
 		public static View Inflate (Context context, int resource, ViewGroup root) => LayoutInflater.From (context).Inflate (resource, root);
 	}
@@ -219,7 +210,6 @@ namespace Android.Views
 
 		public static ViewOutlineProvider Background { get; } = new Fixed ();
 		public static ViewOutlineProvider Bounds { get; } = new Fixed ();
-		public static ViewOutlineProvider PaddedBounds { get; } = new Fixed ();
 	}
 
 	[Register ("android/graphics/Outline", DoNotGenerateAcw = true)]
@@ -227,9 +217,6 @@ namespace Android.Views
 	{
 		public Outline () { }
 		public float Alpha { get; set; }
-		public void SetRect (int left, int top, int right, int bottom) { }
-		public void SetRoundRect (int left, int top, int right, int bottom, float radius) { }
-		public void SetOval (int left, int top, int right, int bottom) { }
 	}
 
 	[Register ("android/view/ViewOverlay", DoNotGenerateAcw = true)]
@@ -304,7 +291,6 @@ namespace Android.Widget
 
 		public virtual int MinValue { get; set; }
 		public virtual int MaxValue { get; set; }
-		public virtual bool WrapSelectorWheel { get; set; }
 
 		/// <summary>The value within Min..Max; a change by the user raises ValueChanged (PerformValueChange).</summary>
 		public virtual int Value {
@@ -315,7 +301,6 @@ namespace Android.Widget
 		public virtual void SetDisplayedValues (string [] displayedValues) => displayed = displayedValues;
 		public virtual string [] GetDisplayedValues () => displayed;
 		public virtual void SetOnValueChangedListener (IOnValueChangeListener onValueChangedListener) => listener = onValueChangedListener;
-		public virtual void SetFormatter (IFormatter formatter) { }
 
 		public void PerformValueChange (int newValue)
 		{
@@ -371,9 +356,6 @@ namespace Android.Widget
 		protected RatingBar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
 		public virtual float Rating { get; set; }
-		public virtual int NumStars { get; set; } = 5;
-		public virtual float StepSize { get; set; } = 0.5f;
-		public virtual bool IsIndicator { get; set; }
 
 		public partial class RatingBarChangeEventArgs : EventArgs
 		{
@@ -399,7 +381,6 @@ namespace Android.Graphics
 		public int Height { get; }
 		public Config GetConfig () => config ?? Config.Argb8888;
 		public bool IsRecycled { get; private set; }
-		public int ByteCount => Width * Height * 4;
 		public void Recycle () => IsRecycled = true;
 		public bool Compress (CompressFormat format, int quality, System.IO.Stream stream) => false;
 		public static Bitmap CreateBitmap (int width, int height, Config config) => new Bitmap (width, height, config);
@@ -412,8 +393,6 @@ namespace Android.Graphics
 		public sealed partial class Config : Java.Lang.Enum
 		{
 			Config () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
-			public static Config Alpha8 { get; } = new Config ();
-			public static Config Argb4444 { get; } = new Config ();
 			public static Config Argb8888 { get; } = new Config ();
 			public static Config Rgb565 { get; } = new Config ();
 		}
@@ -422,9 +401,7 @@ namespace Android.Graphics
 		public sealed partial class CompressFormat : Java.Lang.Enum
 		{
 			CompressFormat () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
-			public static CompressFormat Jpeg { get; } = new CompressFormat ();
 			public static CompressFormat Png { get; } = new CompressFormat ();
-			public static CompressFormat Webp { get; } = new CompressFormat ();
 		}
 	}
 
@@ -440,8 +417,6 @@ namespace Android.Graphics
 		public static Bitmap DecodeByteArray (byte [] data, int offset, int length, Options opts) => null;
 		public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync (byte [] data, int offset, int length) => System.Threading.Tasks.Task.FromResult<Bitmap> (null);
 		public static System.Threading.Tasks.Task<Bitmap> DecodeByteArrayAsync (byte [] data, int offset, int length, Options opts) => System.Threading.Tasks.Task.FromResult<Bitmap> (null);
-		public static Bitmap DecodeFile (string pathName) => null;
-		public static Bitmap DecodeStream (System.IO.Stream @is) => null;
 
 		[Register ("android/graphics/BitmapFactory$Options", DoNotGenerateAcw = true)]
 		public partial class Options : Java.Lang.Object
@@ -449,13 +424,10 @@ namespace Android.Graphics
 			public Options () { }
 			public bool InJustDecodeBounds { get; set; }
 			public int InSampleSize { get; set; }
-			public bool InMutable { get; set; }
-			public bool InScaled { get; set; }
 			public bool InPreferQualityOverSpeed { get; set; }
 			public Bitmap.Config InPreferredConfig { get; set; }
 			public int OutWidth { get; set; }
 			public int OutHeight { get; set; }
-			public string OutMimeType { get; set; }
 		}
 	}
 
@@ -478,10 +450,7 @@ namespace Android.Graphics.Drawables
 		public virtual void SetColor (Color argb) { }
 		public virtual void SetColor (int argb) { }
 		public virtual void SetCornerRadius (float radius) { }
-		public virtual void SetCornerRadii (float [] radii) { }
 		public virtual void SetStroke (int width, Color color) { }
-		public virtual void SetShape (ShapeType shape) { }
-		public virtual void SetSize (int width, int height) { }
 	}
 
 	public enum ShapeType
@@ -505,8 +474,6 @@ namespace Android.Graphics.Drawables
 	{
 		public TransitionDrawable (Drawable [] layers) : base (layers) { }
 		public virtual void StartTransition (int durationMillis) { }
-		public virtual void ReverseTransition (int duration) { }
-		public virtual void ResetTransition () { }
 		public virtual bool CrossFadeEnabled { get; set; }
 	}
 
@@ -533,7 +500,6 @@ namespace Android.Text.Style
 	{
 		protected MetricAffectingSpan () { }
 		public virtual void UpdateDrawState (Android.Text.TextPaint tp) { }
-		public virtual void UpdateMeasureState (Android.Text.TextPaint textPaint) { }
 	}
 
 	[Register ("android/text/style/ForegroundColorSpan", DoNotGenerateAcw = true)]
@@ -705,7 +671,6 @@ namespace Java.Lang
 	public sealed partial class Integer
 	{
 		public static string ToHexString (int i) => i.ToString ("x");
-		public static string ToBinaryString (int i) => Convert.ToString (i, 2);
 	}
 
 	[Register ("java/lang/IndexOutOfBoundsException", DoNotGenerateAcw = true)]
