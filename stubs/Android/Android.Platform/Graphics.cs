@@ -42,6 +42,7 @@ namespace Android.Graphics
 		public override string ToString () => "#" + argb.ToString ("x8");
 
 		public static Color Argb (int alpha, int red, int green, int blue) => new Color (red, green, blue, alpha);
+		public static Color Rgb (int red, int green, int blue) => new Color (red, green, blue);
 
 		/// <summary>"#rrggbb", "#aarrggbb" or a color name (red, blue, white ...).</summary>
 		public static Color ParseColor (string colorString)
@@ -162,6 +163,7 @@ namespace Android.Graphics
 			Style () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
 			public static Style Fill { get; } = new Style ();
 			public static Style Stroke { get; } = new Style ();
+			public static Style FillAndStroke { get; } = new Style ();
 		}
 
 		[Register ("android/graphics/Paint$Align", DoNotGenerateAcw = true)]
