@@ -1,4 +1,3 @@
-using fenreVio.Analytics.Attributes;
 using System.Collections.Generic;
 
 namespace Wolf.Core.Analytics

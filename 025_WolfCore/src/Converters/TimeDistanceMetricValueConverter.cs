@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using Wolf.Core.DisplayModels;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.Platform.Converters;
 
 namespace Wolf.Core.Converters {

@@ -1,5 +1,5 @@
 using fenreVio.Api.DataObjects;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.FieldBinding;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;

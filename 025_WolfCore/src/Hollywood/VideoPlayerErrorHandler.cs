@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
-using Shire.Core.Exceptions;
 using Shire.Core.Extensions;
 using Shire.Core.Hollywood;
 using Shire.Core.ShireMvx;

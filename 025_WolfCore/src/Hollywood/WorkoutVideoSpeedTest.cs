@@ -1,7 +1,6 @@
 using Shire.Core.Hollywood;
 using Shire.Core.Services;
 using Shire.Core.Source.ErrorHandling;
-using Shire.Core.Threading;
 using fenreVio.Logger;
 using fenreVio.Video;
 using System;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using fenreVio.Api.Google.PlaceAutoComplete;
+using static fenreVio.Api.Google.PlaceAutoComplete;
 
 namespace Wolf.Core.Interfaces
 {

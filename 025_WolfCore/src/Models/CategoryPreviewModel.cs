@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.ConsoleWorkouts;
+using static fenreVio.Api.DataObjects.ConsoleWorkouts;
 using fenreVio.Logger;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;

@@ -2,7 +2,7 @@ using fenreVio.Api;
 using fenreVio.Api.Configuration;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.DataObjects.CacheProvider;
-using fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Api.Extensions;
 using fenreVio.Api.Gateway;
 using fenreVio.Api.SchedulingDataObjects;

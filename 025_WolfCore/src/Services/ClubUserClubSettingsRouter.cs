@@ -2,7 +2,6 @@ namespace Wolf.Core.Services
 {
     using System.Threading.Tasks;
     using fenreVio.Api;
-    using Shire.Core.Constants;
 
     /// <summary>
     /// Club owners' defaults, guests and signed-in users each keep separate settings; signed-in

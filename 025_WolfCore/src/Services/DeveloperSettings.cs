@@ -1,4 +1,4 @@
-using fenreVio.Api.DataObjects.User;
+using static fenreVio.Api.DataObjects.User;
 using fenreVio.Api.Util;
 using System.Reactive.Subjects;
 

@@ -13,8 +13,6 @@ using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.Resources;
-using Shire.Core.Behaviours.MvvmCross;
-using Shire.Core.ShireMvx.Requests;
 using Shire.Core.Services.Update;
 using Shire.Core.Services.Update.Updater;
 

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.ConsoleAppsUpdates;
+using static fenreVio.Api.DataObjects.ConsoleAppsUpdates;
 using Shire.Core.Services.Update;
 
 namespace Wolf.Core.Services

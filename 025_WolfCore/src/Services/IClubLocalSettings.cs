@@ -1,4 +1,3 @@
-using Wolf.Core.Models.Club;
 
 namespace Wolf.Core.Services
 {

@@ -1,6 +1,4 @@
 using MvvmCross.Core.ViewModels;
-using Pelrenia.Core.Console.Equipmentless;
-using Pelrenia.Core.StateGraph.File;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelrenia.Core.Util;

@@ -1,10 +1,8 @@
 using MvvmCross.Core.ViewModels;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.Console.DirorService;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Pelrenia.Core.Console.PostProcessor;
 
 namespace Wolf.Core.Services
 {

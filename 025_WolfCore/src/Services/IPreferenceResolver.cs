@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
-using Shire.Core.Util.Unit;
 
 namespace Wolf.Core.Services
 {

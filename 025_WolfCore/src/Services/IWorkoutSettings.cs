@@ -1,6 +1,5 @@
 using System;
 using fenreVio.Api;
-using fenreVio.Api.Atlassian;
 using fenreVio.Video;
 using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.ViewModels.InWorkout.Widgets;

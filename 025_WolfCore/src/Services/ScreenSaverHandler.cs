@@ -1,7 +1,6 @@
 using Shire.Core.Eru;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;
-using Shire.Core.Util.Reactive;
 using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using System.Reactive;
 using System.Threading.Tasks;
 using Pelrenia.Core.Console;
 using Shire.Core.Services;
-using Wolf.Core.Services.Assist;
 using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 using fenreVio.Api.Util;

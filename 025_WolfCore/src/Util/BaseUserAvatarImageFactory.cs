@@ -5,9 +5,6 @@ using System.Reactive.Linq;
 using System.Drawing;
 using Wolf.Core.Controls;
 using fenreVio.Api.DataObjects;
-using Shire.Core.Images;
-using Wolf.Core.Cells;
-using fenreVio.Api.Support.Staples;
 using fenreVio.Api.Util;
 
 namespace Wolf.Core.Util

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using Wolf.Core.Util.Overlays;
 
 namespace Wolf.Core.Util{
     /// <summary>

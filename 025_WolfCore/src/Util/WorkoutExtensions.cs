@@ -5,7 +5,7 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.Extensions;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;

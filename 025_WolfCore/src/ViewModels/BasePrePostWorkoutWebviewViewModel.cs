@@ -1,6 +1,6 @@
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;

@@ -1,5 +1,4 @@
 using fenreVio.Logger;
-using fenreVio.SystemExtensions;
 using ModernHttpClient;
 using Newtonsoft.Json;
 using Shire.Core.ShireMvx;

@@ -1,4 +1,3 @@
-using fenreVio.Favorites;
 using fenreVio.Logger;
 using Plugin.InAppBilling;
 using Polly;
@@ -9,10 +8,8 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Shire.Core.Analytics;
 using Shire.Core.ShireMvx;
-using Shire.Core.Util.BindingFactories;
 using Shire.Core.WebView;
 using Pelrenia.Core.Util;
-using Wolf.Core.Services.DashboardWebView;
 using MvvmCross.Platform;
 using Shire.Core.Services;
 using Wolf.Core.Services.WebView;

@@ -1,6 +1,5 @@
 using fenreVio.Api.DataObjects;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.Util.Functional;
 
 namespace Wolf.Core.Workouts
 {

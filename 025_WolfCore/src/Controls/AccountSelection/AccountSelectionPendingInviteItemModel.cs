@@ -1,4 +1,4 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api.DataObjects;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels;

@@ -1,5 +1,5 @@
 using System;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.Resources;

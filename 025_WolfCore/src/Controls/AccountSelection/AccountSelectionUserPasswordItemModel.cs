@@ -1,5 +1,5 @@
 using System;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Core.ViewModels;

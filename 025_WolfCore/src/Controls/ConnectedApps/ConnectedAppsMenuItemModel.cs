@@ -1,4 +1,4 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.ConnectedApps;
 using Shire.Core.ShireMvx;

@@ -12,7 +12,7 @@ using fenreVio.Logger;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Units;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Wolf.Core.Services;

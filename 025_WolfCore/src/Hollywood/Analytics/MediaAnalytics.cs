@@ -4,7 +4,7 @@ namespace Wolf.Core.Hollywood.Analytics
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Wolf.Core.Analytics;
-    using fenreVio.Api.DataObjects.LiveWorkouts;
+    using static fenreVio.Api.DataObjects.LiveWorkouts;
 
     /// <summary>
     /// Extension methods that turn media events into analytics events; each builds a property map

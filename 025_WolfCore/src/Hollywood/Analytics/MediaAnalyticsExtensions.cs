@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Video;
 using MvvmCross.Platform;
 using Shire.Core.Analytics;

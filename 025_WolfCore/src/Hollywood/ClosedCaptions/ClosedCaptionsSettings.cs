@@ -14,7 +14,6 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Util;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Threading.Tasks;
 using fenreVio.Video.ClosedCaptions;
 using Plugin.Connectivity.Abstractions;
 using Shire.Core.Services;

@@ -6,7 +6,7 @@ using MvvmCross.Platform;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.Services;
 using Wolf.Core.Analytics;
-using Wolf.Core.Analytics.FeedFmAnalytics;
+using static Wolf.Core.Analytics.FeedFmAnalytics;
 using Wolf.Core.Media.Services;
 using Wolf.Core.Music;
 

@@ -1,5 +1,5 @@
 using Wolf.Core.Analytics;
-using Wolf.Core.Analytics.FeedFmAnalytics;
+using static Wolf.Core.Analytics.FeedFmAnalytics;
 using Shire.Core.Music.FeedFm;
 
 namespace Wolf.Core.Media.Analytics

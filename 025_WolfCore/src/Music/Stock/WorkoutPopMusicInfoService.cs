@@ -1,6 +1,5 @@
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.Resources;
 using fenreVio.Logger;
 using System;
 using System.Collections.Generic;

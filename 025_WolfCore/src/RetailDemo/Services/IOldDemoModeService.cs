@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using fenreVio.Logger.Core;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Core.ViewModels;
 using Shire.Core;
-using Shire.Core.Hollywood.Services;
 using Wolf.Core.Hollywood.Services;
 using Wolf.Core.Services;
 

@@ -1,5 +1,5 @@
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.User;
+using static fenreVio.Api.DataObjects.User;
 using System;
 using Shire.Core.Util.Hardware;
 using Plugin.DeviceInfo;

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using fenreVio.Api.Support;
-using fenreVio.Api.MaxMind;
-using fenreVio.Api.MaxMind.DataObjects;
 using fenreVio.Logger;
 
 namespace Wolf.Core.Services.GeoLocation

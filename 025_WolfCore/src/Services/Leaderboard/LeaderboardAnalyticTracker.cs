@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
-using Shire.Core.Constants;
 using Shire.Core.Services;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Plugin.Connectivity.Abstractions;
 using Shire.Core.Extensions;
 using Shire.Core.Services;

@@ -7,7 +7,6 @@ using Shire.Core.FitPro;
 using Shire.Core.FitPro.Console;
 using Wolf.Core.ControlModels;
 using Wolf.Core.Models;
-using Wolf.Core.Services.ChannelManager;
 using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
 

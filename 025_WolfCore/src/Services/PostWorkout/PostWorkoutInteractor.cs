@@ -2,11 +2,9 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using fenreVio.Api;
-using fenreVio.Api.Support.DTO;
 using MvvmCross.Core.ViewModels;
 using Pelrenia.Core.Facades;
 using Pelrenia.Core.Util;
-using Shire.Core.Constants;
 using Shire.Core.Source.ErrorHandling;
 using Shire.Core.Services;
 using Shire.Core.Services.Playback;
@@ -14,14 +12,12 @@ using Shire.Core.Util;
 using Shire.Core.ShireMvx;
 using Wolf.Core.ErrorHandling;
 using Wolf.Core.Resources;
-using Wolf.Core.Services.LogScreenViewModelService;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.ConsoleError;
 using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.ViewModels.LogScreen;
 using Wolf.Core.ViewModels.SafetyKey;
-using Wolf.Core.ViewModels.SystemLimited;
 using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Services.PostWorkout

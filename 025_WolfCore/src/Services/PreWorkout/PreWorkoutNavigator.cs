@@ -1,7 +1,6 @@
 using Shire.Core.Messages;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
-using Wolf.Core.Rooms;
 using Wolf.Core.Workouts;
 
 namespace Wolf.Core.Services.PreWorkout

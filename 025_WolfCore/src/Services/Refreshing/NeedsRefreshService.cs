@@ -10,7 +10,6 @@ using Plugin.Connectivity.Abstractions;
 using Shire.Core.Services;
 using Pelrenia.Core;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.Service;
 using Pelrenia.Core.Util;
 using Wolf.Core.Services.LockScreen;
 

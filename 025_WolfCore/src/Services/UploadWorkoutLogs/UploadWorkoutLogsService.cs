@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.CrashReporter;
 using fenreVio.Logger;
 using Shire.Core.Api.FenreVio.DataObjects;

@@ -6,7 +6,7 @@ using Shire.Core.Services.Playback;
 using Shire.Core.Source.ErrorHandling;
 using MvvmCross.Platform.Core;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Logger;
 using Wolf.Core.ViewModels;
 

@@ -6,10 +6,7 @@ using Wolf.Core.Analytics;
 using Wolf.Core.Services.Api;
 using Wolf.Core.Services.Refreshing;
 using Wolf.Core.ViewModels.Dashboard;
-using Wolf.Core.ViewModels.LogScreen.BikeManualLogScreen;
-using Wolf.Core.ViewModels.LogScreen.ManualLogScreen;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.WebView;
 using MvvmCross.Platform.Core;
 
 namespace Wolf.Core.Services.WebView

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.WebView;
 using fenreVio.Logger;
 using Wolf.Core.Services.Api;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Wolf.Core.Services.Refreshing;
 using Wolf.Core.Source.Services.Webview;
-using Wolf.Core.Source.Shared;
 
 namespace Wolf.Core.Services.WebView
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Logger;
 using MvvmCross.Core.Views;
 using Wolf.Core.Analytics;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Shire.Core.Api.FenreVio.DataObjects;
-using Shire.Core.Api.FenreVio.Services;
 using Shire.Core.ShireMvx;
 using Shire.Core.Services;
 using Shire.Core.Services.Api;
@@ -19,7 +18,6 @@ using Wolf.Core.Services.LockScreen;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.PreWorkout;
 using Milan = Wolf.Core.Api.Milan;
-using Wolf.Core.Services.Core;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Util.Events;
 

@@ -11,23 +11,18 @@ using ModernHttpClient;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.DeviceInfo;
-using Shire.Core.Helpers;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Webview;
 using Shire.Core.Extensions;
 using Shire.Core.Services;
 using Shire.Core.Util.Hardware;
-using Shire.Core.Util.Logging;
 using UnitConversion;
-using Shire.Core.Util.Networking;
 using fenreVio.Logger;
-using fenreVio.Api.PlatformImplementations;
 using Pelrenia.Core;
 using Wolf.Core.Services.Theming;
 using Wolf.Core.Source.Services.Culture;
 using Wolf.Core.Util;
 using fenreVio.Api.DataObjects;
-using Wolf.Core.Interfaces.WebView;
 
 namespace Wolf.Core.Services.WebView
 {

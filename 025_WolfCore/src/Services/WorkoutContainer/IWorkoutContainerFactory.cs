@@ -3,7 +3,6 @@ namespace Wolf.Core.Services.WorkoutContainer
     using fenreVio.Api.DataObjects;
     using Shire.Core.Services;
     using System.Threading.Tasks;
-    using ViewModels.Onboarding.HeightWeight;
     using Wolf.Core.Analytics;
 
     public interface IWorkoutContainerFactory

@@ -13,7 +13,6 @@ using Wolf.Core.Services.Charts;
 using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Util;
 using fenreVio.Collections;
-using fenreVio.Api.FileSystemInterface;
 using fenreVio.Api.Util;
 using fenreVio.Logger;
 using Wolf.Core.Workouts;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Core.Util;
 using fenreVio.Logger;
 using Wolf.Core.ViewModels.Dashboard;
 using NodaTime;

@@ -1,5 +1,4 @@
 using fenreVio.Api.Environments;
-using fenreVio.Core.Util;
 
 namespace Wolf.Core.Util.WolfEnvironments
 {

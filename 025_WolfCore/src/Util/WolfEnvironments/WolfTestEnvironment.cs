@@ -1,8 +1,6 @@
 using fenreVio.Api.Environments;
-using fenreVio.Core.Util;
 using fenreVio.Logger;
 using MvvmCross.Platform;
-using Wolf.Core.Settings;
 
 namespace Wolf.Core.Util.WolfEnvironments
 {

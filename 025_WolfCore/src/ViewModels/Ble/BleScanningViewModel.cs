@@ -8,7 +8,6 @@ using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
 using MvvmCross.FieldBinding;
 using Shire.Core.Ble.Scan;
-using Shire.Core.Ble.Exceptions;
 using Shire.Core.Model;
 using fenreVio.Api.Device;
 using Wolf.Core.Resources;

@@ -2,7 +2,7 @@ using System;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
-using MvvmCross.DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using MvvmCross.Platform;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Services;

@@ -1,10 +1,10 @@
 using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
-using MvvmCross.DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using MvvmCross.DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 

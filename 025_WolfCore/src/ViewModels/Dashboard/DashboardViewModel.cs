@@ -8,7 +8,7 @@ using System.Windows.Input;
 using ByteSize;
 using GeoCoordinatePortable;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.WorkoutOfTheDay;
+using static fenreVio.Api.DataObjects.WorkoutOfTheDay;
 using fenreVio.Api.Environments;
 using fenreVio.Api.Support;
 using fenreVio.Logger;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Akavache;
 using Akavache.Sqlite3;
-using DependsOn;
 using fenreVio.Api;
 using fenreVio.Api.Util;
 using fenreVio.Logger;

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Wolf.Core.Services;

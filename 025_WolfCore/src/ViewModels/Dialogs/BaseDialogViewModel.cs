@@ -3,9 +3,7 @@ using MvvmCross.FieldBinding;
 using Wolf.Core.Services;
 using Shire.Core.ShireMvx;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
-using Wolf.Core.Localization;
 using Wolf.Core.Resources;
-using Wolf.Core.Commands;
 using System.Reactive.Disposables;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Settings.Maintenance;
@@ -15,7 +13,6 @@ using Shire.Core.Services.Update;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using System.Reactive.Linq;
-using Wolf.Core.Services.Ble;
 namespace Wolf.Core.ViewModels.Dialogs
 {
     /// <summary>

@@ -5,10 +5,8 @@ using MvvmCross.FieldBinding;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
 using Wolf.Core.Services.LockPin;
-using Wolf.Core.Services.LogOut;
 
 using System.CodeDom.Compiler;
-using Wolf.Core.Constants;
 using fenreVio.Logger;
 using static Wolf.Core.Resources.AppStrings;
 using MvvmCross.Core;

@@ -8,8 +8,6 @@ using System.Reactive.Subjects;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
 using Wolf.Core.Services.GoogleMapsWebView;
-using Wolf.Core.Services.Login;
-using Wolf.Core.Services.LogOut;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.Source.Services.Webview;

@@ -2,7 +2,6 @@ namespace Wolf.Core.ViewModels.InWorkout
 {
     using System;
     using System.Windows.Input;
-    using fenreVio.Collections.ObservableCollections;
     using MvvmCross.Core.ViewModels;
     using MvvmCross.FieldBinding;
     using Shire.Core.Services;

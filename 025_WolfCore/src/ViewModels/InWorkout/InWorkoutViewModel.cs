@@ -8,7 +8,7 @@ using System.Windows.Input;
 
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using fenreVio.Logger;
 
 using MvvmCross.Core.ViewModels;

@@ -1,4 +1,3 @@
-using Wolf.Core.Services.OnOff;
 
 namespace Wolf.Core.ViewModels.LaunchScreen
 {

@@ -20,7 +20,6 @@ using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialog;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.PreWorkout;
-using Wolf.Core.ViewModels.Tab;
 
 namespace Wolf.Core.ViewModels.Library
 {

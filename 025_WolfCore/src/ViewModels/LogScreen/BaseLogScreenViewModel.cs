@@ -1,7 +1,6 @@
 using Acr.DeviceInfo;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Services;
 using fenreVio.Api.Gateway;
 using fenreVio.Collections;
 using fenreVio.Logger;
@@ -10,9 +9,6 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Plugins.Location;
 using Refit;
 using Shire.Core;
-using Shire.Core.Database;
-using Shire.Core.DependencyInjection;
-using Shire.Core.Events;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.PropertyDependency.Attributes;
@@ -38,9 +34,6 @@ using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs.Options;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.Favorites;
-using Wolf.Core.ViewModels.LogScreen.BleDialogs;
-using Wolf.Core.Views.LogScreen;
-using Wolf.Core.Views.LogScreen.BleDialogs;
 
 namespace Wolf.Core.ViewModels.LogScreen
 {

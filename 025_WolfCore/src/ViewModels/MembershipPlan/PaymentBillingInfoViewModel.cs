@@ -6,7 +6,6 @@ using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.Api.CyberSource;
-using Shire.Core.Events;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
 using Wolf.Core.ControlModels.SpinnerModels;

@@ -16,7 +16,7 @@ using fenreVio.Logger;
 using Newtonsoft.Json;
 using Refit;
 using Shire.Core.Api.CyberSource;
-using Shire.Core.Api.CyberSource.CardType;
+using static Shire.Core.Api.CyberSource.CardType;
 using Shire.Core.Api.CyberSource.Reply;
 using Shire.Core.Api.CyberSource.Request;
 using Shire.Core.Api.CyberSource.Service;

@@ -8,7 +8,6 @@ using Wolf.Core.ControlModels.SpinnerModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Shire.Core.Util.Units;
-using Wolf.Core.Util.Parsers;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System;

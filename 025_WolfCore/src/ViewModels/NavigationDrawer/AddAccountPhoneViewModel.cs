@@ -1,7 +1,6 @@
 using fenreVio.Logger;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
-using Shire.Core.Events;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using System.Threading.Tasks;
@@ -11,7 +10,6 @@ using fenreVio.Extensions;
 using Shire.Core.Util.Hardware;
 using System;
 using Shire.Core.Util;
-using Wolf.Core.Events;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
 {

@@ -1,4 +1,3 @@
-using Wolf.Core.Services.Bluetooth;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System;

@@ -5,7 +5,7 @@ using System.Net;
 using System.Reactive.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;

@@ -1,6 +1,5 @@
 using Wolf.Core.Services;
 using fenreVio.Api;
-using Wolf.Core.ViewModels.Auth;
 using Shire.Core.Services.Login;
 using System;
 using System.Collections.Generic;

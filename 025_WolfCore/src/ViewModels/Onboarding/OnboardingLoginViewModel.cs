@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.NavObjects;
 using Wolf.Core.Services;
-using Wolf.Core.Util.Sync;
 using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.ViewModels.Settings;
 using fenreVio.Api;

@@ -13,8 +13,6 @@ using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels.Dashboard;
-using fenreVio.Api.Certificates;
-using Wolf.Core.Persistence;
 using System.Threading;
 using Wolf.Core.Services.InAppPurchase;
 using fenreVio.Logger;

@@ -2,17 +2,14 @@ using PCLStorage;
 using Shire.Core.Services;
 using Wolf.Core.Services;
 using fenreVio.Api;
-using fenreVio.Api.Certificates;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
-using Wolf.Core.Services.Bluetooth;
 using Wolf.Core.ViewModels.Dashboard;
 using System.Collections.Generic;
 using Wolf.Core.Util;
 using System.Collections;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using Wolf.Core.Capabilities;
 using MvvmCross.Platform;
 
 namespace Wolf.Core.ViewModels.Onboarding

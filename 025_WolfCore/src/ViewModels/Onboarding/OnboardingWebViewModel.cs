@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using System.Collections.Generic;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api.DataTypes;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;

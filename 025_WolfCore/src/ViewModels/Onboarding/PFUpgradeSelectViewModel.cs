@@ -6,7 +6,7 @@ using Shire.Core.Services;
 using Shire.Core.Services.Login;
 using fenreVio.Api;
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using Wolf.Core.Analytics;
 using Wolf.Core.Services;
 using Wolf.Core.UtilityFunctions;

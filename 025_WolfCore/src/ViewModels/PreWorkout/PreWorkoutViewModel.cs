@@ -41,7 +41,6 @@ using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.RateWorkout;
 using Wolf.Core.ViewModels.Settings;
-using Wolf.Core.ViewModels.ConsoleScanning;
 using Wolf.Core.ViewModels.Favorites;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 

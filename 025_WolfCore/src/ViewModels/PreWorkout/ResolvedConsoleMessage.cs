@@ -5,15 +5,12 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using Plugin.Connectivity.Abstractions;
     using Pelrenia.Core;
     using Pelrenia.Core.Console;
-    using Pelrenia.Core.Exceptions;
     using Pelrenia.Core.Extensions;
     using Pelrenia.Core.Workout;
     using Wolf.Core.Services;
-    using Wolf.Core.Services.ConnectionStateEnforcer;
     using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
     using Wolf.Core.Extensions;
     using Wolf.Core.Resources;
-    using Wolf.Core.Services.KeepAwake;
     using Shire.Core.ShireMvx;
     using Pelrenia.Core.Trainer;
     using fenreVio.Logger;

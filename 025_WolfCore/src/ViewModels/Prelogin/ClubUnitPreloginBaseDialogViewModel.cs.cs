@@ -6,7 +6,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
-using Shire.Core.ShireMvx.Navigation;
 using Shire.Core.Util;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;

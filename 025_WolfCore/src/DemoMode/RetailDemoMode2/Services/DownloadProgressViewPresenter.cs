@@ -1,4 +1,4 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using Wolf.Core.DemoMode.RetailDemoMode2.Repository;
 using Wolf.Core.DemoMode.RetailDemoMode2.Repository.Download;
 using Wolf.Core.RetailDemo.ViewModels;

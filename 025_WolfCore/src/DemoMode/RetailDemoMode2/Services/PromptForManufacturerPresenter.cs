@@ -1,4 +1,4 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using Wolf.Core.DemoMode.RetailDemoMode2.ViewModels;
 using Shire.Core.ShireMvx;
 using Pelrenia.Core.Console;

@@ -1,4 +1,4 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Logger;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

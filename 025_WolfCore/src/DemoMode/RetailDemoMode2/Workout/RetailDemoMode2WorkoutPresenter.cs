@@ -10,7 +10,6 @@ using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Facades;
 using Wolf.Core.DemoMode.RetailDemoMode2.ViewModels;
-using Wolf.Core.Ioc;
 using Wolf.Core.Media.Services;
 using Wolf.Core.RetailDemo.Services;
 using Wolf.Core.RetailDemo.Workout;

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 using Acr.Settings;
 
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 
 using fenreVio.Api;
 using fenreVio.Api.Services;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using fenreVio.Api.DataObjects.ActivityLog;
+using static fenreVio.Api.DataObjects.ActivityLog;
 using Wolf.Core.ControlModels;
 
 namespace Wolf.Core.Services.WorkoutContainer.Configurations

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using fenreVio.Api.ActivityLogging;
 using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WorkoutContainer.Handlers

@@ -5,7 +5,6 @@ using fenreVio.Logger;
 using fenreVio.Video;
 using Shire.Core.Extensions;
 using Shire.Core.Source.Services;
-using Pelrenia.Core.Console.Decorators;
 using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.Services.WorkoutContainer.Handlers

@@ -1,7 +1,6 @@
 namespace Wolf.Core.Services.WorkoutContainer.MetricGroups
 {
     using MvvmCross.FieldBinding;
-    using Shire.Core.Services.Localization;
     using System;
     using System.Collections.Generic;
     using Metrics;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using fenreVio.Collections;
 using fenreVio.Logger;
 using MvvmCross.Platform;
-using Pelrenia.Core.Interfaces;
 using Wolf.Core.Analytics;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Broadcast;

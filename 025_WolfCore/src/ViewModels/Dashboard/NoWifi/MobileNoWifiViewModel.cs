@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
-using MvvmCross.DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using MvvmCross.FieldBinding;
 using Shire.Core.Source.ErrorHandling;
 using Shire.Core.Services;

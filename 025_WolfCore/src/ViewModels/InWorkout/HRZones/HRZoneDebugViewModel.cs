@@ -11,7 +11,6 @@ using Shire.Core.Services;
 using Shire.Core.Services.Playback.ChangeLevel;
 using System.Threading;
 using System.Threading.Tasks;
-using fenreVio.Core.Shared.Analytics;
 using Wolf.Core.Analytics;
 using fenreVio.Logger;
 

@@ -2,7 +2,7 @@ using System;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Gateway.DataObjects;
 using MvvmCross.Core.ViewModels;

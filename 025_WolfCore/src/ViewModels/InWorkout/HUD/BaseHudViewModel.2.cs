@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api.DataObjects;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

@@ -9,7 +9,7 @@ using Wolf.Core.Services.Charts;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.Util;
 using Shire.Core.Charts;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Services.Charts;
 using MvvmCross.FieldBinding;
 using Shire.Core.Util.Units;

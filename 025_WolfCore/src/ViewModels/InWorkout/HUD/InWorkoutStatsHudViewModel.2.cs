@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.PropertyDependency.Attributes;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.Services.WorkoutContainer.Metrics;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;

@@ -4,8 +4,6 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
-using Wolf.Core.ViewModels.InWorkout.Widgets.HeaderWidget;
-using Wolf.Core.ViewModels.InWorkout.Widgets.SliderAnimation;
 
 namespace Wolf.Core.ViewModels.InWorkout.Notifications {
     public interface IFollowMessageViewModel {

@@ -1,6 +1,5 @@
 using System;
 using System.Reactive;
-using Shire.Core.Source.Services.ModalityChange;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages {
     public interface IInWorkoutWarmCoolUiService : IDisposable {

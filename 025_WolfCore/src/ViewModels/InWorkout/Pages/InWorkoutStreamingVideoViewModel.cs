@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using fenreVio.Api;
-using fenreVio.Api.Brightcove.Services;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
@@ -9,7 +8,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions;
 using fenreVio.Video;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
@@ -18,12 +16,11 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
-using Shire.Core.Util.NewtonsoftJsonWrap;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
-using Wolf.Core.Services.VideoBufferMonitoringService;
+using static Wolf.Core.Services.VideoBufferMonitoringService;
 
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages

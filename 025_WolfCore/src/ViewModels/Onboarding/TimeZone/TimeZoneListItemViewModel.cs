@@ -1,4 +1,4 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using System;
 using Wolf.Core.Services;
 using Wolf.Core.Services.TimeZone;

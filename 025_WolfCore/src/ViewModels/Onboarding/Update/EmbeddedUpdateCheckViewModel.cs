@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using Shire.Core.ShireMvx;
 using Shire.Core.Wifi;
 using Wolf.Core.ViewModels.Onboarding.Wifi;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Onboarding.Update
 {

@@ -11,15 +11,12 @@ using MvvmCross.FieldBinding;
 using Shire.Core.ShireMvx;
 using Shire.Core.Services;
 using Shire.Core.Services.Login;
-using Shire.Core.Services.Login.Countdown;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Prelogin.Login;
 using Wolf.Core.ViewModels.PreLogin;
-using Wolf.Core.ViewModels.Settings.Account;
 using Wolf.Core.ViewModels.Settings.Legal;
-using Wolf.Core.ViewModels.Settings.NoActiveAccountViewModel;
 using fenreVio.Extensions;
 
 namespace Wolf.Core.ViewModels.Prelogin.Join

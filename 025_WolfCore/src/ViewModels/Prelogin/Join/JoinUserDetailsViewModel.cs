@@ -17,7 +17,6 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.MembershipPlan;
 using Wolf.Core.ViewModels.Settings.Legal;
-using Wolf.Core.ViewModels.Settings.NoActiveAccountViewModel;
 
 namespace Wolf.Core.ViewModels.Prelogin.Join
 {

@@ -12,7 +12,6 @@ using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
-using Shire.Core.Threading;
 using fenreVio.Logger;
 
 namespace Wolf.Core.ViewModels.Prelogin.Login

@@ -15,7 +15,6 @@ using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.PreLogin;
 using System.Threading.Tasks;
-using Shire.Core.Threading;
 using Wolf.Core.ViewModels.Prelogin.Join;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Wolf.Core.ViewModels.MembershipPlan;

@@ -12,7 +12,7 @@ using Wolf.Core.Source.Services.Culture;
 using Wolf.Core.Source.Util.Reactive;
 using Wolf.Core.Source.ViewModels.Settings.Languages;
 using Wolf.Core.ViewModels.Settings;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Collections;
 using Shire.Core.Util;
 using Pelrenia.Core.Util;

@@ -13,7 +13,7 @@ using Wolf.Core.Source.ViewModels.Dialogs;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Prelogin.Login;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using Acr.UserDialogs;
 using Wolf.Core.Analytics;
 using fenreVio.Api;

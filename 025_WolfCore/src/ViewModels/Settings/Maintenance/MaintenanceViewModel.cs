@@ -25,7 +25,6 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.InAppPurchase;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs;
-using Wolf.Core.WifiSetup;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {

@@ -6,7 +6,7 @@ using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
-using Shire.Core.Ble.Utils.Timers;
+using static Shire.Core.Ble.Utils.Timers;
 using Shire.Core.Services;
 using Shire.Core.Services.Update;
 using Shire.Core.Services.Update.Updater;

@@ -13,12 +13,10 @@ using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
-using Shire.Core.ViewModels;
 using Wolf.Core.ControlModels.SpinnerModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
-using Wolf.Core.ViewModels.Training.Dashboard;
 
 namespace Wolf.Core.ViewModels.Settings.MyProfile
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using MvvmCross.Core.ViewModels;
-using Shire.Core.Util.Data;
 using Wolf.Core.Resources;
 using System.Threading.Tasks;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Acr.DeviceInfo;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;

@@ -1,4 +1,4 @@
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate

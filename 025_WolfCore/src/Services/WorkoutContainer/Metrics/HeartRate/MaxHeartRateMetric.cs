@@ -1,6 +1,6 @@
 using fenreVio.Collections;
 using MoreLinq;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using System.Linq;
 using Wolf.Core.Resources;
 

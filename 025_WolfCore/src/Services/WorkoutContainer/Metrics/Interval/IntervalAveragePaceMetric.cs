@@ -2,7 +2,7 @@ using MathNet.Numerics;
 using Wolf.Core.Resources;
 using Shire.Core.Util.Units;
 using Shire.Core.Extensions;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval {
     /// <summary>

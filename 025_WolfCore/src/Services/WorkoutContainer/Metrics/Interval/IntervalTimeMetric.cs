@@ -3,7 +3,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 {

@@ -1,7 +1,6 @@
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;

@@ -1,9 +1,8 @@
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MathNet.Numerics;
 using MoreLinq;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;

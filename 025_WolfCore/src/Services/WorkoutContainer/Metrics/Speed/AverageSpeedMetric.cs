@@ -1,9 +1,7 @@
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.Platform;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
-using Shire.Core.UI.Screens.GearSelect;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
 using Wolf.Core.Resources;

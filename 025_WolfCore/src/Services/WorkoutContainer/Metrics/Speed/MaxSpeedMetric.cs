@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MoreLinq;
 using MvvmCross.Platform;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
-using Shire.Core.UI.Screens.GearSelect;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;

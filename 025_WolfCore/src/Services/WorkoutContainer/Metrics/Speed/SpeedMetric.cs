@@ -1,11 +1,9 @@
 using System;
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MathNet.Numerics;
 using MvvmCross.Platform;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
-using Shire.Core.UI.Screens.GearSelect;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;

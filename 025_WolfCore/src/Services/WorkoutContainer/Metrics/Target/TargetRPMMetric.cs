@@ -4,7 +4,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Wolf.Core.Resources;
 using Shire.Core.Services.Playback;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Collections;
 using Pelrenia.Core;
 using Pelrenia.Core.Facades;

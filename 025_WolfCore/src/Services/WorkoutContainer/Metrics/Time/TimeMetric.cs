@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using MathNet.Numerics;
 using Wolf.Core.Resources;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Units.ValueFormatters;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Time {
     /// <summary>

@@ -1,9 +1,9 @@
 using Wolf.Core.Resources;
 using Shire.Core.FitPro.Console;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.Extensions;
 using Shire.Core.Util.Units.ValueFormatters;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Time {
     /// <summary>

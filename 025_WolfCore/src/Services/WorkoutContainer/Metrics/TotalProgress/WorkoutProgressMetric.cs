@@ -2,7 +2,7 @@ using System;
 using Wolf.Core.Resources;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Extensions;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.TotalProgress {
     /// <summary>

@@ -1,7 +1,7 @@
 namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 {
     using Shire.Core.Interfaces;
-    using Shire.Core.FitPro.Console.MetricChange;
+    using static Shire.Core.FitPro.Console.MetricChange;
     using MvvmCross.Core.ViewModels;
     using System;
 

@@ -17,7 +17,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
     using Shire.Core.Util.Units;
     using fenreVio.Logger;
     using Wolf.Core.Resources;
-    using fenreVio.Api.DataObjects.Workout.Control;
+    using static fenreVio.Api.DataObjects.Workout.Control;
     using fenreVio.Mathematics;
     using fenreVio.Api.DataObjects;
     using Shire.Core.Services.Playback;

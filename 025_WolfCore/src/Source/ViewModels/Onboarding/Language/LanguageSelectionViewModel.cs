@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Collections;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
