@@ -49,6 +49,9 @@ using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.Util;
 using Wolf.Core.Util.Dashboard;
 using Wolf.Core.Util.WolfEnvironments;
+using Wolf.Core.Hollywood;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Wolf.Core.Services.UploadWorkoutLogs;
 #endregion
 namespace Wolf.Core
 {

@@ -14,6 +14,7 @@ using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Hardware;
 using Wolf.Core.Services;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Analytics
 {

@@ -3,6 +3,7 @@ using System.Globalization;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Platform.Converters;
 using Wolf.Core.Services.WorkoutContainer.Music;
+using Wolf.Core.Music.Stock;
 
 namespace Wolf.Core.Converters {
     

@@ -6,6 +6,7 @@ using Shire.Core.Services.Playback;
 using fenreVio.Logger;
 using Wolf.Core.Util;
 using Wolf.Core.Services;
+using Wolf.Core.Hollywood.Services.VideoSync;
 
 namespace Wolf.Core.Hollywood
 {

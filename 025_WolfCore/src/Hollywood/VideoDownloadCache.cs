@@ -13,6 +13,7 @@ using fenreVio.Api.DataObjects;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using fenreVio.Logger;
+using PCLStorage;
 
 namespace Wolf.Core.Hollywood
 {

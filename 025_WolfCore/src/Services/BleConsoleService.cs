@@ -21,6 +21,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using Wolf.Core.Ble.Filter;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Services
 {

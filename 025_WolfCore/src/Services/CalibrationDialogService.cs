@@ -10,6 +10,7 @@ using Shire.Core.ShireMvx;
 using MvvmCross.Platform.Core;
 using Wolf.Core.ViewModels;
 using Shire.Core.Wifi;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Wolf.Core.Services
 {

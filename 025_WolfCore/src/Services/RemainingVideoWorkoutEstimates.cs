@@ -2,6 +2,7 @@ using Shire.Core.Extensions;
 using System;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
+using Wolf.Core.Hollywood.Services.VideoSync;
 
 namespace Wolf.Core.Services
 {

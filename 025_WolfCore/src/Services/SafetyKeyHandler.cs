@@ -7,6 +7,7 @@ using Shire.Core.ShireMvx;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Services
 {

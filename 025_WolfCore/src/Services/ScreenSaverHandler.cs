@@ -10,6 +10,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Interfaces;
 using Wolf.Core.ScreenSaver;
+using Pelrenia.Core.Console;
 using ILocalSettings = Wolf.Core.ILocalSettings;
 
 namespace Wolf.Core.Services

@@ -8,6 +8,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.Wifi;
 using Wolf.Core.ViewModels.Prelogin.Login;
+using Wolf.Core.ViewModels.NavigationDrawer;
 using Connectivity = Plugin.Connectivity.CrossConnectivity;
 
 namespace Wolf.Core.ViewModels

@@ -28,6 +28,7 @@ using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Library;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.PreWorkout;
+using Wolf.Core.WebView;
 using static Wolf.Core.Webview.WebviewParamValues;
 
 namespace Wolf.Core.ViewModels

@@ -12,6 +12,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Wifi;
 using fenreVio.Logger;
 using fenreVio.Video;
+using Wolf.Core.Services;
 
 namespace Wolf.Core.ViewModels
 {

@@ -26,6 +26,8 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Ble.Filter;
 using Shire.Core.ShireMvx;
+using MvvmCross.FieldBinding;
+using Wolf.Core.WebView;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
@@ -49,6 +51,7 @@ using Shire.Core.Services.Update.Updater;
 using Shire.Core.Wifi;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Plugin.Connectivity.Abstractions;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels
 {
@@ -72,6 +75,18 @@ namespace Wolf.Core.ViewModels
         protected readonly IConnectivity aiq;
         protected readonly ILocalSettings localSettings;
         protected readonly IWebViewStore webViewStore;
+        // the services the view models read through their base; each stays null when it is not registered
+        protected readonly ICurrentConsoleService currentConsoleService;
+        protected readonly IDeviceInformation deviceInfo;
+        protected readonly IWorkoutSettings workoutSettings;
+        protected readonly IFeatureFlagManager featureFlagManager;
+        protected readonly IPersonalTrainingSettings personalTrainingSettings;
+        protected readonly IWolfTrackingService trackingService;
+        protected readonly IWebviewHolderFactory webviewHolderFactory;
+        protected IWifiService wifiService => aip;
+        protected IConnectivity connectivity => aiq;
+        public virtual bool IsStrengthMirror => deviceInfo?.IsStrengthMirror == true;
+        public readonly INC<bool> IsLoading = new NC<bool>(false);
         protected virtual bool ShouldShowSafetyKeyDialog => true;
         protected virtual bool MonitorsForWorkoutStart => true;
         private readonly IStartWorkoutService startWorkoutService;
@@ -91,6 +106,10 @@ namespace Wolf.Core.ViewModels
         public virtual bool NoWifi => !aiq.IsConnected || aip.InNetworkStateWithoutConnectivity();
         public virtual bool IsTabletWithNoWifi => (localSettings.IsBuiltIn || IsTablet) && NoWifi;
 
+        public BaseViewModel() : this(Mvx.Resolve<ILocalSettings>())
+        {
+        }
+
         public BaseViewModel(ILocalSettings localSettings)
         {
             this.localSettings = localSettings;
@@ -107,6 +126,55 @@ namespace Wolf.Core.ViewModels
             {
                 this.startWorkoutService = startWorkoutService;
             }
+            Mvx.TryResolve(out currentConsoleService);
+            Mvx.TryResolve(out deviceInfo);
+            Mvx.TryResolve(out workoutSettings);
+            Mvx.TryResolve(out featureFlagManager);
+            Mvx.TryResolve(out personalTrainingSettings);
+            Mvx.TryResolve(out trackingService);
+            Mvx.TryResolve(out webviewHolderFactory);
+        }
+
+        readonly List<Action> changeHandlerRemovals = new List<Action>();
+
+        /// <summary>
+        /// Raises PropertyChanged under the member's name whenever one of this view model's bindable
+        /// fields or properties (INC) changes, so the members that depend on it ([DependsOn]) are
+        /// raised too. Called once the fields hold their final values; calling it again re-registers.
+        /// </summary>
+        protected void RegisterChangeHandlers()
+        {
+            UnregisterChangeHandlers();
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance
+                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var members = GetType().GetFields(flags)
+                .Where(f => typeof(INotifyChange).IsAssignableFrom(f.FieldType))
+                .Select(f => (f.Name, (INotifyChange)f.GetValue(this)))
+                .Concat(GetType().GetProperties(flags)
+                    .Where(p => typeof(INotifyChange).IsAssignableFrom(p.PropertyType) && p.CanRead && p.GetIndexParameters().Length == 0)
+                    .Select(p => (p.Name, (INotifyChange)p.GetValue(this))));
+            foreach (var (name, value) in members)
+            {
+                if (value == null)
+                {
+                    continue;
+                }
+                EventHandler handler = (o, e) => RaisePropertyChanged(name);
+                value.Changed += handler;
+                changeHandlerRemovals.Add(() => value.Changed -= handler);
+            }
+        }
+
+        /// <summary>
+        /// Removes what RegisterChangeHandlers added; called when the view model is torn down.
+        /// </summary>
+        protected void UnregisterChangeHandlers()
+        {
+            foreach (var remove in changeHandlerRemovals)
+            {
+                remove();
+            }
+            changeHandlerRemovals.Clear();
         }
 
         protected async Task<ProgressDialogResult> WaitForConsoleReady(string message,

@@ -274,7 +274,7 @@ namespace Wolf.Core.Music.ViewModels
         {
             // A live workout whose console is still in the Ready state shows as paused offline
             // instead of loading.
-            if (bvy?.WorkoutContainer?.WorkoutRunner is LiveWorkoutRunner &&
+            if (workoutSettings?.WorkoutContainer?.WorkoutRunner is LiveWorkoutRunner &&
                 currentConsoleService.ActiveConsole?.LatestBasicInfo?.CurrentState == ConsoleState.Ready)
             {
                 FeedFmMusicState.Value = MusicState.PauseOffline;
@@ -336,7 +336,7 @@ namespace Wolf.Core.Music.ViewModels
         [DependsOn(nameof(IsConsoleRunning))]
         public bool IsShowingBluetoothHeadphones =>
             deviceInfo.IsBuiltIn &&
-            bvs?.IsFeatureEnabled(Shire.Core.Services.FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true &&
+            featureFlagManager?.IsFeatureEnabled(Shire.Core.Services.FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true &&
             (headphoneConnectionHelper?.DoesConnectingDuringPlaybackStopBuffering != true ||
             !IsConsoleRunning.Value) &&
             Pages?.CurrentPage?.Value == 1;

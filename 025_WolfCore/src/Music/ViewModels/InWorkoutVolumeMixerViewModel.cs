@@ -111,7 +111,7 @@ namespace Wolf.Core.Music.ViewModels
 
         private bool IsBuiltinWithHeadphonesConnected => deviceInfo.IsBuiltIn && headphoneConnectionHelper.IsConnected();
 
-        private string WolfWorkoutInstanceId => bvy?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
+        private string WolfWorkoutInstanceId => workoutSettings?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
 
         private new MusicControlsInitializationData ArbitraryData => base.ArbitraryData as MusicControlsInitializationData;
 
@@ -173,7 +173,7 @@ namespace Wolf.Core.Music.ViewModels
         {
             await Task.Run(() =>
             {
-                var workoutContainer = bvy.WorkoutContainer;
+                var workoutContainer = workoutSettings.WorkoutContainer;
                 MusicVolumeLabel.Value = music_volume;
                 TrainerVolumeLabel.Value = trainer_volume;
                 SystemVolumeLabel.Value = master_volume;
@@ -252,7 +252,7 @@ namespace Wolf.Core.Music.ViewModels
             {
                 // Percent for analytics, clamped to 0..100 and truncated, e.g. 0.567 becomes 56.
                 int volumePercent = (int) MathUtils.Clamp(volume * 100, 0, 100);
-                var booking = bvy?.WorkoutContainer?.Workout;
+                var booking = workoutSettings?.WorkoutContainer?.Workout;
 
                 // Analytics fire only on a mute-state transition, judged by comparing the setting
                 // before and after SetMusicVolume.
@@ -279,7 +279,7 @@ namespace Wolf.Core.Music.ViewModels
             if (MvvmCross.Platform.Mvx.TryResolve(out IWolfAnalytics analytics))
             {
                 int volumePercent = (int) MathUtils.Clamp(newVal * 100, 0, 100);
-                var booking = bvy?.WorkoutContainer?.Workout;
+                var booking = workoutSettings?.WorkoutContainer?.Workout;
 
                 if (wasMuted && !isNewValueZero)
                 {
@@ -346,7 +346,7 @@ namespace Wolf.Core.Music.ViewModels
             // An exact zero on release is logged as a mute even if the value was already zero.
             if (TrainerVolume.Value == 0)
             {
-                var booking = bvy.WorkoutContainer?.Workout;
+                var booking = workoutSettings.WorkoutContainer?.Workout;
                 analytics.InWorkoutMusicAction(booking, AudioPlayerAction.TrainerMuted, mediaService.Music.ActivePlayerType, 0, WolfWorkoutInstanceId);
             }
             
@@ -368,7 +368,7 @@ namespace Wolf.Core.Music.ViewModels
             isUserSlidingSystemVolume = false;
             UpdateSystemVolume(force: true);
 
-            var booking = bvy.WorkoutContainer?.Workout;
+            var booking = workoutSettings.WorkoutContainer?.Workout;
             float percent = MathUtils.Clamp(SystemVolume.Value * 100, 0, 100);
 
             feedFmAnalyticsService.HandleVolumeChange((int)percent, VolumeChangeLocation.Slider, VolumeChangeType.Master, VolumeChangeSource.Mixer);
@@ -431,7 +431,7 @@ namespace Wolf.Core.Music.ViewModels
                 // a built-in console the throttle never engages after the first 200 ms.
                 lastSystemVolumeTouchTime = now;
                 SystemVolumeHelper.UpdateVolumeLevel(
-                    currentConsoleService, deviceInfo, bvy, percent, force);
+                    currentConsoleService, deviceInfo, workoutSettings, percent, force);
             }
 
             // While the finger is still down the slider value is left alone; snapping it to the
@@ -497,7 +497,7 @@ namespace Wolf.Core.Music.ViewModels
         {
             // Console echoes are ignored while the user drags or while the interactor is applying
             // its own changes, so the slider does not jump back under the user.
-            if (isUserSlidingSystemVolume || bvy?.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.IsProcessingVolumeChanges == true)
+            if (isUserSlidingSystemVolume || workoutSettings?.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.IsProcessingVolumeChanges == true)
                 return;
 
             int rounded = MathUtils.RoundToNearest(metricChange.Current, 10);

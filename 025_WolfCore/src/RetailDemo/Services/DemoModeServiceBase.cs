@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using fenreVio.Logger;
+using Wolf.Core.DemoMode;
 
 namespace Wolf.Core.RetailDemo.Services;
 

@@ -129,7 +129,7 @@ namespace Wolf.Core.RetailDemo.ViewModels
 
             // Without a connection no download is tried; the retry dialog calls
             // StartInitialization again.
-            if (!bvq.IsConnected)
+            if (!connectivity.IsConnected)
             {
                 ShowWifiErrorRetryDialog();
                 return;
@@ -397,7 +397,7 @@ namespace Wolf.Core.RetailDemo.ViewModels
         {
             // Without a connection or with Wi-Fi turned off, exit goes to the welcome screen, not
             // to a plain reset.
-            if (bvq?.IsConnected != true || wifiService?.IsWifiEnabled != true)
+            if (connectivity?.IsConnected != true || wifiService?.IsWifiEnabled != true)
             {
                 SetFirstRunAndGoBackToWelcomeScreen(exception);
             }
@@ -431,7 +431,7 @@ namespace Wolf.Core.RetailDemo.ViewModels
             {
                 // Falls back to the welcome screen when offline or on first run; otherwise
                 // navigation is reset in place.
-                if (!bvq.IsConnected || wolfTrackingService.FirstRun )
+                if (!connectivity.IsConnected || wolfTrackingService.FirstRun )
                 {
                     this.GoToViewModelAndClearNavStack<WelcomeViewModel>();
 

@@ -8,6 +8,7 @@ using MvvmCross.Plugins.Location;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Location;
+using Pelrenia.Core.DataObjects;
 
 namespace Wolf.Core.Services.FanVolume
 {

@@ -3,6 +3,7 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.Services.Playback;
 using Shire.Core.Source.ErrorHandling;
 using Shire.Core.Util;
+using Wolf.Core.Services.UploadWorkoutLogs;
 
 namespace Wolf.Core.Services.PostWorkout
 {

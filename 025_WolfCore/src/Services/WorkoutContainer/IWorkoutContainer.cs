@@ -1,3 +1,4 @@
+using Wolf.Core.Music.Stock;
 namespace Wolf.Core.Services.WorkoutContainer
 {
     using Configurations;

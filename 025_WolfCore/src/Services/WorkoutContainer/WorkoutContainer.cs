@@ -16,6 +16,9 @@ using Wolf.Core.Services.Charts;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Util;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.HeartRate;
+using Wolf.Core.Music.Stock;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

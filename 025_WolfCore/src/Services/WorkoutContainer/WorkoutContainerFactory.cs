@@ -22,6 +22,8 @@ using System.Reactive.Linq;
 using MvvmCross.Platform;
 using Splat;
 using Wolf.Core.Util.Dashboard;
+using Wolf.Core.Hollywood.Services.VideoSync;
+using Wolf.Core.Music.Stock;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -17,6 +17,7 @@ using Shire.Core.Tcp;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Scan;
 using System.Diagnostics.CodeAnalysis;
+using Pelrenia.Core.Ble.Scan;
 
 namespace Wolf.Core.Source.Services
 {

@@ -24,6 +24,7 @@ using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Dialogs.TryAgain;
 using Wolf.Core.ViewModels.Onboarding;
 using Shire.Core.WebView;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Ble
 {

@@ -43,7 +43,7 @@ namespace Wolf.Core.ViewModels.Ble
         private bool navigatedAway;
 
         private bool IsUserPremium => apiService.CurrentlyAuthenticatedUser?.Premium ?? false;
-        private bool softPaywallEnabled => bvs.IsFeatureEnabled(FeatureFlags.SoftPaywallEnabled);
+        private bool softPaywallEnabled => featureFlagManager.IsFeatureEnabled(FeatureFlags.SoftPaywallEnabled);
 
         public bool EnableAutoUpdate { get; protected set; }
         public string Email { get; protected set; }

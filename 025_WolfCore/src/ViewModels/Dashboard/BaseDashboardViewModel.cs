@@ -69,6 +69,7 @@ using Wolf.Core.ViewModels.Util.WebView;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Util.Extensions;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -48,6 +48,7 @@ using Wolf.Core.ViewModels.SafetyKey;
 using Newtonsoft.Json;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

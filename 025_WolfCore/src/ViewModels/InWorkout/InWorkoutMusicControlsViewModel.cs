@@ -14,6 +14,7 @@ using fenreVio.Logger;
 using Wolf.Core.Services;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using fenreVio.Api.DataObjects;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

@@ -34,6 +34,7 @@ using Wolf.Core.Util;
 using fenreVio.Video;
 
 using Shire.Core.ViewModels;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using ConsoleState = Shire.Core.FitPro.Equipment.DataObjects.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout

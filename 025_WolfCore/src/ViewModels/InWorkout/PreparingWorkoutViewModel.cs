@@ -25,6 +25,9 @@ using System.Reactive.Linq;
 using Akavache.Sqlite3.Internal;
 using Shire.Core.Services;
 using Shire.Core.PropertyDependency.Attributes;
+using Akavache.Sqlite3;
+using Pelrenia.Core.Console;
+using Wolf.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

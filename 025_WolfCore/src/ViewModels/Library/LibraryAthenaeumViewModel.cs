@@ -31,6 +31,8 @@ using Wolf.Core.Source.Services.Webview;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.PreWorkout;
 using Wolf.Core.Webview;
+using Wolf.Core.Interfaces;
+using Wolf.Core.WebView;
 using static Wolf.Core.ViewModels.Library.LibraryAthenaeumViewModel.NavObject;
 
 namespace Wolf.Core.ViewModels.Library

@@ -34,6 +34,8 @@ using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs.Options;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.Favorites;
+using Pelrenia.Core.Console;
+using Wolf.Core.Services.UploadWorkoutLogs;
 
 namespace Wolf.Core.ViewModels.LogScreen
 {

@@ -1,3 +1,4 @@
+using Wolf.Core.Services.UploadWorkoutLogs;
 namespace Wolf.Core.ViewModels.LogScreen {
     using System;
     using System.Collections.Generic;

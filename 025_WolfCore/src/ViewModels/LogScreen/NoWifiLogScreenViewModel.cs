@@ -11,6 +11,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Sharing;
 using Wolf.Core.ViewModels.Dialogs;
+using Wolf.Core.Services.UploadWorkoutLogs;
 
 namespace Wolf.Core.ViewModels.LogScreen
 {

@@ -125,7 +125,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			ClearDialogs();
 			// The feature flag picks which sign-in flow the add-account action opens; both offer
 			// login.
-			if (bvs.IsFeatureEnabled(FeatureFlags.ShowCommonOnboardingWebFlow))
+			if (featureFlagManager.IsFeatureEnabled(FeatureFlags.ShowCommonOnboardingWebFlow))
 			{
 				ShowLoginViewModel(new OnboardingWebViewModel.NavObject() {ShowLogin = true}, null, false);
 			}

@@ -20,6 +20,7 @@ using Wolf.Core.ViewModels.PreLogin;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.ShireMvx;
+using fenreVio.Api;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {

@@ -39,6 +39,7 @@ using Wolf.Core.Services.Sharing;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels.LogScreen;
+using Wolf.Core.WebView;
 using static Wolf.Core.ViewModels.LogScreen.BaseLogScreenViewModel;
 
 namespace Wolf.Core.ViewModels.PostWorkout
@@ -208,14 +209,14 @@ namespace Wolf.Core.ViewModels.PostWorkout
 			// back.
 			if (JustCompletedWorkout)
 			{
-				var workout = bvy.WorkoutContainer?.Workout;
+				var workout = workoutSettings.WorkoutContainer?.Workout;
 				
-				var pulseMetrics = bvy.WorkoutContainer?.Stats?.RunningStats;
+				var pulseMetrics = workoutSettings.WorkoutContainer?.Stats?.RunningStats;
 
-				var workoutRunnerContext = bvy.WorkoutContainer?.WorkoutRunner?.RunContext ?? WorkoutRunnerContext.DefaultOnDemandContext;
+				var workoutRunnerContext = workoutSettings.WorkoutContainer?.WorkoutRunner?.RunContext ?? WorkoutRunnerContext.DefaultOnDemandContext;
 
-				var programId = bvy.WorkoutContainer?.ProgramId;
-				var challengeId = bvy.WorkoutContainer?.ChallengeId;
+				var programId = workoutSettings.WorkoutContainer?.ProgramId;
+				var challengeId = workoutSettings.WorkoutContainer?.ChallengeId;
 				var populateResult = await postWorkoutInteractor
 					.PopulateActivityLog(activityLogId, workout?.Id, programId, challengeId, pulseMetrics, workoutRunnerContext);
 				this.uploadedActivityLog = populateResult.ActivityLog;
@@ -267,7 +268,7 @@ namespace Wolf.Core.ViewModels.PostWorkout
 				if(requestedWorkout != null)
 					WorkoutIsHeartrateTest = HRTrainingService.IsHRTestWorkoutId(requestedWorkout.Id);
 
-				var pulseData = bvy.WorkoutContainer?.Stats?.RunningStats;
+				var pulseData = workoutSettings.WorkoutContainer?.Stats?.RunningStats;
 
 				if (!JustCompletedWorkout || (pulseData?.PulseChanges?.Count ?? 0) == 0)
 				{
@@ -307,7 +308,7 @@ namespace Wolf.Core.ViewModels.PostWorkout
 				// supports SmartAdjust. A missing console passes null to that check.
 				if (WorkoutFeatureService.IsSmartAdjustAvailable(currentConsoleService?.ActiveConsole?.ConsoleInfo?.MachineType))
 				{
-					var pulseData = bvy?.WorkoutContainer?.Stats?.RunningStats?.InWorkoutMetrics;
+					var pulseData = workoutSettings?.WorkoutContainer?.Stats?.RunningStats?.InWorkoutMetrics;
 					if (pulseData != null)
 					{
 						await pulseData.Post(FenrevioApi);

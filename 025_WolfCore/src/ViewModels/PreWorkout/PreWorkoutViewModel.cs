@@ -45,6 +45,7 @@ using Wolf.Core.ViewModels.Favorites;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 
 using Plugin.Connectivity.Abstractions;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {

@@ -1,3 +1,4 @@
+using Wolf.Core.WebView;
 namespace Wolf.Core.ViewModels.PreWorkout
 {
     using fenreVio.Api.DataObjects;

@@ -11,6 +11,7 @@ using System.Windows.Input;
 using Wolf.Core.Services.GeoLocation;
 using Shire.Core.ShireMvx;
 using Shire.Core.Wifi;
+using Wolf.Core.ViewModels.Prelogin;
 
 namespace Wolf.Core.ViewModels.PreLogin
 {

@@ -7,6 +7,7 @@ using Shire.Core.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Wolf.Core.Interfaces;
 using Wolf.Core.Services;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.SafetyKey
 {

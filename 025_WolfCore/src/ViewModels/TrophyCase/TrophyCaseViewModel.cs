@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using fenreVio.Api;
 using Wolf.Core.Source.Services.Webview;
 using Wolf.Core.Util.WolfEnvironments;
+using Wolf.Core.WebView;
 
 namespace Wolf.Core.ViewModels.TrophyCase
 {
@@ -103,7 +104,7 @@ namespace Wolf.Core.ViewModels.TrophyCase
             var libraryClientId = environment?.LibraryClientId;
             var libraryClientSecret = environment?.LibraryClientSecret;
             var token = await fenrevioApi.GetToken();
-            var useMetricUnits = await bvw.GetIsMetric();
+            var useMetricUnits = await Mvx.Resolve<ISettingsRouter>().GetIsMetric();
 
             setupParams["clientId"] = libraryClientId;
             setupParams["clientSecret"] = libraryClientSecret;

@@ -22,6 +22,7 @@ using Wolf.Core.Services.Theming;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using System.Reactive.Linq;
+using Wolf.Core.ViewModels.InWorkout.HUD;
 
 namespace Wolf.Core.ViewModels.InWorkout.Hud
 {

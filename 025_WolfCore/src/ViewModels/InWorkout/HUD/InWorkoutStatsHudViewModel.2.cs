@@ -12,6 +12,7 @@ using Wolf.Core.Services.WorkoutContainer.Metrics;
 using Wolf.Core.Services.WorkoutContainer.MetricGroups;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
+using Wolf.Core.ViewModels.InWorkout.HUD;
 
 namespace Wolf.Core.ViewModels.InWorkout.Hud
 {

@@ -20,6 +20,9 @@ using Shire.Core.Util.Extensions;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
+using Pelrenia.Core.Console;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Wolf.Core.Hollywood.Services.VideoSync;
 using static Wolf.Core.Services.VideoBufferMonitoringService;
 
 

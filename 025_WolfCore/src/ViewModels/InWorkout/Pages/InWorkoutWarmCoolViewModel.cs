@@ -15,6 +15,8 @@ using Wolf.Core.ControlModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
+using Pelrenia.Core.Console;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

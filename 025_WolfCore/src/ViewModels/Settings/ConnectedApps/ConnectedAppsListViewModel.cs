@@ -201,7 +201,7 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
         {
             foreach (var connectedAppContainer in connectedAppsCollection.ConnectedApps)
             {
-                bool isAppEnabled = bvs.IsFeatureEnabled(connectedAppContainer.FeatureFlag, defaultValue: false);
+                bool isAppEnabled = featureFlagManager.IsFeatureEnabled(connectedAppContainer.FeatureFlag, defaultValue: false);
 
                 if (isAppEnabled == false)
                 {

@@ -8,6 +8,7 @@ using Wolf.Core.Models;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.ReleaseNotes;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 {

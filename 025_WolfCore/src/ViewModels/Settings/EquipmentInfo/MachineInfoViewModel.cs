@@ -5,6 +5,7 @@ using Shire.Core.Util.Units;
 using Wolf.Core.Models;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 {

@@ -15,6 +15,7 @@ using Wolf.Core.ViewModels.Settings.EquipmentInfo;
 using AppStrings = Wolf.Core.Resources.AppStrings;
 using Logger = fenreVio.Logger;
 using Wolf.Core.ViewModels.Onboarding.TimeZone;
+using fenreVio.Api;
 
 namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 {

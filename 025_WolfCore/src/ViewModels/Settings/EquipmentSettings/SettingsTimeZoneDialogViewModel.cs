@@ -9,6 +9,7 @@ using Shire.Core.TimeZone;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Onboarding.TimeZone;
+using Wolf.Core.Services;
 using Logger = fenreVio.Logger;
 
 namespace Wolf.Core.ViewModels.Settings.EquipmentSettings

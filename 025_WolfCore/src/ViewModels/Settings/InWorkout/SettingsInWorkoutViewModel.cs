@@ -149,10 +149,10 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
                 MapViewEnabled.Value = localSettings.MapCycleViews.HasFlag(MapView.Map);
                 SatelliteViewEnabled.Value = localSettings.MapCycleViews.HasFlag(MapView.Satellite);
                 // Warm Up
-                InitializeInterval(WarmupData, SelectedWarmup, bvy.WarmUpSeconds / 60);
+                InitializeInterval(WarmupData, SelectedWarmup, workoutSettings.WarmUpSeconds / 60);
                 SelectedWarmup.Changed += OnWarmupChanged;
                 // Show Sliders
-                ShowSlidersEnabled.Value = bvy.ShowSliders;
+                ShowSlidersEnabled.Value = workoutSettings.ShowSliders;
                 selectedCaptionLanguageChangedSubscription = SelectedCaptionLanguage.WeakSubscribe(nameof(SelectedCaptionLanguage.Changed), OnCaptionLanguageChanged);
 
                 ShowSliders.Value = currentConsoleService.CurrentConsoleType != ConsoleType.SPINNING_BIKE_CONSOLE && !currentConsoleService.IsBuiltinClub && !deviceInfo.IsStrengthMirror && !deviceInfo.UseHeadlessBikeTheme;
@@ -292,8 +292,8 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         /// </summary>
         private async Task InitializeCaptionLanguages(ObservableCollection<CaptionLanguageSpinnerModel> languageModelsCollection)
         {
-            var noCcMirrorSupport = IsStrengthMirror && !(bvs?.IsFeatureEnabled(FeatureFlags.ClosedCaptioningMirrorEnabled) ?? false);
-            if (!(bvs?.IsFeatureEnabled(FeatureFlags.ClosedCaptioningEnabled) ?? false) || noCcMirrorSupport)
+            var noCcMirrorSupport = IsStrengthMirror && !(featureFlagManager?.IsFeatureEnabled(FeatureFlags.ClosedCaptioningMirrorEnabled) ?? false);
+            if (!(featureFlagManager?.IsFeatureEnabled(FeatureFlags.ClosedCaptioningEnabled) ?? false) || noCcMirrorSupport)
             {
                 ClosedCaptionsFeatureEnabled.Value = false;
                 return;
@@ -325,7 +325,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         private void OnWarmupChanged(object sender, EventArgs e)
         {
             // Stored in seconds, so 5 minutes becomes 300.
-            bvy.WarmUpSeconds = SelectedWarmup.Value.Minutes * 60;
+            workoutSettings.WarmUpSeconds = SelectedWarmup.Value.Minutes * 60;
         }
 
         private void OnCaptionLanguageChanged(object sender, EventArgs e)
@@ -418,7 +418,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         [DependsOn(nameof(ShowSlidersEnabled))]
         private void ShowSlidersValueUpdated()
         {
-            bvy.ShowSliders = ShowSlidersEnabled.Value;
+            workoutSettings.ShowSliders = ShowSlidersEnabled.Value;
         }
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             double count = ((MaximumMaxTreadmillSpeed - MinimumMaxTreadmillSpeed) * (1 / RoundingStep)) + 1;
             for (var increment = 0; increment < count; increment++)
             {
-                SpeedSpinnerModel speedModel = new SpeedSpinnerModel(increment, MinimumMaxTreadmillSpeed + (increment * RoundingStep), bvw.IsMetric);
+                SpeedSpinnerModel speedModel = new SpeedSpinnerModel(increment, MinimumMaxTreadmillSpeed + (increment * RoundingStep), localSettings.IsMetric);
                 MaxTreadmillSpeedData.Add(speedModel);
             }
             // The top speed is the default until Init loads the account value. The Changed handler
@@ -521,7 +521,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             try
             {
                 var apiSpeedInMps = (await fenrevioApi.CurrentlyAuthenticatedUser.GetWorkoutScalingSettings(fenrevioApi)).MaxTreadmillMPS;
-                var isMetric = bvw.IsMetric;
+                var isMetric = localSettings.IsMetric;
                 // Speed is stored in metres per second on the account and shown in mph or km/h,
                 // depending on the unit preference.
                 var speedInPreferredUnit = UnitUtil.EnsureMph(SpeedUnit.SPEED_METERS_SECOND, apiSpeedInMps);
@@ -567,7 +567,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             }
             try
             {
-                var isMetric = bvw.IsMetric;
+                var isMetric = localSettings.IsMetric;
                 // Converts back to metres per second with the same unit choice that built the
                 // options. The cached settings object is changed before the upload, and any
                 // failure is only logged.

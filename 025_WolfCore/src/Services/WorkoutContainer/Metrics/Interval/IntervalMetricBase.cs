@@ -9,6 +9,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 {

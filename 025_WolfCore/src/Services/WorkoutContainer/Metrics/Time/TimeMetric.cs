@@ -7,6 +7,7 @@ using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Units.ValueFormatters;
+using Pelrenia.Core.Console;
 using static fenreVio.Formatters.ValueFormatters;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Time {

@@ -1,3 +1,4 @@
+using Pelrenia.Core.Console;
 namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 {
     using System;

@@ -6,6 +6,7 @@ using Shire.Core.FitPro.Console;
 using System.Reactive.Linq;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
 
 
 namespace Wolf.Core.Services.WorkoutContainer.Pages.UserUpdate

@@ -9,6 +9,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
+using Pelrenia.Core.DataObjects;
 
 namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
 {
