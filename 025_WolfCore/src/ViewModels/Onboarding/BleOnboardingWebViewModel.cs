@@ -58,6 +58,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         public const string NativeToWebMethodSetPairOptions = "setPairOptions";
         public const string NativeToWebMethodPairDeviceResult = "pairDeviceResult";
+        private const string WebParamMethodName = WebviewParams.MethodName;
         public const string NativeToWebMethodNativeIsAutoPairing = "nativeIsAutoPairing";
 
         public const string WebToNativeMethodGetHelp = "getHelp";
