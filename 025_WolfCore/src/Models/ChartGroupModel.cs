@@ -9,6 +9,7 @@ using Shire.Core.Charts;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Interfaces;
 using Wolf.Core.EventArguments;
+using Pelrenia.FitPro1.Bits;
 using ChartGroupType = Wolf.Core.Models.ChartGroupType;
 using AppStrings = Wolf.Core.Resources.AppStrings;
 

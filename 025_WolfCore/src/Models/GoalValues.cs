@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Wolf.Core.Util;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.Models
 {

@@ -22,6 +22,8 @@ using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using Wolf.Core.Ble.Filter;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
+using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services
 {

@@ -15,6 +15,7 @@ using MvvmCross.Platform.Core;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Settings.Maintenance;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.Services
 {

@@ -7,6 +7,7 @@ using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Ble;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.Util
 {

@@ -52,6 +52,7 @@ using Shire.Core.Wifi;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Plugin.Connectivity.Abstractions;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels
 {

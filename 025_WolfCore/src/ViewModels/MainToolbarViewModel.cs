@@ -22,6 +22,7 @@ using Wolf.Core.Services;
 using fenreVio.Formatters.DataObjects;
 using Wolf.Core.Services.Stat;
 using Shire.Core.ShireMvx;
+using Xamarin.Essentials;
 
 namespace Wolf.Core.ViewModels
 {

@@ -21,6 +21,7 @@ using Wolf.Core.Util;
 using GeoCoordinatePortable;
 using MathNet.Numerics;
 using Wolf.Core.Services.Routes.Configurations;
+using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services.Charts
 {

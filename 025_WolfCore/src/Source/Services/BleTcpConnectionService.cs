@@ -18,6 +18,7 @@ using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Scan;
 using System.Diagnostics.CodeAnalysis;
 using Pelrenia.Core.Ble.Scan;
+using Pelrenia.Core.Tcp;
 
 namespace Wolf.Core.Source.Services
 {

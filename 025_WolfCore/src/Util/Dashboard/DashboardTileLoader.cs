@@ -22,6 +22,7 @@ using Wolf.Core.DisplayModels;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.Resources;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.Util.Dashboard
 {

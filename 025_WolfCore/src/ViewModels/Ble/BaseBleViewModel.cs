@@ -8,6 +8,7 @@ using Wolf.Core.ViewModels.Dialogs;
 using System.Runtime.CompilerServices;
 using Wolf.Core.ViewModels.Onboarding.FirmwareUpdate;
 using fenreVio.Logger;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Ble
 {

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Reactive.Subjects;
 using System.Threading;
 using fenreVio.Logger;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Ble
 {

@@ -20,6 +20,7 @@ using System.Threading;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using Shire.Core.Ble.Connection.Mocks;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Ble
 {

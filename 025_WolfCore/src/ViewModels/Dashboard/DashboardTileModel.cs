@@ -20,6 +20,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using fenreVio.Collections;
 using Newtonsoft.Json;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -49,6 +49,7 @@ using Newtonsoft.Json;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -29,6 +29,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
 using MvvmCross.Plugins.Location;
+using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.ViewModels.DrawMap {
     public class DrawMapViewModel : BaseViewModel {

@@ -35,6 +35,7 @@ using fenreVio.Video;
 
 using Shire.Core.ViewModels;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Pelrenia.Core.Ble.Service;
 using ConsoleState = Shire.Core.FitPro.Equipment.DataObjects.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout

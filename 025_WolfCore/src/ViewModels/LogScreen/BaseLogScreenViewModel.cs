@@ -36,6 +36,8 @@ using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.Favorites;
 using Pelrenia.Core.Console;
 using Wolf.Core.Services.UploadWorkoutLogs;
+using Pelrenia.Core.Ble.Service;
+using Xamarin.Essentials;
 
 namespace Wolf.Core.ViewModels.LogScreen
 {

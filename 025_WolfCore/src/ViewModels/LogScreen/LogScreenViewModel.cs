@@ -1,4 +1,5 @@
 using Wolf.Core.Services.UploadWorkoutLogs;
+using Pelrenia.Core.Ble.Service;
 namespace Wolf.Core.ViewModels.LogScreen {
     using System;
     using System.Collections.Generic;

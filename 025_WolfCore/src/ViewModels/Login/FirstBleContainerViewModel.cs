@@ -11,6 +11,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Ble;
 using Shire.Core.Services;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Login
 {

@@ -46,6 +46,7 @@ using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 
 using Plugin.Connectivity.Abstractions;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {

@@ -14,6 +14,7 @@ using fenreVio.Api;
 using Wolf.Core.Source.Services.Webview;
 using Wolf.Core.Util.WolfEnvironments;
 using Wolf.Core.WebView;
+using MvvmCross.Platform;
 
 namespace Wolf.Core.ViewModels.TrophyCase
 {

@@ -6,9 +6,10 @@ namespace Shire.Core.ShireMvx
     /// <summary>
     /// Presentation bundles for ShowViewModel: the keys the Android presenter reads (a child fragment or dialog
     /// inside the requested screen, dismissing children, clearing the back stack) and the transition flag
-    /// ShireViewParamsExtensions sets. Values are strings, as bundle data holds only strings.
+    /// ShireViewParamsExtensions sets. Values are strings, as bundle data holds only strings. The app derives
+    /// its own ViewParams from it.
     /// </summary>
-    public static class ShireViewParams
+    public class ShireViewParams
     {
         public static MvxBundle ClearStackToRequested()
         {

@@ -20,6 +20,7 @@ using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Wolf.Core.ViewModels.MembershipPlan;
 using Wolf.Core.Services;
 using fenreVio.Logger;
+using Xamarin.Essentials;
 
 namespace Wolf.Core.ViewModels.Prelogin.Login
 {

@@ -14,6 +14,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Utils;
 using System.Windows.Input;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {

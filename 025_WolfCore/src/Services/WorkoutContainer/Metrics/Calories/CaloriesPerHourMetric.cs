@@ -8,6 +8,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Wolf.Core.Resources;
 using System.Reactive.Linq;
+using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
+using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.RPM {
     /// <summary>

@@ -1,4 +1,6 @@
 using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Utils;
 namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 {
     using System;
