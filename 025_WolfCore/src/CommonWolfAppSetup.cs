@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Akavache;
 using Akavache.Sqlite3.Internal;
 using fenreVio.Api;
-using fenreVio.Api.Atlassian;
 using fenreVio.Api.Brightcove;
 using fenreVio.Api.Environments;
 using fenreVio.Api.Gateway;

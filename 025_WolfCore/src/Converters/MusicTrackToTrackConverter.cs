@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Platform.Converters;
-using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Music.Stock;
 
 namespace Wolf.Core.Converters {

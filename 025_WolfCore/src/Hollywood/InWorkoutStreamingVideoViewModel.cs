@@ -20,16 +20,15 @@ using Shire.Core.Music;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
-using Wolf.Core.Extensions;
 using Wolf.Core.Hollywood.Analytics;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Wolf.Core.Media;
 using Wolf.Core.Media.Services;
-using Wolf.Core.Media.ViewModels.Video;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.InWorkout.Pages;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Hollywood
 {

@@ -4,6 +4,7 @@ using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Media
 {

@@ -20,6 +20,7 @@ using Wolf.Core.Music;
 using Wolf.Core.Music.FeedFm;
 using Wolf.Core.Services;
 using Wolf.Core.Services.MainThread;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Media
 {

@@ -1,11 +1,8 @@
 using fenreVio.Api;
-using fenreVio.Api.Configuration;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.CacheProvider;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Api.Extensions;
 using fenreVio.Api.Gateway;
-using fenreVio.Api.SchedulingDataObjects;
 using fenreVio.CrashReporter;
 using fenreVio.Logger;
 using MvvmCross.Platform;

@@ -1,7 +1,6 @@
 using System;
 using Shire.Core.FitPro.Console;
 using System.Reactive.Linq;
-using Shire.Core.FitPro.Equipment.Commands;
 using System.Reactive.Subjects;
 using MvvmCross.Platform;
 using Wolf.Core.ViewModels.Settings.Maintenance;

@@ -10,6 +10,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.Services.LockScreen;
 using Wolf.Core.ViewModels.SafetyKey;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Services
 {

@@ -1,3 +1,7 @@
+using Shire.Core.FitPro.Console.Equipmentless;
+using Shire.Core.Usb.Connection;
+using System;
+using System.Threading.Tasks;
 namespace Wolf.Core.Services;
 
 using Newtonsoft.Json;

@@ -1,6 +1,8 @@
 using static fenreVio.Api.DataObjects.User;
 using fenreVio.Api.Util;
 using System.Reactive.Subjects;
+using System;
+using System.Threading.Tasks;
 
 namespace Wolf.Core.Services;
 

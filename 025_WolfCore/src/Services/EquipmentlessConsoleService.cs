@@ -3,6 +3,11 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Console.Equipmentless;
 using Pelrenia.Core.Util;
 using Shire.Core.Services;
+using Shire.Core.FitPro.Console.Equipmentless;
+using Shire.Core.FitPro.Console.Equipmentless.Strength;
+using Shire.Core.Util.WorkoutSegmentation;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace Wolf.Core.Services;
 

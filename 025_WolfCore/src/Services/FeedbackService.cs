@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Acr.DeviceInfo;
 using fenreVio.Api;
-using fenreVio.Api.Atlassian;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Zendesk;
 using fenreVio.Api.Zendesk.DataObjects;

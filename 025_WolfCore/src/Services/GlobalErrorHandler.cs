@@ -2,6 +2,7 @@ using Shire.Core.Services;
 using fenreVio.Logger;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
+using System.Threading.Tasks;
 
 namespace Wolf.Core.Services;
 

@@ -2,6 +2,8 @@ using MvvmCross.Core.ViewModels;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelrenia.Core.Util;
+using Shire.Core.FitPro.Console.Equipmentless.Strength;
+using Shire.Core.Util.WorkoutSegmentation;
 
 namespace Wolf.Core.Services
 {

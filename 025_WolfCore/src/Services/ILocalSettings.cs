@@ -8,7 +8,6 @@ using fenreVio.Video;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Usb.Connection;
-using Wolf.Core.CoreLogic;
 using Wolf.Core.Models;
 using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.ViewModels.InWorkout.Pages;

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Pelrenia.Core;
 using MvvmCross.Core.ViewModels;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Services
 {

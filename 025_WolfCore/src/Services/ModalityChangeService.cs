@@ -16,6 +16,7 @@ using Wolf.Core.Util.Dashboard;
 using Shire.Core.Services;
 using Wolf.Core.ViewModels.Live;
 using Pelrenia.Core.Ble.Connection.Mocks;
+using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.Services
 {

@@ -4,7 +4,6 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Environments;
 using fenreVio.Logger;
-using Wolf.Core.Logger;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 

@@ -1,5 +1,6 @@
 using System;
 using Pelrenia.Core;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Services
 {

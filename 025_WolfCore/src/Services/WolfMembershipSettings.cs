@@ -3,12 +3,12 @@ using System;
 using System.Collections.Generic;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using Shire.Core.ShireMvx.Screens;
 using fenreVio.Logger;
 using Wolf.Core.Resources;
 using fenreVio.Collections;
 using System.Threading.Tasks;
 using Analytics.Xamarin.Pcl;
+using Shire.Core.Util;
 
 namespace Wolf.Core.Services
 {

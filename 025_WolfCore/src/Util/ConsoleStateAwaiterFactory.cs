@@ -7,6 +7,7 @@ using fenreVio.Logger;
 using MvvmCross.Platform;
 using Shire.Core.Services;
 using System.Threading.Tasks;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Util
 {

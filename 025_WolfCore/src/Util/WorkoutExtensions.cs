@@ -10,7 +10,6 @@ using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Wolf.Core.Services;
-using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Music.Stock;
 
 namespace Wolf.Core.Util

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Wolf.Core.Interfaces;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.InWorkout;
+using MvvmCross.FieldBinding;
 
 namespace Wolf.Core.ViewModels
 {

@@ -11,6 +11,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Wolf.Core.Services;
+using MvvmCross.FieldBinding;
 
 namespace Wolf.Core.ViewModels
 {

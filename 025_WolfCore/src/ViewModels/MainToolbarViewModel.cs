@@ -19,8 +19,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using Wolf.Core.Services;
-using fenreVio.Formatters.DataObjects;
-using Wolf.Core.Services.Stat;
 using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.Extensions;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

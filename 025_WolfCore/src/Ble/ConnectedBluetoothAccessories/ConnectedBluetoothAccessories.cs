@@ -4,6 +4,7 @@ using Shire.Core.Ble;
 using Shire.Core.Ble.Headphone;
 using Pelrenia.Core.HeartRate;
 using Pelrenia.Core.Util;
+using Shire.Core.Ble.HeartRate;
 
 namespace Wolf.Core.Ble.ConnectedBluetoothAccessories
 {

@@ -10,6 +10,7 @@ using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Settings.Languages;
+using System.IO;
 
 namespace Wolf.Core.Controls.AccountSelection
 {

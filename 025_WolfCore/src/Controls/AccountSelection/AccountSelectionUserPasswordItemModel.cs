@@ -5,6 +5,7 @@ using fenreVio.Api.DataObjects;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
+using System.IO;
 
 namespace Wolf.Core.Controls.AccountSelection
 {

@@ -3,8 +3,7 @@ using MvvmCross.Core.ViewModels;
 using Shire.Core.ConnectedApps;
 using Shire.Core.ShireMvx;
 using Wolf.Core.ViewModels.Settings.ConnectedApps;
-using Wolf.Core.ViewModels.Settings.Units;
-using Wolf.Core.WebView.JsInterfaces.Messages;
+using System.IO;
 
 namespace Wolf.Core.Controls.ConnectedApps
 {

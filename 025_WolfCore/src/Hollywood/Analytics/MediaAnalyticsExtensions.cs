@@ -9,9 +9,7 @@ using Shire.Core.Analytics;
 using Shire.Core.Hollywood;
 using Shire.Core.Source.ErrorHandling;
 using Shire.Core.Source.Services.ConnectivityService;
-using Shire.Core.Tracking;
 using Wolf.Core.Analytics;
-using Wolf.Core.Logging;
 using Wolf.Core.Services;
 using Wolf.Core.Services.MainThread;
 

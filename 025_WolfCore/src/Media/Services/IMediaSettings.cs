@@ -1,6 +1,5 @@
 using MvvmCross.Plugins.Messenger;
 using Shire.Core;
-using Wolf.Core.Messages;
 
 namespace Wolf.Core.Media.Services
 {

@@ -1,3 +1,4 @@
+using Shire.Core.Music.FeedFm;
 namespace Wolf.Core.Music.FeedFm
 {
     using System.Collections.Generic;

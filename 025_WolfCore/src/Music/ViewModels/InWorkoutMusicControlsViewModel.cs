@@ -41,7 +41,6 @@ using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.Services.Platform;
 using Shire.Core.Music.FeedFm;
 using Wolf.Core.Services.WorkoutContainer;
-using Wolf.Core.Clubs.Ble.Device;
 
 namespace Wolf.Core.Music.ViewModels
 {

@@ -11,20 +11,12 @@ using Wolf.Core.Services;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Dialogs;
-using Wolf.Core.ViewModels.Workout;
 using MvvmCross.Platform;
 using MvvmCross.Core.ViewModels;
 using Pelrenia.Core.Console;
-using Wolf.Core.Analytics.TrackingEvents;
 using Wolf.Core.Resources;
-using Wolf.Core.RetailDemo.Repositories;
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
-using Wolf.Core.Services.Dialogs;
-using Shire.Core.Utils;
-using Shire.Core.ViewModels;
-using fenreVio.Analytics.Events;
-using Wolf.Core.ViewModels.Dialogs.StrengthMirror;
 
 namespace Wolf.Core.RetailDemo.ViewModels
 {

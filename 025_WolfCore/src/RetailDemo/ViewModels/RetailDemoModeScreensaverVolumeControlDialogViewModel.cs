@@ -5,7 +5,6 @@ using fenreVio.Mathematics;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.PropertyDependency.Attributes;
-using Wolf.Core.Extensions;
 using Wolf.Core.Media.Services;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

@@ -14,6 +14,8 @@ using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
 using Wolf.Core.Ble.Filter;
+using Shire.Core.Ble.Connection.Mocks;
+using Shire.Core.Ble.Scan;
 
 namespace Wolf.Core.Services.BleOnboarding
 {

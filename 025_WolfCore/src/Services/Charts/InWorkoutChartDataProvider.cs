@@ -14,13 +14,11 @@ using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Collections;
 using MvvmCross.FieldBinding;
-using Shire.Core.Services.WorkoutRuntime.SubSystems.ControlTimelines.Predictions;
 using Wolf.Core.Models;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.Util;
 using GeoCoordinatePortable;
 using MathNet.Numerics;
-using Wolf.Core.Services.Routes.Configurations;
 using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services.Charts

@@ -14,6 +14,7 @@ using Wolf.Core.Analytics;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.LockScreen;
 using Wolf.Core.ViewModels.Dialogs.Progress;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Services.StartWorkout
 {

@@ -10,6 +10,7 @@ using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.WebView;
+using Shire.Core.FitPro.Console;
 
 
 namespace Wolf.Core.Services.WebView

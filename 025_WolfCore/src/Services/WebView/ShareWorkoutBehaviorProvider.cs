@@ -7,7 +7,6 @@ using Shire.Core.Util.Share;
 using fenreVio.Logger;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.Api;
-using Wolf.Core.Services.Core;
 using Wolf.Core.Services.Sharing;
 using Wolf.Core.Source.Services;
 using Wolf.Core.ViewModels;

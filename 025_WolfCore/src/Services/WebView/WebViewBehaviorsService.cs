@@ -1,22 +1,14 @@
 using fenreVio.Logger;
-using fenreVio.Models;
 using MvvmCross.Plugins.WebBrowser;
 using MvvmCross.WebBrowser;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Schema;
 using Shire.Core.Extensions;
-using Shire.Core.Util.FileStorage;
-using Shire.Core.Util.Networking;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Wolf.Core.Interfaces.WebView;
-using Wolf.Core.Router.Requests;
-using Wolf.Core.Services.Actions.Native.Services.ActiveWorkouts.RxData.Data.Models.Workout;
-using Wolf.Core.Services.WebView.Behavior.Impls;
 using fenreVio.Extensions;
-using Wolf.Core.PlatformImplementations;
 using Wolf.Core.ViewModels;
 
 namespace Wolf.Core.Services.WebView

@@ -13,20 +13,7 @@ using System.Linq;
 using Plugin.Connectivity;
 using System.Threading.Tasks;
 using Wolf.Core.Services.PostWorkout;
-using Wolf.Core.Source.Cache;
-using Wolf.Core.ShireMvx;
-using Shire.Video.Core.Source.Player;
-using Shire.Core.ShireMvx.ViewModels;
-using Wolf.Core.ShireMvx.ViewModels.Settings;
-using Wolf.Core.Source.ViewModels.Settings;
-using Shire.Core.ShireMvx.ViewModels.WebBrowser;
-using Shire.Core.ShireMvx.ViewModels.Google;
 using Wolf.Core.Services.Theming;
-using fenreVio.Api.DataObjects.Zendesk;
-using fenreVio.Logger.Data;
-using fenreVio.Logger.Data.Views.WebView;
-using Shire.Core.Source.Security;
-using Wolf.Core.ShireMvx.ViewModels.Login.Base;
 using fenreVio.Api.Support;
 
 namespace Wolf.Core.Services.WebView

@@ -4,7 +4,6 @@ namespace Wolf.Core.Services.WorkoutContainer
     using Configurations;
     using HeaderCharts;
     using HudCharts;
-    using Fenrevio.Sdk.WorkoutExporter;
     using Metrics;
     using Models;
     using MvvmCross.FieldBinding;
@@ -14,11 +13,9 @@ namespace Wolf.Core.Services.WorkoutContainer
     using Shire.Core.FitPro.Console;
     using Shire.Core.FitPro.Console.HeartRate;
     using Shire.Core.Interfaces;
-    using Shire.Core.Model.RemainingWorkoutStatistics;
     using Shire.Core.Services;
     using Shire.Core.Services.Playback;
     using Shire.Core.Services.StreetView;
-    using Shire.Core.Services.Week;
     using Shire.Core.Util.Share;
     using fenreVio.Api.DataObjects;
     using System;
@@ -26,9 +23,6 @@ namespace Wolf.Core.Services.WorkoutContainer
     using Utils;
     using Shire.Core.Ble;
     using MvvmCross.Plugins.Location;
-    using Shire.Core.Services.AppConfiguration;
-    using Shire.Core.Services.Pylons;
-    using Shire.Core.Services.UserSizeEstimation;
     using Music;
     using Wolf.Core.Analytics;
     using MvvmCross.Core.ViewModels;

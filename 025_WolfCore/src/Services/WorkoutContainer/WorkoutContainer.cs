@@ -14,7 +14,6 @@ using System.Linq;
 using Wolf.Core.Models;
 using Wolf.Core.Services.Charts;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
-using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Util;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.HeartRate;

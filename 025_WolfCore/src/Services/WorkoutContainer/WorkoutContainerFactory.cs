@@ -10,7 +10,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Wolf.Core.Services.Charts;
-using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Util;
 using fenreVio.Collections;
 using fenreVio.Api.Util;

@@ -10,9 +10,7 @@ using Plugin.Connectivity.Abstractions;
 using Pelrenia.Core.Ble.Service;
 using Shire.Core.Util;
 using Wolf.Core.Analytics;
-using Shire.Core.Settings.Abstractions;
 using Wolf.Core.Services.Theming;
-using Shire.Core.Constants;
 using Shire.Core.Services.Playback;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Wolf.Core.Media.Services;
@@ -20,9 +18,9 @@ using Wolf.Core.Util.Dashboard;
 using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Source.Services;
 using Pelrenia.Core.Util;
-using fenreVio.Api.Gateway.Requests.WorkoutRecovery;
 using Shire.Core.ShireMvx;
 using Shire.Core.Music;
+using Shire.Core.Ble.Scan;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -13,7 +13,6 @@ using Shire.Core.ShireMvx;
 
 using Wolf.Core.Services;
 using Wolf.Core.Source.ViewModels.Dialogs;
-using Shire.Core.Tcp;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Scan;
 using System.Diagnostics.CodeAnalysis;

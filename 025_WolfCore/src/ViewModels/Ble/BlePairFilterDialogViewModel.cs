@@ -15,13 +15,13 @@ using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
-using Shire.Core.Ble.Mocks;
 using Shire.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.FirmwareUpdate;
 using Wolf.Core.ViewModels.PreWorkout;
 using Wolf.Core.Services;
+using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.ViewModels.Ble
 {

@@ -7,7 +7,6 @@ using MvvmCross.Platform;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
-using Shire.Core.ViewModels;
 using Pelrenia.Core;
 using Pelrenia.Core.Ble;
 using Pelrenia.Core.Console;
@@ -18,7 +17,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Theming;
 using Wolf.Core.ViewModels.BluetoothDevicePicker.Picker;
-using Wolf.Core.ViewModels.Music;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.ViewModels.BluetoothDevicePicker
 {

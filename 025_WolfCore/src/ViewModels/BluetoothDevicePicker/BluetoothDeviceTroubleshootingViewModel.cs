@@ -8,6 +8,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Theming;
 using Wolf.Core.ViewModels.Dialogs;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.ViewModels.BluetoothDevicePicker
 {

@@ -7,7 +7,6 @@ using MvvmCross.Core.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Wolf.Core.States;
 using Wolf.Core.Controls;
 using Drawing = System.Drawing;
 using Wolf.Core.Util;

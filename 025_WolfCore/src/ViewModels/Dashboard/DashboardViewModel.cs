@@ -19,7 +19,6 @@ using MvvmCross.Platform.Core;
 using Shire.Core.Extensions;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
-using Shire.Core.Services.InAppBilling;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;

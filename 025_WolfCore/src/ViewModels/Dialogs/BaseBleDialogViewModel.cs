@@ -4,16 +4,10 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Shire.Core.ShireMvx;
-using Shire.Core.Services.Fitbit;
-using Wolf.Core.Framework;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
-using Wolf.Core.Services.FitnessDevice;
-using Wolf.Core.Services.LogOut;
-using Wolf.Core.ViewModels.Settings.FitbitSettings;
 using Wolf.Core.WebView;
 using Device = Pelrenia.FitPro1.Fds.Device;
-using Wolf.Core.Services.Workout;
 
 using System.CodeDom.Compiler;
 using Shire.Core.Services;

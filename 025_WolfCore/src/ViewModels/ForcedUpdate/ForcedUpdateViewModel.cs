@@ -4,13 +4,11 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
-using Wolf.Core.Services.LogOut;
 using System.CodeDom.Compiler;
 using fenreVio.Logger;
 using Xamarin.Essentials;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform;
-using Shire.Core.Services.FitX.Calendar;
 
 namespace Wolf.Core.ViewModels.ForcedUpdate
 {

@@ -1,11 +1,9 @@
 namespace Wolf.Core.ViewModels.InWorkout
 {
     using System;
-    using fenreVio.Collections.ObservableCollections;
     using MvvmCross.FieldBinding;
     using Shire.Core.Services;
     using Shire.Core.Util.Extensions;
-    using Shire.Core.ViewModels.HRZoneSettings;
     using Pelrenia.Core.Util;
     using System.Reactive.Subjects;
     using MvvmCross.Core.ViewModels;

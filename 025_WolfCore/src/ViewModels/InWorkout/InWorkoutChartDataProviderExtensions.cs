@@ -3,7 +3,6 @@ namespace Wolf.Core.ViewModels.InWorkout
     using System.Reactive.Subjects;
     using System.Linq;
     using fenreVio.Collections;
-    using fenreVio.Collections.ObservableCollections;
     using MoreLinq;
     using MvvmCross.Core.ViewModels;
     using MvvmCross.FieldBinding;
@@ -15,14 +14,10 @@ namespace Wolf.Core.ViewModels.InWorkout
     using Pelrenia.Core.Util;
     using Splat;
     using Wolf.Core.Services;
-    using Wolf.Core.Services.BurnCalorie;
     using Wolf.Core.Services.Charts;
     using Wolf.Core.Services.Theming;
-    using Wolf.Core.Services.Workout;
     using Wolf.Core.Services.WorkoutContainer;
     using Wolf.Core.Services.WorkoutContainer.Configurations;
-    using Wolf.Core.Util.Extensions;
-    using Wolf.Core.Workout;
     using MvvmCross.Platform.WeakSubscription;
 
     public static class InWorkoutChartDataProviderExtensions

@@ -1,3 +1,4 @@
+using Shire.Core.FitPro.Console;
 namespace Wolf.Core.ViewModels.InWorkout
 {
     using System;

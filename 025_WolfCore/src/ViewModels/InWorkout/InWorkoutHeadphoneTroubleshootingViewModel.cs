@@ -8,6 +8,7 @@ using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Resources;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

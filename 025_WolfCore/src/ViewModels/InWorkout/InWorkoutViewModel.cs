@@ -33,7 +33,6 @@ using Wolf.Core.ViewModels.LogScreen;
 using Wolf.Core.Util;
 using fenreVio.Video;
 
-using Shire.Core.ViewModels;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Pelrenia.Core.Ble.Service;
 using ConsoleState = Shire.Core.FitPro.Equipment.DataObjects.ConsoleState;

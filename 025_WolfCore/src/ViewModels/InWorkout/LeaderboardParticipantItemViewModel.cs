@@ -7,6 +7,7 @@ using Wolf.Core.Resources;
 using Shire.Core.Services.Competition;
 using Shire.Core.Util;
 using UnitConversion;
+using Shire.Core.Util.Units;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

@@ -16,8 +16,6 @@ using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
-using Wolf.Core.Combines;
-using Wolf.Core.Models.Messages;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.LogScreen;

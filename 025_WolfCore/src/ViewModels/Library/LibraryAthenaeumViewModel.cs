@@ -21,7 +21,6 @@ using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
 using Wolf.Core.ControlModels;
-using Wolf.Core.Models.Device;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Refreshing;

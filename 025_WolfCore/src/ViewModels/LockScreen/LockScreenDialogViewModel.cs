@@ -16,6 +16,7 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using fenreVio.Api;
 using Pelrenia.Core.Util;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.ViewModels.LockScreen
 {

@@ -19,7 +19,6 @@ namespace Wolf.Core.ViewModels.LogScreen {
     using Resources;
     using Services;
     using Services.Sharing;
-    using Shire.Core.ReferenceCounting;
     using Shire.Core.ShireMvx;
     using Shire.Core.Util.Share;
     using Shire.Core.Wifi;

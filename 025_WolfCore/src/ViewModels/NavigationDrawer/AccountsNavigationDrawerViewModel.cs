@@ -23,32 +23,17 @@ using Wolf.Core.NavObjects;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.LaunchScreen;
 using Wolf.Core.Services;
-using Wolf.Core.ViewModels.BeginYourJourney.StepPickers;
-using Wolf.Core.ViewModels.NavigationDrawer.Reset;
 using Wolf.Core.ViewModels.Prelogin.Login;
-using Wolf.Core.ViewModels.Prelogin.SignUp;
-using Wolf.Core.ViewModels.RotationPrompt;
-using Wolf.Core.ViewModels.Settings.ManageDevices;
 using Wolf.Core.ViewModels.Settings.MyProfile;
-using Wolf.Core.ViewModels.Setup;
-using Wolf.Core.ViewModels.Verification;
 using Wolf.Core.Controls.NavigationDrawer;
 using fenreVio.Api;
-using fenreVio.Api.Analytics;
-using fenreVio.Api.BindingModels;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Errors;
 using fenreVio.Api.Exceptions;
-using fenreVio.Api.Exceptions.Auth;
-using fenreVio.Api.Exceptions.Errors;
-using fenreVio.Api.Exceptions.Payment;
 using fenreVio.Collections;
 using fenreVio.Logger;
-using fenreVio.Util;
 using PlatformUnit = fenreVio.Api.DataObjects.PlatformUnit;
 using Debug = System.Diagnostics.Debug;
 using Shire.Core.Services;
-using Shire.Core.ShireMvx.PropertyDependency.Helpers;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
 {

@@ -31,7 +31,6 @@ using Wolf.Core.ViewModels.Settings.ManageAccounts;
 using Wolf.Core.ViewModels.Settings.MyProfile;
 using Wolf.Core.ViewModels.Settings.Wifi;
 using Wolf.Core.ViewModels.Shop;
-using fenreVio.Api.Apis;
 using Wolf.Core.Analytics;
 using Xamarin.Essentials;
 

@@ -37,6 +37,7 @@ using Xamarin.Essentials;
 using Plugin.InAppBilling;
 using Wolf.Core.Resources;
 using Newtonsoft.Json;
+using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {

@@ -13,7 +13,6 @@ using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs.Progress;
-using Wolf.Core.ViewModels.Onboarding.Dialog;
 using Wolf.Core.ViewModels.Onboarding.Measurements;
 using Wolf.Core.ViewModels.Onboarding.TimeZone;
 using Wolf.Core.ViewModels.Onboarding.Wifi;

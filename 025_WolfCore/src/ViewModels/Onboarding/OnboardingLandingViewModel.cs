@@ -4,7 +4,6 @@ using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
-using Shire.Core.ViewModels;
 using Wolf.Core.NavObjects;
 using Wolf.Core.Services;
 using fenreVio.Api;

@@ -13,17 +13,12 @@ using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels.Dashboard;
-using fenreVio.Api.Certificates;
-using Wolf.Core.Persistence;
 using Wolf.Core.Services.InAppPurchase;
 using fenreVio.Logger;
 using Wolf.Core.ViewModels.PreLogin;
 using MvvmCross.Core.ViewModels;
-using Shire.Core.Permissions;
-using Wolf.Core.Http;
 using fenreVio.Api;
 using fenreVio.Api.Exceptions;
-using Wolf.Core.Ftm;
 using Shire.Core.ShireMvx;
 using Plugin.Connectivity;
 

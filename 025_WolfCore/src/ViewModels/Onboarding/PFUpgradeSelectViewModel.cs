@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Shire.Core.PropertyDependency.Attributes;
 using Wolf.Core.Analytics;
 using Wolf.Core.Services;
-using Wolf.Core.UtilityFunctions;
 using MvvmCross.Platform;
 using Shire.Core.ShireMvx;
 

@@ -9,7 +9,6 @@ using Wolf.Core.Util;
 using fenreVio.Api.Gateway;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services.UploadWorkoutLogs;
-using Wolf.Core.Services.WorkoutContainer.Interactor;
 using Wolf.Core.ViewModels.LogScreen;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.Source.Services.Webview;
@@ -27,6 +26,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Pelrenia.Core.Ble.Service;
 using Shire.Core.Util;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.PostWorkout
 {

@@ -27,7 +27,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Wolf.Core.ConnectedApps.Util;
-using Wolf.Core.Extensions;
 using Wolf.Core.MvxMessages;
 using Wolf.Core.PresentationHints;
 using Wolf.Core.Resources;

@@ -9,10 +9,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using MvvmCross.Platform.Exceptions;
     using Plugin.InAppBilling;
     using Shire.Core;
-    using Shire.Core.ViewModels;
     using Shire.Core.Services;
-    using Shire.Core.Api.Wolf.UrlProviders;
-    using Shire.Core.Api.Wolf.UrlProviders.Resolvers;
     using Pelrenia.Core.Console;
     using Pelrenia.Core.Programs;
     using Pelrenia.Core.Workout;
@@ -21,16 +18,11 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using System.Reactive.Linq;
     using System.Threading.Tasks;
     using System.Web;
-    using Wolf.Core.Extensions;
     using Wolf.Core.Models;
     using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
     using Wolf.Core.Resources;
-    using Wolf.Core.Models.Settings;
     using Wolf.Core.Services.PreWorkout;
-    using Wolf.Core.Models.UrlBuilders;
-    using Api.Shire.Apis.Wolf.Dtos;
     using System.Collections.Concurrent;
-    using Api.Shire.Models.Responses;
     using DependsOn = Shire.Core.PropertyDependency.Attributes.DependsOnAttribute;
 
     public class PreWorkoutWebviewViewModel : BasePrePostWorkoutWebviewViewModel

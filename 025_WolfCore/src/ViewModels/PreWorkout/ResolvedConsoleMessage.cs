@@ -9,7 +9,6 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using Pelrenia.Core.Workout;
     using Wolf.Core.Services;
     using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
-    using Wolf.Core.Extensions;
     using Wolf.Core.Resources;
     using Shire.Core.ShireMvx;
     using Pelrenia.Core.Trainer;

@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using FieldBinding;
 using MvvmCross.FieldBinding;
-using fenreVio.Api.DataObjects.Exceptions;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Refit;
@@ -19,6 +18,7 @@ using Wolf.Core.Services.GeoLocation;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Resources;
 using MvvmCross.Platform.Core;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Prelogin
 {

@@ -12,7 +12,6 @@ using Pelrenia.Core.Facades;
 using Wolf.Core.DemoMode.RetailDemoMode2.ViewModels;
 using Wolf.Core.Media.Services;
 using Wolf.Core.RetailDemo.Services;
-using Wolf.Core.RetailDemo.Workout;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Platform;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Shire.Core.PropertyDependency.Attributes;
 
 using fenreVio.Api;
-using fenreVio.Api.Services;
 using fenreVio.Logger;
 
 using MvvmCross.FieldBinding;
@@ -13,19 +12,13 @@ using MvvmCross.Plugins.Messenger;
 
 using Polly;
 
-using Shire.Core.ConfigData.Services;
-using Shire.Core.DataServices;
 using Shire.Core.DataServices.Mix;
 using Shire.Core.Music.FeedFm;
-using Shire.Core.Services.Dialog;
 using Shire.Core.Services.Howl;
 using Shire.Core.Services.InAppNotifications;
-using Shire.Music.FeedFm;
 
 using Wolf.Core.Analytics;
 using Wolf.Core.Media.Analytics;
-using Wolf.Core.SettingsKeys;
-using Wolf.Core.ViewModels.InApp;
 
 namespace Wolf.Core.Music.FeedFm.Notifications
 {

@@ -9,7 +9,6 @@ using fenreVio.Logger;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using Shire.Core.Services;
-using Wolf.Core.Services.Workout;
 using static fenreVio.Api.DataObjects.ActivityLog;
 using static fenreVio.Api.DataObjects.ActivityLog.StatGroup;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using fenreVio.Api.Managers;
 using Shire.Core.Services;
 using Shire.Core.Services.Playback;
 using Shire.Core.Services.Playback.ChangeLevel;
@@ -8,8 +7,6 @@ using fenreVio.Api.DataObjects;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Facades;
 using Pelrenia.Core.Util;
-using Shire.Core.Settings.Abstractions;
-using Shire.Core.Services.ConsoleService;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Shire.Core.Util.EffortScore;
 using Shire.Core.Competitions;

@@ -6,6 +6,7 @@ using fenreVio.Video;
 using Shire.Core.Extensions;
 using Shire.Core.Source.Services;
 using Pelrenia.Core.Util.Calories;
+using Shire.Core.FitPro.Console.BitFields;
 
 namespace Wolf.Core.Services.WorkoutContainer.Handlers
 {

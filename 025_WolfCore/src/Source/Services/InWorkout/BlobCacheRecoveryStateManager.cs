@@ -31,6 +31,7 @@ using Wolf.Core.Hollywood.Services.VideoSync;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
+using Shire.Core.FitPro.Console.BitFields;
 using Log = fenreVio.Logger.Log;
 
 namespace Wolf.Core.Source.Services.InWorkout

@@ -39,6 +39,7 @@ using fenreVio.Api;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using Shire.Core.FitPro.Console.BitFields;
 
 namespace Wolf.Core.Source.Services.InWorkout
 {

@@ -34,6 +34,7 @@ using Plugin.InAppBilling;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
+using Shire.Core.FitPro.Console.BitFields;
 
 namespace Wolf.Core.Source.Services.InWorkout
 {

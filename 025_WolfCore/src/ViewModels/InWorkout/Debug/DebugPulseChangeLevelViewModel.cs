@@ -10,7 +10,6 @@ using Shire.Core.Services.Playback;
 using Shire.Core.Services.Playback.ChangeLevel;
 using Shire.Core.Services.Pulse;
 using Pelrenia.Core;
-using Wolf.Core.Activities.Workout;
 using Wolf.Core.Services;
 using Shire.Core.Util;
 namespace Wolf.Core.ViewModels.InWorkout.Debug

@@ -9,7 +9,6 @@ using fenreVio.Logger;
 using fenreVio.Video;
 using MvvmCross.FieldBinding;
 using Shire.Core.Charts;
-using Shire.Core.Gracie;
 using Shire.Core.Hollywood;
 using Shire.Core.Services;
 using Shire.Core.Services.Playback.ChangeLevel;

@@ -12,7 +12,6 @@ using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
-using Wolf.Core.Messages.Messages;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 

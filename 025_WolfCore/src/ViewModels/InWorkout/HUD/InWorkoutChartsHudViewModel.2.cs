@@ -23,6 +23,8 @@ using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using System.Reactive.Linq;
 using Wolf.Core.ViewModels.InWorkout.HUD;
+using Shire.Core.Ble.HeartRate;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.InWorkout.Hud
 {

@@ -13,11 +13,9 @@ using Pelrenia.Core.Util;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
-using Wolf.Core.UtilityClasses;
 using Shire.Core.PropertyDependency.Attributes;
-using Wolf.Core.ExtensionInterfaces;
-using Wolf.Core.Extensions;
 using UnitConversion;
+using Shire.Core.Util.Units;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -8,7 +8,6 @@ using Pelrenia.Core.Console;
 using Wolf.Core.Services.WorkoutContainer;
 using System.Reactive.Disposables;
 using fenreVio.Analytics;
-using fenreVio.Analytics.Events;
 using Shire.Core.Extensions;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Services;
@@ -16,10 +15,7 @@ using Shire.Core.Hollywood;
 using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonitoringService;
 using Shire.Core.PropertyDependency.Attributes;
 using Pelrenia.Core.Services.Speech;
-using Wolf.Core.ExtensionInterfaces;
 using Wolf.Core.Resources;
-using Wolf.Core.Connection;
-using Wolf.Core.UtilityClasses;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

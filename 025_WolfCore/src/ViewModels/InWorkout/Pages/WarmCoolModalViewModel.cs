@@ -3,13 +3,10 @@ using fenreVio.Logger;
 using MvvmCross.Plugin;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
-using Wolf.Core.UtilityClasses;
 using System.Reactive.Disposables;
 using System.Reactive.Subjects;
-using Wolf.Core.Extensions;
 using Shire.Core.PropertyDependency.Attributes;
 using Pelrenia.Core.Util;
-using Wolf.Core.ExtensionInterfaces;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -17,6 +17,7 @@ using Wolf.Core.Analytics;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Leaderboard;
 using Wolf.Core.Services.WorkoutContainer;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.ViewModels.InWorkout.Widgets
 {

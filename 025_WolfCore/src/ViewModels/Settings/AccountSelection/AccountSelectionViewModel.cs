@@ -18,7 +18,6 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.ViewModels.NavigationDrawer;
 using Wolf.Core.ViewModels.Settings.ManageAccounts;
-using Wolf.Core.ViewModels.Settings.Profile;
 
 namespace Wolf.Core.ViewModels.Settings.AccountSelection
 {

@@ -1,9 +1,7 @@
 namespace Wolf.Core.ViewModels.Settings.AccountSelection
 {
-    using Api.Shire.Apis.Wolf.Dtos;
     using fenreVio.Api.DataObjects;
     using System.Collections.Generic;
-    using Wolf.Core.Models.Converters;
     using MvvmCross.Binding.Bindings;
     using fenreVio.Collections;
 

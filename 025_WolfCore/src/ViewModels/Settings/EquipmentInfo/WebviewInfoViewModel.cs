@@ -3,7 +3,6 @@ using System.Linq;
 using Shire.Core.Services;
 using Wolf.Core.Models;
 using Wolf.Core.Services;
-using Wolf.Core.ViewModels.Workout;
 
 namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 {

@@ -9,8 +9,6 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Culture;
 using Wolf.Core.Source.Services.Culture;
-using Wolf.Core.Source.Util.Reactive;
-using Wolf.Core.Source.ViewModels.Settings.Languages;
 using Wolf.Core.ViewModels.Settings;
 using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Collections;

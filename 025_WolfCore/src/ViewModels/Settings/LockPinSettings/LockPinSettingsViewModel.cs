@@ -8,7 +8,6 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.LockPin;
 using Wolf.Core.Source.Services.Culture;
-using Wolf.Core.Source.Services.Prelogin;
 using Wolf.Core.Source.ViewModels.Dialogs;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs;

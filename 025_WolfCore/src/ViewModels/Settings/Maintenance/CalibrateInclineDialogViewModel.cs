@@ -4,7 +4,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

@@ -11,9 +11,9 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.NetworkDiagnostics;
 using fenreVio.Logger;
-using Wolf.Core.Navigation;
 using Wolf.Core.Services;
 using Shire.Core.Source.ErrorHandling;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {

@@ -5,6 +5,7 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Wolf.Core.Analytics;
 using Wolf.Core.Services;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 {

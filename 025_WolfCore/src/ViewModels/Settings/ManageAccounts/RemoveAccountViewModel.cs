@@ -6,6 +6,7 @@ using MvvmCross.FieldBinding;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using Wolf.Core.Services;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 {
