@@ -93,10 +93,10 @@ namespace Wolf.Core.Hollywood
             // before the page is set up. The stop is started but not awaited.
             if (this.VideoPlayer?.VideoFailedToLoad == true)
             {
-                workoutContainerService?.WorkoutContainer?.WorkoutRunner?.StopAsync();
+                workoutSettings?.WorkoutContainer?.WorkoutRunner?.StopAsync();
             }
 
-            this.VideoTitle.Value = this.workoutContainerService?.WorkoutContainer?.Workout?.Title ?? "";
+            this.VideoTitle.Value = this.workoutSettings?.WorkoutContainer?.Workout?.Title ?? "";
             // The overlay flag is set false just before it is checked, so the debug interval and
             // debug bindings below never run here.
             ShouldShowDebugOverlay.Value = false;
@@ -149,8 +149,8 @@ namespace Wolf.Core.Hollywood
             if (!didReportVideoFailedToLoad && status.VideoFailedToLoad && !status.IsBuffering)
             {
                 Log.Trace(nameof(Video), "Video failed to load but is not buffering");
-                var workout = workoutContainerService?.WorkoutContainer?.Workout;
-                wolfAnalytics.VideoFailedToLoadInWorkout(workout?.Id, workoutContainerService?.WorkoutContainer?.Media?.WorkoutVideo?.Sources?.HlsSource?.SourceUrl);
+                var workout = workoutSettings?.WorkoutContainer?.Workout;
+                wolfAnalytics.VideoFailedToLoadInWorkout(workout?.Id, workoutSettings?.WorkoutContainer?.Media?.WorkoutVideo?.Sources?.HlsSource?.SourceUrl);
                 didReportVideoFailedToLoad = true;
             }
 
@@ -177,7 +177,7 @@ namespace Wolf.Core.Hollywood
                     // Playback during countdown starts only when the runner is not already in its
                     // own countdown context. Otherwise it waits for the later Workout or
                     // POST_COUNTDOWN state.
-                    if (workoutContainerService.WorkoutContainer?.WorkoutRunner?.RunContext.Context != Workout.WorkoutContext.Countdown)
+                    if (workoutSettings.WorkoutContainer?.WorkoutRunner?.RunContext.Context != Workout.WorkoutContext.Countdown)
                     {
                         StartPlaying(state);
                     }
@@ -291,7 +291,7 @@ namespace Wolf.Core.Hollywood
                 // video volume, scaled to 0..100 and rounded. The video volume is read after
                 // SetVideoVolume, so it reflects the new value.
                 var consoleVolume = (int)MathUtils.RoundToNearest(100 * Math.Max(clampedHeadphoneSafeVolume, VideoPlayer.VideoVolume), mostSignificantValue: 1);
-                workoutContainerService.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.SetConsoleVolume(consoleVolume);
+                workoutSettings.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.SetConsoleVolume(consoleVolume);
             }
         }
 

@@ -6,6 +6,11 @@ namespace Wolf.Core.Util
 	{
 		public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
 
+		/// <summary>
+		/// string.Format with the invariant culture, for log lines.
+		/// </summary>
+		public static string InvariantFormat(this string format, params object[] args) => string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
+
 		public static bool IsNullOrWhitespace(this string value) => string.IsNullOrWhiteSpace(value);
 
 		public static bool HasValue(this string value) => !value.IsNullOrWhitespace();

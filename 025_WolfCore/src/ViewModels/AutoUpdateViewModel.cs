@@ -13,7 +13,7 @@ namespace Wolf.Core.ViewModels
     /// View models that need to display an <see cref="FirmwareUpdate"/> progress
     /// overlay should inherit from this viewmodel
     /// </summary>
-    public abstract class AutoUpdateViewModel : PreLogin.WifiStateAndPingViewModel
+    public abstract class AutoUpdateViewModel : Prelogin.WifiStateAndPingViewModel
     {
         /// <summary>
         /// Subscription for firmware updating dialog.

@@ -27,6 +27,9 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Ble.Filter;
 using Shire.Core.ShireMvx;
 using MvvmCross.FieldBinding;
+using Pelrenia.Core.Facades;
+using Pelrenia.Core.Util;
+using Wolf.Core.Util;
 using Wolf.Core.WebView;
 using Wolf.Core.Analytics;
 using Wolf.Core.Resources;
@@ -84,9 +87,11 @@ namespace Wolf.Core.ViewModels
         protected readonly IPersonalTrainingSettings personalTrainingSettings;
         protected readonly IWolfTrackingService trackingService;
         protected readonly IWebviewHolderFactory webviewHolderFactory;
+        protected readonly IReadWriteFacadeFactoryDependencies facadeFactoryDependencies;
         protected IWifiService wifiService => aip;
         protected IConnectivity connectivity => aiq;
         public virtual bool IsStrengthMirror => deviceInfo?.IsStrengthMirror == true;
+        public bool IsBuiltInClubUnit => currentConsoleService?.IsBuiltinClub == true;
         public readonly INC<bool> IsLoading = new NC<bool>(false);
         protected virtual bool ShouldShowSafetyKeyDialog => true;
         protected virtual bool MonitorsForWorkoutStart => true;
@@ -134,6 +139,7 @@ namespace Wolf.Core.ViewModels
             Mvx.TryResolve(out personalTrainingSettings);
             Mvx.TryResolve(out trackingService);
             Mvx.TryResolve(out webviewHolderFactory);
+            Mvx.TryResolve(out facadeFactoryDependencies);
         }
 
         readonly List<Action> changeHandlerRemovals = new List<Action>();

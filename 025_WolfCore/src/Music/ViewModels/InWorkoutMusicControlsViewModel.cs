@@ -198,7 +198,7 @@ namespace Wolf.Core.Music.ViewModels
                 SystemVolumeLabel.Value = AppStrings.master_volume;
 
                 musicTracksLoadedSub?.Dispose();
-                musicTracksLoadedSub = WorkOut.WorkoutContainer?.MusicInfoService?.WhenMusicInfoChanged?.SubscribeWithErrorLogging(async _ =>
+                musicTracksLoadedSub = workoutSettings.WorkoutContainer?.MusicInfoService?.WhenMusicInfoChanged?.SubscribeWithErrorLogging(async _ =>
                 {
                     UpdateMusicVolumeAvailability();
                     UpdateMusicTrackInfo();
@@ -230,7 +230,7 @@ namespace Wolf.Core.Music.ViewModels
                 TrainerVolume.Value = mediaSettings.TrainerVolume;
                 TrainerVolumeChanged();
                 UpdateMusicVolumeAvailability();
-                ShowTrainerVolume.Value = WorkOut.WorkoutContainer?.Workout?.IsVideoWorkout() == true && currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState != ConsoleState.Test && !localSettings.IsRetailDemoModeEnabled;
+                ShowTrainerVolume.Value = workoutSettings.WorkoutContainer?.Workout?.IsVideoWorkout() == true && currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState != ConsoleState.Test && !localSettings.IsRetailDemoModeEnabled;
 
                 // Runs without awaiting so Init does not wait for the first track lookup.
                 Task.Run(UpdateMusicTrackInfo);
@@ -265,7 +265,7 @@ namespace Wolf.Core.Music.ViewModels
         private void HandleMusicServiceIssues(Exception e)
         {
             Log.Error("Audio", $"FeedFM player state exception with message: {e.Message}. Current state: {mediaService.Music.FeedFm?.ActiveState}", e);
-            analytics.InWorkoutMusicServiceIssue(WorkOut?.WorkoutContainer?.Workout, AudioTrack?.Value, mediaService.Music.FeedFm?.ActiveState ?? MusicState.Stopped);
+            analytics.InWorkoutMusicServiceIssue(workoutSettings?.WorkoutContainer?.Workout, AudioTrack?.Value, mediaService.Music.FeedFm?.ActiveState ?? MusicState.Stopped);
         }
 
         public override Task OnViewShown()
@@ -366,7 +366,7 @@ namespace Wolf.Core.Music.ViewModels
             if (wasMuted && !mediaSettings.MusicVolumeMuted && Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
                 var intVolume = volume * 100;
-                analytics.InWorkoutMusicAction(WorkOut.WorkoutContainer.Workout, AudioPlayerAction.MusicUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
+                analytics.InWorkoutMusicAction(workoutSettings.WorkoutContainer.Workout, AudioPlayerAction.MusicUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
             }
         }
 
@@ -380,7 +380,7 @@ namespace Wolf.Core.Music.ViewModels
             if (oldVal < float.Epsilon && newVal > float.Epsilon && Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
                 var intVolume = newVal * 100;
-                analytics.InWorkoutMusicAction(WorkOut.WorkoutContainer.Workout, AudioPlayerAction.TrainerUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
+                analytics.InWorkoutMusicAction(workoutSettings.WorkoutContainer.Workout, AudioPlayerAction.TrainerUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
             }
 
             // Video volume is set on the main thread, which the player appears to require since
@@ -439,7 +439,7 @@ namespace Wolf.Core.Music.ViewModels
 
             if (Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
-                var workout = WorkOut.WorkoutContainer?.Workout;
+                var workout = workoutSettings.WorkoutContainer?.Workout;
                 // Only an exact zero on release is reported as muted.
                 if (TrainerVolume.Value == 0)
                 {
@@ -471,7 +471,7 @@ namespace Wolf.Core.Music.ViewModels
 
             if (Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
-                var workout = WorkOut.WorkoutContainer?.Workout;
+                var workout = workoutSettings.WorkoutContainer?.Workout;
                 // The value here is a percent from 0 to 100, so below epsilon means zero.
                 if (value < float.Epsilon)
                 {
@@ -547,7 +547,7 @@ namespace Wolf.Core.Music.ViewModels
                 lastSystemVolumeTouchTime = now;
                 SystemVolumeHelper.UpdateVolumeLevel(currentConsoleService,
                                                      deviceInfo,
-                                                     WorkOut,
+                                                     workoutSettings,
                                                      volumePercentAsInt,
                                                      force);
             }
@@ -615,7 +615,7 @@ namespace Wolf.Core.Music.ViewModels
         /// </summary>
         private void UpdateMusicTrackInfo()
         {
-            if (WorkOut.WorkoutContainer?.MusicInfoService == null && !mediaService.Music.WorkoutHasFeedFmMix)
+            if (workoutSettings.WorkoutContainer?.MusicInfoService == null && !mediaService.Music.WorkoutHasFeedFmMix)
                 return;
 
             // Until a first lookup finishes, track info stays hidden so stale values are not
@@ -641,7 +641,7 @@ namespace Wolf.Core.Music.ViewModels
                 MusicTrack track = null;
                 try
                 {
-                    track = await WorkOut.WorkoutContainer.MusicInfoService.TrackAtTime(currentTime);
+                    track = await workoutSettings.WorkoutContainer.MusicInfoService.TrackAtTime(currentTime);
                 }
                 catch (Exception e)
                 {
@@ -739,7 +739,7 @@ namespace Wolf.Core.Music.ViewModels
 
             // While the workout interactor is still applying volume changes, incoming console
             // values would overwrite them, so they are skipped.
-            if (WorkOut?.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.IsProcessingVolumeChanges ?? false)
+            if (workoutSettings?.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.IsProcessingVolumeChanges ?? false)
                 return;
 
             // round to the nearest 10 percent
@@ -997,7 +997,7 @@ namespace Wolf.Core.Music.ViewModels
         private bool IsBuiltinWithHeadphonesConnected =>
             deviceInfo.IsBuiltIn && headphoneConnectionHelper.IsConnected();
 
-        private string WolfWorkoutInstanceId => WorkOut?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
+        private string WolfWorkoutInstanceId => workoutSettings?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
 
         [DependsOn(nameof(IsConsoleRunning))]
         public bool IsShowingBluetoothHeadphones => deviceInfo.IsBuiltIn && localSettings.IsRetailDemoModeEnabled == false && featureFlagProvider?.IsFeatureEnabled(FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true && (!headphoneConnectionHelper.DoesConnectingDuringPlaybackStopBuffering || !IsConsoleRunning.Value);

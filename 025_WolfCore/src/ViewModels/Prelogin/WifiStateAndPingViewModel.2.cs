@@ -51,6 +51,15 @@ namespace Wolf.Core.ViewModels.Prelogin
         [DependsOn(FieldBinding.ChangeTrigger.Set)]
         public readonly INC<bool> IsLoading = new NC<bool>(false);
 
+        /// <summary>
+        /// For the screens that pass only the settings: the location service comes from the container when
+        /// it is registered.
+        /// </summary>
+        protected WifiStateAndPingViewModel(ILocalSettings localSettings)
+            : this(localSettings, Mvx.CanResolve<IGeoLocationService>() ? Mvx.Resolve<IGeoLocationService>() : null)
+        {
+        }
+
         protected WifiStateAndPingViewModel(
             ILocalSettings localSettings,
             IGeoLocationService geoLocationService

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Shire.Core.Extensions;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
@@ -29,6 +30,13 @@ namespace Wolf.Core.ViewModels.InWorkout.HUD {
         public IConsoleConfiguration Configuration { get { return localSettings.WorkoutContainer.ConsoleConfiguration; } }
 
         public string WorkoutID { get; set; }
+
+        /// <summary>
+        /// Map and video workouts show behind the panel, so its background is translucent for them.
+        /// </summary>
+        public bool BackgroundIsTranslucent =>
+            workoutSettings?.WorkoutContainer?.Workout?.IsGoogleMap == true ||
+            workoutSettings?.WorkoutContainer?.Workout?.IsVideoWorkout() == true;
 
         #endregion
 

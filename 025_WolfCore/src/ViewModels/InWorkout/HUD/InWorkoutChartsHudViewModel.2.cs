@@ -81,7 +81,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
 
         public bool IsHeartRateZoneFeatureEnabled { get; private set; }
 
-        public InWorkoutChartDataProvider ChartData => workoutContainerService?.WorkoutContainer?.ChartData;
+        public InWorkoutChartDataProvider ChartData => workoutSettings?.WorkoutContainer?.ChartData;
 
         public Theme CurrentTheme => settings.AppTheme;
 
@@ -216,7 +216,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
                                 // min and max. If any link in the chain is null, the cast to
                                 // double throws and the catch below handles it.
                                 predictedDistance = UnitConversion.UnitUtil.EnsureMeters(UnitConversion.DistanceUnit.Miles,
-                                    (double)(workoutContainerService?.WorkoutContainer?.Workout?.Estimates?.Distance));
+                                    (double)(workoutSettings?.WorkoutContainer?.Workout?.Estimates?.Distance));
                             }
 
                             min = 0;
