@@ -29,6 +29,28 @@ namespace Pelrenia.Core.Util
         }
 
         /// <summary>
+        /// Runs an async handler for each item, one after the other; its errors and those of the
+        /// source are logged.
+        /// </summary>
+        public static IDisposable SubscribeAsyncWithErrorLogging<T>(this IObservable<T> source, Func<T, Task> onNext)
+        {
+            return source
+                .Select(x => Observable.FromAsync(async () =>
+                {
+                    try
+                    {
+                        await onNext(x).ConfigureAwait(false);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Error(Tag, $"Error handling {typeof(T).Name}: {e}", e);
+                    }
+                }))
+                .Concat()
+                .Subscribe(_ => { }, e => Log.Error(Tag, $"Error in observable of {typeof(T).Name}: {e}", e));
+        }
+
+        /// <summary>
         /// Runs an async handler for each item, one after the other, then calls onCompleted when the
         /// source ends; an error of the source or of a handler goes to onError.
         /// </summary>

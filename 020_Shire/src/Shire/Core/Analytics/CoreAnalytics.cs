@@ -13,6 +13,7 @@ using System;
 using System.Globalization;
 using fenreVio.Api.Support;
 using Shire.Core.Services;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Analytics
 {

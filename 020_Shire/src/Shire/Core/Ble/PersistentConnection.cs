@@ -11,6 +11,7 @@ using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core.Connection;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Ble
 {

@@ -12,6 +12,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using Pelrenia.Core.Util;
 
 #endregion
 

@@ -2,6 +2,7 @@ using fenreVio.Logger;
 using Shire.Core.Util.Extensions;
 using System;
 using System.Reactive.Linq;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services
 {

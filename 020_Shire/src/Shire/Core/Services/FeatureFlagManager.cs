@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services
 {

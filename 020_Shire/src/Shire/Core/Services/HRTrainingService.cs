@@ -22,6 +22,7 @@ using Shire.Core.Util.Extensions;
 using static Shire.Core.FitPro.Console.MetricChange;
 using static fenreVio.Api.DataObjects.Workout.Control;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services
 {

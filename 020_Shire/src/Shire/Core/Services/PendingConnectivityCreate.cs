@@ -8,6 +8,7 @@ using fenreVio.Api.DataObjects;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services
 {

@@ -8,6 +8,7 @@ using System.Linq;
 using System;
 using fenreVio.Logger;
 using MvvmCross.Platform.Core;
+using Pelrenia.Core.Util;
 
 
 namespace Shire.Core.WebView

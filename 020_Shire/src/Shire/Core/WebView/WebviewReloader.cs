@@ -4,6 +4,7 @@ using System.Reactive.Subjects;
 using fenreVio.Logger;
 using Plugin.Connectivity.Abstractions;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.WebView
 {

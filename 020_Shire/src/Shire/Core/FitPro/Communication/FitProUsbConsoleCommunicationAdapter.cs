@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.FitPro.Communication
 {

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.Util.Extensions;
 using Pelrenia.FitPro1.Communication;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.FitPro.Communication
 {

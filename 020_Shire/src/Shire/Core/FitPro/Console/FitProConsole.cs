@@ -21,6 +21,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using Pelrenia.FitPro1.DataObjects;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.FitPro.Console
 {

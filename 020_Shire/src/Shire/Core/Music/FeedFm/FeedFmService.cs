@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Music.FeedFm
 {

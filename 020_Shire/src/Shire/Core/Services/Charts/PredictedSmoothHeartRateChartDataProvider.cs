@@ -8,6 +8,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using System.Collections.Generic;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Charts
 {

@@ -16,6 +16,7 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using UnitConversion;
 using fenreVio.Api.DataObjects;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback {
 	public class ControlAdapter : IControlAdapter {

@@ -11,6 +11,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback
 {

@@ -23,6 +23,7 @@ using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using UnitConversion;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback
 {

@@ -15,6 +15,7 @@ using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Weighting = fenreVio.Api.DataObjects.Workout.Control.Weighting;
 using Pelrenia.FitPro1.Bits;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback
 {

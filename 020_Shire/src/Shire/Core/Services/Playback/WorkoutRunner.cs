@@ -28,6 +28,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using UnitConversion;
+using Pelrenia.Core.Util;
 
 #endregion
 

@@ -19,6 +19,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Point = fenreVio.Api.DataObjects.StreetViewPoints.Point;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.StreetView
 {

@@ -2,6 +2,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.Core.Util.Calories;
 using Pelrenia.FitPro1.Bits;
+using Pelrenia.Core.Util;
 namespace Shire.Core.FitPro.Console.Equipmentless
 {
     using System;

@@ -21,6 +21,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Shire.Core.Charts;
 using UnitConversion;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {

@@ -14,6 +14,7 @@ using Shire.Core.Services.Update.Firmware;
 using Shire.Core.Services.Update.Updater;
 using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Ble.KnownTypes;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Update.Ble
 {
