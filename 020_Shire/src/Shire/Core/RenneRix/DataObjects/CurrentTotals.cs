@@ -1,5 +1,6 @@
 using Shire.Core.FitPro.Communication;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -3,6 +3,7 @@ using Shire.Core.FitPro.DataObjects;
 using System;
 using Shire.Core.FitPro.DataObjects;
 using Index = Shire.Core.FitPro.DataObjects.Index;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -5,6 +5,7 @@ using System;
 using Pelrenia.Core.DataObjects;
 using Shire.Core.FitPro.DataObjects;
 using Index = Shire.Core.FitPro.DataObjects.Index;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

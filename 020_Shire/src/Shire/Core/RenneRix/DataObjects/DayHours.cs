@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Shire.Core.FitPro.Communication;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -1,5 +1,7 @@
 using Shire.Core.FitPro.Communication;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -3,6 +3,7 @@ using Shire.Core.FitPro.DataObjects;
 using System;
 using Pelrenia.Core.DataObjects;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -6,6 +6,7 @@ using Shire.Core.FitPro.Connection;
 using Shire.Core.FitPro.Wearable;
 using Shire.Core.RenneRix.DataObjects;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.Wearable
 {
