@@ -64,7 +64,7 @@ namespace UnitConversion
         /// <summary>
         /// The speed, given in the unit, in meters per second.
         /// </summary>
-        public static double EnsureMps(SpeedUnit unit, double value) => ToMps(unit, value);
+        public static double EnsureMps(SpeedUnit unit, double value, int decimals = -1) => Round(ToMps(unit, value), decimals);
 
         /// <summary>
         /// The speed, given in the unit, in kilometers per hour (rounded when decimals are given).
@@ -115,8 +115,8 @@ namespace UnitConversion
         /// <summary>
         /// The speed, given in the unit, in miles per hour, rounded to the decimals.
         /// </summary>
-        public static double EnsureMph(SpeedUnit unit, double value, int decimals) =>
-            Math.Round(ToMps(unit, value) * 3600d / MetersPerMile, decimals);
+        public static double EnsureMph(SpeedUnit unit, double value, int decimals = -1) =>
+            Round(ToMps(unit, value) * 3600d / MetersPerMile, decimals);
     }
 
     public static class WeightExtensions

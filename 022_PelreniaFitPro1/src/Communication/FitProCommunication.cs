@@ -141,6 +141,23 @@ namespace Pelrenia.FitPro1.Communication
         public byte[] FormattedBytes =>
             this.Format == ConnectionType.Ble ? this.ResponseBytesClean : this.Groups.Select(x => x.ResponseBytes).MergeByteList();
 
+        /// <summary>
+        /// A file read or write (wearable files): reads are split into groups of at most 64 bytes.
+        /// </summary>
+        public FitProCommunication(int fileIndex = 0, bool isRead = true, int startIndex = 44, int requestLength = 44, byte[] requestBytes = null)
+        {
+            this.fileIndex = fileIndex;
+            this.isRead = isRead;
+            this.startIndex = startIndex;
+            this.requestLength = requestLength;
+            this.requestBytes = requestBytes;
+            // -1 marks a file type missing from the index; fields are assigned before the throw.
+            if (fileIndex == -1)
+            {
+                throw new Exception("can't get a file with no index");
+            }
+        }
+
         public FitProCommunication(byte[] requestBytes = default)
         {
             // The length is stored in one byte, so a request longer than 255 bytes would wrap.

@@ -62,6 +62,11 @@ namespace Pelrenia.FitPro1.DataObjects
         public int PollingFrequency { get; set; }
         public bool IsUnitMetricDefault { get; set; }
         public bool IsMarketTypeClub { get; set; }
+
+        /// <summary>
+        /// The market-type club flag under the name 020's consoles use.
+        /// </summary>
+        public bool IsCommercialUnit { get => IsMarketTypeClub; set => IsMarketTypeClub = value; }
         public int FitProConfigLibVersion { get; set; }
         public SystemLanguage DefaultLanguage { get; set; }
         public string McuName { get; set; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Pelrenia.FitPro1.Bits;
 
 namespace Shire.Core.FitPro.Equipment
 {
@@ -8,64 +9,64 @@ namespace Shire.Core.FitPro.Equipment
         /// Fields read once when a machine connects: units, limits, timeouts and identity-type
         /// state.
         /// </summary>
-        public static List<Bits.BitField> StartupFields = new List
-                                                            <Bits.BitField>
+        public static List<BitField> StartupFields = new List
+                                                            <BitField>
         {
-            Bits.BitField.SystemUnits, 
-            Bits.BitField.MaxKph, 
-            Bits.BitField.MinKph, 
-            Bits.BitField.MaxGrade, 
-            Bits.BitField.MinGrade, 
-            Bits.BitField.MaxWeight,
-            Bits.BitField.IdleTimeout,
-            Bits.BitField.PauseTimeout,
-            Bits.BitField.CoolDownTimeout,
-            Bits.BitField.WarmupTimeout,
-            Bits.BitField.MaxResistanceLevel,
-            Bits.BitField.Gear, 
-            Bits.BitField.WorkoutMode,
-            Bits.BitField.ActivationLock,
-            Bits.BitField.IsClubUnit
+            BitField.SystemUnits, 
+            BitField.MaxKph, 
+            BitField.MinKph, 
+            BitField.MaxGrade, 
+            BitField.MinGrade, 
+            BitField.MaxWeight,
+            BitField.IdleTimeout,
+            BitField.PauseTimeout,
+            BitField.CoolDownTimeout,
+            BitField.WarmupTimeout,
+            BitField.MaxResistanceLevel,
+            BitField.Gear, 
+            BitField.WorkoutMode,
+            BitField.ActivationLock,
+            BitField.IsClubUnit
         };
 
         /// <summary>
         /// Fields polled again and again during a session. WorkoutMode, Gear, WarmupTimeout and
         /// CoolDownTimeout appear in both lists.
         /// </summary>
-        public static List<Bits.BitField> PeriodicFields = new List
-                                                        <Bits.BitField>
+        public static List<BitField> PeriodicFields = new List
+                                                        <BitField>
         {
-            Bits.BitField.WorkoutMode,
-            Bits.BitField.Grade,
-            Bits.BitField.CurrentTime,
-            Bits.BitField.CurrentDistance,
-            Bits.BitField.CurrentCalories,
-            Bits.BitField.Resistance,
-            Bits.BitField.Gear,
-            Bits.BitField.Rpm,
-            Bits.BitField.LapTime,
-            Bits.BitField.AverageGrade,
-            Bits.BitField.Watts,
-	        Bits.BitField.AverageWatts,
-            Bits.BitField.VerticalMeterNet,
-            Bits.BitField.VerticalMeterGain,
-            Bits.BitField.Pulse,
-            Bits.BitField.WarmupTimeout,
-            Bits.BitField.CoolDownTimeout,
-            Bits.BitField.Kph,
-            Bits.BitField.ActualKph,
-            Bits.BitField.StartRequested,
-            Bits.BitField.FanState,
-            Bits.BitField.Volume,
-            Bits.BitField.PausedTime,
-            Bits.BitField.RunningTime,
-            Bits.BitField.Strokes,
-            Bits.BitField.StrokesPerMin,
-            Bits.BitField.FiveHundredSplit,
-            Bits.BitField.AvgFiveHundredSplit,
-            Bits.BitField.GoalTime,
-            Bits.BitField.KeyObject,
-            Bits.BitField.IsReadyToDisconnect
+            BitField.WorkoutMode,
+            BitField.Grade,
+            BitField.CurrentTime,
+            BitField.CurrentDistance,
+            BitField.CurrentCalories,
+            BitField.Resistance,
+            BitField.Gear,
+            BitField.Rpm,
+            BitField.LapTime,
+            BitField.AverageGrade,
+            BitField.Watts,
+	        BitField.AverageWatts,
+            BitField.VerticalMeterNet,
+            BitField.VerticalMeterGain,
+            BitField.Pulse,
+            BitField.WarmupTimeout,
+            BitField.CoolDownTimeout,
+            BitField.Kph,
+            BitField.ActualKph,
+            BitField.StartRequested,
+            BitField.FanState,
+            BitField.Volume,
+            BitField.PausedTime,
+            BitField.RunningTime,
+            BitField.Strokes,
+            BitField.StrokesPerMin,
+            BitField.FiveHundredSplit,
+            BitField.AvgFiveHundredSplit,
+            BitField.GoalTime,
+            BitField.KeyObject,
+            BitField.IsReadyToDisconnect
         };
     }
 }
