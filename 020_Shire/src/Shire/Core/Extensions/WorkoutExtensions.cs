@@ -13,6 +13,8 @@ using MathNet.Numerics;
 using MoreLinq;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Extensions
 {

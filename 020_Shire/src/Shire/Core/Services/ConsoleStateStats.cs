@@ -13,6 +13,8 @@ using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
 using Pelrenia.Core.Util;
+using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion
 

@@ -23,6 +23,8 @@ using static Shire.Core.FitPro.Console.MetricChange;
 using static fenreVio.Api.DataObjects.Workout.Control;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
+using Pelrenia.Core;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

@@ -4,6 +4,8 @@ using Shire.Core.FitPro.DataObjects;
 using System;
 using Pelrenia.Core.DataObjects;
 using Shire.Core.FitPro.DataObjects;
+using Index = Shire.Core.FitPro.DataObjects.Index;
+using Pelrenia.FitPro1.Communication;
 
 namespace Shire.Core.RenneRix.DataObjects
 {

@@ -33,6 +33,9 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using UnitConversion;
+using Pelrenia.Core;
+using fenreVio.CrashReporter;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback
 {

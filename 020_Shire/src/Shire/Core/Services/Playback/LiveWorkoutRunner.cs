@@ -12,6 +12,7 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.Playback
 {

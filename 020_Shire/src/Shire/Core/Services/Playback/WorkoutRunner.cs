@@ -29,6 +29,8 @@ using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using UnitConversion;
 using Pelrenia.Core.Util;
+using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion
 

@@ -20,6 +20,7 @@ using Shire.Core.Util.Extensions;
 using Point = fenreVio.Api.DataObjects.StreetViewPoints.Point;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services.StreetView
 {
