@@ -5,6 +5,8 @@ using MathNet.Numerics;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
+using IConsoleBasicInfo = Shire.Core.FitPro.Console.IConsoleBasicInfo;
 
 namespace Shire.Core
 {

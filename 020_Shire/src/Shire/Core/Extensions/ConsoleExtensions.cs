@@ -11,6 +11,9 @@ using System.Linq;
 using System.Text;
 using Pelrenia.Core.Console;
 using fenreVio.Api.DataObjects;
+using Pelrenia.Core;
+using Pelrenia.FitPro1.DataObjects;
+using IConsoleBasicInfo = Shire.Core.FitPro.Console.IConsoleBasicInfo;
 
 namespace Shire.Core.Extensions
 {

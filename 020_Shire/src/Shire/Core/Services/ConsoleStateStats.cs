@@ -12,6 +12,9 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
 using UnitConversion;
+using Pelrenia.Core.Util;
+using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion
 

@@ -16,6 +16,8 @@ using Shire.Core.Util.WorkoutSegmentation;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;
 using UnitConversion;
+using Pelrenia.Core;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Util
 {

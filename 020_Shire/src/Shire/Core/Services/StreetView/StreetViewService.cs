@@ -19,6 +19,8 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using Point = fenreVio.Api.DataObjects.StreetViewPoints.Point;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
+using Pelrenia.Core;
 
 namespace Shire.Core.Services.StreetView
 {

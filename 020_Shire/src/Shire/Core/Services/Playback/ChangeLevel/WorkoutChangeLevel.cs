@@ -21,6 +21,10 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Shire.Core.Charts;
 using UnitConversion;
+using Pelrenia.Core.Util;
+using Pelrenia.Core;
+using fenreVio.CrashReporter;
+using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
 {
