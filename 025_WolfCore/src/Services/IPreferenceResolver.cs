@@ -22,6 +22,10 @@ namespace Wolf.Core.Services
         /// </summary>
         /// <returns>the task that contains the result</returns>
         Task<bool> IsMetric();
+        /// <summary>
+        /// The given user's unit choice; without one, the signed-in user's (see IsMetric).
+        /// </summary>
+        Task<bool> GetIsMetric(fenreVio.Api.DataObjects.User user = null, bool clubOwnerSettings = false);
         Task<IWorkoutEstimator> GetEstimator();
     }
 }

@@ -41,6 +41,15 @@ namespace Wolf.Core.Services
             return WorkoutEstimator.Factory(localSettings.Console, weight, height, false, isMetric);
         }
 
+        public Task<bool> GetIsMetric(User user = null, bool clubOwnerSettings = false)
+        {
+            if (user != null && ConsoleType != ConsoleType.SpVirtual)
+            {
+                return Task.FromResult(user.IsMetric);
+            }
+            return IsMetric();
+        }
+
         public async Task<bool> IsMetric()
         {
             // Built-in sim is always metric

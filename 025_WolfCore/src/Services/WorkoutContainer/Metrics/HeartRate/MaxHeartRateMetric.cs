@@ -32,7 +32,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate
             if (CheckIfCurrentStateStatsIsNull() || CurrentStateStats.PulseChanges.CountSafe() < 1) { return; }
 
             // Item2 holds the pulse value of each change.
-            double maxHR = CurrentStateStats.PulseChanges.MaxBy(x => x.Item2).Item2;
+            double maxHR = CurrentStateStats.PulseChanges.MaxBy(x => x.Item2).First().Item2;
 
             Metric = MetricString(maxHR);
         }

@@ -32,7 +32,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Incline
             if (CheckIfCurrentStateStatsIsNull() || CurrentStateStats.GradeChanges.CountSafe() < 1) { return; }
 
             // Item2 holds the grade value of each change.
-            double metricValue = CurrentStateStats.GradeChanges.MaxBy(x => x.Item2).Item2;
+            double metricValue = CurrentStateStats.GradeChanges.MaxBy(x => x.Item2).First().Item2;
 
             Metric = MetricString(metricValue);
         }

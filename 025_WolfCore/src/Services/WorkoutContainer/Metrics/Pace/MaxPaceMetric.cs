@@ -33,7 +33,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Pace
             }
 
             // The highest speed gives the fastest, and so the maximum, pace.
-            double metrics = this.CurrentStateStats.MpsChanges.MaxBy(x => x.Item2).Item2;
+            double metrics = this.CurrentStateStats.MpsChanges.MaxBy(x => x.Item2).First().Item2;
             // Speed is rounded to one decimal before dividing, so pace matches the displayed
             // speed, e.g. 10.04 kph becomes 10.0 kph.
             double metricOptimized = Math.Round(this.workoutContainer?.IsMetric ?? false ? UnitUtil.EnsureKph(SpeedUnit.Mps, metrics, -1) : UnitUtil.EnsureMph(SpeedUnit.Mps, metrics, -1),1,MidpointRounding.AwayFromZero);

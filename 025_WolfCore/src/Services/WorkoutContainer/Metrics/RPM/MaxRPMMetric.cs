@@ -28,7 +28,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.RPM {
                 return;
 
             // Compares on Item2, the RPM value, and shows that value rather than the tuple.
-            double metricValue = CurrentStateStats.RpmChanges.MaxBy(x => x.Item2).Item2;
+            double metricValue = CurrentStateStats.RpmChanges.MaxBy(x => x.Item2).First().Item2;
             Metric = MetricString(metricValue);
         }
     }

@@ -25,7 +25,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Resistance {
                 return;
 
             // Item2 holds the resistance value.
-            double metricValue = CurrentStateStats.ResistanceChanges.MaxBy(x => x.Item2).Item2;
+            double metricValue = CurrentStateStats.ResistanceChanges.MaxBy(x => x.Item2).First().Item2;
             Metric = MetricString(metricValue);
         }
     }

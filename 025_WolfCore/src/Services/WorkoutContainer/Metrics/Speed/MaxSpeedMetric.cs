@@ -45,7 +45,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Speed
             }
 
             // Item2 holds the speed in metres per second; the largest one is the maximum.
-            double metrics = this.CurrentStateStats.MpsChanges.MaxBy(x=>x.Item2).Item2;
+            double metrics = this.CurrentStateStats.MpsChanges.MaxBy(x => x.Item2).First().Item2;
 
             var metricInUnits = this.workoutContainer?.IsMetric ?? false ?
                 UnitUtil.EnsureKph(SpeedUnit.Mps, metrics, this.DecimalDigits) :

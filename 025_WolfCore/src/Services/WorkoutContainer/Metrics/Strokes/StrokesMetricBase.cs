@@ -184,7 +184,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Strokes
 	        }
 
 	        // Ties in MaxBy do not matter since only the shared value is used.
-	        double max = CurrentStateStats.StrokePerMinChanges.MaxBy(x=>x.Item2).Item2;
+	        double max = CurrentStateStats.StrokePerMinChanges.MaxBy(x => x.Item2).First().Item2;
             
             Metric = MetricString(max);
         }

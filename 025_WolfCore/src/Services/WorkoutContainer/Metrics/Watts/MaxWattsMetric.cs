@@ -26,7 +26,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Watts {
             if (CheckIfCurrentStateStatsIsNull() || CurrentStateStats.WattChanges.CountSafe() < 1)
                 return;
 
-            var metricValue = CurrentStateStats.WattChanges.MaxBy(x => x.Item2).Item2;
+            var metricValue = CurrentStateStats.WattChanges.MaxBy(x => x.Item2).First().Item2;
             Metric = MetricString(metricValue);
         }
     }
