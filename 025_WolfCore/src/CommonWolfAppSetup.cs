@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Akavache;
 using Akavache.Sqlite3.Internal;
 using fenreVio.Api;
-using fenreVio.Api.Atlassian;
 using fenreVio.Api.Brightcove;
 using fenreVio.Api.Environments;
 using fenreVio.Api.Gateway;
@@ -49,6 +48,9 @@ using Wolf.Core.Services.WorkoutContainer;
 using Wolf.Core.Util;
 using Wolf.Core.Util.Dashboard;
 using Wolf.Core.Util.WolfEnvironments;
+using Wolf.Core.Hollywood;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Wolf.Core.Services.UploadWorkoutLogs;
 #endregion
 namespace Wolf.Core
 {

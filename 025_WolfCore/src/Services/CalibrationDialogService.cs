@@ -1,7 +1,6 @@
 using System;
 using Shire.Core.FitPro.Console;
 using System.Reactive.Linq;
-using Shire.Core.FitPro.Equipment.Commands;
 using System.Reactive.Subjects;
 using MvvmCross.Platform;
 using Wolf.Core.ViewModels.Settings.Maintenance;
@@ -10,6 +9,7 @@ using Shire.Core.ShireMvx;
 using MvvmCross.Platform.Core;
 using Wolf.Core.ViewModels;
 using Shire.Core.Wifi;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Wolf.Core.Services
 {

@@ -1,9 +1,9 @@
 using MvvmCross.Core.ViewModels;
-using Pelrenia.Core.Console.Equipmentless;
-using Pelrenia.Core.StateGraph.File;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelrenia.Core.Util;
+using Shire.Core.FitPro.Console.Equipmentless.Strength;
+using Shire.Core.Util.WorkoutSegmentation;
 
 namespace Wolf.Core.Services
 {

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
-using Shire.Core.Util.Unit;
 
 namespace Wolf.Core.Services
 {
@@ -23,6 +22,10 @@ namespace Wolf.Core.Services
         /// </summary>
         /// <returns>the task that contains the result</returns>
         Task<bool> IsMetric();
+        /// <summary>
+        /// The given user's unit choice; without one, the signed-in user's (see IsMetric).
+        /// </summary>
+        Task<bool> GetIsMetric(fenreVio.Api.DataObjects.User user = null, bool clubOwnerSettings = false);
         Task<IWorkoutEstimator> GetEstimator();
     }
 }

@@ -4,8 +4,6 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Environments;
 using fenreVio.Logger;
-using Shire.Core.FitPro.ConsoleBase.ViewModels;
-using Wolf.Core.Logger;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 
@@ -41,6 +39,15 @@ namespace Wolf.Core.Services
             // The three lookups run one after another, and each one fetches the user profile
             // separately.
             return WorkoutEstimator.Factory(localSettings.Console, weight, height, false, isMetric);
+        }
+
+        public Task<bool> GetIsMetric(User user = null, bool clubOwnerSettings = false)
+        {
+            if (user != null && ConsoleType != ConsoleType.SpVirtual)
+            {
+                return Task.FromResult(user.IsMetric);
+            }
+            return IsMetric();
         }
 
         public async Task<bool> IsMetric()

@@ -1,7 +1,6 @@
 using Shire.Core.Eru;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;
-using Shire.Core.Util.Reactive;
 using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -11,6 +10,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Interfaces;
 using Wolf.Core.ScreenSaver;
+using Pelrenia.Core.Console;
 using ILocalSettings = Wolf.Core.ILocalSettings;
 
 namespace Wolf.Core.Services

@@ -5,12 +5,12 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.Extensions;
-using Shire.Core.FitPro.Console.MetricChange;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Wolf.Core.Services;
-using Wolf.Core.Services.WorkoutContainer.Music;
+using Wolf.Core.Music.Stock;
 
 namespace Wolf.Core.Util
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Core.ViewModels;
@@ -10,6 +10,7 @@ using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Settings.Languages;
+using System.IO;
 
 namespace Wolf.Core.Controls.AccountSelection
 {

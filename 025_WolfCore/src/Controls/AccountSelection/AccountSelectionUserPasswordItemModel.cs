@@ -1,10 +1,11 @@
 using System;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
+using System.IO;
 
 namespace Wolf.Core.Controls.AccountSelection
 {

@@ -1,10 +1,9 @@
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.ConnectedApps;
 using Shire.Core.ShireMvx;
 using Wolf.Core.ViewModels.Settings.ConnectedApps;
-using Wolf.Core.ViewModels.Settings.Units;
-using Wolf.Core.WebView.JsInterfaces.Messages;
+using System.IO;
 
 namespace Wolf.Core.Controls.ConnectedApps
 {

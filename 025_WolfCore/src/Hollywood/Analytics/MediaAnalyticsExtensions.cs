@@ -2,16 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.LiveWorkouts;
+using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Video;
 using MvvmCross.Platform;
 using Shire.Core.Analytics;
 using Shire.Core.Hollywood;
 using Shire.Core.Source.ErrorHandling;
 using Shire.Core.Source.Services.ConnectivityService;
-using Shire.Core.Tracking;
 using Wolf.Core.Analytics;
-using Wolf.Core.Logging;
 using Wolf.Core.Services;
 using Wolf.Core.Services.MainThread;
 

@@ -21,10 +21,8 @@ using Wolf.Core.Media.Analytics;
 using Wolf.Core.Services;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
-using Wolf.Core.Extensions;
 using Wolf.Core.Media;
 using Wolf.Core.Media.Services;
-using Wolf.Core.Services.Analytics;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.BluetoothDevicePicker;
 using Wolf.Core.ViewModels.InWorkout;
@@ -274,7 +272,7 @@ namespace Wolf.Core.Music.ViewModels
         {
             // A live workout whose console is still in the Ready state shows as paused offline
             // instead of loading.
-            if (bvy?.WorkoutContainer?.WorkoutRunner is LiveWorkoutRunner &&
+            if (workoutSettings?.WorkoutContainer?.WorkoutRunner is LiveWorkoutRunner &&
                 currentConsoleService.ActiveConsole?.LatestBasicInfo?.CurrentState == ConsoleState.Ready)
             {
                 FeedFmMusicState.Value = MusicState.PauseOffline;
@@ -336,7 +334,7 @@ namespace Wolf.Core.Music.ViewModels
         [DependsOn(nameof(IsConsoleRunning))]
         public bool IsShowingBluetoothHeadphones =>
             deviceInfo.IsBuiltIn &&
-            bvs?.IsFeatureEnabled(Shire.Core.Services.FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true &&
+            featureFlagManager?.IsFeatureEnabled(Shire.Core.Services.FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true &&
             (headphoneConnectionHelper?.DoesConnectingDuringPlaybackStopBuffering != true ||
             !IsConsoleRunning.Value) &&
             Pages?.CurrentPage?.Value == 1;

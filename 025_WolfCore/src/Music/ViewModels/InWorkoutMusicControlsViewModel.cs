@@ -17,7 +17,6 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Shire.Core.Ble.Headphone;
-using Shire.Core.Bluetooth.EnabledPipeline;
 using Shire.Core.Extensions;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
@@ -26,7 +25,6 @@ using Shire.Core.Util.Extensions;
 using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Wolf.Core.Analytics;
-using Wolf.Core.Configuration;
 using Wolf.Core.Media;
 using Wolf.Core.Media.Analytics;
 using Wolf.Core.Media.Services;
@@ -40,12 +38,9 @@ using Wolf.Core.Resources;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.BluetoothDevicePicker;
 using Wolf.Core.ViewModels.InWorkout;
-using Wolf.Core.ViewModels.Music;
-using Wolf.Core.ViewModels.ViewModelAbstracts;
 using Wolf.Core.Services.Platform;
 using Shire.Core.Music.FeedFm;
 using Wolf.Core.Services.WorkoutContainer;
-using Wolf.Core.Clubs.Ble.Device;
 
 namespace Wolf.Core.Music.ViewModels
 {
@@ -203,7 +198,7 @@ namespace Wolf.Core.Music.ViewModels
                 SystemVolumeLabel.Value = AppStrings.master_volume;
 
                 musicTracksLoadedSub?.Dispose();
-                musicTracksLoadedSub = WorkOut.WorkoutContainer?.MusicInfoService?.WhenMusicInfoChanged?.SubscribeWithErrorLogging(async _ =>
+                musicTracksLoadedSub = workoutSettings.WorkoutContainer?.MusicInfoService?.WhenMusicInfoChanged?.SubscribeWithErrorLogging(async _ =>
                 {
                     UpdateMusicVolumeAvailability();
                     UpdateMusicTrackInfo();
@@ -235,7 +230,7 @@ namespace Wolf.Core.Music.ViewModels
                 TrainerVolume.Value = mediaSettings.TrainerVolume;
                 TrainerVolumeChanged();
                 UpdateMusicVolumeAvailability();
-                ShowTrainerVolume.Value = WorkOut.WorkoutContainer?.Workout?.IsVideoWorkout() == true && currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState != ConsoleState.Test && !localSettings.IsRetailDemoModeEnabled;
+                ShowTrainerVolume.Value = workoutSettings.WorkoutContainer?.Workout?.IsVideoWorkout() == true && currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState != ConsoleState.Test && !localSettings.IsRetailDemoModeEnabled;
 
                 // Runs without awaiting so Init does not wait for the first track lookup.
                 Task.Run(UpdateMusicTrackInfo);
@@ -270,7 +265,7 @@ namespace Wolf.Core.Music.ViewModels
         private void HandleMusicServiceIssues(Exception e)
         {
             Log.Error("Audio", $"FeedFM player state exception with message: {e.Message}. Current state: {mediaService.Music.FeedFm?.ActiveState}", e);
-            analytics.InWorkoutMusicServiceIssue(WorkOut?.WorkoutContainer?.Workout, AudioTrack?.Value, mediaService.Music.FeedFm?.ActiveState ?? MusicState.Stopped);
+            analytics.InWorkoutMusicServiceIssue(workoutSettings?.WorkoutContainer?.Workout, AudioTrack?.Value, mediaService.Music.FeedFm?.ActiveState ?? MusicState.Stopped);
         }
 
         public override Task OnViewShown()
@@ -371,7 +366,7 @@ namespace Wolf.Core.Music.ViewModels
             if (wasMuted && !mediaSettings.MusicVolumeMuted && Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
                 var intVolume = volume * 100;
-                analytics.InWorkoutMusicAction(WorkOut.WorkoutContainer.Workout, AudioPlayerAction.MusicUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
+                analytics.InWorkoutMusicAction(workoutSettings.WorkoutContainer.Workout, AudioPlayerAction.MusicUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
             }
         }
 
@@ -385,7 +380,7 @@ namespace Wolf.Core.Music.ViewModels
             if (oldVal < float.Epsilon && newVal > float.Epsilon && Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
                 var intVolume = newVal * 100;
-                analytics.InWorkoutMusicAction(WorkOut.WorkoutContainer.Workout, AudioPlayerAction.TrainerUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
+                analytics.InWorkoutMusicAction(workoutSettings.WorkoutContainer.Workout, AudioPlayerAction.TrainerUnMuted, ActivePlayer, (int)intVolume, WolfWorkoutInstanceId);
             }
 
             // Video volume is set on the main thread, which the player appears to require since
@@ -444,7 +439,7 @@ namespace Wolf.Core.Music.ViewModels
 
             if (Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
-                var workout = WorkOut.WorkoutContainer?.Workout;
+                var workout = workoutSettings.WorkoutContainer?.Workout;
                 // Only an exact zero on release is reported as muted.
                 if (TrainerVolume.Value == 0)
                 {
@@ -476,7 +471,7 @@ namespace Wolf.Core.Music.ViewModels
 
             if (Mvx.TryResolve<IWolfAnalytics>(out var analytics))
             {
-                var workout = WorkOut.WorkoutContainer?.Workout;
+                var workout = workoutSettings.WorkoutContainer?.Workout;
                 // The value here is a percent from 0 to 100, so below epsilon means zero.
                 if (value < float.Epsilon)
                 {
@@ -552,7 +547,7 @@ namespace Wolf.Core.Music.ViewModels
                 lastSystemVolumeTouchTime = now;
                 SystemVolumeHelper.UpdateVolumeLevel(currentConsoleService,
                                                      deviceInfo,
-                                                     WorkOut,
+                                                     workoutSettings,
                                                      volumePercentAsInt,
                                                      force);
             }
@@ -620,7 +615,7 @@ namespace Wolf.Core.Music.ViewModels
         /// </summary>
         private void UpdateMusicTrackInfo()
         {
-            if (WorkOut.WorkoutContainer?.MusicInfoService == null && !mediaService.Music.WorkoutHasFeedFmMix)
+            if (workoutSettings.WorkoutContainer?.MusicInfoService == null && !mediaService.Music.WorkoutHasFeedFmMix)
                 return;
 
             // Until a first lookup finishes, track info stays hidden so stale values are not
@@ -646,7 +641,7 @@ namespace Wolf.Core.Music.ViewModels
                 MusicTrack track = null;
                 try
                 {
-                    track = await WorkOut.WorkoutContainer.MusicInfoService.TrackAtTime(currentTime);
+                    track = await workoutSettings.WorkoutContainer.MusicInfoService.TrackAtTime(currentTime);
                 }
                 catch (Exception e)
                 {
@@ -744,7 +739,7 @@ namespace Wolf.Core.Music.ViewModels
 
             // While the workout interactor is still applying volume changes, incoming console
             // values would overwrite them, so they are skipped.
-            if (WorkOut?.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.IsProcessingVolumeChanges ?? false)
+            if (workoutSettings?.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.IsProcessingVolumeChanges ?? false)
                 return;
 
             // round to the nearest 10 percent
@@ -1002,7 +997,7 @@ namespace Wolf.Core.Music.ViewModels
         private bool IsBuiltinWithHeadphonesConnected =>
             deviceInfo.IsBuiltIn && headphoneConnectionHelper.IsConnected();
 
-        private string WolfWorkoutInstanceId => WorkOut?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
+        private string WolfWorkoutInstanceId => workoutSettings?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
 
         [DependsOn(nameof(IsConsoleRunning))]
         public bool IsShowingBluetoothHeadphones => deviceInfo.IsBuiltIn && localSettings.IsRetailDemoModeEnabled == false && featureFlagProvider?.IsFeatureEnabled(FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true && (!headphoneConnectionHelper.DoesConnectingDuringPlaybackStopBuffering || !IsConsoleRunning.Value);

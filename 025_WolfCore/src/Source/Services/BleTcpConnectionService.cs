@@ -13,10 +13,11 @@ using Shire.Core.ShireMvx;
 
 using Wolf.Core.Services;
 using Wolf.Core.Source.ViewModels.Dialogs;
-using Shire.Core.Tcp;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Scan;
 using System.Diagnostics.CodeAnalysis;
+using Pelrenia.Core.Ble.Scan;
+using Pelrenia.Core.Tcp;
 
 namespace Wolf.Core.Source.Services
 {

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
-using fenreVio.Core.Util;
 using fenreVio.Logger;
 using MvvmCross.Platform;
 using Plugin.Connectivity.Abstractions;
@@ -15,15 +14,15 @@ using Refit;
 using Shire.Core.Analytics;
 using Shire.Core.Extensions;
 using Shire.Core.Services;
-using Shire.Core.Modules.Bluetooth.ConsoleLib;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.WorkoutEstimator;
+using static Shire.Core.Util.WorkoutEstimator;
 using Wolf.Core.Analytics;
 using Wolf.Core.DisplayModels;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.Resources;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.Util.Dashboard
 {

@@ -8,7 +8,6 @@ using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
 using MvvmCross.FieldBinding;
 using Shire.Core.Ble.Scan;
-using Shire.Core.Ble.Exceptions;
 using Shire.Core.Model;
 using fenreVio.Api.Device;
 using Wolf.Core.Resources;
@@ -21,6 +20,7 @@ using System.Threading;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using Shire.Core.Ble.Connection.Mocks;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Ble
 {

@@ -7,7 +7,6 @@ using MvvmCross.Core.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Wolf.Core.States;
 using Wolf.Core.Controls;
 using Drawing = System.Drawing;
 using Wolf.Core.Util;
@@ -20,6 +19,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using fenreVio.Collections;
 using Newtonsoft.Json;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using ByteSize;
 using GeoCoordinatePortable;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.WorkoutOfTheDay;
+using static fenreVio.Api.DataObjects.WorkoutOfTheDay;
 using fenreVio.Api.Environments;
 using fenreVio.Api.Support;
 using fenreVio.Logger;
@@ -19,7 +19,6 @@ using MvvmCross.Platform.Core;
 using Shire.Core.Extensions;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
-using Shire.Core.Services.InAppBilling;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
@@ -48,6 +47,8 @@ using Wolf.Core.ViewModels.SafetyKey;
 using Newtonsoft.Json;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

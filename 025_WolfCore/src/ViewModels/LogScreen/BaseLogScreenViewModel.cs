@@ -1,7 +1,6 @@
 using Acr.DeviceInfo;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Services;
 using fenreVio.Api.Gateway;
 using fenreVio.Collections;
 using fenreVio.Logger;
@@ -10,9 +9,6 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Plugins.Location;
 using Refit;
 using Shire.Core;
-using Shire.Core.Database;
-using Shire.Core.DependencyInjection;
-using Shire.Core.Events;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.PropertyDependency.Attributes;
@@ -29,18 +25,17 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Wolf.Core.Analytics;
 using Wolf.Core.ControlModels;
-using Wolf.Core.FitProConsole;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Sharing;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.Util;
-using Wolf.Core.ViewModels.Dialogs.Options;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.Favorites;
-using Wolf.Core.ViewModels.LogScreen.BleDialogs;
-using Wolf.Core.Views.LogScreen;
-using Wolf.Core.Views.LogScreen.BleDialogs;
+using Pelrenia.Core.Console;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Pelrenia.Core.Ble.Service;
+using Xamarin.Essentials;
 
 namespace Wolf.Core.ViewModels.LogScreen
 {

@@ -1,6 +1,5 @@
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.ForceRelevantPaths;
 using fenreVio.Api.Support.Extensions;
 using fenreVio.Collections;
 using fenreVio.Logger;
@@ -13,7 +12,6 @@ using MvvmCross.Plugins.Messenger;
 using Newtonsoft.Json;
 using Shire.Core;
 using Shire.Core.ConnectedApps;
-using Shire.Core.ConnectedApps.Describable;
 using Shire.Core.Competitions;
 using Shire.Core.Services;
 using Shire.Core.Services.Playback;
@@ -22,29 +20,25 @@ using Shire.Core.Source.Api.FenreVio.Gateway.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Events;
 using Shire.Core.WebView;
-using Shire.Core.WebView.Services;
 using Pelrenia.Core.Movement.Types;
-using Pelrenia.FitPro1.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Wolf.Core.ConnectedApps.Util;
-using Wolf.Core.Extensions;
 using Wolf.Core.MvxMessages;
 using Wolf.Core.PresentationHints;
-using Wolf.Core.Reporting;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Api;
-using Wolf.Core.Services.FitnessDevices;
 using Wolf.Core.Services.PostWorkout;
 using Wolf.Core.Services.Refreshing;
 using Wolf.Core.Services.Sharing;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels.LogScreen;
+using Wolf.Core.WebView;
 using static Wolf.Core.ViewModels.LogScreen.BaseLogScreenViewModel;
 
 namespace Wolf.Core.ViewModels.PostWorkout
@@ -214,14 +208,14 @@ namespace Wolf.Core.ViewModels.PostWorkout
 			// back.
 			if (JustCompletedWorkout)
 			{
-				var workout = bvy.WorkoutContainer?.Workout;
+				var workout = workoutSettings.WorkoutContainer?.Workout;
 				
-				var pulseMetrics = bvy.WorkoutContainer?.Stats?.RunningStats;
+				var pulseMetrics = workoutSettings.WorkoutContainer?.Stats?.RunningStats;
 
-				var workoutRunnerContext = bvy.WorkoutContainer?.WorkoutRunner?.RunContext ?? WorkoutRunnerContext.DefaultOnDemandContext;
+				var workoutRunnerContext = workoutSettings.WorkoutContainer?.WorkoutRunner?.RunContext ?? WorkoutRunnerContext.DefaultOnDemandContext;
 
-				var programId = bvy.WorkoutContainer?.ProgramId;
-				var challengeId = bvy.WorkoutContainer?.ChallengeId;
+				var programId = workoutSettings.WorkoutContainer?.ProgramId;
+				var challengeId = workoutSettings.WorkoutContainer?.ChallengeId;
 				var populateResult = await postWorkoutInteractor
 					.PopulateActivityLog(activityLogId, workout?.Id, programId, challengeId, pulseMetrics, workoutRunnerContext);
 				this.uploadedActivityLog = populateResult.ActivityLog;
@@ -273,7 +267,7 @@ namespace Wolf.Core.ViewModels.PostWorkout
 				if(requestedWorkout != null)
 					WorkoutIsHeartrateTest = HRTrainingService.IsHRTestWorkoutId(requestedWorkout.Id);
 
-				var pulseData = bvy.WorkoutContainer?.Stats?.RunningStats;
+				var pulseData = workoutSettings.WorkoutContainer?.Stats?.RunningStats;
 
 				if (!JustCompletedWorkout || (pulseData?.PulseChanges?.Count ?? 0) == 0)
 				{
@@ -313,7 +307,7 @@ namespace Wolf.Core.ViewModels.PostWorkout
 				// supports SmartAdjust. A missing console passes null to that check.
 				if (WorkoutFeatureService.IsSmartAdjustAvailable(currentConsoleService?.ActiveConsole?.ConsoleInfo?.MachineType))
 				{
-					var pulseData = bvy?.WorkoutContainer?.Stats?.RunningStats?.InWorkoutMetrics;
+					var pulseData = workoutSettings?.WorkoutContainer?.Stats?.RunningStats?.InWorkoutMetrics;
 					if (pulseData != null)
 					{
 						await pulseData.Post(FenrevioApi);

@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using System.Windows.Input;
 using FieldBinding;
 using MvvmCross.FieldBinding;
-using fenreVio.Api.DataObjects.Exceptions;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Refit;
@@ -19,6 +18,7 @@ using Wolf.Core.Services.GeoLocation;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Resources;
 using MvvmCross.Platform.Core;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Prelogin
 {
@@ -50,6 +50,15 @@ namespace Wolf.Core.ViewModels.Prelogin
 
         [DependsOn(FieldBinding.ChangeTrigger.Set)]
         public readonly INC<bool> IsLoading = new NC<bool>(false);
+
+        /// <summary>
+        /// For the screens that pass only the settings: the location service comes from the container when
+        /// it is registered.
+        /// </summary>
+        protected WifiStateAndPingViewModel(ILocalSettings localSettings)
+            : this(localSettings, Mvx.CanResolve<IGeoLocationService>() ? Mvx.Resolve<IGeoLocationService>() : null)
+        {
+        }
 
         protected WifiStateAndPingViewModel(
             ILocalSettings localSettings,

@@ -5,8 +5,8 @@ using fenreVio.Logger;
 using fenreVio.Video;
 using Shire.Core.Extensions;
 using Shire.Core.Source.Services;
-using Pelrenia.Core.Console.Decorators;
 using Pelrenia.Core.Util.Calories;
+using Shire.Core.FitPro.Console.BitFields;
 
 namespace Wolf.Core.Services.WorkoutContainer.Handlers
 {

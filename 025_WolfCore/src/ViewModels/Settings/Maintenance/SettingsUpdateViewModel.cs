@@ -6,7 +6,7 @@ using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
-using Shire.Core.Ble.Utils.Timers;
+using static Shire.Core.Ble.Utils.Timers;
 using Shire.Core.Services;
 using Shire.Core.Services.Update;
 using Shire.Core.Services.Update.Updater;
@@ -14,6 +14,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Utils;
 using System.Windows.Input;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {

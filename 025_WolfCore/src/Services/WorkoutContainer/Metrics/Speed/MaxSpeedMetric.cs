@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MoreLinq;
 using MvvmCross.Platform;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
-using Shire.Core.UI.Screens.GearSelect;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
@@ -47,7 +45,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Speed
             }
 
             // Item2 holds the speed in metres per second; the largest one is the maximum.
-            double metrics = this.CurrentStateStats.MpsChanges.MaxBy(x=>x.Item2).Item2;
+            double metrics = this.CurrentStateStats.MpsChanges.MaxBy(x => x.Item2).First().Item2;
 
             var metricInUnits = this.workoutContainer?.IsMetric ?? false ?
                 UnitUtil.EnsureKph(SpeedUnit.Mps, metrics, this.DecimalDigits) :
