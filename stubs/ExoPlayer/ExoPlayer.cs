@@ -1,6 +1,8 @@
 // Stand-in for the types of the ExoPlayer Java library (2.12+) that its binding, part 007, names and does
-// not hold (the binding generator made them from the Java library). Compiled into 007.
-// No JVM: plain peers (handle zero); only the members the parts call.
+// not hold (the binding generator made them from the Java library), and the listener interfaces and event
+// data the app's player listeners (024 Hollywood) take. Compiled into 007.
+// No JVM: plain peers (handle zero); only the members the parts call. Nothing raises a listener here, so
+// the event data the listeners read keep the library's "unset" values.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -38,6 +40,26 @@ namespace Com.Google.Android.Exoplayer2
 		TransientAudioFocusLoss = 1,
 	}
 
+	public enum TimelineChangeReason
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.TIMELINE_CHANGE_REASON_PLAYLIST_CHANGED")]
+		PlaylistChanged = 0,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.TIMELINE_CHANGE_REASON_SOURCE_UPDATE")]
+		SourceUpdate = 1,
+	}
+
+	public enum MediaItemTransitionReason
+	{
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.MEDIA_ITEM_TRANSITION_REASON_REPEAT")]
+		Repeat = 0,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.MEDIA_ITEM_TRANSITION_REASON_AUTO")]
+		Auto = 1,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.MEDIA_ITEM_TRANSITION_REASON_SEEK")]
+		Seek = 2,
+		[IntDefinition (null, JniField = "com/google/android/exoplayer2/Player.MEDIA_ITEM_TRANSITION_REASON_PLAYLIST_CHANGED")]
+		PlaylistChanged = 3,
+	}
+
 	public enum TrackType
 	{
 		[IntDefinition (null, JniField = "com/google/android/exoplayer2/C.TRACK_TYPE_NONE")]
@@ -60,6 +82,8 @@ namespace Com.Google.Android.Exoplayer2
 	public sealed partial class ExoPlaybackException : Java.Lang.Exception
 	{
 		internal ExoPlaybackException (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public ExoPlaybackExceptionType Type { get; }
 	}
 
 	[Register ("com/google/android/exoplayer2/Format", DoNotGenerateAcw = true)]
@@ -68,8 +92,19 @@ namespace Com.Google.Android.Exoplayer2
 		public Format () { }
 		internal Format (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
-		public int Height { get; set; }
+		/// <summary>The value of a field the format does not know.</summary>
+		public const int NoValue = -1;
+
+		public string Id { get; set; }
+		public string Language { get; set; }
+		public int Bitrate { get; set; } = NoValue;
+		public string Codecs { get; set; }
 		public string SampleMimeType { get; set; }
+		public int Width { get; set; } = NoValue;
+		public int Height { get; set; } = NoValue;
+		public float FrameRate { get; set; } = NoValue;
+		public int ChannelCount { get; set; } = NoValue;
+		public int SampleRate { get; set; } = NoValue;
 	}
 
 	[Register ("com/google/android/exoplayer2/FormatHolder", DoNotGenerateAcw = true)]
@@ -94,6 +129,12 @@ namespace Com.Google.Android.Exoplayer2
 		{
 			internal LiveConfiguration (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 		}
+	}
+
+	[Register ("com/google/android/exoplayer2/Player$Events", DoNotGenerateAcw = true)]
+	public sealed partial class PlayerEvents : Java.Lang.Object
+	{
+		internal PlayerEvents (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
 	[Register ("com/google/android/exoplayer2/PlaybackParameters", DoNotGenerateAcw = true)]
@@ -123,6 +164,13 @@ namespace Com.Google.Android.Exoplayer2
 	public abstract partial class Timeline : Java.Lang.Object
 	{
 		protected Timeline (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public abstract int WindowCount { get; }
+		public abstract int PeriodCount { get; }
+		public bool IsEmpty => WindowCount == 0;
+
+		/// <summary>The index of the period with this uid, or -1 (C.INDEX_UNSET) when none has it.</summary>
+		public abstract int GetIndexOfPeriod (Java.Lang.Object uid);
 	}
 
 	[Register ("com/google/android/exoplayer2/Player$EventListener", "", "Com.Google.Android.Exoplayer2.IPlayerEventListenerInvoker")]
@@ -162,6 +210,12 @@ namespace Com.Google.Android.Exoplayer2.Audio
 	public sealed partial class AudioAttributes : Java.Lang.Object
 	{
 		internal AudioAttributes (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		// the library's defaults: unknown content, no flags, media usage, capture allowed by all (1)
+		public int ContentType { get; }
+		public int Flags { get; }
+		public AudioUsage Usage { get; } = AudioUsage.Media;
+		public int AllowedCapturePolicy { get; } = 1;
 	}
 
 	[Register ("com/google/android/exoplayer2/audio/AuxEffectInfo", DoNotGenerateAcw = true)]
@@ -174,6 +228,16 @@ namespace Com.Google.Android.Exoplayer2.Audio
 	public partial interface IAudioListener : IJavaObject, IJavaPeerable
 	{
 	}
+
+	[Register ("com/google/android/exoplayer2/audio/AudioRendererEventListener", "", "Com.Google.Android.Exoplayer2.Audio.IAudioRendererEventListenerInvoker")]
+	public partial interface IAudioRendererEventListener : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/audio/AudioSink$Listener", "", "Com.Google.Android.Exoplayer2.Audio.IAudioSinkListenerInvoker")]
+	public partial interface IAudioSinkListener : IJavaObject, IJavaPeerable
+	{
+	}
 }
 
 namespace Com.Google.Android.Exoplayer2.Decoder
@@ -182,6 +246,12 @@ namespace Com.Google.Android.Exoplayer2.Decoder
 	public partial class DecoderInputBuffer : Java.Lang.Object
 	{
 		protected DecoderInputBuffer (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+	}
+
+	[Register ("com/google/android/exoplayer2/decoder/DecoderReuseEvaluation", DoNotGenerateAcw = true)]
+	public sealed partial class DecoderReuseEvaluation : Java.Lang.Object
+	{
+		internal DecoderReuseEvaluation (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
 	[Register ("com/google/android/exoplayer2/decoder/Decoder", "", "Com.Google.Android.Exoplayer2.Decoder.IDecoderInvoker")]
@@ -267,6 +337,42 @@ namespace Com.Google.Android.Exoplayer2.Source
 	public sealed partial class MediaSourceMediaPeriodId : Java.Lang.Object
 	{
 		internal MediaSourceMediaPeriodId (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public Java.Lang.Object PeriodUid { get; }
+		public long WindowSequenceNumber { get; } = NoValue;
+
+		const long NoValue = -1;
+	}
+
+	/// <summary>A load's data source request and its outcome so far.</summary>
+	[Register ("com/google/android/exoplayer2/source/LoadEventInfo", DoNotGenerateAcw = true)]
+	public sealed partial class LoadEventInfo : Java.Lang.Object
+	{
+		internal LoadEventInfo (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public Upstream.DataSpec DataSpec { get; }
+		public global::Android.Net.Uri Uri { get; }
+		/// <summary>Each header name to the list of its values.</summary>
+		public System.Collections.IDictionary ResponseHeaders { get; } = new Dictionary<string, IList<string>> ();
+		public long ElapsedRealtimeMs { get; }
+		public long LoadDurationMs { get; }
+		public long BytesLoaded { get; }
+	}
+
+	/// <summary>What a load was for: its data type, track and media time span.</summary>
+	[Register ("com/google/android/exoplayer2/source/MediaLoadData", DoNotGenerateAcw = true)]
+	public sealed partial class MediaLoadData : Java.Lang.Object
+	{
+		internal MediaLoadData (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public DataType DataType { get; }
+		public TrackType TrackType { get; } = TrackType.Unknown;
+		public Format TrackFormat { get; }
+		public Trackselection.SelectionReason TrackSelectionReason { get; }
+		public long MediaStartTimeMs { get; } = TimeUnset;
+		public long MediaEndTimeMs { get; } = TimeUnset;
+
+		const long TimeUnset = long.MinValue + 1;
 	}
 
 	[Register ("com/google/android/exoplayer2/source/MediaSourceEventListener$EventDispatcher", DoNotGenerateAcw = true)]
@@ -304,10 +410,17 @@ namespace Com.Google.Android.Exoplayer2.Source
 		public int Length => trackGroups.Length;
 
 		public TrackGroup Get (int index) => trackGroups [index];
+
+		public bool IsEmpty => trackGroups.Length == 0;
 	}
 
 	[Register ("com/google/android/exoplayer2/source/MediaSource", "", "Com.Google.Android.Exoplayer2.Source.IMediaSourceInvoker")]
 	public partial interface IMediaSource : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/source/MediaSourceEventListener", "", "Com.Google.Android.Exoplayer2.Source.IMediaSourceEventListenerInvoker")]
+	public partial interface IMediaSourceEventListener : IJavaObject, IJavaPeerable
 	{
 	}
 
@@ -405,10 +518,20 @@ namespace Com.Google.Android.Exoplayer2.Trackselection
 		internal ExoTrackSelectionDefinition (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 	}
 
+	/// <summary>The track selections of a player's renderers, one slot each (null where a renderer selected none).</summary>
 	[Register ("com/google/android/exoplayer2/trackselection/TrackSelectionArray", DoNotGenerateAcw = true)]
 	public sealed partial class TrackSelectionArray : Java.Lang.Object
 	{
-		internal TrackSelectionArray (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+		readonly ITrackSelection [] trackSelections;
+
+		public TrackSelectionArray (params ITrackSelection [] trackSelections)
+		{
+			this.trackSelections = trackSelections ?? new ITrackSelection [0];
+		}
+
+		public int Length => trackSelections.Length;
+
+		public ITrackSelection Get (int index) => trackSelections [index];
 	}
 
 	[Register ("com/google/android/exoplayer2/trackselection/TrackSelector", DoNotGenerateAcw = true)]
@@ -430,6 +553,13 @@ namespace Com.Google.Android.Exoplayer2.Upstream
 	public sealed partial class DataSpec : Java.Lang.Object
 	{
 		internal DataSpec (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+		public long UriPositionOffset { get; }
+		public long Position { get; }
+		/// <summary>The request's length in bytes, or -1 (C.LENGTH_UNSET) for up to the end.</summary>
+		public long Length { get; } = -1;
+		public string Key { get; }
+		public int Flags { get; }
 	}
 
 	/// <summary>The request headers a factory gives each data source it makes.</summary>
@@ -490,6 +620,19 @@ namespace Com.Google.Android.Exoplayer2.Upstream
 
 	[Register ("com/google/android/exoplayer2/upstream/LoadErrorHandlingPolicy", "", "Com.Google.Android.Exoplayer2.Upstream.ILoadErrorHandlingPolicyInvoker")]
 	public partial interface ILoadErrorHandlingPolicy : IJavaObject, IJavaPeerable
+	{
+	}
+}
+
+namespace Com.Google.Android.Exoplayer2.Video
+{
+	[Register ("com/google/android/exoplayer2/video/VideoListener", "", "Com.Google.Android.Exoplayer2.Video.IVideoListenerInvoker")]
+	public partial interface IVideoListener : IJavaObject, IJavaPeerable
+	{
+	}
+
+	[Register ("com/google/android/exoplayer2/video/VideoRendererEventListener", "", "Com.Google.Android.Exoplayer2.Video.IVideoRendererEventListenerInvoker")]
+	public partial interface IVideoRendererEventListener : IJavaObject, IJavaPeerable
 	{
 	}
 }

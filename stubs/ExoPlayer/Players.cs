@@ -158,6 +158,9 @@ namespace Com.Google.Android.Exoplayer2.Util
 
 		/// <summary>Whether the MIME type's top-level type is video.</summary>
 		public static bool IsVideo (string mimeType) => mimeType != null && mimeType.StartsWith ("video/", StringComparison.Ordinal);
+
+		/// <summary>Whether the MIME type's top-level type is audio.</summary>
+		public static bool IsAudio (string mimeType) => mimeType != null && mimeType.StartsWith ("audio/", StringComparison.Ordinal);
 	}
 }
 

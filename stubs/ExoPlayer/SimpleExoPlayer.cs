@@ -91,10 +91,15 @@ namespace Com.Google.Android.Exoplayer2.Decoder
 	[Register ("com/google/android/exoplayer2/decoder/DecoderCounters", DoNotGenerateAcw = true)]
 	public sealed partial class DecoderCounters : Java.Lang.Object
 	{
+		public int DecoderInitCount;
+		public int DecoderReleaseCount;
+		public int InputBufferCount;
+		public int SkippedInputBufferCount;
 		public int RenderedOutputBufferCount;
 		public int SkippedOutputBufferCount;
 		public int DroppedBufferCount;
 		public int MaxConsecutiveDroppedBufferCount;
+		public int DroppedToKeyframeCount;
 
 		public void EnsureUpdated () { }
 	}
