@@ -18,8 +18,8 @@ namespace fenreVio.Api.Tests
         public const string ClientSecret = "wolf-console-secret";
 
         /// <summary>
-        /// The app's own way to a local server: an environment pointed at it by ConfigureViperSettings;
-        /// its gateway (a fixed host in every environment) is the same server here.
+        /// The app's own way to a local server: an environment pointed at it by ConfigureViperSettings
+        /// (its API endpoints and its gateway).
         /// </summary>
         public static IFenrevioEnvironment Environment(string url) => new LocalEnvironment(url);
 
@@ -28,7 +28,6 @@ namespace fenreVio.Api.Tests
             public LocalEnvironment(string url) : base(TestSupport.ClientId, TestSupport.ClientSecret)
             {
                 ConfigureViperSettings(url);
-                BaseGatewayAPIUrl = url;
             }
         }
 

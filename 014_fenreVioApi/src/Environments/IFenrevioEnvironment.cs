@@ -69,8 +69,8 @@ namespace fenreVio.Api.Environments
         }
 
         /// <summary>
-        /// Points both endpoints at one URL and renames the environment to Custom. The other
-        /// settings are kept.
+        /// Points both endpoints and the gateway at one URL and renames the environment to Custom.
+        /// The other settings are kept.
         /// </summary>
         public virtual void ConfigureViperSettings(string endpoint)
         {
@@ -78,6 +78,7 @@ namespace fenreVio.Api.Environments
             EnvironmentType = Environments.Custom;
             Endpoint = endpoint ?? string.Empty;
             DebugEndpoint = endpoint ?? string.Empty;
+            BaseGatewayAPIUrl = endpoint ?? string.Empty;
         }
     }
 

@@ -1,0 +1,361 @@
+// Stand-in for Android itself, as far as the app needs it to run here (no device, no JVM): the installed
+// package (its manifest, resources and stored app data), the start (application object, launcher activity),
+// the main loop, and the user at the screen, who types commands, one a line, on standard input:
+//   screen            the top activity, its fragments, the dialogs shown, each view with an id (name, class, shown, text)
+//   click ID          a tap on the view with that id name (PerformClick)
+//   text ID VALUE     typing VALUE into the EditText with that id name (its text-changed events run)
+//   back              the Back key (the top dialog, else the top activity's OnBackPressed)
+//   js JSON           a message from the page in the web view shown, through the JavaScript interface the app added
+//   signin EMAIL PASSWORD   what the sign-in page does: a password token from the API, then its SetAuthCredentials message
+//   wait SECONDS      the main loop runs that long
+//   quit              the process ends (as Android ends an app's process)
+// Options (the app's stored data on a device, set before the start): --api URL (LocalSettings EnvironmentToUse =
+// Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reactive.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Akavache;
+using Android.App;
+using Android.Runtime;
+using Android.Widget;
+
+namespace AndroidHost
+{
+    public static class Program
+    {
+        static readonly object consoleGate = new object();
+        static ActivityManager manager;
+        static string apiUrl;
+
+        /// <summary>A line of the host's own (what Android would show or log), on standard output.</summary>
+        internal static void Say(string text)
+        {
+            lock (consoleGate)
+                Console.Out.WriteLine("host: " + text);
+        }
+
+        public static int Main(string[] args) => Run(args, typeof(Wolf.Android.Resource).Assembly);
+
+        /// <summary>Runs the app whose Android layer is that assembly.</summary>
+        public static int Run(string[] args, Assembly app)
+        {
+            string flags = null, data = null;
+            for (var i = 0; i < args.Length; i++)
+            {
+                string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException(args[i] + " needs a value");
+                switch (args[i])
+                {
+                    case "--api": apiUrl = Next(); break;
+                    case "--flags": flags = Path.GetFullPath(Next()); break;
+                    case "--data": data = Path.GetFullPath(Next()); break;
+                    default:
+                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR]");
+                        return 2;
+                }
+            }
+
+            // the app's data folder: Android's app folders, and LocalApplicationData (the app's files folder on a
+            // device), where Akavache, PCLStorage and the other stand-ins keep theirs
+            if (data != null)
+                HostEnvironment.DataFolder = data;
+            Directory.CreateDirectory(HostEnvironment.DataFolder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(HostEnvironment.DataFolder, "files"));
+            if (flags != null)
+                Environment.SetEnvironmentVariable("LD_FLAG_FILE", flags);
+
+            var here = AppContext.BaseDirectory;
+            ReadManifest(Path.Combine(here, "AndroidManifest.xml"));
+            ResourceTable.Folder = Path.Combine(here, "Resources");
+            if (File.Exists(Path.Combine(here, "Resources", "R.txt")))
+                ResourceTable.LoadSymbols(Path.Combine(here, "Resources", "R.txt"));
+            if (apiUrl != null)
+                PointAppAt(apiUrl);
+
+            HostEnvironment.PrepareMainLooper();
+            SynchronizationContext.SetSynchronizationContext(Application.SynchronizationContext);
+            HostEnvironment.ToastHandler = text => Say("toast " + text);
+            manager = new ActivityManager();
+
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                    lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true, Name = "input" }.Start();
+
+            Guard(() =>
+            {
+                manager.CreateApplication(app);
+                var launcher = ActivityManager.FindLauncher(app);
+                if (launcher == null)
+                    Say($"no activity of {app.GetName().Name} has MainLauncher = true: nothing to start");
+                else
+                    manager.Launch(launcher);
+            });
+
+            while (true)
+            {
+                Settle();
+                string command;
+                while (!lines.TryTake(out command))
+                {
+                    if (lines.IsCompleted)
+                        return 0;
+                    Guard(() => HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(50)));
+                }
+                command = command.Trim();
+                if (command.Length == 0 || command.StartsWith("#", StringComparison.Ordinal))
+                    continue;
+                if (command == "quit")
+                    return 0;
+                Guard(() => Execute(command));
+            }
+        }
+
+        /// <summary>The package's name and version, from the app's manifest.</summary>
+        static void ReadManifest(string path)
+        {
+            if (!File.Exists(path))
+                return;
+            XNamespace android = "http://schemas.android.com/apk/res/android";
+            var root = XDocument.Load(path).Root;
+            HostEnvironment.PackageName = (string)root.Attribute("package") ?? HostEnvironment.PackageName;
+            if (int.TryParse((string)root.Attribute(android + "versionCode"), out var code))
+                HostEnvironment.VersionCode = code;
+            HostEnvironment.VersionName = (string)root.Attribute(android + "versionName") ?? HostEnvironment.VersionName;
+        }
+
+        /// <summary>
+        /// The app's stored settings (Wolf.Core LocalSettings: one JSON object under "local-settings" in the secure
+        /// Akavache cache of the app, named "wolf") point its API at the url, as on a device where the secret
+        /// settings chose a custom API: EnvironmentToUse = Custom, CustomApiUrl; BuildNumber is this build's, as
+        /// after an earlier run of it (a new build would move the environment back to its target).
+        /// </summary>
+        static void PointAppAt(string url)
+        {
+            BlobCache.ApplicationName = "wolf";
+            var cache = BlobCache.Secure;
+            Newtonsoft.Json.Linq.JObject settings;
+            try
+            {
+                settings = cache.GetObject<Newtonsoft.Json.Linq.JObject>("local-settings").Wait();
+            }
+            catch (KeyNotFoundException)
+            {
+                settings = new Newtonsoft.Json.Linq.JObject();
+            }
+            settings["EnvironmentToUse"] = "Custom";
+            settings["CustomApiUrl"] = url;
+            settings["BuildNumber"] = HostEnvironment.VersionCode;
+            cache.InsertObject("local-settings", settings).Wait();
+        }
+
+        /// <summary>Runs the main loop until the app is quiet (nothing ran for 300 ms), 10 s at most.</summary>
+        static void Settle()
+        {
+            var quiet = 0;
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (quiet < 3 && DateTime.UtcNow < end)
+            {
+                var ran = 0;
+                Guard(() => ran = HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(100)));
+                quiet = ran == 0 ? quiet + 1 : 0;
+            }
+        }
+
+        /// <summary>Runs on the main thread; an exception the app lets through ends the process, as on Android.</summary>
+        static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Crash(e);
+            }
+        }
+
+        static void Crash(Exception e)
+        {
+            Say("the app crashed (Android ends its process): " + e);
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler?.UncaughtException(null, Java.Lang.Throwable.FromException(e));
+            Console.Out.Flush();
+            Environment.Exit(1);
+        }
+
+        static void Execute(string command)
+        {
+            var parts = command.Split(new[] { ' ' }, 2);
+            var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "screen":
+                    lock (consoleGate)
+                        Screen.Print(Console.Out, manager);
+                    break;
+                case "click":
+                {
+                    var view = Screen.Find(manager.Top, rest, out var problem);
+                    if (view == null)
+                        Say("click: " + problem);
+                    else if (!view.PerformClick())
+                        Say($"click: {rest} has no click listener");
+                    break;
+                }
+                case "text":
+                {
+                    var split = rest.Split(new[] { ' ' }, 2);
+                    var view = Screen.Find(manager.Top, split[0], out var problem);
+                    if (view == null)
+                        Say("text: " + problem);
+                    else if (!(view is EditText edit))
+                        Say($"text: {split[0]} is a {view.GetType().Name}, not an EditText");
+                    else
+                        edit.Text = split.Length > 1 ? split[1] : "";
+                    break;
+                }
+                case "back":
+                    manager.Back();
+                    break;
+                case "js":
+                    PageMessage(rest);
+                    break;
+                case "signin":
+                {
+                    var split = rest.Split(new[] { ' ' }, 2);
+                    if (split.Length < 2)
+                        Say("signin EMAIL PASSWORD");
+                    else
+                        SignIn(split[0], split[1].Trim());
+                    break;
+                }
+                case "wait":
+                    if (double.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds))
+                        HostEnvironment.RunMainLoop(TimeSpan.FromSeconds(seconds));
+                    else
+                        Say("wait SECONDS");
+                    break;
+                default:
+                    Say($"unknown command {parts[0]} (screen, click ID, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A message from the page in the web view shown: the page calls the method the app exposed through the web
+        /// view's JavaScript interface ([JavascriptInterface] or [Export], one argument), which WebView runs on a
+        /// thread of its own, not the main thread; the main loop runs meanwhile.
+        /// </summary>
+        static void PageMessage(string json)
+        {
+            var webView = Screen.CurrentWebView(manager.Top);
+            if (webView == null)
+            {
+                Say("js: no web view is shown");
+                return;
+            }
+            var entries = HostEnvironment.GetJavascriptInterfaces(webView)
+                .SelectMany(kv => kv.Value.GetType().GetMethods()
+                    .Where(m => m.GetParameters().Length == 1 &&
+                                (m.IsDefined(typeof(Android.Webkit.JavascriptInterfaceAttribute), true) || m.IsDefined(typeof(Java.Interop.ExportAttribute), true)))
+                    .Select(m => (Interface: kv.Key, Method: m.GetCustomAttribute<Java.Interop.ExportAttribute>(true)?.Name ?? m.Name)))
+                .Distinct()
+                .ToList();
+            if (entries.Count == 0)
+            {
+                Say("js: the web view has no JavaScript interface the page could call");
+                return;
+            }
+            if (entries.Count > 1)
+                Say($"js: the page could call {string.Join(", ", entries.Select(e => e.Interface + "." + e.Method))}; it calls the first");
+            var (name, method) = entries[0];
+            var call = Task.Run(() => HostEnvironment.CallJavascriptInterface(webView, name, method, json));
+            while (!call.IsCompleted)
+                HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(20));
+            if (call.IsFaulted)
+                Crash(call.Exception.InnerException is TargetInvocationException t ? t.InnerException : call.Exception.InnerException);
+        }
+
+        /// <summary>
+        /// What the sign-in page does: a password token from the API (POST oauth/token with the client credentials
+        /// the app itself sends, those of its API service's environment), then its message SetAuthCredentials.
+        /// </summary>
+        static void SignIn(string email, string password)
+        {
+            var environment = AppApiEnvironment();
+            var baseUrl = (string)environment?.GetType().GetProperty("Endpoint")?.GetValue(environment);
+            if (string.IsNullOrEmpty(baseUrl))
+                baseUrl = apiUrl;
+            if (environment == null || string.IsNullOrEmpty(baseUrl))
+            {
+                Say("signin: the app has no API service yet (nothing to take the client credentials from)");
+                return;
+            }
+            var form = new Dictionary<string, string>
+            {
+                ["grant_type"] = "password",
+                ["username"] = email,
+                ["password"] = password,
+                ["client_id"] = (string)environment.GetType().GetProperty("ClientId")?.GetValue(environment),
+                ["client_secret"] = (string)environment.GetType().GetProperty("ClientSecret")?.GetValue(environment),
+            };
+            var request = Task.Run(async () =>
+            {
+                using (var http = new HttpClient())
+                {
+                    var response = await http.PostAsync(new Uri(new Uri(baseUrl.TrimEnd('/') + "/"), "oauth/token"), new FormUrlEncodedContent(form));
+                    return (response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
+                }
+            });
+            while (!request.IsCompleted)
+                HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(20));
+            if (request.IsFaulted)
+            {
+                Say("signin: the API is not reachable: " + request.Exception.InnerException.Message);
+                return;
+            }
+            var (ok, body) = request.Result;
+            if (!ok)
+            {
+                Say("signin: the API refused: " + body);
+                return;
+            }
+            var token = JsonNode.Parse(body);
+            var message = new JsonObject
+            {
+                ["methodName"] = "SetAuthCredentials",
+                ["bearerToken"] = (string)token["access_token"],
+                ["refreshToken"] = (string)token["refresh_token"],
+                ["expiresIn"] = token["expires_in"]?.ToString(),
+            };
+            PageMessage(message.ToJsonString());
+        }
+
+        /// <summary>The environment of the app's registered API service (Wolf.Core's IFenrevioApiService), or null.</summary>
+        static object AppApiEnvironment()
+        {
+            var mvx = HostEnvironment.FindType("MvvmCross.Platform.Mvx");
+            var service = HostEnvironment.FindType("fenreVio.Api.IFenrevioApiService");
+            if (mvx == null || service == null)
+                return null;
+            var canResolve = mvx.GetMethods().FirstOrDefault(m => m.Name == "CanResolve" && m.IsGenericMethodDefinition && m.GetParameters().Length == 0);
+            var resolve = mvx.GetMethods().FirstOrDefault(m => m.Name == "Resolve" && m.IsGenericMethodDefinition && m.GetParameters().Length == 0);
+            if (canResolve == null || resolve == null || !(bool)canResolve.MakeGenericMethod(service).Invoke(null, null))
+                return null;
+            var api = resolve.MakeGenericMethod(service).Invoke(null, null);
+            return service.GetProperty("Environment")?.GetValue(api);
+        }
+    }
+}
