@@ -1,6 +1,7 @@
 // Stand-in for Android's activity manager (no Android here): it makes the application object, keeps the
 // app's activity stack and drives each activity through its lifecycle as the system does when the app starts
-// an activity, finishes one or the user presses Back. Fragments follow their activity (the Android stand-in
+// an activity, finishes one or the user presses Back; it runs the services the app starts (created once,
+// a start command each start, destroyed when stopped). Fragments follow their activity (the Android stand-in
 // moves them), dialogs are the Android stand-in's shown dialogs.
 using System;
 using System.Collections.Generic;
@@ -28,6 +29,8 @@ namespace AndroidHost
         }
 
         readonly List<Record> stack = new List<Record>();
+        readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
+        int startId;
         readonly Handler main = new Handler(Looper.MainLooper);
 
         public Application Application { get; private set; }
@@ -41,6 +44,35 @@ namespace AndroidHost
         {
             HostEnvironment.StartActivityHandler = (caller, intent, requestCode) => main.Post(() => Start(caller, intent, requestCode));
             HostEnvironment.FinishHandler = activity => main.Post(() => Finish(activity));
+            HostEnvironment.StartServiceHandler = (caller, intent) => main.Post(() => StartService(intent));
+            HostEnvironment.StopServiceHandler = (caller, intent) => main.Post(() => StopService(intent));
+        }
+
+        void StartService(Intent intent)
+        {
+            var type = HostEnvironment.GetComponentType(intent);
+            if (type == null || !typeof(Service).IsAssignableFrom(type))
+            {
+                Program.Say($"no service here for the intent (action {intent.Action ?? "none"})");
+                return;
+            }
+            if (!services.TryGetValue(type, out var service))
+            {
+                services[type] = service = (Service)Activator.CreateInstance(type);
+                Program.Say($"service {type.FullName} created");
+                service.OnCreate();
+            }
+            service.OnStartCommand(intent, 0, ++startId);
+        }
+
+        void StopService(Intent intent)
+        {
+            var type = HostEnvironment.GetComponentType(intent);
+            if (type != null && services.Remove(type, out var service))
+            {
+                service.OnDestroy();
+                Program.Say($"service {type.FullName} destroyed");
+            }
         }
 
         /// <summary>The app's [Application] class (Android's own Application when it names none), made and created.</summary>

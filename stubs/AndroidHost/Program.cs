@@ -187,8 +187,18 @@ namespace AndroidHost
             }
         }
 
+        /// <summary>
+        /// An exception out of the app's code on the main loop: the app's AndroidEnvironment.UnhandledExceptionRaiser
+        /// handlers hear it first (one may mark it handled: the app goes on); else the default uncaught-exception
+        /// handler, and the process ends.
+        /// </summary>
         static void Crash(Exception e)
         {
+            if (AndroidEnvironment.RaiseUnhandledException(e))
+            {
+                Say("the app handled an unhandled exception: " + e.Message);
+                return;
+            }
             Say("the app crashed (Android ends its process): " + e);
             Java.Lang.Thread.DefaultUncaughtExceptionHandler?.UncaughtException(null, Java.Lang.Throwable.FromException(e));
             Console.Out.Flush();
