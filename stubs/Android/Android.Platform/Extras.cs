@@ -778,6 +778,13 @@ namespace Java.Lang
 		public override string ToString () => "class " + Name;
 	}
 
+	[Register ("java/lang/InterruptedException", DoNotGenerateAcw = true)]
+	public partial class InterruptedException : Exception
+	{
+		public InterruptedException () { }
+		public InterruptedException (string message) : base (message) { }
+	}
+
 	[Register ("java/lang/NoSuchFieldException", DoNotGenerateAcw = true)]
 	public partial class NoSuchFieldException : ReflectiveOperationException
 	{
@@ -859,6 +866,18 @@ namespace Java.Net
 	}
 }
 
+namespace Java.Net
+{
+	[Register ("java/net/URLEncoder", DoNotGenerateAcw = true)]
+	public partial class URLEncoder : Java.Lang.Object
+	{
+		URLEncoder () { }
+
+		/// <summary>application/x-www-form-urlencoded: spaces as '+'.</summary>
+		public static string Encode (string s, string enc) => System.Net.WebUtility.UrlEncode (s);
+	}
+}
+
 namespace Java.IO
 {
 	[Register ("java/io/FileDescriptor", DoNotGenerateAcw = true)]
@@ -896,5 +915,34 @@ namespace Android.Accounts
 		public Account (string name, string type) { Name = name; Type = type; }
 		public string Name { get; }
 		public string Type { get; }
+	}
+}
+
+namespace Java.Util
+{
+	/// <summary>Time zones: this machine's (IANA ids).</summary>
+	[Register ("java/util/TimeZone", DoNotGenerateAcw = true)]
+	public partial class TimeZone : Java.Lang.Object
+	{
+		readonly TimeZoneInfo info;
+
+		TimeZone (TimeZoneInfo info) { this.info = info; }
+
+		public static TimeZone Default => new TimeZone (TimeZoneInfo.Local);
+		public static TimeZone GetTimeZone (string id) { try { return new TimeZone (TimeZoneInfo.FindSystemTimeZoneById (id)); } catch (TimeZoneNotFoundException) { return new TimeZone (TimeZoneInfo.Utc); } }
+		public static string [] GetAvailableIDs () => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (TimeZoneInfo.GetSystemTimeZones (), z => z.Id));
+		public static string [] GetAvailableIDs (int rawOffset) => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (TimeZoneInfo.GetSystemTimeZones (), z => (int) z.BaseUtcOffset.TotalMilliseconds == rawOffset), z => z.Id));
+		public string ID => info.Id;
+		public string DisplayName => info.DisplayName;
+		public int RawOffset => (int) info.BaseUtcOffset.TotalMilliseconds;
+	}
+}
+
+namespace Java.Lang
+{
+	[Register ("java/lang/ClassLoader", DoNotGenerateAcw = true)]
+	public abstract partial class ClassLoader : Object
+	{
+		protected ClassLoader () { }
 	}
 }
