@@ -161,7 +161,10 @@ namespace AndroidHost
             cache.InsertObject("local-settings", settings).Wait();
         }
 
-        /// <summary>Runs the main loop until the app is quiet (nothing ran for 300 ms), 10 s at most.</summary>
+        /// <summary>
+        /// Runs the main loop until the app is quiet for 300 ms (nothing ran on the main loop, and no work of the
+        /// thread pool, where its background work and I/O completions run, was waiting or done), 10 s at most.
+        /// </summary>
         static void Settle()
         {
             var quiet = 0;
@@ -169,8 +172,9 @@ namespace AndroidHost
             while (quiet < 3 && DateTime.UtcNow < end)
             {
                 var ran = 0;
+                var done = ThreadPool.CompletedWorkItemCount;
                 Guard(() => ran = HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(100)));
-                quiet = ran == 0 ? quiet + 1 : 0;
+                quiet = ran == 0 && ThreadPool.CompletedWorkItemCount == done && ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
             }
         }
 
