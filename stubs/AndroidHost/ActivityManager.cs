@@ -42,7 +42,17 @@ namespace AndroidHost
 
         public ActivityManager()
         {
-            HostEnvironment.StartActivityHandler = (caller, intent, requestCode) => main.Post(() => Start(caller, intent, requestCode));
+            HostEnvironment.StartActivityHandler = (caller, intent, requestCode) =>
+            {
+                // as Android: an intent no activity of the app takes (no other app is installed here) is refused at once
+                var type = HostEnvironment.GetComponentType(intent);
+                if (type == null || !typeof(Activity).IsAssignableFrom(type))
+                {
+                    Program.Say($"no activity here for the intent (action {intent.Action ?? "none"}, data {intent.DataString ?? "none"})");
+                    throw new ActivityNotFoundException($"No Activity found to handle Intent {{ act={intent.Action} dat={intent.DataString} }}");
+                }
+                main.Post(() => Start(caller, intent, requestCode));
+            };
             HostEnvironment.FinishHandler = activity => main.Post(() => Finish(activity));
             HostEnvironment.StartServiceHandler = (caller, intent) => main.Post(() => StartService(intent));
             HostEnvironment.StopServiceHandler = (caller, intent) => main.Post(() => StopService(intent));
@@ -109,11 +119,6 @@ namespace AndroidHost
         void Start(Context caller, Intent intent, int requestCode)
         {
             var type = HostEnvironment.GetComponentType(intent);
-            if (type == null || !typeof(Activity).IsAssignableFrom(type))
-            {
-                Program.Say($"no activity here for the intent (action {intent.Action ?? "none"}, data {intent.DataString ?? "none"})");
-                return;
-            }
             var flags = intent.Flags;
             var launchMode = type.GetCustomAttribute<ActivityAttribute>(false)?.LaunchMode ?? LaunchMode.Multiple;
             var existing = stack.LastOrDefault(r => r.Activity.GetType() == type);
