@@ -224,8 +224,8 @@ namespace AndroidHost
                     var view = Screen.Find(manager.Top, rest, out var problem);
                     if (view == null)
                         Say("click: " + problem);
-                    else if (!view.PerformClick())
-                        Say($"click: {rest} has no click listener");
+                    else if (!Tap(view))
+                        Say($"click: neither {rest} nor a view around it takes a click");
                     break;
                 }
                 case "text":
@@ -265,6 +265,26 @@ namespace AndroidHost
                     Say($"unknown command {parts[0]} (screen, click ID, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
                     break;
             }
+        }
+
+        /// <summary>
+        /// A tap: the view takes it if it listens for clicks, else it goes to the view around it, as a touch on a
+        /// view that is not clickable does (a list row's tap is an item click of its list).
+        /// </summary>
+        static bool Tap(Android.Views.View view)
+        {
+            for (var v = view; v != null; v = v.Parent as Android.Views.View)
+            {
+                if (v.HasOnClickListeners)
+                    return v.PerformClick();
+                if (v.Parent is AdapterView list)
+                {
+                    var position = list.GetPositionForView(v);
+                    if (list.PerformItemClick(v, position, list.GetItemIdAtPosition(position)))
+                        return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
