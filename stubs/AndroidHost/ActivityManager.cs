@@ -107,20 +107,19 @@ namespace AndroidHost
         /// <summary>Starts the launcher activity as the home screen does: action MAIN, category LAUNCHER, a new task.</summary>
         public void Launch(Type launcher)
         {
-            var intent = new Intent(Application, launcher).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask);
+            var intent = new Intent(Application, launcher).SetAction("android.intent.action.MAIN").AddCategory("android.intent.category.LAUNCHER").AddFlags(ActivityFlags.NewTask);
             Start(Application, intent, -1);
         }
 
         static ActivityAttribute Manifest(Activity activity) => activity.GetType().GetCustomAttribute<ActivityAttribute>(false);
 
-        static bool NoHistory(Activity activity)
-            => Manifest(activity)?.NoHistory == true || (activity.Intent?.Flags & ActivityFlags.NoHistory) != 0;
+        static bool NoHistory(Activity activity) => Manifest(activity)?.NoHistory == true;
 
         void Start(Context caller, Intent intent, int requestCode)
         {
             var type = HostEnvironment.GetComponentType(intent);
             var flags = intent.Flags;
-            var launchMode = type.GetCustomAttribute<ActivityAttribute>(false)?.LaunchMode ?? LaunchMode.Multiple;
+            var launchMode = type.GetCustomAttribute<ActivityAttribute>(false)?.LaunchMode ?? default; // default: standard
             var existing = stack.LastOrDefault(r => r.Activity.GetType() == type);
 
             if ((flags & ActivityFlags.NewTask) != 0 && (flags & ActivityFlags.ClearTask) != 0)
@@ -130,20 +129,19 @@ namespace AndroidHost
                     Remove(r, resumeBelow: false);
                 existing = null;
             }
-            else if (existing != null && ((flags & ActivityFlags.ClearTop) != 0 || launchMode == LaunchMode.SingleTask || launchMode == LaunchMode.SingleInstance))
+            else if (existing != null && ((flags & ActivityFlags.ClearTop) != 0 || launchMode == LaunchMode.SingleTask))
             {
                 // the activities above it finish; it takes the intent, or (ClearTop alone) is made again
                 foreach (var r in stack.Skip(stack.IndexOf(existing) + 1).Reverse().ToList())
                     Remove(r, resumeBelow: false);
-                var reuse = (flags & ActivityFlags.SingleTop) != 0 || launchMode != LaunchMode.Multiple;
-                if (reuse)
+                if (launchMode != default)
                 {
                     Deliver(existing, intent);
                     return;
                 }
                 Remove(existing, resumeBelow: false);
             }
-            else if (existing != null && existing == stack.Last() && ((flags & ActivityFlags.SingleTop) != 0 || launchMode == LaunchMode.SingleTop))
+            else if (existing != null && existing == stack.Last() && launchMode == LaunchMode.SingleTop)
             {
                 Deliver(existing, intent);
                 return;
