@@ -6,7 +6,6 @@ using fenreVio.Logger;
 using fenreVio.Mathematics;
 using Shire.Core.Ble.Connection;
 using Shire.Core.FitPro.Connection;
-using Shire.Core.Logging;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Ble.Service;

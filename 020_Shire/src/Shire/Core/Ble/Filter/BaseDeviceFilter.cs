@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using fenreVio.Logger;
 using Shire.Core.Ble.Connection;
-using Shire.Core.Logging;
 
 namespace Shire.Core.Ble.Filter
 {

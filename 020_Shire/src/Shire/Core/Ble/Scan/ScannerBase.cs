@@ -4,7 +4,6 @@ using System.Reactive.Subjects;
 using fenreVio.Logger;
 using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
-using Shire.Core.Logging;
 
 namespace Shire.Core.Ble.Scan
 {

@@ -2,6 +2,7 @@ using Acr.DeviceInfo;
 using System;
 using System.Threading.Tasks;
 using Pelrenia.FitPro1.DataObjects;
+using DeviceInfo = Acr.DeviceInfo.DeviceInfo;
 
 namespace Shire.Core.Util.Hardware
 {
