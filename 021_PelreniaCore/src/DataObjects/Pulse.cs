@@ -13,13 +13,21 @@ namespace Pelrenia.Core.DataObjects
             Chest = 2,
             Polar = 3,
             Bluetooth = 4,
-            Console = 5
+            Console = 5,
+            Ble = Bluetooth
         }
 
-        public int UserPulse { get; }
-        public int AveragePulse { get; }
-        public int PulseCount { get; }
+        public int UserPulse { get; set; }
+        public int AveragePulse { get; set; }
+        public int PulseCount { get; set; }
         public Source PulseSource { get; }
+
+        /// <summary>
+        /// The average and the count under the names 020's equipment-free console keeps its running
+        /// mean with.
+        /// </summary>
+        public int Average { get => AveragePulse; set => AveragePulse = value; }
+        public int Count { get => PulseCount; set => PulseCount = value; }
 
         public Pulse(int userPulse, int averagePulse, int pulseCount, Source pulseSource)
         {

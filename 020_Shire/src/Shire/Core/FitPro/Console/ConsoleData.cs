@@ -121,6 +121,7 @@ namespace Shire.Core.FitPro.Console
         public int PartNumber => this.console.SystemDeviceInfo.PartNumber;
 
         public bool IsClubUnit => this.console.SystemDeviceInfo.IsCommercialUnit;
+        public bool IsSystemMarketTypeClub => IsClubUnit;
 
         public int SoftwareVersion => this.console.PrimaryDevice.SoftwareVersion;
 

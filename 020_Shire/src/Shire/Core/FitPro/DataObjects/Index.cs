@@ -4,6 +4,7 @@ using System.Linq;
 using Shire.Core.FitPro.Communication;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.FitPro1.Communication;
+using Shire.Core.RenneRix.DataObjects;
 
 namespace Shire.Core.FitPro.DataObjects
 {

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using static fenreVio.Api.DataObjects.Workout;
 using static fenreVio.Api.DataObjects.Workout.Control;
 using MvvmCross.Core.ViewModels;
 using fenreVio.Api.DataObjects;
