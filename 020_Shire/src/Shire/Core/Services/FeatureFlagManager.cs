@@ -10,7 +10,6 @@ using System.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelrenia.Core.Util;
-using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

@@ -20,8 +20,8 @@ using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
 using Pelrenia.FitPro1.DataObjects;
-using Pelrenia.Core;
 using Pelrenia.Core.Util;
+using Pelrenia.Core;
 using fenreVio.CrashReporter;
 
 namespace Shire.Core.FitPro.Console
