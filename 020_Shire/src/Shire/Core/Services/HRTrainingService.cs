@@ -24,7 +24,6 @@ using static fenreVio.Api.DataObjects.Workout.Control;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Pelrenia.Core;
-using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

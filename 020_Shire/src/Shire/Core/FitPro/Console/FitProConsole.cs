@@ -22,7 +22,6 @@ using Pelrenia.FitPro1.Communication;
 using Pelrenia.FitPro1.DataObjects;
 using Pelrenia.Core.Util;
 using Pelrenia.Core;
-using fenreVio.CrashReporter;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -12,7 +12,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
-using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services.Playback
 {

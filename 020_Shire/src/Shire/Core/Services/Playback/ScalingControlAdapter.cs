@@ -24,7 +24,6 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using UnitConversion;
 using Pelrenia.Core.Util;
-using fenreVio.CrashReporter;
 using Pelrenia.Core;
 using Pelrenia.FitPro1.DataObjects;
 using SpeedUnit = UnitConversion.SpeedUnit;

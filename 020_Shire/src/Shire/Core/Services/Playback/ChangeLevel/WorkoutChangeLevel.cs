@@ -23,7 +23,6 @@ using Shire.Core.Charts;
 using UnitConversion;
 using Pelrenia.Core.Util;
 using Pelrenia.Core;
-using fenreVio.CrashReporter;
 using SpeedUnit = UnitConversion.SpeedUnit;
 
 namespace Shire.Core.Services.Playback.ChangeLevel
