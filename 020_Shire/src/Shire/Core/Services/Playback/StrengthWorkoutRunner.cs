@@ -7,6 +7,7 @@ using Shire.Core.FitPro.Equipment.Bits;
 using fenreVio.Logger;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

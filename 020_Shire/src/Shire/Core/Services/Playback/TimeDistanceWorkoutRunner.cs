@@ -16,6 +16,7 @@ using Shire.Core.Util.Extensions;
 using Weighting = fenreVio.Api.DataObjects.Workout.Control.Weighting;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.Core.Util;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

@@ -1,6 +1,7 @@
 using MvvmCross;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
 using static fenreVio.Api.DataObjects.Workout;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {

@@ -3,6 +3,7 @@ using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
+using fenreVio.Api.DataObjects;
 
 namespace Shire.Core.Services.Playback
 {
