@@ -4,6 +4,8 @@ using fenreVio.Api.DataObjects;
 using MathNet.Numerics;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.Core;
 
 namespace Shire.Core
 {

@@ -11,6 +11,9 @@ using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using MathNet.Numerics;
 using MoreLinq;
+using Pelrenia.Core.Console;
+using UnitConversion;
+using Pelrenia.Core;
 
 namespace Shire.Core.Extensions
 {

@@ -11,6 +11,9 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
+using fenreVio.CrashReporter;
 
 namespace Shire.Core.Services
 {

@@ -6,14 +6,11 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.MetricChange;
-using Shire.Core.FitPro.Console.Types;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.FitPro.Equipment.Util;
-using Shire.Core.FitPro.Metrics;
 using Shire.Core.ShireMvx;
 using Console = System.Console;
-using ConsoleType = fenreVio.Api.DataObjects.ConsoleType;
+using ConsoleType = Pelrenia.Core.ConsoleType;
 using Exception = System.Exception;
 
 namespace Shire.Core.Services

@@ -10,9 +10,11 @@ using Org.BouncyCastle.Crypto.Macs;
 using Org.BouncyCastle.Crypto.Digests;
 using System.Threading.Tasks;
 using Shire.Core.Ble.KnownTypes;
-using Shire.Core.Ble.Utils;
 using Shire.Core.Ble.Scan;
 using System.Text;
+using Pelrenia.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.Scan;
+using Pelrenia.Core.Ble.Utils;
 
 namespace Shire.Core.Ble.Connection
 {

@@ -4,6 +4,11 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using System;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.DataObjects;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.Core;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -2,11 +2,13 @@ using System;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.Bits;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.FitPro.Console.BitFields;
 using Shire.Core.FitPro.DataObjects;
+using Pelrenia.Core.Console;
+using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {

@@ -9,6 +9,10 @@ using GeoCoordinatePortable;
 using System.Reactive.Subjects;
 using System;
 using Acr.DeviceInfo;
+using Pelrenia.FitPro1.Communication;
+using Shire.Core.RenneRix.DataObjects;
+using Index = Shire.Core.FitPro.DataObjects.Index;
+using Version = Shire.Core.FitPro.DataObjects.Version;
 
 namespace Shire.Core.FitPro.Wearable
 {

@@ -1,6 +1,5 @@
 using fenreVio.Api;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions;
 using System.Reactive.Linq;
 using Rxs = System.Reactive.Subjects;
 using Shire.Core.Util.Extensions;
@@ -8,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Music.FeedFm
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using BitField = Shire.Core.FitPro.Equipment.Bits.BitField;
+using BitField = Pelrenia.FitPro1.Bits.BitField;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using MathNet.Numerics;
@@ -12,6 +12,9 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
+using Pelrenia.Core.Console;
+using UnitConversion;
+using Pelrenia.Core.Util;
 
 namespace Shire.Core.Services.Playback
 {

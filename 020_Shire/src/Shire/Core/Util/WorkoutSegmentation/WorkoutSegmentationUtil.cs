@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static fenreVio.Api.DataObjects.Workout;
+using Pelrenia.Core.Util.Calories;
+using Pelrenia.Core;
 
 namespace Shire.Core.Util.WorkoutSegmentation
 {
