@@ -1,0 +1,50 @@
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Widget;
+
+namespace Shire.Android.Controls
+{
+    /// <summary>
+    /// ImageView whose picture is a drawable resource id, so a binding can set it (ResourceId; 0 shows none).
+    /// </summary>
+    public class BasicImageView : ImageView
+    {
+        int resourceId;
+
+        public BasicImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public BasicImageView(Context context) : base(context)
+        {
+        }
+
+        public BasicImageView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public BasicImageView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+        }
+
+        public int ResourceId
+        {
+            get => resourceId;
+            set
+            {
+                if (resourceId == value)
+                    return;
+                resourceId = value;
+                SetImageResource(value);
+            }
+        }
+
+        public override void SetImageResource(int resId)
+        {
+            resourceId = resId;
+            base.SetImageResource(resId);
+        }
+    }
+}

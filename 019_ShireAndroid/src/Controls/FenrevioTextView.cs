@@ -1,0 +1,71 @@
+using System;
+using Android.Content;
+using Android.Graphics;
+using Android.Runtime;
+using Android.Util;
+using Android.Widget;
+
+namespace Shire.Android.Controls
+{
+    /// <summary>
+    /// TextView in one of the bundled fonts, chosen by the fenrevioTypeface attribute (a FenrevioTypeface.Type;
+    /// ProximaRegular when the layout names none).
+    /// </summary>
+    public class FenrevioTextView : TextView
+    {
+        public FenrevioTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public FenrevioTextView(Context context) : base(context)
+        {
+            Init(context, null);
+        }
+
+        public FenrevioTextView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Init(context, attrs);
+        }
+
+        public FenrevioTextView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+            Init(context, attrs);
+        }
+
+        /// <summary>
+        /// Styled text (spans) shown as it is, where Text would drop the spans.
+        /// </summary>
+        public Java.Lang.ICharSequence SpannableText
+        {
+            get => TextFormatted;
+            set => TextFormatted = value;
+        }
+
+        void Init(Context context, IAttributeSet attrs)
+        {
+            SetTypeface(FenrevioTypefaceAttribute.Read(context, attrs).GetTypeface(), TypefaceStyle.Normal);
+        }
+    }
+
+    /// <summary>
+    /// Reads the fenrevioTypeface attribute of a view's layout element.
+    /// </summary>
+    static class FenrevioTypefaceAttribute
+    {
+        public static FenrevioTypeface.Type Read(Context context, IAttributeSet attrs)
+        {
+            if (context == null || attrs == null)
+                return FenrevioTypeface.Type.ProximaRegular;
+
+            var attributes = context.ObtainStyledAttributes(attrs, Resource.Styleable.FenrevioTextView);
+            try
+            {
+                return (FenrevioTypeface.Type)attributes.GetInt(Resource.Styleable.FenrevioTextView_fenrevioTypeface, 0);
+            }
+            finally
+            {
+                attributes.Recycle();
+            }
+        }
+    }
+}

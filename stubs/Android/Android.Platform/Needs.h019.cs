@@ -1,0 +1,13 @@
+// Stand-in for the Mono.Android members that 019 (Shire.Android) calls and the rest of stubs/Android does not
+// hold yet. What the rest of stubs/Android comes to hold leaves this file.
+namespace Android.Views
+{
+	public partial class View
+	{
+		/// <summary>Called when a scroll went past the content's edge; no content scrolls here, so nothing calls it.</summary>
+		protected virtual void OnOverScrolled (int scrollX, int scrollY, bool clampedX, bool clampedY) { }
+
+		public virtual bool VerticalScrollBarEnabled { get; set; } = true;
+		public virtual bool HorizontalScrollBarEnabled { get; set; } = true;
+	}
+}
