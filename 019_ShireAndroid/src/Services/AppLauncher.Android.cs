@@ -43,10 +43,10 @@ namespace Shire.Android.Services
             // app's custom action.
             ApplicationActions = new Dictionary<Core.Services.LaunchableApp, string>
             {
-                { Core.Services.LaunchableApp.Wifi, Settings.ActionWifiSettings },
-                { Core.Services.LaunchableApp.NetflixOtaUpdates, "com.fenrevio.eru.UPDATE" },
-                { Core.Services.LaunchableApp.System, Settings.ActionSettings },
-                { Core.Services.LaunchableApp.Bluetooth, Settings.ActionBluetoothSettings }
+                { Core.Services.LaunchableApp.WifiSettings, Settings.ActionWifiSettings },
+                { Core.Services.LaunchableApp.EruUpdate, "com.fenrevio.eru.UPDATE" },
+                { Core.Services.LaunchableApp.Settings, Settings.ActionSettings },
+                { Core.Services.LaunchableApp.BleSettings, Settings.ActionBluetoothSettings }
             };
         }
     }

@@ -21,8 +21,6 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Shire.Core.Extensions;
-using Shire.Core.Model.Ipad;
-using Shire.Core.Utilities;
 using Task = System.Threading.Tasks.Task;
 
 namespace Shire.Android.ShireMvx
@@ -66,6 +64,14 @@ namespace Shire.Android.ShireMvx
 		protected ShireBaseViewModel baseViewModel => ViewModel as ShireBaseViewModel;
 		protected bool IsCurrentlyDisplaying => baseViewModel.IsVisible;
 		protected virtual bool KeepScreenOn => false;
+
+		protected ShireActivity()
+		{
+		}
+
+		protected ShireActivity(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+		{
+		}
 
 		private void SetKeepScreenOn(bool enabled)
 		{

@@ -173,7 +173,7 @@ namespace Android.Views
 			}
 		}
 
-		public virtual SystemUiFlags SystemUiVisibility { get; set; }
+		public virtual StatusBarVisibility SystemUiVisibility { get; set; }
 		public virtual TouchDelegate TouchDelegate { get; set; }
 		public virtual Android.Graphics.Drawables.Drawable Foreground { get; set; }
 		public virtual bool ClipToOutline { get; set; }

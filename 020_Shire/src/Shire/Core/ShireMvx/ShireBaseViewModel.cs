@@ -26,6 +26,13 @@ namespace Shire.Core.ShireMvx
         public virtual object ArbitraryData { get; set; }
 
         /// <summary>
+        /// Called once ArbitraryData (the navigation payload) has been set; view models that read it override this.
+        /// </summary>
+        public virtual void InitWithArbitraryData()
+        {
+        }
+
+        /// <summary>
         /// Each read builds a new command.
         /// </summary>
         public IMvxCommand CloseViewModel
