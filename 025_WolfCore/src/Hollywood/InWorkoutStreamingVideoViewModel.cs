@@ -16,24 +16,19 @@ using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Newtonsoft.Json;
 using Shire.Core.Ble.Headphone;
-using Shire.Core.Localization;
 using Shire.Core.Music;
-using Shire.Core.Networking;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
-using Wolf.Core.Devices;
-using Wolf.Core.Extensions;
 using Wolf.Core.Hollywood.Analytics;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Hollywood.Services.VideoSync;
-using Wolf.Core.Localization;
 using Wolf.Core.Media;
 using Wolf.Core.Media.Services;
-using Wolf.Core.Media.ViewModels.Video;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.InWorkout.Pages;
+using Shire.Core.FitPro.Console;
 
 namespace Wolf.Core.Hollywood
 {

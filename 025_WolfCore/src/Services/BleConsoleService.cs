@@ -21,6 +21,9 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using Wolf.Core.Ble.Filter;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
+using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services
 {

@@ -1,5 +1,4 @@
 using fenreVio.Logger;
-using fenreVio.SystemExtensions;
 using ModernHttpClient;
 using Newtonsoft.Json;
 using Shire.Core.ShireMvx;
@@ -12,6 +11,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Wolf.Core.Services;
+using MvvmCross.FieldBinding;
 
 namespace Wolf.Core.ViewModels
 {

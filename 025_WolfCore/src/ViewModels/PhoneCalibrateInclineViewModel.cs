@@ -3,10 +3,10 @@ using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.Extensions;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Wolf.Core.ViewModels
 {

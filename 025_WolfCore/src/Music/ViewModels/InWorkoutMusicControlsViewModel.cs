@@ -17,7 +17,6 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Shire.Core.Ble.Headphone;
-using Shire.Core.Bluetooth.EnabledPipeline;
 using Shire.Core.Extensions;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services;
@@ -26,7 +25,6 @@ using Shire.Core.Util.Extensions;
 using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Wolf.Core.Analytics;
-using Wolf.Core.Configuration;
 using Wolf.Core.Media;
 using Wolf.Core.Media.Analytics;
 using Wolf.Core.Media.Services;
@@ -40,12 +38,9 @@ using Wolf.Core.Resources;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.BluetoothDevicePicker;
 using Wolf.Core.ViewModels.InWorkout;
-using Wolf.Core.ViewModels.Music;
-using Wolf.Core.ViewModels.ViewModelAbstracts;
 using Wolf.Core.Services.Platform;
 using Shire.Core.Music.FeedFm;
 using Wolf.Core.Services.WorkoutContainer;
-using Wolf.Core.Clubs.Ble.Device;
 
 namespace Wolf.Core.Music.ViewModels
 {

@@ -10,10 +10,8 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Wolf.Core.Services.Charts;
-using Wolf.Core.Services.WorkoutContainer.Music;
 using Wolf.Core.Util;
 using fenreVio.Collections;
-using fenreVio.Api.FileSystemInterface;
 using fenreVio.Api.Util;
 using fenreVio.Logger;
 using Wolf.Core.Workouts;
@@ -23,6 +21,9 @@ using System.Reactive.Linq;
 using MvvmCross.Platform;
 using Splat;
 using Wolf.Core.Util.Dashboard;
+using Wolf.Core.Hollywood.Services.VideoSync;
+using Wolf.Core.Music.Stock;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

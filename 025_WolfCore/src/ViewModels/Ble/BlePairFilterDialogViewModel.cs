@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using fenreVio.Api;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
@@ -15,13 +15,13 @@ using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
-using Shire.Core.Ble.Mocks;
 using Shire.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.FirmwareUpdate;
 using Wolf.Core.ViewModels.PreWorkout;
 using Wolf.Core.Services;
+using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.ViewModels.Ble
 {
@@ -43,7 +43,7 @@ namespace Wolf.Core.ViewModels.Ble
         private bool navigatedAway;
 
         private bool IsUserPremium => apiService.CurrentlyAuthenticatedUser?.Premium ?? false;
-        private bool softPaywallEnabled => bvs.IsFeatureEnabled(FeatureFlags.SoftPaywallEnabled);
+        private bool softPaywallEnabled => featureFlagManager.IsFeatureEnabled(FeatureFlags.SoftPaywallEnabled);
 
         public bool EnableAutoUpdate { get; protected set; }
         public string Email { get; protected set; }

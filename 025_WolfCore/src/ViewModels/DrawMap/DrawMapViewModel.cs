@@ -16,9 +16,8 @@ using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
-using Shire.Core.ViewModels;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.StreetViewPoints;
+using static fenreVio.Api.DataObjects.StreetViewPoints;
 using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Api.Google;
 using fenreVio.Api.Google.Elevations;
@@ -30,6 +29,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
 using MvvmCross.Plugins.Location;
+using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.ViewModels.DrawMap {
     public class DrawMapViewModel : BaseViewModel {

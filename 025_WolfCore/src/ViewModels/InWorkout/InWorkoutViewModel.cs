@@ -8,7 +8,7 @@ using System.Windows.Input;
 
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using fenreVio.Logger;
 
 using MvvmCross.Core.ViewModels;
@@ -33,7 +33,8 @@ using Wolf.Core.ViewModels.LogScreen;
 using Wolf.Core.Util;
 using fenreVio.Video;
 
-using Shire.Core.ViewModels;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Pelrenia.Core.Ble.Service;
 using ConsoleState = Shire.Core.FitPro.Equipment.DataObjects.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout

@@ -11,7 +11,6 @@ using fenreVio.Api;
 using fenreVio.Api.Api.Session;
 using fenreVio.Extensions;
 using fenreVio.Logger;
-using fenreVio.Video.Core.Models.Catalog;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
@@ -22,8 +21,6 @@ using Shire.Core.Util.Extensions;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
 using Wolf.Core.ControlModels;
-using Wolf.Core.Models.Device;
-using Wolf.Core.Models.UpgradeModal;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Refreshing;
@@ -31,9 +28,10 @@ using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.Source.Services.Webview;
 using Wolf.Core.Util;
-using Wolf.Core.ViewModels.ExercisePage;
 using Wolf.Core.ViewModels.PreWorkout;
 using Wolf.Core.Webview;
+using Wolf.Core.Interfaces;
+using Wolf.Core.WebView;
 using static Wolf.Core.ViewModels.Library.LibraryAthenaeumViewModel.NavObject;
 
 namespace Wolf.Core.ViewModels.Library

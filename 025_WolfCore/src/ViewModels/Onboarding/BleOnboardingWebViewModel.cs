@@ -6,7 +6,7 @@ using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Threading;
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using fenreVio.Collections;
 using fenreVio.Logger;
@@ -37,6 +37,7 @@ using Xamarin.Essentials;
 using Plugin.InAppBilling;
 using Wolf.Core.Resources;
 using Newtonsoft.Json;
+using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {
@@ -58,6 +59,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         public const string NativeToWebMethodSetPairOptions = "setPairOptions";
         public const string NativeToWebMethodPairDeviceResult = "pairDeviceResult";
+        private const string WebParamMethodName = WebviewParams.MethodName;
         public const string NativeToWebMethodNativeIsAutoPairing = "nativeIsAutoPairing";
 
         public const string WebToNativeMethodGetHelp = "getHelp";

@@ -13,8 +13,6 @@ using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels.Dashboard;
-using fenreVio.Api.Certificates;
-using Wolf.Core.Persistence;
 using System.Threading;
 using Wolf.Core.Services.InAppPurchase;
 using fenreVio.Logger;
@@ -22,6 +20,7 @@ using Wolf.Core.ViewModels.PreLogin;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.ShireMvx;
+using fenreVio.Api;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {

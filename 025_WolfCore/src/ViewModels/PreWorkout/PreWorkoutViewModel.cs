@@ -41,11 +41,12 @@ using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.RateWorkout;
 using Wolf.Core.ViewModels.Settings;
-using Wolf.Core.ViewModels.ConsoleScanning;
 using Wolf.Core.ViewModels.Favorites;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 
 using Plugin.Connectivity.Abstractions;
+using Pelrenia.Core.Console;
+using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {

@@ -2,7 +2,7 @@ using System;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Gateway.DataObjects;
 using MvvmCross.Core.ViewModels;
@@ -12,7 +12,6 @@ using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;
-using Wolf.Core.Messages.Messages;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 

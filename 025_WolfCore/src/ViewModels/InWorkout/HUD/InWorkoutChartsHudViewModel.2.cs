@@ -22,6 +22,9 @@ using Wolf.Core.Services.Theming;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using System.Reactive.Linq;
+using Wolf.Core.ViewModels.InWorkout.HUD;
+using Shire.Core.Ble.HeartRate;
+using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.InWorkout.Hud
 {

@@ -5,13 +5,14 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.PropertyDependency.Attributes;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
 using Wolf.Core.Services.WorkoutContainer.MetricGroups;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
+using Wolf.Core.ViewModels.InWorkout.HUD;
 
 namespace Wolf.Core.ViewModels.InWorkout.Hud
 {

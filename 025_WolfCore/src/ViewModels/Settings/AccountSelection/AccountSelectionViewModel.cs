@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using DependsOn;
+using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
@@ -18,7 +18,6 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.ViewModels.NavigationDrawer;
 using Wolf.Core.ViewModels.Settings.ManageAccounts;
-using Wolf.Core.ViewModels.Settings.Profile;
 
 namespace Wolf.Core.ViewModels.Settings.AccountSelection
 {

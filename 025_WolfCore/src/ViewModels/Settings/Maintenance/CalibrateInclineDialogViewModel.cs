@@ -4,10 +4,10 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Equipment.Commands;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
+using Pelrenia.FitPro1.DataObjects;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {

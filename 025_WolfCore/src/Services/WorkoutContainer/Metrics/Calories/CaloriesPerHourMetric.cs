@@ -2,13 +2,13 @@ using System;
 using System.Linq;
 using Acr.DeviceInfo;
 using Shire.Core.FitPro.Console;
-using Shire.Core.FitPro.Console.DataObjects;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Units;
 using Wolf.Core.Resources;
 using System.Reactive.Linq;
+using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

@@ -1,0 +1,23 @@
+namespace Wolf.Core.Webview {
+
+    /// <summary>
+    /// Values passed to the embedded web pages under the keys of <see cref="WebviewParams"/>: the device's
+    /// type and orientation, and flags as the lower-case text the pages read.
+    /// </summary>
+    public static class WebviewParamValues {
+        public const string Phone = "phone";
+        public const string Tablet = "tablet";
+        public const string Landscape = "landscape";
+        public const string Portrait = "portrait";
+
+        public static string WebviewParamValue(bool value) {
+            return value ? "true" : "false";
+        }
+    }
+
+    public static class WebviewParamValueExtensions {
+        public static string WebviewParamValue(this bool value) {
+            return WebviewParamValues.WebviewParamValue(value);
+        }
+    }
+}
