@@ -778,6 +778,13 @@ namespace Java.Lang
 		public override string ToString () => "class " + Name;
 	}
 
+	[Register ("java/lang/InterruptedException", DoNotGenerateAcw = true)]
+	public partial class InterruptedException : Exception
+	{
+		public InterruptedException () { }
+		public InterruptedException (string message) : base (message) { }
+	}
+
 	[Register ("java/lang/NoSuchFieldException", DoNotGenerateAcw = true)]
 	public partial class NoSuchFieldException : ReflectiveOperationException
 	{
@@ -837,6 +844,9 @@ namespace Java.Util
 	public abstract partial class AbstractMap : Java.Lang.Object
 	{
 		protected AbstractMap () { }
+		public abstract int Size ();
+		public abstract ICollection<Java.Lang.Object> KeySet ();
+		public abstract ICollection<Java.Lang.Object> Values ();
 	}
 }
 
@@ -856,8 +866,26 @@ namespace Java.Net
 	}
 }
 
+namespace Java.Net
+{
+	[Register ("java/net/URLEncoder", DoNotGenerateAcw = true)]
+	public partial class URLEncoder : Java.Lang.Object
+	{
+		URLEncoder () { }
+
+		/// <summary>application/x-www-form-urlencoded: spaces as '+'.</summary>
+		public static string Encode (string s, string enc) => System.Net.WebUtility.UrlEncode (s);
+	}
+}
+
 namespace Java.IO
 {
+	[Register ("java/io/FileDescriptor", DoNotGenerateAcw = true)]
+	public sealed partial class FileDescriptor : Java.Lang.Object
+	{
+		public FileDescriptor () { }
+	}
+
 	[Register ("java/io/FileInputStream", DoNotGenerateAcw = true)]
 	public partial class FileInputStream : Java.Lang.Object, ICloseable
 	{
@@ -873,7 +901,48 @@ namespace Java.IO
 		public FileInputStream (File file) : this (file.Path) { }
 
 		public System.IO.Stream Stream => stream;
+		public FileDescriptor FD => new FileDescriptor ();
 		public int Read (byte [] b) { var n = stream.Read (b, 0, b.Length); return n == 0 ? -1 : n; }
 		public void Close () => stream.Dispose ();
+	}
+}
+
+namespace Android.Accounts
+{
+	[Register ("android/accounts/Account", DoNotGenerateAcw = true)]
+	public partial class Account : Java.Lang.Object, Android.OS.IParcelable
+	{
+		public Account (string name, string type) { Name = name; Type = type; }
+		public string Name { get; }
+		public string Type { get; }
+	}
+}
+
+namespace Java.Util
+{
+	/// <summary>Time zones: this machine's (IANA ids).</summary>
+	[Register ("java/util/TimeZone", DoNotGenerateAcw = true)]
+	public partial class TimeZone : Java.Lang.Object
+	{
+		readonly TimeZoneInfo info;
+
+		TimeZone (TimeZoneInfo info) { this.info = info; }
+
+		public static TimeZone Default => new TimeZone (TimeZoneInfo.Local);
+		public static TimeZone GetTimeZone (string id) { try { return new TimeZone (TimeZoneInfo.FindSystemTimeZoneById (id)); } catch (TimeZoneNotFoundException) { return new TimeZone (TimeZoneInfo.Utc); } }
+		public static string [] GetAvailableIDs () => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (TimeZoneInfo.GetSystemTimeZones (), z => z.Id));
+		public static string [] GetAvailableIDs (int rawOffset) => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (TimeZoneInfo.GetSystemTimeZones (), z => (int) z.BaseUtcOffset.TotalMilliseconds == rawOffset), z => z.Id));
+		public string ID => info.Id;
+		public string DisplayName => info.DisplayName;
+		public int RawOffset => (int) info.BaseUtcOffset.TotalMilliseconds;
+	}
+}
+
+namespace Java.Lang
+{
+	[Register ("java/lang/ClassLoader", DoNotGenerateAcw = true)]
+	public abstract partial class ClassLoader : Object
+	{
+		protected ClassLoader () { }
 	}
 }

@@ -373,9 +373,11 @@ namespace Android.Views
 
 		public virtual void SetDimAmount (float amount) => Attributes.DimAmount = amount;
 
-		public virtual void SetStatusBarColor (Android.Graphics.Color color) { }
+		public virtual void SetStatusBarColor (Android.Graphics.Color color) => StatusBarColor = color;
+		public virtual Android.Graphics.Color StatusBarColor { get; set; }
+		public virtual Android.Graphics.Color NavigationBarColor { get; set; }
 
-		public virtual void SetNavigationBarColor (Android.Graphics.Color color) { }
+		public virtual void SetNavigationBarColor (Android.Graphics.Color color) => NavigationBarColor = color;
 
 		public virtual void SetWindowAnimations (int resId) { }
 
@@ -399,6 +401,14 @@ namespace Android.Views
 		ActivityTransitions = 13,
 	}
 
+	public enum WindowRotationAnimation
+	{
+		Rotate = 0,
+		Crossfade = 1,
+		Jumpcut = 2,
+		Seamless = 3,
+	}
+
 	sealed class PhoneWindow : Window
 	{
 		internal PhoneWindow (Context context) : base (context) { }
@@ -418,6 +428,7 @@ namespace Android.Views
 		public int X { get; set; }
 		public int Y { get; set; }
 		public int WindowAnimations { get; set; }
+		public WindowRotationAnimation RotationAnimation { get; set; }
 	}
 }
 
