@@ -19,7 +19,7 @@ namespace Wolf.Android.Util
         protected override string GetCacheDir(BlobCacheType cacheType)
         {
             // Any cache type other than Secure resolves to the local machine directory.
-            string cacheDir = cacheType == BlobCacheType.Secure ? CommonWolfAppSetup.SecureCacheDirectory : CommonWolfAppSetup.LocalMachineCacheDirectory;
+            string cacheDir = cacheType == BlobCacheType.Secure ? CommonWolfAppSetup.SecretCacheDirectory : CommonWolfAppSetup.LocalMachineCacheDirectory;
             Log.Trace("CacheFileManager", $"{cacheType} Cache Directory is {cacheDir}.");
             return new DirectoryInfo(cacheDir).FullName;
         }
@@ -122,7 +122,7 @@ namespace Wolf.Android.Util
             var dirsToCheck = new List<string>
             {
                 CommonWolfAppSetup.LocalMachineCacheDirectory,
-                CommonWolfAppSetup.SecureCacheDirectory
+                CommonWolfAppSetup.SecretCacheDirectory
             };
             var drives = DriveInfo.GetDrives();
             var relevantDrives = new HashSet<DriveInfo>();

@@ -11,7 +11,6 @@ namespace Wolf.Android.Views.InWorkout.Pages
     /// The loading-video page is fixed to landscape, in either direction by sensor, and is used on
     /// both form factors.
     /// </summary>
-    [Activity(ScreenOrientation = ScreenOrientation.SensorLandscape)]
     [Register("wolf.android.views.inworkout.pages.InWorkoutRetailDemoLoadingVideoView")]
     [Platform(PlatformAttribute.FormFactorType.Both, typeof(InWorkoutRetailDemoLoadingVideoViewModel))]
     public class InWorkoutRetailDemoLoadingVideoView : BaseInWorkoutPageView<InWorkoutRetailDemoLoadingVideoViewModel>

@@ -26,7 +26,6 @@ namespace Wolf.Android.Views.InWorkout.Pages
     /// <summary>
     /// Warm-up and cool-down page with skip, buffering notice, weight entry and headphone button.
     /// </summary>
-    [Activity(ScreenOrientation = ScreenOrientation.SensorLandscape)]
     [Platform(PlatformAttribute.FormFactorType.All, typeof(InWorkoutWarmCoolViewModel))]
     public class InWorkoutWarmCoolView : BaseInWorkoutPageView<InWorkoutWarmCoolViewModel>
     {

@@ -21,7 +21,6 @@ using Resource = Wolf.Android.Resource;
 namespace Wolf.Android.Views.InWorkout.Header.Pages
 {
     [Register("wolf.android.views.inworkout.header.pages.StatsHeaderPageView")]
-    [Activity(ScreenOrientation = ScreenOrientation.SensorLandscape)]
     public class StatsHeaderPageView : BaseHeaderPageView<StatsHeaderPageViewModel>
     {
         #region Fields

@@ -1,0 +1,54 @@
+using System.Threading.Tasks;
+using Android.Content;
+using fenreVio.Logger;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using Wolf.Android.Util;
+using Wolf.Core;
+using Wolf.Core.Util;
+
+namespace Wolf.Android
+{
+    /// <summary>
+    /// Android's part of the core's start: the shared registrations, dependency support, the final setup and the
+    /// app start; the wipe and corrupt calls act on the app's own Akavache caches through the blob-cache file manager.
+    /// </summary>
+    public class PlatformWolfAppSetup : IPlatformWolfAppSetup
+    {
+        private const string Tag = "Startup";
+
+        private readonly Context applicationContext;
+        private readonly IBlobCacheFileManager blobCacheFileManager;
+
+        public PlatformWolfAppSetup(Context applicationContext)
+        {
+            this.applicationContext = applicationContext;
+            blobCacheFileManager = new BlobCacheFileManager();
+            Mvx.RegisterSingleton<IBlobCacheFileManager>(blobCacheFileManager);
+        }
+
+        public async Task SetupWolfApp()
+        {
+            Log.Trace(Tag, "Platform setup: shared setup");
+            await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
+
+            Log.Trace(Tag, "Platform setup: dependency support");
+            DependencySetup.InitializeDependencySupport();
+
+            CommonWolfAppSetup.SharedFinalSetup();
+
+            Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
+            Log.Trace(Tag, "Platform setup complete");
+        }
+
+        public void NukeSQLDB() => blobCacheFileManager.NukeSQLDB();
+
+        public void NukeSecureCacheDir() => blobCacheFileManager.NukeCacheDir(BlobCacheType.Secure);
+
+        public void CorruptLocalCache() => blobCacheFileManager.CorruptCache(BlobCacheType.LocalMachine);
+
+        public void CorruptSecureCache() => blobCacheFileManager.CorruptCache(BlobCacheType.Secure);
+
+        private void NukeLocalMachineCacheDir() => blobCacheFileManager.NukeCacheDir(BlobCacheType.LocalMachine);
+    }
+}
