@@ -47,6 +47,8 @@ using Wolf.Core.Util.WolfEnvironments;
 using Wolf.Core.ViewModels;
 using Wolf.Core.Webview;
 using ILogger = fenreVio.Logger.ILogger;
+using AppVersionService = Shire.Android.Services.AppVersionService;
+using SystemResources = Shire.Android.Util.SystemResources.SystemResources;
 
 namespace Wolf.Android
 {

@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Provider;
 using Wolf.Core.Services;
 
 namespace Wolf.Android.Services
@@ -18,7 +17,7 @@ namespace Wolf.Android.Services
 
         public void OpenWifiSettings()
         {
-            var intent = new Intent(Settings.ActionWifiSettings);
+            var intent = new Intent(global::Android.Provider.Settings.ActionWifiSettings);
             intent.AddFlags(ActivityFlags.NewTask);
             context.StartActivity(intent);
         }

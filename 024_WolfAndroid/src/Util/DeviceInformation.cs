@@ -1,7 +1,7 @@
 using System;
 using Android.App;
 using Android.Content.Res;
-using Android.Util;
+using DisplayMetrics = Android.Util.DisplayMetrics;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;
@@ -59,7 +59,7 @@ namespace Wolf.Android.Util
         public double DisplayHeightPixels => DisplayMetrics?.HeightPixels ?? 0;
         public double? FontScale => Configuration?.FontScale;
         public int? DpiDensity => DisplayMetrics == null ? (int?)null : (int)DisplayMetrics.DensityDpi;
-        public string DeviceName => $"{global::Android.OS.Build.Manufacturer} {global::Android.OS.Build.Model}".Trim();
+        public string DeviceName => $"{(global::Android.OS.Build.Manufacturer)} {(global::Android.OS.Build.Model)}".Trim();
         public string DeviceOrientation => (Configuration?.Orientation ?? Orientation.Undefined).ToString();
 
         public double SafeAreaPaddingLeft => 0;

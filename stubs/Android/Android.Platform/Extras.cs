@@ -641,9 +641,11 @@ namespace Android.Content
 		static readonly Android.App.NotificationManager notificationManager = new Android.App.NotificationManager ();
 		static readonly Android.Locations.LocationManager locationManager = new Android.Locations.LocationManager ();
 		static readonly ClipboardManager clipboardManager = new ClipboardManager ();
+		static readonly Android.App.ActivityManager activityManager = new Android.App.ActivityManager ();
 
 		static ContextWrapper ()
 		{
+			services [ActivityService] = () => activityManager;
 			services [AlarmService] = () => alarmManager;
 			services [NotificationService] = () => notificationManager;
 			services [LocationService] = () => locationManager;

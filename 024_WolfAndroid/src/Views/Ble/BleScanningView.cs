@@ -24,7 +24,6 @@ using Shire.Android.Controls;
 using Shire.Android.Util;
 using Shire.Core.ShireMvx;
 
-using Wolf.Android.Source.Services;
 using Wolf.Android.Util;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
