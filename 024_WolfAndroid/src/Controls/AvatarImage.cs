@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Runtime;
-using Android.Util;
+using IAttributeSet = Android.Util.IAttributeSet;
 using Android.Widget;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
