@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using Android.Content;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using MvvmCross.Platform.Converters;
 using Wolf.Core.Resources;
 
