@@ -26,6 +26,7 @@ namespace Android.Content
 	[Register ("android/content/Context", DoNotGenerateAcw = true)]
 	public abstract partial class Context : Java.Lang.Object
 	{
+		public const string ActivityService = "activity";
 		public const string AlarmService = "alarm";
 		public const string AudioService = "audio";
 		public const string CaptioningService = "captioning";

@@ -250,6 +250,8 @@ namespace Android.OS
 		public Messenger (Handler target) { this.target = target; }
 		public Messenger (IBinder target) { }
 
+		public IBinder Binder => null;
+
 
 		/// <summary>Sends to the handler; a messenger over a binder reaches no process here.</summary>
 		public void Send (Message message) => target?.SendMessage (message);

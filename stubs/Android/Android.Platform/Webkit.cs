@@ -28,6 +28,7 @@ namespace Android.Webkit
 	public enum CacheModes
 	{
 		Default = -1,
+		NoCache = 2,
 	}
 
 	public enum MixedContentHandling

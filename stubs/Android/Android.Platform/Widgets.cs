@@ -108,6 +108,7 @@ namespace Android.Widget
 
 	public enum LayoutRules
 	{
+		Below = 3,
 		AlignParentLeft = 9,
 		AlignParentTop = 10,
 		AlignParentRight = 11,
