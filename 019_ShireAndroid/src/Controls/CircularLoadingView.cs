@@ -147,11 +147,11 @@ namespace Shire.Android.Controls
                 {
                     foregroundRingColor = a.GetColor(
                         index: Resource.Styleable.CircularLoadingView_foregroundRingColor,
-                        defValue: context.GetColorCompat(id: Resource.Color.default_foreground_ring_color));
+                        defValue: context.GetColorCompat(Resource.Color.default_foreground_ring_color));
                     
                     backgroundRingColor = a.GetColor(
                         index: Resource.Styleable.CircularLoadingView_backgroundRingColor,
-                        defValue: context.GetColorCompat(id: Resource.Color.default_background_ring_color));
+                        defValue: context.GetColorCompat(Resource.Color.default_background_ring_color));
                     
                     singleColorMode = a.GetBoolean(
                         index: Resource.Styleable.CircularLoadingView_singleColorMode,
@@ -170,12 +170,12 @@ namespace Shire.Android.Controls
 
             if (!foregroundRingColor.HasValue)
             {
-                foregroundRingColor = context.GetColorCompat(id: Resource.Color.default_foreground_ring_color);
+                foregroundRingColor = context.GetColorCompat(Resource.Color.default_foreground_ring_color);
             }
             
             if (!backgroundRingColor.HasValue)
             {
-                backgroundRingColor = context.GetColorCompat(id: Resource.Color.default_background_ring_color);
+                backgroundRingColor = context.GetColorCompat(Resource.Color.default_background_ring_color);
             }
 
             ovalSpace = new RectF();

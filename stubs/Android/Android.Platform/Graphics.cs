@@ -33,7 +33,7 @@ namespace Android.Graphics
 
 		public int ToArgb () => argb;
 
-		public static explicit operator int (Color color) => color.argb;
+		public static implicit operator int (Color color) => color.argb;
 
 		public static bool operator == (Color a, Color b) => a.argb == b.argb;
 		public static bool operator != (Color a, Color b) => a.argb != b.argb;

@@ -176,7 +176,7 @@ namespace Android.Content.Res
 		public int GetDimensionPixelSize (int index, int defValue) => (int) Math.Round (GetDimension (index, defValue));
 		public int GetDimensionPixelOffset (int index, int defValue) => (int) GetDimension (index, defValue);
 		public int GetLayoutDimension (int index, int defValue) => GetDimensionPixelSize (index, defValue);
-		public int GetColor (int index, int defValue) => HasValue (index) ? ResourceTable.ParseColor (values [index], defValue) : defValue;
+		public Android.Graphics.Color GetColor (int index, int defValue) => new Android.Graphics.Color (HasValue (index) ? ResourceTable.ParseColor (values [index], defValue) : defValue);
 		public ColorStateList GetColorStateList (int index) => HasValue (index) ? ColorStateList.ValueOf (new Color (GetColor (index, 0))) : null;
 		public string GetString (int index) => Resolved (index);
 		public string GetText (int index) => Resolved (index);

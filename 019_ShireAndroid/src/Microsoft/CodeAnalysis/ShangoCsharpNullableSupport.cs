@@ -25,6 +25,8 @@ namespace System.Runtime.CompilerServices
         Inherited = false)]
     internal sealed partial class NullableAttribute : Attribute
     {
+        public readonly byte[] NullableFlags;
+
         // This attribute is void of any logic because it is used by the C# compiler when emitting type information
         public NullableAttribute(byte b)
         {
@@ -47,6 +49,8 @@ namespace System.Runtime.CompilerServices
         Inherited = false)]
     internal sealed partial class NullableContextAttribute : Attribute
     {
+        public readonly byte Flag;
+
         // This attribute is void of any logic because it is used by the C# compiler when emitting type information
         public NullableContextAttribute(byte b)
         {
