@@ -44,7 +44,16 @@ namespace Shire.Core.Services.Howl
         [EnumMember(Value = "turn_off_adaptive_training")]
         TurnOffSmartAdjust,
         [EnumMember(Value = "turn_on_adaptive_training")]
-        TurnOnSmartAdjust
+        TurnOnSmartAdjust,
+        // system notifications (HowlExtensions.IsSystemNotification)
+        [EnumMember(Value = "workout_speed_limit_reached")]
+        WorkoutSpeedLimitReached,
+        [EnumMember(Value = "end_of_warmup")]
+        EndOfWarmup,
+        [EnumMember(Value = "adaptive_resumed")]
+        AdaptiveResumed,
+        [EnumMember(Value = "adaptive_paused")]
+        AdaptivePaused
     }
 
 
@@ -70,9 +79,9 @@ namespace Shire.Core.Services.Howl
         /// for a trigger.
         /// </summary>
         Task Retrieve(List<string> workoutNotificationFilters, string consoleType, string languageCode);
-        (string, string) GetTriggerNotification(HowlSmartAdjustType type);
-        (string, string) GetTriggerNotification(HowlActivePulseType type);
-        (string, string) GetTriggerNotification(HowlSmartAdjustType type, Dictionary<string, string> messageVariables);
-        (string, string) GetTriggerNotification(HowlActivePulseType type, Dictionary<string, string> messageVariables);
+        (string notification, string action) GetTriggerNotification(HowlSmartAdjustType type);
+        (string notification, string action) GetTriggerNotification(HowlActivePulseType type);
+        (string notification, string action) GetTriggerNotification(HowlSmartAdjustType type, Dictionary<string, string> messageVariables);
+        (string notification, string action) GetTriggerNotification(HowlActivePulseType type, Dictionary<string, string> messageVariables);
     }
 }
