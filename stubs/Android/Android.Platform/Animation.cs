@@ -344,10 +344,6 @@ namespace Android.Animation
 	public enum LayoutTransitionType
 	{
 		ChangeAppearing = 0,
-		ChangeDisappearing = 1,
-		Appearing = 2,
-		Disappearing = 3,
-		Changing = 4,
 	}
 }
 
@@ -473,14 +469,11 @@ namespace Android.Views.Animations
 	public enum RepeatMode
 	{
 		Restart = 1,
-		Reverse = 2,
 	}
 
 	public enum Dimension
 	{
 		Absolute = 0,
-		RelativeToSelf = 1,
-		RelativeToParent = 2,
 	}
 
 	[Register ("android/view/animation/AlphaAnimation", DoNotGenerateAcw = true)]
@@ -512,7 +505,8 @@ namespace Android.Views.Animations
 	public partial class AnimationSet : Animation
 	{
 		public AnimationSet (bool shareInterpolator) { }
-		public virtual void AddAnimation (Animation a) { }
+		public virtual IList<Animation> Animations { get; } = new List<Animation> ();
+		public virtual void AddAnimation (Animation a) => Animations.Add (a);
 	}
 
 	/// <summary>An animation resource: its XML is not interpreted (nothing is drawn); it runs as an animation that takes no time.</summary>

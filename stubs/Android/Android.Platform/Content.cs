@@ -14,24 +14,13 @@ namespace Android.Content
 	public enum FileCreationMode
 	{
 		Private = 0,
-		WorldReadable = 1,
-		WorldWriteable = 2,
 		Append = 32768,
-		MultiProcess = 4,
 	}
 
 	[Flags]
 	public enum Bind
 	{
-		None = 0,
 		AutoCreate = 1,
-		DebugUnbind = 2,
-		NotForeground = 4,
-		AboveClient = 8,
-		AllowOomManagement = 16,
-		WaivePriority = 32,
-		Important = 64,
-		AdjustWithActivity = 128,
 	}
 
 	[Register ("android/content/Context", DoNotGenerateAcw = true)]
@@ -42,6 +31,7 @@ namespace Android.Content
 		public const string AlarmService = "alarm";
 		public const string AudioService = "audio";
 		public const string BluetoothService = "bluetooth";
+		public const string CaptioningService = "captioning";
 		public const string ClipboardService = "clipboard";
 		public const string ConnectivityService = "connectivity";
 		public const string DisplayService = "display";
@@ -268,31 +258,9 @@ namespace Android.Content
 	[Flags]
 	public enum ActivityFlags
 	{
-		GrantReadUriPermission = 1,
-		GrantWriteUriPermission = 2,
-		FromBackground = 4,
-		IncludeStoppedPackages = 32,
-		ReceiverRegisteredOnly = 1073741824,
-		LaunchAdjacent = 4096,
-		RetainInRecents = 8192,
-		TaskOnHome = 16384,
 		ClearTask = 32768,
-		NoAnimation = 65536,
-		ReorderToFront = 131072,
-		NoUserAction = 262144,
-		NewDocument = 524288,
-		ClearWhenTaskReset = 524288,
-		LaunchedFromHistory = 1048576,
-		ResetTaskIfNeeded = 2097152,
-		BroughtToFront = 4194304,
-		ExcludeFromRecents = 8388608,
-		PreviousIsTop = 16777216,
-		ForwardResult = 33554432,
 		ClearTop = 67108864,
-		MultipleTask = 134217728,
 		NewTask = 268435456,
-		SingleTop = 536870912,
-		NoHistory = 1073741824,
 	}
 
 	[Register ("android/content/ComponentName", DoNotGenerateAcw = true)]
@@ -443,6 +411,10 @@ namespace Android.Content
 		public virtual IList<string> GetStringArrayListExtra (string name) => extras?.GetStringArrayList (name);
 		public virtual Java.Lang.Object GetParcelableExtra (string name) => extras?.GetParcelable (name);
 		public virtual Java.IO.ISerializable GetSerializableExtra (string name) => extras?.GetSerializable (name);
+		public virtual short GetShortExtra (string name, short defaultValue) => extras == null ? defaultValue : extras.GetShort (name);
+
+		/// <summary>The activity that would handle the intent: no other app is installed here, so only the app's own named class.</summary>
+		public virtual ComponentName ResolveActivity (Android.Content.PM.PackageManager pm) => ComponentType != null ? Component : null;
 	}
 
 	[Register ("android/content/IntentFilter", DoNotGenerateAcw = true)]
@@ -582,21 +554,77 @@ namespace Android.Content.PM
 	[Flags]
 	public enum PackageInfoFlags
 	{
-		MatchDefaultOnly = 65536,
+		MetaData = 128,
 	}
 
-	/// <summary>The installed packages: none are installed here, so no intent resolves to an activity.</summary>
+	/// <summary>The installed packages: only the app itself is installed here; no intent resolves to another app.</summary>
 	[Register ("android/content/pm/PackageManager", DoNotGenerateAcw = true)]
 	public partial class PackageManager : Java.Lang.Object
 	{
 		internal PackageManager () { }
 
 		public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+
+		public virtual IList<ResolveInfo> QueryIntentServices (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+
+		public virtual Intent GetLaunchIntentForPackage (string packageName) => null;
+
+		/// <summary>The app's own package (version from the host); any other is NameNotFoundException.</summary>
+		public virtual PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
+		{
+			if (packageName != HostEnvironment.PackageName)
+				throw new NameNotFoundException (packageName);
+			return new PackageInfo { PackageName = packageName, VersionName = HostEnvironment.VersionName, VersionCode = HostEnvironment.VersionCode, LongVersionCode = HostEnvironment.VersionCode };
+		}
+
+		public virtual ApplicationInfo GetApplicationInfo (string packageName, PackageInfoFlags flags)
+		{
+			if (packageName != HostEnvironment.PackageName)
+				throw new NameNotFoundException (packageName);
+			return new ApplicationInfo { PackageName = packageName, DataDir = HostEnvironment.DataFolder, MetaData = new Bundle () };
+		}
+
+		public virtual bool HasSystemFeature (string name) => false;
+
+		[Register ("android/content/pm/PackageManager$NameNotFoundException", DoNotGenerateAcw = true)]
+		public partial class NameNotFoundException : Android.Util.AndroidException
+		{
+			public NameNotFoundException () { }
+			public NameNotFoundException (string name) : base (name) { }
+		}
+	}
+
+	[Register ("android/content/pm/PackageInfo", DoNotGenerateAcw = true)]
+	public partial class PackageInfo : Java.Lang.Object
+	{
+		public PackageInfo () { }
+		public string PackageName { get; set; }
+		public string VersionName { get; set; }
+		public int VersionCode { get; set; }
+		public long LongVersionCode { get; set; }
+		public long FirstInstallTime { get; set; }
+		public long LastUpdateTime { get; set; }
 	}
 
 	[Register ("android/content/pm/ResolveInfo", DoNotGenerateAcw = true)]
 	public partial class ResolveInfo : Java.Lang.Object
 	{
 		public ResolveInfo () { }
+		public ActivityInfo ActivityInfo { get; set; }
+		public ServiceInfo ServiceInfo { get; set; }
 	}
+
+	[Register ("android/content/pm/ComponentInfo", DoNotGenerateAcw = true)]
+	public partial class ComponentInfo : Java.Lang.Object
+	{
+		public ComponentInfo () { }
+		public string Name { get; set; }
+		public string PackageName { get; set; }
+	}
+
+	[Register ("android/content/pm/ActivityInfo", DoNotGenerateAcw = true)]
+	public partial class ActivityInfo : ComponentInfo { public ActivityInfo () { } }
+
+	[Register ("android/content/pm/ServiceInfo", DoNotGenerateAcw = true)]
+	public partial class ServiceInfo : ComponentInfo { public ServiceInfo () { } }
 }

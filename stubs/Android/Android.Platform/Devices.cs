@@ -18,18 +18,16 @@ namespace Android.Bluetooth
 
 	public enum State
 	{
+		Disconnected = 0,
+		Connected = 2,
 		Off = 10,
-		TurningOn = 11,
 		On = 12,
-		TurningOff = 13,
 	}
 
 	public enum ProfileType
 	{
 		Headset = 1,
 		A2dp = 2,
-		Health = 3,
-		Gatt = 7,
 	}
 
 	public enum ProfileState
@@ -37,21 +35,11 @@ namespace Android.Bluetooth
 		Disconnected = 0,
 		Connecting = 1,
 		Connected = 2,
-		Disconnecting = 3,
 	}
 
 	public enum MajorDeviceClass
 	{
-		Misc = 0,
-		Computer = 256,
-		Phone = 512,
-		Networking = 768,
 		AudioVideo = 1024,
-		Peripheral = 1280,
-		Imaging = 1536,
-		Wearable = 1792,
-		Toy = 2048,
-		Health = 2304,
 		Uncategorized = 7936,
 	}
 
@@ -59,11 +47,6 @@ namespace Android.Bluetooth
 	{
 		AudioVideoHeadphones = 1048,
 		AudioVideoWearableHeadset = 1028,
-		AudioVideoLoudspeaker = 1044,
-		AudioVideoHandsfree = 1032,
-		AudioVideoPortableAudio = 1052,
-		AudioVideoCarAudio = 1056,
-		HealthPulseRate = 2328,
 	}
 
 	[Register ("android/bluetooth/BluetoothClass", DoNotGenerateAcw = true)]
@@ -102,9 +85,12 @@ namespace Android.Bluetooth
 	public enum BluetoothDeviceType
 	{
 		Unknown = 0,
-		Classic = 1,
-		Le = 2,
-		Dual = 3,
+	}
+
+	public static partial class BluetoothProfile
+	{
+		public const string ExtraState = "android.bluetooth.profile.extra.STATE";
+		public const string ExtraPreviousState = "android.bluetooth.profile.extra.PREVIOUS_STATE";
 	}
 
 	[Register ("android/bluetooth/BluetoothProfile", "", "Android.Bluetooth.IBluetoothProfileInvoker")]
@@ -178,7 +164,8 @@ namespace Android.Bluetooth
 	[Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
 	public partial class BluetoothGattDescriptor : Java.Lang.Object
 	{
-		public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions) { }
+		public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions) { Uuid = uuid; }
+		public Java.Util.UUID Uuid { get; }
 		public static IList<byte> EnableNotificationValue => new byte [] { 1, 0 };
 		public static IList<byte> DisableNotificationValue => new byte [] { 0, 0 };
 	}
@@ -187,7 +174,6 @@ namespace Android.Bluetooth
 	public enum GattDescriptorPermission
 	{
 		Read = 1,
-		Write = 16,
 	}
 }
 
@@ -207,6 +193,8 @@ namespace Android.Bluetooth.LE
 		internal ScanRecord () { }
 		public string DeviceName => null;
 		public byte [] GetBytes () => new byte [0];
+		public Android.Util.SparseArray ManufacturerSpecificData => new Android.Util.SparseArray ();
+		public byte [] GetManufacturerSpecificData (int manufacturerId) => null;
 	}
 }
 
@@ -214,8 +202,6 @@ namespace Android.Net
 {
 	public enum ConnectivityType
 	{
-		Mobile = 0,
-		Wifi = 1,
 		Ethernet = 9,
 	}
 
@@ -344,7 +330,6 @@ namespace Android.Net.Wifi
 
 	public enum PairwiseCipherType
 	{
-		None = 0,
 		Tkip = 1,
 		Ccmp = 2,
 	}
@@ -359,10 +344,7 @@ namespace Android.Net.Wifi
 
 	public enum WifiMode
 	{
-		Full = 1,
-		ScanOnly = 2,
 		FullHighPerf = 3,
-		FullLowLatency = 4,
 	}
 
 	/// <summary>Wi-Fi: no radio here; it is off and knows no network.</summary>
@@ -385,6 +367,10 @@ namespace Android.Net.Wifi
 		public virtual int AddNetwork (WifiConfiguration config) => -1;
 		public virtual bool EnableNetwork (int netId, bool attemptConnect) => false;
 		public virtual bool RemoveNetwork (int netId) => false;
+		public virtual bool DisableNetwork (int netId) => false;
+
+		/// <summary>No Wi-Fi connection: an empty connection info (network id -1).</summary>
+		public virtual WifiInfo ConnectionInfo => new WifiInfo ();
 		public virtual bool Disconnect () => false;
 		public virtual bool Reconnect () => false;
 		public virtual bool SaveConfiguration () => false;
@@ -400,6 +386,36 @@ namespace Android.Net.Wifi
 			public void Release () => IsHeld = false;
 			public void SetReferenceCounted (bool refCounted) { }
 		}
+	}
+
+	[Register ("android/net/wifi/WifiInfo", DoNotGenerateAcw = true)]
+	public partial class WifiInfo : Java.Lang.Object
+	{
+		internal WifiInfo () { }
+		public virtual string SSID => "<unknown ssid>";
+		public virtual string BSSID => null;
+		public virtual int Rssi => -127;
+		public virtual int IpAddress => 0;
+		public virtual int NetworkId => -1;
+		public virtual int LinkSpeed => -1;
+		public virtual int Frequency => -1;
+		public virtual string MacAddress => "02:00:00:00:00:00";
+		public virtual SupplicantState SupplicantState => SupplicantState.Disconnected;
+	}
+
+	public partial class WifiInfo
+	{
+		public static Android.Net.NetworkInfo.DetailedState GetDetailedStateOf (SupplicantState suppState)
+			=> suppState == SupplicantState.Completed ? Android.Net.NetworkInfo.DetailedState.Connected : suppState == SupplicantState.Scanning ? Android.Net.NetworkInfo.DetailedState.Scanning : Android.Net.NetworkInfo.DetailedState.Disconnected;
+	}
+
+	[Register ("android/net/wifi/SupplicantState", DoNotGenerateAcw = true)]
+	public sealed partial class SupplicantState : Java.Lang.Enum
+	{
+		SupplicantState () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
+		public static SupplicantState Completed { get; } = new SupplicantState ();
+		public static SupplicantState Disconnected { get; } = new SupplicantState ();
+		public static SupplicantState Scanning { get; } = new SupplicantState ();
 	}
 
 	[Register ("android/net/wifi/ScanResult", DoNotGenerateAcw = true)]
@@ -445,20 +461,12 @@ namespace Android.Net.Wifi
 
 	public enum WifiEapMethod
 	{
-		None = -1,
 		Peap = 0,
-		Tls = 1,
-		Ttls = 2,
-		Pwd = 3,
 	}
 
 	public enum WifiPhase2Method
 	{
 		None = 0,
-		Pap = 1,
-		Mschap = 2,
-		Mschapv2 = 3,
-		Gtc = 4,
 	}
 }
 
@@ -480,11 +488,7 @@ namespace Android.Media
 {
 	public enum AudioFocus
 	{
-		None = 0,
 		Gain = 1,
-		GainTransient = 2,
-		GainTransientMayDuck = 3,
-		GainTransientExclusive = 4,
 		Loss = -1,
 		LossTransient = -2,
 		LossTransientCanDuck = -3,
@@ -494,34 +498,22 @@ namespace Android.Media
 	{
 		Failed = 0,
 		Granted = 1,
-		Delayed = 2,
 	}
 
 	[Flags]
 	public enum VolumeNotificationFlags
 	{
-		None = 0,
-		ShowUi = 1,
-		AllowRingerModes = 2,
 		PlaySound = 4,
-		RemoveSoundAndVibrate = 8,
-		Vibrate = 16,
 	}
 
 	public enum AudioUsageKind
 	{
-		Unknown = 0,
 		Media = 1,
-		Game = 14,
 	}
 
 	public enum AudioContentType
 	{
-		Unknown = 0,
-		Speech = 1,
-		Music = 2,
 		Movie = 3,
-		Sonification = 4,
 	}
 
 	/// <summary>Audio: no hardware; focus is granted, volumes are kept (0..15 per stream).</summary>
@@ -584,6 +576,7 @@ namespace Android.Media
 			public Builder () { }
 			public Builder SetUsage (AudioUsageKind usage) => this;
 			public Builder SetContentType (AudioContentType contentType) => this;
+			public Builder SetLegacyStreamType (Stream streamType) => this;
 			public AudioAttributes Build () => new AudioAttributes ();
 		}
 	}
@@ -601,6 +594,7 @@ namespace Android.Media
 		public virtual int CurrentPosition => 0;
 		public virtual void SetDataSource (string path) { }
 		public virtual void SetDataSource (Android.Content.Context context, Android.Net.Uri uri) { }
+		public virtual void SetDataSource (Java.IO.FileDescriptor fd) { }
 		public virtual void SetAudioStreamType (Stream streamtype) { }
 		public virtual void SetAudioAttributes (AudioAttributes attributes) { }
 		public virtual void SetVolume (float leftVolume, float rightVolume) { }
@@ -630,8 +624,6 @@ namespace Android.Media
 	public enum MetadataKey
 	{
 		Duration = 9,
-		VideoWidth = 18,
-		VideoHeight = 19,
 	}
 }
 
@@ -668,6 +660,7 @@ namespace Android.Hardware.Usb
 	{
 		internal UsbDeviceConnection () { }
 		public virtual bool ClaimInterface (UsbInterface intf, bool force) => false;
+		public virtual bool ReleaseInterface (UsbInterface intf) => false;
 		public virtual int BulkTransfer (UsbEndpoint endpoint, byte [] buffer, int length, int timeout) => -1;
 		public virtual void Close () { }
 	}
@@ -695,12 +688,7 @@ namespace Android.OS
 	[Flags]
 	public enum WakeLockFlags
 	{
-		Partial = 1,
-		ScreenDim = 6,
 		ScreenBright = 10,
-		Full = 26,
-		AcquireCausesWakeup = 268435456,
-		OnAfterRelease = 536870912,
 	}
 
 	[Register ("android/os/PowerManager", DoNotGenerateAcw = true)]
@@ -745,12 +733,6 @@ namespace Android.OS
 	public enum ThreadPriority
 	{
 		Default = 0,
-		Background = 10,
-		Foreground = -2,
-		Display = -4,
-		UrgentDisplay = -8,
-		Audio = -16,
-		UrgentAudio = -19,
 	}
 
 	[Register ("android/os/RemoteException", DoNotGenerateAcw = true)]

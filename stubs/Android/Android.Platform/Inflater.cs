@@ -255,42 +255,20 @@ namespace Android.Views
 	[Flags]
 	public enum WindowManagerFlags
 	{
-		AllowLockWhileScreenOn = 1,
 		DimBehind = 2,
 		NotFocusable = 8,
 		NotTouchable = 16,
-		NotTouchModal = 32,
 		KeepScreenOn = 128,
-		LayoutInScreen = 256,
-		LayoutNoLimits = 512,
 		Fullscreen = 1024,
-		ForceNotFullscreen = 2048,
-		Secure = 8192,
-		ShowWhenLocked = 524288,
-		TurnScreenOn = 2097152,
-		DismissKeyguard = 4194304,
-		HardwareAccelerated = 16777216,
-		TranslucentStatus = 67108864,
-		TranslucentNavigation = 134217728,
-		DrawsSystemBarBackgrounds = int.MinValue,
 	}
 
 	[Flags]
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
-		AdjustUnspecified = 0,
-		StateUnchanged = 1,
 		StateHidden = 2,
 		StateAlwaysHidden = 3,
-		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		MaskState = 15,
 		AdjustResize = 16,
-		AdjustPan = 32,
 		AdjustNothing = 48,
-		MaskAdjust = 240,
-		IsForwardNavigation = 256,
 	}
 
 	/// <summary>An activity's or dialog's window: a decor view holding the content frame (android:id/content).</summary>
@@ -373,9 +351,11 @@ namespace Android.Views
 
 		public virtual void SetDimAmount (float amount) => Attributes.DimAmount = amount;
 
-		public virtual void SetStatusBarColor (Android.Graphics.Color color) { }
+		public virtual void SetStatusBarColor (Android.Graphics.Color color) => StatusBarColor = color;
+		public virtual Android.Graphics.Color StatusBarColor { get; set; }
+		public virtual Android.Graphics.Color NavigationBarColor { get; set; }
 
-		public virtual void SetNavigationBarColor (Android.Graphics.Color color) { }
+		public virtual void SetNavigationBarColor (Android.Graphics.Color color) => NavigationBarColor = color;
 
 		public virtual void SetWindowAnimations (int resId) { }
 
@@ -384,19 +364,12 @@ namespace Android.Views
 
 	public enum WindowFeatures
 	{
-		OptionsPanel = 0,
 		NoTitle = 1,
-		Progress = 2,
-		LeftIcon = 3,
-		RightIcon = 4,
-		IndeterminateProgress = 5,
-		ContextMenu = 6,
-		CustomTitle = 7,
-		ActionBar = 8,
-		ActionBarOverlay = 9,
-		ActionModeOverlay = 10,
-		ContentTransitions = 12,
-		ActivityTransitions = 13,
+	}
+
+	public enum WindowRotationAnimation
+	{
+		Rotate = 0,
 	}
 
 	sealed class PhoneWindow : Window
@@ -418,6 +391,7 @@ namespace Android.Views
 		public int X { get; set; }
 		public int Y { get; set; }
 		public int WindowAnimations { get; set; }
+		public WindowRotationAnimation RotationAnimation { get; set; }
 	}
 }
 

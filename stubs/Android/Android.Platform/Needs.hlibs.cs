@@ -14,22 +14,6 @@ namespace Java.Lang
 	}
 }
 
-namespace Android.Accounts
-{
-	[Register ("android/accounts/Account", DoNotGenerateAcw = true)]
-	public partial class Account : Java.Lang.Object
-	{
-		public Account (string name, string type)
-		{
-			Name = name;
-			Type = type;
-		}
-
-		public string Name { get; }
-		public string Type { get; }
-	}
-}
-
 namespace Android.Views
 {
 	public partial class View
@@ -52,5 +36,13 @@ namespace Android.Graphics
 
 		public float [] Intervals { get; }
 		public float Phase { get; }
+	}
+}
+
+namespace Android.Views
+{
+	public abstract partial class ViewGroup
+	{
+		public virtual void SetClipToPadding (bool clipToPadding) => ClipToPadding = clipToPadding;
 	}
 }

@@ -18,24 +18,14 @@ namespace Android.Views
 		Up = 1,
 		Move = 2,
 		Cancel = 3,
-		Outside = 4,
-		PointerDown = 5,
-		PointerUp = 6,
-		HoverMove = 7,
-		Scroll = 8,
-		HoverEnter = 9,
-		HoverExit = 10,
 		Mask = 255,
 	}
 
 	[Flags]
 	public enum SystemUiFlags
 	{
-		Visible = 0,
-		LowProfile = 1,
 		HideNavigation = 2,
 		Fullscreen = 4,
-		LightNavigationBar = 16,
 		LayoutStable = 256,
 		LayoutHideNavigation = 512,
 		LayoutFullscreen = 1024,
@@ -44,10 +34,10 @@ namespace Android.Views
 		LightStatusBar = 8192,
 	}
 
+	[Flags]
 	public enum StatusBarVisibility
 	{
 		Visible = 0,
-		Hidden = 1,
 	}
 
 	public sealed partial class MotionEvent
@@ -55,6 +45,8 @@ namespace Android.Views
 		MotionEventActions action;
 
 		/// <summary>A touch event at (x, y).</summary>
+		public static MotionEvent Obtain (MotionEvent other) => new MotionEvent (other.GetX (), other.GetY ()) { action = other.action };
+
 		public static MotionEvent Obtain (long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
 			=> new MotionEvent (x, y) { action = action };
 
@@ -174,6 +166,26 @@ namespace Android.Views
 		}
 
 		public virtual StatusBarVisibility SystemUiVisibility { get; set; }
+		public virtual ViewOutlineProvider OutlineProvider { get; set; } = ViewOutlineProvider.Background;
+		public virtual void PostInvalidateOnAnimation () { }
+		public virtual ViewOverlay Overlay => new ViewOverlay ();
+		public virtual bool HorizontalFadingEdgeEnabled { get; set; }
+		public virtual int HorizontalFadingEdgeLength { get; set; }
+		public virtual bool VerticalFadingEdgeEnabled { get; set; }
+		public virtual Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
+		public virtual PorterDuff.Mode BackgroundTintMode { get; set; }
+		public virtual int [] OnCreateDrawableState (int extraSpace) => new int [extraSpace];
+		protected static int [] MergeDrawableStates (int [] baseState, int [] additionalState) { additionalState.CopyTo (baseState, baseState.Length - additionalState.Length); return baseState; }
+		public virtual void RefreshDrawableState () { }
+		public int [] GetDrawableState () => OnCreateDrawableState (0);
+		protected virtual void OnScrollChanged (int l, int t, int oldl, int oldt) { }
+
+		public static partial class MeasureSpec
+		{
+			public static int GetMode (int measureSpec) => measureSpec & unchecked ((int) 0xc0000000);
+			public static int GetSize (int measureSpec) => measureSpec & 0x3fffffff;
+			public static int MakeMeasureSpec (int size, MeasureSpecMode mode) => (size & 0x3fffffff) | (int) mode;
+		}
 		public virtual TouchDelegate TouchDelegate { get; set; }
 		public virtual Android.Graphics.Drawables.Drawable Foreground { get; set; }
 		public virtual bool ClipToOutline { get; set; }
@@ -189,11 +201,49 @@ namespace Android.Views
 		public static View Inflate (Context context, int resource, ViewGroup root) => LayoutInflater.From (context).Inflate (resource, root);
 	}
 
+	public enum MeasureSpecMode
+	{
+		Unspecified = 0,
+	}
+
+	[Register ("android/view/ViewOutlineProvider", DoNotGenerateAcw = true)]
+	public abstract partial class ViewOutlineProvider : Java.Lang.Object
+	{
+		protected ViewOutlineProvider () { }
+		public abstract void GetOutline (View view, Outline outline);
+
+		sealed class Fixed : ViewOutlineProvider
+		{
+			public override void GetOutline (View view, Outline outline) { }
+		}
+
+		public static ViewOutlineProvider Background { get; } = new Fixed ();
+		public static ViewOutlineProvider Bounds { get; } = new Fixed ();
+		public static ViewOutlineProvider PaddedBounds { get; } = new Fixed ();
+	}
+
+	[Register ("android/graphics/Outline", DoNotGenerateAcw = true)]
+	public sealed partial class Outline : Java.Lang.Object
+	{
+		public Outline () { }
+		public float Alpha { get; set; }
+		public void SetRect (int left, int top, int right, int bottom) { }
+		public void SetRoundRect (int left, int top, int right, int bottom, float radius) { }
+		public void SetOval (int left, int top, int right, int bottom) { }
+	}
+
+	[Register ("android/view/ViewOverlay", DoNotGenerateAcw = true)]
+	public partial class ViewOverlay : Java.Lang.Object
+	{
+		internal ViewOverlay () { }
+		public virtual void Add (Android.Graphics.Drawables.Drawable drawable) { }
+		public virtual void Remove (Android.Graphics.Drawables.Drawable drawable) { }
+		public virtual void Clear () { }
+	}
+
 	public enum LayerType
 	{
 		None = 0,
-		Software = 1,
-		Hardware = 2,
 	}
 
 	[Register ("android/view/TouchDelegate", DoNotGenerateAcw = true)]
@@ -324,6 +374,16 @@ namespace Android.Widget
 		public virtual int NumStars { get; set; } = 5;
 		public virtual float StepSize { get; set; } = 0.5f;
 		public virtual bool IsIndicator { get; set; }
+
+		public partial class RatingBarChangeEventArgs : EventArgs
+		{
+			public RatingBarChangeEventArgs (RatingBar ratingBar, float rating, bool fromUser) { RatingBar = ratingBar; Rating = rating; FromUser = fromUser; }
+			public RatingBar RatingBar { get; }
+			public float Rating { get; }
+			public bool FromUser { get; }
+		}
+
+		public event EventHandler<RatingBarChangeEventArgs> RatingBarChange;
 	}
 }
 
@@ -391,6 +451,7 @@ namespace Android.Graphics
 			public int InSampleSize { get; set; }
 			public bool InMutable { get; set; }
 			public bool InScaled { get; set; }
+			public bool InPreferQualityOverSpeed { get; set; }
 			public Bitmap.Config InPreferredConfig { get; set; }
 			public int OutWidth { get; set; }
 			public int OutHeight { get; set; }
@@ -426,9 +487,6 @@ namespace Android.Graphics.Drawables
 	public enum ShapeType
 	{
 		Rectangle = 0,
-		Oval = 1,
-		Line = 2,
-		Ring = 3,
 	}
 
 	[Register ("android/graphics/drawable/LayerDrawable", DoNotGenerateAcw = true)]
@@ -439,6 +497,7 @@ namespace Android.Graphics.Drawables
 		public virtual int NumberOfLayers => layers.Length;
 		public virtual Drawable GetDrawable (int index) => layers [index];
 		public virtual Drawable FindDrawableByLayerId (int id) => null;
+		public virtual void SetLayerInset (int index, int l, int t, int r, int b) { }
 	}
 
 	[Register ("android/graphics/drawable/TransitionDrawable", DoNotGenerateAcw = true)]
@@ -456,6 +515,8 @@ namespace Android.Graphics.Drawables
 	{
 		public StateListDrawable () { }
 		public virtual void AddState (int [] stateSet, Drawable drawable) { }
+		public virtual void SetEnterFadeDuration (int ms) { }
+		public virtual void SetExitFadeDuration (int ms) { }
 	}
 }
 
@@ -498,6 +559,12 @@ namespace Android.Text.Style
 		public TypefaceStyle Style { get; }
 	}
 
+	[Register ("android/text/style/StrikethroughSpan", DoNotGenerateAcw = true)]
+	public partial class StrikethroughSpan : CharacterStyle
+	{
+		public StrikethroughSpan () { }
+	}
+
 	[Register ("android/text/style/TypefaceSpan", DoNotGenerateAcw = true)]
 	public partial class TypefaceSpan : MetricAffectingSpan
 	{
@@ -512,7 +579,6 @@ namespace Android.Text
 	public enum FromHtmlOptions
 	{
 		ModeLegacy = 0,
-		ModeCompact = 63,
 	}
 
 	/// <summary>HTML text: the tags are dropped (no styling is drawn here) and entities decoded.</summary>
@@ -621,11 +687,7 @@ namespace Android.App
 	[Flags]
 	public enum PendingIntentFlags
 	{
-		OneShot = 1073741824,
-		NoCreate = 536870912,
-		CancelCurrent = 268435456,
 		UpdateCurrent = 134217728,
-		Immutable = 67108864,
 		Mutable = 33554432,
 	}
 
