@@ -6,6 +6,7 @@ using fenreVio.Logger;
 using Shire.Android.Util;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 
 namespace Shire.Android.Ble.Headphone
 {

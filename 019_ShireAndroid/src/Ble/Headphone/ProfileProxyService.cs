@@ -8,6 +8,7 @@ using Android.Bluetooth;
 using Android.Runtime;
 using Java.Lang;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 using fenreVio.Logger;
 
 namespace Shire.Android.Ble.Headphone
