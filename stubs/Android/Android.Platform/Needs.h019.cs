@@ -61,3 +61,11 @@ namespace Android.Widget
 		public RatingBar (Android.Content.Context context, Android.Util.IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr) { }
 	}
 }
+
+namespace Android.Graphics
+{
+	public partial class Paint
+	{
+		public virtual PathEffect SetPathEffect (PathEffect effect) => PathEffect = effect;
+	}
+}
