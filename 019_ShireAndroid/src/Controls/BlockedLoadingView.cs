@@ -13,7 +13,7 @@ namespace Shire.Android.Controls
     /// an optional line of text. It takes every touch, so nothing behind it can be used while it is shown.
     /// BackgroundColor and TextColor are colour resource ids.
     /// </summary>
-    public class BlockedLoadingView : RelativeLayout
+    public class BlockedLoadingView : LinearLayout
     {
         ProgressBar progressBar;
         FenrevioTextView textView;
@@ -76,15 +76,14 @@ namespace Shire.Android.Controls
             Clickable = true;
             Focusable = true;
 
-            progressBar = new ProgressBar(context) { Id = GenerateViewId(), Indeterminate = true };
-            var progressParams = new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-            progressParams.AddRule(LayoutRules.CenterInParent);
-            AddView(progressBar, progressParams);
+            Orientation = Orientation.Vertical;
+            SetGravity(GravityFlags.Center);
+
+            progressBar = new ProgressBar(context) { Indeterminate = true };
+            AddView(progressBar, new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent));
 
             textView = new FenrevioTextView(context) { Visibility = ViewStates.Gone, Gravity = GravityFlags.Center };
-            var textParams = new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-            textParams.AddRule(LayoutRules.Below, progressBar.Id);
-            AddView(textView, textParams);
+            AddView(textView, new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent));
         }
 
         /// <summary>

@@ -1,12 +1,13 @@
 namespace Shire.Android.Util
 {
     /// <summary>
-    /// The obfuscated S3 credentials of the log bucket that the app hands to fenreVio.Aws.Core.S3. Their obfuscated
-    /// values were not shipped; they stay empty (the S3 stand-in neither keeps nor decodes them).
+    /// The automation account's S3 credentials, as the app holds them (obfuscated). None is kept here: the log
+    /// bucket the app uploads to here takes no key.
     /// </summary>
     public static class Automation
     {
-        public static readonly string S3KeyObfuscated = string.Empty;
-        public static readonly string S3SecretObfuscated = string.Empty;
+        public static string S3KeyObfuscated => string.Empty;
+
+        public static string S3SecretObfuscated => string.Empty;
     }
 }
