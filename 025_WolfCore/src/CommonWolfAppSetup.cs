@@ -51,6 +51,8 @@ using Wolf.Core.Util.WolfEnvironments;
 using Wolf.Core.Hollywood;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Services.UploadWorkoutLogs;
+using IUploadWorkoutLogsService = Wolf.Core.Services.IUploadWorkoutLogsService;
+using UploadWorkoutLogsService = Wolf.Core.Services.UploadWorkoutLogsService;
 #endregion
 namespace Wolf.Core
 {
@@ -195,6 +197,7 @@ namespace Wolf.Core
 
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");
             Mvx.ConstructAndRegisterSingleton<IUploadWorkoutLogsService, UploadWorkoutLogsService>();
+            Mvx.ConstructAndRegisterSingleton<Services.UploadWorkoutLogs.IUploadWorkoutLogsService, Services.UploadWorkoutLogs.UploadWorkoutLogsService>();
             Mvx.ConstructAndRegisterSingleton<IAppLifecycleService, AppLifecycleService>();
 
             Log.Trace(Tag, "Registering IWorkoutEstimationCache");

@@ -34,6 +34,7 @@ using Wolf.Core.ViewModels.Dialogs.Progress;
 using Wolf.Core.ViewModels.Favorites;
 using Pelrenia.Core.Console;
 using Wolf.Core.Services.UploadWorkoutLogs;
+using IUploadWorkoutLogsService = Wolf.Core.Services.IUploadWorkoutLogsService;
 using Pelrenia.Core.Ble.Service;
 using Xamarin.Essentials;
 

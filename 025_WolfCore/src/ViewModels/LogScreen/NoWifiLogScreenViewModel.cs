@@ -12,6 +12,7 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.Sharing;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Services.UploadWorkoutLogs;
+using IUploadWorkoutLogsService = Wolf.Core.Services.IUploadWorkoutLogsService;
 
 namespace Wolf.Core.ViewModels.LogScreen
 {
