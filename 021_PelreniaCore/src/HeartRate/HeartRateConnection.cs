@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 using fenreVio.Extensions;
 using fenreVio.Logger;
 using Pelrenia.Core.Ble.Connection;
-using Pelrenia.Core.Ble.Connection.Characteristic;
-using Pelrenia.Core.Ble.Connection.Service;
 using Pelrenia.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core.Connection;

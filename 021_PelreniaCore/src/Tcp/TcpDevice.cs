@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pelrenia.Core.Ble.Connection;
-using Pelrenia.Core.Ble.Connection.Characteristic;
-using Pelrenia.Core.Ble.Connection.Service;
 using Pelrenia.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.Scan;
 using Pelrenia.Core.Tcp;

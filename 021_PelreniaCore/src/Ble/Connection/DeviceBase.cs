@@ -1,209 +1,293 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using System.Text;
-using System.Threading.Tasks;
 using fenreVio.Logger;
-using Org.BouncyCastle.Crypto.Digests;
+using fenreVio.Mathematics;
 using Org.BouncyCastle.Crypto.Macs;
-using Pelrenia.Core.Ble.Connection.Characteristic;
-using Pelrenia.Core.Ble.Connection.Service;
+using Org.BouncyCastle.Crypto.Digests;
+using System.Threading.Tasks;
+using System.Text;
 using Pelrenia.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.Scan;
 using Pelrenia.Core.Ble.Utils;
 
 namespace Pelrenia.Core.Ble.Connection
 {
-    /// <summary>
-    /// A Bluetooth device: identity, state and a write queue; the platform does the native work.
-    /// </summary>
-    public abstract class DeviceBase : IBleDevice
-    {
-        private const string Tag = "Ble";
+	/// <summary>
+	/// Base for platform BLE devices. It holds the device identity, raises state-change events,
+	/// sends writes one at a time from a queue, and lets a requested disconnect be awaited.
+	/// </summary>
+	public abstract class DeviceBase : IBleDevice
+	{
+		public abstract void Connected ();
+		protected abstract Task<List<IService>> GetServicesNative ();
+		protected abstract void WriteNative (PendingWrite item);
+		protected abstract Task<bool> WriteNativeAsync (ICharacteristic characteristic, byte[] bytes, bool withResponse = true);
+		public abstract object Clone();
+		// Shire.Core.LogTags is out of reach here (020 builds on 021): the one tag this class logs under
+		static class LogTags { public const string Ble = "Ble"; }
 
-        public abstract void Connected();
-        protected abstract Task<List<IService>> GetServicesNative();
-        protected abstract void WriteNative(PendingWrite item);
-        protected abstract Task<bool> WriteNativeAsync(ICharacteristic characteristic, byte[] bytes, bool withResponse = true);
-        public abstract object Clone();
+		protected const int MinimumConnectTimeoutSeconds = 30;
 
-        private readonly Subject<DeviceState> _whenStateChanged = new Subject<DeviceState>();
-        protected readonly Subject<Unit> _whenDataChanged = new Subject<Unit>();
-        private readonly Queue<PendingWrite> PendingWrites = new Queue<PendingWrite>();
-        private bool IsWriting;
+		readonly Subject<DeviceState> _whenStateChanged = new Subject<DeviceState>();
+		protected readonly Subject<Unit> _whenDataChanged = new Subject<Unit>();
 
-        public Guid Id { get; }
-        public int Rssi { get; set; }
-        public HashSet<KnownService> SupportedServices { get; }
-        public string Name => PlatformDevice.Name;
-        public int StrengthPercentage => fenreVio.Mathematics.MathUtils.Clamp(140 + Rssi, 0, 100);
+		readonly Queue<PendingWrite> PendingWrites = new Queue<PendingWrite>();
+		private bool IsWriting;
 
-        protected string _pairKey;
-        public string PairKey
-        {
-            get
-            {
-                if (string.IsNullOrWhiteSpace(_pairKey))
-                {
-                    _pairKey = this.GetManufacturerDataPairKey();
-                }
+		public Guid Id { get; }
+		public int Rssi { get; set; }
+		public HashSet<KnownService> SupportedServices { get; }
+		public string Name { get { return PlatformDevice.Name; } }
 
-                return _pairKey;
-            }
-        }
+		protected string _pairKey;
+		/// <summary>
+		/// Used to distinguish between devices with the same name but different hardware
+		/// E.g. used for a pair of equipment for a left-hand side and the right-hand side
+		/// </summary>
+		public string PairKey
+		{
+			get
+			{
+				// The key is computed on first read and then cached. A blank result is not cached,
+				// so the next read computes it again.
+				if (string.IsNullOrWhiteSpace(_pairKey))
+				{
+					_pairKey = ManufacturerDataParser.GetManufacturerDataPairKey(this);
+				}
 
-        private DeviceState _state;
-        public DeviceState State
-        {
-            get => _state;
-            protected set
-            {
-                if (_state != value)
-                {
-                    _state = value;
-                    _whenStateChanged.OnNext(_state);
-                }
-            }
-        }
+				return _pairKey;
+			}
+		}
 
-        public virtual bool IsMock => false;
-        public IObservable<DeviceState> WhenStateChanged => _whenStateChanged;
-        public IObservable<Unit> WhenDataChanged => _whenDataChanged;
-        public IPlatformDevice PlatformDevice { get; }
-        public List<AdvertisementRecord> AdvertisementRecords { get; }
-        public bool RequestedDisconnect { get; private set; }
+		/// <summary>
+		/// Maps RSSI in dBm onto 0–100. For example, -70 gives 140 - 70 = 70, -40 or stronger gives
+		/// 100, and -140 or weaker gives 0.
+		/// </summary>
+		public int StrengthPercentage { get { return MathUtils.Clamp(140 + Rssi, 0, 100); } }
 
-        protected DeviceBase(IPlatformDevice device, int rssi, List<AdvertisementRecord> advertisementRecords, HashSet<KnownService> supportedServices)
-        {
-            PlatformDevice = device;
-            Rssi = rssi;
-            Id = ParseDeviceId(PlatformDevice.CommonIdentifier);
-            AdvertisementRecords = advertisementRecords;
-            SupportedServices = supportedServices;
-        }
+		DeviceState _state;
+		public DeviceState State
+		{
+			get { return _state; }
+			protected set
+			{
+				// Assigning the same state again raises no event, so subscribers see only real
+				// transitions.
+				if (_state != value)
+				{
+					_state = value;
+					_whenStateChanged.OnNext(_state);
+				}
+			}
+		}
+		public virtual bool IsMock { get { return false; } }
 
-        private static Guid ParseDeviceId(string address)
-        {
-            if (Guid.TryParse(address, out var id))
-                return id;
+		public IObservable<DeviceState> WhenStateChanged { get { return _whenStateChanged; } }
+		public IObservable<Unit> WhenDataChanged { get { return _whenDataChanged; } }
 
-            // Otherwise the id is computed from the device address.
-            var stringBytes = new UTF8Encoding().GetBytes(address);
-            var hmac = new HMac(new Sha1Digest());
-            hmac.BlockUpdate(stringBytes, 0, stringBytes.Length);
-            var data = new byte[hmac.GetMacSize()];
-            hmac.DoFinal(data, 0);
-            var guidBytes = new byte[16];
-            Array.Copy(data, guidBytes, guidBytes.Length);
-            return new Guid(guidBytes);
-        }
+		public IPlatformDevice PlatformDevice { get; }
+		public List<AdvertisementRecord> AdvertisementRecords { get; }
+		public bool RequestedDisconnect { get; private set; }
 
-        public virtual Task<bool> Connect()
-        {
-            RequestedDisconnect = false;
-            return Task.FromResult(true);
-        }
+		protected DeviceBase(IPlatformDevice device, int rssi, List<AdvertisementRecord> advertisementRecords, HashSet<KnownService> supportedServices)
+		{
+			this.PlatformDevice = device;
+			this.Rssi = rssi;
+			this.Id = ParseDeviceId(PlatformDevice.CommonIdentifier);
 
-        protected TaskCompletionSource<bool> disconnectedTcs;
+			this.AdvertisementRecords = advertisementRecords;
+			this.SupportedServices = supportedServices;
+		}
+		/// <summary>
+		/// The same identifier always produces the same Id, which lets a device be recognised again
+		/// across scans.
+		/// </summary>
+		private Guid ParseDeviceId(string address)
+		{
+			// If the PlatformDevice is already provided with a guid id then return it
+			Guid stronglyTypedGuid;
+			// An identifier that already parses as a Guid, such as a mock device's, is used
+			// unchanged.
+			if (Guid.TryParse(address, out stronglyTypedGuid))
+			{
+				return stronglyTypedGuid;
+			}
 
-        public virtual async Task<bool> Disconnect(bool forced = false)
-        {
-            Log.Trace(Tag, $"Disconnect requested from {Name}, forced={forced}");
-            RequestedDisconnect = true;
-            disconnectedTcs = new TaskCompletionSource<bool>();
-            DisconnectWasCalled();
+			// Otherwise, compute a guid from teh device address
+			byte[] stringBytes =  new UTF8Encoding().GetBytes(address);
 
-            var disconnected = false;
-            try
-            {
-                disconnected = await disconnectedTcs.Task;
-            }
-            catch (Exception e)
-            {
-                Log.Error(Tag, $"Error disconnecting from {Name}: {e.Message}");
-            }
-            finally
-            {
-                if (forced || disconnected)
-                    Dispose();
-            }
+			HMac hmac = new HMac(new Sha1Digest());
+			hmac.BlockUpdate(stringBytes, 0, stringBytes.Length);
 
-            return disconnected;
-        }
+			var data = new byte[hmac.GetMacSize()];
+			hmac.DoFinal(data, 0);
 
-        /// <summary>
-        /// Forgets the pairing; the platform does it where it keeps pairings.
-        /// </summary>
-        public virtual Task<bool> RemoveBond() => Task.FromResult(true);
+			var guidBytes = new byte[16];
+			// The SHA-1 MAC is 20 bytes long. Only the first 16 become the Guid.
+			Array.Copy(data, guidBytes, guidBytes.Length);
+			return new Guid(guidBytes);
+		}
 
-        public void WasDisconnected()
-        {
-            if (RequestedDisconnect)
-            {
-                State = DeviceState.Disconnected;
-                disconnectedTcs?.TrySetResult(true);
-            }
-            else
-            {
-                State = DeviceState.LostConnection;
-            }
-        }
+		public virtual Task<bool> Connect ()
+		{
+			return Connect (TimeSpan.Zero);
+		}
+		public virtual Task<bool> Connect(TimeSpan additionalTimeout)
+		{ 
+			// Clearing this means a later drop is reported as LostConnection instead of
+			// Disconnected.
+			RequestedDisconnect = false;
+			return Task.FromResult(true);
+		}
 
-        /// <summary>
-        /// A fallback for platforms that never report the drop: after 10 s the disconnect counts as
-        /// failed.
-        /// </summary>
-        protected virtual void DisconnectWasCalled()
-        {
-            Observable.Timer(TimeSpan.FromSeconds(10)).Subscribe(_ => disconnectedTcs?.TrySetResult(false));
-        }
+		protected TaskCompletionSource<bool> disconnectedTcs;
+		public virtual async Task<bool> Disconnect(bool forced = false)
+		{
+			Log.Trace(LogTags.Ble, $"Disconnect requested from {Name}, forced={forced}");
+			// This must be set before DisconnectWasCalled, so that WasDisconnected treats the drop
+			// as requested.
+			RequestedDisconnect = true;
 
-        public void Write(ICharacteristic characteristic, byte[] bytes)
-        {
-            PendingWrites.Enqueue(new PendingWrite(characteristic, bytes));
-            CheckQueue();
-        }
+			disconnectedTcs = new TaskCompletionSource<bool>();
 
-        public Task<bool> WriteAsync(ICharacteristic characteristic, byte[] bytes, bool withResponse = true) =>
-            WriteNativeAsync(characteristic, bytes, withResponse);
+			DisconnectWasCalled();
 
-        protected void WriteBytesCompleted()
-        {
-            IsWriting = false;
-            CheckQueue();
-        }
+			var disconnected = false;
 
-        private void CheckQueue()
-        {
-            if (IsWriting || PendingWrites.Count == 0)
-                return;
+			try
+			{
+				// Wait for either the device to be disconnected or the timer to run
+				disconnected = await disconnectedTcs.Task;
+			}
+			catch (Exception e)
+			{
+				Log.Error(LogTags.Ble, $"Error disconnecting from {Name}: {e.Message}");
+			}
+			finally
+			{
+				// A timeout returns false, and the device is then disposed only when forced.
+				if (forced || disconnected)
+				{
+					Dispose();
+				}
+			}
+			return disconnected;
+		}
 
-            IsWriting = true;
-            WriteNative(PendingWrites.Dequeue());
-        }
+		public void WasDisconnected()
+		{
+			Log.Trace(LogTags.Ble, $"Device {Name} was disconnected, State={State}, requestedDisconnect={RequestedDisconnect}");
+			switch (State)
+			{
+				// Every state takes this branch.
+				default:
+					if (RequestedDisconnect)
+					{
+						State = DeviceState.Disconnected;
+						// This completes the pending Disconnect with true. The later 10-second
+						// timer's TrySetResult(false) is then ignored.
+						disconnectedTcs?.TrySetResult(true);
+					}
+					else
+					{
+						State = DeviceState.LostConnection;
+					}
+					break;
+			}
+			Log.Trace(LogTags.Ble, $"Device {Name} disconnected, State={State}");
+		}
 
-        public Task<List<IService>> GetServices() => GetServicesNative();
+		/// <summary>
+		/// Ran when <see cref="Disconnect(bool)"/> has been ran. This method is overridden by derived classes to perform additional actions upon disconnect.
+		/// This method should be used to initiate the disconnection progress asynchronously and call <see cref="WasDisconnected"/> once complete.
+		/// </summary>
+		protected virtual void DisconnectWasCalled()
+		{
+			// A fallback for platforms that never report the drop. Whichever of this or
+			// WasDisconnected completes the task first decides the result.
+			Observable.Timer(TimeSpan.FromSeconds(10)).Subscribe(_ =>
+			{
+				disconnectedTcs?.TrySetResult(false);
+			});
+		}
 
-        public override string ToString() => Name;
+		/// <summary>
+		/// Only one native write is in flight at a time. A derived class must call
+		/// WriteBytesCompleted after each WriteNative, or the queue stalls.
+		/// </summary>
+		public void Write (ICharacteristic characteristic, byte[] bytes)
+		{
+			var item = new PendingWrite (characteristic, bytes);
+			PendingWrites.Enqueue (item);
+			CheckQueue ();
+		}
 
-        public virtual void Dispose()
-        {
-            disconnectedTcs?.TrySetResult(false);
-            disconnectedTcs = null;
-        }
+		/// <summary>
+		/// This bypasses the queue, so it can overlap with a queued write.
+		/// </summary>
+		public async Task<bool> WriteAsync (ICharacteristic characteristic, byte[] bytes, bool withResponse = true)
+		{
+			return await WriteNativeAsync (characteristic, bytes, withResponse);
+		}
 
-        protected class PendingWrite
-        {
-            public ICharacteristic Characteristic { get; }
-            public byte[] Bytes { get; }
+		protected void WriteBytesCompleted ()
+		{
+			IsWriting = false;
+			CheckQueue ();
+		}
 
-            public PendingWrite(ICharacteristic characteristic, byte[] bytes)
-            {
-                Characteristic = characteristic;
-                Bytes = bytes;
-            }
-        }
-    }
+		void CheckQueue ()
+		{
+			if (this.IsWriting || this.PendingWrites.Count == 0)
+				return;
+
+			IsWriting = true;
+
+			var item = this.PendingWrites.Dequeue ();
+			// A null entry drops every remaining queued write.
+			if (item == null) {
+				this.PendingWrites.Clear ();
+				IsWriting = false;
+				return;
+			}
+
+			WriteNative(item);
+		}
+
+		public async Task<List<IService>> GetServices ()
+		{
+			var items = await GetServicesNative ();
+			return items;
+		}
+
+		public override string ToString()
+		{
+			return Name;
+		}
+
+		public virtual Task<bool> RemoveBond() => Task.FromResult(true);
+
+		public virtual void Dispose()
+		{
+			// Completes any awaited Disconnect with false before the reference is dropped.
+			disconnectedTcs?.TrySetResult(false);
+			disconnectedTcs = null;
+		}
+
+		protected class PendingWrite
+		{
+			public ICharacteristic Characteristic { get; }
+			public byte[] Bytes { get; }
+
+			public PendingWrite(ICharacteristic characteristic, byte[] bytes)
+			{
+				Bytes = bytes;
+				Characteristic = characteristic;
+			}
+		}
+	}
 }

@@ -52,14 +52,14 @@ namespace Shire.Core.Ble.Connection.Mocks
             WasDisconnected();
         }
 
-        protected override Task<List<Pelrenia.Core.Ble.Connection.Service.IService>> GetServicesNative() => Task.FromResult(new List<Pelrenia.Core.Ble.Connection.Service.IService>());
+        protected override Task<List<Pelrenia.Core.Ble.Connection.IService>> GetServicesNative() => Task.FromResult(new List<Pelrenia.Core.Ble.Connection.IService>());
 
         protected override void WriteNative(PendingWrite item)
         {
             WriteBytesCompleted();
         }
 
-        protected override Task<bool> WriteNativeAsync(Pelrenia.Core.Ble.Connection.Characteristic.ICharacteristic characteristic, byte[] bytes, bool withResponse = true) => Task.FromResult(true);
+        protected override Task<bool> WriteNativeAsync(Pelrenia.Core.Ble.Connection.ICharacteristic characteristic, byte[] bytes, bool withResponse = true) => Task.FromResult(true);
 
         public override object Clone() => new MockDevice(Name, Type);
     }

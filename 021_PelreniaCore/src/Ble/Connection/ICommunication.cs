@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Shire.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.KnownTypes;
 
-namespace Shire.Core.Ble.Connection
+namespace Pelrenia.Core.Ble.Connection
 {
 	/// <summary>
 	/// Each value is a single bit, so properties combine with | and are tested with HasFlag.
