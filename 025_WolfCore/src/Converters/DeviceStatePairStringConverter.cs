@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using MvvmCross.Platform.Converters;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.Converters {

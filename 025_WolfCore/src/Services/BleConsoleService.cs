@@ -5,6 +5,7 @@ using fenreVio.Logger;
 using fenreVio.Logger.Files;
 using Shire.Core.Ble;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.Scan;

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.FitPro;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util;

@@ -388,7 +388,7 @@ namespace Wolf.Core.ViewModels
             return false;
         }
 
-        protected async Task<bool> CheckForRecoverableConsole(Shire.Core.Ble.Connection.IDevice device = null)
+        protected async Task<bool> CheckForRecoverableConsole(Pelrenia.Core.Ble.Connection.IDevice device = null)
         {
             if (localSettings.IsBuiltIn)
             {

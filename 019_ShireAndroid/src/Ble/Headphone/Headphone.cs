@@ -1,6 +1,7 @@
 using Android.Bluetooth;
 using fenreVio.Logger;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Headphone;
 
 namespace Shire.Android.Ble.Headphone

@@ -14,6 +14,7 @@ using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
 using Wolf.Core.Source.ViewModels.Dialogs;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Scan;
 using System.Diagnostics.CodeAnalysis;
 using Pelrenia.Core.Ble.Scan;

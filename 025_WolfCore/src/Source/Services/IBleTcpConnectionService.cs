@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Wolf.Core.Source.Services
 {

@@ -9,6 +9,7 @@ using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Util.Extensions;

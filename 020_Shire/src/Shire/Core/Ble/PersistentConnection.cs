@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;

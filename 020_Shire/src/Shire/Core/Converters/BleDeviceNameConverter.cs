@@ -3,6 +3,7 @@ using MvvmCross.Platform.Converters;
 using System.Globalization;
 using Shire.Core.Services;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Utils;
 
 namespace Shire.Core.Converters

@@ -1,4 +1,5 @@
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.KnownTypes;
 using Shire.Core.Ble.Scan;
 using System;

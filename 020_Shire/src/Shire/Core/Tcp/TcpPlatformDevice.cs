@@ -1,4 +1,5 @@
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using System;
 
 namespace Shire.Core.Tcp

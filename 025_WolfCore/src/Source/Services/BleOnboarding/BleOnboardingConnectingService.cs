@@ -8,6 +8,7 @@ using fenreVio.Logger;
 
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 
 using Wolf.Core.Services;
 using Shire.Core.Tcp;

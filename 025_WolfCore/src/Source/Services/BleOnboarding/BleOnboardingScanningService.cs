@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using fenreVio.Collections;
 using fenreVio.Extensions;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.Scan;

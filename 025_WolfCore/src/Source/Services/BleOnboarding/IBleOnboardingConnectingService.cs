@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Wolf.Core.Source.Services.BleOnboarding
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Collections;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Wolf.Core.Source.Services.BleOnboarding
 {

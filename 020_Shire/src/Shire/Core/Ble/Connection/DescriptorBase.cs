@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Shire.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Connection
 {

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using MoreLinq;
 using Pelrenia.Core.Ble.KnownTypes;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Connection
 {

@@ -1,6 +1,7 @@
 using System.Reactive.Linq;
 using fenreVio.Logger;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Filter
 {

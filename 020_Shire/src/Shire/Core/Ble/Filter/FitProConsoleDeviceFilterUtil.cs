@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reactive.Linq;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.FitPro;
 
 namespace Shire.Core.Ble.Filter

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using fenreVio.Logger;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.KnownTypes;
 using Shire.Core.FitPro.Connection;
 using Shire.Core.Services;

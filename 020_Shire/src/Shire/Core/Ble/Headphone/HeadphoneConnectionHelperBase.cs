@@ -11,6 +11,7 @@ using Shire.Core.Analytics;
 using Shire.Core.Services;
 using Shire.Core.Util;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Headphone
 {

@@ -3,6 +3,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Runtime.CompilerServices;
 using Acr.Logging;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Headphone
 {

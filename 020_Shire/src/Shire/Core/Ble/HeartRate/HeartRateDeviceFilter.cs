@@ -1,5 +1,6 @@
 using System.Linq;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.KnownTypes;

@@ -1,5 +1,6 @@
 using System;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
 
 namespace Shire.Core.Ble.Scan

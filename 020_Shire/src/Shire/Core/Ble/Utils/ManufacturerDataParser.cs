@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using fenreVio.Logger;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.FitPro;
 using Shire.Core.Ble.Scan;
 using Shire.Core.Util.Extensions;

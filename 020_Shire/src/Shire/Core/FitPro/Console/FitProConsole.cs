@@ -10,6 +10,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.Communication;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.FitPro;
 using Shire.Core.Services.Fatality;
 using Shire.Core.Services;

@@ -1,5 +1,6 @@
 using System.Linq;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using fenreVio.Collections;
 
 namespace Shire.Core.Util.Extensions

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using fenreVio.Logger;
+using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Connection.Mocks
 {

@@ -1,5 +1,6 @@
 using Pelrenia.Core.Connection;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using System;
 
 namespace Shire.Core.Ble.Connection.Mocks

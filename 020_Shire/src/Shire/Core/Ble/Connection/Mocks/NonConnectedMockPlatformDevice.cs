@@ -1,4 +1,5 @@
 using Pelrenia.Core.Connection;
+using Pelrenia.Core.Ble.Connection;
 namespace Shire.Core.Ble.Connection.Mocks
 {
     public class NonConnectedMockPlatformDevice : IPlatformDevice

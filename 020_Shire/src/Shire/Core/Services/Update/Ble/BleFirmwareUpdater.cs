@@ -9,6 +9,7 @@ using fenreVio.Collections;
 using fenreVio.Logger;
 using MoreLinq;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using Shire.Core.Ble.KnownTypes;
 using Shire.Core.Services.Update.Firmware;
 using Shire.Core.Services.Update.Updater;

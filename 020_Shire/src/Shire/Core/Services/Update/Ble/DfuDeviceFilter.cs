@@ -1,6 +1,7 @@
 using System;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using System.Collections.Generic;
 using Shire.Core.Ble.KnownTypes;
 using Pelrenia.Core.Ble.KnownTypes;

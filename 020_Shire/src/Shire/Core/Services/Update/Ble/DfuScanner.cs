@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Shire.Core.Ble.Filter;
 using Shire.Core.Ble.KnownTypes;
 using Shire.Core.Ble.Connection;
+using Pelrenia.Core.Ble.Connection;
 using System.Collections.Generic;
 using System.Linq;
 using Result = System.Tuple<string,int>;

@@ -16,7 +16,7 @@ namespace Shire.Core.Services.Update.Updater
 
     public class BleUpdateArgs : UpdateArgs
     { 
-        public Shire.Core.Ble.Connection.IDevice Device { get; set; }
+        public Pelrenia.Core.Ble.Connection.IDevice Device { get; set; }
         public string PairKey { get; set; }
 
         /// <summary>
