@@ -8,7 +8,7 @@ namespace Pelrenia.FitPro1.Communication
     /// A queued read or write of one bit field. It is a write only when the field is writable and
     /// request data was given.
     /// </summary>
-    class BitFieldCommItem : IBitFieldCommItem
+    public class BitFieldCommItem : IBitFieldCommItem
     {
         public BitField BitField { get; }
         public object RequestData { get; }

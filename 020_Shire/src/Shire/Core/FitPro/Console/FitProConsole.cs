@@ -264,7 +264,7 @@ namespace Shire.Core.FitPro.Console
         /// delay.
         /// </summary>
         public async Task<byte[]> SendBytes(byte[] bytes, bool expectResponse,
-            FitProCommunicationDelayAndTimeout? delayAndTimeout)
+            CommunicationDelayAndTimeout? delayAndTimeout)
         {
             FitProCommunication com = new FitProCommunication(bytes)
             {
