@@ -8,6 +8,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Usb.Connection;
 using Shire.Core.Util.Hardware;
 using Shire.Core.Util;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services
 {

@@ -6,6 +6,7 @@ using fenreVio.Api.Brightcove;
 using fenreVio.Api.Google;
 using fenreVio.Video;
 using Shire.Core.FitPro.Console;
+using Pelrenia.Core;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Usb.Connection;
 using Wolf.Core.Models;
