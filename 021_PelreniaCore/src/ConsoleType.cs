@@ -167,5 +167,11 @@ namespace Pelrenia.Core
 
         public static bool IsElliptical(this ConsoleType type) =>
             type == ConsoleType.Elliptical || type == ConsoleType.VerticalElliptical;
+
+        /// <summary>
+        /// Machines the user drives pause on their own when the user stops; pause override keeps
+        /// such a workout running through those pauses.
+        /// </summary>
+        public static bool SupportsPauseOverride(this ConsoleType type) => type.IsAerobicMachine();
     }
 }

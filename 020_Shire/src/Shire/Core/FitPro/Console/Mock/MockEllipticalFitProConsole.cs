@@ -12,7 +12,7 @@ namespace Shire.Core.FitPro.Console.Mock
     /// <summary>
     /// Elliptical mock. Speed and power come from cadence times resistance, since no gear is set.
     /// </summary>
-    internal class MockEllipticalFitProConsole : MockAerobicFitProConsoleBase
+    public class MockEllipticalFitProConsole : MockAerobicFitProConsoleBase
     {
         public MockEllipticalFitProConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null)
             : base(options, console)

@@ -436,7 +436,7 @@ namespace Shire.Core.FitPro.Console.Mock
 
             switch (targetType)
             {
-                case WorkoutGoal.Distance:
+                case WorkoutGoal.Meters:
                     this.bits.SetValue(BitField.DistanceGoal, targetValue);
                     this.bits.SetValue(BitField.GoalTime, -1);
                     break;
