@@ -84,9 +84,9 @@ namespace Shire.Core.Extensions
         {
             switch (controlType)
             {
-                case ControlType.Grade:
+                case ControlType.Incline:
                     return console.LatestBasicInfo.Grade;
-                case ControlType.Speed:
+                case ControlType.Mps:
                     return console.LatestBasicInfo.Kph;
                 case ControlType.Resistance:
                     return console.LatestBasicInfo.Resistance;
@@ -126,10 +126,10 @@ namespace Shire.Core.Extensions
             {
                 switch (workout.Target)
                 {
-                    case TargetType.Time:
+                    case TargetType.Seconds:
                         currentValue = console?.LatestBasicInfo?.TimeSeconds;
                         break;
-                    case TargetType.Distance:
+                    case TargetType.Meters:
                         currentValue = console?.LatestBasicInfo?.DistanceMeters;
                         break;
                     case TargetType.Calories:
