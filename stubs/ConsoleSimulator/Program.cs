@@ -7,7 +7,8 @@ namespace ConsoleSimulator
     public static class Program
     {
         /// <summary>
-        /// ConsoleSimulator [--port N] (default 34567). Runs until Ctrl+C.
+        /// ConsoleSimulator [--port N] (default 34567). Runs until Ctrl+C; reads what the person at the
+        /// machine does from standard input, one a line (TreadmillBoard.Input).
         /// </summary>
         public static int Main(string[] args)
         {
@@ -33,6 +34,16 @@ namespace ConsoleSimulator
                     e.Cancel = true;
                     done.Set();
                 };
+                new Thread(() =>
+                {
+                    string line;
+                    while ((line = System.Console.ReadLine()) != null)
+                    {
+                        var shown = board.Input(line);
+                        if (shown != null)
+                            System.Console.WriteLine(shown);
+                    }
+                }) { IsBackground = true }.Start();
                 done.Wait();
             }
 

@@ -73,6 +73,11 @@ namespace ConsoleSimulator
         /// </summary>
         public bool Unlocked { get; private set; }
 
+        /// <summary>
+        /// A faulted board stops answering, as a hung board does.
+        /// </summary>
+        public bool Faulted { get; private set; }
+
         public TreadmillBoard()
         {
             table[BitField.Kph] = 0d;
@@ -114,6 +119,62 @@ namespace ConsoleSimulator
         {
             lock (tableLock)
                 Write(field, value);
+        }
+
+        /// <summary>
+        /// What the person at the machine does, one line: start, stop, speed N|+|-, incline N|+|-,
+        /// key out|in (the safety key), fault [off]. Returns what the board shows then, or why it refused.
+        /// </summary>
+        public string Input(string line)
+        {
+            var words = line.Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return null;
+            var arg = words.Length > 1 ? words[1] : "";
+            lock (tableLock)
+            {
+                var mode = (WorkoutMode) table[BitField.WorkoutMode];
+                switch (words[0])
+                {
+                    case "start":
+                        if (mode == WorkoutMode.Dmk)
+                            return "refused: the safety key is out";
+                        Write(BitField.WorkoutMode, mode == WorkoutMode.Pause ? WorkoutMode.Resume : WorkoutMode.Running);
+                        Write(BitField.Kph, table[BitField.MinKph]);
+                        break;
+                    case "stop":
+                        Write(BitField.WorkoutMode, mode == WorkoutMode.Running ? WorkoutMode.Pause : WorkoutMode.Results);
+                        break;
+                    case "speed":
+                    case "incline":
+                        var field = words[0] == "speed" ? BitField.Kph : BitField.Grade;
+                        var step = words[0] == "speed" ? 0.8 : 0.5;
+                        var current = (double) table[field];
+                        double value;
+                        if (arg == "+") value = current + step;
+                        else if (arg == "-") value = current - step;
+                        else if (!double.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                            return $"refused: {words[0]} N|+|-";
+                        if (mode == WorkoutMode.Dmk)
+                            return "refused: the safety key is out";
+                        Write(field, value);
+                        break;
+                    case "key":
+                        if (arg != "out" && arg != "in")
+                            return "refused: key out|in";
+                        Write(BitField.WorkoutMode, arg == "out" ? WorkoutMode.Dmk : WorkoutMode.Idle);
+                        if (arg == "out")
+                            table[BitField.Kph] = 0d;
+                        break;
+                    case "fault":
+                        Faulted = arg != "off";
+                        break;
+                    default:
+                        return "refused: start | stop | speed N|+|- | incline N|+|- | key out|in | fault [off]";
+                }
+
+                return $"mode {table[BitField.WorkoutMode]}, speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %{(Faulted ? ", faulted" : "")}";
+            }
         }
 
         /// <summary>
@@ -180,7 +241,7 @@ namespace ConsoleSimulator
                         var message = packets.SelectMany(p => p.Skip(2).Take(p[1])).ToArray();
                         packets.Clear();
 
-                        var reply = Handle(Unwrap(message));
+                        var reply = Faulted ? null : Handle(Unwrap(message));
                         if (reply != null)
                         {
                             var frames = Frame(reply);
