@@ -45,6 +45,29 @@ namespace Shire.Core.Extensions
             return !string.IsNullOrWhiteSpace(workout?.BrightcoveVideoId);
         }
 
+        /// <summary>
+        /// A workout with a time or distance target that is not a manual workout.
+        /// </summary>
+        public static bool IsTimeDistanceWorkout(this Workout workout)
+        {
+            return workout != null && !workout.IsManual() && (workout.Target == Workout.TargetType.Time || workout.Target == Workout.TargetType.Distance);
+        }
+
+        public static string GetWorkoutMetadataAudioUrl(this Workout workout)
+        {
+            return workout?.Metadata?.Audio;
+        }
+
+        public static int CountType(this Workout workout, Workout.Control.ControlType type)
+        {
+            return workout?.Controls?.Count(c => c != null && c.Type == type) ?? 0;
+        }
+
+        public static List<Workout.Control> OnlyControlsOrderedByAt(this Workout workout, Workout.Control.ControlType type)
+        {
+            return workout?.Controls?.Where(c => c != null && c.Type == type).OrderBy(c => c.At).ToList() ?? new List<Workout.Control>();
+        }
+
         public static bool HasMusic(this Workout workout)
         {
             return !string.IsNullOrWhiteSpace(workout?.Metadata?.Audio);

@@ -14,7 +14,6 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using ConsoleType = Pelrenia.Core.ConsoleType;
-using WorkoutType = fenreVio.Api.DataObjects.WorkoutType;
 using Shire.Core.Charts;
 
 namespace Shire.Core.Services

@@ -136,7 +136,21 @@ namespace fenreVio.Api.DataObjects
             /// deserializes.
             /// </summary>
             [EnumMember(Value = "")]
-            Unknown
+            Unknown,
+            Unset,
+            Wattage,
+            Speed,
+            Resistance,
+            Pulse,
+            Incline,
+            HeartRate,
+            Disabled,
+            All,
+            // Names of another version for the same targets (after the members above, so their numbers stay).
+            Time = Seconds,
+            Duration = Seconds,
+            Distance = Meters,
+            Calorie = Calories
         };
 
         public enum WorkoutCategory
@@ -154,7 +168,13 @@ namespace fenreVio.Api.DataObjects
             /// <summary>
             /// A "video workout" that has no map and is specifically designed for fenreVio (includes the shorter "My Programs" workouts).
             /// </summary>
-            Video
+            Video,
+            Workout,
+            None,
+            Treadmill,
+            WholeBody,
+            unknown,
+            VIDEO = Video
         }
 
         public enum WorkoutType
@@ -176,7 +196,22 @@ namespace fenreVio.Api.DataObjects
             [EnumMember(Value = "dailyvideo")]
             DailyVideo,
             [EnumMember(Value = "strength")]
-            Strength
+            Strength,
+            Video,
+            Rower,
+            Bike,
+            Free,
+            CycleVideo,
+            RowVideo,
+            Swim,
+            Custom,
+            Interactive,
+            Interval,
+            Manual,
+            Pace,
+            TargetSpeed,
+            Temporary,
+            VirtualRace
         };
             
         /// <summary>
@@ -367,6 +402,11 @@ namespace fenreVio.Api.DataObjects
         /// Id of the video.
         /// </summary>
         public string VideoId { get; set; }
+
+        /// <summary>
+        /// Id of the workout's video at the video host (set on video workouts).
+        /// </summary>
+        public string BrightcoveVideoId { get; set; }
 
         /// <summary>
         /// Value associated with TargetType.
@@ -915,7 +955,22 @@ namespace fenreVio.Api.DataObjects
                 [EnumMember(Value = "spm")]
                 SPM,
                 [EnumMember(Value = "estimated_bpm")]
-                EstimatedBPM
+                EstimatedBPM,
+                AscentResistance,
+                IntervalMessage,
+                Crank,
+                // Names of another version for the same controls (speed controls hold metres per second).
+                Speed = Mps,
+                kKph = Mps,
+                Kph = Mps,
+                MetersPerSecond = Mps,
+                Grade = Incline,
+                kGrade = Incline,
+                INCLINE = Incline,
+                kResistance = Resistance,
+                kGear = Gear,
+                GearShift = Gear,
+                Spm = SPM
             };
 
             public override string ToString()
@@ -1127,6 +1182,10 @@ namespace fenreVio.Api.DataObjects
             {
                 public int Start { get; set; }
                 public int End { get; set; }
+                [JsonIgnore]
+                public int StartSeconds => Start;
+                [JsonIgnore]
+                public int EndSeconds => End;
 
                 protected VideoEvent()
                 {
@@ -1158,6 +1217,8 @@ namespace fenreVio.Api.DataObjects
             public class CalorieMultiplierEvent : VideoEvent, IDeepCloneable<CalorieMultiplierEvent>
             {
                 public double Multiplier { get; set; }
+                [JsonIgnore]
+                public double CalorieMultiplier => Multiplier;
 
                 public CalorieMultiplierEvent DeepClone()
                 {
@@ -1815,7 +1876,17 @@ namespace fenreVio.Api.DataObjects
             [EnumMember(Value = "scheduledPre")]
             ScheduledPre,
             [EnumMember(Value = "scheduledLive")]
-            ScheduledLive
+            ScheduledLive,
+            Streaming,
+            Interval,
+            FreeRide,
+            NONE,
+            Live,
+            General,
+            Free,
+            Countdown,
+            // Video on demand: another version's name for OnDemand.
+            Vod = OnDemand
          };
     }
 }

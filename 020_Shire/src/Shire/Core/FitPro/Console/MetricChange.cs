@@ -59,7 +59,11 @@ namespace Shire.Core.FitPro.Console
       StrokesPerMin = 26,
       FiveHundredSplit = 27,
       FiveHundredSplitDecimal = 28,
-      AvgFiveHundredSplit = 29
+      AvgFiveHundredSplit = 29,
+      Cadence = 30,
+      DistanceMoment = 31,
+      HeartRate = 32,
+      TimeMoment = 33
     }
   }
 }

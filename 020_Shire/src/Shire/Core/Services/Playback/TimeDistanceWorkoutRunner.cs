@@ -1,5 +1,4 @@
 using System;
-using OperationState = fenreVio.Api.DataObjects.Workout.Control.OperationState;
 using static fenreVio.Api.DataObjects.Workout.Control;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Units;
@@ -13,7 +12,6 @@ using MoreLinq;
 using Shire.Core.Services.Playback.ChangeLevel;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util.Extensions;
-using Weighting = fenreVio.Api.DataObjects.Workout.Control.Weighting;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.Core.Util;
 using fenreVio.Api.DataObjects;
