@@ -14,6 +14,7 @@ using MvvmCross.Platform;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
+using Shire.Core.Source.Services;
 using Shire.Core.Util.Extensions;
 
 namespace Wolf.Core.Services.WorkoutContainer
@@ -92,57 +93,6 @@ namespace Wolf.Core.Services.WorkoutContainer
       {
         lastVideoTimeSeconds = null;
       }
-    }
-
-    public class WorkoutRecoveryInfo : IDisposable
-    {
-      public ConsoleStateStats Stats { get; set; }
-      public Workout Workout { get; set; }
-      public int AddedTime { get; set; }
-      public int PausedTime { get; set; }
-      public int? LastVideoTimeSeconds { get; set; }
-      public string LatestActivityLogId { get; set; }
-
-      public WorkoutRecoveryInfo() { }
-
-      public WorkoutRecoveryInfo(ConsoleStateStats stats, Workout workout, int addTime = 0, int pauseTime = 0, int? lastVideoTimeSeconds = null, string latestActivityLogId = "")
-      {
-        // Throws if stats is null; the clone keeps later changes to live stats out of the
-        // snapshot.
-        Stats = stats.Clone();
-        Workout = workout;
-        AddedTime = addTime;
-        PausedTime = pauseTime;
-        LatestActivityLogId = latestActivityLogId;
-        LastVideoTimeSeconds = lastVideoTimeSeconds;
-      }
-
-      #region IDisposable Support
-      private bool disposedValue = false;
-
-      protected virtual void Dispose(bool disposing)
-      {
-        if (!disposedValue)
-        {
-          if (disposing)
-          {
-            Stats?.Dispose();
-          }
-
-          Stats = null;
-          Workout = null;
-
-          disposedValue = true;
-        }
-      }
-
-      // This code added to correctly implement the disposable pattern.
-      public void Dispose()
-      {
-        // Do not change this code. Put cleanup code in Dispose(bool disposing) above.
-        Dispose(true);
-      }
-      #endregion
     }
 
     /// <summary>

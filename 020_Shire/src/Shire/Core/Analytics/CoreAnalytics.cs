@@ -14,6 +14,8 @@ using System.Globalization;
 using fenreVio.Api.Support;
 using Shire.Core.Services;
 using Pelrenia.Core.Util;
+using MvvmCross.Platform;
+using Shire.Core.ConsoleGuid;
 
 namespace Shire.Core.Analytics
 {
@@ -34,6 +36,7 @@ namespace Shire.Core.Analytics
         private const string EventIAPSuccessful = "In App Purchase Successful";
         private const string EventWVSCacheMiss = "WebViewStore Cache Miss";
         private const string EventWebViewFinishedLoading = "WebView Finished Loading";
+        private const string EventHeadphonesPaired = "Headphones Paired";
         #endregion
         protected IDisposable WhenDateChangedSub { get; private set; }
         protected IDisposable UserChangeSubscription { get; private set; }
@@ -46,6 +49,7 @@ namespace Shire.Core.Analytics
         protected ISchedulerService SchedulerService { get; private set; }
         protected AppVersionService AppVersionService { get; private set; }
         private readonly Util.Hardware.IHardwareInfo deviceInfo;
+        private string consoleUuid;
 
         /// <summary>
         /// The base logs analytics errors under the "Analytics" tag. SharedSetUp runs last so the
@@ -84,6 +88,36 @@ namespace Shire.Core.Analytics
         {
             UserChangeSubscription = FenrevioApi.WhenCurrentUserIdChanged.SubscribeAsync(OnUserChanged);
             WhenDateChangedSub = SchedulerService.WhenDayChanged.SubscribeAsync(OnDateChanged);
+            LoadConsoleUuid();
+        }
+
+        private async void LoadConsoleUuid()
+        {
+            try
+            {
+                if (Mvx.TryResolve<IConsoleGuid>(out var consoleGuid) && await consoleGuid.DoesGuidExist())
+                {
+                    consoleUuid = (await consoleGuid.LoadGuid()).ToString();
+                }
+            }
+            catch (Exception e)
+            {
+                fenreVio.Logger.Log.Error("Analytics", "Unable to load the console guid", e);
+            }
+        }
+
+        public void AddConsoleUUID(IDictionary<string, object> properties)
+        {
+            if (consoleUuid != null)
+            {
+                properties["consoleUUID"] = consoleUuid;
+            }
+        }
+
+        public async Task HeadphonesPaired(string headphoneName)
+        {
+            var dict = new Dictionary<string, object> { { "headphoneName", headphoneName } };
+            await this.PostEvent(EventHeadphonesPaired, dict);
         }
 
         /// <summary>

@@ -27,5 +27,10 @@ namespace Shire.Core.Analytics
 		/// </summary>
 		Task WebViewFinishedLoading(string url, double seconds, bool loadedInCache);
 		Task PostEvent(string eventName, IDictionary<string, object> properties = null);
+		Task HeadphonesPaired(string headphoneName);
+		/// <summary>
+		/// Adds this console's id (the saved console Guid) to an event's properties, when it is known.
+		/// </summary>
+		void AddConsoleUUID(IDictionary<string, object> properties);
 	}
 }

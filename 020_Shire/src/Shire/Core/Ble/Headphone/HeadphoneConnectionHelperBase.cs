@@ -79,11 +79,11 @@ namespace Shire.Core.Ble.Headphone
             bondingConnectingHeadphones = new HashSet<Guid>(1);
         }
 
-        public virtual DeviceState GetState(IHeadphone headphone)
+        public virtual HeadphoneDeviceState GetState(IHeadphone headphone)
         {
             if (headphone == null)
             {
-                return DeviceState.Disconnected;
+                return HeadphoneDeviceState.Disconnected;
             }
 
             var bondState = headphone.BondState;
@@ -91,15 +91,17 @@ namespace Shire.Core.Ble.Headphone
 
             if (bondState == BondState.Bonded && connectionState == ConnectionState.Connected)
             {
-                return DeviceState.Connected;
+                return HeadphoneDeviceState.Connected;
             }
             if (bondState == BondState.Bonding || connectionState == ConnectionState.Connecting
                                                || bondingConnectingHeadphones.Contains(headphone.Id))
             {
-                return DeviceState.Connecting;
+                return HeadphoneDeviceState.Connecting;
             }
-            return DeviceState.Disconnected;
+            return HeadphoneDeviceState.Disconnected;
         }
+
+        public virtual BondState GetCurrentBondState(IHeadphone headphone) => headphone?.BondState ?? BondState.None;
 
         public virtual async Task Start()
         {
@@ -142,6 +144,15 @@ namespace Shire.Core.Ble.Headphone
             bondCanceller?.Cancel();
             bondCanceller?.Dispose();
             bondCanceller = null;
+        }
+
+        /// <summary>
+        /// Scans for the headphones the filter accepts; each one found goes out through OnDeviceFound until EndScan.
+        /// </summary>
+        public virtual void BeginScan()
+        {
+            scannerSub?.Dispose();
+            scannerSub = Scanner.ScanWithFilter(Filter).Subscribe(_onDeviceFound.OnNext);
         }
 
         public virtual void EndScan()

@@ -25,11 +25,26 @@ namespace Shire.Core.Ble.Headphone
         Connected
     }
 
+    /// <summary>
+    /// A headphone as the pickers show it.
+    /// </summary>
+    public enum HeadphoneDeviceState
+    {
+        Disconnected,
+        Connecting,
+        Connected
+    }
+
     public enum BondState
     {
         Unbonded,
         Bonding,
-        Bonded
+        Bonded,
+        None = Unbonded,
+        BOND_NONE = Unbonded,
+        NONE = Unbonded,
+        BONDING = Bonding,
+        BONDED = Bonded
     }
 
     public interface IHeadphone

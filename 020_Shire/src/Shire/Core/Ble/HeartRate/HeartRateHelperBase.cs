@@ -1,8 +1,10 @@
 using System;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Console;
+using Pelrenia.Core.HeartRate;
 
 namespace Shire.Core.Ble.HeartRate
 {
@@ -26,12 +28,18 @@ namespace Shire.Core.Ble.HeartRate
 
 		public IObservable<int> MaxHeartRateChanged => _maxHeartRateChanged;
 
+		public IObservable<bool> WhenHeartRateConnectionInitialized => _whenConnectionChanged.Where(x => x);
+
+		public IObservable<bool> WhenHeartRateConnectionLost => _whenConnectionChanged.Skip(1).Where(x => !x);
+
+		public virtual HeartRateConnection HeartRateConnection { get; protected set; }
+
 		/// <summary>
 		/// Only rises; nothing here resets it.
 		/// </summary>
 		public int MaxHeartRate { get; private set; }
 
-		protected readonly BehaviorSubject<bool> _whenConnectionChanged = new BehaviorSubject<bool>(initialValue: false);
+		protected readonly BehaviorSubject<bool> _whenConnectionChanged = new BehaviorSubject<bool>(false);
 
 		protected readonly Subject<int> _whenStrapHeartRateUpdated = new Subject<int>();
 
@@ -74,6 +82,8 @@ namespace Shire.Core.Ble.HeartRate
 		}
 
 		public abstract Task ScanForHeartRateDevices(TimeSpan scanTimeout = default(TimeSpan));
+
+		public Task ScanForHeartRateDevices(int scanTimeoutSeconds = 180) => ScanForHeartRateDevices(TimeSpan.FromSeconds(scanTimeoutSeconds));
 
 		public abstract void ForceHeartRateDisconnect();
 
