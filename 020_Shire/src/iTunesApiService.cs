@@ -12,8 +12,8 @@ using System;using System.IO;using System.Net;using System.Net.Http;using System
         /// JsonProperty names take precedence over both.
         /// </summary>
         private static T CreateApi<T>(string apiUrl)
-        {            var settings = new RefitSettings            {                JsonSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings                {                    ContractResolver = new SnakeCasePropertyNamesContractResolver(),
-                    NullValueHandling = NullValueHandling.Ignore,                }            };
+        {            var settings = new RefitSettings            {                ContentSerializer = new NewtonsoftJsonContentSerializer(new Newtonsoft.Json.JsonSerializerSettings                {                    ContractResolver = new SnakeCasePropertyNamesContractResolver(),
+                    NullValueHandling = NullValueHandling.Ignore,                }),                TransportExceptionFactory = (request, exception, token) => exception            };
             // Each call builds a new HttpClient on the platform's native handler.
             return RestService.For<T>(new HttpClient(new NativeMessageHandler())            {                BaseAddress = new Uri(apiUrl)            }, settings);        }                public static ValidationRequest CreateValidationRequest(bool excludeOldTransactions = true) {
             // The fetcher is resolved from the MvvmCross container on first use and then cached.

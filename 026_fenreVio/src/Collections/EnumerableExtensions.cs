@@ -41,6 +41,29 @@ namespace fenreVio.Collections
 		public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) => source == null || !source.Any();
 
 		/// <summary>
+		/// The sequence cut in order into chunks of <paramref name="size"/> items, the last one shorter when the count
+		/// is no multiple of the size.
+		/// </summary>
+		public static IEnumerable<IEnumerable<T>> Partition<T>(this IEnumerable<T> source, int size)
+		{
+			var chunk = new List<T>(size);
+			foreach (var item in source)
+			{
+				chunk.Add(item);
+				if (chunk.Count == size)
+				{
+					yield return chunk;
+					chunk = new List<T>(size);
+				}
+			}
+
+			if (chunk.Count > 0)
+			{
+				yield return chunk;
+			}
+		}
+
+		/// <summary>
 		/// Runs the action on each item of a copy of the sequence, so the action may change the
 		/// source; a null sequence does nothing. With catchExceptions, an item whose action throws
 		/// is logged and the others still run.

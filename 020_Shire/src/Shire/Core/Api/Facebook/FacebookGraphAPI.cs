@@ -46,10 +46,11 @@ namespace Shire.Core.Api.Facebook {
 		/// </summary>
 		public static IFacebookGraphAPI Factory() {
 			var refitSettings = new RefitSettings {
-				JsonSerializerSettings = new JsonSerializerSettings {
+				ContentSerializer = new NewtonsoftJsonContentSerializer(new JsonSerializerSettings {
 					ContractResolver = new SnakeCasePropertyNamesContractResolver(),
 					NullValueHandling = NullValueHandling.Ignore
-				}
+				}),
+				TransportExceptionFactory = (request, exception, token) => exception
 			};
 			// Each call creates its own HttpClient, so callers should keep the returned client
 			// rather than call this per request.

@@ -9,6 +9,11 @@ namespace Shire.Core.FitPro.DataObjects
 	/// </summary>
 	public class WearableDataObject
 	{
+		/// <summary>
+		/// Where a wearable file's data start: after its 44-byte file header.
+		/// </summary>
+		protected const int Offset = 44;
+
 		private WeakReference _weakComm;
 
 		public FenreVioProCommunication Comm

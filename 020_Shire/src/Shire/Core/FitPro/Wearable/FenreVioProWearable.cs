@@ -25,7 +25,7 @@ namespace Shire.Core.FitPro.Wearable
 		/// <summary>
 		/// Passing force as true rereads from the device instead of reusing a value already held.
 		/// </summary>
-		Task<Shire.Core.FitPro.DataObjects.FileHeader> GetFileHeader(int fileIndex, bool force = false);
+		Task<Shire.Core.RenneRix.DataObjects.FileHeader> GetFileHeader(int fileIndex, bool force = false);
 		Task<Shire.Core.FitPro.DataObjects.Index> GetIndex(bool force = false);
 		Task<Shire.Core.FitPro.DataObjects.Version> GetVersion(bool force = false);
 		Task<Shire.Core.FitPro.DataObjects.User> GetUser();
@@ -34,14 +34,14 @@ namespace Shire.Core.FitPro.Wearable
 		Task<Shire.Core.FitPro.DataObjects.Messages> GetMessages();
 		Task<Shire.Core.FitPro.DataObjects.Sleeps> GetSleep();
 		Task<Shire.Core.FitPro.DataObjects.SystemSettings> GetSystemSettings();
-		Task<Shire.Core.FitPro.DataObjects.CurrentTotals> GetCurrentTotals();
+		Task<Shire.Core.RenneRix.DataObjects.CurrentTotals> GetCurrentTotals();
 		Task<Shire.Core.FitPro.DataObjects.OffsetTotals> GetOffsetTotals();
-		Task<Shire.Core.FitPro.DataObjects.DebugData> GetDebugFile();
+		Task<Shire.Core.RenneRix.DataObjects.DebugData> GetDebugFile();
 		/// <summary>
 		/// The parameter is a day of the week, not a date.
 		/// </summary>
-		Task<Shire.Core.FitPro.DataObjects.DailyDay> GetDailyOneDay(int dayOfWeek);
-		Task<Shire.Core.FitPro.DataObjects.DailyDays> GetDailyAll();
+		Task<Shire.Core.RenneRix.DataObjects.DailyDay> GetDailyOneDay(int dayOfWeek);
+		Task<Shire.Core.RenneRix.DataObjects.DailyDays> GetDailyAll();
 		Task<Shire.Core.RenneRix.DataObjects.DayHours> GetHourForDay(int dayOfWeek);
 		/// <summary>
 		/// Reads every hour file; NumHourFiles gives their count.
