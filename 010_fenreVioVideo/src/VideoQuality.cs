@@ -21,5 +21,17 @@ namespace fenreVio.Video
         Resolution540P,
         Resolution720P,
         Resolution1080P,
+        Q270px,
+        Q360px,
+        Q540px,
+        Q720px,
+        Q1080px,
+        fenrevio_1080p_8M,
+        fenrevio_720p,
+        fenrevio_540p,
+        fenrevio_360p,
+        fenrevio_270p,
+        Ultra,
+        UltraLow
     }
 }

@@ -10,7 +10,8 @@ namespace fenreVio.Api
         /// </summary>
         fenrevio,
         google,
-        facebook
+        facebook,
+        Facebook
     }
     /// <summary>
     /// Outcome of every login and account check; the Available values describe success for
@@ -35,6 +36,41 @@ namespace fenreVio.Api
         EmailAvailable,
         UsernameInUse,
         UsernameAvailable,
-        SubscriptionTypeNotSupported
+        SubscriptionTypeNotSupported,
+        SUCCESS,
+        INVALID_URL,
+        ERROR_CONNECTING_TO_FENREVIO,
+        FACEBOOK_CONNECTION_ERROR,
+        FACEBOOK_USER_DOES_NOT_EXIST,
+        INVALID_AUTHTOKEN,
+        ALREADY_LOGGED_IN,
+        CANNOT_GET_NETWORKINFO,
+        USER_HAS_TOO_MANY_ATTEMPTS,
+        INVALID_USERNAME,
+        INVALID_CREDENTIALS,
+        Unknown,
+        FacebookError,
+        fenreVioLoginError,
+        CreateAccountFailure,
+        NetworkError,
+        ServerError,
+        InvalidEmail,
+        InvalidName,
+        AuthenticationFailure,
+        InternetConnectionLost,
+        SignInTimeout,
+        AuthenticationSuccess,
+        AuthenticationFailureGrantAccess,
+        InvalidLogin,
+        InvalidSubscriptionType,
+        UnknownError,
+        NoInternet,
+        Timeout,
+        OtherError,
+        Ok,
+        Other,
+        DeviceTypeNotAuthorized,
+        WrongCredentials,
+        AuthenticationTimedOut
     }
 }

@@ -124,7 +124,8 @@ namespace Pelrenia.Core
         UNKNOWN,
         Undefined,
         Unspecified,
-        WolfVaultE3
+        WolfVaultE3,
+        particle
     }
 
     public static class ConsoleTypeExtensions

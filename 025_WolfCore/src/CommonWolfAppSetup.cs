@@ -51,6 +51,7 @@ using Wolf.Core.Util.WolfEnvironments;
 using Wolf.Core.Hollywood;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Services.UploadWorkoutLogs;
+using Shire.Core.Hollywood;
 using IUploadWorkoutLogsService = Wolf.Core.Services.IUploadWorkoutLogsService;
 using UploadWorkoutLogsService = Wolf.Core.Services.UploadWorkoutLogsService;
 #endregion

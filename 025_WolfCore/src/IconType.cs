@@ -57,6 +57,8 @@ namespace Wolf.Core
         VerticalNet,
         Volume,
         Watts,
-        WorkoutProgress
+        WorkoutProgress,
+        setup_2,
+        setup
     }
 }

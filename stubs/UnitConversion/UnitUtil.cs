@@ -8,7 +8,17 @@ namespace UnitConversion
         Mps = 0,
         Kph = 1,
         Mph = 2,
-        KilometerPerHour = Kph
+        KilometerPerHour = Kph,
+        MetersPerSecond = Mps,
+        MilesPerHour = Mph,
+        KilometersPerHour = Kph,
+        KMH = Kph,
+        MPH = Mph,
+        kph = Kph,
+        mph = Mph,
+        SPEED_METERS_SECOND = Mps,
+        SPEED_MILES_HOUR = Mph,
+        SPEED_KILOMETERS_HOUR = Kph
     }
 
     public enum DistanceUnit
@@ -17,7 +27,24 @@ namespace UnitConversion
         Km = 1,
         Mi = 2,
         Ft = 3,
-        In = 4
+        In = 4,
+        Meters = M,
+        Miles = Mi,
+        Kilometers = Km,
+        Meter = M,
+        Mile = Mi,
+        Kilometer = Km,
+        Inches = In,
+        Yard
+    }
+
+    public enum WeightUnit
+    {
+        Kg,
+        Lb,
+        Kilograms = Kg,
+        Pounds = Lb,
+        Pound = Lb
     }
 
     public static class UnitUtil
@@ -52,6 +79,7 @@ namespace UnitConversion
                 case DistanceUnit.Mi: return MetersPerMile;
                 case DistanceUnit.Ft: return 0.3048;
                 case DistanceUnit.In: return 0.0254;
+                case DistanceUnit.Yard: return 0.9144;
                 default: return 1d;
             }
         }
@@ -89,6 +117,38 @@ namespace UnitConversion
 
         public static double EnsureMiles(DistanceUnit unit, double value, int decimals = -1) =>
             Ensure(unit, DistanceUnit.Mi, value, decimals);
+
+        public static double EnsureKilometers(DistanceUnit unit, double value, int decimals = -1) =>
+            Ensure(unit, DistanceUnit.Km, value, decimals);
+
+        public static double EnsureFeet(DistanceUnit unit, double value, int decimals = -1) =>
+            Ensure(unit, DistanceUnit.Ft, value, decimals);
+
+        public static double EnsureInches(DistanceUnit unit, double value, int decimals = -1) =>
+            Ensure(unit, DistanceUnit.In, value, decimals);
+
+        /// <summary>
+        /// The weight, given in the unit, in kilograms (rounded when decimals are given).
+        /// </summary>
+        public static double EnsureKgs(WeightUnit unit, double value, int decimals = -1) =>
+            Round(unit == WeightUnit.Lb ? value / WeightExtensions.PoundsPerKilogram : value, decimals);
+
+        /// <summary>
+        /// The weight, given in the unit, in pounds (rounded when decimals are given).
+        /// </summary>
+        public static double EnsureLbs(WeightUnit unit, double value, int decimals = -1) =>
+            Round(unit == WeightUnit.Kg ? value * WeightExtensions.PoundsPerKilogram : value, decimals);
+
+        /// <summary>
+        /// The value cut (not rounded) to the decimals, e.g. 2.99 at 0 decimals is 2; a negative count
+        /// leaves it as it is.
+        /// </summary>
+        public static double Truncate(double value, int decimals)
+        {
+            if (decimals < 0) return value;
+            var factor = Math.Pow(10, decimals);
+            return Math.Truncate(value * factor) / factor;
+        }
 
         public static SpeedUnit GetSpeedUnit(bool useMetric) => useMetric ? SpeedUnit.Kph : SpeedUnit.Mph;
 

@@ -48,7 +48,12 @@ namespace fenreVio.Api.DataObjects
 			[EnumMember(Value = "coach-plus")]
 			CoachPlus,
 			[EnumMember(Value = "premium-non-equipment")]
-			PremiumNonEquipment
+			PremiumNonEquipment,
+			Family,
+			Individual,
+			NonEquipment,
+			PersonalTrainer,
+			Trial
 		}
 
 		public enum InterestType {

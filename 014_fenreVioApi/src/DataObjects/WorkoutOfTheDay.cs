@@ -31,7 +31,10 @@ namespace fenreVio.Api.DataObjects
             /// </summary>
             [EnumMember(Value="cycle")]Cycle,
             [EnumMember(Value="run")]Run,
-            [EnumMember(Value="rower")]Rower
+            [EnumMember(Value="rower")]Rower,
+        Running,
+        Cycling,
+        Other
         }
 
         public string WorkoutId { get; set; }

@@ -12,7 +12,11 @@ namespace fenreVio.Api.Environments
         Prod,
         Test,
         Dev,
-        Custom
+        Custom,
+        Production,
+        Alpha,
+        Beta,
+        CUSTOM
     }
 
     /// <summary>

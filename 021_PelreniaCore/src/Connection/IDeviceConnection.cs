@@ -71,6 +71,24 @@ namespace Pelrenia.Core.Connection
         Sleep,
         Strength,
         Stretch,
-        Yoga
+        Yoga,
+        BowflexC6,
+        Max,
+        MaxB,
+        MaxC,
+        C7,
+        Max_AFTC,
+        MaxB_AFTC,
+        MaxC_AFTC,
+        Max_Orange,
+        TreadmillFreeRun,
+        EllipticalFreeRun,
+        BikeFreeRun,
+        RowerFreeRun,
+        Recovery,
+        NonConnectedTreadmill,
+        NonConnectedBike,
+        SPINNING_BIKE,
+        Bike1
     }
 }

@@ -143,6 +143,9 @@ namespace Pelrenia.Core.Console
         WorkoutRunning,
         WorkoutStartRequested,
         Workout_Goal_Reached,
-        Workout_Rest
+        Workout_Rest,
+        POST_COUNTDOWN,
+        EndOfWorkout,
+        running
     }
 }

@@ -14,6 +14,12 @@ namespace Wolf.Core.Analytics
         Category,
         EquipmentRegister,
         Recovery,
-        NA
+        NA,
+        Live,
+        Program,
+        NavDrawer,
+        LibraryAthenaeum,
+        DeepLink,
+        TestHR
     }
 }

@@ -17,6 +17,9 @@ namespace Wolf.Core.ControlModels
         Grade,
         StrokesPerMin,
         FiveHundred,
-        DistanceInMeters
+        DistanceInMeters,
+        Resistance,
+        XScore,
+        TotalReps
     }
 }

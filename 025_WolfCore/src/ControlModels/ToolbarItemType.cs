@@ -20,6 +20,10 @@ namespace Wolf.Core.ControlModels
         /// <summary>
         /// Next values must keep doubling, 512 after Edit.
         /// </summary>
-        Edit = 256
+        Edit = 256,
+        Hamburger = 512,
+        Logo = 1024,
+        Search = 2048,
+        RightText = 4096
     }
 }

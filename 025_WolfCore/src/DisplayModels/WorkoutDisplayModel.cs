@@ -2,7 +2,7 @@ using fenreVio.Api.DataObjects;
 using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.FieldBinding;
 using Shire.Core.Util;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using _ = Wolf.Core.Resources.AppStrings;
 

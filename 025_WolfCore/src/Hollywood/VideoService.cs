@@ -9,6 +9,7 @@ using fenreVio.Video;
 using MvvmCross.Platform;
 using Shire.Core.Hollywood;
 using Wolf.Core.Services;
+using Video = Shire.Core.Hollywood.Video;
 
 namespace Wolf.Core.Hollywood
 {

@@ -22,6 +22,7 @@ using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
+using IMediaAnalyticsService = Wolf.Core.Hollywood.Services.IMediaAnalyticsService;
 using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonitoringService;
 using VideoPlayerLib = fenreVio.Video;
 

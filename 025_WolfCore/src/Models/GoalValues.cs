@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Wolf.Core.Util;
 using Shire.Core.Util;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Pelrenia.Core.Util.Calories;
 
 namespace Wolf.Core.Models

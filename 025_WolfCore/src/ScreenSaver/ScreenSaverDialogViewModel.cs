@@ -49,7 +49,7 @@ namespace Wolf.Core.ScreenSaver
 
         private bool KeyInsertedOrRemoved(Shire.Core.FitPro.Console.StateChange state)
         {
-            if (state.ChangedToOrFromState(Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.CC_SAFETY_KEY_ON, Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.CC_SAFETY_KEY_OFF))
+            if (state.ChangedToOrFromState(Pelrenia.Core.Console.ConsoleState.CC_SAFETY_KEY_ON, Pelrenia.Core.Console.ConsoleState.CC_SAFETY_KEY_OFF))
             {
                 return true;
             }

@@ -24,6 +24,7 @@ using System.Reactive.Threading.Tasks;
 using Wolf.Core.Ble.Filter;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core;
 using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services

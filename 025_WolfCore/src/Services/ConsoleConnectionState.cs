@@ -8,6 +8,7 @@ namespace Wolf.Core.Services
         NotConnected,
         Connected,
         Connecting,
-        Disconnecting
+        Disconnecting,
+        Disconnected
     }
 }

@@ -3,6 +3,7 @@ using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services
 {

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services
 {

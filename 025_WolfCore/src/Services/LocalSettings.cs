@@ -27,6 +27,8 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
+using Pelrenia.Core;
+using LatLng = fenreVio.Api.Google.LatLng;
 
 namespace Wolf.Core.Services
 {

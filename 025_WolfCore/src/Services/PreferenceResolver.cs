@@ -6,6 +6,7 @@ using fenreVio.Api.Environments;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services
 {

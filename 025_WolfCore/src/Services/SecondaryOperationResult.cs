@@ -9,6 +9,7 @@ namespace Wolf.Core.Services
         InviteSent,
         ErrorSendingInvite,
         SecondaryRemoved,
-        ErrorRemovingSecondary
+        ErrorRemovingSecondary,
+        ErrorInviteInvalidEmailAddress
     }
 }

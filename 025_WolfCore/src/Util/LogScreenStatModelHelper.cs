@@ -7,7 +7,7 @@ using fenreVio.Logger;
 using fenreVio.Mathematics;
 using MathNet.Numerics;
 using Shire.Core.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.ControlModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.WorkoutContainer.Metrics.Pace;

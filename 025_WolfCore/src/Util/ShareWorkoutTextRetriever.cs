@@ -1,6 +1,6 @@
 using System;
 using fenreVio.Api;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.WorkoutContainer;
 

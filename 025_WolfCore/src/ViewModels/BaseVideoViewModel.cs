@@ -13,6 +13,8 @@ using Shire.Core.Wifi;
 using fenreVio.Logger;
 using fenreVio.Video;
 using Wolf.Core.Services;
+using Shire.Core.Hollywood;
+using DependsOnAttribute = Shire.Core.PropertyDependency.Attributes.DependsOnAttribute;
 
 namespace Wolf.Core.ViewModels
 {

@@ -21,6 +21,7 @@ using MvvmCross.Platform;
 using Wolf.Core.Services;
 using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
+using Pelrenia.Core;
 
 namespace Wolf.Core.ViewModels
 {
@@ -36,7 +37,9 @@ namespace Wolf.Core.ViewModels
 			Calendar,
 			Feed,
 			DrawMap,
-			Library
+			Library,
+			Challenges,
+			Live
 		}
 
 		#region Dependent properties

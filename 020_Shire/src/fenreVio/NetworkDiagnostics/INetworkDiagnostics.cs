@@ -27,6 +27,12 @@ namespace fenreVio.NetworkDiagnostics
         NoWifi,
         NoInternetConnection,
         InvalidApiKey,
-        BatterySaver
+        BatterySaver,
+        CompletedInvalidResponse,
+        CompletedInvalidJson,
+        CompletedCallbackError,
+        CompletedOther,
+        Other,
+        TimedOut
     }
 }

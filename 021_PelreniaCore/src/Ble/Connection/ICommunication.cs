@@ -86,7 +86,12 @@ namespace Pelrenia.Core.Ble.Connection
         Disconnected,
         Connecting,
         Connected,
-        LostConnection
+        LostConnection,
+        Unpaired,
+        Paired,
+        Attempting,
+        Disconnecting,
+        Exiting
     }
 
 	public interface IDevice : IDisposable

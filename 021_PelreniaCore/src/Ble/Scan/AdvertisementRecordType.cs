@@ -9,6 +9,7 @@ namespace Pelrenia.Core.Ble.Scan
         Flags = 0x01,
         CompleteLocalName = 0x09,
         DeviceAddress = 0x1B,
-        ManufacturerSpecificData = 0xFF
+        ManufacturerSpecificData = 0xFF,
+        PREFERRED_IPV4_ADDRESS
     }
 }

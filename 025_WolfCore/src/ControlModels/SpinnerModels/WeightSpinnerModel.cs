@@ -1,6 +1,6 @@
 using System;
 using Wolf.Core.Resources;
-using Shire.Core.Util.Units;
+using UnitConversion;
 
 namespace Wolf.Core.ControlModels.SpinnerModels
 {

@@ -11,13 +11,14 @@ using Shire.Core;
 using fenreVio.Logger;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Wolf.Core.Services;
 using Wolf.Core.Resources;
 using MvvmCross.Platform.IoC;
+using Pelrenia.Core;
 
 
 namespace Wolf.Core.Converters.Favorites {

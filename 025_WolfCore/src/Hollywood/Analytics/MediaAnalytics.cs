@@ -4,6 +4,7 @@ namespace Wolf.Core.Hollywood.Analytics
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Wolf.Core.Analytics;
+using Shire.Core.Hollywood;
     using static fenreVio.Api.DataObjects.LiveWorkouts;
 
     /// <summary>

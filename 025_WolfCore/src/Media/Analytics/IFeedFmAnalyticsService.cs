@@ -47,6 +47,7 @@ namespace Wolf.Core.Media.Analytics
     {
         Master,
         Trainer,
-        Music
+        Music,
+        Other
     }
 }

@@ -1,6 +1,7 @@
 using Pelrenia.Core.Ble.Connection;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.BleOnboarding
 {

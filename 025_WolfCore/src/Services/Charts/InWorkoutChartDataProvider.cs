@@ -134,7 +134,7 @@ namespace Wolf.Core.Services.Charts
             // The null-conditional chain makes a missing equipment console or primary device count
             // as unsupported rather than throw.
             SupportsFiveHundredSplit.Value = console.EquipmentConsole?.PrimaryDevice?.SupportedBitFields.Contains(BitField.Ucd) == true;
-            SupportsSpeed.Value = console.ConsoleInfo.MachineType != Shire.Core.FitPro.Equipment.DataObjects.ConsoleType.eBike;
+            SupportsSpeed.Value = console.ConsoleInfo.MachineType != Pelrenia.Core.ConsoleType.eBike;
             XAxisFormatter = new WorkoutChartLabelUtil(workout.Target);
 
             targetType = workout.Target;

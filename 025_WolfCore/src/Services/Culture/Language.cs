@@ -21,5 +21,7 @@ namespace Wolf.Core.Services.Culture
         Russian,
         Chinese,
         SystemDefault,
+        Unknown,
+        Debug
     }
 }

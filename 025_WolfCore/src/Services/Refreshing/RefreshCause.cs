@@ -15,6 +15,7 @@ namespace Wolf.Core.Services.Refreshing
         AuthenticatedUserChanged,
         Favorites,
         TokenRefreshed,
-        Unspecified
+        Unspecified,
+        InternetLost
     }
 }

@@ -23,7 +23,8 @@ namespace Wolf.Core.Services.Theming
         [EnumMember(Value = "rainbow")]
         Rainbow,
         [EnumMember(Value = "headlessBike")]
-        StrengthHeadlessBike
+        StrengthHeadlessBike,
+        AppDefault
     }
 
     public interface IThemeService : IDisposable

@@ -63,6 +63,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
         /// <summary>
         /// JsonExceptions
         /// </summary>
-        JSONException
+        JSONException,
+        Successful
     }
 }

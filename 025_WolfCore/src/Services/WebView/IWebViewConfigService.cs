@@ -22,7 +22,8 @@ namespace Wolf.Core.Services.WebView
         All = -1,
 
         // Combinations
-        AuthenticatedUserFlags = UserId | BearerToken | MembershipType
+        AuthenticatedUserFlags = UserId | BearerToken | MembershipType,
+        None = 0
     }
 
     /// <summary>

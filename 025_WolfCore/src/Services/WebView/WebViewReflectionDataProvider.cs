@@ -9,6 +9,7 @@ using MvvmCross.Platform;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Util;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WebView
 {

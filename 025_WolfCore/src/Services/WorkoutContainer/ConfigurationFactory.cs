@@ -5,6 +5,7 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Wolf.Core.Services.WorkoutContainer.Configurations;
 using Plugin.Connectivity.Abstractions;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -15,6 +15,7 @@ using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -18,6 +18,7 @@ using Wolf.Core.Util;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.HeartRate;
 using Wolf.Core.Music.Stock;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -24,6 +24,7 @@ using Wolf.Core.Util.Dashboard;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Wolf.Core.Music.Stock;
 using Pelrenia.Core.Ble.Service;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -14,6 +14,7 @@ using System.Reactive.Subjects;
 using System.Threading;
 using fenreVio.Logger;
 using Pelrenia.Core.Ble.Service;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.Ble
 {

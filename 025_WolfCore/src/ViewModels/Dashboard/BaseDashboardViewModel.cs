@@ -49,6 +49,7 @@ using Wolf.Core.Services.PreWorkout;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels.Dialogs;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

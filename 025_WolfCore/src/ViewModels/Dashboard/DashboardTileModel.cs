@@ -33,7 +33,9 @@ namespace Wolf.Core.ViewModels.Dashboard
             Manual,
             Program,
             Library,
-            Invalid
+            Invalid,
+            StartProgram,
+            Trainer
         }
 
         // ReSharper disable once InconsistentNaming

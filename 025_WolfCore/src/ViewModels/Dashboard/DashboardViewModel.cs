@@ -49,6 +49,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -15,7 +15,7 @@ using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.StreetViewPoints;
 using static fenreVio.Api.DataObjects.Workout;
@@ -30,6 +30,8 @@ using Wolf.Core.Services;
 using Wolf.Core.Util;
 using MvvmCross.Plugins.Location;
 using Pelrenia.Core.Util.Calories;
+using Control = fenreVio.Api.DataObjects.Workout.Control;
+using LatLng = fenreVio.Api.Google.LatLng;
 
 namespace Wolf.Core.ViewModels.DrawMap {
     public class DrawMapViewModel : BaseViewModel {
@@ -106,18 +108,18 @@ namespace Wolf.Core.ViewModels.DrawMap {
         [DependsOn(nameof(RoutePoints), nameof(IsMetric))]
         public double DisplayedDistanceMeters {
             get {
-                return IsMetric.Value ? Shire.Core.Util.Units.UnitUtil.EnsureKilometers(Shire.Core.Util.Units.DistanceUnit.Meters, TotalDistance, 1) : Shire.Core.Util.Units.UnitUtil.EnsureMiles(Shire.Core.Util.Units.DistanceUnit.Meters, TotalDistance, 1);
+                return IsMetric.Value ? UnitConversion.UnitUtil.EnsureKilometers(UnitConversion.DistanceUnit.Meters, TotalDistance, 1) : UnitConversion.UnitUtil.EnsureMiles(UnitConversion.DistanceUnit.Meters, TotalDistance, 1);
             }
         }
 
         [DependsOn(nameof(VerticalGain), nameof(IsMetric))]
-        public double DisplayedVerticalGain => Math.Round(IsMetric.Value ? VerticalGain.Value : Shire.Core.Util.Units.UnitUtil.EnsureFeet(Shire.Core.Util.Units.DistanceUnit.Meters, VerticalGain.Value), 0);
+        public double DisplayedVerticalGain => Math.Round(IsMetric.Value ? VerticalGain.Value : UnitConversion.UnitUtil.EnsureFeet(UnitConversion.DistanceUnit.Meters, VerticalGain.Value), 0);
 
         [DependsOn(nameof(WorkoutMetricsError), nameof(WorkoutMetricsLoading))]
         public bool InclineChartsVisible => !WorkoutMetricsError.Value && !WorkoutMetricsLoading.Value;
 
         [DependsOn(nameof(WorkoutSpeed), nameof(IsMetric))]
-        public double MetersPerSecond => Shire.Core.Util.Units.UnitUtil.EnsureMps(IsMetric.Value ? Shire.Core.Util.Units.SpeedUnit.KMH : Shire.Core.Util.Units.SpeedUnit.MPH, WorkoutSpeed.Value);
+        public double MetersPerSecond => UnitConversion.UnitUtil.EnsureMps(IsMetric.Value ? UnitConversion.SpeedUnit.KMH : UnitConversion.SpeedUnit.MPH, WorkoutSpeed.Value);
 
         [DependsOn(nameof(RoutePoints))]
         public bool OutAndBackEnabled => RoutePoints.Value.CountSafe() >= 2 && LatLngExtensions.IsAtLeastXMetersAway(RoutePoints.Value.First(), RoutePoints.Value.Last(), 1.5);

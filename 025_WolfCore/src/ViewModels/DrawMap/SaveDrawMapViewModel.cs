@@ -16,6 +16,7 @@ using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services.Maps;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.PreWorkout;
+using LatLng = fenreVio.Api.Google.LatLng;
 
 namespace Wolf.Core.ViewModels.DrawMap
 {

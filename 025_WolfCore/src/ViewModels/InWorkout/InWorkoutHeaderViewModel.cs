@@ -3,13 +3,14 @@ using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.Util;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.InWorkout {
     public class InWorkoutHeaderViewModel : BaseViewModel {
 
-        private static readonly Shire.Core.FitPro.Equipment.DataObjects.ConsoleState[] validStatesForVolume = {
-            Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.Workout,
-            Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.RecoveryNoTimeout,
+        private static readonly Pelrenia.Core.Console.ConsoleState[] validStatesForVolume = {
+            Pelrenia.Core.Console.ConsoleState.Workout,
+            Pelrenia.Core.Console.ConsoleState.RecoveryNoTimeout,
         };
 
         private readonly Wolf.Core.Services.WorkoutContainer.IWorkoutContainer workoutContainer;
@@ -34,7 +35,7 @@ namespace Wolf.Core.ViewModels.InWorkout {
             // When a recovery workout's console is already in the no-timeout recovery state,
             // construction stops here, so VolumeScreenAvailable stays null and the volume option
             // is never exposed.
-            if (workoutContainer?.IsRecoveryWorkout == true && workoutContainer?.Console?.LatestBasicInfo?.CurrentState == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.RecoveryNoTimeout)
+            if (workoutContainer?.IsRecoveryWorkout == true && workoutContainer?.Console?.LatestBasicInfo?.CurrentState == Pelrenia.Core.Console.ConsoleState.RecoveryNoTimeout)
                 return;
             VolumeScreenAvailable = workoutContainer?.VolumeScreenAvailable;
         }

@@ -15,6 +15,7 @@ using Wolf.Core.Services;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using fenreVio.Api.DataObjects;
 using Pelrenia.Core.Console;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

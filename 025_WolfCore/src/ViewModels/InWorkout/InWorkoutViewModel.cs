@@ -35,7 +35,8 @@ using fenreVio.Video;
 
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Pelrenia.Core.Ble.Service;
-using ConsoleState = Shire.Core.FitPro.Equipment.DataObjects.ConsoleState;
+using Shire.Core.Hollywood;
+using ConsoleState = Pelrenia.Core.Console.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

@@ -7,7 +7,6 @@ using Wolf.Core.Resources;
 using Shire.Core.Services.Competition;
 using Shire.Core.Util;
 using UnitConversion;
-using Shire.Core.Util.Units;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

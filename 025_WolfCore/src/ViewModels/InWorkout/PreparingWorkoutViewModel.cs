@@ -28,6 +28,7 @@ using Shire.Core.PropertyDependency.Attributes;
 using Akavache.Sqlite3;
 using Pelrenia.Core.Console;
 using Wolf.Core.Hollywood;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

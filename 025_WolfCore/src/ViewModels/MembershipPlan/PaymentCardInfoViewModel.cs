@@ -28,6 +28,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.ControlModels.SpinnerModels;
 using Wolf.Core.Services;
 using System.Xml.Linq;
+using RequestBuilder = Shire.Core.Api.CyberSource.Request.RequestBuilder;
 
 namespace Wolf.Core.ViewModels.MembershipPlan
 {

@@ -7,7 +7,7 @@ using MvvmCross.FieldBinding;
 using Wolf.Core.ControlModels.SpinnerModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System;

@@ -7,6 +7,7 @@ using PropertyChanged;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
+using DependsOnAttribute = PropertyChanged.DependsOnAttribute;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
 {

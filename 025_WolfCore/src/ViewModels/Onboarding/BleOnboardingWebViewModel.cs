@@ -38,6 +38,7 @@ using Plugin.InAppBilling;
 using Wolf.Core.Resources;
 using Newtonsoft.Json;
 using Shire.Core.Ble.Connection.Mocks;
+using Pelrenia.Core;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {

@@ -1,6 +1,7 @@
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.Services;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {

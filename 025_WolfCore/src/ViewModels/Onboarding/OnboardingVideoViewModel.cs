@@ -4,6 +4,7 @@ using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Shire.Core.Wifi;
 using MvvmCross.Platform;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {

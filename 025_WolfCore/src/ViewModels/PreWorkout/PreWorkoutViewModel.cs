@@ -30,7 +30,7 @@ using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Shire.Core.WebView;
 
 using Wolf.Core.Analytics;
@@ -47,6 +47,7 @@ using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Plugin.Connectivity.Abstractions;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
+using LatLng = fenreVio.Api.Google.LatLng;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {

@@ -13,6 +13,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Pages;
+using Pelrenia.Core;
 
 namespace Wolf.Core.ViewModels.Settings {
     /// <summary>

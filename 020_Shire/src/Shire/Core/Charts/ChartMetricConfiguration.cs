@@ -32,7 +32,19 @@ namespace Shire.Core.Charts
             PredictedGear,
             Resistance,
             PredictedResistance,
-            FiveHundredSplit
+            FiveHundredSplit,
+            PredictedVerticalMetersNet,
+            VerticalMetersNet,
+            Cadence,
+            FiveHundredMeterSplit,
+            AvgIncline,
+            MaxIncline,
+            AvgResistance,
+            MaxResistance,
+            AvgGear,
+            MaxGear,
+            AvgSpeed,
+            MaxSpeed
         }
         public MetricType Metric { get; set; }
         public FitPro.Console.MetricChange.MetricType DataType { get; set; }

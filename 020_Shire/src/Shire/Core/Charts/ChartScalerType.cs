@@ -7,7 +7,8 @@ namespace Shire.Core.Charts
 	{
 		None = 0,
 		Speed,
-		Elevation
+		Elevation,
+		BestGuessTreadmillScaler
 	}
 
 }

@@ -9,5 +9,6 @@ namespace Shire.Core.Maps
         Normal = 1,
         Satellite = 2,
         Terrain = 4,
+        Hybrid
     }
 }

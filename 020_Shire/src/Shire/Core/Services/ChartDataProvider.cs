@@ -17,6 +17,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks.Dataflow;
 using Shire.Core.Util.Units;
 using Pelrenia.Core.Console;
+using Shire.Core.Hollywood;
 
 namespace Shire.Core.Services
 {

@@ -15,7 +15,11 @@ namespace Shire.Core.Services
         Legacy,
         Manual,
         SmartAdjust,
-        ActivePulse
+        ActivePulse,
+        HeartRateMonitor,
+        ZoneRange,
+        RawBpn,
+        TrainingMode
     }
     public interface IWorkoutFeatureService
     {

@@ -65,7 +65,10 @@ namespace Shire.Core.Services
         public enum AppState
         {
             Background,
-            Foreground
+            Foreground,
+            ShuttingDown,
+            Sleep,
+            Enter
         }
 
         /// <summary>

@@ -505,7 +505,10 @@ namespace Shire.Core.Util
             Standard = 0,
             Weighted = 1,
             Interpolated = 2,
-            Normalized = 3
+            Normalized = 3,
+            Arithmetic,
+            Distance,
+            Time
         }
 
         public enum SplitMode

@@ -13,5 +13,6 @@ namespace Shire.Core.WebView
         Loaded = 1 << 2,
         Errored = 1 << 3,
         Disposed = 1 << 4,
+        Ready = 1 << 5
     }
 }

@@ -15,7 +15,14 @@ namespace Shire.Core.WebView
         WaitingOnReload,
         NoInternet,
         Failed,
-        ShouldReload
+        ShouldReload,
+        Offline,
+        Success,
+        Waiting,
+        RetryLoadingWebView,
+        Fail,
+        Idle,
+        MaximumRetriesExceeded
     }
 
     /// <summary>

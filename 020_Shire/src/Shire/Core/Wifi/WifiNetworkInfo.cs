@@ -19,7 +19,8 @@ namespace Shire.Core.Wifi
             WpaEnt,
             Wep,
             None,
-            Unsupported
+            Unsupported,
+            Open
         }
 
         public enum AuthType
@@ -27,7 +28,10 @@ namespace Shire.Core.Wifi
             Pass,
             IdentityPass,
             None,
-            Unsupported
+            Unsupported,
+            Rsna,
+            WpaPsk,
+            WpaEap
         }
         
         /// <summary>

@@ -40,7 +40,8 @@ namespace fenreVio.Api.DataObjects
          [System.Runtime.Serialization.EnumMember(Value = "website")] Website,
          [System.Runtime.Serialization.EnumMember(Value = "fusion")] Fusion,
          [System.Runtime.Serialization.EnumMember(Value = "rower")] Rower,
-         [System.Runtime.Serialization.EnumMember(Value = "healthkit")] HealthKit
+         [System.Runtime.Serialization.EnumMember(Value = "healthkit")] HealthKit,
+        ImportedFile
       }
 
       /// <summary>

@@ -16,7 +16,9 @@ namespace fenreVio.Api.DataObjects
         public enum Model
         {
             [EnumMember(Value = "workouts")]
-            Workouts
+            Workouts,
+            FenreVio,
+            Workout
         }
         public const int DefaultPage = 1;
         public const int DefaultPerPage = 99;

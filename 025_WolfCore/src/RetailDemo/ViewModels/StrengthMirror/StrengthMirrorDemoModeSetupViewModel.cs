@@ -18,6 +18,7 @@ using Wolf.Core.RetailDemo.Services.StrengthMirror;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Wolf.Core.ViewModels.Onboarding;
+using FileDownloadReport = Wolf.Core.RetailDemo.Services.StrengthMirror.FileDownloadReport;
 
 namespace Wolf.Core.RetailDemo.ViewModels.StrengthMirror;
 

@@ -24,7 +24,6 @@ using Shire.Core;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
 using static Wolf.Core.ViewModels.LogScreen.BaseLogScreenViewModel;
 
 namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using fenreVio.Mathematics;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Util;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics
@@ -129,12 +129,12 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
             {
                 switch (workoutContainer?.Console?.LatestBasicInfo?.CurrentState)
                 {
-                    case Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.WARMUP:
+                    case Pelrenia.Core.Console.ConsoleState.WARMUP:
                         return workoutContainer.Stats.WarmUpStats;
-                    case Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.RUNNING:
-                    case Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.RUNMODECOMPLETED:
+                    case Pelrenia.Core.Console.ConsoleState.RUNNING:
+                    case Pelrenia.Core.Console.ConsoleState.RUNMODECOMPLETED:
                         return workoutContainer.Stats.RunningStats;
-                    case Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.COOLDOWN:
+                    case Pelrenia.Core.Console.ConsoleState.COOLDOWN:
                         return workoutContainer.Stats.CoolDownStats;
                 }
 
@@ -154,7 +154,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
             });
             
             stateSub = workoutContainer?.Console?.WhenStateChanged
-                        ?.Where(x=> x.Current == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.WARMUP || x.Current == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.RUNNING || x.Current == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.COOLDOWN)
+                        ?.Where(x=> x.Current == Pelrenia.Core.Console.ConsoleState.WARMUP || x.Current == Pelrenia.Core.Console.ConsoleState.RUNNING || x.Current == Pelrenia.Core.Console.ConsoleState.COOLDOWN)
                         ?.SubscribeWithErrorLogging(x=>
             {
                 UpdateEverything();
@@ -162,7 +162,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
             
             // Completion, READY or MANUAL disposes the metric, ending all its updates.
             completedSub = workoutContainer?.Console?.WhenStateChanged
-                        ?.Where(x => x.Current == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.COMPLETED || x.Current == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.READY || x.Current == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.MANUAL)
+                        ?.Where(x => x.Current == Pelrenia.Core.Console.ConsoleState.COMPLETED || x.Current == Pelrenia.Core.Console.ConsoleState.READY || x.Current == Pelrenia.Core.Console.ConsoleState.MANUAL)
                         ?.SubscribeWithErrorLogging(x =>
             {
                 Dispose();
@@ -247,7 +247,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
         {
             // Only changes of this metric's type are passed on, and none while the console is
             // paused, so the tile holds its last value during a pause.
-            sub = workoutContainer?.Console?.WhenMetricChanged?.Where(x => x.Metric == MetricTarget && workoutContainer.Console.LatestBasicInfo.CurrentState != Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.PAUSED).Select(x=>x.Current)?.SubscribeWithErrorLogging(x =>
+            sub = workoutContainer?.Console?.WhenMetricChanged?.Where(x => x.Metric == MetricTarget && workoutContainer.Console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.PAUSED).Select(x=>x.Current)?.SubscribeWithErrorLogging(x =>
             {
                 SetValues(x);
             });
@@ -289,9 +289,9 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
                 {
                     case null:
                         return 0;
-                    case Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.WARMUP:
-                    case Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.COOLDOWN:
-                        int timeoutValue = (workoutContainer.Console.LatestBasicInfo.CurrentState == Shire.Core.FitPro.Equipment.DataObjects.ConsoleState.WARMUP ? workoutContainer.Console.LatestBasicInfo.WarmUpTimeoutSeconds : workoutContainer.Console.LatestBasicInfo.CoolDownTimeoutSeconds);
+                    case Pelrenia.Core.Console.ConsoleState.WARMUP:
+                    case Pelrenia.Core.Console.ConsoleState.COOLDOWN:
+                        int timeoutValue = (workoutContainer.Console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WARMUP ? workoutContainer.Console.LatestBasicInfo.WarmUpTimeoutSeconds : workoutContainer.Console.LatestBasicInfo.CoolDownTimeoutSeconds);
                         return (timeoutValue - workoutContainer.Console.LatestBasicInfo.TimeSeconds);
                     default:
                         return workoutContainer.Console.LatestBasicInfo.RunningTime;

@@ -12,6 +12,7 @@ using Pelrenia.Core.Ble.Connection;
 
 using Wolf.Core.Services;
 using Shire.Core.Tcp;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Source.Services.BleOnboarding
 {

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Shire.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Connection;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Source.Services.BleOnboarding
 {

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PCLStorage;
+using FileAccess = PCLStorage.FileAccess;
 
 namespace Wolf.Core.Source.Services.InWorkout
 {

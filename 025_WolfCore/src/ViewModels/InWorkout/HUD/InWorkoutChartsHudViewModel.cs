@@ -12,7 +12,7 @@ using Shire.Core.Charts;
 using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.Services.Charts;
 using MvvmCross.FieldBinding;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using fenreVio.Logger;
 using Shire.Core.FitPro.Console;
 

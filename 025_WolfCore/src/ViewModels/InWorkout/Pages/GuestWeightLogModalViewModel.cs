@@ -15,7 +15,6 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
 using Shire.Core.PropertyDependency.Attributes;
 using UnitConversion;
-using Shire.Core.Util.Units;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -23,6 +23,7 @@ using Wolf.Core.Services;
 using Pelrenia.Core.Console;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Hollywood.Services.VideoSync;
+using Shire.Core.Hollywood;
 using static Wolf.Core.Services.VideoBufferMonitoringService;
 
 

@@ -11,7 +11,7 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
 using Wolf.Core.Resources;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using System.Reactive.Linq;
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

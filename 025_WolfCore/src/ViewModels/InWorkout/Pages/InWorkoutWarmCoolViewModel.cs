@@ -17,6 +17,7 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
 using Pelrenia.Core.Console;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -17,6 +17,7 @@ using Wolf.Core.Resources;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.Onboarding.FirmwareUpdate
 {

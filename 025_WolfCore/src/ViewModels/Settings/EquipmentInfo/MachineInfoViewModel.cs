@@ -1,7 +1,7 @@
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Models;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

@@ -12,7 +12,7 @@ using MvvmCross.FieldBinding;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.ControlModels.SpinnerModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;

@@ -12,7 +12,8 @@ namespace Shire.Core.Api.CyberSource
             Visa,
             MasterCard,
             AmericanExpress,
-            DiscoverCard
+            DiscoverCard,
+            Discover
         }
 
         /// <summary>

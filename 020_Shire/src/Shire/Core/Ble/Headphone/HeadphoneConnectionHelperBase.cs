@@ -79,11 +79,11 @@ namespace Shire.Core.Ble.Headphone
             bondingConnectingHeadphones = new HashSet<Guid>(1);
         }
 
-        public virtual DeviceState GetState(IHeadphone headphone)
+        public virtual HeadphoneDeviceState GetState(IHeadphone headphone)
         {
             if (headphone == null)
             {
-                return DeviceState.Disconnected;
+                return HeadphoneDeviceState.Disconnected;
             }
 
             var bondState = headphone.BondState;
@@ -91,14 +91,14 @@ namespace Shire.Core.Ble.Headphone
 
             if (bondState == BondState.Bonded && connectionState == ConnectionState.Connected)
             {
-                return DeviceState.Connected;
+                return HeadphoneDeviceState.Connected;
             }
             if (bondState == BondState.Bonding || connectionState == ConnectionState.Connecting
                                                || bondingConnectingHeadphones.Contains(headphone.Id))
             {
-                return DeviceState.Connecting;
+                return HeadphoneDeviceState.Connecting;
             }
-            return DeviceState.Disconnected;
+            return HeadphoneDeviceState.Disconnected;
         }
 
         public virtual async Task Start()

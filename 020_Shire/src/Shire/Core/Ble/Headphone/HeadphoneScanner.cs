@@ -8,10 +8,10 @@ using Pelrenia.Core.Ble.Connection;
 namespace Shire.Core.Ble.Headphone
 {
     /// <summary>
-    /// DeviceState and ConnectionState have the same three values but are separate types, so they
+    /// HeadphoneDeviceState and ConnectionState have the same three values but are separate types, so they
     /// cannot be assigned to each other without a cast.
     /// </summary>
-    public enum DeviceState
+    public enum HeadphoneDeviceState
     {
         Disconnected,
         Connecting,
@@ -29,7 +29,8 @@ namespace Shire.Core.Ble.Headphone
     {
         Unbonded,
         Bonding,
-        Bonded
+        Bonded,
+        None
     }
 
     public interface IHeadphone

@@ -59,7 +59,31 @@ namespace Shire.Core.FitPro.Console
       StrokesPerMin = 26,
       FiveHundredSplit = 27,
       FiveHundredSplitDecimal = 28,
-      AvgFiveHundredSplit = 29
+      AvgFiveHundredSplit = 29,
+      Distance,
+      Time,
+      Speed,
+      SystemVolume,
+      CurrentWattsImportant,
+      TotalTime,
+      None,
+      VirtualCourseAt,
+      Wkcal,
+      Cal,
+      First500MAvgPace,
+      VirtualCompeteTime,
+      GearIndex,
+      PulseHand,
+      grade,
+      hr,
+      MphLast,
+      Incline,
+      avg_pulse,
+      avg_grade,
+      CurrentRpm,
+      ElapsedTime,
+      StrokeCount,
+      StrokePerMin
     }
   }
 }

@@ -10,5 +10,18 @@ namespace Shire.Core.Music.FeedFm
         TemporaryPause,
         Disabled,
         HeadphonesRemoved,
+        User,
+        TssStartingSoon,
+        VideoMusicRegion,
+        Cooldown,
+        Workout,
+        Video,
+        AutoPublisherBlock,
+        UserManual,
+        FocusGained,
+        Error,
+        Offline,
+        NotEnoughContent,
+        UserPause
     }
 }

@@ -8,7 +8,7 @@ namespace Shire.Core.PropertyDependency.Attributes
     /// raises PropertyChanged, the retrievers' maps make the interceptor raise this property, call
     /// this method or refresh this command.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Field, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Field, AllowMultiple = true)]
     public class DependsOnAttribute : Attribute
     {
         public string[] DependProperties { get; }

@@ -8,6 +8,11 @@ namespace Shire.Core.Services.Competition
     {
         You,
         Trainer,
-        Other
+        Other,
+        LOCAL_PLAYER,
+        TRAINER,
+        NETWORK_PLAYER,
+        CurrentUser,
+        Challenger
     }
 }

@@ -17,7 +17,8 @@ namespace Shire.Core.Services.Howl
         /// differ on purpose.
         /// </summary>
         [EnumMember(Value = "adaptive_training")] SmartAdjust,
-        [EnumMember(Value = "active_pulse")] ActivePulse
+        [EnumMember(Value = "active_pulse")] ActivePulse,
+        TrainingMode
     }
 
     public enum HowlSmartAdjustType

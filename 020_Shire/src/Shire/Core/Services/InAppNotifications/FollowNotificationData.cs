@@ -27,7 +27,14 @@ namespace Shire.Core.Services.InAppNotifications
             Speed,
             Workout,
             TurnOnTrainingMode,
-            Legacy
+            Legacy,
+            PausedWorkoutFollow,
+            TrainingMode,
+            GearFollow,
+            InclineFollow,
+            ResistanceFollow,
+            SpeedFollow,
+            Generic
         }
     }
 }

@@ -43,6 +43,12 @@ namespace Shire.Core.Services.InAppNotifications
     public enum NotificationChangeType
     {
         Add,
-        Remove
+        Remove,
+        Posted,
+        Dismissed,
+        Removed,
+        Added,
+        Show,
+        Dismiss
     }
 }

@@ -8,6 +8,7 @@ using MvvmCross.Platform;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 using fenreVio.Api.DataObjects;
+using Shire.Core.Hollywood;
 
 namespace Shire.Core.Services.Playback
 {

@@ -30,6 +30,7 @@ using Pelrenia.FitPro1.Communication;
 using UnitConversion;
 using Pelrenia.Core.Util;
 using Pelrenia.Core;
+using Shire.Core.Hollywood;
 using SpeedUnit = UnitConversion.SpeedUnit;
 
 #endregion

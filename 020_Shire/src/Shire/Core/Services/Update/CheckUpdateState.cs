@@ -11,6 +11,23 @@ namespace Shire.Core.Services.Update
         UpdateAvailable,
         NoMachine,
         NoNetwork,
-        Error
+        Error,
+        ReadyToUpdate,
+        MissingNetwork,
+        NeedsUpdate,
+        RequiresUpdate,
+        AlreadyUpToDate,
+        NotStarted,
+        HasUpdate,
+        NoConsole,
+        NoInternet,
+        Off,
+        Outdated,
+        Busy,
+        NothingToDo,
+        NoUpdateNeeded,
+        UpdateNeeds,
+        NoMachineConnected,
+        Unavailable
     }
 }

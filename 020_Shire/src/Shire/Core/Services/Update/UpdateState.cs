@@ -17,6 +17,16 @@ namespace Shire.Core.Services.Update
         Transfering,
         DisconnectedBeforeComplete,
         Failed,
-        Done
+        Done,
+        Active,
+        Uploading,
+        FailedDisconnect,
+        Success,
+        Waiting,
+        Transfer,
+        Completed,
+        Initializing,
+        ActivateReset,
+        Scanning
     }
 }

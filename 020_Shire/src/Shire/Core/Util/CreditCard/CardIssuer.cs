@@ -19,6 +19,7 @@ namespace Shire.Core.Util.CreditCard
         Solo,
         Switch,
         Visa,
-        Unknown
+        Unknown,
+        Mastercard
     }
 }

@@ -9,6 +9,9 @@ namespace Shire.Core.Util.Units
         Km,
         M,
         Ft,
-        In
+        In,
+        Meter = M,
+        Kilometer = Km,
+        Mile = Mi
     }
 }

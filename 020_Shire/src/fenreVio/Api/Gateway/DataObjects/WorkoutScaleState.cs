@@ -12,6 +12,10 @@ namespace fenreVio.Api.Gateway.DataObjects
 		TrendingDown,
 		TrendingUp,
 		Monitoring,
-		Disabled
+		Disabled,
+		Off,
+		Error,
+		Down,
+		Up
 	}
 }

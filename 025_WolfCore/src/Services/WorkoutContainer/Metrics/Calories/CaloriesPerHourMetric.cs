@@ -5,10 +5,11 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using System.Reactive.Linq;
 using Pelrenia.Core.Util.Calories;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using Shire.Core.Util.Extensions;
 using System.Reactive.Linq;
 using Shire.Core.Util;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

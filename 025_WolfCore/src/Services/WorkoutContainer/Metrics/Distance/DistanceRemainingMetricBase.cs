@@ -1,5 +1,5 @@
 using Shire.Core.FitPro.Console;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
 

@@ -1,6 +1,6 @@
 using System;
 using Shire.Core.FitPro.Console;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
 

@@ -18,7 +18,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Incline
             Label = AppStrings.flipper_avg_incline;
             SubtitleLabel = AppStrings.hud_average;
             UnitLabel = AppStrings.percent;
-            UnitLabel = (workoutContainer?.Console?.ConsoleInfo?.MachineType == Shire.Core.FitPro.Equipment.DataObjects.ConsoleType.Recline)
+            UnitLabel = (workoutContainer?.Console?.ConsoleInfo?.MachineType == Pelrenia.Core.ConsoleType.Recline)
                 ? AppStrings.degrees
                 : AppStrings.percent;
         }

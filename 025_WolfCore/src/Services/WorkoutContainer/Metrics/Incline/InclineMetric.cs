@@ -20,7 +20,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Incline
         {
             Label = AppStrings.flipper_incline;
             SubtitleLabel = AppStrings.current;
-            UnitLabel = (workoutContainer?.Console?.ConsoleInfo?.MachineType == Shire.Core.FitPro.Equipment.DataObjects.ConsoleType.Recline)
+            UnitLabel = (workoutContainer?.Console?.ConsoleInfo?.MachineType == Pelrenia.Core.ConsoleType.Recline)
                 ? AppStrings.degrees
                 : AppStrings.percent;
         }

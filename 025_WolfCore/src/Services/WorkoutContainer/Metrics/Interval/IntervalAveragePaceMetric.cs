@@ -1,6 +1,6 @@
 using MathNet.Numerics;
 using Wolf.Core.Resources;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Shire.Core.Extensions;
 using static fenreVio.Formatters.ValueFormatters;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using Shire.Core.FitPro.Console;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
 

@@ -6,7 +6,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
 using Pelrenia.Core.Console;

@@ -5,7 +5,7 @@ using MoreLinq;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using System;
 using Wolf.Core.Resources;
 

@@ -5,7 +5,7 @@ using MathNet.Numerics;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Pace

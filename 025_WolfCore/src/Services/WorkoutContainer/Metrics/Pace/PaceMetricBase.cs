@@ -1,6 +1,6 @@
 using MathNet.Numerics;
 using Shire.Core.Util;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using System;
 using Wolf.Core.Resources;
 

@@ -7,7 +7,7 @@ using MvvmCross.Platform;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Speed

@@ -3,6 +3,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
     using Shire.Core.FitPro.Console;
     using Shire.Core.FitPro.Equipment.DataObjects;
     using Wolf.Core.Resources;
+using Pelrenia.Core;
 
     public partial class InclineSlider : WorkoutSliderBase
     {

@@ -1,7 +1,7 @@
 namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 {
     using Shire.Core.FitPro.Console;
-    using Shire.Core.Util.Units;
+    using UnitConversion;
     using Wolf.Core.Resources;
 
     public partial class SpeedSlider : WorkoutSliderBase

@@ -14,7 +14,7 @@ using Shire.Core.Charts;
 using Shire.Core.Services.Charts;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 
 namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
 {

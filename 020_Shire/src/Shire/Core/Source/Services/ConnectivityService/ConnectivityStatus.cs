@@ -26,6 +26,12 @@ namespace Shire.Core.Source.Services.ConnectivityService
         /// <summary>
         /// Unknown means the status could not be determined.
         /// </summary>
-        Unknown
+        Unknown,
+        Connected,
+        ConnectedNoData,
+        ConnectedLocalOnly,
+        ConnectedConstrained,
+        Disconnected,
+        Offline
     }
 }

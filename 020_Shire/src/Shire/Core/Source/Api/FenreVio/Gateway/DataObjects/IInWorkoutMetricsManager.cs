@@ -47,7 +47,23 @@ namespace Shire.Core.Source.Api.FenreVio.Gateway.DataObjects
         [Description("resistance-increased")]
         ResistanceIncreased,
         [Description("resistance-decreased")]
-        ResistanceDecreased
+        ResistanceDecreased,
+        HeartZone1TimeSeconds,
+        HeartZone2TimeSeconds,
+        HeartZone3TimeSeconds,
+        HeartZone4TimeSeconds,
+        HeartZone5TimeSeconds,
+        Unknown,
+        WorkoutInZone1TimeSeconds,
+        WorkoutInZone2TimeSeconds,
+        WorkoutInZone3TimeSeconds,
+        WorkoutInZone4TimeSeconds,
+        WorkoutInZone5TimeSeconds,
+        WorkoutEnteredZone1,
+        WorkoutEnteredZone2,
+        WorkoutEnteredZone3,
+        WorkoutEnteredZone4,
+        WorkoutEnteredZone5
     }
 
     /// <summary>
