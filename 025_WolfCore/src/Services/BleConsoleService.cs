@@ -25,6 +25,7 @@ using Wolf.Core.Ble.Filter;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services

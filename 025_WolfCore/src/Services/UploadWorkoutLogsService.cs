@@ -13,6 +13,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services
 {

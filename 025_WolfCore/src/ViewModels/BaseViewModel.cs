@@ -547,12 +547,16 @@ namespace Wolf.Core.ViewModels
             }
         }
 
-        public void ShowLoginViewModel(object parameterValuesObject = null, IMvxBundle presentationBundle = null)
+        /// <summary>
+        /// nativeLogin opens the native sign-in pager (its child views: login, join, forgot password) on any
+        /// console; otherwise only built-in consoles get it and the others the onboarding landing page.
+        /// </summary>
+        public void ShowLoginViewModel(object parameterValuesObject = null, IMvxBundle presentationBundle = null, bool nativeLogin = false)
         { 
             // Clear-stack is the base bundle. AppendOrUpdate merges in any caller-supplied
             // presentation values.
             presentationBundle = ShireViewParams.ClearStackToRequested().AppendOrUpdate(presentationBundle);
-            if (localSettings.IsBuiltIn)
+            if (localSettings.IsBuiltIn || nativeLogin)
             {
                 ShowViewModel<PreLoginPagerViewModel>(parameterValuesObject, presentationBundle);
             }

@@ -22,6 +22,7 @@ using Wolf.Core.Services;
 using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels
 {

@@ -25,6 +25,10 @@ namespace fenreVio.CrashReporter
         /// </summary>
         Task ReportError(IList<string> tag, string message, Exception exception, bool includeLogFiles, bool isManualLog);
         /// <summary>
+        /// Reports an error; the custom data go with it beside the message.
+        /// </summary>
+        Task ReportError(string message, Exception exception, IDictionary<string, object> customData = null, bool includeLogFiles = true);
+        /// <summary>
         /// Persists the crash report to the file system for later execution
         /// </summary>
         Task PersistError(string tag, string message, Exception exception);
@@ -106,7 +110,16 @@ namespace fenreVio.CrashReporter
             }
         }
 
-        public async Task ReportError(IList<string> tags, string message, Exception exception, bool includeLogFiles, bool isManualLog)
+        public Task ReportError(IList<string> tags, string message, Exception exception, bool includeLogFiles, bool isManualLog) =>
+            ReportError(tags, message, exception, includeLogFiles, isManualLog, null);
+
+        /// <summary>
+        /// Reports an error with no tags of the caller's; its custom data go with the report beside the message.
+        /// </summary>
+        public Task ReportError(string message, Exception exception, IDictionary<string, object> customData = null, bool includeLogFiles = true) =>
+            ReportError(new List<string>(), message, exception, includeLogFiles, false, customData);
+
+        private async Task ReportError(IList<string> tags, string message, Exception exception, bool includeLogFiles, bool isManualLog, IDictionary<string, object> callerData)
         {
             try
             {
@@ -131,6 +144,10 @@ namespace fenreVio.CrashReporter
                 }
 
                 var customData = new Dictionary<string, object>() { [MessageKey] = message };
+                foreach (var item in callerData ?? new Dictionary<string, object>())
+                {
+                    customData[item.Key] = item.Value;
+                }
                 if (includeLogFiles)
                 {
                     // Log upload runs before sending so the links can go into the custom data.

@@ -16,6 +16,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -19,6 +19,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.HeartRate;
 using Wolf.Core.Music.Stock;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

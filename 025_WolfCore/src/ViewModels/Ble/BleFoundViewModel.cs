@@ -26,6 +26,7 @@ using Wolf.Core.ViewModels.Dialogs.TryAgain;
 using Wolf.Core.ViewModels.Onboarding;
 using Shire.Core.WebView;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Ble
 {

@@ -50,6 +50,7 @@ using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels.Dialogs;
 using Pelrenia.Core.Console;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

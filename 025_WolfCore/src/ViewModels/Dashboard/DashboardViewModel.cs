@@ -50,6 +50,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

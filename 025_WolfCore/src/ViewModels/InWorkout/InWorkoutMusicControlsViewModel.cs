@@ -16,6 +16,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using fenreVio.Api.DataObjects;
 using Pelrenia.Core.Console;
 using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

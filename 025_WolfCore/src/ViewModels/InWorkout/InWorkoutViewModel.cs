@@ -36,6 +36,7 @@ using fenreVio.Video;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Pelrenia.Core.Ble.Service;
 using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
 using ConsoleState = Pelrenia.Core.Console.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout

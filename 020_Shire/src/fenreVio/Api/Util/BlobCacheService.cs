@@ -83,7 +83,7 @@ namespace fenreVio.Api.Util
         /// Only a SQLiteException is caught and reported as a database fault; any other failure of
         /// the insert reaches the caller.
         /// </summary>
-        public async Task Flush(object value, string valueName, string originClassName, string userSpecificId = "", bool temp = false)
+        public async Task Flush(object value, string valueName, string originClassName = null, string userSpecificId = "", bool temp = false)
         {
             var key = CreateKey(originClassName, valueName, userSpecificId);
             try
@@ -112,7 +112,7 @@ namespace fenreVio.Api.Util
         /// A missing key yields defaultValue after logging; other errors, such as a stored value of
         /// another type, propagate to the caller.
         /// </summary>
-        public async Task<T> GetFromCache<T>(string valueName, string originClassName, string userSpecificId = "", bool temp = false, T defaultValue = default(T))
+        public async Task<T> GetFromCache<T>(string valueName, string originClassName = null, string userSpecificId = "", bool temp = false, T defaultValue = default(T))
         {
             var key = CreateKey(originClassName, valueName, userSpecificId);
             try

@@ -15,12 +15,12 @@ namespace fenreVio.Api.Util
 
         void Wipe();
 
-        Task Flush(object value, string valueName, string originClassName, string userSpecificId = "", bool temp = false);
+        Task Flush(object value, string valueName, string originClassName = null, string userSpecificId = "", bool temp = false);
 
         /// <summary>
         /// defaultValue is returned per the signature when nothing is found. It defaults to
         /// default(T).
         /// </summary>
-        Task<T> GetFromCache<T>(string valueName, string originClassName, string userSpecificId = "", bool temp = false, T defaultValue = default(T));
+        Task<T> GetFromCache<T>(string valueName, string originClassName = null, string userSpecificId = "", bool temp = false, T defaultValue = default(T));
     }
 }

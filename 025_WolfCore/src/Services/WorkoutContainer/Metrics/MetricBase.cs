@@ -10,6 +10,7 @@ using fenreVio.Mathematics;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Util;
 using UnitConversion;
+using Pelrenia.Core.Util;
 using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics

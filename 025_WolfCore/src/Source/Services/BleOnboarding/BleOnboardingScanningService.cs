@@ -16,6 +16,7 @@ using Shire.Core.Tcp;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Ble.Filter;
 using Wolf.Core.Services;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Source.Services.BleOnboarding
 {

@@ -15,6 +15,7 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
 using Shire.Core.PropertyDependency.Attributes;
 using UnitConversion;
+using Shire.Core;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {
@@ -190,19 +191,19 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
                     // SetWeightAsync reported success.
                     if (!consoleWeight.AlmostEqual(weightKgs) || !success)
                     {
-                        Log.Error(LogTag.Connection,
+                        Log.Error(LogTags.Connection,
                             $"Setting weight to console was unsuccessful - weightKgs {weightKgs} - ConsoleWeight {consoleWeight} - Success {success}");
                     }
                     else
                     {
-                        Log.Trace(LogTag.Connection,
+                        Log.Trace(LogTags.Connection,
                             $"Setting weight to console was successful");
                     }
                 }
             }
             catch (Exception ex)
             {
-                Log.Error(LogTag.Connection, "GuestWeightLogModalViewModel - Failed to set weight to console", ex);
+                Log.Error(LogTags.Connection, "GuestWeightLogModalViewModel - Failed to set weight to console", ex);
             }
         }
     }

@@ -21,6 +21,7 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Pages.UserUpdate;
 using LatLng = fenreVio.Api.Google.LatLng;
 using Shire.Core.Util;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {

@@ -16,6 +16,7 @@ using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonit
 using Shire.Core.PropertyDependency.Attributes;
 using Pelrenia.Core.Services.Speech;
 using Wolf.Core.Resources;
+using Shire.Core;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {
@@ -52,13 +53,13 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             IWorkoutContainer workoutContainer = WcApp?.WorkoutContainer;
             if (workoutContainer == null)
             {
-                Log.Error(LogTag.Workout, "WorkoutContainer null while constructing InWorkoutWarmCoolViewModel");
+                Log.Error(LogTags.Workout, "WorkoutContainer null while constructing InWorkoutWarmCoolViewModel");
                 return;
             }
 
             if (workoutContainer.Console == null)
             {
-                Log.Error(LogTag.Workout,
+                Log.Error(LogTags.Workout,
                     "WorkoutContainer's Console null while constructing InWorkoutWarmCoolViewModel");
                 return;
             }

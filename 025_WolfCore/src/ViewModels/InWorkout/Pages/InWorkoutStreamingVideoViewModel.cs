@@ -24,6 +24,7 @@ using Pelrenia.Core.Console;
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
 using static Wolf.Core.Services.VideoBufferMonitoringService;
 
 

@@ -13,6 +13,7 @@ using Wolf.Core.Resources;
 using Shire.Core.Util.Extensions;
 using UnitConversion;
 using System.Reactive.Linq;
+using Pelrenia.Core.Util;
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {
     /// <summary>

@@ -25,6 +25,7 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.InAppPurchase;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.Dialogs;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {

@@ -10,6 +10,7 @@ using Wolf.Core.Resources;
 using System.Reactive.Linq;
 using Pelrenia.Core.Util.Calories;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

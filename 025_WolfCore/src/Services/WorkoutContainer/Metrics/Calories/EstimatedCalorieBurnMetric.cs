@@ -7,6 +7,7 @@ using Shire.Core.Util.Extensions;
 using System.Reactive.Linq;
 using Shire.Core.Util;
 using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

@@ -10,6 +10,7 @@ using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 {

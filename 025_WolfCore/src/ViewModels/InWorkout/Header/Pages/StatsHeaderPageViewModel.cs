@@ -10,6 +10,7 @@ using Shire.Core.Util.Extensions;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
 using Pelrenia.Core.DataObjects;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
 {
