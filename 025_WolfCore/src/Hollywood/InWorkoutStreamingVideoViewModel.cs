@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using Akavache;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Streaming.Video;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 using fenreVio.Video;

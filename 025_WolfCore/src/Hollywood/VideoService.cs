@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Streaming.Video;
 using fenreVio.Logger;
 using fenreVio.Video;
 using MvvmCross.Platform;

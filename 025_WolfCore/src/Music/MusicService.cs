@@ -1,7 +1,6 @@
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
-using fenreVio.Api.Extensions;
 using fenreVio.Api.Gateway;
 using fenreVio.CrashReporter;
 using fenreVio.Logger;
@@ -13,7 +12,6 @@ using Polly;
 using Shire.Core.Extensions;
 using Shire.Core.Hollywood;
 using Shire.Core.Music.FeedFm;
-using Shire.Core.Music.FeedFm.OneSignal;
 using Shire.Core.Services;
 using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Services.Playback;

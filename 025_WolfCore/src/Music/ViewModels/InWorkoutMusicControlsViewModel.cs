@@ -10,7 +10,6 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Util;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
-using fenreVio.SystemExtensions.Core.Extensions;
 using fenreVio.Video;
 using MathNet.Numerics;
 using MvvmCross.FieldBinding;

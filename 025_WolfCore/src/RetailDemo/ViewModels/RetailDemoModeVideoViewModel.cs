@@ -5,7 +5,6 @@ using fenreVio.Video;
 using MvvmCross.FieldBinding;
 using Pelrenia.Core;
 using Pelrenia.Core.Facades;
-using Pelrenia.Core.Services.Console;
 using Pelrenia.Core.Util;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Util;

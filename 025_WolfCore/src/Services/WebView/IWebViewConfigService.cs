@@ -20,6 +20,7 @@ namespace Wolf.Core.Services.WebView
         IsFirstRun = 1 << 3,
         FeatureFlags = 1 << 4,
         All = -1,
+        None = 0,
 
         // Combinations
         AuthenticatedUserFlags = UserId | BearerToken | MembershipType

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using MvvmCross.Platform;
 using Shire.Core.ShireMvx;
-using Shire.Core.Source.Logger;
 using Xamarin.Essentials;
 
 namespace Wolf.Core.Services.WebView

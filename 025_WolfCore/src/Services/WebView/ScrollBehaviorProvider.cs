@@ -1,5 +1,4 @@
 using MvvmCross.Platform;
-using Shire.Core.Source.Logger;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Wolf.Core.ViewModels;

@@ -17,7 +17,6 @@ using Wolf.Core.Services.Api;
 using Wolf.Core.Services.LockScreen;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.PreWorkout;
-using Milan = Wolf.Core.Api.Milan;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Util.Events;
 

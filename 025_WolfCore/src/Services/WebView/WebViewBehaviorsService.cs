@@ -1,6 +1,5 @@
 using fenreVio.Logger;
 using MvvmCross.Plugins.WebBrowser;
-using MvvmCross.WebBrowser;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Schema;
 using Shire.Core.Extensions;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Acr;
 using fenreVio.Analytics;
 using fenreVio.Api;
-using fenreVio.Api.Extensions;
 using fenreVio.Extensions;
 using ModernHttpClient;
 using Newtonsoft.Json;

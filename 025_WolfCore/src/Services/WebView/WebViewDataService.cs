@@ -1,10 +1,8 @@
 using MvvmCross;
-using MvvmCross.ViewModels;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Source.Services;
-using fenreVio.Api.Google.Response;
 using fenreVio.Logger;
 using Shire.Core.Source.ErrorHandling;
 using System;

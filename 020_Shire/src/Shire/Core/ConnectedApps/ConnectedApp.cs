@@ -9,5 +9,8 @@ namespace Shire.Core.ConnectedApps
         GoogleFit,
         Garmin,
         AppleHealth,
+        Oura,
+        AmazonHalo,
+        Amazon,
     }
 }

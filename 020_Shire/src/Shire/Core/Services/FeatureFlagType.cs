@@ -8,7 +8,11 @@ namespace Shire.Core.Services
         Bool,
         String,
         Int,
-        WebviewUrl
+        WebviewUrl,
+        BooleanDefaultFalse = Bool,
+        StringDefaultEmpty = String,
+        IntDefaultZero = Int,
+        JsonDefinedReturnJsonObject
     }
 
 }

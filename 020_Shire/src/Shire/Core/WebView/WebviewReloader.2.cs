@@ -15,7 +15,12 @@ namespace Shire.Core.WebView
         WaitingOnReload,
         NoInternet,
         Failed,
-        ShouldReload
+        ShouldReload,
+        Offline = NoInternet,
+        Success = Finished,
+        Waiting = WaitingOnReload,
+        RetryLoadingWebView = ShouldReload,
+        Fail = Failed
     }
 
     /// <summary>

@@ -12,7 +12,6 @@ using MvvmCross.Plugins.Messenger;
 
 using Polly;
 
-using Shire.Core.DataServices.Mix;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.Services.Howl;
 using Shire.Core.Services.InAppNotifications;

@@ -6,7 +6,8 @@ namespace Shire.Core.Util.Extensions
 	public enum MergeMode
     {
         MergeKeepingExisting,
-        MergeReplacingExisting
+        MergeReplacingExisting,
+        UPDATE_IF_EXISTS = MergeReplacingExisting
     }
 
     /// <summary>
@@ -15,6 +16,7 @@ namespace Shire.Core.Util.Extensions
     public enum FragmentAppendMode
     {
         BeforeQueryString,
-        AfterQueryString
+        AfterQueryString,
+        PREPEND_FRAGMENT = BeforeQueryString
     }
 }
