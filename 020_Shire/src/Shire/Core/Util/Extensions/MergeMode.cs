@@ -7,7 +7,7 @@ namespace Shire.Core.Util.Extensions
     {
         MergeKeepingExisting,
         MergeReplacingExisting,
-        UPDATE_IF_EXISTS
+        UPDATE_IF_EXISTS = MergeReplacingExisting
     }
 
     /// <summary>
@@ -17,6 +17,6 @@ namespace Shire.Core.Util.Extensions
     {
         BeforeQueryString,
         AfterQueryString,
-        PREPEND_FRAGMENT
+        PREPEND_FRAGMENT = BeforeQueryString
     }
 }
