@@ -4,6 +4,8 @@ using System.Reactive.Threading.Tasks;
 using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
+using Wolf.Core.ViewModels.Dialogs.TryAgain;
+using TryAgain = Wolf.Core.ViewModels.Dialogs.TryAgain;
 using MvvmCross.Platform;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;

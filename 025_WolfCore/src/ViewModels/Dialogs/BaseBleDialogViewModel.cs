@@ -16,6 +16,11 @@ namespace Wolf.Core.ViewModels.Dialogs
 {
     public class BaseBleDialogViewModel : BaseDialogViewModel
     {
+        public BaseBleDialogViewModel(ILocalSettings localSettings)
+            : base(localSettings)
+        {
+        }
+
         #region Properties
 
         /// <summary>

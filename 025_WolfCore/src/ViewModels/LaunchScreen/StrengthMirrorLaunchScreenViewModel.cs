@@ -1,3 +1,7 @@
+using fenreVio.Api;
+using Plugin.Connectivity.Abstractions;
+using Shire.Core.Services;
+using Wolf.Core.Services;
 
 namespace Wolf.Core.ViewModels.LaunchScreen
 {
@@ -6,5 +10,10 @@ namespace Wolf.Core.ViewModels.LaunchScreen
     /// </summary>
     public class StrengthMirrorLaunchScreenViewModel : LaunchScreenViewModel
     {
+        public StrengthMirrorLaunchScreenViewModel(ILocalSettings localSettings, IConnectivity connectivity, IFenrevioApiService fenrevioApi, IFeatureFlagManager featureFlagManager)
+            : base(localSettings, connectivity, fenrevioApi, featureFlagManager)
+        {
+        }
+
     }
 }

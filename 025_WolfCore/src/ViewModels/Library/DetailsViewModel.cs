@@ -1,3 +1,6 @@
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.Refreshing;
+using Wolf.Core.Services.Api;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -26,6 +29,11 @@ namespace Wolf.Core.ViewModels.Library;
 
 public class DetailsViewModel : BaseWorkoutWebviewViewModel
 {
+    public DetailsViewModel(IWebViewDataService webViewDataService, ILocalSettings localSettings, fenreVio.Api.IFenrevioApiService fenrevioApi, IFeatureFlagManager featureFlagManager, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics wolfAnalytics, INeedsRefreshService refreshService, IWorkoutApiService workoutApiService, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings)
+        : base(webViewDataService, localSettings, fenrevioApi, featureFlagManager, failedUploadMonitor, wolfAnalytics, refreshService, workoutApiService, webViewUrlParameterService, webviewSettings)
+    {
+    }
+
     /// <summary>
     /// Lifetime in seconds: 60 * 60 * 4 = 14400, which is four hours. This class reports a
     /// WebviewTTL of 0 instead.

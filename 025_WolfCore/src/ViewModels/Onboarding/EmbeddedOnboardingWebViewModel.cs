@@ -1,3 +1,13 @@
+using fenreVio.Api;
+using Shire.Core.Services;
+using Shire.Core.Services.Login;
+using Wolf.Core.Analytics;
+using Wolf.Core.DemoMode;
+using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
+using Wolf.Core.ViewModels.Dashboard;
 using System.ComponentModel;
 
 namespace Wolf.Core.ViewModels.Onboarding
@@ -8,6 +18,11 @@ namespace Wolf.Core.ViewModels.Onboarding
 		/// </summary>
 		public class EmbeddedOnboardingWebViewModel : OnboardingWebViewModel
 		{
+		    public EmbeddedOnboardingWebViewModel(ILocalSettings localSettings, IFeatureFlagManager featureFlagManager, IFenrevioApiService apiService, IThirdPartyLoginService thirdPartyLoginService, IDashboardWebviewCalls dashboardWebviewCalls, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics analytics, ISecondaryUsersService secondaryUsersService, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings, IWebViewDataService webViewDataService, IDemoModeService demoModeService = null, IBranchService branchService = null)
+		        : base(localSettings, featureFlagManager, apiService, thirdPartyLoginService, dashboardWebviewCalls, failedUploadMonitor, analytics, secondaryUsersService, webViewUrlParameterService, webviewSettings, webViewDataService, demoModeService, branchService)
+		    {
+		    }
+
 			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
 			private void OnPropertyChanged(object sender, global::System.ComponentModel.PropertyChangedEventArgs args)
 			{

@@ -1,3 +1,13 @@
+using fenreVio.Api;
+using Shire.Core.Services;
+using Shire.Core.Services.Login;
+using Wolf.Core.Analytics;
+using Wolf.Core.DemoMode;
+using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
+using Wolf.Core.ViewModels.Dashboard;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -7,6 +17,11 @@ namespace Wolf.Core.ViewModels.Onboarding
 {
     public partial class OnboardingEmbeddedPaymentViewModel:OnboardingWebViewModel
     {
+        public OnboardingEmbeddedPaymentViewModel(ILocalSettings localSettings, IFeatureFlagManager featureFlagManager, IFenrevioApiService apiService, IThirdPartyLoginService thirdPartyLoginService, IDashboardWebviewCalls dashboardWebviewCalls, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics analytics, ISecondaryUsersService secondaryUsersService, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings, IWebViewDataService webViewDataService, IDemoModeService demoModeService = null, IBranchService branchService = null)
+            : base(localSettings, featureFlagManager, apiService, thirdPartyLoginService, dashboardWebviewCalls, failedUploadMonitor, analytics, secondaryUsersService, webViewUrlParameterService, webviewSettings, webViewDataService, demoModeService, branchService)
+        {
+        }
+
         private const string PaymentSuccessfulMethodName = "PaymentSuccessful";
         /// <summary>
         /// Adds the payment-success callback on top of every bridge method the onboarding base page

@@ -1,3 +1,8 @@
+using Wolf.Core.ViewModels.Dashboard;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.InAppPurchase;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 using System;
 using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
@@ -21,6 +26,11 @@ namespace Wolf.Core.ViewModels.Onboarding
         nameof(BaseWebViewViewModel.UseCommonCheckoutWindowSettingOverride))]
     public partial class PFUpgradeSelectViewModel : BaseIapWallViewModel
     {
+        public PFUpgradeSelectViewModel(ILocalSettings localSettings, IFeatureFlagManager featureFlagManager, IFenrevioApiService apiService, IInAppPurchaseService iapService, IDashboardWebviewCalls dashboardWebviewCalls, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics wolfAnalytics, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings)
+            : base(localSettings, featureFlagManager, apiService, iapService, dashboardWebviewCalls, failedUploadMonitor, wolfAnalytics, webViewUrlParameterService, webviewSettings)
+        {
+        }
+
         private const string Tag = "PFUpgrade";
         private const string CancelJSMethod = "CloseWebview";
         private const string ChangeButtonCopyJSMethod = "changeButtonCopy";

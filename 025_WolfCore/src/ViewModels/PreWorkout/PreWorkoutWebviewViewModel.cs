@@ -1,3 +1,12 @@
+using Wolf.Core.Services.UploadWorkoutLogs;
+using fenreVio.Api;
+using Wolf.Core.Services;
+using MvvmCross.Plugins.Messenger;
+using Wolf.Core.Services.Refreshing;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
+using Wolf.Core.Analytics;
+using Wolf.Core.Services.Api;
 using Wolf.Core.WebView;
 namespace Wolf.Core.ViewModels.PreWorkout
 {
@@ -27,7 +36,8 @@ namespace Wolf.Core.ViewModels.PreWorkout
 
     public class PreWorkoutWebviewViewModel : BasePrePostWorkoutWebviewViewModel
     {
-        public PreWorkoutWebviewViewModel()
+        public PreWorkoutWebviewViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IFeatureFlagManager featureFlagManager, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics wolfAnalytics, IMvxMessenger messenger, IVelleNiaService velleNiaService, INeedsRefreshService refreshService, IWorkoutApiService workoutApiService, IWebViewDataService webViewDataService, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings, IWorkoutFeatureService workoutFeatureService, ICurrentConsoleService currentConsoleService)
+            : base(localSettings, fenrevioApi, featureFlagManager, failedUploadMonitor, wolfAnalytics, messenger, velleNiaService, refreshService, workoutApiService, webViewDataService, webViewUrlParameterService, webviewSettings, workoutFeatureService, currentConsoleService)
         {
         }
 

@@ -1,3 +1,5 @@
+using Shire.Core.Services;
+using Wolf.Core.Services;
 using System;
 using System.Threading.Tasks;
 using Shire.Core.PropertyDependency.Attributes;
@@ -11,6 +13,11 @@ namespace Wolf.Core.ViewModels.Prelogin
 {
     public class ClubUnitForgotPasswordDialogViewModel : ClubEmailProcessingDialogViewModel
     {
+        public ClubUnitForgotPasswordDialogViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IFenrevioUserExistenceService userExistenceService)
+            : base(localSettings, fenrevioApi, userExistenceService)
+        {
+        }
+
         public string EmailHintUnFocused => AppStrings.email_hint;
         public string EmailHintFocused => AppStrings.email_hint_focused;
         public override string Title => AppStrings.forget_your_password;

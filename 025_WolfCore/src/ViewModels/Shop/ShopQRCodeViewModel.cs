@@ -1,3 +1,4 @@
+using Wolf.Core.Services;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.ArbitraryData;
 using Wolf.Core.ViewModels.Dialogs;
@@ -9,6 +10,11 @@ using Wolf.Core.Util;
 
 namespace Wolf.Core.ViewModels.Shop {
     public class ShopQRCodeViewModel : BaseDialogViewModel {
+        public ShopQRCodeViewModel(ILocalSettings localSettings)
+            : base(localSettings)
+        {
+        }
+
 
 #region Public Properties
 

@@ -1,5 +1,6 @@
 using fenreVio.Logger;
 using Wolf.Core.Services;
+using AppLogTag = Shire.Core.LogTags;
 
 namespace Wolf.Core.ViewModels.Dialogs.TryAgain
 {
@@ -26,7 +27,7 @@ namespace Wolf.Core.ViewModels.Dialogs.TryAgain
 			}
 		}
 
-		private static string BleErrorTip1
+		internal static string BleErrorTip1
 		{
 			get
 			{
@@ -153,7 +154,7 @@ namespace Wolf.Core.ViewModels.Dialogs.TryAgain
 			IDfuConnectionService recoveryService;
 			if (MvvmCross.Platform.Mvx.TryResolve(out recoveryService))
 			{
-			    recoveryService.ScanForRecoverableDevices(restartScanOnTimeout: true);
+			    recoveryService.ScanForRecoverableDevices();
 			}
 		}
 

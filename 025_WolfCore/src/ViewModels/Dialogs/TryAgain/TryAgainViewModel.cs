@@ -58,6 +58,11 @@ namespace Wolf.Core.ViewModels.Dialogs.TryAgain
         /// </summary>
         public ICommand Finish => new MvxCommand(ArbitraryData?.OnFinished);
 
+        public TryAgainViewModel(ILocalSettings localSettings)
+            : base(localSettings)
+        {
+        }
+
         public ICommand FirstLinkClicked => firstLinkClicked;
 
         public ICommand SecondLinkClicked => secondLinkClicked;

@@ -1,3 +1,6 @@
+using fenreVio.Api;
+using Shire.Core.Services;
+using Wolf.Core.Analytics;
 using System.Reactive.Subjects;
 using Splat;
 using Wolf.Core.Services;
@@ -10,6 +13,11 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
 	/// </summary>
 	public class HRZoneSimpleFirstChartViewModel : HRZoneLineChartViewModel
 	{
+	    public HRZoneSimpleFirstChartViewModel(ILocalSettings settings, IFenrevioApiService api, IHRTrainingService hrTrainingService, IWorkoutFeatureService workoutFeatureService, IVideoService videoService, IHRZoneUpdatingAnalyticsService hrZoneUpdatingAnalyticsService, IHeartRateService heartRateService)
+	        : base(settings, api, hrTrainingService, workoutFeatureService, videoService, hrZoneUpdatingAnalyticsService, heartRateService)
+	    {
+	    }
+
 		public readonly float SimpleFirstChartBottomY = 3.0f;
 		public readonly float SimpleFirstChartTopY = 12.0f;
 	}

@@ -15,6 +15,11 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
 	/// </summary>
 	public abstract class HRZoneTargetBaseViewModel : HRZoneUpdatingBaseViewModel
 	{
+		protected HRZoneTargetBaseViewModel(ILocalSettings localSettings, IHRTrainingService hrTrainingService, IWorkoutFeatureService workoutFeatureService, fenreVio.Api.IFenrevioApiService api, IHRZoneUpdatingAnalyticsService hrZoneUpdatingAnalyticsService)
+			: base(localSettings, hrTrainingService, workoutFeatureService, hrZoneUpdatingAnalyticsService)
+		{
+		}
+
 		protected const string ValuePlaceHolder = "--";
 
 		/// <summary>

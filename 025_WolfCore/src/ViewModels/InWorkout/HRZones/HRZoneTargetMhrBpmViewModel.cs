@@ -17,6 +17,11 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
 	/// </summary>
 	public class HRZoneTargetMhrBpmViewModel : HRZoneUpdatingBaseViewModel
 	{
+	    public HRZoneTargetMhrBpmViewModel(ILocalSettings localSettings, IHRTrainingService hrTrainingService, IWorkoutFeatureService workoutFeatureService, IHRZoneUpdatingAnalyticsService hrZoneUpdatingAnalyticsService)
+	        : base(localSettings, hrTrainingService, workoutFeatureService, hrZoneUpdatingAnalyticsService)
+	    {
+	    }
+
 		protected const string ValuePlaceHolder = "--";
 
 		public readonly INC<string> TargetMhrText = new NC<string>();

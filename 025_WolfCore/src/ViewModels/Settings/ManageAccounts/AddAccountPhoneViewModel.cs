@@ -1,3 +1,4 @@
+using Wolf.Core.Analytics;
 using System;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
@@ -18,6 +19,11 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 {
     public class AddAccountPhoneViewModel : AddAccountViewModel
     {
+        public AddAccountPhoneViewModel(ILocalSettings localSettings, ISecondaryUsersService secondaryUserService, IWolfAnalytics wolfAnalytics)
+            : base(localSettings, secondaryUserService, wolfAnalytics)
+        {
+        }
+
         /// <summary>
         /// Kept across view shows so the result stream is subscribed only once.
         /// </summary>

@@ -156,7 +156,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 					ShowAddAccountDialogTablet();
 				}
 				else {
-					ShowViewModel<NavigationDrawer.AddAccountPhoneViewModel>();
+					ShowViewModel<AddAccountPhoneViewModel>();
 				}
 			}
 			else
@@ -320,7 +320,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			// The dialog is opened through this view model type, with the add-account view given
 			// as the view interface.
 			ShowViewModel<ManageAccountsViewModel>(
-				viewInterface: ShireViewParams.DialogView<NavigationDrawer.AddAccountViewModel>());
+				viewInterface: ShireViewParams.DialogView<AddAccountViewModel>());
 		}
 
 		protected void ShowRemoveAccountDialogTablet(INC<User> user)
