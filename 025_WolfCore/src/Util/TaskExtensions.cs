@@ -20,5 +20,16 @@ namespace Wolf.Core.Util
                 if (task != await Task.WhenAny(task, tcs.Task))
                     throw new OperationCanceledException(cancellationToken);
         }
+
+        /// <summary>
+        /// The task's result, or a TimeoutException when it has not finished within the timeout; the
+        /// task itself is not stopped.
+        /// </summary>
+        public static async Task<T> TimeoutAfter<T>(this Task<T> task, TimeSpan timeout)
+        {
+            if (task != await Task.WhenAny(task, Task.Delay(timeout)))
+                throw new TimeoutException();
+            return await task;
+        }
     }
 }

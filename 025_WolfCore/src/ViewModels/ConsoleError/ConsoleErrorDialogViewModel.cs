@@ -21,7 +21,7 @@ namespace Wolf.Core.ViewModels.ConsoleError
         protected IDisposable consoleStateExitedSub;
         
         public ConsoleErrorDialogViewModel(ILocalSettings localSettings, IIdleLogoutService idleLogoutService, IWolfAnalytics wolfAnalytics)
-            : base(localSettings, wolfAnalytics)
+            : base(localSettings)
         {
             try
             {

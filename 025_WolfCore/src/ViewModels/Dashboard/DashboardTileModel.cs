@@ -33,7 +33,9 @@ namespace Wolf.Core.ViewModels.Dashboard
             Manual,
             Program,
             Library,
-            Invalid
+            Invalid,
+            StartProgram,
+            Trainer
         }
 
         // ReSharper disable once InconsistentNaming
@@ -174,6 +176,8 @@ namespace Wolf.Core.ViewModels.Dashboard
         public bool IsAvailable { get; set; }
         public bool IsNoWifiWorkout { get; set; }
         public DashboardTileModel.TileType TileType { get; set; }
+        public string ProgramId { get; set; }
+        public string TrainerId { get; set; }
 
         
         private const string WorkoutIdKey = "workoutId";
@@ -184,6 +188,8 @@ namespace Wolf.Core.ViewModels.Dashboard
         private const string DashboardIndexKey = "tileIndex";
         private const string IsAvailableKey = "isAvailable";
         private const string IsNoWifiWorkoutKey = "isNoWifiWorkout";
+        private const string ProgramIdKey = "programId";
+        private const string TrainerIdKey = "trainerId";
 
         public TileTappedParams()
         {
@@ -202,6 +208,8 @@ namespace Wolf.Core.ViewModels.Dashboard
             DashboardIndex = tileParams.ContainsKey(DashboardIndexKey) ? int.Parse(tileParams[DashboardIndexKey]) : -1;
             IsAvailable = tileParams.ContainsKey(IsAvailableKey) ? bool.Parse(tileParams[IsAvailableKey]) : false;
             IsNoWifiWorkout = tileParams.ContainsKey(IsNoWifiWorkoutKey) ? bool.Parse(tileParams[IsNoWifiWorkoutKey]) : false;
+            ProgramId = tileParams.ContainsKey(ProgramIdKey) ? tileParams[ProgramIdKey] : null;
+            TrainerId = tileParams.ContainsKey(TrainerIdKey) ? tileParams[TrainerIdKey] : null;
             TileType = tileType;
         }
     }

@@ -94,6 +94,7 @@ namespace Wolf.Core.ViewModels.Dialogs
             OkButtonDisplayString.Value = TurnOnString;
             TitleDisplayString.Value = TextForTitle();
             DescriptionDisplayString.Value = TextForDescription();
+            ShowCancelButton.Value = Data?.Dismissible ?? true;
             UpdateDialog();
 
             return base.OnViewShown();
@@ -253,6 +254,11 @@ namespace Wolf.Core.ViewModels.Dialogs
             public bool ShowCentered { get; set; } = true;
 
             public bool TurnOnWifi { get; set; } = true;
+
+            /// <summary>
+            /// False keeps the dialog without its cancel button, so it stays until connected.
+            /// </summary>
+            public bool Dismissible { get; set; } = true;
 
             public Action AfterConnected { get; set; }
         }

@@ -747,6 +747,10 @@ namespace Wolf.Core.ViewModels.LogScreen
             public bool FromFeed { get; set; }
             public bool FromWolf { get; set; }
             public bool PostWorkout { get; set; }
+            public string LogCategory { get; set; }
+            public Guid UploadLogItemId { get; set; }
+            public UploadResult? UploadResult { get; set; }
+            public Shire.Core.Source.ErrorHandling.ErrorCode UploadErrorCode { get; set; }
         }
 
     }

@@ -27,6 +27,12 @@ namespace Wolf.Core.ViewModels.LogScreen {
     using Shire.Core.Services;
 
     public class LogScreenViewModel : BaseLogScreenViewModel, IWebViewDelegate, IWebViewNavigationDelegate {
+        /// <summary>
+        /// The navigation parameters of this screen (the request's parameter names).
+        /// </summary>
+        public class NavigationParameters : LogScreenNavObject {
+        }
+
         private const string Tag = "LogScreen";
         private bool webviewFinished;
         private bool sharingNow;

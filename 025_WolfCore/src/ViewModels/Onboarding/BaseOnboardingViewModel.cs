@@ -1,3 +1,6 @@
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
@@ -162,6 +165,17 @@ namespace Wolf.Core.ViewModels.Onboarding
 		IFenrevioApiService apiService): base(localSettings, featureFlagManager)
 		{
 			ApiService = apiService;
+		}
+
+		public BaseOnboardingViewModel (
+		ILocalSettings localSettings,
+		IFeatureFlagManager featureFlagManager,
+		IFenrevioApiService apiService,
+		IDashboardWebviewCalls dashboardWebviewCalls,
+		IFailedUploadMonitor failedUploadMonitor,
+		IWebViewUrlParameterService webViewUrlParameterService,
+		IWebviewSettings webviewSettings): this(localSettings, featureFlagManager, apiService)
+		{
 		}
 
 		public override void WebViewFinishedNavigating(IDictionary<string,string> additionalConfigs = null)

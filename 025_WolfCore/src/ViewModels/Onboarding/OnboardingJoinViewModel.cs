@@ -1,3 +1,8 @@
+using Wolf.Core.Analytics;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
+using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.Services;
 using fenreVio.Api;
 using Shire.Core.Services.Login;
@@ -49,7 +54,8 @@ namespace Wolf.Core.ViewModels.Onboarding
 		#region Constructor
 
 		public OnboardingJoinViewModel (ILocalSettings localSettings, IFeatureFlagManager featureFlagManager, IFenrevioApiService apiService,
-		 Wolf.Core.Services.InAppPurchase.IInAppPurchaseService iapService, IBleConsoleService bleConsoleService, IThirdPartyLoginService thirdPartyLoginService) : base (localSettings, featureFlagManager, apiService, iapService, bleConsoleService, thirdPartyLoginService)
+		 Wolf.Core.Services.InAppPurchase.IInAppPurchaseService iapService, IBleConsoleService bleConsoleService, IThirdPartyLoginService thirdPartyLoginService,
+		 IDashboardWebviewCalls dashboardWebviewCalls, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics analytics, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings, IWebViewDataService webViewDataService) : base (localSettings, featureFlagManager, apiService, thirdPartyLoginService, dashboardWebviewCalls, failedUploadMonitor, analytics, webViewUrlParameterService, webviewSettings, webViewDataService)
 		{
 			// Set in the constructor, but Url is overridden here and never reads webviewPath.
 			webviewPath = PageJoin;

@@ -1,3 +1,8 @@
+using Wolf.Core.Analytics;
+using Wolf.Core.Resources;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 using System;
 using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
@@ -61,7 +66,8 @@ namespace Wolf.Core.ViewModels.Onboarding
 		}
 
 		public OnboardingLoginViewModel (ILocalSettings localSettings, IFeatureFlagManager featureFlagManager, IFenrevioApiService apiService, IInAppPurchaseService iapService,
-		 	IBleConsoleService bleConsoleService, IThirdPartyLoginService thirdPartyLoginService) : base (localSettings, featureFlagManager, apiService, iapService, bleConsoleService, thirdPartyLoginService)
+		 	IBleConsoleService bleConsoleService, IThirdPartyLoginService thirdPartyLoginService,
+			IDashboardWebviewCalls dashboardWebviewCalls, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics analytics, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings, IWebViewDataService webViewDataService) : base (localSettings, featureFlagManager, apiService, thirdPartyLoginService, dashboardWebviewCalls, failedUploadMonitor, analytics, webViewUrlParameterService, webviewSettings, webViewDataService)
 		{
 			this.iapService = iapService;
 			this.bleConsoleService = bleConsoleService;
@@ -84,6 +90,27 @@ namespace Wolf.Core.ViewModels.Onboarding
 			} else {
 				await FinishLogin ();
 			}
+		}
+
+		/// <summary>
+		/// A purchase made before this login that could not be synced is synced now; when that fails
+		/// the user is told, and on confirming it is dropped and the login finishes.
+		/// </summary>
+		async Task HandleFailedPurchase (InAppPurchaseOrder failedPurchase, string userId)
+		{
+			try
+			{
+				await iapService.SyncFailedPurchase (failedPurchase, userId);
+			}
+			catch (Exception e)
+			{
+				Log.Error ("Api", "Error syncing failed purchase", e);
+				ShowSimpleConfirmationDialog (AppStrings.onboarding_payment_notice, AppStrings.onboarding_payment_finalize_error,
+					async () => await OnConfirmSubscriptionError (userId), string.Empty, AppStrings.ok);
+				return;
+			}
+
+			await FinishLogin ();
 		}
 
 		async Task OnConfirmSubscriptionError(string userId)

@@ -62,6 +62,7 @@ namespace Wolf.Core.ViewModels.Onboarding
         public class NavObject
         {
             public bool HasFreeTrial { get; set; }
+            public bool GoToWallOnClose { get; set; }
         }
 
         public static IDictionary<string, string> GetWebViewConfigs()

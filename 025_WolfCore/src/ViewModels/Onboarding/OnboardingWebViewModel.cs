@@ -85,6 +85,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         private readonly IBranchService branchService;
 	    private readonly ISecondaryUsersService secondaryUsersService;
+        private readonly IWolfAnalytics analytics;
 	    private readonly IDemoModeService demoModeService;
 
 
@@ -125,6 +126,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             {
                 this.branchService = branchService;
                 this.secondaryUsersService = secondaryUsersService;
+                this.analytics = analytics;
 	            this.demoModeService = demoModeService;
             }
             finally

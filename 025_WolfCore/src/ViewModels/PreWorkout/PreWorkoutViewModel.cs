@@ -58,6 +58,11 @@ namespace Wolf.Core.ViewModels.PreWorkout
             public string WorkoutId { get; set; }
             public WorkoutSource WorkoutSource { get; set; }
             public int DashboardIndex { get; set; }
+            public string ScheduleId { get; set; }
+            public string ProgramId { get; set; }
+            public Workout.WorkoutContext WorkoutContext { get; set; } = Workout.WorkoutContext.NONE;
+            public string ReferralSource { get; set; }
+            public string DeepLink { get; set; }
         }
         #endregion
 

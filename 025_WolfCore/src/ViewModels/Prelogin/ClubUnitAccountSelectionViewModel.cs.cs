@@ -236,7 +236,7 @@ namespace Wolf.Core.ViewModels.Prelogin
             if (trackingService.LatestViewModel != typeof(T))
             {
                 // Fire and forget; a failure while showing is not observed here.
-                _ = ShowDialogViewModel<T>(null);
+                ShowDialogViewModel<T>(null);
             }
             else
             {

@@ -80,6 +80,7 @@ namespace Wolf.Core.ViewModels.Dialogs.SimpleConfirmation
 
         public readonly Wolf.Core.Util.BooleanCycle Cancellable = new Wolf.Core.Util.BooleanCycle(true);
         public readonly INC<string> MessageText = new NC<string>();
+        public readonly INC<string> SubtitleText = new NC<string>();
         public readonly INC<string> TitleText = new NC<string>();
 
         public SimpleConfirmationDialogViewModel(ILocalSettings settings) : base(settings)

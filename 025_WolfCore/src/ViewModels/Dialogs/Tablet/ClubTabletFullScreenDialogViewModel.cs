@@ -1,3 +1,4 @@
+using Wolf.Core.Services;
 using MvvmCross.FieldBinding;
 
 namespace Wolf.Core.ViewModels.Dialogs.Tablet
@@ -8,6 +9,11 @@ namespace Wolf.Core.ViewModels.Dialogs.Tablet
     /// </summary>
     public abstract class ClubTabletFullScreenDialogViewModel : BaseBleDialogViewModel
     {
+        protected ClubTabletFullScreenDialogViewModel(ILocalSettings localSettings)
+            : base(localSettings)
+        {
+        }
+
         public override async System.Threading.Tasks.Task OnViewShown()
         {
             await base.OnViewShown();

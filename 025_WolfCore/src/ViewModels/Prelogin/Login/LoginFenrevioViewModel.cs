@@ -35,6 +35,11 @@ namespace Wolf.Core.ViewModels.Prelogin.Login
             public string UserName { get; set; }
         }
 
+        /// <summary>
+        /// How long a sign-in may take before the screens that sign in give up with a timeout.
+        /// </summary>
+        public static readonly TimeSpan LoginTimeout = TimeSpan.FromSeconds(30);
+
         private readonly IFenrevioApiService fenrevioApi;
         private readonly IFenrevioLoginService fenrevioLogin;
         private readonly IFenrevioUserExistenceService userExistence;

@@ -36,7 +36,9 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			Allowed,
 			DeniedMaxReached,
 			DeniedNotAllowedByPlan,
-			DeniedUserNotPrimary
+			DeniedUserNotPrimary,
+			RemainingIsZero,
+			MembersIsZero
 		}
 
 		public INC<bool> IsLoading = new NC<bool>();
