@@ -10,7 +10,7 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Interfaces;
 using Wolf.Core.EventArguments;
 using Pelrenia.FitPro1.Bits;
-using ChartGroupType = Wolf.Core.Models.ChartGroupType;
+using ChartGroupType = Wolf.Core.Services.WorkoutContainer.Configurations.ChartGroupType;
 using AppStrings = Wolf.Core.Resources.AppStrings;
 
 namespace Wolf.Core.Models

@@ -8,6 +8,7 @@ using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;

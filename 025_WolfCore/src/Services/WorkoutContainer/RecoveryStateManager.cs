@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;

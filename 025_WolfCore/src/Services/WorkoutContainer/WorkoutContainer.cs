@@ -9,6 +9,7 @@ using Shire.Core.Services;
 using Shire.Core.Services.Playback;
 using Shire.Core.Util.Extensions;
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Linq;
 using Wolf.Core.Models;

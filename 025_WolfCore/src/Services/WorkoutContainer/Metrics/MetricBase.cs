@@ -2,6 +2,7 @@ using fenreVio.Collections;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.Interfaces;
 using System;
+using Pelrenia.Core.Util;
 using System.Reactive.Linq;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Extensions;
@@ -11,6 +12,7 @@ using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Util;
 using Shire.Core.Util.Units;
 using Pelrenia.FitPro1.Bits;
+using Wolf.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics
 {

@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.Util;
 using System.Linq;
 using Acr.DeviceInfo;
 using Shire.Core.FitPro.Console;

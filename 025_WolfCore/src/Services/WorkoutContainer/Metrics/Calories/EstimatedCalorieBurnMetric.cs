@@ -2,6 +2,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Wolf.Core.Resources;
 using System;
+using Pelrenia.Core.Util;
 using System.Linq;
 using Shire.Core.Util.Extensions;
 using System.Reactive.Linq;

@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.Util;
 using System.Linq;
 using System.Reactive.Linq;
 using fenreVio.Collections;

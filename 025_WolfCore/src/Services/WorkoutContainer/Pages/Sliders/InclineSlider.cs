@@ -27,6 +27,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 
         public override bool RequiresIncline => true;
 
+        protected override System.Action<double, bool> UpdateControl => this.UpdateIncline;
+
         protected override double LatestBasicInfoMetric => this.workoutContainer.Console.LatestBasicInfo.Grade;
         
         public InclineSlider(IWorkoutContainer container) : base(container)
@@ -44,6 +46,14 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
             this.MetricLabel = string.Format(AppStrings.workout_incline_label, label);
 
             this.UpdateWithCurrentState();
+        }
+
+        /// <summary>
+        /// Sends the requested value (already in the console's units) to the console.
+        /// </summary>
+        private void UpdateIncline(double newValue, bool userInitiated)
+        {
+            workoutContainer.Console.SetIncline(newValue, userInitiated);
         }
     }
 }

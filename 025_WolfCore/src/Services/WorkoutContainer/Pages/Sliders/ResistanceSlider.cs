@@ -23,6 +23,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 
         public override bool RequiresResistance => true;
 
+        protected override System.Action<double, bool> UpdateControl => this.UpdateResistance;
+
         protected override double LatestBasicInfoMetric => this.workoutContainer.Console.LatestBasicInfo.Resistance;
 
         public ResistanceSlider(IWorkoutContainer container) : base(container)
@@ -35,6 +37,14 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
             this.MetricValue = this.Minimum;
 
             this.UpdateWithCurrentState();
+        }
+
+        /// <summary>
+        /// Sends the requested value (already in the console's units) to the console.
+        /// </summary>
+        private void UpdateResistance(double newValue, bool userInitiated)
+        {
+            workoutContainer.Console.SetResistance(newValue, userInitiated);
         }
     }
 }

@@ -33,6 +33,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 
         public override bool RequiresKph => true;
 
+        protected override System.Action<double, bool> UpdateControl => this.UpdateSpeed;
+
         protected override double LatestBasicInfoMetric => this.workoutContainer.Console.LatestBasicInfo.Kph;
 
         public SpeedSlider(IWorkoutContainer container) : base(container)
@@ -77,6 +79,14 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
             // display.
             this.Minimum = isMetric ? this.workoutContainer.Console.ConsoleInfo.MinKph : UnitUtil.EnsureMph(SpeedUnit.kph, this.workoutContainer.Console.ConsoleInfo.MinKph);
             this.Maximum = isMetric ? this.workoutContainer.Console.ConsoleInfo.MaxKph : UnitUtil.EnsureMph(SpeedUnit.kph, this.workoutContainer.Console.ConsoleInfo.MaxKph);
+        }
+
+        /// <summary>
+        /// Sends the requested value (already in the console's units) to the console.
+        /// </summary>
+        private void UpdateSpeed(double newValue, bool userInitiated)
+        {
+            workoutContainer.Console.SetKph(newValue, userInitiated);
         }
     }
 }
