@@ -47,6 +47,18 @@ namespace Wolf.Core.Services
         private bool isAttempting;
         private IDisposable periodicTimerSub;
 
+        /// <summary>
+        /// Retries wait 1, 5, 15, 30, then 60 minutes, and none runs while a workout is under way.
+        /// </summary>
+        public UploadWorkoutLogsService(IFenrevioApiService fenrevioApi, ILocalSettings localSettings)
+        {
+            this.fenrevioApi = fenrevioApi;
+            this.localSettings = localSettings;
+            delayMinutes = new[] { 1, 5, 15, 30, 60 };
+            restrictedConsoleStates = new List<ConsoleState> { ConsoleState.WarmUp, ConsoleState.Running, ConsoleState.CoolDown, ConsoleState.Pause };
+            attemptLock = new SemaphoreSlim(1, 1);
+        }
+
         virtual public void ResetPeriodicTimer()
         {
             periodicTimerSub?.Dispose();

@@ -15,7 +15,7 @@ namespace Wolf.Core.Services.PostWorkout
         /// <summary>
         /// Attempts to send logs to the server.
         /// </summary>
-        Task<DetailedUploadResult> AttemptToUploadLog(ActivityLog log, bool isRetry);
+        Task<DetailedUploadResult> AttemptToUploadLog(ActivityLog log, bool isRetry = false);
 
         /// <summary>
         /// Populates the ActivityLog with stats from an in progress workout.

@@ -29,6 +29,6 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
         /// <summary>
         /// Converting a bare result always gives ErrorCode.None.
         /// </summary>
-        public static explicit operator DetailedUploadResult(UploadResult r) => new DetailedUploadResult(r, ErrorCode.None);
+        public static implicit operator DetailedUploadResult(UploadResult r) => new DetailedUploadResult(r, ErrorCode.None);
     }
 }

@@ -44,6 +44,32 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
     private readonly bool persistLogsOnDisk;
     private readonly Task initialization;
 
+    /// <summary>
+    /// Uploads wait while a workout runs (warmup, running, cooldown, paused). With persistLogsOnDisk
+    /// the queue is kept in the secure cache and read back at once; otherwise it lives in memory.
+    /// </summary>
+    public FailedUploadMonitor(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IConnectivity connectivity, IActivityLogRepository activityLogRepository, IBlobCacheService blobCacheService, IWorkoutSettings workoutSettings, string instanceName, bool persistLogsOnDisk)
+    {
+      this.localSettings = localSettings;
+      this.fenrevioApi = fenrevioApi;
+      this.connectivity = connectivity;
+      this.activityLogRepository = activityLogRepository;
+      this.blobCacheService = blobCacheService;
+      this.workoutSettings = workoutSettings;
+      InstanceName = instanceName;
+      this.persistLogsOnDisk = persistLogsOnDisk;
+      randomizer = new Random();
+      restrictedConsoleStates = new List<ConsoleState> { ConsoleState.WarmUp, ConsoleState.Running, ConsoleState.CoolDown, ConsoleState.Pause };
+      attemptLock = new SemaphoreSlim(1, 1);
+      connectedToInternet = connectivity?.IsConnected ?? false;
+      if (connectivity != null)
+      {
+        connectivity.ConnectivityChanged += ConnectivityChanged;
+      }
+
+      initialization = LoadSavedLogs();
+    }
+
     private async Task LoadSavedLogs()
     {
       if (!persistLogsOnDisk)
