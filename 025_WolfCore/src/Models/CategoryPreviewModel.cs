@@ -10,7 +10,6 @@ using Wolf.Core.Services;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.PreWorkout;
-using Keys = Wolf.Core.Analytics.Keys;
 using Newtonsoft.Json;
 using ShireViewParams = Shire.Core.ShireMvx.ShireViewParams;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using MvvmCross.Platform.Core;
 using MvvmCross.Plugins.Location;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.Util.Location;
 using Pelrenia.Core.DataObjects;
 
 namespace Wolf.Core.Services.FanVolume

@@ -71,7 +71,7 @@ namespace Wolf.Core.Services.Leaderboard
                         { "activityLogId", competitionsService?.WolfGeneratedId },
                         { "equipmentType", currentConsoleService?.GetCurrentConsoleType(ConsoleType.particle).ToString() },
                         { "momentField", MomentField },
-                        { "useMetricUnits", preferenceResolver?.IsMetric.ToString().ToLower() },
+                        { "useMetricUnits", preferenceResolver?.IsMetric().Result.ToString().ToLower() },
                         { "workoutType", workoutType},
                         { "isLiveWorkout", isLiveWorkout.ToString().ToLowerInvariant() }
                     };

@@ -94,6 +94,18 @@ namespace Wolf.Core.Services.WorkoutContainer
         string WorkoutAudioUrl { get; }
 
         /// <summary>
+        /// Eases system volume changes during the workout (set once the container is built).
+        /// </summary>
+        IInWorkoutSystemVolumeInteractor InWorkoutSystemVolumeInteractor { get; }
+
+        /// <summary>
+        /// The program and challenge the workout was started from, if any; the workout log names them.
+        /// </summary>
+        string ProgramId { get; }
+
+        string ChallengeId { get; }
+
+        /// <summary>
         /// Check this before using any hardware-dependent metric or slider.
         /// </summary>
         bool Supports(IHardwareDependent hardwareDependentItem);

@@ -105,6 +105,12 @@ namespace Wolf.Core.Services.WorkoutContainer
 
         public bool IsRecoveryWorkout { get; set; }
 
+        public IInWorkoutSystemVolumeInteractor InWorkoutSystemVolumeInteractor { get; set; }
+
+        public string ProgramId { get; set; }
+
+        public string ChallengeId { get; set; }
+
         /// <summary>
         /// Evaluated on every read, so it follows the current console and workout rather than a
         /// cached value.
@@ -297,6 +303,7 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             HeartRateHelper?.Dispose();
             MusicInfoService?.Dispose();
+            InWorkoutSystemVolumeInteractor?.Dispose();
             MusicInfoService = null;
             musicInfoServiceSub?.Dispose();
             musicInfoServiceSub = null;

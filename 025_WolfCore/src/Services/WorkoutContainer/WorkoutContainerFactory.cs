@@ -207,6 +207,14 @@ namespace Wolf.Core.Services.WorkoutContainer
                 Log.Error("Workout", "Created WorkoutContainer was null");
                 return null;
             }
+            // The services the volume interactor needs are resolved here; those not registered stay null.
+            Mvx.TryResolve<ICurrentConsoleService>(out var currentConsoleService);
+            Mvx.TryResolve<Shire.Core.ShireMvx.IDeviceInformation>(out var deviceInformation);
+            Mvx.TryResolve<Wolf.Core.Media.Services.IMediaSettings>(out var mediaSettings);
+            Mvx.TryResolve<Wolf.Core.Services.Platform.IPlatformMediaVolumeService>(out var platformService);
+            Mvx.TryResolve<Pelrenia.Core.Facades.IVolumeFacade>(out var volumeFacade);
+            container.InWorkoutSystemVolumeInteractor = new InWorkoutSystemVolumeInteractor(currentConsoleService, deviceInformation, mediaSettings, platformService, volumeFacade, 200L);
+
             // Set after construction because the recovery manager needs the finished container.
             container.RecoveryStateManager = new RecoveryStateManager(console, container, competitionService, videoService);
             

@@ -50,7 +50,7 @@ namespace Wolf.Core.Util.Dashboard
             zonedDateTime = zonedDateTime.Minus(Duration.FromTimeSpan(new TimeSpan(0, zonedDateTime.Hour, zonedDateTime.Minute, zonedDateTime.Second, zonedDateTime.Millisecond)));
             // FromStandardDays counts fixed 24-hour days, so a DST change in the window moves the
             // result by an hour.
-            return zonedDateTime.Minus(Duration.FromStandardDays(6)).ToDateTimeUtc();
+            return zonedDateTime.Minus(Duration.FromDays(6)).ToDateTimeUtc();
         }
     }
 }
