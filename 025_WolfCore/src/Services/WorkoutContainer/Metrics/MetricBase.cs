@@ -2,6 +2,7 @@ using fenreVio.Collections;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.Interfaces;
 using System;
+using Pelrenia.Core.Util;
 using System.Reactive.Linq;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Extensions;
@@ -12,6 +13,7 @@ using Shire.Core.Util;
 using UnitConversion;
 using Pelrenia.Core.Util;
 using Pelrenia.FitPro1.Bits;
+using Wolf.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics
 {

@@ -158,7 +158,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 					ShowAddAccountDialogTablet();
 				}
 				else {
-					ShowViewModel<NavigationDrawer.AddAccountPhoneViewModel>();
+					ShowViewModel<AddAccountPhoneViewModel>();
 				}
 			}
 			else
@@ -322,7 +322,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			// The dialog is opened through this view model type, with the add-account view given
 			// as the view interface.
 			ShowViewModel<ManageAccountsViewModel>(
-				viewInterface: ShireViewParams.DialogView<NavigationDrawer.AddAccountViewModel>());
+				viewInterface: ShireViewParams.DialogView<AddAccountViewModel>());
 		}
 
 		protected void ShowRemoveAccountDialogTablet(INC<User> user)
