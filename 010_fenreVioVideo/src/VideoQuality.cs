@@ -32,6 +32,8 @@ namespace fenreVio.Video
         fenrevio_360p,
         fenrevio_270p,
         Ultra,
-        UltraLow
+        UltraLow,
+        ExternalAuto,
+        Mid
     }
 }

@@ -12,8 +12,6 @@ using fenreVio.Api.Util;
 using Pelrenia.Core;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.Console.Equipmentless;
-using Pelrenia.Core.Usb;
 using Pelrenia.Core.Util;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;

@@ -1,6 +1,5 @@
 using MvvmCross.Platform.Core;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.Console.Equipmentless;
 using Pelrenia.Core.Util;
 using Shire.Core.Services;
 using Shire.Core.FitPro.Console.Equipmentless;

@@ -6,7 +6,6 @@ using Shire.Core.ShireMvx;
 using Pelrenia.Core;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.ConsoleCommands;
 using Pelrenia.Core.Util;
 using System;
 using System.Collections.Generic;
@@ -15,7 +14,6 @@ using Wolf.Core.Util;
 using Wolf.Core.Util.Dashboard;
 using Shire.Core.Services;
 using Wolf.Core.ViewModels.Live;
-using Pelrenia.Core.Ble.Connection.Mocks;
 using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.Services

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Core.Extensions;
 using Shire.Core.Services;
 using Timer = System.Timers.Timer;
 

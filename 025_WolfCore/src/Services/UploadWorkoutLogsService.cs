@@ -15,6 +15,7 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Pelrenia.Core.Util;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Services
 {

@@ -2,8 +2,6 @@ using fenreVio.Collections;
 using fenreVio.Extensions;
 using fenreVio.Logger;
 using Pelrenia.Core.Ble.Connection;
-using Pelrenia.Core.Ble.Connection.Mocks;
-using Pelrenia.Core.Ble.Filter;
 using Pelrenia.Core.Ble.Scan;
 using Pelrenia.Core.Tcp;
 using Pelrenia.Core.Util;

@@ -1,4 +1,3 @@
-using Shire.Core.Messages;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Workouts;

@@ -2,7 +2,6 @@ using Shire.Core.Services;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Pelrenia.Core.Console.Equipmentless;
 using Pelrenia.Core.Util;
 using fenreVio.Logger;
 using Wolf.Core.Services;

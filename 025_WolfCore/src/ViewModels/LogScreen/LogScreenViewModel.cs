@@ -22,7 +22,6 @@ namespace Wolf.Core.ViewModels.LogScreen {
     using Shire.Core.ShireMvx;
     using Shire.Core.Util.Share;
     using Shire.Core.Wifi;
-    using Untility;
     using Util;
     using Shire.Core.Services;
 

@@ -160,6 +160,26 @@ namespace Shire.Core.WebView
             return view;
         }
 
+        /// <summary>
+        /// Removes the view preloaded for the url, if one is held.
+        /// </summary>
+        public void Flush(string url)
+        {
+            var urlToUse = AppendVerboseModifierIfRequired(url);
+            lock (storeLock)
+            {
+                if (Store.TryGetValue(urlToUse, out var item))
+                {
+                    item.WebView.DidNavigateDelegate = null;
+                    Store.Remove(urlToUse);
+                }
+                if (Store.Count == 0)
+                {
+                    TimerStop();
+                }
+            }
+        }
+
         public void FlushAll()
         {
             Log.Trace(LogConstants.WebView, "Flushing WVS");

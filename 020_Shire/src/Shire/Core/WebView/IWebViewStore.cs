@@ -16,6 +16,11 @@ namespace Shire.Core.WebView
         /// </summary>
         void FlushAll();
 
+        /// <summary>
+        /// Removes the view preloaded for the url, if one is held.
+        /// </summary>
+        void Flush(string url);
+
         bool Contains(IWebView view);
     }
 }

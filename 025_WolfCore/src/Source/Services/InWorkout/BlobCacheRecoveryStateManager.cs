@@ -11,7 +11,6 @@ using fenreVio.Api;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.Console.Decorators;
 using Pelrenia.Core.Facades;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;

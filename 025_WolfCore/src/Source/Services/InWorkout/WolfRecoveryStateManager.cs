@@ -17,7 +17,6 @@ using Shire.Core.Util.Events;
 using Shire.Core.Util.EffortScore;
 using Shire.Core.Extensions;
 using Pelrenia.Core.Console;
-using Pelrenia.Core.Console.Decorators;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;
 using Pelrenia.Core.Facades;

@@ -14,7 +14,6 @@ using Wolf.Core.Services;
 using Shire.Core.Hollywood;
 using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonitoringService;
 using Shire.Core.PropertyDependency.Attributes;
-using Pelrenia.Core.Services.Speech;
 using Wolf.Core.Resources;
 using Shire.Core;
 

@@ -8,5 +8,7 @@ namespace Shire.Core.Util.Hardware
         int BuildNumber { get; }
 
         bool SupportsAdaptiveStreaming { get; }
+
+        bool IsAndroid { get; }
     }
 }
