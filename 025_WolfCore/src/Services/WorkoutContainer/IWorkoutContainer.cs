@@ -11,7 +11,7 @@ namespace Wolf.Core.Services.WorkoutContainer
     using Pages.UserUpdate;
     using Shire.Core.Ble.HeartRate;
     using Shire.Core.FitPro.Console;
-    using Shire.Core.FitPro.Console.HeartRate;
+
     using Shire.Core.Interfaces;
     using Shire.Core.Services;
     using Shire.Core.Services.Playback;
@@ -92,6 +92,18 @@ namespace Wolf.Core.Services.WorkoutContainer
         Mix RecommendedPopMix { get; }
 
         string WorkoutAudioUrl { get; }
+
+        /// <summary>
+        /// Eases system volume changes during the workout (set once the container is built).
+        /// </summary>
+        IInWorkoutSystemVolumeInteractor InWorkoutSystemVolumeInteractor { get; }
+
+        /// <summary>
+        /// The program and challenge the workout was started from, if any; the workout log names them.
+        /// </summary>
+        string ProgramId { get; }
+
+        string ChallengeId { get; }
 
         /// <summary>
         /// Check this before using any hardware-dependent metric or slider.

@@ -11,8 +11,9 @@ using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
 using Wolf.Core.Resources;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using System.Reactive.Linq;
+using Pelrenia.Core.Util;
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {
     /// <summary>

@@ -63,7 +63,31 @@ namespace Shire.Core.FitPro.Console
       Cadence = 30,
       DistanceMoment = 31,
       HeartRate = 32,
-      TimeMoment = 33
+      TimeMoment = 33,
+      Distance,
+      Time,
+      Speed,
+      SystemVolume,
+      CurrentWattsImportant,
+      TotalTime,
+      None,
+      VirtualCourseAt,
+      Wkcal,
+      Cal,
+      First500MAvgPace,
+      VirtualCompeteTime,
+      GearIndex,
+      PulseHand,
+      grade,
+      hr,
+      MphLast,
+      Incline,
+      avg_pulse,
+      avg_grade,
+      CurrentRpm,
+      ElapsedTime,
+      StrokeCount,
+      StrokePerMin
     }
   }
 }
