@@ -21,6 +21,8 @@ using MvvmCross.Platform;
 using Wolf.Core.Services;
 using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels
 {
@@ -36,7 +38,9 @@ namespace Wolf.Core.ViewModels
 			Calendar,
 			Feed,
 			DrawMap,
-			Library
+			Library,
+			Challenges,
+			Live
 		}
 
 		#region Dependent properties

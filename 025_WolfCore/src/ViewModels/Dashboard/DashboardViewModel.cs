@@ -49,6 +49,8 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -35,7 +35,9 @@ using fenreVio.Video;
 
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Pelrenia.Core.Ble.Service;
-using ConsoleState = Shire.Core.FitPro.Equipment.DataObjects.ConsoleState;
+using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
+using ConsoleState = Pelrenia.Core.Console.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {

@@ -1,3 +1,12 @@
+using Wolf.Core.Services.UploadWorkoutLogs;
+using fenreVio.Api;
+using Wolf.Core.Services;
+using MvvmCross.Plugins.Messenger;
+using Wolf.Core.Services.Refreshing;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
+using Wolf.Core.Analytics;
+using Wolf.Core.Services.Api;
 using Wolf.Core.WebView;
 namespace Wolf.Core.ViewModels.PreWorkout
 {
@@ -11,8 +20,6 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using Shire.Core;
     using Shire.Core.Services;
     using Pelrenia.Core.Console;
-    using Pelrenia.Core.Programs;
-    using Pelrenia.Core.Workout;
     using System;
     using System.Collections.Generic;
     using System.Reactive.Linq;
@@ -27,7 +34,8 @@ namespace Wolf.Core.ViewModels.PreWorkout
 
     public class PreWorkoutWebviewViewModel : BasePrePostWorkoutWebviewViewModel
     {
-        public PreWorkoutWebviewViewModel()
+        public PreWorkoutWebviewViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IFeatureFlagManager featureFlagManager, IFailedUploadMonitor failedUploadMonitor, IWolfAnalytics wolfAnalytics, IMvxMessenger messenger, IVelleNiaService velleNiaService, INeedsRefreshService refreshService, IWorkoutApiService workoutApiService, IWebViewDataService webViewDataService, IWebViewUrlParameterService webViewUrlParameterService, IWebviewSettings webviewSettings, IWorkoutFeatureService workoutFeatureService, ICurrentConsoleService currentConsoleService)
+            : base(localSettings, fenrevioApi, featureFlagManager, failedUploadMonitor, wolfAnalytics, messenger, velleNiaService, refreshService, workoutApiService, webViewDataService, webViewUrlParameterService, webviewSettings, workoutFeatureService, currentConsoleService)
         {
         }
 
