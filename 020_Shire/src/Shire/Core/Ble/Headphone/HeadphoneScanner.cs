@@ -25,16 +25,6 @@ namespace Shire.Core.Ble.Headphone
         Connected
     }
 
-    /// <summary>
-    /// A headphone as the pickers show it.
-    /// </summary>
-    public enum HeadphoneDeviceState
-    {
-        Disconnected,
-        Connecting,
-        Connected
-    }
-
     public enum BondState
     {
         Unbonded,
