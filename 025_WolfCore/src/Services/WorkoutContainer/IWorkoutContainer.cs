@@ -11,7 +11,6 @@ namespace Wolf.Core.Services.WorkoutContainer
     using Pages.UserUpdate;
     using Shire.Core.Ble.HeartRate;
     using Shire.Core.FitPro.Console;
-    using Shire.Core.FitPro.Console.HeartRate;
     using Shire.Core.Interfaces;
     using Shire.Core.Services;
     using Shire.Core.Services.Playback;

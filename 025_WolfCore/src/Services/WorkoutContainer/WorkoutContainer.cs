@@ -142,7 +142,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             double userWeightKgs,
             double userHeightMeters,
             Shire.Core.Ble.Scan.IScanner scanner,
-            Shire.Core.Services.IBleRadioStatusService bluetoothStatusService,
+            Pelrenia.Core.Ble.Service.IBleRadioStatusService bluetoothStatusService,
             bool workoutHasPopMusic = false,
             Mix recommendedMix = null,
             IWorkoutMusicInfoService musicInfoService = null)

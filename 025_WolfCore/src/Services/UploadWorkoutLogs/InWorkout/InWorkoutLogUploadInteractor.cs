@@ -336,8 +336,8 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
                     await competitionService.DeleteCurrentCompetitionData();
                     // The imperial branch converts the metre constant through a yard-to-feet
                     // helper, then rounds to a whole number for display.
-                    double distance = preferenceResolver.IsMetric ? MinimumWorkoutDistanceInMeters : UnitUtil.EnsureFeet(DistanceUnit.Yard, MinimumWorkoutDistanceInMeters);
-                    string distanceUnit = preferenceResolver.IsMetric ? AppStrings.meters_label_full : AppStrings.feet_label_full;
+                    double distance = await preferenceResolver.IsMetric() ? MinimumWorkoutDistanceInMeters : UnitUtil.EnsureFeet(DistanceUnit.Yard, MinimumWorkoutDistanceInMeters);
+                    string distanceUnit = await preferenceResolver.IsMetric() ? AppStrings.meters_label_full : AppStrings.feet_label_full;
                     string roundedValue = IntegerFormatter.Format(distance, 0);
                     string formattedDistance = roundedValue + " " + distanceUnit;
                     DisplayWorkoutNotSavedErrorMessage(string.Format(AppStrings.workout_less_than_min_distance_text, formattedDistance), true, isWarning: true);

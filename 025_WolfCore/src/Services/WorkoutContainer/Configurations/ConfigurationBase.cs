@@ -8,7 +8,6 @@ using fenreVio.Mathematics;
 using MathNet.Numerics;
 using MvvmCross.Platform;
 using Plugin.Connectivity.Abstractions;
-using Shire.Api.Contracts.Extensions;
 using Shire.Core.Extensions;
 using Shire.Core.Services.StreetView;
 using Wolf.Core.Models;

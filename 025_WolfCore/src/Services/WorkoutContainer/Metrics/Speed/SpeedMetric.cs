@@ -1,3 +1,4 @@
+using Pelrenia.Core;
 using System;
 using fenreVio.Collections;
 using static fenreVio.Formatters.ValueFormatters;

@@ -6,7 +6,6 @@ using Wolf.Core.Resources;
 using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
-using Shire.Core.Util.Units.ValueFormatters;
 using Pelrenia.Core.Console;
 using static fenreVio.Formatters.ValueFormatters;
 

@@ -2,7 +2,6 @@ using Wolf.Core.Resources;
 using Shire.Core.FitPro.Console;
 using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.Extensions;
-using Shire.Core.Util.Units.ValueFormatters;
 using static fenreVio.Formatters.ValueFormatters;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Time {
