@@ -14,6 +14,8 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Pelrenia.Core.Util;
+using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Services
 {

@@ -7,18 +7,18 @@ using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Headphone
 {
-    /// <summary>
-    /// HeadphoneDeviceState and ConnectionState have the same three values but are separate types, so they
-    /// cannot be assigned to each other without a cast.
-    /// </summary>
-    public enum HeadphoneDeviceState
+    public enum ConnectionState
     {
         Disconnected,
         Connecting,
         Connected
     }
 
-    public enum ConnectionState
+    /// <summary>
+    /// A headphone as the pickers show it. HeadphoneDeviceState and ConnectionState have the same three
+    /// values but are separate types, so they cannot be assigned to each other without a cast.
+    /// </summary>
+    public enum HeadphoneDeviceState
     {
         Disconnected,
         Connecting,
