@@ -15,13 +15,25 @@ namespace Wolf.Core.DemoMode
             WorkoutYourWay,
             YourPerfectWorkout,
             JoinTheCommunity,
-            GetRewarded
+            GetRewarded,
+            InteractivePersonalTraining,
+            GlobalWorkouts,
+            LiveEvents,
+            StudioClasses,
+            WorkoutVariety,
+            ReflectiveTraining,
+            TrainingTogether
         }
 
         public FeatureType Type { get; }
         public ConsoleType ConsoleType { get; }
         public string Title { get; }
         public string Body { get; }
+
+        /// <summary>
+        /// The feature's image among the downloaded demo assets, e.g. "feature-live-events.jpg".
+        /// </summary>
+        public string ImageFileName => "feature-" + System.Text.RegularExpressions.Regex.Replace(Type.ToString(), "(?<=[a-z])(?=[A-Z])", "-").ToLowerInvariant() + ".jpg";
 
         public DemoModeMarketingFeature(FeatureType type, ConsoleType consoleType)
         {
@@ -49,6 +61,34 @@ namespace Wolf.Core.DemoMode
                 case FeatureType.GetRewarded:
                     Title = AppStrings.retail_demo_mode_2_marketing_feature_rewards_header;
                     Body = AppStrings.retail_demo_mode_2_marketing_feature_rewards_body;
+                    break;
+                case FeatureType.InteractivePersonalTraining:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_personal_training_header;
+                    Body = TrainerBody(consoleType);
+                    break;
+                case FeatureType.GlobalWorkouts:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_global_workouts_header;
+                    Body = AppStrings.retail_demo_mode_marketing_feature_global_workouts_body;
+                    break;
+                case FeatureType.LiveEvents:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_live_events_header;
+                    Body = AppStrings.retail_demo_mode_marketing_feature_live_events_body;
+                    break;
+                case FeatureType.StudioClasses:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_studio_classes_header;
+                    Body = AppStrings.retail_demo_mode_marketing_feature_studio_classes_body;
+                    break;
+                case FeatureType.WorkoutVariety:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_workout_variety_header;
+                    Body = AppStrings.retail_demo_mode_marketing_feature_workout_variety_body;
+                    break;
+                case FeatureType.ReflectiveTraining:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_reflective_training_header;
+                    Body = AppStrings.retail_demo_mode_marketing_feature_reflective_training_body;
+                    break;
+                case FeatureType.TrainingTogether:
+                    Title = AppStrings.retail_demo_mode_marketing_feature_training_together_header;
+                    Body = AppStrings.retail_demo_mode_marketing_feature_training_together_body;
                     break;
             }
         }

@@ -194,6 +194,18 @@ namespace Wolf.Core.Hollywood
 
         public LoadControlType LoadControlType => verifiedQualitySettings.LoadControlType;
 
+        // The single values the player reads are the on-demand ones.
+        public int MinBufferMs => VodSettings.MinBufferMs;
+        public int MaxBufferMs => VodSettings.MaxBufferMs;
+        public int PlaybackBufferMs => VodSettings.PlaybackBufferMs;
+        public int PlaybackBufferAfterRebufferMs => VodSettings.PlaybackBufferAfterRebufferMs;
+        public int MinDurationForQualityIncreaseMs => VodSettings.MinDurationForQualityIncreaseMs;
+        public int MaxDurationForQualityDecreaseMs => VodSettings.MaxDurationForQualityDecreaseMs;
+        public int MinDurationToRetainAfterDiscardMs => VodSettings.MinDurationToRetainAfterDiscardMs;
+        public float BandwidthFraction => VodSettings.BandwidthFraction;
+        public float BufferedFractionToLiveEdgeForQualityIncrease => VodSettings.BufferedFractionToLiveEdgeForQualityIncrease;
+        public int InitialBitrateEstimate => VodSettings.InitialBitrateEstimate;
+
         public VideoQualitySettings(IFeatureFlagManager featureFlagManager)
         {
             this.featureFlagManager = featureFlagManager;

@@ -182,17 +182,17 @@ namespace Wolf.Core.WebView
             }
         }
 
-        public virtual void WebViewFinishedNavigating()
+        public virtual void WebViewFinishedNavigating(IDictionary<string, string> additionalConfigs = null)
         {
             WebviewFinishedNavigating?.Invoke(this, EventArgs.Empty);
         }
 
-        public virtual void WebViewErrorLoading()
+        public virtual void WebViewErrorLoading(IDictionary<string, string> additionalConfigs = null)
         {
             WebviewErrorLoading?.Invoke(this, EventArgs.Empty);
         }
 
-        public virtual void WebViewStateChanged(WebViewState state)
+        public virtual void WebViewStateChanged(WebViewState state, IDictionary<string, string> additionalConfigs = null)
         {
             WebviewStateChanged?.Invoke(this, state);
         }
@@ -202,7 +202,7 @@ namespace Wolf.Core.WebView
             Log.Trace("WebView", "OnWebViewRenderProcessGone called in WebviewHolder");
         }
 
-        public virtual void WebViewErrorCodeResponse(System.Net.HttpStatusCode statusCode)
+        public virtual void WebViewErrorCodeResponse(System.Net.HttpStatusCode statusCode, IDictionary<string, string> additionalConfigs = null)
         {
             Log.Trace("WebView", $"WebViewErrorCodeResponse WebViewErrorLoading on {statusCode}");
             WebViewErrorLoading();

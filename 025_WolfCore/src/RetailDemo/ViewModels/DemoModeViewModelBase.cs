@@ -17,6 +17,7 @@ using Pelrenia.Core.Console;
 using Wolf.Core.Resources;
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
+using Wolf.Core.DemoMode;
 
 namespace Wolf.Core.RetailDemo.ViewModels
 {

@@ -11,5 +11,9 @@ namespace Shire.Core.WebView
         IWebViewNavigationDelegate DidNavigateDelegate { get; set; }
 
         bool ViewHasSuperview { get; }
+        bool IsLoaded { get; }
+        bool IsReadyToCommunicate { get; set; }
+        void LoadUrl(string url);
+        void ChangeCacheMode(bool shouldCacheWebPages);
     }
 }
