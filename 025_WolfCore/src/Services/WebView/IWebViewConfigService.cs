@@ -23,7 +23,8 @@ namespace Wolf.Core.Services.WebView
         None = 0,
 
         // Combinations
-        AuthenticatedUserFlags = UserId | BearerToken | MembershipType
+        AuthenticatedUserFlags = UserId | BearerToken | MembershipType,
+        None = 0
     }
 
     /// <summary>

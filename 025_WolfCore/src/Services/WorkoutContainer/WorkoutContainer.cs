@@ -9,6 +9,7 @@ using Shire.Core.Services;
 using Shire.Core.Services.Playback;
 using Shire.Core.Util.Extensions;
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Linq;
 using Wolf.Core.Models;
@@ -18,6 +19,7 @@ using Wolf.Core.Util;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.HeartRate;
 using Wolf.Core.Music.Stock;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {
@@ -103,6 +105,12 @@ namespace Wolf.Core.Services.WorkoutContainer
         public IWorkoutMusicInfoService MusicInfoService { get; private set; }
 
         public bool IsRecoveryWorkout { get; set; }
+
+        public IInWorkoutSystemVolumeInteractor InWorkoutSystemVolumeInteractor { get; set; }
+
+        public string ProgramId { get; set; }
+
+        public string ChallengeId { get; set; }
 
         /// <summary>
         /// Evaluated on every read, so it follows the current console and workout rather than a
@@ -296,6 +304,7 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             HeartRateHelper?.Dispose();
             MusicInfoService?.Dispose();
+            InWorkoutSystemVolumeInteractor?.Dispose();
             MusicInfoService = null;
             musicInfoServiceSub?.Dispose();
             musicInfoServiceSub = null;

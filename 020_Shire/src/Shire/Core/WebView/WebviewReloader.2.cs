@@ -20,7 +20,9 @@ namespace Shire.Core.WebView
         Success = Finished,
         Waiting = WaitingOnReload,
         RetryLoadingWebView = ShouldReload,
-        Fail = Failed
+        Fail = Failed,
+        Idle,
+        MaximumRetriesExceeded
     }
 
     /// <summary>

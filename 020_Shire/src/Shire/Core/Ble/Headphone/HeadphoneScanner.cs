@@ -8,10 +8,10 @@ using Pelrenia.Core.Ble.Connection;
 namespace Shire.Core.Ble.Headphone
 {
     /// <summary>
-    /// DeviceState and ConnectionState have the same three values but are separate types, so they
+    /// HeadphoneDeviceState and ConnectionState have the same three values but are separate types, so they
     /// cannot be assigned to each other without a cast.
     /// </summary>
-    public enum DeviceState
+    public enum HeadphoneDeviceState
     {
         Disconnected,
         Connecting,
@@ -25,11 +25,26 @@ namespace Shire.Core.Ble.Headphone
         Connected
     }
 
+    /// <summary>
+    /// A headphone as the pickers show it.
+    /// </summary>
+    public enum HeadphoneDeviceState
+    {
+        Disconnected,
+        Connecting,
+        Connected
+    }
+
     public enum BondState
     {
         Unbonded,
         Bonding,
-        Bonded
+        Bonded,
+        None = Unbonded,
+        BOND_NONE = Unbonded,
+        NONE = Unbonded,
+        BONDING = Bonding,
+        BONDED = Bonded
     }
 
     public interface IHeadphone
