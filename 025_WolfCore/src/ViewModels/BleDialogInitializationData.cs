@@ -31,5 +31,9 @@ namespace Wolf.Core.ViewModels
         /// the action to perform if we dismiss this BLE dialog.
         /// </summary>
         public Action OnDismiss { get; set; }
+        /// <summary>
+        /// True if the dialog closes before OnDismiss runs (BaseBleDialogViewModel.DoDismiss).
+        /// </summary>
+        public bool CloseOnDismiss { get; set; }
     }
 }

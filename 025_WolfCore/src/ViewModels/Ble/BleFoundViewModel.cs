@@ -16,8 +16,6 @@ using Shire.Core.Util.Extensions;
 using MvvmCross.Platform;
 using Shire.Core.ShireMvx;
 using Shire.Core.Ble.Scan;
-using Shire.Core.Model;
-using fenreVio.Api.Device;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Ble.Filter;

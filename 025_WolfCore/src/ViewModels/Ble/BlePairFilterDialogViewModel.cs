@@ -10,7 +10,6 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Plugins.Messenger;
 using Pelrenia.Core.Ble.Connection;
-using Pelrenia.Core.Ble.Connection.Mocks;
 using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;

@@ -8,8 +8,6 @@ using Shire.Core.Ble.Connection;
 using Shire.Core.Ble.Filter;
 using MvvmCross.FieldBinding;
 using Shire.Core.Ble.Scan;
-using Shire.Core.Model;
-using fenreVio.Api.Device;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.Dialogs.TryAgain;

@@ -13,7 +13,6 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services.Login;
-using Shire.Core.Source.Logger;
 using Shire.Core.Util;
 using Splat;
 using Wolf.Core.Resources;

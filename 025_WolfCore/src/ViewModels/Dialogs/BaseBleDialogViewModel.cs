@@ -7,7 +7,6 @@ using Shire.Core.ShireMvx;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.WebView;
-using Device = Pelrenia.FitPro1.Fds.Device;
 
 using System.CodeDom.Compiler;
 using Shire.Core.Services;

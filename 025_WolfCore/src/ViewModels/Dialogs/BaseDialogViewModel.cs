@@ -17,7 +17,7 @@ namespace Wolf.Core.ViewModels.Dialogs
 {
     /// <summary>
     /// Base for dialogs whose ArbitraryData may be BleDialogInitializationData; any other type
-    /// reads as null through this property.
+    /// reads as null through BleArbitraryData.
     /// </summary>
     public class BaseDialogViewModel : BaseViewModel
     {
@@ -30,7 +30,7 @@ namespace Wolf.Core.ViewModels.Dialogs
             get { return new MvxCommand(DoDismiss); }
         }
 
-        protected new BleDialogInitializationData ArbitraryData
+        protected BleDialogInitializationData BleArbitraryData
         {
             get
             {
@@ -51,13 +51,13 @@ namespace Wolf.Core.ViewModels.Dialogs
         {
             // With no OnDismiss handler, dismissing just closes; with one, the handler fully
             // replaces the close and must close the dialog itself.
-            if (ArbitraryData?.OnDismiss == null)
+            if (BleArbitraryData?.OnDismiss == null)
             {
                 DoClose();
             }
             else
             {
-                ArbitraryData?.OnDismiss?.Invoke();
+                BleArbitraryData?.OnDismiss?.Invoke();
             }
         }
 

@@ -1,7 +1,6 @@
 using Akavache;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.Extensions;
 using fenreVio.Api.Gateway;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;

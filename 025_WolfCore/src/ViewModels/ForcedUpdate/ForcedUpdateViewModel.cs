@@ -63,7 +63,7 @@ namespace Wolf.Core.ViewModels.ForcedUpdate
         {
             // A null registration state counts as registered, so login is shown. In every case
             // this screen closes afterward.
-            if (Settings.IsEquipmentRegistered ?? true)
+            if (localSettings.IsEquipmentRegistered ?? true)
             {
                 ShowLoginViewModel();
             }

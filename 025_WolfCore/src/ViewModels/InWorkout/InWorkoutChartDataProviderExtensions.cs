@@ -9,7 +9,6 @@ namespace Wolf.Core.ViewModels.InWorkout
     using MvvmCross.Platform;
     using Shire.Core.Services;
     using Shire.Core.Util.Extensions;
-    using Pelrenia.Core.Claims;
     using Pelrenia.Core.Console;
     using Pelrenia.Core.Util;
     using Splat;

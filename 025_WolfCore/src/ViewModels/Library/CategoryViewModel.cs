@@ -89,7 +89,7 @@ namespace Wolf.Core.ViewModels.Library
 			var workoutModels = new List<CategoryWorkoutModel>();
 			foreach (var w in workouts)
 			{
-				var model = new CategoryWorkoutModel(w);
+				var model = new CategoryWorkoutModel(w, null);
 
 				// A failed estimate load on one workout is only logged, so the model is still
 				// listed and the rest of the category still loads.

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using fenreVio.Api;
 using static fenreVio.Api.DataObjects.Program;
 using fenreVio.Logger;
-using fenreVio.Mathematics.Extensions;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;

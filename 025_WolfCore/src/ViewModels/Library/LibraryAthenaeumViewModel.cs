@@ -8,7 +8,6 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using fenreVio.Api;
-using fenreVio.Api.Api.Session;
 using fenreVio.Extensions;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;

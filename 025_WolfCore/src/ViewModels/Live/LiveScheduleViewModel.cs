@@ -6,7 +6,6 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Logger;
-using fenreVio.Mathematics.Extensions;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;

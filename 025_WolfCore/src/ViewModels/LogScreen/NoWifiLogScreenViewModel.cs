@@ -42,7 +42,7 @@ namespace Wolf.Core.ViewModels.LogScreen
                                         IWolfSharingService wolfSharingService,
                                         IDialogPresenter dialogPresenter,
                                         IBleConsoleService bleConsoleService = null,
-                                        Shire.Core.Services.IBleRadioStatusService bleRadioStatusService = null,
+                                        Pelrenia.Core.Ble.Service.IBleRadioStatusService bleRadioStatusService = null,
                                         IWolfAnalytics analytics = null,
                                         IUploadWorkoutLogsService uploadWorkoutLogsService = null)
             : base(localSettings, 

@@ -31,7 +31,6 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Exceptions;
 using fenreVio.Collections;
 using fenreVio.Logger;
-using PlatformUnit = fenreVio.Api.DataObjects.PlatformUnit;
 using Debug = System.Diagnostics.Debug;
 using Shire.Core.Services;
 

@@ -17,7 +17,6 @@ using Shire.Core.Util;
 using Shire.Core.Converters;
 using Shire.Core.Util.Hardware;
 using Pelrenia.Core.Ble.Connection;
-using Pelrenia.Core.Ble.Connection.Mocks;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Util;
 using Wolf.Core.Analytics;

@@ -29,7 +29,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
 		#region Constructor
 
-		public OnboardingPreVideoViewModel (ILocalSettings localSettings, Shire.Core.Services.IVideoService videoService)
+		public OnboardingPreVideoViewModel (ILocalSettings localSettings, Shire.Core.Hollywood.IVideoService videoService)
 			: base (localSettings)
 		{
 			// Prebuffering starts as soon as this screen is created, so the video is buffering

@@ -50,7 +50,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 			// Preloading is moved to the main thread because this callback may arrive on another
 			// thread.
 			this.InvokeOnMainThread(() => {
-				Mvx.Resolve<Shire.Core.WebView.IWebViewStore>().PreloadWebView(OnboardingWallViewModel.WebViewUrl);
+				Mvx.Resolve<Shire.Core.WebView.IWebViewStore>().PreloadWebView(OnboardingWallViewModel.WebViewUrl, BaseOnboardingViewModel.GetWebViewConfigs(), 45);
 			});
 		}
 

@@ -1,9 +1,7 @@
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.Support.Extensions;
 using fenreVio.Collections;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Core.Extensions;
 using MathNet.Numerics.Statistics;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
@@ -20,7 +18,6 @@ using Shire.Core.Source.Api.FenreVio.Gateway.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Events;
 using Shire.Core.WebView;
-using Pelrenia.Core.Movement.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;

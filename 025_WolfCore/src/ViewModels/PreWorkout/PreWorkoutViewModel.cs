@@ -14,7 +14,6 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Google;
 using fenreVio.Api.Util;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Extensions;
 
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;

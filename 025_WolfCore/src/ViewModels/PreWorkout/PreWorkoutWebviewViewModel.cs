@@ -20,8 +20,6 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using Shire.Core;
     using Shire.Core.Services;
     using Pelrenia.Core.Console;
-    using Pelrenia.Core.Programs;
-    using Pelrenia.Core.Workout;
     using System;
     using System.Collections.Generic;
     using System.Reactive.Linq;

@@ -5,13 +5,10 @@ namespace Wolf.Core.ViewModels.PreWorkout
     using Plugin.Connectivity.Abstractions;
     using Pelrenia.Core;
     using Pelrenia.Core.Console;
-    using Pelrenia.Core.Extensions;
-    using Pelrenia.Core.Workout;
     using Wolf.Core.Services;
     using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
     using Wolf.Core.Resources;
     using Shire.Core.ShireMvx;
-    using Pelrenia.Core.Trainer;
     using fenreVio.Logger;
 
 

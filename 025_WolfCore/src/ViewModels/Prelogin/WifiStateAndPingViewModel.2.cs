@@ -13,7 +13,6 @@ using Shire.Core.ShireMvx;
 using Shire.Core.Wifi;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
-using Unit = MoreLinq.Unit;
 using Wolf.Core.Services.GeoLocation;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Resources;

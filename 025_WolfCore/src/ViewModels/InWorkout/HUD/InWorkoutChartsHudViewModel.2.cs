@@ -13,7 +13,6 @@ using Shire.Core.Charts;
 using Shire.Core.Services;
 using Shire.Core.Services.Charts;
 using Pelrenia.Core.HeartRate;
-using Pelrenia.Core.Workouts;
 using Wolf.Core.Controls;
 using Wolf.Core.Services.Charts;
 using Wolf.Core.Models;

@@ -24,17 +24,17 @@ public class CoachingNotificationsPresenterModel : BaseNotificationPresenterMode
     /// Follow notifications are sent to FollowMessageViewModel as well as to the base handling,
     /// which runs first; they require FollowMessageViewModel to be set.
     /// </summary>
-    protected override void OnNotification((NotificationChangeType ChangeType, NotificationData Data) notification)
+    protected override void OnNotification((NotificationChangeType type, NotificationData data) notification)
     {
         base.OnNotification(notification);
         
-        if (notification.ChangeType == NotificationChangeType.Added
-            && notification.Data is FollowNotificationData)
+        if (notification.type == NotificationChangeType.Added
+            && notification.data is FollowNotificationData)
         {
-            OnShowFollowMessage(notification.Data.Id);
+            OnShowFollowMessage(notification.data.Id);
         }
-        if (notification.ChangeType == NotificationChangeType.Removed
-            && notification.Data is FollowNotificationData)
+        if (notification.type == NotificationChangeType.Removed
+            && notification.data is FollowNotificationData)
         {
             OnDismissFollowMessage();
         }

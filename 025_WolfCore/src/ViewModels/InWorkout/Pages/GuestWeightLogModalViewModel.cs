@@ -6,7 +6,6 @@ using fenreVio.Mathematics;
 using MathNet.Numerics;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
-using MvvmCross.Plugin;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Facades;
 using Pelrenia.Core.Util;

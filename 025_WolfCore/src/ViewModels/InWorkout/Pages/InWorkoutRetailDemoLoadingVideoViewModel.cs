@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using fenreVio.Logger;
-using MvvmCross.Plugin;
 using MvvmCross.Core.ViewModels;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Console;
@@ -14,7 +13,6 @@ using Wolf.Core.Services;
 using Shire.Core.Hollywood;
 using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonitoringService;
 using Shire.Core.PropertyDependency.Attributes;
-using Pelrenia.Core.Services.Speech;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages

@@ -1,6 +1,5 @@
 using System;
 using fenreVio.Logger;
-using MvvmCross.Plugin;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer;
 using System.Reactive.Disposables;

@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using MvvmCross.Binding.Bindings;
 using MvvmCross.Core.ViewModels;
-using MvvmCross.Localization;
 using MvvmCross.Platform;
 using MvvmCross.Platform.UI;
 using Shire.Core;

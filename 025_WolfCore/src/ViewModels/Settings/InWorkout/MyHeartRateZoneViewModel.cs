@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using MvvmCross.Core.Navigation;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Support;
