@@ -18,6 +18,7 @@ using Shire.Core.Services;
 using Shire.Core.Source.Services;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {
