@@ -20,10 +20,10 @@ namespace Wolf.Core.Services.WebView
         IsFirstRun = 1 << 3,
         FeatureFlags = 1 << 4,
         All = -1,
+        None = 0,
 
         // Combinations
-        AuthenticatedUserFlags = UserId | BearerToken | MembershipType,
-        None = 0
+        AuthenticatedUserFlags = UserId | BearerToken | MembershipType
     }
 
     /// <summary>

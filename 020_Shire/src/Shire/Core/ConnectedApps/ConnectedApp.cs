@@ -9,8 +9,8 @@ namespace Shire.Core.ConnectedApps
         GoogleFit,
         Garmin,
         AppleHealth,
-        AmazonHalo,
         Oura,
+        AmazonHalo,
         Amazon
     }
 }

@@ -16,13 +16,13 @@ namespace Shire.Core.WebView
         NoInternet,
         Failed,
         ShouldReload,
-        Offline,
-        Success,
-        Waiting,
-        RetryLoadingWebView,
-        Fail,
         Idle,
-        MaximumRetriesExceeded
+        MaximumRetriesExceeded,
+        Offline = NoInternet,
+        Success = Finished,
+        Waiting = WaitingOnReload,
+        RetryLoadingWebView = ShouldReload,
+        Fail = Failed
     }
 
     /// <summary>

@@ -101,6 +101,8 @@ namespace Shire.Core.Ble.Headphone
             return HeadphoneDeviceState.Disconnected;
         }
 
+        public virtual BondState GetCurrentBondState(IHeadphone headphone) => headphone?.BondState ?? BondState.None;
+
         public virtual async Task Start()
         {
             // If the radio is off, wait for it to turn on before starting; Stop cancels this wait
@@ -142,6 +144,15 @@ namespace Shire.Core.Ble.Headphone
             bondCanceller?.Cancel();
             bondCanceller?.Dispose();
             bondCanceller = null;
+        }
+
+        /// <summary>
+        /// Scans for the headphones the filter accepts; each one found goes out through OnDeviceFound until EndScan.
+        /// </summary>
+        public virtual void BeginScan()
+        {
+            scannerSub?.Dispose();
+            scannerSub = Scanner.ScanWithFilter(Filter).Subscribe(_onDeviceFound.OnNext);
         }
 
         public virtual void EndScan()
