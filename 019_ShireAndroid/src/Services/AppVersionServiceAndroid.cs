@@ -3,7 +3,7 @@ using Shire.Core.Services;
 
 namespace Shire.Android.Services
 {
-    public class AppVersionServiceAndroid : AppVersionService
+    public class AppVersionServiceAndroid : Core.Services.AppVersionService
     {
         public override string AppVersion
         {

@@ -9,7 +9,6 @@ namespace Shire.Android.Util.Hardware
     using System.Threading.Tasks;
     using Core.FitPro.Equipment.DataObjects;
     using Core.Util.Hardware;
-    using Core.Util.Wifi;
     using Plugin.DeviceInfo;
 
     public class HardwareInfo : BaseHardwareInfo, Core.Util.Hardware.IHardwareInfo

@@ -36,6 +36,9 @@ namespace Shire.Core.Services
 
         private bool externalRequestIsPending;
 
+        /// <summary>The link from outside the app that is waiting to be opened (null when none).</summary>
+        public string ExternalUriString { get; set; }
+
         /// <summary>
         /// Initializes the service with information necessary to perform AppLinkUrl navigation
         /// and routing. Called by LaunchingForegroundService after app intro is finished.

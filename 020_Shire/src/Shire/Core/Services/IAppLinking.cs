@@ -15,5 +15,6 @@ namespace Shire.Core.Services
         bool OpenLinkUrl(string destUrlString, string fallbackUrlString = null);
         bool HandleExternalLinkRequest(string appLinkUrlString);
         void ProcessPendingLinkRequests();
+        string ExternalUriString { get; set; }
     }
 }

@@ -116,6 +116,8 @@ namespace Shire.Core.Wifi
         public abstract Task<WifiConnectionResults> ConnectToNetwork(WifiNetworkInfo wifi);
         public abstract WifiNetworkInfo.SecurityType GetSecurityType(string sr);
         public abstract void DisableConfiguredNetworks();
+        public abstract void RemoveConfiguredNetworks();
+        public abstract void SaveConfiguration();
         public abstract void TurnWifiOn();
         public abstract void TurnWifiOff();
 

@@ -9,6 +9,8 @@ namespace Shire.Core.Wifi
         NetworkNotFoundError,
         Success,
         TimeoutError,
-        UnknownError
+        UnknownError,
+        InvalidSelection,
+        Timeout
     }
 }

@@ -19,7 +19,12 @@ namespace Shire.Core.Wifi
             WpaEnt,
             Wep,
             None,
-            Unsupported
+            Unsupported,
+            Unknown,
+            WPA2,
+            WPA,
+            WEP,
+            NONE
         }
 
         public enum AuthType

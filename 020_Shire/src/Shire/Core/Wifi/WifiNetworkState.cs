@@ -20,5 +20,9 @@ namespace Shire.Core.Wifi
         Suspended,
         VerifyingPoorLink,
         Unknown,
+        Captive,
+        AuthError,
+        GettingIPAddress,
+        VerifyingPoorNetworkConnection,
     }
 }

@@ -17,7 +17,13 @@ namespace Shire.Core.Util.Hardware
         public string DeviceId => DeviceInfo.Hardware.DeviceId;
         public string Manufacturer => DeviceInfo.Hardware.Manufacturer;
         public string Model => DeviceInfo.Hardware.Model;
-        public string OperatingSystem => DeviceInfo.Hardware.OperatingSystem;
+        public virtual string OperatingSystem => DeviceInfo.Hardware.OperatingSystem;
+        public virtual bool IsAndroid => OS == OperatingSystemType.Android;
+        public virtual bool IsIos => OS == OperatingSystemType.iOS;
+        public abstract string OperatingSystemVersion { get; }
+        public abstract string AndroidOsIncrementalVersion { get; }
+        public abstract string AnalyticsDeviceId { get; }
+        public abstract Task<string> GetAdvertisingId();
         public abstract int BuildNumber { get; }
         public bool IsSimulator => DeviceInfo.Hardware.IsSimulator;
         public bool IsTablet => DeviceInfo.Hardware.IsTablet;

@@ -8,5 +8,11 @@ namespace Shire.Core.Util.Hardware
         int BuildNumber { get; }
 
         bool SupportsAdaptiveStreaming { get; }
+
+        bool IsAndroid { get; }
+
+        bool IsIos { get; }
+
+        string OperatingSystemVersion { get; }
     }
 }

@@ -11,6 +11,8 @@ namespace Shire.Core.FitPro.Equipment.DataObjects
         BCM = 2,
         Classic = 3,
         MTKArgon = 4,
-        SamsungArgon = 5
+        SamsungArgon = 5,
+        Rizhao,
+        NotRizhao
     }
 }
