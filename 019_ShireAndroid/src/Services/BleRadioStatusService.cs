@@ -10,6 +10,7 @@ using fenreVio.Logger;
 using Shire.Android.Util;
 using Shire.Core;
 using Shire.Core.Services;
+using Pelrenia.Core.Ble.Service;
 
 namespace Shire.Android.Services
 {

@@ -16,3 +16,16 @@ namespace Android.Net.Wifi
 		public int Priority { get; set; }
 	}
 }
+
+namespace Android.Bluetooth
+{
+	public enum ServiceClass
+	{
+		Audio = 2097152,
+	}
+
+	public sealed partial class BluetoothClass
+	{
+		public bool HasService (ServiceClass service) => HasService ((int) service);
+	}
+}

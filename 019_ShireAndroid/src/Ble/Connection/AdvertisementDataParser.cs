@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Android.Bluetooth.LE;
-using Shire.Core.Ble.Scan;
+using Pelrenia.Core.Ble.Scan;
 
 namespace Shire.Android.Ble.Connection
 {

@@ -18,6 +18,7 @@ using Shire.Android.Util;
 using Shire.Core.Analytics;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Services;
+using Pelrenia.Core.Ble.Service;
 using Shire.Core.Util.Extensions;
 
 namespace Shire.Android.Ble.Headphone
@@ -339,7 +340,7 @@ namespace Shire.Android.Ble.Headphone
 			{
 				await whenDisconnected.ConfigureAwait(false);
 			}
-			catch (OperationCanceledException ex)
+			catch (System.OperationCanceledException ex)
 			{
 				Log.Trace(nameof(HeadphoneConnectionHelper), $"UnbondWithDevice {headphone} - cancelled", ex);
 				return false;

@@ -106,7 +106,7 @@ namespace Pelrenia.Core.Ble.Connection
 		/// The same identifier always produces the same Id, which lets a device be recognised again
 		/// across scans.
 		/// </summary>
-		private Guid ParseDeviceId(string address)
+		public static Guid ParseDeviceId(string address)
 		{
 			// If the PlatformDevice is already provided with a guid id then return it
 			Guid stronglyTypedGuid;

@@ -10,9 +10,9 @@ namespace Pelrenia.Core.Ble.Service
         bool IsBluetoothRadioEnabled();
 
         /// <summary>
-        /// onCancel is optional and may be null.
+        /// currentScreen (for the log) and onCancel are optional and may be null.
         /// </summary>
-        void RequestEnableBluetooth(bool notifyIfCannotEnable, Action onCancel = null);
+        void RequestEnableBluetooth(bool notifyIfCannotEnable, string currentScreen = null, Action onCancel = null);
 
         IObservable<bool> WhenBluetoothRadioEnabledChanged { get; }
     }
