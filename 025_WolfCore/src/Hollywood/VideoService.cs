@@ -3,12 +3,12 @@ using System.Linq;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.DataObjects.Streaming.Video;
 using fenreVio.Logger;
 using fenreVio.Video;
 using MvvmCross.Platform;
 using Shire.Core.Hollywood;
 using Wolf.Core.Services;
+using Video = Shire.Core.Hollywood.Video;
 
 namespace Wolf.Core.Hollywood
 {

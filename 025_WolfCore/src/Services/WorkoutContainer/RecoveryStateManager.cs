@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -16,6 +17,8 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
 using Shire.Core.Source.Services;
 using Shire.Core.Util.Extensions;
+using Shire.Core.Hollywood;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {

@@ -15,7 +15,14 @@ namespace Shire.Core.WebView
         WaitingOnReload,
         NoInternet,
         Failed,
-        ShouldReload
+        ShouldReload,
+        Idle,
+        MaximumRetriesExceeded,
+        Offline = NoInternet,
+        Success = Finished,
+        Waiting = WaitingOnReload,
+        RetryLoadingWebView = ShouldReload,
+        Fail = Failed
     }
 
     /// <summary>

@@ -11,6 +11,8 @@ namespace Shire.Core.Wifi
         TimeoutError,
         UnknownError,
         InvalidSelection,
-        Timeout
+        Timeout,
+        Authenticated,
+        Failure
     }
 }

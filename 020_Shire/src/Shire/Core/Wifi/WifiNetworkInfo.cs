@@ -24,7 +24,8 @@ namespace Shire.Core.Wifi
             WPA2,
             WPA,
             WEP,
-            NONE
+            NONE,
+            Open
         }
 
         public enum AuthType
@@ -32,7 +33,10 @@ namespace Shire.Core.Wifi
             Pass,
             IdentityPass,
             None,
-            Unsupported
+            Unsupported,
+            Rsna,
+            WpaPsk,
+            WpaEap
         }
         
         /// <summary>

@@ -24,5 +24,9 @@ namespace Shire.Core.Wifi
         AuthError,
         GettingIPAddress,
         VerifyingPoorNetworkConnection,
+        HardwareDetected,
+        IsPaired,
+        Enabled,
+        ConnectedAndValidated
     }
 }

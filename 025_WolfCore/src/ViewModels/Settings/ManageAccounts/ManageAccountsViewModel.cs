@@ -36,7 +36,9 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			Allowed,
 			DeniedMaxReached,
 			DeniedNotAllowedByPlan,
-			DeniedUserNotPrimary
+			DeniedUserNotPrimary,
+			RemainingIsZero,
+			MembersIsZero
 		}
 
 		public INC<bool> IsLoading = new NC<bool>();
@@ -156,7 +158,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 					ShowAddAccountDialogTablet();
 				}
 				else {
-					ShowViewModel<NavigationDrawer.AddAccountPhoneViewModel>();
+					ShowViewModel<AddAccountPhoneViewModel>();
 				}
 			}
 			else
@@ -320,7 +322,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			// The dialog is opened through this view model type, with the add-account view given
 			// as the view interface.
 			ShowViewModel<ManageAccountsViewModel>(
-				viewInterface: ShireViewParams.DialogView<NavigationDrawer.AddAccountViewModel>());
+				viewInterface: ShireViewParams.DialogView<AddAccountViewModel>());
 		}
 
 		protected void ShowRemoveAccountDialogTablet(INC<User> user)
