@@ -9,6 +9,7 @@ using System;
 using fenreVio.Logger;
 using MvvmCross.Platform.Core;
 using Pelrenia.Core.Util;
+using fenreVio.CrashReporter;
 
 
 namespace Shire.Core.WebView
@@ -23,8 +24,9 @@ namespace Shire.Core.WebView
         public const int DefaultWebviewTTL = 45;
 
         private readonly ICoreAnalytics coreAnalytics;
+        protected readonly ICrashReporter crashReporter;
 
-        private IDictionary<string, WebViewStoreObject> Store { get; set; }
+        protected IDictionary<string, WebViewStoreObject> Store { get; private set; }
         public bool VerboseMode { get; set; }
         public bool Contains(IWebView webView)
         {
@@ -50,7 +52,15 @@ namespace Shire.Core.WebView
             }
         }
 
-        protected abstract IWebView CreateAndLoadWebView(string url);
+        protected BaseWebViewStore(ICoreAnalytics coreAnalytics, ICrashReporter crashReporter) : this(coreAnalytics)
+        {
+            this.crashReporter = crashReporter;
+        }
+
+        protected IWebView CreateAndLoadWebView(string url) => CreateAndLoadWebViewByUrl(url);
+        protected abstract IWebView CreateAndLoadWebViewByUrl(string url);
+        protected abstract IWebView CreateAndLoadWebViewByHtml(string webviewHtml);
+        public abstract void ClearWebViewCache();
         protected abstract void TimerStart();
         protected abstract void TimerStop();
 
@@ -130,15 +140,20 @@ namespace Shire.Core.WebView
 
         /// <summary>
         /// On a hit, the cached view is handed out and its delegate cleared, so preload configs are
-        /// never sent. A miss caches the new view with TTL 0, so the next timer tick makes it
-        /// eligible for eviction.
+        /// never sent. A miss caches the new view with TTL ttlIfCreating (0 by default, so the next
+        /// timer tick makes it eligible for eviction).
         /// </summary>
-        protected IWebView FetchOrCreateWebView(string url)
+        protected IWebView FetchOrCreateWebViewByUrl(string url, int ttlIfCreating = DefaultWebviewTTL) => FetchOrCreateWebView(url, ttlIfCreating);
+
+        /// <summary>As by url, with the page's html as the key.</summary>
+        protected IWebView FetchOrCreateWebViewByHtml(string html, int ttlIfCreating = DefaultWebviewTTL) => FetchOrCreateWebView(html, ttlIfCreating, true);
+
+        protected IWebView FetchOrCreateWebView(string url, int ttlIfCreating = 0, bool isHtml = false)
         {
             if (string.IsNullOrEmpty(url))
             {
                 // An empty url is never cached.
-                return CreateAndLoadWebView(url);
+                return isHtml ? CreateAndLoadWebViewByHtml(url) : CreateAndLoadWebView(url);
             }
             IWebView view;
             lock (storeLock)
@@ -151,10 +166,10 @@ namespace Shire.Core.WebView
                 }
                 catch (KeyNotFoundException)
                 {
-                    view = CreateAndLoadWebView(url);
+                    view = isHtml ? CreateAndLoadWebViewByHtml(url) : CreateAndLoadWebView(url);
                     coreAnalytics?.WVSCacheMiss(url);
                     Log.Trace(LogConstants.WebView, string.Format("WVS DIDN'T find a webview for url: {0}", url));
-                    Store[url] = new WebViewStoreObject(url, view, null);
+                    Store[url] = new WebViewStoreObject(url, view, null) { ttlRemaining = ttlIfCreating };
                 }
             }
             return view;
