@@ -10,6 +10,8 @@ namespace Shire.Core.Wifi
         Success,
         TimeoutError,
         UnknownError,
+        InvalidSelection,
+        Timeout,
         Authenticated,
         Failure
     }
