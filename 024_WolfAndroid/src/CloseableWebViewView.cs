@@ -3,14 +3,11 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using fenreVio.Extensions;
-using Shire.Android.Controls.Toolbars;
-using Shire.Android.Controls.Toolbars.MenuItems;
 using Shire.Android.Controls.WebViews;
 using Shire.Core.ShireMvx;
 using Shire.Core.WebView;
 using Wolf.Android.Views;
 using Wolf.Core.ViewModels;
-using Wolf.Core.ViewModels.Base;
 
 namespace Wolf.Android
 {

@@ -5,7 +5,6 @@ using MvvmCross.Binding;
 using MvvmCross.Binding.Bindings.Target;
 using Shire.Android.Controls;
 using Shire.Core.Services;
-using Shire.Core.Threading;
 using Splat;
 using System;
 

@@ -11,7 +11,7 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
-using fenreVio.Api.DataObjects.Workout;
+using static fenreVio.Api.DataObjects.Workout;
 using fenreVio.Logger;
 using fenreVio.Mathematics;
 using fenreVio.Mathematics.Interpolation;

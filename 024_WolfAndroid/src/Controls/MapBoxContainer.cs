@@ -10,7 +10,6 @@ using Mapbox.Annotations;
 using Mapbox.Maps;
 using Shire.Android.Controls;
 using Shire.Core.Maps;
-using Wolf.Android.Views.SessionDetail;
 
 namespace Wolf.Android.Controls
 {

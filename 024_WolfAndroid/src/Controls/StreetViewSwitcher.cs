@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
-using Shire.Core.Bases;
 using Shire.Core.Services.StreetView;
 
 namespace Wolf.Android.Controls

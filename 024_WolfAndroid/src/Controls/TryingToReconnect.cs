@@ -9,7 +9,6 @@ using MvvmCross.Platform;
 using Shire.Android;
 using Shire.Android.Controls;
 using Shire.Core.ShireMvx;
-using Wolf.Core.Models.Display;
 using Wolf.Core.Resources;
 
 namespace Wolf.Android.Controls

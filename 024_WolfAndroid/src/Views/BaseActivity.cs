@@ -47,6 +47,16 @@ namespace Wolf.Android.Views
         private const double LargeDisplayInches = 8.0;
 
         /// <summary>
+        /// The configuration changes an activity handles itself, so a rotation, keyboard or theme (UiMode)
+        /// change does not recreate it: the theme service restyles it in place.
+        /// </summary>
+        protected const ConfigChanges THEME_CONFIG_CHANGES = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenSize;
+        protected const ConfigChanges ActivityConfigChanges = THEME_CONFIG_CHANGES;
+
+        /// <summary> Rotation and keyboard changes are handled in place; a theme (UiMode) change recreates the activity. </summary>
+        protected const ConfigChanges NO_CONFIG_CHANGES = ConfigChanges.Keyboard | ConfigChanges.KeyboardHidden | ConfigChanges.Orientation | ConfigChanges.ScreenSize;
+
+        /// <summary>
         /// LightStatusBar makes the icons dark. Both variants draw the layout under a transparent
         /// status bar.
         /// </summary>

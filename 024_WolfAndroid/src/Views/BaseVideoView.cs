@@ -17,11 +17,9 @@ using fenreVio.Video.Android;
 
 using MvvmCross.Binding.BindingContext;
 
-using Shire.Android.Additions;
 using Shire.Android.Controls;
 
 using Wolf.Android.Bindings;
-using Wolf.Android.Commands;
 using Wolf.Android.Controls;
 using Wolf.Android.Util;
 using Wolf.Core.ViewModels;
@@ -162,7 +160,7 @@ namespace Wolf.Android.Views
             // The cast assumes the combined player wraps an ExoPlayer instance; any other player
             // type throws here.
             var videoPlayer = (SimpleExoPlayer)avPlayer.VideoPlayer;
-            videoPlayer.RepeatMode = LoopVideo ? RepeatMode.RepeatModeOne : RepeatMode.RepeatModeOff;
+            videoPlayer.RepeatMode = LoopVideo ? RepeatMode.One : RepeatMode.Off;
 
             // Attach the current player now and again each time the combined player swaps its
             // video player, so the view always renders the active one. playerSub holds that

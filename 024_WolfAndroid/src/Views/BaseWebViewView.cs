@@ -18,7 +18,6 @@ using MvvmCross.Platform.Core;
 using Shire.Android.Controls;
 using Shire.Android.Controls.WebViews;
 using Shire.Android.Converters;
-using Shire.Android.Helpers;
 using Wolf.Android.Services.Theme;
 using Wolf.Core.Resources;
 using Wolf.Core.Source.Services.Webview;

@@ -14,6 +14,7 @@ namespace Android.Views
 	public enum Keycode
 	{
 		Back = 4,
+		Enter = 66,
 	}
 
 	public enum KeyEventActions
@@ -139,6 +140,8 @@ namespace Android.Views.InputMethods
 	[Flags]
 	public enum ImeAction
 	{
+		Go = 2,
+		Search = 3,
 		Next = 5,
 		Done = 6,
 	}

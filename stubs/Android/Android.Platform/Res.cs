@@ -222,6 +222,7 @@ namespace Android.Content.Res
 
 	public enum Orientation
 	{
+		Undefined = 0,
 		Portrait = 1,
 		Landscape = 2,
 	}

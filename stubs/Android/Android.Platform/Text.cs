@@ -165,6 +165,7 @@ namespace Android.Text
 	[Flags]
 	public enum InputTypes
 	{
+		ClassText = 1,
 		ClassNumber = 2,
 		ClassPhone = 3,
 		TextVariationEmailAddress = 32,

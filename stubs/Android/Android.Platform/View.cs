@@ -486,6 +486,7 @@ namespace Android.Views
 				return;
 			IsAttachedToWindow = true;
 			OnAttachedToWindow ();
+			RaiseViewAttachedToWindow ();
 			if (Parent == null)
 				treeObserver?.Schedule ();
 		}

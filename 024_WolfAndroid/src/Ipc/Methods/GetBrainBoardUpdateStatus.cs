@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Shire.Android.Ipc;
 using Wolf.Android.BrainBoard;
-using Wolf.Core.BrainBoardWifi.Models;
 
 namespace Wolf.Android.Ipc.Methods
 {

@@ -23,7 +23,6 @@ using Wolf.Android.Controls;
 using Wolf.Android.Util;
 using Wolf.Android.Views;
 using Wolf.Core.Music;
-using Wolf.Core.Music.Models;
 using Wolf.Core.Music.ViewModels;
 using Wolf.Core.Resources;
 

@@ -16,7 +16,6 @@ using fenreVio.Extensions.Android;
 using MvvmCross.Platform;
 
 using Shire.Android.Controls;
-using Shire.Android.Media;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.ShireMvx;
 

@@ -14,7 +14,6 @@ using Wolf.Android.Converters;
 using Wolf.Android.Views;
 using Wolf.Core.Resources;
 using Wolf.Core.RetailDemo.ViewModels;
-using Wolf.Android.Extensions;
 
 namespace Wolf.Android.RetailDemo.Views
 {

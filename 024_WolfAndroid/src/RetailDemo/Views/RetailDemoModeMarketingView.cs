@@ -10,7 +10,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using fenreVio.Collections;
-using fenreVio.Core.Media;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;

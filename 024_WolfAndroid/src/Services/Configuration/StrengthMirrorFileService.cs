@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using fenreVio.Files;
 using fenreVio.Logger;
-using Wolf.Core.Helpers;
 using Wolf.Core.Models;
 using Wolf.Core.Services;
 

@@ -2,6 +2,7 @@ using System;
 using Android.App;
 using Android.Views;
 using AndroidX.Fragment.App;
+using Fragment = AndroidX.Fragment.App.Fragment;
 using Wolf.Core.Services.Theming;
 
 namespace Wolf.Android.Services.Theme

@@ -11,7 +11,6 @@ using MvvmCross.Droid.Support.V7.RecyclerView;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Android.Controls;
-using Wolf.Android.Util.Listeners;
 using Wolf.Android.Views;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Settings.AccountSelection;

@@ -15,7 +15,6 @@ using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Android.Controls;
 using Wolf.Android.Dialogs.Shop;
-using Wolf.Android.Util.Listeners;
 using Wolf.Android.Views;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Settings.AccountSelection;

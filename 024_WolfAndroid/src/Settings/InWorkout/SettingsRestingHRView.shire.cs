@@ -8,10 +8,8 @@ namespace Wolf.Android.Settings.InWorkout
     using Wolf.Android.Controls;
     using Shire.Android.Controls;
     using MvvmCross.Binding.BindingContext;
-    using Wolf.Android.Converters.Settings;
     using System.Linq;
     using Shire.Core.ShireMvx;
-    using Wolf.Core.Extensions;
     using global::Android.OS;
 
     /// <summary>

@@ -51,7 +51,7 @@ namespace Wolf.Android.Settings.Wifi
         {
             base.SetupView();
 
-            var visibilityConverter = new VisibilityGoneValueConverter(inverted: false);
+            var visibilityConverter = new VisibilityGoneValueConverter(invert: false);
             var boolToAlphaConverter = new BoolToFloatValueConverter(1f, 0.6f);
 
             var bindingSet = this.CreateBindingSet<SettingsOtherWifiDialogView, SettingsOtherWifiDialogViewModel>();

@@ -21,7 +21,6 @@ namespace Wolf.Android.Settings.Wifi
     using Wolf.Android.Converters;
     using Wolf.Android.Source.Views;
     using Wolf.Android.Views;
-    using Wolf.Core.Interfaces.Android;
     using Wolf.Core.ViewModels.Settings.Wifi;
     using global::Android.Views.InputMethods;
 
@@ -150,7 +149,7 @@ namespace Wolf.Android.Settings.Wifi
         {
             base.SetupView();
 
-            VisibilityGoneValueConverter conv = new VisibilityGoneValueConverter(mustBeInverted: false);
+            VisibilityGoneValueConverter conv = new VisibilityGoneValueConverter(invert: false);
 
             MvxFluentBindingDescriptionSet<SettingsWifiView, SettingsWifiViewModel> set = this.CreateBindingSet<SettingsWifiView, SettingsWifiViewModel>();
 

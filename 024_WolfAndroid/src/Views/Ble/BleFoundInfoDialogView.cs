@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Shire.Android.Controls;
-using Shire.Android.CoreControls;
 using MvvmCross.Binding.BindingContext;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Ble;

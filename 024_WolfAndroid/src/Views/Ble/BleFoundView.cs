@@ -6,7 +6,6 @@ using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Plugins.Visibility;
 using Shire.Android.Controls;
-using Shire.Android.Controls.MvxBindings;
 using Shire.Android.ShireMvx;
 using Shire.Core.ShireMvx;
 using System.Collections.Generic;

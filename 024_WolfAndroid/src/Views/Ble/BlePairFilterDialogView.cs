@@ -3,7 +3,6 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
-using Shire.Android.Controls.MvxBindings;
 using Shire.Android.Converters;
 using System;
 using Wolf.Android.Controls.MvxBindings;

@@ -14,7 +14,6 @@ using Android.Widget;
 using Com.Airbnb.Lottie;
 
 using fenreVio.Collections;
-using fenreVio.Logger.Core;
 
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platform;

@@ -3,12 +3,10 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
-using FenrevioBase.Shared;
 using fenreVio.Logger;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
-using Shire.Core.LifeCycle;
 using Shire.Core.Util;
 using Pelrenia.Core.Util;
 using System;
@@ -16,8 +14,6 @@ using System.Linq.Expressions;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Wolf.Android.Util;
-using Wolf.Android.Views.Main;
-using Wolf.Core.DevicePersonalization;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Calendar;
 using MvvmCross.Binding.Droid.BindingContext;
@@ -144,7 +140,7 @@ namespace Wolf.Android.Views.Calendar
 
             // Inverted, so the scroll buttons are hidden while Loading is true. The footer spinner
             // uses the non-inverted converter and is shown at the same time.
-            var visibilityConverter = new VisibilityGoneValueConverter(inverted: true);
+            var visibilityConverter = new VisibilityGoneValueConverter(invert: true);
             var bindingSet = this.CreateBindingSet<CalendarView, CalendarViewModel>();
             bindingSet
                 .Bind(footerLoading)

@@ -2,7 +2,6 @@ using MvvmCross.Binding.BindingContext;
 using fenreVio.Extensions.Android;
 using Android.Views;
 using Shire.Android.Controls;
-using Shire.Android.Extensions;
 using Wolf.Android.Views.Dialogs;
 using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.Resources;

@@ -16,7 +16,6 @@ using Shire.Core.ShireMvx;
 
 using Wolf.Android.Controls;
 using Wolf.Android.Util;
-using Wolf.Android.Views.BaseViews;
 using Wolf.Core;
 using Wolf.Core.Resources;
 

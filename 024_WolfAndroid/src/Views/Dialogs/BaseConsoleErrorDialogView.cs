@@ -6,7 +6,7 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using fenreVio.Formatters.ValueFormatters;
+using static fenreVio.Formatters.ValueFormatters;
 using MvvmCross.Platform.Converters;
 using Shire.Android.Controls;
 using Wolf.Android.Controls;

@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using AndroidX.Fragment.App;
+using DialogFragment = AndroidX.Fragment.App.DialogFragment;
 
 namespace Wolf.Android.Views.Dialogs
 {

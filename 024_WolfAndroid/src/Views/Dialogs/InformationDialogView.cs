@@ -4,16 +4,13 @@ using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Converters;
 using Shire.Android.Controls;
-using Shire.Android.Extensions;
 using Shire.Core.Interfaces;
 using Wolf.Core.ViewModels.Dialogs;
-using Wolf.Core.ViewModels.Interfaces;
 using Wolf.Core.Models;
 using Wolf.Core.ViewModels;
 using Wolf.Core.Resources;
 using System.Linq.Expressions;
 using Wolf.Core.Util;
-using Wolf.Core.Events;
 using Wolf.Android.Controls;
 
 namespace Wolf.Android.Views.Dialogs

@@ -8,8 +8,6 @@ using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Converters;
 using Shire.Android.Controls;
-using Shire.Android.Extensions;
-using Shire.Android.Util.Behaviors;
 using Shire.Android.Util;
 using Shire.Core.Converters;
 using Shire.Core.Interfaces;
@@ -19,7 +17,6 @@ using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Source.ViewModels.Dialogs;
 using AndroidX.AppCompat.Widget;
-using Wolf.Core.Extensions;
 
 namespace Wolf.Android.Views.Dialogs
 {

@@ -4,7 +4,6 @@ using Android.Views;
 using Shire.Android;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
-using Wolf.Core.Models.Theming;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Android.Services.Theme;

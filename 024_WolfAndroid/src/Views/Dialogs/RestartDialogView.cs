@@ -2,7 +2,6 @@ using Android.OS;
 using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
-using Shire.Core.Data.Resources;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Dialogs;
 

@@ -16,9 +16,7 @@ using Wolf.Core.Resources;
 using Shire.Android.Controls;
 using Android.Views.InputMethods;
 using Android.Content;
-using Wolf.Android.Controls.Dialogs;
 using fenreVio.Mathematics;
-using fenreVio.Logger.Core.Events;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 namespace Wolf.Android.Views.Favorites

@@ -15,7 +15,6 @@ using Android.Views.Animations;
 using AndroidX.ConstraintLayout.Widget;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
-using Shire.Core.Video;
 using Wolf.Android;
 using Wolf.Android.Controls;
 using Wolf.Android.Util;

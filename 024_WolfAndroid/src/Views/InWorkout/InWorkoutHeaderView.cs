@@ -15,7 +15,6 @@ using MvvmCross.Platform;
 using Shire.Android.Util;
 using Shire.Core.ShireMvx;
 using Wolf.Android.Adapters;
-using Wolf.Android.Source.Views.InWorkout.Header;
 using Wolf.Android.Views.InWorkout.Header.Pages;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout;

@@ -25,7 +25,6 @@ using Pelrenia.Core.Util;
 using Wolf.Android.Adapters;
 using Wolf.Android.Controls;
 using Wolf.Android.Controls.InWorkout;
-using Wolf.Android.Controls.InWorkout.Slider;
 using Wolf.Android.Music.FeedFm;
 using Wolf.Android.Music.Views.Notifications;
 using Wolf.Android.Views.InWorkout.Hud;

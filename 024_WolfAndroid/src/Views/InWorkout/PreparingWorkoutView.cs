@@ -16,7 +16,6 @@ using Wolf.Core.Resources;
 using Wolf.Android.Util;
 using Android.Graphics.Drawables;
 using fenreVio.Extensions.Android;
-using Wolf.Core.Data;
 using fenreVio.Extensions;
 using Pelrenia.Core.Util;
 using Wolf.Android.Services.Platform;

@@ -10,7 +10,6 @@ using Android.Webkit;
 using Android.Widget;
 using AndroidX.PercentLayout.Widget;
 using fenreVio.Extensions;
-using fenreVio.Extensions.Droid;
 using MvvmCross.Platform.Core;
 using Shire.Android;
 using Shire.Android.Controls;

@@ -6,7 +6,6 @@ using Android.Widget;
 using MvvmCross.Platform.Core;
 using Shire.Android.ShireMvx;
 using Shire.Core.ShireMvx;
-using fenreVio.Extensions.Droid;
 using Android.OS;
 using System.Linq.Expressions;
 

@@ -24,7 +24,6 @@ using Wolf.Core.ControlModels;
 using Wolf.Core.Converters;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.LogScreen;
-using Wolf.Core.Views.LogScreen;
 using AUri = Android.Net.Uri;
 using MvvmCross.Binding.Droid.BindingContext;
 using Android.Runtime;

@@ -14,7 +14,6 @@ using Shire.Android.Controls;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Login;
-using Wolf.Core.Views.Login;
 using Shire.Core.ShireMvx;
 
 namespace Wolf.Android.Views.Login

@@ -26,8 +26,6 @@ using System.Globalization;
 using System.Timers;
 using Wolf.Android.Controls;
 using Wolf.Android.Converters;
-using Wolf.Android.Helpers;
-using Wolf.Android.Spans;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.MembershipPlan;
 

@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using Android.Animation;
 using Android.OS;
 using Android.Views;
-using Wolf.Android.Controls.MyAccount.NavigationDrawer;
 using Wolf.Core.ViewModels.NavigationDrawer;
 
 namespace Wolf.Android.Views.NavigationDrawer

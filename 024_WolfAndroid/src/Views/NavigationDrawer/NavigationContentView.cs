@@ -11,7 +11,6 @@ using Shire.Android.Converters;
 using Shire.Core.Converters;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.NavigationDrawer;
-using Shire.Android.Util.Extensions;
 using Wolf.Android.Controls;
 using Shire.Android.Controls;
 using Shire.Android.Util;

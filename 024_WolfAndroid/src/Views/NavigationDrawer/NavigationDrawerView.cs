@@ -10,7 +10,6 @@ using Shire.Core.Services;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.ViewModels.NavigationDrawer;
-using Wolf.Android.Utils;
 
 namespace Wolf.Android.Views.NavigationDrawer
 {

@@ -9,7 +9,6 @@ using Android.Widget;
 using AndroidX.PercentLayout.Widget;
 
 using fenreVio.Extensions.Android;
-using fenreVio.Extensions.Net.Collections;
 
 using MikePhil.Charting.Util;
 

@@ -5,7 +5,6 @@ using Android.Runtime;
 using AndroidX.Work;
 
 using fenreVio.Api;
-using fenreVio.Core;
 using fenreVio.Extensions.Android;
 
 using MvvmCross.Binding;
@@ -14,9 +13,6 @@ using MvvmCross.Platform.Core;
 
 using Shire.Android.Controls;
 
-using Wolf.Android.Controls.VideoPlayer;
-using Wolf.Core.Events;
-using Wolf.Core.LifeCycle;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Onboarding;
 

@@ -7,12 +7,10 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 
-using fenreVio.Core;
 
 using Shire.Android.Controls.WebViews;
 
 using Wolf.Android.Controls;
-using Wolf.Android.Controls.WebViews;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 

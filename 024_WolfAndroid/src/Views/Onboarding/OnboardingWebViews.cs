@@ -15,10 +15,8 @@ using Shire.Android.Webview;
 using Shire.Core.WebView;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Onboarding;
-using Wolf.Core.FeatureTracking;
 using Android.Runtime;
 using Wolf.Android.Views;
-using Wolf.Android.Views.Browser;
 
 namespace Wolf.Android.Views.Onboarding
 {

@@ -4,7 +4,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 
-using Wolf.Android.Controls.WebViews;
 using Wolf.Core.ViewModels.Onboarding;
 
 namespace Wolf.Android.Views.Onboarding

@@ -13,7 +13,6 @@ using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 
-using Wolf.Android.Controls.Videos;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 

@@ -3,21 +3,17 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Provider;
-using FenreVio.Core.Extensions;
-using fenreVio.ExoPlayer.Extensions.MediaSession;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Shire.Core;
-using Shire.Core.Messages;
 using Shire.Core.ShireMvx;
 using Splat;
 using Wolf.Core.Controls;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.PreWorkout;
 using Wolf.Android.Controls;
-using Wolf.Android.Preferences.Enums;
 using Wolf.Core;
 
 namespace Wolf.Android.Views.PreWorkout

@@ -13,7 +13,6 @@ using Shire.Android.Controls.Charts;
 using Shire.Core.Charts;
 using Splat;
 using Wolf.Core.Controls;
-using Wolf.Core.Tools;
 using Wolf.Core.ViewModels.PreWorkout;
 
 namespace Wolf.Android.Views.PreWorkout

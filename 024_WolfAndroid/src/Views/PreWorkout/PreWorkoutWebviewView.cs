@@ -4,8 +4,6 @@ using Android.Graphics;
 using Android.OS;
 using Shire.Android.Controls.WebViews;
 using Shire.Core.ShireMvx;
-using Wolf.Android.Views.PostWorkout;
-using Wolf.Core.Models.Pages;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.PreWorkout;
 

@@ -6,7 +6,6 @@ using Google.Android.Material.TextField;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Converters;
 using Wolf.Core.ViewModels.Prelogin;
-using WolfCore;
 
 namespace Wolf.Android.Views.Prelogin
 {

@@ -4,7 +4,6 @@ using Android.Views;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
-using Shire.Android.Extensions;
 using Wolf.Android.Controls;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Dialogs.Progress;

@@ -3,7 +3,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using FenreVio.Core.Extensions;
 using fenreVio.Extensions;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;

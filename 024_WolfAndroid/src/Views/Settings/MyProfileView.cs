@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Widget;
 using Google.Android.Material.TextField;
 using fenreVio.Api.DataObjects;
-using fenreVio.Api.EnumObjects;
 using fenreVio.Collections;
 using fenreVio.Extensions.Android;
 using MvvmCross.Droid.Support.V7.RecyclerView;
@@ -25,7 +24,6 @@ using Wolf.Core.ViewModels.Settings.MyProfile;
 using fenreVio.Extensions.Android;
 using MvvmCross.Platform.IoC;
 using MvvmCross.Binding.Droid.Views;
-using Wolf.Core.MessageData;
 using Shire.Android;
 
 namespace Wolf.Android.Views.Settings

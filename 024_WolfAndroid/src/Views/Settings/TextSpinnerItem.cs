@@ -11,19 +11,13 @@ using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform;
 using Shire.Android.Controls;
-using Shire.Android.Controls.MvxBindings;
-using Shire.Core.Common.Constants;
 using Shire.Core.ShireMvx;
-using Shire.Core.StringHelpers;
-using Shire.Core.ViewModels.Training;
 using AndroidX.RecyclerView.Widget;
 using static MvvmCross.Binding.BindingContext.MvxBindingContextOwnerExtensions;
 using MvvmCross.Binding.Droid.Views;
 using Wolf.Android.Controls.MvxBindings;
-using Wolf.Android.Controls.MvxBindings.Binders;
 using Android;
 using Wolf.Android.Controls;
-using Shire.Android.Utils;
 
 namespace Wolf.Android.Views.Settings
 {

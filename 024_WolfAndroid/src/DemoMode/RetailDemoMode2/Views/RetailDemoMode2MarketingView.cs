@@ -21,7 +21,6 @@ using AndroidX.CardView.Widget;
 using Java.Lang;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
-using Wolf.Core.Tools;
 using Android.Views;
 using fenreVio.Extensions.Android;
 using fenreVio.Extensions;

@@ -22,11 +22,9 @@ using Pelrenia.Core.Util;
 using Wolf.Android.Adapters;
 using Wolf.Android.Util;
 using Wolf.Android.Views;
-using Wolf.Core.Audio;
 using Wolf.Core.Music;
 using Wolf.Core.Music.ViewModels;
 using Wolf.Core.Resources;
-using Wolf.Core.ViewModels.Lazy;
 
 namespace Wolf.Android.Music.FeedFm.Phone
 {

@@ -9,7 +9,6 @@ using Wolf.Android.Music.FeedFm;
 using Wolf.Android.Views;
 using Wolf.Android.Views.InWorkout.Tablet.Notifications;
 using Wolf.Core.Music.FeedFm.Notifications;
-using Wolf.Core.Music.FeedFm.Widgets;
 
 namespace Wolf.Android.Music.Views.Notifications
 {

@@ -7,7 +7,6 @@ using MvvmCross.Droid.Support.V7.RecyclerView;
 using Shire.Android.Controls;
 using Wolf.Android.Converters;
 using Wolf.Core.Converters;
-using Wolf.Core.Devices;
 using Wolf.Core.Services.Theming;
 using Wolf.Core.ViewModels.BluetoothDevicePicker.Picker.Model;
 using Wolf.Android;

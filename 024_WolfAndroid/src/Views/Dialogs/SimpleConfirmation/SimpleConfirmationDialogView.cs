@@ -12,7 +12,6 @@ using MvvmCross.Binding.BindingContext;
 
 using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Wolf.Android.Services.Theme;
-using Wolf.Android.Plugins.WebBrowser.Wrappers;
 using Android.Content.Res;
 using fenreVio.Extensions.Android;
 

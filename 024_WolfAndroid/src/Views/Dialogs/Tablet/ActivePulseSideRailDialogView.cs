@@ -7,14 +7,12 @@ using Android.Views;
 using Android.Widget;
 
 using Shire.Android.Controls;
-using Shire.Android.Transitions;
 
 using fenreVio.Extensions.Android;
 using Android.Graphics.Drawables;
 using MvvmCross.Binding.BindingContext;
 using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.Resources;
-using fenreVio.Extensions.Core;
 
 namespace Wolf.Android.Views.Dialogs.Tablet
 {

@@ -2,7 +2,6 @@ using Android.OS;
 using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
-using fenreVio.Extensions.Lang;
 using fenreVio.Extensions.Android;
 using MvvmCross.Platform.Core;
 using MvvmCross.Droid.Support.V7.RecyclerView;

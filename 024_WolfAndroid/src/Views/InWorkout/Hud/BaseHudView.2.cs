@@ -1,17 +1,9 @@
-using Android.Annotation;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using fenreVio.Android.Formatters;
 using fenreVio.Logger;
-using Shire.Android.Adapters;
-using Shire.Android.Controls.MvxBindings;
-using Wolf.Android.Common.Infrastructure;
-using Wolf.Android.Infrastructure.InWorkout.Header;
-using Wolf.Android.ViewModels.InWorkout.Header.Hud;
 using Wolf.Core.Services;
-using Wolf.Core.ViewModels.Common.Webview;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.InWorkout.HUD;
 

@@ -20,13 +20,11 @@ using MvvmCross.Binding.Droid.BindingContext;
 using Shire.Android;
 using Shire.Android.Controls.Charts;
 using Wolf.Android.Controls;
-using Wolf.Android.Utilities;
 using Wolf.Android.Views.InWorkout.Header.Pages;
 using Wolf.Core;
 using Wolf.Core.Controls;
 using Wolf.Core.Models;
 using Wolf.Core.ViewModels.InWorkout.HUD;
-using Wolf.Android.Converters.InWorkout;
 
 namespace Wolf.Android.Views.InWorkout.HUD
 {

@@ -1,8 +1,6 @@
 using Android.OS;
 using Android.Views;
-using Wolf.Core.Models.Outdoors;
 using Wolf.Core.ViewModels.InWorkout.Hud;
-using Wolf.Core.Views.InWorkout.Hud.Interfaces;
 
 namespace Wolf.Android.Views.InWorkout.Hud
 {

@@ -9,7 +9,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platform.Converters;
 using Shire.Android.Converters;
 using Shire.Android.Controls;
-using Shire.Android.Extensions;
 using Shire.Core.ShireMvx;
 using Shire.Core.Converters;
 using Shire.Core.Extensions;
@@ -23,10 +22,7 @@ using Wolf.Core.Services.WorkoutContainer.Metrics;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.InWorkout.HUD;
 using fenreVio.Extensions.Android;
-using fenreVio.Mathematics.Animation;
-using fenreVio.Mathematics.Generic.Ranges;
 using fenreVio.Mathematics.Interpolation;
-using Wolf.Android.Internals;
 using Android.Animation;
 
 namespace Wolf.Android.Views.InWorkout.HUD

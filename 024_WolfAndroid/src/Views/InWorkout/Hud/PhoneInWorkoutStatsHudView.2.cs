@@ -18,7 +18,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform.Converters;
 
-using Shire.Android.Platform;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util.Units;
 

@@ -1,24 +1,15 @@
 using Android.OS;
 using MvvmCross.Platform;
-using Wolf.Android.Common.Infrastructure;
 using Wolf.Core.ViewModels.InWorkout.Pages;
-using Shire.Android.Controls.MvxBindings;
-using Shire.Android.Adapters;
 using Android.Text;
-using Shire.Android.Animation.Common;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Shire.Android.Util.Logic;
 using Android.Support.V7.Widget;
 using Android.Support.Constraints;
 using Android.Support.V7.App;
-using Shire.Core.Models.Goals;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.ViewModels.InWorkout.HUD;
-using Wolf.Android.Common.Infrastructure.Common;
-using Shire.Android.Animation;
-using Shire.Core.Drawing.Animation;
 using Shire.Android.Controls;
 using Wolf.Core.ViewModels;
 using Wolf.Core.Services;
@@ -27,7 +18,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Content;
 using Android.Graphics.Drawables.Shapes;
-using Android.Annotation;
 
 namespace Wolf.Android.Views.InWorkout.Pages
 {

@@ -23,7 +23,6 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Wolf.Android.Controls;
-using Wolf.Android.Converters.InWorkout;
 using Wolf.Android.Util;
 using Wolf.Core.Controls;
 using Wolf.Core.Services.WorkoutContainer.Pages.UserUpdate;
@@ -145,7 +144,7 @@ namespace Wolf.Android.Views.InWorkout.Pages
             FenrevioImageButton satelliteButton = View.FindViewById<FenrevioImageButton>(Resource.Id.inworkoutmapview_satellitebutton);
             FenrevioImageButton viewOptionsButton = View.FindViewById<FenrevioImageButton>(Resource.Id.inworkoutmapview_cyclebutton);
 
-            var visibilityGoneValueConverter = new VisibilityGoneValueConverter(isVisible: false);
+            var visibilityGoneValueConverter = new VisibilityGoneValueConverter(invert: false);
             // Only tablets wire the option buttons. On phones, IsTablet is false, so the converter
             // sets them to Gone.
             if (ViewModel.IsTablet)

@@ -14,7 +14,6 @@ using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Shire.Core.Converters;
 using Shire.Core.ShireMvx;
-using Wolf.Android.ResourceDependent;
 using Wolf.Android.Util;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.InWorkout.Pages;

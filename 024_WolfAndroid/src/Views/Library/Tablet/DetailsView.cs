@@ -12,7 +12,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Wolf.Core.ViewModels.Library;
-using Wolf.Core.Views.Library;
 using Android.Graphics;
 using Android.Webkit;
 using MvvmCross.Binding.Droid.BindingContext;
@@ -22,7 +21,6 @@ using Wolf.Core.ControlModels;
 using fenreVio.Extensions;
 using MvvmCross.Binding.BindingContext;
 using Wolf.Core.Resources;
-using Wolf.Core.ViewModels.ZwiftConnection;
 
 namespace Wolf.Android.Views.Library.Tablet
 {

@@ -20,9 +20,7 @@ using Wolf.Core.ViewModels;
 using Wolf.Core.Resources;
 using Wolf.Core.Models;
 using Wolf.Core;
-using Wolf.Android.Utilities;
 using Wolf.Android.Controls.MvxBindings;
-using Wolf.Android.Controls.Extensions;
 using AndroidX.Core.Content.Resources;
 
 namespace Wolf.Android.Views.Library.Tablet

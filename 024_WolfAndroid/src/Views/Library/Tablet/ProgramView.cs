@@ -8,7 +8,6 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using fenreVio.Extensions;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android;
-using Shire.Android.Animations;
 using Shire.Android.Controls.WebViews;
 using Shire.Core.ShireMvx;
 using Shire.Core.WebView;

@@ -10,7 +10,6 @@ using MvvmCross.Binding.BindingContext;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.NavigationDrawer;
-using Wolf.Core.ViewModels.Profile;
 using Wolf.Android.Controls;
 using Wolf.Android.Views.Dialogs;
 using Shire.Core.ShireMvx;

@@ -7,16 +7,12 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using fenreVio.Core.Events;
 using fenreVio.Extensions.Android;
-using fenreVio.Pelrenia.Core.Events;
 using fenreVio.Video.Android;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Plugins.Visibility;
 using MvvmCross.Platform.Converters;
 using Wolf.Android.Converters;
-using Wolf.Android.Helpers;
-using Wolf.Core.Launcher;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Onboarding.FirmwareUpdate;
 

@@ -10,7 +10,6 @@ using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
-using Shire.Android.Services.Login;
 using Shire.Core.Converters;
 using Shire.Core.ShireMvx;
 using Wolf.Android.Controls;
@@ -103,7 +102,7 @@ namespace Wolf.Android.Views.Prelogin.Login
                 bindingSet.Bind(facebookLoginButton)
                 .For(x => x.Visibility)
                 .To(x => x.NeedsThirdPartyLinking)
-                .WithConversion(new VisibilityGoneValueConverter(reverse: true), null);
+                .WithConversion(new VisibilityGoneValueConverter(invert: true), null);
             }
             else
                 facebookLoginButton.Visibility = ViewStates.Invisible;

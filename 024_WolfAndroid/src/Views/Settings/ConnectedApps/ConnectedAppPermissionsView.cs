@@ -12,14 +12,12 @@ using MvvmCross.Binding.Droid.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Shire.Core.ShireMvx;
-using Shire.Core.Utils;
 using Wolf.Android.Bindings;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Settings;
 using Wolf.Core.ViewModels.Settings.ConnectedApps;
-using Wolf.Android.Utility;
 using Wolf.Android.Controls;
 using MvvmCross.Binding.Droid.Views;
 

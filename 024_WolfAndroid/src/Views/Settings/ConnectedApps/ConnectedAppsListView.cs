@@ -89,7 +89,7 @@ namespace Wolf.Android.Views.Settings.ConnectedApps
             set.Bind(freeUserView)
               .For(v => v.Visibility)
               .To(vm => vm.IsFreeUser)
-              .WithConversion(new VisibilityGoneValueConverter(isInverted: false));
+              .WithConversion(new VisibilityGoneValueConverter(invert: false));
 
             set.Bind(freeUserTextView).For(v => v.Text).To(vm => vm.FreeUserInfoText);
             set.Bind(freeUserTitleTextView).For(v => v.Text).To(vm => vm.FreeUserTitleInfoText);
@@ -105,7 +105,7 @@ namespace Wolf.Android.Views.Settings.ConnectedApps
             {
                 set.Bind(activityOverlay)
                     .For(v => v.Visibility).To(vm => vm.IsLoading)
-                    .WithConversion(new VisibilityGoneValueConverter(isInverted: false));
+                    .WithConversion(new VisibilityGoneValueConverter(invert: false));
             }
 
             // No binding takes effect until Apply runs.

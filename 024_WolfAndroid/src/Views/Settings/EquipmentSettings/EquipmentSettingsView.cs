@@ -7,7 +7,6 @@ using MvvmCross.Platform;
 using Wolf.Android.Controls;
 using Wolf.Android.Ipc.Interfaces;
 using MvvmCross.Binding.BindingContext;
-using Shire.Core.Reactive;
 using Wolf.Core;
 using Wolf.Core.ViewModels.Settings.EquipmentSettings;
 
@@ -52,7 +51,7 @@ namespace Wolf.Android.Views.Settings.EquipmentSettings
 
             // One converter maps a bool to Visible or Gone, without inverting it. It is shared by
             // every visibility binding below.
-            var resConverter = new Shire.Android.Converters.VisibilityGoneValueConverter(inverted: false);
+            var resConverter = new Shire.Android.Converters.VisibilityGoneValueConverter(invert: false);
 
             var set = this.CreateBindingSet<EquipmentSettingsView, EquipmentSettingsViewModel>();
             set.Bind(timeZone)

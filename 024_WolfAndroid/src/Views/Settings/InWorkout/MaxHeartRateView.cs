@@ -7,7 +7,6 @@ using Wolf.Android.Controls;
 using Shire.Android.Controls;
 using Shire.Core.ShireMvx;
 using Shire.Core.Converters;
-using Wolf.Android.Converters.Settings;
 using Wolf.Core.ViewModels.Settings.InWorkout;
 using Wolf.Android.Converters;
 using Shire.Android.Converters;

@@ -5,7 +5,6 @@ using Wolf.Core.Resources;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Android.Controls;
-using Wolf.Android.Converters.Settings;
 using MvvmCross.Binding.BindingContext;
 using Wolf.Core.Converters;
 using Android.App;

@@ -52,8 +52,8 @@ namespace Wolf.Android.Views.Settings.Maintenance
 
 			// The same converter class is used both ways: reverse false shows a view while its
 			// value is true, reverse true shows it while false.
-			var isNotVisibly = new VisibilityGoneValueConverter(reverse: false);
-			var isGoneConverter = new VisibilityGoneValueConverter(reverse: true);
+			var isNotVisibly = new VisibilityGoneValueConverter(invert: false);
+			var isGoneConverter = new VisibilityGoneValueConverter(invert: true);
 			var visibilityInvisibleConverter = new VisibilityInvisibleValueConverter(true);
 
 			var bindingSet = this.CreateBindingSet<PhoneCalibrateInclineView, PhoneCalibrateInclineViewModel>();

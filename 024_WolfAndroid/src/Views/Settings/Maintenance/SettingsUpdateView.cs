@@ -29,8 +29,8 @@ namespace Wolf.Android.Views.Settings.Maintenance
 
 			Toolbar.TitleText = AppStrings.update;
 
-			var isGoneConverter = new VisibilityGoneValueConverter(reverse: false);
-			var visibilityInvisibleConverter = new VisibilityInvisibleValueConverter(reverse: false);
+			var isGoneConverter = new VisibilityGoneValueConverter(invert: false);
+			var visibilityInvisibleConverter = new VisibilityInvisibleValueConverter(invert: false);
 
 			var bindingSet = this.CreateBindingSet<SettingsUpdateView, SettingsUpdateViewModel>();
 

@@ -126,7 +126,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             // the bound value is true. showOverEnumConverter shows its view when the value is
             // false, so the Hide and Can properties below hide their views when true.
             VisibilityGoneValueConverter showApiConverter = new VisibilityGoneValueConverter();
-            VisibilityGoneValueConverter showOverEnumConverter = new VisibilityGoneValueConverter(visibleOnFalse: true);
+            VisibilityGoneValueConverter showOverEnumConverter = new VisibilityGoneValueConverter(invert: true);
 			
             MvxFluentBindingDescriptionSet<BaseSecretSettingsView, SecretSettingsViewModel> bindingSet = this.CreateBindingSet<BaseSecretSettingsView, SecretSettingsViewModel>();
 
@@ -170,7 +170,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             bindingSet.Bind(isVelleNiaUserButton).For(isVelleNiaUserButton.ClickEvent()).To(vm => vm.ToggleIsVelleNiaUser);
             // Sensitive entries are collapsed with Gone when ShowSensitiveSecretSettings is false.
             // The feature flag viewer is the exception: it stays visible and is only disabled.
-            bindingSet.Bind(isVelleNiaUserButton).For(x => x.Visibility).To(vm => vm.ShowSensitiveSecretSettings).WithConversion(new VisibilityGoneValueConverter(visibleOnFalse: false));
+            bindingSet.Bind(isVelleNiaUserButton).For(x => x.Visibility).To(vm => vm.ShowSensitiveSecretSettings).WithConversion(new VisibilityGoneValueConverter(invert: false));
 
             bindingSet.Bind(featureFlagViewer).For(featureFlagViewer.ClickEvent()).To(vm => vm.OpenFeatureFlagViewer);
             bindingSet.Bind(featureFlagViewer).For(x => x.Enabled).To(vm => vm.ShowSensitiveSecretSettings);
@@ -192,7 +192,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             setGifts.Title = AppStrings.settings_secret_settings_spoofed_subscription;
             bindingSet.Bind(setGifts.Spinner).For(x => x.ItemsSource).To(vm => vm.SpoofSubscriptionData);
             bindingSet.Bind(setGifts.Spinner).For(x => x.SelectedItem).To(vm => vm.SelectedSpoofSubscription);
-            bindingSet.Bind(setGifts).For(x => x.Visibility).To(vm => vm.ShowSensitiveSecretSettings).WithConversion(new VisibilityGoneValueConverter(visibleOnFalse: false));
+            bindingSet.Bind(setGifts).For(x => x.Visibility).To(vm => vm.ShowSensitiveSecretSettings).WithConversion(new VisibilityGoneValueConverter(invert: false));
 
             var hermesViewModels = FindViewById<SettingsPickerItem>((Resource.Id.HermesViewModels)).DisposeWith(Disposables);
             var adapterHermesViewModels = new SettingsPickerAdapter(this, BindingContext as IMvxAndroidBindingContext).DisposeWith(Disposables);
@@ -200,7 +200,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             hermesViewModels.Title = AppStrings.settings_secret_settings_hermes_viewmodel;
             bindingSet.Bind(hermesViewModels.Spinner).For(x => x.ItemsSource).To(vm => vm.HermesViewModelsList);
             bindingSet.Bind(hermesViewModels.Spinner).For(x => x.SelectedItem).To(vm => vm.SelectedHermesViewModel);
-            bindingSet.Bind(hermesViewModels).For(x => x.Visibility).To(vm => vm.ShowSensitiveSecretSettings).WithConversion(new VisibilityGoneValueConverter(visibleOnFalse: false));
+            bindingSet.Bind(hermesViewModels).For(x => x.Visibility).To(vm => vm.ShowSensitiveSecretSettings).WithConversion(new VisibilityGoneValueConverter(invert: false));
 
             // The API field binds one way from the view model, and ChangeAPI is fired by either
             // the button or the keyboard action.

@@ -15,7 +15,6 @@ using System.Linq.Expressions;
 using MvvmCross.Platform.Core;
 using Shire.Android.Controls;
 using Android.Text;
-using Shire.Core.Events;
 using Android.Support.V7.Widget;
 using Wolf.Core.Services;
 using Android.Graphics.Drawables;

@@ -11,7 +11,6 @@ using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.Droid.Views;
 using MvvmCross.Platform;
 using Shire.Android.Controls;
-using Shire.Android.Util.Logic;
 using System.Linq.Expressions;
 using Wolf.Android.Controls.MvxBindings;
 using Wolf.Core.ViewModels.Settings.SecretSettings;

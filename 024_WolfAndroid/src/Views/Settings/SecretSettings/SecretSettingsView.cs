@@ -20,14 +20,12 @@ using fenreVio.Logger;
 using fenreVio.Logger.Files;
 
 using Shire.Android.Controls;
-using Shire.Core.App;
 
 using Wolf.Android.Controls;
 using Wolf.Core.ViewModels.Settings.SecretSettings;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using Wolf.Core.ViewModels.Settings.SecretSettings.FeatureFlags;
 
 namespace Wolf.Android.Views.Settings.SecretSettings
 {

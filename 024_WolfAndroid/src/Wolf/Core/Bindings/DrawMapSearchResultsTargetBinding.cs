@@ -1,4 +1,4 @@
-using fenreVio.Api.Google.PlaceAutoComplete;
+using static fenreVio.Api.Google.PlaceAutoComplete;
 using MvvmCross.Binding;
 using MvvmCross.Binding.Bindings.Target;
 using System;

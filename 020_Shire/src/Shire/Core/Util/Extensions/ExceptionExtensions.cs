@@ -39,6 +39,15 @@ namespace Shire.Core.Util.Extensions
             return false;
         }
 
+        /// <summary> True if the message of the exception or of any inner exception contains the text. </summary>
+        public static bool AnyMessageContains(this Exception ex, string value, StringComparison comparison)
+        {
+            for (Exception current = ex; current != null; current = current.InnerException)
+                if (current.Message != null && current.Message.IndexOf(value, comparison) >= 0)
+                    return true;
+            return false;
+        }
+
         /// <summary> Native platform exception utility methods. </summary>
         public interface INativeExceptionUtil
         {

@@ -6,7 +6,6 @@ using fenreVio.Extensions;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
-using Shire.Android.Resources;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
 
 namespace Wolf.Android.Views.InWorkout.Tablet.HRZones

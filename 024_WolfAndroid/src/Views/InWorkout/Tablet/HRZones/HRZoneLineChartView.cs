@@ -6,14 +6,11 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using fenreVio.Api.Support.ViewModels.Base;
 using fenreVio.Logger;
 using MikePhil.Charting.Components;
 using MikePhil.Charting.Data;
 using MvvmCross.Binding.BindingContext;
-using Shire.Android.Extensions;
 using Wolf.Android.Controls.InWorkout.HRZones;
-using Wolf.Android.Views.InWorkout.Tablet.Base;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
 
 namespace Wolf.Android.Views.InWorkout.Tablet.HRZones

@@ -5,15 +5,12 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.CardView.Widget;
-using fenreVio.Api.Support.ViewModels.Base;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android;
 using Shire.Android.Controls;
-using Shire.Android.Extensions;
 using Splat;
 using Wolf.Android.Controls;
 using Wolf.Android.Controls.InWorkout.HRZones;
-using Wolf.Android.Views.InWorkout.Tablet.Base;
 using Wolf.Core.Controls;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
 

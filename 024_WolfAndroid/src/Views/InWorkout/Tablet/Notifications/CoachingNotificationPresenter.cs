@@ -5,8 +5,6 @@ using Android.Widget;
 using MvvmCross.Platform;
 using Shire.Core.Services.Howl;
 using Shire.Core.Services.InAppNotifications;
-using Wolf.Android.Controls.Favourites;
-using Wolf.Android.Controls.InAppNotifications;
 using Wolf.Core;
 using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.ViewModels.InWorkout.Notifications;

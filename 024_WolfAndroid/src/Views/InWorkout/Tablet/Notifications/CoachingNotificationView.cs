@@ -13,7 +13,6 @@ using Shire.Android.Converters;
 using Wolf.Android.Converters;
 using Wolf.Core.ViewModels.InWorkout.Notifications;
 using Xamarin.Essentials;
-using Wolf.Android.Source.Converters.InWorkout;
 using MvvmCross.Plugins.Visibility;
 using fenreVio.Logger.Android;
 using MvvmCross.Platform.Converters;

@@ -1,5 +1,4 @@
 using System;
-using Wolf.Core.Services.ScreenAnimations;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 
 namespace Wolf.Android.Views.InWorkout.Tablet.Notifications

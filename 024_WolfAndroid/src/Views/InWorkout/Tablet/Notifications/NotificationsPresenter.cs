@@ -10,7 +10,6 @@ using AndroidX.Fragment.App;
 using fenreVio.Logger;
 using MvvmCross.Platform;
 using Shire.Core.Services.InAppNotifications;
-using Wolf.Android.Views.InWorkout.Tablet.Widgets;
 using Wolf.Core.Media;
 using Wolf.Core.ViewModels.InWorkout.Notifications;
 using Wolf.Core.ViewModels.InWorkout.Widgets;

@@ -6,11 +6,9 @@ using Android.App;
 using AndroidX.Fragment.App;
 using MvvmCross.Platform;
 using Shire.Core.ShireMvx;
-using Wolf.Core.Services.ScreenAnimations;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.InWorkout.Notifications;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
-using Wolf.Core.ViewModels.Users;
 
 namespace Wolf.Android.Views.InWorkout.Tablet.Notifications.FeedFM
 {

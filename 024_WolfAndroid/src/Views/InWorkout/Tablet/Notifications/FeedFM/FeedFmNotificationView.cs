@@ -8,8 +8,6 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platform.Core;
 using Wolf.Android.Music.FeedFm;
 using Wolf.Core.ViewModels.InWorkout.Notifications;
-using Wolf.Core.ViewModels.Music.FeedFM;
-using Wolf.Core.ViewModels.ShireMvx;
 using Widget = Android.Widget;
 
 namespace Wolf.Android.Views.InWorkout.Tablet.Notifications.FeedFM
