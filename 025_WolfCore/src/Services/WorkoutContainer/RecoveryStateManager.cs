@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -15,6 +16,7 @@ using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
 using Shire.Core.Util.Extensions;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {
