@@ -11,6 +11,8 @@ namespace Shire.Core.Wifi
         TimeoutError,
         UnknownError,
         Authenticated,
-        Failure
+        Failure,
+        InvalidSelection,
+        Timeout
     }
 }

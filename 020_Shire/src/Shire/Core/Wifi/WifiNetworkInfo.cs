@@ -20,7 +20,12 @@ namespace Shire.Core.Wifi
             Wep,
             None,
             Unsupported,
-            Open
+            Open,
+            Unknown,
+            WPA2,
+            WPA,
+            WEP,
+            NONE
         }
 
         public enum AuthType

@@ -23,6 +23,10 @@ namespace Shire.Core.Wifi
         HardwareDetected,
         IsPaired,
         Enabled,
-        ConnectedAndValidated
+        ConnectedAndValidated,
+        Captive,
+        AuthError,
+        GettingIPAddress,
+        VerifyingPoorNetworkConnection,
     }
 }
