@@ -9,10 +9,10 @@ namespace Shire.Core.Services
         String,
         Int,
         WebviewUrl,
-        BooleanDefaultFalse,
-        StringDefaultEmpty,
-        JsonDefinedReturnJsonObject,
-        IntDefaultZero
+        BooleanDefaultFalse = Bool,
+        StringDefaultEmpty = String,
+        IntDefaultZero = Int,
+        JsonDefinedReturnJsonObject
     }
 
 }

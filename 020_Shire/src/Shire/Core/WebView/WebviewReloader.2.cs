@@ -16,11 +16,11 @@ namespace Shire.Core.WebView
         NoInternet,
         Failed,
         ShouldReload,
-        Offline,
-        Success,
-        Waiting,
-        RetryLoadingWebView,
-        Fail,
+        Offline = NoInternet,
+        Success = Finished,
+        Waiting = WaitingOnReload,
+        RetryLoadingWebView = ShouldReload,
+        Fail = Failed,
         Idle,
         MaximumRetriesExceeded
     }
