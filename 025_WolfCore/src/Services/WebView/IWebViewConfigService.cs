@@ -23,8 +23,7 @@ namespace Wolf.Core.Services.WebView
         None = 0,
 
         // Combinations
-        AuthenticatedUserFlags = UserId | BearerToken | MembershipType,
-        None = 0
+        AuthenticatedUserFlags = UserId | BearerToken | MembershipType
     }
 
     /// <summary>

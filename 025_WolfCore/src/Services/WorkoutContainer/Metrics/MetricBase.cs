@@ -11,6 +11,7 @@ using fenreVio.Mathematics;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.Util;
 using UnitConversion;
+using Pelrenia.Core.Util;
 using Pelrenia.FitPro1.Bits;
 using Wolf.Core.Util;
 

@@ -7,17 +7,6 @@ using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Headphone
 {
-    /// <summary>
-    /// HeadphoneDeviceState and ConnectionState have the same three values but are separate types, so they
-    /// cannot be assigned to each other without a cast.
-    /// </summary>
-    public enum HeadphoneDeviceState
-    {
-        Disconnected,
-        Connecting,
-        Connected
-    }
-
     public enum ConnectionState
     {
         Disconnected,
@@ -26,7 +15,8 @@ namespace Shire.Core.Ble.Headphone
     }
 
     /// <summary>
-    /// A headphone as the pickers show it.
+    /// A headphone as the pickers show it. HeadphoneDeviceState and ConnectionState have the same three
+    /// values but are separate types, so they cannot be assigned to each other without a cast.
     /// </summary>
     public enum HeadphoneDeviceState
     {
