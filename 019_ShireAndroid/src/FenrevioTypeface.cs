@@ -29,7 +29,13 @@ namespace Shire.Android
 			Martines10,
 			ProximaRegularItalic,
 			ProximaSemiboldItalic,
-			LeagueGothicRegular
+			LeagueGothicRegular,
+			ItcAvantGardeStdBk,
+			Regular = ProximaRegular,
+			Bold = ProximaBold,
+			Semibold = ProximaSemibold,
+			Font = ProximaRegular,
+			FontBold = ProximaBold
 		}
 
 		static readonly Dictionary<Type, Typeface> Typefaces = new Dictionary<Type, Typeface>();

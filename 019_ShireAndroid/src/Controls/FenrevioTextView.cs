@@ -41,6 +41,9 @@ namespace Shire.Android.Controls
             set => TextFormatted = value;
         }
 
+        /// <summary> Shows the text in the given typeface (e.g. a FenrevioTypeface.Type's GetTypeface()). </summary>
+        public void SetCustomTypeface(Typeface typeface) => SetTypeface(typeface, TypefaceStyle.Normal);
+
         void Init(Context context, IAttributeSet attrs)
         {
             SetTypeface(FenrevioTypefaceAttribute.Read(context, attrs).GetTypeface(), TypefaceStyle.Normal);

@@ -187,7 +187,7 @@ namespace Wolf.Android.Views
                 .To(vm => vm.ShouldShowLoading);
 
             bindingSet.Bind(skipButton)
-                .For(ClickEvent(skipButton))
+                .For(skipButton.ClickEvent())
                 .To(vm => vm.SkipButtonPress);
         }
 

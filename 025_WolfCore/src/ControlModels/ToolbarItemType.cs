@@ -24,6 +24,12 @@ namespace Wolf.Core.ControlModels
         Hamburger = 512,
         Logo = 1024,
         Search = 2048,
-        RightText = 4096
+        RightText = 4096,
+        Close = 8192,
+        Info = 16384,
+        Text = 32768,
+        RightButton = 65536,
+        Equipment = 131072,
+        OpenSideDrawer = 262144
     }
 }

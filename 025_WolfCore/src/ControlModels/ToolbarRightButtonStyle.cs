@@ -4,12 +4,17 @@ namespace Wolf.Core.ControlModels
     {
         BlackBold,
         BlueSemibold,
-        BlueRoundRect
+        BlueRoundRect,
+        Standard,
+        Action,
+        Secondary,
+        Search
     }
 
     public enum ToolbarTitleStyle
     {
         Bold,
-        Semibold
+        Semibold,
+        Light
     }
 }

@@ -70,3 +70,19 @@ namespace Android.Widget
 		public Toolbar (Android.Content.Context context, Android.Util.IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs) { }
 	}
 }
+
+namespace Android.Widget
+{
+	public partial class TextSwitcher
+	{
+		public void SetText (string text) => SetText (new Java.Lang.String (text ?? ""));
+	}
+
+	public partial class AutoCompleteTextView
+	{
+		/// <summary>A tap on one of the suggestions.</summary>
+		public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
+
+		protected void RaiseItemClick (AdapterView.ItemClickEventArgs args) => ItemClick?.Invoke (this, args);
+	}
+}

@@ -121,16 +121,16 @@ namespace Wolf.Android.Settings.AccountSelection
 
             set.Bind(headerText).For(x => x.Text).To(vm => vm.TitleString);
 
-            set.Bind(backToolbarButton).For(ClickEvent(backToolbarButton)).To(x => x.GoBackCommand);
+            set.Bind(backToolbarButton).For(backToolbarButton.ClickEvent()).To(x => x.GoBackCommand);
 
             set.Bind(editTextInputPassword).For(x => x.Text).To(vm => vm.InputPassword).TwoWay();
             set.Bind(editTextInputPassword).For("Visibility").To(vm => vm.IsUserSelected).WithConversion(new VisibilityGoneValueConverter(invert:false), null);
 
-            set.Bind(buttonSubmit).For(ClickEvent(buttonSubmit)).To(x => x.SubmitPasswordCommand);
+            set.Bind(buttonSubmit).For(buttonSubmit.ClickEvent()).To(x => x.SubmitPasswordCommand);
             set.Bind(buttonSubmit).For(x => x.Enabled).To(vm => vm.IsSubmitPasswordEnabled);
             set.Bind(buttonSubmit).For("Visibility").To(vm => vm.IsUserSelected).WithConversion(new VisibilityGoneValueConverter(invert: false), null);
 
-            set.Bind(buttonForgotPassword).For(ClickEvent(buttonForgotPassword)).To(x => x.ForgotPasswordCommand);
+            set.Bind(buttonForgotPassword).For(buttonForgotPassword.ClickEvent()).To(x => x.ForgotPasswordCommand);
             set.Bind(buttonForgotPassword).For("Visibility").To(vm => vm.IsUserSelected).WithConversion(new VisibilityGoneValueConverter(invert: false), null);
 
             set.Apply();

@@ -116,8 +116,8 @@ namespace Wolf.Android.Settings.AccountSelection
             set.Bind(users).For(v => v.ItemsSource).To(vm => vm.ItemCollection);
             set.Bind(this).For(v => v.IsCollectionLoaded).To(vm => vm.IsCollectionLoaded);
 
-            set.Bind(buttonManageAccounts).For(ClickEvent(buttonManageAccounts)).To(x => x.OpenManageAccountsCommand);
-            set.Bind(buttonRefreshUsers).For(ClickEvent(buttonRefreshUsers)).To(x => x.RefreshUsersCommand);
+            set.Bind(buttonManageAccounts).For(buttonManageAccounts.ClickEvent()).To(x => x.OpenManageAccountsCommand);
+            set.Bind(buttonRefreshUsers).For(buttonRefreshUsers.ClickEvent()).To(x => x.RefreshUsersCommand);
             set.Bind(buttonRefreshUsers).For("Visibility").To(vm => vm.IsRefreshUsersAvailable).WithConversion(new VisibilityGoneValueConverter(invert:false), null);
 
             // Binds the view model toast text to the activity's Message target.

@@ -133,11 +133,11 @@ namespace Wolf.Android.Views.Dialogs
                 .To(vm => vm.CanContinue);
 
             set.Bind(_deleteButton)
-                .For(ClickEvent(_deleteButton))
+                .For(_deleteButton.ClickEvent())
                 .To(vm => vm.ContinueCommand);
 
             set.Bind(_cancelButton)
-                .For(ClickEvent(_cancelButton))
+                .For(_cancelButton.ClickEvent())
                 .To(vm => vm.Dismiss);
 
             set.Apply();

@@ -157,7 +157,7 @@ namespace Wolf.Android.Views.InWorkout
 		{
 			var set = this.CreateBindingSet<InWorkoutFabView, InWorkoutViewModel>();
 			set.Bind<FabNavCircleButton>(statsButton.NavigationButton)
-			   .For(ClickEvent(statsButton.NavigationButton))
+			   .For(statsButton.NavigationButton.ClickEvent())
 			   .To(x => x.GoToStats);
 			set.Bind<InWorkoutNavigationItem>(statsButton)
 			   .For(x => x.Exists)
@@ -166,7 +166,7 @@ namespace Wolf.Android.Views.InWorkout
 			   .For(x => x.Enabled)
 			   .To(vm => vm.NavStatsButtonEnabled);
 			set.Bind<FabNavCircleButton>(chartsButton.NavigationButton)
-			   .For(ClickEvent(chartsButton.NavigationButton))
+			   .For(chartsButton.NavigationButton.ClickEvent())
 			   .To(x => x.GoToCharts);
 			set.Bind<InWorkoutNavigationItem>(chartsButton)
 			   .For(x => x.Exists)
@@ -175,7 +175,7 @@ namespace Wolf.Android.Views.InWorkout
 			   .For(x => x.Enabled)
 			   .To(vm => vm.NavChartsButtonEnabled);
 			set.Bind<FabNavCircleButton>(leaderboardButton.NavigationButton)
-			   .For(ClickEvent(leaderboardButton.NavigationButton))
+			   .For(leaderboardButton.NavigationButton.ClickEvent())
 			   .To(x => x.ToggleLeaderboard);
 			set.Bind<InWorkoutNavigationItem>(leaderboardButton)
 			   .For(x => x.Exists)
@@ -196,10 +196,10 @@ namespace Wolf.Android.Views.InWorkout
 			   .For(x => x.Selected)
 			   .To(vm => vm.widgetManager.IsHRWidgetVisible);
 			set.Bind<FabNavCircleButton>(heartRateButton.NavigationButton)
-			   .For(ClickEvent(heartRateButton.NavigationButton))
+			   .For(heartRateButton.NavigationButton.ClickEvent())
 			   .To(x => x.ToggleHRWidget);
 			set.Bind<FabNavCircleButton>(constantWattsButton.NavigationButton)
-			   .For(ClickEvent(constantWattsButton.NavigationButton))
+			   .For(constantWattsButton.NavigationButton.ClickEvent())
 			   .To(x => x.ToggleConstantWatts);
 			set.Bind<InWorkoutNavigationItem>(constantWattsButton)
 			   .For(x => x.Exists)
@@ -214,7 +214,7 @@ namespace Wolf.Android.Views.InWorkout
 			   .For(x => x.ConstantWattsButtonSelected)
 			   .To(vm => vm.ConstantWattsButtonSelected);
 			set.Bind(raiseFabButton)
-			   .For(ClickEvent(raiseFabButton))
+			   .For(raiseFabButton.ClickEvent())
 			   .To(x => x.ToggleNavMenu);
 			// FabButtonVisible drives both visibility and the touch-target setup. Both are OneWay
 			// because their getters always return false.

@@ -8,6 +8,8 @@ namespace Wolf.Core.Controls.NavigationDrawer
         None,
         Check,
         Delete,
-        Switch
+        Switch,
+        Checkmark = Check,
+        SwitchUserButton = Switch
     }
 }

@@ -24,7 +24,10 @@ namespace Wolf.Core.Services.Theming
         Rainbow,
         [EnumMember(Value = "headlessBike")]
         StrengthHeadlessBike,
-        AppDefault
+        AppDefault,
+        DarkPower,
+        [EnumMember(Value = "headlessBike")]
+        HeadlessBike = StrengthHeadlessBike
     }
 
     public interface IThemeService : IDisposable

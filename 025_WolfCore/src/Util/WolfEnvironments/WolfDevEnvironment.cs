@@ -20,6 +20,14 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string LogScreenClientId => "<nonprod-dashboard-client-id>";
         public string LogScreenClientSecret => "<nonprod-dashboard-client-secret>";
 
+        /// <summary>
+        /// The client id and secret as the platform hands them, in pieces: joined as they are, nothing decoded.
+        /// </summary>
+        public WolfDevEnvironment(string[] clientIdParts, string[] clientSecretParts, IRaygunInfo raygunInfo)
+            : this(string.Concat(clientIdParts), string.Concat(clientSecretParts), raygunInfo)
+        {
+        }
+
         public WolfDevEnvironment(string clientId, string clientSecret, IRaygunInfo raygunInfo)
             : base(clientId, clientSecret)
         {

@@ -19,6 +19,14 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string LogScreenClientId => "<prod-logscreen-client-id>";
         public string LogScreenClientSecret => "<prod-logscreen-client-secret>";
 
+        /// <summary>
+        /// The client id and secret as the platform hands them, in pieces: joined as they are, nothing decoded.
+        /// </summary>
+        public WolfProdEnvironment(string[] clientIdParts, string[] clientSecretParts, IRaygunInfo raygunInfo)
+            : this(string.Concat(clientIdParts), string.Concat(clientSecretParts), raygunInfo)
+        {
+        }
+
         public WolfProdEnvironment(string clientId, string clientSecret, IRaygunInfo raygunInfo)
             : base (clientId, clientSecret)
         {

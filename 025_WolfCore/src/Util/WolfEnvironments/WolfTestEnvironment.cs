@@ -20,6 +20,14 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string LogScreenClientId => "<test-logscreen-client-id>";
         public string LogScreenClientSecret => "<test-logscreen-client-secret>";
 
+        /// <summary>
+        /// The client id and secret as the platform hands them, in pieces: joined as they are, nothing decoded.
+        /// </summary>
+        public WolfTestEnvironment(string[] clientIdParts, string[] clientSecretParts, IRaygunInfo raygunInfo)
+            : this(string.Concat(clientIdParts), string.Concat(clientSecretParts), raygunInfo)
+        {
+        }
+
         public WolfTestEnvironment(string clientId, string clientSecret, IRaygunInfo raygunInfo)
             : base(clientId, clientSecret)
         {

@@ -9,7 +9,7 @@ namespace Shire.Core.ShireMvx
     [AttributeUsage (AttributeTargets.Class)]
     public class PlatformAttribute : MvxUnconventionalAttribute
     {
-        public enum FormFactorType { Tablet, Phone }
+        public enum FormFactorType { Tablet, Phone, Mobile = Phone }
         public FormFactorType FormFactor { get; set; }
         public Type VMType { get; set; }
 

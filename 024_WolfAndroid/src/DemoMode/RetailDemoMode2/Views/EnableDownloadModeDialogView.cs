@@ -91,21 +91,21 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             bindingSet.Bind(DescriptionView).For(v => v.Text).To(vm => vm.MessageText);
 
             //RBs and TextVs
-            bindingSet.Bind(downloadRadioButton).For(ClickEvent(downloadRadioButton)).To(vm => vm.EnableDownloadCommand);
-            bindingSet.Bind(downloadTextView).For(ClickEvent(downloadTextView)).To(vm => vm.EnableDownloadCommand);
+            bindingSet.Bind(downloadRadioButton).For(downloadRadioButton.ClickEvent()).To(vm => vm.EnableDownloadCommand);
+            bindingSet.Bind(downloadTextView).For(downloadTextView.ClickEvent()).To(vm => vm.EnableDownloadCommand);
             // The checked state is one-way, so only the view model decides which option is shown
             // as selected.
             bindingSet.Bind(downloadRadioButton).For(v => v.Checked).To(vm => vm.EnabledDownloadChecked).OneWay();
-            bindingSet.Bind(skipDownloadRadioButton).For(ClickEvent(skipDownloadRadioButton)).To(vm => vm.SkipDownloadCommand);
-            bindingSet.Bind(skipDownloadTextView).For(ClickEvent(skipDownloadTextView)).To(vm => vm.SkipDownloadCommand);
+            bindingSet.Bind(skipDownloadRadioButton).For(skipDownloadRadioButton.ClickEvent()).To(vm => vm.SkipDownloadCommand);
+            bindingSet.Bind(skipDownloadTextView).For(skipDownloadTextView.ClickEvent()).To(vm => vm.SkipDownloadCommand);
             bindingSet.Bind(skipDownloadRadioButton).For(v => v.Checked).To(vm => vm.SkipDownloadChecked).OneWay();
 
             //Two Buttons
             bindingSet.Bind(CancelBtn).For(v => v.Text).To(vm => vm.CancelButtonText);
-            bindingSet.Bind(CancelBtn).For(ClickEvent(CancelBtn)).To(vm => vm.CancelCommand);
+            bindingSet.Bind(CancelBtn).For(CancelBtn.ClickEvent()).To(vm => vm.CancelCommand);
 
             bindingSet.Bind(OkBtn).For(v => v.Text).To(vm => vm.ConfirmButtonText);
-            bindingSet.Bind(OkBtn).For(ClickEvent(OkBtn)).To(vm => vm.ConfirmCommand);
+            bindingSet.Bind(OkBtn).For(OkBtn.ClickEvent()).To(vm => vm.ConfirmCommand);
             // The confirm button is enabled only while ContinueEnabled is true.
             bindingSet.Bind(OkBtn).For(v => v.Enabled).To(vm => vm.ContinueEnabled);
 
