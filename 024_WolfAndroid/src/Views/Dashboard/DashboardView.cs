@@ -104,7 +104,7 @@ namespace Wolf.Android.Views.Dashboard
             set.Bind(Toolbar).For(x => x.TitleText).To(vm => vm.HeaderToolbarText);
 
             set.Bind(footerToolbarContainer)
-                                .For(nameof(Visibility))
+                                .For(nameof(View.Visibility))
                                 .To(vm => vm.ShowLoadingContainer)
                                 .OneWay()
                                 .WithConversion(new VisibilityGoneValueConverter(true));
@@ -114,7 +114,7 @@ namespace Wolf.Android.Views.Dashboard
             if (!IsTablet)
             {
                 set.Bind(subHeaderContainer)
-                   .For(nameof(Visibility))
+                   .For(nameof(View.Visibility))
                    .To(vm => vm.ShowModalitySelector)
                    .OneWay()
                    .WithConversion(new VisibilityGoneValueConverter(false));
@@ -126,7 +126,7 @@ namespace Wolf.Android.Views.Dashboard
             var lockView = FindViewById<FrameLayout>(Resource.Id.LockView);
             // Invisible rather than Gone keeps the lock overlay's layout space while it is hidden.
             set.Bind(lockView)
-               .For(nameof(Visibility))
+               .For(nameof(View.Visibility))
                .To(vm => vm.IsLocked)
                .WithConversion(new VisibilityInvisibleValueConverter(false));
 
@@ -195,7 +195,7 @@ namespace Wolf.Android.Views.Dashboard
             if (equipmentSelectorButton != null)
             {
                 bindingSet.Bind(equipmentSelectorButton)
-                          .For(nameof(Visibility))
+                          .For(nameof(View.Visibility))
                           .To(vm => vm.ShowModalitySelector)
                           .OneWay()
                           .WithConversion(new VisibilityGoneValueConverter(false));
@@ -387,7 +387,7 @@ namespace Wolf.Android.Views.Dashboard
                           .To(vm => vm.StartManualWorkout);
 
                 bindingSet.Bind(manualWorkoutTextView)
-                          .For(nameof(Visibility))
+                          .For(nameof(View.Visibility))
                           .To(vm => vm.ShouldShowManualWorkoutButton)
                           .WithConversion(visibilityGone);
 

@@ -34,6 +34,14 @@ namespace Wolf.Android.Views.NavigationDrawer
 		const int FadeAnimationDuration = 200;
 		const int FadeInDelay = 350;
 
+		/// <summary> The drawer's width: the nav_drawer_width dimension, in pixels. </summary>
+		protected int measuredWidthPx => (int) Resources.GetDimension (Resource.Dimension.nav_drawer_width);
+
+		/// <summary> Sizes the drawer's window when it is shown; a drawer sets its width and background here. </summary>
+		protected virtual void SetLayoutDimens ()
+		{
+		}
+
 		public override void OnCreate (Bundle savedInstanceState)
 		{
 			base.OnCreate (savedInstanceState);
@@ -57,6 +65,7 @@ namespace Wolf.Android.Views.NavigationDrawer
 		public override void OnResume ()
 		{
 			base.OnResume ();
+			SetLayoutDimens ();
 			ShowOverlay ();
 			HideStatusBar ();
 		}
