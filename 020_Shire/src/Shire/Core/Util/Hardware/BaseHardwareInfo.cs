@@ -29,7 +29,6 @@ namespace Shire.Core.Util.Hardware
         public bool IsTablet => DeviceInfo.Hardware.IsTablet;
         public OperatingSystemType OS => DeviceInfo.Hardware.OS;
         public abstract bool SupportsAdaptiveStreaming { get; }
-        public abstract bool IsAndroid { get; }
 
         /// <summary>
         /// The feature check is asynchronous, so callers must await the result rather than read it
