@@ -7,10 +7,16 @@ namespace AerobicWatts
         public double[] RelativeResistances { get; }
         public double[] Wattages { get; }
 
-        public Table(double[] relativeResistances, double[] wattages)
+        /// <summary>
+        /// The constant speed (mph) the table was measured at.
+        /// </summary>
+        public double SpeedMph { get; }
+
+        public Table(double[] relativeResistances, double[] wattages, double speedMph = 0)
         {
             RelativeResistances = relativeResistances;
             Wattages = wattages;
+            SpeedMph = speedMph;
         }
     }
 }

@@ -69,6 +69,11 @@ namespace Shire.Core.Services
 
         private FeatureFlags _flags;
 
+        /// <summary>
+        /// The flags given a value (on or off) since the last reset.
+        /// </summary>
+        private FeatureFlags knownFlags;
+
         public FeatureFlagManager(IFenrevioApiService fenrevioApiService, IWifiService wifiService)
         {
             this.fenrevioApiService = fenrevioApiService;
@@ -130,6 +135,7 @@ namespace Shire.Core.Services
         private void ResetFeatureFlags()
         {
             _flags = FeatureFlags.None;
+            knownFlags = FeatureFlags.None;
         }
 
         public async Task SyncRemoteFlags(bool ignoreRecentSync = false)
@@ -227,6 +233,14 @@ namespace Shire.Core.Services
         }
 
         /// <summary>
+        /// As <see cref="IsFeatureEnabled(FeatureFlags)"/>; a flag never set reads as its default.
+        /// </summary>
+        public bool IsFeatureEnabled(FeatureFlags flag, bool defaultValue)
+        {
+            return IsFeatureEnabled(flag) || (defaultValue && !knownFlags.HasFlag(flag));
+        }
+
+        /// <summary>
         /// Methods that return a String value (such as flag URLS)
         /// </summary>
         /// <returns>The string.</returns>
@@ -291,6 +305,7 @@ namespace Shire.Core.Services
         /// </summary>
         public virtual void ToggleFeature(FeatureFlags flag, bool enable)
         {
+            knownFlags |= flag;
             if (enable)
             {
                 // Flags combine bitwise, so this relies on FeatureFlags having distinct bit

@@ -40,5 +40,21 @@ namespace Shire.Core.Services
 		MinAndroidWebViewEngineVersion = 1 << 13,
 
 		SoftPaywallEnabled = 1 << 14,
+
+		ActivePulseDevices = 1 << 15,
+
+		SmartAdjustDevices = 1 << 16,
+
+		ActivePulseModel = 1 << 17,
+
+		EvaluateWorkoutZoneInterval = 1 << 18,
+
+		EvaluateWorkoutZoneQueueSize = 1 << 19,
+
+		PulseLogLevel = 1 << 20,
+
+		NativeLeaderboardCohortEnabled = 1 << 21,
+
+		LoadTimeAnalytics = 1 << 22,
 	}
 }

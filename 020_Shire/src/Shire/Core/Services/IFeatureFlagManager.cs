@@ -14,6 +14,7 @@ namespace Shire.Core.Services
         /// </summary>
         Task SyncRemoteFlags(bool ignoreRecentSync = false);
         bool IsFeatureEnabled(FeatureFlags flag);
+        bool IsFeatureEnabled(FeatureFlags flag, bool defaultValue);
         void ToggleFeature(FeatureFlags flag, bool enable);
         string GetString(FeatureFlags flag);
         /// <summary>

@@ -69,7 +69,9 @@ namespace Shire.Core.Services.Howl
         [EnumMember(Value = "scale_down")] ScaleDown,
 
         [EnumMember(Value = "workout_not_active_pulse_optimized")]
-        WorkoutNotOptimized
+        WorkoutNotOptimized,
+        AddSpeedLevel,
+        SubtractSpeedLevel
     }
 
     public interface IHowlService

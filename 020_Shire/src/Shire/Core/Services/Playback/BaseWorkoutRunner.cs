@@ -234,6 +234,22 @@ namespace Shire.Core.Services.Playback
 
 		public int? PauseTimeoutSeconds { get; set; }
 
+		public bool VideoLoading { get; set; }
+
+		// The names the older runner (WorkoutRunner) gives the same things.
+		public fenreVio.Api.DataObjects.Workout Warmup => WarmUp;
+		public fenreVio.Api.DataObjects.Workout Cooldown => CoolDown;
+		public bool HasStartedWarmup => HasStartedWarmUp;
+		public bool HasStartedCooldown => HasStartedCoolDown;
+
+		void IWorkoutRunner.FinishWarmup() => FinishWarmUp();
+
+		public Task StopAsync()
+		{
+			Stop();
+			return Task.CompletedTask;
+		}
+
 		bool disposedValue = false;
 
 		protected BaseWorkoutRunner(FenreVioProConsole console, bool isMetric, double userWeightKgs, 

@@ -1,4 +1,5 @@
 using static fenreVio.Api.DataObjects.Workout.Control;
+using Control = fenreVio.Api.DataObjects.Workout.Control;
 using Shire.Core.Util.Units;
 using System;
 using System.Collections.Generic;

@@ -58,6 +58,26 @@ namespace Shire.Core.Services.Playback {
 
 		public IObservable<double> WhenTargetMetricChanged => _whenTargetMetricChanged;
 
+		/// <summary>
+		///     Sends the controls as the console's metric for <paramref name="target"/> advances, within
+		///     the console's resistance range, through the decorators; nothing is sent while the video
+		///     is loading.
+		/// </summary>
+		public ControlAdapter(TargetType target, List<Control> controls, FenreVioProConsole console, List<IControlDecorator> decorators, IObservable<bool> whenIsLoadingChanged = null) {
+			this.console = console;
+			this.controls = controls ?? new List<Control>();
+			this.decorators = decorators ?? new List<IControlDecorator>();
+			this.whenIsLoadingChanged = whenIsLoadingChanged;
+			minResistance = console?.ConsoleInfo?.MinResistanceLevel ?? 1;
+			maxResistance = console?.ConsoleInfo?.MaxResistanceLevel ?? 1;
+			isLoadingSub = whenIsLoadingChanged?.SubscribeWithErrorLogging(OnIsLoadingChanged);
+			SetupTargetSubscriber(target);
+		}
+
+		public ControlAdapter(TargetType target, WorkoutCategory category, List<Control> controls, FenreVioProConsole console, List<IControlDecorator> decorators, IObservable<bool> whenIsLoadingChanged = null)
+			: this(target, controls, console, decorators, whenIsLoadingChanged) {
+		}
+
 		readonly Dictionary<TargetType, MetricChange.MetricType> TargetToMetric = new Dictionary<TargetType, MetricChange.MetricType> {
 			{ TargetType.Speed, MetricChange.MetricType.Kph },
 			{ TargetType.Resistance, MetricChange.MetricType.Resistance },
@@ -71,7 +91,7 @@ namespace Shire.Core.Services.Playback {
 		///     for the specified target type.
 		/// </summary>
 		/// <param name="workoutTargetType">The target type.</param>
-		private void SetupTargetSubscriber(TargetType workoutTargetType) {
+		protected void SetupTargetSubscriber(TargetType workoutTargetType) {
 			targetSubscriber?.Dispose();
 			targetSubscriber = CreateTargetSubscriber(workoutTargetType);
 		}
@@ -94,7 +114,7 @@ namespace Shire.Core.Services.Playback {
 				});
 		}
 
-		public void Dispose() {
+		public virtual void Dispose() {
 			isLoadingSub?.Dispose();
 			isLoadingSub = null;
 
@@ -102,13 +122,13 @@ namespace Shire.Core.Services.Playback {
 			targetSubscriber = null;
 		}
 
-		public void ResetToLatest(IEnumerable<Control.ControlType> excludeTypes = null) {
+		public virtual void ResetToLatest(IEnumerable<Control.ControlType> excludeTypes = null) {
 			// Clears every user override before resending, so the programmed values win again.
 			controls.ForEach(c => c.OverriddenByUser = false);
 			UpdateControls(latestTargetValue, excludeTypes, false);
 		}
 
-		protected void UpdateControls(double at, IEnumerable<Control.ControlType> excludeTypes, bool ignoreSentValues) {
+		protected virtual void UpdateControls(double at, IEnumerable<Control.ControlType> excludeTypes, bool ignoreSentValues) {
 			var list = controls.GroupBy(c => c.Type).ToList();
 			var controls_to_execute = new List<Control>();
 			foreach (var b in list) {
@@ -180,7 +200,7 @@ namespace Shire.Core.Services.Playback {
 			});
 		}
 
-		private void UpdateInclineControl(Control control, out double? incline) {
+		protected virtual void UpdateInclineControl(Control control, out double? incline) {
 			// Compares to one decimal place, so a small difference does not resend the value.
 			if (console.LatestBasicInfo.Grade.AlmostEqual(control.Value, 1)) {
 				incline = null;
@@ -192,7 +212,7 @@ namespace Shire.Core.Services.Playback {
 			incline = control.Value;
 		}
 
-		private void UpdateSpeedControl(Control control, out double? kph) {
+		protected virtual void UpdateSpeedControl(Control control, out double? kph) {
 			// Control values are in metres per second and are converted to kph before the
 			// comparison.
 			double new_kph = UnitUtil.EnsureKph(SpeedUnit.Mps, control.Value, 1);
@@ -206,7 +226,7 @@ namespace Shire.Core.Services.Playback {
 			kph = new_kph;
 		}
 
-		private void UpdateRelativeResistanceControl(Control control, out double? resistance) {
+		protected virtual void UpdateRelativeResistanceControl(Control control, out double? resistance) {
 			// The control value is read as a percentage of the machine's range: with min 1 and max
 			// 21, a value of 49.6 rounds to 50 and gives 11.
 			var new_resistance = MathUtils.Lerp(minResistance, maxResistance, Math.Round(control.Value) / 100.0);
@@ -219,7 +239,7 @@ namespace Shire.Core.Services.Playback {
 			UpdateResistanceControl(converted_control, out resistance);
 		}
 
-		private void UpdateResistanceControl(Control control, out double? resistance) {
+		protected virtual void UpdateResistanceControl(Control control, out double? resistance) {
 			if (console.LatestBasicInfo.Resistance.AlmostEqual(control.Value, 1)) {
 				resistance = null;
 				return;
@@ -230,7 +250,7 @@ namespace Shire.Core.Services.Playback {
 			resistance = control.Value;
 		}
 
-		private void UpdateGearControl(Control control, out int? gear) {
+		protected virtual void UpdateGearControl(Control control, out int? gear) {
 			// Rounded and kept within the console's gear range; when no gear is reported, the
 			// current gear counts as 0.
 			int valToSet = MathUtils.Clamp(Convert.ToInt32(Math.Round(control.Value)), console.ConsoleInfo.MinGear, console.ConsoleInfo.MaxGear);

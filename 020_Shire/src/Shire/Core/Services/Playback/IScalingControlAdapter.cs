@@ -36,7 +36,7 @@ namespace Shire.Core.Services.Playback
         void SetWorkoutScale(ControlType controlType, int scale, bool pending);
         IObservable<ControlType> ScaleChangedForControlType { get; }
         IObservable<double> UserMaxMpsChanged { get; }
-        IObservable<(MetricType, string)> DebugScaleLevels { get; }
+        IObservable<(MetricType type, string description)> DebugScaleLevels { get; }
         bool EnableScalingDebug { get; set; }
         /// <summary>
         /// Reports whether a change of this many levels should produce no notification.

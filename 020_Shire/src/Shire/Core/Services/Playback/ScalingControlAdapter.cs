@@ -266,7 +266,7 @@ namespace Shire.Core.Services.Playback
 				return;
 			}
 
-			var user = await User.GetMe(fenrevioApi, syncWithServer: true, requestWithLongCache: false).ConfigureAwait(false);
+			var user = await User.GetMe(fenrevioApi, force: true).ConfigureAwait(false);
 			var scalingSettings = await user.GetWorkoutScalingSettings(fenrevioApi).ConfigureAwait(false);
 			if (scalingSettings == null)
 			{
@@ -309,8 +309,8 @@ namespace Shire.Core.Services.Playback
 				
 				inAppNotificationService?.Post(
 					new CoachingMessageNotificationData(
-						type: HowlSmartAdjustType.MaxSpeedUserOverride,
-						extraTokens: new Dictionary<string, string>
+						HowlSmartAdjustType.MaxSpeedUserOverride,
+						new Dictionary<string, string>
 						{
 							{ "maxspeed", maxSpeedString }
 						}));
@@ -770,7 +770,7 @@ namespace Shire.Core.Services.Playback
 				var currentMaxSpeedAtLevel = UnitUtil.EnsureKph(SpeedUnit.Mps, controlsTracking[KeyForControlTracking(control.Type, MaxScaleLevelAllowed + 1)].OriginalControlValueAt(latestTargetValue), 1);
 				savedMpsSpeedGovernorNextLevel = UnitUtil.EnsureMps(SpeedUnit.Kph, currentMaxSpeedAtLevel);
 
-				inAppNotificationService?.Post(new CoachingMessageNotificationData(type: HowlSmartAdjustType.SpeedGovernorLimitsReached));
+				inAppNotificationService?.Post(new CoachingMessageNotificationData(HowlSmartAdjustType.SpeedGovernorLimitsReached));
 
 				Log.Info("ScalingControl", $"UpdateSpeedControl: Max governor speed has been reached. userMaxMps=" + DebugMpsToCurrent(userMaxMps) + " savedSpeedGovernorNextLevelTo=" + DebugMpsToCurrent(savedMpsSpeedGovernorNextLevel));
 			}
@@ -886,7 +886,7 @@ namespace Shire.Core.Services.Playback
 
 					Log.Info("ScalingControl", $"UpdateMaxSpeed: userMaxMps=" + DebugMpsToCurrent(userMaxMps) + " => mpsMaxSpeedTo=" + DebugMpsToCurrent(mpsMaxSpeedTo));
 
-					var user = await User.GetMe(fenrevioApi, syncWithServer: true, requestWithLongCache: false).ConfigureAwait(false);
+					var user = await User.GetMe(fenrevioApi, force: true).ConfigureAwait(false);
 					var scalingSettings = await user.GetWorkoutScalingSettings(fenrevioApi).ConfigureAwait(false);
 					if (scalingSettings == null)
 					{

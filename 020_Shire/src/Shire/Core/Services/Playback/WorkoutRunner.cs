@@ -1,6 +1,8 @@
 #region
 
 using System;
+using System.Threading.Tasks;
+using Shire.Core.Services.Playback.ChangeLevel;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -167,6 +169,59 @@ namespace Shire.Core.Services.Playback
         public bool VideoLoading { get; set; }
 
         public IObservable<bool> WhenIsLoadingChanged { get; set; }
+
+        // The names the newer runners (BaseWorkoutRunner) give the same things.
+        public WorkoutRunnerContext RunContext { get; set; } = WorkoutRunnerContext.DefaultOnDemandContext;
+        public string WolfGeneratedId { get; set; }
+        public Workout WarmUp => Warmup;
+        public Workout CoolDown => Cooldown;
+        public bool HasStartedWarmUp => HasStartedWarmup;
+        public bool HasStartedCoolDown => HasStartedCooldown;
+        public double WorkoutElapsedSeconds
+        {
+            get { return Console?.LatestBasicInfo?.TimeSeconds ?? 0; }
+            set { }
+        }
+        public double WorkoutRunningSeconds
+        {
+            get { return Console?.LatestBasicInfo?.RunningTime ?? 0; }
+            set { }
+        }
+        public IHRTrainingService HRTrainingService { get; set; }
+        public IWorkoutChangeLevel WorkoutChangeLevel { get; set; }
+
+        /// <summary>
+        /// Nothing to prepare: the constructor sets this runner up.
+        /// </summary>
+        public void Init()
+        {
+        }
+
+        Task<bool> IWorkoutRunner.Start()
+        {
+            Start();
+            return Task.FromResult(true);
+        }
+
+        public Task StopAsync()
+        {
+            Stop();
+            return Task.CompletedTask;
+        }
+
+        public Task FinishWarmUp()
+        {
+            FinishWarmup();
+            return Task.CompletedTask;
+        }
+
+        Task<bool> IWorkoutRunner.FinishWorkout(bool completed)
+        {
+            FinishWorkout();
+            return Task.FromResult(true);
+        }
+
+        void IWorkoutRunner.EnableUserOverrides(bool forceNotifications) => EnableUserOverrides();
 
 
         public IObservable<object> WhenOverrideDecoratorChanged
@@ -773,7 +828,7 @@ namespace Shire.Core.Services.Playback
         {
             if (!acceptableStates.Contains(Console.LatestBasicInfo.CurrentState))
             {
-                throw new Exception($"console not in an acceptable state.  Expected one of: {acceptableStates.ToDelimitedString()}.  The console is in state: {Console.LatestBasicInfo.CurrentState}");
+                throw new Exception($"console not in an acceptable state.  Expected one of: {acceptableStates.ToDelimitedString(", ")}.  The console is in state: {Console.LatestBasicInfo.CurrentState}");
             }
         }
 

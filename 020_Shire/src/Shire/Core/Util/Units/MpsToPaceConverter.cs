@@ -17,7 +17,7 @@ namespace Shire.Core.Util.Units
             var useMetric = parameter.GetBool(false);
             UnitConversion.SpeedUnit unit = UnitUtil.GetSpeedUnit(useMetric);
             var convertedValue = UnitUtil.Ensure(UnitConversion.SpeedUnit.Mps, unit, value);
-            return UnitUtil.PaceSecondsPerDistanceFromSpeed(unit, convertedValue);
+            return (int)UnitUtil.PaceSecondsPerDistanceFromSpeed(unit, convertedValue);
         }
     }
 }

@@ -148,7 +148,7 @@ namespace Shire.Core.Util.WorkoutSegmentation
             // argument order differs from the other formulas.
             if (type.IsRower())
             {
-                return ConsoleTypeCalorieEstimators[type](userHeight, segment.Seconds, segment.Spm, segment.RelativeResistance);
+                return ConsoleTypeCalorieEstimators[type](userHeight, segment.Seconds, segment.Spm, segment.RelativeResistance, null);
             }
 
             // When a watts table is given, relative resistance drives the formula. Otherwise
