@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using fenreVio.Api.DataObjects;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
+using Pelrenia.Core.Console;
+using Shire.Core.FitPro.Console.Mock;
+using Shire.Core.Services.Playback;
+using Shire.Core.Util;
+using Xunit;
+
+// The tests share MvvmCross's one IoC container.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Shire.Core.Tests
+{
+    public class WorkoutRunnerTests
+    {
+        private static async Task WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < until)
+                await Task.Delay(20);
+        }
+
+        [Fact]
+        public async Task ARunnerSendsTheWorkoutsSpeedToTheConsoleAndTheWorkoutEnds()
+        {
+            // A fresh container, as at app start, in a host with no UI thread of its own: main-thread
+            // actions run at once.
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            // A simulated treadmill whose clock ticks every 10 ms.
+            var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
+            await WaitFor(() => console.IsInitialized);
+
+            // A 5-second workout at 2.5 m/s (9 kph) and 2 % incline.
+            var workout = new Workout
+            {
+                Id = "w1",
+                Target = Workout.TargetType.Seconds,
+                TargetValue = 5,
+                Controls = new List<Workout.Control>
+                {
+                    new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 2.5 },
+                    new Workout.Control { At = 0, Type = Workout.Control.ControlType.Incline, Value = 2 },
+                },
+            };
+            var states = new List<ConsoleState>();
+            using (console.WhenStateChanged.Subscribe(x => states.Add(x.Current)))
+            using (var runner = new WorkoutRunner(console, true, 70, workout, null))
+            {
+                await ((IWorkoutRunner)runner).Start();
+                await WaitFor(() => console.LatestBasicInfo.CurrentState == ConsoleState.Running);
+
+                Assert.True(runner.HasStartedWorkout);
+                Assert.Equal(9.0, console.LatestBasicInfo.Kph, 1);
+                Assert.Equal(2.0, console.LatestBasicInfo.Grade, 1);
+
+                // The target time reached, the console cools down and ends the workout.
+                await WaitFor(() => states.Contains(ConsoleState.Results));
+                Assert.Contains(ConsoleState.CoolDown, states);
+                Assert.Contains(ConsoleState.Results, states);
+                Assert.True(console.LatestBasicInfo.TimeSeconds >= 0);
+            }
+        }
+
+        [Fact]
+        public async Task AnEstimateOfATenMinuteRunGivesItsDistanceAndCalories()
+        {
+            var workout = new Workout
+            {
+                Target = Workout.TargetType.Seconds,
+                TargetValue = 600,
+                Controls = new List<Workout.Control>
+                {
+                    new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 2.5 },
+                    new Workout.Control { At = 0, Type = Workout.Control.ControlType.Incline, Value = 0 },
+                },
+            };
+
+            var stats = await WorkoutEstimator.Factory(null, 70, 1.75, isMetric: true).Estimate(workout, useCache: false);
+
+            Assert.Equal(600, stats.Seconds, 0);
+            Assert.Equal(1500, stats.Meters, 0);
+            // Running at 150 m/min on the flat uses about 33.5 ml O2/kg/min: 2.3 l/min for 70 kg, about
+            // 11.7 kcal a minute.
+            Assert.InRange(stats.Calories, 110, 125);
+        }
+    }
+}
