@@ -36,12 +36,12 @@ namespace Shire.Core.Tests
             var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
             await WaitFor(() => console.IsInitialized);
 
-            // A 5-second workout at 2.5 m/s (9 kph) and 2 % incline.
+            // A 30-second workout at 2.5 m/s (9 kph) and 2 % incline.
             var workout = new Workout
             {
                 Id = "w1",
                 Target = Workout.TargetType.Seconds,
-                TargetValue = 5,
+                TargetValue = 30,
                 Controls = new List<Workout.Control>
                 {
                     new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 2.5 },
@@ -49,21 +49,26 @@ namespace Shire.Core.Tests
                 },
             };
             var states = new List<ConsoleState>();
-            using (console.WhenStateChanged.Subscribe(x => states.Add(x.Current)))
+            double kphWhenRunning = 0, gradeWhenRunning = 0;
+            using (console.WhenStateChanged.Subscribe(x =>
+            {
+                if (x.Current == ConsoleState.Running)
+                {
+                    kphWhenRunning = console.LatestBasicInfo.Kph;
+                    gradeWhenRunning = console.LatestBasicInfo.Grade;
+                }
+                lock (states) states.Add(x.Current);
+            }))
             using (var runner = new WorkoutRunner(console, true, 70, workout, null))
             {
                 await ((IWorkoutRunner)runner).Start();
-                await WaitFor(() => console.LatestBasicInfo.CurrentState == ConsoleState.Running);
-
                 Assert.True(runner.HasStartedWorkout);
-                Assert.Equal(9.0, console.LatestBasicInfo.Kph, 1);
-                Assert.Equal(2.0, console.LatestBasicInfo.Grade, 1);
 
                 // The target time reached, the console cools down and ends the workout.
-                await WaitFor(() => states.Contains(ConsoleState.Results));
-                Assert.Contains(ConsoleState.CoolDown, states);
-                Assert.Contains(ConsoleState.Results, states);
-                Assert.True(console.LatestBasicInfo.TimeSeconds >= 0);
+                await WaitFor(() => { lock (states) return states.Contains(ConsoleState.Results); });
+                Assert.Equal(new[] { ConsoleState.Running, ConsoleState.CoolDown, ConsoleState.Results }, states.GetRange(0, 3));
+                Assert.Equal(9.0, kphWhenRunning, 1);
+                Assert.Equal(2.0, gradeWhenRunning, 1);
             }
         }
 
