@@ -17,7 +17,7 @@ namespace Shire.Core.Services
 	public class AllowedConsoleTypes
 	{
 		private readonly IFeatureFlagManager flagManager;
-		private readonly FeatureFlag featureFlag;
+		private readonly FeatureFlags featureFlag;
 
 		/// <summary>
 		/// HashSet containing all <see cref="Shire.Core.FitPro.Equipment.DataObjects.ConsoleType"/> that support the feature
@@ -27,7 +27,7 @@ namespace Shire.Core.Services
 
 		private readonly SemaphoreSlim consoleTypesLock = new SemaphoreSlim(1, 1);
 
-		public AllowedConsoleTypes(IFeatureFlagManager flagManager, FeatureFlag featureFlag)
+		public AllowedConsoleTypes(IFeatureFlagManager flagManager, FeatureFlags featureFlag)
 		{
 			this.flagManager = flagManager;
 			this.featureFlag = featureFlag;
@@ -59,7 +59,7 @@ namespace Shire.Core.Services
 				}
 
 				Log.Info("Workout",
-					$"WorkoutFeatureService:InitializeAllowedConsoleTypes: flag={featureFlag.Key} allowedConsoleTypes=[{string.Join(",", allowedConsoleTypes)}]");
+					$"WorkoutFeatureService:InitializeAllowedConsoleTypes: flag={featureFlag.GetLaunchDarklyKey()} allowedConsoleTypes=[{string.Join(",", allowedConsoleTypes)}]");
 			}
 			finally
 			{

@@ -38,7 +38,7 @@ namespace Shire.Core.Services
             {
                 var behindOrAhead = currentTime < lastDateTime ? "behind" : "ahead of";
                 Log.Trace(
-                    nameof(Settings),
+                    "Settings",
                     $"DateTime was changed, current time is {timeDifference.Duration():d\\:hh\\:mm\\:ss} {behindOrAhead} previous time");
             }
 

@@ -131,7 +131,7 @@ namespace Shire.Core.Services
             var baselineControls = temp.Controls
                 .Where(control => control.At < currentAt)
                 .GroupBy(control => control.Type)
-                .Select(controlGroup => controlGroup.MaxBy(x => x.At))
+                .Select(controlGroup => controlGroup.MaxBy(x => x.At).First())
                 .ToArray();
 
             temp.Controls.RemoveAll(x => x.At < currentAt);

@@ -9,6 +9,7 @@ using fenreVio.Logger;
 using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
+using static Shire.Core.FitPro.Console.MetricChange;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.ShireMvx;

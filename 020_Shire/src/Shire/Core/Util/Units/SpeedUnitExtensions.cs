@@ -23,6 +23,8 @@ namespace Shire.Core.Util.Units
             return 1.0;
         }
 
+        public static double EnsureKph(this SpeedUnit from, double value) => from.Convert(SpeedUnit.Kph, value);
+
         public static double Convert(this SpeedUnit from, SpeedUnit to, double value)
         {
             if (from == to) return value;
