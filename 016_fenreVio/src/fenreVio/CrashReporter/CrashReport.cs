@@ -14,6 +14,8 @@ namespace fenreVio.CrashReporter
     {
         public string Message { get; set; }
         public string Tag { get; set; }
+        public string Version { get; set; }
+        public string CurrentViewModelName { get; set; }
 
         public Type ExceptionType { get; set; }
 
@@ -55,6 +57,8 @@ namespace fenreVio.CrashReporter
             CrashReport report = existingValue as CrashReport ?? new CrashReport();
             report.Message = report.Message ?? (string)item["Message"];
             report.Tag = report.Tag ?? (string)item["Tag"];
+            report.Version = report.Version ?? (string)item["Version"];
+            report.CurrentViewModelName = (string)item["CurrentViewModelName"];
             // ExceptionType is stored in the JSON, so the exception can be rebuilt as its own
             // concrete type.
             report.ExceptionType = report.ExceptionType ?? item["ExceptionType"].ToObject<Type>();

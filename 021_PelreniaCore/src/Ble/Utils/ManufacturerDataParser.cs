@@ -14,7 +14,7 @@ namespace Pelrenia.Core.Ble.Utils
         private const string LogTag = "Ble";
 
         private static void ParsePairKeyAndHardwareTypeSequences(
-            this IBleDevice device,
+            this IDevice device,
             out byte[] pairKeyBytes,
             out byte[] hardwareTypeBytes)
         {
@@ -155,7 +155,7 @@ namespace Pelrenia.Core.Ble.Utils
             }
         }
 
-        public static BleHardwareTypeInfo GetHardwareTypeInfo(this IBleDevice device)
+        public static BleHardwareTypeInfo GetHardwareTypeInfo(this IDevice device)
         {
             // Unlike the pair key lookup, parse failures are not caught here and reach the caller.
             device.ParsePairKeyAndHardwareTypeSequences(out var pairKeyBytes, out var hardwareTypeBytes);

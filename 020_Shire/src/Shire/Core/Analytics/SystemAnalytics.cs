@@ -12,7 +12,7 @@ namespace Shire.Core.Analytics
         /// Posts the disk event under one fixed name, with the properties the event itself
         /// supplies.
         /// </summary>
-        public static Task LowDiskSpace(this ICoreAnalytics analytics, SystemResources.DiskSpaceEvent diskSpaceEvent)
+        public static Task LowDiskSpace(this ICoreAnalytics analytics, DiskSpaceEvent diskSpaceEvent)
         {
             return analytics.PostEvent(EventLowDiskSpace, diskSpaceEvent.AnalyticsProperties());
         }

@@ -56,7 +56,21 @@ namespace Shire.Core.Music.FeedFm
 
         protected ILockScreenMediaSettings LockScreenMediaSettings { get; }
 
-        public PauseMusicType PauseType { get; protected set; }
+        private PauseMusicType pauseType;
+
+        public PauseMusicType PauseType
+        {
+            get { return pauseType; }
+            protected set
+            {
+                pauseType = value;
+                pauseStateChanged?.OnNext(value);
+            }
+        }
+
+        public IObservable<PauseMusicType> WhenPauseStateChanged => pauseStateChanged;
+
+        protected Rxs.Subject<PauseMusicType> pauseStateChanged = new Rxs.Subject<PauseMusicType>();
 
         public IObservable<AudioPlayerState> WhenPlayerStateChanged => playerStateChanged;
 
@@ -196,6 +210,9 @@ namespace Shire.Core.Music.FeedFm
         {
             playerStateChanged?.Dispose();
             playerStateChanged = null;
+
+            pauseStateChanged?.Dispose();
+            pauseStateChanged = null;
 
             playerAvailable?.Dispose();
             playerAvailable = null;

@@ -30,6 +30,10 @@ namespace Shire.Core.Music.FeedFm
         bool IsPlaying { get; }
 
         IObservable<AudioPlayerState> WhenPlayerStateChanged { get; }
+        /// <summary>
+        /// Each new PauseType, as it is set.
+        /// </summary>
+        IObservable<PauseMusicType> WhenPauseStateChanged { get; }
         IObservable<string> WhenPlayerAvailable { get; }
         IObservable<AudioPlayerStation> WhenStationChanged { get; }
         IObservable<AudioTrack> WhenPlayStarted { get; }

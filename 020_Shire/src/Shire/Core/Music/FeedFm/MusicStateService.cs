@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using fenreVio.CrashReporter;
 using fenreVio.Logger;
@@ -25,7 +26,7 @@ namespace Shire.Core.Music.FeedFm
 			feedFm = audioService;
 
 			feedFmServiceStateChanged?.Dispose();
-			feedFmServiceStateChanged = feedFm?.WhenPlayerStateChanged?.SubscribeAsyncWithErrorLogging(
+			feedFmServiceStateChanged = feedFm?.WhenPlayerStateChanged?.Select(FeedFmExtensions.ToMusicState).SubscribeAsyncWithErrorLogging(
 				HandleAudioServiceStateChanges);
 
 			feedFmServicePauseStateChanged?.Dispose();
@@ -49,7 +50,7 @@ namespace Shire.Core.Music.FeedFm
 
 		private MusicState RetrieveFeedFmState()
 		{
-			return feedFm.ActiveState;
+			return feedFm.ActiveState.ToMusicState();
 		}
 
 		#region Service notifications
