@@ -11,7 +11,8 @@ namespace fenreVio.Api
         fenrevio,
         google,
         facebook,
-        Facebook
+        Facebook,
+        Google
     }
     /// <summary>
     /// Outcome of every login and account check; the Available values describe success for
@@ -71,6 +72,12 @@ namespace fenreVio.Api
         Other,
         DeviceTypeNotAuthorized,
         WrongCredentials,
-        AuthenticationTimedOut
+        AuthenticationTimedOut,
+        EmailNotRegistered,
+        UsernameAlreadyExists,
+        UsernameNotFound,
+        InvalidUserNameOrPassword,
+        AccountCreationFailed,
+        ServerSideFailure
     }
 }

@@ -37,6 +37,7 @@ namespace Shire.Core.Analytics
         private const string EventWVSCacheMiss = "WebViewStore Cache Miss";
         private const string EventWebViewFinishedLoading = "WebView Finished Loading";
         private const string EventHeadphonesPaired = "Headphones Paired";
+        private const string EventExcessiveFitProCommTimeouts = "Excessive FitPro Comm Timeouts";
         #endregion
         protected IDisposable WhenDateChangedSub { get; private set; }
         protected IDisposable UserChangeSubscription { get; private set; }
@@ -112,6 +113,12 @@ namespace Shire.Core.Analytics
             {
                 properties["consoleUUID"] = consoleUuid;
             }
+        }
+
+        public async Task ExcessiveFitProCommTimeouts(int timeoutCount)
+        {
+            var dict = new Dictionary<string, object> { { "timeoutCount", timeoutCount } };
+            await this.PostEvent(EventExcessiveFitProCommTimeouts, dict);
         }
 
         public async Task HeadphonesPaired(string headphoneName)

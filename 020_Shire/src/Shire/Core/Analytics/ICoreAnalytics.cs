@@ -29,6 +29,10 @@ namespace Shire.Core.Analytics
 		Task PostEvent(string eventName, IDictionary<string, object> properties = null);
 		Task HeadphonesPaired(string headphoneName);
 		/// <summary>
+		/// The console missed this many periodic-data replies in one connection.
+		/// </summary>
+		Task ExcessiveFitProCommTimeouts(int timeoutCount);
+		/// <summary>
 		/// Adds this console's id (the saved console Guid) to an event's properties, when it is known.
 		/// </summary>
 		void AddConsoleUUID(IDictionary<string, object> properties);

@@ -20,6 +20,13 @@ namespace Shire.Core.Extensions
     public static class ConsoleExtensions
     {
         /// <summary>
+        /// True for the consoles that stand in for a machine with no connection (strength, yoga, stretch ...).
+        /// </summary>
+        public static bool IsNonconnectedConsole(this FenreVioProConsole console) => console is Shire.Core.FitPro.Console.Mock.Nonconnected.INonconnectedFitProConsole;
+
+        public static bool IsNonconnectedConsole(this IFitnessConsole console) => console is Pelrenia.Core.Mock.Nonconnected.INonconnectedFitnessConsole;
+
+        /// <summary>
         /// True only for WarmUp and CoolDown; Pause and Running count as outside.
         /// </summary>
         public static bool InWarmupCooldown(this IConsoleBasicInfo info)

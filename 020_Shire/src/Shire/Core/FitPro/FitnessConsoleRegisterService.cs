@@ -10,6 +10,7 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Support;
 using Refit;
 using Shire.Core.FitPro.Console;
+using Shire.Core.Extensions;
 
 namespace Shire.Core.FitPro
 {

@@ -169,7 +169,7 @@ namespace Shire.Core.Services.Update
             var versionFileString = await ReadFile(VersionFileName, versionSS);
             // An empty version file (created by ReadFile on first read) is passed straight to the
             // factory; a null result means no update is pending.
-            var version = UpdateVersion.Factory(versionString: versionFileString);
+            var version = UpdateVersion.Factory(versionFileString);
             return version;
         }
 

@@ -27,6 +27,8 @@ namespace Shire.Core.Services.Update
         Completed,
         Initializing,
         ActivateReset,
-        Scanning
+        Scanning,
+        DfuCompleted,
+        FirmwareUpdateFailed
     }
 }
