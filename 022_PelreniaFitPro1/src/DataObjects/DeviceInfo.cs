@@ -48,7 +48,8 @@ namespace Pelrenia.FitPro1.DataObjects
             Spanish = 2,
             German = 3,
             Italian = 4,
-            Portuguese = 5
+            Portuguese = 5,
+            None
         }
 
         public int ConfigSize { get; set; }

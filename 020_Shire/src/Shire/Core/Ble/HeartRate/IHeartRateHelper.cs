@@ -43,6 +43,7 @@ namespace Shire.Core.Ble.HeartRate
 		IObservable<bool> WhenHeartRateConnectionInitialized { get; }
 		IObservable<bool> WhenHeartRateConnectionLost { get; }
 		IObservable<int> WhenStrapHeartRateUpdated { get; }
+		IObservable<bool> WhenConnectionChanged { get; }
 		void ForceHeartRateDisconnect();
     }
 }

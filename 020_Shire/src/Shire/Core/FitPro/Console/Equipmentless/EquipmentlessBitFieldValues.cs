@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reactive.Linq;
 using fenreVio.Extensions;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -29,6 +30,8 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 		/// </summary>
 		/// <value>The when bit fields changed.</value>
 		public IObservable<IList<BitField>> WhenBitFieldsChanged { get; set; }
+
+		public IObservable<BitField> WhenBitFieldChanged => WhenBitFieldsChanged?.SelectMany(fields => fields);
 
 		/// <summary>
 		/// Gets or sets the current workout mode.

@@ -83,7 +83,7 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 				DefaultLanguage = Pelrenia.FitPro1.DataObjects.SystemDeviceInfo.SystemLanguage.None,
 				ConsoleName = this.GetType().Name,
 			};
-			this.PrimaryDevice = new Shire.Core.FitPro.Equipment.DataObjects.DeviceInfo();
+			this.PrimaryDevice = new Pelrenia.FitPro1.DataObjects.DeviceInfo();
 			this.VersionInfo = new Pelrenia.FitPro1.DataObjects.VersionInfo();
 			this.ConsoleInfo = new EquipmentlessConsoleInfo();
 			// The console acts as its own equipment console; LatestBasicInfo is built from it, so
@@ -327,15 +327,15 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 		{
 		}
 
-		public override void SetTargetWatts(int target)
+		public void SetTargetWatts(int target)
 		{
 		}
 
-		public override void ToggleConstantWattsMode(bool enabled)
+		public void ToggleConstantWattsMode(bool enabled)
 		{
 		}
 
-		public override Task<bool> SetWeight(double weightKgs)
+		public Task<bool> SetWeight(double weightKgs)
 		{
 			return Task.FromResult(true);
 		}
@@ -356,7 +356,7 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 			this.QueueManager = null;
 			this.PrimaryDevice?.Dispose();
 			this.PrimaryDevice = null;
-			this.LatestBasicInfo?.Dispose();
+			(this.LatestBasicInfo as IDisposable)?.Dispose();
 			this.LatestBasicInfo = null;
 			this.ConsoleInfo = null;
 			this.VersionInfo = null;
