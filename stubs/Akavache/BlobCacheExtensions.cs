@@ -18,6 +18,9 @@ namespace Akavache
         public static IObservable<Unit> InsertObject<T>(this IBlobCache blobCache, string key, T value, DateTimeOffset? absoluteExpiration = null)
             => Objects(blobCache).InsertObject(key, value, absoluteExpiration);
 
+        public static IObservable<Unit> InsertObject<T>(this IBlobCache blobCache, string key, T value, TimeSpan expiration)
+            => blobCache.InsertObject(key, value, DateTimeOffset.Now + expiration);
+
         public static IObservable<Unit> InsertObjects<T>(this IBlobCache blobCache, IDictionary<string, T> keyValuePairs, DateTimeOffset? absoluteExpiration = null)
             => keyValuePairs.ToObservable().SelectMany(kv => blobCache.InsertObject(kv.Key, kv.Value, absoluteExpiration)).LastOrDefaultAsync().Select(_ => Unit.Default);
 
