@@ -32,7 +32,7 @@ namespace Wolf.Core.Services
             
             // Turning the daily mocking kit on or off is also passed to the mock console, when one
             // is connected.
-            if (flag.HasFlag(FeatureFlags.DailyMockingKit) && Mvx.TryResolve(out ILocalSettings ls))
+            if (flag == FeatureFlags.DailyMockingKit && Mvx.TryResolve(out ILocalSettings ls))
             {
                 if (ls.Console is MockFitProConsoleBase mockConsole)
                 {

@@ -63,11 +63,11 @@ namespace Shire.Core.Services
         {
             get
             {
-                return _flags;
+                return enabledFlags.Aggregate(FeatureFlags.None, (all, flag) => all | flag);
             }
         }
 
-        private FeatureFlags _flags;
+        private readonly HashSet<FeatureFlags> enabledFlags = new HashSet<FeatureFlags>();
 
         public FeatureFlagManager(IFenrevioApiService fenrevioApiService, IWifiService wifiService)
         {
@@ -129,7 +129,7 @@ namespace Shire.Core.Services
 
         private void ResetFeatureFlags()
         {
-            _flags = FeatureFlags.None;
+            enabledFlags.Clear();
         }
 
         public async Task SyncRemoteFlags(bool ignoreRecentSync = false)
@@ -223,8 +223,23 @@ namespace Shire.Core.Services
         {
             // HasFlag is a bitwise test, so a flag whose value is 0, such as None if it is defined
             // as zero, always reports true.
-            return _flags.HasFlag(flag);
+            return enabledFlags.Contains(flag);
         }
+
+        /// <summary>
+        /// The flag's value once a sync has set it; a flag with no LaunchDarkly key, or any flag before the
+        /// first sync, answers the default unless it was turned on here.
+        /// </summary>
+        public bool IsFeatureEnabled(FeatureFlags flag, bool defaultValue)
+        {
+            if (flag.GetLaunchDarklyKey() == null || lastLaunchDarklySyncDate == DateTime.MinValue)
+            {
+                return IsFeatureEnabled(flag) || defaultValue;
+            }
+            return IsFeatureEnabled(flag);
+        }
+
+        public bool GetBool(FeatureFlags flag, bool defaultValue = false) => IsFeatureEnabled(flag, defaultValue);
 
         /// <summary>
         /// Methods that return a String value (such as flag URLS)
@@ -295,11 +310,11 @@ namespace Shire.Core.Services
             {
                 // Flags combine bitwise, so this relies on FeatureFlags having distinct bit
                 // values.
-                _flags |= flag;
+                enabledFlags.Add(flag);
             }
             else
             {
-                _flags &= ~flag;
+                enabledFlags.Remove(flag);
             }
         }
     }

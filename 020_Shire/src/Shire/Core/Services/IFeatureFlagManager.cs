@@ -14,6 +14,11 @@ namespace Shire.Core.Services
         /// </summary>
         Task SyncRemoteFlags(bool ignoreRecentSync = false);
         bool IsFeatureEnabled(FeatureFlags flag);
+        /// <summary>
+        /// defaultValue answers for a flag the sync has not set.
+        /// </summary>
+        bool IsFeatureEnabled(FeatureFlags flag, bool defaultValue);
+        bool GetBool(FeatureFlags flag, bool defaultValue = false);
         void ToggleFeature(FeatureFlags flag, bool enable);
         string GetString(FeatureFlags flag);
         /// <summary>
