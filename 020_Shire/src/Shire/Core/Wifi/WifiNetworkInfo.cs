@@ -20,6 +20,11 @@ namespace Shire.Core.Wifi
             Wep,
             None,
             Unsupported,
+            Unknown,
+            WPA2,
+            WPA,
+            WEP,
+            NONE,
             Open
         }
 
