@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Analytics;
@@ -5,6 +6,7 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Analytics;
 using Shire.Core.FitPro;
+using Wolf.Core.Services.UploadWorkoutLogs;
 
 namespace Wolf.Core.Analytics
 {
@@ -28,5 +30,14 @@ namespace Wolf.Core.Analytics
         Task SuccessfulIapFailedApi(IDictionary<string, string> info);
         Task OnboardingVideoSkipped();
         Task OnboardingVideoWasntSkipped();
+        /// <summary>
+        /// One upload try of a workout log (first or retry), with its outcome and the exception caught, if any.
+        /// </summary>
+        Task ActivityLogUploadAttempt(ActivityLog log, DetailedUploadResult uploadResult, bool isRetry, Exception exception);
+        /// <summary>
+        /// The log's identifying properties, as events and error reports attach them.
+        /// </summary>
+        IDictionary<string, object> ActivityLogProperties(ActivityLog activityLog);
+        Task LeaderboardPercentageOfTimeOn(Workout workout, int leaderboardShowingSeconds, int workoutDurationSeconds, int rank);
     }
 }

@@ -14,6 +14,7 @@ using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Hardware;
 using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using Pelrenia.Core.Console;
 
 namespace Wolf.Core.Analytics
@@ -35,6 +36,8 @@ namespace Wolf.Core.Analytics
         private const string EventVideoFailedToLoadInWorkout = "Video Failed to Load in a Workout";
         private const string EventEndedWorkoutWithLoadingWorkoutBackButton = "Ended Workout With Loading Workout Back Button";
         private const string EventFitPro = "FitPro";
+        private const string EventActivityLogUploadAttempt = "Activity Log Upload Attempt";
+        private const string EventLeaderboardPercentageOfTimeOn = "Leaderboard Percentage Of Time On";
 
         private readonly ILocalSettings localSettings;
         private IScreenSaverHandler _screenSaverHandler;
@@ -234,6 +237,48 @@ namespace Wolf.Core.Analytics
         public async Task OnboardingVideoWasntSkipped()
         {
             await PostEvent(EventOnboardingVideoWasntSkipped, null);
+        }
+
+        public async Task ActivityLogUploadAttempt(ActivityLog log, DetailedUploadResult uploadResult, bool isRetry, Exception exception)
+        {
+            var properties = ActivityLogProperties(log);
+            properties.Add("result", uploadResult?.Result.ToString());
+            properties.Add("errorCode", uploadResult?.ErrorCode.ToString());
+            properties.Add("isRetry", isRetry);
+            if (exception != null)
+            {
+                properties.Add("exception", $"{exception.GetType().Name}: {exception.Message}");
+            }
+
+            await PostEvent(EventActivityLogUploadAttempt, properties);
+        }
+
+        public IDictionary<string, object> ActivityLogProperties(ActivityLog activityLog)
+        {
+            var properties = new Dictionary<string, object>();
+            if (activityLog == null)
+            {
+                return properties;
+            }
+
+            properties.Add("activityLogId", activityLog.Id);
+            properties.Add("workoutId", activityLog.WorkoutId);
+            properties.Add("programId", activityLog.ProgramId);
+            properties.Add("type", activityLog.Type);
+            properties.Add("duration", activityLog.Duration);
+            properties.Add("start", activityLog.Start);
+            return properties;
+        }
+
+        public async Task LeaderboardPercentageOfTimeOn(Workout workout, int leaderboardShowingSeconds, int workoutDurationSeconds, int rank)
+        {
+            var properties = WorkoutProperties(workout);
+            properties.Add("leaderboardSeconds", leaderboardShowingSeconds);
+            properties.Add("workoutSeconds", workoutDurationSeconds);
+            // The share of the workout the leaderboard was on screen, in whole percent.
+            properties.Add("percentageOfTimeOn", workoutDurationSeconds > 0 ? (int)Math.Round(100.0 * leaderboardShowingSeconds / workoutDurationSeconds) : 0);
+            properties.Add("rank", rank);
+            await PostEvent(EventLeaderboardPercentageOfTimeOn, properties);
         }
 
         /// <summary>

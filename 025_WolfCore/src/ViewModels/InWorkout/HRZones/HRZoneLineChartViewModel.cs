@@ -19,6 +19,7 @@ using Wolf.Core.Models;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Charts;
+using Wolf.Core.Util;
 using WorkoutFeatureEnum = Shire.Core.Services.WorkoutFeatureEnum;
 
 namespace Wolf.Core.ViewModels.InWorkout.HRZones
