@@ -13,6 +13,7 @@ using Shire.Core.ShireMvx;
 using Wolf.Core.ErrorHandling;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.UploadWorkoutLogs;
+using IUploadWorkoutLogsService = Wolf.Core.Services.UploadWorkoutLogs.IUploadWorkoutLogsService;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.ConsoleError;
 using Wolf.Core.ViewModels.Dashboard;
@@ -107,7 +108,7 @@ namespace Wolf.Core.Services.PostWorkout
 			var consoleState = currentConsoleService.Console?.LatestBasicInfo?.CurrentState;
 			if (consoleState == ConsoleState.SafetyKeyMissing || consoleState == ConsoleState.SafetyKeyInserted)
 			{
-				ConsoleStateChangeHandler<SafetyKeyDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter);
+				ConsoleStateChangeHandler<SafetyKeyDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter, false, false);
 			}
 		}
 
@@ -116,7 +117,7 @@ namespace Wolf.Core.Services.PostWorkout
 			var consoleState = currentConsoleService.Console?.LatestBasicInfo?.CurrentState;
 			if (consoleState == ConsoleState.ConsoleError)
 			{
-				ConsoleStateChangeHandler<ConsoleErrorDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter);
+				ConsoleStateChangeHandler<ConsoleErrorDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter, false, false);
 			}
 		}
 

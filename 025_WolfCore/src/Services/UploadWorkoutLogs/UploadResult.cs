@@ -64,6 +64,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
         /// JsonExceptions
         /// </summary>
         JSONException,
-        Successful
+        // another version's name of Success (the post-workout delete compares with it)
+        Successful = Success
     }
 }

@@ -62,7 +62,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             var platformVolume = platformMediaVolumeService?.GetPlatformMediaVolume();
             if (platformVolume != null && deviceInformation.IsStrengthMirror)
             {
-                mediaSettings.UpdateStrengthMirrorSystemVolume(platformVolume.Value);
+                mediaSettings.UpdateStrengthMirrorSystemVolume(platformVolume.Value, true);
             }
         }
 
@@ -73,7 +73,7 @@ namespace Wolf.Core.Services.WorkoutContainer
                 // Console volume 0–100 maps to 0–1, for example 70 becomes 0.7 and 150 becomes 1.
                 var normalizedVolume = MathUtils.Clamp(volume / 100.0f, 0, 1);
                 platformMediaVolumeService?.SetPlatformMediaVolume(normalizedVolume);
-                mediaSettings.UpdateStrengthMirrorSystemVolume(normalizedVolume);
+                mediaSettings.UpdateStrengthMirrorSystemVolume(normalizedVolume, true);
                 _whenVolumeChangeCompleted?.OnNext(true);
                 return;
             }
