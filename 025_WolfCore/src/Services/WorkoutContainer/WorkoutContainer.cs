@@ -1,4 +1,5 @@
 using fenreVio.Api.DataObjects;
+using fenreVio.Collections;
 using fenreVio.Logger;
 using Shire.Core.Ble.HeartRate;
 using Shire.Core.Extensions;
