@@ -10,5 +10,9 @@ namespace Shire.Core.Util.Hardware
         bool SupportsAdaptiveStreaming { get; }
 
         bool IsAndroid { get; }
+
+        bool IsIos { get; }
+
+        string OperatingSystemVersion { get; }
     }
 }
