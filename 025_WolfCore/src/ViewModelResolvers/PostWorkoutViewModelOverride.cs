@@ -143,7 +143,7 @@ namespace Wolf.Core.ViewModelResolvers
         private bool IsSuccessfulUpload(MvxViewModelRequest request)
         {
             request.ParameterValues.TryGetValue(nameof(LogScreenViewModel.NavigationParameters.UploadResult), out string uploadResult);
-            return uploadResult?.Equals(UploadWorkoutLogs.UploadResult.Success.ToString()) ?? false;
+            return uploadResult?.Equals(Services.UploadWorkoutLogs.UploadResult.Success.ToString()) ?? false;
         }
 
         private bool ParseBoolParameter(MvxViewModelRequest request, string parameterKey)

@@ -106,8 +106,7 @@ namespace Wolf.Core.Converters.Favorites {
                         var stats = await workoutEstimator.Estimate(
                                         value,
                                         value.ConstantMapWorkoutPaceMps(localSettings.IsMetric,
-                                            localSettings.Console?.ConsoleInfo?.MachineType ?? ConsoleType.Unknown),
-                                        advanceProgressTime: true
+                                            localSettings.Console?.ConsoleInfo?.MachineType ?? ConsoleType.Unknown)
                                         );
 
 

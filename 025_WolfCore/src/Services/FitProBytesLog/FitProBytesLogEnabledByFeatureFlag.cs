@@ -12,7 +12,7 @@ namespace Wolf.Core.Services.FitProBytesLog
     /// </summary>
     public class FitProBytesLogEnabledByFeatureFlag : FenreVioProBytesLogger
     {
-        private readonly FeatureFlag featureFlag;
+        private readonly FeatureFlags featureFlag;
         private readonly FenreVioProBytesLogger logger;
 
         private readonly ConcurrentQueue<(PacketType, byte[])> bytesToLog = new ConcurrentQueue<(PacketType, byte[])>();
@@ -35,7 +35,7 @@ namespace Wolf.Core.Services.FitProBytesLog
             return Mvx.TryResolve(out IFeatureFlagManager flagManager) ? flagManager : null;
         }
 
-        public FitProBytesLogEnabledByFeatureFlag(FeatureFlag featureFlag, FenreVioProBytesLogger logger)
+        public FitProBytesLogEnabledByFeatureFlag(FeatureFlags featureFlag, FenreVioProBytesLogger logger)
         {
             this.featureFlag = featureFlag;
             this.logger = logger;

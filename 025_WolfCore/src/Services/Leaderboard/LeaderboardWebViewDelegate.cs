@@ -17,6 +17,7 @@ using Wolf.Core.Source.Services.Webview;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 using Wolf.Core.WebView;
+using WebviewReloader = Wolf.Core.WebView.WebviewReloader;
 
 namespace Wolf.Core.Services.Leaderboard
 {

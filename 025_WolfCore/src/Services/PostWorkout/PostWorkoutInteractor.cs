@@ -13,7 +13,6 @@ using Shire.Core.ShireMvx;
 using Wolf.Core.ErrorHandling;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.UploadWorkoutLogs;
-using IUploadWorkoutLogsService = Wolf.Core.Services.UploadWorkoutLogs.IUploadWorkoutLogsService;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.ConsoleError;
 using Wolf.Core.ViewModels.Dashboard;
@@ -44,7 +43,7 @@ namespace Wolf.Core.Services.PostWorkout
 		private readonly ILocalSettings settings;
 		private readonly IDialogPresenter dialogPresenter;
 		private readonly IDeviceInformation deviceInfo;
-		private readonly IUploadWorkoutLogsService uploadWorkoutLogsService;
+		private readonly UploadWorkoutLogs.IUploadWorkoutLogsService uploadWorkoutLogsService;
 		private readonly Plugin.Connectivity.Abstractions.IConnectivity connectivity;
 		private readonly IActivityLogRepository activityLogRepository;
 		private readonly ICompetitionService competitionService;
@@ -68,7 +67,7 @@ namespace Wolf.Core.Services.PostWorkout
 		public PostWorkoutInteractor(ILocalSettings settings,
 		                             IDialogPresenter dialogPresenter,
 		                             IDeviceInformation deviceInfo,
-		                             IUploadWorkoutLogsService uploadWorkoutLogsService,
+		                             UploadWorkoutLogs.IUploadWorkoutLogsService uploadWorkoutLogsService,
 		                             Plugin.Connectivity.Abstractions.IConnectivity connectivity,
 		                             IActivityLogRepository activityLogRepository,
 		                             ICompetitionService competitionService,

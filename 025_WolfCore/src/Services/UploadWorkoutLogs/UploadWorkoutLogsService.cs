@@ -159,7 +159,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
         {
             try
             {
-                await this.crashReporter.ReportError($"{exception.GetType()}: {exception.Message}", exception, submitNow: true).ConfigureAwait(false);
+                await this.crashReporter.ReportError($"{exception.GetType()}: {exception.Message}", exception).ConfigureAwait(false);
             }
             catch (Exception reportSendException)
             {

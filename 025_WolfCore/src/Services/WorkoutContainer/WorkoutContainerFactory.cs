@@ -187,11 +187,11 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             if (recommendedMix != null)
             {
-                popMusicService = new WorkoutPopMusicInfoService(recommendedMix, fenrevioApi, autoPlayInWorkout: true);
+                popMusicService = new WorkoutPopMusicInfoService(recommendedMix, fenrevioApi);
             }
             else
             {
-                popMusicService = new WorkoutMusicInfoService(workout, blobCache, autoPlayInWorkout: true);
+                popMusicService = new WorkoutMusicInfoService(workout, blobCache);
             }
             try
             {
