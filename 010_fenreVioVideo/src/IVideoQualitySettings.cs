@@ -18,6 +18,7 @@ namespace fenreVio.Video
         int MinDurationToRetainAfterDiscardMs { get; }
         float BandwidthFraction { get; }
         float BufferedFractionToLiveEdgeForQualityIncrease { get; }
+        int MinTimeBetweenBufferReevaluationMs { get; }
         int InitialBitrateEstimate { get; }
 
         bool ViewportOrientationMayChange { get; }

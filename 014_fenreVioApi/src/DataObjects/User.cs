@@ -160,6 +160,10 @@ namespace fenreVio.Api.DataObjects
 
 		public bool IsVelleNiaUser { get; set; }
 
+		public bool IsSecondary { get; set; }
+
+		public bool IsPaused { get; set; }
+
 		[JsonConverter(typeof(fenreVio.Api.Util.YearMonthDayConverter))]
 		public DateTime? Expiration { get; set; }
 

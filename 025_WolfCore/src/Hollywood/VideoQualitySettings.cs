@@ -205,6 +205,8 @@ namespace Wolf.Core.Hollywood
         public float BandwidthFraction => VodSettings.BandwidthFraction;
         public float BufferedFractionToLiveEdgeForQualityIncrease => VodSettings.BufferedFractionToLiveEdgeForQualityIncrease;
         public int InitialBitrateEstimate => VodSettings.InitialBitrateEstimate;
+        // No flag sets it: the player's own default.
+        public int MinTimeBetweenBufferReevaluationMs => 2000;
 
         public VideoQualitySettings(IFeatureFlagManager featureFlagManager)
         {

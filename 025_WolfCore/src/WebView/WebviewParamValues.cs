@@ -13,6 +13,10 @@ namespace Wolf.Core.Webview {
         public static string WebviewParamValue(bool value) {
             return value ? "true" : "false";
         }
+
+        public static string WebviewParamValue(bool? value) {
+            return WebviewParamValue(value == true);
+        }
     }
 
     public static class WebviewParamValueExtensions {

@@ -21,6 +21,8 @@ namespace fenreVio.Mathematics
 			return (int)(Math.Round(value / nearest, MidpointRounding.AwayFromZero) * nearest);
 		}
 
+		public static int RoundToNearest(this int value, int nearest) => RoundToNearest((double)value, nearest);
+
 		/// <summary>
 		/// Linear interpolation: from at t = 0, to at t = 1; t is not clamped.
 		/// </summary>

@@ -8,7 +8,6 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using Wolf.Core.Analytics;
 using Wolf.Core.RetailDemo.Services;
-using Wolf.Core.RetailDemo.Services.StrengthMirror;
 using Wolf.Core.Services;
 
 namespace Wolf.Core.RetailDemo.ViewModels
@@ -27,7 +26,6 @@ namespace Wolf.Core.RetailDemo.ViewModels
         protected readonly IWolfAnalytics analytics;
 
         protected bool isNavigatingAway;
-        protected bool isDisposed;
 
         protected ITouchMonitor StrengthMirrorTouchMonitor { get; }
 
@@ -113,12 +111,6 @@ namespace Wolf.Core.RetailDemo.ViewModels
                 return false;
             }
             return UpdateBindableAssetListWithAssetPath(assetFileName, list);
-        }
-
-        public override void Dispose()
-        {
-            isDisposed = true;
-            base.Dispose();
         }
     }
 }

@@ -40,6 +40,35 @@ namespace Wolf.Core.RetailDemo.ViewModels
         }
 
         /// <summary>
+        /// Shows the view model as the only one on the navigation stack.
+        /// </summary>
+        protected bool GoToViewModelAndClearNavStack<TViewModel>(object parameterValuesObject = null, IMvxBundle presentationBundle = null)
+            where TViewModel : IMvxViewModel
+        {
+            return ShowViewModel<TViewModel>(parameterValuesObject, presentationBundle ?? Shire.Core.ShireMvx.ShireViewParams.ClearStackToRequested());
+        }
+
+        /// <summary>
+        /// Back to the demo mode's screensaver, when the device is in demo mode; false otherwise.
+        /// </summary>
+        protected bool GoToRetailDemoModeScreensaverIfInDemoMode(bool keepNavStack = false, object parameterValuesObject = null, IMvxBundle presentationBundle = null)
+        {
+            if (DemoMode1Service?.IsInDemoMode != true)
+            {
+                return false;
+            }
+            return keepNavStack
+                ? ShowViewModel<RetailDemoModeScreensaverViewModel>(parameterValuesObject, presentationBundle)
+                : GoToViewModelAndClearNavStack<RetailDemoModeScreensaverViewModel>(parameterValuesObject, presentationBundle);
+        }
+
+        protected bool GoToStrengthMirrorDemoModeScreensaverIfInDemoMode()
+        {
+            return DemoMode1Service?.IsInDemoMode == true
+                   && GoToViewModelAndClearNavStack<StrengthMirrorDemoModeScreensaverViewModel>();
+        }
+
+        /// <summary>
         /// Disposable objects are released on close as well as on Dispose, so overrides of
         /// DisposeDisposableObjects must tolerate being called twice.
         /// </summary>

@@ -54,7 +54,7 @@ namespace Wolf.Core.Services.WebView
             
             string typeName = uri.Host;
             Stack<string> stringStack = new Stack<string>(
-                    uri.PathAndQuery.TrimStart('/').Split('/')
+                    uri.PathAndQuery.TrimStart('/').Split('/').AsEnumerable()
                         .Reverse());
 
             if (stringStack.Count == 0)

@@ -165,9 +165,9 @@ namespace Wolf.Core.Services.WebView
                 case OnMissedWorkoutKeyString:
                     return user.OnMissedWorkout;
                 case PreferredWorkoutLengthMinKeyString:
-                    return user.PreferredWorkoutLengthMin?.ToString();
+                    return user.PreferredWorkoutLenghMin?.ToString();
                 case PreferredWorkoutLengthMaxKeyString:
-                    return user.PreferredWorkoutLengthMax?.ToString();
+                    return user.PreferredWorkoutLenghMax?.ToString();
                 case OrganizationCodeKeyString:
                     return user.OrganizationCode;
                 case GoogleKeyString:

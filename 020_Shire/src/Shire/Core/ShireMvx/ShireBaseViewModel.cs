@@ -96,6 +96,13 @@ namespace Shire.Core.ShireMvx
         }
 
         /// <summary>
+        /// Called by the view once it is visible, after OnViewShown.
+        /// </summary>
+        public virtual void OnAfterViewShown()
+        {
+        }
+
+        /// <summary>
         /// A null property is ignored. The handler is never removed.
         /// </summary>
         public void RegisterChangedCallback (INotifyChange property, string propertyName)
