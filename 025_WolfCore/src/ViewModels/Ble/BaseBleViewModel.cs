@@ -32,7 +32,7 @@ namespace Wolf.Core.ViewModels.Ble
         /// </summary>
         protected new BleDialogInitializationData ArbitraryData
         {
-            get => base.ArbitraryData;
+            get => base.ArbitraryData as BleDialogInitializationData;
             set => base.ArbitraryData = value;
         }
         

@@ -136,7 +136,7 @@ namespace Wolf.Core.ViewModels.Ble
                 if (bleConsoleService?.ConnectionState != ConsoleConnectionState.Connected
                     && bleConsoleService?.ConnectionState != ConsoleConnectionState.Connecting)
                 {
-                    bleConsoleService?.DisconnectImmediate();   
+                    bleConsoleService?.DisconnectImmediate(false);   
                 }
 
                 // The view was hidden while waiting, so no Try Again screen should pop up over
@@ -184,7 +184,7 @@ namespace Wolf.Core.ViewModels.Ble
         {
         	// A failed lookup of supported versions drops the machine link. The no-internet dialog
         	// appears only when offline, and once reconnected it offers Try Again.
-        	bleConsoleService?.DisconnectImmediate();
+        	bleConsoleService?.DisconnectImmediate(false);
         	if (!aiq.IsConnected) {
         		// If disconnected, allow the user to connect to WIFi
 	        	InvokeOnMainThread(() =>
@@ -285,7 +285,7 @@ namespace Wolf.Core.ViewModels.Ble
 			
 			AnimationState.Value = BleAnimationState.Error;
 			
-			bleConsoleService?.DisconnectImmediate();
+			bleConsoleService?.DisconnectImmediate(false);
 			
 			var initData = new TryAgainDialogInitializationData
 			{
@@ -323,7 +323,7 @@ namespace Wolf.Core.ViewModels.Ble
 		{
 			AnimationState.Value = BleAnimationState.Error;
 			
-			bleConsoleService?.DisconnectImmediate();
+			bleConsoleService?.DisconnectImmediate(false);
 			
 			var initData = new TryAgainDialogInitializationData
 			{

@@ -1,9 +1,10 @@
 using fenreVio.Video;
 
-using Resources = Wolf.Core.Resources.AppStrings;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {
+    using Resources = Wolf.Core.Resources.AppStrings;
+
     /// <summary>
     /// Display labels for one video quality choice; Description and ShortDescription are recomputed
     /// whenever Quality or QualitySetByAuto changes, so they never go stale.

@@ -20,6 +20,6 @@ namespace Shire.Core.Util.CreditCard
         Switch,
         Visa,
         Unknown,
-        Mastercard
+        Mastercard = MasterCard
     }
 }
