@@ -281,8 +281,8 @@ namespace Wolf.Core.Hollywood
             isHeadphoneMaxEnabled = isHeadphoneMaxEnabled && headphoneConnection.IsConnected();
             var clampedHeadphoneSafeVolume = GetHeadphoneSafeVolume(audio);
             var clampedHeadphoneSafeTrainerVolume = GetHeadphoneSafeVolume(video);
-            MediaService.SetMusicVolume(clampedHeadphoneSafeVolume, save: true);
-            MediaService.SetVideoVolume(clampedHeadphoneSafeTrainerVolume, save: true);
+            MediaService.SetMusicVolume(clampedHeadphoneSafeVolume, commit: true);
+            MediaService.SetVideoVolume(clampedHeadphoneSafeTrainerVolume, commit: true);
 
             if (isHeadphoneMaxEnabled)
             {

@@ -184,7 +184,7 @@ namespace Wolf.Core.Media
             }
             
             // Recorded even when no player was available to stop.
-            feedFmAnalyticsService.HandleUserStartedStoppedMusic(isStarting: false);
+            feedFmAnalyticsService.HandleUserStartedStoppedMusic(false);
         }
 
         public void PlayMusic()
@@ -198,7 +198,7 @@ namespace Wolf.Core.Media
                 Video.PreBufferedVideoPlayer?.Play(PlayerType.Audio);
             }
             
-            feedFmAnalyticsService.HandleUserStartedStoppedMusic(isStarting: true);
+            feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
 
             // Log track as muted at play time to record more precise track volume in analytics logs
             if (LastMusicVolumeAsInt == 0) {
@@ -381,7 +381,7 @@ namespace Wolf.Core.Media
                     Music.InsideVideoMusicRegion = insideVideoMusicRegion;
                     // Once the user has started music during a region, it is treated as outside
                     // the region so it is not paused.
-                    Music.PauseOrPlayMusicBasedOnInsideVideoMusicRegion(isInsideVideoMusicRegion: insideVideoMusicRegion && !Music.UserStartedMusicDuringMusicRegion);
+                    Music.PauseOrPlayMusicBasedOnInsideVideoMusicRegion(insideVideoMusicRegion && !Music.UserStartedMusicDuringMusicRegion);
                 }
                     break;
                 case ConsoleState.WarmUp:

@@ -909,7 +909,7 @@ namespace Wolf.Core.Music
 
             if (workoutSettings?.WorkoutContainer?.Workout != null)
             {
-                feedFmAnalyticsService?.HandleUserStartedStoppedMusic(hasStarted: false);
+                feedFmAnalyticsService?.HandleUserStartedStoppedMusic(false);
             }
         }
 
@@ -1319,7 +1319,7 @@ namespace Wolf.Core.Music
             else
             {
                 this.FeedFm.Play();
-                feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: true);
+                feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
             }
         }
 
@@ -1745,7 +1745,7 @@ namespace Wolf.Core.Music
             {
                 if (PlayWorkoutAudioServicePlayerIfEnabled())
                 {
-                    feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: true);
+                    feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
                     if (InsideVideoMusicRegion)
                     {
                         UserStartedMusicDuringMusicRegion = true;
@@ -1757,7 +1757,7 @@ namespace Wolf.Core.Music
             {
                 this.FeedFm?.Pause(PauseMusicType.User);
                 DismissFeedFmNotification();
-                feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: false);
+                feedFmAnalyticsService.HandleUserStartedStoppedMusic(false);
             }
         }
 
@@ -1808,7 +1808,7 @@ namespace Wolf.Core.Music
 
             // This is also reached when FeedFm is null, which still reports true and records music
             // as started.
-            feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: true);
+            feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
 
             return true;
         }

@@ -221,7 +221,7 @@ namespace Wolf.Core.Music.ViewModels
         public override Task OnViewShown()
         {
             ArbitraryData?.OnAppear?.Invoke();
-            feedFmAnalyticsService.HandleUserOpenedDismissedVolumeMixer(toggleOpen: true);
+            feedFmAnalyticsService.HandleUserOpenedDismissedVolumeMixer(true);
             return base.OnViewShown();
         }
 
