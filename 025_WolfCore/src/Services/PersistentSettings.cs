@@ -12,6 +12,8 @@ using Akavache.Sqlite3.Internal;
 using MvvmCross.Platform;
 using Shire.Core.Services.Fatality;
 using Wolf.Core.Resources;
+using fenreVio.Api.Util;
+using Wolf.Core.Util;
 
 namespace Wolf.Core.Services
 {
@@ -40,6 +42,51 @@ namespace Wolf.Core.Services
 
         protected SemaphoreSlim SettingValueUpdateLock => _settingValueUpdateLock;
         private SemaphoreSlim _settingValueUpdateLock = new SemaphoreSlim(1);
+
+        private IBlobCacheService blobCacheService;
+
+        /// <summary>
+        /// The app's caches (the settings are kept in its secure cache); set again after a restore.
+        /// </summary>
+        [JsonIgnore]
+        public IBlobCacheService BlobCacheService
+        {
+            get => blobCacheService;
+            set
+            {
+                blobCacheService = value;
+                Cache = value?.Secure;
+            }
+        }
+
+        [JsonIgnore]
+        public IBlobCacheFileManager BlobCacheFileManager { get; set; }
+
+        protected PersistentSettings(IBlobCacheService blobCacheService, IBlobCacheFileManager blobCacheFileManager)
+            : this(blobCacheService?.Secure)
+        {
+            this.blobCacheService = blobCacheService;
+            BlobCacheFileManager = blobCacheFileManager;
+        }
+
+        /// <summary>
+        /// As Flush, awaited.
+        /// </summary>
+        protected async Task FlushAsync()
+        {
+            await _settingValueUpdateLock.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                if (finishedRestore && Cache != null)
+                {
+                    await SerializeToCache().ConfigureAwait(false);
+                }
+            }
+            finally
+            {
+                _settingValueUpdateLock.Release();
+            }
+        }
 
         protected PersistentSettings(IBlobCache cache)
         {
