@@ -16,6 +16,8 @@ namespace PCLStorage
 		Task DeleteAsync(CancellationToken cancellationToken = default(CancellationToken));
 
 		Task MoveAsync(string newPath, NameCollisionOption collisionOption = NameCollisionOption.ReplaceExisting, CancellationToken cancellationToken = default(CancellationToken));
+
+		Task RenameAsync(string newName, NameCollisionOption collisionOption = NameCollisionOption.ReplaceExisting, CancellationToken cancellationToken = default(CancellationToken));
 	}
 
 	public class FileSystemFile : IFile
@@ -61,6 +63,14 @@ namespace PCLStorage
 			File.Move(Path, newPath);
 			Path = newPath;
 			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// The same file under another name, in its folder.
+		/// </summary>
+		public Task RenameAsync(string newName, NameCollisionOption collisionOption = NameCollisionOption.ReplaceExisting, CancellationToken cancellationToken = default(CancellationToken))
+		{
+			return MoveAsync(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Path), newName), collisionOption, cancellationToken);
 		}
 	}
 
