@@ -40,11 +40,25 @@ namespace Shire.Core.Services
 		MinAndroidWebViewEngineVersion = 1 << 13,
 
 		SoftPaywallEnabled = 1 << 14,
+
+		ActivePulseDevices = 1 << 15,
+
+		SmartAdjustDevices = 1 << 16,
+
+		ActivePulseModel = 1 << 17,
+
+		EvaluateWorkoutZoneInterval = 1 << 18,
+
+		EvaluateWorkoutZoneQueueSize = 1 << 19,
+
+		PulseLogLevel = 1 << 20,
+
+		NativeLeaderboardCohortEnabled = 1 << 21,
+
+		LoadTimeAnalytics = 1 << 22,
 		// Other versions' flags, numbered on from here (no longer single bits: the manager keeps the enabled flags in a set)
 		ANRLoggingFeature,
 		AVPlayerAllowBufferingWhilePaused,
-		ActivePulseDevices,
-		ActivePulseModel,
 		AerobicsIndoorCycling,
 		AtlasWebViewUrl,
 		BondedHrMonitorEnabled,
@@ -63,8 +77,6 @@ namespace Shire.Core.Services
 		DailyMockingKit,
 		DebugVideo,
 		EmbeddedBluetoothHeadphoneFeature,
-		EvaluateWorkoutZoneInterval,
-		EvaluateWorkoutZoneQueueSize,
 		ExcessiveFitProCommTimeoutThreshold,
 		ExoPlayerAbAllowVideoNonSeamlessAdaptivenessLive,
 		ExoPlayerAbAllowVideoNonSeamlessAdaptivenessVod,
@@ -92,22 +104,18 @@ namespace Shire.Core.Services
 		LiveStreamSecondsBehindEdge,
 		LiveWorkoutPhone,
 		LiveWorkoutTablet,
-		LoadTimeAnalytics,
 		LockPinEnabled,
 		LogScreenWebviewV2Url,
 		LogToFileEnabled,
 		MobileDashboardUrl,
-		NativeLeaderboardCohortEnabled,
 		OnBoardingBaseUrl,
 		PreferredForwardBufferSecondsLive,
 		PreferredForwardBufferSecondsVod,
-		PulseLogLevel,
 		SSOFeed,
 		SendFitProBytesLog,
 		ShopFENREVIOWebviewUrl,
 		ShowCommonOnboardingWebFlow,
 		ShowShopSectionInNavigationDrawer,
-		SmartAdjustDevices,
 		StartPeriodicDataMonitoringThresholds,
 		StorageSpaceCleanupEnabled,
 		SupportedLanguages,
