@@ -187,7 +187,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 				ShowRemoveAccountDialogTablet(user);
 			}
 			else {
-				ShowViewModel<NavigationDrawer.RemoveAccountViewModel>(new NavigationDrawer.RemoveAccountViewModel.NavObject()
+				ShowViewModel<RemoveAccountViewModel>(new RemoveAccountViewModel.NavObject()
 				                                                       {
 					Id = user.Value.Id
 				});
@@ -328,11 +328,11 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 		protected void ShowRemoveAccountDialogTablet(INC<User> user)
 		{
 			ShowViewModel<ManageAccountsViewModel>(
-				new NavigationDrawer.RemoveAccountViewModel.NavObject()
+				new RemoveAccountViewModel.NavObject()
 				{
 					Id = user.Value.Id
 				},
-				viewInterface: ShireViewParams.DialogView<NavigationDrawer.RemoveAccountViewModel>());
+				viewInterface: ShireViewParams.DialogView<RemoveAccountViewModel>());
 		}
 	}
 }
