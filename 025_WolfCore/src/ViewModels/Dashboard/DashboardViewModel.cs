@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using ByteSize;
 using GeoCoordinatePortable;
 using fenreVio.Api;
 using static fenreVio.Api.DataObjects.WorkoutOfTheDay;

@@ -50,7 +50,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             get
             {
-                var fitnessConsole = ActiveConsole;
+                var fitnessConsole = currentConsoleService.ActiveConsole;
 
                 return fitnessConsole?.WorkoutContainer?.WorkoutRunner?.CoolDown == null
                     ? AppStrings.in_workout_ble_end_workout
@@ -74,7 +74,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         private void DoCooldown()
         {
             Close(this);
-            ActiveConsole.WorkoutContainer?.WorkoutRunner?.FinishWorkout(false);
+            currentConsoleService.ActiveConsole.WorkoutContainer?.WorkoutRunner?.FinishWorkout(false);
         }
 
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]
