@@ -21,6 +21,7 @@ using Shire.Core;
 using Shire.Core.Music;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 using Environment = Android.OS.Environment;
 using Object = Java.Lang.Object;
 

@@ -36,7 +36,7 @@ namespace Shire.Android.Music.FeedFm
             }
             else if (nativeState == FM.Feed.Android.Playersdk.SimulcastPlaybackState.Unintialized)
             {
-                return SimulcastState.Unintialized;
+                return SimulcastState.Uninitialized;
             }
             else
             {

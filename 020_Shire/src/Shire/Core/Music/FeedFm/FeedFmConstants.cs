@@ -17,7 +17,13 @@ namespace Shire.Core.Music.FeedFm
         Uninitialized,
         Waiting,
         RequestingSkip,
-        Complete
+        Complete,
+        Interrupted,
+        Disconnected,
+        ReadyToPlay,
+        FuelingPaused,
+        PairingPaused,
+        WaitingForItem
     }
 
     /// <summary>

@@ -22,6 +22,12 @@ namespace Shire.Core.Music.FeedFm
         Error,
         Offline,
         NotEnoughContent,
-        UserPause
+        UserPause,
+        Play,
+        Session,
+        BleDisconnect,
+        NoboDisconnect,
+        Fueling,
+        Pairing
     }
 }
