@@ -8,6 +8,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Usb;
 using Shire.Core.Usb.Connection;
 using Shire.Core.Usb.Firmware;
+using Pelrenia.Core.Connection;
 using Console = System.Console;
 
 namespace Shire.Android.Usb.Firmware
