@@ -128,7 +128,7 @@ namespace Shire.Android.Controls
             this.routePoly.Width = routeLineWidth;
         }
 
-        protected override void UpdateRouteColor(Splat.SplatColor routeColor)
+        protected override void UpdateRouteColor(System.Drawing.Color routeColor)
         {
             if (this.routePoly == null)
             {

@@ -115,6 +115,11 @@ namespace Shire.Core.Maps
 			}
 		}
 
+		/// <summary>
+		/// If set, SetZoomLevelFromRoute leaves the zoom level as it is.
+		/// </summary>
+		public bool StaticZoomLevel { get; set; }
+
 		public float RouteLineWidth
 		{
 			get { return _routeLineWidth; }

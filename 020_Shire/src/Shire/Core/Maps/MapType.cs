@@ -9,6 +9,7 @@ namespace Shire.Core.Maps
         Normal = 1,
         Satellite = 2,
         Terrain = 4,
-        Hybrid
+        Hybrid,
+        Roadmap
     }
 }

@@ -12,7 +12,7 @@ namespace Shire.Core.Util
 {
     public static class ImageUtil
     {
-        public async static Task<byte[]> DownloadImageFromUrl(IBlobCache cache, string imgUrl, bool force = false, CancellationToken token = default)
+        public async static Task<byte[]> DownloadImageFromUrl(this IBlobCache cache, string imgUrl, bool force = false, CancellationToken token = default)
         {
             if (force)
             {
