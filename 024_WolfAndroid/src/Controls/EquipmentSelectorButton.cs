@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Runtime;
 using Android.Util;
 using Android.Widget;
+using Pelrenia.Core.Connection;
 
 namespace Wolf.Android.Controls
 {
@@ -21,6 +22,19 @@ namespace Wolf.Android.Controls
 
         protected EquipmentSelectorButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
+        }
+
+        private MockType deviceType;
+
+        /// <summary> The kind of equipment selected; the button names it (its description). </summary>
+        public MockType DeviceType
+        {
+            get => deviceType;
+            set
+            {
+                deviceType = value;
+                ContentDescription = value.ToString();
+            }
         }
     }
 }

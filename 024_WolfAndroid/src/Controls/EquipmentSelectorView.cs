@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
@@ -37,6 +38,16 @@ namespace Wolf.Android.Controls
         public void Show() => Visibility = ViewStates.Visible;
 
         public void Hide() => Visibility = ViewStates.Gone;
+
+        /// <summary> Hides the overlay after a short pause (the pick stays visible a moment); done once hidden. </summary>
+        public async Task HideAfterDelay(int delayMilliseconds = 300)
+        {
+            await Task.Delay(delayMilliseconds);
+            var hidden = new TaskCompletionSource<bool>();
+            if (!Post(() => { Hide(); hidden.TrySetResult(true); }))
+                hidden.TrySetResult(false);
+            await hidden.Task;
+        }
 
         private void Init(Context context)
         {

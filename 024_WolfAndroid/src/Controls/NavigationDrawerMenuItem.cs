@@ -17,6 +17,7 @@ namespace Wolf.Android.Controls
         private TextView titleView;
         private TextView subtitleView;
         private TextView badgeView;
+        private TextView labelView;
 
         public NavigationDrawerMenuItem(Context context) : base(context)
         {
@@ -77,6 +78,27 @@ namespace Wolf.Android.Controls
             }
         }
 
+        /// <summary>A short label beside the title (e.g. an upgrade prompt); shown only while LabelVisible.</summary>
+        public string LabelText
+        {
+            get => labelView?.Text;
+            set
+            {
+                if (labelView != null)
+                    labelView.Text = value;
+            }
+        }
+
+        public bool LabelVisible
+        {
+            get => labelView?.Visibility == ViewStates.Visible;
+            set
+            {
+                if (labelView != null)
+                    labelView.Visibility = value ? ViewStates.Visible : ViewStates.Gone;
+            }
+        }
+
         private void Initialize(Context context)
         {
             Orientation = Orientation.Horizontal;
@@ -87,11 +109,13 @@ namespace Wolf.Android.Controls
             titleView = new TextView(context);
             subtitleView = new TextView(context) { Visibility = ViewStates.Gone };
             badgeView = new TextView(context) { Visibility = ViewStates.Gone };
+            labelView = new TextView(context) { Visibility = ViewStates.Gone };
 
             texts.AddView(titleView);
             texts.AddView(subtitleView);
             AddView(MainIcon);
             AddView(texts, new LayoutParams(0, ViewGroup.LayoutParams.WrapContent, 1f));
+            AddView(labelView);
             AddView(badgeView);
         }
     }

@@ -65,6 +65,14 @@ namespace Wolf.Android.Views.NavigationDrawer
                 SwapContentFragment(fragment);
         }
 
+        /// <summary>
+        /// The safety key was pulled or the console disconnected: the drawer closes.
+        /// </summary>
+        private void SafetyKeyRemovedOrConsoleError(Shire.Core.FitPro.Console.StateChange change)
+        {
+            ViewModel?.CloseViewModel?.Execute(null);
+        }
+
         private void OnDecorViewAttachedToWindow(object sender, View.ViewAttachedToWindowEventArgs args)
         {
             // The handler unhooks itself so the width is set only on the first attach.
