@@ -11,6 +11,6 @@ namespace Shire.Core.ConnectedApps
         AppleHealth,
         Oura,
         AmazonHalo,
-        Amazon
+        Amazon,
     }
 }

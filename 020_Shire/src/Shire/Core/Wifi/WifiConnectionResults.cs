@@ -10,9 +10,9 @@ namespace Shire.Core.Wifi
         Success,
         TimeoutError,
         UnknownError,
-        Authenticated,
-        Failure,
         InvalidSelection,
-        Timeout
+        Timeout,
+        Authenticated,
+        Failure
     }
 }

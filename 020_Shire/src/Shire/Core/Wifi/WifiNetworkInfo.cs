@@ -20,12 +20,12 @@ namespace Shire.Core.Wifi
             Wep,
             None,
             Unsupported,
-            Open,
             Unknown,
             WPA2,
             WPA,
             WEP,
-            NONE
+            NONE,
+            Open
         }
 
         public enum AuthType

@@ -20,13 +20,13 @@ namespace Shire.Core.Wifi
         Suspended,
         VerifyingPoorLink,
         Unknown,
-        HardwareDetected,
-        IsPaired,
-        Enabled,
-        ConnectedAndValidated,
         Captive,
         AuthError,
         GettingIPAddress,
         VerifyingPoorNetworkConnection,
+        HardwareDetected,
+        IsPaired,
+        Enabled,
+        ConnectedAndValidated
     }
 }
