@@ -68,6 +68,30 @@ namespace Shire.Android.Controls.WebViews
 
         public WebViewState State { get; private set; } = WebViewState.Unknown;
 
+        /// <summary>The state of the page's load (the same as State).</summary>
+        public WebViewState CurrentState => State;
+
+        /// <summary>
+        /// While true (the default) the loading spinner goes once the page has loaded; false keeps it until the
+        /// view hides it itself.
+        /// </summary>
+        public bool HideLoadingViewWhenWebViewIsReady { get; set; } = true;
+
+        /// <summary>Shows the loading spinner now, before the page starts to load.</summary>
+        public void ForceShowLoadingAnimation() => ShowLoadingIndicator = true;
+
+        /// <summary>Long presses on the page (text selection, the context menu) on or off.</summary>
+        public void ToggleOnLongClick(bool enabled)
+        {
+            LongClickable = enabled;
+            SetOnLongClickListener(enabled ? null : new ConsumeLongClick());
+        }
+
+        sealed class ConsumeLongClick : Java.Lang.Object, IOnLongClickListener
+        {
+            public bool OnLongClick(View v) => true;
+        }
+
         /// <summary>
         /// Shows a spinner over the page while it loads.
         /// </summary>
@@ -147,6 +171,8 @@ namespace Shire.Android.Controls.WebViews
         internal void OnPageFinished()
         {
             IsLoaded = true;
+            if (HideLoadingViewWhenWebViewIsReady)
+                ShowLoadingIndicator = false;
             ChangeState(WebViewState.Loaded);
             DidNavigateDelegate?.WebViewFinishedNavigating();
         }

@@ -57,7 +57,7 @@ namespace Wolf.Android.Views.Onboarding
 
             // Runs after base.OnCreate, which is where SetupView assigns enableDemoButton; the
             // visibility line below depends on that.
-            AssistActivity = AndroidBug5497WorkaroundForXamarinAndroid.AssistActivity(this, ViewModel, scrollToBottomOnLoad: true, offset: 0);
+            AssistActivity = AndroidBug5497WorkaroundForXamarinAndroid.AssistActivity(this, ViewModel, true, 0);
             enableDemoButton.Visibility = (ViewModel as OnboardingWebViewModel)?.ShouldShowDemoModeEntryButton == true ? ViewStates.Visible : ViewStates.Gone;
         }
 

@@ -13,6 +13,10 @@ namespace Shire.Core.WebView
         Loaded = 1 << 2,
         Errored = 1 << 3,
         Disposed = 1 << 4,
-        Ready = 1 << 5
+        Ready = 1 << 5,
+        Stopped = 1 << 6,
+        Idle = 1 << 7,
+        Error = Errored,
+        Failed = Errored
     }
 }
