@@ -3,7 +3,7 @@ using System.Globalization;
 using Android.Views;
 using MvvmCross.Platform.Converters;
 
-namespace Wolf.Android.Converters
+namespace Wolf.Android.Converters.InWorkout
 {
     /// <summary>
     /// The number of devices found to a visibility: the loading views (made with true) show while none is found,

@@ -9,6 +9,7 @@ using MvvmCross.Platform;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Android.Services.Theme;
+using Wolf.Android.Spans;
 using Wolf.Android.Views.Dialogs;
 using Wolf.Core.DemoMode.RetailDemoMode2.ViewModels;
 using Wolf.Core.Services.Theming;

@@ -7,6 +7,7 @@ using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Wolf.Core.Controls;
+using Wolf.Android.Spans;
 using Android.Text;
 using Android.Text.Style;
 using Splat;

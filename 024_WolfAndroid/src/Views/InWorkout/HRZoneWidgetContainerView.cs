@@ -15,6 +15,7 @@ using Shire.Core.ShireMvx;
 using Splat;
 using Wolf.Android.Controls;
 using Wolf.Android.Converters;
+using Wolf.Android.Converters.InWorkout;
 using Wolf.Android.Util;
 using Wolf.Core.Controls;
 using Wolf.Core.ViewModels.InWorkout;

@@ -16,6 +16,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Android.Controls;
 using Wolf.Android.Controls.InWorkout;
+using Wolf.Android.Converters.InWorkout;
 using Wolf.Android.Music.FeedFm;
 using Wolf.Android.Views.InWorkout.Leaderboard;
 using Wolf.Core.Services.Leaderboard;

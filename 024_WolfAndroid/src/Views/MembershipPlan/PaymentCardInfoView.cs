@@ -27,6 +27,7 @@ using System.Timers;
 using Wolf.Android.Controls;
 using Wolf.Android.Converters;
 using Wolf.Core.Resources;
+using Wolf.Android.Spans;
 using Wolf.Core.ViewModels.MembershipPlan;
 
 namespace Wolf.Android.Views.MembershipPlan

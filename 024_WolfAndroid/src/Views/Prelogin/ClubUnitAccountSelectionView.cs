@@ -12,6 +12,7 @@ using Shire.Android;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Shire.Core.ShireMvx;
+using Wolf.Android.Spans;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Prelogin;
 using MvvmCross.Platform.Converters;

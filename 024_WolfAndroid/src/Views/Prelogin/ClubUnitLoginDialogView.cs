@@ -15,6 +15,7 @@ using MvvmCross.Platform.Core;
 using Shire.Android;
 using Shire.Android.Controls;
 using Splat;
+using Wolf.Android.Spans;
 using Wolf.Android.Util;
 using Wolf.Core.Controls;
 using Wolf.Core.Resources;

@@ -6,6 +6,7 @@ using Android.Text;
 using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
+using Wolf.Android.Spans;
 using fenreVio.Extensions.Android;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;

@@ -8,6 +8,7 @@ using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platform.Core;
 using Shire.Android.Controls;
+using Wolf.Android.Converters.InWorkout;
 using Wolf.Core.ViewModels.BluetoothDevicePicker.Picker;
 
 namespace Wolf.Android.Views.BluetoothDevicePicker.Picker

@@ -8,6 +8,7 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platform.Converters;
 using Shire.Android.Controls;
+using Wolf.Android.Converters.InWorkout;
 using Wolf.Core.ViewModels.InWorkout.HeadphonePicker;
 using MvvmCross.Binding.Droid.BindingContext;
 

@@ -26,6 +26,7 @@ using Wolf.Core.Controls;
 using Wolf.Core.Models;
 using Wolf.Core.ViewModels.InWorkout.HUD;
 
+using Wolf.Android.Converters.InWorkout;
 namespace Wolf.Android.Views.InWorkout.HUD
 {
     /// <summary>

@@ -23,6 +23,7 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Wolf.Android.Controls;
+using Wolf.Android.Converters.InWorkout;
 using Wolf.Android.Util;
 using Wolf.Core.Controls;
 using Wolf.Core.Services.WorkoutContainer.Pages.UserUpdate;

@@ -12,6 +12,7 @@ using Splat;
 using System;
 using System.Linq;
 using Wolf.Android.Controls.InWorkout.HRZones;
+using Wolf.Android.Converters.InWorkout;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
 using VM = Wolf.Core.ViewModels.InWorkout.HRZones.HRZoneSimpleFirstChartViewModel;
 using BindableV = Wolf.Android.Views.InWorkout.Tablet.HRZones;

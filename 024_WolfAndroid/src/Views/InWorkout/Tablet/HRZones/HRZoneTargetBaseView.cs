@@ -5,6 +5,7 @@ using Android.Widget;
 using Android.Graphics;
 using MvvmCross.Binding.BindingContext;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
+using Wolf.Android.Converters.InWorkout;
 using Shire.Android;
 using Shire.Android.Controls;
 using Splat;
