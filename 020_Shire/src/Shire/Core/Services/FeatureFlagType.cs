@@ -9,10 +9,10 @@ namespace Shire.Core.Services
         String,
         Int,
         WebviewUrl,
+        JsonDefinedReturnJsonObject,
         BooleanDefaultFalse = Bool,
         StringDefaultEmpty = String,
-        IntDefaultZero = Int,
-        JsonDefinedReturnJsonObject
+        IntDefaultZero = Int
     }
 
 }
