@@ -16,13 +16,13 @@ namespace Shire.Core.WebView
         NoInternet,
         Failed,
         ShouldReload,
+        Idle,
+        MaximumRetriesExceeded,
         Offline = NoInternet,
         Success = Finished,
         Waiting = WaitingOnReload,
         RetryLoadingWebView = ShouldReload,
-        Fail = Failed,
-        Idle,
-        MaximumRetriesExceeded
+        Fail = Failed
     }
 
     /// <summary>
