@@ -48,7 +48,12 @@ namespace fenreVio.Api.DataObjects
 			[EnumMember(Value = "coach-plus")]
 			CoachPlus,
 			[EnumMember(Value = "premium-non-equipment")]
-			PremiumNonEquipment
+			PremiumNonEquipment,
+			Family,
+			Individual,
+			NonEquipment,
+			PersonalTrainer,
+			Trial
 		}
 
 		public enum InterestType {
@@ -154,6 +159,10 @@ namespace fenreVio.Api.DataObjects
 		public SubscriptionTypes SubscriptionType { get; set; }
 
 		public bool IsVelleNiaUser { get; set; }
+
+		public bool IsSecondary { get; set; }
+
+		public bool IsPaused { get; set; }
 
 		[JsonConverter(typeof(fenreVio.Api.Util.YearMonthDayConverter))]
 		public DateTime? Expiration { get; set; }

@@ -20,6 +20,16 @@ namespace Wolf.Core.ControlModels
         /// <summary>
         /// Next values must keep doubling, 512 after Edit.
         /// </summary>
-        Edit = 256
+        Edit = 256,
+        Hamburger = 512,
+        Logo = 1024,
+        Search = 2048,
+        RightText = 4096,
+        Close = 8192,
+        Info = 16384,
+        Text = 32768,
+        RightButton = 65536,
+        Equipment = 131072,
+        OpenSideDrawer = 262144
     }
 }

@@ -1,7 +1,6 @@
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
-using fenreVio.Api.Extensions;
 using fenreVio.Api.Gateway;
 using fenreVio.CrashReporter;
 using fenreVio.Logger;
@@ -13,7 +12,6 @@ using Polly;
 using Shire.Core.Extensions;
 using Shire.Core.Hollywood;
 using Shire.Core.Music.FeedFm;
-using Shire.Core.Music.FeedFm.OneSignal;
 using Shire.Core.Services;
 using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Services.Playback;
@@ -911,7 +909,7 @@ namespace Wolf.Core.Music
 
             if (workoutSettings?.WorkoutContainer?.Workout != null)
             {
-                feedFmAnalyticsService?.HandleUserStartedStoppedMusic(hasStarted: false);
+                feedFmAnalyticsService?.HandleUserStartedStoppedMusic(false);
             }
         }
 
@@ -1321,7 +1319,7 @@ namespace Wolf.Core.Music
             else
             {
                 this.FeedFm.Play();
-                feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: true);
+                feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
             }
         }
 
@@ -1747,7 +1745,7 @@ namespace Wolf.Core.Music
             {
                 if (PlayWorkoutAudioServicePlayerIfEnabled())
                 {
-                    feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: true);
+                    feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
                     if (InsideVideoMusicRegion)
                     {
                         UserStartedMusicDuringMusicRegion = true;
@@ -1759,7 +1757,7 @@ namespace Wolf.Core.Music
             {
                 this.FeedFm?.Pause(PauseMusicType.User);
                 DismissFeedFmNotification();
-                feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: false);
+                feedFmAnalyticsService.HandleUserStartedStoppedMusic(false);
             }
         }
 
@@ -1810,7 +1808,7 @@ namespace Wolf.Core.Music
 
             // This is also reached when FeedFm is null, which still reports true and records music
             // as started.
-            feedFmAnalyticsService.HandleUserStartedStoppedMusic(hasStarted: true);
+            feedFmAnalyticsService.HandleUserStartedStoppedMusic(true);
 
             return true;
         }

@@ -10,7 +10,6 @@ using Shire.Core.Services;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.ViewModels.NavigationDrawer;
-using Wolf.Android.Utils;
 
 namespace Wolf.Android.Views.NavigationDrawer
 {
@@ -64,6 +63,14 @@ namespace Wolf.Android.Views.NavigationDrawer
                 InitializeContentFragment(fragment);
             else
                 SwapContentFragment(fragment);
+        }
+
+        /// <summary>
+        /// The safety key was pulled or the console disconnected: the drawer closes.
+        /// </summary>
+        private void SafetyKeyRemovedOrConsoleError(Shire.Core.FitPro.Console.StateChange change)
+        {
+            ViewModel?.CloseViewModel?.Execute(null);
         }
 
         private void OnDecorViewAttachedToWindow(object sender, View.ViewAttachedToWindowEventArgs args)

@@ -17,6 +17,7 @@ using Wolf.Core.Source.Services.Webview;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 using Wolf.Core.WebView;
+using WebviewReloader = Wolf.Core.WebView.WebviewReloader;
 
 namespace Wolf.Core.Services.Leaderboard
 {
@@ -71,7 +72,7 @@ namespace Wolf.Core.Services.Leaderboard
                         { "activityLogId", competitionsService?.WolfGeneratedId },
                         { "equipmentType", currentConsoleService?.GetCurrentConsoleType(ConsoleType.particle).ToString() },
                         { "momentField", MomentField },
-                        { "useMetricUnits", preferenceResolver?.IsMetric.ToString().ToLower() },
+                        { "useMetricUnits", preferenceResolver?.IsMetric().Result.ToString().ToLower() },
                         { "workoutType", workoutType},
                         { "isLiveWorkout", isLiveWorkout.ToString().ToLowerInvariant() }
                     };

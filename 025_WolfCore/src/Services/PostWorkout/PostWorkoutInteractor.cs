@@ -43,7 +43,7 @@ namespace Wolf.Core.Services.PostWorkout
 		private readonly ILocalSettings settings;
 		private readonly IDialogPresenter dialogPresenter;
 		private readonly IDeviceInformation deviceInfo;
-		private readonly IUploadWorkoutLogsService uploadWorkoutLogsService;
+		private readonly UploadWorkoutLogs.IUploadWorkoutLogsService uploadWorkoutLogsService;
 		private readonly Plugin.Connectivity.Abstractions.IConnectivity connectivity;
 		private readonly IActivityLogRepository activityLogRepository;
 		private readonly ICompetitionService competitionService;
@@ -67,7 +67,7 @@ namespace Wolf.Core.Services.PostWorkout
 		public PostWorkoutInteractor(ILocalSettings settings,
 		                             IDialogPresenter dialogPresenter,
 		                             IDeviceInformation deviceInfo,
-		                             IUploadWorkoutLogsService uploadWorkoutLogsService,
+		                             UploadWorkoutLogs.IUploadWorkoutLogsService uploadWorkoutLogsService,
 		                             Plugin.Connectivity.Abstractions.IConnectivity connectivity,
 		                             IActivityLogRepository activityLogRepository,
 		                             ICompetitionService competitionService,
@@ -107,7 +107,7 @@ namespace Wolf.Core.Services.PostWorkout
 			var consoleState = currentConsoleService.Console?.LatestBasicInfo?.CurrentState;
 			if (consoleState == ConsoleState.SafetyKeyMissing || consoleState == ConsoleState.SafetyKeyInserted)
 			{
-				ConsoleStateChangeHandler<SafetyKeyDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter);
+				ConsoleStateChangeHandler<SafetyKeyDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter, false, false);
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace Wolf.Core.Services.PostWorkout
 			var consoleState = currentConsoleService.Console?.LatestBasicInfo?.CurrentState;
 			if (consoleState == ConsoleState.ConsoleError)
 			{
-				ConsoleStateChangeHandler<ConsoleErrorDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter);
+				ConsoleStateChangeHandler<ConsoleErrorDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter, false, false);
 			}
 		}
 

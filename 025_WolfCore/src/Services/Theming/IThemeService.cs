@@ -23,7 +23,11 @@ namespace Wolf.Core.Services.Theming
         [EnumMember(Value = "rainbow")]
         Rainbow,
         [EnumMember(Value = "headlessBike")]
-        StrengthHeadlessBike
+        StrengthHeadlessBike,
+        AppDefault,
+        DarkPower,
+        [EnumMember(Value = "headlessBike")]
+        HeadlessBike = StrengthHeadlessBike
     }
 
     public interface IThemeService : IDisposable

@@ -63,6 +63,8 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
         /// <summary>
         /// JsonExceptions
         /// </summary>
-        JSONException
+        JSONException,
+        // another version's name of Success (the post-workout delete compares with it)
+        Successful = Success
     }
 }

@@ -9,6 +9,7 @@ using MvvmCross.Platform;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Util;
+using Pelrenia.Core;
 
 namespace Wolf.Core.Services.WebView
 {
@@ -53,7 +54,7 @@ namespace Wolf.Core.Services.WebView
             
             string typeName = uri.Host;
             Stack<string> stringStack = new Stack<string>(
-                    uri.PathAndQuery.TrimStart('/').Split('/')
+                    uri.PathAndQuery.TrimStart('/').Split('/').AsEnumerable()
                         .Reverse());
 
             if (stringStack.Count == 0)

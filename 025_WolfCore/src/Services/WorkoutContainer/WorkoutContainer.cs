@@ -1,4 +1,5 @@
 using fenreVio.Api.DataObjects;
+using fenreVio.Collections;
 using fenreVio.Logger;
 using Shire.Core.Ble.HeartRate;
 using Shire.Core.Extensions;
@@ -9,6 +10,7 @@ using Shire.Core.Services;
 using Shire.Core.Services.Playback;
 using Shire.Core.Util.Extensions;
 using System;
+using Pelrenia.Core.Util;
 using System.Collections.Generic;
 using System.Linq;
 using Wolf.Core.Models;
@@ -18,6 +20,8 @@ using Wolf.Core.Util;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.HeartRate;
 using Wolf.Core.Music.Stock;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer
 {
@@ -104,6 +108,12 @@ namespace Wolf.Core.Services.WorkoutContainer
 
         public bool IsRecoveryWorkout { get; set; }
 
+        public IInWorkoutSystemVolumeInteractor InWorkoutSystemVolumeInteractor { get; set; }
+
+        public string ProgramId { get; set; }
+
+        public string ChallengeId { get; set; }
+
         /// <summary>
         /// Evaluated on every read, so it follows the current console and workout rather than a
         /// cached value.
@@ -134,7 +144,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             double userWeightKgs,
             double userHeightMeters,
             Shire.Core.Ble.Scan.IScanner scanner,
-            Shire.Core.Services.IBleRadioStatusService bluetoothStatusService,
+            Pelrenia.Core.Ble.Service.IBleRadioStatusService bluetoothStatusService,
             bool workoutHasPopMusic = false,
             Mix recommendedMix = null,
             IWorkoutMusicInfoService musicInfoService = null)
@@ -296,6 +306,7 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             HeartRateHelper?.Dispose();
             MusicInfoService?.Dispose();
+            InWorkoutSystemVolumeInteractor?.Dispose();
             MusicInfoService = null;
             musicInfoServiceSub?.Dispose();
             musicInfoServiceSub = null;

@@ -4,6 +4,8 @@ using System.Reactive.Threading.Tasks;
 using Shire.Core.Services;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
+using Wolf.Core.ViewModels.Dialogs.TryAgain;
+using TryAgain = Wolf.Core.ViewModels.Dialogs.TryAgain;
 using MvvmCross.Platform;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
@@ -14,6 +16,7 @@ using System.Reactive.Subjects;
 using System.Threading;
 using fenreVio.Logger;
 using Pelrenia.Core.Ble.Service;
+using Shire.Core.Hollywood;
 
 namespace Wolf.Core.ViewModels.Ble
 {
@@ -133,7 +136,7 @@ namespace Wolf.Core.ViewModels.Ble
                 if (bleConsoleService?.ConnectionState != ConsoleConnectionState.Connected
                     && bleConsoleService?.ConnectionState != ConsoleConnectionState.Connecting)
                 {
-                    bleConsoleService?.DisconnectImmediate();   
+                    bleConsoleService?.DisconnectImmediate(false);   
                 }
 
                 // The view was hidden while waiting, so no Try Again screen should pop up over
@@ -181,7 +184,7 @@ namespace Wolf.Core.ViewModels.Ble
         {
         	// A failed lookup of supported versions drops the machine link. The no-internet dialog
         	// appears only when offline, and once reconnected it offers Try Again.
-        	bleConsoleService?.DisconnectImmediate();
+        	bleConsoleService?.DisconnectImmediate(false);
         	if (!aiq.IsConnected) {
         		// If disconnected, allow the user to connect to WIFi
 	        	InvokeOnMainThread(() =>
@@ -282,7 +285,7 @@ namespace Wolf.Core.ViewModels.Ble
 			
 			AnimationState.Value = BleAnimationState.Error;
 			
-			bleConsoleService?.DisconnectImmediate();
+			bleConsoleService?.DisconnectImmediate(false);
 			
 			var initData = new TryAgainDialogInitializationData
 			{
@@ -320,7 +323,7 @@ namespace Wolf.Core.ViewModels.Ble
 		{
 			AnimationState.Value = BleAnimationState.Error;
 			
-			bleConsoleService?.DisconnectImmediate();
+			bleConsoleService?.DisconnectImmediate(false);
 			
 			var initData = new TryAgainDialogInitializationData
 			{

@@ -16,9 +16,7 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Shire.Core.Analytics;
-using Shire.Core.ApiClient.Response;
 using Shire.Core.Extensions;
-using Shire.Core.FitPro.Collar.Model;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -49,6 +47,8 @@ using Wolf.Core.Services.PreWorkout;
 using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels.Dialogs;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using ByteSize;
 using GeoCoordinatePortable;
 using fenreVio.Api;
 using static fenreVio.Api.DataObjects.WorkoutOfTheDay;
@@ -49,6 +48,8 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Dashboard
 {

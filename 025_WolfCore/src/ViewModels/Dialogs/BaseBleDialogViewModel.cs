@@ -7,7 +7,6 @@ using Shire.Core.ShireMvx;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.WebView;
-using Device = Pelrenia.FitPro1.Fds.Device;
 
 using System.CodeDom.Compiler;
 using Shire.Core.Services;
@@ -16,6 +15,11 @@ namespace Wolf.Core.ViewModels.Dialogs
 {
     public class BaseBleDialogViewModel : BaseDialogViewModel
     {
+        public BaseBleDialogViewModel(ILocalSettings localSettings)
+            : base(localSettings)
+        {
+        }
+
         #region Properties
 
         /// <summary>

@@ -14,7 +14,6 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Api.Google;
 using fenreVio.Api.Util;
 using fenreVio.Logger;
-using fenreVio.SystemExtensions.Extensions;
 
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
@@ -30,7 +29,7 @@ using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Shire.Core.WebView;
 
 using Wolf.Core.Analytics;
@@ -47,6 +46,7 @@ using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
 using Plugin.Connectivity.Abstractions;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
+using LatLng = fenreVio.Api.Google.LatLng;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {
@@ -58,6 +58,11 @@ namespace Wolf.Core.ViewModels.PreWorkout
             public string WorkoutId { get; set; }
             public WorkoutSource WorkoutSource { get; set; }
             public int DashboardIndex { get; set; }
+            public string ScheduleId { get; set; }
+            public string ProgramId { get; set; }
+            public Workout.WorkoutContext WorkoutContext { get; set; } = Workout.WorkoutContext.NONE;
+            public string ReferralSource { get; set; }
+            public string DeepLink { get; set; }
         }
         #endregion
 

@@ -9,6 +9,10 @@ namespace Shire.Core.Wifi
         NetworkNotFoundError,
         Success,
         TimeoutError,
-        UnknownError
+        UnknownError,
+        InvalidSelection,
+        Timeout,
+        Authenticated,
+        Failure
     }
 }

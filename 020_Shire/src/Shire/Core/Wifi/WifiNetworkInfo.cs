@@ -19,7 +19,13 @@ namespace Shire.Core.Wifi
             WpaEnt,
             Wep,
             None,
-            Unsupported
+            Unsupported,
+            Unknown,
+            WPA2,
+            WPA,
+            WEP,
+            NONE,
+            Open
         }
 
         public enum AuthType
@@ -27,7 +33,10 @@ namespace Shire.Core.Wifi
             Pass,
             IdentityPass,
             None,
-            Unsupported
+            Unsupported,
+            Rsna,
+            WpaPsk,
+            WpaEap
         }
         
         /// <summary>

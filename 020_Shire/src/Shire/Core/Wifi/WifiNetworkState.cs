@@ -20,5 +20,13 @@ namespace Shire.Core.Wifi
         Suspended,
         VerifyingPoorLink,
         Unknown,
+        Captive,
+        AuthError,
+        GettingIPAddress,
+        VerifyingPoorNetworkConnection,
+        HardwareDetected,
+        IsPaired,
+        Enabled,
+        ConnectedAndValidated
     }
 }

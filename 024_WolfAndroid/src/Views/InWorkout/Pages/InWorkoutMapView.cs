@@ -145,7 +145,7 @@ namespace Wolf.Android.Views.InWorkout.Pages
             FenrevioImageButton satelliteButton = View.FindViewById<FenrevioImageButton>(Resource.Id.inworkoutmapview_satellitebutton);
             FenrevioImageButton viewOptionsButton = View.FindViewById<FenrevioImageButton>(Resource.Id.inworkoutmapview_cyclebutton);
 
-            var visibilityGoneValueConverter = new VisibilityGoneValueConverter(isVisible: false);
+            var visibilityGoneValueConverter = new VisibilityGoneValueConverter(invert: false);
             // Only tablets wire the option buttons. On phones, IsTablet is false, so the converter
             // sets them to Gone.
             if (ViewModel.IsTablet)

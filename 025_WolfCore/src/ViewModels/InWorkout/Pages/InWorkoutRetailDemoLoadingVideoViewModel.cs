@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using fenreVio.Logger;
-using MvvmCross.Plugin;
 using MvvmCross.Core.ViewModels;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Console;
@@ -14,8 +13,8 @@ using Wolf.Core.Services;
 using Shire.Core.Hollywood;
 using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonitoringService;
 using Shire.Core.PropertyDependency.Attributes;
-using Pelrenia.Core.Services.Speech;
 using Wolf.Core.Resources;
+using Shire.Core;
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages
 {
@@ -52,13 +51,13 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             IWorkoutContainer workoutContainer = WcApp?.WorkoutContainer;
             if (workoutContainer == null)
             {
-                Log.Error(LogTag.Workout, "WorkoutContainer null while constructing InWorkoutWarmCoolViewModel");
+                Log.Error(LogTags.Workout, "WorkoutContainer null while constructing InWorkoutWarmCoolViewModel");
                 return;
             }
 
             if (workoutContainer.Console == null)
             {
-                Log.Error(LogTag.Workout,
+                Log.Error(LogTags.Workout,
                     "WorkoutContainer's Console null while constructing InWorkoutWarmCoolViewModel");
                 return;
             }

@@ -36,7 +36,9 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			Allowed,
 			DeniedMaxReached,
 			DeniedNotAllowedByPlan,
-			DeniedUserNotPrimary
+			DeniedUserNotPrimary,
+			RemainingIsZero,
+			MembersIsZero
 		}
 
 		public INC<bool> IsLoading = new NC<bool>();
@@ -156,7 +158,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 					ShowAddAccountDialogTablet();
 				}
 				else {
-					ShowViewModel<NavigationDrawer.AddAccountPhoneViewModel>();
+					ShowViewModel<AddAccountPhoneViewModel>();
 				}
 			}
 			else
@@ -185,7 +187,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 				ShowRemoveAccountDialogTablet(user);
 			}
 			else {
-				ShowViewModel<NavigationDrawer.RemoveAccountViewModel>(new NavigationDrawer.RemoveAccountViewModel.NavObject()
+				ShowViewModel<RemoveAccountViewModel>(new RemoveAccountViewModel.NavObject()
 				                                                       {
 					Id = user.Value.Id
 				});
@@ -320,17 +322,17 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			// The dialog is opened through this view model type, with the add-account view given
 			// as the view interface.
 			ShowViewModel<ManageAccountsViewModel>(
-				viewInterface: ShireViewParams.DialogView<NavigationDrawer.AddAccountViewModel>());
+				viewInterface: ShireViewParams.DialogView<AddAccountViewModel>());
 		}
 
 		protected void ShowRemoveAccountDialogTablet(INC<User> user)
 		{
 			ShowViewModel<ManageAccountsViewModel>(
-				new NavigationDrawer.RemoveAccountViewModel.NavObject()
+				new RemoveAccountViewModel.NavObject()
 				{
 					Id = user.Value.Id
 				},
-				viewInterface: ShireViewParams.DialogView<NavigationDrawer.RemoveAccountViewModel>());
+				viewInterface: ShireViewParams.DialogView<RemoveAccountViewModel>());
 		}
 	}
 }

@@ -7,18 +7,18 @@ using Pelrenia.Core.Ble.Connection;
 
 namespace Shire.Core.Ble.Headphone
 {
-    /// <summary>
-    /// DeviceState and ConnectionState have the same three values but are separate types, so they
-    /// cannot be assigned to each other without a cast.
-    /// </summary>
-    public enum DeviceState
+    public enum ConnectionState
     {
         Disconnected,
         Connecting,
         Connected
     }
 
-    public enum ConnectionState
+    /// <summary>
+    /// A headphone as the pickers show it. HeadphoneDeviceState and ConnectionState have the same three
+    /// values but are separate types, so they cannot be assigned to each other without a cast.
+    /// </summary>
+    public enum HeadphoneDeviceState
     {
         Disconnected,
         Connecting,
@@ -29,7 +29,12 @@ namespace Shire.Core.Ble.Headphone
     {
         Unbonded,
         Bonding,
-        Bonded
+        Bonded,
+        None = Unbonded,
+        BOND_NONE = Unbonded,
+        NONE = Unbonded,
+        BONDING = Bonding,
+        BONDED = Bonded
     }
 
     public interface IHeadphone

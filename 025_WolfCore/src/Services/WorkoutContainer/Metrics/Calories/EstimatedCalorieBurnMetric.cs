@@ -2,10 +2,13 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Wolf.Core.Resources;
 using System;
+using Pelrenia.Core.Util;
 using System.Linq;
 using Shire.Core.Util.Extensions;
 using System.Reactive.Linq;
 using Shire.Core.Util;
+using Pelrenia.Core;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
 {

@@ -1,4 +1,5 @@
 using System;
+using Pelrenia.Core.Util;
 using System.Linq;
 using System.Reactive.Linq;
 using fenreVio.Collections;
@@ -6,10 +7,11 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 using Wolf.Core.Util;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 {

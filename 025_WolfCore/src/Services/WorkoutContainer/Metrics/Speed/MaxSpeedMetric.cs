@@ -1,3 +1,4 @@
+using Pelrenia.Core;
 using System;
 using System.Linq;
 using fenreVio.Collections;
@@ -7,7 +8,7 @@ using MvvmCross.Platform;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
-using Shire.Core.Util.Units;
+using UnitConversion;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Speed

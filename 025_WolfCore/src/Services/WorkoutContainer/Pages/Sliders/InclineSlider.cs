@@ -3,6 +3,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
     using Shire.Core.FitPro.Console;
     using Shire.Core.FitPro.Equipment.DataObjects;
     using Wolf.Core.Resources;
+using Pelrenia.Core;
 
     public partial class InclineSlider : WorkoutSliderBase
     {
@@ -27,6 +28,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
 
         public override bool RequiresIncline => true;
 
+        protected override System.Action<double, bool> UpdateControl => this.UpdateIncline;
+
         protected override double LatestBasicInfoMetric => this.workoutContainer.Console.LatestBasicInfo.Grade;
         
         public InclineSlider(IWorkoutContainer container) : base(container)
@@ -44,6 +47,14 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
             this.MetricLabel = string.Format(AppStrings.workout_incline_label, label);
 
             this.UpdateWithCurrentState();
+        }
+
+        /// <summary>
+        /// Sends the requested value (already in the console's units) to the console.
+        /// </summary>
+        private void UpdateIncline(double newValue, bool userInitiated)
+        {
+            workoutContainer.Console.SetIncline(newValue, userInitiated);
         }
     }
 }
