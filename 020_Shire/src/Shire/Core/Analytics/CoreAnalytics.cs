@@ -247,7 +247,7 @@ namespace Shire.Core.Analytics
         /// Category, type and target are always present, sent as enum or value names. workoutId and
         /// difficulty are added only when they are not null.
         /// </summary>
-        protected IDictionary<string, object> WorkoutProperties(Workout workout)
+        public IDictionary<string, object> WorkoutProperties(Workout workout)
         {
             var dict = new Dictionary<string, object>
             {

@@ -29,6 +29,10 @@ namespace Shire.Core.Analytics
 		Task PostEvent(string eventName, IDictionary<string, object> properties = null);
 		Task HeadphonesPaired(string headphoneName);
 		/// <summary>
+		/// The workout's category, type and target (and its id and difficulty when set), as workout events carry them.
+		/// </summary>
+		IDictionary<string, object> WorkoutProperties(Workout workout);
+		/// <summary>
 		/// The console missed this many periodic-data replies in one connection.
 		/// </summary>
 		Task ExcessiveFitProCommTimeouts(int timeoutCount);
