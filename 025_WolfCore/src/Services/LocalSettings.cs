@@ -254,6 +254,48 @@ namespace Wolf.Core.Services
 		[JsonIgnore]
 		public float BandwidthFraction => 0.6f;
 
+		// The player's quality: Low, Medium, High and Auto stand in the same order in both enums.
+		fenreVio.Video.VideoQuality IVideoQualitySettings.VideoQuality => (fenreVio.Video.VideoQuality)(int)VideoQuality;
+
+		[JsonIgnore]
+		public float BufferedFractionToLiveEdgeForQualityIncrease => 0.75f;
+
+		[JsonIgnore]
+		public int InitialBitrateEstimate => -1;
+
+		[JsonIgnore]
+		public bool ViewportOrientationMayChange => true;
+
+		[JsonIgnore]
+		public DataSourceType DataSourceType => DataSourceType.None;
+
+		[JsonIgnore]
+		public LoadControlType LoadControlType => LoadControlType.None;
+
+		[JsonIgnore]
+		public int LiveStreamSecondsBehindEdge => 10;
+
+		/// <summary>
+		/// No live settings of their own: live playback takes the player's defaults.
+		/// </summary>
+		[JsonIgnore]
+		public SettingsInfo LiveSettings => null;
+
+		[JsonIgnore]
+		public SettingsInfo VodSettings => new SettingsInfo
+		{
+			BandwidthFraction = BandwidthFraction,
+			BufferedFractionToLiveEdgeForQualityIncrease = BufferedFractionToLiveEdgeForQualityIncrease,
+			MaxDurationForQualityDecreaseMs = MaxDurationForQualityDecreaseMs,
+			InitialBitrateEstimate = InitialBitrateEstimate,
+			MinDurationForQualityIncreaseMs = MinDurationForQualityIncreaseMs,
+			MinDurationToRetainAfterDiscardMs = MinDurationToRetainAfterDiscardMs,
+			MinBufferMs = MinBufferMs,
+			MaxBufferMs = MaxBufferMs,
+			PlaybackBufferMs = PlaybackBufferMs,
+			PlaybackBufferAfterRebufferMs = PlaybackBufferAfterRebufferMs
+		};
+
 		public HlsSupported HlsVideoSupported
 		{
 			get => _hlsVideoSupported;
