@@ -291,7 +291,7 @@ namespace Wolf.Core.ViewModels.Feed
             // calling thread first.
             dispatcher.RequestMainThreadAction(() =>
             {
-                store.PreloadWebView(webviewUrl, configs, ttl:FeedWebviewTTL);
+                store.PreloadWebView(webviewUrl, configs, FeedWebviewTTL);
             });
         }
     }

@@ -270,7 +270,7 @@ namespace Wolf.Core.ViewModels.Library
 			dispatcher.RequestMainThreadAction(() =>
 			{
 				// A preloaded page is kept for at most four hours (14400 seconds).
-				webViewStore.PreloadWebView(webviewUrl, configs, timeToLive: LibraryWebviewTTL);
+				webViewStore.PreloadWebView(webviewUrl, configs, LibraryWebviewTTL);
 			});
 		}
 	}
