@@ -51,7 +51,7 @@ namespace Wolf.Core.ViewModels.Onboarding
                 string baseUrl = "";
                 if (Mvx.TryResolve(out IFenrevioApiService apiService))
                 {
-                    baseUrl = (apiService.Environment as WolfEnvironments.IWolfEnvironment).OnboardingMarketingUrl;
+                    baseUrl = (apiService.Environment as Util.WolfEnvironments.IWolfEnvironment).OnboardingMarketingUrl;
                 }
                 return baseUrl; 
             }

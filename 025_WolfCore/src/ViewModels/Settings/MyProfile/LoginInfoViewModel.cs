@@ -142,7 +142,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
 
             try
             {
-                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi: fenrevioApi);
+                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi);
                 if (userMe == null)
                 {
                     // With no user, the fields keep whatever they held before.
@@ -179,7 +179,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             {
                 // Fetches the user again rather than keeping the loaded object, then writes both
                 // fields back, so a single change still sends both values.
-                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi: fenrevioApi);
+                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi);
                 if (userMe == null)
                 {
                     return;

@@ -70,7 +70,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             initData = true;
             try
             {
-                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi: fenrevioApi);
+                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi);
                 if (userMe == null)
                 {
                     return;
@@ -102,7 +102,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             {
                 // Fetches the user again and sends both toggles through UpdateSettings, even when
                 // only one of them changed.
-                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi: fenrevioApi);
+                DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi);
                 if (userMe == null)
                 {
                     return;
