@@ -281,15 +281,15 @@ namespace Wolf.Core.Hollywood
             isHeadphoneMaxEnabled = isHeadphoneMaxEnabled && headphoneConnection.IsConnected();
             var clampedHeadphoneSafeVolume = GetHeadphoneSafeVolume(audio);
             var clampedHeadphoneSafeTrainerVolume = GetHeadphoneSafeVolume(video);
-            MediaService.SetMusicVolume(clampedHeadphoneSafeVolume, save: true);
-            MediaService.SetVideoVolume(clampedHeadphoneSafeTrainerVolume, save: true);
+            MediaService.SetMusicVolume(clampedHeadphoneSafeVolume, commit: true);
+            MediaService.SetVideoVolume(clampedHeadphoneSafeTrainerVolume, commit: true);
 
             if (isHeadphoneMaxEnabled)
             {
                 // The console volume is the louder of the capped music and the player's current
                 // video volume, scaled to 0..100 and rounded. The video volume is read after
                 // SetVideoVolume, so it reflects the new value.
-                var consoleVolume = (int)MathUtils.RoundToNearest(100 * Math.Max(clampedHeadphoneSafeVolume, VideoPlayer.VideoVolume), mostSignificantValue: 1);
+                var consoleVolume = (int)MathUtils.RoundToNearest(100 * Math.Max(clampedHeadphoneSafeVolume, VideoPlayer.VideoVolume), 1);
                 workoutSettings.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.SetConsoleVolume(consoleVolume);
             }
         }

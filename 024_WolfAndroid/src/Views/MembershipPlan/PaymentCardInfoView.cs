@@ -26,9 +26,8 @@ using System.Globalization;
 using System.Timers;
 using Wolf.Android.Controls;
 using Wolf.Android.Converters;
-using Wolf.Android.Helpers;
-using Wolf.Android.Spans;
 using Wolf.Core.Resources;
+using Wolf.Android.Spans;
 using Wolf.Core.ViewModels.MembershipPlan;
 
 namespace Wolf.Android.Views.MembershipPlan

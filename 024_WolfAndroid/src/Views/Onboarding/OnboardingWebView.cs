@@ -7,12 +7,10 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 
-using fenreVio.Core;
 
 using Shire.Android.Controls.WebViews;
 
 using Wolf.Android.Controls;
-using Wolf.Android.Controls.WebViews;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 
@@ -59,7 +57,7 @@ namespace Wolf.Android.Views.Onboarding
 
             // Runs after base.OnCreate, which is where SetupView assigns enableDemoButton; the
             // visibility line below depends on that.
-            AssistActivity = AndroidBug5497WorkaroundForXamarinAndroid.AssistActivity(this, ViewModel, scrollToBottomOnLoad: true, offset: 0);
+            AssistActivity = AndroidBug5497WorkaroundForXamarinAndroid.AssistActivity(this, ViewModel, true, 0);
             enableDemoButton.Visibility = (ViewModel as OnboardingWebViewModel)?.ShouldShowDemoModeEntryButton == true ? ViewStates.Visible : ViewStates.Gone;
         }
 

@@ -1,4 +1,5 @@
 using fenreVio.Api.DataObjects;
+using fenreVio.Collections;
 using fenreVio.Logger;
 using Shire.Core.Ble.HeartRate;
 using Shire.Core.Extensions;
@@ -143,7 +144,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             double userWeightKgs,
             double userHeightMeters,
             Shire.Core.Ble.Scan.IScanner scanner,
-            Shire.Core.Services.IBleRadioStatusService bluetoothStatusService,
+            Pelrenia.Core.Ble.Service.IBleRadioStatusService bluetoothStatusService,
             bool workoutHasPopMusic = false,
             Mix recommendedMix = null,
             IWorkoutMusicInfoService musicInfoService = null)

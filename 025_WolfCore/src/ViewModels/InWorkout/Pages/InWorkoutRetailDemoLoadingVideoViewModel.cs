@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using fenreVio.Logger;
-using MvvmCross.Plugin;
 using MvvmCross.Core.ViewModels;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Console;
