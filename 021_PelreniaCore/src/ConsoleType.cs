@@ -125,7 +125,16 @@ namespace Pelrenia.Core
         Undefined,
         Unspecified,
         WolfVaultE3,
-        particle
+        particle,
+        // named by 025's workout resolver, metrics and charts
+        eBike,
+        Run,
+        WalkJog,
+        MagneticBike,
+        VerticalElliptical1,
+        VerticalElliptical2,
+        VerticalElliptical3,
+        Recline
     }
 
     public static class ConsoleTypeExtensions
