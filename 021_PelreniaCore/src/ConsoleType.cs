@@ -125,7 +125,8 @@ namespace Pelrenia.Core
         Undefined,
         Unspecified,
         WolfVaultE3,
-        particle
+        particle,
+        eBike
     }
 
     public static class ConsoleTypeExtensions

@@ -254,6 +254,27 @@ namespace Wolf.Core.Services
 		[JsonIgnore]
 		public float BandwidthFraction => 0.6f;
 
+		// The rest of IVideoQualitySettings: the values above as the on-demand set, no separate live set.
+		VideoQuality IVideoQualitySettings.VideoQuality => (VideoQuality)(int)VideoQuality;
+		[JsonIgnore]
+		public float BufferedFractionToLiveEdgeForQualityIncrease => 0.75f;
+		[JsonIgnore]
+		public int MinTimeBetweenBufferReevaluationMs => 2000;
+		[JsonIgnore]
+		public int InitialBitrateEstimate => MaxInitialBitrate;
+		[JsonIgnore]
+		public bool ViewportOrientationMayChange => true;
+		[JsonIgnore]
+		public DataSourceType DataSourceType => DataSourceType.Default;
+		[JsonIgnore]
+		public LoadControlType LoadControlType => LoadControlType.Default;
+		[JsonIgnore]
+		public int LiveStreamSecondsBehindEdge => 10;
+		[JsonIgnore]
+		public SettingsInfo LiveSettings => null;
+		[JsonIgnore]
+		public SettingsInfo VodSettings => new SettingsInfo { BandwidthFraction = BandwidthFraction, BufferedFractionToLiveEdgeForQualityIncrease = BufferedFractionToLiveEdgeForQualityIncrease, MaxDurationForQualityDecreaseMs = MaxDurationForQualityDecreaseMs, InitialBitrateEstimate = InitialBitrateEstimate, MinDurationForQualityIncreaseMs = MinDurationForQualityIncreaseMs, MinDurationToRetainAfterDiscardMs = MinDurationToRetainAfterDiscardMs, MinBufferMs = MinBufferMs, MaxBufferMs = MaxBufferMs, PlaybackBufferMs = PlaybackBufferMs, PlaybackBufferAfterRebufferMs = PlaybackBufferAfterRebufferMs };
+
 		public HlsSupported HlsVideoSupported
 		{
 			get => _hlsVideoSupported;

@@ -15,6 +15,7 @@ using MvvmCross.Platform.Core;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Settings.Maintenance;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core;
 using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.Services
@@ -94,7 +95,7 @@ namespace Wolf.Core.Services
             if (localSettings.Console == null)
             {
                 if (IsBuiltInDevice) whenUSBError.OnNext(null);
-                else if (bleRadioStatusService?.IsBluetoothRadioEnabled() == false) bleRadioStatusService.RequestEnableBluetooth();
+                else if (bleRadioStatusService?.IsBluetoothRadioEnabled() == false) bleRadioStatusService.RequestEnableBluetooth(true);
                 else whenConsoleNotConnected.OnNext(null);
                 return true;
             }
@@ -264,7 +265,7 @@ namespace Wolf.Core.Services
             // RPM. If either part is unknown, this is false and the workout starts without the RPM
             // wait.
             var isStationaryBike = (localSettings.Console?.ConsoleInfo?.MachineType.IsBeltBasedMachine() == false) &&
-                                   localSettings.Console?.EquipmentConsole?.PrimaryDevice?.SupportedBitFields?.Contains(Shire.Core.FitPro.Equipment.Bits.BitField.Rpm) == true;
+                                   localSettings.Console?.EquipmentConsole?.PrimaryDevice?.SupportedBitFields?.Contains(Pelrenia.FitPro1.Bits.BitField.Rpm) == true;
             if (isStationaryBike)
             {
                 Log.Trace("Workout", $"Cyclical machine detected, watching for RPM > {MinimumRpmToStartCyclicalManualWorkout} for {CyclicalManualWorkoutStartDelay} seconds in order to start workout");

@@ -60,12 +60,14 @@ namespace Shire.Core.Services
             NoRaw = Normalized | Bounded,
             NoNormalized = Raw | Bounded,
             All = Raw | Normalized | Bounded,
+            Standard = Raw,
         }
 
         public enum MaxTailingRangeType
         {
             Key,
-            Value
+            Value,
+            None
         }
 
         // Bounded is a sliding window of raw data based on the Max Trailing value which unrelated (at that time) to the key metric, e.g. 30 meters back value

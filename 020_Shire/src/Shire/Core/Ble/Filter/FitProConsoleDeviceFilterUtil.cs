@@ -36,7 +36,7 @@ namespace Shire.Core.Ble.Filter
             return ValidFitProDeviceNames.Any(s => nameUpper.Contains(s));
         }
 
-        public static bool HasValidDfuDeviceName(IDevice device)
+        public static bool HasValidDfuDeviceName(this IDevice device)
         {
             if (device == null || device.Name == null)
             {
