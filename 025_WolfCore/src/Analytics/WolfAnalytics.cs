@@ -16,6 +16,7 @@ using Shire.Core.Util.Hardware;
 using Wolf.Core.Services;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Analytics
 {

@@ -15,6 +15,7 @@ using fenreVio.Video;
 using Wolf.Core.Services;
 using Shire.Core.Hollywood;
 using DependsOnAttribute = Shire.Core.PropertyDependency.Attributes.DependsOnAttribute;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels
 {

@@ -25,6 +25,7 @@ using Shire.Core.Ble.Connection.Mocks;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Ble.Filter;
+using Shire.Core.Util.Hardware;
 using Shire.Core.ShireMvx;
 using MvvmCross.FieldBinding;
 using Pelrenia.Core.Facades;
@@ -92,6 +93,7 @@ namespace Wolf.Core.ViewModels
         protected IConnectivity connectivity => aiq;
         public virtual bool IsStrengthMirror => deviceInfo?.IsStrengthMirror == true;
         public bool IsBuiltInClubUnit => currentConsoleService?.IsBuiltinClub == true;
+        public bool IsAndroidBuiltIn() => localSettings.IsBuiltIn && Mvx.TryResolve(out IHardwareInfo hardwareInfo) && hardwareInfo.IsAndroid;
         public readonly INC<bool> IsLoading = new NC<bool>(false);
         protected virtual bool ShouldShowSafetyKeyDialog => true;
         protected virtual bool MonitorsForWorkoutStart => true;

@@ -47,6 +47,7 @@ using Plugin.Connectivity.Abstractions;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
 using LatLng = fenreVio.Api.Google.LatLng;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {

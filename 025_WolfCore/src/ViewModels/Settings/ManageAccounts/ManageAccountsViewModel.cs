@@ -16,6 +16,7 @@ using Wolf.Core.Controls.NavigationDrawer;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using UserViewModel = Wolf.Core.ViewModels.NavigationDrawer.UserAccountViewModel;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using Shire.Core.Wifi;
 using Polly;
 using Wolf.Core.Services;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.ViewModels.Settings.Wifi
 {
