@@ -254,47 +254,26 @@ namespace Wolf.Core.Services
 		[JsonIgnore]
 		public float BandwidthFraction => 0.6f;
 
-		// The player's quality: Low, Medium, High and Auto stand in the same order in both enums.
-		fenreVio.Video.VideoQuality IVideoQualitySettings.VideoQuality => (fenreVio.Video.VideoQuality)(int)VideoQuality;
-
+		// The rest of IVideoQualitySettings: the values above as the on-demand set, no separate live set.
+		VideoQuality IVideoQualitySettings.VideoQuality => (VideoQuality)(int)VideoQuality;
 		[JsonIgnore]
 		public float BufferedFractionToLiveEdgeForQualityIncrease => 0.75f;
-
 		[JsonIgnore]
-		public int InitialBitrateEstimate => -1;
-
+		public int MinTimeBetweenBufferReevaluationMs => 2000;
+		[JsonIgnore]
+		public int InitialBitrateEstimate => MaxInitialBitrate;
 		[JsonIgnore]
 		public bool ViewportOrientationMayChange => true;
-
 		[JsonIgnore]
-		public DataSourceType DataSourceType => DataSourceType.None;
-
+		public DataSourceType DataSourceType => DataSourceType.Default;
 		[JsonIgnore]
-		public LoadControlType LoadControlType => LoadControlType.None;
-
+		public LoadControlType LoadControlType => LoadControlType.Default;
 		[JsonIgnore]
 		public int LiveStreamSecondsBehindEdge => 10;
-
-		/// <summary>
-		/// No live settings of their own: live playback takes the player's defaults.
-		/// </summary>
 		[JsonIgnore]
 		public SettingsInfo LiveSettings => null;
-
 		[JsonIgnore]
-		public SettingsInfo VodSettings => new SettingsInfo
-		{
-			BandwidthFraction = BandwidthFraction,
-			BufferedFractionToLiveEdgeForQualityIncrease = BufferedFractionToLiveEdgeForQualityIncrease,
-			MaxDurationForQualityDecreaseMs = MaxDurationForQualityDecreaseMs,
-			InitialBitrateEstimate = InitialBitrateEstimate,
-			MinDurationForQualityIncreaseMs = MinDurationForQualityIncreaseMs,
-			MinDurationToRetainAfterDiscardMs = MinDurationToRetainAfterDiscardMs,
-			MinBufferMs = MinBufferMs,
-			MaxBufferMs = MaxBufferMs,
-			PlaybackBufferMs = PlaybackBufferMs,
-			PlaybackBufferAfterRebufferMs = PlaybackBufferAfterRebufferMs
-		};
+		public SettingsInfo VodSettings => new SettingsInfo { BandwidthFraction = BandwidthFraction, BufferedFractionToLiveEdgeForQualityIncrease = BufferedFractionToLiveEdgeForQualityIncrease, MaxDurationForQualityDecreaseMs = MaxDurationForQualityDecreaseMs, InitialBitrateEstimate = InitialBitrateEstimate, MinDurationForQualityIncreaseMs = MinDurationForQualityIncreaseMs, MinDurationToRetainAfterDiscardMs = MinDurationToRetainAfterDiscardMs, MinBufferMs = MinBufferMs, MaxBufferMs = MaxBufferMs, PlaybackBufferMs = PlaybackBufferMs, PlaybackBufferAfterRebufferMs = PlaybackBufferAfterRebufferMs };
 
 		public HlsSupported HlsVideoSupported
 		{
