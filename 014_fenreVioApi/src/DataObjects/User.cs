@@ -633,6 +633,25 @@ namespace fenreVio.Api.DataObjects
 		}
 
 		[JsonIgnore]
+		public WorkoutScalingSettings WorkoutScalingSettings { get; set; }
+
+		public async Task<WorkoutScalingSettings> GetWorkoutScalingSettings(IFenrevioApiService api) {
+			WorkoutScalingSettings = await WebDataObject.DefaultPolicy.ExecuteAsync(async () => {
+				return await api.GetGatewayService<fenreVio.Api.Gateway.IIFitLycanApi>().GetSettings(Id);
+			});
+			return WorkoutScalingSettings;
+		}
+
+		public async Task<WorkoutScalingSettings> UpdateWorkoutScalingSettings(IFenrevioApiService api) {
+			if (Id == null || WorkoutScalingSettings == null) {
+				throw new Exception("update is only for existing saved objects");
+			}
+			return await WebDataObject.DefaultPolicy.ExecuteAsync(async () => {
+				return await api.GetGatewayService<fenreVio.Api.Gateway.IIFitLycanApi>().UpdateSettings(Id, WorkoutScalingSettings);
+			});
+		}
+
+		[JsonIgnore]
 		string userSettingsKey {
 			get {
 				// The key depends on Id, so a user without an Id shares the key "user-settings-"

@@ -32,6 +32,7 @@ using System.Reactive.Linq;
 using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Communication;
+using Pelrenia.FitPro1.DataObjects;
 using UnitConversion;
 using Pelrenia.Core;
 using fenreVio.CrashReporter;

@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
+using fenreVio.CrashReporter;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -16,7 +18,7 @@ namespace Shire.Core.Services.Playback
     public class ManualWorkoutRunner : JustInTimeWorkoutRunner
     {
         public ManualWorkoutRunner (FenreVioProConsole console, bool isMetric, double userWeightKgs, Workout workout, Workout warmUp = null, Workout coolDown = null, IObservable<bool> whenIsLoading = null, string wolfGeneratedId = null)
-            : base (console: console, isMetric: isMetric, userWeightKgs: userWeightKgs, workout: workout, runContext: WorkoutRunnerContext.DefaultOnDemandContext, community: null, warmUp: warmUp, coolDown: coolDown, whenIsLoading: whenIsLoading, wolfGeneratedId: wolfGeneratedId)
+            : base (console: console, isMetric: isMetric, userWeightKgs: userWeightKgs, workout: workout, workoutContext: WorkoutRunnerContext.DefaultOnDemandContext, competitionService: null, warmUp: warmUp, coolDown: coolDown, whenIsLoading: whenIsLoading, wolfGeneratedId: wolfGeneratedId)
         {
         }
 
@@ -99,10 +101,10 @@ namespace Shire.Core.Services.Playback
         /// Left empty on purpose, so a manual workout reacts to no console metric or control
         /// notifications.
         /// </summary>
-        protected override void HandleMetricChangeCommFinished(FitPro.Equipment.Communication.CommandCommItemResult commItemResult)
+        protected override void HandleMetricChangeCommFinished(Pelrenia.FitPro1.Communication.CommandCommItemResult commItemResult)
         {}
 
-	    protected override void HandleControlValueChangedOnConsole(FitPro.Equipment.Bits.BitField bitField)
+	    protected override void HandleControlValueChangedOnConsole(Pelrenia.FitPro1.Bits.BitField bitField)
         {}
 
         /// <summary>

@@ -52,9 +52,9 @@ namespace Shire.Core.Services.Playback
 				              {
 					              // The competition is ended before finishing so it closes before
 					              // the session's teardown.
-					              EndCompetition();
+					              EndCompetition(true);
 
-					              await FinishWorkout().ConfigureAwait(false);
+					              await FinishWorkout(true).ConfigureAwait(false);
 				              });
 		}
 	}

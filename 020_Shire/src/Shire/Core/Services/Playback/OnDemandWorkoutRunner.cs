@@ -81,7 +81,7 @@ namespace Shire.Core.Services.Playback
 				              .Take(1)
 				              .SubscribeAsyncWithErrorLogging(async _ =>
 				              {
-					              EndCompetition();
+					              EndCompetition(true);
 
 					              // Unlike a route session, an on-demand session moves to
 					              // cool-down here instead of finishing outright.

@@ -112,7 +112,7 @@ namespace Shire.Core.Services.Playback
 					(int) gearToSend);
 				// Overrides are disabled after the start command so the plan, not the user, holds
 				// the controls from the first second.
-				DisableUserOverrides();
+				DisableUserOverrides(false);
 			}
 
 			StartHRTrainingService();

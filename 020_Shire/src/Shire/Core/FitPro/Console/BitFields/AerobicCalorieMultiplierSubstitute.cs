@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using static fenreVio.Api.DataObjects.Workout;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -20,6 +21,7 @@ namespace Shire.Core.FitPro.Console.BitFields
     {
         private readonly List<VideoWorkoutMetadata.CalorieMultiplierEvent> calorieMultiplierEvents;
         private readonly double massKg;
+        private readonly List<CalorieMultiplierEvent> events;
         /// <summary>
         /// Console time of the last sample that was accounted for; the next delta is measured from
         /// here.
@@ -35,6 +37,8 @@ namespace Shire.Core.FitPro.Console.BitFields
         {
             this.massKg = massKg;
             this.calorieMultiplierEvents = calorieMultiplierEvents;
+            // 021's calculator works on its own event type.
+            events = calorieMultiplierEvents?.Select(e => new CalorieMultiplierEvent { Start = e.StartSeconds, End = e.EndSeconds, Multiplier = e.CalorieMultiplier }).ToList();
         }
 
         public bool CanDecorate(BitField bit, double newValue, IBitFieldValues bits)
@@ -84,15 +88,15 @@ namespace Shire.Core.FitPro.Console.BitFields
         /// </summary>
         public double Substitute(BitField bit, double newValue, IBitFieldValues bits)
         {
-            var delta = CalorieMultiplierCalculator.CalculateOffEquipmentAerobicCaloriesDelta(lastTime, bits.CurrentTime, massKg, calorieMultiplierEvents);
+            var delta = CalorieMultiplierCalculator.CalculateOffEquipmentAerobicCaloriesDelta(lastTime, bits.CurrentTime, massKg, events);
             totalDelta += delta;
             lastTime = bits.CurrentTime;
             return bits.CurrentCalories + totalDelta;
         }
 
-        protected VideoWorkoutMetadata.CalorieMultiplierEvent GetCalorieEvent(IBitFieldValues bits)
+        protected CalorieMultiplierEvent GetCalorieEvent(IBitFieldValues bits)
         {
-            return CalorieMultiplierCalculator.GetCalorieEventForTime(calorieMultiplierEvents, bits.CurrentTime);
+            return CalorieMultiplierCalculator.GetCalorieEventForTime(events, bits.CurrentTime);
         }
 
         /// <summary>

@@ -126,6 +126,8 @@ namespace Shire.Core.FitPro.Console.BitFields
         public int PauseTimeoutRemaining { get; protected set; }
 
         public List<IBitFieldDecorator> Decorators { get; } = new List<IBitFieldDecorator>();
+
+        public List<IBitFieldSubstitute> Substitutes { get; } = new List<IBitFieldSubstitute>();
         
         public List<IBitFieldFilter> Filters { get; } = new List<IBitFieldFilter>();
         
@@ -524,6 +526,15 @@ namespace Shire.Core.FitPro.Console.BitFields
         private void DoMetricChange(BitField bit, MetricChange.MetricType metricType, double newValue)
         {
             var previousValue = GetDoubleForBit(bit);
+
+            // A substitute reports its own metric from this change (e.g. calories from the clock).
+            foreach (var substitute in Substitutes.ToList())
+            {
+                if (substitute.CanSubstitute(bit, newValue, Bits))
+                {
+                    DoMetricChange(substitute.GetSubstituteBitField(), substitute.GetSubstituteMetricType(), substitute.Substitute(bit, newValue, Bits));
+                }
+            }
 
             foreach (var decorator in Decorators)
             {

@@ -55,6 +55,8 @@ namespace Shire.Core.FitPro.Console.BitFields
         /// </summary>
         List<IBitFieldDecorator> Decorators { get; }
 
+        List<IBitFieldSubstitute> Substitutes { get; }
+
         List<IBitFieldFilter> Filters { get; }
 
         IBitFieldValues Bits { get; set; }
