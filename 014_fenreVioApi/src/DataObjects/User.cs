@@ -632,6 +632,17 @@ namespace fenreVio.Api.DataObjects
 			return result;
 		}
 
+		public async Task<UserHeartRateSettings> GetHeartRateSettings(IFenrevioApiService api, bool force = false) {
+			var key = "user-heart-rate-settings-" + Id;
+			if (force) {
+				await api.SecureCache.InvalidateObject<UserHeartRateSettings>(key);
+			}
+
+			return await api.SecureCache.GetOrFetchObject(key, async () => {
+				return await WebDataObject.DefaultPolicy.ExecuteAsync(async () => await api.GatewayService.GetHeartRateSettings());
+			}, DateTimeOffset.Now.AddMinutes(30));
+		}
+
 		[JsonIgnore]
 		public WorkoutScalingSettings WorkoutScalingSettings { get; set; }
 
