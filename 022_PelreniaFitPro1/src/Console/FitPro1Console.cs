@@ -80,6 +80,10 @@ namespace Pelrenia.FitPro1.Console
         public IList<FitnessValue> ReadableTypes { get; private set; } = new List<FitnessValue>();
         public IList<FitnessValue> WritableTypes { get; private set; } = new List<FitnessValue>();
         public SecurityInfo SecurityInfo { get; private set; }
+        public DeviceInfo PrimaryDevice => primaryDevice;
+        public SystemDeviceInfo SystemDeviceInfo { get; private set; }
+        public VersionInfo VersionInfo { get; private set; }
+        public string BrainboardSerialNumber { get; private set; }
 
         public FitPro1Console(IDeviceConnection connection, FitProCommunicationAdapter adapter, IFatalityService fatalityService)
         {
@@ -148,7 +152,10 @@ namespace Pelrenia.FitPro1.Console
             await RunBatches(StartupFields.Where(supported.Contains).Select(x => (IBitFieldCommItem) new BitFieldCommItem(x)).ToList())
                 .ConfigureAwait(false);
 
+            SystemDeviceInfo = systemInfo;
+            VersionInfo = versionInfo;
             ConsoleInfo = new ConsoleInfo(this, primaryDevice, systemInfo, versionInfo, serialNumber);
+            BrainboardSerialNumber = ConsoleInfo.BrainboardSerialNumber;
             IsInitialized = true;
             Log.Trace(Tag, "Console Initialized");
             whenConsoleInitialized.OnNext(ConsoleInfo);
@@ -268,7 +275,7 @@ namespace Pelrenia.FitPro1.Console
         /// Sends one command and returns its parsed reply; throws when the reply is lost or
         /// invalid.
         /// </summary>
-        private async Task<T> SendCommand<T>(CommandBase<T> cmd)
+        internal async Task<T> SendCommand<T>(CommandBase<T> cmd)
         {
             var requestBytes = cmd.GetRequestBytes();
             var comm = new FitProCommunication(requestBytes)
@@ -289,7 +296,14 @@ namespace Pelrenia.FitPro1.Console
         {
             if (!Enum.TryParse<BitField>(type.ToString(), out var field))
                 throw new ArgumentException($"{type} is no FitPro1 field");
+            return Enqueue(field, value);
+        }
 
+        /// <summary>
+        /// Queues a read (null value) or a write of the field for the next poll.
+        /// </summary>
+        protected BitFieldCommItem Enqueue(BitField field, object value)
+        {
             BitFieldCommItem item;
             if (value == null)
             {

@@ -27,6 +27,8 @@ using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
 using Pelrenia.FitPro1.Bits;
+using Pelrenia.Core.Tcp;
+using Shire.Core.Tcp;
 
 namespace Wolf.Core.Services
 {
@@ -265,6 +267,11 @@ namespace Wolf.Core.Services
                     mockDevice.Type,
                     new MockFitProConsoleOptions {AllRandomValues = false},
                     null);
+            }
+            else if (device is TcpDevice tcpDevice)
+            {
+                // The virtual console at the address BleTcpConnectionService asked for.
+                console = FitProTcpConsoleFactory.Create(tcpDevice, fitProEventHandler, fatalityService, logFileService);
             }
             else
             {

@@ -45,6 +45,8 @@ namespace Shire.Core.FitPro.Console
 
         protected FenreVioProConnectionAdapter adapter;
 
+        public FenreVioProConnectionAdapter Adapter => adapter;
+
         protected ILogFileService logFileService;
 
         protected bool pausedFromApp;

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Reactive.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using ConsoleSimulator;
+using Pelrenia.Core.Ble.Scan;
+using Pelrenia.Core.Tcp;
+using Pelrenia.FitPro1.Bits;
+using Shire.Core.Tcp;
+using Xunit;
+
+namespace Shire.Core.Tests
+{
+    public class TcpConsoleTests
+    {
+        [Fact]
+        public async Task TheVirtualConsoleConnectsAndASetSpeedReachesTheBoard()
+        {
+            using (var board = new TreadmillBoard())
+            {
+                board.Start(0);
+                var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress,
+                    Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
+                var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
+
+                var console = FitProTcpConsoleFactory.Create(device, null, null, null);
+                var info = await console.WhenConsoleInitialized.Timeout(TimeSpan.FromSeconds(20)).FirstAsync();
+                Assert.Equal(TreadmillBoard.BrainboardSerial, info.BrainboardSerialNumber);
+
+                console.SetKph(9.5, true);
+                var deadline = DateTime.Now.AddSeconds(10);
+                while ((double) board.Get(BitField.Kph) != 9.5 && DateTime.Now < deadline)
+                    await Task.Delay(100);
+
+                Assert.Equal(9.5, (double) board.Get(BitField.Kph));
+                console.Dispose();
+            }
+        }
+    }
+}
