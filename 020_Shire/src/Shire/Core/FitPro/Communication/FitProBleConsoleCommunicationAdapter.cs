@@ -1,4 +1,3 @@
-using Pelrenia.Core.Connection;
 using Pelrenia.FitPro1.Communication;
 using Shire.Core.FitPro.Connection;
 
@@ -11,7 +10,7 @@ namespace Shire.Core.FitPro.Communication
     public class FitProBleConsoleCommunicationAdapter : FitProCommunicationAdapter, FenreVioProConnectionAdapter
     {
         public FitProBleConsoleCommunicationAdapter(FenreVioProConnection connection)
-            : base(connection as IDeviceConnection, null)
+            : base(connection, null)
         {
         }
 

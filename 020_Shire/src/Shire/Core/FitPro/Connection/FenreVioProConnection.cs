@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 
 namespace Shire.Core.FitPro.Connection
 {
-    public interface FenreVioProConnection : IDisposable
+    public interface FenreVioProConnection : Pelrenia.Core.Connection.IDeviceConnection, IDisposable
     {
         bool Initialized { get; }
 

@@ -7,7 +7,6 @@ using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using fenreVio.Logger;
 using fenreVio.Logger.Files;
-using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.FitPro1.Bits;
@@ -48,7 +47,7 @@ namespace Shire.Core.FitPro.Equipment
 
         public EquipmentConsole(FitProConsole console, FenreVioProEventHandler fitProEventHandler, IFatalityService fatalityService,
             ILogFileService logFileService, int pollIntervalMs)
-            : base((IDeviceConnection) console.Connection, (FitProCommunicationAdapter) console.Adapter,
+            : base(console.Connection, (FitProCommunicationAdapter) console.Adapter,
                 fatalityService as Pelrenia.Core.Services.Fatality.IFatalityService)
         {
             PollInterval = TimeSpan.FromMilliseconds(pollIntervalMs);
