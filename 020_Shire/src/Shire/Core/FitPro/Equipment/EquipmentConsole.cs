@@ -80,6 +80,12 @@ namespace Shire.Core.FitPro.Equipment
         /// </summary>
         public Task Unlock() => Task.CompletedTask;
 
+        public new void Dispose()
+        {
+            valuesSub.Dispose();
+            base.Dispose();
+        }
+
         public Task Shutdown()
         {
             Dispose();
