@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Reactive.Linq;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Charts;
@@ -25,6 +26,7 @@ namespace Shire.Core.Services
 
         private readonly IDisposable metricStateSub;
         private readonly IDisposable metricSub;
+        protected readonly Workout workout;
 
         #endregion
 
@@ -37,6 +39,7 @@ namespace Shire.Core.Services
                                                                                                          chartType,
                                                                                                          metricKey)
         {
+            this.workout = workout;
             // With video, playback position drives the trimming; without video, key-metric changes
             // do.
             metricStateSub = IsVideo && CombinedAudioVideoPlayer != null
@@ -65,7 +68,13 @@ namespace Shire.Core.Services
 
         #region Methods
 
-        private void UpdateData()
+        /// <summary>
+        /// Loads data that needs an asynchronous source; the data of most providers is built in
+        /// their constructor.
+        /// </summary>
+        public virtual Task InitAsync() => Task.CompletedTask;
+
+        protected virtual void UpdateData()
         {
             // Every point with a key smaller than the current key-metric value is dropped from
             // ProviderData.
