@@ -264,6 +264,17 @@ namespace Pelrenia.Core.Ble.Connection
 			return items;
 		}
 
+		public virtual async Task<bool> DiscoverCharacteristics(System.Threading.CancellationToken token)
+		{
+			var services = await GetServices();
+			foreach (var service in services ?? new List<IService>())
+			{
+				token.ThrowIfCancellationRequested();
+				await service.GetCharacteristics();
+			}
+			return services?.Count > 0;
+		}
+
 		public override string ToString()
 		{
 			return Name;

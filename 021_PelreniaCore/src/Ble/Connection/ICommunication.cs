@@ -123,6 +123,10 @@ namespace Pelrenia.Core.Ble.Connection
 		/// Enumerates all the services on a device
 		/// </summary>
 		Task<List<IService>> GetServices ();
+		/// <summary>
+		/// Reads the characteristics of every service on the device; true when it has any service.
+		/// </summary>
+		Task<bool> DiscoverCharacteristics(System.Threading.CancellationToken token);
 
 		Task<bool> Connect ();
 		Task<bool> Disconnect (bool forced = false);

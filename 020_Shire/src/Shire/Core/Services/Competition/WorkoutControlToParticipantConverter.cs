@@ -17,7 +17,7 @@ namespace Shire.Core.Services.Competition
             // name is empty.
             if (workout.Metadata.Trainer == null)
             {
-                workout.Metadata.Trainer = await Trainer.Get(fenrevioApi, workout.Metadata.TrainerId, overrideCacheRequest: false).ConfigureAwait(false);
+                workout.Metadata.Trainer = await Trainer.Get(fenrevioApi, workout.Metadata.TrainerId, force: false).ConfigureAwait(false);
             }
 
             var trainer = new CompetitionParticipant()
