@@ -92,7 +92,7 @@ namespace Shire.Android.Music.FeedFm
 
             public void OnPlayerStateChanged(FM.Feed.Android.Playersdk.SimulcastPlaybackState playerState)
             {
-                simulcastService.simulcastStateChanged.OnNext(playerState.ToSimulcastState());
+                simulcastService.simulcastStateChanged.OnNext(System.Enum.Parse<MusicState>(playerState.ToSimulcastState().ToString()));
             }
 
             public void OnProgressUpdate(FM.Feed.Android.Playersdk.Models.Play play, float elapsedTime, float duration)

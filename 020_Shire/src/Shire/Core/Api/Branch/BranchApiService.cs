@@ -8,11 +8,11 @@ using Shire.Core.Api.Branch.Interfaces;
 
 namespace Shire.Core.Api.Branch
 {
-    public class BranchApiService
+    public abstract class BranchApiServiceBase : IBranchApiService
     {
         private const string BranchUrl = "https://api2.branch.io";
 
-        public static IBranchApi CreateProductionApi()
+        public IBranchApi CreateProductionApi()
         {
             return CreateApi<IBranchApi>(BranchUrl);
         }
@@ -21,7 +21,7 @@ namespace Shire.Core.Api.Branch
         /// Request bodies use snake_case names and omit null properties. NativeMessageHandler sends
         /// through the platform's native HTTP stack, and Refit paths resolve against BaseAddress.
         /// </summary>
-        static T CreateApi<T>(string apiUrl)
+        T CreateApi<T>(string apiUrl)
         {
             var refitSettings = new RefitSettings
             {
@@ -32,18 +32,17 @@ namespace Shire.Core.Api.Branch
                 })
             };
 
-            var httpClient = new HttpClient(new NativeMessageHandler())
-            {
-                BaseAddress = new Uri(apiUrl)
-            };
+            var httpClient = GetHttpClient(new Uri(apiUrl));
 
             return RestService.For<T>(httpClient, refitSettings);
         }
 
+        protected abstract HttpClient GetHttpClient(Uri apiUri);
+
         /// <summary>
         /// The short link is sent as push_identifier.
         /// </summary>
-        public static BranchLinkRequest CreateBranchLinkRequest(string branchKey, string shortLink, string os)
+        public BranchLinkRequest CreateBranchLinkRequest(string branchKey, string shortLink, string os)
         {
             return new BranchLinkRequest()
             {
