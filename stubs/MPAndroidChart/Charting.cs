@@ -246,10 +246,13 @@ namespace MikePhil.Charting.Components
 		public void SetDrawTopYLabelEntry (bool enabled) => IsDrawTopYLabelEntryEnabled = enabled;
 		public void SetDrawZeroLine (bool enabled) => DrawZeroLine = enabled;
 
-		public enum AxisDependency
+		// A Java enum in the library: a reference type (callers dispose and null it), one instance each.
+		public sealed class AxisDependency : global::Java.Lang.Enum
 		{
-			Left,
-			Right,
+			AxisDependency () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer) { }
+
+			public static AxisDependency Left { get; } = new AxisDependency ();
+			public static AxisDependency Right { get; } = new AxisDependency ();
 		}
 	}
 
@@ -366,6 +369,7 @@ namespace MikePhil.Charting.Data
 			}
 		}
 
+		public void SetColor (int color, int alpha) => Color = (color & 0x00FFFFFF) | (alpha << 24);
 		public IList<int> Colors => colors;
 
 		public void SetColor (int color) => Color = color;
@@ -410,6 +414,22 @@ namespace MikePhil.Charting.Data
 			values.Insert (index + 1, e);
 			CalcMinMax (e);
 		}
+
+		/// <summary>The entry whose x is nearest xValue (of those, nearest closestToY unless it is NaN); null when empty.</summary>
+		public Entry GetEntryForXValue (float xValue, float closestToY) =>
+			values.OrderBy (v => Math.Abs (v.GetX () - xValue))
+			      .ThenBy (v => float.IsNaN (closestToY) ? 0 : Math.Abs (v.GetY () - closestToY))
+			      .FirstOrDefault ();
+
+		public bool RemoveEntry (Entry e)
+		{
+			if (e == null || !values.Remove (e))
+				return false;
+			CalcMinMax ();
+			return true;
+		}
+
+		public bool RemoveEntryByXValue (float xValue) => RemoveEntry (GetEntryForXValue (xValue, float.NaN));
 
 		public void NotifyDataSetChanged () => CalcMinMax ();
 

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Reactive.Disposables;
 using System.Threading.Tasks;
 using Shire.Core.Util.Extensions;
+using Pelrenia.Core.Util;
 using Observable = System.Reactive.Linq.Observable;
 using System.Linq;
 using fenreVio.Logger;

@@ -6,9 +6,7 @@ using Java.Lang;
 using MikePhil.Charting.Charts;
 using MikePhil.Charting.Components;
 using MikePhil.Charting.Data;
-using Shire.Api.Support;
 using Shire.Core.Charts;
-using Shire.Core.Models;
 
 namespace Shire.Android.Controls.Charts
 {

@@ -131,7 +131,7 @@ namespace Shire.Core.Charts
         #endregion
 
         #region MUST IMPLEMENT
-        public abstract void ApplyDataChanges();
+        public abstract Task ApplyDataChanges();
         public abstract void AdjustXAxisMaxValue(double newIndex);
 
         protected abstract void InitializeMetricDataSet();

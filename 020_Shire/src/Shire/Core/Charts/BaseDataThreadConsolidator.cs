@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
 using Shire.Core.Services.Charts;
 using Shire.Core.Util;
 
@@ -36,6 +38,7 @@ namespace Shire.Core.Charts
         /// </summary>
         protected readonly SemaphoreSlim dataIntegrityLock;
         protected readonly SemaphoreSlim dataProcessingLock;
+        protected readonly IMvxMainThreadDispatcher dispatcher = Mvx.Resolve<IMvxMainThreadDispatcher>();
 
         public IChartAxisScaler Scaler { get; set; }
 
@@ -52,7 +55,7 @@ namespace Shire.Core.Charts
         /// <summary>
         /// Clears queued changes but does not dispose the semaphores.
         /// </summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
             AddList.Clear();
             RemoveList.Clear();

@@ -128,6 +128,8 @@ namespace Shire.Core.Charts
         #endregion
 
         public abstract void InitializeChartView();
+        protected abstract void SetLeftAxisRange();
+        protected abstract void SetRightAxisRange();
 
         private bool _isChartInitialized;
         /// <summary>
