@@ -124,6 +124,17 @@ namespace UnitConversion
         public static double EnsureFeet(DistanceUnit unit, double value, int decimals = -1) =>
             Ensure(unit, DistanceUnit.Ft, value, decimals);
 
+        /// <summary>
+        /// A distance given in meters, in the named unit.
+        /// </summary>
+        public static double EnsureMeters(double meters) => meters;
+
+        public static double EnsureKilometers(double meters) => Ensure(DistanceUnit.M, DistanceUnit.Km, meters);
+
+        public static double EnsureMiles(double meters) => Ensure(DistanceUnit.M, DistanceUnit.Mi, meters);
+
+        public static double EnsureFeet(double meters) => Ensure(DistanceUnit.M, DistanceUnit.Ft, meters);
+
         public static double EnsureInches(DistanceUnit unit, double value, int decimals = -1) =>
             Ensure(unit, DistanceUnit.In, value, decimals);
 

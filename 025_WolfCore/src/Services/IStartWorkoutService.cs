@@ -1,6 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Shire.Core.FitPro.Console;
+using Shire.Core.Services.Playback;
+using fenreVio.Api.DataObjects;
 using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 
@@ -29,6 +31,17 @@ namespace Wolf.Core.Services
         IObservable<object> WhenConsoleNotConnected { get; }
 
         /// <summary>
+        /// Fires when a requested workout does not suit this console; the value says whether the
+        /// calling screen should close.
+        /// </summary>
+        IObservable<bool> WhenWorkoutIncompatible { get; }
+
+        /// <summary>
+        /// Fires when a workout could not be prepared for starting.
+        /// </summary>
+        IObservable<object> WhenPrepareWorkoutFailed { get; }
+
+        /// <summary>
         /// gets or sets a value indicating whether this <see cref="IStartWorkoutService"/> is starting a workout.
         /// adding user locks
         /// </summary>
@@ -47,6 +60,14 @@ namespace Wolf.Core.Services
         Task<bool> DoStartWorkoutFromId(string workoutId,
             Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady,
             AnalyticsSource analyticsSource);
+
+        /// <summary>
+        /// Starts the given workout in the given runner context; programId and challengeId name
+        /// what it was started from.
+        /// </summary>
+        Task<bool> DoStartWorkout(Workout workout, WorkoutRunnerContext context,
+            Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady,
+            AnalyticsSource analyticsSource = null, string programId = null, string challengeId = null);
 
         /// <summary>
         /// Entry point for a manual workout request, separate from DoStartManualWorkout.

@@ -17,6 +17,8 @@ using Wolf.Core.ViewModels.Settings.Maintenance;
 using Shire.Core.Util.Extensions;
 using Pelrenia.Core;
 using Pelrenia.Core.Ble.Service;
+using Shire.Core.Services.Playback;
+using fenreVio.Api.DataObjects;
 
 namespace Wolf.Core.Services
 {
@@ -62,6 +64,18 @@ namespace Wolf.Core.Services
         public IObservable<object> WhenConsoleNotConnected
         {
             get { return this.whenConsoleNotConnected; }
+        }
+
+        private readonly Subject<bool> whenWorkoutIncompatible = new Subject<bool>();
+        public IObservable<bool> WhenWorkoutIncompatible
+        {
+            get { return this.whenWorkoutIncompatible; }
+        }
+
+        private readonly Subject<object> whenPrepareWorkoutFailed = new Subject<object>();
+        public IObservable<object> WhenPrepareWorkoutFailed
+        {
+            get { return this.whenPrepareWorkoutFailed; }
         }
 
         const int MinimumRpmToStartCyclicalManualWorkout = 5;
@@ -224,6 +238,19 @@ namespace Wolf.Core.Services
             return false;
         }
        
+        public Task<bool> DoStartWorkout(Workout workout, WorkoutRunnerContext context,
+            Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady,
+            AnalyticsSource analyticsSource = null, string programId = null, string challengeId = null)
+        {
+            if (workout == null)
+            {
+                whenPrepareWorkoutFailed.OnNext(null);
+                return Task.FromResult(false);
+            }
+
+            return DoStartWorkoutFromId(workout.Id, waitForConsoleReady, analyticsSource);
+        }
+
         public async Task<bool> StartCyclicalManualWorkout(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource)
         {
             var tcs = new TaskCompletionSource<bool>();
