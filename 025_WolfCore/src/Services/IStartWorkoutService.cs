@@ -72,7 +72,7 @@ namespace Wolf.Core.Services
         /// <summary>
         /// Entry point for a manual workout request, separate from DoStartManualWorkout.
         /// </summary>
-        Task<bool> OnManualWorkoutRequested(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource);
+        Task<bool> OnManualWorkoutRequested(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource = null);
 
         /// <summary>
         /// starts a cyclical machine workout that was manually entered.

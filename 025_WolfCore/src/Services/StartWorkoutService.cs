@@ -286,7 +286,7 @@ namespace Wolf.Core.Services
             return await DoStartWorkoutFromId(null, waitForConsoleReady, analyticsSource);
         }
 
-        public async Task<bool> OnManualWorkoutRequested(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource)
+        public async Task<bool> OnManualWorkoutRequested(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource = null)
         {
             // A bike here means a machine that is not belt based and whose primary device reports
             // RPM. If either part is unknown, this is false and the workout starts without the RPM

@@ -40,6 +40,16 @@ namespace Wolf.Core.ViewModels
 
         protected abstract string Url { get; }
 
+        /// <summary>
+        /// Seconds a preloaded copy of this screen's web view stays usable; 0 keeps none.
+        /// </summary>
+        public virtual int WebviewTTL => Wolf.Core.WebView.WebviewHolderFactory.DefaultWebviewTTL;
+
+        /// <summary>
+        /// The name this screen's web view is reported under.
+        /// </summary>
+        public virtual string WebviewName => GetType().Name;
+
         protected IFeatureFlagManager FeatureFlagManager
         {
             get
