@@ -31,6 +31,11 @@ namespace Wolf.Core.Services
         bool IsBuiltIn { get; set; }
 
         /// <summary>
+        /// The language the user chose; SystemDefault follows the system's.
+        /// </summary>
+        Culture.Language CurrentLanguage { get; set; }
+
+        /// <summary>
         /// Null is a possible value here, separate from true and false.
         /// </summary>
         bool? IsEquipmentRegistered { get; }

@@ -356,6 +356,8 @@ namespace Wolf.Core.Services
 		[JsonIgnore]
 		public bool IsBuiltIn { get; set; }
 
+		public Culture.Language CurrentLanguage { get; set; } = Culture.Language.SystemDefault;
+
 		/// <summary>
 		/// Null means "unknown": not built-in and no current BLE device. Built-in installs use one
 		/// flag; others check the current device's id against the registered list.
