@@ -64,6 +64,11 @@ namespace Wolf.Core.Services.WorkoutContainer
         bool IsMetric { get; }
 
         /// <summary>
+        /// True when the workout runs on an equipmentless console (no machine attached).
+        /// </summary>
+        bool IsInEquipmentlessWorkout { get; }
+
+        /// <summary>
         /// Weight in kilograms and height in meters, regardless of IsMetric.
         /// </summary>
         double UserWeightKgs { get; }

@@ -71,6 +71,8 @@ namespace Wolf.Core.Services.WorkoutContainer
         }
 
         bool _isMetric;
+        public bool IsInEquipmentlessWorkout => Console is Shire.Core.FitPro.Console.Equipmentless.IEquipmentlessConsole;
+
         public bool IsMetric
         {
             get
