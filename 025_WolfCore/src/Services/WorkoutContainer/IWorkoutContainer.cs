@@ -69,6 +69,11 @@ namespace Wolf.Core.Services.WorkoutContainer
         bool IsInEquipmentlessWorkout { get; }
 
         /// <summary>
+        /// The video and music playing for this workout.
+        /// </summary>
+        Wolf.Core.Media.IMediaService Media { get; }
+
+        /// <summary>
         /// Weight in kilograms and height in meters, regardless of IsMetric.
         /// </summary>
         double UserWeightKgs { get; }

@@ -73,6 +73,9 @@ namespace Wolf.Core.Services.WorkoutContainer
         bool _isMetric;
         public bool IsInEquipmentlessWorkout => Console is Shire.Core.FitPro.Console.Equipmentless.IEquipmentlessConsole;
 
+        public Wolf.Core.Media.IMediaService Media =>
+            MvvmCross.Platform.Mvx.TryResolve(out Wolf.Core.Media.IMediaService media) ? media : null;
+
         public bool IsMetric
         {
             get
