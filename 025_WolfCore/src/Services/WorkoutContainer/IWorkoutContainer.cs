@@ -64,6 +64,16 @@ namespace Wolf.Core.Services.WorkoutContainer
         bool IsMetric { get; }
 
         /// <summary>
+        /// True when the workout runs on an equipmentless console (no machine attached).
+        /// </summary>
+        bool IsInEquipmentlessWorkout { get; }
+
+        /// <summary>
+        /// The video and music playing for this workout.
+        /// </summary>
+        Wolf.Core.Media.IMediaService Media { get; }
+
+        /// <summary>
         /// Weight in kilograms and height in meters, regardless of IsMetric.
         /// </summary>
         double UserWeightKgs { get; }
