@@ -7,6 +7,9 @@ namespace fenreVio.Api.Google
     /// </summary>
     public static class LatLngExtensions
     {
+        /// <summary>A new point at the same place, snapped to the road as this one is.</summary>
+        public static LatLng Copy(this LatLng point) => new LatLng(point.Lat, point.Lng, point.SnappedToRoad);
+
         /// <summary>
         /// True when the two points lie at least the given number of meters apart (great-circle
         /// distance).
