@@ -621,7 +621,7 @@ namespace Shire.Core.Services.Playback
 				// value increases. Repeats or drops are logged and dropped.
 				if (IsRunning && x.Current > x.Old)
 				{
-					CompetitionService?.AddMomentWithInfo((int)x.Current, Decorators);
+					CompetitionService?.AddMomentWithInfo(Decorators);
 				}
 				else
 				{
@@ -922,7 +922,7 @@ namespace Shire.Core.Services.Playback
 			{
 				if (CompetitionService != null)
 				{
-					await CompetitionService.StartCompetitionAsync(Console, Workout, this, WolfGeneratedId, isRecovered).ConfigureAwait(false);
+					await CompetitionService.StartCompetitionAsync(Console, Workout?.Id).ConfigureAwait(false);
 				}
 				else
 				{
@@ -933,7 +933,7 @@ namespace Shire.Core.Services.Playback
 
 		protected virtual void EndCompetition(bool workoutComplete)
 		{
-			CompetitionService?.EndCompetition(workoutComplete);
+			CompetitionService?.EndCompetition();
 			// Clearing the reference makes ending happen at most once, even though Stop,
 			// FinishWorkout and Dispose all call it.
 			CompetitionService = null;

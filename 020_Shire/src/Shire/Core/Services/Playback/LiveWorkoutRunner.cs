@@ -156,7 +156,7 @@ namespace Shire.Core.Services.Playback
                         // repeated or backward caption times are logged and dropped.
                         if (IsRunning && !double.IsNaN(WorkoutElapsedSeconds) && update.CurrentTime > update.PreviousTime)
                         {
-                            CompetitionService?.AddMomentWithInfo((int)update.CurrentTime, Decorators);
+                            CompetitionService?.AddMomentWithInfo(Decorators);
                         }
                         else
                         {
