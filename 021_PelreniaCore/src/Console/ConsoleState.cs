@@ -97,7 +97,6 @@ namespace Pelrenia.Core.Console
         READY,
         RESULTS,
         RESUME,
-        RUNNING,
         RequiresDmk,
         Resuming,
         Run,
@@ -146,6 +145,13 @@ namespace Pelrenia.Core.Console
         Workout_Rest,
         POST_COUNTDOWN,
         EndOfWorkout,
-        running
+        running,
+
+        // the older upper-case names of the states the consoles report (MetricBase, UserPostionUpdateBase check them)
+        RUNNING = Running,
+        WARMUP = WarmUp,
+        COOLDOWN = CoolDown,
+        PAUSED = Pause,
+        RUNMODECOMPLETED
     }
 }

@@ -1,4 +1,6 @@
+using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Console.Equipmentless;
+using Shire.Core.Extensions;
 using Shire.Core.Usb.Connection;
 using System;
 using System.Threading.Tasks;
@@ -28,8 +30,8 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     /// Subscribers get changes published by the manager and USB connects made here, merged into one
     /// stream.
     /// </summary>
-    public IObservable<IFitnessConsole> WhenConsoleChanged => FitnessConsoleManager.WhenConsoleChanged.Merge(whenConsoleChanged);
-    protected readonly Subject<IFitnessConsole> whenConsoleChanged = new Subject<IFitnessConsole>();
+    public IObservable<FenreVioProConsole> WhenConsoleChanged => FitnessConsoleManager.WhenConsoleChanged.Select(x => x as FenreVioProConsole).Merge(whenConsoleChanged);
+    protected readonly Subject<FenreVioProConsole> whenConsoleChanged = new Subject<FenreVioProConsole>();
 
     private readonly IBlobCacheService cacheService;
     private readonly IHardwareInfo hardwareInfo;
@@ -87,7 +89,7 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
 
     public ConsoleType ConsoleType => GetCurrentConsoleType(ConsoleType.None);
 
-    public IFitnessConsole PhysicalConsole => FitnessConsoleManager.PhysicalConsole;
+    public FenreVioProConsole PhysicalConsole => ActiveConsole?.IsMock() == false ? ActiveConsole : null;
 
     public IUsbDevice? CurrentUsbMachine { get; protected set; }
 
@@ -95,9 +97,9 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
 
     public bool LastConsoleWasNonConnected { get; set; }
 
-    private IFitnessConsole? _console;
+    private FenreVioProConsole? _console;
 
-    public IFitnessConsole? Console
+    public FenreVioProConsole? Console
     {
         get => _console;
         set
@@ -115,10 +117,10 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
             UpdateFitnessConsoleManagerCurrentConsole();
         }
     }
-    private IFitnessConsole? _attachedConsole;
+    private FenreVioProConsole? _attachedConsole;
 
     [JsonIgnore]
-    public IFitnessConsole? ActiveConsole
+    public FenreVioProConsole? ActiveConsole
     {
         get
         {
@@ -133,7 +135,7 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     }
 
     [JsonIgnore]
-    public IFitnessConsole? AttachedConsole
+    public FenreVioProConsole? AttachedConsole
     {
         get => _attachedConsole;
         set
@@ -236,9 +238,9 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     /// tcsConnected completes only after that console reports initialized, so awaiting callers see
     /// a ready console.
     /// </summary>
-    public void ConnectAndRememberUsbMachine<T>(T device, Func<T, IFitnessConsole> createConsoleFunc, TaskCompletionSource<object?>? tcsConnected = null) where T : IUsbDevice
+    public void ConnectAndRememberUsbMachine<T>(T device, Func<T, FenreVioProConsole> createConsoleFunc, TaskCompletionSource<object?>? tcsConnected = null) where T : IUsbDevice
     {
-        void PostConnect(IFitnessConsole console)
+        void PostConnect(FenreVioProConsole console)
         {
             // A headless bike vault keeps its main console and treats the USB machine as the
             // attached one; whenConsoleChanged is not raised on that path.

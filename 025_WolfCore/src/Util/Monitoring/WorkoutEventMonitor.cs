@@ -52,7 +52,6 @@ namespace Wolf.Core.Util.Monitoring
                     await ConsoleStateChangeDetected(MonitoringReportTypes.Warmup);
                     break;
                 case ConsoleState.Running:
-                case ConsoleState.RUNNING:
                     inWorkout = true;
                     await ConsoleStateChangeDetected(MonitoringReportTypes.InWorkout);
                     break;

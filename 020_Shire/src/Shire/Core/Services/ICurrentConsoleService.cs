@@ -7,6 +7,7 @@ using Pelrenia.Core.Connection;
 using System;
 using System.Threading.Tasks;
 using Shire.Core.Usb.Connection;
+using Shire.Core.FitPro.Console;
 
 namespace Shire.Core.Services
 {
@@ -17,15 +18,15 @@ namespace Shire.Core.Services
         /// read-only. Assign through the setters rather than expecting the read-only views to
         /// accept changes.
         /// </summary>
-        IFitnessConsole Console { get; set; }
+        FenreVioProConsole Console { get; set; }
 
         ConsoleType ConsoleType { get; }
 
-        IFitnessConsole PhysicalConsole { get; }
+        FenreVioProConsole PhysicalConsole { get; }
 
-        IFitnessConsole ActiveConsole { get; }
+        FenreVioProConsole ActiveConsole { get; }
 
-        IFitnessConsole AttachedConsole { get; set; }
+        FenreVioProConsole AttachedConsole { get; set; }
 
         bool IsAttachedConsoleActive { get; set; }
 
@@ -65,7 +66,7 @@ namespace Shire.Core.Services
 
         bool IsCurrentConsoleClub { get; }
 
-        IObservable<IFitnessConsole> WhenConsoleChanged { get; }
+        IObservable<FenreVioProConsole> WhenConsoleChanged { get; }
 
         Task<IWorkoutEstimator> GetEstimator();
 
@@ -73,7 +74,7 @@ namespace Shire.Core.Services
         /// tcsConnected is optional. Pass a TaskCompletionSource only when the caller needs to
         /// await the connection; null means nobody waits on it.
         /// </summary>
-        void ConnectAndRememberUsbMachine<T>(T device, Func<T, IFitnessConsole> createConsoleFunc, TaskCompletionSource<object> tcsConnected = null) where T : IUsbDevice;
+        void ConnectAndRememberUsbMachine<T>(T device, Func<T, FenreVioProConsole> createConsoleFunc, TaskCompletionSource<object> tcsConnected = null) where T : IUsbDevice;
 
         IFitnessConsoleManager FitnessConsoleManager { get; }
     }

@@ -258,6 +258,56 @@ namespace Shire.Core.FitPro.Console
 
         public abstract void SetStrokesOverrideMode(int strokesPerMinute);
 
+        // IFitnessConsole (the values by FitnessValue that 021's facades and the console manager read): a FitPro1
+        // equipment console answers them itself; the mock and equipment-free consoles answer from their latest
+        // values, publish their state changes as WorkoutMode, and take speed, incline, resistance and gear writes.
+        private IFitnessConsole FitnessEquipment => EquipmentConsole is IFitnessConsole equipment && !ReferenceEquals(equipment, this) ? equipment : null;
+
+        public IObservable<AnyFitnessValueChange> WhenValueChanged => Observable.Defer(() => FitnessEquipment?.WhenValueChanged
+            ?? WhenStateChanged.Select(x => new AnyFitnessValueChange(FitnessValue.WorkoutMode, x.Old, x.Current)));
+
+        public IList<FitnessValue> ReadableTypes => FitnessEquipment?.ReadableTypes ?? new List<FitnessValue> { FitnessValue.WorkoutMode, FitnessValue.Kph, FitnessValue.Grade, FitnessValue.Resistance, FitnessValue.Gear, FitnessValue.Pulse };
+
+        public IList<FitnessValue> WritableTypes => FitnessEquipment?.WritableTypes ?? new List<FitnessValue> { FitnessValue.Kph, FitnessValue.Grade, FitnessValue.Resistance, FitnessValue.Gear };
+
+        Pelrenia.Core.Console.IConsoleBasicInfo IFitnessConsole.LatestBasicInfo => FitnessEquipment?.LatestBasicInfo;
+
+        public object GetMostRecentValue(FitnessValue type)
+        {
+            if (FitnessEquipment != null)
+                return FitnessEquipment.GetMostRecentValue(type);
+            var info = LatestBasicInfo;
+            switch (type)
+            {
+                case FitnessValue.WorkoutMode: return info?.CurrentState;
+                case FitnessValue.Kph: return info?.Kph;
+                case FitnessValue.Grade: return info?.Grade;
+                case FitnessValue.Resistance: return info?.Resistance;
+                case FitnessValue.Gear: return info?.Gear;
+                case FitnessValue.Pulse: return info?.CurrentPulse;
+                default: return null;
+            }
+        }
+
+        public Task<object> GetValueAsync(FitnessValue type) => FitnessEquipment?.GetValueAsync(type) ?? Task.FromResult(GetMostRecentValue(type));
+
+        public Task<bool> SetValueAsync(FitnessValue type, object value)
+        {
+            if (FitnessEquipment != null)
+                return FitnessEquipment.SetValueAsync(type, value);
+            switch (type)
+            {
+                case FitnessValue.Kph: SetKph(Convert.ToDouble(value), true); break;
+                case FitnessValue.Grade: SetIncline(Convert.ToDouble(value), true); break;
+                case FitnessValue.Resistance: SetResistance(Convert.ToDouble(value), true); break;
+                case FitnessValue.Gear: SetGear(Convert.ToInt32(value), true); break;
+                default: return Task.FromResult(false);
+            }
+            return Task.FromResult(true);
+        }
+
+        public void SetValue(FitnessValue type, object value) => SetValueAsync(type, value);
+
         public virtual void Dispose()
         {
             ChangeManager?.Dispose();

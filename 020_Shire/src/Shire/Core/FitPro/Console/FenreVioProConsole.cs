@@ -12,7 +12,7 @@ using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {
-    public interface FenreVioProConsole : IDisposable
+    public interface FenreVioProConsole : IFitnessConsole, IDisposable
     {
         FenreVioProConnection Connection { get; }
 
@@ -48,7 +48,7 @@ namespace Shire.Core.FitPro.Console
         #region PreInitialized Properties for Refactoring
 
 
-        IConsoleBasicInfo LatestBasicInfo { get; }
+        new IConsoleBasicInfo LatestBasicInfo { get; }
 
         IConsoleInfo ConsoleInfo { get; }
 
