@@ -30,7 +30,7 @@ namespace Wolf.Core.Services
         {
         }
 
-        protected override void RelevantStateChangeDetected(Pelrenia.Core.StateChange change)
+        protected override void RelevantStateChangeDetected(Shire.Core.FitPro.Console.StateChange change)
         {
             base.RelevantStateChangeDetected(change);
             if (change.Current == ConsoleState.Error)
@@ -46,7 +46,7 @@ namespace Wolf.Core.Services
             }
         }
 
-        protected override bool ShouldNotShowDismiss(Pelrenia.Core.StateChange change)
+        protected override bool ShouldNotShowDismiss(Shire.Core.FitPro.Console.StateChange change)
         {
             // The dismiss option is hidden whenever a workout is loaded.
             return workoutSettings.WorkoutContainer != null;

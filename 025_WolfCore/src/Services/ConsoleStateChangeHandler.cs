@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using System;
 using System.Reactive.Linq;
 using fenreVio.Logger;
@@ -25,7 +26,7 @@ namespace Wolf.Core.Services
 
         protected IDisposable stateChangeSub;
 
-        protected ConsoleStateChangeHandler(IWorkoutSettings workoutSettings, IScreenSaverHandler screenSaverHandler, ICurrentConsoleService currentConsoleService, ConsoleState[] states)
+        protected ConsoleStateChangeHandler(IWorkoutSettings workoutSettings, IScreenSaverHandler screenSaverHandler, ICurrentConsoleService currentConsoleService, params ConsoleState[] states)
         {
             this.workoutSettings = workoutSettings;
             this.screenSaverHandler = screenSaverHandler;

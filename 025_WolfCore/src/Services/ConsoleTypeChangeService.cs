@@ -1,6 +1,7 @@
 namespace Wolf.Core.Services
 {
     using System;
+    using Shire.Core.Extensions;
     using System.Reactive;
     using System.Reactive.Subjects;
     using fenreVio.Logger;

@@ -79,12 +79,10 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     {
         var weight = await preferenceResolver.UserWeightKgs().ConfigureAwait(false);
         var height = await preferenceResolver.UserHeightMeters().ConfigureAwait(false);
-        var age = await preferenceResolver.UserAge().ConfigureAwait(false);
-        var male = await preferenceResolver.UserMale().ConfigureAwait(false);
         var isMetric = await preferenceResolver.GetIsMetric().ConfigureAwait(false);
         // Uses Console, not ActiveConsole, so an attached console on a headless bike vault is not
         // what the estimate is built from.
-        return WorkoutEstimator.Factory(Console, weight, height, age, male, false, isMetric);
+        return WorkoutEstimator.Factory(Console, weight, height, false, isMetric);
     }
 
     public ConsoleType ConsoleType => GetCurrentConsoleType(ConsoleType.None);
@@ -326,9 +324,9 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     /// <summary>
     /// True only on a built-in device whose Console reports a club machine.
     /// </summary>
-    public bool IsBuiltinClub => deviceInformation.IsBuiltIn && Console?.ConsoleInfo?.IsClub == true;
+    public bool IsBuiltinClub => deviceInformation.IsBuiltIn && Console?.ConsoleInfo?.IsClubUnit == true;
 
-    public bool IsCurrentConsoleClub => Console?.ConsoleInfo?.IsClub == true;
+    public bool IsCurrentConsoleClub => Console?.ConsoleInfo?.IsClubUnit == true;
 
     #endregion
 

@@ -45,6 +45,8 @@ namespace Wolf.Core.Services
 
         public TimeSpan TimeBetweenUpdateChecks { get; set; } = DefaultTimeBetweenChecks;
 
+        public bool UpdateCheckCompletedWorkout { get; set; }
+
         private readonly ISaveUpdateFilesService saveFileService;
         private readonly ILocalSettings localSettings;
         private readonly ICheckUpdateService checkUpdateService;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using fenreVio.Api.DataObjects.ConsoleAppsUpdates.Firmware;
 
 namespace Wolf.Core.Services
 {
@@ -11,6 +10,7 @@ namespace Wolf.Core.Services
     public interface IDormantUpdateChecker : IDisposable
     {
         TimeSpan TimeBetweenUpdateChecks { get; set; }
+        bool UpdateCheckCompletedWorkout { get; set; }
         void ShowUpdateDialogIfNeeded();
         /// <summary>
         /// Each tuple pairs a saved pair key with its software number.

@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;

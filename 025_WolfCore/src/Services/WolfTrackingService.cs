@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

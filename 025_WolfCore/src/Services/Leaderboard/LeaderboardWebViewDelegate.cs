@@ -69,7 +69,7 @@ namespace Wolf.Core.Services.Leaderboard
                     {
                         { "userId", fenrevioApi?.CurrentlyAuthenticatedUserId},
                         { "workoutId", workoutId},
-                        { "activityLogId", competitionsService?.WolfGeneratedId },
+                        { "activityLogId", competitionsService?.ActivityLogId },
                         { "equipmentType", currentConsoleService?.GetCurrentConsoleType(ConsoleType.particle).ToString() },
                         { "momentField", MomentField },
                         { "useMetricUnits", preferenceResolver?.IsMetric().Result.ToString().ToLower() },

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Threading.Tasks;
 using fenreVio.Api;
@@ -256,12 +257,12 @@ namespace Wolf.Core.Services.PostWorkout
             {
                 // Conversion failures are swallowed, and a blank log is used in their place, so
                 // this method never returns null.
-                log = await stats.FromConsole(currentConsoleService?.ActiveConsole?.ConsoleInfo,
+                log = MetricStatsToActivityLog.FromConsole(stats, currentConsoleService?.ActiveConsole?.ConsoleInfo,
                                               fenrevioApi?.CurrentlyAuthenticatedUserId,
                                               deviceInfo?.SoftwareNumber ?? 0,
-                                              workoutId,
-                                              programId,
-                                              challengeId);
+                                              workoutId);
+                // The activity log holds the program; it has no field for the challenge.
+                log.ProgramId = programId;
             }
             catch (Exception ex)
             {
@@ -277,8 +278,8 @@ namespace Wolf.Core.Services.PostWorkout
             // It falls back to 0 when stats or their change lists are null or empty.
             log.Summary = new ActivityLog.StatSummary
             {
-                TotalMeters = (stats == null || stats.DistanceChanges.IsNullOrEmpty()) ? 0 : stats.DistanceChanges.Last.Value,
-                TotalCalories = (stats == null || stats.CalorieChanges.IsNullOrEmpty()) ? 0 : stats.CalorieChanges.Last.Value
+                TotalMeters = (stats == null || stats.DistanceChanges.Count == 0) ? 0 : stats.DistanceChanges.Last().Item2,
+                TotalCalories = (stats == null || stats.CalorieChanges.Count == 0) ? 0 : stats.CalorieChanges.Last().Item2
             };
 
             // A missing context defaults to FreeRide.

@@ -15,6 +15,7 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services.LockScreen;
 using Wolf.Core.ViewModels.Dialogs.Progress;
 using Shire.Core.FitPro.Console;
+using Shire.Core.Extensions;
 
 namespace Wolf.Core.Services.StartWorkout
 {
@@ -120,7 +121,7 @@ namespace Wolf.Core.Services.StartWorkout
             {
                 // On a club unit a press still starts a workout while the screensaver shows;
                 // elsewhere it is ignored. This reads Console, not ActiveConsole.
-                if (screenSaverHandler.IsScreenSaverVisible && !currentConsoleService.Console.ConsoleInfo.IsClub)
+                if (screenSaverHandler.IsScreenSaverVisible && !currentConsoleService.Console.ConsoleInfo.IsClubUnit)
                 {
                     Log.Trace("Workout", "Screensaver is showing and unit is not a club unit, so not going to start workout.");
                     return;

@@ -138,10 +138,12 @@ namespace Wolf.Core.ViewModels.SafetyKey
 
     public class SafetyKeyDialogInitialization
     {
-        public SafetyKeyDialogInitialization(bool displayDismiss)
+        public SafetyKeyDialogInitialization(bool displayDismiss, bool wasShowingScreenSaver = false)
         {
             DisplayDismiss = displayDismiss;
+            WasShowingScreenSaver = wasShowingScreenSaver;
         }
         public bool DisplayDismiss { get; private set; }
+        public bool WasShowingScreenSaver { get; private set; }
     }
 }

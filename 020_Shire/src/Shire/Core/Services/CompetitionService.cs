@@ -55,6 +55,7 @@ namespace Shire.Core.Services
         public async Task StartCompetitionAsync(FenreVioProConsole console, string workoutId)
         {
             Log.Trace(Tag, "NOT STARTING COMPETITION: competitions disabled in 2.3.0");
+            moment = 0;
         }
 
         /// <summary>
@@ -129,9 +130,23 @@ namespace Shire.Core.Services
             networkChangedSub = null;
         }
 
+        private readonly Subject<int> sendNextMoment = new Subject<int>();
+
+        private int moment;
+
+        public IObservable<int> SendNextMoment => sendNextMoment;
+
+        public Task DeleteCurrentCompetitionData()
+        {
+            moment = 0;
+            EndCompetition();
+            return Task.CompletedTask;
+        }
+
         public void AddMomentWithInfo(IList<IControlDecorator> decorators)
         {
             ActiveCompetition?.AddSecondWithInfo(decorators);
+            sendNextMoment.OnNext(++moment);
         }
     }
 }

@@ -24,5 +24,15 @@ namespace Shire.Core.Services
         /// Records a moment built from the supplied control decorators.
         /// </summary>
         void AddMomentWithInfo(IList<IControlDecorator> decorators);
+
+        /// <summary>
+        /// The number of each moment added (one a second of workout), for the leaderboard page.
+        /// </summary>
+        System.IObservable<int> SendNextMoment { get; }
+
+        /// <summary>
+        /// Drops the competition of a workout that is not saved.
+        /// </summary>
+        Task DeleteCurrentCompetitionData();
     }
 }

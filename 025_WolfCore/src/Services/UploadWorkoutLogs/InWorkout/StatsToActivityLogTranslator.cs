@@ -88,7 +88,9 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
             var workoutId = workoutSettings?.WorkoutContainer?.Workout?.Id;
             var programId = workoutSettings?.WorkoutContainer?.ProgramId;
             var challengeId = workoutSettings?.WorkoutContainer?.ChallengeId;
-            var log = await MetricStatsToActivityLog.FromConsole(metricStats, currentConsoleService?.ActiveConsole?.ConsoleInfo, personID, softwareNumber, workoutId, programId, challengeId);
+            var log = MetricStatsToActivityLog.FromConsole(metricStats, currentConsoleService?.ActiveConsole?.ConsoleInfo, personID, softwareNumber, workoutId);
+            // The activity log holds the program; it has no field for the challenge.
+            log.ProgramId = programId;
             return log;
         }
 

@@ -248,6 +248,9 @@ namespace Shire.Core.FitPro.Console
 
         public abstract void ChangeActivationLockState(ActivationLockState lockState);
 
+        // FitPro1 reports the Error state with no error detail to read.
+        public virtual Task<IConsoleError> GetConsoleErrorAsync() => Task.FromResult<IConsoleError>(null);
+
         public abstract Task ResetBrainboard();
 
         public abstract void StartCalibrateIncline();

@@ -140,6 +140,11 @@ namespace Shire.Core.FitPro.Console
 
         void ChangeActivationLockState(ActivationLockState lockState);
 
+        /// <summary>
+        /// The error behind the Error state, where the console reports one (null otherwise).
+        /// </summary>
+        Task<IConsoleError> GetConsoleErrorAsync();
+
         #endregion
 
         #region Everything Below might go away in the future, need to verify where they are used.

@@ -13,6 +13,8 @@ namespace Shire.Core.Usb.Connection
 
         void Connect();
 
+        void Connect(bool headlessBike) => Connect();
+
         void Disconnect();
     }
 }
