@@ -21,7 +21,7 @@ namespace Shire.Android.Usb.FitPro
 
 			var connection        = new FitProUsbConsoleConnection(androiddevice);
 			var communicationAdapter =
-				new FitProUsbConsoleCommunicationAdapter(connection);
+				new FitProUsbConsoleAdapter(connection, fatalityService as Pelrenia.Core.Services.Fatality.IFatalityService);
 			var console =
 				new FitProConsole(connection, communicationAdapter, fitProEventHandler, fatalityService, logFileService, true);
 			return console;

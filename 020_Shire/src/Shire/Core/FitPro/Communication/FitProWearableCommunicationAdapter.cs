@@ -22,7 +22,7 @@ namespace Shire.Core.FitPro.Communication
 		}
 
 		public FitProWearableCommunicationAdapter(FenreVioProWearableConnection connection)
-			: base(connection) { }
+			: base(connection, null) { }
 
 		protected override IDisposable CreateDataChangedSubscriber()
 		{

@@ -15,6 +15,10 @@ namespace Shire.Core.Util.WorkoutSegmentation
         public double RelativeResistance { get; private set; }
         public double Seconds { get; private set; }
         public double Spm { get; private set; }
+        /// <summary>
+        /// The heart rate the workout's estimated-bpm controls plan for this segment; 0 where none is planned.
+        /// </summary>
+        public double EstimatedBpm { get; internal set; }
 
         private WorkoutSegment(double incline, double mps, double meters, double relativeResistance, double seconds, double spm)
         {

@@ -41,6 +41,7 @@ namespace Shire.Core.Util.WorkoutSegmentation
             switch (targetType)
             {
                 case TargetType.Seconds:
+                case TargetType.Pulse:
                     buildSegment = WorkoutSegment.FromSeconds;
                     break;
                 case TargetType.Meters:
@@ -58,6 +59,7 @@ namespace Shire.Core.Util.WorkoutSegmentation
             var currentRelativeResistance = 0.0;
             var lastAt = 0.0;
             var currentStrokeRate = 0.0;
+            var currentEstimatedBpm = 0.0;
 
             // Accumulate and build segments from list of incline/resistance/speed/spm changes
             for (var i = 0; i < controlsArr.Length; ++i)
@@ -74,6 +76,7 @@ namespace Shire.Core.Util.WorkoutSegmentation
                     // The segment closes with the values in force before this control is applied.
                     // Applying the control first would shift every change one segment early.
                     var workoutSegment = buildSegment(currentIncline, currentRelativeResistance, currentMps, timeOffset, currentStrokeRate);
+                    workoutSegment.EstimatedBpm = currentEstimatedBpm;
                     segments.Add(workoutSegment);
                     lastAt = fixedAt;
                 }
@@ -96,6 +99,9 @@ namespace Shire.Core.Util.WorkoutSegmentation
                         currentMps = (current.Value * MetersPerStroke) / SecondsPerMinute;
                         currentStrokeRate = current.Value;
                         break;
+                    case Control.ControlType.EstimatedBPM:
+                        currentEstimatedBpm = current.Value;
+                        break;
                     case Control.ControlType.Resistance:
                         // Shire equipment doesn't support absolute resistance
                         throw new ArgumentOutOfRangeException("controls", string.Format("Control {0} is Resistance, remember to convert to RelativeResistance.", i));
@@ -117,6 +123,7 @@ namespace Shire.Core.Util.WorkoutSegmentation
 
                     // Add last workout control to build workout to targetValue
                     var workoutSegment = buildSegment(currentIncline, currentRelativeResistance, currentMps, targetValue - lastAt, currentStrokeRate);
+                    workoutSegment.EstimatedBpm = currentEstimatedBpm;
                     segments.Add(workoutSegment);
                     lastAt = targetValue;
                 }
@@ -155,6 +162,16 @@ namespace Shire.Core.Util.WorkoutSegmentation
             // incline is used in its place.
             var resistance = table.HasValue ? segment.RelativeResistance : segment.Incline;
             return ConsoleTypeCalorieEstimators[type](userKg, segment.Seconds, segment.Mps, resistance, table);
+        }
+
+        /// <summary>
+        /// Calories of the segment from the heart rate its controls plan (the default heart rate where none is planned),
+        /// for the user's weight, age and sex.
+        /// </summary>
+        public static double EstimateCaloriesByEstimatedHeartRate(this WorkoutSegment segment, double userKg, double userAge, bool userMale)
+        {
+            var bpm = segment.EstimatedBpm > 0 ? segment.EstimatedBpm : CalorieFormulas.DefaultHeartRate;
+            return CalorieFormulas.HeartRate(segment.Seconds, bpm, userKg, userAge, userMale);
         }
     }
 }
