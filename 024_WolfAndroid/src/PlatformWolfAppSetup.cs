@@ -3,6 +3,13 @@ using Android.Content;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
+using Pelrenia.Core.Ble.Service;
+using Shire.Android.Services;
+using Shire.Android.Webview;
+using Shire.Core.Services;
+using Shire.Core.ShireMvx;
+using Shire.Core.WebView;
+using Wolf.Android.Services;
 using Wolf.Android.Util;
 using Wolf.Core;
 using Wolf.Core.Util;
@@ -32,6 +39,9 @@ namespace Wolf.Android
             Log.Trace(Tag, "Platform setup: shared setup");
             await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
 
+            Log.Trace(Tag, "Platform setup: Android services");
+            RegisterPlatformServices();
+
             Log.Trace(Tag, "Platform setup: dependency support");
             DependencySetup.InitializeDependencySupport();
 
@@ -39,6 +49,20 @@ namespace Wolf.Android
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");
+        }
+
+        /// <summary>
+        /// The Android services the core resolves (019's, and the app's own where it has one): they need the API,
+        /// analytics and crash reporter the shared setup registered, so they come after it.
+        /// </summary>
+        private static void RegisterPlatformServices()
+        {
+            Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
+            Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
+            if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
+                Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
+            else
+                Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();
         }
 
         public void NukeSQLDB() => blobCacheFileManager.NukeSQLDB();

@@ -159,6 +159,7 @@ namespace Wolf.Android
 
             Mvx.ConstructAndRegisterSingleton<IAppFinishedStartup, AppFinishedStartup>();
             Mvx.ConstructAndRegisterSingleton<IAppVersionService, AppVersionService>();
+            Mvx.ConstructAndRegisterSingleton<Shire.Core.Services.AppVersionService, AppVersionServiceAndroid>();
             // If ApplicationContext is not a MainApplication, the cast yields null and
             // DeviceInformation receives null.
             Mvx.RegisterSingleton<IDeviceInformation>(new DeviceInformation(ApplicationContext as MainApplication));

@@ -80,6 +80,16 @@ namespace Wolf.Core
         }
         public static string LocalMachineCacheDirectory { get { return AkavacheFilesystemProvider.GetDefaultLocalMachineCacheDirectory(); } }
 
+        /// <summary>
+        /// An exception no task observed that needs no report: a cancelled task, or a request that failed for want of a
+        /// connection. Null is not ignorable.
+        /// </summary>
+        public static bool IsIgnorableException(Exception exception) =>
+            exception is OperationCanceledException
+            || exception is System.Net.Http.HttpRequestException
+            || exception is System.Net.WebException
+            || exception is fenreVio.Api.Support.ConnectivityException;
+
         public static void SetupLogger()
         {
             Log.AddTag("BleData");

@@ -57,6 +57,29 @@ namespace Shire.Android.LaunchDarkly
             userSynced.OnNext(true);
         }
 
+        /// <summary>
+        /// The client for the device the app runs on: its targeting settings are the current console's type and club
+        /// state and the device's size, built-in state and software number.
+        /// </summary>
+        public LaunchDarklyClientAndroid(
+            IFenrevioApiService fenrevioApiService,
+            Application application,
+            IAppVersionService appVersionService,
+            IDeviceInformation deviceInformation,
+            IHardwareInfo hardwareInfo,
+            ICurrentConsoleService currentConsoleService,
+            ICoreAnalytics analytics,
+            string anonymousUserId)
+            : this(fenrevioApiService, application, appVersionService, analytics,
+                   new LaunchDarklyCustomSettings(currentConsoleService?.LastKnownConsoleType ?? default(Pelrenia.Core.ConsoleType),
+                                                  deviceInformation?.SoftwareNumber ?? 0,
+                                                  deviceInformation?.IsTablet ?? false,
+                                                  currentConsoleService?.IsCurrentConsoleClub,
+                                                  deviceInformation?.IsBuiltIn ?? false),
+                   anonymousUserId)
+        {
+        }
+
         private void RegisterListeners()
         {
             Log.Trace("FeatureFlags", "Registering LaunchDarkly Status listener");

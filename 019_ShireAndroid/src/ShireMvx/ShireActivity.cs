@@ -127,6 +127,9 @@ namespace Shire.Android.ShireMvx
 			{
 				SetKeepScreenOn(true);
 			}
+
+			// The view is up: the view model's after-shown step runs once its shown step has started.
+			baseViewModel?.OnAfterViewShown();
 		}
 
 		/// <summary>

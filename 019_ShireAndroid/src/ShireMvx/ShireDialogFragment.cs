@@ -157,6 +157,7 @@ namespace Shire.Android.ShireMvx
 	    {
             base.OnResume();
             Visibility = true;            
+            baseViewModel?.OnAfterViewShown();
         }
 
         public override void OnPause()

@@ -56,6 +56,7 @@ namespace Shire.Android.ShireMvx
             if (null != baseViewModel)
             {
                 baseViewModel.IsVisible = true;
+                baseViewModel.OnAfterViewShown();
             }
         }
 

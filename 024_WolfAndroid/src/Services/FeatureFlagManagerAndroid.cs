@@ -1,5 +1,6 @@
 using fenreVio.Api;
 using fenreVio.Logger;
+using MvvmCross.Platform;
 using MvvmCross.Platform.Droid.Platform;
 using Shire.Android.LaunchDarkly;
 using Shire.Core.Analytics;
@@ -25,7 +26,7 @@ namespace Wolf.Android.Services
 			IHardwareInfo hardwareInfo,
 			Wolf.Core.Analytics.IWolfAnalytics analytics,
 			ICurrentConsoleService currentConsoleService) 
-			: base(fenrevioApiService, currentConsoleService)
+			: base(fenrevioApiService, Mvx.TryResolve<Shire.Core.Wifi.IWifiService>(out var wifiService) ? wifiService : null)
 		{
 			activityProvider = currentTopActivity;
 
@@ -53,7 +54,7 @@ namespace Wolf.Android.Services
 					analytics?.AnonymousUserId
 				);
 
-			InitializeLaunchDarklyClient(launchDarklyClient);
+			Init(launchDarklyClient);
 		}
 	}
 }

@@ -49,8 +49,8 @@ namespace Wolf.Android.Views.LaunchScreen
             // navigation is then skipped.
             if (Mvx.TryResolve(out IWolfAnalytics wolfAnalytics))
             {
-                int adbEnabled = Settings.Global.GetInt(this.ContentResolver, Settings.Global.AdbEnabled, 0);
-                int developmentEnabled = Settings.Global.GetInt(this.ContentResolver, Settings.Global.DevelopmentSettingsEnabled, 0);
+                int adbEnabled = global::Android.Provider.Settings.Global.GetInt(this.ContentResolver, global::Android.Provider.Settings.Global.AdbEnabled, 0);
+                int developmentEnabled = global::Android.Provider.Settings.Global.GetInt(this.ContentResolver, global::Android.Provider.Settings.Global.DevelopmentSettingsEnabled, 0);
                 Log.Trace(Tag, "Sending ADB report");
                 wolfAnalytics.ReportAdbInfo(adbEnabled != 0, developmentEnabled != 0);
             }

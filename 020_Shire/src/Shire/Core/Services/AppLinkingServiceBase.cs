@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using fenreVio.Logger;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.WebBrowser;
@@ -35,6 +36,7 @@ namespace Shire.Core.Services
         private Func<Uri, bool> ViewModelNavigationHandler;
 
         private bool externalRequestIsPending;
+        private readonly TaskCompletionSource<bool> applicationReadyForLink = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         /// <summary>The link from outside the app that is waiting to be opened (null when none).</summary>
         public string ExternalUriString { get; set; }
@@ -53,7 +55,14 @@ namespace Shire.Core.Services
             AppScheme = OurAppScheme;
             AppStateValidationHandler = AppWillAllowViewModelNavigation;
             ViewModelNavigationHandler = ShowViewModelForUri;
+            applicationReadyForLink.TrySetResult(true);
         }
+
+        /// <summary>
+        /// Completes once Init has given the service its navigation handlers (the app's intro is finished), so a link
+        /// can be handled from then on.
+        /// </summary>
+        public Task WaitForApplicationReadyForLink() => applicationReadyForLink.Task;
 
         /// <summary>
         /// This method is called as a catch-all when the service receives

@@ -15,6 +15,8 @@ namespace Shire.Core.Services
 {
     public class FeatureFlagManager : IFeatureFlagManager
     {
+        protected const string loggerTag = "FeatureFlags";
+
         private BaseLaunchDarklyClient launchDarklyClient;
 
         private IDictionary<string, string> webViewUrls;
