@@ -183,5 +183,11 @@ namespace Pelrenia.Core
         /// such a workout running through those pauses.
         /// </summary>
         public static bool SupportsPauseOverride(this ConsoleType type) => type.IsAerobicMachine();
+
+        /// <summary>
+        /// Machines whose user stops and starts within any workout (a rower between strokes, a bike
+        /// coasting): pause override holds every workout on them, not only video workouts.
+        /// </summary>
+        public static bool ConsoleTypeAllowsPauseOverrideForAllWorkoutTypes(this ConsoleType type) => type.IsRower() || type.IsBike();
     }
 }

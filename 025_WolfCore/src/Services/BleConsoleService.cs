@@ -12,6 +12,7 @@ using Shire.Core.Ble.Scan;
 using Shire.Core.FitPro;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Console.Mock;
+using Shire.Core.FitPro.Console.Mock.Nonconnected;
 using Shire.Core.FitPro.DataObjects;
 using Shire.Core.FitPro.Equipment.Bits;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -155,6 +156,11 @@ namespace Wolf.Core.Services
         
         public IObservable<FenreVioProConsole> WhenConsoleChanged => _whenConsoleChanged;
 
+        public bool IsConnectedToConsole => ConnectionState == ConsoleConnectionState.Connected;
+
+        // A console is handed out once it is connected and initialized.
+        public IObservable<IConsoleInfo> WhenConsoleInitialized => _whenConsoleChanged.Where(x => x?.IsInitialized == true).Select(x => x.ConsoleInfo);
+
         public BleConsoleService(
             ILocalSettings localSettings,
             IScanner scanner,
@@ -259,7 +265,13 @@ namespace Wolf.Core.Services
             ConnectionState = ConsoleConnectionState.Connecting;
 
             FenreVioProConsole console;
-            if (device is MockDevice mockDevice)
+            if (device is NonConnectedMockDevice nonConnectedDevice)
+            {
+                await device.Connect();
+
+                console = NonconnectedFitProConsoleFactory.GetMockConsole(nonConnectedDevice.Type, new MockFitProConsoleOptions { AllRandomValues = false });
+            }
+            else if (device is MockDevice mockDevice)
             {
                 await device.Connect();
 

@@ -18,6 +18,8 @@ public class EquipmentlessConsoleService : IEquipmentlessConsoleService
 {
     private readonly IFitnessConsoleManager fitnessConsoleManager;
     private readonly ICurrentConsoleService currentConsoleService;
+    // the console the equipment-free one stands in for while the workout runs
+    private Shire.Core.FitPro.Console.FenreVioProConsole? physicalConsole;
 
     public bool HasInstantiatedConsole => StrengthWorkoutEquipmentlessConsole?.Initialized == true;
     public EquipmentlessConsoleBase? StrengthWorkoutEquipmentlessConsole { get; private set; }
@@ -37,9 +39,10 @@ public class EquipmentlessConsoleService : IEquipmentlessConsoleService
         if (StrengthWorkoutEquipmentlessConsole != null) return Task.CompletedTask;
         CalorieBurnEstimator = StrengthWorkoutCalorieBurnEstimator.FromWorkout(isStrength, isTimeGoal, segments, userKg, userAge, userMale, averageHeartRate);
 
+        physicalConsole = currentConsoleService.Console;
         // Assigning Console also updates the console manager through CurrentConsoleService.
         currentConsoleService.Console = StrengthWorkoutEquipmentlessConsole = new StrengthWorkoutEquipmentlessConsole(CalorieBurnEstimator);
-        return StrengthWorkoutEquipmentlessConsole.InitializeConsole();
+        return StrengthWorkoutEquipmentlessConsole.Init();
     }
 
     public bool EquipmentlessConsoleOverrideEnabled => HasInstantiatedConsole;
@@ -48,10 +51,11 @@ public class EquipmentlessConsoleService : IEquipmentlessConsoleService
     {
         // The physical console is restored only when one exists; otherwise Console keeps pointing
         // at the disposed instance.
-        if (StrengthWorkoutEquipmentlessConsole != null && fitnessConsoleManager.PhysicalConsole != null)
+        if (StrengthWorkoutEquipmentlessConsole != null && physicalConsole != null)
         {
-            currentConsoleService.Console = fitnessConsoleManager.PhysicalConsole;
+            currentConsoleService.Console = physicalConsole;
         }
+        physicalConsole = null;
         CalorieBurnEstimator?.DisposeIfDisposable();
         CalorieBurnEstimator = null;
         StrengthWorkoutEquipmentlessConsole?.CleanUpWorkout(); // clean up workout before disposing!

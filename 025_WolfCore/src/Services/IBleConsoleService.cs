@@ -24,6 +24,8 @@ namespace Wolf.Core.Services
         /// Emits each new console, which analytics and other listeners follow.
         /// </summary>
         IObservable<FenreVioProConsole> WhenConsoleChanged { get; }
+        bool IsConnectedToConsole { get; }
+        IObservable<Pelrenia.Core.Console.IConsoleInfo> WhenConsoleInitialized { get; }
 
         Task<FenreVioProConsole> ConnectToCachedConsole();
         Task<FenreVioProConsole> Connect(string pairKey);

@@ -396,11 +396,11 @@ namespace Wolf.Core.Services
 
             if (disconnectImmediate)
             {
-                bleConsoleService.DisconnectImmediate(silent: true, clearCache: false);
+                bleConsoleService.DisconnectImmediate(forgetDevice: false);
             }
             else
             {
-                await bleConsoleService.Disconnect(silent: true);
+                await bleConsoleService.Disconnect(forgetDevice: false);
             }
 
             var device = MockDeviceUtil.GetNonConnectedMockDevice(consoleType);

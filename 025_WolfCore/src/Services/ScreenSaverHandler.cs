@@ -11,7 +11,7 @@ using Shire.Core.Util.Extensions;
 using Wolf.Core.Interfaces;
 using Wolf.Core.ScreenSaver;
 using Pelrenia.Core.Console;
-using ILocalSettings = Wolf.Core.ILocalSettings;
+using Pelrenia.Core.Util;
 
 namespace Wolf.Core.Services
 {

@@ -1,3 +1,4 @@
+using Pelrenia.Core;
 using Wolf.Core.Util;
 using Pelrenia.Core.Util;
 using Shire.Core.Services;

@@ -60,7 +60,7 @@ namespace Wolf.Core.Services.Refreshing
 
             environmentChangedSub = fenrevioApi.WhenApiEnvironmentChanged.SubscribeWithErrorLogging(_ => RequestRefresh(RefreshCause.EnvironmentChanged));
             userChangedSub = fenrevioApi.WhenCurrentUserIdChanged.SubscribeWithErrorLogging(_ => RequestRefresh(RefreshCause.AuthenticatedUserChanged));
-            metricChangedSub = preferenceResolver.WhenIsMetricChanged.SubscribeWithErrorLogging(_ => RequestRefresh(RefreshCause.MetricsChanged));
+            metricChangedSub = localSettings.WhenIsMetricChanged.SubscribeWithErrorLogging(_ => RequestRefresh(RefreshCause.MetricsChanged));
 
             // The async lambda is fire-and-forget, so the subscription returns at once and the day
             // change refresh arrives after the stagger delay.
@@ -101,7 +101,7 @@ namespace Wolf.Core.Services.Refreshing
         private void ConsoleChanged(IFitnessConsole console)
         {
             // A console that is present but not yet initialized counts as lost.
-            if (console != null && console.Initialized)
+            if (console != null && console.IsInitialized)
             {
                 RequestRefresh(RefreshCause.ConsoleConnected);
             }

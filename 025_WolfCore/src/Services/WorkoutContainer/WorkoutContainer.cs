@@ -162,7 +162,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             IsMetric = isMetric;
             UserWeightKgs = userWeightKgs;
             UserHeightMeters = userHeightMeters;
-            HeartRateHelper = new HeartRateHelper(scanner, console, bluetoothStatusService);
+            HeartRateHelper = new Shire.Core.Ble.HeartRate.HeartRateHelper(scanner, console, bluetoothStatusService);
             WorkoutHasPopMusic = workoutHasPopMusic;
             MusicInfoService = musicInfoService;
             RecommendedPopMix = recommendedMix;

@@ -147,7 +147,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             if (workout.Title?.Equals("Manual Workout") == true)
 
             {
-                initialIncline = workout.Controls.FirstOrDefault(x => x.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.incline && x.At.Equals(0.0))?.Value;
+                initialIncline = workout.Controls.FirstOrDefault(x => x.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.Incline && x.At.Equals(0.0))?.Value;
             }
 
             var type = console.ConsoleInfo.MachineType;

@@ -69,6 +69,12 @@ namespace Shire.Core.Extensions
         }
 
         /// <summary>
+        /// A hybrid trainer (a bike that also rides as a treadmill-style machine), real or mock.
+        /// </summary>
+        public static bool IsHybridMachine(this FenreVioProConsole console) =>
+            console is MockHybridFitProConsole || console?.ConsoleInfo?.MachineType == ConsoleType.Hybrid || console?.ConsoleInfo?.MachineType == ConsoleType.HybridBike;
+
+        /// <summary>
         /// Shorthand way of checking if a console is mock.
         /// </summary>
         public static bool IsMock(this FenreVioProConsole console)

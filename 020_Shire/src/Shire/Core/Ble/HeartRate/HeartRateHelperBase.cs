@@ -24,6 +24,8 @@ namespace Shire.Core.Ble.HeartRate
 
 		public IObservable<bool> WhenConnectionChanged => _whenConnectionChanged;
 
+		public virtual bool IsConnected => _whenConnectionChanged.Value;
+
 		public IObservable<int> WhenStrapHeartRateUpdated => _whenStrapHeartRateUpdated;
 
 		public IObservable<int> MaxHeartRateChanged => _maxHeartRateChanged;

@@ -22,6 +22,14 @@ namespace Shire.Core.FitPro.Connection
     }
 
     /// <summary>
+    /// A connection to a machine that tries again on its own after it drops.
+    /// </summary>
+    public interface FenreVioProDeviceConnection : FenreVioProConnection
+    {
+        bool IsReconnecting { get; }
+    }
+
+    /// <summary>
     /// IDisposable already comes through FenreVioProConnection, so listing it again adds nothing.
     /// </summary>
     public interface FenreVioProWearableConnection : FenreVioProConnection, IDisposable

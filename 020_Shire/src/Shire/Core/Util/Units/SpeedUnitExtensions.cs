@@ -25,6 +25,8 @@ namespace Shire.Core.Util.Units
 
         public static double EnsureKph(this SpeedUnit from, double value) => from.Convert(SpeedUnit.Kph, value);
 
+        public static double KphToMps(this double kph) => SpeedUnit.Kph.Convert(SpeedUnit.Mps, kph);
+
         public static double Convert(this SpeedUnit from, SpeedUnit to, double value)
         {
             if (from == to) return value;

@@ -35,7 +35,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Pace
         /// </summary>
         public static double GetPaceFrom(SpeedUnit fromUnit, bool isMetric, double value)
         {
-            double speed = isMetric ? fromUnit.EnsureKph(value) : fromUnit.EnsureMph(value);
+            double speed = isMetric ? UnitUtil.EnsureKph(fromUnit, value) : UnitUtil.EnsureMph(fromUnit, value);
             // Rounding first means speeds under 0.05 become 0 and report a pace of 0.
             speed = Math.Round(speed, 1, MidpointRounding.AwayFromZero);
             // A stopped machine yields 0 instead of an infinite pace.

@@ -1,4 +1,5 @@
 using Pelrenia.Core.Connection;
+using Pelrenia.Core.Ble.Connection;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -16,7 +17,12 @@ namespace Shire.Core.Ble.Connection.Mocks
         public override bool IsMock => true;
 
         public MockDevice(string name, Pelrenia.Core.Connection.MockType type)
-            : base(new MockPlatformDevice(name, type), 0, new List<Pelrenia.Core.Ble.Scan.AdvertisementRecord>(), new HashSet<Pelrenia.Core.Ble.KnownTypes.KnownService>())
+            : this(new MockPlatformDevice(name, type), name, type)
+        {
+        }
+
+        protected MockDevice(IPlatformDevice platformDevice, string name, Pelrenia.Core.Connection.MockType type)
+            : base(platformDevice, 0, new List<Pelrenia.Core.Ble.Scan.AdvertisementRecord>(), new HashSet<Pelrenia.Core.Ble.KnownTypes.KnownService>())
         {
             Type = type;
             _pairKey = name;

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using fenreVio.Logger;
 using Pelrenia.Core.Ble.Connection;
+using Pelrenia.Core.Connection;
 
 namespace Shire.Core.Ble.Connection.Mocks
 {
@@ -53,6 +54,11 @@ namespace Shire.Core.Ble.Connection.Mocks
                 Log.Error(LogTags.Ble, $"MockExtensions.SafelyAddDevice => {e}");
             }
         }
+
+		public static NonConnectedMockDevice GetNonConnectedMockDevice(MockType type)
+		{
+			return new NonConnectedMockDevice(type.ToString(), type);
+		}
 
 		/// <summary>
 		/// Returns a new instance, not the one already placed in a collection.

@@ -85,14 +85,20 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
             switch (type)
             {
                 case MockType.Treadmill:
+                case MockType.TreadmillFreeRun:
+                case MockType.NonConnectedTreadmill:
                     return new NonconnectedTreadmillFitProConsole(options, mockConsole);
                 case MockType.Bike:
+                case MockType.BikeFreeRun:
+                case MockType.NonConnectedBike:
                     return new NonconnectedBikeFitProConsole(options, mockConsole);
                 case MockType.HeadlessBike:
                     return new NonconnectedFitProHeadlessBikeConsole(options, mockConsole);
                 case MockType.Elliptical:
+                case MockType.EllipticalFreeRun:
                     return new NonconnectedEllipticalFitProConsole(options, mockConsole);
                 case MockType.Rower:
+                case MockType.RowerFreeRun:
                     return new NonconnectedRowerFitProConsole(options, mockConsole);
                 case MockType.Strength:
                     return new NonconnectedStrengthFitProConsole(options, mockConsole);
@@ -107,6 +113,7 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
                 case MockType.Sleep:
                     return new NonconnectedSleepFitProConsole(options, mockConsole);
                 case MockType.Stretch:
+                case MockType.Recovery:
                     return new NonconnectedStretchFitProConsole(options, mockConsole);
                 default:
                     // Any type without a case here throws, so a new mock type needs its own case.
