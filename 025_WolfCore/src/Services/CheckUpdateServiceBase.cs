@@ -1,4 +1,5 @@
 using Shire.Core.Services.Update;
+using Shire.Core.Util.Extensions;
 
 namespace Wolf.Core.Services
 {

@@ -30,7 +30,7 @@ namespace Wolf.Core.Services
 
             // Guests use the local preference, not the account.
             if (!api.HasLoggedInUser)
-                return preferenceResolver.IsMetric;
+                return settings.IsMetric;
 
             return await base.GetIsMetric(clubOwnerSettings).ConfigureAwait(false);
         }

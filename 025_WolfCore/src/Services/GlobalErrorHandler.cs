@@ -1,3 +1,4 @@
+using System;
 using Shire.Core.Services;
 using fenreVio.Logger;
 using Wolf.Core.Resources;

@@ -137,7 +137,7 @@ namespace Wolf.Core.Services
             }.ToSimplePropertyDictionary());
 
             // The flush is not awaited, so navigation can start before it finishes.
-            _ = webviewHolderFactory.WebviewHolderStore.FlushAll();
+            webviewHolderFactory.WebviewHolderStore.FlushAll();
 
             if (showLaunchScreen)
             {

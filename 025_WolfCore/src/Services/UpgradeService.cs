@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MvvmCross.Localization;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Resources;
 using fenreVio.Api;

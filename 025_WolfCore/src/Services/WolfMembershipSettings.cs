@@ -7,7 +7,6 @@ using fenreVio.Logger;
 using Wolf.Core.Resources;
 using fenreVio.Collections;
 using System.Threading.Tasks;
-using Analytics.Xamarin.Pcl;
 using Shire.Core.Util;
 
 namespace Wolf.Core.Services

@@ -21,6 +21,12 @@ namespace Shire.Core.Util.Extensions
         }
 
         /// <summary>
+        /// True for an absolute http or https address.
+        /// </summary>
+        public static bool IsValidUrl(this string url) =>
+            url.CreateUrlSafe() is Uri uri && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
+
+        /// <summary>
         /// Scheme, host, port and path.
         /// </summary>
         public static string BaseUrl(this Uri uri) => uri?.GetLeftPart(UriPartial.Path);
