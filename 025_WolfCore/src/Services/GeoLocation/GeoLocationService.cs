@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using fenreVio.Api.MaxMind;
 using fenreVio.Api.Support;
 using fenreVio.Logger;
 

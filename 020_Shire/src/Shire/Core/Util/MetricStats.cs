@@ -46,6 +46,11 @@ namespace Shire.Core.Util
         /// same slot.
         /// </summary>
         public List<List<Tuple<double, double>>> StatLists { get; set; } = new List<List<Tuple<double, double>>>();
+
+        /// <summary>
+        /// The latest time offset, in seconds, across the lists that hold values (0 when none does).
+        /// </summary>
+        public double MaxDuration => StatLists.Where(x => x?.Count > 0).Select(x => x.Max(k => k.Item1)).DefaultIfEmpty(0).Max();
         #endregion
 
         #region Constructor
