@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
@@ -395,11 +396,11 @@ namespace Wolf.Core.Services
 
             if (disconnectImmediate)
             {
-                bleConsoleService.DisconnectImmediate(silent: true, clearCache: false);
+                bleConsoleService.DisconnectImmediate(forgetDevice: false);
             }
             else
             {
-                await bleConsoleService.Disconnect(silent: true);
+                await bleConsoleService.Disconnect(forgetDevice: false);
             }
 
             var device = MockDeviceUtil.GetNonConnectedMockDevice(consoleType);
