@@ -177,7 +177,7 @@ namespace Wolf.Core.ViewModels
                         // Skips the logout while a workout is the main screen.
                         if (!(dialogPresenter.CurrentMainViewModel is InWorkoutViewModel))
                         {
-                            Task.Run(async () => await DoLogOut(includeAppExitOnFailure: false, skipConfirm: true).ConfigureAwait(false));
+                            Task.Run(async () => await DoLogOut().ConfigureAwait(false));
                         }
                     });
                 });

@@ -15,13 +15,19 @@ namespace Wolf.Core.ViewModels
 {
 	public abstract partial class BaseContentViewModel : UserAccountViewModel
 	{
+		protected readonly Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor;
+
+		protected BaseContentViewModel(Wolf.Core.Services.ILocalSettings localSettings, fenreVio.Api.IFenrevioApiService api, IDialogPresenter dialogPresenter,
+			Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor = null) : base(localSettings, api, dialogPresenter)
+		{
+			this.failedUploadMonitor = failedUploadMonitor;
+		}
+
 		/// <summary>
 		/// A new command is created on every read of this property.
 		/// </summary>
 		public IMvxCommand LogInOrLogOut => new MvxCommand(DoLogInOrLogOut);
 
-		//Controls how the drawer is programmed to show.  Only used by local activities/builtins
-		public bool IsBuiltIn => deviceInfo?.IsBuiltIn ?? false;
 
 		//Controls how the drawer is animates when query locked
 		public bool AnimateTransition { get; set; }		
@@ -88,7 +94,7 @@ namespace Wolf.Core.ViewModels
 				LoggedInUser.Value = null;
 			}
 			// Dialogs are cleared only after the logout finishes.
-			await DoLogOut(bypassChecks: false, forceSwitch: true);
+			await DoLogOut();
 			ClearDialogs();
 			// The return value is a placeholder required by the Task<object> signature.
 			return 0;

@@ -17,8 +17,16 @@ namespace Wolf.Core.ViewModels
     {
         public readonly INC<bool> ConnectedToInternet = new NC<bool>(true);
         public virtual IScreenSaverHandler ScreenSaverHandler { get; set; }
-        public BaseInternetConnectionViewModel(ILocalSettings localSettings) : base(localSettings)
+        protected readonly Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor;
+
+        /// <summary>
+        /// Shows what this screen shows when the wifi reaches no internet.
+        /// </summary>
+        public MvvmCross.Core.ViewModels.IMvxCommand ShowNoWifiScreen => new MvvmCross.Core.ViewModels.MvxCommand(DoShowNoWifiScreen);
+
+        public BaseInternetConnectionViewModel(ILocalSettings localSettings, Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor = null) : base(localSettings)
         {
+            this.failedUploadMonitor = failedUploadMonitor;
             // Removing before adding keeps the handler attached once.
             this.aiq.ConnectivityChanged -= this.ConnectivityChanged;
             this.aiq.ConnectivityChanged += this.ConnectivityChanged;
@@ -61,6 +69,9 @@ namespace Wolf.Core.ViewModels
             this.ConnectedToInternet.Value = this.aiq?.IsConnected ?? false;
             if (!ConnectedToInternet.Value)
                 ShowNoInternetConnectionDialog();
+            else
+                // Back online: the workout logs that failed to upload are tried again.
+                failedUploadMonitor?.AttemptToUploadOldLogs();
             return true;
         }
 
@@ -84,7 +95,7 @@ namespace Wolf.Core.ViewModels
             this.aiq.ConnectivityChanged -= this.ConnectivityChanged;
         }
 
-        public abstract string LogTag { get; }
+        public abstract override string LogTag { get; }
         protected virtual bool OverrideNoInternetDisplayTablets { get; } = false;
     }
 }

@@ -60,7 +60,7 @@ using Pelrenia.Core.Ble.Service;
 
 namespace Wolf.Core.ViewModels
 {
-    public class BaseViewModel : ShireBaseViewModel
+    public class BaseViewModel : ShireBaseViewModel, IShowSimpleConfirmationDialog
     {
         readonly Subject<object> whenRegistrationScreenAppears = new Subject<object>();
         IDisposable startBtnSub;
@@ -103,9 +103,31 @@ namespace Wolf.Core.ViewModels
 
         public IObservable<object> WhenRegistrationScreenAppears => whenRegistrationScreenAppears;
 
+        /// <summary>
+        /// The tag this screen logs under.
+        /// </summary>
+        public virtual string LogTag => GetType().Name;
+
+        /// <summary>
+        /// The feature flags of this build (null when the flag service is not registered).
+        /// </summary>
+        protected IFeatureFlagManager BuildVersionService => featureFlagManager;
+
+        /// <summary>
+        /// The app's workout settings: the running workout's container among them.
+        /// </summary>
+        protected IWorkoutSettings WcApp => workoutSettings;
+
+        public bool IsBuiltIn => deviceInfo?.IsBuiltIn ?? false;
+
         public IMvxCommand LogOut => new MvvmCross.Core.ViewModels.MvxAsyncCommand(DoLogOut);
 
         public virtual bool IsTablet => platformInfo.IsTablet;
+
+        /// <summary>
+        /// Runs the action on the main thread and gives its result.
+        /// </summary>
+        public Task<TResult> InvokeOnMainThreadAsync<TResult>(Func<Task<TResult>> action) => Xamarin.Essentials.MainThread.InvokeOnMainThreadAsync(action);
 
         /// <summary>
         /// aiq stays null when IConnectivity is not registered, and this getter would then throw.
@@ -186,7 +208,7 @@ namespace Wolf.Core.ViewModels
             changeHandlerRemovals.Clear();
         }
 
-        protected async Task<ProgressDialogResult> WaitForConsoleReady(string message,
+        public async Task<ProgressDialogResult> WaitForConsoleReady(string message,
             IObservable<StateChange> whenConsoleStateChanged)
         {
             return await ShowProgressDialog(message, whenConsoleStateChanged);
@@ -331,6 +353,7 @@ namespace Wolf.Core.ViewModels
                         DashboardIndex = x.DashboardIndex
                     };
                     var presentationBundle = ShireViewParams.AnimateTransition(false);
+                    OnNavigateToPreparingWorkoutViewModel();
                     ShowViewModel<PreparingWorkoutViewModel>(nav, presentationBundle);
                     return;
                 }, ex =>
@@ -418,9 +441,25 @@ namespace Wolf.Core.ViewModels
             return hasValidDfuDevice;
         }
 
-        public void NavigateToDashboardViewModel()
+        public virtual void NavigateToDashboardViewModel(object parameterValuesObject = null, bool clearStack = true)
         {
-            ShowViewModel<DashboardViewModel>(null, ShireViewParams.ClearStackToRequested());
+            ShowViewModel<DashboardViewModel>(parameterValuesObject, clearStack ? ShireViewParams.ClearStackToRequested() : null);
+        }
+
+        /// <summary>
+        /// Called as a started workout's preparing screen is shown from this screen.
+        /// </summary>
+        protected virtual void OnNavigateToPreparingWorkoutViewModel()
+        {
+        }
+
+        /// <summary>
+        /// The membership wall, for a user with no membership (navigatedFrom: the screen that sent them).
+        /// </summary>
+        public virtual void ShowMarketingViewModel(string navigatedFrom = null, string email = null)
+        {
+            Log.Trace("Navigation", $"Showing the membership wall from {navigatedFrom ?? GetType().Name}");
+            ShowMarketingPage(email);
         }
 
         public void HardResetNavigation(LaunchScreenViewModel.LaunchScreenDestination destination = LaunchScreenViewModel.LaunchScreenDestination.Default)
@@ -649,7 +688,7 @@ namespace Wolf.Core.ViewModels
                         default(Func<CancellationToken, Task<object>>),
                         string.Empty,
                         AppStrings.close.ToUpper(),
-                        NavigateToDashboardViewModel, null, true);
+                        () => NavigateToDashboardViewModel(), null, true);
                 }
                 else if (!localSettings.DashboardShownOnce
                          && (bleConsoleService.Console == null || bleConsoleService.ConnectionState != ConsoleConnectionState.Connected))
@@ -749,10 +788,26 @@ namespace Wolf.Core.ViewModels
             ShowSimpleConfirmationDialog(title, message, default(Func<CancellationToken, Task<object>>), string.Empty, closeButtonText);
         }
 
-        public void ShowSimpleConfirmationDialog(string title, string message, string closeButtonText, bool dismissible, bool cancellable, string dialogTag = "", TaskCompletionSource<object> tcs = null)
+        /// <summary>
+        /// A one-button dialog; subtitle is shown under the title, isWarning marks it as a warning.
+        /// </summary>
+        public void ShowSimpleConfirmationDialog(string title, string message, string subtitle = null, bool isWarning = false)
+        {
+            ShowSimpleConfirmationDialog(title, message, default(Func<CancellationToken, Task<object>>), string.Empty, AppStrings.ok.ToUpper(),
+                                         subtitle: subtitle, isWarning: isWarning);
+        }
+
+        public void ShowSimpleConfirmationDialog(string title, string message, string closeButtonText, string subtitle = null, bool isWarning = false)
+        {
+            ShowSimpleConfirmationDialog(title, message, default(Func<CancellationToken, Task<object>>), string.Empty, closeButtonText,
+                                         subtitle: subtitle, isWarning: isWarning);
+        }
+
+        public void ShowSimpleConfirmationDialog(string title, string message, string closeButtonText, bool dismissible, bool cancellable, string dialogTag = "", TaskCompletionSource<object> tcs = null,
+            string subtitle = null, bool isWarning = false)
         {
             ShowSimpleConfirmationDialog(title, message, default(Func<CancellationToken, Task<object>>), string.Empty, closeButtonText, null,
-                                         null, dismissible, cancellable, dialogTag, tcs);
+                                         null, dismissible, cancellable, dialogTag, tcs, subtitle, isWarning);
         }
 
         public void ShowSimpleConfirmationDialog(string title, string message, Action onConfirm,
@@ -769,45 +824,55 @@ namespace Wolf.Core.ViewModels
             }, cancelButtonText, confirmButtonText, onClose, onCancel, dismissible, cancellable, dialogTag, tcs);
         }
 
+        /// <summary>
+        /// showSafely: shown once the screen can show it (on the main thread).
+        /// </summary>
         public void ShowSimpleConfirmationDialog(string title, string message, Func<CancellationToken, Task<object>> onConfirm,
                                                 string cancelButtonText = null,
                                                 string confirmButtonText = null, Action onClose = null,
-                                                Action onCancel = null, bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null)
+                                                Action onCancel = null, bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null,
+                                                string subtitle = null, bool isWarning = false, bool showSafely = true)
         {            
             // Action-based overloads without cancellableOperation run the confirm action after the
             // dialog closes. The cancellableOperation overloads below use BeforeClose instead.
-            ShowSimpleConfirmationDialog(title, message, onConfirm, false, null, cancelButtonText, confirmButtonText, OnConfirmActionTiming.AfterClose, onClose, onCancel, dismissible, cancellable, dialogTag, tcs);
+            ShowSimpleConfirmationDialog(title, message, onConfirm, false, null, cancelButtonText, confirmButtonText, OnConfirmActionTiming.AfterClose, onClose, onCancel, dismissible, cancellable, dialogTag, tcs, subtitle, isWarning);
         }
 
         public void ShowSimpleConfirmationDialog(string title, string message, Action onConfirm, 
             bool cancellableOperation, Action<Task> onFinished = null, string cancelButtonText = null, 
             string confirmButtonText = null, Action onClose = null,Action onCancel = null, 
-            bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null)
+            bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null,
+            string subtitle = null, bool isWarning = false)
         {
             ShowSimpleConfirmationDialog(title, message, async c =>
             {
                 await Task.Run(() => onConfirm?.Invoke());
                 return null;
-            }, cancellableOperation, t => onFinished?.Invoke(t), cancelButtonText, confirmButtonText, onClose, onCancel, dismissible, cancellable, dialogTag, tcs);
+            }, cancellableOperation, t => onFinished?.Invoke(t), cancelButtonText, confirmButtonText, onClose, onCancel, dismissible, cancellable, dialogTag, tcs, subtitle, isWarning);
         }
 
         public void ShowSimpleConfirmationDialog(string title, string message, Func<CancellationToken, Task<object>> onConfirm,
             bool cancellableOperation, Action<Task<object>> onFinished = null, string cancelButtonText = null,
             string confirmButtonText = null, Action onClose = null,Action onCancel = null, 
-            bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null)
+            bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null,
+            string subtitle = null, bool isWarning = false)
         {
-            ShowSimpleConfirmationDialog(title, message, onConfirm, cancellableOperation, onFinished, cancelButtonText, confirmButtonText, OnConfirmActionTiming.BeforeClose, onClose, onCancel, dismissible, cancellable, dialogTag, tcs);
+            ShowSimpleConfirmationDialog(title, message, onConfirm, cancellableOperation, onFinished, cancelButtonText, confirmButtonText, OnConfirmActionTiming.BeforeClose, onClose, onCancel, dismissible, cancellable, dialogTag, tcs, subtitle, isWarning);
         }
 
         public void ShowSimpleConfirmationDialog(string title, string message, Func<CancellationToken, Task<object>> onConfirm,
             bool cancellableOperation, Action<Task<object>> onFinished,
             string cancelButtonText,string confirmButtonText, OnConfirmActionTiming timing,
             Action onClose = null, Action onCancel = null, bool dismissible = true, bool cancellable = true,
-            string dialogTag = "", TaskCompletionSource<object> tcs = null)
+            string dialogTag = "", TaskCompletionSource<object> tcs = null, string subtitle = null, bool isWarning = false)
         {
             var confirmationInitData = new ConfirmationInitializationData(title, message, onConfirm,cancellableOperation,
                                                                           onFinished,cancelButtonText, confirmButtonText,timing,
-                                                                          onClose, onCancel, dismissible, cancellable, dialogTag, tcs);
+                                                                          onClose, onCancel, dismissible, cancellable, dialogTag, tcs)
+            {
+                Subtitle = subtitle,
+                IsWarning = isWarning
+            };
             ShowSimpleConfirmationDialog(this, confirmationInitData);
         }
 
@@ -852,6 +917,14 @@ namespace Wolf.Core.ViewModels
                     cancelButtonText: cancellable ? AppStrings.no.ToUpper() : "",
                     confirmButtonText: cancellable ? AppStrings.yes.ToUpper() : AppStrings.dialog_continue.ToUpper(),
                     onCancel: null, onClose: null, dismissible: cancellable, cancellable: cancellable);
+        }
+
+        /// <summary>
+        /// The wifi is up but reaches no internet: by default the no-internet dialog.
+        /// </summary>
+        public virtual void DoShowNoWifiScreen()
+        {
+            ShowNoInternetConnectionDialog();
         }
 
         public virtual void ShowNoInternetConnectionDialog(NoWifiDialogViewModel.DisplayData data = null)

@@ -9,8 +9,32 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Threading;
 using System.Threading.Tasks;
+using fenreVio.Api.DataObjects;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using MvvmCross.Plugins.Messenger;
+using Pelrenia.Core;
+using Shire.Core.FitPro.Console;
+using Shire.Core.Util.Events;
+using Wolf.Core.Analytics;
+using Wolf.Core.PresentationHints;
 using Wolf.Core.Services;
+using Wolf.Core.Services.Refreshing;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
+using Wolf.Core.Source.Webview;
+using Wolf.Core.ViewModels.Ble;
+using Wolf.Core.ViewModels.Dialogs.Progress;
+using Wolf.Core.ViewModels.PreWorkout;
+using Wolf.Core.WebView;
+using Wolf.Core.Webview;
+using Plugin.Connectivity.Abstractions;
 using MvvmCross.FieldBinding;
 
 namespace Wolf.Core.ViewModels
@@ -19,12 +43,56 @@ namespace Wolf.Core.ViewModels
     /// Base for screens hosting a web view. It follows feature-flag URL changes and can probe the
     /// host before loading.
     /// </summary>
-    public abstract class BaseWebViewViewModel : BaseInternetConnectionViewModel, IWebViewDelegate, IWebViewNavigationDelegate
+    public abstract class BaseWebViewViewModel : BaseInternetConnectionViewModel, IWebViewDelegate, IWebViewNavigationDelegate, IBehaviorContext
     {
         public class NavObject
         {
             public string path { get; set; }
+
+            /// <summary>
+            /// A deep link the page opens once it is ready.
+            /// </summary>
+            public string DeepLink { get; set; }
+
+            /// <summary>
+            /// The modality the page starts on.
+            /// </summary>
+            public string InitialModality { get; set; }
+
+            /// <summary>
+            /// A url opened outside the app once the screen is shown.
+            /// </summary>
+            public string ExternalUrlToOpen { get; set; }
+
+            /// <summary>
+            /// The screen asks to pair a console once it is shown.
+            /// </summary>
+            public bool PromptForBleWhenShown { get; set; }
+
+            public bool ShouldShowLogoutContinue { get; set; }
         }
+
+        public const string NativeMethodTimeToInteractive = "TimeToInteractive";
+
+        /// <summary>
+        /// The method older pages take their setup under (the newer ones: WebviewHolder.WebviewMethodInitializeWebview).
+        /// </summary>
+        public const string WebviewMethodOldInitializeWebview = "InitializeApp";
+        public const string NativeMethodOpenNativeDialog = "OpenNativeDialog";
+        public const string WebViewMethodNativeDialogResponse = "NativeDialogResponse";
+
+        /// <summary>
+        /// Paywall settings the upgrade screens depend on. Nothing in the app sets the overrides, so the
+        /// store's own answer stands: a free trial is offered, the platform's checkout is used.
+        /// </summary>
+        protected static bool? HasFreeTrialOverride { get; private set; }
+        protected static bool? HasFreeTrialSettingOverride { get; private set; }
+        protected static bool HasFreeTrial => HasFreeTrialOverride ?? HasFreeTrialSettingOverride ?? true;
+        protected static bool? UseCommonCheckoutWindowOverride { get; private set; }
+        protected static bool? UseCommonCheckoutWindowSettingOverride { get; private set; }
+        protected static bool UseCommonCheckoutWindow => UseCommonCheckoutWindowOverride ?? UseCommonCheckoutWindowSettingOverride ?? false;
+
+        public event EventHandler<OpenNativeDialogEventArgs> OpenNativeDialog;
 
         public event EventHandler<string> OpenUrl;
 
@@ -32,11 +100,104 @@ namespace Wolf.Core.ViewModels
 
         bool hostCheckFinished;
 
-        readonly IFeatureFlagManager featureFlagManager;
+        new readonly IFeatureFlagManager featureFlagManager;
 
         protected string webviewPath;
 
-        protected JavascriptBridge Bridge;
+        protected IJavascriptBridge Bridge;
+
+        protected readonly IWebViewUrlParameterService webViewUrlParameterService;
+        protected readonly IWebviewSettings webviewSettings;
+        protected readonly IWebViewBehaviorsService webViewBehaviorsService;
+        protected readonly IWebViewConfigService WebViewConfigService;
+        readonly Subject<bool> whenRefreshWebview = new Subject<bool>();
+        IDisposable needsRefreshSub;
+        List<IWebViewBehaviorProvider> customBehaviorProviders;
+        WebviewHolder webviewHolder;
+
+        /// <summary>
+        /// A deep link handed to the page with its initialization (or at once when it is ready).
+        /// </summary>
+        public string DeepLink { get; set; }
+
+        /// <summary>
+        /// The modality the page starts on.
+        /// </summary>
+        public string InitialModality { get; set; }
+
+        /// <summary>
+        /// Where the workouts started from this screen are reported to come from.
+        /// </summary>
+        protected AnalyticsSource bvu;
+        public AnalyticsSource AnalyticsSource { get => bvu; set => bvu = value; }
+
+        /// <summary>
+        /// The workout a behaviour or the screen asked for.
+        /// </summary>
+        public Workout RequestedWorkout { get; set; }
+
+        protected string ProgramId { get; set; }
+
+        /// <summary>
+        /// While true the page handles Back itself (it gets a back click instead of the screen closing).
+        /// </summary>
+        public bool WebviewControlsBackNav { get; set; }
+
+        public readonly INC<bool> WebviewLoadErrored = new NC<bool>(false);
+        public readonly INC<bool> IsTopBarVisible = new NC<bool>(true);
+
+        bool isWebViewScrollingEnabled = true;
+        public bool IsWebViewScrollingEnabled
+        {
+            get => isWebViewScrollingEnabled;
+            set
+            {
+                isWebViewScrollingEnabled = value;
+                RaisePropertyChanged(nameof(IsWebViewScrollingEnabled));
+            }
+        }
+
+        /// <summary>
+        /// Inline page content; null loads Url.
+        /// </summary>
+        public virtual string WebviewHtml => null;
+
+        /// <summary>
+        /// Pushes true when the view should reload its page.
+        /// </summary>
+        public IObservable<bool> WhenRefreshWebview => whenRefreshWebview;
+
+        /// <summary>
+        /// A developer's page address for this screen ("Hermes"); none is set in this build, so each
+        /// screen loads its own page.
+        /// </summary>
+        protected virtual string HermesUrl => null;
+
+        protected bool ShouldHermesOverride => !string.IsNullOrWhiteSpace(HermesUrl);
+
+        protected virtual bool AppendVerboseToUrl => false;
+        protected virtual bool AppendColorSchemeToUrl => false;
+
+        public IWebviewHolderFactory WebviewHolderFactory => webviewHolderFactory;
+
+        protected IConnectivity NetworkStatusService => aiq;
+
+        protected IWorkoutSettings MainNavigationService => workoutSettings;
+
+        public bool IsDisposed => isDisposed;
+
+        public bool GetIsLoading => IsLoading.Value;
+
+        /// <summary>
+        /// Sends the page's answer to a native dialog it asked for.
+        /// </summary>
+        public IMvxCommand NativeDialogResponse => new MvxCommand<OpenNativeDialogResponse>(response =>
+            Bridge?.Call(WebViewMethodNativeDialogResponse, new Dictionary<string, string>
+            {
+                { "action", response?.Action ?? string.Empty },
+                { "sendDialogInput", WebviewParamValues.WebviewParamValue(response?.SendDialogInput ?? false) },
+                { "textInput", response?.TextInput ?? string.Empty }
+            }));
 
         protected abstract string Url { get; }
 
@@ -126,19 +287,39 @@ namespace Wolf.Core.ViewModels
             }
         }
 
-        protected BaseWebViewViewModel(ILocalSettings localSettings, IFeatureFlagManager featureFlagManager) : base(localSettings)
+        protected BaseWebViewViewModel() : this(Mvx.Resolve<ILocalSettings>(), Mvx.Resolve<IFeatureFlagManager>())
+        {
+        }
+
+        protected BaseWebViewViewModel(ILocalSettings localSettings, IFeatureFlagManager featureFlagManager,
+            IFailedUploadMonitor failedUploadMonitor = null,
+            IWebViewUrlParameterService webViewUrlParameterService = null,
+            IWebviewSettings webviewSettings = null) : base(localSettings, failedUploadMonitor)
         {
             this.featureFlagManager = featureFlagManager;
+            this.webViewUrlParameterService = webViewUrlParameterService ?? (Mvx.TryResolve(out IWebViewUrlParameterService s) ? s : null);
+            this.webviewSettings = webviewSettings ?? (Mvx.TryResolve(out IWebviewSettings w) ? w : null);
+            Mvx.TryResolve(out webViewBehaviorsService);
+            Mvx.TryResolve(out WebViewConfigService);
 
             // Subscribed for the object's lifetime and released only in Dispose.
             urlsUpdateSub = featureFlagManager.WhenUrlsUpdated.Subscribe(OnUrlsUpdated);
+            if (Mvx.TryResolve(out INeedsRefreshService needsRefreshService))
+            {
+                needsRefreshSub = needsRefreshService.WhenNeedsRefresh.Subscribe(payload => HandleNeedsRefresh(payload));
+            }
         }
 
         public virtual void Init(NavObject nav)
         {
-            if (!string.IsNullOrEmpty(nav.path))
+            if (!string.IsNullOrEmpty(nav?.path))
             {
                 webviewPath = nav.path;
+            }
+            if (nav != null)
+            {
+                DeepLink = nav.DeepLink;
+                InitialModality = nav.InitialModality;
             }
 
             // The host probe runs once per instance. Init does not wait for it, so the page may
@@ -192,14 +373,350 @@ namespace Wolf.Core.ViewModels
         }
 
 
-        public virtual void BuildBridge(JavascriptBridge bridge)
+        public virtual void BuildBridge(IJavascriptBridge bridge)
         {
             Bridge = bridge;
+            bridge.LogTag = LogTag;
             bridge.Expose("CloseWebview", DoClose);
             bridge.Expose("OpenUrl", (IDictionary<string, string> parameters) => HandleOpenUrl(parameters));
+            bridge.Expose(NativeMethodTimeToInteractive, (IDictionary<string, string> parameters) => OnTimeToInteractive(parameters));
+            bridge.ExposeTask(WebViewBehaviorsService.NativeMethodRunBehavior, OnRunBehaviorRequested);
+            bridge.Expose<OpenNativeDialogMessage>(NativeMethodOpenNativeDialog, message => OpenNativeDialog?.Invoke(this, new OpenNativeDialogEventArgs
+            {
+                Title = message.Title,
+                Message = message.Message,
+                InputPlaceholder = message.InputPlaceholder,
+                Cancelable = message.Cancelable,
+                ShowDialogInput = message.InputPlaceholder != null,
+                Actions = message.Actions
+            }));
         }
 
-        void OnUrlsUpdated(IDictionary<string, string> a)
+        /// <summary>
+        /// The page is interactive (its first screen is drawn); subclasses log load times here.
+        /// </summary>
+        protected virtual void OnTimeToInteractive(IDictionary<string, string> parameters)
+        {
+            InvokeOnMainThread(() => IsLoading.Value = false);
+        }
+
+        /// <summary>
+        /// The holder of this screen's web view: fetched from the store (a preloaded one) or made, its
+        /// events routed to this view model and its bridge built.
+        /// </summary>
+        public WebviewHolder WebviewHolder
+        {
+            get
+            {
+                if (webviewHolder == null && webviewHolderFactory != null && !isDisposed)
+                {
+                    var options = new WebviewHolderCreationOptions
+                    {
+                        TtlIfCreating = WebviewTTL,
+                        GetAdditionalConfig = GetAdditionalConfig,
+                        EnableChromeDebugging = EnableChromeDebugging,
+                        ShouldCacheWebPages = ShouldCacheWebPages,
+                        LogTag = LogTag
+                    };
+                    var holder = string.IsNullOrWhiteSpace(WebviewHtml)
+                        ? webviewHolderFactory.FetchOrCreateWebviewHolderByUrl(GetUrlForViewSetup(), options)
+                        : webviewHolderFactory.FetchOrCreateWebviewHolderByHtml(WebviewHtml, options);
+                    AttachHolder(holder);
+                }
+                return webviewHolder;
+            }
+        }
+
+        void AttachHolder(WebviewHolder holder)
+        {
+            webviewHolder = holder;
+            if (holder == null)
+            {
+                return;
+            }
+            holder.WebviewFinishedNavigating += OnWebviewFinishedNavigating;
+            holder.WebviewErrorLoading += OnWebviewErrorLoading;
+            holder.WebviewIsReady += OnWebviewIsReady;
+            holder.WebviewStateChanged += OnWebviewStateChanged;
+            if (holder.WebView?.Bridge != null)
+            {
+                BuildBridge(holder.WebView.Bridge);
+            }
+            if (!string.IsNullOrWhiteSpace(DeepLink))
+            {
+                holder.SendDeepLink(DeepLink);
+            }
+        }
+
+        void DetachHolder()
+        {
+            if (webviewHolder == null)
+            {
+                return;
+            }
+            webviewHolder.WebviewFinishedNavigating -= OnWebviewFinishedNavigating;
+            webviewHolder.WebviewErrorLoading -= OnWebviewErrorLoading;
+            webviewHolder.WebviewIsReady -= OnWebviewIsReady;
+            webviewHolder.WebviewStateChanged -= OnWebviewStateChanged;
+            webviewHolder = null;
+        }
+
+        /// <summary>
+        /// The web view the screen shows (its holder's).
+        /// </summary>
+        public IWebView GetWebview() => WebviewHolder?.WebView;
+
+        /// <summary>
+        /// The url the view loads: Url with the verbose and colour-scheme parameters this screen asks for.
+        /// </summary>
+        public virtual string GetUrlForViewSetup()
+        {
+            var url = WebviewUrl.Value;
+            if (webViewUrlParameterService == null || string.IsNullOrWhiteSpace(url))
+            {
+                return url;
+            }
+            var parameters = webViewUrlParameterService.GetVerboseAndColorSchemeParameters(AppendVerboseToUrl, AppendColorSchemeToUrl);
+            return parameters?.Any() == true ? webViewUrlParameterService.GenerateWebViewUrlWithParameters(url, parameters) : url;
+        }
+
+        public virtual void OnWebviewFinishedNavigating(object sender, EventArgs e)
+        {
+            WebviewLoadErrored.Value = false;
+        }
+
+        public virtual void OnWebviewErrorLoading(object sender, EventArgs e)
+        {
+            WebViewErrorLoading();
+        }
+
+        public virtual void OnWebviewIsReady(object sender, IDictionary<string, string> initializationParameters)
+        {
+        }
+
+        public virtual void OnWebviewStateChanged(object sender, WebViewState state)
+        {
+        }
+
+        /// <summary>
+        /// Sends the page its setup again (configs and pending deep link).
+        /// </summary>
+        public virtual void WebviewInitialization()
+        {
+            WebviewHolder?.WebviewInitialization();
+        }
+
+        /// <summary>
+        /// Called when the feature flags change; the url has been brought up to date before.
+        /// </summary>
+        public virtual void UpdateFeatureFlags()
+        {
+        }
+
+        /// <summary>
+        /// The user changed the modality: the page loads again.
+        /// </summary>
+        public virtual Task RefreshAfterModalityChange()
+        {
+            RequestWebviewRefresh();
+            return Task.CompletedTask;
+        }
+
+        protected void RequestWebviewRefresh()
+        {
+            whenRefreshWebview.OnNext(true);
+        }
+
+        /// <summary>
+        /// The extra configuration this screen's page gets with its initialization.
+        /// </summary>
+        public virtual Task<IDictionary<string, string>> GetAdditionalConfig()
+        {
+            return Task.FromResult<IDictionary<string, string>>(new Dictionary<string, string>());
+        }
+
+        /// <summary>
+        /// Handles a refresh the app asked for; internet lost or regained goes to InternetGainedOrLost.
+        /// </summary>
+        protected virtual Task HandleNeedsRefresh(IRefreshPayload payload)
+        {
+            switch (payload?.Cause)
+            {
+                case RefreshCause.LostInternet:
+                case RefreshCause.InternetLost:
+                case RefreshCause.GainedInternet:
+                    InternetGainedOrLost(payload.Cause);
+                    break;
+            }
+            return Task.CompletedTask;
+        }
+
+        protected virtual void InternetGainedOrLost(RefreshCause cause)
+        {
+            if (cause == RefreshCause.GainedInternet && WebviewLoadErrored.Value)
+            {
+                WebviewLoadErrored.Value = false;
+                RequestWebviewRefresh();
+            }
+        }
+
+        protected void RemoveNeedsRefreshSub()
+        {
+            needsRefreshSub?.Dispose();
+            needsRefreshSub = null;
+        }
+
+        /// <summary>
+        /// The behaviours only this screen offers, tried before the common ones.
+        /// </summary>
+        public virtual void RegisterCustomBehaviors(List<IWebViewBehaviorProvider> behaviorProviders)
+        {
+        }
+
+        /// <summary>
+        /// Adds this screen's own values to the parameters of each behaviour it runs.
+        /// </summary>
+        protected virtual void InjectCustomBehaviorParameters(IDictionary<string, string> parameters)
+        {
+        }
+
+        /// <summary>
+        /// Runs the named behaviour for this screen: its own providers first, then the common service.
+        /// </summary>
+        public async Task RunBehavior(string behaviorName, IDictionary<string, string> parameters = null)
+        {
+            parameters = parameters ?? new Dictionary<string, string>();
+            InjectCustomBehaviorParameters(parameters);
+            if (customBehaviorProviders == null)
+            {
+                customBehaviorProviders = new List<IWebViewBehaviorProvider>();
+                RegisterCustomBehaviors(customBehaviorProviders);
+            }
+            var custom = customBehaviorProviders.LastOrDefault(p => p.SupportsBehavior(behaviorName));
+            if (custom != null)
+            {
+                if (BeforeBehaviorRun(behaviorName, parameters))
+                {
+                    await custom.RunBehavior(behaviorName, parameters, this);
+                    AfterBehaviorRun(behaviorName, parameters);
+                }
+                return;
+            }
+            if (webViewBehaviorsService == null)
+            {
+                Log.Error(LogTag, $"No behaviors service to run {behaviorName}");
+                return;
+            }
+            await webViewBehaviorsService.RunBehavior(behaviorName, parameters, this);
+        }
+
+        /// <summary>
+        /// The page's RunBehavior message: the behaviour named under "key"; with "respond" the page is
+        /// told when it ran (or why not).
+        /// </summary>
+        async Task OnRunBehaviorRequested(IDictionary<string, string> parameters)
+        {
+            var args = new Dictionary<string, string>(parameters ?? new Dictionary<string, string>());
+            args.TryGetValue(WebViewBehaviorsService.BehaviorNameKey, out var behaviorName);
+            args.Remove(WebViewBehaviorsService.BehaviorNameKey);
+            var respond = args.TryGetValue(WebViewBehaviorsService.RespondKey, out var respondValue)
+                && bool.TryParse(respondValue, out var r) && r;
+            args.Remove(WebViewBehaviorsService.RespondKey);
+            var response = new Dictionary<string, string> { { WebViewBehaviorsService.BehaviorNameKey, behaviorName } };
+            try
+            {
+                await RunBehavior(behaviorName, args);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(LogTag, $"Behavior {behaviorName} failed", ex);
+                response[WebViewBehaviorsService.ErrorKey] = ex.Message;
+            }
+            if (respond)
+            {
+                Bridge?.Call(WebViewBehaviorsService.WebViewMethodBehaviorRan, response);
+            }
+        }
+
+        /// <summary>
+        /// Runs before each behaviour; false cancels it.
+        /// </summary>
+        public virtual bool BeforeBehaviorRun(string behaviorName, IDictionary<string, string> parameters) => true;
+
+        public virtual void AfterBehaviorRun(string behaviorName, IDictionary<string, string> parameters)
+        {
+        }
+
+        protected void ShowViewModelThenClose<T>(object parameterValuesObject = null, IMvxBundle presentationBundle = null) where T : IMvxViewModel
+        {
+            ShowViewModel<T>(parameterValuesObject, presentationBundle);
+            DoClose();
+        }
+
+        protected Task LogEventKey(string key) => EventService.Instance.LogAsync(key);
+
+        public void CallBridge(string name, Dictionary<string, string> parameters) => Bridge?.Call(name, parameters ?? new Dictionary<string, string>());
+
+        public void SetIsLoading(bool isLoading) => InvokeOnMainThread(() => IsLoading.Value = isLoading);
+
+        void IBehaviorContext.ShowLoginViewModel(object parameterValuesObject, IMvxBundle presentationBundle, bool clearStack) =>
+            ShowLoginViewModel(parameterValuesObject, presentationBundle);
+
+        public bool BaseShowViewModel<T>() where T : IMvxViewModel => ShowViewModel<T>();
+
+        public bool BaseShowViewModel<T>(object parameterValuesObject, IMvxBundle presentationBundle = null, MvxRequestedBy requestedBy = null) where T : IMvxViewModel =>
+            ShowViewModel<T>(parameterValuesObject, presentationBundle, requestedBy);
+
+        public IWolfAnalytics GetAnalytics() => Mvx.TryResolve(out IWolfAnalytics analytics) ? analytics : null;
+
+        /// <summary>
+        /// The page asked to go back past its own history.
+        /// </summary>
+        public virtual void OnWebviewRequestNavigateBack()
+        {
+            DoClose();
+        }
+
+        public void CloseFullScreenModal() => ChangePresentation(new CloseFullScreenModalPresentationHint(this));
+
+        public string GetUrl() => WebviewUrl.Value;
+
+        /// <summary>
+        /// Opens the pairing dialog for the workout's kind of machine; the task ends when a console was
+        /// paired (resolvedAction, then resolvedTask) or the pairing was left (cancelledAction).
+        /// </summary>
+        public async Task DisplayBlePairFilterVM(IMvxMessenger messenger, Action resolvedAction = null, Action cancelledAction = null, Workout workout = null, Func<Task> resolvedTask = null)
+        {
+            var resolution = new TaskCompletionSource<ResolvedConsoleMessage.Resolution>();
+            var token = messenger.Subscribe<ResolvedConsoleMessage>(m => resolution.TrySetResult(m.Status));
+            try
+            {
+                var options = new BlePairFilterDialogViewModel.BlePairFilterOptions();
+                if (workout != null)
+                {
+                    options.DesiredType = workout.Type;
+                }
+                InvokeOnMainThread(() => Mvx.Resolve<IDialogPresenter>().ShowDialog<BlePairFilterDialogViewModel>(null, true, options));
+                if (await resolution.Task == ResolvedConsoleMessage.Resolution.Resolved)
+                {
+                    resolvedAction?.Invoke();
+                    if (resolvedTask != null)
+                    {
+                        await resolvedTask();
+                    }
+                }
+                else
+                {
+                    cancelledAction?.Invoke();
+                }
+            }
+            finally
+            {
+                messenger.Unsubscribe<ResolvedConsoleMessage>(token);
+            }
+        }
+
+        protected void OnUrlsUpdated(IDictionary<string, string> a = null)
         {
             // Reassigning only on a real change avoids reloading the web view when the flag update
             // leaves this screen's URL unchanged.
@@ -209,6 +726,7 @@ namespace Wolf.Core.ViewModels
                 Log.Trace("WebView", $"{GetType().Name}: Reloading webview with URL: {url}");
                 WebviewUrl.Value = url;
             }
+            UpdateFeatureFlags();
         }
 
         void HandleOpenUrl(IDictionary<string, string> parameters)
@@ -226,6 +744,8 @@ namespace Wolf.Core.ViewModels
             base.Dispose();
             urlsUpdateSub?.Dispose();
             urlsUpdateSub = null;
+            RemoveNeedsRefreshSub();
+            DetachHolder();
         }
 
         public virtual void WebViewStateChanged(WebViewState state, IDictionary<string, string> additionalConfigs = null) { }

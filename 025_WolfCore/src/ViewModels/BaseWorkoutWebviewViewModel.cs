@@ -157,7 +157,7 @@ namespace Wolf.Core.ViewModels
                     await this.InvokeOnMainThreadAsync(() =>
                             GetInitializeAppConfig(localSettings,
                             FenrevioApi,
-                            bvt,
+                            WebViewConfigService,
                             RecordLogId,
                             RecordContext,
                             IsTablet,
@@ -241,7 +241,7 @@ namespace Wolf.Core.ViewModels
             // caller's catch then logs it and returns null.
             ret[WebViewParamRecordContext] = recordContext.ToString();
             ret[WebViewParamMediaType] = isTablet ? "tablet" : "phone";
-            ret[WebViewParamShouldDisplayRepeat] = shouldDisplayRepeat.ToJSONString();
+            ret[WebViewParamShouldDisplayRepeat] = WebviewParamValues.WebviewParamValue(shouldDisplayRepeat);
             ret[WebViewParamShouldDisableBackdrop] = WebviewParamValues.WebviewParamValue(true);
             // Set after the union, so these keys overwrite any with the same name from the
             // additional configs.
@@ -281,11 +281,11 @@ namespace Wolf.Core.ViewModels
                 switch (localSettings.EnvironmentToUse)
                 {
                     case Environments.Alpha:
-                        return FeatureFlags.WolfWorkoutWebViewDefaultUrlTest;
+                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlTest);
                     case Environments.Beta:
-                        return FeatureFlags.WolfWorkoutWebViewDefaultUrlDev;
+                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlDev);
                     default:
-                        return FeatureFlags.WolfWorkoutWebViewDefaultUrl;
+                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrl);
                 }
             }
             

@@ -23,6 +23,9 @@ using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 
 namespace Wolf.Core.ViewModels
 {
@@ -83,7 +86,70 @@ namespace Wolf.Core.ViewModels
 		public readonly INC<string> HeaderToolbarText = new NC<string>();
 		#endregion
 
-		private readonly ToolbarMode defaultMode;
+		private ToolbarMode defaultMode;
+
+		/// <summary>
+		/// The header casts a shadow (the view's elevation); ViewModelHasHeaderShadow is this screen's
+		/// own wish, which the page may change.
+		/// </summary>
+		public readonly INC<bool> ShowHeaderShadow = new NC<bool>(true);
+		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>(true);
+
+		/// <summary>
+		/// The live classes tab is offered (its flag).
+		/// </summary>
+		public readonly INC<bool> IsLiveEnabled = new NC<bool>();
+
+		/// <summary>
+		/// Opens the navigation drawer.
+		/// </summary>
+		public ICommand HamburgerButtonClicked => new MvxCommand(() => ShowViewModel<NavigationDrawer.NavigationDrawerViewModel>());
+
+		/// <summary>
+		/// The native modality selector shows over the page only when the page has none of its own
+		/// (no WallE page).
+		/// </summary>
+		protected bool GetIsNativeModalitySelectorVisible => !IsWallEUrl(WebviewUrl.Value);
+
+		protected readonly IModalityChangeService modalityChangeService;
+		protected readonly IUpgradeService upgradeService;
+
+		/// <summary>
+		/// The WallE page's url when its flag gives one, else the older page's.
+		/// </summary>
+		public static string GetWallEUrlWhenNeed(IFeatureFlagManager featureFlagManager, FeatureFlags wallEUrlFlag, FeatureFlags defaultUrlFlag)
+		{
+			var wallEUrl = featureFlagManager?.GetString(wallEUrlFlag);
+			return string.IsNullOrWhiteSpace(wallEUrl) ? featureFlagManager?.GetString(defaultUrlFlag) : wallEUrl;
+		}
+
+		bool IsWallEUrl(string url) => !string.IsNullOrWhiteSpace(url)
+			&& new[] { FeatureFlags.WallEDashboardUrl, FeatureFlags.WallELibraryUrl, FeatureFlags.WallELiveUrl }
+				.Select(f => FeatureManagerOrNull?.GetString(f))
+				.Any(u => !string.IsNullOrWhiteSpace(u) && url.StartsWith(u, StringComparison.OrdinalIgnoreCase));
+
+		IFeatureFlagManager FeatureManagerOrNull => FeatureFlagManager;
+
+		/// <summary>
+		/// Live classes are offered per device kind (their phone and tablet flags).
+		/// </summary>
+		bool IsLiveFeatureEnabled() => FeatureFlagManager != null
+			&& (IsTablet ? FeatureFlagManager.IsFeatureEnabled(FeatureFlags.LiveWorkoutTablet) : FeatureFlagManager.IsFeatureEnabled(FeatureFlags.LiveWorkoutPhone));
+
+		/// <summary>
+		/// The tab this screen resets to when shown.
+		/// </summary>
+		protected void SetDefaultToolbarMode(ToolbarMode mode)
+		{
+			defaultMode = mode;
+			Mode.Value = mode;
+		}
+
+		public override void UpdateFeatureFlags()
+		{
+			base.UpdateFeatureFlags();
+			IsLiveEnabled.Value = IsLiveFeatureEnabled();
+		}
 
 		private readonly IBleConsoleService bleConsoleService;
 
@@ -95,6 +161,34 @@ namespace Wolf.Core.ViewModels
 		#endregion
 
 		protected IDisposable UpdatingSub { get; private set; }
+
+		/// <summary>
+		/// The newer screens' form: the upload monitor, modality, url parameter, upgrade and web view
+		/// settings services come with it; the wifi icon and console services are the registered ones.
+		/// </summary>
+		protected MainToolbarViewModel(
+			ILocalSettings settings,
+			IFeatureFlagManager featureFlagManager,
+			ToolbarMode defaultMode,
+			IFenrevioApiService fenrevioApi,
+			IFailedUploadMonitor failedUploadMonitor,
+			IModalityChangeService modalityChangeService,
+			IWebViewUrlParameterService webViewUrlParameterService,
+			IUpgradeService upgradeService = null,
+			IWebviewSettings webviewSettings = null,
+			ICurrentConsoleService currentConsoleService = null
+		) : base(settings, featureFlagManager, failedUploadMonitor, webViewUrlParameterService, webviewSettings)
+		{
+			this.modalityChangeService = modalityChangeService;
+			this.upgradeService = upgradeService;
+			Mvx.TryResolve(out IWifiIconService wifiIconService);
+			Mvx.TryResolve(out IBleConsoleService resolvedBleConsoleService);
+			iconService = wifiIconService;
+			bleConsoleService = resolvedBleConsoleService;
+			this.fenrevioApi = fenrevioApi;
+			Setup(defaultMode);
+		}
+
 		protected MainToolbarViewModel(
 			ILocalSettings settings, 
 			IFeatureFlagManager featureFlagManager, 
@@ -104,15 +198,21 @@ namespace Wolf.Core.ViewModels
 			IBleConsoleService bleConsoleService = null
 		) : base(settings, featureFlagManager)
 		{
+			this.fenrevioApi = fenrevioApi;
+			this.bleConsoleService = bleConsoleService;
+			this.iconService = iconService;
+			Setup(defaultMode);
+		}
+
+		void Setup(ToolbarMode defaultMode)
+		{
 			// Phones have no calendar tab, so a Calendar default becomes Feed on non-tablets.
 			if (defaultMode == ToolbarMode.Calendar && !IsTablet)
 			{
 				defaultMode = ToolbarMode.Feed;
 			}
-			this.fenrevioApi = fenrevioApi;
-			this.bleConsoleService = bleConsoleService;
 			this.defaultMode = defaultMode;
-			this.iconService = iconService;
+			IsLiveEnabled.Value = IsLiveFeatureEnabled();
 
 			Mode.Value = defaultMode;
 

@@ -11,6 +11,6 @@ namespace Shire.Core.Services
         /// <summary>
         /// Lets the delegate register handlers on the JavaScript bridge.
         /// </summary>
-        void BuildBridge(JavascriptBridge bridge);
+        void BuildBridge(IJavascriptBridge bridge);
     }
 }

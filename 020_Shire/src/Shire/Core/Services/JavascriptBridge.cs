@@ -3,6 +3,7 @@ using fenreVio.Logger;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -14,7 +15,7 @@ namespace Shire.Core.Services
   /// This class is mostly useful for managing the marshal of calls between different languages sharing the same context,
   /// and dispatching messages and methods between those service languages.
   /// </summary>
-  public class JavascriptBridge
+  public class JavascriptBridge : IJavascriptBridge
   {
     private const string keyMethodName = "methodName";
 
@@ -29,6 +30,8 @@ namespace Shire.Core.Services
     // Name = value dictionary of string parameters to pass into js function call
     public void Call(string methodName, IDictionary<string, string> parameters)
     {
+      if (disposed)
+        return;
       var javascriptCode = GenerateJavascript(methodName, parameters);
       // CallJavascript must be assigned before Call is used, because it is invoked without a null
       // check.
@@ -37,6 +40,8 @@ namespace Shire.Core.Services
 
     public void Call(string methodName)
     {
+      if (disposed)
+        return;
       var javascriptCode = GenerateJavascript(methodName, new Dictionary<string, string>());
       CallJavascript(javascriptCode);
     }
@@ -60,6 +65,38 @@ namespace Shire.Core.Services
     {
       methodsWithoutArguments[methodName] = methodBody;
     }
+
+    /// <summary>
+    /// The page's parameters are turned into a T (its properties by name) before the body runs.
+    /// </summary>
+    public void Expose<T>(string methodName, Action<T> methodBody) where T : class, new()
+    {
+      Expose(methodName, (IDictionary<string, string> parameters) =>
+      {
+        var json = JsonConvert.SerializeObject(parameters);
+        methodBody(JsonConvert.DeserializeObject<T>(json) ?? new T());
+      });
+    }
+
+    /// <summary>
+    /// The calls the page made before anything was exposed under their names (the view model that
+    /// answers them was not shown yet), oldest first; the view model replays what it needs and
+    /// clears the list.
+    /// </summary>
+    public List<DelayedMethodCall> NativeMessagesReceivedBeforeViewModelShown { get; } = new List<DelayedMethodCall>();
+
+    /// <summary>
+    /// Drops every exposed method, so the page's later calls reach nothing, and later calls into
+    /// the page are not sent.
+    /// </summary>
+    public void Dispose()
+    {
+      disposed = true;
+      methodsWithArguments.Clear();
+      methodsWithoutArguments.Clear();
+    }
+
+    bool disposed;
 
     public void HandleMessage(string message)
     {
@@ -95,6 +132,10 @@ namespace Shire.Core.Services
       else
       {
         Log.Error(LogTag, $"JavascriptBridge received unknown message with {keyMethodName}: {methodName}");
+        lock (NativeMessagesReceivedBeforeViewModelShown)
+        {
+          NativeMessagesReceivedBeforeViewModelShown.Add(new DelayedMethodCall(methodName, parsed.ToDictionary(p => p.Key, p => (object)p.Value)));
+        }
       }
     }
 

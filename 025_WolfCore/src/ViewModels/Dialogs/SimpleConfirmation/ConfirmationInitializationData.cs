@@ -38,6 +38,13 @@ namespace Wolf.Core.ViewModels.Dialogs.SimpleConfirmation
 
 		public bool Cancellable { get; private set;}
 
+		/// <summary>
+		/// A line shown under the title (none when null), and whether the dialog is a warning.
+		/// </summary>
+		public string Subtitle { get; set; }
+
+		public bool IsWarning { get; set; }
+
 		public ConfirmationInitializationData(
 			string title,
 			string message,
