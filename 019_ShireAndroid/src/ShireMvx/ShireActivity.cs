@@ -271,7 +271,7 @@ namespace Shire.Android.ShireMvx
 		/// <param name="viewModel">The view models requested name</param>
 		/// <param name="parentViewModel">The parent views name</param>
 		/// <param name="parameters">Parameters for the view model</param>
-		public void CreateTargetDialogFragment(string view, string viewModel, string parentViewModel, IMvxBundle parameters, object arbitraryData = null)
+		public void CreateTargetDialogFragment(string view, string viewModel, string parentViewModel, IMvxBundle parameters, object arbitraryData = null, bool cancelOnBackgroundTap = false)
 		{
 			
 			var fragType = viewAssembly.GetType(view);
@@ -280,6 +280,10 @@ namespace Shire.Android.ShireMvx
 			// Unlike CreateTargetFragment, arbitrary data is attached and InitWithArbitraryData
 			// runs before the dialog is published.
 			var targetFrag = Activator.CreateInstance(fragType) as ShireDialogFragment;
+			if (targetFrag != null)
+			{
+				targetFrag.CancelOnBackgroundTap = cancelOnBackgroundTap;
+			}
 			var request = new MvxViewModelRequest(vmType, parameters, null);
 			try
 			{

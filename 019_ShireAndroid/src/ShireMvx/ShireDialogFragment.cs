@@ -47,6 +47,11 @@ namespace Shire.Android.ShireMvx
         }
         #endregion
 
+        /// <summary>
+        /// A tap outside the dialog cancels it (set before it is shown).
+        /// </summary>
+        public bool CancelOnBackgroundTap { get; set; }
+
         #region Privates
 
         private ShireActivity shireActivity;
@@ -79,6 +84,10 @@ namespace Shire.Android.ShireMvx
 			// The title feature has to be requested before the dialog's content is added, so it
 			// comes before inflating the layout.
 			Dialog.RequestWindowFeature((int)WindowFeatures.NoTitle);
+			if (CancelOnBackgroundTap)
+			{
+				Dialog.SetCanceledOnTouchOutside(true);
+			}
 			shireActivity = Activity as ShireActivity;
 			// When the host has hidden the system bars, the dialog window is made not focusable
 			// and copies the host's flags, so opening it does not bring the bars back.

@@ -58,9 +58,9 @@ namespace Shire.Android.ShireMvx
 		}
 
 		public void ShowDialog<TDialogViewModel>
-		    (IMvxBundle init = null, bool showSafely = false, object arbitraryData = null)
+		    (IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
         {
-            ShowDialog(typeof(TDialogViewModel).FullName, init, showSafely, arbitraryData);
+            ShowDialog(typeof(TDialogViewModel).FullName, init, showSafely, arbitraryData, cancelOnBackgroundTap);
         }
 
 		public void ShowDialog<TDialogViewModel, TInit>
@@ -71,7 +71,7 @@ namespace Shire.Android.ShireMvx
 		}
 
 		public void ShowDialog(string dialogFragmentViewModel, IMvxBundle init = null,
-			bool showSafely = false, object arbitraryData = null)
+			bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
 		{
 		    var activity = Activity as ShireActivity;
             // Dialogs are dropped, not queued, unless the current screen's view model is visible,
@@ -93,7 +93,7 @@ namespace Shire.Android.ShireMvx
 			        return;
 			    }
 
-				EnqueueDialog(dialogFragmentViewModel, init, arbitraryData);
+				EnqueueDialog(dialogFragmentViewModel, init, arbitraryData, cancelOnBackgroundTap);
 				Log.Trace("Navigation", $"A dialog - {currentDialogViewModelName} - is already visible, " +
 					$"enqueuing dialog {dialogFragmentViewModel}");
 				return;
@@ -104,7 +104,7 @@ namespace Shire.Android.ShireMvx
 			var view = viewTypeLookup.GetDialogFragmentType(viewModelType).FullName;
 			dialogViewModelRequestHelper.UpdateLastShown(viewModelType);
 			
-			activity?.CreateTargetDialogFragment(view, dialogFragmentViewModel, null, init, arbitraryData);
+			activity?.CreateTargetDialogFragment(view, dialogFragmentViewModel, null, init, arbitraryData, cancelOnBackgroundTap);
             // Set even when no ShireActivity exists, so a dropped show still blocks later safe
             // requests until the queue is processed for that name.
             currentDialogViewModelName = dialogFragmentViewModel;
@@ -128,13 +128,14 @@ namespace Shire.Android.ShireMvx
             return attemptingMultipleBleDialogsInARow || attemptingMultipleFanVolumeDialogs || attemptingToShowRestartDialogAgain;
         }
 
-        private void EnqueueDialog(string dialogViewModelTypeName, IMvxBundle init, object arbitraryData)
+        private void EnqueueDialog(string dialogViewModelTypeName, IMvxBundle init, object arbitraryData, bool cancelOnBackgroundTap)
 	    {
 	        DialogPresentationRequest request = new DialogPresentationRequest
 	        {
 	            DialogViewModelTypeName = dialogViewModelTypeName,
 	            Bundle = init,
-	            ArbitraryData = arbitraryData
+	            ArbitraryData = arbitraryData,
+	            CancelOnBackgroundTap = cancelOnBackgroundTap
 	        };
 
 			dialogQueue.Enqueue(request);
@@ -155,7 +156,7 @@ namespace Shire.Android.ShireMvx
 	        {
 	            // Re-shown with showSafely true, so if another dialog opened in between, the
 	            // request goes back into the queue.
-	            ShowDialog(request.DialogViewModelTypeName, request.Bundle, true, request.ArbitraryData);
+	            ShowDialog(request.DialogViewModelTypeName, request.Bundle, true, request.ArbitraryData, request.CancelOnBackgroundTap);
 	        }
 	    }
 
@@ -424,6 +425,7 @@ namespace Shire.Android.ShireMvx
             public string DialogViewModelTypeName { get; set; }
             public IMvxBundle Bundle { get; set; }
             public object ArbitraryData { get; set; }
+            public bool CancelOnBackgroundTap { get; set; }
         }
 	}
 }

@@ -145,7 +145,7 @@ namespace Wolf.Core.ViewModels
             {
                 try
                 {
-                    var workout = await LiveWorkouts.GetWorkout(FenrevioApi, ScheduleId, cacheValidation: false);
+                    var workout = await LiveWorkouts.GetWorkout(FenrevioApi, ScheduleId);
                     WorkoutId = workout.WorkoutId;
                     // A workout resolved from a schedule never carries a program id.
                     ProgramId = null; // Clubs no longer have programs
@@ -175,7 +175,7 @@ namespace Wolf.Core.ViewModels
         {
             try
             {
-                RequestedWorkout = await workoutApiService.Get(workoutId, cacheValidation: false, cancellationToken: loadWorkoutCTS.Token).ConfigureAwait(false);
+                RequestedWorkout = await workoutApiService.Get(workoutId, false, loadWorkoutCTS.Token).ConfigureAwait(false);
             }
             catch (Exception ex)
             {

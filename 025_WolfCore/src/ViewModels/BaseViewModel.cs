@@ -120,6 +120,16 @@ namespace Wolf.Core.ViewModels
 
         public bool IsBuiltIn => deviceInfo?.IsBuiltIn ?? false;
 
+        /// <summary>
+        /// While this screen is shown the console's start key is handled by it (see IConsoleStartButtonPresenter).
+        /// </summary>
+        public virtual bool ShouldInterceptConsoleStartButton => false;
+
+        /// <summary>
+        /// The demo mode's screensaver may show over this screen.
+        /// </summary>
+        protected virtual bool ShouldDemoModeScreensaverShow => false;
+
         public IMvxCommand LogOut => new MvvmCross.Core.ViewModels.MvxAsyncCommand(DoLogOut);
 
         public virtual bool IsTablet => platformInfo.IsTablet;
@@ -810,18 +820,29 @@ namespace Wolf.Core.ViewModels
                                          null, dismissible, cancellable, dialogTag, tcs, subtitle, isWarning);
         }
 
+        /// <summary>
+        /// isCancelable (when given) replaces cancellable; showCancelX or showCloseButton puts a close
+        /// (X) button on the dialog; dimBackground dims the screen behind it.
+        /// </summary>
         public void ShowSimpleConfirmationDialog(string title, string message, Action onConfirm,
             string cancelButtonText = null, string confirmButtonText = null, Action onClose = null,
-            Action onCancel = null, bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null)
+            Action onCancel = null, bool dismissible = true, bool cancellable = true, string dialogTag = "", TaskCompletionSource<object> tcs = null,
+            bool? isCancelable = null, bool showCancelX = false, bool showCloseButton = false, bool dimBackground = false)
         {
             // Wraps the Action in an async confirm callback that runs it on the thread pool.
             // onConfirm may be null, in which case the callback still completes with a null
             // result.
-            ShowSimpleConfirmationDialog(title, message, async c =>
+            var confirmationInitData = new ConfirmationInitializationData(title, message, async c =>
             {
                 await Task.Run(() => onConfirm?.Invoke());
                 return null;
-            }, cancelButtonText, confirmButtonText, onClose, onCancel, dismissible, cancellable, dialogTag, tcs);
+            }, false, null, cancelButtonText, confirmButtonText, OnConfirmActionTiming.AfterClose,
+               onClose, onCancel, dismissible, isCancelable ?? cancellable, dialogTag, tcs)
+            {
+                ShowCloseButton = showCancelX || showCloseButton,
+                DimBackground = dimBackground
+            };
+            ShowSimpleConfirmationDialog(this, confirmationInitData);
         }
 
         /// <summary>

@@ -199,7 +199,11 @@ namespace Wolf.Core.ViewModels
                 { "textInput", response?.TextInput ?? string.Empty }
             }));
 
-        protected abstract string Url { get; }
+        /// <summary>
+        /// The page this screen shows; a screen with no page (a native one such as the pre-workout
+        /// screen) keeps the empty default.
+        /// </summary>
+        protected virtual string Url => string.Empty;
 
         /// <summary>
         /// Seconds a preloaded copy of this screen's web view stays usable; 0 keeps none.

@@ -370,7 +370,7 @@ namespace Wolf.Core.ViewModels
 
 		protected virtual Task<User> GetUser()
 		{
-			return User.GetMe(fenrevioApi, async: true, forceRefresh: true);
+			return User.GetMe(fenrevioApi, populate: true, force: true);
 		}
 
 		protected virtual void OnDashboardButtonClicked()
@@ -518,7 +518,7 @@ namespace Wolf.Core.ViewModels
 		void DirectUserBasedOnPremiumStatusAndConnectivity<TViewModel>() where TViewModel: IMvxViewModel
 		{
 			// Redirect only when there is an internet connection; non-premium users are sent to the membership, marketing or login page.
-			if (Connectivity.Plugin.CrossConnectivity.Current.IsConnected)
+			if (global::Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
 			{
 				if (IsPremiumUser.Value.HasValue)
 				{

@@ -11,6 +11,11 @@ namespace Wolf.Core.Services.Sharing
         /// </summary>
         Task<bool> ShareWorkout(SocialShareProvider type, Workout workout, string activityId, double distanceMeters, bool isMetric);
 
+        /// <summary>
+        /// Shares a text and url the page made (false, nothing shared, without a url).
+        /// </summary>
+        Task<bool> ShareWorkout(SocialShareProvider type, string message, string url);
+
         ISocialShareUtil SocialShareUtil { get; }
     }
 }

@@ -49,5 +49,16 @@ namespace Wolf.Core.Services.Sharing
 
             return false;
         }
+
+        public async Task<bool> ShareWorkout(SocialShareProvider type, string message, string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                fenreVio.Logger.Log.Trace("Workout", "No Workout URL provided for sharing");
+                return false;
+            }
+
+            return await SocialShareUtil.Share(type, message, url);
+        }
     }
 }

@@ -6,6 +6,7 @@ using Shire.Core.Services.Playback;
 using Shire.Core.Source.ErrorHandling;
 using MvvmCross.Platform.Core;
 using fenreVio.Api;
+using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Logger;
 using Wolf.Core.ViewModels;
@@ -99,7 +100,7 @@ namespace Wolf.Core.Services.WebView
 			// If the start throws, loading and the selected flag are never reset, and later calls
 			// return early.
 			await startWorkoutBehaviorService.StartWorkout(context, workoutInfo.WorkoutId,
-			                                               workoutRunnerContext: workoutRunnerContext);
+			                                               workoutContext: workoutRunnerContext);
 			context.SetIsLoading(false);
 			workoutSelected = false;
 		}

@@ -244,6 +244,12 @@ namespace Wolf.Core.Services.WebView
             return optionalConfigs;
         }
 
+        /// <summary>
+        /// The flags the flag service knows by key (toggles, or values when not a toggle).
+        /// </summary>
+        static IEnumerable<FeatureFlags> AllFlags =>
+            System.Enum.GetValues(typeof(FeatureFlags)).Cast<FeatureFlags>().Where(f => f.GetLaunchDarklyKey() != null).Distinct();
+
         private string GetFeatureFlagConfigs()
         {
             if (featureFlagManager == null)
@@ -255,9 +261,9 @@ namespace Wolf.Core.Services.WebView
 
             // Every known flag is sent, serialized as one JSON object keyed by flag key, with
             // values of native JSON types.
-            var featureFlags = FeatureFlags.AllFlags.ToDictionary(x => x.Key, featureFlag =>
+            var featureFlags = AllFlags.ToDictionary(x => x.GetLaunchDarklyKey(), featureFlag =>
             {
-                switch (featureFlag.Type)
+                switch (featureFlag.IsToggle() ? FeatureFlagType.BooleanDefaultFalse : FeatureFlagType.StringDefaultEmpty)
                 {
                     case FeatureFlagType.BooleanDefaultFalse:
                         return featureFlagManager.IsFeatureEnabled(featureFlag, false) as object;
@@ -269,7 +275,7 @@ namespace Wolf.Core.Services.WebView
                             // A JSON object string is sent as a nested object. Invalid JSON, or
                             // JSON that is not an object, throws and falls back to the raw string,
                             // so "" or "abc" goes through as-is.
-                            return (JObject)JsonConvert.DeserializeObject(featureFlagString);
+                            return (JObject)JsonConvert.DeserializeObject(featureFlagString) as object;
                         }
                         catch
                         {
@@ -278,7 +284,7 @@ namespace Wolf.Core.Services.WebView
 
                         return featureFlagString;
                     case FeatureFlagType.IntDefaultZero:
-                        return featureFlagManager.GetInt(featureFlag);
+                        return featureFlagManager.GetInt(featureFlag) as object;
                     default:
                         // Unrecognised flag types are still sent, as empty strings.
                         return string.Empty;

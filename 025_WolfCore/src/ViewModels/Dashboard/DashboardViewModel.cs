@@ -1160,7 +1160,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 		#endregion
 
 		#region JSCalls
-		public override void BuildBridge(JavascriptBridge bridge)
+		public override void BuildBridge(IJavascriptBridge bridge)
 		{
 			base.BuildBridge(bridge);
 

@@ -131,7 +131,7 @@ namespace Wolf.Core.ViewModels.Favorites
 			try {
 				// forceRefresh bypasses any cached favorites list so a just-changed favorite is
 				// reflected.
-				favorites = await Favorite.Get<Workout> (fenrevioApi, Favorite.Model.Workout, forceRefresh: true);
+				favorites = await Favorite.Get<Workout> (fenrevioApi, Favorite.Model.Workout, force: true);
 			}
 			catch (Exception exc) {
 				exc = exc.GetBaseException ();
@@ -255,7 +255,7 @@ namespace Wolf.Core.ViewModels.Favorites
 			try {
 				IsDownloadingBannerImage.Value = true;
 
-				var result = await ImageDownloader.DownloadImage(url);
+				var result = await Akavache.BlobCache.InMemory.DownloadImageFromUrl(url);
 
 				// So that we don't notify WPC to try to update the control on every download.
 				if (BannerImage.Value == null || !result?.SequenceEqual (BannerImage.Value) == true)
@@ -271,7 +271,7 @@ namespace Wolf.Core.ViewModels.Favorites
 						IsDownloadingBannerImage.Value = true;
 
 						// Use S3 placeholder banner image.
-						var result = await ImageDownloader.DownloadImage(PlaceholderVideoBannerImg);
+						var result = await Akavache.BlobCache.InMemory.DownloadImageFromUrl(PlaceholderVideoBannerImg);
 
 						// So that we don't notify WPC to try to update the control on every download.
 						if (BannerImage.Value == null || !result?.SequenceEqual (BannerImage.Value) == true)

@@ -69,7 +69,7 @@ namespace Wolf.Core.ViewModels.Favorites
             // read as kilograms and metres.
             var weight = user?.Weight ?? 83.91;
             var height = user?.Height ?? 1.70180;
-            WorkoutEstimator = WorkoutEstimator.Factory(localSettings?.Console, weight, height, useLiveHRdata: false, useLiveLoadData: false, estimationCache: estimationCache);
+            WorkoutEstimator = WorkoutEstimator.Factory(localSettings?.Console, weight, height, cache: estimationCache);
         }
 
         public override void Dispose()
@@ -96,7 +96,7 @@ namespace Wolf.Core.ViewModels.Favorites
         {
             try
             {
-                FavoritesList.Value = await Favorite.Get<Workout>(api, Favorite.Model.FenreVio, ForceRefresh);
+                FavoritesList.Value = await Favorite.Get<Workout>(api, Favorite.Model.FenreVio, force: ForceRefresh);
 
                 // Replaces the fetched list with a filtered copy, which raises a second change
                 // notification.

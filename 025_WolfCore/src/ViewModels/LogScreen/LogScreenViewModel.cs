@@ -107,7 +107,7 @@ namespace Wolf.Core.ViewModels.LogScreen {
             SendLogIdToJS();
         }
 
-        public override void BuildBridge(JavascriptBridge bridge) {
+        public override void BuildBridge(IJavascriptBridge bridge) {
             base.BuildBridge(bridge);
             bridge.Expose("logViewPostWorkoutUserRating", async obj => await OnRateWorkout(obj));
             bridge.Expose("logViewShareWorkout", async obj => await OnShareWorkout(obj));

@@ -27,6 +27,7 @@ using System.Text.Json.Serialization;
 using Pelrenia.Core.Ble.Service;
 using Shire.Core.Util;
 using Shire.Core.PropertyDependency.Attributes;
+using MvvmCross.Platform;
 
 namespace Wolf.Core.ViewModels.PostWorkout
 {
@@ -53,6 +54,8 @@ namespace Wolf.Core.ViewModels.PostWorkout
         #region Fields
 
         private readonly IWebViewDataService webViewDataService;
+        private readonly IPostWorkoutInteractor postWorkoutInteractor;
+        private bool hasNavigatedAway;
 
         [DependsOn(FieldBinding.ChangeTrigger.Get)]
         private string _webviewHtml;
@@ -94,21 +97,16 @@ namespace Wolf.Core.ViewModels.PostWorkout
             featureFlagManager,
             fenrevioApi,
             fenreVioGatewayApi,
-            settingsRouter,
+            Mvx.Resolve<IPreferenceResolver>(),
+            Mvx.TryResolve(out Shire.Core.Wifi.IWifiIconService iconService) ? iconService : null,
             wolfSharingService,
             dialogPresenter,
-            postWorkoutInteractor,
-            failedUploadMonitor,
-            appReviewService,
-            webViewUrlParameterService,
-            webviewSettings,
-            currentConsoleService,
-            idleLogoutService,
             bleConsoleService,
             bleRadioStatusService,
             analytics
         )
         {
+            this.postWorkoutInteractor = postWorkoutInteractor;
             this.webViewDataService = webViewDataService;
             // Registers in the constructor and unregisters in Dispose, so the scheme stays routed
             // to this instance for its whole lifetime.
@@ -195,6 +193,29 @@ namespace Wolf.Core.ViewModels.PostWorkout
         protected override List<StatInfoLabelType> GetConfigFor(ActivityLog log)
         {
             return SummaryStatConfiguration.GetConfigFor(log.Stats, true);
+        }
+
+        /// <summary>
+        /// Leaves the offline summary once, where the interactor decides from the workout's length.
+        /// </summary>
+        public void FinishAndNavigateAway()
+        {
+            if (hasNavigatedAway)
+            {
+                return;
+            }
+            hasNavigatedAway = true;
+            postWorkoutInteractor.NavigateAway(0,
+                () => DoLogOut().ConfigureAwait(false),
+                NavigateToDashboardViewModel,
+                (parameters, bundle, requestedBy) => ShowViewModel<Dashboard.DashboardViewModel>(parameters, bundle, requestedBy));
+        }
+
+        /// <summary>
+        /// This screen is the offline log screen already.
+        /// </summary>
+        public void ShowNoWifiLogScreen(LogScreenNavObject navObject)
+        {
         }
 
         /// <summary>

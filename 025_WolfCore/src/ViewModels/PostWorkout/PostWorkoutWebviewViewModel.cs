@@ -279,7 +279,7 @@ namespace Wolf.Core.ViewModels.PostWorkout
 				{
 					// The resync and heart-rate settings fetch happen for any nonzero maximum,
 					// even when the workout is not a test and nothing gets saved.
-					var user = await User.GetMe(FenrevioApi, resyncWithApi: true);
+					var user = await User.GetMe(FenrevioApi, force: true);
 					await user.GetHeartRateSettings(FenrevioApi);
 
 					if (WorkoutIsHeartrateTest)
@@ -474,6 +474,23 @@ namespace Wolf.Core.ViewModels.PostWorkout
 			{
 				ShowNoWifiLogScreen(new LogScreenNavObject { ActivityLogId = activityLogId, PostWorkout = JustCompletedWorkout });
 			}
+		}
+
+		/// <summary>
+		/// Leaves the summary once: where to (dashboard, logout or the club's "logout or continue") is
+		/// the interactor's choice from the workout's length.
+		/// </summary>
+		public void FinishAndNavigateAway()
+		{
+			if (hasNavigatedAway)
+			{
+				return;
+			}
+			hasNavigatedAway = true;
+			postWorkoutInteractor.NavigateAway(uploadedActivityLog?.Duration ?? 0,
+				() => DoLogOut().ConfigureAwait(false),
+				NavigateToDashboardViewModel,
+				(parameters, bundle, requestedBy) => ShowViewModel<Dashboard.DashboardViewModel>(parameters, bundle, requestedBy));
 		}
 
 		public void ShowNoWifiLogScreen(LogScreenNavObject navObject)

@@ -3,7 +3,6 @@ namespace Wolf.Core.ViewModels.PreWorkout {
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Charts;
     using fenreVio.Api.DataObjects;
     using fenreVio.Collections;
     using fenreVio.Logger;

@@ -417,7 +417,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
             bool isMetric = await preferences.IsMetric();
             try
             {
-                RequestedWorkout = await Workout.Get(fenrevioApi, workoutId);
+                RequestedWorkout = await Workout.Get(fenrevioApi, workoutId, deviceInfo?.SoftwareNumber ?? 0);
                 if (RequestedWorkout == null)
                 {
                     Log.Trace("Workout",
@@ -425,7 +425,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
                               null);
 
                     // The true argument forces a reload from the API instead of the cache.
-                    RequestedWorkout = await Workout.Get(fenrevioApi, workoutId, true);
+                    RequestedWorkout = await Workout.Get(fenrevioApi, workoutId, deviceInfo?.SoftwareNumber ?? 0, true);
 
                     if (RequestedWorkout == null)
                         throw new Exception("The workout from the forced update call is null as well, abandon all hope");
@@ -570,8 +570,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
                     null,
                     string.Empty,
                     AppStrings.ok.ToUpper(),
-                    OnConfirmActionTiming.AfterClose,
-                    isStarting: true
+                    OnConfirmActionTiming.AfterClose
                 );
                 Mvx.Resolve<IDialogPresenter>().ShowDialog<SimpleConfirmationDialogViewModel>(null, true, data);
 

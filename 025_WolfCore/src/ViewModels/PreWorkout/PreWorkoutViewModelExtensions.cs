@@ -19,9 +19,10 @@ namespace Wolf.Core.ViewModels.PreWorkout
             viewModel.ShowSimpleConfirmationDialog(
                     AppStrings.error,
                     AppStrings.incompatible_workout_error,
-                    onConfirm: async _ => closeAction(),
-                    cancellable: false,
-                    actionButtonTitle: AppStrings.ok);
+                    onConfirm: async _ => { closeAction(); return null; },
+                    cancelButtonText: string.Empty,
+                    confirmButtonText: AppStrings.ok,
+                    cancellable: false);
         }
         /// <summary>
         /// Show a simple confirmation dialog allowing the user to proceed, if the console state is DMK
@@ -39,17 +40,19 @@ namespace Wolf.Core.ViewModels.PreWorkout
                 var confirmation = new ConfirmationInitializationData(
                                         string.Empty,
                                         AppStrings.safety_key_begin_workout,
-                                        cancellable: false,
-                                        onConfirmActionTiming: OnConfirmActionTiming.AfterClose,
-                                        actionButtonTitle: AppStrings.ok.ToUpper(),
-                                        isMessageAlignedLeft: true,
-                                        showNo: true);
+                                        null,
+                                        false,
+                                        null,
+                                        AppStrings.no.ToUpper(),
+                                        AppStrings.ok.ToUpper(),
+                                        OnConfirmActionTiming.AfterClose,
+                                        cancellable: false);
 
                 // This goes through the resolved dialog presenter, not through the viewModel the
                 // method extends.
                 MvvmCross.Platform.Mvx
                          .Resolve<IDialogPresenter>()
-                         .ShowDialog<SimpleConfirmationDialogViewModel>(initData: confirmation);
+                         .ShowDialog<SimpleConfirmationDialogViewModel>(null, true, confirmation);
 
                 return true;
             }
@@ -76,9 +79,10 @@ namespace Wolf.Core.ViewModels.PreWorkout
         public static void ShowError(this IShowSimpleConfirmationDialog viewModel, string error, bool closeAfterDismiss = false) => viewModel.ShowSimpleConfirmationDialog(
                                                                                                                             AppStrings.error,
                                                                                                                             error,
-                                                                                                                            onConfirm: async _ => { if (closeAfterDismiss) viewModel.CloseViewModel.Execute(); },
-                                                                                                                            actionButtonTitle: AppStrings.ok.ToUpper(),
-                                                                                                                            cancellable: false,
-                                                                                                                            dismissOnTap: false);
+                                                                                                                            onConfirm: async _ => { if (closeAfterDismiss) viewModel.CloseViewModel.Execute(); return null; },
+                                                                                                                            cancelButtonText: string.Empty,
+                                                                                                                            confirmButtonText: AppStrings.ok.ToUpper(),
+                                                                                                                            dismissible: false,
+                                                                                                                            cancellable: false);
     }
 }

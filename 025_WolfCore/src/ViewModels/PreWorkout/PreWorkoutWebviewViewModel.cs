@@ -131,11 +131,10 @@ namespace Wolf.Core.ViewModels.PreWorkout
                                      title: AppStrings.error,
                                      message: AppStrings.load_workout_details_error,
                                      onConfirm: ReloadWebView,
-                                     closeButtonTitle: AppStrings.close.ToUpper(),
-                                     actionButtonTitle: AppStrings.retry.ToUpper(),
-                                     onClose: FlushAndClose,
-                                     cancellable: false,
-                                     obeyConfirmationOrder: true);
+                                     cancelButtonText: AppStrings.close.ToUpper(),
+                                     confirmButtonText: AppStrings.retry.ToUpper(),
+                                     onCancel: FlushAndClose,
+                                     cancellable: false);
 
         void FlushAndClose()
         {

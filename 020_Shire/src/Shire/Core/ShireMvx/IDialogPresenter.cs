@@ -10,11 +10,12 @@ namespace Shire.Core.ShireMvx
         ShireBaseViewModel CurrentMainViewModel { get; }
 
         /// <summary>
-        /// showSafely and arbitraryData are optional.
+        /// showSafely and arbitraryData are optional; cancelOnBackgroundTap: a tap outside the dialog
+        /// cancels it.
         /// </summary>
-        void ShowDialog(string dialogViewModel, IMvxBundle init = null, bool showSafely = false, object arbitraryData = null);
+        void ShowDialog(string dialogViewModel, IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false);
 
-        void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null);
+        void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false);
 
         void ShowDialog<TDialogViewModel, TInit>(TInit init, bool showSafely = false, object arbitraryData = null);
 

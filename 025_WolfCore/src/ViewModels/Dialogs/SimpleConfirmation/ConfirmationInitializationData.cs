@@ -45,6 +45,13 @@ namespace Wolf.Core.ViewModels.Dialogs.SimpleConfirmation
 
 		public bool IsWarning { get; set; }
 
+		/// <summary>
+		/// The dialog has a close (X) button, and the screen behind it is dimmed.
+		/// </summary>
+		public bool ShowCloseButton { get; set; }
+
+		public bool DimBackground { get; set; }
+
 		public ConfirmationInitializationData(
 			string title,
 			string message,
