@@ -456,6 +456,41 @@ namespace Wolf.Core.ViewModels
             ShowViewModel<DashboardViewModel>(parameterValuesObject, clearStack ? ShireViewParams.ClearStackToRequested() : null);
         }
 
+        protected void ShowViewModelThenClose<T>(object parameterValuesObject = null, IMvxBundle presentationBundle = null) where T : IMvxViewModel
+        {
+            ShowViewModel<T>(parameterValuesObject, presentationBundle);
+            DoClose();
+        }
+
+        /// <summary>
+        /// Choosing among the users signed in on this console is offered on built-in consoles that are
+        /// not club units, once more than one user is signed in.
+        /// </summary>
+        protected bool IsAccountSelectionAvailable => localSettings.IsBuiltIn && !IsBuiltInClubUnit
+            && Mvx.TryResolve(out IFenrevioApiService api) && (api.AuthenticatedUsers?.Count() ?? 0) > 1;
+
+        protected bool ShouldShowAccountSelection() => IsAccountSelectionAvailable;
+
+        protected void NavigateToAccountSelectionViewModel()
+        {
+            ShowViewModel<Settings.AccountSelection.AccountSelectionViewModel>(null, ShireViewParams.ClearStackToRequested());
+        }
+
+        /// <summary>
+        /// The app's first screen once a user is in: account selection where it is offered, else the dashboard.
+        /// </summary>
+        protected void NavigateToFirstViewModel()
+        {
+            if (IsAccountSelectionAvailable)
+            {
+                NavigateToAccountSelectionViewModel();
+            }
+            else
+            {
+                NavigateToDashboardViewModel();
+            }
+        }
+
         /// <summary>
         /// Called as a started workout's preparing screen is shown from this screen.
         /// </summary>
@@ -760,6 +795,16 @@ namespace Wolf.Core.ViewModels
                     dialogPresenter.ShowDialog<BleScanningViewModel>(null, true, data);
                 }
             });
+        }
+
+        /// <summary>
+        /// The console scanning dialog with the caller's own initialization (its callbacks), closable or not.
+        /// </summary>
+        public void ShowBleScanningDialog(bool canClose, BleDialogInitializationData data)
+        {
+            data = data ?? new BleDialogInitializationData();
+            data.CanClose = canClose;
+            InvokeOnMainThread(() => Mvx.Resolve<IDialogPresenter>()?.ShowDialog<BleScanningViewModel>(null, true, data));
         }
 
         public static void ShowDialogViewModel<T>(object arbitraryData = null) where T : BaseViewModel

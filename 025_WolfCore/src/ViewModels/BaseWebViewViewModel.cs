@@ -651,12 +651,6 @@ namespace Wolf.Core.ViewModels
         {
         }
 
-        protected void ShowViewModelThenClose<T>(object parameterValuesObject = null, IMvxBundle presentationBundle = null) where T : IMvxViewModel
-        {
-            ShowViewModel<T>(parameterValuesObject, presentationBundle);
-            DoClose();
-        }
-
         protected Task LogEventKey(string key) => EventService.Instance.LogAsync(key);
 
         public void CallBridge(string name, Dictionary<string, string> parameters) => Bridge?.Call(name, parameters ?? new Dictionary<string, string>());

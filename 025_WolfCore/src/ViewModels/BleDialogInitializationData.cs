@@ -35,5 +35,10 @@ namespace Wolf.Core.ViewModels
         /// True if the dialog closes before OnDismiss runs (BaseBleDialogViewModel.DoDismiss).
         /// </summary>
         public bool CloseOnDismiss { get; set; }
+
+        /// <summary>
+        /// The email of the account being set up while pairing during onboarding.
+        /// </summary>
+        public string Email { get; set; }
     }
 }

@@ -98,6 +98,8 @@ namespace Shire.Core.Services
 
     bool disposed;
 
+    const int MaxMessagesKept = 50;
+
     public void HandleMessage(string message)
     {
       IDictionary<string, string> parsed;
@@ -134,6 +136,9 @@ namespace Shire.Core.Services
         Log.Error(LogTag, $"JavascriptBridge received unknown message with {keyMethodName}: {methodName}");
         lock (NativeMessagesReceivedBeforeViewModelShown)
         {
+          // Only the latest calls are kept, so a page that no view model answers does not grow the list without end.
+          if (NativeMessagesReceivedBeforeViewModelShown.Count >= MaxMessagesKept)
+            NativeMessagesReceivedBeforeViewModelShown.RemoveAt(0);
           NativeMessagesReceivedBeforeViewModelShown.Add(new DelayedMethodCall(methodName, parsed.ToDictionary(p => p.Key, p => (object)p.Value)));
         }
       }
