@@ -499,6 +499,14 @@ namespace Wolf.Core.ViewModels
         }
 
         /// <summary>
+        /// The membership purchase screen, where a user without the membership upgrades.
+        /// </summary>
+        protected void ShowPaymentViewModel()
+        {
+            ShowViewModel<OnboardingPaymentViewModel>();
+        }
+
+        /// <summary>
         /// The membership wall, for a user with no membership (navigatedFrom: the screen that sent them).
         /// </summary>
         public virtual void ShowMarketingViewModel(string navigatedFrom = null, string email = null)
@@ -805,6 +813,17 @@ namespace Wolf.Core.ViewModels
             data = data ?? new BleDialogInitializationData();
             data.CanClose = canClose;
             InvokeOnMainThread(() => Mvx.Resolve<IDialogPresenter>()?.ShowDialog<BleScanningViewModel>(null, true, data));
+        }
+
+        /// <summary>
+        /// Shows a dialog over this screen on the main thread (modal: queued behind a dialog already shown).
+        /// </summary>
+        protected void ShowDialog<T>(IMvxBundle init = null, bool modal = false, object arbitraryData = null)
+        {
+            if (Mvx.TryResolve(out IDialogPresenter dialogPresenter))
+            {
+                InvokeOnMainThread(() => dialogPresenter.ShowDialog<T>(init, modal, arbitraryData));
+            }
         }
 
         public static void ShowDialogViewModel<T>(object arbitraryData = null) where T : BaseViewModel
