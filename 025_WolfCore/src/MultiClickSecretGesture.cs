@@ -9,7 +9,7 @@ namespace Wolf.Core
     /// Tells a burst of taps apart: once taps stop for 250 ms, either the secret or the normal
     /// action runs once.
     /// </summary>
-    public class MultiClickSecretGesture
+    public class MultiClickSecretGesture : IMultiClickSecretGesture
     {
         readonly Action NormalCallback;
         readonly Action SecretCallback;

@@ -34,7 +34,7 @@ namespace Wolf.Core.ConnectedApps
         public IConnectedAppWorkoutsService WorkoutsService { get; protected set; }
         public IConnectedAppPermissionsService PermissionsService { get; protected set; }
         public Dictionary<ConnectedAppPermission, bool> Permissions { get; protected set; }
-        public FeatureFlag FeatureFlag { get; protected set; }
+        public FeatureFlags FeatureFlag { get; protected set; }
         public string LargeImageReference { get; protected set; }
         public string SmallImageReference { get; protected set; }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 
@@ -13,5 +14,8 @@ namespace Wolf.Core.Services
         Task<SecondaryUserListResult> RetrieveUsers(User currentUser);
         Task InviteAsSecondaryUser(string inviteEmailUsername);
         Task RemoveUserAsSecondary(string secondaryUserId);
+        Task RevokeSecondaryInvite(string secondaryUserId);
+        Task<IList<User>> GetAllLinkedUsers(string userId);
+        Task<IList<User>> GetPendingInvitations(string userId);
     }
 }

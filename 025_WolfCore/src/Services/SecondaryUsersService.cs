@@ -102,6 +102,38 @@ namespace Wolf.Core.Services
         }
 
         /// <summary>
+        /// Withdraws an invitation the signed-in user sent; the result comes through SecondaryOpStatus
+        /// as a removal's does.
+        /// </summary>
+        public async Task RevokeSecondaryInvite(string secondaryUserId)
+        {
+            var success = await User.RevokeSecondariyInvite(fenrevioApi, fenrevioApi.CurrentlyAuthenticatedUserId, secondaryUserId);
+
+            _opStatus.OnNext(success ? SecondaryOperationResult.SecondaryRemoved : SecondaryOperationResult.ErrorRemovingSecondary);
+        }
+
+        /// <summary>
+        /// The user first, then the accounts linked to it (RetrieveUsers' list); empty when the user
+        /// cannot be loaded.
+        /// </summary>
+        public async Task<IList<User>> GetAllLinkedUsers(string userId)
+        {
+            var user = await FetchUser(userId);
+            return (await RetrieveUsers(user)).UserList ?? new List<User>();
+        }
+
+        /// <summary>
+        /// The users the given user invited who have not answered yet; those that cannot be loaded
+        /// are left out.
+        /// </summary>
+        public async Task<IList<User>> GetPendingInvitations(string userId)
+        {
+            var invites = await User.GetInvites(fenrevioApi, userId);
+            var users = await Task.WhenAll((invites ?? new List<UserInvitedUser>()).Select(x => FetchUser(x.User)));
+            return users.Where(x => x != null).ToList();
+        }
+
+        /// <summary>
         /// Always returns a result; with a null currentUser, UserList stays null and UserIsPrimary
         /// false.
         /// </summary>

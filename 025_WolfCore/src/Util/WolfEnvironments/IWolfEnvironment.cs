@@ -26,5 +26,12 @@ namespace Wolf.Core.Util.WolfEnvironments
         string LogScreenClientId { get; }
 
         string LogScreenClientSecret { get; }
+
+        /// <summary>
+        /// The library page's client: the environment's own (ClientId, ClientSecret).
+        /// </summary>
+        string LibraryClientId { get; }
+
+        string LibraryClientSecret { get; }
     }
 }

@@ -19,6 +19,8 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string DashboardClientSecret => "<nonprod-dashboard-client-secret>";
         public string LogScreenClientId => "<nonprod-dashboard-client-id>";
         public string LogScreenClientSecret => "<nonprod-dashboard-client-secret>";
+        public string LibraryClientId => ClientId;
+        public string LibraryClientSecret => ClientSecret;
 
         /// <summary>
         /// The client id and secret as the platform hands them, in pieces: joined as they are, nothing decoded.

@@ -18,6 +18,8 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string DashboardClientSecret => "<prod-dashboard-client-secret>";
         public string LogScreenClientId => "<prod-logscreen-client-id>";
         public string LogScreenClientSecret => "<prod-logscreen-client-secret>";
+        public string LibraryClientId => ClientId;
+        public string LibraryClientSecret => ClientSecret;
 
         /// <summary>
         /// The client id and secret as the platform hands them, in pieces: joined as they are, nothing decoded.

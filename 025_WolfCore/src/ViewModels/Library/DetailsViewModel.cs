@@ -65,7 +65,7 @@ public class DetailsViewModel : BaseWorkoutWebviewViewModel
         referralSource = nav.ReferralSource;
         DeepLink = nav.DeepLink;
         UrlRouteName = nav.UrlRouteName;
-        bvu = new AnalyticsSource(WorkoutSource.Program);
+        AnalyticsSource = new AnalyticsSource(WorkoutSource.Program);
         OnUrlsUpdated(null);
 
         // The subscription is held so Dispose can end it. Each null-conditional leaves it null

@@ -79,7 +79,7 @@ namespace Wolf.Core.ViewModels.Library
 		{
 			this.programId = nav.ProgramId;
 			this.referralSource = nav.ReferralSource;
-			this.boc = new AnalyticsSource(WorkoutSource.Program);
+			this.AnalyticsSource = new AnalyticsSource(WorkoutSource.Program);
 			// Both the service and its stream may be null, in which case no incompatible-workout
 			// handling is wired up.
 			this.incompatibleWorkoutSub = this.StartWorkoutService?.WhenWorkoutIncompatible?.Subscribe(closeScreen =>

@@ -102,7 +102,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         this.preWorkoutNavigator = preWorkoutNavigator;
         this.wolfAnalytics = wolfAnalytics;
         
-        bvu = new AnalyticsSource(WorkoutSource.Live);
+        AnalyticsSource = new AnalyticsSource(WorkoutSource.Live);
         // Any workout started outside the default on-demand context marks this screen as left for
         // a live workout. That stops the "navigated away" analytics event in OnViewHidden.
         startedWorkoutSub = StartWorkoutService.WhenWorkoutStarted.Subscribe(workoutParams =>

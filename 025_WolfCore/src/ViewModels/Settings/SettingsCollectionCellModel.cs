@@ -15,15 +15,18 @@ namespace Wolf.Core.ViewModels.Settings {
 
         public readonly INC<ICommand> ItemSelectedCommand = new NC<ICommand>();
 
+        public readonly INC<bool> ChangeHighlightColor = new NC<bool>();
+
         /// <summary>
         /// The separator is hidden unless requested.
         /// </summary>
-        public SettingsCollectionCellModel(string title, string iconSource, ICommand itemSelectedCommand, bool separatorLineVisiblity = false)
+        public SettingsCollectionCellModel(string title, string iconSource, ICommand itemSelectedCommand, bool separatorLineVisiblity = false, bool changeHighlightColor = false)
         {
             this.Title.Value = title;
             this.IconSource.Value = iconSource;
             this.ItemSelectedCommand.Value = itemSelectedCommand;
             this.IsSeparatorLineVisible.Value = separatorLineVisiblity;
+            this.ChangeHighlightColor.Value = changeHighlightColor;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Shire.Core.ConnectedApps
 
 		IConnectedAppWorkoutsService WorkoutsService { get; set; }
 
-		FeatureFlag FeatureFlag { get; set; }
+		FeatureFlags FeatureFlag { get; set; }
 
 		string LargeImageReference { get; set; }
 

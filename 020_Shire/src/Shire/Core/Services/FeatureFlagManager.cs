@@ -300,6 +300,35 @@ namespace Shire.Core.Services
             return shuffledFlags;
         }
 
+        public void SetBoolFlagTemporarily(FeatureFlags flag, bool value) => ToggleFeature(flag, value);
+
+        /// <summary>
+        /// Kept with the synced strings under the flag's key (a flag with no key holds no string), and
+        /// announced as a sync's URLs are.
+        /// </summary>
+        public void SetStringFlagTemporarily(FeatureFlags flag, string value)
+        {
+            var key = flag.GetLaunchDarklyKey();
+            if (key == null)
+            {
+                return;
+            }
+            webViewUrls = webViewUrls ?? new Dictionary<string, string>();
+            webViewUrls[key] = value;
+            _webViewUrlsUpdated.OnNext(webViewUrls);
+        }
+
+        public void SetIntFlagTemporarily(FeatureFlags flag, int value)
+        {
+            var key = flag.GetLaunchDarklyKey();
+            if (key == null)
+            {
+                return;
+            }
+            intFlags = intFlags ?? new Dictionary<string, int>();
+            intFlags[key] = value;
+        }
+
         /// <summary>
         /// Toggles an individual feature. Subclasses can translate features being enabled for a current
         /// user in their own ways.
@@ -350,6 +379,11 @@ namespace Shire.Core.Services
                     return null;
             }
         }
+        /// <summary>
+        /// The kind of value the flag holds: a toggle is Bool, the others hold the text the sync stores.
+        /// </summary>
+        public static FeatureFlagType GetFlagType(this FeatureFlags flag) => flag.IsToggle() ? FeatureFlagType.Bool : FeatureFlagType.String;
+
         /// <summary>
         /// Any flag not listed here, including new ones, is treated as a toggle.
         /// </summary>

@@ -12,7 +12,9 @@ namespace Shire.Core.Services
         JsonDefinedReturnJsonObject,
         BooleanDefaultFalse = Bool,
         StringDefaultEmpty = String,
-        IntDefaultZero = Int
+        IntDefaultZero = Int,
+        Json,
+        Verbose
     }
 
 }

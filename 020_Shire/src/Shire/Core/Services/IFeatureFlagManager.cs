@@ -27,6 +27,12 @@ namespace Shire.Core.Services
         int GetInt(FeatureFlags flag, int fallback = 0);
         IDictionary<string, string> GetAllUsedFlags();
         /// <summary>
+        /// A value set here (secret settings) holds until the next sync replaces it.
+        /// </summary>
+        void SetBoolFlagTemporarily(FeatureFlags flag, bool value);
+        void SetStringFlagTemporarily(FeatureFlags flag, string value);
+        void SetIntFlagTemporarily(FeatureFlags flag, int value);
+        /// <summary>
         /// Emits the flag dictionary when URL values are updated.
         /// </summary>
         IObservable<IDictionary<string, string>> WhenUrlsUpdated { get; }

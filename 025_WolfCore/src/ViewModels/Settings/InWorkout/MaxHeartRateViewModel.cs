@@ -83,7 +83,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 
         public async Task Init(UserHeartRateSettings settings)
         {
-            user = await User.GetMe(apiService, forceRefreshCache: true);
+            user = await User.GetMe(apiService, force: true);
             user.UpdateHeartRateSettingsDirectly(settings);
             SetHeartRateMax(settings.MaxHeartRate);
         }

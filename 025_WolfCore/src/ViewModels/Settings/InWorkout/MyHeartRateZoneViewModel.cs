@@ -106,7 +106,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
                     var user = await User.GetMe(api, true, false);
                     // forceLocalRefresh bypasses the locally held settings that the first load
                     // used.
-                    hrSettings = await user.GetHeartRateSettings(api, forceLocalRefresh: true);
+                    hrSettings = await user.GetHeartRateSettings(api, forceRefresh: true);
                     UpdateValues();
                 }
                 catch (Exception e)

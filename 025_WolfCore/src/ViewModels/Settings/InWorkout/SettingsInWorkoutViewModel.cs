@@ -13,6 +13,7 @@ using fenreVio.Mathematics;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
+using MvvmCross.Platform.WeakSubscription;
 using Pelrenia.Core;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Console;
@@ -134,7 +135,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             try
             {
                 this.closedCaptionsSettings = closedCaptionsSettings;
-                bool isMetric = preferenceResolver.IsMetric;
+                bool isMetric = localSettings.IsMetric;
                 MinimumMaxTreadmillSpeed = isMetric ? MinKph : MinMph;
                 MaximumMaxTreadmillSpeed = isMetric ? MaxKph : MaxMph;
                 RoundingStep = isMetric ? WorkoutScalingSettings.MaxKphRoundingStep : WorkoutScalingSettings.MaxMphRoundingStep;

@@ -375,7 +375,7 @@ namespace Wolf.Core.ViewModels.Settings.LockPinSettings
 
         private bool CanOpenPromptForPassword()
         {
-            return !dialogPresenter.IsDialogShown<InputPasswordDialogViewModel>();
+            return !(Mvx.TryResolve(out IDialogPresenter dialogPresenter) && dialogPresenter.IsDialogShown<InputPasswordDialogViewModel>());
         }
         #endregion
     }

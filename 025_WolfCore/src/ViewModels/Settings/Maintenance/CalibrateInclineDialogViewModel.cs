@@ -7,6 +7,7 @@ using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
+using Pelrenia.Core;
 using Pelrenia.FitPro1.DataObjects;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance

@@ -15,6 +15,7 @@ using MvvmCross.Platform;
 using PCLStorage;
 using Shire.Core;
 using Shire.Core.PropertyDependency.Attributes;
+using Shire.Core.ShireMvx;
 using Shire.Core.Services.Update;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
@@ -199,7 +200,7 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
             // Set before launching so the update button turns unclickable straight away. It is
             // cleared only by the next OnViewShown.
             IsUpdating.Value = true;
-            launchUpdateService.UpdateConnectedMachine(force: false);
+            launchUpdateService.UpdateConnectedMachine(attemptToRecover: false);
         }
 
         void ShowCalibration()
@@ -207,7 +208,7 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
             // On tablets this screen presents the calibration dialog over itself. Phones get a
             // full-page view instead.
             if (platformInfo.IsTablet)
-                ShowViewModel<MaintenanceViewModel>(presentationBundle: ShireMvx.ShireViewParams.DialogView<CalibrateInclineDialogViewModel>(false));
+                ShowViewModel<MaintenanceViewModel>(presentationBundle: ShireViewParams.DialogView<CalibrateInclineDialogViewModel>(false));
             else
                 ShowViewModel<PhoneCalibrateInclineViewModel>();
         }
@@ -231,7 +232,7 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
                                               },
                                               AppStrings.cancel.ToUpper(),
                                               AppStrings.yes.ToUpper(),
-                                              SimpleConfirmation.OnConfirmActionTiming.BeforeClose);
+                                              Dialogs.SimpleConfirmation.OnConfirmActionTiming.BeforeClose);
         }
 
         protected async Task ResetAppData()

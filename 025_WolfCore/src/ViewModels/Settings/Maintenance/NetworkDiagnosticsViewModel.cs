@@ -17,7 +17,7 @@ using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Settings.Maintenance
 {
-    [DependsOn.Fody.DependsOn]
+    [DependsOn]
     public class NetworkDiagnosticsViewModel : BaseViewModel
     {
         private const string LogTag = nameof(NetworkDiagnosticsViewModel);

@@ -6,7 +6,7 @@ using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
-using static Shire.Core.Ble.Utils.Timers;
+using static Pelrenia.FitPro1.Utils.Timers;
 using Shire.Core.Services;
 using Shire.Core.Services.Update;
 using Shire.Core.Services.Update.Updater;
@@ -120,7 +120,7 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
                         UpdateFirmwareTimer.End("Done updating firmware");
 
                         // Force disconnect so that we know the new model number.
-                        bleConsoleService.DisconnectImmediate(fromAppTerminating: false);
+                        bleConsoleService.DisconnectImmediate(forgetDevice: false);
                         // Then reconnect to the console
                         bleConsoleService.ConnectToCachedConsole();
                     }

@@ -9,7 +9,7 @@ using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 {
-    [DependsOn.Fody.DependsOn]
+    [DependsOn]
     public class AddAccountViewModel : BaseViewModel
     {
         protected string sourceScreen;

@@ -10,7 +10,7 @@ using Shire.Core.PropertyDependency.Attributes;
 
 namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 {
-    [DependsOn.Fody.DependsOn]
+    [DependsOn]
     public class RemoveAccountViewModel : BaseViewModel
     {
         public class NavObject

@@ -65,7 +65,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
                 ExpirationDateStr.Value = AppStrings.settings_myprofile_secondary_expiration;
             }
 
-            MembershipTypeStr.Value = fenrevioApi.SubscriptionTypeToStringMap();
+            MembershipTypeStr.Value = SettingsExtensions.SubscriptionTypeToStringMap(fenrevioApi);
         }
 
         public override async Task OnViewShown()

@@ -72,7 +72,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             IsLoaded.Value = true;
 
             // Fetch Subscription Type String
-            MembershipPhoneText.Value = fenrevioApi.SubscriptionTypeToStringMap();
+            MembershipPhoneText.Value = SettingsExtensions.SubscriptionTypeToStringMap(fenrevioApi);
         }
 
         private async Task UpdateViewModelWithUser()
@@ -131,6 +131,32 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
         private void SetGender( bool isMale )
         {
             SelectedGender.Value = isMale ? GenderData[ 0 ] : GenderData[ 1 ];
+        }
+
+        /// <summary>
+        /// One entry per centimeter or inch, MinimumHeight to MaximumHeight inclusive, each at its
+        /// offset from MinimumHeight, as SetHeight picks them.
+        /// </summary>
+        private void PopulateHeightOptions()
+        {
+            var units = isMetric ? HeightSpinnerModel.HeightUnits.Centimeters : HeightSpinnerModel.HeightUnits.Inches;
+            for ( int i = MinimumHeight; i <= MaximumHeight; i++ )
+            {
+                HeightData.Add( new HeightSpinnerModel( i - MinimumHeight, i, units ) );
+            }
+        }
+
+        /// <summary>
+        /// One entry per kilogram or pound, MinimumWeight to MaximumWeight inclusive, as SetWeight
+        /// picks them.
+        /// </summary>
+        private void PopulateWeightOptions()
+        {
+            var units = isMetric ? WeightSpinnerModel.WeightUnits.Kilograms : WeightSpinnerModel.WeightUnits.Pounds;
+            for ( int i = MinimumWeight; i <= MaximumWeight; i++ )
+            {
+                WeightData.Add( new WeightSpinnerModel( i - MinimumWeight, i, units ) );
+            }
         }
 
         /// <summary>

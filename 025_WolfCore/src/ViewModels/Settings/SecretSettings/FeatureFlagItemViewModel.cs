@@ -20,13 +20,13 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings
     public class FeatureFlagItemViewModel : MvxViewModel
     {
         private readonly IFeatureFlagManager featureFlagManager;
-        private readonly FeatureFlag featureFlag;
+        private readonly FeatureFlags featureFlag;
 
         public string DisplayValue
         {
             get
             {
-                // Json and Verbose flags both show their raw string; an unknown type shows a fixed
+                // String, Json and Verbose flags show their raw string; an unknown type shows a fixed
                 // fallback text.
                 switch (FeatureFlagType)
                 {
@@ -34,6 +34,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings
                         return featureFlagManager.IsFeatureEnabled(featureFlag).ToString();
                     case FeatureFlagType.Int:
                         return featureFlagManager.GetInt(featureFlag).ToString();
+                    case FeatureFlagType.String:
                     case FeatureFlagType.Json:
                     case FeatureFlagType.Verbose:
                         return featureFlagManager.GetString(featureFlag);
@@ -43,11 +44,11 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings
             }
         }
 
-        public string FeatureFlagName => featureFlag.Key;
+        public string FeatureFlagName => featureFlag.GetLaunchDarklyKey() ?? featureFlag.ToString();
 
-        public FeatureFlagType FeatureFlagType => featureFlag.Type;
+        public FeatureFlagType FeatureFlagType => featureFlag.GetFlagType();
 
-        public FeatureFlagItemViewModel(FeatureFlag flag, IFeatureFlagManager featureFlagManager)
+        public FeatureFlagItemViewModel(FeatureFlags flag, IFeatureFlagManager featureFlagManager)
         {
            featureFlag = flag;
             this.featureFlagManager = featureFlagManager;

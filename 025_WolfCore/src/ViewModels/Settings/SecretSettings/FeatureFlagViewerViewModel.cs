@@ -57,7 +57,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings
             try
             {
                 ShowLoadingContainer.Value = true;
-                await featureFlagManager.SyncRemoteFlags(ignoreMaxSyncAllowed: true);
+                await featureFlagManager.SyncRemoteFlags(ignoreRecentSync: true);
             }
             catch (Exception)
             {

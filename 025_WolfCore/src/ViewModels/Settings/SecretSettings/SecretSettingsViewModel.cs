@@ -168,14 +168,14 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
 
             // This is true only if the primary device reports support for the ActivationState bit
             // field. Any null on the way to it gives false.
-            CanLock.Value = localSettings.Console?.EquipmentConsole?.PrimaryDevice?.SupportedBitFields.Contains(Shire.Core.FitPro.Equipment.Bits.BitField.ActivationState) == true;
+            CanLock.Value = localSettings.Console?.EquipmentConsole?.PrimaryDevice?.SupportedBitFields.Contains(Pelrenia.FitPro1.Bits.BitField.ActivationLock) == true;
 
             // GettingLockState is only set here when the console exposes activation changes,
             // because otherwise nothing would ever clear it.
             if (localSettings.Console?.WhenActivationStateChanged != null)
             {
                 GettingLockState.Value = true;
-                localSettings.Console?.ReadValues(Shire.Core.FitPro.Equipment.Bits.BitField.ActivationState);
+                localSettings.Console?.ReadValues(Pelrenia.FitPro1.Bits.BitField.ActivationLock);
 
                 // Each activation event sets IsLocked right away, but the switch only returns
                 // three seconds later. During that wait, ToggleLock ignores further taps.
@@ -195,6 +195,13 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
         void DoToggleWebviewVerboseMode() {
             localSettings.IsWebviewVerboseMode = !localSettings.IsWebviewVerboseMode;
             IsWebviewVerboseMode.Value = localSettings.IsWebviewVerboseMode;
+        }
+
+        void DoClearWolfLogs() {
+            // Every file in the app's log folder is deleted; a file that cannot be deleted is logged and skipped.
+            foreach (var log in logFileService.GetLogs()) {
+                log.DeleteAsync().ContinueWith(t => Log.Error("Settings", $"Could not delete log {log.Name}", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
+            }
         }
        
         #endregion

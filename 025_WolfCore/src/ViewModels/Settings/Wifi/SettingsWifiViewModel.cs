@@ -20,7 +20,7 @@ namespace Wolf.Core.ViewModels.Settings.Wifi
     {
         private IWifiService wifiService;
         private readonly IConnectivity connectivity;
-        private readonly Policy scanAndRetryNetworksPolicy;
+        private readonly AsyncPolicy scanAndRetryNetworksPolicy;
         private const int MaxWifiScanRetries = 5;
 
         private IDisposable networkChangedSub;
@@ -148,6 +148,16 @@ namespace Wolf.Core.ViewModels.Settings.Wifi
 
             wifiService.TurnWifiOn();
             IsWifiOn.Value = true;
+        }
+
+        /// <summary>
+        /// The saved networks are disabled, which drops the current connection; the service's
+        /// state change then refreshes the list.
+        /// </summary>
+        private void DoForgetCurrentNetwork()
+        {
+            wifiService.DisableConfiguredNetworks();
+            CurrentNetwork.Value = wifiService.ActiveNetworkInfo;
         }
 
         private async Task ConnectedNetworkChanged(WifiNetworkInfo network)
