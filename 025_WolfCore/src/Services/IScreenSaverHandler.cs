@@ -6,6 +6,10 @@ namespace Wolf.Core.Services
     public interface IScreenSaverHandler
     {
         bool IsScreenSaverVisible { get; }
+        /// <summary>
+        /// Each change of IsScreenSaverVisible.
+        /// </summary>
+        System.IObservable<bool> WhenIsScreenSaverVisibleChanged { get; }
         void Touched();
     }
 }

@@ -17,7 +17,23 @@ namespace Wolf.Core.Services
 {
     public class ScreenSaverHandler : IScreenSaverHandler, IDisposable
     {
-        public bool IsScreenSaverVisible { get; private set; }
+        private bool isScreenSaverVisible;
+        public bool IsScreenSaverVisible
+        {
+            get => isScreenSaverVisible;
+            private set
+            {
+                if (isScreenSaverVisible == value)
+                {
+                    return;
+                }
+                isScreenSaverVisible = value;
+                whenIsScreenSaverVisibleChanged.OnNext(value);
+            }
+        }
+
+        private readonly System.Reactive.Subjects.Subject<bool> whenIsScreenSaverVisibleChanged = new System.Reactive.Subjects.Subject<bool>();
+        public IObservable<bool> WhenIsScreenSaverVisibleChanged => whenIsScreenSaverVisibleChanged;
 
         private IDisposable touchWatchSub;
         private IDisposable workoutEndingSub;
@@ -231,6 +247,7 @@ namespace Wolf.Core.Services
     public class EmptyScreenSaverHandler : IScreenSaverHandler
     {
         public bool IsScreenSaverVisible => false;
+        public IObservable<bool> WhenIsScreenSaverVisibleChanged => Observable.Never<bool>();
         public void Touched() { }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 
 namespace Wolf.Core.Util {
@@ -13,6 +14,27 @@ namespace Wolf.Core.Util {
             // subscription is never disposed.
             observable.Subscribe(t => { }, e => tcs.SetException(e), () => tcs.SetResult(0));
             return tcs.Task;
+        }
+
+        /// <summary>
+        /// Passes an item on, then drops the items that come within the window after it: the first
+        /// of a burst is kept (a double-pressed back button acts once).
+        /// </summary>
+        public static IObservable<T> SampleFirst<T>(this IObservable<T> source, TimeSpan window) {
+            return Observable.Defer(() => {
+                var gate = new object();
+                var nextAllowed = DateTimeOffset.MinValue;
+                return source.Where(_ => {
+                    lock (gate) {
+                        var now = DateTimeOffset.UtcNow;
+                        if (now < nextAllowed) {
+                            return false;
+                        }
+                        nextAllowed = now + window;
+                        return true;
+                    }
+                });
+            });
         }
     }
 }

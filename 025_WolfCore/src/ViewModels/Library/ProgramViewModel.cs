@@ -56,7 +56,7 @@ namespace Wolf.Core.ViewModels.Library
 			ILocalSettings localSettings,
 			IFeatureFlagManager featureFlagManager,
 			fenreVio.Api.IFenrevioApiService apiService,
-			IWebViewStore store,
+			IWebViewDataService webViewDataService,
 			IFailedUploadMonitor failedUploadMonitor,
 			IWolfAnalytics wolfAnalytics,
 			IMvxMessenger messenger,
@@ -64,7 +64,7 @@ namespace Wolf.Core.ViewModels.Library
 			IWorkoutApiService workoutApiService,
 			IWebViewUrlParameterService webViewUrlParameterService,
 			IWebviewSettings webviewSettings
-		): base(localSettings, apiService, store, featureFlagManager, failedUploadMonitor, wolfAnalytics, refreshService, workoutApiService, webViewUrlParameterService, webviewSettings)
+		): base(webViewDataService, localSettings, apiService, featureFlagManager, failedUploadMonitor, wolfAnalytics, refreshService, workoutApiService, webViewUrlParameterService, webviewSettings)
 		{
 			this.messenger = messenger;
 		}

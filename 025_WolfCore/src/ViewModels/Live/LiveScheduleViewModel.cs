@@ -170,7 +170,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         startedWorkoutSub?.Dispose();
         startedWorkoutSub = null;
         // The cached webview for the current URL is flushed before the base class is disposed.
-        WebviewHolderFactory.WebviewHolderStore.Flush(Url);
+        webviewHolderFactory?.WebviewHolderStore?.Flush(Url);
         base.Dispose();
     }
 
@@ -236,7 +236,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         {
             // Any failure, including a null scheduleId, is logged and turned into a null result
             // for the caller to handle.
-            return await fenrevioApi.GetWorkout(scheduleId, true).ConfigureAwait(false);
+            return await LiveWorkouts.GetWorkout(fenrevioApi, scheduleId, true).ConfigureAwait(false);
         }
         catch (Exception e)
         {

@@ -33,6 +33,15 @@ namespace Shire.Core.ConnectedApps
 
 		string PermissionDescriptionText { get; set; }
 
+		string AuthorizationDescriptionText { get; }
+
+		/// <summary>
+		/// Set while a permission change is being sent; WhenIsUpdatingPermissionsChanged tells each change.
+		/// </summary>
+		bool IsUpdatingPermissions { get; set; }
+
+		System.IObservable<bool> WhenIsUpdatingPermissionsChanged { get; }
+
 		bool IsIosActivity { get; set; }
 
 		bool IsAndroidActivity { get; set; }

@@ -380,6 +380,12 @@ namespace Shire.Core.Services
             }
         }
         /// <summary>
+        /// The flags that hold a web view's text (URL or version) rather than a toggle.
+        /// </summary>
+        public static IReadOnlyList<FeatureFlags> WebviewFlags { get; } =
+            Enum.GetValues(typeof(FeatureFlags)).Cast<FeatureFlags>().Where(x => !x.IsToggle()).ToList();
+
+        /// <summary>
         /// The kind of value the flag holds: a toggle is Bool, the others hold the text the sync stores.
         /// </summary>
         public static FeatureFlagType GetFlagType(this FeatureFlags flag) => flag.IsToggle() ? FeatureFlagType.Bool : FeatureFlagType.String;

@@ -584,7 +584,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
 
             // The progress dialog stays open until OnNext below signals it to close. It is shown
             // only when both a main-thread dispatcher and a dialog presenter resolve.
-            var obs = new NonGenericSubject();
+            var obs = new Shire.Core.Util.NonGenericSubject();
             if(Mvx.TryResolve<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(out var dispatcher)
             && Mvx.TryResolve<IDialogPresenter>(out _))
             {
@@ -605,7 +605,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
                     // The login timeout is shared with the regular login screen. A timeout maps to
                     // its own result, but in the error switch of the caller it falls under the
                     // generic message.
-                    loginResult = await fenrevioLogin.Authenticate(toUser.Username, password, true).TimeoutAfter(LoginFenrevioViewModel.LoginTimeout).ConfigureAwait(false);
+                    loginResult = await fenrevioLogin.Authenticate(toUser.Username, password).TimeoutAfter(LoginFenrevioViewModel.LoginTimeout).ConfigureAwait(false);
                 }
                 catch (TimeoutException e)
                 {

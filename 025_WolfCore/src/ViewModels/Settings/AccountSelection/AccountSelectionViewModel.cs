@@ -164,9 +164,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
                 {
                     CloseWithViewModelName = nameof(AccountSelectionViewModel)
                 },
-                Shire.Core.ShireMvx.ShireViewParams.DialogView<AddAccountViewModel>(
-                    isStackable: false,
-                    isStickyClosing: false));
+                Shire.Core.ShireMvx.ShireViewParams.DialogView<AddAccountViewModel>());
         }
 
         /// <summary>

@@ -270,6 +270,22 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
         }
 
         /// <summary>
+        /// The membership offer, as the toolbar's premium gate shows it: the plan screen on a
+        /// built-in console, the marketing page elsewhere.
+        /// </summary>
+        void ShowPaymentViewModel()
+        {
+            if (localSettings.IsBuiltIn)
+            {
+                ShowViewModel<MembershipPlan.MembershipPlanViewModel>();
+            }
+            else
+            {
+                ShowMarketingPage();
+            }
+        }
+
+        /// <summary>
         /// Cancels a still-running status load in Init before closing.
         /// </summary>
         protected override void DoClose()

@@ -31,8 +31,8 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
         {
             // Each web-view flag's key is paired with its analytics string; the list is built
             // once, in the constructor.
-            var list = FeatureFlags.WebviewFlags.Select(x => {
-                return new EquipmentInfoModel(x.Key, featureFlagManager.GetWebviewAnalyticsString(x));
+            var list = FeatureFlagsExtensions.WebviewFlags.Select(x => {
+                return new EquipmentInfoModel(x.GetLaunchDarklyKey(), featureFlagManager.GetString(x));
             });
             // The property is replaced as a whole, so the setter raises change notification for
             // the new collection.

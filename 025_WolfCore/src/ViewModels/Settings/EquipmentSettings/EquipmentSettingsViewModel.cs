@@ -90,7 +90,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 
 		private void SelectTimeZone()
 		{
-			ShowViewModel<EquipmentSettingsViewModel>(viewInterface: ShireViewParams.DialogView<SettingsTimeZoneDialogViewModel>());
+			ShowViewModel<EquipmentSettingsViewModel>(presentationBundle: ShireViewParams.DialogView<SettingsTimeZoneDialogViewModel>());
 		}
 
 		public ICommand TimeZoneCommand

@@ -52,7 +52,7 @@ namespace Wolf.Core.ViewModels.Settings.Firmware
             // Opens the update prompt as a dialog the user cannot dismiss from outside; only its
             // buttons close it.
             ShowViewModel<FirmwareUpdateViewModel>(null,
-                ShireViewParams.DialogView<FirmwareUpdateDialogViewModel>(isCloseable: false));
+                ShireViewParams.DialogView<FirmwareUpdateDialogViewModel>(isModal: true));
         }
     }
 }

@@ -274,13 +274,13 @@ namespace Wolf.Core.ViewModels.Settings.LockPinSettings
                 validatePinNumber ? AppStrings.input_password_dialog_enter_valid_pin_password : AppStrings.input_password_dialog_enter_valid_password,
                 validatePinNumber ? AppStrings.input_password_dialog_enter_error_pin_password : null,
                 async (password) => await DoValidatePasswords(validatePinNumber, password, tcs),
-                onCanceled: () =>
+                cancelAction: () =>
                 {
                     // Cancel and forgot-password both resolve false, so the awaiting command just
                     // stops.
                     tcs.TrySetResult(false);
                 },
-                onForgotPassword: () =>
+                forgotPasswordActionAction: () =>
                 {
                     DoForgotPassword(tcs);
                 },

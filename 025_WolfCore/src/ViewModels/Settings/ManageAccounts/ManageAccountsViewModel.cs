@@ -323,7 +323,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			// The dialog is opened through this view model type, with the add-account view given
 			// as the view interface.
 			ShowViewModel<ManageAccountsViewModel>(
-				viewInterface: ShireViewParams.DialogView<AddAccountViewModel>());
+				presentationBundle: ShireViewParams.DialogView<AddAccountViewModel>());
 		}
 
 		protected void ShowRemoveAccountDialogTablet(INC<User> user)
@@ -333,7 +333,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 				{
 					Id = user.Value.Id
 				},
-				viewInterface: ShireViewParams.DialogView<RemoveAccountViewModel>());
+				presentationBundle: ShireViewParams.DialogView<RemoveAccountViewModel>());
 		}
 	}
 }

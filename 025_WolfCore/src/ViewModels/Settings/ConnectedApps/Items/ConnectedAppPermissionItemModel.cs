@@ -2,6 +2,7 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.ConnectedApps;
 using Shire.Core.ShireMvx;
+using Wolf.Core.Resources;
 
 namespace Wolf.Core.ViewModels.Settings.ConnectedApps.Items
 {
@@ -34,6 +35,17 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps.Items
             {
                 RegisterChangeHandlers();
             }
+        }
+
+        /// <summary>
+        /// What the permission lets the app do, with the app's name in it.
+        /// </summary>
+        string GetDescription(string connectedAppName)
+        {
+            var template = Permission == ConnectedAppPermission.Send
+                ? AppStrings.settings_connected_apps_permission_send
+                : AppStrings.settings_connected_apps_permission_receive;
+            return string.Format(template, connectedAppName);
         }
 
         /// <summary>
