@@ -1,6 +1,7 @@
 namespace Wolf.Core.Controls
 {
     using System.Drawing;
+    using Wolf.Core.Services.WorkoutContainer.Configurations;
 
     /// <summary>
     /// Immutable once built: every property has a private setter and is set only in the

@@ -151,5 +151,17 @@ namespace Wolf.Core.Controls
         public static readonly Color NamedFFFFFF99 = HexColorCache.Get("FFFFFF99");
         public static readonly Color NamedFFFFFFB3 = HexColorCache.Get("FFFFFFB3");
         public static readonly Color NamedFFFFFFCC = HexColorCache.Get("FFFFFFCC");
+
+        // The heart-rate zone colours (zone 1 lowest): the values are chosen here, the product's own were not shipped.
+        public static readonly Color HRZone1Opaque = HexColorCache.Get("9B9B9B");
+        public static readonly Color HRZone2Opaque = HexColorCache.Get("2E8BE8");
+        public static readonly Color HRZone3Opaque = HexColorCache.Get("3DB75E");
+        public static readonly Color HRZone4Opaque = HexColorCache.Get("F5A623");
+        public static readonly Color HRZone5Opaque = HexColorCache.Get("E8344E");
+        public static readonly Color HRZone1WidgetBackground = HexColorCache.Get("9B9B9BCC");
+        public static readonly Color HRZone2WidgetBackground = HexColorCache.Get("2E8BE8CC");
+        public static readonly Color HRZone3WidgetBackground = HexColorCache.Get("3DB75ECC");
+        public static readonly Color HRZone4WidgetBackground = HexColorCache.Get("F5A623CC");
+        public static readonly Color HRZone5WidgetBackground = HexColorCache.Get("E8344ECC");
     }
 }

@@ -20,5 +20,16 @@ namespace Wolf.Core.Util
                              .Where(e => string.IsNullOrEmpty(e.EventArgs.PropertyName) || e.EventArgs.PropertyName == propertyName)
                              .Select(_ => (T)property.GetValue(source));
         }
+
+        /// <summary>
+        /// The field's value each time it is set.
+        /// </summary>
+        public static IObservable<T> ToObservable<T>(this MvvmCross.FieldBinding.INotifyChange<T> source)
+        {
+            return Observable.FromEventPattern<EventHandler, EventArgs>(
+                                 h => source.Changed += h,
+                                 h => source.Changed -= h)
+                             .Select(_ => source.Value);
+        }
     }
 }

@@ -76,6 +76,12 @@ namespace Wolf.Core.Services.Charts
         public readonly INC<bool> HeartRateEnabled = new NC<bool>();
         public readonly INC<bool> FiveHundredSplitEnabled = new NC<bool>();
 
+        /// <summary>
+        /// The heart rate the workout's zones plan (the user's zone midpoints): on once a workout
+        /// with heart-rate zones has its predicted lines.
+        /// </summary>
+        public readonly INC<bool> HRPredictedModelEnabled = new NC<bool>();
+
         private readonly List<IDisposable> CurrentSubscriptions = new List<IDisposable>();
 
         #endregion
@@ -96,6 +102,16 @@ namespace Wolf.Core.Services.Charts
 
 
         public ChartMetricModel[] MetricModels = new ChartMetricModel[8];
+
+        /// <summary>
+        /// The planned heart rate over the whole workout (HUD chart).
+        /// </summary>
+        public ChartMetricModel HRPredictedModel { get; private set; }
+
+        /// <summary>
+        /// The planned heart rate joined to the live pulse at its start (heart-rate zone widget).
+        /// </summary>
+        public ChartMetricModel HRWidgetPredictedModel { get; private set; }
         public ChartMetricModel[] CurrentMetrics = new ChartMetricModel[6];
 
         #region Metrics
@@ -182,6 +198,7 @@ namespace Wolf.Core.Services.Charts
                     configuration.ChartGroups.Where(x => x != null),
                     console, workout, stats
                 );
+                await InitializePredictedHeartRate(console, workout);
                 DataInitialized.Value = true;
             });
             
@@ -237,6 +254,39 @@ namespace Wolf.Core.Services.Charts
                     i++; //increment the main index
                 }
             }
+        }
+
+        /// <summary>
+        /// Only workouts that carry heart-rate zones have a planned heart rate.
+        /// </summary>
+        private async Task InitializePredictedHeartRate(FenreVioProConsole console, Workout workout)
+        {
+            if (workout.HeartRateZones == null || workout.HeartRateZones.Count == 0)
+            {
+                return;
+            }
+
+            HRPredictedModel = await CreatePredictedHeartRateModel(
+                new PredictedHeartRateChartDataProvider(console, workout, ChartMetricConfiguration.MetricType.HeartRate, workout.ToMetricChangeType()));
+            HRWidgetPredictedModel = await CreatePredictedHeartRateModel(
+                new PredictedSmoothHeartRateChartDataProvider(console, workout, ChartMetricConfiguration.MetricType.HeartRate, workout.ToMetricChangeType()));
+            HRPredictedModelEnabled.Value = true;
+        }
+
+        private static async Task<ChartMetricModel> CreatePredictedHeartRateModel(PredictedHeartRateChartDataProvider provider)
+        {
+            await provider.InitAsync();
+            return new ChartMetricModel
+            {
+                DataProvider = provider,
+                ChartData = provider.ProviderData,
+                DataConfig = new ChartMetricConfiguration
+                {
+                    Metric = ChartMetricConfiguration.MetricType.HeartRate,
+                    DataType = MetricChange.MetricType.CurrentPulse,
+                    IsLeftAxis = false
+                }
+            };
         }
 
         /// <summary>
@@ -401,6 +451,8 @@ namespace Wolf.Core.Services.Charts
             {
                 m?.DataProvider?.Dispose();
             }
+            HRPredictedModel?.DataProvider?.Dispose();
+            HRWidgetPredictedModel?.DataProvider?.Dispose();
             chartDataProcessor?.Dispose();
         }
 

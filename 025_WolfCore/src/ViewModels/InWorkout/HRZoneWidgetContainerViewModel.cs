@@ -11,6 +11,7 @@ namespace Wolf.Core.ViewModels.InWorkout
     using Wolf.Core.Controls;
     using Wolf.Core.Resources;
     using Wolf.Core.Services;
+    using Wolf.Core.Util;
     using Wolf.Core.ViewModels.InWorkout.HRZones;
     using Wolf.Core.ViewModels.InWorkout.Widgets;
     using System.Reactive.Linq;

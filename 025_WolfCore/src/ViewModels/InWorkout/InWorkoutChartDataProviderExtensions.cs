@@ -27,7 +27,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         /// </summary>
         public static SplatColor? GetColorForChartGroup(this InWorkoutChartDataProvider provider, ChartGroupType chartGroup, Theme currentTheme)
         {
-            return provider?.Groups?.FirstOrDefault(x => x.GroupType == chartGroup)?.GroupColor?.GetValueSafely(currentTheme)?.Color;
+            return provider?.Groups?.FirstOrDefault(x => x.GroupType == chartGroup)?.GroupColor;
         }
     }
 }

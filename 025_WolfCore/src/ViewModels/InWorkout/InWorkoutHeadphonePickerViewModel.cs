@@ -10,6 +10,7 @@ namespace Wolf.Core.ViewModels.InWorkout
     using Shire.Core.Ble.Headphone;
     using Shire.Core.ShireMvx;
     using Shire.Core.Services;
+    using Shire.Core.Extensions;
     using Pelrenia.Core;
     using Pelrenia.Core.Util;
     using Wolf.Core.PresentationHints;

@@ -5,6 +5,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Services;
+using Shire.Core.Extensions;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.Resources;

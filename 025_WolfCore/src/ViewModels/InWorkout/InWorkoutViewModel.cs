@@ -626,7 +626,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             Log.Trace("Workout", "Stop button tapped");
             this.localSettings.WorkoutContainer?.WorkoutRunner?.Stop();
         }
-        protected Services.IVideoBufferMonitoringService videoBufferService;
+        protected Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService videoBufferService;
         protected readonly IBleRadioStatusService bleRadioStatusService;
         protected readonly IBleConsoleService bleConsoleService;
         protected readonly IWolfAnalytics analytics;

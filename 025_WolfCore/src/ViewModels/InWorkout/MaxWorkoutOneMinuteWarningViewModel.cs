@@ -14,6 +14,9 @@ namespace Wolf.Core.ViewModels.InWorkout
 	{
 		IDisposable whenTimeChangedSub;
 
+		// the club's settings (the gym's maximum workout time), as registered
+		readonly IClubLocalSettings clubLocalSettings = MvvmCross.Platform.Mvx.TryResolve(out IClubLocalSettings settings) ? settings : null;
+
 		public string OkString = AppStrings.okay_title.ToUpper();
 		public INC<string> TimerString = new NC<string>();
 

@@ -50,9 +50,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             get
             {
-                var fitnessConsole = currentConsoleService.ActiveConsole;
-
-                return fitnessConsole?.WorkoutContainer?.WorkoutRunner?.CoolDown == null
+                return workoutSettings?.WorkoutContainer?.WorkoutRunner?.CoolDown == null
                     ? AppStrings.in_workout_ble_end_workout
                     : AppStrings.club_workout_warning_cool_down.ToUpper();
             }
@@ -74,7 +72,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         private void DoCooldown()
         {
             Close(this);
-            currentConsoleService.ActiveConsole.WorkoutContainer?.WorkoutRunner?.FinishWorkout(false);
+            workoutSettings?.WorkoutContainer?.WorkoutRunner?.FinishWorkout(false);
         }
 
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]

@@ -27,6 +27,7 @@ using Shire.Core.Services;
 using Shire.Core.PropertyDependency.Attributes;
 using Akavache.Sqlite3;
 using Pelrenia.Core.Console;
+using Pelrenia.Core;
 using Wolf.Core.Hollywood;
 using Shire.Core.Hollywood;
 

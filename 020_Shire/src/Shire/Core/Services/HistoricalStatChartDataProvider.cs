@@ -76,6 +76,7 @@ namespace Shire.Core.Services
         public override ChartDataCollection ProviderData { get; protected set; } = new ChartDataCollection();
         public ChartDataCollection NormalizedData { get; protected set; } = new ChartDataCollection();
         public ChartDataCollection BoundedData { get; protected set; } = new ChartDataCollection();
+        public bool IsDataBinned => (desiredType & DataType.Normalized) == DataType.Normalized;
 
         public HistoricalStatChartDataProvider(FenreVioProConsole console, Workout workout, MetricType metric, List<Tuple<double, double>> source, DataType desiredData, ChartMetricConfiguration.MetricType chartType, MaxTailingRangeType tailingType = MaxTailingRangeType.Key, double? maxTrailingValue = null, MetricType metricKey = MetricChange.MetricType.TimeSeconds) : base(console, workout, source, chartType, metricKey)
         {

@@ -46,6 +46,11 @@ namespace Shire.Core.Util
         /// same slot.
         /// </summary>
         public List<List<Tuple<double, double>>> StatLists { get; set; } = new List<List<Tuple<double, double>>>();
+
+        /// <summary>
+        /// The workout's control-mode times and control-change counts (posted with its log).
+        /// </summary>
+        public Shire.Core.Source.Api.FenreVio.Gateway.DataObjects.IInWorkoutMetricsManager InWorkoutMetrics { get; set; } = new Shire.Core.Source.Api.FenreVio.Gateway.DataObjects.InWorkoutMetricsManager();
         #endregion
 
         #region Constructor

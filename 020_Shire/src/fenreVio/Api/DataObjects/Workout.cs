@@ -1390,6 +1390,18 @@ namespace fenreVio.Api.DataObjects
 		}
 
         /// <summary>
+        /// The workout from the API's own workout endpoint (the other version's form: no software
+        /// number, no scaled controls), cached under its id.
+        /// </summary>
+        public static async Task<Workout> Get(IFenrevioApiService api, string id, bool force = false)
+        {
+            if (force)
+                await api.Cache.InvalidateObject<Workout>(id);
+
+            return await api.Cache.GetOrFetchObject(id, () => DefaultPolicy.ExecuteAsync(() => api.Service.GetWorkout(id)), DateTimeOffset.Now.AddDays(WorkoutDataCacheDays));
+        }
+
+        /// <summary>
         /// Fetches the workout from Lycan using Polly.
         /// </summary>
         /// <param name="api">The API service.</param>

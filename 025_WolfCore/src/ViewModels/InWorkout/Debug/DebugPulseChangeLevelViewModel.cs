@@ -12,6 +12,7 @@ using Shire.Core.Services.Pulse;
 using Pelrenia.Core;
 using Wolf.Core.Services;
 using Shire.Core.Util;
+using Shire.Core.FitPro.Console;
 namespace Wolf.Core.ViewModels.InWorkout.Debug
 {
     /// <summary>
@@ -61,7 +62,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Debug
 
             // Scaling debug output exists only when the current workout's control adapter supports
             // scaling; without one the level texts stay empty.
-            var scaleControl = Bootstrap.Current.WorkoutContainer?.WorkoutRunner?.ControlAdapter as IScalingControlAdapter;
+            var scaleControl = workoutSettings.WorkoutContainer?.WorkoutRunner?.ControlAdapter as IScalingControlAdapter;
             if (scaleControl != null)
             {
                 scaleControl.EnableScalingDebug = true;
@@ -70,15 +71,15 @@ namespace Wolf.Core.ViewModels.InWorkout.Debug
                 // text.
                 SubDebugScaleLevels = scaleControl.DebugScaleLevels.Subscribe(x =>
                 {
-                    if (x.Item1 == FitnessValue.Resistance || x.Item1 == FitnessValue.RpmResistance || x.Item1 == FitnessValue.Rpm)
+                    if (x.Item1 == MetricChange.MetricType.Resistance || x.Item1 == MetricChange.MetricType.Gear || x.Item1 == MetricChange.MetricType.Rpm)
                     {
                         ScaleLevels1.Value = x.Item2;
                     }
-                    else if (x.Item1 == FitnessValue.Incline)
+                    else if (x.Item1 == MetricChange.MetricType.Grade)
                     {
                         ScaleLevels2.Value = x.Item2;
                     }
-                    else if (x.Item1 == FitnessValue.Unknown)
+                    else if (x.Item1 == MetricChange.MetricType.None)
                     {
                         MaxText.Value = x.Item2;
                     }
@@ -96,12 +97,12 @@ namespace Wolf.Core.ViewModels.InWorkout.Debug
         {
             // Unlike the constructor, this assumes a running workout container and throws if none
             // is present.
-            Bootstrap.Current.WorkoutContainer.WorkoutChangeLevel.ScaleUp();
+            workoutSettings.WorkoutContainer.WorkoutRunner.WorkoutChangeLevel.ScaleUp();
         }
 
         void DoScaleDown()
         {
-            Bootstrap.Current.WorkoutContainer.WorkoutChangeLevel.ScaleDown();
+            workoutSettings.WorkoutContainer.WorkoutRunner.WorkoutChangeLevel.ScaleDown();
         }
 
         void DoCloseDebugView()
@@ -144,7 +145,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Debug
             base.Dispose();
 
             // Suppress scaling debug logging
-            var scaleControl = Bootstrap.Current.WorkoutContainer?.WorkoutRunner?.ControlAdapter as IScalingControlAdapter;
+            var scaleControl = workoutSettings.WorkoutContainer?.WorkoutRunner?.ControlAdapter as IScalingControlAdapter;
             // Debug output is switched back off only on the adapter of the workout running at
             // dispose time.
             if (scaleControl != null)

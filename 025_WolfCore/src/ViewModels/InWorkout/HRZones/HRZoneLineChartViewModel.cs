@@ -20,7 +20,6 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Services.Charts;
 using Wolf.Core.Util;
-using WorkoutFeatureEnum = Shire.Core.Services.WorkoutFeatureEnum;
 
 namespace Wolf.Core.ViewModels.InWorkout.HRZones
 {
@@ -178,7 +177,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
                 && historicalStatChartDataProvider.IsDataBinned
                 )
             {
-                this.AddToCurrentMetric(historicalStatChartDataProvider.BinnedData?.LastOrDefault());
+                this.AddToCurrentMetric(historicalStatChartDataProvider.NormalizedData?.LastOrDefault());
             }
             else
             {
@@ -239,9 +238,9 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
             // Adding Stats Data to current Metric Chart
             if (hrProvider != null)
             {
-                for (var i = 0; i < hrProvider.BinnedData.Count; i++)
+                for (var i = 0; i < hrProvider.NormalizedData.Count; i++)
                 {
-                    AddToCurrentMetric(hrProvider.BinnedData[i]);
+                    AddToCurrentMetric(hrProvider.NormalizedData[i]);
                 }
             }
         }

@@ -1,5 +1,6 @@
 using fenreVio.Api;
 using Shire.Core.Services;
+using Shire.Core.Hollywood;
 using Wolf.Core.Analytics;
 using System.Reactive.Subjects;
 using Splat;

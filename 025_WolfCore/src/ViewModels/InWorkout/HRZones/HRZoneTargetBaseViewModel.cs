@@ -28,7 +28,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
 		/// </summary>
 		protected string PercentOrBlank;
 
-		public readonly SplatColor DefaultLeftBGColor = GetColorFromHex("191F2C");
+		public readonly SplatColor DefaultLeftBGColor = Shire.Core.Util.HexColorCache.Get("191F2C");
 		public readonly INC<string> CurrentLabelText = new NC<string>();
 		public readonly INC<string> CurrentValueText = new NC<string>();
 		public readonly INC<string> TargetLabelText = new NC<string>();

@@ -93,7 +93,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
                 // IsCountingDown keeps its initial true and the status stays Off.
                 if (this.workoutFeatureService.IsActivePulseAvailableInWorkout())
                 {
-                    var console = workoutService?.WorkoutContainer?.Console;
+                    var console = workoutSettings?.WorkoutContainer?.Console;
                     // The console is read once, here. Ticks only count while its latest state is
                     // Running, so a paused workout does not advance the countdown.
                     countdownTimeSub = facadeFactoryDependencies.CurrentTimeFacade.ObserveCurrentTimeChanges()
@@ -104,7 +104,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
                 if (hrZoneUpdatingAnalyticsService != null)
                 {
                     hrZoneUpdatingAnalyticsService.SetInWorkoutMetricsManager(
-                        workoutService?.WorkoutContainer?.Stats.RunningStats.InWorkoutMetrics);
+                        workoutSettings?.WorkoutContainer?.Stats.RunningStats.InWorkoutMetrics);
                 }
             }
             finally
@@ -124,6 +124,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
                 return Task.FromResult(true);
             }
             
+            latestZoneUpdate = zoneUpdate;
             UpdateTargetZone(zoneUpdate);
             UpdateStatusMessageAndIcon(zoneUpdate);
 
@@ -148,7 +149,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
             if (metrics == null)
             {
                 metrics = new HRZoneUpdatingBaseViewModelMetrics(workoutFeatureService,
-                    workoutService?.WorkoutContainer?.Stats.RunningStats.InWorkoutMetrics);
+                    workoutSettings?.WorkoutContainer?.Stats.RunningStats.InWorkoutMetrics);
             }
 
             metrics.UpdateHRZoneMetrics(CurrentTargetZoneNum.Value, InTargetZone.Value);
@@ -159,6 +160,13 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
         /// then a scale up or down that is not suppressed, then on target, then the trends, and
         /// Monitoring is the fallback. A suppressed Up or Down falls through to the later branches.
         /// </summary>
+        private HRZoneUpdate latestZoneUpdate;
+
+        /// <summary>
+        /// Again from the latest zone update (a blank one before any came).
+        /// </summary>
+        protected void UpdateStatusMessageAndIcon() => UpdateStatusMessageAndIcon(latestZoneUpdate ?? new HRZoneUpdate());
+
         protected void UpdateStatusMessageAndIcon(HRZoneUpdate zoneUpdate)
         {
             if (!personalTrainingSettings.ActivePulseEnabled || !workoutFeatureService.IsScalingModeEnabled(ScalingMode.RawBpn))

@@ -2,7 +2,6 @@ using fenreVio.Api.DataObjects;
 using Splat;
 using Wolf.Core.Controls;
 using Wolf.Core.Resources;
-using Color = Wolf.Core.Controls.Color;
 
 namespace Wolf.Core.ViewModels.InWorkout.HRZones
 {

@@ -82,7 +82,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
 
         public InWorkoutChartDataProvider ChartData => workoutSettings?.WorkoutContainer?.ChartData;
 
-        public Theme CurrentTheme => settings.AppTheme;
+        public Theme CurrentTheme => MvvmCross.Platform.Mvx.TryResolve(out IThemeService themeService) ? themeService.AppTheme : Theme.Light;
 
         public IChartLabelUtil XAxisFormatter
         {
@@ -157,8 +157,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
                     {
                         if (!string.IsNullOrWhiteSpace(group.DisplayName()))
                         {
-                            var group1 = new ChartLegendItem(group.GroupType, group.DisplayName(),
-                                group?.GroupColor?.GetValueSafely(settings.AppTheme)?.Color ?? Controls.Colors.Named828385);
+                            var group1 = new ChartLegendItem(group.GroupType, group.DisplayName(), group.GroupColor);
                             if (group.LeftAxis)
                             {
                                 LeftLegendItems.Add(group1);
@@ -351,7 +350,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
             if (metricModel == null)
                 return false; //if its not present don't reconstruct it
 
-            return metricModel.DataConfig.DataType == FitnessValue.Distance;
+            return metricModel.DataConfig.DataType == Shire.Core.FitPro.Console.MetricChange.MetricType.Distance;
         }
         public override void Dispose()
         {

@@ -125,8 +125,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
                             workout.Metadata.Trainer = workout.Metadata.Trainer ??
                                                        await Trainer.Get(
                                                                         fenrevioApi,
-                                                                        workout.Metadata.TrainerId,
-                                                                        forceChinaWorkaround: false)
+                                                                        workout.Metadata.TrainerId)
                                                                     .ConfigureAwait(false);
                         }
                         catch (System.Exception e)

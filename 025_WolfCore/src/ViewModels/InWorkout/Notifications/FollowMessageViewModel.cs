@@ -191,7 +191,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
             // The id is kept so that removal of this exact notification can be told apart from
             // others.
             followWorkoutGuid = data.Id;
-            notificationService?.Post(data, temporary: false);
+            notificationService?.Post(data);
 
             notificationSub?.Dispose();
             notificationSub = notificationService?.NotificationChanges.Subscribe(LookForFollowWorkoutDismissed);
@@ -217,7 +217,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
                 if (obj.data is FollowNotificationData &&
                     ((FollowNotificationData) obj.data).NotificationType == FollowNotificationData.FollowNotificationType.Generic)
                 {
-                    workoutFeatureService.TurnMode(ScalingMode.TrainingMode);
+                    workoutFeatureService.TurnMode(ScalingMode.TrainingMode, true);
                 }
             }
         }

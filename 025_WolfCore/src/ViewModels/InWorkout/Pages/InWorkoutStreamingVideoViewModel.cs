@@ -25,7 +25,7 @@ using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Wolf.Core.Hollywood.Services.VideoSync;
 using Shire.Core.Hollywood;
 using Pelrenia.Core.Util;
-using static Wolf.Core.Services.VideoBufferMonitoringService;
+using static Wolf.Core.Hollywood.Services.VideoBufferMonitoring.VideoBufferMonitoringService;
 
 
 namespace Wolf.Core.ViewModels.InWorkout.Pages

@@ -44,6 +44,8 @@ namespace Shire.Core.Ble.HeartRate
 		IObservable<bool> WhenHeartRateConnectionLost { get; }
 		IObservable<int> WhenStrapHeartRateUpdated { get; }
 		IObservable<bool> WhenConnectionChanged { get; }
+		int MaxHeartRate { get; }
+		IObservable<int> MaxHeartRateChanged { get; }
 		void ForceHeartRateDisconnect();
     }
 }

@@ -9,9 +9,11 @@ namespace Shire.Core.Services.InAppNotifications
     public interface IInAppNotificationService
     {
         /// <summary>
-        /// While true, posts are held back unless Post is called with ignoreSuppressed set.
+        /// From Suppress to Unsuppress, posts of that notification type are held back unless Post
+        /// is called with ignoreSuppressed set.
         /// </summary>
-        bool Suppress { get; set; }
+        void Suppress(Type type);
+        void Unsuppress(Type type);
 
         /// <summary>
         /// Emits an Add or Remove pair for every notification that is posted or dismissed.

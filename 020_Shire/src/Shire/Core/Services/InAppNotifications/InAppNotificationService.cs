@@ -18,7 +18,25 @@ namespace Shire.Core.Services.InAppNotifications
         private readonly Subject<(NotificationChangeType type, NotificationData data)> notificationChanges = new Subject<(NotificationChangeType type, NotificationData data)>();
         private readonly Dictionary<Type, IBaseNotificationHelper> helpers = new Dictionary<Type, IBaseNotificationHelper>();
 
-        public bool Suppress { get; set; }
+        private readonly HashSet<Type> suppressedTypes = new HashSet<Type>();
+
+        public void Suppress(Type type)
+        {
+            lock (suppressedTypes)
+                suppressedTypes.Add(type);
+        }
+
+        public void Unsuppress(Type type)
+        {
+            lock (suppressedTypes)
+                suppressedTypes.Remove(type);
+        }
+
+        private bool IsSuppressed(Type type)
+        {
+            lock (suppressedTypes)
+                return suppressedTypes.Contains(type);
+        }
 
         public IObservable<(NotificationChangeType, NotificationData)> NotificationChanges => notificationChanges;
 
@@ -32,7 +50,7 @@ namespace Shire.Core.Services.InAppNotifications
 
         public void Post(NotificationData notification, bool ignoreSuppressed = false)
         {
-            if (Suppress && !ignoreSuppressed)
+            if (IsSuppressed(notification.GetType()) && !ignoreSuppressed)
             {
                 Log.Trace(Tag, $"Suppressed notification {notification}");
                 return;
