@@ -160,6 +160,25 @@ namespace fenreVio.Api.DataObjects
 
 		public bool IsVelleNiaUser { get; set; }
 
+		/// <summary>
+		/// The music player's listener id for this user, kept on the account so that each console
+		/// plays on as the same listener.
+		/// </summary>
+		public string FeedFmClientId { get; set; }
+
+		[JsonIgnore]
+		public bool HasFeedFmClientId => !string.IsNullOrWhiteSpace(FeedFmClientId);
+
+		/// <summary>
+		/// The heart-rate settings last fetched (GetHeartRateSettings) or set here; UpdateHeartRateSettings sends them.
+		/// </summary>
+		[JsonIgnore]
+		public UserHeartRateSettings HeartRateSettings { get; set; }
+
+		public void UpdateHeartRateSettingsDirectly(UserHeartRateSettings settings) {
+			HeartRateSettings = settings;
+		}
+
 		public bool IsSecondary { get; set; }
 
 		public bool IsPaused { get; set; }

@@ -5,7 +5,10 @@ using fenreVio.Analytics;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using Shire.Core.Analytics;
+using Shire.Core.ConnectedApps;
 using Shire.Core.FitPro;
+using Shire.Core.Music.FeedFm;
+using Shire.Core.Source.Services;
 using Wolf.Core.Services.UploadWorkoutLogs;
 
 namespace Wolf.Core.Analytics
@@ -39,5 +42,40 @@ namespace Wolf.Core.Analytics
         /// </summary>
         IDictionary<string, object> ActivityLogProperties(ActivityLog activityLog);
         Task LeaderboardPercentageOfTimeOn(Workout workout, int leaderboardShowingSeconds, int workoutDurationSeconds, int rank);
+        /// <summary>
+        /// The anonymous id analytics reports under before a user signs in.
+        /// </summary>
+        string AnonymousUserId { get; }
+        /// <summary>
+        /// False on a club unit (many members on one console): a sign-in is not joined to the anonymous id.
+        /// </summary>
+        bool ShouldIdentifyAnonymousUser { get; set; }
+        Task InWorkoutMusicAction(Workout workout, AudioPlayerAction action, AudioPlayerType playerType, int volume, string wolfWorkoutInstanceId);
+        Task InWorkoutMusicServiceIssue(Workout workout, AudioTrack track, MusicState state);
+        Task InWorkoutMusicUnhandledError(Workout workout, MusicState state, Exception error);
+        Task InWorkoutCeolAttemptFailure(Workout workout, Exception exception);
+        Task InWorkoutCeolFailureFallback(Workout workout);
+        Task InWorkoutWidgetInteraction(Workout workout, string interaction, bool isOn, string widget);
+        Task UnexpectedShutdownInWorkout(WorkoutRecoveryInfo recoveryInfo);
+        Task NavigateToVelleNiaUpgradeFromLibrary(bool fromWebView);
+        Task NavigateToVelleNiaUpgradeFromLive();
+        Task NavigateToVelleNiaUpgradeFromMap();
+        Task NavigatedAwayFromLive();
+        Task WebviewEvent(IDictionary<string, string> args);
+        Task UserInviteSentAsync(string sourceScreen);
+        /// <summary>
+        /// The event also goes to Google's analytics, when that is registered.
+        /// </summary>
+        Task TrackWithGoogleAnalytics(string eventName, IDictionary<string, object> properties = null, bool throwIfInvalid = true);
+        Task TutorialCompleted();
+        Task SwitchProfileClicked();
+        Task StartClubSession();
+        Task OnPushNotificationHandled(bool isInWorkout);
+        Task OnLanguageInitialized(string systemLanguageIsoCode, string appLanguageIsoCode);
+        Task OnLanguageChanged(string previousSystemLanguageIsoCode, string currentLanguageIsoCode, string previousLanguageIsoCode);
+        Task ErrorCodeDisplayed(string screen, string message, string errorCode);
+        Task ConnectedAppsUserInitiatedConnection(ConnectedApp app);
+        Task ConnectedAppsFailedToAuthorize(ConnectedApp app);
+        Task ChangedUoM();
     }
 }

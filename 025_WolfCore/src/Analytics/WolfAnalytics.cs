@@ -7,9 +7,12 @@ using fenreVio.Api.DataObjects;
 using MvvmCross.Platform;
 using Segment;
 using Shire.Core.Analytics;
+using Shire.Core.ConnectedApps;
 using Shire.Core.FitPro;
 using Shire.Core.FitPro.Console;
+using Shire.Core.Music.FeedFm;
 using Shire.Core.Services;
+using Shire.Core.Source.Services;
 using Shire.Core.Util;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Util.Hardware;
@@ -39,6 +42,27 @@ namespace Wolf.Core.Analytics
         private const string EventFitPro = "FitPro";
         private const string EventActivityLogUploadAttempt = "Activity Log Upload Attempt";
         private const string EventLeaderboardPercentageOfTimeOn = "Leaderboard Percentage Of Time On";
+        private const string EventInWorkoutMusicAction = "In Workout Music Action";
+        private const string EventInWorkoutMusicServiceIssue = "In Workout Music Service Issue";
+        private const string EventInWorkoutMusicUnhandledError = "In Workout Music Unhandled Error";
+        private const string EventInWorkoutCeolAttemptFailure = "In Workout Ceol Attempt Failure";
+        private const string EventInWorkoutCeolFailureFallback = "In Workout Ceol Failure Fallback";
+        private const string EventInWorkoutWidgetInteraction = "In Workout Widget Interaction";
+        private const string EventUnexpectedShutdownInWorkout = "Unexpected Shutdown In Workout";
+        private const string EventNavigateToVelleNiaUpgrade = "Navigate To VelleNia Upgrade";
+        private const string EventNavigatedAwayFromLive = "Navigated Away From Live";
+        private const string EventWebview = "Webview Event";
+        private const string EventUserInviteSent = "User Invite Sent";
+        private const string EventTutorialCompleted = "Tutorial Completed";
+        private const string EventSwitchProfileClicked = "Switch Profile Clicked";
+        private const string EventStartClubSession = "Start Club Session";
+        private const string EventPushNotificationHandled = "Push Notification Handled";
+        private const string EventLanguageInitialized = "Language Initialized";
+        private const string EventLanguageChanged = "Language Changed";
+        private const string EventErrorCodeDisplayed = "Error Code Displayed";
+        private const string EventConnectedAppsUserInitiatedConnection = "Connected Apps User Initiated Connection";
+        private const string EventConnectedAppsFailedToAuthorize = "Connected Apps Failed To Authorize";
+        private const string EventChangedUoM = "Changed UoM";
 
         private readonly ILocalSettings localSettings;
         private IScreenSaverHandler _screenSaverHandler;
@@ -93,6 +117,7 @@ namespace Wolf.Core.Analytics
             // Without a config the client gets the 10 second timeout below instead of the library
             // default.
             config = config ?? new WolfAnalyticsClientConfig();
+            AnonymousUserId = anonymousId;
             base.Initialize(apiKey, anonymousId, currentlyLoggedInUserId, config);
         }
 
@@ -280,6 +305,185 @@ namespace Wolf.Core.Analytics
             properties.Add("percentageOfTimeOn", workoutDurationSeconds > 0 ? (int)Math.Round(100.0 * leaderboardShowingSeconds / workoutDurationSeconds) : 0);
             properties.Add("rank", rank);
             await PostEvent(EventLeaderboardPercentageOfTimeOn, properties);
+        }
+
+        public string AnonymousUserId { get; private set; }
+
+        public bool ShouldIdentifyAnonymousUser { get; set; } = true;
+
+        /// <summary>
+        /// The workout's properties; none for a null workout.
+        /// </summary>
+        private IDictionary<string, object> WorkoutPropertiesOrEmpty(Workout workout)
+        {
+            return workout == null ? new Dictionary<string, object>() : WorkoutProperties(workout);
+        }
+
+        public async Task InWorkoutMusicAction(Workout workout, AudioPlayerAction action, AudioPlayerType playerType, int volume, string wolfWorkoutInstanceId)
+        {
+            var properties = WorkoutPropertiesOrEmpty(workout);
+            properties.Add("action", action.ToString());
+            properties.Add("playerType", playerType.ToString());
+            properties.Add("volume", volume);
+            properties.Add("wolfWorkoutInstanceId", wolfWorkoutInstanceId);
+            await PostEvent(EventInWorkoutMusicAction, properties);
+        }
+
+        public async Task InWorkoutMusicServiceIssue(Workout workout, AudioTrack track, MusicState state)
+        {
+            var properties = WorkoutPropertiesOrEmpty(workout);
+            properties.Add("musicState", state.ToString());
+            properties.Add("trackTitle", track?.Title);
+            properties.Add("trackArtist", track?.Artist);
+            await PostEvent(EventInWorkoutMusicServiceIssue, properties);
+        }
+
+        public async Task InWorkoutMusicUnhandledError(Workout workout, MusicState state, Exception error)
+        {
+            var properties = WorkoutPropertiesOrEmpty(workout);
+            properties.Add("musicState", state.ToString());
+            properties.Add("exception", error == null ? null : $"{error.GetType().Name}: {error.Message}");
+            await PostEvent(EventInWorkoutMusicUnhandledError, properties);
+        }
+
+        public async Task InWorkoutCeolAttemptFailure(Workout workout, Exception exception)
+        {
+            var properties = WorkoutPropertiesOrEmpty(workout);
+            properties.Add("exception", exception == null ? null : $"{exception.GetType().Name}: {exception.Message}");
+            await PostEvent(EventInWorkoutCeolAttemptFailure, properties);
+        }
+
+        public async Task InWorkoutCeolFailureFallback(Workout workout)
+        {
+            await PostEvent(EventInWorkoutCeolFailureFallback, WorkoutPropertiesOrEmpty(workout));
+        }
+
+        public async Task InWorkoutWidgetInteraction(Workout workout, string interaction, bool isOn, string widget)
+        {
+            var properties = WorkoutPropertiesOrEmpty(workout);
+            properties.Add("interaction", interaction);
+            properties.Add("isOn", isOn);
+            properties.Add("widget", widget);
+            await PostEvent(EventInWorkoutWidgetInteraction, properties);
+        }
+
+        public async Task UnexpectedShutdownInWorkout(WorkoutRecoveryInfo recoveryInfo)
+        {
+            await PostEvent(EventUnexpectedShutdownInWorkout, recoveryInfo?.ToDictionary("workoutId"));
+        }
+
+        public async Task NavigateToVelleNiaUpgradeFromLibrary(bool fromWebView)
+        {
+            await PostEvent(EventNavigateToVelleNiaUpgrade, new Dictionary<string, object> { { "source", "Library" }, { "fromWebView", fromWebView } });
+        }
+
+        public async Task NavigateToVelleNiaUpgradeFromLive()
+        {
+            await PostEvent(EventNavigateToVelleNiaUpgrade, new Dictionary<string, object> { { "source", "Live" } });
+        }
+
+        public async Task NavigateToVelleNiaUpgradeFromMap()
+        {
+            await PostEvent(EventNavigateToVelleNiaUpgrade, new Dictionary<string, object> { { "source", "Map" } });
+        }
+
+        public async Task NavigatedAwayFromLive()
+        {
+            await PostEvent(EventNavigatedAwayFromLive, null);
+        }
+
+        /// <summary>
+        /// The page's own tracking event, its fields sent as they came.
+        /// </summary>
+        public async Task WebviewEvent(IDictionary<string, string> args)
+        {
+            var properties = new Dictionary<string, object>();
+            if (args != null)
+            {
+                foreach (var kvp in args)
+                {
+                    properties[kvp.Key] = kvp.Value;
+                }
+            }
+            await PostEvent(EventWebview, properties);
+        }
+
+        public async Task UserInviteSentAsync(string sourceScreen)
+        {
+            await PostEvent(EventUserInviteSent, new Dictionary<string, object> { { "sourceScreen", sourceScreen } });
+        }
+
+        public Task TrackWithGoogleAnalytics(string eventName, IDictionary<string, object> properties = null, bool throwIfInvalid = true)
+        {
+            if (Mvx.TryResolve(out IGoogleAnalytics googleAnalytics))
+            {
+                googleAnalytics.Track(eventName, properties, throwIfInvalid);
+            }
+            return Task.CompletedTask;
+        }
+
+        public async Task TutorialCompleted()
+        {
+            await PostEvent(EventTutorialCompleted, null);
+        }
+
+        public async Task SwitchProfileClicked()
+        {
+            await PostEvent(EventSwitchProfileClicked, null);
+        }
+
+        public async Task StartClubSession()
+        {
+            await PostEvent(EventStartClubSession, null);
+        }
+
+        public async Task OnPushNotificationHandled(bool isInWorkout)
+        {
+            await PostEvent(EventPushNotificationHandled, new Dictionary<string, object> { { "isInWorkout", isInWorkout } });
+        }
+
+        public async Task OnLanguageInitialized(string systemLanguageIsoCode, string appLanguageIsoCode)
+        {
+            await PostEvent(EventLanguageInitialized, new Dictionary<string, object>
+            {
+                { "systemLanguage", systemLanguageIsoCode },
+                { "appLanguage", appLanguageIsoCode }
+            });
+        }
+
+        public async Task OnLanguageChanged(string previousSystemLanguageIsoCode, string currentLanguageIsoCode, string previousLanguageIsoCode)
+        {
+            await PostEvent(EventLanguageChanged, new Dictionary<string, object>
+            {
+                { "previousSystemLanguage", previousSystemLanguageIsoCode },
+                { "currentLanguage", currentLanguageIsoCode },
+                { "previousLanguage", previousLanguageIsoCode }
+            });
+        }
+
+        public async Task ErrorCodeDisplayed(string screen, string message, string errorCode)
+        {
+            await PostEvent(EventErrorCodeDisplayed, new Dictionary<string, object>
+            {
+                { "screen", screen },
+                { "message", message },
+                { "errorCode", errorCode }
+            });
+        }
+
+        public async Task ConnectedAppsUserInitiatedConnection(ConnectedApp app)
+        {
+            await PostEvent(EventConnectedAppsUserInitiatedConnection, new Dictionary<string, object> { { "app", app.ToString() } });
+        }
+
+        public async Task ConnectedAppsFailedToAuthorize(ConnectedApp app)
+        {
+            await PostEvent(EventConnectedAppsFailedToAuthorize, new Dictionary<string, object> { { "app", app.ToString() } });
+        }
+
+        public async Task ChangedUoM()
+        {
+            await PostEvent(EventChangedUoM, null);
         }
 
         /// <summary>

@@ -19,33 +19,33 @@ namespace Wolf.Core.ConnectedApps
 {
     public abstract class ConnectedAppContainer : IConnectedAppContainer
     {
-        public ConnectedApp App { get; protected set; }
-        public string DisplayName { get; protected set; }
+        public ConnectedApp App { get; set; }
+        public string DisplayName { get; set; }
 
         private string _displayItemName;
         public string DisplayItemName
         {
             // Falls back to DisplayName until a subclass sets its own item name.
             get => _displayItemName ?? DisplayName;
-            protected set => _displayItemName = value;
+            set => _displayItemName = value;
         }
 
-        public IConnectedAppAuthorizationService AuthorizationService { get; protected set; }
-        public IConnectedAppWorkoutsService WorkoutsService { get; protected set; }
-        public IConnectedAppPermissionsService PermissionsService { get; protected set; }
-        public Dictionary<ConnectedAppPermission, bool> Permissions { get; protected set; }
-        public FeatureFlag FeatureFlag { get; protected set; }
-        public string LargeImageReference { get; protected set; }
-        public string SmallImageReference { get; protected set; }
+        public IConnectedAppAuthorizationService AuthorizationService { get; set; }
+        public IConnectedAppWorkoutsService WorkoutsService { get; set; }
+        public IConnectedAppPermissionsService PermissionsService { get; set; }
+        public Dictionary<ConnectedAppPermission, bool> Permissions { get; set; }
+        public FeatureFlags FeatureFlag { get; set; }
+        public string LargeImageReference { get; set; }
+        public string SmallImageReference { get; set; }
 
-        public string Wordmark { get; protected set; }
+        public string Wordmark { get; set; }
         public string AuthorizationDescriptionText { get; protected set; }
-        public string PermissionDescriptionText { get; protected set; }
+        public string PermissionDescriptionText { get; set; }
 
         private string LogTag => GetType().Name;
 
-        public bool IsIosActivity { get; protected set; }
-        public bool IsAndroidActivity { get; protected set; }
+        public bool IsIosActivity { get; set; }
+        public bool IsAndroidActivity { get; set; }
 
         public bool IsConnected { get; set; }
         bool _isUpdatingPermissions;

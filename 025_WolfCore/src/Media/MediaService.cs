@@ -136,7 +136,7 @@ namespace Wolf.Core.Media
                     fenreVio.Logger.Log.Trace("Workout", $"{nameof(Music.WorkoutRegions.IsEntirelyWithinMusicRegion)}: {Music.WorkoutRegions.IsEntirelyWithinMusicRegion}");
                 }
                 else {
-                    fenreVio.Logger.Log.Trace("Workout", $"Feature flag \"{FeatureFlags.WolfFeedFMIntroOutro.Key}\" is not enabled. Video music regions will be ignored.");
+                    fenreVio.Logger.Log.Trace("Workout", $"Feature flag \"{FeatureFlags.WolfFeedFMIntroOutro.GetLaunchDarklyKey()}\" is not enabled. Video music regions will be ignored.");
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace Wolf.Core.Media
         private void UpdateWorkoutVideoMusicRegions(Workout workout) {
             // Workouts not applicable for music are treated as fully covered by a music region, so
             // feed.fm never starts over them.
-            if (workout?.WorkoutNotApplicableForMusic() == true) {
+            if (FeedFmNativeStationService.WorkoutNotApplicableForMusic(workout)) {
                 Music.WorkoutRegions = new WorkoutMusicRegions {
                     ContainsMusicRegions = true,
                     BeginsWithMusicRegion = true,
@@ -374,7 +374,7 @@ namespace Wolf.Core.Media
                     // If playback first reaches a music region with feed.fm not paused and no
                     // music played yet, the stream is silenced at volume 0 instead of letting it
                     // be heard over the video's own music.
-                    if (insideVideoMusicRegion && Music.FeedFm.ActiveState != MusicState.Paused && !Music.HasStartedPlayingMusic) {
+                    if (insideVideoMusicRegion && Music.FeedFm.ActiveState != AudioPlayerState.Paused && !Music.HasStartedPlayingMusic) {
                         PreventInitialPlaybackInVideoMusicRegion();
                     }
                     

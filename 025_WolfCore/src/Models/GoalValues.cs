@@ -61,7 +61,7 @@ namespace Wolf.Core.Models
             // Zero speed gives a pace of 0 instead of dividing by zero.
             if (Speed != 0)
             {
-                return UnitUtil.PaceSecondsPerDistanceFromSpeed(UnitUtil.GetSpeedUnit(IsMetric), Speed);
+                return (int)UnitUtil.PaceSecondsPerDistanceFromSpeed(UnitUtil.GetSpeedUnit(IsMetric), Speed);
             }
             return 0;
         }

@@ -2,6 +2,7 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using static fenreVio.Api.DataObjects.LiveWorkouts;
 using fenreVio.Api.Gateway;
+using fenreVio.Collections;
 using fenreVio.CrashReporter;
 using fenreVio.Logger;
 using MvvmCross.Platform;
@@ -179,13 +180,13 @@ namespace Wolf.Core.Music
         private readonly BehaviorSubject<bool> currentStationIsTrainerSelectChanged = new BehaviorSubject<bool>(false);
         #endregion
 
-        private ReadOnlyConsoleState CurrentConsoleState => currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState ?? default;
+        private ConsoleState CurrentConsoleState => currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState ?? default;
 
         #region Essential Computed Properties
         public bool WorkoutHasMusic =>
                     WorkoutHasFeedFmMix
                     || WorkoutHasLegacyPopMusic
-                    || WorkoutContainer?.Workout?.HasAudioMetadata() is true;
+                    || WorkoutContainer?.Workout?.HasMusic() is true;
 
         // For Migrated Workouts, they may have a FeedFm mix even though they don't actually have any music
         public bool MusicShouldBeDisabledInMainWorkout => WorkoutRegions.IsEntirelyWithinMusicRegion ||
@@ -255,7 +256,7 @@ namespace Wolf.Core.Music
                 {
                     return LegacyMix.StreamUrl;
                 }
-                if (workout is not null && workout.HasAudioMetadata())
+                if (workout is not null && workout.HasMusic())
                 {
                     return workout.GetWorkoutMetadataAudioUrl();
                 }
@@ -350,10 +351,10 @@ namespace Wolf.Core.Music
             }
         }
 
-        private void HandleAudioServiceUnhandledError(AudioServiceUnhandledError error)
+        private void HandleAudioServiceUnhandledError(Exception error)
         {
-            Log.Error(LogTag, $"Unhandled Error on IAudioService: {error.Exception.Message}", error.Exception.InnerException);
-            analytics.InWorkoutMusicUnhandledError(workoutSettings?.WorkoutContainer?.Workout, workoutSettings?.WorkoutContainer?.Media?.Music?.FeedFm?.ActiveState ?? Shire.Core.Music.FeedFm.MusicState.ErrorUnhandled, error);
+            Log.Error(LogTag, $"Unhandled Error on IAudioService: {error.Message}", error.InnerException);
+            analytics.InWorkoutMusicUnhandledError(workoutSettings?.WorkoutContainer?.Workout, workoutSettings?.WorkoutContainer?.Media?.Music?.FeedFm?.ActiveState.ToMusicState() ?? Shire.Core.Music.FeedFm.MusicState.ErrorUnhandled, error);
         }        
 
         #region AudioService Setup
@@ -526,7 +527,7 @@ namespace Wolf.Core.Music
                 _volumeScreenAvailable.SetTrue();
                 ForceUpdateDisabledPausedStateInCooldownIfNecessary();
             }
-            else if (currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState is not null && validStatesForVolumeScreen.Contains(currentConsoleService.ActiveConsole.LatestBasicInfo.CurrentState.Value))
+            else if (currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState is not null && validStatesForVolumeScreen.Contains(currentConsoleService.ActiveConsole.LatestBasicInfo.CurrentState))
             {
                 _volumeScreenAvailable.Value = workoutSettings?.WorkoutContainer?.Workout?.IsVideoWorkout() is true;
                 if (currentConsoleService.ActiveConsole.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Disconnected && !WorkoutHasMusic)
@@ -549,7 +550,7 @@ namespace Wolf.Core.Music
 
             // A trainer select hold while disconnected is re-evaluated as if outside a music
             // region.
-            if ((FeedFm.ActiveState == MusicState.TSSStartingSoonOrHolidayMix) && (CurrentConsoleState == ConsoleState.Disconnected))
+            if ((FeedFm.PauseType == PauseMusicType.TssStartingSoon) && (CurrentConsoleState == ConsoleState.Disconnected))
             {
                 PauseOrPlayMusicBasedOnInsideVideoMusicRegion(false);
             }
@@ -865,7 +866,7 @@ namespace Wolf.Core.Music
                     {
                         priorityStationList.Add(id);
                     }
-                }, addNulls: true);
+                });
             }
             // Available stations go after the specialty stations and keep their order from the
             // model.
@@ -1294,7 +1295,7 @@ namespace Wolf.Core.Music
 
             // A trainer select pause is kept as it is. Pausing again with the same type stops a
             // play request from cutting into the starting-soon hold.
-            var pausedForTss = FeedFm.PauseTypeChanged?.Value == PauseMusicType.TssStartingSoon;
+            var pausedForTss = FeedFm.PauseType == PauseMusicType.TssStartingSoon;
             if (pausedForTss)
             {
                 FeedFm.Pause(PauseMusicType.TssStartingSoon);
@@ -1487,7 +1488,7 @@ namespace Wolf.Core.Music
                 {
                     // It's in warmup and running the service would cause music to play
                     // mute the music player, pause it, and wait for cool down (to resume).
-                    var feedFmPausedByUserPreference = feedFm?.PauseTypeChanged?.Value == PauseMusicType.User;
+                    var feedFmPausedByUserPreference = feedFm?.PauseType == PauseMusicType.User;
                     FeedFm?.SetVolume(0);
                     FeedFm?.Pause(feedFmPausedByUserPreference ? PauseMusicType.User : PauseMusicType.VideoMusicRegion);
                     return;
@@ -1509,7 +1510,7 @@ namespace Wolf.Core.Music
             // video music region. In that case only playback resumes and the setting is not
             // toggled.
             var userPreferredAndPaused = !mediaSettings.HasDisabledFeedFmPlayback && 
-                                         (feedFm.PauseTypeChanged.Value is PauseMusicType.User || feedFm.PauseTypeChanged.Value is PauseMusicType.VideoMusicRegion);
+                                         (feedFm.PauseType is PauseMusicType.User || feedFm.PauseType is PauseMusicType.VideoMusicRegion);
 
             if (!userPreferredAndPaused)
             {
@@ -1520,11 +1521,11 @@ namespace Wolf.Core.Music
 
             // The stored pause type decides the direction: a user or video-region pause resumes, a
             // pause of type Other pauses.
-            if (feedFm.PauseTypeChanged.Value is PauseMusicType.User || feedFm.PauseTypeChanged.Value is PauseMusicType.VideoMusicRegion)
+            if (feedFm.PauseType is PauseMusicType.User || feedFm.PauseType is PauseMusicType.VideoMusicRegion)
             {
                 PauseOrResumeFeedFmPlayback(true);
             }
-            else if (feedFm.PauseTypeChanged.Value is PauseMusicType.Other)
+            else if (feedFm.PauseType is PauseMusicType.Other)
             {
                 PauseOrResumeFeedFmPlayback(false);
             }
@@ -1535,7 +1536,7 @@ namespace Wolf.Core.Music
         /// </summary>
         private async Task OnPausedTask()
         {
-            switch (this.FeedFm?.PauseTypeChanged.Value)
+            switch (this.FeedFm?.PauseType)
             {
                 case PauseMusicType.User:
                     FeedFmMusicState = MusicState.UserDisabled;
@@ -1639,7 +1640,7 @@ namespace Wolf.Core.Music
             {
                 // A user-disabled player keeps the User pause type when entering a region, so
                 // leaving the region does not resume music the user turned off.
-                var wasUserPaused = feedFm?.ActiveState == MusicState.UserDisabled;
+                var wasUserPaused = feedFm?.ActiveState == AudioPlayerState.PausedDisabled;
                 FeedFm?.Pause(wasUserPaused ? PauseMusicType.User : PauseMusicType.VideoMusicRegion);
                 DismissFeedFmNotification();
             }
@@ -1798,7 +1799,7 @@ namespace Wolf.Core.Music
                     FeedFm.Play();
                     // The track notification is shown only when the player was not already
                     // playing, so repeated play calls do not post it again.
-                    if (oldState != MusicState.Playing)
+                    if (oldState != AudioPlayerState.Playing)
                     {
                         fenreVio.Logger.Log.Trace("Audio", $"Showing notification for ${AudioTrack}");
                         ShowFeedFmNotification();
@@ -1868,7 +1869,7 @@ namespace Wolf.Core.Music
 
             var newData = new FeedFmNotificationData(AudioTrack);
 
-            inAppNotificationService?.Post(newData, isTransient: true);
+            inAppNotificationService?.Post(newData);
             previousFeedFmNotification = newData;
 
             return true;

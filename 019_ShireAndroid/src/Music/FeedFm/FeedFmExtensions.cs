@@ -54,7 +54,11 @@ namespace Shire.Android.Music.FeedFm
                     IsProduction = TryParseMetadataBool(feedFmStation.Options, "isProduction"),
                     IsSelectableStation = TryParseMetadataBool(feedFmStation.Options, "isSelectableStation"),
                     Genres = TryParseMetadataStringList(feedFmStation.Options, "genres"),
-                    TranslatedNames = TryParseMetadataStringDict(feedFmStation.Options, "translatedNames")
+                    TranslatedNames = TryParseMetadataStringDict(feedFmStation.Options, "translatedNames"),
+                    FirstPlay = TryParseMetadataBool(feedFmStation.Options, "firstPlay"),
+                    HasListened = TryParseMetadataBool(feedFmStation.Options, "hasListened"),
+                    TFSTrainerId = TryParseMetadataString(feedFmStation.Options, "tfsTrainerId"),
+                    OverridesUserPreference = TryParseMetadataBool(feedFmStation.Options, "overridesUserPreference")
                 };
             }
             catch (Exception e)

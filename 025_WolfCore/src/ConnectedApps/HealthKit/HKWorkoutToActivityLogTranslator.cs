@@ -46,7 +46,7 @@ namespace Wolf.Core.ConnectedApps.HealthKit
             activityLog.Type = workout.FenreVioActivityType;
             // An imported log has no machine or software, so these values from the stats
             // translator are cleared.
-            activityLog.SoftwareNumber = null;
+            activityLog.SoftwareNumber = 0;
             activityLog.MachineId = null;
             activityLog.Origin = ActivityLog.ActivityOrigin.ImportedFile.GetEnumMemberAttributeValue();
             // The health-store UUID ties the log to its source workout.

@@ -121,7 +121,7 @@ namespace Wolf.Core.Music.Stock
 
         private static string GetTrackFileId(Workout workout)
         {
-            if (workout == null || !workout.HasAudioMetadata()) { return null; }
+            if (workout == null || !workout.HasMusic()) { return null; }
 
             var url = workout?.GetWorkoutMetadataAudioUrl();
             // The older link form is tried first, with the id in group 3. The CDN form has it in
@@ -141,7 +141,7 @@ namespace Wolf.Core.Music.Stock
 
         private static string GetTrackFileIdFromFormat(string url, Regex regex, int valueIndex)
         {
-            if (url == null) { return null; } // It's somehow possible for url to be null still even though workout.HasAudioMetadata() returned true
+            if (url == null) { return null; } // It's somehow possible for url to be null still even though workout.HasMusic() returned true
             if (valueIndex < 0) { return null; }
 
             var matchResult = regex?.Match(url)?.Groups;

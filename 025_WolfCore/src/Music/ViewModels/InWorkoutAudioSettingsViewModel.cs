@@ -241,7 +241,7 @@ namespace Wolf.Core.Music.ViewModels
         /// </summary>
         private async Task OnPausedTask()
         {
-            switch (mediaService?.Music?.FeedFm?.PauseTypeChanged?.Value)
+            switch (mediaService?.Music?.FeedFm?.PauseType)
             {
                 case PauseMusicType.Error:
                     FeedFmMusicState.Value = MusicState.PauseError;

@@ -211,6 +211,7 @@ namespace Wolf.Core.Music.ViewModels
                     feedFmServiceStateChanged = mediaService.Music
                         .FeedFm?
                         .WhenPlayerStateChanged
+                        .Select(FeedFmExtensions.ToMusicState)
                         .Subscribe(HandleAudioServiceStateChanges, HandleMusicServiceIssues);
                     feedFmTrackUpdateSub?.Dispose();
                     // A timer starting at zero reads the current track once at once, then polls
@@ -264,7 +265,7 @@ namespace Wolf.Core.Music.ViewModels
         private void HandleMusicServiceIssues(Exception e)
         {
             Log.Error("Audio", $"FeedFM player state exception with message: {e.Message}. Current state: {mediaService.Music.FeedFm?.ActiveState}", e);
-            analytics.InWorkoutMusicServiceIssue(workoutSettings?.WorkoutContainer?.Workout, AudioTrack?.Value, mediaService.Music.FeedFm?.ActiveState ?? MusicState.Stopped);
+            analytics.InWorkoutMusicServiceIssue(workoutSettings?.WorkoutContainer?.Workout, AudioTrack?.Value, mediaService.Music.FeedFm?.ActiveState.ToMusicState() ?? MusicState.Stopped);
         }
 
         public override Task OnViewShown()
@@ -675,8 +676,8 @@ namespace Wolf.Core.Music.ViewModels
 
                 // A track is only shown while playing or paused by the user; any other state
                 // clears the track info.
-                if (mediaService.Music.FeedFm?.ActiveState != MusicState.Playing &&
-                    mediaService.Music.FeedFm?.ActiveState != MusicState.ManuallyPausedFromUser)
+                if (mediaService.Music.FeedFm?.ActiveState != AudioPlayerState.Playing &&
+                    mediaService.Music.FeedFm?.ActiveState != AudioPlayerState.Paused)
                 {
                     track = null;
                 }
@@ -843,7 +844,7 @@ namespace Wolf.Core.Music.ViewModels
         [DependsOn(nameof(IsConsoleRunning))]
         protected void HandleAudioServiceActiveState()
         {
-            HandleAudioServiceStateChanges(mediaService.Music?.FeedFm?.ActiveState ?? MusicState.Stopped);
+            HandleAudioServiceStateChanges(mediaService.Music?.FeedFm?.ActiveState.ToMusicState() ?? MusicState.Stopped);
         }
 
         /// <summary>
@@ -863,7 +864,7 @@ namespace Wolf.Core.Music.ViewModels
                 // console keeps the raw pause state.
                 if (IsConsoleRunning.Value == true)
                 {
-                    switch (mediaService.Music?.FeedFm?.PauseTypeChanged.Value)
+                    switch (mediaService.Music?.FeedFm?.PauseType)
                     {
                         case PauseMusicType.AutoPublisherBlock:
                             playerState = MusicState.Paused; // Don't allow music to be paused from mixer (prevent mixer blink)

@@ -145,7 +145,7 @@ namespace Wolf.Core.Music.ViewModels
 
                 // The field is still null in the constructor, so this dispose has no effect here.
                 feedFmServiceStateChanged?.Dispose();
-                feedFmServiceStateChanged = mediaService.Music.FeedFm?.WhenPlayerStateChanged.SubscribeWithErrorLogging(HandleAudioServiceStateChanges);
+                feedFmServiceStateChanged = mediaService.Music.FeedFm?.WhenPlayerStateChanged.Select(FeedFmExtensions.ToMusicState).SubscribeWithErrorLogging(HandleAudioServiceStateChanges);
 
                 if (feedFmMuteDisablingService != null && feedFmMuteDisablingService.IsEnabled)
                 {
@@ -552,7 +552,7 @@ namespace Wolf.Core.Music.ViewModels
         [DependsOn(nameof(IsConsoleRunning))]
         protected void HandleAudioServiceActiveState()
         {
-            HandleAudioServiceStateChanges(mediaService.Music.FeedFm?.ActiveState ?? MusicState.Stopped);
+            HandleAudioServiceStateChanges(mediaService.Music.FeedFm?.ActiveState.ToMusicState() ?? MusicState.Stopped);
         }
 
         private void HandleAudioServiceStateChanges(MusicState playerState)
@@ -564,7 +564,7 @@ namespace Wolf.Core.Music.ViewModels
             // reason, so a paused or slept player still disables the slider.
             if (playerState == MusicState.Unknown || playerState == MusicState.Stopped)
             {
-                if (IsConsoleRunning.Value && mediaService.Music.FeedFm?.PauseTypeChanged.Value is { } pauseMusicType)
+                if (IsConsoleRunning.Value && mediaService.Music.FeedFm?.PauseType is { } pauseMusicType)
                 {
                     switch (pauseMusicType)
                     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Shire.Core.ConnectedApps.Api.DataObjects;
 using Shire.Core.ConnectedApps.Services;
 using Shire.Core.Services;
 
@@ -21,7 +22,7 @@ namespace Shire.Core.ConnectedApps
 
 		IConnectedAppWorkoutsService WorkoutsService { get; set; }
 
-		FeatureFlag FeatureFlag { get; set; }
+		FeatureFlags FeatureFlag { get; set; }
 
 		string LargeImageReference { get; set; }
 
@@ -38,6 +39,11 @@ namespace Shire.Core.ConnectedApps
 		bool IsAndroidActivity { get; set; }
 
 		bool IsConnected { get; set; }
+
+		/// <summary>
+		/// Takes the user's integration for this app from the API; null means not connected.
+		/// </summary>
+		void Update(UserIntegrationResponse response);
 
 		/// <summary>
 		/// Only key presence is checked, so a Send or Receive entry mapped to false still counts; a

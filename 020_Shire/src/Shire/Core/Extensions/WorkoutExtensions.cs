@@ -68,6 +68,21 @@ namespace Shire.Core.Extensions
             return workout?.Controls?.Where(c => c != null && c.Type == type).OrderBy(c => c.At).ToList() ?? new List<Workout.Control>();
         }
 
+        /// <summary>
+        /// Whether a category or subcategory of the workout's library filters is in the list
+        /// (compared in lower case).
+        /// </summary>
+        public static bool DoesContainAtLeastOneCategoryFromList(this Workout workout, IEnumerable<string> categories)
+        {
+            var wanted = categories?.Where(x => x != null).Select(x => x.ToLowerInvariant()).ToList() ?? new List<string>();
+            return workout?.LibraryFilters?
+                .Where(filter => filter?.Categories != null)
+                .SelectMany(filter => filter.Categories)
+                .Where(category => category != null)
+                .SelectMany(category => (category.Subcategories ?? new List<string>()).Concat(new[] { category.Name }))
+                .Any(name => name != null && wanted.Contains(name.ToLowerInvariant())) ?? false;
+        }
+
         public static bool HasMusic(this Workout workout)
         {
             return !string.IsNullOrWhiteSpace(workout?.Metadata?.Audio);

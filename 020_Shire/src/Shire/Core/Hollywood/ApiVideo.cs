@@ -110,6 +110,14 @@ namespace Shire.Core.Hollywood
         [JsonProperty("videoMusicRegions")]
         public List<Timestamp> VideoMusicRegions { get; set; }
 
+        /// <summary>
+        /// Whether the time (seconds into the video) lies within a valid music region, its ends included.
+        /// </summary>
+        public bool IsTimeWithinAnyVideoMusicRange(double seconds)
+        {
+            return VideoMusicRegions?.Any(x => x != null && x.IsValid && x.Start <= seconds && seconds <= x.End) ?? false;
+        }
+
         public static async Task<Dictionary<string, string>> Ping(IFenrevioApiService api, string echo)
         {
             var response = await api.GetGatewayService<IIFitVideoServiceApi>().Ping(echo);
@@ -198,6 +206,36 @@ namespace Shire.Core.Hollywood
                 // instances always hash the same.
                 return ToString().GetHashCode();
             }
+        }
+    }
+    public static class WorkoutVideoExtensions
+    {
+        /// <summary>
+        /// The valid regions in order of start, overlapping or touching ones joined into one
+        /// (e.g. [10,30] and [25,40] give [10,40]); a null list gives null.
+        /// </summary>
+        public static List<WorkoutVideo.Timestamp> CollapseValidVideoMusicRegions(this List<WorkoutVideo.Timestamp> regions)
+        {
+            if (regions == null)
+            {
+                return null;
+            }
+
+            var collapsed = new List<WorkoutVideo.Timestamp>();
+            foreach (var region in regions.Where(x => x != null && x.IsValid).OrderBy(x => x.Start))
+            {
+                var last = collapsed.LastOrDefault();
+                if (last != null && region.Start <= last.End)
+                {
+                    var end = Math.Max(last.End, region.End);
+                    collapsed[collapsed.Count - 1] = new WorkoutVideo.Timestamp { last.Start, end };
+                }
+                else
+                {
+                    collapsed.Add(new WorkoutVideo.Timestamp { region.Start, region.End });
+                }
+            }
+            return collapsed;
         }
     }
 }

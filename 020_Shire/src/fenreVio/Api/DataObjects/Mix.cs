@@ -48,6 +48,18 @@ namespace fenreVio.Api.DataObjects
             };
         }
 
+        public static Mix BuildMixFromFeedFmStationId(string stationId)
+        {
+            if (string.IsNullOrWhiteSpace(stationId))
+                throw new ArgumentNullException(nameof(stationId));
+
+            return new Mix
+            {
+                StationId = stationId,
+                StreamType = FeedFmType,
+            };
+        }
+
         /// <summary>
         /// A FeedFM mix with no station name, id or URL set.
         /// </summary>

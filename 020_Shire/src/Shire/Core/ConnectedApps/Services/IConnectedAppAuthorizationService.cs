@@ -6,9 +6,10 @@ namespace Shire.Core.ConnectedApps.Services
     public interface IConnectedAppAuthorizationService
     {
         /// <summary>
-        /// Links or unlinks the connected app for the current user.
+        /// Links or unlinks the connected app for the current user; AuthorizeAsync answers whether the
+        /// link was made.
         /// </summary>
-        Task AuthorizeAsync(CancellationToken cancellationToken = default);
+        Task<bool> AuthorizeAsync(CancellationToken cancellationToken = default);
         Task DeauthorizeAsync(CancellationToken cancellationToken = default);
     }
 }

@@ -43,6 +43,27 @@ namespace Shire.Core.Music.FeedFm
         public string SortOrder { get; set; }
 
         /// <summary>
+        /// The station plays an introduction the first time a listener hears it.
+        /// </summary>
+        [JsonProperty("firstPlay")]
+        public bool FirstPlay { get; set; }
+
+        /// <summary>
+        /// The listener has heard the station's first play already.
+        /// </summary>
+        [JsonProperty("hasListened")]
+        public bool HasListened { get; set; }
+
+        /// <summary>
+        /// The trainer whose favourite station this is.
+        /// </summary>
+        [JsonProperty("tfsTrainerId")]
+        public string TFSTrainerId { get; set; }
+
+        [JsonProperty("overridesUserPreference")]
+        public bool OverridesUserPreference { get; set; }
+
+        /// <summary>
         /// Serializes the whole object as JSON, which makes log output show every field.
         /// </summary>
         public override string ToString()

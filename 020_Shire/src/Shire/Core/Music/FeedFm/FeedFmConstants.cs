@@ -40,5 +40,9 @@ namespace Shire.Core.Music.FeedFm
         public const string IsSelectableStation = "isSelectableStation";
         public const string SortOrder = "sortOrder";
         public const string TranslatedNames = "translatedNames";
+        public const string FirstPlay = "firstPlay";
+        public const string HasListened = "hasListened";
+        public const string TFSTrainerId = "tfsTrainerId";
+        public const string OverridesUserPreference = "overridesUserPreference";
     }
 }

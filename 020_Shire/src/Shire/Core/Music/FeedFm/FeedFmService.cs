@@ -182,6 +182,28 @@ namespace Shire.Core.Music.FeedFm
 
         public abstract bool ChangeToStationWithName(string internalName);
 
+        /// <summary>
+        /// The station is found by id in Stations and changed to by its internal name. This player
+        /// starts a station from its beginning; a player that can start part way overrides this.
+        /// </summary>
+        public virtual bool ChangeToStationWithId(string stationId, float startAt = 0)
+        {
+            var station = Stations?.Find(x => x?.Id == stationId);
+            return station != null && ChangeToStationWithName(station.InternalName);
+        }
+
+        protected bool IsWorkoutContextScheduled { get; private set; }
+
+        public void SetWorkoutContextScheduled(bool isScheduled)
+        {
+            IsWorkoutContextScheduled = isScheduled;
+        }
+
+        public virtual void LiveWorkoutStarting()
+        {
+            Play();
+        }
+
         public abstract void Stop();
 
         public abstract void Pause(PauseMusicType pauseMusicType = PauseMusicType.ManualPause);

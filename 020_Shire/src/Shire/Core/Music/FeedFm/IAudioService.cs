@@ -55,6 +55,18 @@ namespace Shire.Core.Music.FeedFm
         /// </summary>
         bool ChangeToStationWithName(string internalName);
         /// <summary>
+        /// Returns false when no station has that id; startAt is the offset in seconds to start at.
+        /// </summary>
+        bool ChangeToStationWithId(string stationId, float startAt = 0);
+        /// <summary>
+        /// Whether the workout being played is a scheduled (live) one.
+        /// </summary>
+        void SetWorkoutContextScheduled(bool isScheduled);
+        /// <summary>
+        /// A scheduled (live) workout is starting: its music starts with it.
+        /// </summary>
+        void LiveWorkoutStarting();
+        /// <summary>
         /// Queues the station so it plays next rather than switching now.
         /// </summary>
         Task<bool> QueueStationWithName(string internalName, CancellationToken cancellationToken = default(CancellationToken));

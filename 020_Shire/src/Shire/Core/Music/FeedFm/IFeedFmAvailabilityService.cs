@@ -15,5 +15,14 @@ namespace Shire.Core.Music.FeedFm
         bool ShouldUseStationChangeViewModels();
 
         bool ShouldShowStationChanger();
+
+        bool IsFeedFmTrainerSelectFeatureEnabledForDevice();
+
+        bool IsFeedFmTrainerFavoritesFeatureEnabledForDevice();
+
+        /// <summary>
+        /// Whether music starts enabled for a user who has not chosen.
+        /// </summary>
+        bool GetDefaultEnabledState();
     }
 }

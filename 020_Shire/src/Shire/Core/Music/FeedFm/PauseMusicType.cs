@@ -28,6 +28,7 @@ namespace Shire.Core.Music.FeedFm
         BleDisconnect,
         NoboDisconnect,
         Fueling,
-        Pairing
+        Pairing,
+        Other
     }
 }

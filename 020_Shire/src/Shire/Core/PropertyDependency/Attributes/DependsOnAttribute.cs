@@ -18,6 +18,12 @@ namespace Shire.Core.PropertyDependency.Attributes
         /// </summary>
         public ChangeTrigger Trigger { get; } = ChangeTrigger.Set;
 
+        /// <summary>
+        /// The member of the dependency that the marked member shows (e.g. a user's Username); the
+        /// dependency's own change raises the marked member.
+        /// </summary>
+        public string Path { get; set; }
+
         public DependsOnAttribute(params string[] dependProperties)
         {
             DependProperties = dependProperties ?? new string[0];
