@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Shire.Core.ConnectedApps.Api.DataObjects;
 using Shire.Core.ConnectedApps.Services;
 using Shire.Core.Services;
 
@@ -47,6 +48,11 @@ namespace Shire.Core.ConnectedApps
 		bool IsAndroidActivity { get; set; }
 
 		bool IsConnected { get; set; }
+
+		/// <summary>
+		/// Takes the user's integration for this app from the API; null means not connected.
+		/// </summary>
+		void Update(UserIntegrationResponse response);
 
 		/// <summary>
 		/// Only key presence is checked, so a Send or Receive entry mapped to false still counts; a

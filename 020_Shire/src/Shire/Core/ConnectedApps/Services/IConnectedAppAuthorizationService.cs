@@ -6,7 +6,8 @@ namespace Shire.Core.ConnectedApps.Services
     public interface IConnectedAppAuthorizationService
     {
         /// <summary>
-        /// Links or unlinks the connected app for the current user; AuthorizeAsync answers whether the link was made.
+        /// Links or unlinks the connected app for the current user; AuthorizeAsync answers whether the
+        /// link was made.
         /// </summary>
         Task<bool> AuthorizeAsync(CancellationToken cancellationToken = default);
         Task DeauthorizeAsync(CancellationToken cancellationToken = default);
