@@ -434,8 +434,7 @@ namespace Wolf.Core.ViewModels.Library
             backClickedSub?.Dispose();
             backClickedSub = null;
 
-            WebviewHolder = null;
-            
+            // The base lets go of the web view holder.
             base.Dispose();
         }
 
@@ -664,8 +663,7 @@ namespace Wolf.Core.ViewModels.Library
         {
             this.ShowSimpleConfirmationDialog(title: AppStrings.error,
                                               message: AppStrings.library_load_error,
-                                              okAction: null,
-                                              isAlert: false);
+                                              isWarning: false);
         }
 
         protected override async Task HandleNeedsRefresh(IRefreshPayload payload)

@@ -191,7 +191,7 @@ namespace Wolf.Core.ViewModels.Library
 			base.Dispose();
 		}
 
-		public override void BuildBridge(JavascriptBridge bridge)
+		public override void BuildBridge(IJavascriptBridge bridge)
 		{
 			base.BuildBridge(bridge);
 			bridge.Expose(@"WorkoutSelected", WorkoutSelected);

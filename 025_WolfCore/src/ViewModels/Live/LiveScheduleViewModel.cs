@@ -103,11 +103,11 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         this.wolfAnalytics = wolfAnalytics;
         
         AnalyticsSource = new AnalyticsSource(WorkoutSource.Live);
-        // Any workout started outside the default on-demand context marks this screen as left for
+        // A workout started from the live schedule (not on demand) marks this screen as left for
         // a live workout. That stops the "navigated away" analytics event in OnViewHidden.
         startedWorkoutSub = StartWorkoutService.WhenWorkoutStarted.Subscribe(workoutParams =>
         {
-            if (workoutParams.RunningContext != Shire.Core.Services.Playback.WorkoutRunnerContext.DefaultOnDemandContext)
+            if (workoutParams.WorkoutSource == WorkoutSource.Live)
             {
                 startedLiveWorkout = true;
             }
@@ -134,7 +134,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         // This navigation does not return early, so the preload and flag resets below still run.
         if (!IsLiveEnabled.Value)
         {
-            NavigateToDashboardViewModel(clearBackStack: true);
+            NavigateToDashboardViewModel(clearStack: true);
         }
 
         SetIsLoadingOnMainThread(true);

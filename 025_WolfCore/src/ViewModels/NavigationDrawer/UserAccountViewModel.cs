@@ -28,11 +28,24 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		protected readonly IFenrevioApiService api;
 		protected readonly IDialogPresenter dialogPresenter;
 
-		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter) : base(localSettings)
+		protected readonly Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor;
+
+		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter,
+			Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor = null) : base(localSettings)
 		{
 			this.api = api;
 			this.dialogPresenter = dialogPresenter;
+			this.failedUploadMonitor = failedUploadMonitor;
 			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
+		}
+
+		/// <summary>
+		/// A secondary-user operation's result (SecondaryOpStatus); the account screens reload their
+		/// lists on it.
+		/// </summary>
+		protected virtual System.Threading.Tasks.Task HandleSecondaryServiceResult(SecondaryOperationResult result)
+		{
+			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
 		private bool IsUserActive(INC<User> user)

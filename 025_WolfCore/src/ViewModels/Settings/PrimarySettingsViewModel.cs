@@ -129,7 +129,7 @@ namespace Wolf.Core.ViewModels.Settings
             if (!isUserLoggedIn)
             {
                 CreateAndPublishToastMessage("Must be logged in to set Lock Pin");
-                ShowLoginViewModel(null, runtimePermissionsRequired: true);
+                ShowLoginViewModel();
             }
             else if (isLockPinConfigured)
             {

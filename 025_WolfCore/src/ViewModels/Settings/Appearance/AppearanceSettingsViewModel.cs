@@ -93,7 +93,7 @@ namespace Wolf.Core.ViewModels.Settings.Appearance {
 				},
 				AppStrings.no.ToUpper(),
 				AppStrings.yes.ToUpper(),
-				onNegative: () => {
+				onCancel: () => {
 					// Declining rolls the selection back to the stored theme so the toggles match
 					// what is applied.
 					SelectedTheme.Value = themeService.AppTheme;

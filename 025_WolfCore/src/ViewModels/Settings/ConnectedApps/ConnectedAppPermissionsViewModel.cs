@@ -146,12 +146,14 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
                 return;
             }
             
-            var didUserConfirm = await ShowSimpleConfirmationDialogAsync(
+            // The dialog answers the confirm's task, or null when it is closed without confirming.
+            var didUserConfirm = await this.ShowSimpleConfirmationDialogAsync(
                 title: string.Format(AppStrings.settings_connected_apps_disconnect_title, 
                     connectedAppContainer.DisplayName),
                 message: AppStrings.settings_connected_apps_disconnect_subtitle,
-                confirmAction: AppStrings.settings_remove,
-                isDestructiveConfirmAction: true).ConfigureAwait(false);
+                onConfirm: (Action)null,
+                cancelButtonText: AppStrings.cancel.ToUpper(),
+                confirmButtonText: AppStrings.settings_remove).ConfigureAwait(false) != null;
 
             if (!didUserConfirm)
             {

@@ -81,10 +81,8 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 			if (!localSettings.IsBuiltIn && localSettings.Console?.ConsoleInfo == null)
 			{
 				ShowSimpleConfirmationDialog(AppStrings.machine_information.ToUpper(), AppStrings.machine_info_not_connected,
-					title2: string.Empty,
-					ok: AppStrings.ok.ToUpper(),
-					hideOnCancel: true,
-					hideOnConfirm: true);
+					AppStrings.ok.ToUpper(),
+					subtitle: string.Empty);
 				return;
 			}
 

@@ -106,7 +106,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
                     var user = await User.GetMe(api, true, false);
                     // forceLocalRefresh bypasses the locally held settings that the first load
                     // used.
-                    hrSettings = await user.GetHeartRateSettings(api, forceRefresh: true);
+                    hrSettings = await user.GetHeartRateSettings(api, forceLocalRefresh: true);
                     UpdateValues();
                 }
                 catch (Exception e)
@@ -131,12 +131,12 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             {
                 // Connection errors get their own message and are not logged. Either dialog closes
                 // this screen through DoClose.
-                ShowSimpleConfirmationDialog(AppStrings.error, AppStrings.internet_connection_error, DoClose, "", (AppStrings.ok.ToUpper()), null, isCancelable: true, showCancelX: true);
+                ShowSimpleConfirmationDialog(AppStrings.error, AppStrings.internet_connection_error, DoClose, "", (AppStrings.ok.ToUpper()), null, cancellable: true);
             }
             catch (Exception e)
             {
                 Log.Error(nameof(MyHeartRateZoneViewModel), "Error initializing HR values", e);
-                ShowSimpleConfirmationDialog(AppStrings.error, AppStrings.settings_sync_error, DoClose, "", (AppStrings.ok.ToUpper()), null, isCancelable: true, showCancelX: true);
+                ShowSimpleConfirmationDialog(AppStrings.error, AppStrings.settings_sync_error, DoClose, "", (AppStrings.ok.ToUpper()), null, cancellable: true);
             }
             finally
             {

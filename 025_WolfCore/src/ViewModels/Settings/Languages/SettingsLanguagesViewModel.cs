@@ -86,7 +86,7 @@ namespace Wolf.Core.ViewModels.Settings.Languages
                 reloadDashboardAfterLanguageChangeSub = changeLanguageService.WhenLanguageChanged.SubscribeWithErrorLogging(_ =>
                 {
                     webviewHolderFactory.WebviewHolderStore.FlushAll();
-                    NavigateToDashboardViewModel(showStartButton: false);
+                    NavigateToDashboardViewModel();
                     reloadDashboardAfterLanguageChangeSub.Dispose();
                 });
             }

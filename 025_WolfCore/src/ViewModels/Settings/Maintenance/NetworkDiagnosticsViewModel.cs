@@ -114,14 +114,13 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
 
             if (error == null)
             {
-                // Success keeps the dialog in navigation history; errors pass ignoreHistory: true
-                // and attach a readable error code.
-                this.ShowSimpleConfirmationDialog(AppStrings.settings_network_diagnostics_scan_success_title, message, (AppStrings.okay_title.ToUpper()), null, ignoreHistory: false);
+                // Errors attach a readable error code as the subtitle.
+                this.ShowSimpleConfirmationDialog(AppStrings.settings_network_diagnostics_scan_success_title, message, (AppStrings.okay_title.ToUpper()), subtitle: null);
             }
             else
             {
                 this.ShowSimpleConfirmationDialog(AppStrings.settings_network_diagnostics_title.ToUpper(), message, AppStrings.close,
-                errorCode.HumanReadable(), ignoreHistory: true);
+                subtitle: errorCode.HumanReadable());
             }
 
             // Every result closes the screen, so one analysis runs per opening.
