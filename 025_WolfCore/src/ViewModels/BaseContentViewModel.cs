@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.ShireMvx;
+using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.Wifi;
@@ -15,6 +17,11 @@ namespace Wolf.Core.ViewModels
 {
 	public abstract partial class BaseContentViewModel : UserAccountViewModel
 	{
+		protected BaseContentViewModel(ILocalSettings localSettings, fenreVio.Api.IFenrevioApiService api, IDialogPresenter dialogPresenter, IFailedUploadMonitor failedUploadMonitor)
+			: base(localSettings, api, dialogPresenter, failedUploadMonitor)
+		{
+		}
+
 		/// <summary>
 		/// A new command is created on every read of this property.
 		/// </summary>

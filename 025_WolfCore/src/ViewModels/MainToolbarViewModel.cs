@@ -19,6 +19,10 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using Wolf.Core.Services;
+using Wolf.Core.Services.Refreshing;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
 using Pelrenia.Core;
@@ -83,7 +87,7 @@ namespace Wolf.Core.ViewModels
 		public readonly INC<string> HeaderToolbarText = new NC<string>();
 		#endregion
 
-		private readonly ToolbarMode defaultMode;
+		private ToolbarMode defaultMode;
 
 		private readonly IBleConsoleService bleConsoleService;
 
@@ -133,6 +137,107 @@ namespace Wolf.Core.ViewModels
 				$"prevConsoleType has been initialized with ConsoleType: {prevConsoleType}"
 			);
 		}
+
+		#region The toolbar pages of the newer web views (library, live schedule, trophy case)
+
+		protected readonly IFailedUploadMonitor failedUploadMonitor;
+		protected readonly IModalityChangeService modalityChangeService;
+		protected readonly IWebViewUrlParameterService webViewUrlParameterService;
+		protected readonly IUpgradeService upgradeService;
+		protected readonly IWebviewSettings webviewSettings;
+
+		/// <summary>
+		/// The form the web-view pages take: the services their pages read (the console comes from
+		/// the current console service, as for every view model).
+		/// </summary>
+		protected MainToolbarViewModel(
+			ILocalSettings settings,
+			IFeatureFlagManager featureFlagManager,
+			ToolbarMode defaultMode,
+			IFenrevioApiService fenrevioApi,
+			IFailedUploadMonitor failedUploadMonitor,
+			IModalityChangeService modalityChangeService,
+			IWebViewUrlParameterService webViewUrlParameterService,
+			IUpgradeService upgradeService = null,
+			IWebviewSettings webviewSettings = null,
+			ICurrentConsoleService currentConsoleService = null
+		) : this(settings, featureFlagManager, defaultMode, fenrevioApi, Mvx.CanResolve<IWifiIconService>() ? Mvx.Resolve<IWifiIconService>() : null)
+		{
+			this.failedUploadMonitor = failedUploadMonitor;
+			this.modalityChangeService = modalityChangeService;
+			this.webViewUrlParameterService = webViewUrlParameterService;
+			this.upgradeService = upgradeService;
+			this.webviewSettings = webviewSettings;
+		}
+
+		/// <summary>
+		/// The workout type (modality) the page opens on, and the page's deep link, as the page's
+		/// navigation asked.
+		/// </summary>
+		public string InitialModality { get; set; }
+		public string DeepLink { get; set; }
+
+		public readonly INC<bool> IsLiveEnabled = new NC<bool>();
+		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>();
+		public readonly INC<bool> ShowHeaderShadow = new NC<bool>();
+
+		/// <summary>
+		/// The native workout-type picker is shown over the page only where the console can change
+		/// its workout type (a non-connected console standing in for several machines).
+		/// </summary>
+		protected bool GetIsNativeModalitySelectorVisible => modalityChangeService?.HybridConsoleOverride != null;
+
+		/// <summary>
+		/// The tab this page selects (and goes back to when shown again).
+		/// </summary>
+		protected void SetDefaultToolbarMode(ToolbarMode mode)
+		{
+			defaultMode = mode;
+			Mode.Value = mode;
+		}
+
+		/// <summary>
+		/// Opens the navigation drawer.
+		/// </summary>
+		public ICommand HamburgerButtonClicked => new MvxCommand(OnProfileButtonClicked);
+
+		/// <summary>
+		/// The flags the toolbar shows its tabs by, read again when they change.
+		/// </summary>
+		public virtual void UpdateFeatureFlags()
+		{
+			IsLiveEnabled.Value = FeatureFlagManager?.IsFeatureEnabled(IsTablet ? FeatureFlags.LiveWorkoutTablet : FeatureFlags.LiveWorkoutPhone, false) ?? false;
+		}
+
+		/// <summary>
+		/// Something the page shows changed (a workout logged, the user, the console): the page is
+		/// loaded again.
+		/// </summary>
+		protected virtual Task HandleNeedsRefresh(IRefreshPayload payload)
+		{
+			Log.Trace(LogTag, $"Refresh needed: {payload?.Cause}");
+			HardResetNavigation();
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// The console's workout type changed: the page is loaded again for it.
+		/// </summary>
+		protected virtual Task RefreshAfterModalityChange()
+		{
+			return HandleNeedsRefresh(null);
+		}
+
+		/// <summary>
+		/// The page's web address: the WallE page's flag when it names one, else the older page's.
+		/// </summary>
+		public static string GetWallEUrlWhenNeed(IFeatureFlagManager featureFlagManager, FeatureFlags wallEUrlFlag, FeatureFlags defaultUrlFlag)
+		{
+			var wallEUrl = featureFlagManager?.GetString(wallEUrlFlag);
+			return string.IsNullOrWhiteSpace(wallEUrl) ? featureFlagManager?.GetString(defaultUrlFlag) : wallEUrl;
+		}
+
+		#endregion
 
 		/// <summary>
 		/// Runs on every show: the mode resets to the default, then user, header and premium status
@@ -270,7 +375,7 @@ namespace Wolf.Core.ViewModels
 
 		protected virtual Task<User> GetUser()
 		{
-			return User.GetMe(fenrevioApi, async: true, forceRefresh: true);
+			return User.GetMe(fenrevioApi, true, true);
 		}
 
 		protected virtual void OnDashboardButtonClicked()
@@ -418,7 +523,7 @@ namespace Wolf.Core.ViewModels
 		void DirectUserBasedOnPremiumStatusAndConnectivity<TViewModel>() where TViewModel: IMvxViewModel
 		{
 			// Redirect only when there is an internet connection; non-premium users are sent to the membership, marketing or login page.
-			if (Connectivity.Plugin.CrossConnectivity.Current.IsConnected)
+			if (global::Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
 			{
 				if (IsPremiumUser.Value.HasValue)
 				{

@@ -14,6 +14,11 @@ namespace Pelrenia.Core.Ble.Service
         /// </summary>
         void RequestEnableBluetooth(bool notifyIfCannotEnable, string currentScreen = null, Action onCancel = null);
 
+        /// <summary>
+        /// True when the radio is on; otherwise asks to turn it on (as RequestEnableBluetooth) and answers false.
+        /// </summary>
+        bool CheckAndRequestBluetooth(bool notifyIfCannotEnable, string currentScreen = null, Action onCancel = null);
+
         IObservable<bool> WhenBluetoothRadioEnabledChanged { get; }
     }
 }

@@ -214,7 +214,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 
             SetUpConsoleInitializedSub();
 
-            if (localSettings.IsBuiltinClub)
+            if (IsBuiltInClubUnit)
             {
                 // Only built-in club consoles watch for logout.
                 loggingOutSub = fenrevioApi.WhenLoggingOut
@@ -379,9 +379,9 @@ namespace Wolf.Core.ViewModels.Dashboard
         /// program, or is idle or failed-to-start with RunningTime above zero. Other machines use
         /// IsInRecoverableWorkout. A null CurrentConsoleType counts as non-aerobic.
         /// </summary>
-        public static bool CheckShouldRecoverForBuiltIn(ILocalSettings settings, IConsoleBasicInfo basicConsoleInfo)
+        public static bool CheckShouldRecoverForBuiltIn(ILocalSettings settings, Shire.Core.FitPro.Console.IConsoleBasicInfo basicConsoleInfo)
         {
-            var isAerobicMachine = settings.CurrentConsoleType == null ? false : settings.CurrentConsoleType.GetValueOrDefault().IsAerobicMachine();
+            var isAerobicMachine = settings.LastKnownConsoleType.IsAerobicMachine();
             var inRecoverableWorkout = basicConsoleInfo.IsInRecoverableWorkout();
             var inPausedStaticIdleOrRunning = basicConsoleInfo.IsInState(ConsoleState.SettingsChange, ConsoleState.LaunchingProgram)
                 || (basicConsoleInfo.IsInState(ConsoleState.Idle, ConsoleState.FailedToStartProgram) && basicConsoleInfo.RunningTime > 0);
@@ -512,7 +512,7 @@ namespace Wolf.Core.ViewModels.Dashboard
         {
             // Logged-out users on built-in club consoles get a dedicated dialog instead of the
             // login screen.
-            if (localSettings.IsBuiltinClub && !fenrevioApi.HasLoggedInUser)
+            if (IsBuiltInClubUnit && !fenrevioApi.HasLoggedInUser)
             {
                 ShowDialogViewModel<ClubLoggedOutFavoritesDialogViewModel>(null);
                 return;

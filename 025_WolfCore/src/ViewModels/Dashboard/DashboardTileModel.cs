@@ -90,7 +90,7 @@ namespace Wolf.Core.ViewModels.Dashboard
             // HasLoggedInUser is checked first so CurrentlyAuthenticatedUser is never read without
             // a signed-in user; any subscription type other than the enum default counts as
             // premium.
-            get { return fenrevioApi.HasLoggedInUser && fenrevioApi.CurrentlyAuthenticatedUser.SubscriptionType != default(SubscriptionType); }
+            get { return fenrevioApi.HasLoggedInUser && fenrevioApi.CurrentlyAuthenticatedUser.SubscriptionType != default(fenreVio.Api.DataObjects.User.SubscriptionTypes); }
         }
 
         public Drawing.Color DescriptionTextColor

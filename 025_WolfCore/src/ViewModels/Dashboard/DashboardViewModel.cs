@@ -11,6 +11,7 @@ using static fenreVio.Api.DataObjects.WorkoutOfTheDay;
 using fenreVio.Api.Environments;
 using fenreVio.Api.Support;
 using fenreVio.Logger;
+using fenreVio.Collections;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
@@ -486,7 +487,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 		/// also need InRecovery or Running, or stopped/press-start with RunningTime above zero, so
 		/// a workout that never ran is not recovered.
 		/// </summary>
-		public static bool CheckShouldRecoverForBuiltIn(ILocalSettings settings, IConsoleBasicInfo basicConsoleInfo)
+		public static bool CheckShouldRecoverForBuiltIn(ILocalSettings settings, Shire.Core.FitPro.Console.IConsoleBasicInfo basicConsoleInfo)
 		{
 			var isAerobicConsole = settings.Console?.ConsoleInfo?.MachineType.IsAerobicMachine() == true;
 			var inRecoverableWorkout = basicConsoleInfo.IsInRecoverableWorkout();

@@ -129,10 +129,10 @@ namespace Wolf.Core.ViewModels.DrawMap
 				}
 			};
 
-			Workout savedWorkout = null;
+			string savedWorkoutId = null; // Create answers the id the service gave the workout
 			try
 			{
-				savedWorkout = await workout.Create(_api);
+				savedWorkoutId = await workout.Create(_api);
 				SaveSuccessful.Value = true;
 			}
 			catch (Exception e)
@@ -156,14 +156,14 @@ namespace Wolf.Core.ViewModels.DrawMap
 			IsSaving.Value = false;
 
 
-			// savedWorkout is only non-null when Create did not throw, and that is exactly when
+			// savedWorkoutId is only non-null when Create did not throw, and that is exactly when
 			// SaveError stays false.
 			if (!SaveError.Value)
 			{
 				_analytics?.SavedDrawMap();
 				var nav = new PreWorkoutViewModel.NavObject
 			    {
-                    WorkoutId = savedWorkout.Id,
+                    WorkoutId = savedWorkoutId,
 					WorkoutSource = WorkoutSource.DrawMap,
 			        DashboardIndex = -1
 			    };

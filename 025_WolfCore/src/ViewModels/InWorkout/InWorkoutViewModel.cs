@@ -31,6 +31,7 @@ using Wolf.Core.Services.WorkoutContainer.Pages.Sliders;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.LogScreen;
 using Wolf.Core.Util;
+using Wolf.Core.Music.ViewModels;
 using fenreVio.Video;
 
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;

@@ -17,6 +17,7 @@ using MvvmCross.FieldBinding;
 using fenreVio.Api;
 using Pelrenia.Core.Util;
 using Shire.Core.FitPro.Console;
+using Shire.Core.Extensions;
 
 namespace Wolf.Core.ViewModels.LockScreen
 {
@@ -47,6 +48,7 @@ namespace Wolf.Core.ViewModels.LockScreen
         protected override int SecondsBetweenPositionMoves => 60; // how many seconds between moving the video around
         protected override int SecondsBetweenImageChanges => 120; // how many seconds between changing output image
         protected override int NumPositions => 5;
+        protected override int NumImages => 5; // the screen saver's images, as the safety-key screen's
         public override bool ShouldInterceptConsoleStartButton => true;
 
         // uxbindings
@@ -302,7 +304,7 @@ namespace Wolf.Core.ViewModels.LockScreen
             }
             // special case #2, set intented destination to Account Selection
             if (IsAccountSelectionAvailable &&
-                !(bvr.CurrentMainViewModel is AccountSelectionViewModel))
+                !(MvvmCross.Platform.Mvx.Resolve<IDialogPresenter>().CurrentMainViewModel is AccountSelectionViewModel))
             {
                 // Records the destination for the lock screen handler; this path does not call
                 // DoClose here.
@@ -314,6 +316,13 @@ namespace Wolf.Core.ViewModels.LockScreen
             DoClose();
             NavigateToDashboardViewModel(null, true);
         }
+
+        /// <summary>
+        /// Several people can use a built-in (not club) console, each picking their account.
+        /// </summary>
+        bool IsAccountSelectionAvailable => (deviceInfo?.IsBuiltIn ?? false) && !(currentConsoleService?.IsBuiltinClub ?? false) && api.HasLoggedInUser;
+
+        void NavigateToAccountSelectionViewModel() => ShowViewModel<AccountSelectionViewModel>(null, ShireViewParams.ClearStackToRequested());
 
         // local
         void UpdatePauseTimeRemaining(int remaining)

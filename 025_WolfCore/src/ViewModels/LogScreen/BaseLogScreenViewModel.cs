@@ -486,7 +486,7 @@ namespace Wolf.Core.ViewModels.LogScreen
                     // delete drop it from the queue.
                     stackedActivityLogGuid = await uploadWorkoutLogsService?.AddLog(ActivityLog);
                     // Despite its name, this is true only on Android with a live connection.
-                    var hasWifiOrIsAndroid = Acr.DeviceInfo.DeviceInfo.Hardware.OS == OperatingSystemType.Android && Connectivity.IsConnected;
+                    var hasWifiOrIsAndroid = Acr.DeviceInfo.DeviceInfo.Hardware.OS == OperatingSystemType.Android && (connectivity?.IsConnected ?? false);
                     // The dialog closes the screen everywhere except on an Android tablet with no
                     // connection, where it stays on the log screen.
                     var bounceLogScreenToDashboard = !(Acr.DeviceInfo.DeviceInfo.Hardware.OS == OperatingSystemType.Android) || hasWifiOrIsAndroid || !IsTablet;
@@ -499,7 +499,7 @@ namespace Wolf.Core.ViewModels.LogScreen
             }
         }
 
-        protected void DisplayWorkoutNotSavedErrorMessage(string errMsg, bool bounceToDashboard)
+        protected void DisplayWorkoutNotSavedErrorMessage(string errMsg, bool bounceToDashboard = true)
         {
             // At most one not-saved dialog is shown, and none once the screen is closing.
             if (!string.IsNullOrEmpty(errMsg) && !HasFailedAlready && !HasNavigatedAway)
@@ -636,14 +636,9 @@ namespace Wolf.Core.ViewModels.LogScreen
                 }
                 else 
                 {
-                    //delete the log
-                    if (await ActivityLog.Delete(fenrevioApi, ActivityLogId))
-                        isDeleted = true;
-                    else
-                    {
-                        isDeleted = false;
-                        Log.Trace(LogTag, $"Could not delete activity log {ActivityLogId}", null);
-                    }
+                    //delete the log (through the service, which tells its watchers; a failure throws to the catch below)
+                    await fenrevioApi.DeleteActivityLog(ActivityLogId);
+                    isDeleted = true;
                 }
             }
             catch (Exception ex)
@@ -688,7 +683,7 @@ namespace Wolf.Core.ViewModels.LogScreen
             // close the screen only once.
             HasNavigatedAway = true;
 
-            ShireViewParams.AnimateTransition(false, null).AnimateClose(false);
+            ShireViewParams.AnimateTransition(false).AnimateClose(false);
 
             // Only a post-workout screen goes back to the dashboard; one opened from history or
             // the feed just closes.

@@ -7,8 +7,6 @@ namespace Wolf.Core.ViewModels.LogScreen {
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Analytics;
-    using global::Core.Analytics.Wolf;
-    using global::Core.Services.Offline;
     using fenreVio.Api;
     using fenreVio.Api.DataObjects;
     using fenreVio.Api.Gateway;

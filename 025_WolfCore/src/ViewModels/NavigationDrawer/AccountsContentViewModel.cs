@@ -28,6 +28,11 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		public ICommand AddAccountClicked => new MvxCommand(DoShowAddUser);
 		public ICommand NavManageAccounts => new MvxCommand(DoNavManageAccounts);
 
+		/// <summary>
+		/// The signed-in accounts, the active one first.
+		/// </summary>
+		public System.Collections.ObjectModel.ObservableCollection<UserAccountMenuItemModel> Users { get; } = new System.Collections.ObjectModel.ObservableCollection<UserAccountMenuItemModel>();
+
 		public readonly INC<int> UserCount = new NC<int>(1);
 		public readonly INC<bool> IsFamilyPlan = new NC<bool>();
 

@@ -110,7 +110,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 				// Only tablets that are not strength mirrors, and only when the color scheme
 				// switch is on. A missing build version service counts as off.
 				if (IsTablet &&
-					(BuildVersionService?.IsFeatureEnabled(FeatureFlags.WolfColorSchemeFeature, false) ?? false) && !deviceInfo.IsStrengthMirror)
+					(featureFlagManager?.IsFeatureEnabled(FeatureFlags.WolfColorSchemeFeature, false) ?? false) && !deviceInfo.IsStrengthMirror)
 				{  
 					return !deviceInfo.UseHeadlessBikeTheme;
 				}
@@ -119,12 +119,12 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			}
 		}
 
-		public bool ShowShopSection => BuildVersionService.IsFeatureEnabled(FeatureFlags.ShowShopSectionInNavigationDrawer);
+		public bool ShowShopSection => featureFlagManager.IsFeatureEnabled(FeatureFlags.ShowShopSectionInNavigationDrawer);
 
 		[DependsOn(nameof(HasLoggedInUser))]
 		public bool HasLoggedInUserNonClub => HasLoggedInUser && !currentConsoleService.IsBuiltinClub;
 
-		public bool IsWhatsNewItemVisible => BuildVersionService.IsFeatureEnabled(FeatureFlags.FeatureAnnouncementsEnabled);
+		public bool IsWhatsNewItemVisible => featureFlagManager.IsFeatureEnabled(FeatureFlags.FeatureAnnouncementsEnabled);
 
 		[DependsOn(nameof(LoggedInUser))]
 		public bool IsBuiltInCoachPlusUser =>
@@ -159,6 +159,11 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 				return false;
 			}
 		}
+
+		/// <summary>
+		/// Several people can use a built-in (not club) console, each picking their account.
+		/// </summary>
+		bool ShouldShowAccountSelection() => deviceInfo.IsBuiltIn && !currentConsoleService.IsBuiltinClub && HasLoggedInUser;
 
 		public readonly INC<int> BluetoothAccessoriesCount;
 
@@ -233,7 +238,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 
 		private void OnShopAccessoriesButtonClicked()
 		{
-			var buildVersionService = this.BuildVersionService;
+			var buildVersionService = this.featureFlagManager;
 			
 			var shopUrl = buildVersionService.GetString(FeatureFlags.ShopFENREVIOWebviewUrl);
 			// A null or empty configured URL falls back to the default shop address.
@@ -309,7 +314,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			ShowViewModel<CloseableWebViewViewModel>(new CloseableWebViewViewModel.NavObject
 			{
 				LogTag = "WebView",
-				Url = BuildVersionService.GetString(FeatureFlags.WhatsNewWebViewUrl),
+				Url = featureFlagManager.GetString(FeatureFlags.WhatsNewWebViewUrl),
 			});
 		}
 		
@@ -333,7 +338,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 				ShowViewModel<SettingsWifiViewModel>();
 			}
 			else if (Mvx.TryResolve(out IBleRadioStatusService? bleRadioService) &&
-			         bleRadioService.CheckAndRequestBluetooth(true, GetCaller()))
+			         bleRadioService.CheckAndRequestBluetooth(true, GetType().Name))
 			{
 				var bleDialogInit = new BleDialogInitializationData
 				{
@@ -363,7 +368,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			ShowViewModel<CloseableWebViewViewModel>(new CloseableWebViewViewModel.NavObject
 			{
 				LogTag = "WebView",
-				Url = BuildVersionService.GetString(FeatureFlags.WolfHelpWebViewUrl),
+				Url = featureFlagManager.GetString(FeatureFlags.WolfHelpWebViewUrl),
 			});
 		}
 
@@ -393,7 +398,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 
 			// The profile only opens for a signed-in user with an internet connection. Otherwise
 			// the tap is ignored and the guard stays clear.
-			if (HasLoggedInUser && ConnectedToInternet.Value)
+			if (HasLoggedInUser && (connectivity?.IsConnected ?? false))
 			{
 				navigationInProgress = true;
 				DoClose();

@@ -7,6 +7,7 @@ using PropertyChanged;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using DependsOnAttribute = PropertyChanged.DependsOnAttribute;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
@@ -33,6 +34,24 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			this.api = api;
 			this.dialogPresenter = dialogPresenter;
 			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
+		}
+
+		protected readonly IFailedUploadMonitor failedUploadMonitor;
+
+		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter, IFailedUploadMonitor failedUploadMonitor)
+			: this(localSettings, api, dialogPresenter)
+		{
+			this.failedUploadMonitor = failedUploadMonitor;
+		}
+
+		/// <summary>
+		/// A secondary-user operation ended: the signed-in user is read again (its accounts may have
+		/// changed); subclasses then reload what they list.
+		/// </summary>
+		protected virtual System.Threading.Tasks.Task HandleSecondaryServiceResult(SecondaryOperationResult result)
+		{
+			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
+			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
 		private bool IsUserActive(INC<User> user)

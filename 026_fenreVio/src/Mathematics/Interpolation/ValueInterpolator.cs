@@ -63,6 +63,18 @@ namespace fenreVio.Mathematics.Interpolation
 		}
 
 		/// <summary>
+		/// Stops the steps (Start runs them again from where they were).
+		/// </summary>
+		public void Stop()
+		{
+			lock (sync)
+			{
+				timer?.Dispose();
+				timer = null;
+			}
+		}
+
+		/// <summary>
 		/// Runs one step; the timer calls it.
 		/// </summary>
 		protected void Tick()

@@ -162,7 +162,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
 
             // Without a running console the weight is only stored in DataManager; the modals close
             // in either case.
-            if (WcApp.WorkoutContainer?.WorkoutRunner?.Console != null)
+            if (workoutSettings.WorkoutContainer?.WorkoutRunner?.Console != null)
             {
                 await SetConsoleWeight(selectedWeight)
                     .ConfigureAwait(false);
@@ -175,7 +175,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
         {
             try
             {
-                IFitnessConsole console = WcApp.WorkoutContainer?.WorkoutRunner?.Console;
+                IFitnessConsole console = workoutSettings.WorkoutContainer?.WorkoutRunner?.Console;
 
                 if (console != null)
                 {

@@ -35,7 +35,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
 
         #region Computed properties
 
-        private Shire.Core.Services.Playback.IWorkoutRunner WorkoutRunner => WcApp?.WorkoutContainer?.WorkoutRunner;
+        private Shire.Core.Services.Playback.IWorkoutRunner WorkoutRunner => workoutSettings?.WorkoutContainer?.WorkoutRunner;
 
         private bool IsConsoleInWarmup => currentConsoleService?.Console.LatestBasicInfo?.IsInState(ConsoleState.Warmup) == true;
 
@@ -48,7 +48,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
         {
             VideoService = videoService;
 
-            IWorkoutContainer workoutContainer = WcApp?.WorkoutContainer;
+            IWorkoutContainer workoutContainer = workoutSettings?.WorkoutContainer;
             if (workoutContainer == null)
             {
                 Log.Error(LogTags.Workout, "WorkoutContainer null while constructing InWorkoutWarmCoolViewModel");
