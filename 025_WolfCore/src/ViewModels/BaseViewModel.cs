@@ -92,6 +92,12 @@ namespace Wolf.Core.ViewModels
         protected IWifiService wifiService => aip;
         protected IConnectivity connectivity => aiq;
         public virtual bool IsStrengthMirror => deviceInfo?.IsStrengthMirror == true;
+
+        /// <summary>
+        /// Whether this screen takes the console's start key for itself (a lock or account screen
+        /// over the console); most screens let it start a workout.
+        /// </summary>
+        public virtual bool ShouldInterceptConsoleStartButton => false;
         public bool IsBuiltInClubUnit => currentConsoleService?.IsBuiltinClub == true;
         public bool IsAndroidBuiltIn() => localSettings.IsBuiltIn && Mvx.TryResolve(out IHardwareInfo hardwareInfo) && hardwareInfo.IsAndroid;
         public readonly INC<bool> IsLoading = new NC<bool>(false);

@@ -223,7 +223,7 @@ namespace Wolf.Core.ViewModels
 		/// <summary>
 		/// The console's workout type changed: the page is loaded again for it.
 		/// </summary>
-		protected virtual Task RefreshAfterModalityChange()
+		public virtual Task RefreshAfterModalityChange()
 		{
 			return HandleNeedsRefresh(null);
 		}

@@ -179,15 +179,15 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
             // configuration leaves it hidden.
             CornerMetricVisible.Value =
                 consoleConfig?.HudCornerMetric?.MetricIsAppropriateForConsole(
-                    currentConsoleService.ActiveConsole) == true;
+                    localSettings.Console) == true;
 
             // Both side metrics must be configured and suitable for the active console, or the
             // single bottom layout is kept.
             UseDualBottomMetrics.Value =
                 consoleConfig?.HudSideMetric1?.MetricIsAppropriateForConsole(
-                    currentConsoleService.ActiveConsole) == true &&
+                    localSettings.Console) == true &&
                 consoleConfig?.HudSideMetric2?.MetricIsAppropriateForConsole(
-                    currentConsoleService.ActiveConsole) == true;
+                    localSettings.Console) == true;
         }
 
         /// <summary>
