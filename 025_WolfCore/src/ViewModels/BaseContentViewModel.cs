@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.ShireMvx;
+using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.Wifi;
@@ -15,12 +17,9 @@ namespace Wolf.Core.ViewModels
 {
 	public abstract partial class BaseContentViewModel : UserAccountViewModel
 	{
-		protected readonly Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor;
-
-		protected BaseContentViewModel(Wolf.Core.Services.ILocalSettings localSettings, fenreVio.Api.IFenrevioApiService api, IDialogPresenter dialogPresenter,
-			Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor = null) : base(localSettings, api, dialogPresenter)
+		protected BaseContentViewModel(ILocalSettings localSettings, fenreVio.Api.IFenrevioApiService api, IDialogPresenter dialogPresenter, IFailedUploadMonitor failedUploadMonitor)
+			: base(localSettings, api, dialogPresenter, failedUploadMonitor)
 		{
-			this.failedUploadMonitor = failedUploadMonitor;
 		}
 
 		/// <summary>

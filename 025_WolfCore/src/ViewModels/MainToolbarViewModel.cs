@@ -92,8 +92,8 @@ namespace Wolf.Core.ViewModels
 		/// The header casts a shadow (the view's elevation); ViewModelHasHeaderShadow is this screen's
 		/// own wish, which the page may change.
 		/// </summary>
-		public readonly INC<bool> ShowHeaderShadow = new NC<bool>(true);
-		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>(true);
+		public readonly INC<bool> ShowHeaderShadow = new NC<bool>();
+		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>();
 
 		/// <summary>
 		/// The live classes tab is offered (its flag).
@@ -103,13 +103,13 @@ namespace Wolf.Core.ViewModels
 		/// <summary>
 		/// Opens the navigation drawer.
 		/// </summary>
-		public ICommand HamburgerButtonClicked => new MvxCommand(() => ShowViewModel<NavigationDrawer.NavigationDrawerViewModel>());
+		public ICommand HamburgerButtonClicked => new MvxCommand(OnProfileButtonClicked);
 
 		/// <summary>
-		/// The native modality selector shows over the page only when the page has none of its own
-		/// (no WallE page).
+		/// The native workout-type picker is shown over the page only where the console can change
+		/// its workout type (a non-connected console standing in for several machines).
 		/// </summary>
-		protected bool GetIsNativeModalitySelectorVisible => !IsWallEUrl(WebviewUrl.Value);
+		protected bool GetIsNativeModalitySelectorVisible => modalityChangeService?.HybridConsoleOverride != null;
 
 		protected readonly IModalityChangeService modalityChangeService;
 		protected readonly IUpgradeService upgradeService;
@@ -122,13 +122,6 @@ namespace Wolf.Core.ViewModels
 			var wallEUrl = featureFlagManager?.GetString(wallEUrlFlag);
 			return string.IsNullOrWhiteSpace(wallEUrl) ? featureFlagManager?.GetString(defaultUrlFlag) : wallEUrl;
 		}
-
-		bool IsWallEUrl(string url) => !string.IsNullOrWhiteSpace(url)
-			&& new[] { FeatureFlags.WallEDashboardUrl, FeatureFlags.WallELibraryUrl, FeatureFlags.WallELiveUrl }
-				.Select(f => FeatureManagerOrNull?.GetString(f))
-				.Any(u => !string.IsNullOrWhiteSpace(u) && url.StartsWith(u, StringComparison.OrdinalIgnoreCase));
-
-		IFeatureFlagManager FeatureManagerOrNull => FeatureFlagManager;
 
 		/// <summary>
 		/// Live classes are offered per device kind (their phone and tablet flags).

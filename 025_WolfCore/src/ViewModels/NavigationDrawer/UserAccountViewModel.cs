@@ -7,6 +7,7 @@ using PropertyChanged;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using DependsOnAttribute = PropertyChanged.DependsOnAttribute;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
@@ -40,11 +41,12 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		}
 
 		/// <summary>
-		/// A secondary-user operation's result (SecondaryOpStatus); the account screens reload their
-		/// lists on it.
+		/// A secondary-user operation ended: the signed-in user is read again (its accounts may have
+		/// changed); subclasses then reload what they list.
 		/// </summary>
 		protected virtual System.Threading.Tasks.Task HandleSecondaryServiceResult(SecondaryOperationResult result)
 		{
+			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
 			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
