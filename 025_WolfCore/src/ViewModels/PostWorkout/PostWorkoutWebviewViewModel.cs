@@ -566,8 +566,9 @@ namespace Wolf.Core.ViewModels.PostWorkout
 					activityLogId,
 					workoutContext,
 					deviceInfo.IsTablet,
-					leaderBoardEnabled: leaderBoardEnabled,
-					workoutSource: Analytics.WorkoutSource.NA.ToString());
+					shouldDisplayRepeat: false,
+					leaderboardEnabled: leaderBoardEnabled,
+					referralSource: Analytics.WorkoutSource.NA.ToString());
 				// Tells the bridge which JavaScript method receives this config.
 				config[JavascriptBridge.MethodToSetConfigs] = WebViewMethodInitializeApp;
 				return config;
