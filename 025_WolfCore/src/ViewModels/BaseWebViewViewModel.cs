@@ -429,6 +429,16 @@ namespace Wolf.Core.ViewModels
                 }
                 return webviewHolder;
             }
+            protected set
+            {
+                // Null lets the held web view go (the store keeps or flushes it); a holder is taken
+                // over as if fetched.
+                DetachHolder();
+                if (value != null)
+                {
+                    AttachHolder(value);
+                }
+            }
         }
 
         void AttachHolder(WebviewHolder holder)
