@@ -193,6 +193,15 @@ namespace Shire.Core.Util
             return GetAverage(type, filteredList, timeInterval, currentRunningTime);
         }
 
+        /// <summary>
+        /// The highest heart rate the workout read, in beats per minute (0 with no reading).
+        /// </summary>
+        public System.Threading.Tasks.Task<int> GetMaxHeartRate()
+        {
+            var pulses = PulseChanges.ToList();
+            return System.Threading.Tasks.Task.FromResult(pulses.Count == 0 ? 0 : (int)Math.Round(pulses.Max(x => x.Item2)));
+        }
+
         public double GetAverageSpm(double currentRunningTime = 0, AverageType type = AverageType.Weighted, double timeInterval = DefaultInterpolationAverageInterval)
         {
             return GetAverage(type, StrokePerMinChanges, timeInterval, currentRunningTime);
