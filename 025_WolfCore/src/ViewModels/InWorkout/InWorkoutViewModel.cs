@@ -31,6 +31,7 @@ using Wolf.Core.Services.WorkoutContainer.Pages.Sliders;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.LogScreen;
 using Wolf.Core.Util;
+using Wolf.Core.Music.ViewModels;
 using fenreVio.Video;
 
 using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
@@ -626,7 +627,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             Log.Trace("Workout", "Stop button tapped");
             this.localSettings.WorkoutContainer?.WorkoutRunner?.Stop();
         }
-        protected Services.IVideoBufferMonitoringService videoBufferService;
+        protected Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService videoBufferService;
         protected readonly IBleRadioStatusService bleRadioStatusService;
         protected readonly IBleConsoleService bleConsoleService;
         protected readonly IWolfAnalytics analytics;
