@@ -33,7 +33,7 @@ namespace Wolf.Core
 
             Task.Run(async () =>
             {
-                var timedEvent = await EventService.Instance.CreateAsync(name: "Launch Screen Time").ConfigureAwait(false);
+                var timedEvent = await EventService.Instance.CreateAsync(key: "Launch Screen Time").ConfigureAwait(false);
                 return timedEvent;
             });
 

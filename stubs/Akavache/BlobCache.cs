@@ -14,6 +14,11 @@ namespace Akavache
         static IBlobCache inMemory;
         static ISecureBlobCache secure;
 
+        static BlobCache()
+        {
+            Splat.Locator.CurrentMutable.InitializeAkavache();
+        }
+
         public static string ApplicationName
         {
             get => applicationName ?? Assembly.GetEntryAssembly()?.GetName().Name ?? "Akavache";
@@ -26,7 +31,18 @@ namespace Akavache
 
         public static ISecureBlobCache Secure => secure ?? (secure = new SQLiteEncryptedBlobCache(CacheFile("secret.db")));
 
-        static string CacheFile(string name)
-            => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), ApplicationName, "BlobCache", name);
+        static string CacheFile(string name) => Path.Combine(AppFolder("BlobCache"), name);
+
+        /// <summary>A folder of the app's caches under the user's local data folder.</summary>
+        internal static string AppFolder(string name)
+            => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), ApplicationName, name);
+
+        /// <summary>Forgets the shared caches made so far, so the next use opens them again (after their files
+        /// were deleted).</summary>
+        internal static void Reset()
+        {
+            inMemory = null;
+            secure = null;
+        }
     }
 }

@@ -206,6 +206,42 @@ namespace Wolf.Core.Services
         bool IgnoreOutdatedWebviewEngine { get; set; }
 
         /// <summary>
+        /// The automated run mode: pre-workout starts the workout by itself and a finished workout skips its
+        /// summary.
+        /// </summary>
+        bool IsRoboRunMode { get; set; }
+
+        /// <summary>
+        /// True while the device is in a retail demo mode.
+        /// </summary>
+        bool IsRetailDemoModeEnabled { get; }
+
+        /// <summary>
+        /// A built-in console of a club (the current console's answer).
+        /// </summary>
+        bool IsBuiltinClub { get; }
+
+        /// <summary>
+        /// The current console's machine type; null while none is known.
+        /// </summary>
+        ConsoleType? CurrentConsoleType { get; }
+
+        /// <summary>
+        /// Whether every signed-in account is linked to the current user, as last checked after a sign-in.
+        /// </summary>
+        bool IsAllAuthenticatedUsersLinked { get; set; }
+
+        /// <summary>
+        /// The calendar opens the feed page instead.
+        /// </summary>
+        bool ShouldUseFeedWebview { get; set; }
+
+        /// <summary>
+        /// The video url last asked for (the tracking service's).
+        /// </summary>
+        string LastRequestedVideoUrl { get; }
+
+        /// <summary>
         /// the unencrypted version of the cache (clears content upon update)
         /// if this fails it will be replaced by a in-memory cache.
         /// </summary>

@@ -13,5 +13,9 @@ namespace Wolf.Core.Services
         Task<SecondaryUserListResult> RetrieveUsers(User currentUser);
         Task InviteAsSecondaryUser(string inviteEmailUsername);
         Task RemoveUserAsSecondary(string secondaryUserId);
+        /// <summary>
+        /// True when every signed-in account is the current user or one linked to it (its primary or secondaries).
+        /// </summary>
+        Task<bool> IsAllAuthenticatedUsersLinked();
     }
 }

@@ -99,6 +99,12 @@ namespace Wolf.Core.Services
 
 		private bool _ignoreOutdatedWebviewEngine;
 
+		private bool _isRoboRunMode;
+
+		private bool _isAllAuthenticatedUsersLinked = true;
+
+		private bool _shouldUseFeedWebview;
+
 		public LocalSettings(IBlobCache cache) : base(cache)
 		{
 		}
@@ -882,6 +888,53 @@ namespace Wolf.Core.Services
 				Flush();
 			}
 		}
+
+		public bool IsRoboRunMode
+		{
+			get => _isRoboRunMode;
+			set
+			{
+				if (value != _isRoboRunMode)
+				{
+					_isRoboRunMode = value;
+					Flush();
+				}
+			}
+		}
+
+		[JsonIgnore] public bool IsRetailDemoModeEnabled => Mvx.TryResolve(out Wolf.Core.DemoMode.IDemoModeService demoModeService) && demoModeService.IsInDemoMode;
+
+		[JsonIgnore] public bool IsBuiltinClub => Mvx.TryResolve(out Shire.Core.Services.ICurrentConsoleService currentConsoleService) && currentConsoleService.IsBuiltinClub;
+
+		[JsonIgnore] public ConsoleType? CurrentConsoleType => Mvx.TryResolve(out Shire.Core.Services.ICurrentConsoleService currentConsoleService) ? currentConsoleService.CurrentConsoleType : null;
+
+		public bool IsAllAuthenticatedUsersLinked
+		{
+			get => _isAllAuthenticatedUsersLinked;
+			set
+			{
+				if (value != _isAllAuthenticatedUsersLinked)
+				{
+					_isAllAuthenticatedUsersLinked = value;
+					Flush();
+				}
+			}
+		}
+
+		public bool ShouldUseFeedWebview
+		{
+			get => _shouldUseFeedWebview;
+			set
+			{
+				if (value != _shouldUseFeedWebview)
+				{
+					_shouldUseFeedWebview = value;
+					Flush();
+				}
+			}
+		}
+
+		[JsonIgnore] public string LastRequestedVideoUrl => Mvx.TryResolve(out IWolfTrackingService trackingService) ? trackingService.LastRequestedVideoUrl : null;
 
         /// <summary>
         /// Exposes the live stack, not a copy, so callers bypass SettingValueUpdateLock and Flush.

@@ -159,6 +159,19 @@ namespace Wolf.Core.Services
             return result;
         }
 
+        public async Task<bool> IsAllAuthenticatedUsersLinked()
+        {
+            var authenticatedUsers = await fenrevioApi.GetAuthenticatedUsers();
+            if (authenticatedUsers.Count <= 1)
+            {
+                return true;
+            }
+
+            var currentUser = authenticatedUsers.FirstOrDefault(x => x.Id == fenrevioApi.CurrentlyAuthenticatedUserId) ?? authenticatedUsers[0];
+            var linkedIds = ((await RetrieveUsers(currentUser)).UserList ?? new List<User>()).Where(x => x != null).Select(x => x.Id).ToList();
+            return authenticatedUsers.All(x => linkedIds.Contains(x.Id));
+        }
+
         private async Task<IList<User>> GetSecondaryUsers(string primaryId)
         {
             var users = new List<User>();

@@ -250,7 +250,7 @@ namespace fenreVio.CrashReporter
             return persistenceLock.WaitAsync();
         }
 
-        protected async Task PrepareErrorReport(IList<string> tags, IDictionary customData)
+        protected virtual async Task PrepareErrorReport(IList<string> tags, IDictionary customData)
         {
             // Logs are uploaded only once per report, even if this runs again on the same data.
             if (!customData.Contains(S3LogsKey))

@@ -209,7 +209,7 @@ namespace Wolf.Core.ViewModels.Dialogs
 
             blobCacheFileManager?.NukeCacheDir(BlobCacheType.Secure);
 
-            var cacheDir = CommonWolfAppSetup.SecureCacheDirectory;
+            var cacheDir = CommonWolfAppSetup.SecretCacheDirectory;
             var dbPath = Path.Combine(cacheDir, "secret.db");
             var encryptionProvider = (IEncryptionProvider)Locator.Current.GetService(typeof(IEncryptionProvider));
             // Opens a new encrypted database file at the same path, in the now-empty secure

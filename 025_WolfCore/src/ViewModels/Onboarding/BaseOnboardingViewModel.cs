@@ -4,6 +4,7 @@ using Wolf.Core.Source.Services.Webview;
 using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
+using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using fenreVio.Api;
@@ -156,6 +157,19 @@ namespace Wolf.Core.ViewModels.Onboarding
 				Log.Error(Tag, "Failed to resolve apiService in OnboardingViewModel constructor.");
 			}
 
+			return configs;
+		}
+
+		/// <summary>
+		/// The onboarding configs on top of the base configs the web-view config service gives every page.
+		/// </summary>
+		public static async Task<IDictionary<string, string>> GetWebViewConfigs(IWebViewConfigService webViewConfigService)
+		{
+			IDictionary<string, string> configs = await webViewConfigService.GetBaseConfigsExcluding();
+			foreach (var config in GetWebViewConfigs())
+			{
+				configs[config.Key] = config.Value;
+			}
 			return configs;
 		}
 

@@ -21,6 +21,7 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Shire.Core.ShireMvx;
 using fenreVio.Api;
+using Wolf.Core.Services.WebView;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {
@@ -63,6 +64,19 @@ namespace Wolf.Core.ViewModels.Onboarding
         {
             public bool HasFreeTrial { get; set; }
             public bool GoToWallOnClose { get; set; }
+        }
+
+        /// <summary>
+        /// The payment page's configs on top of the base configs the web-view config service gives every page.
+        /// </summary>
+        public static async Task<IDictionary<string, string>> GetWebViewConfigs(IWebViewConfigService webViewConfigService)
+        {
+            var configs = await BaseOnboardingViewModel.GetWebViewConfigs(webViewConfigService);
+            foreach (var pair in GetWebViewConfigs())
+            {
+                configs[pair.Key] = pair.Value;
+            }
+            return configs;
         }
 
         public static IDictionary<string, string> GetWebViewConfigs()
