@@ -18,6 +18,10 @@ namespace fenreVio.Api.Google
         [Get("/geocode/json")]
         Task<Geocode> GeocodeByPlaceId([AliasAs("place_id")] string placeId, string key, string language = null);
 
+        /// <summary>Ground heights at the points given as "lat,lng|lat,lng...".</summary>
+        [Get("/elevation/json")]
+        Task<Elevations.Elevation> Elevation(string locations, string key);
+
         [Get("/directions/json")]
         Task<Directions> Directions(string origin, string destination, string mode, string key, string language = null);
     }
