@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using fenreVio.Api.Environments;
 
 namespace Wolf.Core.Util.WolfEnvironments
@@ -33,5 +34,10 @@ namespace Wolf.Core.Util.WolfEnvironments
         string LibraryClientId { get; }
 
         string LibraryClientSecret { get; }
+
+        /// <summary>
+        /// The Auth0 sign-in configs by name ("Auth0Login", "Auth0SignUp", "VelleNia"); none is set up here.
+        /// </summary>
+        IDictionary<string, Auth0Config> Auth0Configs { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using fenreVio.Api.Environments;
 using fenreVio.Logger;
 using MvvmCross.Platform;
@@ -20,6 +21,8 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string LogScreenClientId => "<nonprod-dashboard-client-id>";
         public string LogScreenClientSecret => "<nonprod-dashboard-client-secret>";
         public string LibraryClientId => ClientId;
+
+        public IDictionary<string, Auth0Config> Auth0Configs { get; } = new Dictionary<string, Auth0Config>();
         public string LibraryClientSecret => ClientSecret;
 
         /// <summary>

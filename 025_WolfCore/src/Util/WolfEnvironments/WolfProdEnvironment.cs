@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using fenreVio.Api.Environments;
 
 namespace Wolf.Core.Util.WolfEnvironments
@@ -19,6 +20,8 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string LogScreenClientId => "<prod-logscreen-client-id>";
         public string LogScreenClientSecret => "<prod-logscreen-client-secret>";
         public string LibraryClientId => ClientId;
+
+        public IDictionary<string, Auth0Config> Auth0Configs { get; } = new Dictionary<string, Auth0Config>();
         public string LibraryClientSecret => ClientSecret;
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Wolf.Core.ViewModels.Ble
         )
             : base(localSettings, featureFlagManager, apiService) { }
         
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
 	        base.BuildBridge(bridge);
 	        

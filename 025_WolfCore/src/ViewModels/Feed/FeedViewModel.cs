@@ -99,7 +99,7 @@ namespace Wolf.Core.ViewModels.Feed
                 parameters[MonthUpdateMonthKey] : AppStrings.Calendar;
         }
 
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
             bridge.Expose(NativeMethodFeedItemSelected, OnFeedItemSelected);

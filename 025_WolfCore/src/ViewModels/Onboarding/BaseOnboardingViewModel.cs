@@ -192,6 +192,22 @@ namespace Wolf.Core.ViewModels.Onboarding
 		{
 		}
 
+		/// <summary>
+		/// The configs this screen's page gets: the onboarding configs, with what a subclass adds.
+		/// </summary>
+		public virtual Task<IDictionary<string, string>> GetConfigs()
+		{
+			return Task.FromResult(GetWebViewConfigs());
+		}
+
+		/// <summary>
+		/// The page's initialization carries this screen's configs.
+		/// </summary>
+		public override Task<IDictionary<string, string>> GetAdditionalConfig()
+		{
+			return GetConfigs();
+		}
+
 		public override void WebViewFinishedNavigating(IDictionary<string,string> additionalConfigs = null)
 		{
 			// Base configs are copied first and additional configs second, so a caller's value

@@ -39,7 +39,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             this.bleConsoleService = bleConsoleService;
         }
 
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
             Bridge.Expose("SetNewUserEmail", new Action<IDictionary<string, string>>(HandleNewUserEmail));

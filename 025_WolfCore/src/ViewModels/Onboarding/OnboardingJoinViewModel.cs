@@ -78,7 +78,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
 		#region Navigation
 
-		public override void BuildBridge (JavascriptBridge bridge)
+		public override void BuildBridge(IJavascriptBridge bridge)
 		{
 			base.BuildBridge (bridge);
 			// Lets the hosted join page send the user to the login screen, for example when the

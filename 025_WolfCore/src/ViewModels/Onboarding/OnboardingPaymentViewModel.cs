@@ -140,7 +140,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             base.DoClose();
         }
 
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
             IsProcessing.Value = false;

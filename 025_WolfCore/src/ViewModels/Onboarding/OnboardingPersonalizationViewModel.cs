@@ -41,7 +41,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             return base.OnViewShown();
         }
 
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
 

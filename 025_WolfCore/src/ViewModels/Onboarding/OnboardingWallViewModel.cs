@@ -61,7 +61,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         public override bool DisableWebViewScrollingExceptWhenKeyboardIsShowing { get { return false; } }
         #endregion
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
             bridge.Expose("handleCallToAction", HandleCallToAction);

@@ -24,6 +24,11 @@ namespace Shire.Core.Services
         private readonly Subject<IDictionary<string, string>> _webViewUrlsUpdated
             = new Subject<IDictionary<string, string>>();
 
+        private readonly BehaviorSubject<LaunchDarklySyncState> userSynced
+            = new BehaviorSubject<LaunchDarklySyncState>(new LaunchDarklySyncState(LaunchDarklySyncStatus.NotStarted));
+
+        public IObservable<LaunchDarklySyncState> UserSynced => userSynced;
+
         public IObservable<IDictionary<string, string>> WhenUrlsUpdated
         {
             get
@@ -137,6 +142,7 @@ namespace Shire.Core.Services
             if (this.launchDarklyClient == null)
             {
                 Log.Error("FeatureFlags", "Not syncing feature flags: null ld client.");
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, new InvalidOperationException("No flag client")));
                 return;
             }
 
@@ -152,6 +158,7 @@ namespace Shire.Core.Services
             // The time is stamped before the awaits so that overlapping calls inside the window
             // are skipped.
             lastLaunchDarklySyncDate = DateTime.Now;
+            userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.NotStarted));
             Log.Trace("FeatureFlags",
                       $"Syncing feature flags with LD. " +
                       $"Env: { fenrevioApiService.Environment.Name}. " +
@@ -193,9 +200,11 @@ namespace Shire.Core.Services
                 Log.Trace("FeatureFlags", $"FFM clearing previous LD int flags and populating new ones");
                 this.intFlags?.Clear();
                 this.intFlags = retrievedFlags;
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Succeeded));
             }
             catch (Exception ex)
             {
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, ex));
                 // A failed sync resets the timestamp so that the next call syncs again without
                 // waiting 24 hours.
                 lastLaunchDarklySyncDate = DateTime.MinValue;

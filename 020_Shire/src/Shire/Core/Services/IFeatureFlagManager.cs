@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
+using Shire.Core.LaunchDarkly;
 
 namespace Shire.Core.Services
 {
@@ -36,5 +37,11 @@ namespace Shire.Core.Services
         /// Emits the flag dictionary when URL values are updated.
         /// </summary>
         IObservable<IDictionary<string, string>> WhenUrlsUpdated { get; }
+
+        /// <summary>
+        /// Where the sync of the current user's flags stands: NotStarted while one runs, then Succeeded or Failed
+        /// (the last state is replayed to a new subscriber).
+        /// </summary>
+        IObservable<LaunchDarklySyncState> UserSynced { get; }
     }
 }

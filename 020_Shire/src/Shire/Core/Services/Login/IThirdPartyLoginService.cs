@@ -2,6 +2,8 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using System;
 using System.Threading.Tasks;
+using Shire.Core.Util.Apple;
+using Shire.Core.Util.Auth0;
 
 namespace Shire.Core.Services.Login
 {
@@ -20,5 +22,11 @@ namespace Shire.Core.Services.Login
         /// Returns whether a Facebook access token was generated and cached.
         /// </summary>
         Task<bool> GenerateAndCacheFacebookAccessToken();
+
+        /// <summary>Whether the platform offers Apple's sign-in.</summary>
+        bool IsLoginWithAppleEnabled { get; }
+        Task<AppleResponse> LoginWithApple();
+
+        Task<Auth0Response> LoginWithAuth0(Auth0InitializationData data);
     }
 }

@@ -3,6 +3,8 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.Util.Facebook;
 using Shire.Core.Util.Google;
+using Shire.Core.Util.Apple;
+using Shire.Core.Util.Auth0;
 using System.Threading.Tasks;
 
 namespace Shire.Core.Services.Login
@@ -33,6 +35,26 @@ namespace Shire.Core.Services.Login
             GoogleUtil = googleUtil;
             FacebookUtil = facebookUtil;
         }
+
+        /// <summary>Null where the platform has no Apple sign-in.</summary>
+        protected IAppleLoginUtil AppleUtil { get; private set; }
+
+        protected IAuth0LoginUtil Auth0Util { get; private set; }
+
+        protected ThirdPartyLoginService(IFenrevioApiService api,
+            TFacebookLogin facebookUtil, TGoogleLogin googleUtil, IAppleLoginUtil appleUtil, IAuth0LoginUtil auth0Util)
+            : this(api, facebookUtil, googleUtil)
+        {
+            AppleUtil = appleUtil;
+            Auth0Util = auth0Util;
+        }
+
+        public bool IsLoginWithAppleEnabled => AppleUtil?.IsLoginEnabled == true;
+
+        /// <summary>Call only when IsLoginWithAppleEnabled.</summary>
+        public Task<AppleResponse> LoginWithApple() => AppleUtil.Login();
+
+        public Task<Auth0Response> LoginWithAuth0(Auth0InitializationData data) => Auth0Util.Login(data);
 
         public async Task<LoginResult> LoginWithFacebook()
         {

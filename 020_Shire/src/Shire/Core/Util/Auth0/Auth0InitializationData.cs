@@ -10,6 +10,8 @@ namespace Shire.Core.Util.Auth0
         public string ClientId { get; }
         public string Scope { get; }
         public object ExtraParameters { get; set; }
+        /// <summary>Where the sign-in page sends the user back to; null leaves it to the platform.</summary>
+        public string RedirectUri { get; set; }
 
         public Auth0InitializationData(string domain, string clientId, string scope)
         {
