@@ -47,9 +47,17 @@ namespace Wolf.Core.ScreenSaver
             }
         }
 
+        /// <summary>
+        /// The console went into a running workout.
+        /// </summary>
+        private bool WorkoutEntered(Shire.Core.FitPro.Console.StateChange state)
+        {
+            return !state.Old.IsRunningState() && state.Current.IsRunningState();
+        }
+
         private bool KeyInsertedOrRemoved(Shire.Core.FitPro.Console.StateChange state)
         {
-            if (state.ChangedToOrFromState(Pelrenia.Core.Console.ConsoleState.CC_SAFETY_KEY_ON, Pelrenia.Core.Console.ConsoleState.CC_SAFETY_KEY_OFF))
+            if (state.ChangedToOrFromState(Pelrenia.Core.Console.ConsoleState.SafetyKeyInserted, Pelrenia.Core.Console.ConsoleState.SafetyKeyRemoved))
             {
                 return true;
             }

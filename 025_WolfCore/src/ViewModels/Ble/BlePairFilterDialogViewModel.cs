@@ -292,7 +292,7 @@ namespace Wolf.Core.ViewModels.Ble
             {
                 if (softPaywallEnabled || isPremium)
                 {
-                    NavigateToFirstViewModel();
+                    HardResetNavigation();
                 }
                 else
                 {

@@ -140,7 +140,7 @@ namespace Wolf.Core.ViewModels.Dialogs
             LoginResult result = LoginResult.UnknownError;
             // Refreshes connectivity first so the check below sees the current state.
             wifiService?.RefreshConnectivityState();
-            if (connectivityService?.IsConnected != true)
+            if (connectivity?.IsConnected != true)
             {
                 result = LoginResult.NoInternet;
             }
@@ -190,6 +190,7 @@ namespace Wolf.Core.ViewModels.Dialogs
             await tcs.Task;
 
             // The secure cache is rebuilt only after the web-view store has been cleared.
+            Mvx.TryResolve(out IUserAvatarImage avatarFactory);
             await RebuildSecureCache(avatarFactory);
         }
         

@@ -151,7 +151,7 @@ namespace Wolf.Core.ViewModels.Dialogs
                         Message = changingLockPin ? lock_pin_dialog_new_lock_pin_saved : lock_pin_dialog_lock_pin_active,
                         OnConfirm = () =>
                         {
-                            NavigateToDashboardViewModel(clearBackstack: true);
+                            NavigateToDashboardViewModel(clearStack: true);
 
                             this.ShowViewModel<SettingsViewModel>();
 

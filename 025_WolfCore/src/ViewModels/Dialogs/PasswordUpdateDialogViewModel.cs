@@ -160,12 +160,12 @@ namespace Wolf.Core.ViewModels.Dialogs
                 title: isSuccess ? AppStrings.success : AppStrings.error,
                 message: message,
                 onConfirm: null,
-                CancellableOperation: false,
+                cancellableOperation: false,
                 onFinished: null,
                 cancelButtonText: string.Empty,
 				confirmButtonText: AppStrings.close.ToUpper(),
                 timing: OnConfirmActionTiming.AfterClose,
-                closeCallback: null
+                onClose: null
             );
 
             Mvx.Resolve<IDialogPresenter>().ShowDialog<SimpleConfirmationDialogViewModel>(null, true, data);

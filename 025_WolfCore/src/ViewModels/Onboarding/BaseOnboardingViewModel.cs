@@ -254,11 +254,11 @@ namespace Wolf.Core.ViewModels.Onboarding
 			// shown.
 			WhenShowingBleDialogSubj.OnNext (true);
 			ShowBleScanningDialog (
-				allowCancel: false,
-				overlayBackground: true,
-				onSuccess: () => NavigateAfterScan (isPremium),
-				onCancel: null,
-				onError: () => {
+				canClose: false,
+				isOnBoarding: true,
+				onFinished: () => NavigateAfterScan (isPremium),
+				onClose: null,
+				onFinishedUpdateAvailable: () => {
 					// A scan error leads to the firmware update screen only when automatic update
 					// is enabled; otherwise navigation continues as if the scan had succeeded.
 					if (localSettings.ShowAutomaticUpdate)

@@ -5,6 +5,7 @@ using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Refit;
+using Pelrenia.Core;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services.Update;
 using Shire.Core.ShireMvx;
@@ -55,7 +56,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             
             // Rowers skip the units step and are forced to metric. The flag is true when the
             // console or its machine type is unknown.
-            ShowUnitsConfiguration = localSettings?.Console?.ConsoleInfo?.MachineType?.IsRower() != true;
+            ShowUnitsConfiguration = localSettings?.Console?.ConsoleInfo?.MachineType.IsRower() != true;
 
 
             if (localSettings != null && !ShowUnitsConfiguration)
@@ -170,7 +171,7 @@ namespace Wolf.Core.ViewModels.Onboarding
         /// </summary>
         private async Task CheckAndLaunchUpdate()
         {
-            if (!NetworkStatus.IsConnected)
+            if (connectivity?.IsConnected != true)
                 return;
 
             if (updateChecked) 

@@ -42,6 +42,9 @@ namespace Wolf.Core.ViewModels.Onboarding
         /// </summary>
         public const string SetAuthCredentialsMethodName = "SetAuthCredentials";
 
+        /// <summary>The scheme of the page's data requests ("onboarding://login-active").</summary>
+        public const string SchemeString = "onboarding";
+
         public const string GetFacebookProfileInfoMethodName = "GetFacebookProfileInfo";
         public const string SetFacebookProfileInfoMethodName = "SetFacebookProfileInfo";
         public const string CancelFacebookProfileInfoMethodName = "CancelFacebookProfileInfo";
@@ -89,7 +92,7 @@ namespace Wolf.Core.ViewModels.Onboarding
         /// </summary>
         protected virtual double TimeoutSeconds => TimeSpan.FromMinutes(5).TotalSeconds;
 
-        protected override bool ShouldDemoModeScreensaverShow => true;
+        protected virtual bool ShouldDemoModeScreensaverShow => true;
 
         protected OnboardingAuthViewModel(
             ILocalSettings localSettings,
@@ -557,9 +560,9 @@ namespace Wolf.Core.ViewModels.Onboarding
             webviewHolderFactory.WebviewHolderStore.FlushAllExcluding(
                 MainToolbarViewModel.GetWallEUrlWhenNeed(featureFlagManager, FeatureFlags.WallEDashboardUrl, FeatureFlags.WolfDashboardWebviewUrl),
                 featureFlagManager.GetString(FeatureFlags.WolfWorkoutsWebviewUrl),
-                FeatureFlags.WolfWorkoutWebViewDefaultUrl,
-                FeatureFlags.WolfWorkoutWebViewDefaultUrlTest,
-                FeatureFlags.WolfWorkoutWebViewDefaultUrlDev
+                featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrl),
+                featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlTest),
+                featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlDev)
             );
         }
 
@@ -580,19 +583,10 @@ namespace Wolf.Core.ViewModels.Onboarding
             // runs OnLoginFailure.
             this.ShowSimpleConfirmationDialog(
                 title: title,
-                body: message,
-                okCommand: null,
-                cancelText: string.Empty,
-                confirmText: confirmText,
-                okAction: OnLoginFailure,
-                cancelAction: null,
-                markAsSeenOnShown: false,
-                showBeforeAfterWarmingPopup: false,
-                trackingPage: "",
-                taskCompletionRequest: null,
-                subText: null,
-                isEmphasized: false,
-                tryAvoidBackgroundPopup: true
+                message: message,
+                onConfirm: OnLoginFailure,
+                cancelButtonText: string.Empty,
+                confirmButtonText: confirmText
             );
 
             // Cleared after the dialog is queued, so the page can submit credentials again.

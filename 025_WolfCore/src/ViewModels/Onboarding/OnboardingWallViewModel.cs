@@ -158,7 +158,7 @@ namespace Wolf.Core.ViewModels.Onboarding
                     {
                     }
                     
-                    User me = await User.GetMe(ApiService, refresh:false, suppressError:true);
+                    User me = await User.GetMe(ApiService, force: false);
                     if (me.Premium ?? false)
                     {
                         if (!localSettings.HasCompletedOnboarding(me.Id))

@@ -364,7 +364,7 @@ namespace Wolf.Core.ViewModels.Onboarding
                 localSettings.IsAllAuthenticatedUsersLinked = await secondaryUsersService.IsAllAuthenticatedUsersLinked();
             }
 
-            NavigateToFirstViewModel();
+            HardResetNavigation();
         }
 
         protected override Task PostLoginSuccess()

@@ -155,7 +155,7 @@ namespace Wolf.Core.ViewModels.Prelogin
             try
             {
                 // forceFetch gets current subscription data rather than a cached user.
-                user = await User.GetMe(fenrevioApi, forceFetch: true, createLocalSync: true)
+                user = await User.GetMe(fenrevioApi, force: true)
                     .ConfigureAwait(false);
             }
             catch (Exception e)

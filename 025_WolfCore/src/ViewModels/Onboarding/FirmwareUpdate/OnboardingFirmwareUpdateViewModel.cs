@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using fenreVio.Api;
 using fenreVio.Logger;
-using static Shire.Core.Ble.Utils.Timers;
+using static Pelrenia.FitPro1.Utils.Timers;
 using Shire.Core.Extensions;
 using Shire.Core.Services;
 using Shire.Core.Services.Update;
@@ -343,7 +343,7 @@ namespace Wolf.Core.ViewModels.Onboarding.FirmwareUpdate
                 Task.Run(StartFirmwareUpdate);
                 return;
             }
-            ShowBleScanningDialog(canGoBack: false, canClose: true, onSuccess: () => Task.Run(StartFirmwareUpdate));
+            ShowBleScanningDialog(canClose: true, onFinished: () => Task.Run(StartFirmwareUpdate));
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using MvvmCross.FieldBinding;
 using MvvmCross.Core.ViewModels;
 using Shire.Core;
+using Pelrenia.Core;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Util.Extensions;
 using Shire.Core.Wifi;

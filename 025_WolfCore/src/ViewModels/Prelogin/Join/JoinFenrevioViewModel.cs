@@ -117,6 +117,16 @@ namespace Wolf.Core.ViewModels.Prelogin.Join
             }
         }
 
+        Task DoJoinViaFacebook()
+        {
+            provider = LoginProvider.Facebook;
+            return DoThirdPartyJoin(async currentUser =>
+            {
+                await ThirdPartyLoginService.GenerateAndCacheFacebookAccessToken();
+                return await ThirdPartyLoginService.GetUserInfoFromFacebook(currentUser);
+            });
+        }
+
         /// <summary>
         /// Runs a provider join on the current user and, on success, opens the details screen
         /// prefilled from the returned account.

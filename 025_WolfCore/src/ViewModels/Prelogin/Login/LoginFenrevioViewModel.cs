@@ -368,12 +368,17 @@ namespace Wolf.Core.ViewModels.Prelogin.Login
             PasswordIsHidden.Value = !PasswordIsHidden.Value;
         }
 
+        Task DoFacebookLoginToFenrevio ()
+        {
+            return DoThirdPartyLogin (ThirdPartyLoginService.LoginWithFacebook);
+        }
+
         /// <summary>
         /// Shows the no-wifi dialog instead of calling the provider when offline.
         /// </summary>
         async Task DoThirdPartyLogin (Func<Task<LoginResult>> login)
         {
-            if (!Connectivity.IsConnected)
+            if (!connectivity.IsConnected)
             {
                 ShowLoginViewModel (null, ShireViewParams.DialogView<NoWifiDialogViewModel> (false));
                 return;

@@ -5,6 +5,9 @@ namespace Shire.Core.Util.Apple
     /// </summary>
     public class AppleResponse
     {
+        /// <summary>The user's Apple identifier; empty when the sign-in failed.</summary>
+        public string User { get; set; }
+
         public string Error { get; set; }
     }
 }
