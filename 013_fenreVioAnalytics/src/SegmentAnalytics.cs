@@ -49,6 +49,12 @@ namespace fenreVio.Analytics
 		}
 
 
+		/// <summary>
+		/// Whether a sign-in ties the device's earlier anonymous activity to the user (off where many users share
+		/// one device).
+		/// </summary>
+		public bool ShouldIdentifyAnonymousUser { get; set; } = true;
+
 		public async Task Identity( string userId, IDictionary<string, object> traits=null )
 		{
 			this.UserId = userId;
@@ -57,7 +63,7 @@ namespace fenreVio.Analytics
 				await this.segmentClient.Identify( userId, traits, null );
 				// Checked before UpdateIds runs, so the anonymous id from before sign-in is still
 				// present and its earlier activity gets aliased to the new user exactly once.
-				if( !String.IsNullOrEmpty( this.SegmentOptions?.AnonymousId ) )
+				if( this.ShouldIdentifyAnonymousUser && !String.IsNullOrEmpty( this.SegmentOptions?.AnonymousId ) )
 					await this.Alias( this.SegmentOptions.AnonymousId, this.UserId );
 			}
 			// Runs even for a null or empty userId, which restores anonymous options for a

@@ -19,6 +19,10 @@ namespace Wolf.Core.Analytics
         Task VideoFailedToLoadInWorkout(string workoutId, string brightcoveVideoId);
         Task EndedWorkoutWithLoadingWorkoutBackButton();
         Task SavedDrawMap();
+        /// <summary>The user finished the onboarding tutorial.</summary>
+        Task TutorialCompleted();
+        /// <summary>Whether a sign-in ties the device's earlier anonymous activity to the user.</summary>
+        bool ShouldIdentifyAnonymousUser { get; set; }
         /// <summary>
         /// Unlike the class, this declaration has no default arguments, so callers through the
         /// interface must pass all three.

@@ -28,6 +28,7 @@ namespace Wolf.Core.Analytics
     {
         private const string EventStartedWorkout = "Started Workout";
         private const string EventSavedDrawMap = "Saved Draw Map";
+        private const string EventTutorialCompleted = "Tutorial Completed";
         private const string EventFatality = "Fatality";
         private const string Eventx22Withx11Firmware = "x22i With x11i Firmware";
         private const string EventGoalTimeUpdated = "Video Target Updated";
@@ -167,6 +168,11 @@ namespace Wolf.Core.Analytics
         public async Task SavedDrawMap()
         {
             await PostEvent(EventSavedDrawMap, null);
+        }
+
+        public async Task TutorialCompleted()
+        {
+            await PostEvent(EventTutorialCompleted, null);
         }
 
         /// <summary>

@@ -480,6 +480,18 @@ namespace Wolf.Core.ViewModels
             return parameters?.Any() == true ? webViewUrlParameterService.GenerateWebViewUrlWithParameters(url, parameters) : url;
         }
 
+        /// <summary>
+        /// Whether the soft keyboard is over this screen's page, and its height in pixels, as the view reports it.
+        /// </summary>
+        public readonly INC<bool> IsKeyboardShown = new NC<bool>();
+        public readonly INC<int> KeyboardHeight = new NC<int>();
+
+        public virtual void UpdateKeyboardState(bool isShown, int height)
+        {
+            IsKeyboardShown.Value = isShown;
+            KeyboardHeight.Value = height;
+        }
+
         public virtual void OnWebviewFinishedNavigating(object sender, EventArgs e)
         {
             WebviewLoadErrored.Value = false;
