@@ -68,7 +68,6 @@ namespace fenreVio.Api
         NoInternet,
         Timeout,
         OtherError,
-        Ok,
         Other,
         DeviceTypeNotAuthorized,
         WrongCredentials,
@@ -78,6 +77,9 @@ namespace fenreVio.Api
         UsernameNotFound,
         InvalidUserNameOrPassword,
         AccountCreationFailed,
-        ServerSideFailure
+        ServerSideFailure,
+        /// <summary>Another version's name of Success (the sign-in page's login checks it); last, so the
+        /// members before keep their values.</summary>
+        Ok = Success
     }
 }

@@ -76,7 +76,7 @@ namespace Wolf.Core.ViewModels.Prelogin
                     return;
                 }
 
-                var result = await ClubActivity.Create(fenrevioApi.GatewayService, Email.Value, "sign-up", true).ConfigureAwait(false);
+                var result = await ClubActivity.Create(fenrevioApi.GatewayService, Email.Value).ConfigureAwait(false);
 
                 // Success counts only when the API echoes back the same email that was sent.
                 if (result.Email == Email.Value)

@@ -36,7 +36,7 @@ namespace Wolf.Core.ViewModels.Prelogin
         protected override async Task DoSubmit()
         {
             // Checked before setting Loading, so no spinner shows without a connection.
-            if (wifiConnectionMonitor.IsConnected == false)
+            if (connectivity.IsConnected == false)
             {
                 EmailError.Value = AppStrings.wifi_not_found;
                 return;

@@ -74,7 +74,7 @@ namespace Wolf.Core.ViewModels.Prelogin
             // Connectivity is refreshed first so a cached connected state does not send a doomed
             // request.
             wifiService?.RefreshConnectivityState();
-            if (wifiConnectionMonitor?.IsConnected != true)
+            if (connectivity?.IsConnected != true)
             {
                 result = LoginResult.InternetConnectionLost;
             }
