@@ -74,7 +74,7 @@ namespace Wolf.Core.ViewModels.Prelogin
             // Connectivity is refreshed first so a cached connected state does not send a doomed
             // request.
             wifiService?.RefreshConnectivityState();
-            if (wifiConnectionMonitor?.IsConnected != true)
+            if (connectivity?.IsConnected != true)
             {
                 result = LoginResult.InternetConnectionLost;
             }
@@ -155,7 +155,7 @@ namespace Wolf.Core.ViewModels.Prelogin
             try
             {
                 // forceFetch gets current subscription data rather than a cached user.
-                user = await User.GetMe(fenrevioApi, forceFetch: true, createLocalSync: true)
+                user = await User.GetMe(fenrevioApi, force: true)
                     .ConfigureAwait(false);
             }
             catch (Exception e)
