@@ -84,6 +84,28 @@ namespace Wolf.Core.Hollywood
             return preBufferedVideoPlayer;
         }
 
+        /// <summary>
+        /// The load goes on after the player is returned: a failed load is logged and VideoReady
+        /// emits nothing for it.
+        /// </summary>
+        public ICombinedAudioVideoPlayer StartPrebufferingVideo(string brightcoveVideoId, string audioUri = null)
+        {
+            Log.Trace(nameof(Video), $"Starting pre-buffering video: id: {brightcoveVideoId} | audioUri: {audioUri}");
+
+            var player = preBufferedVideoPlayer = GetVideoPlayer(out var selectedPlaybackType);
+            player.StartLoadSource(brightcoveVideoId, selectedPlaybackType, audioUri).ContinueWith(load =>
+            {
+                if (load.IsFaulted)
+                {
+                    Log.Error(nameof(Video), "Exception occurred starting to load video source", load.Exception?.GetBaseException());
+                    return;
+                }
+                _videoPlayerReady.OnNext(player);
+            }, TaskScheduler.Default);
+
+            return player;
+        }
+
         public async Task<ICombinedAudioVideoPlayer> StartPrebufferingLiveVideo(string liveVideoUri, string audioUri = null)
         {
             Log.Trace(nameof(Video), $"Starting pre-buffering live video: Url: {liveVideoUri} audioUrl: {audioUri}");

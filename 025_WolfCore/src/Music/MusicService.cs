@@ -1144,7 +1144,7 @@ namespace Wolf.Core.Music
                         // the null fallback.
                         try
                         {
-                            await analytics?.InWorkoutCeolAttemptFailure(subjectWorkout, ex).ConfigureAwait(false);
+                            await analytics.InWorkoutCeolAttemptFailure(subjectWorkout, ex).ConfigureAwait(false);
                         }
                         catch (Exception exception)
                         {
@@ -1160,7 +1160,7 @@ namespace Wolf.Core.Music
             {
                 try
                 {
-                    await analytics?.InWorkoutCeolFailureFallback(subjectWorkout).ConfigureAwait(false);
+                    await analytics.InWorkoutCeolFailureFallback(subjectWorkout).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {

@@ -1000,7 +1000,7 @@ namespace Wolf.Core.Music.ViewModels
         private string WolfWorkoutInstanceId => workoutSettings?.WorkoutContainer?.WorkoutRunner?.WolfGeneratedId ?? "Workout Instance Unavailable";
 
         [DependsOn(nameof(IsConsoleRunning))]
-        public bool IsShowingBluetoothHeadphones => deviceInfo.IsBuiltIn && localSettings.IsRetailDemoModeEnabled == false && featureFlagProvider?.IsFeatureEnabled(FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true && (!headphoneConnectionHelper.DoesConnectingDuringPlaybackStopBuffering || !IsConsoleRunning.Value);
+        public bool IsShowingBluetoothHeadphones => deviceInfo.IsBuiltIn && localSettings.IsRetailDemoModeEnabled == false && featureFlagManager?.IsFeatureEnabled(FeatureFlags.EmbeddedBluetoothHeadphoneFeature) == true && (!headphoneConnectionHelper.DoesConnectingDuringPlaybackStopBuffering || !IsConsoleRunning.Value);
         private bool IsFeedFm => mediaService.Music.WorkoutHasFeedFmMix;
         public bool IsUsingFeedFmService => ActivePlayer == AudioPlayerType.FeedFm;
         public bool IsTrainerSelectStation => mediaService?.Music?.CurrentStationIsTrainerSelect == true;

@@ -9,10 +9,16 @@ namespace Wolf.Core.Util.Downloader
 
         public long TotalBytes { get; }
 
-        public DownloadProgress(long bytesReceived, long totalBytes)
+        /// <summary>
+        /// What is being downloaded (e.g. the file's name), as the screen shows it.
+        /// </summary>
+        public string Status { get; }
+
+        public DownloadProgress(long bytesReceived, long totalBytes, string status = null)
         {
             BytesReceived = bytesReceived;
             TotalBytes = totalBytes;
+            Status = status;
         }
     }
 }

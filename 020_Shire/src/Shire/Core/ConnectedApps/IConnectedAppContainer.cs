@@ -34,6 +34,18 @@ namespace Shire.Core.ConnectedApps
 
 		string PermissionDescriptionText { get; set; }
 
+		/// <summary>
+		/// What connecting the app shares, as the connect screen shows it.
+		/// </summary>
+		string AuthorizationDescriptionText { get; }
+
+		/// <summary>
+		/// True while the app's permissions are being sent; each change is told by WhenIsUpdatingPermissionsChanged.
+		/// </summary>
+		bool IsUpdatingPermissions { get; set; }
+
+		System.IObservable<bool> WhenIsUpdatingPermissionsChanged { get; }
+
 		bool IsIosActivity { get; set; }
 
 		bool IsAndroidActivity { get; set; }

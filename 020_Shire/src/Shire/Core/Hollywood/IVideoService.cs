@@ -18,6 +18,11 @@ namespace Shire.Core.Hollywood
         /// </summary>
         Task<ICombinedAudioVideoPlayer> StartPrebufferingLiveVideo(string liveVideoUri, string audioUri = null);
         Task<ICombinedAudioVideoPlayer> LoadFromDirectSource(string directVideoUri, string audioUri = null);
+        /// <summary>
+        /// Starts loading the video with that id (a Brightcove video id) and answers the player at once;
+        /// VideoReady tells when the load is done.
+        /// </summary>
+        ICombinedAudioVideoPlayer StartPrebufferingVideo(string brightcoveVideoId, string audioUri = null);
         Task<ICombinedAudioVideoPlayer> StartPrebufferingVodVideo(string videoUri, string audioUri = null);
         IObservable<ICombinedAudioVideoPlayer> VideoReady { get; }
         IObservable<bool> WhenCleaned { get; }

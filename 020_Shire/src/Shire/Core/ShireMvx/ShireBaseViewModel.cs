@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using System.Reactive.Disposables;
@@ -22,6 +24,48 @@ namespace Shire.Core.ShireMvx
         private bool _visible = false;
 
         protected bool isDisposed = false;
+
+        readonly List<Action> changeHandlerRemovals = new List<Action>();
+
+        /// <summary>
+        /// Raises PropertyChanged under the member's name whenever one of this view model's bindable
+        /// fields or properties (INC) changes, so the members that depend on it ([DependsOn]) are
+        /// raised too. Called once the fields hold their final values; calling it again re-registers.
+        /// </summary>
+        protected void RegisterChangeHandlers()
+        {
+            UnregisterChangeHandlers();
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance
+                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var members = GetType().GetFields(flags)
+                .Where(f => typeof(INotifyChange).IsAssignableFrom(f.FieldType))
+                .Select(f => (f.Name, (INotifyChange)f.GetValue(this)))
+                .Concat(GetType().GetProperties(flags)
+                    .Where(p => typeof(INotifyChange).IsAssignableFrom(p.PropertyType) && p.CanRead && p.GetIndexParameters().Length == 0)
+                    .Select(p => (p.Name, (INotifyChange)p.GetValue(this))));
+            foreach (var (name, value) in members)
+            {
+                if (value == null)
+                {
+                    continue;
+                }
+                EventHandler handler = (o, e) => RaisePropertyChanged(name);
+                value.Changed += handler;
+                changeHandlerRemovals.Add(() => value.Changed -= handler);
+            }
+        }
+
+        /// <summary>
+        /// Removes what RegisterChangeHandlers added; called when the view model is torn down.
+        /// </summary>
+        protected void UnregisterChangeHandlers()
+        {
+            foreach (var remove in changeHandlerRemovals)
+            {
+                remove();
+            }
+            changeHandlerRemovals.Clear();
+        }
 
         public virtual object ArbitraryData { get; set; }
 

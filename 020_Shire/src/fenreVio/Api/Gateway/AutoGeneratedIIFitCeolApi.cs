@@ -44,5 +44,13 @@ namespace fenreVio.Api.Gateway
             var func = requestBuilder.BuildRestResultFuncForMethod("GetWorkoutMixes", new Type[] { typeof(string) } , null);
             return (Task<global::fenreVio.Api.DataObjects.CeolWorkoutMusicInfo>)func(Client, arguments);
         }
+
+        /// <inheritdoc />
+        Task<global::fenreVio.Api.DataObjects.CeolLiveWorkoutMusicInfo> global::fenreVio.Api.Gateway.IIFitCeolApi.GetLiveWorkoutMusicInfo(string liveWorkoutId)
+        {
+            var arguments = new object[] { liveWorkoutId };
+            var func = requestBuilder.BuildRestResultFuncForMethod("GetLiveWorkoutMusicInfo", new Type[] { typeof(string) } , null);
+            return (Task<global::fenreVio.Api.DataObjects.CeolLiveWorkoutMusicInfo>)func(Client, arguments);
+        }
     }
 }

@@ -13,5 +13,12 @@ namespace fenreVio.Api.Gateway
 		[Get("/ceol/v2/workout-music/{workoutId}")]
 		[Headers("Authorization: Bearer")]
 		Task<CeolWorkoutMusicInfo> GetWorkoutMixes(string workoutId);
+
+		/// <summary>
+		/// The station of a live workout, by the live workout's id (the route follows GetWorkoutMixes').
+		/// </summary>
+		[Get("/ceol/v2/live-workout-music/{liveWorkoutId}")]
+		[Headers("Authorization: Bearer")]
+		Task<CeolLiveWorkoutMusicInfo> GetLiveWorkoutMusicInfo(string liveWorkoutId);
 	}
 }

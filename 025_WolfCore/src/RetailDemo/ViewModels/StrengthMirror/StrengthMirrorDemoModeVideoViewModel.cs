@@ -1,6 +1,12 @@
+using fenreVio.Video;
 using MvvmCross.Core.ViewModels;
+using Pelrenia.Core.Facades;
+using Shire.Core.Util;
+using Wolf.Core.Media.Services;
 using Wolf.Core.Resources;
+using Wolf.Core.RetailDemo.Services.StrengthMirror;
 using Wolf.Core.Services;
+using Wolf.Core.Services.Platform;
 
 namespace Wolf.Core.RetailDemo.ViewModels.StrengthMirror
 {
@@ -10,5 +16,16 @@ namespace Wolf.Core.RetailDemo.ViewModels.StrengthMirror
 	public class StrengthMirrorDemoModeVideoViewModel
 		: DemoModeVideoViewModel
 	{
+		public StrengthMirrorDemoModeVideoViewModel(
+			ILocalSettings localSettings,
+			IStrengthMirrorDemoModeService demoModeService,
+			ICombinedAudioVideoPlayer videoPlayer,
+			IMainThreadSchedulerService schedulerService,
+			IPlatformMediaVolumeService platformMediaVolumeService,
+			IMediaSettings mediaSettings,
+			IVolumeFacade volumeFacade)
+			: base(localSettings, demoModeService, videoPlayer, schedulerService, platformMediaVolumeService, mediaSettings, volumeFacade)
+		{
+		}
 	}
 }

@@ -920,7 +920,11 @@ namespace Shire.Core.Services.Playback
 		{
 			await Task.Run(async () =>
 			{
-				if (CompetitionService != null)
+				if (RunContext?.DisableCompetition == true)
+				{
+					Log.Trace(Constants.Workout, "Competition is disabled for this run");
+				}
+				else if (CompetitionService != null)
 				{
 					await CompetitionService.StartCompetitionAsync(Console, Workout?.Id).ConfigureAwait(false);
 				}

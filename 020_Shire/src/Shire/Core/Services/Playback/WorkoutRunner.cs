@@ -583,7 +583,7 @@ namespace Shire.Core.Services.Playback
 
         private void StartCompetition()
         {
-            if (!Workout.IsManual())
+            if (!Workout.IsManual() && RunContext?.DisableCompetition != true)
             {
                 CompetitionService?.StartCompetitionAsync(Console, Workout.Id);
             }

@@ -17,7 +17,12 @@ namespace Shire.Core.Services.Playback
 		/// </summary>
 		public bool IsValid => Context == Workout.WorkoutContext.OnDemand || ScheduleInfo != null;
 
-		public WorkoutRunnerContext(Workout.WorkoutContext context, WorkoutInfo scheduleInfo)
+		/// <summary>
+		/// No competition (leaderboard) runs beside the workout, e.g. a demo mode's workout.
+		/// </summary>
+		public bool DisableCompetition { get; set; }
+
+		public WorkoutRunnerContext(Workout.WorkoutContext context, WorkoutInfo scheduleInfo = null)
 		{
 			Context = context;
 			ScheduleInfo = scheduleInfo;
