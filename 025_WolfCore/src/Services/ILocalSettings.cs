@@ -46,7 +46,7 @@ namespace Wolf.Core.Services
 
         bool ShowSliders { get; set; }
 
-        VideoSource.Quality VideoQuality { get; set; }
+        VideoQuality VideoQuality { get; set; }
 
         /// <summary>
         /// warning: this is a singleton, return yields the same object every time.

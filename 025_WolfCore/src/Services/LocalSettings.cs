@@ -49,7 +49,7 @@ namespace Wolf.Core.Services
 		private bool? _showSliders;
 		private int _warmUpSeconds = 180;
 		private bool _showAutomaticUpdate = true;
-		private fenreVio.Api.Brightcove.VideoSource.Quality _videoQuality = fenreVio.Api.Brightcove.VideoSource.Quality.Auto;
+		private VideoQuality _videoQuality = VideoQuality.Auto;
 		private HlsSupported _hlsVideoSupported;
 		private bool _firstRun = true;
 		private bool _wipeWorkouts = true;
@@ -214,7 +214,7 @@ namespace Wolf.Core.Services
 			}
 		}
 
-		public fenreVio.Api.Brightcove.VideoSource.Quality VideoQuality
+		public VideoQuality VideoQuality
 		{
 			get => _videoQuality;
 			set
@@ -255,7 +255,6 @@ namespace Wolf.Core.Services
 		public float BandwidthFraction => 0.6f;
 
 		// The rest of IVideoQualitySettings: the values above as the on-demand set, no separate live set.
-		VideoQuality IVideoQualitySettings.VideoQuality => (VideoQuality)(int)VideoQuality;
 		[JsonIgnore]
 		public float BufferedFractionToLiveEdgeForQualityIncrease => 0.75f;
 		[JsonIgnore]

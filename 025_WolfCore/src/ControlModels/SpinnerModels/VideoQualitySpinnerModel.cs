@@ -1,5 +1,6 @@
 using fenreVio.Api.Brightcove;
 using System;
+using fenreVio.Video;
 using Wolf.Core.Resources;
 
 namespace Wolf.Core.ControlModels.SpinnerModels
@@ -11,8 +12,8 @@ namespace Wolf.Core.ControlModels.SpinnerModels
     {
         #region Fields
 
-        private VideoSource.Quality _quality;
-        public VideoSource.Quality Quality
+        private VideoQuality _quality;
+        public VideoQuality Quality
         {
             get { return _quality; }
         }
@@ -21,8 +22,8 @@ namespace Wolf.Core.ControlModels.SpinnerModels
 
         #region Constructors
 
-        public VideoQualitySpinnerModel(int index, VideoSource.Quality quality)
-            : base(index, Enum.GetName(typeof(VideoSource.Quality), quality))
+        public VideoQualitySpinnerModel(int index, VideoQuality quality)
+            : base(index, Enum.GetName(typeof(VideoQuality), quality))
         {
             _quality = quality;
 
@@ -32,16 +33,16 @@ namespace Wolf.Core.ControlModels.SpinnerModels
             {
                 default:
                     break;
-                case VideoSource.Quality.Auto:
+                case VideoQuality.Auto:
                     Caption = AppStrings.video_quality_auto;
                     break;
-                case VideoSource.Quality.High:
+                case VideoQuality.High:
                     Caption = AppStrings.video_quality_high;
                     break;
-                case VideoSource.Quality.Medium:
+                case VideoQuality.Medium:
                     Caption = AppStrings.video_quality_medium;
                     break;
-                case VideoSource.Quality.Low:
+                case VideoQuality.Low:
                     Caption = AppStrings.video_quality_low;
                     break;
             }
