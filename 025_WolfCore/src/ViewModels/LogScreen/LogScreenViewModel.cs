@@ -7,8 +7,6 @@ namespace Wolf.Core.ViewModels.LogScreen {
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Analytics;
-    using global::Core.Analytics.Wolf;
-    using global::Core.Services.Offline;
     using fenreVio.Api;
     using fenreVio.Api.DataObjects;
     using fenreVio.Api.Gateway;
@@ -107,7 +105,7 @@ namespace Wolf.Core.ViewModels.LogScreen {
             SendLogIdToJS();
         }
 
-        public override void BuildBridge(JavascriptBridge bridge) {
+        public override void BuildBridge(IJavascriptBridge bridge) {
             base.BuildBridge(bridge);
             bridge.Expose("logViewPostWorkoutUserRating", async obj => await OnRateWorkout(obj));
             bridge.Expose("logViewShareWorkout", async obj => await OnShareWorkout(obj));

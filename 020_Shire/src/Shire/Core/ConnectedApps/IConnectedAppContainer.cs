@@ -34,13 +34,10 @@ namespace Shire.Core.ConnectedApps
 
 		string PermissionDescriptionText { get; set; }
 
-		/// <summary>
-		/// What connecting the app shares, as the connect screen shows it.
-		/// </summary>
 		string AuthorizationDescriptionText { get; }
 
 		/// <summary>
-		/// True while the app's permissions are being sent; each change is told by WhenIsUpdatingPermissionsChanged.
+		/// Set while a permission change is being sent; WhenIsUpdatingPermissionsChanged tells each change.
 		/// </summary>
 		bool IsUpdatingPermissions { get; set; }
 

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using System.Reactive.Disposables;
@@ -8,6 +6,7 @@ using MvvmCross.Core.Views;
 using System.Reactive.Subjects;
 using System.Collections.Specialized;
 using System.Reactive.Linq;
+using System.Linq;
 using Shire.Core.ShireMvx.PresentationHints;
 using fenreVio.Analytics;
 using MvvmCross.FieldBinding;
@@ -25,7 +24,16 @@ namespace Shire.Core.ShireMvx
 
         protected bool isDisposed = false;
 
-        readonly List<Action> changeHandlerRemovals = new List<Action>();
+        public virtual object ArbitraryData { get; set; }
+
+        /// <summary>
+        /// Called once ArbitraryData (the navigation payload) has been set; view models that read it override this.
+        /// </summary>
+        public virtual void InitWithArbitraryData()
+        {
+        }
+
+        readonly System.Collections.Generic.List<Action> changeHandlerRemovals = new System.Collections.Generic.List<Action>();
 
         /// <summary>
         /// Raises PropertyChanged under the member's name whenever one of this view model's bindable
@@ -65,15 +73,6 @@ namespace Shire.Core.ShireMvx
                 remove();
             }
             changeHandlerRemovals.Clear();
-        }
-
-        public virtual object ArbitraryData { get; set; }
-
-        /// <summary>
-        /// Called once ArbitraryData (the navigation payload) has been set; view models that read it override this.
-        /// </summary>
-        public virtual void InitWithArbitraryData()
-        {
         }
 
         /// <summary>
