@@ -312,7 +312,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                     VideoDownloadProgress.Value = string.Format(AppStrings.downloading_video_percent, x.TotalPercentComplete);
                 });
 
-                var path = await videoDownloader.DownloadOrRetrieveCachedVideoPath(workout.BrightcoveVideoId);
+                var path = await videoDownloader.DownloadOrRetrieveCachedVodVideoPath(workout.Id);
 
                 // An empty cache path falls back to streaming with prebuffering. A non-empty path
                 // plays the local file, so prebuffering is skipped.

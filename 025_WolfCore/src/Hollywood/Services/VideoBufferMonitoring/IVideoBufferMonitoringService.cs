@@ -10,6 +10,10 @@ namespace Wolf.Core.Hollywood.Services.VideoBufferMonitoring
 		/// The smallest number of buffered seconds to have before starting or resuming playback.
 		/// </summary>
 		int MinStartResumeBufferSeconds { get; }
+		/// <summary>
+		/// On a bad connection, the minutes of video to let load before going on.
+		/// </summary>
+		int BadConnectionRecommendedMinutes { get; }
 		bool IsBuffering { get; }
 		/// <summary>
 		/// settingsInfo is optional and defaults to null.

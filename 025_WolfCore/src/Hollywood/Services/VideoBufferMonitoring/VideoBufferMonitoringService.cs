@@ -76,6 +76,12 @@ namespace Wolf.Core.Hollywood.Services.VideoBufferMonitoring
         /// </summary>
         public int MinStartResumeBufferSeconds => UsingHlsPlaybackType ? minHlsRebufferSec : MinNonHlsBufferSeconds;
 
+        /// <summary>
+        /// A quarter of the most the player buffers, in whole minutes (MaxBufferMs 600000 gives
+        /// 150 s, so 2 minutes; the divisions truncate).
+        /// </summary>
+        public int BadConnectionRecommendedMinutes => (int)((qualitySettings?.MaxBufferMs ?? 0) / 1000 * 0.25) / MinNonHlsBufferSeconds;
+
         protected DateTime CreationTime { get; set; } = DateTime.Now;
 
         public bool IsBuffering { get; private set; }
