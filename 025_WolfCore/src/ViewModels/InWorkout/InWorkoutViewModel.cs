@@ -475,6 +475,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         public override async Task OnViewShown()
         {
             await base.OnViewShown();
+            OnViewIsShown?.Invoke(this, EventArgs.Empty);
             if (IsVideoWorkout)
                 VolumeVisible.Value = workoutEntered;
 
@@ -1067,8 +1068,22 @@ namespace Wolf.Core.ViewModels.InWorkout
             this.whenAudioSourceSub = null;
         }
 
-        private async Task NavigateAway(bool showError = false)
+        /// <summary>
+        /// Raised each time the screen is shown, and once its workout is over (the screen leaves it).
+        /// </summary>
+        public event EventHandler OnViewIsShown;
+        public event EventHandler OnWorkoutFinished;
+
+        /// <summary>
+        /// caller names who ended the workout (for the log) when it is ended from outside the screen.
+        /// </summary>
+        public async Task NavigateAway(bool showError = false, string caller = null)
         {
+            if (caller != null)
+            {
+                Log.Trace("Workout", $"Leaving the workout for {caller}");
+            }
+
             // navigatedAway is volatile, and this check then set is not atomic. It is the guard
             // that lets several end-of-workout triggers share one navigation.
             if (navigatedAway)
@@ -1080,6 +1095,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             await Services.WorkoutContainer.RecoveryStateManager.ClearRecoveryInfo();
 
             CleanUp();
+            OnWorkoutFinished?.Invoke(this, EventArgs.Empty);
 
             // A workout that never reached Running or cool-down has no log. Its container is
             // disposed and the user goes back to the dashboard.

@@ -23,6 +23,12 @@ namespace Shire.Core.Services.Playback.ChangeLevel
         void UserChangingControl(MetricType metricType, double newValue);
 
         void Start();
+
+        /// <summary>
+        /// Moves the workout's scale one level up or down (the debug panel's buttons).
+        /// </summary>
+        void ScaleUp();
+        void ScaleDown();
     }
 
     /// <summary>
