@@ -884,9 +884,9 @@ namespace Wolf.Core.ViewModels.Dashboard
 			if (programData == null)
 			{
 				Log.Error(LogTag, $"ERROR Navigating to program: '{tappedParams.Description}': ProgramData is null");
-				var data = new ConfirmationInitializationData(message: AppStrings.program_workout_load_error,
+				var data = new ConfirmationInitializationData(AppStrings.program_workout_load_error, null, null,
 															  confirmButtonText: AppStrings.close.ToUpper(),
-															  allowOutsideCancel: true);
+															  dismissible: true);
 				Mvx.Resolve<IDialogPresenter>()
 				   .ShowDialog<SimpleConfirmationDialogViewModel>(null, true, data);
 				return;
@@ -1108,10 +1108,10 @@ namespace Wolf.Core.ViewModels.Dashboard
 			// prompted instead.
 			if (localSettings?.Console?.LatestBasicInfo?.CurrentState == ConsoleState.Paused)
 			{
-				var data = new ConfirmationInitializationData(message: string.Empty,
-															  body: AppStrings.safety_key_begin_workout,
+				var data = new ConfirmationInitializationData(string.Empty,
+															  AppStrings.safety_key_begin_workout, null,
 															  confirmButtonText: AppStrings.ok.ToUpper(),
-															  allowOutsideCancel: true);
+															  dismissible: true);
 				Mvx.Resolve<IDialogPresenter>()
 				   .ShowDialog<SimpleConfirmationDialogViewModel>(null, true, data);
 				return;

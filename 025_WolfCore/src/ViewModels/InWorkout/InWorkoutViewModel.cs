@@ -1117,12 +1117,12 @@ namespace Wolf.Core.ViewModels.InWorkout
                 if (!ShowLogScreen(new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true }, navRequest))
                 {
                     this.ShowSimpleConfirmationDialog(AppStrings.not_connected, AppStrings.internet_connection_error_post_workout,
-                        onOkAction: (Action)(() =>
+                        (Action)(() =>
                         {
                             this.NavigateToDashboardViewModel();
                             this.DoClose();
                         }),
-                        okButtonTextOverride: AppStrings.ok.ToUpper());
+                        confirmButtonText: AppStrings.ok.ToUpper());
                     return;
                 }
 

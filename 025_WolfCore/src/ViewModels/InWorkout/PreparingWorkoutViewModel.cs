@@ -204,10 +204,8 @@ namespace Wolf.Core.ViewModels.InWorkout
                         await this.ShowSimpleConfirmationDialogAsync(AppStrings.conflicting_system_units.ToUpper(), 
                             AppStrings.conflicting_system_units_msg,
                             () => shouldUseMetric = true,
-                            requireUserAction:false, postClose: null,
-                            positiveButton:AppStrings.settings_unit_standard.ToUpper(), 
-                            negativeButton:AppStrings.settings_unit_metric.ToUpper(), 
-                            postNegative:null, postPositive:null, false);
+                            cancelButtonText: AppStrings.settings_unit_standard.ToUpper(),
+                            confirmButtonText: AppStrings.settings_unit_metric.ToUpper());
                         Log.Trace("Workout", $"System units out of sync between user and console. User has chosen {(shouldUseMetric ? "Metric" : "Standard")}.");
                         isMetric = shouldUseMetric;
                         localSettings.IsMetric = shouldUseMetric;

@@ -204,7 +204,7 @@ namespace Wolf.Core.ViewModels.LogScreen {
             }, false, task => { tcs.TrySetResult(false); }, AppStrings.no.ToUpper(), AppStrings.yes.ToUpper(), Dialogs.SimpleConfirmation.OnConfirmActionTiming.BeforeClose);
             // If no dialog presenter is available the dialog never shows and this await does not
             // complete.
-            dialogPresenter?.ShowDialog<Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel>(null, showAsModalIfPossible : true, showAsModalIfPossibleInitializationData : confirmationData);
+            dialogPresenter?.ShowDialog<Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel>(null, true, confirmationData);
             // The result comes from the dialog callbacks: confirm yields true, cancel yields
             // false.
             var result = await tcs.Task;

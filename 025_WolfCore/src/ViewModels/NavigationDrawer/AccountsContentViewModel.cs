@@ -116,7 +116,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 					await api.SwitchUser(toUser.Id);
 					ClearCookies();
 					DoClose();
-					HardResetNavigation(resetPlayback: false);
+					HardResetNavigation();
                 }
 				catch (Exception)
 				{

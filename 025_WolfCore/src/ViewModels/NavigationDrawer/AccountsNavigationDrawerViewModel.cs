@@ -131,7 +131,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
         {
             // The drawer closes before the parent view and main drawer are shown.
             this.DoClose();
-            ShowViewModel(this.ParentType, dialogViewParams: ShireViewParams.DialogView<NavigationDrawerViewModel>(isModal: false));
+            ShowViewModel(this.ParentType, null, ShireViewParams.DialogView<NavigationDrawerViewModel>(isModal: false));
         }
     }
 }

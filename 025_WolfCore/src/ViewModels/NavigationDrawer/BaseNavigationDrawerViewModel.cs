@@ -13,6 +13,7 @@ using fenreVio.Api.DataObjects;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Analytics;
 using Wolf.Core.ViewModels.Dialogs;
+using Wolf.Core.ViewModels.Onboarding;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
 {
@@ -67,7 +68,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
                 parent?.ShowSimpleConfirmationDialog(
                     title: AppStrings.profile_logout_confirmation_title.ToUpper(),
                     message: AppStrings.profile_logout_confirmation_description,
-                    okRunnable: async (c) =>
+                    onConfirm: async (c) =>
                     {
                         // Cookies are cleared before logout so the web views hold no old session.
                         ClearCookies();
@@ -85,8 +86,8 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
                         ClearDialogs();
                         return null;
                     },
-                    cancelTitle: AppStrings.profile_logout_cancel_button.ToUpper(),
-                    okTitle: AppStrings.yes.ToUpper());
+                    cancelButtonText: AppStrings.profile_logout_cancel_button.ToUpper(),
+                    confirmButtonText: AppStrings.yes.ToUpper());
             }
             else
             {

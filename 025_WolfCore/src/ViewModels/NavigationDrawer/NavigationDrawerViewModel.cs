@@ -138,7 +138,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
             }
             else
             {
-                ShowBleScanningDialog(allowOther: true);
+                ShowBleScanningDialog(true);
             }
         }
 

@@ -156,8 +156,7 @@ namespace Wolf.Core.ViewModels.TrophyCase
 
             webViewDataService.UnregisterProvider(this);
 
-            // Releases the held web view before base disposal.
-            WebviewHolder = null;
+            // The base lets go of the web view holder.
 
             base.Dispose();
         }

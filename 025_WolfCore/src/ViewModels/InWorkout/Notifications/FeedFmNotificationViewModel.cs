@@ -68,9 +68,9 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
                 // If no presenter is present, the flag stays true and later taps will not open the
                 // dialog.
                 this.dialogPresenter?.ShowDialog<InWorkoutMusicControlsViewModel>(
-                    outMvxBundle: null,
-                    shouldShowWhenOnWorkoutPage: true,
-                    customInitializationData: new MusicControlsInitializationData
+                    null,
+                    true,
+                    new MusicControlsInitializationData
                     {
                         OnAppear = null,
                         OnDismiss = delegate { this.AudioSettingsShowing.Value = false; },
