@@ -17,5 +17,9 @@ namespace Wolf.Core.Services
         Task RevokeSecondaryInvite(string secondaryUserId);
         Task<IList<User>> GetAllLinkedUsers(string userId);
         Task<IList<User>> GetPendingInvitations(string userId);
+        /// <summary>
+        /// True when every signed-in account is the current user or one linked to it (its primary or secondaries).
+        /// </summary>
+        Task<bool> IsAllAuthenticatedUsersLinked();
     }
 }
