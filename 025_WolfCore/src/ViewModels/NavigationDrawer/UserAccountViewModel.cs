@@ -7,6 +7,7 @@ using PropertyChanged;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using DependsOnAttribute = PropertyChanged.DependsOnAttribute;
 
 namespace Wolf.Core.ViewModels.NavigationDrawer
@@ -28,23 +29,28 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		protected readonly IFenrevioApiService api;
 		protected readonly IDialogPresenter dialogPresenter;
 
-		protected readonly Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor;
-
-		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter,
-			Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor = null) : base(localSettings)
+		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter) : base(localSettings)
 		{
 			this.api = api;
 			this.dialogPresenter = dialogPresenter;
-			this.failedUploadMonitor = failedUploadMonitor;
 			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
 		}
 
+		protected readonly IFailedUploadMonitor failedUploadMonitor;
+
+		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter, IFailedUploadMonitor failedUploadMonitor)
+			: this(localSettings, api, dialogPresenter)
+		{
+			this.failedUploadMonitor = failedUploadMonitor;
+		}
+
 		/// <summary>
-		/// A secondary-user operation's result (SecondaryOpStatus); the account screens reload their
-		/// lists on it.
+		/// A secondary-user operation ended: the signed-in user is read again (its accounts may have
+		/// changed); subclasses then reload what they list.
 		/// </summary>
 		protected virtual System.Threading.Tasks.Task HandleSecondaryServiceResult(SecondaryOperationResult result)
 		{
+			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
 			return System.Threading.Tasks.Task.CompletedTask;
 		}
 

@@ -6,6 +6,7 @@ namespace Shire.Core.Services
     public enum FeatureFlagType
     {
         Bool,
+        Boolean = Bool,
         String,
         Int,
         WebviewUrl,
