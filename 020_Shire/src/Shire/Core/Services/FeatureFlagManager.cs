@@ -257,9 +257,11 @@ namespace Shire.Core.Services
         /// <param name="flag">Flag.</param>
         public string GetString(FeatureFlags flag)
         {
-            if (webViewUrls?.ContainsKey(flag.GetLaunchDarklyKey()) ?? false)
+            // A flag with no key (the other versions' flags) has no value saved under one.
+            var key = flag.GetLaunchDarklyKey();
+            if (key != null && (webViewUrls?.ContainsKey(key) ?? false))
             {
-                return webViewUrls[flag.GetLaunchDarklyKey()];
+                return webViewUrls[key];
             }
             else
             {
@@ -270,9 +272,10 @@ namespace Shire.Core.Services
 
         public int GetInt(FeatureFlags flag, int fallback = 0)
         {
-            if (intFlags?.ContainsKey(flag.GetLaunchDarklyKey()) ?? false)
+            var key = flag.GetLaunchDarklyKey();
+            if (key != null && (intFlags?.ContainsKey(key) ?? false))
             {
-                return intFlags[flag.GetLaunchDarklyKey()];
+                return intFlags[key];
             }
             else
             {
