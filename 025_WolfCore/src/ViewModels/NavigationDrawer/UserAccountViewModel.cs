@@ -29,15 +29,19 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		protected readonly IFenrevioApiService api;
 		protected readonly IDialogPresenter dialogPresenter;
 
-		protected readonly Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor;
-
-		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter,
-			Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor failedUploadMonitor = null) : base(localSettings)
+		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter) : base(localSettings)
 		{
 			this.api = api;
 			this.dialogPresenter = dialogPresenter;
-			this.failedUploadMonitor = failedUploadMonitor;
 			this.LoggedInUser.Value = api.CurrentlyAuthenticatedUser;
+		}
+
+		protected readonly IFailedUploadMonitor failedUploadMonitor;
+
+		protected UserAccountViewModel(ILocalSettings localSettings, IFenrevioApiService api, IDialogPresenter dialogPresenter, IFailedUploadMonitor failedUploadMonitor)
+			: this(localSettings, api, dialogPresenter)
+		{
+			this.failedUploadMonitor = failedUploadMonitor;
 		}
 
 		/// <summary>
