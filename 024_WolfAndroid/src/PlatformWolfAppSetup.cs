@@ -5,9 +5,13 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Pelrenia.Core.Ble.Service;
 using Shire.Android.Services;
+using Shire.Android.Util.Facebook;
+using Shire.Android.Util.Share;
+using Shire.Android.Util.Twitter;
 using Shire.Android.Webview;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
+using Shire.Core.Util.Share;
 using Shire.Core.WebView;
 using Wolf.Android.Services;
 using Wolf.Android.Util;
@@ -59,6 +63,7 @@ namespace Wolf.Android
         {
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
+            Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
             else

@@ -4,7 +4,6 @@ namespace Shire.Android.Util.Share
     using global::Android.Content;
     using Core.Util.Facebook;
     using Core.Util.Share;
-    using Core.Util.Twitter;
     using Facebook;
     using Twitter;
 

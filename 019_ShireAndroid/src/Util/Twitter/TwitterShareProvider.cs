@@ -11,7 +11,6 @@ namespace Shire.Android.Util.Twitter
     using System.Linq;
     using System.Threading.Tasks;
     using Core.Util.Share;
-    using Core.Util.Twitter;
 
     /// <summary>
     /// Shares through the Twitter app when one is installed, otherwise through a web dialog. Either
@@ -66,6 +65,9 @@ namespace Shire.Android.Util.Twitter
 
             return this.taskCompletionSource.Task;
         }
+
+        /// <summary>The share as the social share util asks for it: true once the tweet was sent.</summary>
+        async Task<bool> IShareProvider.Share(string message, string uri) => await Share(message, uri) == ShareResult.Success;
 
         public void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
