@@ -277,6 +277,7 @@ namespace Android.Content
 	public partial class Intent : Java.Lang.Object, IParcelable
 	{
 		public const string ActionView = "android.intent.action.VIEW";
+		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionSendto = "android.intent.action.SENDTO";
 		public const string ActionLocaleChanged = "android.intent.action.LOCALE_CHANGED";
 		public const string ActionTimezoneChanged = "android.intent.action.TIMEZONE_CHANGED";

@@ -8,6 +8,10 @@ namespace Shire.Core.Util.Share
         Success,
         Cancelled,
         Failed,
-        Undefined
+        Undefined,
+        /// <summary>
+        /// The share screen closed without sharing (cancelled, or it could not open).
+        /// </summary>
+        FailedToOpen
     }
 }
