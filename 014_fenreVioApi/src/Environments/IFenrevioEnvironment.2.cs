@@ -16,7 +16,8 @@ namespace fenreVio.Api.Environments
         Production,
         Alpha,
         Beta,
-        CUSTOM
+        CUSTOM,
+        UAT
     }
 
     /// <summary>

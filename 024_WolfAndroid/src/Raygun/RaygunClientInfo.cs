@@ -13,8 +13,8 @@ namespace Wolf.Android.Raygun
       bool isInternal = false;
       isInternal = true;
       return (env.EnvironmentType == Environments.UAT && isInternal)
-               ? StringExtensions.TransformString(new[] { "<raygun-api-key-uat>" })
-               : StringExtensions.TransformString(new[] { "<raygun-api-key>" });
+               ? fenreVio.Api.Support.StringExtensions.TransformString(new[] { "<raygun-api-key-uat>" })
+               : fenreVio.Api.Support.StringExtensions.TransformString(new[] { "<raygun-api-key>" });
     }
   }
 }

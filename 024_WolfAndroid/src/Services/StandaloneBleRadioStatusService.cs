@@ -66,7 +66,7 @@ namespace Wolf.Android.Services
 							ConfirmEnable,
 							cancelButtonText: Wolf.Core.Resources.AppStrings.no,
 							confirmButtonText: Wolf.Core.Resources.AppStrings.yes,
-							onCancelAction: onCancel
+							onCancel: onCancel
 						);
 						dialogPresenter?.ShowDialog<SimpleConfirmationDialogViewModel>(null, false, initData);
 					}

@@ -3,8 +3,8 @@ namespace Wolf.Core.Util.WolfEnvironments
     public interface IRaygunInfo
     {
         /// <summary>
-        /// Read-only client identifier.
+        /// The crash-report client identifier for that environment.
         /// </summary>
-        string ClientId { get;  }
+        string ClientId(fenreVio.Api.Environments.IFenrevioEnvironment environment);
     }
 }

@@ -35,7 +35,7 @@ namespace Wolf.Core.Util.WolfEnvironments
             this.OnboardingClientId = "<nonprod-onboarding-client-id>";
             this.OnboardingClientSecret = "<nonprod-onboarding-client-secret>";
             // raygunInfo must not be null; its ClientId is read unconditionally.
-            this.RaygunId = raygunInfo.ClientId;
+            this.RaygunId = raygunInfo.ClientId(this);
         }
     }
 }
