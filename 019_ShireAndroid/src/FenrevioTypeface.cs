@@ -35,7 +35,20 @@ namespace Shire.Android
 			Bold = ProximaBold,
 			Semibold = ProximaSemibold,
 			Font = ProximaRegular,
-			FontBold = ProximaBold
+			FontBold = ProximaBold,
+			Standard = ProximaRegular,
+			Medium = ProximaSemibold,
+			Bolder = ProximaExtraBold,
+			ApexBold,
+			AudiRegular,
+			FranklinGothic,
+			FranklinGothicLight,
+			NunitoSans_BoldItalic,
+			SourceSansProBold,
+			WolfNumeric,
+			cursive,
+			muli,
+			muliBold
 		}
 
 		static readonly Dictionary<Type, Typeface> Typefaces = new Dictionary<Type, Typeface>();

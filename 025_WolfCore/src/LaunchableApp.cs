@@ -8,6 +8,7 @@ namespace Wolf.Core
         WifiSettings,
         BleSettings,
         Settings,
-        EruUpdate
+        EruUpdate,
+        WiFi = WifiSettings, Bluetooth = BleSettings, AndroidSettings = Settings, AutoAppUpdater = EruUpdate
     };
 }

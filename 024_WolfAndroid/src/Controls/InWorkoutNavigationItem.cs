@@ -1,5 +1,7 @@
 using System;
 using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
@@ -15,6 +17,7 @@ namespace Wolf.Android.Controls
     public class InWorkoutNavigationItem : LinearLayout
     {
         private TextView label;
+        private float disabledAlpha = 1f;
 
         public InWorkoutNavigationItem(Context context) : base(context)
         {
@@ -42,6 +45,30 @@ namespace Wolf.Android.Controls
             }
         }
 
+        /// <summary>The second line under the label (e.g. why closed captions are unavailable).</summary>
+        public TextView NavigationSecondaryLabel { get; private set; }
+
+        public void SetPrimaryTextColor(Color color) => label?.SetTextColor(color);
+
+        public void SetSecondaryTextColor(Color color) => NavigationSecondaryLabel?.SetTextColor(color);
+
+        /// <summary>The item's alpha while it is disabled.</summary>
+        public void SetDisabledAlpha(float alpha)
+        {
+            disabledAlpha = alpha;
+            Alpha = Enabled ? 1f : alpha;
+        }
+
+        /// <summary>The button's icons: pressed and selected show the selected one.</summary>
+        public void SetStateIcons(int unselectedIcon, int selectedIcon)
+        {
+            var stateList = new StateListDrawable();
+            stateList.AddState(new[] { global::Android.Resource.Attribute.StatePressed }, Context.Resources.GetDrawable(selectedIcon));
+            stateList.AddState(new[] { global::Android.Resource.Attribute.StateSelected }, Context.Resources.GetDrawable(selectedIcon));
+            stateList.AddState(new int[] { }, Context.Resources.GetDrawable(unselectedIcon));
+            NavigationButton?.SetImageDrawable(stateList);
+        }
+
         public bool Exists
         {
             get => Visibility != ViewStates.Gone;
@@ -54,6 +81,7 @@ namespace Wolf.Android.Controls
             set
             {
                 base.Enabled = value;
+                Alpha = value ? 1f : disabledAlpha;
                 if (NavigationButton != null)
                     NavigationButton.Enabled = value;
             }
@@ -75,8 +103,10 @@ namespace Wolf.Android.Controls
             Orientation = Orientation.Vertical;
             NavigationButton = new FabNavCircleButton(context);
             label = new TextView(context);
+            NavigationSecondaryLabel = new TextView(context) { Visibility = ViewStates.Gone };
             AddView(NavigationButton);
             AddView(label);
+            AddView(NavigationSecondaryLabel);
         }
     }
 }

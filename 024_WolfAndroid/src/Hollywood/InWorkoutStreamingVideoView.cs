@@ -12,6 +12,7 @@ using AndroidX.Fragment.App;
 using Com.Google.Android.Exoplayer2;
 using Com.Google.Android.Exoplayer2.Trackselection;
 using Com.Google.Android.Exoplayer2.UI;
+using fenreVio.Extensions.Android;
 using fenreVio.Logger;
 using fenreVio.Video;
 using fenreVio.Video.Android;

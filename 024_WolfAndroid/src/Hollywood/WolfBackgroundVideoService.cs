@@ -8,6 +8,7 @@ using Android.Net.Wifi;
 using Android.OS;
 using Android.Runtime;
 using AndroidX.Core.App;
+using fenreVio.Extensions.Android;
 using fenreVio.Logger;
 using fenreVio.Video.Android;
 using MvvmCross.Platform;

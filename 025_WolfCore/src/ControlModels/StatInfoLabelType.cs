@@ -20,6 +20,7 @@ namespace Wolf.Core.ControlModels
         DistanceInMeters,
         Resistance,
         XScore,
-        TotalReps
+        TotalReps,
+        Heart = HeartRate, DurationLowKey, Generic, None, VrEnvironment
     }
 }

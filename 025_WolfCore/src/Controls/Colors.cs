@@ -151,5 +151,29 @@ namespace Wolf.Core.Controls
         public static readonly Color NamedFFFFFF99 = HexColorCache.Get("FFFFFF99");
         public static readonly Color NamedFFFFFFB3 = HexColorCache.Get("FFFFFFB3");
         public static readonly Color NamedFFFFFFCC = HexColorCache.Get("FFFFFFCC");
+        // Named by their callers in 024's views and 025's heart-rate zone adapters (zones: grey, blue, green, orange, red).
+        public static readonly Color NamedFFFFFF = HexColorCache.Get("FFFFFF");
+        public static readonly Color NamedD7D5D6 = HexColorCache.Get("D7D5D6");
+        public static readonly Color Shark80Alpha = HexColorCache.Get("1F2125CC");
+        public static readonly Color DefaultSelectedTextColor = HexColorCache.Get("FFFFFF");
+        public static readonly Color DefaultUnselectedTextColor = HexColorCache.Get("FFFFFF8A");
+        public static readonly Color AudioSettingsHighlightedColor = HexColorCache.Get("0069D2");
+        public static readonly Color AudioSettingsUnHighlightedColor = HexColorCache.Get("2E3134");
+        public static readonly Color HRPredictedLine = HexColorCache.Get("FFFFFF80");
+        public static readonly Color HRZone1Opaque = HexColorCache.Get("8E9397");
+        public static readonly Color HRZone2Opaque = HexColorCache.Get("1C8FCF");
+        public static readonly Color HRZone3Opaque = HexColorCache.Get("39B54A");
+        public static readonly Color HRZone4Opaque = HexColorCache.Get("F7931E");
+        public static readonly Color HRZone5Opaque = HexColorCache.Get("E0302D");
+        public static readonly Color HRZone1WidgetBackground = HexColorCache.Get("8E9397CC");
+        public static readonly Color HRZone2WidgetBackground = HexColorCache.Get("1C8FCFCC");
+        public static readonly Color HRZone3WidgetBackground = HexColorCache.Get("39B54ACC");
+        public static readonly Color HRZone4WidgetBackground = HexColorCache.Get("F7931ECC");
+        public static readonly Color HRZone5WidgetBackground = HexColorCache.Get("E0302DCC");
+        public static readonly Color HRZoneDefaultWidgetBackground = HexColorCache.Get("2E3134CC");
+        public static readonly Color HRZoneDefaultHeaderBackground = HexColorCache.Get("2E3134");
+        public static readonly Color HRZoneDividerBackground = HexColorCache.Get("FFFFFF33");
+        public static readonly Color HRZoneExitButtonColor = HexColorCache.Get("FFFFFF");
+        public static readonly Color HRZoneWidgetBorderColor = HexColorCache.Get("FFFFFF4D");
     }
 }

@@ -3,6 +3,7 @@ namespace Wolf.Core.Music
     public enum AudioSettingsTab
     {
         FeedFm,
-        VolumeMixer
+        VolumeMixer,
+        Music = FeedFm
     }
 }

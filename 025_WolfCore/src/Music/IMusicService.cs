@@ -124,6 +124,7 @@ namespace Wolf.Core.Music
         /// <summary>
         /// Any live workout music state other than the two starting-soon states.
         /// </summary>
-        Other
+        Other,
+        Disabled, InWorkout, Normal, PostWorkout, PreWorkout, Preempted, Unknown
 	}
 }

@@ -12,6 +12,9 @@ namespace Wolf.Core.Utils
         Basic = 1,
         FadeIn = 2 | Basic,
         Scale = 4 | Basic,
-        All = Basic | FadeIn | Scale
+        All = Basic | FadeIn | Scale,
+        Fade = FadeIn,
+        Zoom = Scale,
+        Translate = 8 | Basic
     }
 }

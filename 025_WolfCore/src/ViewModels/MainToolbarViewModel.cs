@@ -40,7 +40,9 @@ namespace Wolf.Core.ViewModels
 			DrawMap,
 			Library,
 			Challenges,
-			Live
+			Live,
+			LiveSchedule = Live,
+			DrawLibrary
 		}
 
 		#region Dependent properties

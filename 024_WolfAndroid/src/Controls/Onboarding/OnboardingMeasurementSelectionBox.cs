@@ -6,6 +6,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
+using fenreVio.Extensions.Android;
 using fenreVio.Video.Android;
 using Shire.Android;
 using Shire.Android.Controls;

@@ -17,7 +17,7 @@ namespace Wolf.Android.Ipc.Methods
             _getLastTouch = getLastTouch;
 		}
 
-        public async Task<DateTime> GetLastTouchAsync()
+        public async Task<DateTime> GetLastTouchAysnc()
         {
             DateTime lastTouch = await _getLastTouch.GetLastTouchAsync()
                 .ConfigureAwait(false);

@@ -16,6 +16,7 @@ using Android.Views.Animations;
 using Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.Transitions;
+using fenreVio.Extensions.Android;
 using fenreVio.Extensions;
 using fenreVio.Logger;
 using fenreVio.Mathematics;

@@ -8,6 +8,7 @@ namespace Wolf.Core.ViewModels.Ble
         Tablet,
         Search,
         Success,
-        Error
+        Error,
+        Check = Success, Connected = Success, CirclingScanning = Search, InfinityScanning = Search, Blinking, Loading
     }
 }

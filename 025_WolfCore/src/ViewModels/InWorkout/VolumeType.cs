@@ -5,5 +5,6 @@ namespace Wolf.Core.ViewModels.InWorkout {
         /// Master presumably covers every channel; the others are adjusted individually.
         /// </summary>
         Music, Trainer, System, Master,
+        UserThenSystem,
     }
 }

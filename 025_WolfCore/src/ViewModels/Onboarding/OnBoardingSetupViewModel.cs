@@ -27,7 +27,7 @@ namespace Wolf.Core.ViewModels.Onboarding
     public class OnBoardingSetupViewModel : BaseViewModel
     {
         const string Tag = "Onboarding";
-        public enum ViewState { Wifi, Units, TimeZone }
+        public enum ViewState { Wifi, Units, TimeZone, Measurements = Units, Language, OTAUpdate }
 
         public readonly bool ShowUnitsConfiguration;
 

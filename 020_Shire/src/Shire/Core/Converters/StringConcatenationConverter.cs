@@ -12,8 +12,8 @@ namespace Shire.Core.Converters
     /// </summary>
     public class StringConcatenationConverter : IMvxValueConverter
     {
-        public enum StringConcatenationMode { ParameterSecond, ParameterFirst }
-        public enum StringTransformationMode { Default, Uppercase, Lowercase }
+        public enum StringConcatenationMode { ParameterSecond, ParameterFirst, Append = ParameterSecond, Suffix = ParameterSecond, Prepend = ParameterFirst }
+        public enum StringTransformationMode { Default, Uppercase, Lowercase, UpperCase = Uppercase, Invalid = Default }
 
         public StringConcatenationMode ConcatenationMode { get; set; } = StringConcatenationMode.ParameterFirst;
         public bool SpaceSeparating { get; set; }

@@ -10,6 +10,8 @@ namespace Shire.Core.Maps
         Satellite = 2,
         Terrain = 4,
         Hybrid,
-        Roadmap
+        Roadmap,
+        Default = Normal,
+        Route
     }
 }

@@ -12,7 +12,10 @@ namespace Shire.Core.Services
         JsonDefinedReturnJsonObject,
         BooleanDefaultFalse = Bool,
         StringDefaultEmpty = String,
-        IntDefaultZero = Int
+        IntDefaultZero = Int,
+        Boolean = Bool,
+        Json = JsonDefinedReturnJsonObject,
+        Force
     }
 
 }

@@ -8,11 +8,12 @@ namespace Shire.Core.ShireMvx
         protected const string ViewModelSuffix = "ViewModel";
 
         /// <summary>
-        /// Tablet items register only on tablets, and phone items only on other devices.
+        /// Tablet items register only on tablets, and phone items only on other devices; items for all form factors
+        /// (All and its other names) on both.
         /// </summary>
         public bool ShouldRegisterItem(PlatformAttribute attr, bool isTablet)
         {
-            return (attr.FormFactor == PlatformAttribute.FormFactorType.Tablet) == isTablet;
+            return attr.FormFactor == PlatformAttribute.FormFactorType.All || (attr.FormFactor == PlatformAttribute.FormFactorType.Tablet) == isTablet;
         }
 
         /// <summary>

@@ -25,7 +25,8 @@ namespace Shire.Core.Wifi
             WPA,
             WEP,
             NONE,
-            Open
+            Open,
+            Wpaent = WpaEnt
         }
 
         public enum AuthType

@@ -64,6 +64,8 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets {
         Right,
         Top,
         Bottom,
+        LEFT = Left, RIGHT = Right, TOP = Top, BOTTOM = Bottom, left = Left, LeftSide = Left, MiddleHeader = Top, MiddleFooter = Bottom,
+        NotificationContainer,
     }
 
     /// <summary>
@@ -77,5 +79,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets {
         OffDuringFullScreen,
         OffAndDestroy,
         OffAndUnload,
+        ON = On, OFF = Off, on = On, off = Off, Show = On, Showing = On, NotShowing = Off, Hidden = Off, DESTROYED = OffAndDestroy, UNLOADED = OffAndUnload,
+        IDLE, MOVING_TO_ON, down, MainVisible, PreorderVisible,
     }
 }

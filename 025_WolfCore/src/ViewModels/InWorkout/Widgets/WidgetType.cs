@@ -18,5 +18,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets {
         CenterNotifications,
         ConstantWatts,
         ClosedCaptions,
+        HeartRateTargetWidget = HRTarget, HeartRateZonesWidget = HRMyZones, FabPlayButton = FAB, CoachingNotification = Notification, InAppNotification = Notification,
+        DashboardInfo,
     }
 }

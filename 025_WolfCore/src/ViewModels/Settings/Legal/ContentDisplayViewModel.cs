@@ -14,7 +14,8 @@ namespace Wolf.Core.ViewModels.Settings.Legal
         public enum DisplayType
         {
             LegalMedicalDisclaimer,
-            SubscriptionTerms
+            SubscriptionTerms,
+            MedicalDisclaimer = LegalMedicalDisclaimer
         };
 
         /// <summary>

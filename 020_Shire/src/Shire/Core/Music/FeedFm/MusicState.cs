@@ -53,6 +53,7 @@ namespace Shire.Core.Music.FeedFm
         PauseOffline,
         NotEnoughTracks,
         UserPause,
-        StoppedDueToWorkoutComplete
+        StoppedDueToWorkoutComplete,
+        AwaitingUserChoice, BikeCoolDown, BikeTotalTimeAndPace, Default, Disabled, DisabledButMusicSelected, Discovery, HeroUpdated, Heroed, In, NetworkConnectionRequired, NoAdsAvailable, None, NotAvailable, NotHeroed, PaidAdvert, Pending, PlayingAvailable, PlayingForTheFirstTime, PremiumUserRequired, SimulcastPlayerRequired, StationsQueued, TrackComplete
     }
 }

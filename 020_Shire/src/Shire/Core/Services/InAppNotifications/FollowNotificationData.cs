@@ -34,7 +34,8 @@ namespace Shire.Core.Services.InAppNotifications
             InclineFollow,
             ResistanceFollow,
             SpeedFollow,
-            Generic
+            Generic,
+            FollowNewRequest, FollowRequestApproved, Follower, Following, FollowingRequest
         }
     }
 }

@@ -10,5 +10,6 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker.Model {
         HeadphoneConnected,
         HeadphoneOthers,
         HeadphoneDisabled,
+        Device, DeviceUnknown, LastDeviceUnknown, Mobile, Other, OtherDeviceUnknown,
     }
 }

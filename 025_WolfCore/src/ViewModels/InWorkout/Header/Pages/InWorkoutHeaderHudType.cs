@@ -7,6 +7,9 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
     {
         Charts = 0x1,
         Stats = 0x2,
-        Music = 0x4
+        Music = 0x4,
+        Chart = Charts,
+        MUSIC = Music,
+        ProgressWheel = 0x8
     }
 }
