@@ -95,5 +95,10 @@ namespace Wolf.Android
         protected override void UpdateDraggabilityNative()
         {
         }
+
+        public override void RemoveMarkerNative()
+        {
+            InvokeOnMainThread(() => Marker?.Remove());
+        }
     }
 }

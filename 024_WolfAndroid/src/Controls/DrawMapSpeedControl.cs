@@ -65,7 +65,7 @@ namespace Wolf.Android.Controls
             bindingSet.Bind(speedValue)
                       .For(v => v.Text)
                       .To(vm => vm.WorkoutSpeed)
-                      .WithConversion(new DoubleToStringConverter("0.0"));
+                      .WithConversion(new Shire.Core.Converters.DoubleToStringValueConverter(1));
 
             // Taps invoke the view model commands directly, and any limits on speed are applied
             // there, not in this control.

@@ -8,6 +8,7 @@ using Mapbox.Annotations;
 using Mapbox.Camera;
 using Mapbox.Maps;
 using Shire.Core.Maps;
+using Polyline = Mapbox.Annotations.Polyline;
 
 namespace Wolf.Android.Controls
 {

@@ -75,10 +75,17 @@ namespace Shire.Core.Converters
         /// <param name="decimalPlaces">Decimal places. -1 means unlimited</param>
         /// <param name="showLeadingZero">Show leading zero for sub-1 numbers</param>
         /// <param name="showThousandsSeparator">Show thousands separator for large numbers</param>
-        public DoubleToStringValueConverter(int decimalPlaces = -1, bool showLeadingZero = true, bool showThousandsSeparator = false)
+        /// <param name="prefix">Text put before the number (e.g. "~" for an estimate); none by default</param>
+        public DoubleToStringValueConverter(int decimalPlaces = -1, bool showLeadingZero = true, bool showThousandsSeparator = false, string prefix = null)
             : base(decimalPlaces, showLeadingZero, showThousandsSeparator)
         {
+            this.prefix = prefix;
         }
+
+        private readonly string prefix;
+
+        protected override string Convert(double value, Type targetType, object parameter, CultureInfo culture)
+            => prefix + base.Convert(value, targetType, parameter, culture);
 
         /// <summary>
         /// Text that cannot be parsed gives 0. Parsing uses the current culture.

@@ -10,6 +10,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
     {
         StreetView = 0x1,
         Map = 0x2,
-        Satellite = 0x4
+        Satellite = 0x4,
+        None = 0
     }
 }

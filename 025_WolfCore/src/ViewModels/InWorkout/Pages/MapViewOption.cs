@@ -8,6 +8,8 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
         StreetView,
         Map,
         Satellite,
-        Cycle
+        Cycle,
+        next = Cycle,
+        Street = StreetView
     }
 }
