@@ -6,6 +6,7 @@ namespace Shire.Core.Services
     public enum FeatureFlagType
     {
         Bool,
+        Boolean = Bool,
         String,
         Int,
         WebviewUrl,
@@ -13,9 +14,8 @@ namespace Shire.Core.Services
         BooleanDefaultFalse = Bool,
         StringDefaultEmpty = String,
         IntDefaultZero = Int,
-        Boolean = Bool,
-        Json = JsonDefinedReturnJsonObject,
-        Force
+        Json,
+        Verbose
     }
 
 }
