@@ -8,12 +8,12 @@ namespace Wolf.Android
 {
 	public class FeatureFlagVisibilityConverter : MvxValueConverter<bool, ViewStates>
     {
-        private readonly FeatureFlag _flag;
+        private readonly FeatureFlags _flag;
 
         private readonly IFeatureFlagManager featureFlagManager;
 
         public FeatureFlagVisibilityConverter(
-            FeatureFlag flag,
+            FeatureFlags flag,
             IFeatureFlagManager featureFlagManager)
         {
             _flag = flag;

@@ -38,7 +38,7 @@ namespace Wolf.Android.Services
 			var eruLogPath = string.Empty;
 			try
 			{
-				var eruFile = new File(eruLogFolder);
+				var eruFile = new Java.IO.File(eruLogFolder);
 				if (eruFile.Exists() && eruFile.IsDirectory)
 				{
 					eruLogPath = eruLogFolder;

@@ -46,7 +46,7 @@ namespace Wolf.Android.Util
                 var enabled = flagManager?.IsFeatureEnabled(FeatureFlags.ANRLoggingFeature) ?? false;
 
                 Logger.Log.Trace(AnrTag, $"App not responding for {error.Duration} ms. ViewModel: {CrashReporterUtil.Instance.CurrentViewModelName()}. "
-                                    + $"{FeatureFlags.ANRLoggingFeature.Key} enabled: {enabled}. "
+                                    + $"{FeatureFlags.ANRLoggingFeature.GetLaunchDarklyKey()} enabled: {enabled}. "
                                     + "Main thread java stack trace:\n" + mainThreadJavaStack);
 
                 if (!enabled)
