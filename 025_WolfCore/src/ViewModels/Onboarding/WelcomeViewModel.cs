@@ -5,6 +5,7 @@ using Wolf.Core.Services.GeoLocation;
 using Wolf.Core.ViewModels.LaunchScreen;
 using Wolf.Core.ViewModels.Onboarding.Wifi;
 using Shire.Core.ShireMvx;
+using Wolf.Core.DemoMode;
 
 namespace Wolf.Core.ViewModels.Onboarding
 {
@@ -20,6 +21,8 @@ namespace Wolf.Core.ViewModels.Onboarding
 
 		IGeoLocationService geoLocationService;
 
+		readonly IDemoModeService demoModeService;
+
 		#endregion
 
 		#region Bindings
@@ -29,14 +32,22 @@ namespace Wolf.Core.ViewModels.Onboarding
 			get { return new MvxCommand (DoGoToNext); }
 		}
 
+		/// <summary>
+		/// A built-in console whose demo service can enter demo mode offers it on the welcome screen, as onboarding does.
+		/// </summary>
+		public MvxCommand DoEnableDemoMode => new MvxCommand (() => demoModeService?.EnterDemoModeAsync ());
+
+		public bool ShouldShowEnableRetailDemoModeButton => localSettings.IsBuiltIn && demoModeService?.CanEnterDemoMode () == true;
+
 		#endregion
 
 		#region Constructor
 
 
-		public WelcomeViewModel (ILocalSettings localSettings, IGeoLocationService geoLocationService) : base (localSettings)
+		public WelcomeViewModel (ILocalSettings localSettings, IGeoLocationService geoLocationService, IDemoModeService demoModeService) : base (localSettings)
 		{
 			this.geoLocationService = geoLocationService;
+			this.demoModeService = demoModeService;
 		}
 
 		public void Init ()

@@ -9,6 +9,8 @@ using Shire.Core.Extensions;
 using MvvmCross.FieldBinding;
 using MvvmCross;
 using System.Threading.Tasks;
+using Shire.Core.ShireMvx;
+using Wolf.Core.ViewModels.Onboarding.TimeZone;
 
 namespace Wolf.Core.ViewModels.Onboarding.Measurements
 {
@@ -33,6 +35,20 @@ namespace Wolf.Core.ViewModels.Onboarding.Measurements
         private List<MeasurementInfo> _measurements;
 
         public ICommand SelectUnit { get { return new MvxCommand<MeasurementInfo>(DoSelectUnit); } }
+
+        /// <summary>The two unit boxes: each saves its units and shows them selected (IsMetric).</summary>
+        public ICommand SelectMetricCommand => new MvxCommand(() => SelectUnits(true));
+
+        public ICommand SelectUSStandardCommand => new MvxCommand(() => SelectUnits(false));
+
+        /// <summary>The units are chosen: set-up goes on to the time zone step, as its own next button does from here.</summary>
+        public ICommand NextComamnd => new MvxCommand(() => ShowViewModel<OnBoardingSetupViewModel>(null, ShireViewParams.ChildView<TimeZoneViewModel>()));
+
+        private void SelectUnits(bool metric)
+        {
+            IsMetric.Value = metric;
+            DoSelectUnit(metric ? Met : Std);
+        }
 
         public List<MeasurementInfo> Measurements
         {
