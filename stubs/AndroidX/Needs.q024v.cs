@@ -24,3 +24,18 @@ namespace AndroidX.ViewPager.Widget
 		public virtual void RestoreState (Android.OS.IParcelable state, Java.Lang.ClassLoader loader) { }
 	}
 }
+
+namespace AndroidX.AppCompat.Widget
+{
+	public partial class SwitchCompat
+	{
+		/// <summary>The switch's track: its drawable (from a resource) and the tint laid over it.</summary>
+		public virtual void SetTrackResource (int resId) => TrackDrawable = resId == 0 ? null : Resources?.GetDrawable (resId);
+
+		public virtual Android.Graphics.Drawables.Drawable TrackDrawable { get; set; }
+
+		public virtual Android.Content.Res.ColorStateList TrackTintList { get; set; }
+
+		public virtual Android.Graphics.PorterDuff.Mode TrackTintMode { get; set; }
+	}
+}

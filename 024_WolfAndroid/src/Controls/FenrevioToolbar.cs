@@ -26,6 +26,9 @@ namespace Wolf.Android.Controls
 	public class FenrevioToolbar : global::Android.Widget.Toolbar
 	{            
 		public ImageView BackButtonView { get; private set; }
+
+		/// <summary>The back button (the name other screens use for BackButtonView).</summary>
+		public ImageView BackButton => BackButtonView;
 		public TextSwitcher TitleTextView { get; private set; }
 		public ImageView LogoView { get; private set; }
 		public Shire.Android.Controls.FenrevioTextView RightTextButton { get; private set; }
