@@ -115,6 +115,19 @@ namespace Wolf.Core.ViewModels.DrawMap {
         [DependsOn(nameof(VerticalGain), nameof(IsMetric))]
         public double DisplayedVerticalGain => Math.Round(IsMetric.Value ? VerticalGain.Value : UnitConversion.UnitUtil.EnsureFeet(UnitConversion.DistanceUnit.Meters, VerticalGain.Value), 0);
 
+        /// <summary>The captions of the route's elevation gain and distance, with the units they are shown in.</summary>
+        [DependsOn(nameof(IsMetric))]
+        public string ElevationGainLabelText => $"{AppStrings.elevation_gain} ({(IsMetric.Value ? AppStrings.m : AppStrings.ft)})";
+
+        [DependsOn(nameof(IsMetric))]
+        public string RouteDistanceLabelText => $"{AppStrings.route_distance} ({(IsMetric.Value ? AppStrings.km : AppStrings.mi)})";
+
+        /// <summary>The search box holds text (its clear button shows), and the command that empties it.</summary>
+        [DependsOn(nameof(SearchText))]
+        public bool HasSearchValue => !string.IsNullOrEmpty(SearchText.Value);
+
+        public ICommand ClearSearchText => new MvxCommand(() => SearchText.Value = string.Empty);
+
         [DependsOn(nameof(WorkoutMetricsError), nameof(WorkoutMetricsLoading))]
         public bool InclineChartsVisible => !WorkoutMetricsError.Value && !WorkoutMetricsLoading.Value;
 
