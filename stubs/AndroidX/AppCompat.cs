@@ -92,8 +92,6 @@ namespace AndroidX.AppCompat.Widget
 		public SwitchCompat (Context context, IAttributeSet attrs) : base (context, attrs) { }
 		public SwitchCompat (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
 		protected SwitchCompat (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
-		/// <summary>The track's drawable: drawing only (nothing is drawn here).</summary>
-		public virtual void SetTrackResource (int resId) { }
 	}
 
 	[Register ("androidx/appcompat/widget/AppCompatCheckBox", DoNotGenerateAcw = true)]

@@ -50,10 +50,6 @@ namespace Wolf.Core.Analytics
         /// The anonymous id analytics reports under before a user signs in.
         /// </summary>
         string AnonymousUserId { get; }
-        /// <summary>
-        /// False on a club unit (many members on one console): a sign-in is not joined to the anonymous id.
-        /// </summary>
-        bool ShouldIdentifyAnonymousUser { get; set; }
         Task InWorkoutMusicAction(Workout workout, AudioPlayerAction action, AudioPlayerType playerType, int volume, string wolfWorkoutInstanceId);
         Task InWorkoutMusicServiceIssue(Workout workout, AudioTrack track, MusicState state);
         Task InWorkoutMusicUnhandledError(Workout workout, MusicState state, Exception error);
@@ -71,7 +67,6 @@ namespace Wolf.Core.Analytics
         /// The event also goes to Google's analytics, when that is registered.
         /// </summary>
         Task TrackWithGoogleAnalytics(string eventName, IDictionary<string, object> properties = null, bool throwIfInvalid = true);
-        Task TutorialCompleted();
         Task SwitchProfileClicked();
         Task StartClubSession();
         Task OnPushNotificationHandled(bool isInWorkout);
