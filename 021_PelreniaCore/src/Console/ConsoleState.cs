@@ -58,7 +58,6 @@ namespace Pelrenia.Core.Console
         DMK,
         DefaultActivity,
         DemoKeyIn,
-        DemoKeyOut,
         DemoKeyTimeoutOut,
         Disconnected,
         Disconnecting,
@@ -146,12 +145,18 @@ namespace Pelrenia.Core.Console
         POST_COUNTDOWN,
         EndOfWorkout,
         running,
+        RUNMODECOMPLETED,
+        RecoveryNoTimeout,
 
         // the older upper-case names of the states the consoles report (MetricBase, UserPostionUpdateBase check them)
         RUNNING = Running,
         WARMUP = WarmUp,
         COOLDOWN = CoolDown,
         PAUSED = Pause,
-        RUNMODECOMPLETED
+
+        // the safety key (dead man's key) out is the Dmk state the consoles report
+        DemoKeyOut = Dmk,
+        CC_SAFETY_KEY_OFF = Dmk,
+        CC_SAFETY_KEY_ON = SafetyKeyInserted
     }
 }

@@ -23,6 +23,11 @@ namespace Shire.Core.Services.Playback.ChangeLevel
         void UserChangingControl(MetricType metricType, double newValue);
 
         void Start();
+
+        /// <summary>
+        /// Called when the in-workout controls (the sliders) are shown or hidden.
+        /// </summary>
+        void UserToggledSoftwareControls(bool visible);
     }
 
     /// <summary>

@@ -166,6 +166,13 @@ namespace Shire.Core.Services.Playback.ChangeLevel
             }
         }
 
+        /// <summary>
+        /// Whether the user has the in-workout controls shown.
+        /// </summary>
+        public bool SoftwareControlsVisible { get; private set; }
+
+        public void UserToggledSoftwareControls(bool visible) => SoftwareControlsVisible = visible;
+
         public void UserChangingControl(MetricType metricType, double newValue)
         {
             if (paused)
