@@ -49,7 +49,7 @@ namespace Wolf.Core.Services
 		private bool? _showSliders;
 		private int _warmUpSeconds = 180;
 		private bool _showAutomaticUpdate = true;
-		private fenreVio.Api.Brightcove.VideoSource.Quality _videoQuality = fenreVio.Api.Brightcove.VideoSource.Quality.Auto;
+		private VideoQuality _videoQuality = VideoQuality.Auto;
 		private HlsSupported _hlsVideoSupported;
 		private bool _firstRun = true;
 		private bool _wipeWorkouts = true;
@@ -98,6 +98,12 @@ namespace Wolf.Core.Services
 		private Stack<UploadWorkoutLogsServiceItem> stackedActivityLogs = new Stack<UploadWorkoutLogsServiceItem>();
 
 		private bool _ignoreOutdatedWebviewEngine;
+
+		private bool _isRoboRunMode;
+
+		private bool _isAllAuthenticatedUsersLinked = true;
+
+		private bool _shouldUseFeedWebview;
 
 		public LocalSettings(IBlobCache cache) : base(cache)
 		{
@@ -214,7 +220,7 @@ namespace Wolf.Core.Services
 			}
 		}
 
-		public fenreVio.Api.Brightcove.VideoSource.Quality VideoQuality
+		public VideoQuality VideoQuality
 		{
 			get => _videoQuality;
 			set
@@ -255,7 +261,6 @@ namespace Wolf.Core.Services
 		public float BandwidthFraction => 0.6f;
 
 		// The rest of IVideoQualitySettings: the values above as the on-demand set, no separate live set.
-		VideoQuality IVideoQualitySettings.VideoQuality => (VideoQuality)(int)VideoQuality;
 		[JsonIgnore]
 		public float BufferedFractionToLiveEdgeForQualityIncrease => 0.75f;
 		[JsonIgnore]
@@ -882,6 +887,53 @@ namespace Wolf.Core.Services
 				Flush();
 			}
 		}
+
+		public bool IsRoboRunMode
+		{
+			get => _isRoboRunMode;
+			set
+			{
+				if (value != _isRoboRunMode)
+				{
+					_isRoboRunMode = value;
+					Flush();
+				}
+			}
+		}
+
+		[JsonIgnore] public bool IsRetailDemoModeEnabled => Mvx.TryResolve(out Wolf.Core.DemoMode.IDemoModeService demoModeService) && demoModeService.IsInDemoMode;
+
+		[JsonIgnore] public bool IsBuiltinClub => Mvx.TryResolve(out Shire.Core.Services.ICurrentConsoleService currentConsoleService) && currentConsoleService.IsBuiltinClub;
+
+		[JsonIgnore] public ConsoleType? CurrentConsoleType => Mvx.TryResolve(out Shire.Core.Services.ICurrentConsoleService currentConsoleService) ? currentConsoleService.CurrentConsoleType : null;
+
+		public bool IsAllAuthenticatedUsersLinked
+		{
+			get => _isAllAuthenticatedUsersLinked;
+			set
+			{
+				if (value != _isAllAuthenticatedUsersLinked)
+				{
+					_isAllAuthenticatedUsersLinked = value;
+					Flush();
+				}
+			}
+		}
+
+		public bool ShouldUseFeedWebview
+		{
+			get => _shouldUseFeedWebview;
+			set
+			{
+				if (value != _shouldUseFeedWebview)
+				{
+					_shouldUseFeedWebview = value;
+					Flush();
+				}
+			}
+		}
+
+		[JsonIgnore] public string LastRequestedVideoUrl => Mvx.TryResolve(out IWolfTrackingService trackingService) ? trackingService.LastRequestedVideoUrl : null;
 
         /// <summary>
         /// Exposes the live stack, not a copy, so callers bypass SettingValueUpdateLock and Flush.

@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.ShireMvx;
+using Wolf.Core.Services;
+using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.Wifi;
@@ -15,13 +17,16 @@ namespace Wolf.Core.ViewModels
 {
 	public abstract partial class BaseContentViewModel : UserAccountViewModel
 	{
+		protected BaseContentViewModel(ILocalSettings localSettings, fenreVio.Api.IFenrevioApiService api, IDialogPresenter dialogPresenter, IFailedUploadMonitor failedUploadMonitor)
+			: base(localSettings, api, dialogPresenter, failedUploadMonitor)
+		{
+		}
+
 		/// <summary>
 		/// A new command is created on every read of this property.
 		/// </summary>
 		public IMvxCommand LogInOrLogOut => new MvxCommand(DoLogInOrLogOut);
 
-		//Controls how the drawer is programmed to show.  Only used by local activities/builtins
-		public bool IsBuiltIn => deviceInfo?.IsBuiltIn ?? false;
 
 		//Controls how the drawer is animates when query locked
 		public bool AnimateTransition { get; set; }		
@@ -88,7 +93,7 @@ namespace Wolf.Core.ViewModels
 				LoggedInUser.Value = null;
 			}
 			// Dialogs are cleared only after the logout finishes.
-			await DoLogOut(bypassChecks: false, forceSwitch: true);
+			await DoLogOut();
 			ClearDialogs();
 			// The return value is a placeholder required by the Task<object> signature.
 			return 0;

@@ -23,6 +23,9 @@ using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 
 namespace Wolf.Core.ViewModels
 {
@@ -40,7 +43,9 @@ namespace Wolf.Core.ViewModels
 			DrawMap,
 			Library,
 			Challenges,
-			Live
+			Live,
+			LiveSchedule = Live,
+			DrawLibrary
 		}
 
 		#region Dependent properties
@@ -83,7 +88,63 @@ namespace Wolf.Core.ViewModels
 		public readonly INC<string> HeaderToolbarText = new NC<string>();
 		#endregion
 
-		private readonly ToolbarMode defaultMode;
+		private ToolbarMode defaultMode;
+
+		/// <summary>
+		/// The header casts a shadow (the view's elevation); ViewModelHasHeaderShadow is this screen's
+		/// own wish, which the page may change.
+		/// </summary>
+		public readonly INC<bool> ShowHeaderShadow = new NC<bool>();
+		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>();
+
+		/// <summary>
+		/// The live classes tab is offered (its flag).
+		/// </summary>
+		public readonly INC<bool> IsLiveEnabled = new NC<bool>();
+
+		/// <summary>
+		/// Opens the navigation drawer.
+		/// </summary>
+		public ICommand HamburgerButtonClicked => new MvxCommand(OnProfileButtonClicked);
+
+		/// <summary>
+		/// The native workout-type picker is shown over the page only where the console can change
+		/// its workout type (a non-connected console standing in for several machines).
+		/// </summary>
+		protected bool GetIsNativeModalitySelectorVisible => modalityChangeService?.HybridConsoleOverride != null;
+
+		protected readonly IModalityChangeService modalityChangeService;
+		protected readonly IUpgradeService upgradeService;
+
+		/// <summary>
+		/// The WallE page's url when its flag gives one, else the older page's.
+		/// </summary>
+		public static string GetWallEUrlWhenNeed(IFeatureFlagManager featureFlagManager, FeatureFlags wallEUrlFlag, FeatureFlags defaultUrlFlag)
+		{
+			var wallEUrl = featureFlagManager?.GetString(wallEUrlFlag);
+			return string.IsNullOrWhiteSpace(wallEUrl) ? featureFlagManager?.GetString(defaultUrlFlag) : wallEUrl;
+		}
+
+		/// <summary>
+		/// Live classes are offered per device kind (their phone and tablet flags).
+		/// </summary>
+		bool IsLiveFeatureEnabled() => FeatureFlagManager != null
+			&& (IsTablet ? FeatureFlagManager.IsFeatureEnabled(FeatureFlags.LiveWorkoutTablet) : FeatureFlagManager.IsFeatureEnabled(FeatureFlags.LiveWorkoutPhone));
+
+		/// <summary>
+		/// The tab this screen resets to when shown.
+		/// </summary>
+		protected void SetDefaultToolbarMode(ToolbarMode mode)
+		{
+			defaultMode = mode;
+			Mode.Value = mode;
+		}
+
+		public override void UpdateFeatureFlags()
+		{
+			base.UpdateFeatureFlags();
+			IsLiveEnabled.Value = IsLiveFeatureEnabled();
+		}
 
 		private readonly IBleConsoleService bleConsoleService;
 
@@ -95,6 +156,34 @@ namespace Wolf.Core.ViewModels
 		#endregion
 
 		protected IDisposable UpdatingSub { get; private set; }
+
+		/// <summary>
+		/// The newer screens' form: the upload monitor, modality, url parameter, upgrade and web view
+		/// settings services come with it; the wifi icon and console services are the registered ones.
+		/// </summary>
+		protected MainToolbarViewModel(
+			ILocalSettings settings,
+			IFeatureFlagManager featureFlagManager,
+			ToolbarMode defaultMode,
+			IFenrevioApiService fenrevioApi,
+			IFailedUploadMonitor failedUploadMonitor,
+			IModalityChangeService modalityChangeService,
+			IWebViewUrlParameterService webViewUrlParameterService,
+			IUpgradeService upgradeService = null,
+			IWebviewSettings webviewSettings = null,
+			ICurrentConsoleService currentConsoleService = null
+		) : base(settings, featureFlagManager, failedUploadMonitor, webViewUrlParameterService, webviewSettings)
+		{
+			this.modalityChangeService = modalityChangeService;
+			this.upgradeService = upgradeService;
+			Mvx.TryResolve(out IWifiIconService wifiIconService);
+			Mvx.TryResolve(out IBleConsoleService resolvedBleConsoleService);
+			iconService = wifiIconService;
+			bleConsoleService = resolvedBleConsoleService;
+			this.fenrevioApi = fenrevioApi;
+			Setup(defaultMode);
+		}
+
 		protected MainToolbarViewModel(
 			ILocalSettings settings, 
 			IFeatureFlagManager featureFlagManager, 
@@ -104,15 +193,21 @@ namespace Wolf.Core.ViewModels
 			IBleConsoleService bleConsoleService = null
 		) : base(settings, featureFlagManager)
 		{
+			this.fenrevioApi = fenrevioApi;
+			this.bleConsoleService = bleConsoleService;
+			this.iconService = iconService;
+			Setup(defaultMode);
+		}
+
+		void Setup(ToolbarMode defaultMode)
+		{
 			// Phones have no calendar tab, so a Calendar default becomes Feed on non-tablets.
 			if (defaultMode == ToolbarMode.Calendar && !IsTablet)
 			{
 				defaultMode = ToolbarMode.Feed;
 			}
-			this.fenrevioApi = fenrevioApi;
-			this.bleConsoleService = bleConsoleService;
 			this.defaultMode = defaultMode;
-			this.iconService = iconService;
+			IsLiveEnabled.Value = IsLiveFeatureEnabled();
 
 			Mode.Value = defaultMode;
 
@@ -270,7 +365,7 @@ namespace Wolf.Core.ViewModels
 
 		protected virtual Task<User> GetUser()
 		{
-			return User.GetMe(fenrevioApi, async: true, forceRefresh: true);
+			return User.GetMe(fenrevioApi, populate: true, force: true);
 		}
 
 		protected virtual void OnDashboardButtonClicked()
@@ -418,7 +513,7 @@ namespace Wolf.Core.ViewModels
 		void DirectUserBasedOnPremiumStatusAndConnectivity<TViewModel>() where TViewModel: IMvxViewModel
 		{
 			// Redirect only when there is an internet connection; non-premium users are sent to the membership, marketing or login page.
-			if (Connectivity.Plugin.CrossConnectivity.Current.IsConnected)
+			if (global::Plugin.Connectivity.CrossConnectivity.Current.IsConnected)
 			{
 				if (IsPremiumUser.Value.HasValue)
 				{

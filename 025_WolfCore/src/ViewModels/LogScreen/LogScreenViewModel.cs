@@ -7,8 +7,6 @@ namespace Wolf.Core.ViewModels.LogScreen {
     using System.Threading.Tasks;
     using System.Windows.Input;
     using Analytics;
-    using global::Core.Analytics.Wolf;
-    using global::Core.Services.Offline;
     using fenreVio.Api;
     using fenreVio.Api.DataObjects;
     using fenreVio.Api.Gateway;
@@ -107,7 +105,7 @@ namespace Wolf.Core.ViewModels.LogScreen {
             SendLogIdToJS();
         }
 
-        public override void BuildBridge(JavascriptBridge bridge) {
+        public override void BuildBridge(IJavascriptBridge bridge) {
             base.BuildBridge(bridge);
             bridge.Expose("logViewPostWorkoutUserRating", async obj => await OnRateWorkout(obj));
             bridge.Expose("logViewShareWorkout", async obj => await OnShareWorkout(obj));
@@ -206,7 +204,7 @@ namespace Wolf.Core.ViewModels.LogScreen {
             }, false, task => { tcs.TrySetResult(false); }, AppStrings.no.ToUpper(), AppStrings.yes.ToUpper(), Dialogs.SimpleConfirmation.OnConfirmActionTiming.BeforeClose);
             // If no dialog presenter is available the dialog never shows and this await does not
             // complete.
-            dialogPresenter?.ShowDialog<Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel>(null, showAsModalIfPossible : true, showAsModalIfPossibleInitializationData : confirmationData);
+            dialogPresenter?.ShowDialog<Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel>(null, true, confirmationData);
             // The result comes from the dialog callbacks: confirm yields true, cancel yields
             // false.
             var result = await tcs.Task;

@@ -4,6 +4,7 @@ using Wolf.Core.Source.Services.Webview;
 using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
+using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using fenreVio.Api;
@@ -159,6 +160,19 @@ namespace Wolf.Core.ViewModels.Onboarding
 			return configs;
 		}
 
+		/// <summary>
+		/// The onboarding configs on top of the base configs the web-view config service gives every page.
+		/// </summary>
+		public static async Task<IDictionary<string, string>> GetWebViewConfigs(IWebViewConfigService webViewConfigService)
+		{
+			IDictionary<string, string> configs = await webViewConfigService.GetBaseConfigsExcluding();
+			foreach (var config in GetWebViewConfigs())
+			{
+				configs[config.Key] = config.Value;
+			}
+			return configs;
+		}
+
 		public BaseOnboardingViewModel (
 		ILocalSettings localSettings, 
 		IFeatureFlagManager featureFlagManager,
@@ -176,6 +190,22 @@ namespace Wolf.Core.ViewModels.Onboarding
 		IWebViewUrlParameterService webViewUrlParameterService,
 		IWebviewSettings webviewSettings): this(localSettings, featureFlagManager, apiService)
 		{
+		}
+
+		/// <summary>
+		/// The configs this screen's page gets: the onboarding configs, with what a subclass adds.
+		/// </summary>
+		public virtual Task<IDictionary<string, string>> GetConfigs()
+		{
+			return Task.FromResult(GetWebViewConfigs());
+		}
+
+		/// <summary>
+		/// The page's initialization carries this screen's configs.
+		/// </summary>
+		public override Task<IDictionary<string, string>> GetAdditionalConfig()
+		{
+			return GetConfigs();
 		}
 
 		public override void WebViewFinishedNavigating(IDictionary<string,string> additionalConfigs = null)
@@ -224,11 +254,11 @@ namespace Wolf.Core.ViewModels.Onboarding
 			// shown.
 			WhenShowingBleDialogSubj.OnNext (true);
 			ShowBleScanningDialog (
-				allowCancel: false,
-				overlayBackground: true,
-				onSuccess: () => NavigateAfterScan (isPremium),
-				onCancel: null,
-				onError: () => {
+				canClose: false,
+				isOnBoarding: true,
+				onFinished: () => NavigateAfterScan (isPremium),
+				onClose: null,
+				onFinishedUpdateAvailable: () => {
 					// A scan error leads to the firmware update screen only when automatic update
 					// is enabled; otherwise navigation continues as if the scan had succeeded.
 					if (localSettings.ShowAutomaticUpdate)

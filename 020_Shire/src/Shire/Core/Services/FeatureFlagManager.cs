@@ -26,6 +26,11 @@ namespace Shire.Core.Services
         private readonly Subject<IDictionary<string, string>> _webViewUrlsUpdated
             = new Subject<IDictionary<string, string>>();
 
+        private readonly BehaviorSubject<LaunchDarklySyncState> userSynced
+            = new BehaviorSubject<LaunchDarklySyncState>(new LaunchDarklySyncState(LaunchDarklySyncStatus.NotStarted));
+
+        public IObservable<LaunchDarklySyncState> UserSynced => userSynced;
+
         public IObservable<IDictionary<string, string>> WhenUrlsUpdated
         {
             get
@@ -139,6 +144,7 @@ namespace Shire.Core.Services
             if (this.launchDarklyClient == null)
             {
                 Log.Error("FeatureFlags", "Not syncing feature flags: null ld client.");
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, new InvalidOperationException("No flag client")));
                 return;
             }
 
@@ -154,6 +160,7 @@ namespace Shire.Core.Services
             // The time is stamped before the awaits so that overlapping calls inside the window
             // are skipped.
             lastLaunchDarklySyncDate = DateTime.Now;
+            userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.NotStarted));
             Log.Trace("FeatureFlags",
                       $"Syncing feature flags with LD. " +
                       $"Env: { fenrevioApiService.Environment.Name}. " +
@@ -195,9 +202,11 @@ namespace Shire.Core.Services
                 Log.Trace("FeatureFlags", $"FFM clearing previous LD int flags and populating new ones");
                 this.intFlags?.Clear();
                 this.intFlags = retrievedFlags;
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Succeeded));
             }
             catch (Exception ex)
             {
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, ex));
                 // A failed sync resets the timestamp so that the next call syncs again without
                 // waiting 24 hours.
                 lastLaunchDarklySyncDate = DateTime.MinValue;
@@ -250,9 +259,11 @@ namespace Shire.Core.Services
         /// <param name="flag">Flag.</param>
         public string GetString(FeatureFlags flag)
         {
-            if (webViewUrls?.ContainsKey(flag.GetLaunchDarklyKey()) ?? false)
+            // A flag with no key (the other versions' flags) has no value saved under one.
+            var key = flag.GetLaunchDarklyKey();
+            if (key != null && (webViewUrls?.ContainsKey(key) ?? false))
             {
-                return webViewUrls[flag.GetLaunchDarklyKey()];
+                return webViewUrls[key];
             }
             else
             {
@@ -263,9 +274,10 @@ namespace Shire.Core.Services
 
         public int GetInt(FeatureFlags flag, int fallback = 0)
         {
-            if (intFlags?.ContainsKey(flag.GetLaunchDarklyKey()) ?? false)
+            var key = flag.GetLaunchDarklyKey();
+            if (key != null && (intFlags?.ContainsKey(key) ?? false))
             {
-                return intFlags[flag.GetLaunchDarklyKey()];
+                return intFlags[key];
             }
             else
             {
@@ -300,6 +312,35 @@ namespace Shire.Core.Services
                 }
             }
             return shuffledFlags;
+        }
+
+        public void SetBoolFlagTemporarily(FeatureFlags flag, bool value) => ToggleFeature(flag, value);
+
+        /// <summary>
+        /// Kept with the synced strings under the flag's key (a flag with no key holds no string), and
+        /// announced as a sync's URLs are.
+        /// </summary>
+        public void SetStringFlagTemporarily(FeatureFlags flag, string value)
+        {
+            var key = flag.GetLaunchDarklyKey();
+            if (key == null)
+            {
+                return;
+            }
+            webViewUrls = webViewUrls ?? new Dictionary<string, string>();
+            webViewUrls[key] = value;
+            _webViewUrlsUpdated.OnNext(webViewUrls);
+        }
+
+        public void SetIntFlagTemporarily(FeatureFlags flag, int value)
+        {
+            var key = flag.GetLaunchDarklyKey();
+            if (key == null)
+            {
+                return;
+            }
+            intFlags = intFlags ?? new Dictionary<string, int>();
+            intFlags[key] = value;
         }
 
         /// <summary>
@@ -352,6 +393,17 @@ namespace Shire.Core.Services
                     return null;
             }
         }
+        /// <summary>
+        /// The flags that hold a web view's text (URL or version) rather than a toggle.
+        /// </summary>
+        public static IReadOnlyList<FeatureFlags> WebviewFlags { get; } =
+            Enum.GetValues(typeof(FeatureFlags)).Cast<FeatureFlags>().Where(x => !x.IsToggle()).ToList();
+
+        /// <summary>
+        /// The kind of value the flag holds: a toggle is Bool, the others hold the text the sync stores.
+        /// </summary>
+        public static FeatureFlagType GetFlagType(this FeatureFlags flag) => flag.IsToggle() ? FeatureFlagType.Bool : FeatureFlagType.String;
+
         /// <summary>
         /// Any flag not listed here, including new ones, is treated as a toggle.
         /// </summary>

@@ -6,13 +6,16 @@ namespace Shire.Core.Services
     public enum FeatureFlagType
     {
         Bool,
+        Boolean = Bool,
         String,
         Int,
         WebviewUrl,
         JsonDefinedReturnJsonObject,
         BooleanDefaultFalse = Bool,
         StringDefaultEmpty = String,
-        IntDefaultZero = Int
+        IntDefaultZero = Int,
+        Json,
+        Verbose
     }
 
 }

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
+using Shire.Core.LaunchDarkly;
 
 namespace Shire.Core.Services
 {
@@ -27,8 +28,20 @@ namespace Shire.Core.Services
         int GetInt(FeatureFlags flag, int fallback = 0);
         IDictionary<string, string> GetAllUsedFlags();
         /// <summary>
+        /// A value set here (secret settings) holds until the next sync replaces it.
+        /// </summary>
+        void SetBoolFlagTemporarily(FeatureFlags flag, bool value);
+        void SetStringFlagTemporarily(FeatureFlags flag, string value);
+        void SetIntFlagTemporarily(FeatureFlags flag, int value);
+        /// <summary>
         /// Emits the flag dictionary when URL values are updated.
         /// </summary>
         IObservable<IDictionary<string, string>> WhenUrlsUpdated { get; }
+
+        /// <summary>
+        /// Where the sync of the current user's flags stands: NotStarted while one runs, then Succeeded or Failed
+        /// (the last state is replayed to a new subscriber).
+        /// </summary>
+        IObservable<LaunchDarklySyncState> UserSynced { get; }
     }
 }
