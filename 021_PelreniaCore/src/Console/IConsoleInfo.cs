@@ -40,6 +40,10 @@ namespace Pelrenia.Core.Console
         int MaxGear { get; }
         double MaxWeight { get; }
         bool IsClubUnit { get; }
+        /// <summary>
+        /// The units the console is set to show: true for metric.
+        /// </summary>
+        bool SystemUnits { get; }
         int WarmUpTimeoutSeconds { get; }
         int CoolDownTimeoutSeconds { get; }
         int PauseTimeoutSeconds { get; }
@@ -93,6 +97,7 @@ namespace Pelrenia.Core.Console
         public int MaxGear => CanSetGear ? Console?.LatestBasicInfo?.Gear?.MaxGear ?? 0 : 0;
         public double MaxWeight => Number(FitnessValue.MaxWeight);
         public bool IsClubUnit => Console?.LatestBasicInfo?.IsClubUnit ?? false;
+        public bool SystemUnits => Number(FitnessValue.SystemUnits) != 0;
         public int WarmUpTimeoutSeconds => Console?.LatestBasicInfo?.WarmUpTimeoutSeconds ?? 0;
         public int CoolDownTimeoutSeconds => Console?.LatestBasicInfo?.CoolDownTimeoutSeconds ?? 0;
         public int PauseTimeoutSeconds => (int) Number(FitnessValue.PauseTimeout);

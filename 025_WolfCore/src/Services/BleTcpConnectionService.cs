@@ -95,7 +95,7 @@ namespace Wolf.Core.Services
             dispatch?.RequestMainThreadAction(() =>
             {
                 ConfirmationInitializationData confirmationInit = new ConfirmationInitializationData("Virtual Console Error",
-                           addressErrorMessage, AppStrings.ok, false);
+                           addressErrorMessage, AppStrings.ok, false, false);
                 dialogPresenter?.ShowDialog<SimpleConfirmationDialogViewModel>(null, false, confirmationInit);
             });
         }

@@ -68,8 +68,8 @@ namespace Wolf.Core.Services
                   
                     // OK opens the incline calibration dialog to retry.
                     baseViewModel.ShowSimpleConfirmationDialog(AppStrings.calibration_failed, AppStrings.calibration_failed_message,
-                        onOk: () => presenter.ShowDialog<CalibrateInclineDialogViewModel>(), 
-                        okButton: AppStrings.ok, cancelButton: AppStrings.cancel);
+                        onConfirm: () => presenter.ShowDialog<CalibrateInclineDialogViewModel>(), 
+                        confirmButtonText: AppStrings.ok, cancelButtonText: AppStrings.cancel);
                 });
             }
         }
@@ -95,8 +95,8 @@ namespace Wolf.Core.Services
                     // The empty OK label and AppStrings.ok as the cancel label leave a single
                     // button that only closes the alert.
                     baseViewModel.ShowSimpleConfirmationDialog(AppStrings.calibrating_incline_attention, AppStrings.calibrating_incline_attention_message,
-                        onOk: () => {},
-                        okButton: string.Empty, cancelButton: AppStrings.ok);
+                        onConfirm: () => {},
+                        confirmButtonText: string.Empty, cancelButtonText: AppStrings.ok);
                 });
             }
         }

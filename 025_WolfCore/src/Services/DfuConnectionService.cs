@@ -113,7 +113,7 @@ namespace Wolf.Core.Services
             {
                 if (Mvx.TryResolve(out IDialogPresenter presenter) && Mvx.TryResolve(out IMvxMainThreadDispatcher dispatcher))
                 {
-                    dispatcher.RequestMainThreadAction(() => (presenter?.CurrentMainViewModel as BaseViewModel)?.ShowSimpleConfirmationDialog(AppStrings.ble_dialog_dfu_no_machine_found_title, AppStrings.ble_dialog_dfu_no_machine_found_desc, AppStrings.close, isCancelable: true));
+                    dispatcher.RequestMainThreadAction(() => (presenter?.CurrentMainViewModel as BaseViewModel)?.ShowSimpleConfirmationDialog(AppStrings.ble_dialog_dfu_no_machine_found_title, AppStrings.ble_dialog_dfu_no_machine_found_desc, (Action)null, confirmButtonText: AppStrings.close, isCancelable: true));
                 }
             }
             catch (Exception)

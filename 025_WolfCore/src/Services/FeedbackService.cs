@@ -82,7 +82,8 @@ namespace Wolf.Core.Services
             {
                 if (useZendesk)
                 {
-                    await Request.Create(userName, name, email, subject, description, zendeskApi);
+                    // The ticket's equipment field takes the connected machine's type.
+                    await Request.Create(userName, name, email, localSettings?.Console?.ConsoleInfo?.MachineType.ToString(), subject, description, zendeskApi);
                 }
                 else
                 {
@@ -171,7 +172,7 @@ namespace Wolf.Core.Services
 
             // The console chain is null-guarded, but the lines above already use localSettings
             // directly, so a null localSettings would throw before this point.
-            Shire.Core.FitPro.Console.IConsoleInfo consoleInfo = localSettings?.Console?.ConsoleInfo;
+            Pelrenia.Core.Console.IConsoleInfo consoleInfo = localSettings?.Console?.ConsoleInfo;
             if (consoleInfo != null)
             {
                 sb.Append("Console Information: ").Append(NewLine);

@@ -54,7 +54,7 @@ namespace Wolf.Core.Source.Services
             // below never returns.
             dispatch?.RequestMainThreadAction(() =>
             {
-                dialogPresenter?.ShowDialog<PromptForInputDialogViewModel>(dialogInitializationData: new PromptForInputDialogViewModel.InputDialogInitializationData("Virtual Console", "Enter the address of the virtual console in the format of IPAddress:port (port optional).", defaultAddress, null, null, addr => 
+                dialogPresenter?.ShowDialog<PromptForInputDialogViewModel>(arbitraryData: new PromptForInputDialogViewModel.InputDialogInitializationData("Virtual Console", "Enter the address of the virtual console in the format of IPAddress:port (port optional).", defaultAddress, null, null, addr => 
                 {
                     ProcessIpAddress(tcpDevice, addr, tcs);
                 }, () => 
@@ -100,9 +100,9 @@ namespace Wolf.Core.Source.Services
                 var showMessageData =
                     new Wolf.Core.ViewModels.Dialogs.SimpleConfirmation.ConfirmationInitializationData
                     ("Virtual Console Error", addressErrorMessage,
-                        Wolf.Core.Resources.AppStrings.ok);
+                        Wolf.Core.Resources.AppStrings.ok, false, false);
 
-                dialogPresenter?.ShowDialog<Wolf.Core.ViewModels.Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel>(dialogInitializationData: showMessageData);
+                dialogPresenter?.ShowDialog<Wolf.Core.ViewModels.Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel>(arbitraryData: showMessageData);
             });
         }
     }
