@@ -3,6 +3,7 @@ using Shire.Core.ShireMvx;
 using Pelrenia.Core;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
+using Shire.Core.Extensions;
 using System;
 using System.Linq;
 using System.Reactive.Linq;

@@ -9,6 +9,7 @@ using Shire.Core.Services.Api;
 using Shire.Core.Services.Playback;
 using Shire.Core.Source.Services;
 using Shire.Core.Util.Extensions;
+using Shire.Core.Extensions;
 using fenreVio.Logger;
 using System.Reactive.Linq;
 using Wolf.Core.ErrorHandling;
@@ -89,7 +90,7 @@ namespace Wolf.Core.Services.WebView
 					//Start the workout directly on a built-in device or on a connected console that can run it
 					if((deviceInformation?.IsBuiltIn ?? false)
 						|| (currentConsole?.Console?.IsNonconnectedConsole() == false
-						 && currentConsole.Console.CanDoWorkout(requestedWorkout, false)))
+						 && currentConsole.Console.CanDoWorkout(requestedWorkout)))
 					{
 						await StartRequestedWorkout(context, requestedWorkout, programId, challengeId, workoutContext).ConfigureAwait(false);
 						return;

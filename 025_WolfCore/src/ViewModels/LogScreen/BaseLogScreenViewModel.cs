@@ -442,9 +442,14 @@ namespace Wolf.Core.ViewModels.LogScreen
             localSettings.WorkoutContainer = null;
         }
 
+        /// <summary>
+        /// The stats the summary shows for the log, in order.
+        /// </summary>
+        protected virtual List<StatInfoLabelType> GetConfigFor(ActivityLog log) => SummaryStatConfiguration.GetConfigFor(log.Stats);
+
         protected virtual void InitializeStatsFromLog(ActivityLog log)
         {
-            var statsConfiguration = SummaryStatConfiguration.GetConfigFor(log.Stats);
+            var statsConfiguration = GetConfigFor(log);
 
 
             // Null-safe chain: an unknown stat configuration leaves SummaryStats null rather than

@@ -192,7 +192,7 @@ namespace Wolf.Core.ViewModels.PostWorkout
 
         protected override List<StatInfoLabelType> GetConfigFor(ActivityLog log)
         {
-            return SummaryStatConfiguration.GetConfigFor(log.Stats, true);
+            return SummaryStatConfiguration.GetConfigFor(log.Stats);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Wolf.Core.ViewModels.PreWorkout {
         /// Speed comes in metres per second and is converted here, so the axis bounds computed
         /// later are in mph or km/h depending on the metric setting.
         /// </summary>
-        protected override Func<ChartDataProcessor, List<Tuple<double, double>>> DataRetriever => p => p.SpeedData.Select(x => new Tuple<double, double>(x.Item1, x.Item2.MpsToMphOrKph(localSettings.IsMetric))).ToList();
+        protected override Func<ChartDataProcessor, List<Tuple<double, double>>> DataRetriever => p => p.SpeedData.Select(x => new Tuple<double, double>(x.Item1, UnitConversion.UnitUtil.Ensure(UnitConversion.SpeedUnit.Mps, localSettings.IsMetric ? UnitConversion.SpeedUnit.Kph : UnitConversion.SpeedUnit.Mph, x.Item2))).ToList();
         protected override bool CalculateElevationProfile => false;
         /// <summary>
         /// Zero tolerances on both axes keep every speed change, so step changes are not smoothed
