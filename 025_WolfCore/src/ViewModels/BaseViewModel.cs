@@ -451,6 +451,20 @@ namespace Wolf.Core.ViewModels
         }
 
         /// <summary>
+        /// The dashboard; with passThroughDeeplink the link the app was opened with (still pending) goes
+        /// with it, for the dashboard to open.
+        /// </summary>
+        public void NavigateToDashboardViewModel(bool passThroughDeeplink)
+        {
+            string deepLink = null;
+            if (passThroughDeeplink && Mvx.TryResolve(out IAppLinking appLinking))
+            {
+                deepLink = appLinking.ExternalUriString;
+            }
+            NavigateToDashboardViewModel(string.IsNullOrWhiteSpace(deepLink) ? null : new BaseWebViewViewModel.NavObject { DeepLink = deepLink });
+        }
+
+        /// <summary>
         /// Called as a started workout's preparing screen is shown from this screen.
         /// </summary>
         protected virtual void OnNavigateToPreparingWorkoutViewModel()
