@@ -210,6 +210,17 @@ namespace Wolf.Core.ViewModels.Ble
 		#endregion
 
 		#region Private Methods
+		/// <summary>
+		/// Drops the scan and connection-state subscriptions.
+		/// </summary>
+		private void CleanUp ()
+		{
+			deviceFoundSub?.Dispose ();
+			deviceFoundSub = null;
+			deviceConnectingConnectedSub?.Dispose ();
+			deviceConnectingConnectedSub = null;
+		}
+
 		private void GoToConnectingViewModel(IDevice device)
 		{
 			if (device == null)

@@ -88,7 +88,8 @@ namespace Wolf.Core.ViewModels.ConsoleError
 
         protected virtual void HandleException(Exception ex)
         {
-            ShowViewModelThenClose<PowerCycleViewModel>();
+            ShowViewModel<PowerCycleViewModel>();
+            DoClose();
         }
 
         protected virtual void ConsoleStateCleared()

@@ -614,8 +614,9 @@ namespace Wolf.Core.ViewModels.MembershipPlan
         {
             try
             {
-                var order = new Order
+                var cart = new Order.Cart
                 {
+                    PromoCode = membershipSettings.PromoCode,
                     Items = new List<Order.Item>
                     {
                         new Order.Item
@@ -627,8 +628,8 @@ namespace Wolf.Core.ViewModels.MembershipPlan
                         }
                     }
                 };
-                order = await order.Create(fenrevioApi, membershipSettings.PromoCode);
-                order = await order.Charge(fenrevioApi, order.Id);
+                var order = await Order.Create(fenrevioApi, cart);
+                order = await order.Charge(fenrevioApi);
                 // If the order was created but not charged, the failure is marked here and then
                 // thrown below.
                 if (!order.OrderCharged)
