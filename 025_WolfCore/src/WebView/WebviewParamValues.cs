@@ -23,5 +23,13 @@ namespace Wolf.Core.Webview {
         public static string WebviewParamValue(this bool value) {
             return WebviewParamValues.WebviewParamValue(value);
         }
+
+        /// <summary>
+        /// The page's flag under the key is "false".
+        /// </summary>
+        public static bool IsValueFalse(this System.Collections.Generic.IDictionary<string, string> parameters, string key) {
+            return parameters != null && parameters.TryGetValue(key, out var value)
+                && string.Equals(value, WebviewParamValues.WebviewParamValue(false), System.StringComparison.OrdinalIgnoreCase);
+        }
     }
 }

@@ -40,6 +40,9 @@ namespace Wolf.Core.Services.InAppPurchase
 
         Task<bool> MakePurchase(string sku);
 
+        Task MakePayment(IDictionary<string, string> payment, Action<string, string, bool> onError,
+                         Func<Plugin.InAppBilling.InAppBillingPurchaseException, Task> onException);
+
         Task PreFetchPricingInfo();
 
         /// <summary>

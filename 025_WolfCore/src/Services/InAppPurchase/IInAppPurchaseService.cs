@@ -122,6 +122,50 @@ namespace Wolf.Core.Services.InAppPurchase
             // make sure not to close connection
         }
 
+        /// <summary>
+        /// The purchase the payment page asks for (its membershipSku, paymentType and kitOrItemId): the store's
+        /// sheet, then the purchase is processed. A failure goes to onError (the user's message, the log's, and
+        /// whether to log it as an error), the store's own exception to onException.
+        /// </summary>
+        public virtual async Task MakePayment(IDictionary<string, string> payment, Action<string, string, bool> onError,
+                                              Func<InAppBillingPurchaseException, Task> onException)
+        {
+            string sku = null, paymentType = null, itemId = null;
+            if (payment == null || !payment.TryGetValue("membershipSku", out sku) || !payment.TryGetValue("paymentType", out paymentType)
+                || !payment.TryGetValue("kitOrItemId", out itemId))
+            {
+                onError(Resources.AppStrings.onboarding_payment_parsing_payment_error, "Error parsing payment info", true);
+                return;
+            }
+
+            try
+            {
+                if (!await MakePurchase(sku))
+                {
+                    onError(Resources.AppStrings.onboarding_payment_incomplete, "IAP> Purchase returned a null value.", true);
+                    return;
+                }
+            }
+            catch (InAppBillingPurchaseException e)
+            {
+                await onException(e);
+                return;
+            }
+            catch (InAppPurchaseException e)
+            {
+                onError(e.UserError, e.Message, true);
+                return;
+            }
+            catch (Exception e)
+            {
+                onError(Resources.AppStrings.onboarding_payment_incomplete, $"Error purchasing subscription: {e}", true);
+                return;
+            }
+
+            await (wolfAnalytics?.SuccessfulInAppPurchase(payment) ?? Task.CompletedTask);
+            await ProcessPurchase(paymentType, itemId);
+        }
+
         public virtual async Task ProcessPurchase(string paymentType, string itemId)
         {
             await CrossInAppBilling.Current.DisconnectAsync();

@@ -11,6 +11,7 @@ using fenreVio.Api;
 using fenreVio.Collections;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
 using Shire.Core.Services;
 using Shire.Core.Services.Login;
 using Shire.Core.Util;
@@ -74,6 +75,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         private readonly Subject<bool> whenUserWantsPair = new Subject<bool>();
         
+        private readonly IBleConsoleService bleConsoleService;
         private readonly IBleOnboardingScanningService bleOnboardingScanningService;
         private readonly IBleOnboardingConnectingService bleOnboardingConnectingService;
         private readonly IBleDeviceSupplementaryDataService bleDeviceSupplementaryDataService;
@@ -123,6 +125,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             wolfAnalytics, secondaryUsersService, webViewUrlParameterService, webviewSettings, webViewDataService,
             demoModeService: demoModeService)
         {
+            Mvx.TryResolve(out bleConsoleService);
             this.bleOnboardingScanningService = bleOnboardingScanningService;
             this.bleOnboardingConnectingService = bleOnboardingConnectingService;
             this.bleDeviceSupplementaryDataService = bleDeviceSupplementaryDataService;
@@ -263,11 +266,11 @@ namespace Wolf.Core.ViewModels.Onboarding
             
             // The current console is disconnected and forgotten before the scan starts, so the
             // previous machine is not picked up again as the auto-connect target.
-            await bvx.Disconnect(doUpdateLog: true);
+            await bleConsoleService.Disconnect(forgetDevice: false);
             currentConsoleService.ForgetLastConnectedBleMachine();
 
             whenUserWantsPair.OnNext(true);
-            RequestEnableBluetooth(pairOrCalibration: true);
+            RequestEnableBluetooth(notifyIfCannotEnable: true);
             // On Android the scan is started by the LocationServicesEnabled command once Bluetooth
             // and location are turned on. Other platforms scan right away.
             if (DeviceInfo.Platform != DevicePlatform.Android)
@@ -321,7 +324,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             // Disconnect reports this as a success with a null id.
             if (pairKey.IsNullOrWhitespace())
             {
-                if (bvx?.IsConnectedToConsole ?? false)
+                if (bleConsoleService?.IsConnectedToConsole ?? false)
                 {
                     await Disconnect();
                     return;
