@@ -83,7 +83,7 @@ namespace Wolf.Core.ViewModels.Onboarding
         {
             // The pending deeplink is passed on so the dashboard can still open it after the
             // upgrade offer.
-            NavigateToDashboardViewModel(new BaseWebViewViewModel.NavObject { DeepLink = DeepLink });
+            NavigateToDashboardViewModel(passThroughDeeplink: true);
         }
 
         private void DoiFitUpgrade()
