@@ -56,7 +56,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker
         {
             base.InitWithArbitraryData();
             OverlayScreen = ArbitraryData.OverlaySource;
-            AppTheme = ChooseAppTheme(OverlayScreen, themeService);
+            AppTheme = ChooseAppTheme(OverlayScreen, Mvx.Resolve<IThemeService>());
         }
 
         /// <summary>

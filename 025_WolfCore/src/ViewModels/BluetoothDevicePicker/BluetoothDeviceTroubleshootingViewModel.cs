@@ -1,3 +1,5 @@
+using Shire.Core.Extensions;
+using MvvmCross.Platform;
 using System;
 using System.Reactive.Linq;
 using Shire.Core.Ble.Headphone;
@@ -50,7 +52,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker
 			// ArbitraryData is cast with "as", so a missing or differently typed payload makes
 			// this line throw a NullReferenceException.
 			OverlayScreen = ArbitraryData.OverlaySource;
-			AppTheme = BluetoothDevicePickerViewModel.ChooseAppTheme(OverlayScreen, this.LocalSettings);
+			AppTheme = BluetoothDevicePickerViewModel.ChooseAppTheme(OverlayScreen, Mvx.Resolve<IThemeService>());
 		}
 
 		protected override void DoDismiss()

@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
