@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using System;
 using System.Reactive.Linq;
 using System.Windows.Input;
@@ -44,7 +45,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker
                 // With no console the subscription is null and the picker never auto-closes.
                 this.consoleStateSub = currentConsoleService.Console?.WhenStateChanged?
                     .Where(IsClosingStateChange)?
-                    .SubscribeWithErrorLogging(c => DoClose(new MvxClosePresentationHint(this)));
+                    .SubscribeWithErrorLogging(c => ChangePresentation(new MvxClosePresentationHint(this)));
             }
             finally
             {
@@ -72,7 +73,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker
             // Keeps a second picker from opening on top of one already shown.
             if (presenter.IsDialogShown<BluetoothDevicePickerViewModel>()) return;
 
-            presenter.ShowDialog<BluetoothDevicePickerViewModel>(arbitrary:new BluetoothDevicePickerOptions(source), cancelOnBackgroundTap:true);
+            presenter.ShowDialog<BluetoothDevicePickerViewModel>(arbitraryData: new BluetoothDevicePickerOptions(source), cancelOnBackgroundTap: true);
         }
 
         /// <summary>
@@ -91,7 +92,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker
         /// </summary>
         protected override void DoClose()
         {
-            base.DoClose(new ShowPreviousOverlayPresentationHint(this, OverlayScreen));
+            ChangePresentation(new ShowPreviousOverlayPresentationHint(this, OverlayScreen));
         }
 
         private void DoTroubleshootingButtonTapped()
@@ -107,10 +108,8 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker
 
         private bool IsClosingStateChange(StateChange stateChange)
         {
-            // The cast assumes every StateChange here is a FitnessValueChange of ConsoleState; any
-            // other type throws inside the subscription.
             return ConnectionHelper.DoesConnectingDuringPlaybackStopBuffering
-                && ((FitnessValueChange<ConsoleState>)stateChange).Current.IsRunningState();
+                && stateChange.Current.IsRunningState();
         }
 
         public override void Dispose()
