@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using System;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -88,7 +89,8 @@ namespace Wolf.Core.ViewModels.ConsoleError
 
         protected virtual void HandleException(Exception ex)
         {
-            ShowViewModelThenClose<PowerCycleViewModel>();
+            ShowViewModel<PowerCycleViewModel>();
+            DoClose();
         }
 
         protected virtual void ConsoleStateCleared()
