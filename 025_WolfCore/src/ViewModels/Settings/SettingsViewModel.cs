@@ -11,6 +11,7 @@ using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Settings.EquipmentInfo;
 using Wolf.Core.ViewModels.Settings.EquipmentSettings;
 using Wolf.Core.ViewModels.Settings.Feedback;
+using Wolf.Core.ViewModels.Settings.InWorkout;
 using Wolf.Core.ViewModels.Settings.Legal;
 using Wolf.Core.ViewModels.Settings.Maintenance;
 using Wolf.Core.ViewModels.Settings.ManageAccounts;
