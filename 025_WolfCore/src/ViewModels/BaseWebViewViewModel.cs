@@ -429,6 +429,16 @@ namespace Wolf.Core.ViewModels
                 }
                 return webviewHolder;
             }
+            protected set
+            {
+                // Null lets the held web view go (the store keeps or flushes it); a holder is taken
+                // over as if fetched.
+                DetachHolder();
+                if (value != null)
+                {
+                    AttachHolder(value);
+                }
+            }
         }
 
         void AttachHolder(WebviewHolder holder)
@@ -482,6 +492,18 @@ namespace Wolf.Core.ViewModels
             }
             var parameters = webViewUrlParameterService.GetVerboseAndColorSchemeParameters(AppendVerboseToUrl, AppendColorSchemeToUrl);
             return parameters?.Any() == true ? webViewUrlParameterService.GenerateWebViewUrlWithParameters(url, parameters) : url;
+        }
+
+        /// <summary>
+        /// Whether the soft keyboard is over this screen's page, and its height in pixels, as the view reports it.
+        /// </summary>
+        public readonly INC<bool> IsKeyboardShown = new NC<bool>();
+        public readonly INC<int> KeyboardHeight = new NC<int>();
+
+        public virtual void UpdateKeyboardState(bool isShown, int height)
+        {
+            IsKeyboardShown.Value = isShown;
+            KeyboardHeight.Value = height;
         }
 
         public virtual void OnWebviewFinishedNavigating(object sender, EventArgs e)

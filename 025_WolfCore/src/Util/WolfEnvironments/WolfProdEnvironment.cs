@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using fenreVio.Api.Environments;
 
 namespace Wolf.Core.Util.WolfEnvironments
@@ -19,6 +20,8 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string LogScreenClientId => "<prod-logscreen-client-id>";
         public string LogScreenClientSecret => "<prod-logscreen-client-secret>";
         public string LibraryClientId => ClientId;
+
+        public IDictionary<string, Auth0Config> Auth0Configs { get; } = new Dictionary<string, Auth0Config>();
         public string LibraryClientSecret => ClientSecret;
 
         /// <summary>
@@ -37,7 +40,7 @@ namespace Wolf.Core.Util.WolfEnvironments
             this.OnboardingClientId = "<prod-onboarding-client-id>";
             this.OnboardingClientSecret = "<prod-onboarding-client-secret>";
             // raygunInfo must not be null; its ClientId is read unconditionally.
-            this.RaygunId = raygunInfo.ClientId;
+            this.RaygunId = raygunInfo.ClientId(this);
         }
     }
 }

@@ -15,6 +15,8 @@ namespace Shire.Core.Services
 {
     public class FeatureFlagManager : IFeatureFlagManager
     {
+        protected const string loggerTag = "FeatureFlags";
+
         private BaseLaunchDarklyClient launchDarklyClient;
 
         private IDictionary<string, string> webViewUrls;
@@ -23,6 +25,11 @@ namespace Shire.Core.Services
 
         private readonly Subject<IDictionary<string, string>> _webViewUrlsUpdated
             = new Subject<IDictionary<string, string>>();
+
+        private readonly BehaviorSubject<LaunchDarklySyncState> userSynced
+            = new BehaviorSubject<LaunchDarklySyncState>(new LaunchDarklySyncState(LaunchDarklySyncStatus.NotStarted));
+
+        public IObservable<LaunchDarklySyncState> UserSynced => userSynced;
 
         public IObservable<IDictionary<string, string>> WhenUrlsUpdated
         {
@@ -137,6 +144,7 @@ namespace Shire.Core.Services
             if (this.launchDarklyClient == null)
             {
                 Log.Error("FeatureFlags", "Not syncing feature flags: null ld client.");
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, new InvalidOperationException("No flag client")));
                 return;
             }
 
@@ -152,6 +160,7 @@ namespace Shire.Core.Services
             // The time is stamped before the awaits so that overlapping calls inside the window
             // are skipped.
             lastLaunchDarklySyncDate = DateTime.Now;
+            userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.NotStarted));
             Log.Trace("FeatureFlags",
                       $"Syncing feature flags with LD. " +
                       $"Env: { fenrevioApiService.Environment.Name}. " +
@@ -193,9 +202,11 @@ namespace Shire.Core.Services
                 Log.Trace("FeatureFlags", $"FFM clearing previous LD int flags and populating new ones");
                 this.intFlags?.Clear();
                 this.intFlags = retrievedFlags;
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Succeeded));
             }
             catch (Exception ex)
             {
+                userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, ex));
                 // A failed sync resets the timestamp so that the next call syncs again without
                 // waiting 24 hours.
                 lastLaunchDarklySyncDate = DateTime.MinValue;
@@ -248,9 +259,11 @@ namespace Shire.Core.Services
         /// <param name="flag">Flag.</param>
         public string GetString(FeatureFlags flag)
         {
-            if (webViewUrls?.ContainsKey(flag.GetLaunchDarklyKey()) ?? false)
+            // A flag with no key (the other versions' flags) has no value saved under one.
+            var key = flag.GetLaunchDarklyKey();
+            if (key != null && (webViewUrls?.ContainsKey(key) ?? false))
             {
-                return webViewUrls[flag.GetLaunchDarklyKey()];
+                return webViewUrls[key];
             }
             else
             {
@@ -261,9 +274,10 @@ namespace Shire.Core.Services
 
         public int GetInt(FeatureFlags flag, int fallback = 0)
         {
-            if (intFlags?.ContainsKey(flag.GetLaunchDarklyKey()) ?? false)
+            var key = flag.GetLaunchDarklyKey();
+            if (key != null && (intFlags?.ContainsKey(key) ?? false))
             {
-                return intFlags[flag.GetLaunchDarklyKey()];
+                return intFlags[key];
             }
             else
             {

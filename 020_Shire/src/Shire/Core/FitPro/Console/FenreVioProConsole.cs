@@ -12,7 +12,7 @@ using Pelrenia.FitPro1.DataObjects;
 
 namespace Shire.Core.FitPro.Console
 {
-    public interface FenreVioProConsole : IDisposable
+    public interface FenreVioProConsole : IFitnessConsole, IDisposable
     {
         FenreVioProConnection Connection { get; }
 
@@ -48,7 +48,7 @@ namespace Shire.Core.FitPro.Console
         #region PreInitialized Properties for Refactoring
 
 
-        IConsoleBasicInfo LatestBasicInfo { get; }
+        new IConsoleBasicInfo LatestBasicInfo { get; }
 
         IConsoleInfo ConsoleInfo { get; }
 
@@ -139,6 +139,11 @@ namespace Shire.Core.FitPro.Console
         Task ResetBrainboard();
 
         void ChangeActivationLockState(ActivationLockState lockState);
+
+        /// <summary>
+        /// The error behind the Error state, where the console reports one (null otherwise).
+        /// </summary>
+        Task<IConsoleError> GetConsoleErrorAsync();
 
         #endregion
 

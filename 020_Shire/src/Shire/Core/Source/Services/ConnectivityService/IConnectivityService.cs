@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 namespace Shire.Core.Source.Services.ConnectivityService
 {
     /// <summary>
-    /// The device's connectivity as it is now; each read of Status checks it again.
+    /// Tells how far the device can reach: no network, local only, a network with no data, or the internet.
     /// </summary>
     public interface IConnectivityService
     {
