@@ -54,7 +54,6 @@ namespace Wolf.Core.Analytics
         private const string EventNavigatedAwayFromLive = "Navigated Away From Live";
         private const string EventWebview = "Webview Event";
         private const string EventUserInviteSent = "User Invite Sent";
-        private const string EventTutorialCompleted = "Tutorial Completed";
         private const string EventSwitchProfileClicked = "Switch Profile Clicked";
         private const string EventStartClubSession = "Start Club Session";
         private const string EventPushNotificationHandled = "Push Notification Handled";
@@ -315,8 +314,6 @@ namespace Wolf.Core.Analytics
 
         public string AnonymousUserId { get; private set; }
 
-        public bool ShouldIdentifyAnonymousUser { get; set; } = true;
-
         /// <summary>
         /// The workout's properties; none for a null workout.
         /// </summary>
@@ -426,11 +423,6 @@ namespace Wolf.Core.Analytics
                 googleAnalytics.Track(eventName, properties, throwIfInvalid);
             }
             return Task.CompletedTask;
-        }
-
-        public async Task TutorialCompleted()
-        {
-            await PostEvent(EventTutorialCompleted, null);
         }
 
         public async Task SwitchProfileClicked()
