@@ -14,6 +14,7 @@ using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using Newtonsoft.Json;
+using Shire.Core.Extensions;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Music;
 using Pelrenia.Core;

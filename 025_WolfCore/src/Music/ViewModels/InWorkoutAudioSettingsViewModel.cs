@@ -9,6 +9,7 @@ using Akavache;
 using fenreVio.Analytics;
 using fenreVio.Logger;
 using Newtonsoft.Json;
+using Shire.Core.Extensions;
 using Shire.Core.Ble.Headphone;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.Services.Playback;

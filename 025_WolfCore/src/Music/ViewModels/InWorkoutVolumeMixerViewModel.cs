@@ -141,7 +141,7 @@ namespace Wolf.Core.Music.ViewModels
                 // transitions.
                 IsConsoleRunning.Value = currentConsoleService?.ActiveConsole?.LatestBasicInfo?.CurrentState.IsRunningState() == true;
                 consoleStateSub = currentConsoleService?.ActiveConsole?.WhenStateChanged
-                    .SubscribeWithErrorLogging(sc => IsConsoleRunning.Value = ((FitnessValueChange<ConsoleState>) sc).Current.IsRunningState());
+                    .SubscribeWithErrorLogging(sc => IsConsoleRunning.Value = sc.Current.IsRunningState());
 
                 // The field is still null in the constructor, so this dispose has no effect here.
                 feedFmServiceStateChanged?.Dispose();

@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using Shire.Core.Services;
 using System;
 using System.Linq;
