@@ -364,9 +364,9 @@ namespace Wolf.Core.RetailDemo.ViewModels
 
                     return default;
                 },
-                cancelImmediately: false, onConfirmedAction: null,
+                cancellableOperation: false, onFinished: null,
                 (retryButtonText ?? string.Empty).ToUpper(), (exitButtonText ?? string.Empty).ToUpper(), OnConfirmActionTiming.AfterClose,
-                afterClosedAction: StartInitialization, allowClose: false, isToastStandardError: true);
+                onClose: StartInitialization, dismissible: false, isWarning: true);
         }
 
         private void PromptUserToRetryAfterFailedSync(string errorMessage, Exception exception)

@@ -137,13 +137,13 @@ namespace Wolf.Core.DemoMode.RetailDemoMode2.Workout
             // button.
             baseViewModel.ShowSimpleConfirmationDialog(
                 title: AppStrings.retail_demo_mode_insert_dmk_title,
-                text: AppStrings.retail_demo_mode_insert_dmk_message,
-                positiveAction: () =>
+                message: AppStrings.retail_demo_mode_insert_dmk_message,
+                onConfirm: () =>
                 {
                     return;
                 },
-                accentLabel: string.Empty,
-                confirmLabel: AppStrings.ok
+                cancelButtonText: string.Empty,
+                confirmButtonText: AppStrings.ok
             );
         }
 
@@ -151,13 +151,13 @@ namespace Wolf.Core.DemoMode.RetailDemoMode2.Workout
         {
             baseViewModel.ShowSimpleConfirmationDialog(
                 title: AppStrings.retail_demo_mode_unknown_state_title,
-                text: AppStrings.retail_demo_mode_unknown_state_message,
-                positiveAction: () =>
+                message: AppStrings.retail_demo_mode_unknown_state_message,
+                onConfirm: () =>
                 {
                     return;
                 },
-                accentLabel: string.Empty,
-                confirmLabel: AppStrings.ok
+                cancelButtonText: string.Empty,
+                confirmButtonText: AppStrings.ok
             );
         }
     }
