@@ -111,7 +111,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
 
         public SpeedScaler SpeedScaler { get; protected set; }
 
-        public IFitnessConsole Console => currentConsoleService?.ActiveConsole;
+        public Shire.Core.FitPro.Console.FenreVioProConsole Console => currentConsoleService?.ActiveConsole;
         #endregion
 
         public InWorkoutChartsHudViewModel(ILocalSettings settings, ISettingsRouter settingsRouter, IFenrevioApiService api, IHRTrainingService hrTrainingService, IWorkoutFeatureService workoutFeatureService, IHeartRateService heartRateService)
