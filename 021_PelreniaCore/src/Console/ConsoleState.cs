@@ -152,6 +152,8 @@ namespace Pelrenia.Core.Console
         WARMUP = WarmUp,
         COOLDOWN = CoolDown,
         PAUSED = Pause,
-        RUNMODECOMPLETED
+        RUNMODECOMPLETED,
+        // a recovered workout's state before its pause timer runs (the in-workout header offers the volume then)
+        RecoveryNoTimeout
     }
 }

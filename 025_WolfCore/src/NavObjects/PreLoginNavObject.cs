@@ -10,5 +10,11 @@ namespace Wolf.Core.NavObjects
         /// </summary>
         public string UserName { get; set; }
         public bool AllowCancel { get; set; }
+
+        /// <summary>
+        /// Open on the sign-in page (the login override takes the request to the onboarding web
+        /// view, whose navigation reads the same name).
+        /// </summary>
+        public bool ShowLogin { get; set; }
     }
 }

@@ -80,7 +80,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
                             // non-built-in units show after logout.
                             InvokeOnMainThread(() => 
                             {
-                                Mvx.Resolve<IWebViewStore>().PreloadWebView(OnboardingWallViewModel.WebViewUrl);
+                                Mvx.Resolve<IWebViewStore>().PreloadWebView(OnboardingWallViewModel.WebViewUrl, null);
                             });
                         }
                         ClearDialogs();
