@@ -28,5 +28,11 @@ namespace Wolf.Core.Services
         /// </summary>
         Task<bool> GetIsMetric(fenreVio.Api.DataObjects.User user = null, bool clubOwnerSettings = false);
         Task<IWorkoutEstimator> GetEstimator();
+
+        /// <summary>
+        /// A club guest's weight in kilograms (no account holds it), back to the default on reset.
+        /// </summary>
+        double GuestWeight { get; set; }
+        void ResetGuestWeight();
     }
 }

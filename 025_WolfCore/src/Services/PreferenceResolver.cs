@@ -26,6 +26,10 @@ namespace Wolf.Core.Services
         /// </summary>
         public ConsoleType ConsoleType => localSettings.Console?.ConsoleInfo?.MachineType ?? default(ConsoleType);
 
+        public double GuestWeight { get; set; } = DefaultWeightKg;
+
+        public void ResetGuestWeight() => GuestWeight = DefaultWeightKg;
+
         public PreferenceResolver(ILocalSettings localSettings, IFenrevioApiService fenrevioApi)
         {
             this.localSettings = localSettings;

@@ -157,8 +157,13 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
                 selectedWeight = UnitUtil.EnsureKgs(WeightUnit.Pounds, selectedWeight, RoundingDigits);
             }
 
-            DataManager.IsMetric = isMetric;
-            DataManager.GuestWeight = selectedWeight;
+            // A guest's units are the local setting's and the weight the preferences' guest weight
+            // (the club settings router reads both for guests).
+            localSettings.IsMetric = isMetric;
+            if (MvvmCross.Platform.Mvx.TryResolve(out IPreferenceResolver preferenceResolver))
+            {
+                preferenceResolver.GuestWeight = selectedWeight;
+            }
 
             // Without a running console the weight is only stored in DataManager; the modals close
             // in either case.
