@@ -11,7 +11,6 @@ using Wolf.Core.Services;
 using Wolf.Core.Util;
 using fenreVio.Api;
 using fenreVio.Logger;
-using fenreVio.Api.Brightcove;
 using fenreVio.Video;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -115,19 +114,19 @@ namespace Wolf.Core.ViewModels.Settings
             }
         }
 
-        private void InitializeVideoQuality(ObservableCollection<VideoQualitySpinnerModel> models, INC<VideoQualitySpinnerModel> currentModel, VideoSource.Quality currentQuality)
+        private void InitializeVideoQuality(ObservableCollection<VideoQualitySpinnerModel> models, INC<VideoQualitySpinnerModel> currentModel, VideoQuality currentQuality)
         {
             // Quality selection is shown only on built-in devices that are not club consoles; a
             // missing console counts as not a club.
             ShowQuality.Value = deviceInfo.IsBuiltIn && currentConsoleService?.Console?.ConsoleInfo?.IsClubUnit != true;
 
             // The order fixes each model's index, 0 for Auto through 5 for UltraLow.
-            models.Add(QualityModel(0, VideoQuality.Auto));
-            models.Add(QualityModel(1, VideoQuality.Ultra));
-            models.Add(QualityModel(2, VideoQuality.High));
-            models.Add(QualityModel(3, VideoQuality.Medium));
-            models.Add(QualityModel(4, VideoQuality.Low));
-            models.Add(QualityModel(5, VideoQuality.UltraLow));
+            models.Add(new VideoQualitySpinnerModel(0, VideoQuality.Auto));
+            models.Add(new VideoQualitySpinnerModel(1, VideoQuality.Ultra));
+            models.Add(new VideoQualitySpinnerModel(2, VideoQuality.High));
+            models.Add(new VideoQualitySpinnerModel(3, VideoQuality.Medium));
+            models.Add(new VideoQualitySpinnerModel(4, VideoQuality.Low));
+            models.Add(new VideoQualitySpinnerModel(5, VideoQuality.UltraLow));
 
             foreach (var model in models)
             {
@@ -141,10 +140,6 @@ namespace Wolf.Core.ViewModels.Settings
             // A stored quality matching no entry falls back to the last one, UltraLow.
             currentModel.Value = models.LastOrDefault();
         }
-
-        // The settings keep the quality as the Brightcove enum holding the same number (LocalSettings reads it back as a VideoQuality).
-        private static VideoQualitySpinnerModel QualityModel(int index, VideoQuality quality) =>
-            new VideoQualitySpinnerModel(index, (VideoSource.Quality)(int)quality);
 
         private void OnVideoQualityChanged(object sender, EventArgs e)
         {

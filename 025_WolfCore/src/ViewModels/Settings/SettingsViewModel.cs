@@ -110,7 +110,7 @@ namespace Wolf.Core.ViewModels.Settings
 
         private void DoOpenInWorkout()
         {
-            ShowViewModel<SettingsInWorkoutViewModel>();
+            ShowViewModel<InWorkout.SettingsInWorkoutViewModel>();
         }
 
         private void DoOpenWifi()
