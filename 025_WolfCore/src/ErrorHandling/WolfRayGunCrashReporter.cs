@@ -125,12 +125,12 @@ namespace Wolf.Core.ErrorHandling
         string GetEnabledFeatureFlags(IFeatureFlagManager flagManager)
         {
             var str = new StringBuilder();
-            foreach (var flag in FeatureFlags.AllFlags)
+            foreach (var flag in FeatureFlagsExtensions.AllFlags)
             {
                 var enabled = flagManager.IsFeatureEnabled(flag, false);
                 if (enabled)
                 {
-                    str.Append(flag.Key);
+                    str.Append(flag.GetLaunchDarklyKey() ?? flag.ToString());
                     str.Append(",");
                 }
             }
@@ -146,13 +146,13 @@ namespace Wolf.Core.ErrorHandling
         Dictionary<string, object> GetFeatureFlagWebUrls(IFeatureFlagManager flagManager)
         {
             var url = new Dictionary<string, object>();
-            foreach (var flag in FeatureFlags.WebviewFlags)
+            foreach (var flag in FeatureFlagsExtensions.WebviewFlags)
             {
                 var flagStr = flagManager.GetString(flag);
                 // Flags with an empty value or empty key are skipped; a duplicate key would make
                 // Add throw.
-                if (!string.IsNullOrEmpty(flagStr) && !string.IsNullOrEmpty(flag.Key))
-                    url.Add(flag.Key, flagStr);
+                if (!string.IsNullOrEmpty(flagStr) && !string.IsNullOrEmpty(flag.GetLaunchDarklyKey()))
+                    url.Add(flag.GetLaunchDarklyKey(), flagStr);
             }
             return url;
         }

@@ -394,6 +394,12 @@ namespace Shire.Core.Services
             }
         }
         /// <summary>
+        /// Every flag.
+        /// </summary>
+        public static IReadOnlyList<FeatureFlags> AllFlags { get; } =
+            Enum.GetValues(typeof(FeatureFlags)).Cast<FeatureFlags>().ToList();
+
+        /// <summary>
         /// The flags that hold a web view's text (URL or version) rather than a toggle.
         /// </summary>
         public static IReadOnlyList<FeatureFlags> WebviewFlags { get; } =
