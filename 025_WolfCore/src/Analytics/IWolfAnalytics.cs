@@ -70,6 +70,12 @@ namespace Wolf.Core.Analytics
         Task SwitchProfileClicked();
         Task StartClubSession();
         Task OnPushNotificationHandled(bool isInWorkout);
+        /// <summary>A push notification the user opened, with its extra data.</summary>
+        Task OnPushNotificationOpened(OneSignalSDK.Xamarin.Core.NotificationOpenedResult result);
+        /// <summary>Android asked the app to trim its memory at that level while that screen was shown.</summary>
+        Task MemoryStatusAlert(string trimMemoryLevel, string activityName);
+        /// <summary>Whether the device has USB debugging and the developer options turned on.</summary>
+        Task ReportAdbInfo(bool adbEnabled, bool developmentSettingsEnabled);
         Task OnLanguageInitialized(string systemLanguageIsoCode, string appLanguageIsoCode);
         Task OnLanguageChanged(string previousSystemLanguageIsoCode, string currentLanguageIsoCode, string previousLanguageIsoCode);
         Task ErrorCodeDisplayed(string screen, string message, string errorCode);

@@ -54,10 +54,12 @@ namespace Wolf.Core.Analytics
         private const string EventNavigatedAwayFromLive = "Navigated Away From Live";
         private const string EventWebview = "Webview Event";
         private const string EventUserInviteSent = "User Invite Sent";
-        private const string EventTutorialCompleted = "Tutorial Completed";
         private const string EventSwitchProfileClicked = "Switch Profile Clicked";
         private const string EventStartClubSession = "Start Club Session";
         private const string EventPushNotificationHandled = "Push Notification Handled";
+        private const string EventPushNotificationOpened = "Push Notification Opened";
+        private const string EventMemoryStatusAlert = "Memory Status Alert";
+        private const string EventAdbInfo = "ADB Info";
         private const string EventLanguageInitialized = "Language Initialized";
         private const string EventLanguageChanged = "Language Changed";
         private const string EventErrorCodeDisplayed = "Error Code Displayed";
@@ -428,11 +430,6 @@ namespace Wolf.Core.Analytics
             return Task.CompletedTask;
         }
 
-        public async Task TutorialCompleted()
-        {
-            await PostEvent(EventTutorialCompleted, null);
-        }
-
         public async Task SwitchProfileClicked()
         {
             await PostEvent(EventSwitchProfileClicked, null);
@@ -446,6 +443,30 @@ namespace Wolf.Core.Analytics
         public async Task OnPushNotificationHandled(bool isInWorkout)
         {
             await PostEvent(EventPushNotificationHandled, new Dictionary<string, object> { { "isInWorkout", isInWorkout } });
+        }
+
+        public async Task OnPushNotificationOpened(OneSignalSDK.Xamarin.Core.NotificationOpenedResult result)
+        {
+            var properties = new Dictionary<string, object>(result?.notification?.additionalData ?? new Dictionary<string, object>());
+            await PostEvent(EventPushNotificationOpened, properties);
+        }
+
+        public async Task MemoryStatusAlert(string trimMemoryLevel, string activityName)
+        {
+            await PostEvent(EventMemoryStatusAlert, new Dictionary<string, object>
+            {
+                { "level", trimMemoryLevel },
+                { "screen", activityName }
+            });
+        }
+
+        public async Task ReportAdbInfo(bool adbEnabled, bool developmentSettingsEnabled)
+        {
+            await PostEvent(EventAdbInfo, new Dictionary<string, object>
+            {
+                { "adbEnabled", adbEnabled },
+                { "developmentSettingsEnabled", developmentSettingsEnabled }
+            });
         }
 
         public async Task OnLanguageInitialized(string systemLanguageIsoCode, string appLanguageIsoCode)
