@@ -6,6 +6,7 @@ using Pelrenia.Core.Util;
 using fenreVio.Logger;
 using Wolf.Core.Services;
 using Shire.Core.FitPro.Console.Equipmentless;
+using Shire.Core.Extensions;
 
 namespace Wolf.Core.Util.Monitoring
 {
