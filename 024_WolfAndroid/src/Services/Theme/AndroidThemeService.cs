@@ -42,6 +42,10 @@ using Wolf.Android.Views.Settings.Feedback;
 using Wolf.Android.Views.Settings.InWorkout;
 using Wolf.Android.Views.Settings.ManageAccounts;
 using Wolf.Android.Views.Settings.ManageAccounts.Tablet;
+using Wolf.Android.Views.Settings.Legal;
+// The activity maps name the phone's remove-account screen, the fragment maps the tablet's add-account dialog.
+using RemoveAccountView = Wolf.Android.Views.Settings.ManageAccounts.Phone.RemoveAccountView;
+using AddAccountView = Wolf.Android.Views.Settings.ManageAccounts.Tablet.AddAccountView;
 using Wolf.Android.Views.Settings.Maintenance;
 using Wolf.Android.Views.Settings.MyProfile;
 
@@ -50,7 +54,6 @@ using Wolf.Android.Settings.Languages;
 using Wolf.Android.Settings.Wifi;
 using Wolf.Android.DemoMode.RetailDemoMode2.Views;
 using Wolf.Android.RetailDemo.Views;
-using Wolf.Core.Services.FeatureFlagging;
 
 namespace Wolf.Android.Services.Theme
 {
