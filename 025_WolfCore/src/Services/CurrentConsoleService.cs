@@ -1,4 +1,6 @@
+using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Console.Equipmentless;
+using Shire.Core.Extensions;
 using Shire.Core.Usb.Connection;
 using System;
 using System.Threading.Tasks;
@@ -28,8 +30,8 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     /// Subscribers get changes published by the manager and USB connects made here, merged into one
     /// stream.
     /// </summary>
-    public IObservable<IFitnessConsole> WhenConsoleChanged => FitnessConsoleManager.WhenConsoleChanged.Merge(whenConsoleChanged);
-    protected readonly Subject<IFitnessConsole> whenConsoleChanged = new Subject<IFitnessConsole>();
+    public IObservable<FenreVioProConsole> WhenConsoleChanged => FitnessConsoleManager.WhenConsoleChanged.Select(x => x as FenreVioProConsole).Merge(whenConsoleChanged);
+    protected readonly Subject<FenreVioProConsole> whenConsoleChanged = new Subject<FenreVioProConsole>();
 
     private readonly IBlobCacheService cacheService;
     private readonly IHardwareInfo hardwareInfo;
@@ -77,17 +79,15 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     {
         var weight = await preferenceResolver.UserWeightKgs().ConfigureAwait(false);
         var height = await preferenceResolver.UserHeightMeters().ConfigureAwait(false);
-        var age = await preferenceResolver.UserAge().ConfigureAwait(false);
-        var male = await preferenceResolver.UserMale().ConfigureAwait(false);
         var isMetric = await preferenceResolver.GetIsMetric().ConfigureAwait(false);
         // Uses Console, not ActiveConsole, so an attached console on a headless bike vault is not
         // what the estimate is built from.
-        return WorkoutEstimator.Factory(Console, weight, height, age, male, false, isMetric);
+        return WorkoutEstimator.Factory(Console, weight, height, false, isMetric);
     }
 
     public ConsoleType ConsoleType => GetCurrentConsoleType(ConsoleType.None);
 
-    public IFitnessConsole PhysicalConsole => FitnessConsoleManager.PhysicalConsole;
+    public FenreVioProConsole PhysicalConsole => ActiveConsole?.IsMock() == false ? ActiveConsole : null;
 
     public IUsbDevice? CurrentUsbMachine { get; protected set; }
 
@@ -95,9 +95,9 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
 
     public bool LastConsoleWasNonConnected { get; set; }
 
-    private IFitnessConsole? _console;
+    private FenreVioProConsole? _console;
 
-    public IFitnessConsole? Console
+    public FenreVioProConsole? Console
     {
         get => _console;
         set
@@ -115,10 +115,10 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
             UpdateFitnessConsoleManagerCurrentConsole();
         }
     }
-    private IFitnessConsole? _attachedConsole;
+    private FenreVioProConsole? _attachedConsole;
 
     [JsonIgnore]
-    public IFitnessConsole? ActiveConsole
+    public FenreVioProConsole? ActiveConsole
     {
         get
         {
@@ -133,7 +133,7 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     }
 
     [JsonIgnore]
-    public IFitnessConsole? AttachedConsole
+    public FenreVioProConsole? AttachedConsole
     {
         get => _attachedConsole;
         set
@@ -236,9 +236,9 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     /// tcsConnected completes only after that console reports initialized, so awaiting callers see
     /// a ready console.
     /// </summary>
-    public void ConnectAndRememberUsbMachine<T>(T device, Func<T, IFitnessConsole> createConsoleFunc, TaskCompletionSource<object?>? tcsConnected = null) where T : IUsbDevice
+    public void ConnectAndRememberUsbMachine<T>(T device, Func<T, FenreVioProConsole> createConsoleFunc, TaskCompletionSource<object?>? tcsConnected = null) where T : IUsbDevice
     {
-        void PostConnect(IFitnessConsole console)
+        void PostConnect(FenreVioProConsole console)
         {
             // A headless bike vault keeps its main console and treats the USB machine as the
             // attached one; whenConsoleChanged is not raised on that path.
@@ -324,9 +324,9 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
     /// <summary>
     /// True only on a built-in device whose Console reports a club machine.
     /// </summary>
-    public bool IsBuiltinClub => deviceInformation.IsBuiltIn && Console?.ConsoleInfo?.IsClub == true;
+    public bool IsBuiltinClub => deviceInformation.IsBuiltIn && Console?.ConsoleInfo?.IsClubUnit == true;
 
-    public bool IsCurrentConsoleClub => Console?.ConsoleInfo?.IsClub == true;
+    public bool IsCurrentConsoleClub => Console?.ConsoleInfo?.IsClubUnit == true;
 
     #endregion
 

@@ -27,8 +27,6 @@ namespace Wolf.Core.ViewModels
 		/// </summary>
 		public IMvxCommand LogInOrLogOut => new MvxCommand(DoLogInOrLogOut);
 
-		//Controls how the drawer is programmed to show.  Only used by local activities/builtins
-		public bool IsBuiltIn => deviceInfo?.IsBuiltIn ?? false;
 
 		//Controls how the drawer is animates when query locked
 		public bool AnimateTransition { get; set; }		
@@ -95,7 +93,7 @@ namespace Wolf.Core.ViewModels
 				LoggedInUser.Value = null;
 			}
 			// Dialogs are cleared only after the logout finishes.
-			await DoLogOut(bypassChecks: false, forceSwitch: true);
+			await DoLogOut();
 			ClearDialogs();
 			// The return value is a placeholder required by the Task<object> signature.
 			return 0;

@@ -19,14 +19,13 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using Wolf.Core.Services;
-using Wolf.Core.Services.Refreshing;
-using Wolf.Core.Services.UploadWorkoutLogs;
-using Wolf.Core.Services.WebView;
-using Wolf.Core.Source.Services.Webview;
 using Shire.Core.ShireMvx;
 using Xamarin.Essentials;
 using Pelrenia.Core;
 using Pelrenia.Core.Util;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.WebView;
+using Wolf.Core.Source.Services.Webview;
 
 namespace Wolf.Core.ViewModels
 {
@@ -91,6 +90,62 @@ namespace Wolf.Core.ViewModels
 
 		private ToolbarMode defaultMode;
 
+		/// <summary>
+		/// The header casts a shadow (the view's elevation); ViewModelHasHeaderShadow is this screen's
+		/// own wish, which the page may change.
+		/// </summary>
+		public readonly INC<bool> ShowHeaderShadow = new NC<bool>();
+		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>();
+
+		/// <summary>
+		/// The live classes tab is offered (its flag).
+		/// </summary>
+		public readonly INC<bool> IsLiveEnabled = new NC<bool>();
+
+		/// <summary>
+		/// Opens the navigation drawer.
+		/// </summary>
+		public ICommand HamburgerButtonClicked => new MvxCommand(OnProfileButtonClicked);
+
+		/// <summary>
+		/// The native workout-type picker is shown over the page only where the console can change
+		/// its workout type (a non-connected console standing in for several machines).
+		/// </summary>
+		protected bool GetIsNativeModalitySelectorVisible => modalityChangeService?.HybridConsoleOverride != null;
+
+		protected readonly IModalityChangeService modalityChangeService;
+		protected readonly IUpgradeService upgradeService;
+
+		/// <summary>
+		/// The WallE page's url when its flag gives one, else the older page's.
+		/// </summary>
+		public static string GetWallEUrlWhenNeed(IFeatureFlagManager featureFlagManager, FeatureFlags wallEUrlFlag, FeatureFlags defaultUrlFlag)
+		{
+			var wallEUrl = featureFlagManager?.GetString(wallEUrlFlag);
+			return string.IsNullOrWhiteSpace(wallEUrl) ? featureFlagManager?.GetString(defaultUrlFlag) : wallEUrl;
+		}
+
+		/// <summary>
+		/// Live classes are offered per device kind (their phone and tablet flags).
+		/// </summary>
+		bool IsLiveFeatureEnabled() => FeatureFlagManager != null
+			&& (IsTablet ? FeatureFlagManager.IsFeatureEnabled(FeatureFlags.LiveWorkoutTablet) : FeatureFlagManager.IsFeatureEnabled(FeatureFlags.LiveWorkoutPhone));
+
+		/// <summary>
+		/// The tab this screen resets to when shown.
+		/// </summary>
+		protected void SetDefaultToolbarMode(ToolbarMode mode)
+		{
+			defaultMode = mode;
+			Mode.Value = mode;
+		}
+
+		public override void UpdateFeatureFlags()
+		{
+			base.UpdateFeatureFlags();
+			IsLiveEnabled.Value = IsLiveFeatureEnabled();
+		}
+
 		private readonly IBleConsoleService bleConsoleService;
 
 		protected readonly IFenrevioApiService fenrevioApi;
@@ -101,6 +156,34 @@ namespace Wolf.Core.ViewModels
 		#endregion
 
 		protected IDisposable UpdatingSub { get; private set; }
+
+		/// <summary>
+		/// The newer screens' form: the upload monitor, modality, url parameter, upgrade and web view
+		/// settings services come with it; the wifi icon and console services are the registered ones.
+		/// </summary>
+		protected MainToolbarViewModel(
+			ILocalSettings settings,
+			IFeatureFlagManager featureFlagManager,
+			ToolbarMode defaultMode,
+			IFenrevioApiService fenrevioApi,
+			IFailedUploadMonitor failedUploadMonitor,
+			IModalityChangeService modalityChangeService,
+			IWebViewUrlParameterService webViewUrlParameterService,
+			IUpgradeService upgradeService = null,
+			IWebviewSettings webviewSettings = null,
+			ICurrentConsoleService currentConsoleService = null
+		) : base(settings, featureFlagManager, failedUploadMonitor, webViewUrlParameterService, webviewSettings)
+		{
+			this.modalityChangeService = modalityChangeService;
+			this.upgradeService = upgradeService;
+			Mvx.TryResolve(out IWifiIconService wifiIconService);
+			Mvx.TryResolve(out IBleConsoleService resolvedBleConsoleService);
+			iconService = wifiIconService;
+			bleConsoleService = resolvedBleConsoleService;
+			this.fenrevioApi = fenrevioApi;
+			Setup(defaultMode);
+		}
+
 		protected MainToolbarViewModel(
 			ILocalSettings settings, 
 			IFeatureFlagManager featureFlagManager, 
@@ -110,15 +193,21 @@ namespace Wolf.Core.ViewModels
 			IBleConsoleService bleConsoleService = null
 		) : base(settings, featureFlagManager)
 		{
+			this.fenrevioApi = fenrevioApi;
+			this.bleConsoleService = bleConsoleService;
+			this.iconService = iconService;
+			Setup(defaultMode);
+		}
+
+		void Setup(ToolbarMode defaultMode)
+		{
 			// Phones have no calendar tab, so a Calendar default becomes Feed on non-tablets.
 			if (defaultMode == ToolbarMode.Calendar && !IsTablet)
 			{
 				defaultMode = ToolbarMode.Feed;
 			}
-			this.fenrevioApi = fenrevioApi;
-			this.bleConsoleService = bleConsoleService;
 			this.defaultMode = defaultMode;
-			this.iconService = iconService;
+			IsLiveEnabled.Value = IsLiveFeatureEnabled();
 
 			Mode.Value = defaultMode;
 
@@ -139,107 +228,6 @@ namespace Wolf.Core.ViewModels
 				$"prevConsoleType has been initialized with ConsoleType: {prevConsoleType}"
 			);
 		}
-
-		#region The toolbar pages of the newer web views (library, live schedule, trophy case)
-
-		protected readonly IFailedUploadMonitor failedUploadMonitor;
-		protected readonly IModalityChangeService modalityChangeService;
-		protected readonly IWebViewUrlParameterService webViewUrlParameterService;
-		protected readonly IUpgradeService upgradeService;
-		protected readonly IWebviewSettings webviewSettings;
-
-		/// <summary>
-		/// The form the web-view pages take: the services their pages read (the console comes from
-		/// the current console service, as for every view model).
-		/// </summary>
-		protected MainToolbarViewModel(
-			ILocalSettings settings,
-			IFeatureFlagManager featureFlagManager,
-			ToolbarMode defaultMode,
-			IFenrevioApiService fenrevioApi,
-			IFailedUploadMonitor failedUploadMonitor,
-			IModalityChangeService modalityChangeService,
-			IWebViewUrlParameterService webViewUrlParameterService,
-			IUpgradeService upgradeService = null,
-			IWebviewSettings webviewSettings = null,
-			ICurrentConsoleService currentConsoleService = null
-		) : this(settings, featureFlagManager, defaultMode, fenrevioApi, Mvx.CanResolve<IWifiIconService>() ? Mvx.Resolve<IWifiIconService>() : null)
-		{
-			this.failedUploadMonitor = failedUploadMonitor;
-			this.modalityChangeService = modalityChangeService;
-			this.webViewUrlParameterService = webViewUrlParameterService;
-			this.upgradeService = upgradeService;
-			this.webviewSettings = webviewSettings;
-		}
-
-		/// <summary>
-		/// The workout type (modality) the page opens on, and the page's deep link, as the page's
-		/// navigation asked.
-		/// </summary>
-		public string InitialModality { get; set; }
-		public string DeepLink { get; set; }
-
-		public readonly INC<bool> IsLiveEnabled = new NC<bool>();
-		public readonly INC<bool> ViewModelHasHeaderShadow = new NC<bool>();
-		public readonly INC<bool> ShowHeaderShadow = new NC<bool>();
-
-		/// <summary>
-		/// The native workout-type picker is shown over the page only where the console can change
-		/// its workout type (a non-connected console standing in for several machines).
-		/// </summary>
-		protected bool GetIsNativeModalitySelectorVisible => modalityChangeService?.HybridConsoleOverride != null;
-
-		/// <summary>
-		/// The tab this page selects (and goes back to when shown again).
-		/// </summary>
-		protected void SetDefaultToolbarMode(ToolbarMode mode)
-		{
-			defaultMode = mode;
-			Mode.Value = mode;
-		}
-
-		/// <summary>
-		/// Opens the navigation drawer.
-		/// </summary>
-		public ICommand HamburgerButtonClicked => new MvxCommand(OnProfileButtonClicked);
-
-		/// <summary>
-		/// The flags the toolbar shows its tabs by, read again when they change.
-		/// </summary>
-		public virtual void UpdateFeatureFlags()
-		{
-			IsLiveEnabled.Value = FeatureFlagManager?.IsFeatureEnabled(IsTablet ? FeatureFlags.LiveWorkoutTablet : FeatureFlags.LiveWorkoutPhone, false) ?? false;
-		}
-
-		/// <summary>
-		/// Something the page shows changed (a workout logged, the user, the console): the page is
-		/// loaded again.
-		/// </summary>
-		protected virtual Task HandleNeedsRefresh(IRefreshPayload payload)
-		{
-			Log.Trace(LogTag, $"Refresh needed: {payload?.Cause}");
-			HardResetNavigation();
-			return Task.CompletedTask;
-		}
-
-		/// <summary>
-		/// The console's workout type changed: the page is loaded again for it.
-		/// </summary>
-		public virtual Task RefreshAfterModalityChange()
-		{
-			return HandleNeedsRefresh(null);
-		}
-
-		/// <summary>
-		/// The page's web address: the WallE page's flag when it names one, else the older page's.
-		/// </summary>
-		public static string GetWallEUrlWhenNeed(IFeatureFlagManager featureFlagManager, FeatureFlags wallEUrlFlag, FeatureFlags defaultUrlFlag)
-		{
-			var wallEUrl = featureFlagManager?.GetString(wallEUrlFlag);
-			return string.IsNullOrWhiteSpace(wallEUrl) ? featureFlagManager?.GetString(defaultUrlFlag) : wallEUrl;
-		}
-
-		#endregion
 
 		/// <summary>
 		/// Runs on every show: the mode resets to the default, then user, header and premium status
@@ -377,7 +365,7 @@ namespace Wolf.Core.ViewModels
 
 		protected virtual Task<User> GetUser()
 		{
-			return User.GetMe(fenrevioApi, true, true);
+			return User.GetMe(fenrevioApi, populate: true, force: true);
 		}
 
 		protected virtual void OnDashboardButtonClicked()

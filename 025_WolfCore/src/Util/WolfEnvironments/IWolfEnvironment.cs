@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using fenreVio.Api.Environments;
 
 namespace Wolf.Core.Util.WolfEnvironments
@@ -26,5 +27,17 @@ namespace Wolf.Core.Util.WolfEnvironments
         string LogScreenClientId { get; }
 
         string LogScreenClientSecret { get; }
+
+        /// <summary>
+        /// The library page's client: the environment's own (ClientId, ClientSecret).
+        /// </summary>
+        string LibraryClientId { get; }
+
+        string LibraryClientSecret { get; }
+
+        /// <summary>
+        /// The Auth0 sign-in configs by name ("Auth0Login", "Auth0SignUp", "VelleNia"); none is set up here.
+        /// </summary>
+        IDictionary<string, Auth0Config> Auth0Configs { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using fenreVio.Api.Environments;
 using fenreVio.Logger;
 using MvvmCross.Platform;
@@ -19,6 +20,10 @@ namespace Wolf.Core.Util.WolfEnvironments
         public string DashboardClientSecret => "<nonprod-dashboard-client-secret>";
         public string LogScreenClientId => "<nonprod-dashboard-client-id>";
         public string LogScreenClientSecret => "<nonprod-dashboard-client-secret>";
+        public string LibraryClientId => ClientId;
+
+        public IDictionary<string, Auth0Config> Auth0Configs { get; } = new Dictionary<string, Auth0Config>();
+        public string LibraryClientSecret => ClientSecret;
 
         /// <summary>
         /// The client id and secret as the platform hands them, in pieces: joined as they are, nothing decoded.
@@ -35,7 +40,7 @@ namespace Wolf.Core.Util.WolfEnvironments
             this.OnboardingClientId = "<nonprod-onboarding-client-id>";
             this.OnboardingClientSecret = "<nonprod-onboarding-client-secret>";
             // raygunInfo must not be null; its ClientId is read unconditionally.
-            this.RaygunId = raygunInfo.ClientId;
+            this.RaygunId = raygunInfo.ClientId(this);
         }
     }
 }

@@ -204,10 +204,8 @@ namespace Wolf.Core.ViewModels.InWorkout
                         await this.ShowSimpleConfirmationDialogAsync(AppStrings.conflicting_system_units.ToUpper(), 
                             AppStrings.conflicting_system_units_msg,
                             () => shouldUseMetric = true,
-                            requireUserAction:false, postClose: null,
-                            positiveButton:AppStrings.settings_unit_standard.ToUpper(), 
-                            negativeButton:AppStrings.settings_unit_metric.ToUpper(), 
-                            postNegative:null, postPositive:null, false);
+                            cancelButtonText: AppStrings.settings_unit_standard.ToUpper(),
+                            confirmButtonText: AppStrings.settings_unit_metric.ToUpper());
                         Log.Trace("Workout", $"System units out of sync between user and console. User has chosen {(shouldUseMetric ? "Metric" : "Standard")}.");
                         isMetric = shouldUseMetric;
                         localSettings.IsMetric = shouldUseMetric;
@@ -312,7 +310,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                     VideoDownloadProgress.Value = string.Format(AppStrings.downloading_video_percent, x.TotalPercentComplete);
                 });
 
-                var path = await videoDownloader.DownloadOrRetrieveCachedVideoPath(workout.BrightcoveVideoId);
+                var path = await videoDownloader.DownloadOrRetrieveCachedVodVideoPath(workout.Id);
 
                 // An empty cache path falls back to streaming with prebuffering. A non-empty path
                 // plays the local file, so prebuffering is skipped.

@@ -102,12 +102,12 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         this.preWorkoutNavigator = preWorkoutNavigator;
         this.wolfAnalytics = wolfAnalytics;
         
-        bvu = new AnalyticsSource(WorkoutSource.Live);
-        // Any workout started outside the default on-demand context marks this screen as left for
+        AnalyticsSource = new AnalyticsSource(WorkoutSource.Live);
+        // A workout started from the live schedule (not on demand) marks this screen as left for
         // a live workout. That stops the "navigated away" analytics event in OnViewHidden.
         startedWorkoutSub = StartWorkoutService.WhenWorkoutStarted.Subscribe(workoutParams =>
         {
-            if (workoutParams.RunningContext != Shire.Core.Services.Playback.WorkoutRunnerContext.DefaultOnDemandContext)
+            if (workoutParams.WorkoutSource == WorkoutSource.Live)
             {
                 startedLiveWorkout = true;
             }
@@ -134,7 +134,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         // This navigation does not return early, so the preload and flag resets below still run.
         if (!IsLiveEnabled.Value)
         {
-            NavigateToDashboardViewModel(clearBackStack: true);
+            NavigateToDashboardViewModel(clearStack: true);
         }
 
         SetIsLoadingOnMainThread(true);
@@ -170,7 +170,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         startedWorkoutSub?.Dispose();
         startedWorkoutSub = null;
         // The cached webview for the current URL is flushed before the base class is disposed.
-        WebviewHolderFactory.WebviewHolderStore.Flush(Url);
+        webviewHolderFactory?.WebviewHolderStore?.Flush(Url);
         base.Dispose();
     }
 
@@ -236,7 +236,7 @@ public class LiveScheduleViewModel : MainToolbarViewModel
         {
             // Any failure, including a null scheduleId, is logged and turned into a null result
             // for the caller to handle.
-            return await fenrevioApi.GetWorkout(scheduleId, true).ConfigureAwait(false);
+            return await LiveWorkouts.GetWorkout(fenrevioApi, scheduleId, true).ConfigureAwait(false);
         }
         catch (Exception e)
         {

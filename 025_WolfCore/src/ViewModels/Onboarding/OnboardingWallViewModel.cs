@@ -61,7 +61,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         public override bool DisableWebViewScrollingExceptWhenKeyboardIsShowing { get { return false; } }
         #endregion
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
             bridge.Expose("handleCallToAction", HandleCallToAction);
@@ -158,7 +158,7 @@ namespace Wolf.Core.ViewModels.Onboarding
                     {
                     }
                     
-                    User me = await User.GetMe(ApiService, refresh:false, suppressError:true);
+                    User me = await User.GetMe(ApiService, force: false);
                     if (me.Premium ?? false)
                     {
                         if (!localSettings.HasCompletedOnboarding(me.Id))

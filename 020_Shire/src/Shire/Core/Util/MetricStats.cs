@@ -48,6 +48,11 @@ namespace Shire.Core.Util
         public List<List<Tuple<double, double>>> StatLists { get; set; } = new List<List<Tuple<double, double>>>();
 
         /// <summary>
+        /// The latest time offset, in seconds, across the lists that hold values (0 when none does).
+        /// </summary>
+        public double MaxDuration => StatLists.Where(x => x?.Count > 0).Select(x => x.Max(k => k.Item1)).DefaultIfEmpty(0).Max();
+
+        /// <summary>
         /// The workout's control-mode times and control-change counts (posted with its log).
         /// </summary>
         public Shire.Core.Source.Api.FenreVio.Gateway.DataObjects.IInWorkoutMetricsManager InWorkoutMetrics { get; set; } = new Shire.Core.Source.Api.FenreVio.Gateway.DataObjects.InWorkoutMetricsManager();
@@ -191,6 +196,15 @@ namespace Shire.Core.Util
             // not pull the average down.
             var filteredList = PulseChanges.Where(x => !x.Item2.AlmostEqual(0)).Select(x => Tuple.Create(x.Item1, x.Item2)).ToList();
             return GetAverage(type, filteredList, timeInterval, currentRunningTime);
+        }
+
+        /// <summary>
+        /// The highest heart rate the workout read, in beats per minute (0 with no reading).
+        /// </summary>
+        public System.Threading.Tasks.Task<int> GetMaxHeartRate()
+        {
+            var pulses = PulseChanges.ToList();
+            return System.Threading.Tasks.Task.FromResult(pulses.Count == 0 ? 0 : (int)Math.Round(pulses.Max(x => x.Item2)));
         }
 
         public double GetAverageSpm(double currentRunningTime = 0, AverageType type = AverageType.Weighted, double timeInterval = DefaultInterpolationAverageInterval)
