@@ -74,6 +74,20 @@ namespace Wolf.Core.ViewModels
 		public ICommand ProfileButtonClicked { get { return new MvxCommand(OnProfileButtonClicked); } }
 		public ICommand DrawMapButtonClicked { get { return new MvxCommand(OnDrawMapButtonClicked); } }
 		public ICommand LibraryButtonClicked { get { return new MvxCommand(OnLibraryButtonClicked); } }
+		public ICommand LiveScheduleButtonClicked => new MvxCommand(OnLiveScheduleButtonClicked);
+		public ICommand ChallengesButtonClicked => new MvxCommand(OnChallengesButtonClicked);
+
+		/// <summary>
+		/// The toolbar's optional tabs: the calendar on tablets (phones have the feed in its place), draw-a-route where
+		/// route workouts are (not on the strength mirror), the library always (its click holds the premium gate), the
+		/// challenges tab and its trophy-case label by their flags; the divider under the header on tablets.
+		/// </summary>
+		public bool ShowCalendarButton => IsTablet;
+		public bool ShouldShowDrawMapButton => !IsStrengthMirror;
+		public bool IsLibraryButtonEnabled => true;
+		public bool ShowChallengesButton => FeatureFlagManager?.IsFeatureEnabled(FeatureFlags.ChallengesButtonEnabled) == true;
+		public bool IsTrophyCaseEnabled => FeatureFlagManager?.IsFeatureEnabled(FeatureFlags.TrophyCaseEnabled) == true;
+		public bool ShowHeaderDivider => IsTablet;
 
 		public ICommand Swipe { get { return new MvxCommand<bool>(OnSwipe); } }
 		public ICommand SwipeLeft { get { return new MvxCommand(OnSwipeLeft); } }
@@ -448,6 +462,24 @@ namespace Wolf.Core.ViewModels
 
 			Mode.Value = ToolbarMode.Library;
 			this.ShowViewModel<Library.LibraryViewModel>();
+		}
+
+		protected virtual void OnLiveScheduleButtonClicked()
+		{
+			if (Mode.Value == ToolbarMode.Live)
+				return;
+
+			Mode.Value = ToolbarMode.Live;
+			this.ShowViewModel<Live.LiveScheduleViewModel>();
+		}
+
+		protected virtual void OnChallengesButtonClicked()
+		{
+			if (Mode.Value == ToolbarMode.Challenges)
+				return;
+
+			Mode.Value = ToolbarMode.Challenges;
+			this.ShowViewModel<TrophyCase.TrophyCaseViewModel>();
 		}
 
 		protected virtual void OnSwipe(bool left)
