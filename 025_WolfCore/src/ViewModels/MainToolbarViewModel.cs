@@ -89,6 +89,9 @@ namespace Wolf.Core.ViewModels
 		public bool IsTrophyCaseEnabled => FeatureFlagManager?.IsFeatureEnabled(FeatureFlags.TrophyCaseEnabled) == true;
 		public bool ShowHeaderDivider => IsTablet;
 
+		/// <summary>The tab bar under the page; shown unless a screen hides it.</summary>
+		public readonly INC<bool> IsBottomBarVisible = new NC<bool>(true);
+
 		public ICommand Swipe { get { return new MvxCommand<bool>(OnSwipe); } }
 		public ICommand SwipeLeft { get { return new MvxCommand(OnSwipeLeft); } }
 		public ICommand SwipeRight { get { return new MvxCommand(OnSwipeRight); } }
