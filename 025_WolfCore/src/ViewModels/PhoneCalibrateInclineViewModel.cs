@@ -7,6 +7,7 @@ using Shire.Core.Util.Extensions;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Pelrenia.FitPro1.DataObjects;
+using static Pelrenia.Core.ConsoleTypeExtensions;
 
 namespace Wolf.Core.ViewModels
 {

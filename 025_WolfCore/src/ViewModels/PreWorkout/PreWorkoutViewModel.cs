@@ -48,6 +48,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Ble.Service;
 using LatLng = fenreVio.Api.Google.LatLng;
 using Pelrenia.Core.Util;
+using static Pelrenia.Core.ConsoleTypeExtensions;
 
 namespace Wolf.Core.ViewModels.PreWorkout
 {
