@@ -25,6 +25,11 @@ namespace Shire.Core.Services.Playback.ChangeLevel
         void Start();
 
         /// <summary>
+        /// Called when the in-workout controls (the sliders) are shown or hidden.
+        /// </summary>
+        void UserToggledSoftwareControls(bool visible);
+
+        /// <summary>
         /// Moves the workout's scale one level up or down (the debug panel's buttons).
         /// </summary>
         void ScaleUp();
