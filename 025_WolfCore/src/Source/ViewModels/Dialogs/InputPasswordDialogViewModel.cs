@@ -23,6 +23,18 @@ namespace Wolf.Core.Source.ViewModels.Dialogs
         public readonly INC<string> InputHelperText;
         public readonly INC<string> ErrorMessage;
         public readonly INC<bool> HasError;
+
+        public InputPasswordDialogViewModel(Wolf.Core.Services.ILocalSettings localSettings) : base(localSettings)
+        {
+            TitleText = new NC<string>();
+            InputHintValueText = new NC<string>();
+            CancelButtonText = new NC<string>();
+            ConfirmButtonText = new NC<string>();
+            ForgotPasswordButtonText = new NC<string>();
+            InputHelperText = new NC<string>();
+            ErrorMessage = new NC<string>();
+            HasError = new NC<bool>();
+        }
         private string fieldInput;
         private string errorMessage;
         private bool doNotSetResult;

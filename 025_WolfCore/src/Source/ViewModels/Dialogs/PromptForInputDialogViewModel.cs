@@ -19,6 +19,15 @@ namespace Wolf.Core.Source.ViewModels.Dialogs
         public readonly INC<string> ConfirmButtonText;
         public readonly INC<string> FieldInput;
 
+        public PromptForInputDialogViewModel(Wolf.Core.Services.ILocalSettings localSettings) : base(localSettings)
+        {
+            TitleText = new NC<string>();
+            LabelText = new NC<string>();
+            CancelButtonText = new NC<string>();
+            ConfirmButtonText = new NC<string>();
+            FieldInput = new NC<string>();
+        }
+
         public override object ArbitraryData
         {
             get => base.ArbitraryData;
