@@ -83,6 +83,12 @@ namespace Wolf.Core.ViewModels.Dialogs.SimpleConfirmation
         public readonly INC<string> SubtitleText = new NC<string>();
         public readonly INC<string> TitleText = new NC<string>();
 
+        /// <summary>A warning dialog shows its warning icon and colours (the caller sets it); the subtitle line shows when there is one.</summary>
+        public readonly INC<bool> IsWarning = new NC<bool>();
+
+        [Shire.Core.PropertyDependency.Attributes.DependsOn(nameof(SubtitleText))]
+        public bool SubtitleVisible => !string.IsNullOrEmpty(SubtitleText.Value);
+
         public SimpleConfirmationDialogViewModel(ILocalSettings settings) : base(settings)
         {
 
