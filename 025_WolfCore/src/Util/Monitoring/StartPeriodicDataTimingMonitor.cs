@@ -1,3 +1,4 @@
+using Shire.Core.Extensions;
 using Shire.Core.Services;
 using System;
 using System.Linq;
@@ -6,6 +7,7 @@ using Pelrenia.Core.Util;
 using fenreVio.Logger;
 using Wolf.Core.Services;
 using Shire.Core.FitPro.Console.Equipmentless;
+using Shire.Core.Extensions;
 
 namespace Wolf.Core.Util.Monitoring
 {

@@ -11,6 +11,7 @@ using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Settings.EquipmentInfo;
 using Wolf.Core.ViewModels.Settings.EquipmentSettings;
 using Wolf.Core.ViewModels.Settings.Feedback;
+using Wolf.Core.ViewModels.Settings.InWorkout;
 using Wolf.Core.ViewModels.Settings.Legal;
 using Wolf.Core.ViewModels.Settings.Maintenance;
 using Wolf.Core.ViewModels.Settings.ManageAccounts;
@@ -110,7 +111,7 @@ namespace Wolf.Core.ViewModels.Settings
 
         private void DoOpenInWorkout()
         {
-            ShowViewModel<SettingsInWorkoutViewModel>();
+            ShowViewModel<InWorkout.SettingsInWorkoutViewModel>();
         }
 
         private void DoOpenWifi()
