@@ -500,6 +500,20 @@ namespace Wolf.Core.ViewModels
             ShowViewModel<LaunchScreenViewModel>(new LaunchScreenViewModel.NavObject() { Destination = destination }, ShireViewParams.ClearStackToRequested());
         }
 
+        /// <summary>
+        /// The launch screen again, over a cleared stack, with the login flags the launch routing reads
+        /// (as LogOutService's reset gives them).
+        /// </summary>
+        public void HardResetNavigation(bool showWallOnBle, bool forceLoggedInUserToDashboard)
+        {
+            webViewStore.FlushAll();
+            ShowViewModel<LaunchScreenViewModel>(new Wolf.Core.ViewModelResolvers.LoginViewModelOverride.NavObject()
+            {
+                ShouldBleShowWall = showWallOnBle,
+                ForceLoggedInUserToDashboard = forceLoggedInUserToDashboard
+            }, ShireViewParams.ClearStackToRequested());
+        }
+
         public void CompleteFirstRunSetup()
         {
             localSettings.FirstRun = false;
