@@ -1,3 +1,4 @@
+using Pelrenia.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
