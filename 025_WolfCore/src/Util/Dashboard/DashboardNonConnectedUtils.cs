@@ -12,6 +12,30 @@ namespace Wolf.Core.Util.Dashboard
     public static class DashboardNonConnectedUtils
     {
         /// <summary>
+        /// The non-connected machine a workout of this type is done on (running on a treadmill, cycling on a
+        /// bike, rowing on a rower, strength as strength); other types on a treadmill.
+        /// </summary>
+        public static MockType ToMockType(this fenreVio.Api.DataObjects.Workout.WorkoutType type)
+        {
+            switch (type)
+            {
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.Cycle:
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.Bike:
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.CycleVideo:
+                    return MockType.BikeFreeRun;
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.Row:
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.Rowing:
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.Rower:
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.RowVideo:
+                    return MockType.RowerFreeRun;
+                case fenreVio.Api.DataObjects.Workout.WorkoutType.Strength:
+                    return MockType.Strength;
+                default:
+                    return MockType.TreadmillFreeRun;
+            }
+        }
+
+        /// <summary>
         /// Matching is exact and case-sensitive, so "Treadmill" or a null modality throws rather
         /// than falling back.
         /// </summary>

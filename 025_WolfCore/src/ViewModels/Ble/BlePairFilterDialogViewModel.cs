@@ -21,6 +21,7 @@ using Wolf.Core.ViewModels.Onboarding;
 using Wolf.Core.ViewModels.Onboarding.FirmwareUpdate;
 using Wolf.Core.ViewModels.PreWorkout;
 using Wolf.Core.Services;
+using Wolf.Core.Util.Dashboard;
 using Shire.Core.Ble.Connection.Mocks;
 
 namespace Wolf.Core.ViewModels.Ble
