@@ -1,3 +1,4 @@
+using Pelrenia.Core.Util;
 using fenreVio.Api.DataObjects;
 using fenreVio.Collections;
 using fenreVio.Logger;
@@ -156,7 +157,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                 }
 
                 recovering = localSettings.Console?.LatestBasicInfo?.IsInRecoverableWorkout() == true;
-                var consoleInMetric = localSettings.Console?.ConsoleInfo?.SystemUnits == true;
+                var consoleInMetric = localSettings.Console?.ChangeManager?.Bits?.SystemUnits == true;
 
                 // With no workout chosen and a workout still running on the console, the console's
                 // units win without asking the user. The recovered workout was recorded in those
@@ -425,8 +426,8 @@ namespace Wolf.Core.ViewModels.InWorkout
             // StartButtonPromptTimeoutSeconds (30), Timeout raises an error and the error handler
             // runs instead of the start handler. Take(1) keeps a second key press from starting
             // the workout twice.
-            startKeyCodeSub = localSettings.Console.ChangeManager.WhenKeyCodeObserved
-                .Where(x => x.Code == KeyCode.RunningSpeedStatus)
+            startKeyCodeSub = localSettings.Console.ChangeManager.WhenStartRequestedChanged
+                .Where(startRequested => startRequested)
                 .Timeout(TimeSpan.FromSeconds(StartButtonPromptTimeoutSeconds))
                 .Take(1)
                 .SubscribeAsync(async __ => await OnConsoleStartKeyPressed(), ex =>
