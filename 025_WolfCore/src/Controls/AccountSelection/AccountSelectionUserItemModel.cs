@@ -81,7 +81,7 @@ namespace Wolf.Core.Controls.AccountSelection
                         // Cookies and navigation are reset only after SwitchUser succeeds, so the
                         // old session's state does not carry over.
                         ClearCookies();
-                        HardResetNavigation(false, true);
+                        HardResetNavigation();
                     }
                     catch (Exception)
                     {

@@ -66,7 +66,7 @@ namespace Wolf.Core.Services.WebView
 				path = stringBuilder.ToString();
 			}
 
-			appLinking.HandleExternalLinkRequest(path, context.GetType());
+			appLinking.HandleExternalLinkRequest(path);
 		}
 	}
 }
