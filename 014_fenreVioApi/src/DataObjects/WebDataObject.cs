@@ -18,7 +18,7 @@ namespace fenreVio.Api.DataObjects {
         /// measured as if it were UTC.
         /// </summary>
         protected static DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0);
-        protected static long? DateTimeToUnix(DateTime dateTime) {
+        public static long? DateTimeToUnix(DateTime dateTime) {
             return (long)dateTime.Subtract(Epoch).TotalMilliseconds;
         }
 

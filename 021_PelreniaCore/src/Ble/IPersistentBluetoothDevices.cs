@@ -30,6 +30,11 @@ namespace Pelrenia.Core.Ble
 		/// <summary>
 		/// Remembers the heart-rate strap the user paired with
 		/// </summary>
-		void SaveBondedHrm(Guid deviceId);
+		Task SaveBondedHrm(Guid deviceId);
+
+		/// <summary>
+		/// Forgets the heart-rate strap the user paired with
+		/// </summary>
+		Task DeleteBondedHrm(Guid deviceId);
 	}
 }

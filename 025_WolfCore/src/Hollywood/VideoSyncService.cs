@@ -350,7 +350,7 @@ namespace Wolf.Core.Hollywood
         {
             // on usb set offset to 2, since it's high accuracy
             if (minOffsetSeconds == 0)
-                minOffsetSeconds = console.ConnectionType == Pelrenia.Core.Connection.ConnectionType.Usb ? UsbMinOffsetSeconds : BleMinOffsetSeconds;
+                minOffsetSeconds = currentConsoleService?.CurrentUsbMachine != null ? UsbMinOffsetSeconds : BleMinOffsetSeconds;
         }
     }
 

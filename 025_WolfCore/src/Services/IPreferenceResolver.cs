@@ -34,5 +34,9 @@ namespace Wolf.Core.Services
         /// </summary>
         double GuestWeight { get; set; }
         void ResetGuestWeight();
+        /// <summary>
+        /// The unit choice used with no one signed in (a club guest) back to the app's default, imperial.
+        /// </summary>
+        void ResetIsMetric();
     }
 }

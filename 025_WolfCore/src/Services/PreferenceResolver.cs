@@ -30,6 +30,8 @@ namespace Wolf.Core.Services
 
         public void ResetGuestWeight() => GuestWeight = DefaultWeightKg;
 
+        public void ResetIsMetric() => localSettings.IsMetric = default(bool);
+
         public PreferenceResolver(ILocalSettings localSettings, IFenrevioApiService fenrevioApi)
         {
             this.localSettings = localSettings;

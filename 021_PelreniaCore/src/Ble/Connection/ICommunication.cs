@@ -91,7 +91,8 @@ namespace Pelrenia.Core.Ble.Connection
         Paired,
         Attempting,
         Disconnecting,
-        Exiting
+        Exiting,
+        BondedOnly
     }
 
 	public interface IDevice : IDisposable

@@ -490,8 +490,7 @@ namespace Wolf.Core.RetailDemo.ViewModels
                         serviceSyncCTS?.Cancel();
                     },
                 AppStrings.strength_mirror_demo_mode_dialog_continue_download.ToUpper(),
-                AppStrings.strength_mirror_demo_mode_dialog_exit_demo_mode.ToUpper(),
-                isToastStandardWarning: true);
+                AppStrings.strength_mirror_demo_mode_dialog_exit_demo_mode.ToUpper());
         }
 
         protected override void DisposeDisposableObjects()

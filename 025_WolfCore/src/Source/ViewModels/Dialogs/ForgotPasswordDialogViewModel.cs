@@ -117,7 +117,7 @@ namespace Wolf.Core.Source.ViewModels.Dialogs
                                                                                          {
                                                                                              DoResetPassword().ConfigureAwait(false);
                                                                                              return null;
-                                                                                         }, isCancellable: false, buttonMidTextKey: AppStrings.okay_title, buttonAcceptTextKey: AppStrings.forgot_password_button_resend);
+                                                                                         }, false, null, AppStrings.okay_title, AppStrings.forgot_password_button_resend, OnConfirmActionTiming.AfterClose, cancellable: false);
 
                 ShowDialogViewModel<PasswordResetDialogViewModel>(data);
             }

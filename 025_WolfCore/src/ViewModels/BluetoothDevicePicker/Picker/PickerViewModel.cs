@@ -37,7 +37,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
 		/// </summary>
 		public static TimeSpan MinimumFoundDeviceUpdateInterval = TimeSpan.FromSeconds(2);
 
-		private readonly IHeartRateHelper heartRateHelper;
+		private readonly Pelrenia.Core.HeartRate.HeartRateHelperBase heartRateHelper;
 		private readonly IHeartRateScanner heartRateScanner;
 		private readonly IPersistentBluetoothDevices persistentBluetoothDevices;
 		private readonly IWolfAnalytics wolfAnalytics;
@@ -84,7 +84,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
 		{
 			ConnectionHelper = connectionHelper;
 			heartRateScanner = heartRateService.HeartRateScanner;
-			heartRateHelper = heartRateService.HeartRate;
+			heartRateHelper = heartRateService.HeartRate as Pelrenia.Core.HeartRate.HeartRateHelperBase;
 			this.persistentBluetoothDevices = persistentBluetoothDevices;
 			this.wolfAnalytics = wolfAnalytics;
 
@@ -263,7 +263,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
 							"Failed to bond with headphone device through the BluetoothDevicePickerViewModel",
 							e);
 						
-						HandleConnectToHeadphoneError(wolfAnalytics, e);
+						wolfAnalytics.HandleConnectToHeadphoneError(e);
 					}
 
 					if (deviceFoundSub != null)

@@ -18,7 +18,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
             return list.Where(x => x.IsDisconnected && !scannedDevices.Contains(x.Id) && x.GetType() == type).ToList();
         }
 
-        public static bool DoesDeviceExist(IEnumerable<BasePickerItemViewModel> list1, IEnumerable<BasePickerItemViewModel> list2, Guid id)
+        public static bool DoesDeviceExist(this IEnumerable<BasePickerItemViewModel> list1, IEnumerable<BasePickerItemViewModel> list2, Guid id)
         {
             return list1.Any(x => x.Id == id) || list2.Any(x => x.Id == id);
         }
@@ -85,7 +85,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
             devices.ReplaceItems(devs);
         }
 
-        public static void EnableDisableOthers(IEnumerable<BasePickerItemViewModel> devices, IEnumerable<BasePickerItemViewModel> others)
+        public static void EnableDisableOthers(this IEnumerable<BasePickerItemViewModel> devices, IEnumerable<BasePickerItemViewModel> others)
         {
             // While any device in either list is connecting, every entry in the other list is
             // disabled; with both lists empty the other list stays enabled.

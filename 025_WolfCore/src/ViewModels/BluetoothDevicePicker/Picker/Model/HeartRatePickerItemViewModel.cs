@@ -120,7 +120,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker.Model
             // until the connection succeeds.
             HandleDisconnect();
             State.Value = DeviceState.Connecting;
-            var connection = new HeartRateConnection(Device);
+            var connection = new HeartRateConnection(Device, MvvmCross.Platform.Mvx.Resolve<Pelrenia.Core.Ble.Service.IBleRadioStatusService>());
 
             var isReady = connection.Initialized;
             if (!isReady)
