@@ -62,13 +62,6 @@ namespace fenreVio.Api.Gateway
         [Get("/iot/token")]
         [Headers("Authorization: Bearer")]
         Task<Dictionary<string,string>> GetIotToken();
-
-        /// <summary>
-        /// The challenges that finishing the workout would complete, as the server's JSON text.
-        /// </summary>
-        [Get("/challenges/v1/predict/workout/{workoutId}")]
-        [Headers("Authorization: Bearer")]
-        Task<string> PredictCompletedChallenges(string workoutId);
     }
 
     public interface IIFitGatewayApiService

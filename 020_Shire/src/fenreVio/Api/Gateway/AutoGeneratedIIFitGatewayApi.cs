@@ -225,5 +225,13 @@ namespace fenreVio.Api.Gateway
             var func = requestBuilder.BuildRestResultFuncForMethod("HowlNotifications", new Type[] { typeof(string), typeof(string), typeof(string), typeof(string) });
             return (Task<HowlNotifications>)func(Client, arguments);
         }
+
+        /// <inheritdoc />
+        Task<string> IIFitGatewayApi.PredictCompletedChallenges(string workoutId)
+        {
+            var arguments = new object[] { workoutId };
+            var func = requestBuilder.BuildRestResultFuncForMethod("PredictCompletedChallenges", new Type[] { typeof(string) });
+            return (Task<string>)func(Client, arguments);
+        }
     }
 }

@@ -113,5 +113,12 @@ namespace fenreVio.Api.Gateway
 		[Get("/howl/v1/workout-notifications?languageCode={languageCode}&consoleType={consoleType}&triggerTypes={triggerTypes}&workoutNotificationFilters={workoutNotificationFilters}")]
 		[Headers("Authorization: Bearer")]
 		Task<HowlNotifications> HowlNotifications(string languageCode, string consoleType, string triggerTypes, string workoutNotificationFilters);
+
+		/// <summary>
+		/// The challenges that finishing the workout would complete, as the server's JSON text.
+		/// </summary>
+		[Get("/challenges/v1/predict/workout/{workoutId}")]
+		[Headers("Authorization: Bearer")]
+		Task<string> PredictCompletedChallenges(string workoutId);
 	}
 }
