@@ -231,15 +231,15 @@ namespace Wolf.Core.ViewModels.Onboarding
 
         private void RegisterChangeHandlers()
         {
-            this.PropertyChanged += this.OnPropertyChanged;
+            this.PropertyChanged += this.HandlePropertyChanged;
         }
 
         private void UnregisterChangeHandlers()
         {
-            this.PropertyChanged -= this.OnPropertyChanged;
+            this.PropertyChanged -= this.HandlePropertyChanged;
         }
 
-        private void OnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args)
+        private void HandlePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args)
         {
         }
     }
