@@ -106,14 +106,14 @@ namespace Wolf.Core.ViewModels
 		{
 		}
 
-		private void OnPropertyChanged(object sender, PropertyChangedEventArgs args)
+		private void HandlePropertyChanged(object sender, PropertyChangedEventArgs args)
 		{
 			var prop = args.PropertyName;
 		}
 
 		private void RegisterOnPropertyChanged()
 		{
-			PropertyChanged += OnPropertyChanged;
+			PropertyChanged += HandlePropertyChanged;
 		}
 
 		private void RegisterChangeHandlers()
@@ -124,7 +124,7 @@ namespace Wolf.Core.ViewModels
 
 		private void UnregisterOnPropertyChanged()
 		{
-			PropertyChanged -= OnPropertyChanged;
+			PropertyChanged -= HandlePropertyChanged;
 		}
 
 		private void UnregisterChangeHandlers()

@@ -76,7 +76,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         }
 
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]
-        private void OnPropertyChanged(object sender, PropertyChangedEventArgs args)
+        private void HandlePropertyChanged(object sender, PropertyChangedEventArgs args)
         {
             string propertyName = args.PropertyName;
         }
@@ -84,7 +84,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]
         private void RegisterOnPropertyChanged()
         {
-            PropertyChanged += OnPropertyChanged;
+            PropertyChanged += HandlePropertyChanged;
         }
 
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]
@@ -97,7 +97,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]
         private void UnregisterOnPropertyChanged()
         {
-            PropertyChanged -= OnPropertyChanged;
+            PropertyChanged -= HandlePropertyChanged;
         }
 
         [GeneratedCode("Processed by DependsOn.Fody", "1.0")]

@@ -147,14 +147,14 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			DoClose();
 		}
 
-		private void OnPropertyChanged(object sender, PropertyChangedEventArgs args)
+		private void HandlePropertyChanged(object sender, PropertyChangedEventArgs args)
 		{
 			var prop = args.PropertyName;
 		}
 
 		private void RegisterOnPropertyChanged()
 		{
-			PropertyChanged += OnPropertyChanged;
+			PropertyChanged += HandlePropertyChanged;
 		}
 
 		private void RegisterChangeHandlers()
@@ -165,7 +165,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 
 		private void UnregisterOnPropertyChanged()
 		{
-			PropertyChanged -= OnPropertyChanged;
+			PropertyChanged -= HandlePropertyChanged;
 		}
 
 		private void UnregisterChangeHandlers()

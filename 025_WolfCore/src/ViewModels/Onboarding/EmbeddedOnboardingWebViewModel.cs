@@ -24,7 +24,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 		    }
 
 			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
-			private void OnPropertyChanged(object sender, global::System.ComponentModel.PropertyChangedEventArgs args)
+			private void HandlePropertyChanged(object sender, global::System.ComponentModel.PropertyChangedEventArgs args)
 			{
 				// No property here triggers any dependent notification, so the name is read and
 				// nothing else happens.
@@ -34,7 +34,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
 			private void RegisterOnPropertyChanged()
 			{
-				this.PropertyChanged += OnPropertyChanged;
+				this.PropertyChanged += HandlePropertyChanged;
 			}
 
 			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
@@ -50,7 +50,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
 			private void UnregisterOnPropertyChanged()
 			{
-				this.PropertyChanged -= OnPropertyChanged;
+				this.PropertyChanged -= HandlePropertyChanged;
 			}
 
 			[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
@@ -66,7 +66,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 				var @this = this; 
             
 				// Base disposal runs first; the handlers are detached afterwards, so change
-				// notifications raised during base disposal still reach OnPropertyChanged.
+				// notifications raised during base disposal still reach HandlePropertyChanged.
 				base.Dispose();
 
 				@this.UnregisterChangeHandlers();

@@ -159,7 +159,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         }
         
 		[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
-        private void OnPropertyChanged(object sender, PropertyChangedEventArgs args)
+        private void HandlePropertyChanged(object sender, PropertyChangedEventArgs args)
         {
             string property = args.PropertyName;
         }
@@ -169,7 +169,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 		[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
 		private void RegisterOnPropertyChanged()
 		{
-			PropertyChanged += OnPropertyChanged;
+			PropertyChanged += HandlePropertyChanged;
 		}
 		
 		[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
@@ -183,7 +183,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 		[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
 		private void UnregisterOnPropertyChanged()
 		{
-			PropertyChanged -= OnPropertyChanged;
+			PropertyChanged -= HandlePropertyChanged;
 		}
 		
 		[global::System.CodeDom.Compiler.GeneratedCode("Processed by DependsOn.Fody", "1.0")]
