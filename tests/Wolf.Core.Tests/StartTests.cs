@@ -45,9 +45,9 @@ namespace Wolf.Core.Tests
             var app = await App.Start(server.Url);
             var login = new OnboardingLoginViewModel(app.Settings, MvvmCross.Platform.Mvx.Resolve<IFeatureFlagManager>(), app.Api,
                 App.Null<Wolf.Core.Services.InAppPurchase.IInAppPurchaseService>(), null, App.Null<Shire.Core.Services.Login.IThirdPartyLoginService>(),
-                App.Null<Wolf.Core.Source.Services.Webview.IDashboardWebviewCalls>(), App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(),
+                App.Null<Wolf.Core.ViewModels.Dashboard.IDashboardWebviewCalls>(), App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(),
                 App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<Wolf.Core.Services.WebView.IWebViewUrlParameterService>(),
-                App.Null<Wolf.Core.Webview.IWebviewSettings>(), App.Null<Wolf.Core.Services.WebView.IWebViewDataService>());
+                App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(), App.Null<Wolf.Core.Services.WebView.IWebViewDataService>());
             var bridge = new JavascriptBridge { CallJavascript = _ => { } };
             login.BuildBridge(bridge);
 

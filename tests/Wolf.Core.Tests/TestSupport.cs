@@ -85,7 +85,7 @@ namespace Wolf.Core.Tests
 
         class LocalEnvironment : FenrevioTestEnvironment
         {
-            public LocalEnvironment(string url) : base(ClientId, ClientSecret)
+            public LocalEnvironment(string url) : base("wolf-console", "wolf-console-secret")
             {
                 ConfigureViperSettings(url);
             }
