@@ -9,6 +9,7 @@ using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.ViewModels.LaunchScreen;
 using Wolf.Core.ViewModels.Onboarding;
 using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {

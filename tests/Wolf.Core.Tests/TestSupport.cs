@@ -28,27 +28,6 @@ using Xunit;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Starts the stand-in web API in-process on a free 127.0.0.1 port for the tests of a class.</summary>
-    public class ApiServerFixture : IAsyncLifetime
-    {
-        WebApplication app;
-
-        public string Url { get; private set; }
-
-        public async Task InitializeAsync()
-        {
-            app = ApiServer.ApiServerHost.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            await app.StartAsync();
-            Url = ApiServer.ApiServerHost.Address(app).TrimEnd('/') + "/";
-        }
-
-        public async Task DisposeAsync()
-        {
-            await app.StopAsync(new CancellationTokenSource(TimeSpan.FromSeconds(5)).Token);
-            await app.DisposeAsync();
-        }
-    }
-
     /// <summary>
     /// The app's core as the start sets it up for a screen, with the platform's services replaced: settings in
     /// memory, the API pointed at the stand-in, navigation recorded instead of shown.
@@ -85,7 +64,7 @@ namespace Wolf.Core.Tests
 
         class LocalEnvironment : FenrevioTestEnvironment
         {
-            public LocalEnvironment(string url) : base("wolf-console", "wolf-console-secret")
+            public LocalEnvironment(string url) : base(App.ClientId, App.ClientSecret)
             {
                 ConfigureViperSettings(url);
             }
