@@ -40,14 +40,16 @@ namespace Wolf.Android
 
         public async Task SetupWolfApp()
         {
-            Log.Trace(Tag, "Platform setup: shared setup");
-            await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
+            Log.Trace(Tag, "Platform setup: dependency support");
+            DependencySetup.InitializeDependencySupport();
+
+            Mvx.RegisterSingleton<fenreVio.Api.IAuthenticatedHttpClientHandlerFactory>(new fenreVio.Api.AuthenticatedHttpClientHandlerFactory());
 
             Log.Trace(Tag, "Platform setup: Android services");
             RegisterPlatformServices();
 
-            Log.Trace(Tag, "Platform setup: dependency support");
-            DependencySetup.InitializeDependencySupport();
+            Log.Trace(Tag, "Platform setup: shared setup");
+            await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
 
             CommonWolfAppSetup.SharedFinalSetup();
 
@@ -56,12 +58,17 @@ namespace Wolf.Android
         }
 
         /// <summary>
-        /// The Android services the core resolves (019's, and the app's own where it has one): they need the API,
-        /// analytics and crash reporter the shared setup registered, so they come after it.
+        /// The Android services the core resolves (019's, and the app's own where it has one): made when first
+        /// resolved (they need the API, analytics and crash reporter the shared setup registers), registered before
+        /// it, since the shared setup's own services resolve them.
         /// </summary>
         private static void RegisterPlatformServices()
         {
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
+            Mvx.LazyConstructAndRegisterSingleton<IPlatformInformation, PlatformInformation>();
+            Mvx.RegisterSingleton<IAppLinking>(Shire.Android.Services.AppLinkingService.Instance);
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.WebView.IWebviewHolderStore, Webview.AndroidWebviewHolderStore>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IAppLauncherService, Services.AppLauncher>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)

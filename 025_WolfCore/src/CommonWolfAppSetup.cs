@@ -206,6 +206,45 @@ namespace Wolf.Core
 
             Mvx.ConstructAndRegisterSingleton<IProgramWorkoutManager, ProgramWorkoutManager>();
 
+            // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();
+            Mvx.LazyConstructAndRegisterSingleton<IWorkoutSettings, WorkoutSettings>();
+            Mvx.LazyConstructAndRegisterSingleton<ICurrentConsoleService, CurrentConsoleService>();
+            Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService, Shire.Core.Services.Update.SaveUpdateFilesService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
+            Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
+            Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Api.IWorkoutApiService, Services.Api.WorkoutApiService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Dashboard.INoWifiDashboardService, Services.Dashboard.NoWifiDashboardService>();
+            Mvx.LazyConstructAndRegisterSingleton<IAchievementStatsService, AchievementStatsService>();
+            Mvx.LazyConstructAndRegisterSingleton<IModalityChangeService, ModalityChangeService>();
+            Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
+            Mvx.LazyConstructAndRegisterSingleton<IStartManualWorkoutService, StartManualWorkoutService>();
+            Mvx.LazyConstructAndRegisterSingleton<IWolfTrackingService, WolfTrackingService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.LockPin.ILockPinService, Services.LockPin.LockPinService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.MainThread.IMainThreadService, Services.MainThread.MainThreadService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsToActivityLogTranslator, Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IActivityLogRepository, Services.PostWorkout.ActivityLogRepository>();
+            Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitorResolver, FailedUploadMonitorResolver>();
+            Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitor>(() => Mvx.Resolve<IFailedUploadMonitorResolver>().WolfGenerated);
+            Mvx.LazyConstructAndRegisterSingleton<IRecentActivityLogMonitor, RecentActivityLogMonitor>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Refreshing.INeedsRefreshService, Services.Refreshing.NeedsRefreshService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Theming.IThemeService, Services.Theming.ThemeService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Webview.IWebviewSettings, Source.Services.Webview.WebviewSettings>();
+            Mvx.LazyConstructAndRegisterSingleton<WebView.IWebviewHolderFactory, WebView.WebviewHolderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUrlParameterService, Services.WebView.WebViewUrlParameterService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUserInfoProvider, Services.WebView.WebViewUserInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewRecentActivityLogProvider, Services.WebView.WebViewRecentActivityLogProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IAchievementStatsProvider, Services.WebView.AchievementStatsProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
+            // The screensaver runs on built-in consoles only
+            if (localSettings.IsBuiltIn)
+                Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
+            else
+                Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, EmptyScreenSaverHandler>();
+
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");
             Mvx.ConstructAndRegisterSingleton<IUploadWorkoutLogsService, UploadWorkoutLogsService>();
             Mvx.ConstructAndRegisterSingleton<Services.UploadWorkoutLogs.IUploadWorkoutLogsService, Services.UploadWorkoutLogs.UploadWorkoutLogsService>();
