@@ -10,6 +10,8 @@ namespace Wolf.Core.Services
         AccessFineLocation,
         AccessCoarseLocation,
         BluetoothConnect,
-        BluetoothScan
+        BluetoothScan,
+        // the route-drawing screen's name for the fine location permission
+        FindLocation = AccessFineLocation
     }
 }

@@ -25,6 +25,9 @@ using fenreVio.Logger;
 using fenreVio.Collections;
 using fenreVio.Api.Gateway;
 using Shire.Core.Services.Maps;
+using Shire.Core.Services;
+using Shire.Core.Wifi;
+using fenreVio.Api;
 using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
@@ -34,7 +37,9 @@ using Control = fenreVio.Api.DataObjects.Workout.Control;
 using LatLng = fenreVio.Api.Google.LatLng;
 
 namespace Wolf.Core.ViewModels.DrawMap {
-    public class DrawMapViewModel : BaseViewModel {
+    public class DrawMapViewModel : MainToolbarViewModel {
+        public override string LogTag => nameof(DrawMapViewModel);
+
         public int StreetViewImageHeight { get; set; }
 
         public int StreetViewImageWidth { get; set; }
@@ -316,10 +321,47 @@ namespace Wolf.Core.ViewModels.DrawMap {
             Small = 1 << 0,
             Large = 1 << 1,
             Sidebar = 1 << 2,
-            SmallSearch = 1 << 3
+            SmallSearch = 1 << 3,
+            // the names the views of the newer version give these modes (each shows the same toolboxes)
+            NoSearchShowList = Small,
+            NoSearchShowListHasItems = SmallSearch,
+            ShowAll = Large,
+            ShowNothing = Sidebar,
+            FullSideBox = 1 << 4,
+            NoSearchShowListSingleItem = 1 << 5,
+            SearchBar = Small,
+            SectionDraw = Large,
+            TrackEdit = Sidebar
         }
 
         public readonly BooleanCycle ForceEndEditing = new BooleanCycle(false);
+
+        /// <summary>
+        /// True while only the search bar shows (the map tools are closed); the view tints its
+        /// map-tools button when UpdateMapToolsTintColor is raised.
+        /// </summary>
+        public readonly INC<bool> IsMapToolsHidden = new NC<bool>(true);
+
+        private readonly MvxInteraction<object> updateMapToolsTintColor = new MvxInteraction<object>();
+        public IMvxInteraction<object> UpdateMapToolsTintColor => updateMapToolsTintColor;
+
+        /// <summary>
+        /// Raised when the location permission was refused; the view asks for it and, granted,
+        /// calls ContinueFindUserCurrentLocation.
+        /// </summary>
+        private readonly MvxInteraction<object> askLocation = new MvxInteraction<object>();
+        public IMvxInteraction<object> AskLocation => askLocation;
+
+        public void ContinueFindUserCurrentLocation() => FindUserCurrentLocation();
+
+        [DependsOn(nameof(CurrentToolBoxMode))]
+        private void HandleToolBoxModeChanged() {
+            var hidden = CurrentToolBoxMode == ToolBoxMode.Small || CurrentToolBoxMode == ToolBoxMode.SmallSearch;
+            if(IsMapToolsHidden.Value != hidden) {
+                IsMapToolsHidden.Value = hidden;
+                updateMapToolsTintColor.Raise(null);
+            }
+        }
 
         private readonly IMvxLocationWatcher locationWatcher;
 
@@ -333,7 +375,7 @@ namespace Wolf.Core.ViewModels.DrawMap {
 
         private readonly IMvxMainThreadDispatcher dispatch;
 
-        public DrawMapViewModel(ILocalSettings localSettings, IGoogleApiService googleApi, IIFitGatewayApiService fenreVioGatewayApi, IMvxLocationWatcher locationWatcher, IElevationGainWorkoutControlService elevationGainWorkoutControlService, IPreferenceResolver preferences, IMvxMainThreadDispatcher dispatch) : base(localSettings) {
+        public DrawMapViewModel(ILocalSettings localSettings, IGoogleApiService googleApi, IIFitGatewayApiService fenreVioGatewayApi, IMvxLocationWatcher locationWatcher, IElevationGainWorkoutControlService elevationGainWorkoutControlService, IPreferenceResolver preferences, IMvxMainThreadDispatcher dispatch, IFenrevioApiService fenrevioApi, IWifiIconService iconService, IFeatureFlagManager featureFlagManager) : base(localSettings, featureFlagManager, ToolbarMode.DrawMap, fenrevioApi, iconService) {
             this.locationWatcher = locationWatcher;
             this.googleApi = googleApi;
             this.fenreVioGatewayApi = fenreVioGatewayApi;
@@ -411,6 +453,7 @@ namespace Wolf.Core.ViewModels.DrawMap {
             if(error.Code == MvxLocationErrorCode.PermissionDenied) {
                 this.MsgToUser.Value = AppStrings.no_gps;
                 this.LocationNotAuthorizedError.Value = true;
+                this.askLocation.Raise(null);
             }
             else {
                 this.MsgToUser.Value = AppStrings.no_location;

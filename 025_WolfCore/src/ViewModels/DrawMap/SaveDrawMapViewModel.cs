@@ -15,6 +15,7 @@ using Wolf.Core.Analytics;
 using Shire.Core.PropertyDependency.Attributes;
 using Shire.Core.Services.Maps;
 using Wolf.Core.Services;
+using Wolf.Core.ControlModels;
 using Wolf.Core.ViewModels.PreWorkout;
 using LatLng = fenreVio.Api.Google.LatLng;
 
@@ -40,6 +41,11 @@ namespace Wolf.Core.ViewModels.DrawMap
 		public bool ShowActivityIndicator { get { return IsSaving.Value || SaveSuccessful.Value; } }
 		[DependsOn("WorkoutTitle", "IsSaving")]
 		public bool SaveButtonEnabled { get { return !string.IsNullOrWhiteSpace(WorkoutTitle.Value) && !IsSaving.Value; } }
+
+		/// <summary>
+		/// The save screen's toolbar: its back button and title.
+		/// </summary>
+		public ToolbarItemType ToolbarItems => ToolbarItemType.Back | ToolbarItemType.Title;
 
 		public readonly INC<string> WorkoutTitle = new NC<string> ();
 		public readonly INC<string> WorkoutDescription = new NC<string> ();

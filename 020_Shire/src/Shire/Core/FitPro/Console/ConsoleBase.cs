@@ -17,6 +17,7 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Pelrenia.Core.Console;
 using Pelrenia.FitPro1.Bits;
+using Pelrenia.FitPro1.Communication;
 using Pelrenia.FitPro1.DataObjects;
 using Pelrenia.Core;
 
@@ -86,6 +87,13 @@ namespace Shire.Core.FitPro.Console
         public IObservable<bool> WhenIsReadyToDisconnectChanged => ChangeManager.WhenIsReadyToDisconnectChanged;
 
         public IObservable<bool> WhenIsClubUnitChanged => ChangeManager.WhenIsClubUnitChanged;
+
+        public IObservable<long> WhenDataTimerChanged => Observable.Defer(() =>
+            (EquipmentConsole?.WhenCommItemFinishes ?? Observable.Empty<CommandCommItemResult>())
+                .Where(result => result.Successful && !result.UserInitiated)
+                .TimeInterval()
+                .Skip(1)
+                .Select(interval => (long)interval.Interval.TotalMilliseconds));
 
         public IObservable<GenericStateChange<ActivationLockState>> WhenActivationStateChanged => ChangeManager.WhenActivationStateChanged;
 

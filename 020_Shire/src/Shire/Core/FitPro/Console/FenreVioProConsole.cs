@@ -45,6 +45,11 @@ namespace Shire.Core.FitPro.Console
 
         IObservable<bool> WhenIsClubUnitChanged { get; }
 
+        /// <summary>
+        /// Milliseconds between one periodic read of the console's data and the next.
+        /// </summary>
+        IObservable<long> WhenDataTimerChanged { get; }
+
         #region PreInitialized Properties for Refactoring
 
 
