@@ -62,10 +62,13 @@ namespace Wolf.Android
         /// resolved (they need the API, analytics and crash reporter the shared setup registers), registered before
         /// it, since the shared setup's own services resolve them.
         /// </summary>
-        private static void RegisterPlatformServices()
+        private void RegisterPlatformServices()
         {
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
             Mvx.LazyConstructAndRegisterSingleton<IPlatformInformation, PlatformInformation>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IThirdPartyLoginService, ThirdPartyLoginServiceAndroid>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiService>(() => new WolfWifiService(Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(),
+                Mvx.Resolve<fenreVio.Api.IFenrevioApiService>(), applicationContext, Mvx.Resolve<IDialogPresenter>()));
             Mvx.RegisterSingleton<IAppLinking>(Shire.Android.Services.AppLinkingService.Instance);
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.WebView.IWebviewHolderStore, Webview.AndroidWebviewHolderStore>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IAppLauncherService, Services.AppLauncher>();

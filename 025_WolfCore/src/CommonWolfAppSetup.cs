@@ -211,7 +211,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutSettings, WorkoutSettings>();
             Mvx.LazyConstructAndRegisterSingleton<ICurrentConsoleService, CurrentConsoleService>();
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
-            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService, Shire.Core.Services.Update.SaveUpdateFilesService>();
+            // update files are kept in the app's local storage
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
@@ -221,7 +222,6 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IModalityChangeService, ModalityChangeService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartManualWorkoutService, StartManualWorkoutService>();
-            Mvx.LazyConstructAndRegisterSingleton<IWolfTrackingService, WolfTrackingService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.LockPin.ILockPinService, Services.LockPin.LockPinService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.MainThread.IMainThreadService, Services.MainThread.MainThreadService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
@@ -238,7 +238,14 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUserInfoProvider, Services.WebView.WebViewUserInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewRecentActivityLogProvider, Services.WebView.WebViewRecentActivityLogProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IAchievementStatsProvider, Services.WebView.AchievementStatsProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewConsoleInfoProvider, Services.WebView.WebViewConsoleInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiInfoProvider, Services.WebView.WebViewApiInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDeviceInfoProvider, Services.WebView.WebViewDeviceInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewFeatureFlagProvider, Services.WebView.WebViewFeatureFlagProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewAppInfoProvider, Services.WebView.WebViewAppInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
+            Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             // The screensaver runs on built-in consoles only
             if (localSettings.IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
@@ -259,6 +266,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
+            Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,
+                Mvx.Resolve<ICurrentConsoleService>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             return localSettings;
         }
 
@@ -339,6 +348,7 @@ namespace Wolf.Core
                 Mvx.LazyConstructAndRegisterSingleton<IDfuConnectionService, DfuConnectionService>();
                 Mvx.LazyConstructAndRegisterSingleton<IBleMachineDisconnect, BleMachineDisconnect>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareCreator, BleFirmwareCreator>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleFirmwareUpdaterFactory, BleFirmwareUpdaterFactory>();
                 Mvx.LazyConstructAndRegisterSingleton<IUpdater, BleUpdaterService>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareFactoryService, FirmwareFactoryService>();
 

@@ -115,6 +115,13 @@ namespace ApiServer
                 return user == null ? Error(401, "unauthorized", "a valid bearer token is required") : Results.Json(PublicUser(user));
             });
 
+            // whether the user's membership was renewed: a premium membership in the data is a renewed one
+            app.MapGet("/v1/in_app_purchases/check_renewal", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                return user == null ? Error(401, "unauthorized", "a valid bearer token is required") : Results.Json((bool?)user["premium"] == true);
+            });
+
             foreach (var part in new[] { "settings", "preferences" })
             {
                 app.MapGet($"/v1/users/{{id}}/{part}", (string id, HttpRequest req) =>

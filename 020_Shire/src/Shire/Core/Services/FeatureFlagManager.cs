@@ -388,9 +388,10 @@ namespace Shire.Core.Services
                     return "use-debug-endpoint";
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return "min-android-webview-engine-version";
-                // Flags without a key return null and are skipped by GetAllUsedFlags.
+                // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
+                // flags are kept under their names.
                 default:
-                    return null;
+                    return flag.IsOtherVersionUrl() ? flag.ToString() : null;
             }
         }
         /// <summary>
@@ -411,6 +412,13 @@ namespace Shire.Core.Services
         public static FeatureFlagType GetFlagType(this FeatureFlags flag) => flag.IsToggle() ? FeatureFlagType.Bool : FeatureFlagType.String;
 
         /// <summary>
+        /// The other versions' flags that hold a web page's url (named ...Url or ..._WEBVIEW), which the code reads as
+        /// strings.
+        /// </summary>
+        public static bool IsOtherVersionUrl(this FeatureFlags flag) => flag > FeatureFlags.LoadTimeAnalytics
+            && (flag.ToString().EndsWith("Url", StringComparison.OrdinalIgnoreCase) || flag.ToString().EndsWith("_WEBVIEW", StringComparison.Ordinal));
+
+        /// <summary>
         /// Any flag not listed here, including new ones, is treated as a toggle.
         /// </summary>
         public static bool IsToggle(this FeatureFlags flag)
@@ -425,7 +433,7 @@ namespace Shire.Core.Services
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return false;
                 default:
-                    return true;
+                    return !flag.IsOtherVersionUrl();
             }
         }
     }
