@@ -1,5 +1,6 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
-// console workout lists (the product API), workouts (the gateway's workout service); helpdesk tickets under /zendesk, video token
+// console workout lists, workouts with ratings, activity logs, firmware updates (the product API), workouts and
+// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
 using System.Linq;
@@ -199,6 +200,96 @@ namespace ApiServer
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var w = store.Seed["workouts"].AsArray().FirstOrDefault(x => (string)x["id"] == id);
                 return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(w);
+            });
+
+            // A workout on the product API, with its ratings; a user's rating (1 to 5 stars).
+            app.MapGet("/v1/workouts/{id}", (string id, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var w = store.Workout(id);
+                return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(store.WorkoutWithRatings(w, (string)store.UserForToken(Bearer(req))?["id"]));
+            });
+
+            app.MapPost("/v1/workouts/{id}/ratings", async (string id, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var w = store.Workout(id);
+                if (w == null)
+                    return Error(404, "not_found", $"no workout {id}");
+                var value = (int?)(await Body(req))?["value"];
+                if (value is not (>= 1 and <= 5))
+                    return Error(422, "invalid_rating", "value must be 1 to 5");
+                store.Rate(id, (string)user["id"], value.Value);
+                return Results.Json(store.WorkoutWithRatings(w, (string)user["id"]));
+            });
+
+            app.MapGet("/v1/workouts/{id}/completed_count", (string id, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                return Results.Json(new JsonObject { ["count"] = store.CompletedCount(id) });
+            });
+
+            // Activity logs: a user's (bearer) or an anonymous one (client credentials); read and delete by the user.
+            app.MapPost("/v1/activity_logs", async (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null && !ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var log = await Body(req);
+                if (log == null)
+                    return Error(400, "invalid_request", "a JSON body is required");
+                if (((long?)log["duration"] ?? 0) <= 0)
+                    return Error(422, "invalid_log", "duration must be positive");
+                var wid = (string)log["workout_id"];
+                if (!string.IsNullOrEmpty(wid) && store.Workout(wid) == null)
+                    return Error(422, "invalid_log", $"no workout {wid}");
+                var kept = store.AddActivityLog(log, (string)user?["id"]).DeepClone().AsObject();
+                if (req.Query["trim"] == "stats")
+                    kept.Remove("stats");
+                return Results.Json(kept, statusCode: 201);
+            });
+
+            app.MapGet("/v1/activity_logs/{id}", (string id, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var log = store.ActivityLog(id);
+                return log == null || (string)log["user_id"] != (string)user["id"] ? Error(404, "not_found", $"no activity log {id}") : Results.Json(log);
+            });
+
+            app.MapDelete("/v1/activity_logs/{id}", (string id, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var log = store.ActivityLog(id);
+                if (log == null || (string)log["user_id"] != (string)user["id"] || !store.RemoveActivityLog(log))
+                    return Error(404, "not_found", $"no activity log {id}");
+                return Results.NoContent();
+            });
+
+            // The console board's firmware update for a software number (the seed's list).
+            app.MapGet("/v1/brainboard-updates/{software}", (int software, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var update = store.Seed["brainboard_updates"]?.AsArray()
+                    .FirstOrDefault(u => u["software_numbers"].AsArray().Any(n => (int)n == software));
+                return update == null ? Error(404, "not_found", $"no update for {software}") : Results.Json(update);
+            });
+
+            // The gateway's video service: a workout's video sources.
+            app.MapGet("/video-streaming-service/v1/workoutVideo/{workoutId}", (string workoutId, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var video = store.Seed["workout_videos"]?[workoutId];
+                return video == null ? Error(404, "not_found", $"no video for workout {workoutId}") : Results.Json(video);
             });
 
             // Helpdesk: a feedback ticket.

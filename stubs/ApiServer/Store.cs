@@ -21,6 +21,11 @@ namespace ApiServer
         readonly Dictionary<string, DateTimeOffset> videoTokens = new();
         public readonly List<JsonObject> Tickets = new();
         int nextTicketId;
+        /// <summary>workout id -> (user id -> stars), as users rated them.</summary>
+        readonly Dictionary<string, Dictionary<string, int>> ratings = new();
+        /// <summary>The activity logs posted, in order.</summary>
+        public readonly List<JsonObject> ActivityLogs = new();
+        int nextLogId = 1;
 
         public static Store Load(string seedPath, string tokenExpiresIn)
         {
@@ -115,6 +120,67 @@ namespace ApiServer
                 Tickets.Add(request);
                 return request;
             }
+        }
+    
+        public JsonObject Workout(string id) => Seed["workouts"].AsArray().FirstOrDefault(w => (string)w["id"] == id)?.AsObject();
+
+        /// <summary>A copy of the workout with its ratings: average, count and the asking user's own stars.</summary>
+        public JsonObject WorkoutWithRatings(JsonObject workout, string userId)
+        {
+            var o = workout.DeepClone().AsObject();
+            lock (Gate)
+            {
+                ratings.TryGetValue((string)o["id"], out var byUser);
+                o["ratings"] = new JsonObject
+                {
+                    ["average"] = byUser?.Count > 0 ? byUser.Values.Average() : 0,
+                    ["count"] = byUser?.Count ?? 0,
+                    ["current_user"] = userId != null && byUser != null && byUser.TryGetValue(userId, out var own) ? own : null,
+                };
+            }
+            return o;
+        }
+
+        /// <summary>A user's rating of a workout; a later one replaces it.</summary>
+        public void Rate(string workoutId, string userId, int stars)
+        {
+            lock (Gate)
+            {
+                if (!ratings.TryGetValue(workoutId, out var byUser))
+                    ratings[workoutId] = byUser = new Dictionary<string, int>();
+                byUser[userId] = stars;
+            }
+        }
+
+        /// <summary>Keeps a posted activity log under a new id, as the user's (null: anonymous).</summary>
+        public JsonObject AddActivityLog(JsonObject log, string userId)
+        {
+            lock (Gate)
+            {
+                log["id"] = $"log-{nextLogId++}";
+                log["user_id"] = userId;
+                ActivityLogs.Add(log);
+                return log;
+            }
+        }
+
+        public JsonObject ActivityLog(string id)
+        {
+            lock (Gate)
+                return ActivityLogs.FirstOrDefault(l => (string)l["id"] == id);
+        }
+
+        public bool RemoveActivityLog(JsonObject log)
+        {
+            lock (Gate)
+                return ActivityLogs.Remove(log);
+        }
+
+        /// <summary>How many logs were posted for a workout.</summary>
+        public int CompletedCount(string workoutId)
+        {
+            lock (Gate)
+                return ActivityLogs.Count(l => (string)l["workout_id"] == workoutId);
         }
     }
 }

@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Akavache;
+using fenreVio.Api;
+using fenreVio.Api.Util;
+using MvvmCross.Platform;
+using Pelrenia.Core.Ble.Service;
+using Shire.Core.Services;
+using Shire.Core.ShireMvx;
+using Wolf.Core.Analytics;
+using Wolf.Core.Services;
+using Wolf.Core.Util.Dashboard;
+using Wolf.Core.ViewModels;
+using Wolf.Core.ViewModels.Dashboard;
+using Wolf.Core.ViewModels.Library;
+using Wolf.Core.ViewModels.PreWorkout;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>
+    /// Jobs 5 and 6: the dashboard's and library's page messages open the pre-workout screen, which shows the
+    /// workout from the stand-in with its estimate.
+    /// </summary>
+    public class WorkoutScreenTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public WorkoutScreenTests(ApiServerFixture server) => this.server = server;
+
+        static async Task Until(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+                await Task.Delay(50);
+        }
+
+        static JavascriptBridge Bridge(BaseWebViewViewModel page)
+        {
+            var bridge = new JavascriptBridge { CallJavascript = _ => { } };
+            page.BuildBridge(bridge);
+            return bridge;
+        }
+
+        PreWorkoutViewModel PreWorkout(App app, string workoutId, WorkoutSource source)
+        {
+            var pre = new PreWorkoutViewModel(app.Settings, Mvx.Resolve<IFeatureFlagManager>(), new PreferenceResolver(app.Settings, app.Api), app.Api,
+                App.Null<IBleRadioStatusService>(), new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(),
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IScreenSaverHandler>());
+            pre.Init(new PreWorkoutViewModel.NavObject { WorkoutId = workoutId, WorkoutSource = source });
+            return pre;
+        }
+
+        [Fact]
+        public async Task PageMessagesOpenThePreWorkoutScreenWithTheWorkoutAndItsEstimate()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var flags = Mvx.Resolve<IFeatureFlagManager>();
+
+            var dashboard = new DashboardViewModel(app.Settings, app.Api, new PreferenceResolver(app.Settings, app.Api), App.Null<Shire.Core.Wifi.IWifiIconService>(),
+                App.Null<IDashboardTileLoader>(), App.Null<IDashboardActivityStatLoader>(), App.Null<ISchedulerService>(), null, App.Null<IDialogPresenter>(),
+                App.Null<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(), App.Null<IDataFetcher>(), App.Null<IDormantUpdateChecker>(),
+                App.Null<Shire.Core.Util.IWorkoutEstimationCache>(), App.Null<IScreenSaverHandler>(), App.Null<IProgramWorkoutManager>(), flags);
+            Bridge(dashboard).HandleMessage("{\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"2\",\"isAvailable\":\"true\"}");
+            var library = new LibraryViewModel(app.Settings, app.Api, App.Null<Shire.Core.Wifi.IWifiIconService>(), new PreferenceResolver(app.Settings, app.Api),
+                App.Null<IDataFetcher>(), App.Null<IPlatformInformation>(), flags);
+            Bridge(library).HandleMessage("{\"methodName\":\"WorkoutSelected\",\"workoutId\":\"w-map-1\"}");
+            await Until(() => app.Shown.Count >= 2);
+            Assert.Equal(new[] { typeof(PreWorkoutViewModel), typeof(PreWorkoutViewModel) }, app.ShownTypes);
+            Assert.Equal(new[] { "w-hill-1", "w-map-1" }, app.Shown.Select(r => r.ParameterValues["WorkoutId"]));
+
+            var hill = PreWorkout(app, "w-hill-1", WorkoutSource.Dashboard);
+            var map = PreWorkout(app, "w-map-1", WorkoutSource.Library);
+            await Task.WhenAll(hill.OnViewShown(), map.OnViewShown());
+            await Until(() => hill.StartWorkoutEnabled && map.StartWorkoutEnabled);
+            Assert.Equal(("Rolling Hills", "River Path"), (hill.Title, map.Title));
+            Assert.True(hill.Calories > 0 && hill.Distance > 0, $"estimate {hill.Calories} kcal, {hill.Distance} {hill.DistanceUnits}");
+            Assert.Equal(3, map.Route.Count);
+
+            // A workout the API does not have: the screen shows its error and stays without a workout.
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            var missing = PreWorkout(app, "w-none", WorkoutSource.Dashboard);
+            await missing.OnViewShown();
+            await Until(() => dialogs.Shown.Count > 0);
+            Assert.False(missing.StartWorkoutEnabled);
+            Assert.Equal(Wolf.Core.Resources.AppStrings.pre_workout_load_workout_error, Assert.Single(dialogs.Shown).Message);
+        }
+
+        /// <summary>Keeps the dialogs the app asks for.</summary>
+        public class Dialogs : IDialogPresenter
+        {
+            public readonly System.Collections.Generic.List<Wolf.Core.ViewModels.Dialogs.SimpleConfirmation.ConfirmationInitializationData> Shown = new();
+            public ShireBaseViewModel CurrentMainViewModel => null;
+            public void ShowDialog(string dialogViewModel, MvvmCross.Core.ViewModels.IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) { }
+            public void ShowDialog<TDialogViewModel>(MvvmCross.Core.ViewModels.IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
+            {
+                if (arbitraryData is Wolf.Core.ViewModels.Dialogs.SimpleConfirmation.ConfirmationInitializationData data)
+                    lock (Shown)
+                        Shown.Add(data);
+            }
+            public void ShowDialog<TDialogViewModel, TInit>(TInit init, bool showSafely = false, object arbitraryData = null) { }
+            public bool IsDialogShown(string dialogViewModel) => false;
+            public bool IsDialogShown<TDialogViewModel>() => false;
+            public TDialogViewModel CurrentDialogViewModel<TDialogViewModel>() where TDialogViewModel : ShireBaseViewModel => null;
+        }
+    }
+}
