@@ -12,6 +12,9 @@ namespace fenreVio.Api.Tests
 
         public string Url { get; private set; }
 
+        /// <summary>The server's data, as requests changed it.</summary>
+        public ApiServer.Store Store => (ApiServer.Store)app.Services.GetService(typeof(ApiServer.Store));
+
         public async Task InitializeAsync()
         {
             app = ApiServer.ApiServerHost.Create(new[] { "--urls", "http://127.0.0.1:0" });

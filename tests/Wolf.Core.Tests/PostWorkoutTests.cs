@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using fenreVio.Api;
+using fenreVio.Api.DataObjects;
+using MvvmCross.Platform;
+using Shire.Core.FitPro.Console.Mock;
+using Shire.Core.Services;
+using Shire.Core.ShireMvx;
+using Wolf.Core.Services;
+using Wolf.Core.Services.Sharing;
+using Wolf.Core.Services.WorkoutContainer;
+using Pelrenia.Core.Connection;
+using Wolf.Core.ViewModels.LogScreen;
+using Wolf.Core.ViewModels.RateWorkout;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>Job 13: after a workout, its rating and its log reach the stand-in through the app's own screens.</summary>
+    public class PostWorkoutTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public PostWorkoutTests(ApiServerFixture server) => this.server = server;
+
+        /// <summary>The finished workout as the in-workout screen leaves it: the workout and its stats.</summary>
+        internal class Finished : App.NullProxy
+        {
+            public Workout Workout;
+            public ConsoleStateStats Stats;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+                => method.Name == "get_Workout" ? Workout : method.Name == "get_Stats" ? Stats : base.Invoke(method, args);
+        }
+
+        static IWorkoutContainer Container(Workout workout, double seconds, double meters)
+        {
+            var container = DispatchProxy.Create<IWorkoutContainer, Finished>();
+            var finished = (Finished)(object)container;
+            finished.Workout = workout;
+            finished.Stats = new ConsoleStateStats();
+            var stats = finished.Stats.RunningStats;
+            stats.MpsChanges.AddRange(new[] { Tuple.Create(0d, 2.5), Tuple.Create(seconds, 2.5) });
+            stats.DistanceChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(seconds, meters) });
+            stats.CalorieChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(seconds, meters / 20) });
+            return container;
+        }
+
+        LogScreenViewModel LogScreen(App app, WorkoutScreenTests.Dialogs dialogs)
+        {
+            var log = new LogScreenViewModel(app.Settings, app.Api, App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(), new PreferenceResolver(app.Settings, app.Api),
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<IWolfSharingService>(), dialogs, Mvx.Resolve<IFeatureFlagManager>(),
+                uploadWorkoutLogsService: new UploadWorkoutLogsService(app.Api, app.Settings));
+            log.Init(new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, FromWolf = true });
+            return log;
+        }
+
+        [Fact]
+        public async Task TheRatingAndTheLogOfAWorkoutAreSavedToTheApi()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var dialogs = new WorkoutScreenTests.Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+
+            var rate = new RateWorkoutViewModel(app.Settings, app.Api) { WorkoutId = "w-hill-2" };
+            await rate.UpdateRatingFromApi();
+            await rate.DoSetPopupRatingAsync(4);
+            Assert.False(rate.WorkoutRatingSaveError.Value);
+            Assert.Equal((4, 4d), (rate.UserWorkoutRating.Value, rate.AvgWorkoutRating.Value));
+
+            app.Settings.Console = MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new MockFitProConsoleOptions());
+            var workout = await Workout.Get(app.Api, "w-hill-2", true);
+            app.Settings.WorkoutContainer = Container(workout, 900, 2250);
+            await LogScreen(app, dialogs).OnViewShown();
+            var saved = Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1"));
+            Assert.Equal(("w-hill-2", 900000L, 2250d), ((string)saved["workout_id"], (long)saved["duration"], (double)saved["summary"]["total_meters"]));
+            Assert.Equal(1, (await Workout.GetCompletedCount(app.Api, "w-hill-2")).Count);
+            Assert.Empty(dialogs.Shown);
+
+            // A workout under a minute is not saved: the screen says so.
+            app.Settings.WorkoutContainer = Container(workout, 40, 100);
+            await LogScreen(app, dialogs).OnViewShown();
+            Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1"));
+            Assert.Equal(Wolf.Core.Resources.AppStrings.workout_too_short_text, Assert.Single(dialogs.Shown).Message);
+        }
+    }
+}
