@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using PCLStorage;
+using Shire.Core.Util;
+using Wolf.Core.Hollywood;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>Job 19: a video workout's sources come from the stand-in's video service; the best one is fetched and kept.</summary>
+    public class VideoTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public VideoTests(ApiServerFixture server) => this.server = server;
+
+        /// <summary>The media host: each file asked for is answered with a few bytes, and noted.</summary>
+        class MediaHost : HttpMessageHandler, IFileDownloaderFactory
+        {
+            public readonly List<string> Asked = new List<string>();
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token)
+            {
+                lock (Asked)
+                    Asked.Add(request.RequestUri.ToString());
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent(new byte[4096]) });
+            }
+
+            public IFileDownloader CreateFileDownloader(IFolder targetDir) => new FileDownloader(new HttpClient(this), targetDir);
+        }
+
+        [Fact]
+        public async Task AVideoWorkoutsBestSourceIsDownloadedOnceAndAWorkoutWithoutVideoHasNone()
+        {
+            var app = await App.Start(server.Url);
+            var media = new MediaHost();
+            var cache = new VideoDownloadCache(media, app.Api, Directory.CreateTempSubdirectory("wolf-video").FullName);
+
+            var path = await cache.DownloadOrRetrieveCachedVodVideoPath("w-video-1");
+            Assert.Equal("w-video-1.mp4", Path.GetFileName(path));
+            Assert.Equal(4096, new FileInfo(path).Length);
+            Assert.Equal(path, await cache.DownloadOrRetrieveCachedVodVideoPath("w-video-1"));
+            Assert.Equal(new[] { "https://media.example/vid-100/720p.mp4" }, media.Asked);
+
+            // No video for this workout: no path, so the workout screen streams instead.
+            Assert.Null(await cache.DownloadOrRetrieveCachedVodVideoPath("w-hill-1"));
+            Assert.Single(media.Asked);
+        }
+    }
+}
