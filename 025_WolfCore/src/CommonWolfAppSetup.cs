@@ -158,6 +158,7 @@ namespace Wolf.Core
             Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://cms.api.brightcove.com"));
             Mvx.RegisterSingleton<IBrightcoveMetricsService>(new BrightcoveMetricsService(CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://metrics.brightcove.com/v2"));
             Mvx.LazyConstructAndRegisterSingleton<IFileDownloaderFactory, FileDownloaderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<IVideoDownloadCache>(() => new VideoDownloadCache(Mvx.Resolve<IFileDownloaderFactory>(), fenrevioApi, string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<IPreferenceResolver, PreferenceResolver>();
             Mvx.RegisterType<IRouteElevationService, RouteElevationService>();
             Mvx.RegisterType<IElevationGainWorkoutControlService, ElevationGainWorkoutControlService>();
