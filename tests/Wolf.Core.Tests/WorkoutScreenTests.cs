@@ -52,18 +52,36 @@ namespace Wolf.Core.Tests
             return pre;
         }
 
+        static DashboardViewModel Dashboard(App app, IProgramWorkoutManager programs)
+            => new DashboardViewModel(app.Settings, app.Api, new PreferenceResolver(app.Settings, app.Api), App.Null<Shire.Core.Wifi.IWifiIconService>(),
+                App.Null<IDashboardTileLoader>(), App.Null<IDashboardActivityStatLoader>(), App.Null<ISchedulerService>(), null, App.Null<IDialogPresenter>(),
+                App.Null<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(), App.Null<IDataFetcher>(), App.Null<IDormantUpdateChecker>(),
+                App.Null<Shire.Core.Util.IWorkoutEstimationCache>(), App.Null<IScreenSaverHandler>(), programs, Mvx.Resolve<IFeatureFlagManager>());
+
         [Fact]
         public async Task PageMessagesOpenThePreWorkoutScreenWithTheWorkoutAndItsEstimate()
         {
             var app = await App.Start(server.Url);
             Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
             var flags = Mvx.Resolve<IFeatureFlagManager>();
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
 
-            var dashboard = new DashboardViewModel(app.Settings, app.Api, new PreferenceResolver(app.Settings, app.Api), App.Null<Shire.Core.Wifi.IWifiIconService>(),
-                App.Null<IDashboardTileLoader>(), App.Null<IDashboardActivityStatLoader>(), App.Null<ISchedulerService>(), null, App.Null<IDialogPresenter>(),
-                App.Null<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(), App.Null<IDataFetcher>(), App.Null<IDormantUpdateChecker>(),
-                App.Null<Shire.Core.Util.IWorkoutEstimationCache>(), App.Null<IScreenSaverHandler>(), App.Null<IProgramWorkoutManager>(), flags);
-            Bridge(dashboard).HandleMessage("{\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"2\",\"isAvailable\":\"true\"}");
+            // The dashboard's programs are the console's workout groups named so (no console: the app's default software number).
+            var consoleWorkouts = new DataFetcher(app.Api);
+            var programs = new ProgramWorkoutManager(consoleWorkouts);
+            await consoleWorkouts.FetchConsoleWorkouts(app.Settings.SoftwareNumber);
+            var dashboard = Dashboard(app, programs);
+            Bridge(dashboard).HandleMessage("{\"methodName\":\"ProgramClicked\",\"description\":\"Valley Program\",\"isAvailable\":\"true\"}");
+            Bridge(dashboard).HandleMessage("{\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}");
+            await Until(() => app.Shown.Count >= 1);
+            Assert.Equal(Wolf.Core.Resources.AppStrings.program_workout_load_error, Assert.Single(dialogs.Shown).Title);
+            Assert.Equal(typeof(CategoryViewModel), Assert.Single(app.Shown).ViewModelType);
+            Assert.Equal("[\"w-hill-1\",\"w-hill-2\"]", app.Shown[0].ParameterValues["WorkoutIds"]);
+            app.Shown.Clear();
+            dialogs.Shown.Clear();
+
+            Bridge(Dashboard(app, programs)).HandleMessage("{\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"2\",\"isAvailable\":\"true\"}");
             var library = new LibraryViewModel(app.Settings, app.Api, App.Null<Shire.Core.Wifi.IWifiIconService>(), new PreferenceResolver(app.Settings, app.Api),
                 App.Null<IDataFetcher>(), App.Null<IPlatformInformation>(), flags);
             Bridge(library).HandleMessage("{\"methodName\":\"WorkoutSelected\",\"workoutId\":\"w-map-1\"}");
@@ -80,8 +98,6 @@ namespace Wolf.Core.Tests
             Assert.Equal(3, map.Route.Count);
 
             // A workout the API does not have: the screen shows its error and stays without a workout.
-            var dialogs = new Dialogs();
-            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
             var missing = PreWorkout(app, "w-none", WorkoutSource.Dashboard);
             await missing.OnViewShown();
             await Until(() => dialogs.Shown.Count > 0);
