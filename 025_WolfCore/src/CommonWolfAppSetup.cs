@@ -220,6 +220,12 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
+            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager>(new Pelrenia.Core.Console.FitnessConsoleManager());
+            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
+            Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
             return localSettings;
         }
 
@@ -297,6 +303,9 @@ namespace Wolf.Core
             if (!Mvx.Resolve<ILocalSettings>().IsBuiltIn)
             {
                 Mvx.LazyConstructAndRegisterSingleton<IBleConsoleService, BleConsoleService>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleTcpConnectionService, BleTcpConnectionService>();
+                Mvx.LazyConstructAndRegisterSingleton<Services.BleOnboarding.IBleOnboardingScanningService, Services.BleOnboarding.BleOnboardingScanningService>();
+                Mvx.LazyConstructAndRegisterSingleton<Services.BleOnboarding.IBleOnboardingConnectingService, Services.BleOnboarding.BleOnboardingConnectingService>();
                 Mvx.LazyConstructAndRegisterSingleton<IDfuConnectionService, DfuConnectionService>();
                 Mvx.LazyConstructAndRegisterSingleton<IBleMachineDisconnect, BleMachineDisconnect>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareCreator, BleFirmwareCreator>();

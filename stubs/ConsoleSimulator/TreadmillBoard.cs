@@ -40,7 +40,8 @@ namespace ConsoleSimulator
             BitField.CurrentDistance, BitField.CurrentCalories, BitField.GoalTime, BitField.Weight,
             BitField.MaxGrade, BitField.MinGrade, BitField.MaxKph, BitField.MinKph, BitField.IdleTimeout,
             BitField.PauseTimeout, BitField.SystemUnits, BitField.MaxWeight, BitField.WarmupTimeout,
-            BitField.CoolDownTimeout, BitField.IsClubUnit
+            BitField.CoolDownTimeout, BitField.IsClubUnit, BitField.IdleModeLockout, BitField.StartRequested,
+            BitField.RequireStartRequested
         };
 
         private static readonly Command[] SupportedCommands =
@@ -104,6 +105,9 @@ namespace ConsoleSimulator
             table[BitField.SystemUnits] = true;
             table[BitField.MaxWeight] = 159d;
             table[BitField.IsClubUnit] = false;
+            table[BitField.IdleModeLockout] = false;
+            table[BitField.RequireStartRequested] = true;
+            table[BitField.StartRequested] = false;
         }
 
         internal object Get(BitField field)
@@ -124,6 +128,8 @@ namespace ConsoleSimulator
         /// <summary>
         /// What the person at the machine does, one line: start, stop, speed N|+|-, incline N|+|-,
         /// key out|in (the safety key), fault [off]. Returns what the board shows then, or why it refused.
+        /// The start key on an idle belt raises a start request while RequireStartRequested is set (as it is
+        /// at power-up; the app then starts the workout), else it runs the belt; IdleModeLockout refuses it.
         /// </summary>
         public string Input(string line)
         {
@@ -139,6 +145,14 @@ namespace ConsoleSimulator
                     case "start":
                         if (mode == WorkoutMode.Dmk)
                             return "refused: the safety key is out";
+                        if (mode == WorkoutMode.Idle && (bool) table[BitField.IdleModeLockout])
+                            return "refused: the console is locked out";
+                        // A board that requires a start request asks the app, which starts the workout.
+                        if (mode == WorkoutMode.Idle && (bool) table[BitField.RequireStartRequested])
+                        {
+                            table[BitField.StartRequested] = true;
+                            return "start requested";
+                        }
                         Write(BitField.WorkoutMode, mode == WorkoutMode.Pause ? WorkoutMode.Resume : WorkoutMode.Running);
                         Write(BitField.Kph, table[BitField.MinKph]);
                         break;
@@ -470,6 +484,7 @@ namespace ConsoleSimulator
                     break;
                 case BitField.WorkoutMode:
                     var mode = (WorkoutMode) value;
+                    table[BitField.StartRequested] = false;
                     table[field] = mode == WorkoutMode.Resume ? WorkoutMode.Running : mode;
                     if (mode == WorkoutMode.Pause || mode == WorkoutMode.Results || mode == WorkoutMode.Idle)
                         table[BitField.Kph] = 0d;

@@ -26,8 +26,8 @@ namespace Pelrenia.Core.Tcp
             this.device = device;
 
             // The device address is carried as UTF-8 text in the DeviceAddress advertisement
-            // record.
-            var addressRecord = device.AdvertisementRecords.FirstOrDefault(r => r.Type == AdvertisementRecordType.DeviceAddress);
+            // record; the one added last is the address entered latest.
+            var addressRecord = device.AdvertisementRecords.LastOrDefault(r => r.Type == AdvertisementRecordType.DeviceAddress);
 
             if(addressRecord == null)
             {
@@ -167,7 +167,7 @@ namespace Pelrenia.Core.Tcp
 
                     // A failed write tears down both the logical device and the socket.
                     device.Disconnect(true);
-                    tcpClient.Client.Disconnect(true);
+                    tcpClient?.Client?.Disconnect(true);
                 }
             }
 
@@ -181,7 +181,7 @@ namespace Pelrenia.Core.Tcp
 
         public Task<bool> Disconnect()
         {
-            tcpClient.Client.Disconnect(true);
+            tcpClient?.Client?.Disconnect(true);
             return Task.FromResult(true);
         }
 

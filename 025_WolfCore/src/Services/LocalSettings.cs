@@ -469,6 +469,7 @@ namespace Wolf.Core.Services
 					LatestSoftwareNumber = value.ConsoleInfo.PartNumber;
 				}
 
+				if (Mvx.TryResolve(out Shire.Core.Services.ICurrentConsoleService currentConsoleService)) currentConsoleService.Console = value;
 				whenConsoleChanged.OnNext(Console);
 			}
 		}

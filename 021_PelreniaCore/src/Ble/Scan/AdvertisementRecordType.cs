@@ -10,6 +10,6 @@ namespace Pelrenia.Core.Ble.Scan
         CompleteLocalName = 0x09,
         DeviceAddress = 0x1B,
         ManufacturerSpecificData = 0xFF,
-        PREFERRED_IPV4_ADDRESS
+        PREFERRED_IPV4_ADDRESS = DeviceAddress
     }
 }

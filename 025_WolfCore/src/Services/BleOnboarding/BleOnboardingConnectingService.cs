@@ -23,7 +23,7 @@ namespace Wolf.Core.Services.BleOnboarding
         private readonly IBleConsoleService bleConsoleService;
         private readonly IBleTcpConnectionService bleTcpConnectionService;
 
-        public IBleDevice CurrentDevice => bleConsoleService?.CurrentDevice;
+        public IBleDevice CurrentDevice => bleConsoleService?.CurrentDevice as IBleDevice;
         /// <summary>
         /// Applies separately to each wait, so a connection can take up to twice this long, 60000
         /// ms each, or two minutes in all.
@@ -77,7 +77,7 @@ namespace Wolf.Core.Services.BleOnboarding
                 if (connectedSuccessfully)
                 {
                     Log.Trace("Ble", "Device connected, successful connection.");
-                    return bleConsoleService.CurrentDevice;
+                    return bleConsoleService.CurrentDevice as IBleDevice;
                 }
             }
             catch (OperationCanceledException)
@@ -148,7 +148,7 @@ namespace Wolf.Core.Services.BleOnboarding
 
         private async Task<bool> WaitForConsoleInitialized(CancellationToken token)
         {
-            if (bleConsoleService.IsConnectedToConsole && bleConsoleService.Console.Initialized)
+            if (bleConsoleService.IsConnectedToConsole && bleConsoleService.Console.IsInitialized)
             {
                 return true;
             }

@@ -8,6 +8,7 @@ using Pelrenia.Core.Util;
 using Shire.Core.Util.Extensions;
 using System;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
@@ -54,14 +55,14 @@ namespace Wolf.Core.Services.BleOnboarding
             this.developerSettings = developerSettings;
             deviceCollectionSemaphore = new SemaphoreSlim(1);
 
-            Devices = new ImprovedObservableCollection<IBleDevice>();
+            Devices = new ImprovedObservableCollection<IDevice>();
         }
 
         #endregion
 
         public bool IsNewPairing { get; set; }
 
-        public ImprovedObservableCollection<IBleDevice> Devices { get; }
+        public ImprovedObservableCollection<IDevice> Devices { get; }
 
         public IObservable<System.Collections.Generic.List<IBleDevice>> WhenDeviceAdded => whenDeviceAdded;
         /// <summary>
@@ -73,7 +74,7 @@ namespace Wolf.Core.Services.BleOnboarding
             {
                 await deviceCollectionSemaphore.WaitAsync();
 
-                return Devices?.FirstOrDefault(x => x.PairKey == pairKey);
+                return Devices?.FirstOrDefault(x => x.PairKey == pairKey) as IBleDevice;
             }
             finally
             {
@@ -111,7 +112,7 @@ namespace Wolf.Core.Services.BleOnboarding
             if (consoleState == ConsoleConnectionState.NotConnected)
             {
                 Log.Trace("Ble", "Console state is not connected. Disconnecting from device " + bleConsoleService?.CurrentDevice?.PairKey);
-                bleConsoleService.DisconnectImmediate(doStayWakeCheck: true);
+                bleConsoleService.DisconnectImmediate(forgetDevice: false);
             }
 
             if (!IsNewPairing)
@@ -123,7 +124,7 @@ namespace Wolf.Core.Services.BleOnboarding
                     // list.
                     if (bleConsoleService.CurrentDevice is NonConnectedMockDevice == false)
                     {
-                        whenShouldConnectToDevice.OnNext(bleConsoleService.CurrentDevice);
+                        whenShouldConnectToDevice.OnNext(bleConsoleService.CurrentDevice as IBleDevice);
                         return;
                     }
                 }
@@ -133,7 +134,7 @@ namespace Wolf.Core.Services.BleOnboarding
             // reports it.
             if (bleConsoleService.CurrentDevice != null && !(bleConsoleService.CurrentDevice is NonConnectedMockDevice))
             {
-                await AddDevice(bleConsoleService.CurrentDevice);
+                await AddDevice(bleConsoleService.CurrentDevice as IBleDevice);
             }
 
             if (developerSettings.MockDevicesEnabled)
@@ -149,7 +150,7 @@ namespace Wolf.Core.Services.BleOnboarding
                     Devices?.Add(TcpDevice.SharedDevice);
 
                     Devices.SortDevices();
-                    whenDeviceAdded.OnNext(Devices?.ToList());
+                    whenDeviceAdded.OnNext(Devices?.OfType<IBleDevice>().ToList());
                 }
                 finally
                 {
@@ -160,7 +161,7 @@ namespace Wolf.Core.Services.BleOnboarding
             // Scans for 45 with the FitPro filter. Distinct drops repeat reports of the same
             // PairKey, so each key reaches AddDevice once per subscription.
             deviceFoundSub = scanner.ScanWithFilter(new FitProDeviceFilter(), 45)
-                .Distinct(x => x.PairKey)
+                .OfType<IBleDevice>().Distinct(x => x.PairKey)
                 .SubscribeAsyncWithErrorLogging(AddDevice);
         }
 
@@ -208,7 +209,7 @@ namespace Wolf.Core.Services.BleOnboarding
 
                     // Subscribers always get a sorted snapshot copy, never the live collection.
                     Devices.SortDevices();
-                    whenDeviceAdded.OnNext(Devices?.ToList());
+                    whenDeviceAdded.OnNext(Devices?.OfType<IBleDevice>().ToList());
                 }
                 catch (Exception e)
                 {

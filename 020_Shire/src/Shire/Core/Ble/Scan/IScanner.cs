@@ -23,5 +23,6 @@ namespace Shire.Core.Ble.Scan
 		/// given.
 		/// </summary>
 		IObservable<IDevice> ScanWithFilter(BaseDeviceFilter filter, int requestedScanSeconds = 45);
+		void StopScan();
 	}
 }

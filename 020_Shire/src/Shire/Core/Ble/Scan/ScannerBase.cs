@@ -71,7 +71,7 @@ namespace Shire.Core.Ble.Scan
             scanSeconds = _currentState == ScanState.Idle ? requestedScanSeconds : Math.Max(scanSeconds, requestedScanSeconds);
         }
 
-        void StopScan()
+        public void StopScan()
         {
             Log.Trace("Ble", "Stopped scanning");
             scanTimeoutSub?.Dispose();

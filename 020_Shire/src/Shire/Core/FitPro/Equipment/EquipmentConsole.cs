@@ -41,7 +41,7 @@ namespace Shire.Core.FitPro.Equipment
         public IBitFieldValues BitFieldValues => bits;
         public bool Initialized => IsInitialized;
         public DateTime LastHeartBeat { get; private set; }
-        public IQueueManager QueueManager => null;
+        public IQueueManager QueueManager => new Queue(this);
         public IObservable<CommandCommItemResult> WhenCommItemFinishes => whenCommItemFinishes;
         public IObservable<BitField> WhenControlValueChangedOnConsole => whenControlValueChangedOnConsole;
 
@@ -186,5 +186,30 @@ namespace Shire.Core.FitPro.Equipment
 
         public void SetStrokesOverrideMode(int strokesPerMinute) =>
             SendCommand(new SetStrokesPerMinuteCmd(DeviceType, strokesPerMinute));
+
+        /// <summary>
+        /// The queue of a FitPro1Console seen as an IQueueManager: field items go to the next poll, those the
+        /// machine does not support are dropped (as Write drops them).
+        /// </summary>
+        private sealed class Queue : IQueueManager
+        {
+            private readonly EquipmentConsole console;
+
+            public Queue(EquipmentConsole console) => this.console = console;
+
+            public DeviceInfo PrimaryDevice { get => console.PrimaryDevice; set { } }
+
+            public void Enqueue(params ICommItem[] items) => Enqueue((IEnumerable<ICommItem>) items);
+
+            public void Enqueue(IEnumerable<ICommItem> items)
+            {
+                foreach (var item in items.OfType<BitFieldCommItem>().Where(x => PrimaryDevice?.SupportedBitFields.Contains(x.BitField) != false))
+                    console.Enqueue(item.BitField, item.RequestData);
+            }
+
+            public Task Shutdown() => console.Shutdown();
+
+            public void Dispose() { }
+        }
     }
 }

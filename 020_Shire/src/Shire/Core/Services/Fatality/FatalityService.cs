@@ -21,7 +21,7 @@ namespace Shire.Core.Services.Fatality {
 	/// <summary>
 	/// Keeps one fatal event for each exception type. A permanent event blocks every recovery.
 	/// </summary>
-	public class FatalityService : IFatalityService {
+	public class FatalityService : IFatalityService, Pelrenia.Core.Services.Fatality.IFatalityService {
 		private const string Tag = nameof(FatalityService);
 		private bool inFatalState = false;
 		private readonly Subject<FatalEvent> whenFatalityHappened = new Subject<FatalEvent>();
@@ -31,6 +31,15 @@ namespace Shire.Core.Services.Fatality {
 		public IObservable<FatalEvent> WhenFatalityHappened => whenFatalityHappened;
 
 		public IObservable<FatalRecovery> WhenFatalityRecovered => whenFatalityRecovered;
+
+		// The console layer (Pelrenia's FitPro adapters) reports to the same service through its own interface.
+		IObservable<Pelrenia.Core.Services.Fatality.FatalEvent> Pelrenia.Core.Services.Fatality.IFatalityService.WhenFatalityHappened =>
+			System.Reactive.Linq.Observable.Select(whenFatalityHappened, x => new Pelrenia.Core.Services.Fatality.FatalEvent(x.Message, x.ExceptionType, x.IsPermanent));
+		IObservable<Pelrenia.Core.Services.Fatality.FatalRecovery> Pelrenia.Core.Services.Fatality.IFatalityService.WhenFatalityRecovered =>
+			System.Reactive.Linq.Observable.Select(whenFatalityRecovered, x => new Pelrenia.Core.Services.Fatality.FatalRecovery(x.ExceptionTypeToRecover, x.Message));
+		bool Pelrenia.Core.Services.Fatality.IFatalityService.InFatalState => inFatalState;
+		void Pelrenia.Core.Services.Fatality.IFatalityService.ReportFatalEvent(Exception exception, string displayMessage, bool isPermanent, string caller, bool sendToAnalytics) =>
+			ReportFatalEvent(exception, displayMessage, isPermanent, caller);
 
 		public void ReportFatalEvent(Exception exception, string displayMessage = null, bool isPermanent = false, [CallerMemberName] string caller = null) {
 			var exceptionType = exception.GetType();

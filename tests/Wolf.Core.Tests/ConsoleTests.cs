@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Akavache;
+using ConsoleSimulator;
+using fenreVio.Api.Util;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Views;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Core;
+using Pelrenia.Core.Ble.Service;
+using Pelrenia.FitPro1.Bits;
+using Shire.Core.Ble.Scan;
+using Shire.Core.FitPro.Console;
+using Shire.Core.Services;
+using Shire.Core.Services.Fatality;
+using Shire.Core.ShireMvx;
+using Pelrenia.Core.Tcp;
+using Wolf.Core.Services;
+using Wolf.Core.Services.BleOnboarding;
+using Wolf.Core.Services.WorkoutContainer;
+using Wolf.Core.Services.WorkoutContainer.Pages.Sliders;
+using Wolf.Core.Source.ViewModels.Dialogs;
+using Wolf.Core.ViewModels.Dialogs.SimpleConfirmation;
+using Wolf.Core.ViewModels.Onboarding;
+using Wolf.Core.ViewModels.SafetyKey;
+using Wolf.Core.ViewModels.Settings.EquipmentInfo;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>
+    /// The console jobs through the app's own services and view models, against the console simulator's
+    /// board on a free port of 127.0.0.1.
+    /// </summary>
+    public class ConsoleTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public ConsoleTests(ApiServerFixture server) => this.server = server;
+
+        /// <summary>The dialogs the app asks for, in order.</summary>
+        class Dialogs : IDialogPresenter
+        {
+            public readonly List<(string Name, object Data)> Shown = new List<(string, object)>();
+            public ShireBaseViewModel CurrentMainViewModel => null;
+            public void ShowDialog(string dialogViewModel, IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
+            {
+                lock (Shown) Shown.Add((dialogViewModel, arbitraryData));
+            }
+            public void ShowDialog<T>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
+                => ShowDialog(typeof(T).FullName, init, showSafely, arbitraryData, cancelOnBackgroundTap);
+            public void ShowDialog<T, TInit>(TInit init, bool showSafely = false, object arbitraryData = null)
+                => ShowDialog(typeof(T).FullName, null, showSafely, (object)init ?? arbitraryData);
+            public bool IsDialogShown(string dialogViewModel) { lock (Shown) return Shown.Any(x => x.Name == dialogViewModel); }
+            public bool IsDialogShown<T>() => IsDialogShown(typeof(T).FullName);
+            public T CurrentDialogViewModel<T>() where T : ShireBaseViewModel => null;
+
+            public async Task<object> Next<T>(int after, int seconds = 20)
+            {
+                for (var until = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < until; await Task.Delay(50))
+                    lock (Shown)
+                        if (Shown.Skip(after).Any(x => x.Name == typeof(T).FullName))
+                            return Shown.Skip(after).First(x => x.Name == typeof(T).FullName).Data;
+                throw new TimeoutException(typeof(T).Name + " not shown");
+            }
+        }
+
+        static async Task WaitFor(Func<bool> condition, int seconds = 20)
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(seconds); !condition() && DateTime.UtcNow < until;)
+                await Task.Delay(50);
+        }
+
+        /// <summary>The app as the start sets up the console path: settings, the current console service, the
+        /// Bluetooth console service (a radio that finds nothing), the fatality service.</summary>
+        async Task<(App App, Dialogs Dialogs, BleConsoleService Ble, DeveloperSettings Developer)> Start()
+        {
+            var app = await App.Start(server.Url);
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(Mvx.Resolve<IMvxViewDispatcher>());
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(new Pelrenia.Core.Console.FitnessConsoleManager(), cache,
+                App.Null<Shire.Core.Util.Hardware.IHardwareInfo>(), App.Null<IPreferenceResolver>(), App.Null<IDeviceInformation>(), App.Null<IWorkoutSettings>()));
+            var fatality = new FatalityService();
+            Mvx.RegisterSingleton<IFatalityService>(fatality);
+            var ble = new BleConsoleService(app.Settings, App.Null<IScanner>(), App.Null<IBleRadioStatusService>(), App.Null<IAppLifecycleService>(),
+                null, null, fatality);
+            Mvx.RegisterSingleton<IBleConsoleService>(ble);
+            var developer = new DeveloperSettings(cache) { MockDevicesEnabled = true };
+            return (app, dialogs, ble, developer);
+        }
+
+        /// <summary>What the user does at the virtual console's address prompt: types the address, confirms.</summary>
+        static void Type(ILocalSettings settings, object prompt, string address)
+        {
+            var dialog = new PromptForInputDialogViewModel(settings) { ArbitraryData = prompt };
+            dialog.FieldInput.Value = address;
+            dialog.Confirm.Execute(null);
+        }
+
+        /// <summary>The virtual console paired through the connecting service, the address typed at its prompt.</summary>
+        static async Task<FenreVioProConsole> Pair(App app, Dialogs dialogs, BleConsoleService ble, DeveloperSettings developer, int port)
+        {
+            var connecting = new BleOnboardingConnectingService(app.Settings, ble,
+                new BleTcpConnectionService(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, developer));
+            var connected = connecting.Connect(TcpDevice.SharedDevice, System.Threading.CancellationToken.None);
+            Type(app.Settings, await dialogs.Next<PromptForInputDialogViewModel>(0), $"127.0.0.1:{port}");
+            await connected;
+            return ble.Console;
+        }
+
+        [Fact]
+        public async Task PairingTheVirtualConsoleConnectsToTheSimulatorAndItsInfoShows()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var scanning = new BleOnboardingScanningService(app.Settings, ble, App.Null<IScanner>(), developer);
+            var connecting = new BleOnboardingConnectingService(app.Settings, ble,
+                new BleTcpConnectionService(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, developer));
+            var pairing = new BleOnboardingWebViewModel(app.Settings, Mvx.Resolve<IFeatureFlagManager>(), app.Api,
+                App.Null<Shire.Core.Services.Login.IThirdPartyLoginService>(), App.Null<Wolf.Core.ViewModels.Dashboard.IDashboardWebviewCalls>(),
+                App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(),
+                scanning, connecting, App.Null<IBleDeviceSupplementaryDataService>(), App.Null<Shire.Core.Util.Hardware.IHardwareInfo>(),
+                App.Null<Wolf.Core.Services.InAppPurchase.IInAppPurchaseService>(), App.Null<ISecondaryUsersService>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewUrlParameterService>(), App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewDataService>());
+            pairing.Init(new BleOnboardingWebViewModel.NavObject { NewPairing = true });
+            var page = new List<string>();
+            var bridge = new JavascriptBridge { CallJavascript = js => { lock (page) page.Add(js); } };
+            pairing.BuildBridge(bridge);
+            string Said(string method) { lock (page) return page.LastOrDefault(x => x.Contains(method)); }
+
+            // The page asks to pair; with Bluetooth and location on, the view starts the scan: the virtual console is offered.
+            bridge.HandleMessage("{\"methodName\":\"userWantsPair\",\"value\":\"true\"}");
+            pairing.LocationServicesEnabled.Execute(null);
+            var pairKey = TcpDevice.SharedDevice.PairKey;
+            await WaitFor(() => Said("setPairOptions")?.Contains(pairKey) == true);
+            Assert.Contains(pairKey, Said("setPairOptions"));
+
+            // A wrong address: the app's error, and the page hears that the pairing failed.
+            bridge.HandleMessage($"{{\"methodName\":\"pairDevice\",\"id\":\"{pairKey}\"}}");
+            Type(app.Settings, await dialogs.Next<PromptForInputDialogViewModel>(0), "127.0.0.1:99999");
+            var error = (ConfirmationInitializationData) await dialogs.Next<SimpleConfirmationDialogViewModel>(0);
+            Assert.Equal("Invalid port number", error.Message);
+            await WaitFor(() => Said("pairDeviceResult") != null);
+            Assert.Contains("false", Said("pairDeviceResult"));
+
+            // The simulator's address: connected, a treadmill.
+            var shown = dialogs.Shown.Count;
+            bridge.HandleMessage($"{{\"methodName\":\"pairDevice\",\"id\":\"{pairKey}\"}}");
+            Type(app.Settings, await dialogs.Next<PromptForInputDialogViewModel>(shown), $"127.0.0.1:{board.Port}");
+            await WaitFor(() => Said("pairDeviceResult")?.Contains("treadmill") == true, 40);
+            Assert.Contains("treadmill", Said("pairDeviceResult"));
+            Assert.True(ble.IsConnectedToConsole);
+
+            // Equipment info: the simulator's model, firmware and limits.
+            var info = new MachineInfoViewModel(app.Settings);
+            Assert.Equal("Treadmill", info.MachineType.Value);
+            Assert.Equal(TreadmillBoard.PartNumber.ToString(), info.PartNo.Value);
+            Assert.Equal("20", info.MaxKph.Value);
+            Assert.Equal("15", info.MaxIncline.Value);
+            Assert.Equal("-3", info.MinIncline.Value);
+            Assert.NotEqual(Wolf.Core.Resources.AppStrings.not_available, info.Version.Value);
+            ble.Console.Dispose();
+        }
+
+        [Fact]
+        public async Task TheSpeedAndInclineSlidersDriveTheBeltWithinItsLimitsAndFollowItsKeys()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = Container.For(console);
+            var speed = new SpeedSlider(container);
+            var incline = new InclineSlider(container);
+            board.Input("speed 3");
+            await WaitFor(() => speed.MetricValue == 3);
+
+            // Past the limits: held at the console's 20 kph and -3 %.
+            speed.RequestUserInitiatedChange(25);
+            await WaitFor(() => (double) board.Get(BitField.Kph) == 20);
+            Assert.Equal(20d, (double) board.Get(BitField.Kph));
+            incline.RequestUserInitiatedChange(-10);
+            await WaitFor(() => (double) board.Get(BitField.Grade) == -3);
+            Assert.Equal(-3d, (double) board.Get(BitField.Grade));
+
+            // The person at the machine presses its keys: the app's sliders follow.
+            await Task.Delay(3000);
+            board.Input("speed 8");
+            board.Input("incline 4");
+            await WaitFor(() => speed.MetricValue == 8 && incline.MetricValue == 4);
+            Assert.Equal(8, speed.MetricValue, 1);
+            Assert.Equal(4, incline.MetricValue, 1);
+            console.Dispose();
+        }
+
+        [Fact]
+        public async Task ThePulledSafetyKeyBringsItsDialogAndAHungBoardTheErrorDialog()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            using var safetyKey = new SafetyKeyHandler(app.Settings, App.Null<IScreenSaverHandler>());
+            new FatalityHandler(app.Settings, Mvx.Resolve<IFatalityService>());
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+
+            board.Input("speed 3");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            var shown = dialogs.Shown.Count;
+            board.Input("key out");
+            await dialogs.Next<SafetyKeyDialogViewModel>(shown);
+            Assert.Equal(0, console.LatestBasicInfo.Kph);
+
+            shown = dialogs.Shown.Count;
+            board.Input("fault");
+            var error = (ConfirmationInitializationData) await dialogs.Next<SimpleConfirmationDialogViewModel>(shown, 60);
+            Assert.Equal("Lost communication with the console", error.Message);
+            console.Dispose();
+        }
+
+        [Fact]
+        public async Task TheStartKeyOnTheSimulatorStartsAManualWorkoutFromTheDashboard()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Mvx.RegisterSingleton<IPlatformInformation>(new Tablet());
+            var screenSaver = App.Null<IScreenSaverHandler>();
+            Mvx.RegisterSingleton<IStartWorkoutService>(new StartWorkoutService(app.Settings));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var dashboard = new Wolf.Core.ViewModels.Dashboard.DashboardViewModel(app.Settings, app.Api, App.Null<IPreferenceResolver>(),
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardTileLoader>(),
+                App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>(), App.Null<ISchedulerService>(), new Version(), dialogs,
+                Mvx.Resolve<IMvxMainThreadDispatcher>(), App.Null<IDataFetcher>(), App.Null<IDormantUpdateChecker>(),
+                App.Null<Shire.Core.Util.IWorkoutEstimationCache>(), screenSaver, App.Null<IProgramWorkoutManager>(),
+                Mvx.Resolve<IFeatureFlagManager>(), ble);
+            await dashboard.OnViewShown();
+            app.Shown.Clear();
+
+            Assert.Equal("start requested", board.Input("start"));
+            await WaitFor(() => app.ShownTypes.Contains(typeof(Wolf.Core.ViewModels.InWorkout.PreparingWorkoutViewModel)));
+            var preparing = app.Shown.First(x => x.ViewModelType == typeof(Wolf.Core.ViewModels.InWorkout.PreparingWorkoutViewModel));
+            // A manual workout: no workout id.
+            Assert.True(preparing.ParameterValues == null || !preparing.ParameterValues.TryGetValue("WorkoutId", out var id) || string.IsNullOrEmpty(id));
+            console.Dispose();
+        }
+
+        class Tablet : IPlatformInformation
+        {
+            public bool IsTablet => true;
+            public double DisplaySizeInches => 10;
+        }
+
+        class Version : AppVersionService
+        {
+            public override string AppVersion => "1.0";
+            public override int BuildNumber => 1;
+        }
+
+        /// <summary>A workout container holding only the console, as the sliders see it (metric units).</summary>
+        public class Container : System.Reflection.DispatchProxy
+        {
+            FenreVioProConsole console;
+
+            public static IWorkoutContainer For(FenreVioProConsole console)
+            {
+                var container = Create<IWorkoutContainer, Container>();
+                ((Container) (object) container).console = console;
+                return container;
+            }
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args) => method.Name switch
+            {
+                "get_Console" => console,
+                "get_IsMetric" => true,
+                _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
+            };
+        }
+    }
+}
