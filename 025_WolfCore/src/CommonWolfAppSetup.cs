@@ -158,6 +158,7 @@ namespace Wolf.Core
             Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://cms.api.brightcove.com"));
             Mvx.RegisterSingleton<IBrightcoveMetricsService>(new BrightcoveMetricsService(CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://metrics.brightcove.com/v2"));
             Mvx.LazyConstructAndRegisterSingleton<IFileDownloaderFactory, FileDownloaderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<IVideoDownloadCache>(() => new VideoDownloadCache(Mvx.Resolve<IFileDownloaderFactory>(), fenrevioApi, string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<IPreferenceResolver, PreferenceResolver>();
             Mvx.RegisterType<IRouteElevationService, RouteElevationService>();
             Mvx.RegisterType<IElevationGainWorkoutControlService, ElevationGainWorkoutControlService>();
@@ -208,8 +209,9 @@ namespace Wolf.Core
 
             // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();
-            Mvx.LazyConstructAndRegisterSingleton<IWorkoutSettings, WorkoutSettings>();
-            Mvx.LazyConstructAndRegisterSingleton<ICurrentConsoleService, CurrentConsoleService>();
+            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
             // update files are kept in the app's local storage
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
@@ -266,6 +268,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
             Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,
                 Mvx.Resolve<ICurrentConsoleService>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             return localSettings;
@@ -345,6 +348,9 @@ namespace Wolf.Core
             if (!Mvx.Resolve<ILocalSettings>().IsBuiltIn)
             {
                 Mvx.LazyConstructAndRegisterSingleton<IBleConsoleService, BleConsoleService>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleTcpConnectionService, BleTcpConnectionService>();
+                Mvx.LazyConstructAndRegisterSingleton<Services.BleOnboarding.IBleOnboardingScanningService, Services.BleOnboarding.BleOnboardingScanningService>();
+                Mvx.LazyConstructAndRegisterSingleton<Services.BleOnboarding.IBleOnboardingConnectingService, Services.BleOnboarding.BleOnboardingConnectingService>();
                 Mvx.LazyConstructAndRegisterSingleton<IDfuConnectionService, DfuConnectionService>();
                 Mvx.LazyConstructAndRegisterSingleton<IBleMachineDisconnect, BleMachineDisconnect>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareCreator, BleFirmwareCreator>();
