@@ -66,6 +66,8 @@ namespace Wolf.Android
         {
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
             Mvx.LazyConstructAndRegisterSingleton<IPlatformInformation, PlatformInformation>();
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Ble.Android.Connection.IScannerFlags, Shire.Android.Ble.ScannerFlags>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Scan.IScanner, Pelrenia.Ble.Android.Connection.Scanner>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IThirdPartyLoginService, ThirdPartyLoginServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiService>(() => new WolfWifiService(Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(),
                 Mvx.Resolve<fenreVio.Api.IFenrevioApiService>(), applicationContext, Mvx.Resolve<IDialogPresenter>()));
