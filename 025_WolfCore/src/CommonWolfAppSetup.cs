@@ -175,6 +175,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
+            Mvx.RegisterSingleton(Mvx.Resolve<IFatalityService>() as Pelrenia.Core.Services.Fatality.IFatalityService);
             Log.Trace(Tag, "Registering FatalityHandler");
             Mvx.ConstructAndRegisterSingleton<IFatalityHandler, FatalityHandler>();
             Log.Trace(Tag, "Registering FanVolumeHandler");
@@ -248,6 +249,9 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
+            // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[0], Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
             // The screensaver runs on built-in consoles only
             if (localSettings.IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
