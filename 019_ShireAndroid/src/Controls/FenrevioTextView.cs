@@ -44,6 +44,22 @@ namespace Shire.Android.Controls
         /// <summary> Shows the text in the given typeface (e.g. a FenrevioTypeface.Type's GetTypeface()). </summary>
         public void SetCustomTypeface(Typeface typeface) => SetTypeface(typeface, TypefaceStyle.Normal);
 
+        /// <summary>
+        /// The height the text takes at this view's width (its lines at the text size),
+        /// in the given typeface or the view's own; the text is measured up to maxHeight.
+        /// </summary>
+        public double GetRequiredHeight(Context context, float maxHeight, Typeface typeface)
+        {
+            var paint = new global::Android.Text.TextPaint { TextSize = TextSize };
+            if (typeface != null)
+                paint.SetTypeface(typeface);
+            var width = Width - PaddingLeft - PaddingRight;
+            var textWidth = paint.MeasureText(Text ?? string.Empty);
+            var lines = width > 0 ? Math.Max(1, Math.Ceiling(textWidth / width)) : 1;
+            var height = lines * TextSize + PaddingTop + PaddingBottom;
+            return Math.Min(height, Math.Max(maxHeight, TextSize));
+        }
+
         void Init(Context context, IAttributeSet attrs)
         {
             SetTypeface(FenrevioTypefaceAttribute.Read(context, attrs).GetTypeface(), TypefaceStyle.Normal);

@@ -392,6 +392,14 @@ namespace Shire.Android.ShireMvx
 			dialogFragment.Show(ft, ShireDialogFragmentUtil.GetTag(dialogFragment));
 		}
 
+		/// <summary>
+		/// A dialog shown by other means is found (and closed) by its view model's type too.
+		/// </summary>
+		public void RegisterDialogFragment(Type viewModelType, ShireDialogFragment dialogFragment)
+		{
+			vmTypeToFragment[viewModelType] = dialogFragment;
+		}
+
         /// <summary>
         /// Close a Fragment
         /// </summary>

@@ -9,7 +9,7 @@ namespace Wolf.Android.Bootstrap
 	/// startup.
 	/// </summary>
 	public class LocationPluginBootstrap
-		: MvxLoaderPluginBootstrapAction<PluginLoader, Plugin>
+		: MvxLoaderPluginBootstrapAction<PluginLoader, MvvmCross.Plugins.Location.Fused.Droid.Plugin>
 	{
 	}
 }

@@ -6,6 +6,7 @@ using Shire.Android.Usb.Connection;
 using Shire.Android.Usb.FitPro;
 using Shire.Android.Usb.Firmware;
 using Shire.Core.FitPro;
+using Shire.Core.Services;
 using Shire.Core.Services.Fatality;
 using Wolf.Android.Ipc;
 using Wolf.Core.Services;

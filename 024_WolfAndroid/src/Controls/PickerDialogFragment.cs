@@ -25,6 +25,7 @@ namespace Wolf.Android.Controls
 		string title;
 		int widthPx;
 		T selectedValue;
+		int theme;
 
 		Subject<T> whenSelectionChanged = new Subject<T>();
 		public IObservable<T> WhenSelectionChanged {
@@ -45,8 +46,9 @@ namespace Wolf.Android.Controls
 		/// resources when the fragment is built.
 		/// </summary>
 		public PickerDialogFragment(Context context, ObservableCollection<T> values, T selectedValue = null, string title = null,
-		                            int widthResId = Resource.Dimension.default_dialog_width) {
+		                            int widthResId = Resource.Dimension.default_dialog_width, int theme = Resource.Style.DialogTheme) {
 			this.context = context;
+			this.theme = theme;
 			this.values = values;
 			this.title = title;
 			this.selectedValue = selectedValue;
@@ -76,7 +78,7 @@ namespace Wolf.Android.Controls
 			var frameLayout = new FrameLayout(context);
 			frameLayout.AddView(picker, new FrameLayout.LayoutParams(widthPx, ViewGroup.LayoutParams.WrapContent, GravityFlags.Center));
 
-			var builder = new AlertDialog.Builder(context, Resource.Style.DialogTheme);
+			var builder = new AlertDialog.Builder(context, theme);
 			builder.SetTitle(title)
 			       .SetView(frameLayout)
 			       .SetPositiveButton(Wolf.Core.Resources.AppStrings.okay_title.ToUpper(), OnPositiveClick)

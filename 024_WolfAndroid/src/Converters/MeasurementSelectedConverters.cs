@@ -14,9 +14,9 @@ namespace Wolf.Android.Converters
     /// The unit setting (IsMetric) to the look of one measurement box: the box made with true (US standard) is the
     /// selected one while IsMetric is false, the one made with false (metric) while it is true.
     /// </summary>
-    public abstract class BaseMeasurementSelectedConverter<T> : MvxValueConverter<bool, T>
+    public abstract class BaseMeasurementSelectedConverter<T> : MvxValueConverter<bool, T>, IDisposable
     {
-        protected readonly Context context;
+        protected Context context;
         private readonly bool isUsStandardBox;
 
         protected BaseMeasurementSelectedConverter(Context context, bool isUsStandardBox)
@@ -29,6 +29,9 @@ namespace Wolf.Android.Converters
             => Convert(isMetric != isUsStandardBox);
 
         protected abstract T Convert(bool selected);
+
+        /// <summary> The view is done with it: the context is let go. </summary>
+        public void Dispose() => context = null;
     }
 
     /// <summary>The box's background: the selected or the unselected measurement button.</summary>

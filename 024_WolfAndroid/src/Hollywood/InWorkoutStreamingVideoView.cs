@@ -28,6 +28,7 @@ using Shire.Android;
 using Shire.Android.Controls;
 using Shire.Android.Converters;
 using Pelrenia.Core.Util;
+using Shire.Core.Util.Extensions;
 using Wolf.Android.Views.InWorkout;
 using Wolf.Android.Views.InWorkout.Pages;
 using Wolf.Core.Hollywood;

@@ -5,6 +5,7 @@ using fenreVio.Logger;
 using System;
 using Wolf.Core.Services;
 using Xamarin.Essentials;
+using static Shire.Core.LogTags;
 
 namespace Wolf.Android.Util
 {

@@ -72,7 +72,7 @@ namespace Wolf.Android.Util
                 }
 
                 // Falls back to generated initials when the download returns no image.
-                var image = await user.GetImage();
+                var image = await user.GetImage(BlobCacheService);
                 if (image == null)
                 {
                     var generatedAvatar = await CreateGeneratedAvatar(user);

@@ -16,7 +16,7 @@ namespace Wolf.Android.Util
 		{
 			try
 			{
-				var info = await VersionInfoGetter.GetInfo();
+				var info = await new VersionInfoGetter().GetInfo();
 				this.EruVersion = info.EruVersion;
 				this.WolfVersion = info.WolfVersion;
 				this.LauncherVersion = info.LauncherVersion;

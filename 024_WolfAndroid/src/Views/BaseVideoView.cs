@@ -25,12 +25,8 @@ using Wolf.Android.Util;
 using Wolf.Core.ViewModels;
 using Wolf.Core.Resources;
 
-using static fenreVio.Video.VideoPlayerManager;
-
-using static fenreVio.Video.Android.SimpleExoPlayerVideoPlayer;
-
-using static Pelrenia.Core.Util.ObservableExtensions;
-using static Shire.Core.Util.ObservableExtensions;
+using Pelrenia.Core.Util;
+using Shire.Core.Util.Extensions;
 using static Shire.Android.Controls.MvxBindingHelpers;
 
 using static Android.Widget.ImageView;

@@ -14,6 +14,8 @@ namespace Wolf.Core.Models
         public string CalsValueString { get; set; }
         public string ElevationGainValueString { get; set; }
         public string ElevationGainUnitsString { get; set; }
+        /// <summary> A strength workout (it has no elevation gain to show). </summary>
+        public bool IsStrengthWorkout { get; set; }
 
         /// <summary>
         /// Joins value and units with a space; a null part leaves only the space.

@@ -57,6 +57,11 @@ namespace Wolf.Core.Util
         /// Returns up to two characters, e.g. "ada" "lovelace" gives "AL"; a missing first or last
         /// name just drops that letter, and both missing gives "".
         /// </summary>
+        /// <summary>
+        /// The avatar cache's key for a user: the user's id (empty for no user).
+        /// </summary>
+        protected static string GetKeyForUser(User user) => user?.Id ?? string.Empty;
+
         protected static string GetInitialsForUser(User user)
         {
             string firstInit = "";

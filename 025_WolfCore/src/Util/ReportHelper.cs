@@ -23,6 +23,9 @@ namespace Wolf.Core.Util
         public ILocalSettings LocalSettings => _localSettings ?? (Mvx.TryResolve(out _localSettings) ? _localSettings : null);
         private ILocalSettings _localSettings;
 
+        public Shire.Core.ShireMvx.IDeviceInformation DeviceInformation => _deviceInformation ?? (Mvx.TryResolve(out _deviceInformation) ? _deviceInformation : null);
+        private Shire.Core.ShireMvx.IDeviceInformation _deviceInformation;
+
         public IWolfAnalytics Reporter => _reporter ?? (Mvx.TryResolve(out _reporter) ? _reporter : null);
         private IWolfAnalytics _reporter;
 

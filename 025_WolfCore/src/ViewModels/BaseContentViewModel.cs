@@ -27,6 +27,16 @@ namespace Wolf.Core.ViewModels
 		/// </summary>
 		public IMvxCommand LogInOrLogOut => new MvxCommand(DoLogInOrLogOut);
 
+		/// <summary>
+		/// The drawer closes and the accounts drawer opens over the parent screen, as the drawer's
+		/// accounts button does.
+		/// </summary>
+		public IMvxCommand OtherAccountsClicked => new MvxCommand(() =>
+		{
+			DoClose();
+			ShowViewModel(ParentType, null, ShireViewParams.DialogView<AccountsNavigationDrawerViewModel>(false));
+		});
+
 
 		//Controls how the drawer is animates when query locked
 		public bool AnimateTransition { get; set; }		

@@ -45,6 +45,12 @@ namespace Wolf.Core.ViewModels
         private IDisposable bufferUpdateTimer;
         private IDisposable wifiStateChanged;
         protected readonly IVideoService videoService;
+
+        /// <summary>
+        /// Emits the player once the video service has it ready (the view attaches it then when
+        /// there was none at its start).
+        /// </summary>
+        public IObservable<ICombinedAudioVideoPlayer> VideoPlayerReady => videoService.VideoReady;
         protected readonly IWifiService wifiService;
 
         protected BaseVideoViewModel(ILocalSettings localSettings, IVideoService videoService, IWifiService wifiService = null) 

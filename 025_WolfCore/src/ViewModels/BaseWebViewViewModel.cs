@@ -144,6 +144,15 @@ namespace Wolf.Core.ViewModels
         public bool WebviewControlsBackNav { get; set; }
 
         public readonly INC<bool> WebviewLoadErrored = new NC<bool>(false);
+
+        /// <summary>
+        /// The error view's try-again button: clears the error and loads the page again.
+        /// </summary>
+        public IMvxCommand TryAgainClicked => new MvxCommand(() =>
+        {
+            WebviewLoadErrored.Value = false;
+            RequestWebviewRefresh();
+        });
         public readonly INC<bool> IsTopBarVisible = new NC<bool>(true);
 
         bool isWebViewScrollingEnabled = true;

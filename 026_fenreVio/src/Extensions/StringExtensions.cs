@@ -23,6 +23,8 @@ namespace fenreVio.Extensions
 
 		public static bool IsNotNullOrWhiteSpace(this string value) => !string.IsNullOrWhiteSpace(value);
 
+		public static bool IsNullOrWhiteSpace(this string value) => string.IsNullOrWhiteSpace(value);
+
 		/// <summary>
 		/// string.Format with the string as format.
 		/// </summary>

@@ -44,6 +44,9 @@ namespace fenreVio.Logger
 
 		public static void Error(string tag, string message, Exception exception = null) => Write(LogLevel.Error, tag, message, exception);
 
+		/// <summary> An error tagged with the name of the type that logs it. </summary>
+		public static void Error<T>(string message, Exception exception = null) => Error(typeof(T).Name, message, exception);
+
 		public static void Fatal(string tag, string message, Exception exception = null) => Write(LogLevel.Fatal, tag, message, exception);
 
 		private static void Write(LogLevel level, string tag, string message, Exception exception)

@@ -507,7 +507,11 @@ namespace Android.App
 		public virtual void Cancel (int id) => shown.Remove (id);
 	}
 
-	/// <summary>Work in the background, progress and result on the main loop.</summary>
+}
+
+namespace Android.OS
+{
+	/// <summary>Work in the background, progress and result on the main loop (Android.OS, as Android has it).</summary>
 	[Register ("android/os/AsyncTask", DoNotGenerateAcw = true)]
 	public abstract partial class AsyncTask<TParams, TProgress, TResult> : Java.Lang.Object
 	{

@@ -6,8 +6,10 @@ using System;
 
 namespace Java.Interop
 {
-	public class JniType
+	public class JniType : IDisposable
 	{
+		public void Dispose () { }
+
 		public JniType (string name)
 		{
 			Name = name;

@@ -99,30 +99,30 @@ namespace Wolf.Android.Ipc.Methods
         /// </summary>
         private List<UserInfoFlag> GetFeatureFlags()
         {
-            IReadOnlyList<FeatureFlag> flags = FeatureFlags.AllFlags;
+            IReadOnlyList<FeatureFlags> flags = FeatureFlagsExtensions.AllFlags;
             var flagsList = new List<UserInfoFlag>();
 
             if (IpcMethodsHelper.IsMvxSetup &&
                 Mvx.TryResolve<IFeatureFlagManager>(out IFeatureFlagManager flagManager))
             {
                 var manager = flagManager;
-                foreach (FeatureFlag flag in flags)
+                foreach (FeatureFlags flag in flags)
                 {
-                    switch (flag.Type)
+                    switch (flag.GetFlagType())
                     {
                         case FeatureFlagType.Boolean:
                             // Booleans go out as the .NET strings "True" or "False".
                             flagsList.Add(
                                 new UserInfoFlag
                                 {
-                                    Key = flag.Key,
+                                    Key = flag.GetLaunchDarklyKey() ?? flag.ToString(),
                                     Value = manager.IsFeatureEnabled(flag).ToString()
                                 } );
                             break;
                         case FeatureFlagType.Int:
                             flagsList.Add( new UserInfoFlag
                             {
-                                Key = flag.Key,
+                                Key = flag.GetLaunchDarklyKey() ?? flag.ToString(),
                                 Value = manager.GetInt(flag).ToString()
                             } );
                             break;
@@ -131,7 +131,7 @@ namespace Wolf.Android.Ipc.Methods
                         case FeatureFlagType.Json:
                             flagsList.Add(new UserInfoFlag
                             {
-                                Key = flag.Key,
+                                Key = flag.GetLaunchDarklyKey() ?? flag.ToString(),
                                 Value = manager.GetString(flag).ToString()
                             } );
                             break;

@@ -9,6 +9,7 @@ using Android.Widget;
 using MvvmCross.FieldBinding;
 using Shire.Android.Controls;
 using Pelrenia.Core.Util;
+using Shire.Core.Util.Extensions;
 using Wolf.Android.Controls.InWorkout;
 using Wolf.Android.Converters;
 using Wolf.Android.Views;

@@ -131,10 +131,7 @@ namespace Wolf.Android.Views.Ble
 				case BleAnimationSequence.Loading:
 					LottieAnimationView.Loop(true);
 					break;
-				case BleAnimationSequence.Check:
-					LottieAnimationView.Loop(false);
-					break;
-				case BleAnimationSequence.Connected:
+				case BleAnimationSequence.Check: // Connected is the same segment
 					LottieAnimationView.Loop(false);
 					break;
 			}

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using Wolf.Android.Controls.MvxBindings;
 using Wolf.Core;
 using Wolf.Core.Resources;
+using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.Ble;
 
 namespace Wolf.Android.Views.Ble

@@ -6,6 +6,7 @@ using MvvmCross.Platform.Converters;
 using Shire.Android.Controls;
 using System;
 using System.Globalization;
+using Splat;
 using Wolf.Core.ViewModels.Dashboard;
 
 namespace Wolf.Android.Views.Dashboard

@@ -78,7 +78,7 @@ namespace Wolf.Android.Views.Dashboard
             // not.
             if (Math.Abs(fontScale - newConfig.FontScale) > 0.001)
             {
-                ViewModel.HardResetNavigation(restartVideoPlayer: false, isFontSizeChange: true);
+                ViewModel.HardResetNavigation();
             }
 
             base.OnConfigurationChanged(newConfig);

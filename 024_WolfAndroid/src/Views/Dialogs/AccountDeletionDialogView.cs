@@ -18,6 +18,7 @@ using Wolf.Android.Controls;
 using Wolf.Android.Util;
 using Wolf.Core;
 using Wolf.Core.Resources;
+using Wolf.Core.ViewModels.Dialogs;
 
 using static Shire.Android.Controls.MvxBindingHelpers;
 

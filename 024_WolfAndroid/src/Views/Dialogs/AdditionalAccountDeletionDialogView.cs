@@ -7,6 +7,7 @@ using Shire.Android.Controls;
 using Shire.Core.ShireMvx;
 using Wolf.Core;
 using Wolf.Core.Resources;
+using Wolf.Core.ViewModels.Dialogs;
 using MvvmCross.Platform;
 using Shire.Android;
 using Wolf.Core.Controls;

@@ -75,7 +75,7 @@ namespace Wolf.Android.Views.Favorites
 
             // The converter gets the unit setting once here, so a later change to IsMetric is not
             // reflected until the view is set up again.
-            var _converter = new FavoriteWorkoutListValueConverter(ViewModel.IsMetric);
+            var _converter = new FavoriteWorkoutListValueConverter(ViewModel.WorkoutEstimator);
 
             noWorkouts = FindViewById<LinearLayout>(Resource.Id.NoWorkouts);
 

@@ -258,7 +258,7 @@ namespace Wolf.Android.Views.LogScreen
                 // a drawable resource id.
                 var statTypeToImageConverter = new ValueConverterDecorator<StatInfoLabelType, int>(
                        new SummaryMetricNameValueConverter(),
-                       new StringToImageResourceIdValueConverter(itemView.Context)
+                       new Shire.Android.Converters.StringToDrawableConverter(itemView.Context)
                    );
 
                 // Deferred until the holder receives its item as data context. Binding earlier

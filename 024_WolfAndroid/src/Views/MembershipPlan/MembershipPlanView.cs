@@ -51,7 +51,7 @@ namespace Wolf.Android.Views.MembershipPlan
 
             public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
             {
-                return inflater.Inflate(Resource.Layout.fragment_membership_plan, container, attachToContainer: false);
+                return inflater.Inflate(Resource.Layout.fragment_membership_plan, container, attachToRoot: false);
             }
 
             public override void OnViewCreated(View view, Bundle savedInstanceState)

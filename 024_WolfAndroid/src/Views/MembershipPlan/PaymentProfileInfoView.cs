@@ -11,6 +11,7 @@ using Android.Widget;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 using MvvmCross.Binding.Droid.Views;
 using Shire.Core;
+using Splat;
 using fenreVio.Extensions.Android;
 
 namespace Wolf.Android.Views.MembershipPlan

@@ -2,6 +2,7 @@ using System.Linq.Expressions;
 using Android.Animation;
 using Android.OS;
 using Android.Views;
+using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.NavigationDrawer;
 
 namespace Wolf.Android.Views.NavigationDrawer

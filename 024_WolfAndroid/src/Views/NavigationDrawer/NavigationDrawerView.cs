@@ -7,6 +7,7 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platform;
 using Shire.Android.ShireMvx;
 using Shire.Core.Services;
+using Shire.Core.Extensions;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Wolf.Core.ViewModels.NavigationDrawer;

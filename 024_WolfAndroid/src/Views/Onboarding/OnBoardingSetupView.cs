@@ -69,7 +69,7 @@ namespace Wolf.Android.Views.Onboarding
             var visibilityInvisibleValueConverter = new VisibilityInvisibleValueConverter(invert: false);
 
             set.Bind(skipWifiButton).For(btn => btn.Text).To(vm => vm.NextButtonTitle);
-            set.Bind(skipWifiButton).For(MvxBindingHelpers.ClickEvent(skipWifiButton)).To(vm => vm.SkipWifiButton);
+            set.Bind(skipWifiButton).For(MvxBindingHelpers.ClickEvent(skipWifiButton)).To(vm => vm.GoToNext);
             set.Bind(skipWifiButton).For(x => x.Visibility).To(x => x.SkipWifiVisible).WithConversion(visibilityInvisibleValueConverter, null);
 
             set.Apply();
@@ -172,21 +172,21 @@ namespace Wolf.Android.Views.Onboarding
             if (fragment.ViewModel.GetType() == typeof(Wolf.Core.Source.ViewModels.Onboarding.Language.LanguageSelectionViewModel))
             {
                 ViewModel.IsWifiComplete.Value = false;
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.Language;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.Language;
             }
             else if (fragment.ViewModel.GetType() == typeof(Wolf.Core.ViewModels.Onboarding.Measurements.MeasurementSelectionViewModel))
             {
                 // Reaching the measurement step marks Wi-Fi as complete; returning to language
                 // clears it.
                 ViewModel.IsWifiComplete.Value = true;
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.Measurements;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.Measurements;
             }
             else if (fragment.ViewModel.GetType() == typeof(Wolf.Core.ViewModels.Onboarding.Update.EmbeddedUpdateCheckViewModel))
             {
                 if (fragmentView != null)
                     fragmentView.Background = null;
 
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.OTAUpdate;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.OTAUpdate;
             }
         }
 
@@ -196,19 +196,19 @@ namespace Wolf.Android.Views.Onboarding
 
             if (type == typeof(WifiSelectionViewModel))
             {
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.Wifi;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.Wifi;
             }
             else if (type == typeof(Wolf.Core.Source.ViewModels.Onboarding.Language.LanguageSelectionViewModel))
             {
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.Language;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.Language;
             }
             else if (type == typeof(Wolf.Core.ViewModels.Onboarding.Measurements.MeasurementSelectionViewModel))
             {
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.Measurements;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.Measurements;
             }
             else if (type == typeof(Wolf.Core.ViewModels.Onboarding.Update.EmbeddedUpdateCheckViewModel))
             {
-                ViewModel.CurrentView = OnBoardingSetupViewModel.ViewState.OTAUpdate;
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.OTAUpdate;
             }
 
             // Kept so the skip handler can reach the Wi-Fi step's view model.

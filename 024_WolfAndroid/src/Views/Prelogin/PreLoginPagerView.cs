@@ -22,6 +22,7 @@ using Wolf.Core.Controls;
 using Wolf.Core.Models;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Prelogin;
+using Wolf.Core.ViewModels.PreLogin;
 using Shire.Core.ShireMvx;
 using Shire.Android.ShireMvx;
 using fenreVio.Extensions.Android;

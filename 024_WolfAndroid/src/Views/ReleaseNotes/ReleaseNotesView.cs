@@ -32,7 +32,7 @@ namespace Wolf.Android.Views.ReleaseNotes
         protected override void SetupView()
         {
             base.SetupView();
-            Toolbar.TitleTextView.Text = AppStrings.release_notes;
+            Toolbar.TitleText = AppStrings.release_notes;
 
             loading = FindViewById<View>(Resource.Id.release_notes_loading);
             webView = FindViewById<WebView>(Resource.Id.release_notes_web_view);

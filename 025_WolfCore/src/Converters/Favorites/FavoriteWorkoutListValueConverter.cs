@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Globalization;
 using fenreVio.Api.DataObjects;
+using Shire.Core.Api.FenreVio.DataObjects;
 using MvvmCross.Platform.Converters;
 using Shire.Core.Util;
 using System.Threading.Tasks;
@@ -95,6 +96,7 @@ namespace Wolf.Core.Converters.Favorites {
                 ID = value.Id,
                 ImageURL = value.ImageUri,
                 Title = value.Title ?? "",
+                IsStrengthWorkout = value.IsStrengthWorkout(),
             };
 
             try

@@ -195,6 +195,11 @@ namespace Wolf.Core.Services.InAppPurchase
 
         abstract protected Task SyncPurchase(InAppPurchaseOrder order);
 
+        /// <summary>
+        /// The data the store signed for a purchase, as the platform's store gives it (none here).
+        /// </summary>
+        protected virtual string GetSignedDataFromPurchase(InAppBillingPurchase purchase) => null;
+
         public virtual async Task CloseConnection()
         {
             currentPurchase = null;

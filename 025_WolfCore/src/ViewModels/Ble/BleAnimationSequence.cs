@@ -9,6 +9,9 @@ namespace Wolf.Core.ViewModels.Ble
         Search,
         Success,
         Error,
-        Check = Success, Connected = Success, CirclingScanning = Search, InfinityScanning = Search, Blinking, Loading
+        // Blinking and Loading are sequences of their own (an alias before them would give them the
+        // values of Success and Error)
+        Blinking, Loading,
+        Check = Success, Connected = Success, CirclingScanning = Search, InfinityScanning = Search
     }
 }

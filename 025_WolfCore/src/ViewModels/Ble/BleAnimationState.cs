@@ -7,6 +7,7 @@ namespace Wolf.Core.ViewModels.Ble
     {
         Connecting,
         Success,
-        Error
+        Error,
+        SuccessDone
     }
 }

@@ -58,11 +58,25 @@ namespace Wolf.Core.ViewModels.Ble
             { BleAnimationSequence.Tablet, new Tuple< float, float>(0f, 0.27f) },
             { BleAnimationSequence.Search, new Tuple<float, float>(0.27f, 0.34f) },
             { BleAnimationSequence.Success, new Tuple<float, float>(0.46f, 0.77f) },
-            { BleAnimationSequence.Error, new Tuple<float, float>(0.80f, 0.99f) }
+            { BleAnimationSequence.Error, new Tuple<float, float>(0.80f, 0.99f) },
+            // the connecting screen's own names: the blinking tablet, then the search loop
+            { BleAnimationSequence.Blinking, new Tuple<float, float>(0f, 0.27f) },
+            { BleAnimationSequence.Loading, new Tuple<float, float>(0.27f, 0.34f) }
         };
         public readonly INC<BleAnimationState> AnimationState = new NC<BleAnimationState>(BleAnimationState.Connecting);
 
         CancellationTokenSource scanCts;
+
+        /// <summary>
+        /// The close button while connecting: the wait ends, the half-made link is dropped and the
+        /// dialog goes away.
+        /// </summary>
+        public IMvxCommand UserDisconnectDuringConnectingStep => new MvxCommand(() =>
+        {
+            scanCts?.Cancel();
+            bleConsoleService?.DisconnectImmediate(false);
+            DoDismiss();
+        });
 
         public BleConnectingViewModel(ILocalSettings localSettings, IBleRadioStatusService bleRadioStatusService, 
 			IFeatureFlagManager featureFlagManager, IVideoService videoService, IBleConsoleService bleConsoleService = null) 

@@ -35,7 +35,9 @@ namespace Wolf.Core.ViewModels.Dashboard
             Library,
             Invalid,
             StartProgram,
-            Trainer
+            Trainer,
+            RecentWorkout = Workout,
+            Map = DrawMap
         }
 
         // ReSharper disable once InconsistentNaming

@@ -93,6 +93,71 @@ namespace Wolf.Core.ViewModels.Dashboard
 		public readonly INC<bool> TileLoadError = new NC<bool>();
 		public readonly INC<bool> IsLoadingData = new NC<bool>();
 		public readonly INC<bool> IsManualButtonEnabled = new NC<bool>();
+
+		#region Non-connected machine
+
+		/// <summary>
+		/// The machine the dashboard's workouts are for when no console is connected (a phone or
+		/// tablet used on its own); it follows the console the app stands for.
+		/// </summary>
+		public readonly INC<Pelrenia.Core.Connection.MockType> SelectedNonconnectedConsoleType = new NC<Pelrenia.Core.Connection.MockType>(Pelrenia.Core.Connection.MockType.TreadmillFreeRun);
+
+		/// <summary>
+		/// The dashboard is locked (its overlay shown) while the machine is being switched.
+		/// </summary>
+		public readonly INC<bool> IsLocked = new NC<bool>();
+
+		/// <summary>
+		/// The machine can be chosen on a device that is no built-in console, with no real console
+		/// connected.
+		/// </summary>
+		public bool ShouldShowNonConnectedSelector
+			=> !IsBuiltIn && !IsStrengthMirror
+			   && (!Mvx.TryResolve(out ICurrentConsoleService consoleService) || consoleService.PhysicalConsole == null);
+
+		public bool ShowModalitySelector => ShouldShowNonConnectedSelector;
+
+		public bool ShouldShowManualWorkoutButton => IsTablet && !IsStrengthMirror;
+
+		public string NonConnectedTreadmillText => AppStrings.nonconnected_treadmill;
+		public string NonConnectedCycleText => AppStrings.nonconnected_cycle;
+		public string NonConnectedRowText => AppStrings.nonconnected_row;
+		public string NonConnectedEllipticalText => AppStrings.nonconnected_elliptical;
+		public string NonConnectedStrengthText => AppStrings.nonconnected_strength;
+
+		/// <summary>
+		/// A machine picked in the selector: the app switches to that non-connected machine (the
+		/// modality service says which one it then stands for).
+		/// </summary>
+		public IMvxCommand NonconnectedConsoleTypeSwitch => new MvxAsyncCommand<Pelrenia.Core.Connection.MockType>(DoNonconnectedConsoleTypeSwitch);
+
+		private async Task DoNonconnectedConsoleTypeSwitch(Pelrenia.Core.Connection.MockType desiredType)
+		{
+			if (!Mvx.TryResolve(out IModalityChangeService modalityChangeService))
+				return;
+			IsLocked.Value = true;
+			try
+			{
+				SelectedNonconnectedConsoleType.Value = await modalityChangeService.ChangeNonConnectedModality(desiredType);
+			}
+			catch (NotChangingModalityException)
+			{
+			}
+			catch (OverrideModalityChangeException e)
+			{
+				SelectedNonconnectedConsoleType.Value = e.OverrideType;
+			}
+			catch (Exception e)
+			{
+				Log.Error(Tag, $"Could not switch to the non-connected {desiredType}", e);
+			}
+			finally
+			{
+				IsLocked.Value = false;
+			}
+		}
+
+		#endregion
 		[DependsOn(nameof(ConnectedAndLoggedIn), nameof(WeeklyStatsAvailable))]
 		public bool ShowWeeklyStats { get { return WeeklyStatsAvailable.Value && ConnectedAndLoggedIn && platformInfo.IsTablet; } }
 		[DependsOn(nameof(IsLoadingData), nameof(IsLoadingTiles))]

@@ -21,6 +21,13 @@ namespace Wolf.Core.ViewModels.Dialogs
         public readonly INC<bool> IsSaving = new NC<bool>();
         public readonly INC<string> ErrorMessage = new NC<string>();
 
+        /// <summary>
+        /// The birthdays the picker offers: from 1 January 1900 to today.
+        /// </summary>
+        public DateTime MinDate => new DateTime(1900, 1, 1);
+
+        public DateTime MaxDate => DateTime.Today;
+
         public ICommand Save
         {
             get { return new MvxAsyncCommand(DoSave); }

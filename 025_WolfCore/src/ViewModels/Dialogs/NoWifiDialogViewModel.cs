@@ -54,6 +54,21 @@ namespace Wolf.Core.ViewModels.Dialogs
             get { return Data?.ShowCentered ?? false; }
         }
 
+        /// <summary>
+        /// Whether a tap outside the dialog dismisses it (as the data asks; yes without data).
+        /// </summary>
+        public bool Dismissible => Data?.Dismissible ?? true;
+
+        /// <summary>
+        /// The ignore button: the dialog closes and the dashboard opens (the no-wifi dashboard while
+        /// there is no connection).
+        /// </summary>
+        public ICommand WifiDashboardViewModel => new MvxCommand(() =>
+        {
+            Close(this);
+            NavigateToDashboardViewModel();
+        });
+
         public ICommand OkTapped
         {
             get { return new MvxCommand(DoOkTapped); }

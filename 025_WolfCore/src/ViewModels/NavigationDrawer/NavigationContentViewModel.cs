@@ -169,6 +169,17 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 
 		public bool ShowBluetoothAccessoriesButton => IsBuiltIn;
 
+		/// <summary>
+		/// Whether the device reaches the internet; the entries that need it are greyed out and
+		/// take no taps without it.
+		/// </summary>
+		public readonly INC<bool> ConnectedToInternet = new NC<bool>(true);
+
+		/// <summary>
+		/// The manual start button shows where the dashboard shows its own.
+		/// </summary>
+		public bool ShouldShowManualStartButton => IsTablet && !IsStrengthMirror;
+
 		[DependsOn(nameof(BluetoothAccessoriesCount))]
 		public string BluetoothAccessoriesCountText
 		{
@@ -229,6 +240,10 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 				var hasUpgrade = api.CurrentlyAuthenticatedUser?.SubscriptionType == fenreVio.Api.DataObjects.User.SubscriptionTypes.Free
 				                 && api.CurrentlyAuthenticatedUser?.IsSecondary == false;
 				this.ShowUpgradeButton.Value = hasUpgrade && deviceInfo.IsBuiltIn;
+
+				ConnectedToInternet.Value = connectivity?.IsConnected ?? false;
+				if (connectivity != null)
+					connectivity.ConnectivityChanged += OnConnectivityChanged;
 			}
 			finally
 			{
@@ -268,8 +283,15 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			return base.OnViewShown();
 		}
 		
+		private void OnConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+		{
+			ConnectedToInternet.Value = e.IsConnected;
+		}
+
 		public override void Dispose()
 		{
+			if (connectivity != null)
+				connectivity.ConnectivityChanged -= OnConnectivityChanged;
 			needsRefreshSubscription?.Dispose();
 			needsRefreshSubscription = null;
 			// This disposes the injected accessories service as well as this view model's

@@ -48,6 +48,14 @@ namespace Wolf.Core.ViewModels.Onboarding
         [DependsOn(nameof(CurrentView))]
         public bool CurrentStatePastWifiState => CurrentView.Value > ViewState.Wifi;
 
+        /// <summary>
+        /// The skip button of the wifi step (it goes on to the next step, as GoToNext does).
+        /// </summary>
+        public string NextButtonTitle => AppStrings.onboarding_skip.ToUpper();
+
+        [DependsOn(nameof(CurrentView))]
+        public bool SkipWifiVisible => CurrentView.Value == ViewState.Wifi;
+
 
         public OnBoardingSetupViewModel(ILocalSettings localSettings, ICheckUpdateService updateCheck, ILaunchUpdate launchUpdate) : base(localSettings)
         {

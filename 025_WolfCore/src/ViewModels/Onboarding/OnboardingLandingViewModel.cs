@@ -5,6 +5,7 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using MvvmCross.Platform;
 using Wolf.Core.NavObjects;
+using Wolf.Core.Resources;
 using Wolf.Core.Services;
 using fenreVio.Api;
 using Wolf.Core.ViewModels.Settings.SecretSettings;
@@ -41,7 +42,7 @@ namespace Wolf.Core.ViewModels.Onboarding
 			get { return new MvxCommand (OnLoginTapped); }
 		}
 
-		public ICommand CancelTapped
+		public IMvxCommand CancelTapped
 		{
 			get { return new MvxCommand (OnCancelTapped); }
 		}
@@ -52,6 +53,13 @@ namespace Wolf.Core.ViewModels.Onboarding
 		}
 
 		public INC<bool> AllowCancel = new NC<bool> ();
+
+		public string TitleText => AppStrings.onboarding_landing_title;
+
+		/// <summary>
+		/// The activate button's text.
+		/// </summary>
+		public string CtaText => AppStrings.onboarding_landing_cta;
 
 		#endregion
 

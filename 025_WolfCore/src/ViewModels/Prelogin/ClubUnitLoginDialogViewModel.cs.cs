@@ -27,7 +27,7 @@ namespace Wolf.Core.ViewModels.Prelogin
         public string UsernameHint => AppStrings.username_hint;
         public string PasswordHint => AppStrings.fenrevio_login_page_password_hint;
         public string SignInButtonTitle => AppStrings.login_activity_primary_text.ToUpper();
-        public ICommand SignIn => new MvxAsyncCommand(this.DoSignIn);
+        public IMvxCommand SignIn => new MvxAsyncCommand(this.DoSignIn);
 
         public ICommand ForgetPassword => new MvxCommand(this.DoForgetPassword);
 

@@ -35,6 +35,17 @@ namespace Wolf.Core.ViewModels.SafetyKey
         private IScreenBrightness screenBrightness;
         public bool DismissVisible => ArbitraryData?.DisplayDismiss ?? false;
 
+        /// <summary>
+        /// The dismiss button (when the dialog offers it): the dialog closes as when the key is back,
+        /// the screen at full brightness again.
+        /// </summary>
+        public MvvmCross.Core.ViewModels.IMvxCommand Dismiss => new MvvmCross.Core.ViewModels.MvxCommand(() =>
+        {
+            screenBrightness?.SetBrightness(1.0f);
+            Cleanup();
+            DoClose();
+        });
+
         public readonly INC<int> SecondsRemaining = new NC<int>(CountdownSeconds);
         public readonly INC<bool> CountdownVisible = new NC<bool>();
         public readonly INC<int> CurrentImageIndex = new NC<int>();

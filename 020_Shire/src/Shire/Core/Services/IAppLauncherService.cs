@@ -9,7 +9,8 @@ namespace Shire.Core.Services
         WifiSettings,
         BleSettings,
         Settings,
-        EruUpdate
+        EruUpdate,
+        Eru = EruUpdate
     }
 
     public interface IAppLauncherService

@@ -53,7 +53,7 @@ namespace Wolf.Android.Music.Views.Notifications
 
     private void HandleNotificationTapped(object sender, View.TouchEventArgs e)
     {
-      ViewModel?.HandleNotificationTap(shallLaunch: true);
+      ViewModel?.HandleNotificationTap(showMusicControlsDialog: true);
     }
 
     private void BindControls()

@@ -109,6 +109,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
         public virtual bool IsGoalBased { get { return false; } }
         public virtual bool HideWhenTimeBased { get { return false; } }
         public virtual bool HideWhenDistanceBased { get { return false; } }
+        /// <summary> Left off the flippers once the workout is in its cool-down (the interval metrics). </summary>
+        public virtual bool HideInCoolDown { get { return false; } }
         public virtual bool RequiresKph { get { return false; } }
         public virtual bool RequiresIncline { get { return false; } }
         public virtual bool RequiresVerticalGain { get { return false; } }

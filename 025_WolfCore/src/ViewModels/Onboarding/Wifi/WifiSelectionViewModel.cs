@@ -51,6 +51,11 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
         }
 
         [DependsOn(nameof(IsScanning), nameof(IsConnecting))]
+        /// <summary>
+        /// The user went past this step with the setup's skip button instead of joining a network.
+        /// </summary>
+        public bool HasSkippedWifi { get; set; }
+
         public bool IsLoadingIndicatorVisible
         {
             get

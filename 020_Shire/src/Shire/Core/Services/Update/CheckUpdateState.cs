@@ -28,6 +28,8 @@ namespace Shire.Core.Services.Update
         NoUpdateNeeded,
         UpdateNeeds,
         NoMachineConnected,
-        Unavailable
+        Unavailable,
+        IsUpToDate,
+        NewVersionAvailable
     }
 }
