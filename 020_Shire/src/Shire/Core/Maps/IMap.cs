@@ -163,6 +163,11 @@ namespace Shire.Core.Maps
         void Initialized();
 
         /// <summary>
+        /// True once the native map has loaded (after Initialized).
+        /// </summary>
+        bool IsReady { get; }
+
+        /// <summary>
         /// The Invoker methods let platform code raise the matching event from outside the
         /// interface.
         /// </summary>

@@ -703,8 +703,11 @@ namespace Shire.Core.Maps
 			Task.Run(() => { OnMarkerDraggedEnd?.Invoke(this, args); });
 		}
 
+		public bool IsReady { get; private set; }
+
 		public virtual void Initialized()
 		{
+			IsReady = true;
 			// The load event is raised asynchronously with null arguments.
 			Task.Run(() => { OnMapIsLoaded?.Invoke(this, new MapIsReadyEventArgs(null)); });
 		}
