@@ -48,6 +48,7 @@ using Wolf.Core.Utils;
 using Android.Util;
 using Splat;
 using fenreVio.Extensions.Android;
+using Shire.Core.Util.Units;
 
 namespace Wolf.Android.Views.PreWorkout
 {
@@ -421,7 +422,7 @@ namespace Wolf.Android.Views.PreWorkout
 		{
 			var child = model as PreWorkoutGraphPageViewModel;
 			// Charts are built from the workout the parent view model was opened with.
-			await child.InitializeChart(((BaseViewModel)ViewModel).RequestedWorkout);
+			await child.InitializeChart(ViewModel.RequestedWorkout);
 		}
 
 		#region IOnOffsetChangedListener

@@ -141,6 +141,13 @@ namespace Wolf.Core.ViewModels.PreWorkout
         public int NumRatings { get { return WorkoutDisplay?.Value?.Workout?.Ratings.Count ?? 0; } }
         [DependsOn(nameof(IsVideoWorkout))]
         public string HeaderLabel { get { return SetHeaderLabel(); } }
+        [DependsOn(nameof(IsVideoWorkout))]
+        public bool HasHeaderLabel { get { return !string.IsNullOrEmpty(HeaderLabel); } }
+        /// <summary>
+        /// The distance summary is left out when the workout has no distance to show.
+        /// </summary>
+        [DependsOn(nameof(WorkoutDisplay))]
+        public bool ShouldHideDistance { get { return Distance <= 0; } }
         public List<LatLng> Route { get; set; }
         [DependsOn(nameof(CloudEnabled))] public bool ShowFavoriteBtn { get { return fenrevioApi?.HasLoggedInUser == true && CloudEnabled; } }
         /// <summary>
