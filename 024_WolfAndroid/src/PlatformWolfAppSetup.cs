@@ -66,6 +66,7 @@ namespace Wolf.Android
         {
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
             Mvx.LazyConstructAndRegisterSingleton<IPlatformInformation, PlatformInformation>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.InAppPurchase.IInAppPurchaseService, InAppPurchaseServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Ble.Android.Connection.IScannerFlags, Shire.Android.Ble.ScannerFlags>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Scan.IScanner, Pelrenia.Ble.Android.Connection.Scanner>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IThirdPartyLoginService, ThirdPartyLoginServiceAndroid>();

@@ -234,7 +234,6 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitor>(() => Mvx.Resolve<IFailedUploadMonitorResolver>().WolfGenerated);
             Mvx.LazyConstructAndRegisterSingleton<IRecentActivityLogMonitor, RecentActivityLogMonitor>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Refreshing.INeedsRefreshService, Services.Refreshing.NeedsRefreshService>();
-            Mvx.LazyConstructAndRegisterSingleton<Services.Theming.IThemeService, Services.Theming.ThemeService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Webview.IWebviewSettings, Source.Services.Webview.WebviewSettings>();
             Mvx.LazyConstructAndRegisterSingleton<WebView.IWebviewHolderFactory, WebView.WebviewHolderFactory>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUrlParameterService, Services.WebView.WebViewUrlParameterService>();
@@ -247,6 +246,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewFeatureFlagProvider, Services.WebView.WebViewFeatureFlagProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewAppInfoProvider, Services.WebView.WebViewAppInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.INativeCompetitionDatabase, Shire.Core.Services.Competition.NativeCompetitionDatabase>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewLeaderboardProvider, Services.WebView.WebViewLeaderboardProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
@@ -273,6 +274,8 @@ namespace Wolf.Core
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
+            // made here, off the main thread: it reads its cached themes as it is made
+            Mvx.ConstructAndRegisterSingleton<Services.Theming.IThemeService, Services.Theming.ThemeService>();
             Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,
                 Mvx.Resolve<ICurrentConsoleService>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             return localSettings;

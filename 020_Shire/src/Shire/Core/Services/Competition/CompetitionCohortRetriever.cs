@@ -71,25 +71,6 @@ namespace Shire.Core.Services.Competition
             return participant;
         }
 
-        /// <summary>
-        /// Anonymous object with lowercase names, shaped for serialization after the workout.
-        /// </summary>
-        public static object PostWorkoutParticipantClean(this CompetitionParticipant participant)
-        {
-            var clean = new
-            {
-                name = participant.Name,
-                age = participant.Age,
-                gender = participant.Gender,
-                id = participant.UserId,
-                rank = participant.Rank,
-                avatar = participant.AvatarUrl,
-                distance = participant.TotalDistance,
-                type = participant.Type.ToString()
-            };
-            return clean;
-        }
-
         public static ParticipantStats ConvertDistanceToStats(this CohortUser cohortUser, double targetValue)
         {
             var metric = cohortUser.Metrics.FirstOrDefault(x => x.Metric == MetricType.Distance);
