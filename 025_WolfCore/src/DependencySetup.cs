@@ -1,4 +1,6 @@
 using MvvmCross.Platform;
+using MvvmCross.Core.ViewModels;
+using Shire.Core.PropertyDependency.Interceptors;
 using Shire.Core.PropertyDependency.Cache;
 using Shire.Core.PropertyDependency.Registrars;
 using Shire.Core.PropertyDependency.Retrievers;
@@ -24,6 +26,8 @@ namespace Wolf.Core
             Mvx.ConstructAndRegisterSingleton<IDependencyCache<MethodInfo>, DependencyCache<MethodInfo>>();
             Mvx.ConstructAndRegisterSingleton<IViewModelNotifyChangedCache, ViewModelNotifyChangedCache>();
             Mvx.ConstructAndRegisterSingleton<INotifyChangedRegistrar, NotifyChangedRegistrar>();
+            // the caches' user: each raised property change runs the [DependsOn] properties, methods and commands
+            Mvx.ConstructAndRegisterSingleton<IMvxInpcInterceptor, DependentPropertyInterceptor>();
         }
     }
 }

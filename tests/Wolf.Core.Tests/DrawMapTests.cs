@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using Akavache;
+using fenreVio.Api.Google;
+using fenreVio.Api.Google.Elevations;
+using MvvmCross.Platform;
+using Shire.Core.PropertyDependency.Registrars;
+using Shire.Core.Services;
+using Shire.Core.Services.Maps;
+using Wolf.Core.Services;
+using Wolf.Core.ViewModels.DrawMap;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>
+    /// Job 6, draw a route: the points drawn on the route-drawing screen give the route's distance, its
+    /// elevation gain and the workout's incline controls.
+    /// </summary>
+    public class DrawMapTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public DrawMapTests(ApiServerFixture server) => this.server = server;
+
+        [Fact]
+        public async Task DrawnPointsGiveTheRouteDistanceAndElevationGain()
+        {
+            var app = await App.Start(server.Url);
+            DependencySetup.InitializeDependencySupport();
+            var terrain = new Terrain();
+            var drawMap = new DrawMapViewModel(app.Settings, terrain, App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(),
+                App.Null<MvvmCross.Plugins.Location.IMvxLocationWatcher>(), new ElevationGainWorkoutControlService(new RouteElevationService(terrain)),
+                new PreferenceResolver(app.Settings, app.Api), App.Null<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(), app.Api,
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), Mvx.Resolve<IFeatureFlagManager>());
+            // what the screen's view does when it is bound
+            Mvx.GetSingleton<INotifyChangedRegistrar>().InitializeNotifyChangeCallbacks(drawMap);
+            drawMap.IsMetric.Value = true;
+
+            // One point is no route yet: no distance, nothing to save.
+            drawMap.RoutePoints.Value = new List<LatLng> { new LatLng(47.000, 8.000) };
+            await Task.Delay(200);
+            Assert.Equal(0, drawMap.TotalDistance);
+            Assert.False(drawMap.SaveEnabled);
+
+            // Up a 90 m hill, along its top, and down again: about 1 km each way.
+            drawMap.RoutePoints.Value = new List<LatLng>
+            {
+                new LatLng(47.000, 8.000), new LatLng(47.009, 8.000), new LatLng(47.009, 8.013), new LatLng(47.000, 8.013)
+            };
+            for (int i = 0; i < 200 && !drawMap.SaveEnabled; i++)
+                await Task.Delay(50);
+
+            Assert.InRange(drawMap.TotalDistance, 2950, 3030);
+            Assert.Equal(90, drawMap.VerticalGain.Value, 3);
+            Assert.Equal(90, drawMap.DisplayedVerticalGain);
+            Assert.False(drawMap.WorkoutMetricsError.Value);
+            Assert.Equal(4, drawMap.RouteElevationPoints.Value.Count);
+            var inclines = drawMap.WorkoutControls.Value.Where(c => c.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.INCLINE).ToList();
+            Assert.True(inclines.First().Value > 8 && inclines.Last().Value < -8, string.Join(", ", inclines.Select(c => c.Value)));
+        }
+
+        /// <summary>The maps service's elevation lookup over a plain terrain: 10 m higher each 0.001 degree north
+        /// of 47; its other lookups find nothing.</summary>
+        class Terrain : IGoogleApiService, IGoogleApi
+        {
+            public IBlobCache Cache { get; } = new InMemoryBlobCache();
+            public IGoogleApi Service => this;
+            public string Key => "key";
+            public string Language => null;
+
+            public Task<Elevation> Elevation(string locations, string key) => Task.FromResult(new Elevation
+            {
+                Status = BaseGoogleDataObject.ResponseStatusType.OK,
+                Results = locations.Split('|').Select(p => p.Split(',').Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray())
+                    .Select(p => new ElevationResults { Location = new LatLng(p[0], p[1]), Elevation = Math.Round((p[0] - 47) * 10000, 6) }).ToList(),
+            });
+
+            public Task<PlaceAutoComplete> PlaceAutoComplete(string input, string key, string language = null) => Task.FromResult<PlaceAutoComplete>(null);
+            public Task<Geocode> ReverseGeocode(string latlng, string key, string language = null) => Task.FromResult<Geocode>(null);
+            public Task<Geocode> GeocodeByPlaceId(string placeId, string key, string language = null) => Task.FromResult<Geocode>(null);
+            public Task<Directions> Directions(string origin, string destination, string mode, string key, string language = null) => Task.FromResult<Directions>(null);
+        }
+    }
+}
