@@ -158,6 +158,7 @@ namespace Wolf.Core
             Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://cms.api.brightcove.com"));
             Mvx.RegisterSingleton<IBrightcoveMetricsService>(new BrightcoveMetricsService(CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://metrics.brightcove.com/v2"));
             Mvx.LazyConstructAndRegisterSingleton<IFileDownloaderFactory, FileDownloaderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<IVideoDownloadCache>(() => new VideoDownloadCache(Mvx.Resolve<IFileDownloaderFactory>(), fenrevioApi, string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<IPreferenceResolver, PreferenceResolver>();
             Mvx.RegisterType<IRouteElevationService, RouteElevationService>();
             Mvx.RegisterType<IElevationGainWorkoutControlService, ElevationGainWorkoutControlService>();
@@ -206,6 +207,53 @@ namespace Wolf.Core
 
             Mvx.ConstructAndRegisterSingleton<IProgramWorkoutManager, ProgramWorkoutManager>();
 
+            // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();
+            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
+            // update files are kept in the app's local storage
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
+            Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
+            Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Api.IWorkoutApiService, Services.Api.WorkoutApiService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Dashboard.INoWifiDashboardService, Services.Dashboard.NoWifiDashboardService>();
+            Mvx.LazyConstructAndRegisterSingleton<IAchievementStatsService, AchievementStatsService>();
+            Mvx.LazyConstructAndRegisterSingleton<IModalityChangeService, ModalityChangeService>();
+            Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
+            Mvx.LazyConstructAndRegisterSingleton<IStartManualWorkoutService, StartManualWorkoutService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.LockPin.ILockPinService, Services.LockPin.LockPinService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.MainThread.IMainThreadService, Services.MainThread.MainThreadService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsToActivityLogTranslator, Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IActivityLogRepository, Services.PostWorkout.ActivityLogRepository>();
+            Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitorResolver, FailedUploadMonitorResolver>();
+            Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitor>(() => Mvx.Resolve<IFailedUploadMonitorResolver>().WolfGenerated);
+            Mvx.LazyConstructAndRegisterSingleton<IRecentActivityLogMonitor, RecentActivityLogMonitor>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Refreshing.INeedsRefreshService, Services.Refreshing.NeedsRefreshService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.Theming.IThemeService, Services.Theming.ThemeService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Webview.IWebviewSettings, Source.Services.Webview.WebviewSettings>();
+            Mvx.LazyConstructAndRegisterSingleton<WebView.IWebviewHolderFactory, WebView.WebviewHolderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUrlParameterService, Services.WebView.WebViewUrlParameterService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUserInfoProvider, Services.WebView.WebViewUserInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewRecentActivityLogProvider, Services.WebView.WebViewRecentActivityLogProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IAchievementStatsProvider, Services.WebView.AchievementStatsProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewConsoleInfoProvider, Services.WebView.WebViewConsoleInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiInfoProvider, Services.WebView.WebViewApiInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDeviceInfoProvider, Services.WebView.WebViewDeviceInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewFeatureFlagProvider, Services.WebView.WebViewFeatureFlagProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewAppInfoProvider, Services.WebView.WebViewAppInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
+            Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
+            // The screensaver runs on built-in consoles only
+            if (localSettings.IsBuiltIn)
+                Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
+            else
+                Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, EmptyScreenSaverHandler>();
+
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");
             Mvx.ConstructAndRegisterSingleton<IUploadWorkoutLogsService, UploadWorkoutLogsService>();
             Mvx.ConstructAndRegisterSingleton<Services.UploadWorkoutLogs.IUploadWorkoutLogsService, Services.UploadWorkoutLogs.UploadWorkoutLogsService>();
@@ -220,6 +268,9 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
+            Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,
+                Mvx.Resolve<ICurrentConsoleService>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             return localSettings;
         }
 
@@ -297,9 +348,13 @@ namespace Wolf.Core
             if (!Mvx.Resolve<ILocalSettings>().IsBuiltIn)
             {
                 Mvx.LazyConstructAndRegisterSingleton<IBleConsoleService, BleConsoleService>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleTcpConnectionService, BleTcpConnectionService>();
+                Mvx.LazyConstructAndRegisterSingleton<Services.BleOnboarding.IBleOnboardingScanningService, Services.BleOnboarding.BleOnboardingScanningService>();
+                Mvx.LazyConstructAndRegisterSingleton<Services.BleOnboarding.IBleOnboardingConnectingService, Services.BleOnboarding.BleOnboardingConnectingService>();
                 Mvx.LazyConstructAndRegisterSingleton<IDfuConnectionService, DfuConnectionService>();
                 Mvx.LazyConstructAndRegisterSingleton<IBleMachineDisconnect, BleMachineDisconnect>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareCreator, BleFirmwareCreator>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleFirmwareUpdaterFactory, BleFirmwareUpdaterFactory>();
                 Mvx.LazyConstructAndRegisterSingleton<IUpdater, BleUpdaterService>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareFactoryService, FirmwareFactoryService>();
 
