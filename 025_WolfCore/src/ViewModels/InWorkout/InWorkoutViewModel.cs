@@ -38,11 +38,15 @@ using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
 using Pelrenia.Core.Ble.Service;
 using Shire.Core.Hollywood;
 using Pelrenia.Core.Util;
+using Shire.Core.Services.InAppNotifications;
+using Wolf.Core.Ble.ConnectedBluetoothAccessories;
+using Wolf.Core.ViewModels.InWorkout.Notifications;
+using Wolf.Core.ViewModels.InWorkout.Widgets;
 using ConsoleState = Pelrenia.Core.Console.ConsoleState;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {
-    public class InWorkoutViewModel : BaseViewModel, ISingletonScreen
+    public partial class InWorkoutViewModel : BaseViewModel, ISingletonScreen
     {
         protected int BleReconnectTimeoutSeconds = 600;
         private CancellationTokenSource reconnectCountdownCTS;
@@ -123,6 +127,18 @@ namespace Wolf.Core.ViewModels.InWorkout
                 this.VideoService.PreBufferedVideoPlayer.AudioSourceConnectedOption = AudioSourceChangeOption.Resume;
                 this.VideoService.PreBufferedVideoPlayer.AudioSourceDisconnectedOption = AudioSourceChangeOption.Resume;
             }
+
+            Mvx.TryResolve(out this.workoutFeatureService);
+            Mvx.TryResolve(out this.developerSettings);
+            Mvx.TryResolve(out this.mediaSettings);
+            Mvx.TryResolve(out this.closedCaptionsSettings);
+            Mvx.TryResolve(out this.closedCaptionsMonitoringService);
+            this.widgetManager = Mvx.IocConstruct<WidgetManager>();
+            Mvx.TryResolve(out IInAppNotificationService notificationService);
+            this.FollowMessageViewModel = new FollowMessageViewModel(notificationService, this.workoutFeatureService,
+                localSettings.WorkoutContainer?.WorkoutRunner, this.IsVideoWorkout);
+            if (Mvx.TryResolve(out IConnectedBluetoothAccessories connectedBluetoothAccessories))
+                this.BluetoothButtonViewModel = new BluetoothAccessoriesButtonViewModel(localSettings, connectedBluetoothAccessories);
         }
 
         private void HandleVideoBufferStatusChange(VideoBufferMonitoringService.VideoBufferingStatus status)
@@ -285,6 +301,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                             // screen rather than the dashboard.
                             this.workoutEntered = true;
                             this.cooldownEntered = true;
+                            this.CooldownEntered.Value = true;
 
                             Log.Trace("Workout", "enteredCoolDownSub finished");
                         });
@@ -320,6 +337,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                         this.UpdateWorkoutMode(new StateChange(default(ConsoleState), ConsoleState.UserPaused));
                 }
 
+                this.InitWidgets();
                 this.ScanForHeartRateMonitor();
                 this.SetupBLERecoveryIfBLE();
 
@@ -864,6 +882,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             var workout = this.localSettings.WorkoutContainer;
             var console = this.localSettings.Console;
             this.WorkoutMode.Value = change.Current;
+            this.ConsoleStateChanged?.Invoke(this, new ConsoleStateEventArgs(change.Current));
             // Pause override is enabled only while the state is Running. Every other state turns
             // it off.
             console.PauseOverrideEnabled = this.PauseOverrideSupported
@@ -941,6 +960,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             }
 
             this.CleanUpSubscribers();
+            this.CleanUpWidgets();
 
             this.reconnectCountdownCTS?.Cancel();
 
@@ -1001,6 +1021,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             base.DoClose();
             this.VideoService?.Cleanup();
+            this.whenVideoServiceCleaned.OnNext(true);
         }
         private void CleanUpSubscribers()
         {
@@ -1092,6 +1113,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             }
             navigatedAway = true;
 
+            this.UploadingLogsAndCleaningWorkout.Value = workoutEntered;
             await Services.WorkoutContainer.RecoveryStateManager.ClearRecoveryInfo();
 
             CleanUp();

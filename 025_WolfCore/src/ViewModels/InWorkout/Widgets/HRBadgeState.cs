@@ -19,5 +19,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets {
         NotFound,
         Disconnected,
         ActivePulseOn,
+        NotConnected,
+        Error,
     }
 }
