@@ -41,7 +41,7 @@ namespace Wolf.Android
         {
             axis.TextSize = 14.0f;
             axis.TextColor = Colors.Named575A5C.ToNative();
-            axis.Typeface = FenrevioTypeface.GetCustomTypeface();
+            axis.Typeface = FenrevioTypeface.GetCustomTypeface(FenrevioTypeface.Type.ProximaRegular);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Wolf.Android
         {
             axis.TextSize = 14.0f;
             axis.TextColor = color;
-            axis.Typeface = FenrevioTypeface.GetCustomTypeface();
+            axis.Typeface = FenrevioTypeface.GetCustomTypeface(FenrevioTypeface.Type.ProximaRegular);
         }
 
         /// <summary>

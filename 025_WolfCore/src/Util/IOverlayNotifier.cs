@@ -15,5 +15,7 @@ namespace Wolf.Core.Util {
         Pause,
         Volume,
         Music,
+        Slider,
+        FullScreenIntro,
     }
 }

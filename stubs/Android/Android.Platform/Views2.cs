@@ -50,7 +50,7 @@ namespace Android.Views
 		public static MotionEvent Obtain (long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
 			=> new MotionEvent (x, y) { action = action };
 
-		public MotionEventActions Action => action;
+		public MotionEventActions Action { get => action; set => action = value; }
 		public MotionEventActions ActionMasked => action & MotionEventActions.Mask;
 		public float RawX => GetX ();
 		public float RawY => GetY ();

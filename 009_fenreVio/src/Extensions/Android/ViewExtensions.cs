@@ -60,5 +60,23 @@ namespace fenreVio.Extensions.Android
             return Math.Abs(upEvent.GetX() - downEvent.GetX()) <= touchSlop
                 && Math.Abs(upEvent.GetY() - downEvent.GetY()) <= touchSlop;
         }
+
+        /// <summary>
+        /// Whether a gesture both started and ended on the view: the screen points of the first and the last touch lie
+        /// within the view's bounds on screen.
+        /// </summary>
+        public static bool ContainsStartAndEndTouch(this View view, MotionEvent start, MotionEvent end)
+        {
+            if (view == null || start == null || end == null)
+            {
+                return false;
+            }
+
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            bool Contains(MotionEvent e) => e.RawX >= location[0] && e.RawX <= location[0] + view.Width
+                && e.RawY >= location[1] && e.RawY <= location[1] + view.Height;
+            return Contains(start) && Contains(end);
+        }
     }
 }

@@ -154,7 +154,7 @@ namespace Wolf.Android.Views.InWorkout
 
             textView = view.FindViewById<FenrevioTextView>(Resource.Id.captionsTV);
 
-            var isStrengthMirror = ViewModel.IsStrengthMirror;
+            var isStrengthMirror = (ViewModel as InWorkoutViewModel)?.IsStrengthMirror == true;
             Log.Trace(LogTag, $"{nameof(isStrengthMirror)} - {isStrengthMirror}");
             // Strength mirror keeps the guidelines and text size from the layout as they stand.
             if (!isStrengthMirror)

@@ -153,7 +153,7 @@ namespace Wolf.Android.Views.InWorkout
 			CreateViewBindings(this);
 		}
 
-		private void CreateViewBindings(MvvmCross.Platform.Core.IMvxApplicable view)
+		private void CreateViewBindings(InWorkoutFabView view)
 		{
 			var set = this.CreateBindingSet<InWorkoutFabView, InWorkoutViewModel>();
 			set.Bind<FabNavCircleButton>(statsButton.NavigationButton)

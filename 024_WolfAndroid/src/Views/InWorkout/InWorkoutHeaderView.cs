@@ -15,6 +15,7 @@ using MvvmCross.Platform;
 using Shire.Android.Util;
 using Shire.Core.ShireMvx;
 using Wolf.Android.Adapters;
+using Wolf.Android.Controls;
 using Wolf.Android.Views.InWorkout.Header.Pages;
 using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout;
@@ -101,7 +102,7 @@ namespace Wolf.Android.Views.InWorkout
             {
                 // Distinct keeps one page per type, so PageTypes indexes line up with adapter
                 // positions and IndexOf finds the single Stats page.
-                var fragmentInfos = ViewModel.HeaderPages.Value.Distinct().Select(screenType =>
+                var fragmentInfos = ViewModel.HeaderPages.Distinct().Select(screenType =>
                 {
                     PageTypes.Add(screenType);
                     return CreatePage(screenType);

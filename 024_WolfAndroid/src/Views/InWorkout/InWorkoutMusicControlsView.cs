@@ -27,7 +27,7 @@ using static Android.Widget.SeekBar;
 
 namespace Wolf.Android.Views.InWorkout
 {
-    [Platform(FormFactorType.Tablet, typeof(InWorkoutMusicControlsViewModel))]
+    [Platform(PlatformAttribute.FormFactorType.Tablet, typeof(InWorkoutMusicControlsViewModel))]
     public class InWorkoutMusicControlsView : BaseDialogFragment<InWorkoutMusicControlsViewModel>
     {
         StaticFeedFmWidget staticFeedFmWidget;

@@ -32,7 +32,6 @@ using Wolf.Core;
 using fenreVio.Collections;
 using fenreVio.Extensions;
 using Debug = System.Diagnostics.Debug;
-using ServiceDescription = Wolf.Core.Workout.ServiceDescription;
 using Shire.Android.Controls;
 using Wolf.Core.ViewModels.Onboarding;
 using fenreVio.Logger;
@@ -299,7 +298,7 @@ namespace Wolf.Android.Views.InWorkout {
                         // keeps its old value, and the token is left for the next setter call.
                         _followWorkoutButtonVisible = value;
                         followWorkoutAnimCts = null;
-                    } catch (OperationCanceledException) {
+                    } catch (System.OperationCanceledException) {
                         //do nothing, if the animation had to be cancelled,
                         //the object that cancelled it should have taken care of the toggle animation as well
                     } catch (NullReferenceException e) {
@@ -356,7 +355,7 @@ namespace Wolf.Android.Views.InWorkout {
                         // Cancelling the previous token stops an unfinished fade so two fades
                         // never fight over the badge alpha.
                         animationActivePulseBadCts?.Cancel();
-                    } catch (OperationCanceledException) {
+                    } catch (System.OperationCanceledException) {
                         // Do nothing, ok with it. There is an issue how .cancel() is called and breaks cancellation lol, silent dump
                     }
                     animationActivePulseBadCts = new CancellationTokenSource();

@@ -41,7 +41,6 @@ using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 using Wolf.Core.WebView;
 using RelativeLayout = AndroidX.ConstraintLayout.Widget.ConstraintLayout;
-using ShireColor = Shire.Core.Trackers.UI.Color;
 using Uri = Android.Net.Uri;
 using System.Timers;
 using Shire.Android.Controls;
@@ -355,9 +354,9 @@ namespace Wolf.Android.Views.InWorkout
 
 			// The notifier is told that the slider, pause and intro overlays are closed, so no
 			// overlay is left marked as showing after the screen is gone.
-			overlayNotifier?.SetIsShowing(OverlayType.Slider, false);
-			overlayNotifier?.SetIsShowing(OverlayType.Pause, false);
-			overlayNotifier?.SetIsShowing(OverlayType.FullScreenIntro, false);
+			overlayNotifier?.SetIsShowing(Wolf.Core.Util.OverlayType.Slider, false);
+			overlayNotifier?.SetIsShowing(Wolf.Core.Util.OverlayType.Pause, false);
+			overlayNotifier?.SetIsShowing(Wolf.Core.Util.OverlayType.FullScreenIntro, false);
 
 			// Pending lazy inflations are dropped so none of them runs against views that have
 			// already been released.
@@ -638,18 +637,18 @@ namespace Wolf.Android.Views.InWorkout
         private void BindErrorMessages()
         {
             bindingSet.Bind<InWorkoutView>(this)
-                .For(v => v.Message)
+                .For("Message")
                 .To<InWorkoutViewModel>(vm => vm.ConnectedToHeartRateMonitor)
                 .OneWay()
                 .WithConversion<ErrorBoolToMessageValueConverter>(Wolf.Core.Resources.AppStrings.heart_rate_connected);
 
             bindingSet.Bind<InWorkoutView>(this)
-                .For(v => v.Message)
+                .For("Message")
                 .To<InWorkoutViewModel>(vm => vm.ErrorRunningWorkout)
                 .WithConversion<ErrorBoolToMessageValueConverter>(Wolf.Core.Resources.AppStrings.running_workout_error);
 
             bindingSet.Bind<InWorkoutView>(this)
-                .For(v => v.Message)
+                .For("Message")
                 .To<InWorkoutViewModel>(vm => vm.ErrorStartingWorkout)
                 .WithConversion<ErrorBoolToMessageValueConverter>(Wolf.Core.Resources.AppStrings.start_workout_error);
         }

@@ -21,6 +21,7 @@ using Wolf.Android.Music.FeedFm;
 using Wolf.Android.Views.InWorkout.Leaderboard;
 using Wolf.Core.Services.Leaderboard;
 using Wolf.Core.ViewModels.InWorkout;
+using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 
 namespace Wolf.Android.Views.InWorkout

@@ -46,12 +46,11 @@ using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.ViewModels.InWorkout.Debug;
 using Wolf.Core.ViewModels.InWorkout.Header;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
-using Wolf.Core.ViewModels.InWorkout.Hud;
+using Wolf.Core.ViewModels.InWorkout.HUD;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
 using Wolf.Core.ViewModels.InWorkout.Notifications;
 using Wolf.Core.ViewModels.InWorkout.Pages;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
-using Orientation = Wolf.Core.Orientation;
 
 namespace Wolf.Android.Views.InWorkout;
 
@@ -303,7 +302,7 @@ public partial class InWorkoutView
             // SliderTouched must not touch views directly.
             leftSliderTouchedSub = leftSlider.WhenSliderTouched
                 .ObserveOn(System.Reactive.Concurrency.NewThreadScheduler.Default)
-                .SubscribeWithErrorLogging((_) => { ViewModel.SliderTouched(leftSlider.SliderModel); });
+                .SubscribeWithErrorLogging((_) => { ViewModel.SliderTouched(leftSlider.SliderModel.MetricType); });
         }
 
         if (viewModel.RightSliderModel != null) {
@@ -326,7 +325,7 @@ public partial class InWorkoutView
             rightSlider.CurrentValueChanged += SliderControlValueChanged;
             rightSliderTouchedSub = rightSlider.WhenSliderTouched
                 .ObserveOn(System.Reactive.Concurrency.NewThreadScheduler.Default)
-                .SubscribeWithErrorLogging((_) => { ViewModel.SliderTouched(rightSlider.SliderModel); });
+                .SubscribeWithErrorLogging((_) => { ViewModel.SliderTouched(rightSlider.SliderModel.MetricType); });
         }
 
         fluentBindingDescription.Apply();

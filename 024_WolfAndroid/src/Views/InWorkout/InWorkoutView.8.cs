@@ -331,7 +331,7 @@ namespace Wolf.Android.Views.InWorkout
             bindingSet.Apply();
         }
         
-        private void SetupLeaderboard()
+        private void AttachLeaderboardWebview()
         {
             if(leaderboardAnalytics is null)
             {

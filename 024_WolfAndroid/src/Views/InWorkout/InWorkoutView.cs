@@ -34,6 +34,7 @@ using Wolf.Core.Music;
 using Wolf.Core.Resources;
 using Wolf.Core.Services.Leaderboard;
 using Wolf.Core.Util;
+using Shire.Core.Util.Extensions;
 using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.InWorkout.Notifications;

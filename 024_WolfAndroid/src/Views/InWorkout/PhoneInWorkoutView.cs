@@ -13,6 +13,7 @@ using Wolf.Android.Views.InWorkout.Hud;
 using Wolf.Android.Views.InWorkout.Pages;
 using Wolf.Core.Controls;
 using Wolf.Core.ViewModels.InWorkout;
+using Wolf.Core.Util;
 using Wolf.Core.ViewModels.InWorkout.Pages;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 using System;
@@ -380,7 +381,7 @@ namespace Wolf.Android.Views.InWorkout
            if (ViewModel?.WorkoutMode.Value != ConsoleState.Abort)
            {
                /* Video view */
-               CreateTargetFragment(typeof(InWorkoutStreamingVideoView).FullName, typeof(InWorkoutStreamingVideoViewModel).FullName, GetType().FullName, CreateParametersBundleFromIntent());
+               CreateTargetFragment(typeof(InWorkoutStreamingVideoView).FullName, typeof(Wolf.Core.Hollywood.InWorkoutStreamingVideoViewModel).FullName, GetType().FullName, CreateParametersBundleFromIntent());
                 StartVideoBackgroundService();
                // Any earlier subscription is disposed first, so a repeated setup never leaves two
                // handlers that would stop the service twice.
@@ -1022,7 +1023,7 @@ namespace Wolf.Android.Views.InWorkout
             if (MvvmCross.Platform.Mvx.TryResolve(out IDeviceInformation deviceInformation) &&
                     MvvmCross.Platform.Mvx.TryResolve(out ICurrentConsoleService currentConsoleService))
             {
-                isClubFlag = currentConsoleService.Console?.ConsoleInfo?.IsClub == true && deviceInformation.IsBuiltIn == false;
+                isClubFlag = currentConsoleService.Console?.ConsoleInfo?.IsClubUnit == true && deviceInformation.IsBuiltIn == false;
             }
 
             if (isClubFlag)

@@ -245,7 +245,7 @@ namespace Wolf.Android.Views.InWorkout
             base.Dispose(disposing);
         }
 
-        private void ShiftView(View view, float finalTranslation, bool viewShiftedLeft, bool isAnimated, bool runEndAction = false)
+        private void ShiftView(View view, float finalTranslation, bool viewShiftedLeft, bool isAnimated = false, bool runEndAction = false)
         {
             // Animation end actions can still fire after disposal, so every shift is dropped once
             // disposed.

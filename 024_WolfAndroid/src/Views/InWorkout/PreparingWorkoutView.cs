@@ -137,7 +137,7 @@ namespace Wolf.Android.Views.InWorkout
                 .WhenAppEnteredBackground
                 .SubscribeWithErrorLogging(_ =>
                 {
-                    ViewModel.OnAppBackgrounded();
+                    ViewModel.OnAppBackground();
                 });
 
             onForegrounded = backgroundHandler
@@ -177,7 +177,7 @@ namespace Wolf.Android.Views.InWorkout
             // Back only acts while the exit button is meant to be visible; at other times the
             // press is swallowed and base.OnBackPressed is never called, so the activity stays
             // open.
-            if (ViewModel.ShowBackButton.Value)
+            if (ViewModel.ShowBackButton)
             {
                 ViewModel.GoBack.SafeExecute();
             }

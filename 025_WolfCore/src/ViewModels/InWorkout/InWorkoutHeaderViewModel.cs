@@ -4,6 +4,7 @@ using Wolf.Core.Services;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.Util;
 using Shire.Core.Hollywood;
+using Shire.Core.Api.FenreVio.DataObjects;
 
 namespace Wolf.Core.ViewModels.InWorkout {
     public class InWorkoutHeaderViewModel : BaseViewModel {
@@ -19,6 +20,9 @@ namespace Wolf.Core.ViewModels.InWorkout {
         public readonly BooleanCycle VolumeScreenAvailable;
 
         public List<InWorkoutHeaderHudType> HeaderPages { get; }
+
+        /// <summary>A strength workout has one header page: the view shows no page arrows.</summary>
+        public bool IsInStrengthWorkout => workoutContainer?.Workout?.IsStrengthWorkout() == true;
 
         public InWorkoutHeaderViewModel(ILocalSettings localSettings, IVideoService videoService = null) : base(localSettings) {
             this.videoService = videoService;            

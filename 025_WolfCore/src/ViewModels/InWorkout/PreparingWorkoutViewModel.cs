@@ -781,6 +781,17 @@ namespace Wolf.Core.ViewModels.InWorkout
                 OnError(AppStrings.start_workout_error);
         }
 
+        /// <summary>
+        /// The screen's foreground handler: the preparations restart on a new instance of this screen, so this one is
+        /// done (true) unless nothing could be restarted and the error is shown here.
+        /// </summary>
+        public Task<bool> OnAppForegrounded()
+        {
+            var restarted = cachedNavObj != null;
+            OnAppForeground();
+            return Task.FromResult(restarted);
+        }
+
         private void DisposeWorkoutStarted()
         {
             workoutStarted?.Dispose();

@@ -109,6 +109,12 @@ namespace MvvmCross.Binding.BindingContext
             return this;
         }
 
+        public MvxFluentBindingDescription<TTarget, TSource> WithConversion<TValueConverter>(object converterParameter = null)
+            where TValueConverter : IMvxValueConverter, new()
+        {
+            return WithConversion(new TValueConverter(), converterParameter);
+        }
+
         public MvxFluentBindingDescription<TTarget, TSource> WithConversion(string valueConverterName, object converterParameter = null)
         {
             converterName = valueConverterName;

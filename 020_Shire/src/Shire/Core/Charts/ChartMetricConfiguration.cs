@@ -67,6 +67,8 @@ namespace Shire.Core.Charts
         public bool ShowCurrentValue { get; set; }
         public ChartRenderType RenderStyle { get; set; }
 
+        public bool IsPredictedLine => Metric.ToString().StartsWith("Predicted", StringComparison.Ordinal);
+
         public bool IsGoalBased
         {
             get

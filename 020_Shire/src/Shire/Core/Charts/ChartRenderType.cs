@@ -7,7 +7,8 @@ namespace Shire.Core.Charts
 	{
 		Linear,
 		Stepped,
-		Filled
+		Filled,
+		Default = Linear
 	}
 
 }

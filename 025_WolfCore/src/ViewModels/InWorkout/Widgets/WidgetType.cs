@@ -20,5 +20,6 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets {
         ClosedCaptions,
         HeartRateTargetWidget = HRTarget, HeartRateZonesWidget = HRMyZones, FabPlayButton = FAB, CoachingNotification = Notification, InAppNotification = Notification,
         DashboardInfo,
+        NotificationContainer,
     }
 }
