@@ -1,5 +1,6 @@
 using System;
 using Android.Content;
+using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
 using Android.Widget;
@@ -40,6 +41,21 @@ namespace Shire.Android.Controls
                 SetImageResource(value);
             }
         }
+
+        /// <summary>
+        /// The colour the image is tinted with (the image's own colours are replaced by it).
+        /// </summary>
+        public Color TintColor
+        {
+            get => tintColor;
+            set
+            {
+                tintColor = value;
+                SetColorFilter(value);
+            }
+        }
+
+        private Color tintColor;
 
         public override void SetImageResource(int resId)
         {

@@ -60,5 +60,21 @@ namespace fenreVio.Extensions.Android
             return Math.Abs(upEvent.GetX() - downEvent.GetX()) <= touchSlop
                 && Math.Abs(upEvent.GetY() - downEvent.GetY()) <= touchSlop;
         }
+
+        /// <summary>
+        /// Whether a touch's start and end (screen coordinates) both fall inside the view's area on screen.
+        /// </summary>
+        public static bool ContainsStartAndEndTouch(this View view, MotionEvent start, MotionEvent end)
+        {
+            if (start == null || end == null)
+            {
+                return false;
+            }
+
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            var area = new global::Android.Graphics.Rect(location[0], location[1], location[0] + view.Width, location[1] + view.Height);
+            return area.Contains((int)start.RawX, (int)start.RawY) && area.Contains((int)end.RawX, (int)end.RawY);
+        }
     }
 }

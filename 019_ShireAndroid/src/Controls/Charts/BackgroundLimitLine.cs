@@ -15,6 +15,8 @@ namespace Shire.Android.Controls.Charts
 
         public Color BackgroundColor { get; set; } = Color.Transparent;
 
+        public Color BorderColor { get; set; } = Color.Transparent;
+
         public float PaddingHorizontal { get; set; }
 
         public float PaddingVertical { get; set; }

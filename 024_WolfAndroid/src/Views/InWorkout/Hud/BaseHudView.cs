@@ -2,6 +2,7 @@ using Android.OS;
 using Android.Views;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using Wolf.Core.ViewModels.InWorkout.Hud;
+using Wolf.Core.ViewModels.InWorkout.HUD;
 using fenreVio.Logger;
 
 namespace Wolf.Android.Views.InWorkout.Hud

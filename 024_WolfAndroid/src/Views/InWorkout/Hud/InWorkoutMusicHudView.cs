@@ -1,6 +1,7 @@
 using Android.OS;
 using Android.Views;
 using Wolf.Core.ViewModels.InWorkout.Hud;
+using Wolf.Core.ViewModels.InWorkout.HUD;
 
 namespace Wolf.Android.Views.InWorkout.Hud
 {

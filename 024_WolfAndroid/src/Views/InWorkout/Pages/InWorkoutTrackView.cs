@@ -72,10 +72,10 @@ namespace Wolf.Android.Views.InWorkout.Pages
             // A false Visible hides the lap and time metrics completely (Gone rather than
             // Invisible), so they take up no space.
             var converter = new VisibilityGoneValueConverter(false);
-            set.Bind(_lapsMetric.Label).For(x => x.Visibility).To(vm => vm.Visible).WithConversion(converter);
-            set.Bind(_lapsMetric.Value).For(x => x.Visibility).To(vm => vm.Visible).WithConversion(converter);
-            set.Bind(_timeMetric.Label).For(x => x.Visibility).To(vm => vm.Visible).WithConversion(converter);
-            set.Bind(_timeMetric.Value).For(x => x.Visibility).To(vm => vm.Visible).WithConversion(converter);
+            set.Bind(_lapsMetric.Label).For(x => x.Visibility).To(vm => vm.PageIsVisible).WithConversion(converter);
+            set.Bind(_lapsMetric.Value).For(x => x.Visibility).To(vm => vm.PageIsVisible).WithConversion(converter);
+            set.Bind(_timeMetric.Label).For(x => x.Visibility).To(vm => vm.PageIsVisible).WithConversion(converter);
+            set.Bind(_timeMetric.Value).For(x => x.Visibility).To(vm => vm.PageIsVisible).WithConversion(converter);
 
             _timeMetric.Label.Text = AppStrings.flipper_lap_time.ToUpper();
             _lapsMetric.Label.Text = AppStrings.lap.ToUpper();

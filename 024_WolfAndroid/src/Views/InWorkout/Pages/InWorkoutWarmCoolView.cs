@@ -188,7 +188,7 @@ namespace Wolf.Android.Views.InWorkout.Pages
                 ViewModel.BindingCtsToken.ThrowIfCancellationRequested();
                 ViewModel.StartupNotification();
             }
-            catch (OperationCanceledException)
+            catch (System.OperationCanceledException)
             {
             }
         }

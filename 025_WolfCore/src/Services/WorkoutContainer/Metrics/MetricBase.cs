@@ -109,6 +109,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
         public virtual bool IsGoalBased { get { return false; } }
         public virtual bool HideWhenTimeBased { get { return false; } }
         public virtual bool HideWhenDistanceBased { get { return false; } }
+        /// <summary> Left off the flippers once the workout is in its cool-down (the interval metrics). </summary>
+        public virtual bool HideInCoolDown { get { return false; } }
         public virtual bool RequiresKph { get { return false; } }
         public virtual bool RequiresIncline { get { return false; } }
         public virtual bool RequiresVerticalGain { get { return false; } }
@@ -117,6 +119,10 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
         public virtual bool RequiresGear { get { return false; } }
         public virtual bool RequiresHeartMonitor { get { return false; } }
         public virtual IList<BitField> RequiredBitFields { get { return null; } }
+        /// <summary>
+        /// The target shown under the value (none for a plain metric).
+        /// </summary>
+        public virtual string Target { get { return string.Empty; } }
         protected IDisposable isMetricSub, stateSub, completedSub, sub;
         protected abstract Shire.Core.FitPro.Console.MetricChange.MetricType MetricTarget { get; }
         protected virtual int DecimalDigits { get { return 2; } }

@@ -7,5 +7,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications {
         None,
         Up,
         Down,
+        Left,
+        Right,
     }
 }

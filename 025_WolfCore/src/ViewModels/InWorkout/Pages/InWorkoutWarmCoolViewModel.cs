@@ -1,10 +1,15 @@
 using System;
 using System.Reactive.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
+using MvvmCross.Platform;
+using Wolf.Core.Ble.ConnectedBluetoothAccessories;
+using Wolf.Core.ViewModels.BluetoothDevicePicker;
 using Shire.Core;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
@@ -38,6 +43,9 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
         readonly IDisposable stateSub;
         readonly IDisposable timeUpdatedSub;
         readonly IDisposable videoBufferStatusSub;
+        readonly IDisposable modalChangedSub;
+        readonly CancellationTokenSource bindingCts = new CancellationTokenSource();
+        readonly IInWorkoutWarmCoolUiService inWorkoutWarmCoolUiService;
 
         protected readonly IVideoService videoService;
         protected readonly IVideoBufferMonitoringService videoBufferService;
@@ -46,6 +54,40 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
         public string BufferingText => AppStrings.buffering_video_warmup;
 
         public ICommand Skip => new MvxCommand(DoSkip);
+
+        /// <summary>
+        /// Cancelled when the page is disposed, so a view bound late skips its startup work.
+        /// </summary>
+        public CancellationToken BindingCtsToken => bindingCts.Token;
+
+        /// <summary>
+        /// True while a warm-up/cool-down modal (the guest's weight entry) is open.
+        /// </summary>
+        public readonly INC<bool> IsModalVisible = new NC<bool>(false);
+
+        /// <summary>
+        /// The headphone / Bluetooth accessory button's state (count of connected accessories).
+        /// </summary>
+        public readonly BluetoothAccessoriesButtonViewModel BluetoothButtonViewModel;
+
+        /// <summary>
+        /// Built-in consoles pair their own headphones and accessories; other devices use their system's settings.
+        /// </summary>
+        public bool ShowBluetoothAccessoryButton => localSettings.IsBuiltIn;
+
+        public string AddWeightButtonText => AppStrings.settings_myprofile_weight.ToUpper();
+
+        /// <summary>
+        /// A guest on a club console (no signed-in user, so no stored weight) may enter a weight during the warm-up,
+        /// for the calories.
+        /// </summary>
+        [DependsOn(nameof(IsWarmup))]
+        public bool ShowWeightButton => IsWarmup.Value && IsBuiltInClubUnit
+                                        && Mvx.TryResolve(out fenreVio.Api.IFenrevioApiService fenrevioApi) && !fenrevioApi.HasLoggedInUser;
+
+        public ICommand ShowWeightDialog => new MvxCommand(DoShowWeightDialog);
+
+        public IMvxAsyncCommand ShowHeadphonePicker => new MvxAsyncCommand(DoShowHeadphonePicker);
 
         [DependsOn(nameof(IsWarmup))]
         public string HeaderText => IsWarmup.Value ? AppStrings.workout_begins_in : AppStrings.cooldown_great_work;
@@ -84,6 +126,18 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             this.videoBufferService = videoBufferService;
 
             IsBuiltIn.Value = localSettings?.IsBuiltIn ?? false;
+
+            if (Mvx.TryResolve(out IConnectedBluetoothAccessories connectedBluetoothAccessories))
+            {
+                BluetoothButtonViewModel = new BluetoothAccessoriesButtonViewModel(localSettings, connectedBluetoothAccessories);
+            }
+
+            if (Mvx.TryResolve(out inWorkoutWarmCoolUiService))
+            {
+                IsModalVisible.Value = inWorkoutWarmCoolUiService.CurrentModal != Modal.None;
+                modalChangedSub = inWorkoutWarmCoolUiService.WhenModalChanged
+                    .Subscribe(modal => IsModalVisible.Value = modal != Modal.None, ex => Log.Error("Workout", $"Error in {nameof(modalChangedSub)}", ex));
+            }
 
             var container = localSettings?.WorkoutContainer;
             if (container == null)
@@ -221,8 +275,46 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             }
         }
 
+        /// <summary>
+        /// Called once the view is bound: a guest who can enter a weight is asked for it at the start.
+        /// </summary>
+        public void StartupNotification()
+        {
+            if (ShowWeightButton && inWorkoutWarmCoolUiService?.CurrentModal == Modal.None)
+            {
+                DoShowWeightDialog();
+            }
+        }
+
+        void DoShowWeightDialog()
+        {
+            // The ui service closes the open modal; asking for the open one again only closes it.
+            if (inWorkoutWarmCoolUiService?.CloseChildModals(Modal.Weight) == true)
+            {
+                ShowViewModel<GuestWeightLogModalViewModel>();
+            }
+        }
+
+        async Task DoShowHeadphonePicker()
+        {
+            inWorkoutWarmCoolUiService?.CloseChildModals(Modal.None);
+            await Task.CompletedTask;
+
+            if (IsBuiltInClubUnit)
+            {
+                InWorkoutHeadphonePickerViewModel.Show(InWorkoutHeadphonePickerViewModel.OverlaySource.FromNone);
+            }
+            else
+            {
+                BluetoothDevicePickerViewModel.Show(BluetoothDevicePickerViewModel.OverlaySource.FromWarmCool);
+            }
+        }
+
         public override void Dispose()
         {
+            bindingCts.Cancel();
+            modalChangedSub?.Dispose();
+            BluetoothButtonViewModel?.Dispose();
             // Releases subscriptions after the base so no late callback can update a page that is
             // being torn down.
             base.Dispose();

@@ -54,7 +54,8 @@ namespace Shire.Core.Services.Howl
         [EnumMember(Value = "adaptive_resumed")]
         AdaptiveResumed,
         [EnumMember(Value = "adaptive_paused")]
-        AdaptivePaused
+        AdaptivePaused,
+        HowlResult
     }
 
 

@@ -26,6 +26,7 @@ using Wolf.Core.ViewModels.InWorkout;
 using Wolf.Core.ViewModels.InWorkout.Header.Pages;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
+using Splat;
 
 namespace Wolf.Android.Views.InWorkout.Header.Pages
 {
@@ -280,7 +281,7 @@ namespace Wolf.Android.Views.InWorkout.Header.Pages
 			
 			for (int i = 0; i < Math.Min(this.metricViews.Count, ViewModel.Metrics.Count); i++)
             {
-                if (this.metricViews[i] != null && ViewModel.Metrics[i] is RPM.RPMMetric)
+                if (this.metricViews[i] != null && ViewModel.Metrics[i] is Wolf.Core.Services.WorkoutContainer.Metrics.RPM.RPMMetric)
                 {
                     shouldShowTreadmill = true;
                 }
@@ -301,11 +302,11 @@ namespace Wolf.Android.Views.InWorkout.Header.Pages
                 {
                     this.metricViews[i].DrawPillLegend();
                     var metric = ViewModel.Metrics[i];
-					if(metric is Speed.SpeedMetric)
+					if(metric is Wolf.Core.Services.WorkoutContainer.Metrics.Speed.SpeedMetric)
                     {
                         var speedColor = ViewModel.ChartData.GetColorForChartGroup(ChartGroupType.Speed, ViewModel.CurrentTheme)?.ToNative() ?? global::Android.Graphics.Color.Gray;
                         this.metricViews[i].PillLegend.TintColor = speedColor;
-                    } else if (metric is Incline.InclineMetric)
+                    } else if (metric is Wolf.Core.Services.WorkoutContainer.Metrics.Incline.InclineMetric)
 		            {
 						var inclineColor = ViewModel.ChartData.GetColorForChartGroup(ChartGroupType.Incline, ViewModel.CurrentTheme)?.ToNative() ?? global::Android.Graphics.Color.Gray;
 		                this.metricViews[i].PillLegend.TintColor = inclineColor;

@@ -63,9 +63,9 @@ namespace Wolf.Android.Views.InWorkout.Header.Pages
             // The flippers get their metrics once, by direct assignment, so they keep the objects
             // the view model holds when the view is created; replacing those properties later will
             // not reach them.
-            tabletStatsFlipper1.Metric = ViewModel.MainMetric;
-            tabletStatsFlipper2.Metric = ViewModel.TopSubMetric;
-            tabletStatsFlipper3.Metric = ViewModel.BottomSubMetric;
+            tabletStatsFlipper1.Metric = ViewModel.MainMetric as Wolf.Core.Services.WorkoutContainer.Metrics.MetricBase;
+            tabletStatsFlipper2.Metric = ViewModel.TopSubMetric as Wolf.Core.Services.WorkoutContainer.Metrics.MetricBase;
+            tabletStatsFlipper3.Metric = ViewModel.BottomSubMetric as Wolf.Core.Services.WorkoutContainer.Metrics.MetricBase;
         }
 
         /// <summary>

@@ -88,7 +88,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
 
                     // Waits until the fragment's view exists, because callers use
                     // CoachingNotificationView.View straight afterwards.
-                    await this.CoachingNotificationView.WaitOnViewCreated.Task;
+                    await this.CoachingNotificationView.ViewCreated.Task;
                 }
             }
         }

@@ -22,6 +22,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 	public abstract class IntervalMetricBase : MetricBase
 	{
 		protected override int DecimalDigits => 1;
+		public override bool HideInCoolDown => true;
 		public double IntervalSize { get; }
 		public IntervalType IntervalTypeTarget { get; }
 

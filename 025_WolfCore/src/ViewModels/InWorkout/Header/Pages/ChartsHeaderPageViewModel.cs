@@ -26,6 +26,12 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
     public class ChartsHeaderPageViewModel : BaseHeaderPageViewModel
     {
         /// <summary>
+        /// The app's theme, for the chart legends' colours (light when no theme service is registered).
+        /// </summary>
+        public Wolf.Core.Services.Theming.Theme CurrentTheme =>
+            MvvmCross.Platform.Mvx.TryResolve(out Wolf.Core.Services.Theming.IThemeService themeService) ? themeService.AppTheme : Wolf.Core.Services.Theming.Theme.Light;
+
+        /// <summary>
         /// The metric1 config.
         /// </summary>
         public ChartMetricConfiguration Metric1Config;
@@ -340,7 +346,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
         /// Raises the view shown async event.
         /// </summary>
         /// <returns>The shown async.</returns>
-        async Task OnShownAsync()
+        public async Task OnShownAsync()
         {
             // Must finish before AssignMetricModel runs, since slot 1's scaler reads IsMetric.
             IsMetric.Value = await preferences.IsMetric ();

@@ -2,13 +2,19 @@ using System;
 using System.Collections.ObjectModel;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
+using System.Windows.Input;
 using fenreVio.Collections;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
+using MvvmCross.Platform;
+using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
+using Wolf.Core.Analytics;
 using Wolf.Core.Services;
 using Wolf.Core.Services.WorkoutContainer.Metrics;
+using Pelrenia.Core.Console;
 using Pelrenia.Core.DataObjects;
 using Pelrenia.Core.Util;
 
@@ -26,6 +32,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
         private IDisposable heartRateValueSub;
         private IDisposable handHeartRateValueSub;
         private IDisposable heartRateDisconnectSub;
+        private IDisposable coolDownSub;
 
         private bool isHeartRateMonitorConnected = false;
         private bool hasReceivedPulse = false;
@@ -42,6 +49,27 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
         public readonly ObservableCollection<IMetric> FlipperGroup5Metrics = new ObservableCollection<IMetric>();
 
         public readonly INC<bool> ConnectedToHeartRateMonitor = new NC<bool>();
+
+        /// <summary>
+        /// Whether the console is in its cool-down; the flippers hide the metrics marked to hide then.
+        /// </summary>
+        public readonly INC<bool> IsInCoolDown = new NC<bool>();
+
+        /// <summary>
+        /// Strength workouts take more space between the flippers.
+        /// </summary>
+        public bool IsInStrengthWorkout => localSettings.WorkoutContainer?.Workout?.IsStrengthWorkout() == true;
+
+        /// <summary>
+        /// A flipper moved from one metric to another: the flipper-metrics analytics time the metric now shown.
+        /// </summary>
+        public ICommand UpdateVisibleFlipperCommand => new MvxCommand<(IMetric, IMetric)>(update =>
+        {
+            if (Mvx.TryResolve(out IInWorkoutFlipperMetricsManager flipperMetricsManager))
+            {
+                flipperMetricsManager.UpdateVisibleMetric(update.Item1, update.Item2);
+            }
+        });
 
         #endregion
 
@@ -88,6 +116,10 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
             {
                 FlipperGroup5Metrics.Add(metric);
             });
+
+            IsInCoolDown.Value = container.Console.LatestBasicInfo?.CurrentState == ConsoleState.InCoolDown;
+            coolDownSub = container.Console.WhenStateChanged
+                .SubscribeWithErrorLogging(x => IsInCoolDown.Value = x.Current == ConsoleState.InCoolDown);
 
             // Hand-grip pulse comes from the console's metric changes, not from the heart-rate
             // helper.
@@ -178,6 +210,9 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
 
             heartRateDisconnectSub?.Dispose();
             heartRateDisconnectSub = null;
+
+            coolDownSub?.Dispose();
+            coolDownSub = null;
         }
         #endregion
     }
