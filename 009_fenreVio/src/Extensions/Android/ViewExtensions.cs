@@ -62,19 +62,21 @@ namespace fenreVio.Extensions.Android
         }
 
         /// <summary>
-        /// Whether a touch's start and end (screen coordinates) both fall inside the view's area on screen.
+        /// Whether a gesture both started and ended on the view: the screen points of the first and the last touch lie
+        /// within the view's bounds on screen.
         /// </summary>
         public static bool ContainsStartAndEndTouch(this View view, MotionEvent start, MotionEvent end)
         {
-            if (start == null || end == null)
+            if (view == null || start == null || end == null)
             {
                 return false;
             }
 
             var location = new int[2];
             view.GetLocationOnScreen(location);
-            var area = new global::Android.Graphics.Rect(location[0], location[1], location[0] + view.Width, location[1] + view.Height);
-            return area.Contains((int)start.RawX, (int)start.RawY) && area.Contains((int)end.RawX, (int)end.RawY);
+            bool Contains(MotionEvent e) => e.RawX >= location[0] && e.RawX <= location[0] + view.Width
+                && e.RawY >= location[1] && e.RawY <= location[1] + view.Height;
+            return Contains(start) && Contains(end);
         }
     }
 }
