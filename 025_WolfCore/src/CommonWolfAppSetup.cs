@@ -218,6 +218,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
+            Mvx.LazyConstructAndRegisterSingleton<ViewModels.InWorkout.Pages.IInWorkoutWarmCoolUiService, ViewModels.InWorkout.Pages.InWorkoutWarmCoolUiService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
             return localSettings;
