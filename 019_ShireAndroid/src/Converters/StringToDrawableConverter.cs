@@ -9,9 +9,9 @@ namespace Shire.Android.Converters
     /// A drawable's name (as the view model gives it) to its resource id in the app's package; 0 when there is no
     /// drawable of that name.
     /// </summary>
-    public class StringToDrawableConverter : MvxValueConverter<string, int>
+    public class StringToDrawableConverter : MvxValueConverter<string, int>, IDisposable
     {
-        readonly Context context;
+        Context context;
 
         public StringToDrawableConverter(Context context)
         {
@@ -24,5 +24,8 @@ namespace Shire.Android.Converters
                 return 0;
             return context.Resources.GetIdentifier(value, "drawable", context.PackageName);
         }
+
+        /// <summary>Drops the context, as the cells that own a converter do when they are disposed.</summary>
+        public void Dispose() => context = null;
     }
 }

@@ -204,7 +204,7 @@ namespace Wolf.Android.Controls
         #endregion
 
         #region Methods
-        private void Init(Context context, IAttributeSet attrs = null)
+        protected virtual void Init(Context context, IAttributeSet attrs = null)
 		{
 			var inflater = LayoutInflater.From(context);
 			// Inflating with attachToRoot true adds the layout children directly to this toolbar.

@@ -68,7 +68,7 @@ namespace Wolf.Android.Controls
                 // Without a back_button_icon attribute the icon from the inflated layout stays in
                 // place.
                 if (backButtonIcon != null)
-                    BackButtonImage.SetImageDrawable(backButtonIcon);
+                    BackButtonView.SetImageDrawable(backButtonIcon);
             }
             finally
             {

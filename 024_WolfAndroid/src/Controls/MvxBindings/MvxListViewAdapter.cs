@@ -34,6 +34,12 @@ namespace Wolf.Android.Controls.MvxBindings
             this.layoutResId = layoutResId;
         }
 
+        /// <summary>An adapter whose subclass sets its templates itself (ItemTemplateId, GetTemplateIdForPosition).</summary>
+        protected MvxListViewAdapter(Context context, IMvxAndroidBindingContext bindingContext)
+            : base(context, bindingContext)
+        {
+        }
+
         /// <summary>Makes the view of an item for the template id its position gave.</summary>
         protected abstract IMvxListItemView CreateViewBasedOnInfo(T dataContext, int templateId);
 

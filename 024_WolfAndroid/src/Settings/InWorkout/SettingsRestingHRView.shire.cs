@@ -11,6 +11,7 @@ namespace Wolf.Android.Settings.InWorkout
     using System.Linq;
     using Shire.Core.ShireMvx;
     using global::Android.OS;
+    using Wolf.Android.Converters;
 
     /// <summary>
     /// Registered only for the handheld form factor. Orientation, UI mode and screen size changes

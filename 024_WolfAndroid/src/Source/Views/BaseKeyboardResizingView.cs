@@ -1,5 +1,6 @@
 using Android.OS;
 using Android.Views;
+using fenreVio.Extensions.Android;
 using Wolf.Android.Views;
 using Wolf.Core.ViewModels;
 
@@ -16,6 +17,25 @@ namespace Wolf.Android.Source.Views
         {
             base.OnCreate(bundle);
             Window?.SetSoftInputMode(SoftInput.AdjustResize);
+        }
+
+        /// <summary>
+        /// The layout that shrinks above the keyboard; with dismissKeyboardOnTouch a touch on it (outside the
+        /// fields) hides the keyboard, and the touch goes on to the layout's own handlers.
+        /// </summary>
+        protected View RootLayout { get; private set; }
+
+        protected void SetRootLayout(int rootLayoutId, bool dismissKeyboardOnTouch)
+        {
+            RootLayout = FindViewById(rootLayoutId);
+            if (RootLayout != null && dismissKeyboardOnTouch)
+            {
+                RootLayout.Touch += (sender, e) =>
+                {
+                    this.DismissKeyboard();
+                    e.Handled = false;
+                };
+            }
         }
     }
 }

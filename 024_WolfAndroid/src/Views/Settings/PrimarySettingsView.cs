@@ -8,7 +8,7 @@ using MvvmCross.Binding.Droid.BindingContext;
 
 namespace Wolf.Android.Views.Settings
 {
-	public abstract class PrimarySettingsView<TViewModel> : Wolf.Android.Views.Settings.BaseActivity<TViewModel> where TViewModel : Wolf.Core.ViewModels.Settings.PrimarySettingsViewModel
+	public abstract class PrimarySettingsView<TViewModel> : Wolf.Android.Views.BaseActivity<TViewModel> where TViewModel : Wolf.Core.ViewModels.Settings.PrimarySettingsViewModel
 	{
 		#region Subviews
 

@@ -13,7 +13,7 @@ namespace Wolf.Android.Views.Settings
             | global::Android.Content.PM.ConfigChanges.Orientation) 
             | global::Android.Content.PM.ConfigChanges.UiMode) 
             | global::Android.Content.PM.ConfigChanges.ScreenSize)))]
-	public class SocialPostingView : Wolf.Android.Views.Settings.BaseActivity<Wolf.Core.ViewModels.Settings.MyProfile.SocialPostingViewModel>
+	public class SocialPostingView : Wolf.Android.Views.BaseActivity<Wolf.Core.ViewModels.Settings.MyProfile.SocialPostingViewModel>
 	{
 		#region Public View Methods
 

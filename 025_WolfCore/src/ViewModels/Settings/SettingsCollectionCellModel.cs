@@ -17,6 +17,11 @@ namespace Wolf.Core.ViewModels.Settings {
 
         public readonly INC<bool> ChangeHighlightColor = new NC<bool>();
 
+        /// <summary>The tag shown beside a row still in beta (hidden unless IsBeta).</summary>
+        public readonly INC<string> BetaText = new NC<string>();
+
+        public readonly INC<bool> IsBeta = new NC<bool>();
+
         /// <summary>
         /// The separator is hidden unless requested.
         /// </summary>

@@ -18,26 +18,32 @@ using Wolf.Core.ViewModels.Settings.ManageAccounts;
 using Wolf.Core.ViewModels.Settings.MyProfile;
 using Wolf.Core.ViewModels.Settings.SecretSettings;
 using Wolf.Core.ViewModels.Settings.Wifi;
+using Shire.Core.Services;
 
 namespace Wolf.Core.ViewModels.Settings
 {
-    public class SettingsViewModel : BaseViewModel {
-        private readonly IFenrevioApiService fenrevioApi;
-
-        private MultiClickSecretGesture secretEquipmentApi;
-
-        private bool isNavigating;
-
-        public readonly INCList<SettingsCollectionCellModel> AccountList = new NCList<SettingsCollectionCellModel>();
-
-        public readonly INCList<SettingsCollectionCellModel> EquipmentList = new NCList<SettingsCollectionCellModel>();
-
-        public readonly INCList<SettingsCollectionCellModel> AboutList = new NCList<SettingsCollectionCellModel>();
-
-        public SettingsViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi) : base(localSettings)
+    public class SettingsViewModel : PrimarySettingsViewModel {
+        /// <summary>
+        /// What the settings menu is for: a club's built-in console shows it as the support menu (no account
+        /// heading; the club owner's settings behind the gesture), any other console as the user's settings.
+        /// </summary>
+        public enum SettingsState
         {
-            this.fenrevioApi = fenrevioApi;
-            BuildSettingsCollections();
+            Standard,
+            Support
+        }
+
+        public SettingsState CurrentSettingsState => IsBuiltInClub ? SettingsState.Support : SettingsState.Standard;
+
+        public bool IsBuiltInClub => currentConsoleService?.IsBuiltinClub == true;
+
+        public IMvxCommand OpenClubOwnerSettings => new MvxCommand(() => ShowViewModel<ClubOwner.ClubOwnerSettingsViewModel>());
+
+        protected override bool FromClubOwnerSettings => false;
+
+        public SettingsViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, ICurrentConsoleService currentConsoleService) : base(localSettings, fenrevioApi, currentConsoleService)
+        {
+            BuildSettingsCollection();
         }
 
         public override async Task OnViewShown()
@@ -51,26 +57,12 @@ namespace Wolf.Core.ViewModels.Settings
             this.isNavigating = false;
         }
 
-        private void BuildSettingsCollections()
+        protected override void BuildSettingsCollection()
         {
+            base.BuildSettingsCollection();
             var hasLoggedIn = this.fenrevioApi.HasLoggedInUser;
 
             var account = new List<SettingsCollectionCellModel>();
-            Action secretClick = () =>
-            {
-                // Set before navigating so that further taps on the equipment info row are ignored
-                // until the screen is shown again.
-                this.isNavigating = true;
-                ShowViewModel<EquipmentInfoViewModel>();
-            };
-            Action secretDoubleClick = () =>
-            {
-                this.isNavigating = true;
-                ShowViewModel<SecretSettingsViewModel>();
-            };
-            // Equipment info opens only through this gesture, which receives both navigation
-            // actions and the number 10.
-            this.secretEquipmentApi = new MultiClickSecretGesture(secretClick, secretDoubleClick, 10);
             // Profile and account management rows are added only when a user is logged in when the
             // view model is built; logging in later does not add them.
             if (hasLoggedIn)
@@ -81,6 +73,15 @@ namespace Wolf.Core.ViewModels.Settings
             account.Add(new SettingsCollectionCellModel(AppStrings.settings_in_workout, "icn_exercise_line", new MvxCommand(DoOpenInWorkout)));
             this.AccountList.Value = account;
 
+            this.EquipmentList.Value = BuildEquipmentList();
+            var about = new List<SettingsCollectionCellModel> {
+                new SettingsCollectionCellModel(AppStrings.settings_legal, "icn_locked_line", new MvxCommand(DoOpenLegal), true)
+            };
+            this.AboutList.Value = about;
+        }
+
+        protected override IList<SettingsCollectionCellModel> BuildEquipmentList()
+        {
             var equipment = new List<SettingsCollectionCellModel> {
                 new SettingsCollectionCellModel(AppStrings.settings_equipment_info, "icn_info_circle_line", new MvxCommand(DoOpenEquipmentInfo), true),
                 new SettingsCollectionCellModel(AppStrings.settings_maintenance, "icn_maintenance_line", new MvxCommand(DoOpenMaintenance), true)
@@ -92,11 +93,7 @@ namespace Wolf.Core.ViewModels.Settings
                 equipment.Add(new SettingsCollectionCellModel(AppStrings.settings_wi_fi, "icn_wifi_line", new MvxCommand(DoOpenWifi)));
             }
 
-            this.EquipmentList.Value = equipment;
-            var about = new List<SettingsCollectionCellModel> {
-                new SettingsCollectionCellModel(AppStrings.settings_legal, "icn_locked_line", new MvxCommand(DoOpenLegal), true)
-            };
-            this.AboutList.Value = about;
+            return equipment;
         }
 
         private void DoOpenMyProfile()
@@ -114,31 +111,6 @@ namespace Wolf.Core.ViewModels.Settings
             ShowViewModel<InWorkout.SettingsInWorkoutViewModel>();
         }
 
-        private void DoOpenWifi()
-        {
-            ShowViewModel<SettingsWifiViewModel>();
-        }
-
-        private void DoOpenEquipmentInfo()
-        {
-            // While a navigation is in flight, taps are dropped instead of being counted by the
-            // gesture.
-            if (!this.isNavigating)
-            {
-                this.secretEquipmentApi.Update();
-            }
-        }
-
-        private void DoOpenEquipmentSettings()
-        {
-            ShowViewModel<EquipmentSettingsViewModel>();
-        }
-
-        private void DoOpenMaintenance()
-        {
-            ShowViewModel<MaintenanceViewModel>();
-        }
-
         private void DoOpenLegal()
         {
             ShowViewModel<LegalListViewModel>();
@@ -152,15 +124,9 @@ namespace Wolf.Core.ViewModels.Settings
             ShowViewModel<FeedbackViewModel>();
         }
 
-        public bool ShouldShowEnvironmentLabel
-        {
-            // Any environment whose name is not exactly "Prod" (case-sensitive) shows the label.
-            get { return !(this.fenrevioApi.Environment.Name.Equals("Prod")); }
-        }
-
         public string EnvironmentLabelText
         {
-            get { return $"Environment: {this.fenrevioApi.Environment.Name}"; }
+            get { return EnvironmentString; }
         }
     }
 }

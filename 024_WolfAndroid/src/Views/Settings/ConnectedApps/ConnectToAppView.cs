@@ -56,6 +56,18 @@ namespace Wolf.Android.Views.Settings.ConnectedApps
             DoBindingSet();
         }
 
+        /// <summary>
+        /// The toolbar: the connected apps' title, and its back button running the view model's back action.
+        /// </summary>
+        private void SetupToolbarBindingSet()
+        {
+            Toolbar.TitleText = Wolf.Core.Resources.AppStrings.settings_connected_apps;
+
+            var toolbarSet = this.CreateBindingSet<ConnectToAppView, ConnectToAppViewModel>();
+            toolbarSet.Bind(Toolbar.BackButtonView).For(MvxBindingHelpers.ClickEvent(Toolbar.BackButtonView)).To(vm => vm.BackButtonAction);
+            toolbarSet.Apply();
+        }
+
         private void DoBindingSet()
         {
             SetupToolbarBindingSet();

@@ -12,7 +12,6 @@ using Shire.Android.Converters;
 using Wolf.Android.Controls;
 using Wolf.Core.Resources;
 using Wolf.Core.ViewModels.Settings.EquipmentInfo;
-using ApplicationInfo = Wolf.Core.Services.AppVersions.ApplicationInfo;
 
 
 namespace Wolf.Android.Views.Settings.EquipmentInfo
@@ -61,7 +60,7 @@ namespace Wolf.Android.Views.Settings.EquipmentInfo
             appVersion.Title = AppStrings.settings_app_version;
             // Written once; unlike the brainboard item this value is not bound and does not update
             // later.
-            appVersion.Content = ViewModel.AppVersionService.MainAppVersionInfo.FullAppVersion;
+            appVersion.Content = ViewModel.AppVersionService.FullAppVersion;
 
             // The extra unit item is shown only for built-in setups; when the current layout has
             // no eru_version view it is skipped.

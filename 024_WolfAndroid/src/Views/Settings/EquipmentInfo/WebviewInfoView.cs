@@ -76,7 +76,7 @@ namespace Wolf.Android.Views.Settings.EquipmentInfo
             }
         }
 
-        public WebviewFlagViewListItem(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public WebviewFlagViewListItem(System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 
@@ -114,7 +114,7 @@ namespace Wolf.Android.Views.Settings.EquipmentInfo
     #region WebviewFlagViewerListAdapter
     internal class WebviewFlagViewerListAdapter : MvxListViewAdapter<EquipmentInfoModel>
     {
-        public WebviewFlagViewerListAdapter(System.IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
+        public WebviewFlagViewerListAdapter(System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 

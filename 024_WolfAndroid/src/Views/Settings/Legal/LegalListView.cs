@@ -57,7 +57,7 @@ namespace Wolf.Android.Views.Settings.Legal
 			// share this one instance.
 			VisibilityGoneValueConverter visibilityGoneValueConverter = new VisibilityGoneValueConverter(false);
 			bindingSet.Bind(legaltermsofuse).For(MvxBindingHelpers.ClickEvent(legaltermsofuse)).To(vm => vm.OpenTermsofUseScreen);
-			bindingSet.Bind(legalprivacynotice).For(MvxBindingHelpers.ClickEvent(legalprivacynotice)).To(vm => vm.OpenPrivacyNoticeScreen);
+			bindingSet.Bind(legalprivacynotice).For(MvxBindingHelpers.ClickEvent(legalprivacynotice)).To(vm => vm.OpenPrivacyPolicyScreen);
 			bindingSet.Bind(legalmedicaldisclaimer).For(MvxBindingHelpers.ClickEvent(legalmedicaldisclaimer)).To(vm => vm.OpenMedicalDisclaimerScreen);
 			bindingSet.Bind(legalsubscriptionterms).For(MvxBindingHelpers.ClickEvent(legalsubscriptionterms)).To(vm => vm.OpenSubscriptionTermsScreen);
 			bindingSet.Bind(termsOfMembership).For(MvxBindingHelpers.ClickEvent(termsOfMembership)).To(vm => vm.OpenTermsOfMembershipScreen);

@@ -13,6 +13,7 @@ using Wolf.Android.Views;
 using Wolf.Core;
 using Wolf.Core.Converters.Settings;
 using Wolf.Core.Resources;
+using Wolf.Core.ViewModels;
 
 namespace Wolf.Android.Views.Settings.Maintenance
 {

@@ -50,8 +50,8 @@ namespace Wolf.Android.Views.Settings.ManageAccounts
             {
                 _bottomButton = value;
                 midDivider.Visibility = value == ManageAccountsViewModel.BottomButtonType.None ? ViewStates.Gone : ViewStates.Visible;
-                addAccountItem.Visibility = value == ManageAccountsViewModel.BottomButtonType.ShowAddAccount ? ViewStates.Visible : ViewStates.Gone;
-                noSecondaryUsers.Visibility = value == ManageAccountsViewModel.BottomButtonType.ShowNoSecondaryUsers ? ViewStates.Visible : ViewStates.Gone;
+                addAccountItem.Visibility = value == ManageAccountsViewModel.BottomButtonType.AddAccount ? ViewStates.Visible : ViewStates.Gone;
+                noSecondaryUsers.Visibility = value == ManageAccountsViewModel.BottomButtonType.NoMoreSecondary ? ViewStates.Visible : ViewStates.Gone;
             }
         }
 
@@ -152,7 +152,7 @@ namespace Wolf.Android.Views.Settings.ManageAccounts
             set.Bind(addAccountItem).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(addAccountItem)).To(vm => vm.ShowAddUserCmd);
             set.Bind(Toolbar.BackButtonView).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(Toolbar.BackButtonView)).To(vm => vm.CloseViewModel);
 
-            set.Bind(this).For("Message").To(vm => vm.ToastMessage);
+            set.Bind(this).For("Message").To(vm => vm.AccountMessage);
             set.Bind(this).For(x => x.InvitesLeft).To(vm => vm.InvitesLeft);
 
             set.Apply();

@@ -29,6 +29,11 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 
         public AppVersionService AppVersionService { get; private set; }
 
+        /// <summary>
+        /// The versions of the built-in console's own software (null where the console has none).
+        /// </summary>
+        public Shire.Core.Eru.IIpcVersionInfo IpcVersionInfo => MvvmCross.Platform.Mvx.TryResolve(out Shire.Core.Eru.IIpcVersionInfo versionInfo) ? versionInfo : null;
+
         // Brainboard Version
         public EquipmentInfoModel BrainboardVersion
         {

@@ -47,8 +47,14 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 			UnitOfMeasurementContent.Value = FormattedUnitOfMeasurement(localSettings.IsMetric);
 		}
 
-		public async Task Init()
+		/// <summary>
+		/// Opened from the club owner's settings: the units row is hidden there.
+		/// </summary>
+		public readonly INC<bool> FromClubOwnerSettings = new NC<bool>();
+
+		public async Task Init(bool fromClubOwnerSettings = false)
 		{
+			FromClubOwnerSettings.Value = fromClubOwnerSettings;
 			try
 			{
 				if (!String.IsNullOrEmpty(fenrevioApi.CurrentlyAuthenticatedUserId))

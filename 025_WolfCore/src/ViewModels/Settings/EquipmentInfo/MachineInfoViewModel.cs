@@ -1,3 +1,6 @@
+using MvvmCross.FieldBinding;
+using MvvmCross.Platform;
+using Pelrenia.Core;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.Util.Extensions;
@@ -102,6 +105,34 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
             set;
         }
 
+        // The section headings and the rows' titles
+        public string AboutSectionTitle => AppStrings.settings_about_label;
+        public string MaxPerformanceTitle => AppStrings.settings_max_performance_label;
+        public string TotalActivityTitle => AppStrings.settings_total_activity_label;
+        public string TotalTimeTitle => AppStrings.settings_total_time;
+        public string OdometerTitle => AppStrings.settings_odometer;
+        public string ErrorSectionTitle => AppStrings.settings_errors_label;
+        public string CurrentErrorTitle => AppStrings.settings_current_error;
+
+        // Built-in consoles: the device the app runs on (shown only there)
+        public EquipmentInfoModel BuiltInType { get; set; }
+
+        // The console the tablet is attached to
+        public EquipmentInfoModel AttachedMachineType { get; set; }
+        public EquipmentInfoModel AttachedPartNo { get; set; }
+
+        // Built-in consoles: the console's own id and network address
+        public readonly INC<string> ConsoleGuid = new NC<string>();
+        public readonly INC<string> MacAddress = new NC<string>();
+
+        // The console's totals as its board counts them
+        public readonly INC<string> TotalTimeValue = new NC<string>();
+        public readonly INC<string> OdometerDistance = new NC<string>();
+        public EquipmentInfoModel NumberOfWorkouts { get; set; }
+
+        // The console's error, while it is in its error state
+        public readonly INC<string> CurrentErrorValue = new NC<string>();
+
         /// <summary>
         /// Null when there is no console. Start shows a USB error in that case.
         /// </summary>
@@ -159,6 +190,40 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
             MaxKph = new EquipmentInfoModel(AppStrings.settings_max_kph, maxKph.HasValue ? maxKph.ToString() : notAvailable);
             TotalMiles = new EquipmentInfoModel(AppStrings.settings_total_miles, notAvailable);
             TotalTime = new EquipmentInfoModel(AppStrings.settings_total_time, notAvailable);
+
+            BuiltInType = new EquipmentInfoModel(AppStrings.settings_secret_settings_builtin, deviceInfo?.DeviceName ?? notAvailable);
+            var attached = currentConsoleService?.PhysicalConsole?.ConsoleInfo;
+            AttachedMachineType = new EquipmentInfoModel(AppStrings.settings_attached_machine_type, attached?.MachineType.ToLegalString() ?? notAvailable);
+            AttachedPartNo = new EquipmentInfoModel(AppStrings.settings_attached_part_number, attached?.PartNumber.ToString() ?? notAvailable);
+
+            var basicInfo = ((IFitnessConsole)localSettings?.Console)?.LatestBasicInfo;
+            double? Total(FitnessValue value) => basicInfo != null && basicInfo.HasValue(value) ? System.Convert.ToDouble(basicInfo.GetValue(value)) : (double?)null;
+            var seconds = Total(FitnessValue.TotalInUseTimeSeconds) ?? Total(FitnessValue.TotalTime);
+            TotalTimeValue.Value = seconds.HasValue ? $"{System.Math.Floor(seconds.Value / 3600):0} h {System.Math.Floor(seconds.Value % 3600 / 60):0} min" : notAvailable;
+            // The board counts distance in kilometres; shown in the user's units.
+            var kilometres = Total(FitnessValue.TotalMachineDistance) ?? Total(FitnessValue.MotorTotalDistance);
+            OdometerDistance.Value = kilometres.HasValue
+                ? (localSettings.IsMetric ? $"{kilometres.Value:0.#} km" : $"{kilometres.Value * 0.621371:0.#} mi")
+                : notAvailable;
+            NumberOfWorkouts = new EquipmentInfoModel(AppStrings.settings_number_of_workouts, notAvailable);
+            CurrentErrorValue.Value = AppStrings.settings_no_error;
+        }
+
+        public async System.Threading.Tasks.Task Init()
+        {
+            if (Mvx.TryResolve(out Shire.Core.ConsoleGuid.IConsoleGuid consoleGuid) && await consoleGuid.DoesGuidExist())
+                ConsoleGuid.Value = (await consoleGuid.LoadGuid()).ToString();
+            if (Mvx.TryResolve(out Shire.Core.Eru.IIpcVersionInfo versionInfo))
+            {
+                await versionInfo.GetVersions();
+                MacAddress.Value = versionInfo.MacAddress;
+            }
+            var console = localSettings?.Console;
+            if (console?.LatestBasicInfo?.CurrentState == ConsoleState.Error)
+            {
+                var error = await console.GetConsoleErrorAsync();
+                CurrentErrorValue.Value = error?.ToString() ?? AppStrings.machine_fatal_error_title;
+            }
         }
 
         public override async System.Threading.Tasks.Task OnViewShown()

@@ -15,6 +15,7 @@ namespace Wolf.Core.ViewModels.Settings.Legal
         {
             LegalMedicalDisclaimer,
             SubscriptionTerms,
+            Music,
             MedicalDisclaimer = LegalMedicalDisclaimer
         };
 

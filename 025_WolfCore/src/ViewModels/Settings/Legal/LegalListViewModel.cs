@@ -3,6 +3,9 @@ using System.Windows.Input;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.Services;
 using fenreVio.Api;
+using MvvmCross.Platform;
+using Shire.Core.Music.FeedFm;
+using Shire.Core.Services;
 
 
 namespace Wolf.Core.ViewModels.Settings.Legal
@@ -50,6 +53,23 @@ namespace Wolf.Core.ViewModels.Settings.Legal
             }
         }
 
+        public ICommand OpenTermsOfMembershipScreen => new MvxCommand(() => ShowViewModel<CloseableWebViewViewModel>(new CloseableWebViewViewModel.NavObject
+        {
+            LogTag = LogTag,
+            Url = featureFlagManager?.GetString(FeatureFlags.WolfTermsOfMembershipWebViewUrl),
+        }));
+
+        public ICommand OpenMusicDisclaimerScreen => new MvxCommand(() => ShowViewModel<ContentDisplayViewModel>(new ContentDisplayViewModel.NavObject { DisplayType = ContentDisplayViewModel.DisplayType.Music }));
+
+        /// <summary>
+        /// The music disclaimer is listed where the device plays Feed.fm music.
+        /// </summary>
+        public bool IsFeedFmFeatureEnabledForDevice => Mvx.TryResolve(out IFeedFmAvailabilityService feedFm) && feedFm.IsFeedFmFeatureEnabledForDevice();
+
+        /// <summary>
+        /// Subscriptions are sold in the app only off built-in consoles, so only there are their terms listed.
+        /// </summary>
+        public bool ShouldShowSubscriptionTerms => !localSettings.IsBuiltIn;
 
         /// <summary>
         /// Lets the view choose its layout for a built-in install.

@@ -78,6 +78,34 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
         public readonly INC<bool> ReadyToScanForMachine = new NC<bool>(true);
         public readonly INC<int> ProgressPercent = new NC<int>();
 
+        /// <summary>
+        /// The network diagnostics run where the app has them (their service registered).
+        /// </summary>
+        public bool CanRunDiagnostics => Mvx.CanResolve<fenreVio.NetworkDiagnostics.INetworkDiagnostics>();
+        public ICommand SelectNetworkDiagnostics => new MvxCommand(() => ShowDialogViewModel<NetworkDiagnosticsViewModel>());
+
+        /// <summary>
+        /// The retail demo's downloaded assets: listed where the demo's repository can delete them, clickable while
+        /// it has any to delete.
+        /// </summary>
+        public bool IsClearRdmAssetsVisible => RdmAssets != null;
+        public readonly INC<bool> IsClearRdmAssetsClickable = new NC<bool>();
+        public ICommand SelectDeleteRdmAssets => new MvxCommand(DeleteRdmAssets);
+
+        DemoMode.RetailDemoMode2.Repository.IRetailDemoMode2DeletableRepository RdmAssets =>
+            Mvx.TryResolve(out DemoMode.RetailDemoMode2.Repository.IRetailDemoMode2RepositoryFactory repositories)
+                ? repositories.GetMainRepository() as DemoMode.RetailDemoMode2.Repository.IRetailDemoMode2DeletableRepository
+                : null;
+
+        void DeleteRdmAssets()
+        {
+            var assets = RdmAssets;
+            if (assets == null || !assets.CanDeleteAssets())
+                return;
+            assets.DeleteAllAssets();
+            IsClearRdmAssetsClickable.Value = assets.CanDeleteAssets();
+        }
+
         public MaintenanceViewModel(ILocalSettings localSettings,
                                     ICheckUpdateService checkUpdateService,
                                     ILaunchUpdate launchUpdateService,
@@ -127,6 +155,7 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
             // Cleared on every show so a launch from an earlier visit does not keep the screen
             // marked busy.
             IsUpdating.Value = false;
+            IsClearRdmAssetsClickable.Value = RdmAssets?.CanDeleteAssets() == true;
             RegisterForStartButton();
             // Runs in the background so showing the view does not wait on the update check.
             Task.Run(StartCheckForUpdate);

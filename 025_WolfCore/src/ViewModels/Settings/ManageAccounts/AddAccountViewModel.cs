@@ -16,7 +16,7 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
         protected ISecondaryUsersService secondaryUserService;
         protected IWolfAnalytics wolfAnalytics;
 
-        public ICommand InviteUserCmd => new MvxAsyncCommand(DoInviteUser);
+        public IMvxAsyncCommand InviteUserCmd => new MvxAsyncCommand(DoInviteUser);
         public readonly INC<string> InviteText = new NC<string>();
 
         public AddAccountViewModel(

@@ -54,6 +54,16 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 		private const int CoachPlusAllowedSecondaryUsers = 3;
 
 		public readonly INC<bool> IsPrimaryUser = new NC<bool>(true);
+
+		/// <summary>
+		/// The accounts listed (User1..User4 that are set): the primary user may remove each secondary one.
+		/// </summary>
+		public MvxObservableCollection<UserAccountMenuItemModel> Users { get; } = new MvxObservableCollection<UserAccountMenuItemModel>();
+
+		/// <summary>
+		/// How many more secondary users may be invited (0 while adding is not allowed).
+		/// </summary>
+		public readonly INC<int> InvitesLeft = new NC<int>();
 		public readonly INC<AddUsersAllowedState> AllowAddingState = new NC<AddUsersAllowedState>(AddUsersAllowedState.DeniedNotAllowedByPlan);
 
 		protected readonly ISecondaryUsersService secondaryUserService;
@@ -138,6 +148,8 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 
 			SetAllowAdditionalUsersFlag();
 
+			ListUsers();
+
 			IsLoading.Value = false;
 		}
 
@@ -148,6 +160,28 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
 			{
 				return new MvxAsyncCommand(Init);
 			}
+		}
+
+		void ListUsers()
+		{
+			var slots = new[] { User1, User2, User3, User4 };
+			Users.Clear();
+			for (var i = 0; i < slots.Length; i++)
+			{
+				var slot = slots[i];
+				if (slot.Value == null)
+					continue;
+				// The primary user (the first slot) is never removed; a secondary user is removed by the primary one.
+				var canRemove = i > 0 && IsPrimaryUser.Value;
+				Users.Add(new UserAccountMenuItemModel(localSettings, api, slot.Value,
+					canRemove ? UserViewRightImageType.Delete : UserViewRightImageType.None,
+					user => { if (canRemove) DoRemoveUser(slot); return Task.CompletedTask; },
+					false, false));
+			}
+
+			InvitesLeft.Value = AllowAddingState.Value == AddUsersAllowedState.Allowed
+				? CoachPlusAllowedSecondaryUsers - NumSecondaryUsers - NumPendingInvites.Value
+				: 0;
 		}
 
 		protected void DoShowAddUser()

@@ -118,6 +118,15 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
         public readonly INC<bool> DialogErrorState = new NC<bool>();
         private readonly Subject<object> _whenPasswordDialogAppears = new Subject<object>();
 
+        /// <summary>The rows of the login info screen: each title, and the value it shows.</summary>
+        public string UsernameTitle => AppStrings.username_hint;
+        public INC<string> UsernameContent => Username;
+        public string PasswordTitle => AppStrings.password_hint;
+        public string PasswordContent => AppStrings.settings_myprofile_logininfo_password;
+        public string EmailTitle => AppStrings.email_hint;
+        public INC<string> EmailContent => Email;
+        public string AutoLoginTitle => AppStrings.settings_myprofile_logininfo_autologin;
+
         public LoginInfoViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi) : base(localSettings)
         {
             this.fenrevioApi = fenrevioApi;

@@ -53,6 +53,11 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
         public readonly INC<bool> PrivateAccount = new NC<bool>();
         public readonly INC<bool> FailedSettingsUpdate = new NC<bool>();
 
+        /// <summary>
+        /// True while the user's settings load: the switches wait for them.
+        /// </summary>
+        public readonly INC<bool> IsInitiating = new NC<bool>();
+
         public PrivacyAndSharingViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi) : base(localSettings)
         {
             this.fenrevioApi = fenrevioApi;
@@ -68,6 +73,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
         private async Task UpdateViewModelWithUser()
         {
             initData = true;
+            IsInitiating.Value = true;
             try
             {
                 DataObjects.User userMe = await DataObjects.User.GetMe(fenrevioApi);
@@ -87,6 +93,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             finally
             {
                 initData = false;
+                IsInitiating.Value = false;
             }
         }
         [DependsOn(nameof(AutoShareWorkouts), nameof(PrivateAccount))]
