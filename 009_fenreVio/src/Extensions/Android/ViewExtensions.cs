@@ -25,6 +25,22 @@ namespace fenreVio.Extensions.Android
         }
 
         /// <summary>
+        /// Whether the touch falls on the view (its bounds on screen); false for a null or hidden view.
+        /// </summary>
+        public static bool ContainsTouch(this View view, MotionEvent touch)
+        {
+            if (view == null || touch == null || !view.IsShown)
+            {
+                return false;
+            }
+
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            return touch.RawX >= location[0] && touch.RawX <= location[0] + view.Width
+                && touch.RawY >= location[1] && touch.RawY <= location[1] + view.Height;
+        }
+
+        /// <summary>
         /// Sets the text only when it differs, so an unchanged value causes no relayout.
         /// </summary>
         public static void SetTextIfChanged(this TextView textView, string text)

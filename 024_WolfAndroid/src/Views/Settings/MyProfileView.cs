@@ -146,7 +146,7 @@ namespace Wolf.Android.Views.Settings
             name = FindViewById<Shire.Android.Controls.FenrevioTextView>(Resource.Id.userNameTextView);
             set.Bind(name)
                 .For(x => x.Text)
-                .To<MyProfileViewModel>(vm => vm.FullName);
+                .To<MyProfileViewModel>(vm => vm.FirstAndLastName);
 
             profileInfo = FindViewById<Controls.SettingsItem>(Resource.Id.profileInfo);
             profileBottomDivider = FindViewById<global::Android.Views.View>(Resource.Id.profileBottomDivider);
@@ -185,7 +185,7 @@ namespace Wolf.Android.Views.Settings
 
             set.Bind(membershipText)
                .For(v => v.Text)
-               .To<MyProfileViewModel>(vm => vm.MembershipButtonStr);
+               .To<MyProfileViewModel>(vm => vm.MembershipPhoneText);
 
             deleteAccountButton = FindViewById<Button>(Resource.Id.delete_account_button);
             set.Bind(deleteAccountButton)
@@ -316,7 +316,7 @@ namespace Wolf.Android.Views.Settings
 
             bindingSet.Bind(nameItem)
                       .For(x => x.Content)
-                      .To<MyProfileViewModel>(vm => vm.FullName);
+                      .To<MyProfileViewModel>(vm => vm.FirstAndLastName);
 
             bindingSet.Bind(nameItem.ActionItem)
                       .For(x => x.Text)

@@ -15,7 +15,8 @@ namespace Shire.Core.Services
         StringDefaultEmpty = String,
         IntDefaultZero = Int,
         Json,
-        Verbose
+        Verbose,
+        Force
     }
 
 }

@@ -164,7 +164,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             bindingSet.Bind(appVersionOverlayButton).For(appVersionOverlayButton.ClickEvent()).To(vm => vm.ToggleAppVersionOverlayEnabled);
             bindingSet.Bind(showAnalytics).For(x => x.IsChecked).To(vm => vm.VisibleAnalytics);
             bindingSet.Bind(showAnalytics).For(showAnalytics.ClickEvent()).To(vm => vm.ToggleVisibleAnalytics);
-            bindingSet.Bind(exoPlayerOverlayButton).For(x => x.IsChecked).To(vm => vm.ExoPlayerOverlayEnabled);
+            bindingSet.Bind(exoPlayerOverlayButton).For(x => x.IsChecked).To(vm => vm.IsExoPlayerOverlayEnabled);
             bindingSet.Bind(exoPlayerOverlayButton).For(exoPlayerOverlayButton.ClickEvent()).To(vm => vm.ToggleExoPlayerOverlay);
             bindingSet.Bind(isVelleNiaUserButton).For(x => x.IsChecked).To(vm => vm.IsVelleNiaUser);
             bindingSet.Bind(isVelleNiaUserButton).For(isVelleNiaUserButton.ClickEvent()).To(vm => vm.ToggleIsVelleNiaUser);

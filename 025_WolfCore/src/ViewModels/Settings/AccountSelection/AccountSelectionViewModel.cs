@@ -46,6 +46,12 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
         public readonly INC<bool> IsCollectionLoaded = new NC<bool>();
         public readonly INC<bool> IsRefreshUsersAvailable = new NC<bool>();
 
+        /// <summary>
+        /// The text of the toasts published while the account list is shown (e.g. the lock PIN's).
+        /// </summary>
+        public readonly INC<string> ToastMessage = new NC<string>();
+        private readonly MvvmCross.Plugins.Messenger.MvxSubscriptionToken toastToken;
+
         public AccountSelectionViewModel(
             ILocalSettings localSettings,
             IFenrevioApiService api,
@@ -59,6 +65,9 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
             this.screenSaverHandler = screenSaverHandler;
 
             RefreshUsersIntervalSeconds = DefaultUpdateIntervalSeconds;
+
+            if (MvvmCross.Platform.Mvx.TryResolve(out MvvmCross.Plugins.Messenger.IMvxMessenger messenger))
+                toastToken = messenger.Subscribe<Wolf.Core.ToastMessage>(message => ToastMessage.Value = message.Text);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MoreLinq;
+using System.Linq;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Plugin.DeviceInfo;
@@ -19,8 +20,47 @@ using fenreVio.Api;
 
 namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 {
-	public class EquipmentSettingsViewModel : BaseViewModel
+	public class EquipmentSettingsViewModel : BaseEquipmentSettingsViewModel
 	{
+		/// <summary>
+		/// A choice of minutes in the club's time-limit pickers.
+		/// </summary>
+		public class MinutesSpinnerModel : ControlModels.SpinnerModels.FenrevioSpinnerModel
+		{
+			public int Minutes { get; }
+
+			public MinutesSpinnerModel(int index, int minutes) : base(index, string.Format(AppStrings.minutes_abbreviated_value, minutes))
+			{
+				Minutes = minutes;
+			}
+		}
+
+		static readonly int[] MaxWorkoutTimeMinutes = { 30, 45, 60, 90, 120 };
+		static readonly int[] MaxPauseTimeMinutes = { 1, 2, 3, 5, 10 };
+
+		/// <summary>
+		/// A club's built-in console: its owner sets the units and the workout and pause limits here.
+		/// </summary>
+		public bool IsBuiltInClub => IsBuiltInClubUnit;
+
+		public override string UnitOfMeasurementTitle => AppStrings.settings_units_of_measurement;
+
+		public readonly System.Collections.ObjectModel.ObservableCollection<MinutesSpinnerModel> MaxWorkoutTimeData = new System.Collections.ObjectModel.ObservableCollection<MinutesSpinnerModel>();
+		public readonly INC<MinutesSpinnerModel> SelectedMaxWorkoutTime = new NC<MinutesSpinnerModel>();
+		public readonly System.Collections.ObjectModel.ObservableCollection<MinutesSpinnerModel> MaxPauseTimeData = new System.Collections.ObjectModel.ObservableCollection<MinutesSpinnerModel>();
+		public readonly INC<MinutesSpinnerModel> SelectedMaxPauseTime = new NC<MinutesSpinnerModel>();
+
+		/// <summary>
+		/// The TV tuner's own page, where it tunes its channels.
+		/// </summary>
+		public ICommand NavigateToAutotune => new MvxCommand(() =>
+		{
+			if (MvvmCross.Platform.Mvx.TryResolve(out ITelevisionSettings televisionSettings))
+				ShowViewModel<CloseableWebViewViewModel>(new CloseableWebViewViewModel.NavObject { LogTag = "Settings", Url = televisionSettings.TelevisionUrl });
+		});
+
+		private readonly IClubLocalSettings clubLocalSettings;
+
 		public readonly BooleanCycle IsLoading = new BooleanCycle(true);
 		public readonly INC<bool> IsBuiltIn = new NC<bool>();
 		public readonly INC<bool> FailedSettingsUpdate = new NC<bool>();
@@ -30,18 +70,45 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
         private IPreferenceResolver preferences;
 		private fenreVio.Api.DataObjects.User currentUser;
 
-		public EquipmentSettingsViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IPreferenceResolver preferences) : base(localSettings)
+		public EquipmentSettingsViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IPreferenceResolver preferences,
+			ISettingsRouter settingsRouter, ITelevisionTunerService televisionTunerService, Analytics.IWolfAnalytics wolfAnalytics, ISetUnitsService setUnitsService,
+			IClubLocalSettings clubLocalSettings = null)
+			: base(localSettings, settingsRouter, fenrevioApi, televisionTunerService, wolfAnalytics, setUnitsService)
 		{
 			this.fenrevioApi = fenrevioApi;
 			this.preferences = preferences;
+			this.clubLocalSettings = clubLocalSettings;
+
+			FillMinutes(MaxWorkoutTimeData, SelectedMaxWorkoutTime, MaxWorkoutTimeMinutes, clubLocalSettings?.ClubMaxWorkoutTimeMinutes ?? 0);
+			FillMinutes(MaxPauseTimeData, SelectedMaxPauseTime, MaxPauseTimeMinutes, settingsRouter.GetPauseTimeMinutes());
+			// Each choice is stored as it is made.
+			SelectedMaxWorkoutTime.Changed += (sender, e) =>
+			{
+				if (clubLocalSettings != null && SelectedMaxWorkoutTime.Value != null)
+					clubLocalSettings.ClubMaxWorkoutTimeMinutes = SelectedMaxWorkoutTime.Value.Minutes;
+			};
+			SelectedMaxPauseTime.Changed += (sender, e) =>
+			{
+				if (SelectedMaxPauseTime.Value != null)
+					this.settingsRouter.SetPauseTimeMinutes(SelectedMaxPauseTime.Value.Minutes, FromClubOwnerSettings.Value);
+			};
+		}
+
+		static void FillMinutes(System.Collections.ObjectModel.ObservableCollection<MinutesSpinnerModel> models, INC<MinutesSpinnerModel> selected, int[] choices, int current)
+		{
+			for (var i = 0; i < choices.Length; i++)
+				models.Add(new MinutesSpinnerModel(i, choices[i]));
+			// The stored value, else the nearest choice above it (the longest when none is).
+			selected.Value = models.FirstOrDefault(m => m.Minutes >= current) ?? models.Last();
 		}
 
 		/// <summary>
 		/// IsLoading is cleared right away, so the user lookup below does not hold the loading
 		/// state.
 		/// </summary>
-		public async Task Init()
+		public override async Task Init(bool fromClubOwnerSettings)
 		{
+			await base.Init(fromClubOwnerSettings);
 			IsLoading.Value = false;
 
             IsBuiltIn.Value = localSettings.IsBuiltIn;
@@ -76,7 +143,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 		/// A chosen zone shows its own text. Without one, the system zone is used, and the
 		/// select-zone title is shown if none is found.
 		/// </summary>
-		public void UpdateCurrentTimeZone(AvailableTimeZone timezone = null)
+		public void UpdateCurrentTimeZone(Services.TimeZone.AvailableTimeZone timezone = null)
 		{
 			if (timezone != null)
 			{

@@ -10,6 +10,8 @@ using fenreVio.Api;
 using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using MvvmCross.FieldBinding;
+using fenreVio.Extensions;
+using Wolf.Core.Source.Services;
 
 // ReSharper disable ExplicitCallerInfoArgument
 namespace Wolf.Core.ViewModels.Settings.Feedback
@@ -40,6 +42,37 @@ namespace Wolf.Core.ViewModels.Settings.Feedback
 		public readonly INC<string> SendFeedbackMessage = new NC<string>();
 		public readonly INC<bool> ShowActivityIndicator = new NC<bool>();
 
+		/// <summary>
+		/// The form's details as far as the app knows them (the user's name, e-mail and address, the console's
+		/// serial and model): filled in when the screen is shown, then UserRefreshed asks the view to show them.
+		/// </summary>
+		public FeedbackInfo FeedbackInfo { get; private set; }
+
+		public IMvxInteraction<object> UserRefreshed => userRefreshed;
+		private readonly MvxInteraction<object> userRefreshed = new MvxInteraction<object>();
+
+		public string EmailHintStr => AppStrings.email_hint;
+
+		/// <summary>
+		/// The purchase date is picked in the date picker (today's date first).
+		/// </summary>
+		public ICommand EditDate => new MvxCommand(() => ShowViewModel<FeedbackViewModel>(
+			new Dialogs.DatePickerDialogViewModel.NavObj { Year = DateTime.Today.Year, Month = DateTime.Today.Month, Day = DateTime.Today.Day },
+			Shire.Core.ShireMvx.ShireViewParams.DialogView<Dialogs.DatePickerDialogViewModel>(false)));
+
+		public bool IsEmailValid(string email) => !string.IsNullOrWhiteSpace(email) && email.IsValidEmail();
+
+		/// <summary>
+		/// Sends the form: its description is the feedback, and the ticket carries the whole form.
+		/// </summary>
+		public Task DoSend(FeedbackInfo feedbackInfo)
+		{
+			sentInfo = feedbackInfo;
+			FeedbackText.Value = feedbackInfo?.Description;
+			return DoSend();
+		}
+
+		private FeedbackInfo sentInfo;
 		private readonly IFenrevioApiService fenrevioApi;
 		private bool sendStarted;
 		private readonly IFeedbackService feedbackService;
@@ -57,6 +90,39 @@ namespace Wolf.Core.ViewModels.Settings.Feedback
 			await base.OnViewShown();
 
 			RegisterForStartButton();
+
+			await FillFeedbackInfo();
+			userRefreshed.Raise(null);
+		}
+
+		private async Task FillFeedbackInfo()
+		{
+			var consoleInfo = localSettings?.Console?.ConsoleInfo;
+			var info = new FeedbackInfo
+			{
+				SerialNumber = consoleInfo?.BrainboardSerialNumber,
+				ModelNumber = consoleInfo?.ModelNumber.ToString()
+			};
+			if (fenrevioApi.HasLoggedInUser)
+			{
+				try
+				{
+					var user = await User.GetMe(fenrevioApi);
+					info.User = user;
+					info.FirstName = user?.Firstname;
+					info.LastName = user?.Lastname;
+					info.EmailAddress = user?.Email;
+					info.StreetAddress = user?.Shipping?.Address;
+					info.City = user?.Shipping?.City;
+					info.State = user?.Shipping?.State;
+					info.PostalCode = user?.Shipping?.Zip;
+				}
+				catch (Exception ex)
+				{
+					Log.Error("Api", "Error getting current user", ex.GetBaseException());
+				}
+			}
+			FeedbackInfo = info;
 		}
 
 		private async Task DoSend()
@@ -91,7 +157,7 @@ namespace Wolf.Core.ViewModels.Settings.Feedback
 						Log.Error("Api", "Error getting current user", ex.GetBaseException());
 					}
 				}
-				bool sendSuccess = await feedbackService.SendFeedback(FeedbackText.Value, user, cancellationToken, SupplementalCrashLogReport);
+				bool sendSuccess = await feedbackService.SendFeedback(sentInfo != null ? sentInfo.ToString() : FeedbackText.Value, user, cancellationToken, SupplementalCrashLogReport);
 				if (sendSuccess)
 				{
 					SendFeedbackMessage.Value = AppStrings.feedback_success_message;

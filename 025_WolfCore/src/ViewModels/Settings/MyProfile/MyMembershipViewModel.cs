@@ -41,9 +41,27 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             }
         }
 
-        public MyMembershipViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi) : base(localSettings)
+        /// <summary>
+        /// The membership cards: upgrade for a user without premium, manage for one with it; each opens the
+        /// membership site through the subscription service (the store's page for a store subscription).
+        /// </summary>
+        public readonly INC<bool> ShowUpgradeMembership = new NC<bool>();
+        public readonly INC<bool> ShowManageMembership = new NC<bool>();
+        public readonly INC<bool> ShowExpirationDate = new NC<bool>();
+        public readonly INC<string> MembershipInfo = new NC<string>();
+        public readonly INC<string> ManageMembershipLink = new NC<string>();
+
+        public string UpgradeMembershipLink => manageSubscriptionService?.GetUpgradeMembershipLink() ?? string.Empty;
+        public ICommand ManageMembershipCommand => new MvxAsyncCommand(() => manageSubscriptionService?.ManageMembershipSubscription() ?? Task.CompletedTask);
+        public ICommand UpgradeFenrevioMembershipCommand => new MvxCommand(() => manageSubscriptionService?.UpgradeFenrevioMembership());
+        public ICommand ManageFenrevioMembershipCommand => new MvxCommand(() => manageSubscriptionService?.ManageFenrevioMembershipSubscription());
+
+        private readonly IManageSubscriptionService manageSubscriptionService;
+
+        public MyMembershipViewModel(ILocalSettings localSettings, IFenrevioApiService fenrevioApi, IManageSubscriptionService manageSubscriptionService = null) : base(localSettings)
         {
             this.fenrevioApi = fenrevioApi;
+            this.manageSubscriptionService = manageSubscriptionService;
         }
 
         public void Init()
@@ -66,6 +84,12 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             }
 
             MembershipTypeStr.Value = SettingsExtensions.SubscriptionTypeToStringMap(fenrevioApi);
+
+            ShowUpgradeMembership.Value = !IsPremium.Value;
+            ShowManageMembership.Value = IsPremium.Value;
+            ShowExpirationDate.Value = fenrevioApi.CurrentlyAuthenticatedUser?.Expiration != null;
+            ManageMembershipLink.Value = manageSubscriptionService?.GetManageMembershipLink() ?? string.Empty;
+            MembershipInfo.Value = string.Format(AppStrings.settings_membership_info_details, ManageMembershipLink.Value);
         }
 
         public override async Task OnViewShown()

@@ -397,6 +397,32 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             }
         }
 
+        /// <summary>
+        /// The profile's personalization page (the onboarding one, where the profile is edited).
+        /// </summary>
+        public ICommand GoToPersonalizationCommand => new MvxCommand( () => ShowViewModel< Onboarding.OnboardingPersonalizationViewModel >() );
+
+        [DependsOn( "IsLoaded" )]
+        public bool IsProfileInfoVisible => IsLoaded.Value;
+
+        /// <summary>
+        /// The membership row, once the user's membership is known.
+        /// </summary>
+        [DependsOn( "IsPremiumUser" )]
+        public bool ShowMembership => IsPremiumUser.Value.HasValue;
+
+        /// <summary>
+        /// Deleting the account starts with the dialog about the user's membership, then asks for the password.
+        /// </summary>
+        public ICommand DeleteAccount => new MvxCommand( () => ShowDialogViewModel< Dialogs.AdditionalAccountDeletionDialogViewModel >() );
+
+        public string EditText => AppStrings.settings_myprofile_edit;
+
+        /// <summary>
+        /// A birth date in the past, of a user at least 13 years old (the age the sign-up asks for).
+        /// </summary>
+        public bool IsValidBirthdate( DateTime birthdate ) => birthdate <= DateTime.Today.AddYears( -13 );
+
         [DependsOn( "FirstName", "LastName" )]
         public string FirstAndLastName
         {

@@ -165,6 +165,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
             this.logFileService = logFileService;
 
             IsStandardUpdateTime.Value = dormantChecker.TimeBetweenUpdateChecks > shortUpdateCheckTime;
+            LoadDeveloperSwitches();
 
             // This is true only if the primary device reports support for the ActivationState bit
             // field. Any null on the way to it gives false.
