@@ -141,6 +141,13 @@ namespace Wolf.Core.ViewModels.PreWorkout
         public int NumRatings { get { return WorkoutDisplay?.Value?.Workout?.Ratings.Count ?? 0; } }
         [DependsOn(nameof(IsVideoWorkout))]
         public string HeaderLabel { get { return SetHeaderLabel(); } }
+        [DependsOn(nameof(HeaderLabel))]
+        public bool HasHeaderLabel => !string.IsNullOrEmpty(HeaderLabel);
+        /// <summary>
+        /// The distance summary is hidden while the estimate gives no distance.
+        /// </summary>
+        [DependsOn(nameof(WorkoutDisplay))]
+        public bool ShouldHideDistance => Distance <= 0;
         public List<LatLng> Route { get; set; }
         [DependsOn(nameof(CloudEnabled))] public bool ShowFavoriteBtn { get { return fenrevioApi?.HasLoggedInUser == true && CloudEnabled; } }
         /// <summary>
