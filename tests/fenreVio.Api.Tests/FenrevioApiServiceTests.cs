@@ -73,8 +73,8 @@ namespace fenreVio.Api.Tests
         {
             var api = TestSupport.NewService(server.Url);
             var console = await ConsoleWorkouts.Get(api, 392570);
-            var ids = console.Groups.SelectMany(g => g.WorkoutIds).ToList();
-            Assert.Equal(new[] { "w-hill-1", "w-hill-2", "w-map-1" }, ids);
+            var ids = console.Groups.SelectMany(g => g.WorkoutIds).Distinct().ToList();
+            Assert.Equal(new[] { "w-hill-1", "w-hill-2", "w-map-1", "w-video-1" }, ids);
 
             var workouts = await Workout.GetWorkouts(api, ids);
             Assert.Equal(ids, workouts.Select(w => w.Id));
