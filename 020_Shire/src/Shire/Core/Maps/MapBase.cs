@@ -537,7 +537,7 @@ namespace Shire.Core.Maps
 			SetRouteNative(RoutePoints);
 		}
 
-		public void RemoveLastRoutePoint()
+		public virtual void RemoveLastRoutePoint()
 		{
 			if (updatingRoute){ return; }
 			updatingRoute = true;
@@ -622,7 +622,7 @@ namespace Shire.Core.Maps
 			updatingRoute = false;
 		}
 
-		public async Task CloseRouteLoop()
+		public virtual async Task CloseRouteLoop()
 		{
 			if (RoutePoints.Count < 2) { return; }
 			// A route that already ends at its start is not closed a second time.
@@ -645,7 +645,7 @@ namespace Shire.Core.Maps
 			this.EndPointMarker = null;
 		}
 
-		public async Task OutAndBack()
+		public virtual async Task OutAndBack()
 		{
 			if (RoutePoints.Count < 2) { return; }
 			if (!RoutePoints.First().IsAtLeastXMetersAway(RoutePoints.Last(), MinMarkerMovementMeters)) { return; }

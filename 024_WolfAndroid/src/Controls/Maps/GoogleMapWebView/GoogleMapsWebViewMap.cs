@@ -145,7 +145,7 @@ namespace Wolf.Android.Controls.Maps.GoogleMapWebView
             bridgeService?.SetMapType(mapType);
         }
 
-        protected override void UpdateRouteColor(Splat.SplatColor routeColor)
+        protected override void UpdateRouteColor(System.Drawing.Color routeColor)
         {
             bridgeService?.SetRouteColor(routeColor);
         }
