@@ -25,6 +25,22 @@ namespace fenreVio.Extensions.Android
         }
 
         /// <summary>
+        /// Whether the touch falls on the view (its bounds on screen); false for a null or hidden view.
+        /// </summary>
+        public static bool ContainsTouch(this View view, MotionEvent touch)
+        {
+            if (view == null || touch == null || !view.IsShown)
+            {
+                return false;
+            }
+
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            return touch.RawX >= location[0] && touch.RawX <= location[0] + view.Width
+                && touch.RawY >= location[1] && touch.RawY <= location[1] + view.Height;
+        }
+
+        /// <summary>
         /// Sets the text only when it differs, so an unchanged value causes no relayout.
         /// </summary>
         public static void SetTextIfChanged(this TextView textView, string text)
@@ -59,6 +75,24 @@ namespace fenreVio.Extensions.Android
             var touchSlop = ViewConfiguration.Get(view.Context).ScaledTouchSlop;
             return Math.Abs(upEvent.GetX() - downEvent.GetX()) <= touchSlop
                 && Math.Abs(upEvent.GetY() - downEvent.GetY()) <= touchSlop;
+        }
+
+        /// <summary>
+        /// Whether a gesture both started and ended on the view: the screen points of the first and the last touch lie
+        /// within the view's bounds on screen.
+        /// </summary>
+        public static bool ContainsStartAndEndTouch(this View view, MotionEvent start, MotionEvent end)
+        {
+            if (view == null || start == null || end == null)
+            {
+                return false;
+            }
+
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            bool Contains(MotionEvent e) => e.RawX >= location[0] && e.RawX <= location[0] + view.Width
+                && e.RawY >= location[1] && e.RawY <= location[1] + view.Height;
+            return Contains(start) && Contains(end);
         }
     }
 }
