@@ -1163,16 +1163,16 @@ namespace Wolf.Android.Views.InWorkout
                     switch (mapType)
                     {
                         case Wolf.Core.ViewModels.InWorkout.Pages.MapViewOption.Street:
-                            mapView.ViewModel.DisplayStreetView.Execute();
+                            mapView.ViewModel.DisplayStreetView.Execute(null);
                             break;
                         case Wolf.Core.ViewModels.InWorkout.Pages.MapViewOption.Map:
-                            mapView.ViewModel.DisplayMapView.Execute();
+                            mapView.ViewModel.DisplayMapView.Execute(null);
                             break;
                         case Wolf.Core.ViewModels.InWorkout.Pages.MapViewOption.Satellite:
-                            mapView.ViewModel.DisplaySatelliteView.Execute();
+                            mapView.ViewModel.DisplaySatelliteView.Execute(null);
                             break;
                         case Wolf.Core.ViewModels.InWorkout.Pages.MapViewOption.Cycle:
-                            mapView.ViewModel.CycleMapViews.Execute();
+                            mapView.ViewModel.CycleMapViews.Execute(null);
                             break;
                         default:
                             break;
