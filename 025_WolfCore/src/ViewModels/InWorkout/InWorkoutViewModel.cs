@@ -133,8 +133,11 @@ namespace Wolf.Core.ViewModels.InWorkout
             Mvx.TryResolve(out this.mediaSettings);
             Mvx.TryResolve(out this.closedCaptionsSettings);
             Mvx.TryResolve(out this.closedCaptionsMonitoringService);
-            this.widgetManager = Mvx.IocConstruct<WidgetManager>();
+            // the widgets follow this workout: its runner's change level (none without smart adjust)
             Mvx.TryResolve(out IInAppNotificationService notificationService);
+            Mvx.TryResolve(out Services.Leaderboard.ILeaderboardAnalyticTracker leaderboardAnalytics);
+            this.widgetManager = new WidgetManager(leaderboardAnalytics, localSettings, notificationService, this.currentConsoleService,
+                this.workoutSettings, analytics, localSettings.WorkoutContainer?.WorkoutRunner?.WorkoutChangeLevel);
             this.FollowMessageViewModel = new FollowMessageViewModel(notificationService, this.workoutFeatureService,
                 localSettings.WorkoutContainer?.WorkoutRunner, this.IsVideoWorkout);
             if (Mvx.TryResolve(out IConnectedBluetoothAccessories connectedBluetoothAccessories))
