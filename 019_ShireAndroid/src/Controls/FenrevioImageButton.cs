@@ -26,5 +26,20 @@ namespace Shire.Android.Controls
         public FenrevioImageButton(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
         {
         }
+
+        private int imageResource;
+
+        /// <summary>
+        /// The drawable the button shows, by resource id (a binding target).
+        /// </summary>
+        public int ImageResource
+        {
+            get => imageResource;
+            set
+            {
+                imageResource = value;
+                SetImageResource(value);
+            }
+        }
     }
 }

@@ -109,8 +109,8 @@ namespace Wolf.Android.Views.InWorkout.Pages
             map.MapMovementAnimates = false;
             map.RouteColor = Core.Controls.Colors.DefaultMapRoute;
             map.RouteLineWidth = 3.125f;
-            map.SetStartMarkerIcon(ImageUtil.DrawableToBytesArr(Resources, Resource.Drawable.runner_gps_nav), 0.5f, 0.4f);
-            map.SetEndMarkerIcon(ImageUtil.DrawableToBytesArr(Resources, Resource.Drawable.icon_marker), 0.5f, 0.4f);
+            map.SetStartMarkerIcon(Shire.Android.Util.ImageUtil.DrawableToBytesArr(Resources, Resource.Drawable.runner_gps_nav), 0.5f, 0.4f);
+            map.SetEndMarkerIcon(Shire.Android.Util.ImageUtil.DrawableToBytesArr(Resources, Resource.Drawable.icon_marker), 0.5f, 0.4f);
 
             int modalHeight = (int)Resources.GetDimension(Resource.Dimension.phone_workout_modal_height);
 
@@ -234,7 +234,7 @@ namespace Wolf.Android.Views.InWorkout.Pages
         {
             // Marker work runs on a background task and receives the current loaded and active
             // flags, which decide whether it may draw.
-            await Task.Run(() => InWorkoutUserMarker.UpdateMarker(this.map, sender, e, this.userToMarkerMap, this.mapIsLoaded, this.pageIsActive, ImageUtil.DrawableToBytesArr(Resources, Resource.Drawable.coach_gps_nav)));
+            await Task.Run(() => InWorkoutUserMarker.UpdateMarker(this.map, sender, e, this.userToMarkerMap, this.mapIsLoaded, this.pageIsActive, Shire.Android.Util.ImageUtil.DrawableToBytesArr(Resources, Resource.Drawable.coach_gps_nav)));
         }
 
         public void LoadPhoneHeader()
