@@ -216,6 +216,7 @@ namespace Wolf.Core
 
             Log.Trace(Tag, "Registering FeedbackService");
             Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
+            Mvx.RegisterSingleton<IPersistentLockPinSettings>(await Services.LockPin.PersistentLockPinSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();

@@ -22,5 +22,6 @@ namespace Wolf.Core.Services
         bool DebugTachEnabled { get; set; }
         bool MockDMKServiceEnabled { get; set; }
         bool VisibleAnalytics { get; set; }
+        string HermesViewModel { get; set; }
     }
 }

@@ -186,6 +186,14 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
                     televisionSettings.TelevisionUrl = TelevisionUrl.Value;
             };
 
+            SelectedHermesViewModel.Value = developer?.HermesViewModel ?? NoHermesViewModel;
+            SelectedHermesViewModel.Changed += (sender, e) =>
+            {
+                var settings = DeveloperSettings;
+                if (settings != null)
+                    settings.HermesViewModel = SelectedHermesViewModel.Value == NoHermesViewModel ? null : SelectedHermesViewModel.Value;
+            };
+
             SelectedSpoofSubscription.Value = developer?.SpoofSubscriptionType is User.SubscriptionTypes spoofed ? (object)spoofed : NoSpoofedSubscription;
             SelectedSpoofSubscription.Changed += (sender, e) =>
             {

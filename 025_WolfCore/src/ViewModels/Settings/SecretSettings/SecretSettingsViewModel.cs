@@ -42,7 +42,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
         /// Each read of a command property builds a new command instance, so a binding should fetch
         /// it once and keep it.
         /// </summary>
-        public ICommand ChangeAPI {
+        public IMvxAsyncCommand ChangeAPI {
             get { return new MvxAsyncCommand(EnvironmentUpdate); }
         }
         public ICommand ToggleIsLocked {

@@ -1,0 +1,72 @@
+using System.Threading.Tasks;
+using Akavache;
+using fenreVio.Api.DataObjects;
+using fenreVio.Api.Util;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using Shire.Core.Services;
+using Wolf.Core.Services.LockPin;
+using Wolf.Core.Services.LockScreen;
+using Wolf.Core.ViewModels.Dashboard;
+using Wolf.Core.ViewModels.Dialogs;
+using Wolf.Core.ViewModels.LockScreen;
+using Wolf.Core.ViewModels.Settings.EquipmentInfo;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>
+    /// Settings (job 14): a change is saved and shown; the lock PIN set in settings opens the lock screen, a wrong
+    /// one does not.
+    /// </summary>
+    public class SettingsTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public SettingsTests(ApiServerFixture server) => this.server = server;
+
+        [Fact]
+        public async Task AUnitChangeIsSavedAndShownAndOnlyTheRightLockPinOpens()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+
+            // Units: the equipment info's row flips them; the row shows the new unit, the app and the account keep it.
+            var equipmentInfo = new EquipmentInfoViewModel(app.Settings, app.Api);
+            await equipmentInfo.Init();
+            var wasMetric = app.Settings.IsMetric;
+            await ((IMvxAsyncCommand)equipmentInfo.DoUnitOfMeasurement).ExecuteAsync();
+            Assert.Equal(!wasMetric, app.Settings.IsMetric);
+            Assert.Contains(wasMetric ? "MPH" : "KPH", equipmentInfo.UnitOfMeasurementContent.Value);
+            var me = await User.GetMe(app.Api, true, true);
+            Assert.Equal(!wasMetric, (await me.GetSettings(app.Api, true)).IsMetric);
+
+            // The lock PIN: typed twice in the settings' PIN dialog, then kept.
+            var pinSettings = await PersistentLockPinSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()));
+            var lockPin = new LockPinService(pinSettings, Mvx.Resolve<IFeatureFlagManager>(), App.Null<ICurrentConsoleService>());
+            var pinDialog = new LockPinDialogViewModel(app.Settings, lockPin);
+            pinDialog.ClickBack.Execute();
+            for (var twice = 0; twice < 2; twice++)
+            {
+                foreach (var digit in new[] { "1", "2", "3", "4" })
+                    ((IMvxCommand<string>)pinDialog.ClickNumber).Execute(digit);
+                pinDialog.ClickConfirm.Execute();
+            }
+            Assert.Equal("1234", pinSettings.LockPinNumber);
+
+            // The lock screen: a wrong PIN is refused and nothing opens; the right one opens the dashboard.
+            var lockScreen = new LockScreenDialogViewModel(app.Settings, app.Api, lockPin, App.Null<ILockScreenHandler>());
+            var press = (MvxAsyncCommand<string>)lockScreen.ClickNumber;
+            foreach (var digit in new[] { "9", "9", "9", "9" })
+                await press.ExecuteAsync(digit);
+            Assert.True(lockScreen.LockPinDoesntMatch.Value);
+            Assert.DoesNotContain(typeof(DashboardViewModel), app.ShownTypes);
+
+            foreach (var digit in new[] { "1", "2", "3", "4" })
+                await press.ExecuteAsync(digit);
+            Assert.False(lockScreen.LockPinDoesntMatch.Value);
+            Assert.Contains(typeof(DashboardViewModel), app.ShownTypes);
+        }
+    }
+}
