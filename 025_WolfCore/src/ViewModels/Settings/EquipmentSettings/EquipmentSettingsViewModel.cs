@@ -80,7 +80,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 			this.clubLocalSettings = clubLocalSettings;
 
 			FillMinutes(MaxWorkoutTimeData, SelectedMaxWorkoutTime, MaxWorkoutTimeMinutes, clubLocalSettings?.ClubMaxWorkoutTimeMinutes ?? 0);
-			FillMinutes(MaxPauseTimeData, SelectedMaxPauseTime, MaxPauseTimeMinutes, settingsRouter.GetPauseTimeMinutes());
+			FillMinutes(MaxPauseTimeData, SelectedMaxPauseTime, MaxPauseTimeMinutes, clubLocalSettings?.ClubMaxPauseTimeMinutes ?? settingsRouter.GetPauseTimeMinutes());
 			// Each choice is stored as it is made.
 			SelectedMaxWorkoutTime.Changed += (sender, e) =>
 			{
@@ -89,8 +89,9 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 			};
 			SelectedMaxPauseTime.Changed += (sender, e) =>
 			{
-				if (SelectedMaxPauseTime.Value != null)
-					this.settingsRouter.SetPauseTimeMinutes(SelectedMaxPauseTime.Value.Minutes, FromClubOwnerSettings.Value);
+				// The club's limits are the club owner's settings (the account's own router takes no pause time).
+				if (clubLocalSettings != null && SelectedMaxPauseTime.Value != null)
+					clubLocalSettings.ClubMaxPauseTimeMinutes = SelectedMaxPauseTime.Value.Minutes;
 			};
 		}
 
