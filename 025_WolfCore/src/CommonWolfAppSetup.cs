@@ -270,6 +270,7 @@ namespace Wolf.Core
 
             Log.Trace(Tag, "Registering FeedbackService");
             Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
+            Mvx.RegisterSingleton<IPersistentLockPinSettings>(await Services.LockPin.PersistentLockPinSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.InWorkout.Pages.IInWorkoutWarmCoolUiService, ViewModels.InWorkout.Pages.InWorkoutWarmCoolUiService>();
