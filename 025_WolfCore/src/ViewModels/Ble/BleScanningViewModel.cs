@@ -85,6 +85,28 @@ namespace Wolf.Core.ViewModels.Ble
 		}
 		#endregion
 
+		private CancellationTokenSource scanCts;
+
+		/// <summary>
+		/// The phone's RoboRun (automated test) mode: no permission prompts.
+		/// </summary>
+		public bool IsRoboRunMode => localSettings.IsRoboRunMode;
+
+		/// <summary>
+		/// The scan runs again (after the permissions it needs were granted).
+		/// </summary>
+		public IMvxCommand RestartScan => new MvxAsyncCommand(async () =>
+		{
+			scanCts?.Cancel();
+			await OnViewShown();
+		});
+
+		/// <summary>
+		/// The scan ends now (location services are off, so it cannot find anything); the try-again
+		/// screen follows, as when nothing is found.
+		/// </summary>
+		public void CancelScan() => scanCts?.Cancel();
+
 		#region Private Methods
 		private void NavigateToFoundViewModel(){
 			_whenBleFoundScreenAppears?.OnNext(null);
@@ -152,12 +174,15 @@ namespace Wolf.Core.ViewModels.Ble
 
 			ViewModelInitialized.Value = true;
 
+			// This scan's own token: CancelScan ends it (then try-again shows), RestartScan starts
+			// another and this one ends without a word.
+			var cts = scanCts = new CancellationTokenSource();
             try
             {
                 // A device already known to the service skips scanning. Timeout stops the wait
                 // even if the scan emits nothing; a timeout falls through to try-again without
                 // logging.
-                var newDevice = bleConsoleService.CurrentDevice ?? await scanner.ScanWithFilter(filter, ScanDurationSeconds).Timeout(TimeSpan.FromSeconds(ScanDurationSeconds)).Take(1);
+                var newDevice = bleConsoleService.CurrentDevice ?? await scanner.ScanWithFilter(filter, ScanDurationSeconds).Timeout(TimeSpan.FromSeconds(ScanDurationSeconds)).Take(1).ToTask(cts.Token);
 				if (newDevice != null) {
 					// The state-change subscription may already have navigated, or a disconnect is
 					// in progress; either way this result is ignored.
@@ -169,10 +194,14 @@ namespace Wolf.Core.ViewModels.Ble
 				}
             }
             catch(TimeoutException){}
+            catch (OperationCanceledException){}
             catch (Exception ex)
             {
                 Log.Error("Ble", "Failed to find device", ex);
             }
+
+			if (cts != scanCts)
+				return;
 
 			// No device found: try-again appears only if the user did not dismiss this dialog
 			// while waiting.
