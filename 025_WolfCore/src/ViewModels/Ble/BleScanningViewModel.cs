@@ -97,7 +97,10 @@ namespace Wolf.Core.ViewModels.Ble
 		/// </summary>
 		public IMvxCommand RestartScan => new MvxAsyncCommand(async () =>
 		{
-			scanCts?.Cancel();
+			// Cleared before the cancel, so the scan that ends does not take itself for the current one.
+			var previous = scanCts;
+			scanCts = null;
+			previous?.Cancel();
 			await OnViewShown();
 		});
 
