@@ -59,10 +59,10 @@ namespace Wolf.Android.Views.NavigationDrawer
 			var accountsName2 = view.FindViewById<FenrevioTextView>(Resource.Id.accounts_name_text_view_2);
 			var accountsNameLayout = view.FindViewById<FrameLayout>(Resource.Id.accounts_name_layout);
 			var disableClickView = view.FindViewById<View>(Resource.Id.disable_click_view);
-			var user1MenuItem = view.FindViewById<UserAccountMenuItem>(Resource.Id.user_account_1_menu_item);
-			var user2MenuItem = view.FindViewById<UserAccountMenuItem>(Resource.Id.user_account_2_menu_item);
-			var user3MenuItem = view.FindViewById<UserAccountMenuItem>(Resource.Id.user_account_3_menu_item);
-			var user4MenuItem = view.FindViewById<UserAccountMenuItem>(Resource.Id.user_account_4_menu_item);
+			var user1MenuItem = view.FindViewById<UserAccountMenuItemView>(Resource.Id.user_account_1_menu_item);
+			var user2MenuItem = view.FindViewById<UserAccountMenuItemView>(Resource.Id.user_account_2_menu_item);
+			var user3MenuItem = view.FindViewById<UserAccountMenuItemView>(Resource.Id.user_account_3_menu_item);
+			var user4MenuItem = view.FindViewById<UserAccountMenuItemView>(Resource.Id.user_account_4_menu_item);
 			var returnToToolbarMenuItemButton = view.FindViewById<ImageButton>(Resource.Id.drawer_close_button);
 			var addAccountMenuItem = view.FindViewById<NavigationDrawerMenuItem>(Resource.Id.add_account_menu_item);
 			var logoutOrReturnToLoggedInUser = view.FindViewById<NavigationDrawerMenuItem>(Resource.Id.logout_menu_item);
