@@ -209,8 +209,9 @@ namespace Wolf.Core
 
             // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();
-            Mvx.LazyConstructAndRegisterSingleton<IWorkoutSettings, WorkoutSettings>();
-            Mvx.LazyConstructAndRegisterSingleton<ICurrentConsoleService, CurrentConsoleService>();
+            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService, Shire.Core.Services.Update.SaveUpdateFilesService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
@@ -260,12 +261,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
-            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
-            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
-            Mvx.RegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager>(new Pelrenia.Core.Console.FitnessConsoleManager());
-            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
-            Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
             return localSettings;
         }
 

@@ -59,6 +59,7 @@ namespace ConsoleSimulator
         private DateTime lastTick;
         private double distanceMeters;
         private double runningSeconds;
+        private double modeSeconds;
 
         public int Port { get; private set; }
 
@@ -485,6 +486,7 @@ namespace ConsoleSimulator
                 case BitField.WorkoutMode:
                     var mode = (WorkoutMode) value;
                     table[BitField.StartRequested] = false;
+                    modeSeconds = 0;
                     table[field] = mode == WorkoutMode.Resume ? WorkoutMode.Running : mode;
                     if (mode == WorkoutMode.Pause || mode == WorkoutMode.Results || mode == WorkoutMode.Idle)
                         table[BitField.Kph] = 0d;
@@ -523,6 +525,16 @@ namespace ConsoleSimulator
 
                 table[BitField.ActualIncline] = Math.Round(
                     Approach((double) table[BitField.ActualIncline], (double) table[BitField.Grade], InclineRate * seconds), 2);
+
+                // Warm-up and cool-down end at the timeouts the app set: then running, or the results.
+                var current = (WorkoutMode) table[BitField.WorkoutMode];
+                if (current == WorkoutMode.WarmUp || current == WorkoutMode.CoolDown)
+                {
+                    modeSeconds += seconds;
+                    var timeout = current == WorkoutMode.WarmUp ? BitField.WarmupTimeout : BitField.CoolDownTimeout;
+                    if (modeSeconds >= Convert.ToDouble(table[timeout]))
+                        Write(BitField.WorkoutMode, current == WorkoutMode.WarmUp ? WorkoutMode.Running : WorkoutMode.Results);
+                }
 
                 if ((WorkoutMode) table[BitField.WorkoutMode] != WorkoutMode.Running)
                     return;

@@ -251,6 +251,61 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        [Fact]
+        public async Task AManualWorkoutOnTheSimulatorShowsItsLiveValuesAndItsLogIsPosted()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
+                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
+                new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
+                App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
+            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
+                new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
+            app.Settings.WorkoutContainer = container;
+            var speed = new Wolf.Core.Services.WorkoutContainer.Metrics.Speed.SpeedMetric(container);
+            var incline = new Wolf.Core.Services.WorkoutContainer.Metrics.Incline.InclineMetric(container);
+            var time = new Wolf.Core.Services.WorkoutContainer.Metrics.Time.TimeMetric(container);
+            var distance = new Wolf.Core.Services.WorkoutContainer.Metrics.Distance.DistanceInMetersMetric(container);
+            var calories = new Wolf.Core.Services.WorkoutContainer.Metrics.Calories.CaloriesBurnedMetric(container);
+
+            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
+            await runner.Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            // The warm-up skipped, as its button does.
+            await runner.FinishWarmUp();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            board.Input("speed 12");
+            board.Input("incline 2");
+            // Past a minute (shorter logs are not saved), the in-workout values are the board's.
+            await WaitFor(() => (int) board.Get(BitField.RunningTime) >= 70, 120);
+            double Shown(Wolf.Core.Services.WorkoutContainer.Metrics.MetricBase metric) =>
+                double.Parse(metric.Metric, System.Globalization.CultureInfo.InvariantCulture);
+            var said = $"{speed.Metric} {incline.Metric} {time.Metric} {distance.Metric} {calories.Metric}";
+            Assert.True(Math.Abs(Shown(speed) - 12) < 0.1, said);
+            Assert.True(Math.Abs(Shown(incline) - 2) < 0.1, said);
+            Assert.InRange(Shown(distance), (int) board.Get(BitField.CurrentDistance) - 15, (int) board.Get(BitField.CurrentDistance));
+            Assert.InRange(Shown(calories), 1, (double) board.Get(BitField.CurrentCalories));
+            Assert.StartsWith("1:", time.Metric.TrimStart('0'));
+
+            // The person ends it at the machine: paused, then results; the log screen posts the log.
+            board.Input("stop");
+            board.Input("stop");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Results);
+            var meters = (int) board.Get(BitField.CurrentDistance);
+            var log = new Wolf.Core.ViewModels.LogScreen.LogScreenViewModel(app.Settings, app.Api, App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(),
+                new PreferenceResolver(app.Settings, app.Api), App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<Wolf.Core.Services.Sharing.IWolfSharingService>(),
+                dialogs, Mvx.Resolve<IFeatureFlagManager>(), uploadWorkoutLogsService: new UploadWorkoutLogsService(app.Api, app.Settings));
+            log.Init(new Wolf.Core.ViewModels.LogScreen.BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, FromWolf = true });
+            await log.OnViewShown();
+            var saved = server.Store.ActivityLogs.Last(l => (string) l["user_id"] == "u1");
+            Assert.InRange((double) saved["summary"]["total_meters"], meters - 15, meters + 1);
+            console.Dispose();
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;
