@@ -175,6 +175,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
+            Mvx.RegisterSingleton<Pelrenia.Core.Services.Fatality.IFatalityService>((Pelrenia.Core.Services.Fatality.IFatalityService)Mvx.Resolve<IFatalityService>());
             Log.Trace(Tag, "Registering FatalityHandler");
             Mvx.ConstructAndRegisterSingleton<IFatalityHandler, FatalityHandler>();
             Log.Trace(Tag, "Registering FanVolumeHandler");
