@@ -1,5 +1,5 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
-// console workout lists, workouts with ratings, activity logs, firmware updates (the product API), workouts and
+// console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), workouts and
 // workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
@@ -200,6 +200,42 @@ namespace ApiServer
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var w = store.Seed["workouts"].AsArray().FirstOrDefault(x => (string)x["id"] == id);
                 return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(w);
+            });
+
+            // A user's favourite workouts (a page of them, without those of the type not_type); marking and unmarking one.
+            app.MapGet("/v1/workouts/user_favorites", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                int page = int.TryParse(req.Query["page"], out var p) && p > 0 ? p : 1;
+                int perPage = int.TryParse(req.Query["per_page"], out var n) && n > 0 ? n : 20;
+                var notType = req.Query["not_type"].ToString();
+                var list = new JsonArray();
+                foreach (var w in store.Favorites((string)user["id"], "workouts").Select(store.Workout)
+                             .Where(w => w != null && (notType.Length == 0 || (string)w["type"] != notType)).Skip((page - 1) * perPage).Take(perPage))
+                    list.Add(store.WorkoutWithRatings(w, (string)user["id"]));
+                return Results.Json(list);
+            });
+
+            app.MapPost("/v1/{entity}/{entityId}/user_favorites", (string entity, string entityId, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                if (entity != "workouts" || store.Workout(entityId) == null)
+                    return Error(404, "not_found", $"no {entity} {entityId}");
+                if (!store.AddFavorite((string)user["id"], entity, entityId))
+                    return Error(409, "conflict", $"{entityId} is already a favourite");
+                return Results.Json(new JsonObject { ["id"] = $"{user["id"]}:{entity}:{entityId}", ["related_id"] = entityId, ["related_model"] = entity }, statusCode: 201);
+            });
+
+            app.MapDelete("/v1/{entity}/{entityId}/user_favorites", (string entity, string entityId, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                return store.RemoveFavorite((string)user["id"], entity, entityId) ? Results.NoContent() : Error(404, "not_found", $"{entityId} is not a favourite");
             });
 
             // A workout on the product API, with its ratings; a user's rating (1 to 5 stars).

@@ -26,6 +26,8 @@ namespace ApiServer
         /// <summary>The activity logs posted, in order.</summary>
         public readonly List<JsonObject> ActivityLogs = new();
         int nextLogId = 1;
+        /// <summary>user id -> the (entity, id) pairs the user marked as favourites, in the order marked.</summary>
+        readonly Dictionary<string, List<(string Entity, string Id)>> favorites = new();
 
         public static Store Load(string seedPath, string tokenExpiresIn)
         {
@@ -181,6 +183,33 @@ namespace ApiServer
         {
             lock (Gate)
                 return ActivityLogs.Count(l => (string)l["workout_id"] == workoutId);
+        }
+    
+        /// <summary>Marks a favourite; false when it already is one.</summary>
+        public bool AddFavorite(string userId, string entity, string id)
+        {
+            lock (Gate)
+            {
+                if (!favorites.TryGetValue(userId, out var list))
+                    favorites[userId] = list = new List<(string, string)>();
+                if (list.Contains((entity, id)))
+                    return false;
+                list.Add((entity, id));
+                return true;
+            }
+        }
+
+        public bool RemoveFavorite(string userId, string entity, string id)
+        {
+            lock (Gate)
+                return favorites.TryGetValue(userId, out var list) && list.Remove((entity, id));
+        }
+
+        /// <summary>The ids of a user's favourites of one entity, in the order marked.</summary>
+        public List<string> Favorites(string userId, string entity)
+        {
+            lock (Gate)
+                return favorites.TryGetValue(userId, out var list) ? list.Where(f => f.Entity == entity).Select(f => f.Id).ToList() : new List<string>();
         }
     }
 }

@@ -85,9 +85,10 @@ namespace Wolf.Core.Tests
             var library = new LibraryViewModel(app.Settings, app.Api, App.Null<Shire.Core.Wifi.IWifiIconService>(), new PreferenceResolver(app.Settings, app.Api),
                 App.Null<IDataFetcher>(), App.Null<IPlatformInformation>(), flags);
             Bridge(library).HandleMessage("{\"methodName\":\"WorkoutSelected\",\"workoutId\":\"w-map-1\"}");
-            await Until(() => app.Shown.Count >= 2);
-            Assert.Equal(new[] { typeof(PreWorkoutViewModel), typeof(PreWorkoutViewModel) }, app.ShownTypes);
-            Assert.Equal(new[] { "w-hill-1", "w-map-1" }, app.Shown.Select(r => r.ParameterValues["WorkoutId"]));
+            Bridge(Dashboard(app, programs)).HandleMessage("{\"methodName\":\"FavoritesClicked\"}");
+            await Until(() => app.Shown.Count >= 3);
+            Assert.Equal(new[] { typeof(PreWorkoutViewModel), typeof(PreWorkoutViewModel), typeof(Wolf.Core.ViewModels.Favorites.FavoritesViewModel) }, app.ShownTypes);
+            Assert.Equal(new[] { "w-hill-1", "w-map-1" }, app.Shown.Take(2).Select(r => r.ParameterValues["WorkoutId"]));
 
             var hill = PreWorkout(app, "w-hill-1", WorkoutSource.Dashboard);
             var map = PreWorkout(app, "w-map-1", WorkoutSource.Library);
@@ -96,6 +97,9 @@ namespace Wolf.Core.Tests
             Assert.Equal(("Rolling Hills", "River Path"), (hill.Title, map.Title));
             Assert.True(hill.Calories > 0 && hill.Distance > 0, $"estimate {hill.Calories} kcal, {hill.Distance} {hill.DistanceUnits}");
             Assert.Equal(3, map.Route.Count);
+            await hill.FavoriteButtonTap.ExecuteAsync();
+            Assert.True(hill.IsFavorite.Value);
+            Assert.Equal(new[] { "w-hill-1" }, server.Store.Favorites("u1", "workouts"));
 
             // A workout the API does not have: the screen shows its error and stays without a workout.
             var missing = PreWorkout(app, "w-none", WorkoutSource.Dashboard);

@@ -131,7 +131,7 @@ namespace Wolf.Core.ViewModels.Favorites
 			try {
 				// forceRefresh bypasses any cached favorites list so a just-changed favorite is
 				// reflected.
-				favorites = await Favorite.Get<Workout> (fenrevioApi, Favorite.Model.Workout, force: true);
+				favorites = await Favorite.Get<Workout> (fenrevioApi, Favorite.Model.Workouts, force: true);
 			}
 			catch (Exception exc) {
 				exc = exc.GetBaseException ();
@@ -171,7 +171,7 @@ namespace Wolf.Core.ViewModels.Favorites
 			var workoutIdToFavorite = default(string);
 			try {
 				workoutIdToFavorite = await RequestedWorkout.DetermineWorkoutIdToUse(this.fenrevioApi);
-				await Favorite.Create (fenrevioApi, workoutIdToFavorite, Favorite.Model.Workout);
+				await Favorite.Create (fenrevioApi, workoutIdToFavorite, Favorite.Model.Workouts);
 				// IsFavorite changes only after Create completes without throwing.
 				IsFavorite.Value = true;
 			}
@@ -196,7 +196,7 @@ namespace Wolf.Core.ViewModels.Favorites
 				workoutIdToUnfavorite = await RequestedWorkout.DetermineWorkoutIdToUse(this.fenrevioApi);
 				// IsFavorite stays true when Delete returns false, so the button keeps showing the
 				// favorited state.
-				if (await Favorite.Delete (fenrevioApi, workoutIdToUnfavorite, Favorite.Model.Workout))
+				if (await Favorite.Delete (fenrevioApi, workoutIdToUnfavorite, Favorite.Model.Workouts))
 					IsFavorite.Value = false;
 				else
                     Log.Error ("Api", $"Error removing favorite (Workout {workoutIdToUnfavorite}). API request failed.");

@@ -96,7 +96,7 @@ namespace Wolf.Core.ViewModels.Favorites
         {
             try
             {
-                FavoritesList.Value = await Favorite.Get<Workout>(api, Favorite.Model.FenreVio, force: ForceRefresh);
+                FavoritesList.Value = await Favorite.Get<Workout>(api, Favorite.Model.Workouts, force: ForceRefresh);
 
                 // Replaces the fetched list with a filtered copy, which raises a second change
                 // notification.
