@@ -209,10 +209,12 @@ namespace Wolf.Core
 
             // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();
-            Mvx.LazyConstructAndRegisterSingleton<IWorkoutSettings, WorkoutSettings>();
-            Mvx.LazyConstructAndRegisterSingleton<ICurrentConsoleService, CurrentConsoleService>();
+            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
-            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService, Shire.Core.Services.Update.SaveUpdateFilesService>();
+            // update files are kept in the app's local storage
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
@@ -222,7 +224,6 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IModalityChangeService, ModalityChangeService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartManualWorkoutService, StartManualWorkoutService>();
-            Mvx.LazyConstructAndRegisterSingleton<IWolfTrackingService, WolfTrackingService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.LockPin.ILockPinService, Services.LockPin.LockPinService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.MainThread.IMainThreadService, Services.MainThread.MainThreadService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
@@ -239,7 +240,14 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUserInfoProvider, Services.WebView.WebViewUserInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewRecentActivityLogProvider, Services.WebView.WebViewRecentActivityLogProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IAchievementStatsProvider, Services.WebView.AchievementStatsProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewConsoleInfoProvider, Services.WebView.WebViewConsoleInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiInfoProvider, Services.WebView.WebViewApiInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDeviceInfoProvider, Services.WebView.WebViewDeviceInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewFeatureFlagProvider, Services.WebView.WebViewFeatureFlagProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewAppInfoProvider, Services.WebView.WebViewAppInfoProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
+            Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             // The screensaver runs on built-in consoles only
             if (localSettings.IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
@@ -258,14 +266,12 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
+            Mvx.LazyConstructAndRegisterSingleton<ViewModels.InWorkout.Pages.IInWorkoutWarmCoolUiService, ViewModels.InWorkout.Pages.InWorkoutWarmCoolUiService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
-            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
-            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
-            Mvx.RegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager>(new Pelrenia.Core.Console.FitnessConsoleManager());
-            Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
-            Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
+            Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,
+                Mvx.Resolve<ICurrentConsoleService>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             return localSettings;
         }
 
@@ -349,6 +355,7 @@ namespace Wolf.Core
                 Mvx.LazyConstructAndRegisterSingleton<IDfuConnectionService, DfuConnectionService>();
                 Mvx.LazyConstructAndRegisterSingleton<IBleMachineDisconnect, BleMachineDisconnect>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareCreator, BleFirmwareCreator>();
+                Mvx.LazyConstructAndRegisterSingleton<IBleFirmwareUpdaterFactory, BleFirmwareUpdaterFactory>();
                 Mvx.LazyConstructAndRegisterSingleton<IUpdater, BleUpdaterService>();
                 Mvx.LazyConstructAndRegisterSingleton<IFirmwareFactoryService, FirmwareFactoryService>();
 
