@@ -74,6 +74,7 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IAppLauncherService, Services.AppLauncher>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)

@@ -254,6 +254,12 @@ namespace Wolf.Core
             else
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, EmptyScreenSaverHandler>();
 
+            // The post-workout screen's services
+            Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
+
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");
             Mvx.ConstructAndRegisterSingleton<IUploadWorkoutLogsService, UploadWorkoutLogsService>();
             Mvx.ConstructAndRegisterSingleton<Services.UploadWorkoutLogs.IUploadWorkoutLogsService, Services.UploadWorkoutLogs.UploadWorkoutLogsService>();
