@@ -175,7 +175,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
-            Mvx.RegisterSingleton<Pelrenia.Core.Services.Fatality.IFatalityService>((Pelrenia.Core.Services.Fatality.IFatalityService)Mvx.Resolve<IFatalityService>());
+            Mvx.RegisterSingleton(Mvx.Resolve<IFatalityService>() as Pelrenia.Core.Services.Fatality.IFatalityService);
             Log.Trace(Tag, "Registering FatalityHandler");
             Mvx.ConstructAndRegisterSingleton<IFatalityHandler, FatalityHandler>();
             Log.Trace(Tag, "Registering FanVolumeHandler");
@@ -219,6 +219,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.InAppNotifications.IInAppNotificationService, Shire.Core.Services.InAppNotifications.InAppNotificationService>();
+            Mvx.RegisterType<Services.Leaderboard.ILeaderboardAnalyticTracker, Services.Leaderboard.LeaderboardAnalyticTracker>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Api.IWorkoutApiService, Services.Api.WorkoutApiService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Dashboard.INoWifiDashboardService, Services.Dashboard.NoWifiDashboardService>();
             Mvx.LazyConstructAndRegisterSingleton<IAchievementStatsService, AchievementStatsService>();
@@ -249,6 +251,9 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
+            // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[0], Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
             // The screensaver runs on built-in consoles only
             if (localSettings.IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
@@ -265,6 +270,7 @@ namespace Wolf.Core
 
             Log.Trace(Tag, "Registering FeedbackService");
             Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
+            Mvx.RegisterSingleton<IPersistentLockPinSettings>(await Services.LockPin.PersistentLockPinSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.InWorkout.Pages.IInWorkoutWarmCoolUiService, ViewModels.InWorkout.Pages.InWorkoutWarmCoolUiService>();

@@ -1,32 +1,26 @@
 using System;
 using System.Globalization;
 using MvvmCross.Platform.Converters;
+using Shire.Android.Util;
 using Wolf.Core;
+using Wolf.Core.Converters;
 
 namespace Wolf.Android.Converters
 {
     /// <summary>
-    /// A metric's icon to its drawable: by the quantity it measures (heart rate, calories, distance, incline or
-    /// elevation, speed or pace, time); 0 (no image) for the others.
+    /// A metric's icon to its drawable resource id (the icon's name as the core names it, looked up in
+    /// the app's drawables; 0 when there is none).
     /// </summary>
     public class MetricIconValueConverter : MvxValueConverter<IconType, int>
     {
+        private readonly MetricIconNameValueConverter names = new MetricIconNameValueConverter();
+
         protected override int Convert(IconType value, Type targetType, object parameter, CultureInfo culture)
         {
-            var name = value.ToString();
-            if (name.Contains("HeartRate"))
-                return Resource.Drawable.heart;
-            if (name.Contains("Calorie"))
-                return Resource.Drawable.calories_icon_24;
-            if (name.Contains("Distance"))
-                return Resource.Drawable.distance_icon_24;
-            if (name.Contains("Incline") || name.Contains("Elevation"))
-                return Resource.Drawable.elevation_icon_24;
-            if (name.Contains("Speed") || name.Contains("Pace"))
-                return Resource.Drawable.icon_current_speed;
-            if (name.Contains("Time"))
-                return Resource.Drawable.icon_navigation_calendar_vector;
-            return 0;
+            var name = names.Convert(value, typeof(string), parameter, culture) as string;
+            if (string.IsNullOrEmpty(name))
+                return 0;
+            return ImageUtil.GetImageResourceFromName(global::Android.App.Application.Context, name);
         }
     }
 }
