@@ -219,6 +219,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.InAppNotifications.IInAppNotificationService, Shire.Core.Services.InAppNotifications.InAppNotificationService>();
+            Mvx.RegisterType<Services.Leaderboard.ILeaderboardAnalyticTracker, Services.Leaderboard.LeaderboardAnalyticTracker>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Api.IWorkoutApiService, Services.Api.WorkoutApiService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Dashboard.INoWifiDashboardService, Services.Dashboard.NoWifiDashboardService>();
             Mvx.LazyConstructAndRegisterSingleton<IAchievementStatsService, AchievementStatsService>();
@@ -259,6 +261,12 @@ namespace Wolf.Core
             else
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, EmptyScreenSaverHandler>();
 
+            // The post-workout screen's services
+            Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
+
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");
             Mvx.ConstructAndRegisterSingleton<IUploadWorkoutLogsService, UploadWorkoutLogsService>();
             Mvx.ConstructAndRegisterSingleton<Services.UploadWorkoutLogs.IUploadWorkoutLogsService, Services.UploadWorkoutLogs.UploadWorkoutLogsService>();
@@ -269,8 +277,10 @@ namespace Wolf.Core
 
             Log.Trace(Tag, "Registering FeedbackService");
             Mvx.LazyConstructAndRegisterSingleton<IFeedbackService, FeedbackService>();
+            Mvx.RegisterSingleton<IPersistentLockPinSettings>(await Services.LockPin.PersistentLockPinSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
+            Mvx.LazyConstructAndRegisterSingleton<ViewModels.InWorkout.Pages.IInWorkoutWarmCoolUiService, ViewModels.InWorkout.Pages.InWorkoutWarmCoolUiService>();
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();

@@ -42,7 +42,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
         /// Each read of a command property builds a new command instance, so a binding should fetch
         /// it once and keep it.
         /// </summary>
-        public ICommand ChangeAPI {
+        public IMvxAsyncCommand ChangeAPI {
             get { return new MvxAsyncCommand(EnvironmentUpdate); }
         }
         public ICommand ToggleIsLocked {
@@ -165,6 +165,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
             this.logFileService = logFileService;
 
             IsStandardUpdateTime.Value = dormantChecker.TimeBetweenUpdateChecks > shortUpdateCheckTime;
+            LoadDeveloperSwitches();
 
             // This is true only if the primary device reports support for the ActivationState bit
             // field. Any null on the way to it gives false.
