@@ -109,11 +109,6 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
         public virtual bool IsGoalBased { get { return false; } }
         public virtual bool HideWhenTimeBased { get { return false; } }
         public virtual bool HideWhenDistanceBased { get { return false; } }
-        /// <summary>
-        /// The metric's target as the stat flipper shows it under the value; the metrics here have
-        /// none (empty).
-        /// </summary>
-        public virtual string Target { get { return string.Empty; } }
         /// <summary> Left off the flippers once the workout is in its cool-down (the interval metrics). </summary>
         public virtual bool HideInCoolDown { get { return false; } }
         public virtual bool RequiresKph { get { return false; } }
