@@ -80,7 +80,6 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
-            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Scan.IScanner, Shire.Android.Ble.Scan.BleScanner>();
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
             else
