@@ -15,8 +15,10 @@ using Shire.Core.Util.Share;
 using Shire.Core.WebView;
 using Wolf.Android.Services;
 using Wolf.Android.Util;
+using Wolf.Android.Util.WolfEnvironments;
 using Wolf.Core;
 using Wolf.Core.Util;
+using Wolf.Core.Util.WolfEnvironments;
 
 namespace Wolf.Android
 {
@@ -64,6 +66,10 @@ namespace Wolf.Android
         /// </summary>
         private void RegisterPlatformServices()
         {
+            // The environments with this app's client credentials; the core makes one each time it picks one.
+            Mvx.RegisterType<WolfProdEnvironment, WolfProdAndroidEnvironment>();
+            Mvx.RegisterType<WolfTestEnvironment, WolfTestAndroidEnvironment>();
+            Mvx.RegisterType<WolfDevEnvironment, WolfDevAndroidEnvironment>();
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
             Mvx.LazyConstructAndRegisterSingleton<IPlatformInformation, PlatformInformation>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.InAppPurchase.IInAppPurchaseService, InAppPurchaseServiceAndroid>();

@@ -394,28 +394,21 @@ namespace Wolf.Core
         }
         private static IFenrevioEnvironment DetermineEnvironment(ILocalSettings localSettings)
         {
-            var raygunInfo = Mvx.Resolve<IRaygunInfo>();
             IFenrevioEnvironment environment;
             switch (localSettings.EnvironmentToUse)
             {
                 case Environments.Prod:
-                    environment = new WolfProdEnvironment(TrustedPublicKeyHash,
-                                                          TrustedCertificateHash,
-                                                          raygunInfo);
+                    environment = Mvx.Resolve<WolfProdEnvironment>();
                     Log.Trace(Tag, "Using Prod environment.");
                     break;
 
                 case Environments.Test:
-                    environment = new WolfTestEnvironment(TrustedPublicKeyHash,
-                                                          TrustedCertificateHash,
-                                                          raygunInfo);
+                    environment = Mvx.Resolve<WolfTestEnvironment>();
                     Log.Trace(Tag, "Using Test environment.");
                     break;
 
                 case Environments.Dev:
-                    environment = new WolfDevEnvironment(TrustedPublicKeyHash,
-                                                         TrustedCertificateHash,
-                                                         raygunInfo);
+                    environment = Mvx.Resolve<WolfDevEnvironment>();
                     Log.Trace(Tag, "Using Dev environment.");
                     break;
 
@@ -423,9 +416,7 @@ namespace Wolf.Core
                 // non-empty CustomApiUrl then overrides its API settings. Without one, Test is
                 // used as it stands.
                 default:
-                    environment = new WolfTestEnvironment(TrustedPublicKeyHash,
-                                                          TrustedCertificateHash,
-                                                          raygunInfo);
+                    environment = Mvx.Resolve<WolfTestEnvironment>();
                     if (!String.IsNullOrEmpty(localSettings.CustomApiUrl))
                     {
                         environment.ConfigureViperSettings(localSettings.CustomApiUrl);
