@@ -587,6 +587,14 @@ namespace MikePhil.Charting.Util
 		}
 	}
 
+	/// <summary>The chart library's named colours (packed ARGB ints).</summary>
+	[Register ("com/github/mikephil/charting/utils/ColorTemplate", DoNotGenerateAcw = true)]
+	public partial class ColorTemplate : Java.Lang.Object
+	{
+		/// <summary>Holo blue: red 51, green 181, blue 229, opaque.</summary>
+		public static int HoloBlue => unchecked ((int) 0xFF33B5E5);
+	}
+
 	[Register ("com/github/mikephil/charting/utils/Utils", DoNotGenerateAcw = true)]
 	public abstract partial class Utils : Java.Lang.Object
 	{

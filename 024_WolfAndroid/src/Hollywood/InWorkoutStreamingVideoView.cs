@@ -323,7 +323,7 @@ namespace Wolf.Android.Hollywood
         private void ShowDebugTrackSelectionDialog(object sender, EventArgs e)
         {
             var currentVideo = ViewModel?.MediaService?.Video?.PreBufferedVideoPlayer as CombinedAudioVideoPlayer;
-            CustomTrackSelector trackSelector = currentVideo?.videoTrackSelector;
+            DefaultTrackSelector trackSelector = currentVideo?.videoTrackSelector;
             MappingTrackSelector.MappedTrackInfo trackInfo = trackSelector?.CurrentMappedTrackInfo;
             // Track info only exists once the selector has mapped tracks, so before that a click
             // does nothing.

@@ -57,6 +57,7 @@ namespace fenreVio.Video.Android
         /// <see cref="ForceSingleTrackFromAdaptive"/> is set.
         /// </summary>
         public DefaultTrackSelector videoTrackSelector;
+        public IAdaptiveTrackSelectionFactory TrackSelectionFactory => adaptiveTrackSelectionFactory;
 
         public CombinedAudioVideoPlayer(Context context, ILoadControlFactory loadControlFactory,
             IAdaptiveTrackSelectionFactory adaptiveTrackSelectionFactory, IVideoQualitySettings qualitySettings)
