@@ -248,6 +248,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewFeatureFlagProvider, Services.WebView.WebViewFeatureFlagProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewAppInfoProvider, Services.WebView.WebViewAppInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.IWorkoutControlToParticipantConverter, Shire.Core.Services.Competition.WorkoutControlToParticipantConverter>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.ICompetitionCohortRetriever, Shire.Core.Services.Competition.CompetitionCohortRetriever>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.INativeCompetitionDatabase, Shire.Core.Services.Competition.NativeCompetitionDatabase>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewLeaderboardProvider, Services.WebView.WebViewLeaderboardProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
