@@ -239,6 +239,9 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Webview.IWebviewSettings, Source.Services.Webview.WebviewSettings>();
             Mvx.LazyConstructAndRegisterSingleton<WebView.IWebviewHolderFactory, WebView.WebviewHolderFactory>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUrlParameterService, Services.WebView.WebViewUrlParameterService>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ITelevisionSettings, Wolf.Core.Services.TelevisionSettings>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ISettingsRouter, Wolf.Core.Services.AccountSettingsRouter>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewConfigService, Services.WebView.WebViewConfigService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUserInfoProvider, Services.WebView.WebViewUserInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewRecentActivityLogProvider, Services.WebView.WebViewRecentActivityLogProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IAchievementStatsProvider, Services.WebView.AchievementStatsProvider>();
