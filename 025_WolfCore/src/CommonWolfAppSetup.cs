@@ -239,6 +239,9 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Webview.IWebviewSettings, Source.Services.Webview.WebviewSettings>();
             Mvx.LazyConstructAndRegisterSingleton<WebView.IWebviewHolderFactory, WebView.WebviewHolderFactory>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUrlParameterService, Services.WebView.WebViewUrlParameterService>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ITelevisionSettings, Wolf.Core.Services.TelevisionSettings>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ISettingsRouter, Wolf.Core.Services.AccountSettingsRouter>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewConfigService, Services.WebView.WebViewConfigService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUserInfoProvider, Services.WebView.WebViewUserInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewRecentActivityLogProvider, Services.WebView.WebViewRecentActivityLogProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IAchievementStatsProvider, Services.WebView.AchievementStatsProvider>();
@@ -248,6 +251,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewFeatureFlagProvider, Services.WebView.WebViewFeatureFlagProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewAppInfoProvider, Services.WebView.WebViewAppInfoProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewApiProvider, Services.WebView.WebViewApiProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.IWorkoutControlToParticipantConverter, Shire.Core.Services.Competition.WorkoutControlToParticipantConverter>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.ICompetitionCohortRetriever, Shire.Core.Services.Competition.CompetitionCohortRetriever>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.INativeCompetitionDatabase, Shire.Core.Services.Competition.NativeCompetitionDatabase>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewLeaderboardProvider, Services.WebView.WebViewLeaderboardProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
