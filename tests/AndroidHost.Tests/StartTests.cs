@@ -17,13 +17,17 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
-        public void ANewUserGetsTheLaunchScreenThenTheOnboarding()
+        public void ANewUserGetsTheLaunchScreenThenTheOnboardingAndSignsIn()
         {
-            var output = RunHost("wait 2", "screen", "quit");
+            var output = RunHost("wait 2", "screen", "click active_member_login_button", "wait 2",
+                                 "signin runner@example.com stride-4-miles", "wait 3", "screen", "quit");
 
             Assert.Contains("host: start Wolf.Android.Views.LaunchScreen.LaunchScreenView", output);
             Assert.Contains("activity Wolf.Android.OnboardingLandingView", output);
             Assert.Contains("active_member_login_button  TypefaceButton  shown  \"Log In\"", output);
+            Assert.Contains("host: start Wolf.Android.Views.Onboarding.OnboardingLoginView", output);
+            // The page's SetAuthCredentials signs the premium user in; the launch rules then ask for the profile.
+            Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingPersonalizationView", output);
             Assert.DoesNotContain("the app crashed", output);
         }
 
