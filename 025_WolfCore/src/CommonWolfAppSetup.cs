@@ -214,6 +214,18 @@ namespace Wolf.Core
             Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
+            // The settings screens' services: television, club, units, routing (a club console routes to its club's settings)
+            Mvx.RegisterSingleton<ITelevisionSettings>(await TelevisionSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<IClubLocalSettings>(await ClubLocalSettings.CreateAsync(blobCacheService, Mvx.Resolve<ITelevisionSettings>(), Mvx.Resolve<IPreferenceResolver>()).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<ITelevisionTunerService, TelevisionTunerService>();
+            Mvx.LazyConstructAndRegisterSingleton<ISetUnitsService, SetUnitsService>();
+            Mvx.LazyConstructAndRegisterSingleton<ISettingsRouter>(() => Mvx.Resolve<ICurrentConsoleService>().IsCurrentConsoleClub
+                ? Mvx.IocConstruct<ClubUserClubSettingsRouter>() : Mvx.IocConstruct<AccountSettingsRouter>());
+            Mvx.LazyConstructAndRegisterSingleton<IVelleNiaService, VelleNiaService>();
+            Mvx.RegisterSingleton<Pelrenia.Core.Ble.IPersistentBluetoothDevices>(await Ble.PersistentBluetoothDevices.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<IManageSubscriptionService, ManageSubscriptionService>();
+            Mvx.LazyConstructAndRegisterSingleton<Media.Services.IFeedFmToggleSettingService, Media.Services.FeedFmToggleSettingService>();
+            Mvx.RegisterSingleton<Media.Services.IMediaSettings>(await Media.Services.MediaSettings.CreateAsync(blobCacheService, Mvx.Resolve<Media.Services.IFeedFmToggleSettingService>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>()).ConfigureAwait(false));
             // update files are kept in the app's local storage
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
