@@ -81,6 +81,7 @@ namespace Wolf.Android
             Mvx.RegisterSingleton<IAppLinking>(Shire.Android.Services.AppLinkingService.Instance);
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.WebView.IWebviewHolderStore, Webview.AndroidWebviewHolderStore>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IAppLauncherService, Services.AppLauncher>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IBrowserService, Services.BrowserService>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IPermissionsService, Wolf.Android.Util.PermissionsServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
