@@ -54,6 +54,7 @@ namespace Wolf.Android
             await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
 
             CommonWolfAppSetup.SharedFinalSetup();
+            Mvx.ConstructAndRegisterSingleton<Wolf.Core.Services.IAppDeepLinks, Wolf.Core.Services.AppDeepLinks>(); // made now: it registers its link routes on IAppLinking
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");

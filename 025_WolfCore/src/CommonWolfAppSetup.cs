@@ -240,6 +240,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartManualWorkoutService, StartManualWorkoutService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.LockPin.ILockPinService, Services.LockPin.LockPinService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.LockScreen.ILockScreenHandler, Services.LockScreen.LockScreenHandler>();
             Mvx.LazyConstructAndRegisterSingleton<Services.MainThread.IMainThreadService, Services.MainThread.MainThreadService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsToActivityLogTranslator, Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator>();
@@ -268,6 +269,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationHandlingService, Source.Services.PushNotificationHandlingService>();
             // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)
             Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[0], Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
             // The screensaver runs on built-in consoles only
@@ -299,6 +301,7 @@ namespace Wolf.Core
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IConsoleStateFacade, Pelrenia.Core.Facades.ConsoleStateFacade>();
             // made here, off the main thread: it reads its cached themes as it is made
             Mvx.ConstructAndRegisterSingleton<Services.Theming.IThemeService, Services.Theming.ThemeService>();
             Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,

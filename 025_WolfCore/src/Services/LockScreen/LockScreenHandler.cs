@@ -88,9 +88,7 @@ namespace Wolf.Core.Services.LockScreen
 
 			Log.Trace(LogTag, "Screen Locked!");
 
-			dialogPresenter?.ShowDialog<LockScreenDialogViewModel>(viewCloseAction: true, 
-																   payload: forceLoggedInUserToDashboard, 
-																   isTouchableOutside: true);
+			dialogPresenter?.ShowDialog<LockScreenDialogViewModel>(arbitraryData: forceLoggedInUserToDashboard);
 		}
 
 		/// <summary>
@@ -147,8 +145,6 @@ namespace Wolf.Core.Services.LockScreen
 			// returns without action.
 			if (state == ConsoleState.StartKeyRequested)
 			{
-				var workoutFacade = Mvx.Resolve<IWorkoutFacade>();
-
 				// Show progress dialog until workout is finished.
 				var obs = new NonGenericSubject();
 				mainThreadService?
@@ -157,7 +153,7 @@ namespace Wolf.Core.Services.LockScreen
 
 				await ConsoleStateAwaiterFactory.Builder()
 					.FromCurrentState(ConsoleState.Idle)
-					.AfterConsoleCommand(async () => await workoutFacade.EndWorkoutAsync())
+					.AfterConsoleCommand(() => currentConsoleService.Console?.StopWorkout())
 					.WithSkipCondition(state != ConsoleState.Idle && state != ConsoleState.WorkoutStartRequested)
 					.Run()
 					.ConfigureAwait(false);

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using System.CodeDom.Compiler;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
@@ -86,17 +88,17 @@ namespace Wolf.Core.Source.Services
             try {
                 // Under a minute of recorded time the user is told the workout will not be saved;
                 // if the stats lookup throws, the normal text is used.
-                isWorkoutUnsaved = workoutSettings.WorkoutContainer.Stats.RunningStats.TimeSeconds.MaxTimestamp < 60;
+                isWorkoutUnsaved = workoutSettings.WorkoutContainer.Stats.RunningStats.TimeSeconds.Select(x => x.Item1).DefaultIfEmpty().Max() < 60;
             }
             catch (Exception e) {
                 Log.Trace(Tag, $"Message: {e.Message}{Environment.NewLine}StackTrace: {e.StackTrace}");
             }
             var confirmationData = new ConfirmationInitializationData(
                 title: AppStrings.dialog_leave_workout_title,
-                text: isWorkoutUnsaved ? AppStrings.dialog_leave_workout_not_saved_text : AppStrings.dialog_leave_workout_text,
-                cancellationText: AppStrings.dialog_leave_workout_cancellation_text,
-                confirmationText: AppStrings.dialog_leave_workout_confirmation_text,
-                onConfirmation: onLeaveWorkout);
+                message: isWorkoutUnsaved ? AppStrings.dialog_leave_workout_not_saved_text : AppStrings.dialog_leave_workout_text,
+                cancelButtonText: AppStrings.dialog_leave_workout_cancellation_text,
+                confirmButtonText: AppStrings.dialog_leave_workout_confirmation_text,
+                onConfirm: _ => { onLeaveWorkout(); return Task.FromResult<object>(null); });
 
             BaseViewModel.ShowSimpleConfirmationDialog(confirmationData);
         }

@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using fenreVio.Logger;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.WebBrowser;
+using Shire.Core.ShireMvx;
 
 namespace Shire.Core.Services
 {
@@ -77,8 +81,54 @@ namespace Shire.Core.Services
         {
             // new Uri throws on a malformed string, and callers other than OpenLinkUrl do not
             // check it first.
-            return ViewModelNavigationHandler(new Uri(appLinkUrl));
+            var uri = new Uri(appLinkUrl);
+            if (TryHandleDeepLink(uri, appLinkUrl, out var handled))
+                return handled;
+            return ViewModelNavigationHandler(uri);
         }
+
+        private readonly List<(Regex Pattern, Func<Dictionary<string, string>, Type, string, bool> Handler)> deepLinkHandlers =
+            new List<(Regex, Func<Dictionary<string, string>, Type, string, bool>)>();
+
+        public void RegisterDeepLinkHandler(string pattern, Func<Dictionary<string, string>, Type, string, bool> handler)
+        {
+            lock (deepLinkHandlers)
+                deepLinkHandlers.Add((new Regex(pattern), handler));
+        }
+
+        /// <summary>
+        /// The first handler whose pattern matches the link's path (e.g. "/library" of https://host/library?page=x)
+        /// gets the pattern's named groups and the query's key=value pairs as arguments; false when none matches.
+        /// </summary>
+        private bool TryHandleDeepLink(Uri uri, string link, out bool handled)
+        {
+            handled = false;
+            (Regex Pattern, Func<Dictionary<string, string>, Type, string, bool> Handler)[] handlers;
+            lock (deepLinkHandlers)
+                handlers = deepLinkHandlers.ToArray();
+            foreach (var (pattern, handler) in handlers)
+            {
+                var match = pattern.Match(uri.AbsolutePath);
+                if (!match.Success)
+                    continue;
+
+                var args = new Dictionary<string, string>();
+                foreach (var pair in uri.Query.TrimStart('?').Split('&').Select(o => o.Split('=')).Where(o => o.Length == 2))
+                    args[Uri.UnescapeDataString(pair[0])] = Uri.UnescapeDataString(pair[1]);
+                foreach (var name in pattern.GetGroupNames().Where(n => !int.TryParse(n, out _)))
+                    args[name] = match.Groups[name].Value;
+
+                var currentViewModel = Mvx.TryResolve(out IDialogPresenter presenter) ? presenter.CurrentMainViewModel?.GetType() : null;
+                handled = handler(args, currentViewModel, link);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Branch's identity service is set up: links waiting for it are processed.
+        /// </summary>
+        public void MarkBranchInitialized() => ProcessPendingLinkRequests();
 
         /// <summary>
         /// This method is called within link coordinator services that want to send the user to a new

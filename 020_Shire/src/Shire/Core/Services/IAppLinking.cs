@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Shire.Core.Services
 {
@@ -16,5 +17,11 @@ namespace Shire.Core.Services
         bool HandleExternalLinkRequest(string appLinkUrlString);
         void ProcessPendingLinkRequests();
         string ExternalUriString { get; set; }
+        /// <summary>
+        /// A link whose path matches the pattern goes to the handler (the first registered match only), with the
+        /// pattern's named groups and the link's query values, the current screen's view model type and the link.
+        /// </summary>
+        void RegisterDeepLinkHandler(string pattern, Func<Dictionary<string, string>, Type, string, bool> handler);
+        void MarkBranchInitialized();
     }
 }

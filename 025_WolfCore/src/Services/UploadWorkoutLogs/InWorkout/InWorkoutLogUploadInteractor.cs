@@ -274,12 +274,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
                 return;
             }
 
-            await analytics.CompletedWorkout(
-                workoutSettings?.WorkoutContainer,
-                currentConsoleService.Console,
-                uploadWorkoutLogItem?.ActivityLog,
-                timingMonitor?.PeriodicDataTimingReport
-                );
+            await analytics.CompletedWorkout(workoutSettings?.WorkoutContainer?.Workout);
         }
 
         private void LogAnalyticsTrace(string message) => Log.Trace("Workout", "AddCompletedWorkoutToAnalytics - $" + message + ", not logging completed workout to analytics.");
@@ -378,9 +373,9 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
             // first in UploadAndNavigateAway.
             viewPresenter.ShowSimpleConfirmationDialog(
                         title?? AppStrings.workout_not_saved,
-                        errMsg, () => OnDialogConfirm(bounceToDashboard),
-                        confirmText: AppStrings.okay_title.ToUpper(),
-                        errorCode: navObject.UploadErrorCode.HumanReadable(),
+                        errMsg, () => OnDialogConfirm(bounceToDashboard), false,
+                        confirmButtonText: AppStrings.okay_title.ToUpper(),
+                        subtitle: navObject.UploadErrorCode.HumanReadable(),
                         isWarning: isWarning);
         }
 

@@ -64,6 +64,33 @@ namespace Shire.Core.FitPro.Console.Equipmentless.Strength
 		}
 
 		/// <summary>
+		/// From the workout's segments (as the equipment-free console service gets them): throws if
+		/// the segments are null or the workout is not a Strength workout. Without an average heart
+		/// rate, 125 is used. isTimeGoal is taken as the caller gives it; the segments' seconds are
+		/// the duration either way.
+		/// </summary>
+		public static StrengthWorkoutCalorieBurnEstimator FromWorkout(bool isStrength, bool isTimeGoal, IList<WorkoutSegment> segments,
+			double userKg, double userAge, bool userMale, double? averageHeartRate)
+		{
+			if (segments == null) throw new ArgumentNullException(nameof(segments));
+			if (!isStrength)
+			{
+				throw new ArgumentException("Provided workout was not a Strength type workout.", nameof(isStrength));
+			}
+
+			return new StrengthWorkoutCalorieBurnEstimator
+			{
+				AverageWorkoutHeartRate = averageHeartRate ?? 125,
+				WorkoutSegments = segments.ToList(),
+				WorkoutDuration = segments.Sum(x => x.Seconds),
+
+				UserWeightKg = userKg,
+				UserAge = userAge,
+				UserMale = userMale,
+			};
+		}
+
+		/// <summary>
 		/// Gets the calories burned at the given number of seconds into the workout.  If seconds is
 		/// greater than the total workout time, this returns the total number of calories burned for
 		/// the workout.  If the number of seconds is less than or equal to zero, this returns zero.
