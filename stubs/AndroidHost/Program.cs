@@ -79,6 +79,8 @@ namespace AndroidHost
                 ResourceTable.LoadSymbols(Path.Combine(here, "Resources", "R.txt"));
             if (apiUrl != null)
                 PointAppAt(apiUrl);
+            if (apiUrl != null)
+                Network.Start(apiUrl);
 
             HostEnvironment.PrepareMainLooper();
             SynchronizationContext.SetSynchronizationContext(Application.SynchronizationContext);
@@ -221,17 +223,30 @@ namespace AndroidHost
                     break;
                 case "click":
                 {
+                    // "click ID N": N taps in a quick burst, as a finger tapping fast (no main-loop pause between them).
+                    var split = rest.Split(new[] { ' ' }, 2);
+                    var taps = !rest.Contains('=') && split.Length > 1 && int.TryParse(split[1], out var n) && n > 0 ? n : 1;
+                    if (taps > 1)
+                        rest = split[0];
                     var view = Screen.Find(manager.Top, rest, out var problem);
                     if (view == null)
                         Say("click: " + problem);
-                    else if (!Tap(view))
-                        Say($"click: neither {rest} nor a view around it takes a click");
+                    else
+                        for (var i = 0; i < taps; i++)
+                            if (!Tap(view))
+                            {
+                                Say($"click: neither {rest} nor a view around it takes a click");
+                                break;
+                            }
                     break;
                 }
                 case "text":
                 {
                     var split = rest.Split(new[] { ' ' }, 2);
                     var view = Screen.Find(manager.Top, split[0], out var problem);
+                    // A field's layout (e.g. a TextInputLayout) takes the typing into the EditText it holds, as a tap on it does.
+                    if (view is Android.Views.ViewGroup group && !(view is EditText))
+                        view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? view;
                     if (view == null)
                         Say("text: " + problem);
                     else if (!(view is EditText edit))
@@ -264,6 +279,18 @@ namespace AndroidHost
                 default:
                     Say($"unknown command {parts[0]} (screen, click ID, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
                     break;
+            }
+        }
+
+        static IEnumerable<Android.Views.View> Descendants(Android.Views.ViewGroup group)
+        {
+            for (var i = 0; i < group.ChildCount; i++)
+            {
+                var child = group.GetChildAt(i);
+                yield return child;
+                if (child is Android.Views.ViewGroup inner)
+                    foreach (var d in Descendants(inner))
+                        yield return d;
             }
         }
 

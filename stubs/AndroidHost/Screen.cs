@@ -47,13 +47,16 @@ namespace AndroidHost
         public static View Find(Activity top, string idName, out string problem)
         {
             problem = null;
+            // "ID=TEXT": of the views with that id (a list's rows), the one showing TEXT.
+            var split = idName.Split(new[] { '=' }, 2);
+            idName = split[0];
             var id = ResourceTable.GetId("id", idName);
             if (id == 0)
             {
                 problem = $"no id named {idName} in the resource table";
                 return null;
             }
-            var found = Windows(top).SelectMany(w => Walk(w.Root)).Where(v => v.Id == id).ToList();
+            var found = Windows(top).SelectMany(w => Walk(w.Root)).Where(v => v.Id == id && (split.Length < 2 || (v as TextView)?.Text == split[1])).ToList();
             var view = found.FirstOrDefault(v => v.IsShown) ?? found.FirstOrDefault();
             if (view == null)
                 problem = $"no view {idName} on the screen";

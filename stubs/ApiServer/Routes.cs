@@ -326,6 +326,9 @@ namespace ApiServer
                 return update == null ? Error(404, "not_found", $"no update for {software}") : Results.Json(update);
             });
 
+            // The download server's table of the board software numbers each app version supports ("*": any version).
+            app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
+
             // The gateway's video service: a workout's video sources.
             app.MapGet("/video-streaming-service/v1/workoutVideo/{workoutId}", (string workoutId, HttpRequest req) =>
             {

@@ -18,8 +18,11 @@ namespace Wolf.Core.Converters {
             {
                 case DeviceState.Unpaired:
                 case DeviceState.Paired:
+                // The devices' own states (the enum now holds both versions' members).
+                case DeviceState.Disconnected:
                     return AppStrings.connect.ToUpper();
                 case DeviceState.Attempting:
+                case DeviceState.Connecting:
                     return AppStrings.connecting.ToUpper();
                 case DeviceState.Connected:
                     return AppStrings.disconnect.ToUpper();

@@ -25,6 +25,7 @@ using Wolf.Core.ViewModels.Onboarding;
 using Shire.Core.WebView;
 using Pelrenia.Core.Ble.Service;
 using Pelrenia.Core.Util;
+using Pelrenia.Core.Tcp;
 
 namespace Wolf.Core.ViewModels.Ble
 {
@@ -136,6 +137,9 @@ namespace Wolf.Core.ViewModels.Ble
                 InvokeOnMainThread(new Action(() =>
                 {
                     MockDeviceUtil.AddMockDevices(Devices);
+                    // The virtual console (a console simulator reached over TCP) is offered with the mocks.
+                    if (!Devices.Contains(TcpDevice.SharedDevice))
+                        Devices.Add(TcpDevice.SharedDevice);
                     SortDevices();
                 }));
             }
@@ -264,7 +268,11 @@ namespace Wolf.Core.ViewModels.Ble
 				case DeviceState.Connecting:
 					// Off the UI thread; a device with a valid DFU name is routed to recovery
 					// scanning instead of a normal connect, when that service is registered.
-					Task.Run (() => {
+					Task.Run (async () => {
+						// The virtual console first asks for its address; a cancelled or invalid one connects nothing.
+						if (device is TcpDevice tcpDevice && Mvx.TryResolve(out IBleTcpConnectionService tcpConnectionService)
+							&& !await tcpConnectionService.PromptForVirtualConsoleAddress(tcpDevice))
+							return;
 						if (device.HasValidDfuDeviceName() && Mvx.TryResolve<IDfuConnectionService>(out IDfuConnectionService dfuConnectionService))
 						{
 							dfuConnectionService.ScanForRecoverableDevices (null, true, false);
