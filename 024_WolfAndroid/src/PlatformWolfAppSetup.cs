@@ -55,6 +55,11 @@ namespace Wolf.Android
 
             CommonWolfAppSetup.SharedFinalSetup();
 
+            // Android's theme service (each screen's style) is the app's theme service too: one instance under both names.
+            var themeService = Mvx.IocConstruct<Services.Theme.AndroidThemeService>();
+            Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
+            Mvx.RegisterSingleton<Wolf.Core.Services.Theming.IThemeService>(themeService);
+
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");
         }
