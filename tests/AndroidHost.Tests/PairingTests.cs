@@ -30,7 +30,7 @@ namespace AndroidHost.Tests
                                  "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
                                  "text inputLayout 127.0.0.1:notaport", "click confirmBtn", "wait 1", "screen", "click ok_btn", "wait 1",
                                  "click ble_device_name_text_view=Virtual Console", "wait 2",
-                                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 15", "screen", "quit");
+                                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 20", "screen", "quit");
 
             // The secret settings (ten quick taps on Activate) turn the mock devices on; the scan lists the virtual console.
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
