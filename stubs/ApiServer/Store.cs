@@ -51,7 +51,8 @@ namespace ApiServer
                                       || string.Equals((string)u["email"], login, StringComparison.OrdinalIgnoreCase));
 
         public bool IsClient(string id, string secret, string list = "clients", JsonNode under = null)
-            => (under ?? Seed)[list].AsArray().Any(c => (string)c["client_id"] == id && (string)c["client_secret"] == secret);
+            // compared joined, as Basic carries them: the app's client id holds a colon, so a Basic header splits elsewhere
+            => (under ?? Seed)[list].AsArray().Any(c => (string)c["client_id"] + ":" + (string)c["client_secret"] == id + ":" + secret);
 
         static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
 
