@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -45,33 +42,6 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>The host's output for these commands, with a new data folder (a new install).</summary>
-        string RunHost(params string[] commands)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
-                dir = dir.Parent;
-            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
-            var host = Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
-            var data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var arg in new[] { host, "--api", api.Url, "--data", data })
-                start.ArgumentList.Add(arg);
-            try
-            {
-                using var process = Process.Start(start);
-                var read = process.StandardOutput.ReadToEndAsync();
-                foreach (var command in commands)
-                    process.StandardInput.WriteLine(command);
-                process.StandardInput.Close();
-                Assert.True(process.WaitForExit(180000), "the host did not end");
-                return read.Result;
-            }
-            finally
-            {
-                if (Directory.Exists(data))
-                    Directory.Delete(data, true);
-            }
-        }
+        string RunHost(params string[] commands) => HostRun.Output(api.Url, commands);
     }
 }
