@@ -136,7 +136,7 @@ namespace fenreVio.Api
                     // failure is logged and returned.
                     var retries = RetryCount(request);
                     if ((response.StatusCode == HttpStatusCode.Unauthorized || response.StatusCode == HttpStatusCode.Forbidden) &&
-                        retries < MaxRetries)
+                        request.Headers.Authorization?.Scheme == Bearer && retries < MaxRetries)
                     {
                         await fenrevioApi.RefreshToken();
                         // Headers.Add appends rather than replaces, so the request can carry
