@@ -88,8 +88,21 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
+            // the built-in console's screensaver: brightness and last touch through the console's system (IPC), its versions
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetCurrentScreenBrightness, Ipc.Methods.GetCurrentScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.ISetScreenBrightness, Ipc.Methods.SetScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetSavedScreenBrightness, Ipc.Methods.GetSavedScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetLastTouch, Ipc.Methods.GetLastTouch>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.IScreenBrightness, Ipc.Methods.ScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.ILastTouch, Ipc.Methods.LastTouch>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IVersionInfo, Util.VersionInfo>();
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
+            {
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
+                // the console's system installs a built-in's updates (the BLE ones are the core's, for the others)
+                Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ICheckUpdateService, CheckUpdateEruService>();
+                Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ILaunchUpdate, LaunchEruUpdateService>();
+            }
             else
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();
         }

@@ -518,6 +518,7 @@ namespace Wolf.Core
             localSettings.InDebugMode = isDebug;
             localSettings.MockDevicesEnabled = isDebug;
             localSettings.IsAutomatedTestingMode = isAutomatedTesting;
+            localSettings.IsBuiltIn = Mvx.TryResolve(out Shire.Core.ShireMvx.IDeviceInformation device) && device.IsBuiltIn;
 
             return (localSettings, cacheService);
         }

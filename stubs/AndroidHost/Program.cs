@@ -10,7 +10,8 @@
 //   wait SECONDS      the main loop runs that long
 //   quit              the process ends (as Android ends an app's process)
 // Options (the app's stored data on a device, set before the start): --api URL (LocalSettings EnvironmentToUse =
-// Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder).
+// Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder),
+// --built-in TYPE (the device is a console's own tablet of that BuiltInType: its device_information preferences).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -48,7 +49,7 @@ namespace AndroidHost
         /// <summary>Runs the app whose Android layer is that assembly.</summary>
         public static int Run(string[] args, Assembly app)
         {
-            string flags = null, data = null;
+            string flags = null, data = null, builtIn = null;
             for (var i = 0; i < args.Length; i++)
             {
                 string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException(args[i] + " needs a value");
@@ -57,8 +58,9 @@ namespace AndroidHost
                     case "--api": apiUrl = Next(); break;
                     case "--flags": flags = Path.GetFullPath(Next()); break;
                     case "--data": data = Path.GetFullPath(Next()); break;
+                    case "--built-in": builtIn = Next(); break;
                     default:
-                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR]");
+                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE]");
                         return 2;
                 }
             }
@@ -71,6 +73,13 @@ namespace AndroidHost
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(HostEnvironment.DataFolder, "files"));
             if (flags != null)
                 Environment.SetEnvironmentVariable("LD_FLAG_FILE", flags);
+            // a console's own tablet (a BuiltInType name, e.g. Argon): the device's built-in facts, as its
+            // provisioning stores them in the app's device_information preferences
+            if (builtIn != null && Directory.CreateDirectory(Path.Combine(HostEnvironment.DataFolder, "shared_prefs")) != null)
+                new XElement("map", new XElement("boolean", new XAttribute("name", "IsBuiltIn"), new XAttribute("value", "true")),
+                    new XElement("int", new XAttribute("name", "BuiltInType"), new XAttribute("value",
+                        (int)Enum.Parse<Shire.Core.FitPro.Equipment.DataObjects.BuiltInType>(builtIn))))
+                    .Save(Path.Combine(HostEnvironment.DataFolder, "shared_prefs", "device_information.xml"));
 
             var here = AppContext.BaseDirectory;
             ReadManifest(Path.Combine(here, "AndroidManifest.xml"));

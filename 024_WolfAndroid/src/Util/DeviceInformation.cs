@@ -10,7 +10,7 @@ namespace Wolf.Android.Util
 {
     /// <summary>
     /// The screen, memory and built-in facts of this device, read from the application's resources and the
-    /// activity manager. The built-in flags are filled in by the platform code that learns them.
+    /// activity manager. The built-in flags are the device's (its stored device_information preferences).
     /// </summary>
     public class DeviceInformation : IDeviceInformation
     {
@@ -35,6 +35,7 @@ namespace Wolf.Android.Util
                 ScreenWidth = metrics.Density > 0 ? (int)(metrics.WidthPixels / metrics.Density) : metrics.WidthPixels;
                 ScreenHeight = metrics.Density > 0 ? (int)(metrics.HeightPixels / metrics.Density) : metrics.HeightPixels;
             }
+            LoadFromCache();
         }
 
         private DisplayMetrics DisplayMetrics => application?.Resources?.DisplayMetrics;
@@ -120,6 +121,9 @@ namespace Wolf.Android.Util
             var latest = preferences.GetInt(nameof(LatestSoftwareNumber), -1);
             LatestSoftwareNumber = latest < 0 ? (int?)null : latest;
             LastBuiltInOSVersion = preferences.GetString(nameof(LastBuiltInOSVersion), LastBuiltInOSVersion);
+            // a console's own tablet: its provisioning stores these
+            IsBuiltIn = preferences.GetBoolean(nameof(IsBuiltIn), IsBuiltIn);
+            BuiltInType = (BuiltInType)preferences.GetInt(nameof(BuiltInType), (int)BuiltInType);
             NumberOfWorkouts = (uint)preferences.GetLong(nameof(NumberOfWorkouts), NumberOfWorkouts);
         }
 
