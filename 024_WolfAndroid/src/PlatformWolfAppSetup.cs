@@ -88,6 +88,8 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.TimeZone.ITimeZoneService>(() => new Shire.Android.TimeZone.TimeZoneService(
+                (global::Android.App.AlarmManager)applicationContext.GetSystemService(Context.AlarmService), applicationContext));
             // the built-in console's screensaver: brightness and last touch through the console's system (IPC), its versions
             Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetCurrentScreenBrightness, Ipc.Methods.GetCurrentScreenBrightness>();
             Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.ISetScreenBrightness, Ipc.Methods.SetScreenBrightness>();

@@ -210,6 +210,8 @@ namespace Wolf.Android.Views.Onboarding
             {
                 ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.OTAUpdate;
             }
+            else if (type == typeof(Wolf.Core.ViewModels.Onboarding.TimeZone.TimeZoneViewModel))
+                ViewModel.CurrentView.Value = OnBoardingSetupViewModel.ViewState.TimeZone;
 
             // Kept so the skip handler can reach the Wi-Fi step's view model.
             currentFragmentVm = vm;

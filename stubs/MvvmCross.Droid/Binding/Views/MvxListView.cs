@@ -19,7 +19,8 @@ namespace MvvmCross.Binding.Droid.Views
         {
             adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             adapter.DropDownItemTemplateId = MvxAttributeHelpers.ReadDropDownListItemTemplateId(context, attrs);
-            view.ItemClick += (s, e) => Execute(itemClick(), adapter, e.Position);
+            // the item of the adapter the view holds then (the app may have put its own in)
+            view.ItemClick += (s, e) => Execute(itemClick(), (view as MvxListView)?.Adapter ?? (view as MvxGridView)?.Adapter ?? adapter, e.Position);
         }
 
         /// <summary>Runs an item command with the item at the tapped position.</summary>

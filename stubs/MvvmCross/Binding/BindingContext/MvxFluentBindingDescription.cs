@@ -65,7 +65,9 @@ namespace MvvmCross.Binding.BindingContext
 
         public MvxFluentBindingDescription<TTarget, TSource> For(Expression<Func<TTarget, object>> targetPropertyPath)
         {
-            targetName = MvxBindingPaths.Of(targetPropertyPath);
+            // v => v.ClickEvent(): a helper method answering the target's binding name
+            targetName = targetPropertyPath.Body is MethodCallExpression && targetPropertyPath.Body.Type == typeof(string)
+                ? (string)targetPropertyPath.Compile()(target) : MvxBindingPaths.Of(targetPropertyPath);
             return this;
         }
 
