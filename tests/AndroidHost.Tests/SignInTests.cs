@@ -1,0 +1,110 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Sign-in's other outcomes through the host (job 2's refused token, job 4's free account) and job 3, the
+    /// built-in console's first run.</summary>
+    public class SignInTests : IClassFixture<ApiServerFixture>, IDisposable
+    {
+        readonly ApiServerFixture api;
+
+        public SignInTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void ATokenTheServerRefusesBringsTheLoginFailedDialogThenTheLoginAgain()
+        {
+            var output = RunHost(NewData(), null, "wait 2", "click active_member_login_button", "wait 2",
+                "js {\"methodName\":\"SetAuthCredentials\",\"bearerToken\":\"not-a-token\",\"refreshToken\":\"x\",\"expiresIn\":3600}",
+                "wait 3", "screen", "click ok_btn", "wait 2", "screen", "quit");
+
+            Assert.Contains("title_view  FenrevioTextView  shown  \"Sign-In Error\"", output);
+            Assert.Contains("host: finish Wolf.Android.Views.Onboarding.OnboardingLoginView", output);
+            // OK closes the login page: the landing page is on top again, with its Log In
+            var last = output.Substring(output.LastIndexOf("\nactivity ") + 1).Split('\n')[0].Trim();
+            Assert.Equal("activity Wolf.Android.OnboardingLandingView", last);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
+        public void TheFreeAccountEndsAtTheWall()
+        {
+            var data = NewData();
+            RunHost(data, null, "wait 2", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
+            var output = RunHost(data, null, "wait 3", "screen", "quit");
+
+            Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
+            Assert.DoesNotContain("DashboardView", output);
+        }
+
+        [Fact]
+        public void ABuiltInConsoleFirstRunsWifiUnitsTimeZoneThenRegistration()
+        {
+            var data = NewData();
+            var output = RunHost(data, "MTKArgon", "wait 2", "click next_button", "wait 2", "click skip_wifi_button", "wait 2",
+                "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
+                "click skip_wifi_button", "wait 3", "screen", "click skip_button", "wait 2", "quit");
+            var again = RunHost(data, "MTKArgon", "wait 3", "quit");
+
+            // the screens in the code's order, each choice taken
+            var steps = new[] { "\"childViewModel\":\"Wolf.Core.ViewModels.Onboarding.Wifi.WifiSelectionViewModel\"",
+                "[Trace:Settings] Units selected => Metric", "[Trace:Settings] setting US/Hawaii to True",
+                "title  FenrevioTextView  shown  \"Register Your Equipment\"" };
+            for (var i = 0; i < steps.Length; i++)
+                Assert.True(output.IndexOf(steps[i]) > (i == 0 ? 0 : output.IndexOf(steps[i - 1])), "not in order: " + steps[i]);
+            Assert.Contains("host: start Wolf.Android.Views.Prelogin.PreLoginPagerView", output);
+            // the choices are kept: the next start is no first run
+            Assert.Contains("[Trace:Welcome] First run: False", again);
+            Assert.DoesNotContain("the app crashed", output + again);
+        }
+
+        readonly System.Collections.Generic.List<string> folders = new System.Collections.Generic.List<string>();
+
+        /// <summary>A new data folder (a new install), removed after the test.</summary>
+        string NewData()
+        {
+            folders.Add(Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N")));
+            return folders[folders.Count - 1];
+        }
+
+        public void Dispose()
+        {
+            foreach (var folder in folders)
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+        }
+
+        /// <summary>The host's output for these commands, with that data folder (the same one: the app started again).</summary>
+        string RunHost(string data, string builtIn, params string[] commands)
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
+                dir = dir.Parent;
+            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
+            var host = Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (var arg in new[] { host, "--api", api.Url, "--data", data })
+                start.ArgumentList.Add(arg);
+            if (builtIn != null)
+            {
+                start.ArgumentList.Add("--built-in");
+                start.ArgumentList.Add(builtIn);
+            }
+            using (var process = Process.Start(start))
+            {
+                var read = process.StandardOutput.ReadToEndAsync();
+                foreach (var command in commands)
+                    process.StandardInput.WriteLine(command);
+                process.StandardInput.Close();
+                Assert.True(process.WaitForExit(120000), "the host did not end");
+                return read.Result;
+            }
+        }
+    }
+}
