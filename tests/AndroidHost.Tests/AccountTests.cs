@@ -1,0 +1,70 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Accounts, membership and settings run through the host against the API stand-in, the app started
+    /// again on the same device where a job needs it.</summary>
+    public class AccountTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture api;
+
+        public AccountTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void AFreeAccountIsHeldAtTheWallAndAPurchaseStaysUnpaid()
+        {
+            var data = NewDataFolder();
+            try
+            {
+                RunHost(data, "wait 2", "click active_member_login_button", "wait 2",
+                        "signin cyclist@example.com pedal-hard", "wait 3", "quit");
+                var output = RunHost(data, "wait 3", "screen", "js {\"methodName\":\"handleCallToAction\"}", "wait 2",
+                                     "js {\"methodName\":\"MakePayment\",\"membershipSku\":\"wolf_monthly\",\"paymentType\":\"monthly\",\"kitOrItemId\":\"1\"}",
+                                     "wait 3", "screen", "quit");
+
+                Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
+                Assert.Contains("host: start Wolf.Android.Views.Onboarding.OnboardingPaymentView", output);
+                // The billing stand-in sells nothing: the plan page stays, nothing behind the wall opens.
+                var afterPurchase = output.Substring(output.LastIndexOf("IAP> started", StringComparison.Ordinal));
+                Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingPaymentView", afterPurchase);
+                Assert.DoesNotContain("host: start", afterPurchase);
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
+        static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>The host's output for these commands, with this data folder (the same folder: the app started again).</summary>
+        string RunHost(string data, params string[] commands)
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
+                dir = dir.Parent;
+            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
+            var host = Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+            foreach (var arg in new[] { host, "--api", api.Url, "--data", data })
+                start.ArgumentList.Add(arg);
+            using (var process = Process.Start(start))
+            {
+                var read = process.StandardOutput.ReadToEndAsync();
+                foreach (var command in commands)
+                    process.StandardInput.WriteLine(command);
+                process.StandardInput.Close();
+                Assert.True(process.WaitForExit(120000), "the host did not end");
+                return read.Result;
+            }
+        }
+    }
+}
