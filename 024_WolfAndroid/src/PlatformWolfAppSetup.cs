@@ -53,6 +53,11 @@ namespace Wolf.Android
             Log.Trace(Tag, "Platform setup: shared setup");
             await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
 
+            // the app's themes with each screen's style: one service under the core's interface and the views'
+            var themeService = Mvx.IocConstruct<Services.Theme.AndroidThemeService>();
+            Mvx.RegisterSingleton<Wolf.Core.Services.Theming.IThemeService>(themeService);
+            Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
+
             CommonWolfAppSetup.SharedFinalSetup();
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());

@@ -109,6 +109,24 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
             });
         }
 
+        bool contentShown;
+
+        /// <summary>
+        /// The drawer's menu is its content page: shown in this dialog over the screen that opened it, once.
+        /// </summary>
+        public override async Task OnViewShown()
+        {
+            await base.OnViewShown();
+            if (contentShown)
+                return;
+            contentShown = true;
+            ShowViewModel(ParentType, null, new MvxBundle(new System.Collections.Generic.Dictionary<string, string>
+            {
+                { "dialogViewModel", typeof(NavigationDrawerViewModel).FullName },
+                { "replaceDialogContent", typeof(NavigationContentViewModel).FullName },
+            }));
+        }
+
         protected override void OnAccountsButtonClicked()
         {
             // The drawer closes first, and the accounts dialog opens over the parent screen rather
