@@ -59,6 +59,7 @@ namespace Wolf.Android
             Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
 
             CommonWolfAppSetup.SharedFinalSetup();
+            Mvx.ConstructAndRegisterSingleton<Wolf.Core.Services.IAppDeepLinks, Wolf.Core.Services.AppDeepLinks>(); // made now: it registers its link routes on IAppLinking
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");
