@@ -75,7 +75,7 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.InAppPurchase.IInAppPurchaseService, InAppPurchaseServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Ble.Android.Connection.IScannerFlags, Shire.Android.Ble.ScannerFlags>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Scan.IScanner, Pelrenia.Ble.Android.Connection.Scanner>();
-            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IThirdPartyLoginService, ThirdPartyLoginServiceAndroid>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IThirdPartyLoginService, AndroidThirdPartyLoginService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiService>(() => new WolfWifiService(Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(),
                 Mvx.Resolve<fenreVio.Api.IFenrevioApiService>(), applicationContext, Mvx.Resolve<IDialogPresenter>()));
             Mvx.RegisterSingleton<IAppLinking>(Shire.Android.Services.AppLinkingService.Instance);
@@ -83,11 +83,15 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IAppLauncherService, Services.AppLauncher>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IBrowserService, Services.BrowserService>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Facebook.IFacebookIdService, FacebookIdService>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IPermissionsService, Wolf.Android.Util.PermissionsServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Headphone.HeadphoneConnectionHelperBase>(() => new Ble.Headphone.WolfHeadphoneConnectionHelper(applicationContext,
+                new Shire.Android.Ble.Headphone.HeadphoneScanner(applicationContext), Mvx.Resolve<IBleRadioStatusService>(), new Shire.Android.Ble.Headphone.HeadphoneDeviceFilter(),
+                Mvx.Resolve<Shire.Core.Analytics.ICoreAnalytics>(), Mvx.Resolve<Pelrenia.Core.Ble.IPersistentBluetoothDevices>(), Mvx.TryResolve(out Wolf.Core.Services.IIdleLogoutService idle) ? idle : null));
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
             else

@@ -230,6 +230,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
+            Mvx.LazyConstructAndRegisterSingleton<IHeartRateService, HeartRateService>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.InAppNotifications.IInAppNotificationService, Shire.Core.Services.InAppNotifications.InAppNotificationService>();
             Mvx.RegisterType<Services.Leaderboard.ILeaderboardAnalyticTracker, Services.Leaderboard.LeaderboardAnalyticTracker>();

@@ -16,6 +16,7 @@ using fenreVio.Api.DataObjects;
 using fenreVio.Logger;
 using Shire.Core.Util.Google;
 using System;
+using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace Shire.Android.Util.Google
 {

@@ -22,7 +22,7 @@ namespace Wolf.Android.Ble.Headphone
         /// The idle logout service is optional; every call on it is null-conditional, so without it
         /// the helper behaves like the base.
         /// </summary>
-        public WolfHeadphoneConnectionHelper(Context context, IHeadphoneScanner scanner, IBleRadioStatusService bleRadioStatusService, HeadphoneDeviceFilterBase filter, ICoreAnalytics coreAnalytics, IPersistentBluetoothDevices persistentBluetoothDevices, IIdleLogoutService idleLogoutService = null) : base(context, scanner, bleRadioStatusService, filter, coreAnalytics, persistentBluetoothDevices)
+        public WolfHeadphoneConnectionHelper(Context context, IHeadphoneScanner scanner, IBleRadioStatusService bleRadioStatusService, HeadphoneDeviceFilterBase filter, ICoreAnalytics coreAnalytics, IPersistentBluetoothDevices persistentBluetoothDevices, IIdleLogoutService idleLogoutService = null) : base(context, scanner, bleRadioStatusService, filter, coreAnalytics)
         {
             this.idleLogoutService = idleLogoutService;
         }

@@ -12,6 +12,7 @@ using Shire.Android.Util;
 using Shire.Core.Converters;
 using System;
 using Wolf.Android.Controls;
+using Wolf.Android.Util;
 using Wolf.Core.ViewModels.Dialogs;
 
 namespace Wolf.Android.Views.Dialogs

@@ -52,6 +52,10 @@ namespace Wolf.Core.ViewModels.Dialogs
         //first - old password input
         public readonly INC<string> FirstFieldInput = new NC<string>();
         public readonly INC<string> SecondFieldInput = new NC<string>();
+        // the dialog's third field (a confirmation under its own label); the two steps above take the new password
+        // and its confirmation in the first two fields
+        public readonly INC<string> ThirdLabelText = new NC<string>();
+        public readonly INC<string> ThirdFieldInput = new NC<string>();
 
         public readonly INC<bool> HideSecondField = new NC<bool>(true);
 

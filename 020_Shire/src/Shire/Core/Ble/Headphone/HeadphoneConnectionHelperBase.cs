@@ -149,10 +149,10 @@ namespace Shire.Core.Ble.Headphone
         /// <summary>
         /// Scans for the headphones the filter accepts; each one found goes out through OnDeviceFound until EndScan.
         /// </summary>
-        public virtual void BeginScan()
+        public virtual void BeginScan(int? timeoutSeconds = null)
         {
             scannerSub?.Dispose();
-            scannerSub = Scanner.ScanWithFilter(Filter).Subscribe(_onDeviceFound.OnNext);
+            scannerSub = Scanner.ScanWithFilter(Filter, timeoutSeconds).Subscribe(_onDeviceFound.OnNext);
         }
 
         public virtual void EndScan()
