@@ -1,5 +1,6 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
-// console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), workouts and
+// console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
+// settings (the pulse service), workouts and
 // workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
@@ -50,6 +51,23 @@ namespace ApiServer
         {
             var basic = Basic(req);
             return basic != null ? store.IsClient(basic.Value.Id, basic.Value.Secret) : store.UserForToken(Bearer(req)) != null;
+        }
+
+        static JsonObject HeartRateSettings(JsonObject user)
+        {
+            var resting = (int?)user["heart_rate"]?["resting_heart_rate"] ?? 60;
+            var max = (int?)user["heart_rate"]?["max_heart_rate"] ?? 185;
+            var reserve = max - resting;
+            var zones = new JsonArray();
+            for (var zone = 0; zone < 5; zone++)
+                zones.Add(new JsonArray(resting + (int)Math.Round(reserve * (0.5 + zone * 0.1)), resting + (int)Math.Round(reserve * (0.6 + zone * 0.1))));
+            return new JsonObject
+            {
+                ["restingHeartRate"] = resting,
+                ["maxHeartRate"] = max,
+                ["heartRateReserve"] = reserve,
+                ["heartRateZones"] = zones,
+            };
         }
 
         static async Task<JsonObject> Body(HttpRequest req)
@@ -317,6 +335,35 @@ namespace ApiServer
             });
 
             // The console board's firmware update for a software number (the seed's list).
+            // the user's heart-rate settings (the gateway's pulse service): resting and max heart rate from the user's
+            // data (else 60 and 185), and the five training zones from them (50-100 % of the heart-rate reserve)
+            app.MapGet("/pulse/v1/heart-rate", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                lock (store.Gate)
+                    return Results.Json(HeartRateSettings(user));
+            });
+
+            app.MapPost("/pulse/v1/heart-rate", async (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var body = await Body(req);
+                int? Value(string name) => (int?)body?.FirstOrDefault(kv => kv.Key.Equals(name, StringComparison.OrdinalIgnoreCase)).Value;
+                var resting = Value("restingHeartRate");
+                var max = Value("maxHeartRate");
+                if (resting == null || max == null || resting <= 0 || max <= resting)
+                    return Error(400, "invalid_request", "restingHeartRate and a greater maxHeartRate are required");
+                lock (store.Gate)
+                {
+                    user["heart_rate"] = new JsonObject { ["resting_heart_rate"] = resting, ["max_heart_rate"] = max };
+                    return Results.Json(HeartRateSettings(user));
+                }
+            });
+
             app.MapGet("/v1/brainboard-updates/{software}", (int software, HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))

@@ -345,7 +345,7 @@ namespace fenreVio.Api
 
             gatewayApiClient = new HttpClient(handler);
             gatewayApiClient.BaseAddress = new Uri(environment.BaseGatewayAPIUrl);
-            gatewayApi = RestService.For<IIFitGatewayApi>(gatewayApiClient, new RefitSettings { TransportExceptionFactory = (request, exception, token) => exception });
+            gatewayApi = RestService.For<IIFitGatewayApi>(gatewayApiClient, new RefitSettings { ContentSerializer = new NewtonsoftJsonContentSerializer(), TransportExceptionFactory = (request, exception, token) => exception });
             // The services are rebuilt on the new client. Dictionary.Add throws on a repeated
             // ServiceType, so each setup list must hold distinct types.
             gatewayServices.Clear();
@@ -365,7 +365,7 @@ namespace fenreVio.Api
                 devEnvironment = new IxraTiaEnvironment(new string[] {environment.ClientId}, new string[] {environment.ClientSecret});
                 devGatewayApiClient = new HttpClient(handler);
                 devGatewayApiClient.BaseAddress = new Uri(devEnvironment.BaseGatewayAPIUrl);
-                devGatewayApi = RestService.For<IIFitGatewayApi>(devGatewayApiClient, new RefitSettings { TransportExceptionFactory = (request, exception, token) => exception });
+                devGatewayApi = RestService.For<IIFitGatewayApi>(devGatewayApiClient, new RefitSettings { ContentSerializer = new NewtonsoftJsonContentSerializer(), TransportExceptionFactory = (request, exception, token) => exception });
                 foreach (var setup in devGatewayServiceSetups)
                 {
                     devGatewayServices.Add(setup.ServiceType, setup.GenerateRestService(devGatewayApiClient) as IGenericFenreVioGatewayApi);

@@ -1,0 +1,52 @@
+using System;
+using System.Threading.Tasks;
+using fenreVio.Api.DataObjects;
+using Wolf.Core.ViewModels.Settings.InWorkout;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>
+    /// Heart rate (job 11): the heart-rate zone screen shows the zones of the user's settings; a resting heart rate
+    /// chosen in settings is saved and the zones follow it; one outside the list is refused.
+    /// </summary>
+    public class HeartRateTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public HeartRateTests(ApiServerFixture server) => this.server = server;
+
+        [Fact]
+        public async Task TheZonesComeFromTheUsersSettingsAndFollowANewRestingHeartRate()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+
+            // runner: resting 58, max 188 -> zone 1 is 50-60 % of the 130 bpm reserve above rest.
+            var zones = new MyHeartRateZoneViewModel(app.Settings, app.Api);
+            await zones.LoadHeartRateSettings();
+            Assert.Contains("58", zones.RestingHRvalue.Value);
+            Assert.Contains("188", zones.MaxHRvalue.Value);
+            Assert.Equal(123, zones.Zone1.Value.Zone.MinBpm);
+            Assert.Equal(188, zones.Zone5.Value.Zone.MaxBpm);
+
+            var me = await User.GetMe(app.Api);
+            var resting = new SettingsRestingHRViewModel(app.Settings, app.Api);
+            resting.Init(await me.GetHeartRateSettings(app.Api));
+            resting.DoSetRestingHR("200");
+            Assert.Equal(58, resting.SelectedHeartRateRest.Value.Bpm);
+
+            resting.DoSetRestingHR("62");
+            UserHeartRateSettings saved = null;
+            for (var tries = 0; tries < 50 && saved?.RestingHeartRate != 62; tries++)
+            {
+                await Task.Delay(100);
+                saved = await me.GetHeartRateSettings(app.Api, forceLocalRefresh: true);
+            }
+            Assert.Equal(62, saved.RestingHeartRate);
+            await zones.LoadHeartRateSettings();
+            Assert.Equal(125, zones.Zone1.Value.Zone.MinBpm);
+        }
+    }
+}
