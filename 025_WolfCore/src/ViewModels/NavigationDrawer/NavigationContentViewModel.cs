@@ -99,7 +99,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 
 		public ICommand ShopAccessoriesClicked => new MvxCommand(OnShopAccessoriesButtonClicked);
 
-		public readonly INC<bool> ShowUpgradeButton;
+		public readonly INC<bool> ShowUpgradeButton = new NC<bool>();
 		public bool IsShowingWifiButton => IsBuiltIn || IsStrengthMirror;
 		public bool ShowLockScreenButton => lockScreenHandler.CanShowLockScreen;
 
@@ -165,7 +165,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		/// </summary>
 		bool ShouldShowAccountSelection() => deviceInfo.IsBuiltIn && !currentConsoleService.IsBuiltinClub && HasLoggedInUser;
 
-		public readonly INC<int> BluetoothAccessoriesCount;
+		public readonly INC<int> BluetoothAccessoriesCount = new NC<int>();
 
 		public bool ShowBluetoothAccessoriesButton => IsBuiltIn;
 
