@@ -33,8 +33,10 @@ namespace Wolf.Core.ViewModels
 		/// </summary>
 		public IMvxCommand OtherAccountsClicked => new MvxCommand(() =>
 		{
+			// The content's parent is the drawer: the accounts drawer opens over the screen under it.
+			var screen = dialogPresenter?.CurrentMainViewModel?.GetType() ?? ParentType;
 			DoClose();
-			ShowViewModel(ParentType, null, ShireViewParams.DialogView<AccountsNavigationDrawerViewModel>(false));
+			ShowViewModel(screen, null, ShireViewParams.DialogView<AccountsNavigationDrawerViewModel>(false));
 		});
 
 
