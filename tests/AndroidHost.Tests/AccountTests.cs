@@ -43,6 +43,34 @@ namespace AndroidHost.Tests
             }
         }
 
+        [Fact]
+        public void TheDrawerShowsTheUserAndSigningOutGoesBackToOnboarding()
+        {
+            // what the profile page saves for this user: the launch rules then pass it on to the dashboard
+            lock (api.Store.Gate)
+                api.Store.User("u1")["birthday"] = "1990-05-01";
+            var data = NewDataFolder();
+            try
+            {
+                RunHost(data, "wait 2", "click active_member_login_button", "wait 2",
+                        "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
+                var output = RunHost(data, "wait 5", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2", "screen",
+                                     "click nav_item_login_logout", "wait 2", "click ok_btn", "wait 4", "screen", "quit");
+
+                Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
+                Assert.Contains("fragment Wolf.Android.Views.NavigationDrawer.NavigationDrawerView shown", output);
+                Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Rita Runner\"", output);
+                // signed out: the onboarding's wall, with no user
+                var afterSignOut = output.Substring(output.LastIndexOf("Attempting to remove user from authenticated users list", StringComparison.Ordinal));
+                Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", afterSignOut);
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
         static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The host's output for these commands, with this data folder (the same folder: the app started again).</summary>
