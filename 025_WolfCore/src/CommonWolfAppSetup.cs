@@ -148,14 +148,16 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IGoogleApiService>(() => new GoogleApiService(blobCacheService.LocalMachine, "GOOGLE_MAPS_CLIENT_ID", null, null));
             Log.Trace(Tag, "Registering Facebook API");
             Mvx.RegisterSingleton<IFacebookGraphAPI>(FacebookGraphAPI.Factory());
-            Mvx.LazyConstructAndRegisterSingleton<IGeoLocationService, GeoLocationService>();
+            // In the Custom environment the country, helpdesk and video services are under the custom API url too.
+            string ServiceUrl(string path, string url) => environmentToUse.EnvironmentType == Environments.Custom ? environmentToUse.Endpoint.TrimEnd('/') + path : url;
+            Mvx.LazyConstructAndRegisterSingleton<IGeoLocationService>(() => new GeoLocationService(ServiceUrl("/maxmind/geoip/v2.1", fenreVio.Api.MaxMind.MaxMindApiService.Url)));
 
             string serviceDeskUrl = isDebug ? "https://servicedesk-debug.example/rest/api/2" : "https://servicedesk.example/rest/api/2";
             Mvx.RegisterSingleton<IAtlassianApiService>(new AtlassianApiService(CommonWolfAppSetupConstants.AtlassianUsernameKeys, CommonWolfAppSetupConstants.AtlassianPasswordKeys, "12000", serviceDeskUrl));
 
-            Mvx.LazyConstructAndRegisterSingleton<IZendeskApiService, ZendeskApiService>();
+            Mvx.LazyConstructAndRegisterSingleton<IZendeskApiService>(() => new ZendeskApiService(ServiceUrl("/zendesk", ZendeskApiService.Url)));
 
-            Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://cms.api.brightcove.com"));
+            Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, ServiceUrl("/brightcove/cms", "https://cms.api.brightcove.com"), ServiceUrl("/brightcove/oauth/v3/access_token", BrightcoveConstants.OAuthEndpoint)));
             Mvx.RegisterSingleton<IBrightcoveMetricsService>(new BrightcoveMetricsService(CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://metrics.brightcove.com/v2"));
             Mvx.LazyConstructAndRegisterSingleton<IFileDownloaderFactory, FileDownloaderFactory>();
             Mvx.LazyConstructAndRegisterSingleton<IVideoDownloadCache>(() => new VideoDownloadCache(Mvx.Resolve<IFileDownloaderFactory>(), fenrevioApi, string.Empty));
@@ -266,6 +268,11 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.INativeCompetitionDatabase, Shire.Core.Services.Competition.NativeCompetitionDatabase>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewLeaderboardProvider, Services.WebView.WebViewLeaderboardProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
+            // The pages' behaviours (RunBehavior): the service and the providers it is made with
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IShareWorkoutBehaviorProvider, Services.WebView.ShareWorkoutBehaviorProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<ILogOutService, LogOutService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IStartWorkoutBehaviorService, Services.WebView.StartWorkoutBehaviorService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewBehaviorsService, Services.WebView.WebViewBehaviorsService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
             // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)

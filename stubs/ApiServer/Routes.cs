@@ -21,22 +21,28 @@ namespace ApiServer
         static AuthenticationHeaderValue Auth(HttpRequest req)
             => AuthenticationHeaderValue.TryParse(req.Headers.Authorization.ToString(), out var a) ? a : null;
 
-        /// <summary>(id, secret) from a Basic header, else null.</summary>
-        static (string Id, string Secret)? Basic(HttpRequest req)
+        /// <summary>The decoded text of a Basic header ("id:secret"), else null.</summary>
+        static string BasicText(HttpRequest req)
         {
             var a = Auth(req);
             if (a == null || !a.Scheme.Equals("Basic", StringComparison.OrdinalIgnoreCase) || a.Parameter == null)
                 return null;
             try
             {
-                var text = Encoding.UTF8.GetString(Convert.FromBase64String(a.Parameter));
-                var colon = text.IndexOf(':');
-                return colon < 0 ? null : (text[..colon], text[(colon + 1)..]);
+                return Encoding.UTF8.GetString(Convert.FromBase64String(a.Parameter));
             }
             catch (FormatException)
             {
                 return null;
             }
+        }
+
+        /// <summary>(id, secret) from a Basic header (split at its first colon), else null.</summary>
+        static (string Id, string Secret)? Basic(HttpRequest req)
+        {
+            var text = BasicText(req);
+            var colon = text?.IndexOf(':') ?? -1;
+            return colon < 0 ? null : (text[..colon], text[(colon + 1)..]);
         }
 
         static string Bearer(HttpRequest req)
@@ -45,11 +51,12 @@ namespace ApiServer
             return a != null && a.Scheme.Equals("Bearer", StringComparison.OrdinalIgnoreCase) ? a.Parameter : null;
         }
 
-        /// <summary>A request of the product API is let in with a user's token or the app's client credentials.</summary>
+        /// <summary>A request of the product API is let in with a user's token or the app's client credentials
+        /// (whose id and secret may hold colons themselves: the whole "id:secret" is compared).</summary>
         static bool ClientOrUser(HttpRequest req, Store store)
         {
-            var basic = Basic(req);
-            return basic != null ? store.IsClient(basic.Value.Id, basic.Value.Secret) : store.UserForToken(Bearer(req)) != null;
+            var basic = BasicText(req);
+            return basic != null ? store.IsClientCredentials(basic) : store.UserForToken(Bearer(req)) != null;
         }
 
         static async Task<JsonObject> Body(HttpRequest req)
@@ -173,7 +180,7 @@ namespace ApiServer
                 return console == null ? Error(404, "not_found", $"no console {software}") : Results.Json(console);
             });
 
-            // Workouts are served by the gateway's workout service.
+            // Workouts are served by the gateway's workout service (with their ratings, as the product API's).
             app.MapGet("/lycan/v1/workouts", (HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))
@@ -193,7 +200,7 @@ namespace ApiServer
                     var w = all.FirstOrDefault(x => (string)x["id"] == id);
                     if (w == null)
                         continue;
-                    var o = w.DeepClone().AsObject();
+                    var o = store.WorkoutWithRatings(w.AsObject(), (string)store.UserForToken(Bearer(req))?["id"]);
                     foreach (var field in trim)
                         o.Remove(field);
                     found.Add(o);
@@ -205,8 +212,8 @@ namespace ApiServer
             {
                 if (!ClientOrUser(req, store))
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
-                var w = store.Seed["workouts"].AsArray().FirstOrDefault(x => (string)x["id"] == id);
-                return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(w);
+                var w = store.Workout(id);
+                return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(store.WorkoutWithRatings(w, (string)store.UserForToken(Bearer(req))?["id"]));
             });
 
             // A user's favourite workouts (a page of them, without those of the type not_type); marking and unmarking one.

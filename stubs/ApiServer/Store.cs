@@ -53,6 +53,9 @@ namespace ApiServer
         public bool IsClient(string id, string secret, string list = "clients", JsonNode under = null)
             => (under ?? Seed)[list].AsArray().Any(c => (string)c["client_id"] == id && (string)c["client_secret"] == secret);
 
+        public bool IsClientCredentials(string idColonSecret)
+            => Seed["clients"].AsArray().Any(c => $"{c["client_id"]}:{c["client_secret"]}" == idColonSecret);
+
         static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
 
         public JsonObject IssueToken(string userId)

@@ -12,6 +12,7 @@ using Shire.Android.ShireMvx.MvxBaseModified;
 using MvvmCross.Platform;
 using MvvmCross.Binding.BindingContext;
 using Shire.Core.ShireMvx;
+using Shire.Core.PropertyDependency;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Reactive.Linq;
@@ -167,6 +168,8 @@ namespace Shire.Android.ShireMvx
 			{
 				b.View = new WeakReference<IMvxView>(this);
 			}
+			// The view model's notifying fields raise its own property changes, so the properties that depend on them follow.
+			this.RegisterDependencies();
 		}
 
 		private void WatchFragments()

@@ -7,6 +7,7 @@ using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V4;
 using Shire.Core.Interfaces;
 using Shire.Core.ShireMvx;
+using Shire.Core.PropertyDependency;
 
 namespace Shire.Android.ShireMvx
 {
@@ -29,6 +30,7 @@ namespace Shire.Android.ShireMvx
         public override void OnViewModelSet()
         {
             base.OnViewModelSet();
+            this.RegisterDependencies();
 		}
 	    #region IShowMessage
 		public event EventHandler OnMessageShown;

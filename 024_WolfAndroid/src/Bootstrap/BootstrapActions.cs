@@ -24,4 +24,8 @@ namespace Wolf.Android.Bootstrap
 	public class WebBrowserPluginBootstrap 
 		: MvvmCross.Platform.Plugins.MvxPluginBootstrapAction<MvvmCross.Plugins.WebBrowser.PluginLoader>
 	{}
+
+	public class MessengerPluginBootstrap
+		: MvvmCross.Platform.Plugins.MvxPluginBootstrapAction<MvvmCross.Plugins.Messenger.PluginLoader>
+	{}
 }

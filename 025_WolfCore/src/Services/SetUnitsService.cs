@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using fenreVio.Api.DataObjects;
@@ -8,8 +9,9 @@ namespace Wolf.Core.Services
     /// The club owner's units go to the club's local settings; a user's to the local settings and,
     /// when signed in, to the account.
     /// </summary>
-    public class SetUnitsService : ISetUnitsService
+    public class SetUnitsService : WebView.BaseWebViewBehaviorProvider, ISetUnitsService
     {
+        public const string NativeMethodSetUnits = "SetUnits";
         private readonly ILocalSettings localSettings;
         private readonly IClubLocalSettings clubLocalSettings;
         private readonly IFenrevioApiService api;
@@ -20,6 +22,15 @@ namespace Wolf.Core.Services
             this.clubLocalSettings = clubLocalSettings;
             this.api = api;
         }
+
+        public override string BehaviorName => NativeMethodSetUnits;
+
+        /// <summary>
+        /// A page's SetUnits: its "is-metric" value (the key the pages read the user's units under).
+        /// </summary>
+        public override Task RunBehavior(string behaviorName, IDictionary<string, string> parameters, WebView.IBehaviorContext context)
+            => parameters.TryGetValue(WebView.WebViewUserInfoProvider.IsMetricKeyString, out var value) && bool.TryParse(value, out var isMetric)
+                ? SetUnits(isMetric) : Task.CompletedTask;
 
         public async Task SetUnits(bool isMetric, bool isClubOwner = false)
         {

@@ -58,7 +58,7 @@ namespace Android.Widget
 	public partial class RatingBar
 	{
 		/// <summary>The style resource is not applied here: no theme is.</summary>
-		public RatingBar (Android.Content.Context context, Android.Util.IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr) { }
+		public RatingBar (Android.Content.Context context, Android.Util.IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr) { ProgressDrawable = StarLayers (); }
 	}
 }
 

@@ -351,9 +351,14 @@ namespace Android.Widget
 	[Register ("android/widget/RatingBar", DoNotGenerateAcw = true)]
 	public partial class RatingBar : AbsSeekBar
 	{
-		public RatingBar (Context context) : base (context) { }
-		public RatingBar (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		public RatingBar (Context context) : base (context) { ProgressDrawable = StarLayers (); }
+		public RatingBar (Context context, IAttributeSet attrs) : base (context, attrs) { ProgressDrawable = StarLayers (); }
 		protected RatingBar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		/// <summary>The default style's progress drawable: the empty stars, the secondary and the filled stars, as layers 0, 1, 2.</summary>
+		static Android.Graphics.Drawables.Drawable StarLayers ()
+			=> new Android.Graphics.Drawables.LayerDrawable (new Android.Graphics.Drawables.Drawable [] {
+				new Android.Graphics.Drawables.ColorDrawable (), new Android.Graphics.Drawables.ColorDrawable (), new Android.Graphics.Drawables.ColorDrawable () });
 
 		public virtual float Rating { get; set; }
 

@@ -16,9 +16,9 @@ namespace Wolf.Core.Services.GeoLocation
         protected IMaxMindApiService maxMindApiService;
         public bool IsLocatedInUs { get; private set; }
 
-        public GeoLocationService()
+        public GeoLocationService(string url = "https://geoip.maxmind.com/geoip/v2.1")
         {
-            maxMindApiService = new MaxMindApiService("https://geoip.maxmind.com/geoip/v2.1");
+            maxMindApiService = new MaxMindApiService(url);
         }
 
         /// <summary>
