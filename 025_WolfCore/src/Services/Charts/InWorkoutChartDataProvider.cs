@@ -47,6 +47,7 @@ namespace Wolf.Core.Services.Charts
         public ChartDataCollection Metric6 => MetricModels[5]?.ChartData;
         public ChartDataCollection Metric7 => MetricModels[6]?.ChartData;
         public ChartDataCollection Metric8 => MetricModels[7]?.ChartData;
+        public ChartDataCollection Metric9 => MetricModels[8]?.ChartData;
 
         public ChartMetricModel CurrentModel1 => CurrentMetrics[0];
         public ChartMetricModel CurrentModel2 => CurrentMetrics[1];
@@ -101,7 +102,7 @@ namespace Wolf.Core.Services.Charts
         public readonly INC<Tuple<double, double>> Current6 = new NC<Tuple<double, double>>();
 
 
-        public ChartMetricModel[] MetricModels = new ChartMetricModel[8];
+        public ChartMetricModel[] MetricModels = new ChartMetricModel[9];
 
         /// <summary>
         /// The planned heart rate over the whole workout (HUD chart).
@@ -112,6 +113,11 @@ namespace Wolf.Core.Services.Charts
         /// The planned heart rate joined to the live pulse at its start (heart-rate zone widget).
         /// </summary>
         public ChartMetricModel HRWidgetPredictedModel { get; private set; }
+
+        /// <summary>
+        /// The planned heart rate's own switch on the HUD chart (its line is HRPredictedModel's).
+        /// </summary>
+        public ChartGroupModel PredictedHRGroup { get; private set; }
         public ChartMetricModel[] CurrentMetrics = new ChartMetricModel[6];
 
         #region Metrics
@@ -124,6 +130,7 @@ namespace Wolf.Core.Services.Charts
         public readonly INC<bool> Metric6Enabled = new NC<bool>(false);
         public readonly INC<bool> Metric7Enabled = new NC<bool>(false);
         public readonly INC<bool> Metric8Enabled = new NC<bool>(false);
+        public readonly INC<bool> Metric9Enabled = new NC<bool>(false);
         protected List<INC<bool>> MetricEnabledList = new List<INC<bool>>();
 
         public readonly INC<bool> Current1Enabled = new NC<bool>(false);
@@ -271,7 +278,20 @@ namespace Wolf.Core.Services.Charts
             HRWidgetPredictedModel = await CreatePredictedHeartRateModel(
                 new PredictedSmoothHeartRateChartDataProvider(console, workout, ChartMetricConfiguration.MetricType.HeartRate, workout.ToMetricChangeType()));
             HRPredictedModelEnabled.Value = true;
+            PredictedHRGroup = new ChartGroupModel(ChartGroupType.PredictedHR,
+                Groups.FirstOrDefault(x => x.GroupType == ChartGroupType.HeartRate)?.GroupColor ?? System.Drawing.Color.Gray, false, false);
+            PredictedHRGroup.RegisterDependentVisibility(HRPredictedModelEnabled);
+            SetLegendVisibility(PredictedHRGroup);
         }
+
+        /// <summary>
+        /// A group whose values the console cannot set (incline, resistance, gear, 500 m split) starts switched off.
+        /// </summary>
+        public bool IsInitiallyDisabled(ChartGroupModel group)
+            => (group.RequiresIncline && !SupportsIncline.Value && !HasFixedIncline.Value)
+               || (group.RequiresResistance && !SupportsResistance.Value)
+               || (group.RequiresGear && !SupportsGear.Value)
+               || (group.RequiresFiveHundredSplit && !SupportsFiveHundredSplit.Value);
 
         private static async Task<ChartMetricModel> CreatePredictedHeartRateModel(PredictedHeartRateChartDataProvider provider)
         {
@@ -357,6 +377,7 @@ namespace Wolf.Core.Services.Charts
             MetricEnabledList.Add(Metric6Enabled);
             MetricEnabledList.Add(Metric7Enabled);
             MetricEnabledList.Add(Metric8Enabled);
+            MetricEnabledList.Add(Metric9Enabled);
         }
 
         private void InitializeLegendVisibility()

@@ -26,7 +26,9 @@ namespace Shire.Core.Charts
             Current3,
             Current4,
             Current5,
-            Current6
+            Current6,
+            Metric9,
+            Metric10
         }
 
         #region Variables

@@ -27,6 +27,8 @@ namespace Shire.Core.Charts
         public TChartMetric Metric6 { get { return metrics[5]; } }
         public TChartMetric Metric7 { get { return metrics[6]; } }
         public TChartMetric Metric8 { get { return metrics[7]; } }
+        public TChartMetric Metric9 { get { return metrics[14]; } }
+        public TChartMetric Metric10 { get { return metrics[15]; } }
 
         /// <summary>
         /// The Current slots start at index 8, right after the eight numbered metrics.
@@ -95,6 +97,8 @@ namespace Shire.Core.Charts
             metrics[11] = Activator.CreateInstance(typeof(TChartMetric), new object[] { BaseChartMetric.DataSetId.Current4, this }) as TChartMetric;
             metrics[12] = Activator.CreateInstance(typeof(TChartMetric), new object[] { BaseChartMetric.DataSetId.Current5, this }) as TChartMetric;
             metrics[13] = Activator.CreateInstance(typeof(TChartMetric), new object[] { BaseChartMetric.DataSetId.Current6, this }) as TChartMetric;
+            metrics[14] = Activator.CreateInstance(typeof(TChartMetric), new object[] { BaseChartMetric.DataSetId.Metric9, this }) as TChartMetric;
+            metrics[15] = Activator.CreateInstance(typeof(TChartMetric), new object[] { BaseChartMetric.DataSetId.Metric10, this }) as TChartMetric;
         }
 
         #region Label Utility Functions

@@ -330,7 +330,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
             for (int i = 0; i < ViewModel.ChartData.Groups.Count; i++)
             {
                 switches[i].Visibility = global::Android.Views.ViewStates.Visible;
-                SetupSwitch(switches[i], ViewModel.ChartData.Groups[i].ToggleGroup, ViewModel.ChartData.Groups[i].DisplayName(), ViewModel.ChartData.Groups[i].GroupColor.GetValueSafely(ViewModel.CurrentTheme).Color);
+                SetupSwitch(switches[i], ViewModel.ChartData.Groups[i].ToggleGroup, ViewModel.ChartData.Groups[i].DisplayName(), ViewModel.ChartData.Groups[i].GroupColor);
                 set.Bind(switches[i]).For(x => x.Checked).To(vm => vm.ChartData.Groups[i].GroupEnabled);
             }
 
@@ -359,7 +359,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
                 set.Bind(chartController.Metric10).For(x => x.Metric).To(vm => vm.HRPredictedModel.ChartData);
                 set.Bind(chartController.Metric10).For(x => x.ShowMetric).To(vm => vm.ChartData.HRPredictedModelEnabled);
                 predictedHRswitch.Visibility = global::Android.Views.ViewStates.Visible;
-                SetupSwitch(predictedHRswitch, ViewModel.ChartData.PredictedHRGroup.ToggleGroup, ViewModel.ChartData.PredictedHRGroup.DisplayName(), ViewModel.ChartData.PredictedHRGroup.GroupColor.GetValueSafely(ViewModel.CurrentTheme).Color);
+                SetupSwitch(predictedHRswitch, ViewModel.ChartData.PredictedHRGroup.ToggleGroup, ViewModel.ChartData.PredictedHRGroup.DisplayName(), ViewModel.ChartData.PredictedHRGroup.GroupColor);
                 set.Bind(predictedHRswitch).For(x => x.Checked).To(vm => vm.ChartData.PredictedHRGroup.GroupEnabled);
             }
 
