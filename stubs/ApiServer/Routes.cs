@@ -1,6 +1,6 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
 // console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), workouts and
-// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, video token
+// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
 using System.Linq;
@@ -370,6 +370,19 @@ namespace ApiServer
                     return Error(401, "UNAUTHORIZED", "a valid bearer token is required");
                 var sources = store.Seed["brightcove"]["accounts"][account]?[video];
                 return sources == null ? Error(404, "RESOURCE_NOT_FOUND", $"no video {video} in account {account}") : Results.Json(sources);
+            });
+
+            // Analytics: Segment's tracking API (identify, alias, screen, track) under /segment, authenticated by the
+            // write key; each message is printed, as the tracking service's debugger shows it.
+            app.MapPost("/segment/v1/{type}", async (string type, HttpRequest req) =>
+            {
+                if (string.IsNullOrEmpty(Basic(req)?.Id))
+                    return Error(401, "unauthorized", "a write key is required");
+                var body = await Body(req);
+                if (body == null || ((string)body["userId"] ?? (string)body["anonymousId"]) == null)
+                    return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
+                Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
+                return Results.Json(new JsonObject { ["success"] = true });
             });
 
             // Country service: the caller's country from its address.

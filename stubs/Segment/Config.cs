@@ -6,9 +6,10 @@ namespace Segment
 	public class Config
 	{
 		/// <summary>
-		/// Where the tracking API is; a setting, so a run can point it at a local server.
+		/// Where the tracking API is; a setting, so a run can point it at a local server (the
+		/// environment variable SEGMENT_HOST, e.g. the API stand-in's http://127.0.0.1:5000/segment).
 		/// </summary>
-		public string Host { get; set; } = "https://api.segment.io";
+		public string Host { get; set; } = Environment.GetEnvironmentVariable("SEGMENT_HOST") ?? "https://api.segment.io";
 
 		public TimeSpan Timeout { get; private set; } = TimeSpan.FromSeconds(5);
 
