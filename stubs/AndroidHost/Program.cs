@@ -69,6 +69,12 @@ namespace AndroidHost
                 HostEnvironment.DataFolder = data;
             Directory.CreateDirectory(HostEnvironment.DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(HostEnvironment.DataFolder, "files"));
+            // Android's Personal (MyDocuments) folder is the files folder too (the app's log folder is in it); .NET on
+            // Linux reads it from the XDG user dirs
+            var xdgConfig = Path.Combine(HostEnvironment.DataFolder, "config");
+            Directory.CreateDirectory(xdgConfig);
+            File.WriteAllText(Path.Combine(xdgConfig, "user-dirs.dirs"), $"XDG_DOCUMENTS_DIR=\"{Path.Combine(HostEnvironment.DataFolder, "files")}\"\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdgConfig);
             if (flags != null)
                 Environment.SetEnvironmentVariable("LD_FLAG_FILE", flags);
 
