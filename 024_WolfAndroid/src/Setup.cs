@@ -260,6 +260,8 @@ namespace Wolf.Android
             // This blocks the calling thread until app setup finishes. A failure surfaces from
             // Wait as an AggregateException and stops the rest of this method.
             wolf.SetupWolfApp().Wait();
+            // An uncaught exception ends the process only once the crash reporter has persisted it
+            Java.Lang.Thread.DefaultUncaughtExceptionHandler = new fenreVio.CrashReporter.Android.WaitingUncaughtExceptionHandler(Mvx.Resolve<ICrashReporter>());
 
             var featureFlagManager = Mvx.Resolve<IFeatureFlagManager>();
             // A failure while reading the flag or removing the target is only logged, and file

@@ -212,6 +212,9 @@ namespace AndroidHost
             Say("the app crashed (Android ends its process): " + e);
             Java.Lang.Thread.DefaultUncaughtExceptionHandler?.UncaughtException(null, Java.Lang.Throwable.FromException(e));
             Console.Out.Flush();
+            // the main thread runs no more; an app's handler may end the process itself once its work is done
+            if (Java.Lang.Thread.DefaultUncaughtExceptionHandler != null)
+                Thread.Sleep(TimeSpan.FromSeconds(10));
             Environment.Exit(1);
         }
 
