@@ -55,7 +55,7 @@ namespace Wolf.Android.Views.NavigationDrawer
 		{
 			base.OnViewCreated (view, savedInstanceState);
 
-			var a = ThemeWrapper?.ObtainStyledAttributes (Resource.Styleable.NavigationDrawerStyle);
+			var a = ThemeWrapper.ObtainStyledAttributes (Resource.Styleable.NavigationDrawerStyle);
 			if (a is not null) {
 				scrimColor = a.GetColor (0, Color.White);
 				a.Recycle ();

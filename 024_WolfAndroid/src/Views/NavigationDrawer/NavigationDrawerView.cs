@@ -45,10 +45,6 @@ namespace Wolf.Android.Views.NavigationDrawer
             bindingSet.Bind(swipeLeftTarget).For("SwipeLeft").To(vm => vm.CloseViewModel);
             bindingSet.Apply();
 
-            // The drawer's menu page goes into fl_content as the presenter puts a dialog's content in it
-            if (currentDrawerFragment == null)
-                (Activity as ShireActivity)?.ReplaceDialogFragmentContent(typeof(NavigationContentView).FullName, typeof(NavigationContentViewModel).FullName, typeof(NavigationDrawerViewModel).FullName, null);
-
             if (Mvx.TryResolve(out ICurrentConsoleService currentConsoleService))
             {
                 // Either state change closes the drawer; if no console is active, no subscription
