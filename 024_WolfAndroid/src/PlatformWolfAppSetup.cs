@@ -53,12 +53,13 @@ namespace Wolf.Android
             Log.Trace(Tag, "Platform setup: shared setup");
             await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
 
-            CommonWolfAppSetup.SharedFinalSetup();
-
-            // Android's theme service (each screen's style) is the app's theme service too: one instance under both names.
+            // the app's themes with each screen's style: one service under the core's interface and the views'
             var themeService = Mvx.IocConstruct<Services.Theme.AndroidThemeService>();
-            Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
             Mvx.RegisterSingleton<Wolf.Core.Services.Theming.IThemeService>(themeService);
+            Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
+
+            CommonWolfAppSetup.SharedFinalSetup();
+            Mvx.ConstructAndRegisterSingleton<Wolf.Core.Services.IAppDeepLinks, Wolf.Core.Services.AppDeepLinks>(); // made now: it registers its link routes on IAppLinking
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");

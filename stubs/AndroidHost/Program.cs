@@ -69,6 +69,12 @@ namespace AndroidHost
                 HostEnvironment.DataFolder = data;
             Directory.CreateDirectory(HostEnvironment.DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(HostEnvironment.DataFolder, "files"));
+            // Android's Personal (MyDocuments) folder is the files folder too (the app's log folder is in it); .NET on
+            // Linux reads it from the XDG user dirs
+            var xdgConfig = Path.Combine(HostEnvironment.DataFolder, "config");
+            Directory.CreateDirectory(xdgConfig);
+            File.WriteAllText(Path.Combine(xdgConfig, "user-dirs.dirs"), $"XDG_DOCUMENTS_DIR=\"{Path.Combine(HostEnvironment.DataFolder, "files")}\"\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", xdgConfig);
             if (flags != null)
                 Environment.SetEnvironmentVariable("LD_FLAG_FILE", flags);
 
@@ -208,6 +214,9 @@ namespace AndroidHost
             Say("the app crashed (Android ends its process): " + e);
             Java.Lang.Thread.DefaultUncaughtExceptionHandler?.UncaughtException(null, Java.Lang.Throwable.FromException(e));
             Console.Out.Flush();
+            // the main thread runs no more; an app's handler may end the process itself once its work is done
+            if (Java.Lang.Thread.DefaultUncaughtExceptionHandler != null)
+                Thread.Sleep(TimeSpan.FromSeconds(10));
             Environment.Exit(1);
         }
 
