@@ -54,6 +54,9 @@ namespace ApiServer
             // compared joined, as Basic carries them: the app's client id holds a colon, so a Basic header splits elsewhere
             => (under ?? Seed)[list].AsArray().Any(c => (string)c["client_id"] + ":" + (string)c["client_secret"] == id + ":" + secret);
 
+        public bool IsClientCredentials(string idColonSecret)
+            => Seed["clients"].AsArray().Any(c => $"{c["client_id"]}:{c["client_secret"]}" == idColonSecret);
+
         static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(20)).ToLowerInvariant();
 
         public JsonObject IssueToken(string userId)
