@@ -49,7 +49,7 @@ namespace Java.Interop
 				Members = members;
 			}
 
-			public JniPeerMembers Members { get; }
+			internal JniPeerMembers Members { get; }
 
 			public unsafe JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValue* parameters) => Members.Managed != null ? new JniObjectReference (JniManagedClasses.NewHandle ()) : default;
 			public unsafe void FinishCreateInstance (string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters) { if (Members.Managed != null) JniManagedClasses.Bind (self); }
@@ -79,7 +79,7 @@ namespace Java.Interop
 				Members = members;
 			}
 
-			public JniPeerMembers Members { get; }
+			internal JniPeerMembers Members { get; }
 
 			public unsafe void InvokeVoidMethod (string encodedMember, JniArgumentValue* parameters) => Members.Managed?.InvokeStatic (encodedMember);
 			public unsafe JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValue* parameters) => JniManagedClasses.ToReference (Members.Managed?.InvokeStatic (encodedMember));
@@ -92,7 +92,7 @@ namespace Java.Interop
 				Members = members;
 			}
 
-			public JniPeerMembers Members { get; }
+			internal JniPeerMembers Members { get; }
 
 			public long GetInt64Value (string encodedMember, IJavaPeerable self) => 0;
 			public void SetValue (string encodedMember, IJavaPeerable self, long value) { }
@@ -105,7 +105,7 @@ namespace Java.Interop
 				Members = members;
 			}
 
-			public JniPeerMembers Members { get; }
+			internal JniPeerMembers Members { get; }
 
 			public JniObjectReference GetObjectValue (string encodedMember) => default;
 			public bool GetBooleanValue (string encodedMember) => false;
