@@ -3,6 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
+// each test runs a whole app, whose screens follow the clock: one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AndroidHost.Tests
 {
     /// <summary>The host (stubs/AndroidHost, from its own output folder) run with commands on its standard input.</summary>
