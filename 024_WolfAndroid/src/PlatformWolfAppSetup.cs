@@ -61,11 +61,6 @@ namespace Wolf.Android
             CommonWolfAppSetup.SharedFinalSetup();
             Mvx.ConstructAndRegisterSingleton<Wolf.Core.Services.IAppDeepLinks, Wolf.Core.Services.AppDeepLinks>(); // made now: it registers its link routes on IAppLinking
 
-            // Android's theme service (each screen's style) is the app's theme service too: one instance under both names.
-            var themeService = Mvx.IocConstruct<Services.Theme.AndroidThemeService>();
-            Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
-            Mvx.RegisterSingleton<Wolf.Core.Services.Theming.IThemeService>(themeService);
-
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");
         }
