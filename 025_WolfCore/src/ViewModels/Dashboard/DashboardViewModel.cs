@@ -166,7 +166,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 
 		protected override string Url
 		{
-			get { return featureFlagManager.GetString(FeatureFlags.MobileDashboardUrl); }
+			get { return featureFlagManager.GetString(FeatureFlags.WolfDashboardWebviewUrl); }
 		}
 
 		public override string LogTag
@@ -1371,7 +1371,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 			dispatcher.RequestMainThreadAction(() =>
 			{
 				webViewStore.PreloadWebView(
-					featureFlagManager.GetString(FeatureFlags.MobileDashboardUrl), 
+					featureFlagManager.GetString(FeatureFlags.WolfDashboardWebviewUrl), 
 					ConfigsForWebView(fenrevioApi, localSettings, isTablet), 
 					DashboardWebviewTTL
 				);
