@@ -6,8 +6,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Sign-in's other outcomes through the host (job 2's refused token, job 4's free account) and job 3, the
-    /// built-in console's first run.</summary>
+    /// <summary>Sign-in's other outcomes through the host (job 2's refused token, job 4's free account), the dashboard's page
+    /// from the flag file, and job 3, the built-in console's first run.</summary>
     public class SignInTests : IClassFixture<ApiServerFixture>, IDisposable
     {
         readonly ApiServerFixture api;
@@ -20,7 +20,7 @@ namespace AndroidHost.Tests
         [Fact]
         public void ATokenTheServerRefusesBringsTheLoginFailedDialogThenTheLoginAgain()
         {
-            var output = RunHost(NewData(), null, "wait 2", "click active_member_login_button", "wait 2",
+            var output = RunHost(NewData(), null, null, "wait 2", "click active_member_login_button", "wait 2",
                 "js {\"methodName\":\"SetAuthCredentials\",\"bearerToken\":\"not-a-token\",\"refreshToken\":\"x\",\"expiresIn\":3600}",
                 "wait 3", "screen", "click ok_btn", "wait 2", "screen", "quit");
 
@@ -36,21 +36,43 @@ namespace AndroidHost.Tests
         public void TheFreeAccountEndsAtTheWall()
         {
             var data = NewData();
-            RunHost(data, null, "wait 2", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-            var output = RunHost(data, null, "wait 3", "screen", "quit");
+            RunHost(data, null, null, "wait 2", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
+            var output = RunHost(data, null, null, "wait 3", "screen", "quit");
 
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
             Assert.DoesNotContain("DashboardView", output);
         }
 
         [Fact]
+        public void WithAFlagFileGivingTheDashboardUrlTheDashboardsWebViewLoadsIt()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            var data = NewData();
+            Directory.CreateDirectory(data);
+            var flags = Path.Combine(data, "flags.json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
+
+            // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
+            var output = RunHost(data, null, new[] { "--flags", flags }, "wait 3", "click active_member_activate_button 10", "wait 2",
+                "click SettingsMockButton", "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2",
+                "signin runner@example.com stride-4-miles", "wait 4", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3",
+                "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
+                $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 30", "quit");
+
+            var dashboard = output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView");
+            Assert.True(dashboard > 0, "no dashboard");
+            Assert.Contains("WVS Fetch/create requested...\nfor url: " + api.Url + "dashboard", output.Substring(dashboard));
+        }
+
+        [Fact]
         public void ABuiltInConsoleFirstRunsWifiUnitsTimeZoneThenRegistration()
         {
             var data = NewData();
-            var output = RunHost(data, "MTKArgon", "wait 2", "click next_button", "wait 2", "click skip_wifi_button", "wait 2",
+            var output = RunHost(data, "MTKArgon", null, "wait 2", "click next_button", "wait 2", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
                 "click skip_wifi_button", "wait 3", "screen", "click skip_button", "wait 2", "quit");
-            var again = RunHost(data, "MTKArgon", "wait 3", "quit");
+            var again = RunHost(data, "MTKArgon", null, "wait 3", "quit");
 
             // the screens in the code's order, each choice taken
             var steps = new[] { "\"childViewModel\":\"Wolf.Core.ViewModels.Onboarding.Wifi.WifiSelectionViewModel\"",
@@ -81,7 +103,7 @@ namespace AndroidHost.Tests
         }
 
         /// <summary>The host's output for these commands, with that data folder (the same one: the app started again).</summary>
-        string RunHost(string data, string builtIn, params string[] commands)
+        string RunHost(string data, string builtIn, string[] options, params string[] commands)
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
@@ -91,6 +113,8 @@ namespace AndroidHost.Tests
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             foreach (var arg in new[] { host, "--api", api.Url, "--data", data })
                 start.ArgumentList.Add(arg);
+            foreach (var option in options ?? new string[0])
+                start.ArgumentList.Add(option);
             if (builtIn != null)
             {
                 start.ArgumentList.Add("--built-in");
