@@ -187,7 +187,7 @@ namespace UnitConversion
         /// The speed, given in the unit, in miles per hour, rounded to the decimals.
         /// </summary>
         public static double EnsureMph(SpeedUnit unit, double value, int decimals = -1) =>
-            Round(ToMps(unit, value) * 3600d / MetersPerMile, decimals);
+            Round(unit == SpeedUnit.Mph ? value : ToMps(unit, value) * 3600d / MetersPerMile, decimals);
     }
 
     public static class WeightExtensions

@@ -16,7 +16,7 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
-        public void AWrongAddressIsRefusedThenTheSimulatorConnectsAndTheDashboardOpens()
+        public void AWrongAddressIsRefusedThenTheSimulatorConnectsTheDashboardOpensAndEquipmentInfoShowsIt()
         {
             using var board = new TreadmillBoard();
             board.Start(0);
@@ -27,7 +27,10 @@ namespace AndroidHost.Tests
                                  "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
                                  "text inputLayout 127.0.0.1:notaport", "click confirmBtn", "wait 1", "screen", "click ok_btn", "wait 1",
                                  "click ble_device_name_text_view=Virtual Console", "wait 2",
-                                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 20", "screen", "quit");
+                                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 20", "screen",
+                                 // settings -> equipment info -> machine info, from the drawer
+                                 "click ok_btn", "click dashboard_side_menu", "click nav_item_settings", "click cell_text=Equipment Info",
+                                 "click EquipmentInfoView_uiInfoItem", "screen", "quit");
 
             // The secret settings (ten quick taps on Activate) turn the mock devices on; the scan lists the virtual console.
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
@@ -39,6 +42,12 @@ namespace AndroidHost.Tests
             Assert.Contains("Successfully connected to and initialized device Virtual Console", output);
             Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
             Assert.Contains("activity Wolf.Android.Views.Dashboard.DashboardView", output);
+            // Equipment info: the simulator's model, firmware and limits.
+            Assert.Contains("activity Wolf.Android.Views.Settings.MachineInfoView", output);
+            foreach (var (id, value) in new[] { ("machineType", "Treadmill"), ("partNumber", TreadmillBoard.PartNumber.ToString()),
+                                                ("brainboardSerialNumber", TreadmillBoard.BrainboardSerial), ("maxKph", "20"),
+                                                ("maxIncline", "15"), ("minIncline", "-3"), ("version", $"{TreadmillBoard.MasterLibraryVersion}.12") })
+                Assert.Contains($"  {id}  SettingsSimpleTwoTextsItem  shown\n    setting_content_text_view  FenrevioTextView  shown  \"{value}\"", output);
             Assert.DoesNotContain("the app crashed", output);
         }
 

@@ -159,7 +159,8 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
             double? maxRes = console?.CanSetGear == true ? (double?)console?.MaxGear :
                              (console?.CanSetResistance == true ? (double?)console?.MaxResistanceLevel : null);
             string firmware = console?.FirmwareVersion ?? notAvailable;
-            string serialNo = console?.ConvertBrainboardSerialNumberFromHex() ?? notAvailable;
+            // The console layer gives the serial already as text (022's ConsoleInfo turns the board's hex into it).
+            string serialNo = console?.BrainboardSerialNumber ?? notAvailable;
             string minIncline = "";
             string maxIncline ="";
             
