@@ -232,11 +232,11 @@ namespace AndroidHost
                     break;
                 case "click":
                 {
-                    // "click ID N": N taps in a quick burst, as a finger tapping fast (no main-loop pause between them).
-                    var split = rest.Split(new[] { ' ' }, 2);
-                    var taps = !rest.Contains('=') && split.Length > 1 && int.TryParse(split[1], out var n) && n > 0 ? n : 1;
+                    // "click ID N" (or "click ID=TEXT N"): N taps in a quick burst, as a finger tapping fast (no main-loop pause between them).
+                    var last = rest.LastIndexOf(' ');
+                    var taps = last > 0 && int.TryParse(rest.Substring(last + 1), out var n) && n > 0 ? n : 1;
                     if (taps > 1)
-                        rest = split[0];
+                        rest = rest.Substring(0, last);
                     var view = Screen.Find(manager.Top, rest, out var problem);
                     if (view == null)
                         Say("click: " + problem);
