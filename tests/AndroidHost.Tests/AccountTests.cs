@@ -71,6 +71,36 @@ namespace AndroidHost.Tests
             }
         }
 
+        [Fact]
+        public void AUnitsChangeInTheSettingsIsKeptOverARestart()
+        {
+            lock (api.Store.Gate)
+                api.Store.User("u1")["birthday"] = "1990-05-01";
+            var data = NewDataFolder();
+            var toEquipmentInfo = new[] { "wait 5", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2",
+                                          "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2" };
+            try
+            {
+                RunHost(data, "wait 2", "click active_member_login_button", "wait 2",
+                        "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
+                var changed = RunHost(data, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen", "quit"]);
+                var again = RunHost(data, [.. toEquipmentInfo, "screen", "quit"]);
+
+                Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
+                Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", changed);
+                // the app started again shows the units chosen, from its own settings and the user's
+                Assert.Contains("activity Wolf.Android.Views.Settings.EquipmentInfoView", again);
+                Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", again);
+                Assert.DoesNotContain("Metric (KPH)", again);
+                lock (api.Store.Gate)
+                    Assert.Equal("standard", (string)api.Store.User("u1")["settings"]["unit_system"]);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
         static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The host's output for these commands, with this data folder (the same folder: the app started again).</summary>
