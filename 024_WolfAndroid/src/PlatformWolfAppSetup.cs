@@ -90,6 +90,7 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IBrowserService, Services.BrowserService>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Facebook.IFacebookIdService, FacebookIdService>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.Platform.ISystemAccessibilityOptions, Services.Platform.AndroidSystemAccessibilityOptions>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IPermissionsService, Wolf.Android.Util.PermissionsServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();

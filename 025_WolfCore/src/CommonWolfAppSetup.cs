@@ -233,6 +233,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
             Mvx.LazyConstructAndRegisterSingleton<IHeartRateService, HeartRateService>();
+            Mvx.LazyConstructAndRegisterSingleton<IPersonalTrainingSettings, PersonalTrainingSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.InAppNotifications.IInAppNotificationService, Shire.Core.Services.InAppNotifications.InAppNotificationService>();
             Mvx.RegisterType<Services.Leaderboard.ILeaderboardAnalyticTracker, Services.Leaderboard.LeaderboardAnalyticTracker>();
@@ -290,6 +291,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings, Hollywood.ClosedCaptions.ClosedCaptionsSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
 
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");

@@ -347,7 +347,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         [DependsOn(nameof(StreetViewEnabled))]
         private void StreetViewUpdate()
         {
-            if (!AreTwoCyclesSelected())
+            if (!StreetViewEnabled.Value && !AreTwoCyclesSelected())
             {
                 StreetViewEnabled.Value = true;
                 return;
@@ -367,7 +367,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         [DependsOn(nameof(MapViewEnabled))]
         private void MapViewUpdate()
         {
-            if (!AreTwoCyclesSelected())
+            if (!MapViewEnabled.Value && !AreTwoCyclesSelected())
             {
                 MapViewEnabled.Value = true;
                 return;
@@ -386,7 +386,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         [DependsOn(nameof(SatelliteViewEnabled))]
         private void SatelliteViewUpdate()
         {
-            if (!AreTwoCyclesSelected())
+            if (!SatelliteViewEnabled.Value && !AreTwoCyclesSelected())
             {
                 SatelliteViewEnabled.Value = true;
                 return;
