@@ -410,12 +410,13 @@ namespace Android.Graphics
 		}
 	}
 
-	/// <summary>No image decoder here: decoding gives no bitmap.</summary>
+	/// <summary>No image decoder here: decoding bytes gives no bitmap; a drawable resource (the art here is a blank
+	/// placeholder) gives a blank 1x1 bitmap.</summary>
 	[Register ("android/graphics/BitmapFactory", DoNotGenerateAcw = true)]
 	public partial class BitmapFactory : Java.Lang.Object
 	{
-		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id) => null;
-		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts) => null;
+		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id) => Bitmap.CreateBitmap (1, 1, Bitmap.Config.Argb8888);
+		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts) => DecodeResource (res, id);
 		public static System.Threading.Tasks.Task<Bitmap> DecodeResourceAsync (Android.Content.Res.Resources res, int id) => System.Threading.Tasks.Task.FromResult<Bitmap> (null);
 		public static System.Threading.Tasks.Task<Bitmap> DecodeResourceAsync (Android.Content.Res.Resources res, int id, Options opts) => System.Threading.Tasks.Task.FromResult<Bitmap> (null);
 		public static Bitmap DecodeByteArray (byte [] data, int offset, int length) => null;

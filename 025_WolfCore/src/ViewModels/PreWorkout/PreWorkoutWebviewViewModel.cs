@@ -58,7 +58,8 @@ namespace Wolf.Core.ViewModels.PreWorkout
         public const string WebViewParamProgramId = "programId";
 
         IDisposable timeoutSub;
-        TimeSpan timeoutLength { get; set; }
+        // The page has the web views' loading time (WebviewReloaderProperties.LoadingTimeout) to say it is up; unset, the error came at once.
+        TimeSpan timeoutLength { get; set; } = new Shire.Core.WebView.WebviewReloaderProperties(null).LoadingTimeout;
         PreWorkoutViewModel.NavObject navObject;
 
         public async Task Init(PreWorkoutViewModel.NavObject nav)

@@ -134,6 +134,12 @@ namespace MvvmCross.Binding.BindingContext
 
         public void ApplyTo(IMvxBindingContext context)
         {
+            if (target == null)
+            {
+                // as MvvmCross does: no target, no binding (the error is traced)
+                MvxBindingTrace.Trace(MvxTraceLevel.Error, "Failed to create target binding for {0}: the target is null", sourcePath ?? "(the source)");
+                return;
+            }
             var name = targetName ?? (Mvx.TryResolve(out IMvxBindingNameLookup names) ? names.DefaultFor(target.GetType()) : null);
             var targetBinding = MvxTargetBindings.Create(target, name);
             if (targetBinding == null)
