@@ -1,6 +1,7 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
-// console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), workouts and
-// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, video token
+// console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
+// settings (the pulse service), workouts and
+// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
 using System.Linq;
@@ -57,6 +58,23 @@ namespace ApiServer
         {
             var basic = BasicText(req);
             return basic != null ? store.IsClientCredentials(basic) : store.UserForToken(Bearer(req)) != null;
+        }
+
+        static JsonObject HeartRateSettings(JsonObject user)
+        {
+            var resting = (int?)user["heart_rate"]?["resting_heart_rate"] ?? 60;
+            var max = (int?)user["heart_rate"]?["max_heart_rate"] ?? 185;
+            var reserve = max - resting;
+            var zones = new JsonArray();
+            for (var zone = 0; zone < 5; zone++)
+                zones.Add(new JsonArray(resting + (int)Math.Round(reserve * (0.5 + zone * 0.1)), resting + (int)Math.Round(reserve * (0.6 + zone * 0.1))));
+            return new JsonObject
+            {
+                ["restingHeartRate"] = resting,
+                ["maxHeartRate"] = max,
+                ["heartRateReserve"] = reserve,
+                ["heartRateZones"] = zones,
+            };
         }
 
         static async Task<JsonObject> Body(HttpRequest req)
@@ -324,6 +342,35 @@ namespace ApiServer
             });
 
             // The console board's firmware update for a software number (the seed's list).
+            // the user's heart-rate settings (the gateway's pulse service): resting and max heart rate from the user's
+            // data (else 60 and 185), and the five training zones from them (50-100 % of the heart-rate reserve)
+            app.MapGet("/pulse/v1/heart-rate", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                lock (store.Gate)
+                    return Results.Json(HeartRateSettings(user));
+            });
+
+            app.MapPost("/pulse/v1/heart-rate", async (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var body = await Body(req);
+                int? Value(string name) => (int?)body?.FirstOrDefault(kv => kv.Key.Equals(name, StringComparison.OrdinalIgnoreCase)).Value;
+                var resting = Value("restingHeartRate");
+                var max = Value("maxHeartRate");
+                if (resting == null || max == null || resting <= 0 || max <= resting)
+                    return Error(400, "invalid_request", "restingHeartRate and a greater maxHeartRate are required");
+                lock (store.Gate)
+                {
+                    user["heart_rate"] = new JsonObject { ["resting_heart_rate"] = resting, ["max_heart_rate"] = max };
+                    return Results.Json(HeartRateSettings(user));
+                }
+            });
+
             app.MapGet("/v1/brainboard-updates/{software}", (int software, HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))
@@ -380,6 +427,19 @@ namespace ApiServer
                     return Error(401, "UNAUTHORIZED", "a valid bearer token is required");
                 var sources = store.Seed["brightcove"]["accounts"][account]?[video];
                 return sources == null ? Error(404, "RESOURCE_NOT_FOUND", $"no video {video} in account {account}") : Results.Json(sources);
+            });
+
+            // Analytics: Segment's tracking API (identify, alias, screen, track) under /segment, authenticated by the
+            // write key; each message is printed, as the tracking service's debugger shows it.
+            app.MapPost("/segment/v1/{type}", async (string type, HttpRequest req) =>
+            {
+                if (string.IsNullOrEmpty(Basic(req)?.Id))
+                    return Error(401, "unauthorized", "a write key is required");
+                var body = await Body(req);
+                if (body == null || ((string)body["userId"] ?? (string)body["anonymousId"]) == null)
+                    return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
+                Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
+                return Results.Json(new JsonObject { ["success"] = true });
             });
 
             // Country service: the caller's country from its address.
