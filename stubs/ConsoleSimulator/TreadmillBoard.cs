@@ -41,7 +41,7 @@ namespace ConsoleSimulator
             BitField.MaxGrade, BitField.MinGrade, BitField.MaxKph, BitField.MinKph, BitField.IdleTimeout,
             BitField.PauseTimeout, BitField.SystemUnits, BitField.MaxWeight, BitField.WarmupTimeout,
             BitField.CoolDownTimeout, BitField.IsClubUnit, BitField.IdleModeLockout, BitField.StartRequested,
-            BitField.RequireStartRequested
+            BitField.RequireStartRequested, BitField.KeyObject
         };
 
         private static readonly Command[] SupportedCommands =
@@ -109,6 +109,8 @@ namespace ConsoleSimulator
             table[BitField.IdleModeLockout] = false;
             table[BitField.RequireStartRequested] = true;
             table[BitField.StartRequested] = false;
+            // The key last pressed (its 14 bytes as read; none yet): the app waits for the start key only on a board that reports its keys.
+            table[BitField.KeyObject] = new byte[14];
         }
 
         internal object Get(BitField field)
@@ -459,7 +461,7 @@ namespace ConsoleSimulator
                     foreach (var (field, value) in written)
                         Write(field, value);
 
-                    var data = reads.SelectMany(x => x.GetConverter().DataToBytes(table[x])).ToArray();
+                    var data = reads.SelectMany(x => table[x] as byte[] ?? x.GetConverter().DataToBytes(table[x])).ToArray();
                     return Reply(device, id, CmdStatus.Done, data);
                 }
             }

@@ -88,6 +88,10 @@ namespace Android.Views
 			if (tag != null)
 				Tag = new Java.Lang.String (ResourceTable.Resolve (tag));
 			Clickable = attrs.GetAttributeBooleanValue (LayoutInflater.AndroidNamespace, "clickable", false);
+			// android:background naming a drawable or color resource
+			var background = ResourceTable.ResolveReference (attrs.GetAttributeValue (LayoutInflater.AndroidNamespace, "background"));
+			if (background != 0)
+				Background = Resources?.GetDrawable (background);
 		}
 
 		protected View (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }

@@ -551,7 +551,8 @@ namespace Android.Widget
 		protected ImageView (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
 		public virtual Drawable Drawable { get; private set; }
-		public virtual void SetImageResource (int resId) => Drawable = resId == 0 ? null : Resources?.GetDrawable (resId);
+		// an id naming no drawable leaves the image empty (Android logs "Unable to find resource" and goes on)
+		public virtual void SetImageResource (int resId) => Drawable = resId == 0 || ResourceTable.GetName (resId) == null ? null : Resources?.GetDrawable (resId);
 		public virtual void SetImageDrawable (Drawable drawable) => Drawable = drawable;
 		public virtual void SetImageBitmap (Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable (Resources, bm);
 		public virtual void SetImageURI (Android.Net.Uri uri) { }
