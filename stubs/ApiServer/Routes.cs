@@ -301,6 +301,23 @@ namespace ApiServer
                 return Results.Json(new JsonObject { ["count"] = store.CompletedCount(id) });
             });
 
+            // Equipment registration (a console owner's e-mail, with the client credentials): kept with an id.
+            var equipmentUsers = new System.Collections.Generic.List<JsonObject>();
+            app.MapPost("/v1/equipment_users", async (HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var equipmentUser = await Body(req);
+                if (string.IsNullOrWhiteSpace((string)equipmentUser?["email"]))
+                    return Error(422, "invalid_equipment_user", "an email is required");
+                lock (store.Gate)
+                {
+                    equipmentUser["id"] = "eu" + (equipmentUsers.Count + 1);
+                    equipmentUsers.Add(equipmentUser);
+                }
+                return Results.Json(equipmentUser, statusCode: 201);
+            });
+
             // Activity logs: a user's (bearer) or an anonymous one (client credentials); read and delete by the user.
             app.MapPost("/v1/activity_logs", async (HttpRequest req) =>
             {

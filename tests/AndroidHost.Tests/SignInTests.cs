@@ -69,9 +69,9 @@ namespace AndroidHost.Tests
         public void ABuiltInConsoleFirstRunsWifiUnitsTimeZoneThenRegistration()
         {
             var data = NewData();
-            var output = RunHost(data, "MTKArgon", null, "wait 2", "click next_button", "wait 2", "click skip_wifi_button", "wait 2",
+            var output = RunHost(data, "MTKArgon", null, "wait 4", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
-                "click skip_wifi_button", "wait 3", "screen", "click skip_button", "wait 2", "quit");
+                "click skip_wifi_button", "wait 3", "screen", "text input_email owner@example.com", "click register_button", "wait 2", "quit");
             var again = RunHost(data, "MTKArgon", null, "wait 3", "quit");
 
             // the screens in the code's order, each choice taken
@@ -80,7 +80,9 @@ namespace AndroidHost.Tests
                 "title  FenrevioTextView  shown  \"Register Your Equipment\"" };
             for (var i = 0; i < steps.Length; i++)
                 Assert.True(output.IndexOf(steps[i]) > (i == 0 ? 0 : output.IndexOf(steps[i - 1])), "not in order: " + steps[i]);
+            // registered with the API stand-in: the pre-login pages come next
             Assert.Contains("host: start Wolf.Android.Views.Prelogin.PreLoginPagerView", output);
+            Assert.DoesNotContain("Exception trying to register equipment", output);
             // the choices are kept: the next start is no first run
             Assert.Contains("[Trace:Welcome] First run: False", again);
             Assert.DoesNotContain("the app crashed", output + again);

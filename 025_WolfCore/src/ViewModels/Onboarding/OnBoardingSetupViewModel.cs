@@ -54,7 +54,8 @@ namespace Wolf.Core.ViewModels.Onboarding
         public string NextButtonTitle => AppStrings.onboarding_skip.ToUpper();
 
         [DependsOn(nameof(CurrentView))]
-        public bool SkipWifiVisible => CurrentView.Value == ViewState.Wifi;
+        // the time zone step goes on by the same button (GoToNext finishes from it); the view offers no other
+        public bool SkipWifiVisible => CurrentView.Value == ViewState.Wifi || CurrentView.Value == ViewState.TimeZone;
 
 
         public OnBoardingSetupViewModel(ILocalSettings localSettings, ICheckUpdateService updateCheck, ILaunchUpdate launchUpdate) : base(localSettings)
