@@ -65,7 +65,9 @@ namespace MvvmCross.Binding.BindingContext
 
         public MvxFluentBindingDescription<TTarget, TSource> For(Expression<Func<TTarget, object>> targetPropertyPath)
         {
-            targetName = MvxBindingPaths.Of(targetPropertyPath);
+            // v => v.ClickEvent(): a helper method answering the target's binding name
+            targetName = targetPropertyPath.Body is MethodCallExpression && targetPropertyPath.Body.Type == typeof(string)
+                ? (string)targetPropertyPath.Compile()(target) : MvxBindingPaths.Of(targetPropertyPath);
             return this;
         }
 
@@ -134,6 +136,12 @@ namespace MvvmCross.Binding.BindingContext
 
         public void ApplyTo(IMvxBindingContext context)
         {
+            if (target == null)
+            {
+                // as MvvmCross does: no target, no binding (the error is traced)
+                MvxBindingTrace.Trace(MvxTraceLevel.Error, "Failed to create target binding for {0}: the target is null", sourcePath ?? "(the source)");
+                return;
+            }
             var name = targetName ?? (Mvx.TryResolve(out IMvxBindingNameLookup names) ? names.DefaultFor(target.GetType()) : null);
             var targetBinding = MvxTargetBindings.Create(target, name);
             if (targetBinding == null)
