@@ -1,0 +1,43 @@
+using ConsoleSimulator;
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Jobs 5 and 6 through the host: with the virtual console paired, the dashboard page's messages open
+    /// the native screens they ask for, with the workouts of the API stand-in.</summary>
+    public class WebMessageTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture api;
+
+        public WebMessageTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void TheDashboardPagesMessagesOpenThePreWorkoutAndTheProgramScreens()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+
+            // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
+            var output = HostRun.Output(api.Url, "wait 3", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
+                "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2", "signin runner@example.com stride-4-miles", "wait 4",
+                "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
+                "wait 2", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 12", "click cancel_btn",
+                "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
+                "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "quit");
+
+            // A workout tile: the pre-workout screen with the workout's details and its estimate.
+            Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PhonePreWorkoutView", output);
+            Assert.Contains("txtviewtitle  FenrevioTextView  shown  \"Rolling Hills\"", output);
+            Assert.Contains("descriptionView  FenrevioTextView  shown  \"Twenty minutes over gentle hills.\"", output);
+            Assert.Matches("preworkout_summary_value  FenrevioTextView  shown  \"~[1-9][0-9]*\"", output);
+            // A program: its workouts, from the console's "Hill Program" group.
+            Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
+            Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+    }
+}
