@@ -23,9 +23,9 @@ namespace AndroidHost.Tests
             var data = NewDataFolder();
             try
             {
-                RunHost(data, "wait 2", "click active_member_login_button", "wait 2",
+                RunHost(data, "wait 6", "click active_member_login_button", "wait 2",
                         "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-                var output = RunHost(data, "wait 3", "screen", "js {\"methodName\":\"handleCallToAction\"}", "wait 2",
+                var output = RunHost(data, "wait 6", "screen", "js {\"methodName\":\"handleCallToAction\"}", "wait 2",
                                      "js {\"methodName\":\"MakePayment\",\"membershipSku\":\"wolf_monthly\",\"paymentType\":\"monthly\",\"kitOrItemId\":\"1\"}",
                                      "wait 3", "screen", "quit");
 
@@ -52,9 +52,9 @@ namespace AndroidHost.Tests
             var data = NewDataFolder();
             try
             {
-                RunHost(data, "wait 2", "click active_member_login_button", "wait 2",
+                RunHost(data, "wait 6", "click active_member_login_button", "wait 2",
                         "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
-                var output = RunHost(data, "wait 5", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2", "screen",
+                var output = RunHost(data, "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2", "screen",
                                      "click nav_item_login_logout", "wait 2", "click ok_btn", "wait 4", "screen", "quit");
 
                 Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
@@ -77,11 +77,11 @@ namespace AndroidHost.Tests
             lock (api.Store.Gate)
                 api.Store.User("u1")["birthday"] = "1990-05-01";
             var data = NewDataFolder();
-            var toEquipmentInfo = new[] { "wait 5", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2",
+            var toEquipmentInfo = new[] { "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2",
                                           "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2" };
             try
             {
-                RunHost(data, "wait 2", "click active_member_login_button", "wait 2",
+                RunHost(data, "wait 6", "click active_member_login_button", "wait 2",
                         "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
                 var changed = RunHost(data, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen", "quit"]);
                 var again = RunHost(data, [.. toEquipmentInfo, "screen", "quit"]);

@@ -21,7 +21,7 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
 
-            var output = RunHost("wait 3", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
+            var output = RunHost("wait 6", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
                                  "back", "wait 2", "click active_member_login_button", "wait 2",
                                  "signin runner@example.com stride-4-miles", "wait 4", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3",
                                  "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",

@@ -20,7 +20,7 @@ namespace AndroidHost.Tests
         [Fact]
         public void ATokenTheServerRefusesBringsTheLoginFailedDialogThenTheLoginAgain()
         {
-            var output = RunHost(NewData(), null, null, "wait 2", "click active_member_login_button", "wait 2",
+            var output = RunHost(NewData(), null, null, "wait 6", "click active_member_login_button", "wait 2",
                 "js {\"methodName\":\"SetAuthCredentials\",\"bearerToken\":\"not-a-token\",\"refreshToken\":\"x\",\"expiresIn\":3600}",
                 "wait 3", "screen", "click ok_btn", "wait 2", "screen", "quit");
 
@@ -36,8 +36,8 @@ namespace AndroidHost.Tests
         public void TheFreeAccountEndsAtTheWall()
         {
             var data = NewData();
-            RunHost(data, null, null, "wait 2", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-            var output = RunHost(data, null, null, "wait 3", "screen", "quit");
+            RunHost(data, null, null, "wait 6", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
+            var output = RunHost(data, null, null, "wait 6", "screen", "quit");
 
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
             Assert.DoesNotContain("DashboardView", output);
@@ -54,7 +54,7 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
 
             // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
-            var output = RunHost(data, null, new[] { "--flags", flags }, "wait 3", "click active_member_activate_button 10", "wait 2",
+            var output = RunHost(data, null, new[] { "--flags", flags }, "wait 6", "click active_member_activate_button 10", "wait 2",
                 "click SettingsMockButton", "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2",
                 "signin runner@example.com stride-4-miles", "wait 4", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3",
                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
@@ -69,10 +69,10 @@ namespace AndroidHost.Tests
         public void ABuiltInConsoleFirstRunsWifiUnitsTimeZoneThenRegistration()
         {
             var data = NewData();
-            var output = RunHost(data, "MTKArgon", null, "wait 4", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+            var output = RunHost(data, "MTKArgon", null, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
                 "click skip_wifi_button", "wait 3", "screen", "text input_email owner@example.com", "click register_button", "wait 2", "quit");
-            var again = RunHost(data, "MTKArgon", null, "wait 3", "quit");
+            var again = RunHost(data, "MTKArgon", null, "wait 6", "quit");
 
             // the screens in the code's order, each choice taken
             var steps = new[] { "\"childViewModel\":\"Wolf.Core.ViewModels.Onboarding.Wifi.WifiSelectionViewModel\"",

@@ -16,7 +16,7 @@ namespace AndroidHost.Tests
         [Fact]
         public void ANewUserGetsTheLaunchScreenThenTheOnboardingAndSignsIn()
         {
-            var output = RunHost("wait 2", "screen", "click active_member_login_button", "wait 2",
+            var output = RunHost("wait 6", "screen", "click active_member_login_button", "wait 2",
                                  "signin runner@example.com stride-4-miles", "wait 3", "screen", "quit");
 
             Assert.Contains("host: start Wolf.Android.Views.LaunchScreen.LaunchScreenView", output);

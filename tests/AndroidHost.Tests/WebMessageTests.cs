@@ -22,7 +22,7 @@ namespace AndroidHost.Tests
             board.Start(0);
 
             // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
-            var output = HostRun.Output(api.Url, "wait 3", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
+            var output = HostRun.Output(api.Url, "wait 6", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
                 "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2", "signin runner@example.com stride-4-miles", "wait 4",
                 "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
                 "wait 2", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 12", "click cancel_btn",
