@@ -297,6 +297,7 @@ namespace Wolf.Core
 
             Mvx.LazyConstructAndRegisterSingleton<ICompetitionService, CompetitionService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.InWorkout.Pages.IInWorkoutWarmCoolUiService, ViewModels.InWorkout.Pages.InWorkoutWarmCoolUiService>();
+            Mvx.RegisterSingleton<Util.InWorkoutHeaderPageViewMapper>(() => new Util.InWorkoutHeaderPageViewMapper(typeof(App).Assembly.GetTypes()));
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();

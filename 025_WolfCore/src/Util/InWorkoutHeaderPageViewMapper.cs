@@ -21,11 +21,13 @@ namespace Wolf.Core.Util
                 x => x,
                 StringComparer.CurrentCultureIgnoreCase);
 
-            foreach (var value in (InWorkoutHeaderHudType[])Enum.GetValues(typeof(InWorkoutHeaderHudType)))
+            // By name: the enum holds other names for the same values (Chart, MUSIC), each value mapped once.
+            foreach (var name in Enum.GetNames(typeof(InWorkoutHeaderHudType)))
             {
-                var searchKey = $"{value}HeaderPageViewModel";
+                var value = (InWorkoutHeaderHudType)Enum.Parse(typeof(InWorkoutHeaderHudType), name);
+                var searchKey = $"{name}HeaderPageViewModel";
 
-                if (viewModelTypes.ContainsKey(searchKey))
+                if (viewModelTypes.ContainsKey(searchKey) && !mappings.ContainsKey(value))
                 {
                     mappings.Add(value, viewModelTypes[searchKey]);
                 }
