@@ -53,7 +53,13 @@ namespace Wolf.Android
             Log.Trace(Tag, "Platform setup: shared setup");
             await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
 
+            // the app's themes with each screen's style: one service under the core's interface and the views'
+            var themeService = Mvx.IocConstruct<Services.Theme.AndroidThemeService>();
+            Mvx.RegisterSingleton<Wolf.Core.Services.Theming.IThemeService>(themeService);
+            Mvx.RegisterSingleton<Services.Theme.IAndroidThemeService>(themeService);
+
             CommonWolfAppSetup.SharedFinalSetup();
+            Mvx.ConstructAndRegisterSingleton<Wolf.Core.Services.IAppDeepLinks, Wolf.Core.Services.AppDeepLinks>(); // made now: it registers its link routes on IAppLinking
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
             Log.Trace(Tag, "Platform setup complete");
@@ -84,16 +90,32 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IBrowserService, Services.BrowserService>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Facebook.IFacebookIdService, FacebookIdService>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.Platform.ISystemAccessibilityOptions, Services.Platform.AndroidSystemAccessibilityOptions>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IPermissionsService, Wolf.Android.Util.PermissionsServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.TimeZone.ITimeZoneService>(() => new Shire.Android.TimeZone.TimeZoneService(
+                (global::Android.App.AlarmManager)applicationContext.GetSystemService(Context.AlarmService), applicationContext));
+            // the built-in console's screensaver: brightness and last touch through the console's system (IPC), its versions
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetCurrentScreenBrightness, Ipc.Methods.GetCurrentScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.ISetScreenBrightness, Ipc.Methods.SetScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetSavedScreenBrightness, Ipc.Methods.GetSavedScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetLastTouch, Ipc.Methods.GetLastTouch>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.IScreenBrightness, Ipc.Methods.ScreenBrightness>();
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.ILastTouch, Ipc.Methods.LastTouch>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IVersionInfo, Util.VersionInfo>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Headphone.HeadphoneConnectionHelperBase>(() => new Ble.Headphone.WolfHeadphoneConnectionHelper(applicationContext,
                 new Shire.Android.Ble.Headphone.HeadphoneScanner(applicationContext), Mvx.Resolve<IBleRadioStatusService>(), new Shire.Android.Ble.Headphone.HeadphoneDeviceFilter(),
                 Mvx.Resolve<Shire.Core.Analytics.ICoreAnalytics>(), Mvx.Resolve<Pelrenia.Core.Ble.IPersistentBluetoothDevices>(), Mvx.TryResolve(out Wolf.Core.Services.IIdleLogoutService idle) ? idle : null));
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
+            {
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
+                // the console's system installs a built-in's updates (the BLE ones are the core's, for the others)
+                Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ICheckUpdateService, CheckUpdateEruService>();
+                Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ILaunchUpdate, LaunchEruUpdateService>();
+            }
             else
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();
         }

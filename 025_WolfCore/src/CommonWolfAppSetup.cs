@@ -148,14 +148,16 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IGoogleApiService>(() => new GoogleApiService(blobCacheService.LocalMachine, "GOOGLE_MAPS_CLIENT_ID", null, null));
             Log.Trace(Tag, "Registering Facebook API");
             Mvx.RegisterSingleton<IFacebookGraphAPI>(FacebookGraphAPI.Factory());
-            Mvx.LazyConstructAndRegisterSingleton<IGeoLocationService, GeoLocationService>();
+            // In the Custom environment the country, helpdesk and video services are under the custom API url too.
+            string ServiceUrl(string path, string url) => environmentToUse.EnvironmentType == Environments.Custom ? environmentToUse.Endpoint.TrimEnd('/') + path : url;
+            Mvx.LazyConstructAndRegisterSingleton<IGeoLocationService>(() => new GeoLocationService(ServiceUrl("/maxmind/geoip/v2.1", fenreVio.Api.MaxMind.MaxMindApiService.Url)));
 
             string serviceDeskUrl = isDebug ? "https://servicedesk-debug.example/rest/api/2" : "https://servicedesk.example/rest/api/2";
             Mvx.RegisterSingleton<IAtlassianApiService>(new AtlassianApiService(CommonWolfAppSetupConstants.AtlassianUsernameKeys, CommonWolfAppSetupConstants.AtlassianPasswordKeys, "12000", serviceDeskUrl));
 
-            Mvx.LazyConstructAndRegisterSingleton<IZendeskApiService, ZendeskApiService>();
+            Mvx.LazyConstructAndRegisterSingleton<IZendeskApiService>(() => new ZendeskApiService(ServiceUrl("/zendesk", ZendeskApiService.Url)));
 
-            Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://cms.api.brightcove.com"));
+            Mvx.RegisterSingleton<IBrightcoveApiService>(new BrightcoveApiService(blobCacheService.LocalMachine, CommonWolfAppSetupConstants.BrightcoveClientIdKeys, CommonWolfAppSetupConstants.BrightcoveClientSecretKeys, CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, ServiceUrl("/brightcove/cms", "https://cms.api.brightcove.com"), ServiceUrl("/brightcove/oauth/v3/access_token", BrightcoveConstants.OAuthEndpoint)));
             Mvx.RegisterSingleton<IBrightcoveMetricsService>(new BrightcoveMetricsService(CommonWolfAppSetupConstants.BrightcoveAccountIdKeys, "https://metrics.brightcove.com/v2"));
             Mvx.LazyConstructAndRegisterSingleton<IFileDownloaderFactory, FileDownloaderFactory>();
             Mvx.LazyConstructAndRegisterSingleton<IVideoDownloadCache>(() => new VideoDownloadCache(Mvx.Resolve<IFileDownloaderFactory>(), fenrevioApi, string.Empty));
@@ -231,6 +233,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
             Mvx.LazyConstructAndRegisterSingleton<IBleDeviceSupplementaryDataService, FitProDeviceSupplementaryDataService>();
             Mvx.LazyConstructAndRegisterSingleton<IHeartRateService, HeartRateService>();
+            Mvx.LazyConstructAndRegisterSingleton<IPersonalTrainingSettings, PersonalTrainingSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Ble.ConnectedBluetoothAccessories.IConnectedBluetoothAccessories, Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.InAppNotifications.IInAppNotificationService, Shire.Core.Services.InAppNotifications.InAppNotificationService>();
             Mvx.RegisterType<Services.Leaderboard.ILeaderboardAnalyticTracker, Services.Leaderboard.LeaderboardAnalyticTracker>();
@@ -241,6 +244,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartManualWorkoutService, StartManualWorkoutService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.LockPin.ILockPinService, Services.LockPin.LockPinService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.LockScreen.ILockScreenHandler, Services.LockScreen.LockScreenHandler>();
             Mvx.LazyConstructAndRegisterSingleton<Services.MainThread.IMainThreadService, Services.MainThread.MainThreadService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsToActivityLogTranslator, Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator>();
@@ -267,8 +271,14 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Competition.INativeCompetitionDatabase, Shire.Core.Services.Competition.NativeCompetitionDatabase>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewLeaderboardProvider, Services.WebView.WebViewLeaderboardProvider>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewDataService, Services.WebView.WebViewDataService>();
+            // The pages' behaviours (RunBehavior): the service and the providers it is made with
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IShareWorkoutBehaviorProvider, Services.WebView.ShareWorkoutBehaviorProvider>();
+            Mvx.LazyConstructAndRegisterSingleton<ILogOutService, LogOutService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IStartWorkoutBehaviorService, Services.WebView.StartWorkoutBehaviorService>();
+            Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewBehaviorsService, Services.WebView.WebViewBehaviorsService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationHandlingService, Source.Services.PushNotificationHandlingService>();
             // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)
             Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[0], Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
             // The screensaver runs on built-in consoles only
@@ -281,6 +291,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings, Hollywood.ClosedCaptions.ClosedCaptionsSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
 
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");
@@ -301,6 +312,7 @@ namespace Wolf.Core
             Mvx.ConstructAndRegisterSingleton<IDateTimeChangeCheckService, DateTimeChangeCheckService>();
             Mvx.RegisterSingleton<Acr.DeviceInfo.IHardware>(Acr.DeviceInfo.DeviceInfo.Hardware);
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IStartRequestedFacade, Pelrenia.Core.Facades.StartRequestedFacade>();
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IConsoleStateFacade, Pelrenia.Core.Facades.ConsoleStateFacade>();
             // made here, off the main thread: it reads its cached themes as it is made
             Mvx.ConstructAndRegisterSingleton<Services.Theming.IThemeService, Services.Theming.ThemeService>();
             Mvx.RegisterSingleton<IWolfTrackingService>(await WolfTrackingService.CreateAsync(localSettings, blobCacheService,
@@ -520,6 +532,7 @@ namespace Wolf.Core
             localSettings.InDebugMode = isDebug;
             localSettings.MockDevicesEnabled = isDebug;
             localSettings.IsAutomatedTestingMode = isAutomatedTesting;
+            localSettings.IsBuiltIn = Mvx.TryResolve(out Shire.Core.ShireMvx.IDeviceInformation device) && device.IsBuiltIn;
 
             return (localSettings, cacheService);
         }

@@ -1,7 +1,7 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
 // console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
-// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, video token
+// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
 using System.Linq;
@@ -22,22 +22,28 @@ namespace ApiServer
         static AuthenticationHeaderValue Auth(HttpRequest req)
             => AuthenticationHeaderValue.TryParse(req.Headers.Authorization.ToString(), out var a) ? a : null;
 
-        /// <summary>(id, secret) from a Basic header, else null.</summary>
-        static (string Id, string Secret)? Basic(HttpRequest req)
+        /// <summary>The decoded text of a Basic header ("id:secret"), else null.</summary>
+        static string BasicText(HttpRequest req)
         {
             var a = Auth(req);
             if (a == null || !a.Scheme.Equals("Basic", StringComparison.OrdinalIgnoreCase) || a.Parameter == null)
                 return null;
             try
             {
-                var text = Encoding.UTF8.GetString(Convert.FromBase64String(a.Parameter));
-                var colon = text.IndexOf(':');
-                return colon < 0 ? null : (text[..colon], text[(colon + 1)..]);
+                return Encoding.UTF8.GetString(Convert.FromBase64String(a.Parameter));
             }
             catch (FormatException)
             {
                 return null;
             }
+        }
+
+        /// <summary>(id, secret) from a Basic header (split at its first colon), else null.</summary>
+        static (string Id, string Secret)? Basic(HttpRequest req)
+        {
+            var text = BasicText(req);
+            var colon = text?.IndexOf(':') ?? -1;
+            return colon < 0 ? null : (text[..colon], text[(colon + 1)..]);
         }
 
         static string Bearer(HttpRequest req)
@@ -46,11 +52,12 @@ namespace ApiServer
             return a != null && a.Scheme.Equals("Bearer", StringComparison.OrdinalIgnoreCase) ? a.Parameter : null;
         }
 
-        /// <summary>A request of the product API is let in with a user's token or the app's client credentials.</summary>
+        /// <summary>A request of the product API is let in with a user's token or the app's client credentials
+        /// (whose id and secret may hold colons themselves: the whole "id:secret" is compared).</summary>
         static bool ClientOrUser(HttpRequest req, Store store)
         {
-            var basic = Basic(req);
-            return basic != null ? store.IsClient(basic.Value.Id, basic.Value.Secret) : store.UserForToken(Bearer(req)) != null;
+            var basic = BasicText(req);
+            return basic != null ? store.IsClientCredentials(basic) : store.UserForToken(Bearer(req)) != null;
         }
 
         static JsonObject HeartRateSettings(JsonObject user)
@@ -191,7 +198,7 @@ namespace ApiServer
                 return console == null ? Error(404, "not_found", $"no console {software}") : Results.Json(console);
             });
 
-            // Workouts are served by the gateway's workout service.
+            // Workouts are served by the gateway's workout service (with their ratings, as the product API's).
             app.MapGet("/lycan/v1/workouts", (HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))
@@ -211,7 +218,7 @@ namespace ApiServer
                     var w = all.FirstOrDefault(x => (string)x["id"] == id);
                     if (w == null)
                         continue;
-                    var o = w.DeepClone().AsObject();
+                    var o = store.WorkoutWithRatings(w.AsObject(), (string)store.UserForToken(Bearer(req))?["id"]);
                     foreach (var field in trim)
                         o.Remove(field);
                     found.Add(o);
@@ -223,8 +230,8 @@ namespace ApiServer
             {
                 if (!ClientOrUser(req, store))
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
-                var w = store.Seed["workouts"].AsArray().FirstOrDefault(x => (string)x["id"] == id);
-                return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(w);
+                var w = store.Workout(id);
+                return w == null ? Error(404, "not_found", $"no workout {id}") : Results.Json(store.WorkoutWithRatings(w, (string)store.UserForToken(Bearer(req))?["id"]));
             });
 
             // A user's favourite workouts (a page of them, without those of the type not_type); marking and unmarking one.
@@ -420,6 +427,19 @@ namespace ApiServer
                     return Error(401, "UNAUTHORIZED", "a valid bearer token is required");
                 var sources = store.Seed["brightcove"]["accounts"][account]?[video];
                 return sources == null ? Error(404, "RESOURCE_NOT_FOUND", $"no video {video} in account {account}") : Results.Json(sources);
+            });
+
+            // Analytics: Segment's tracking API (identify, alias, screen, track) under /segment, authenticated by the
+            // write key; each message is printed, as the tracking service's debugger shows it.
+            app.MapPost("/segment/v1/{type}", async (string type, HttpRequest req) =>
+            {
+                if (string.IsNullOrEmpty(Basic(req)?.Id))
+                    return Error(401, "unauthorized", "a write key is required");
+                var body = await Body(req);
+                if (body == null || ((string)body["userId"] ?? (string)body["anonymousId"]) == null)
+                    return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
+                Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
+                return Results.Json(new JsonObject { ["success"] = true });
             });
 
             // Country service: the caller's country from its address.

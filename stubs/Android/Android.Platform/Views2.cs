@@ -351,9 +351,14 @@ namespace Android.Widget
 	[Register ("android/widget/RatingBar", DoNotGenerateAcw = true)]
 	public partial class RatingBar : AbsSeekBar
 	{
-		public RatingBar (Context context) : base (context) { }
-		public RatingBar (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		public RatingBar (Context context) : base (context) { ProgressDrawable = StarLayers (); }
+		public RatingBar (Context context, IAttributeSet attrs) : base (context, attrs) { ProgressDrawable = StarLayers (); }
 		protected RatingBar (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+
+		/// <summary>The default style's progress drawable: the empty stars, the secondary and the filled stars, as layers 0, 1, 2.</summary>
+		static Android.Graphics.Drawables.Drawable StarLayers ()
+			=> new Android.Graphics.Drawables.LayerDrawable (new Android.Graphics.Drawables.Drawable [] {
+				new Android.Graphics.Drawables.ColorDrawable (), new Android.Graphics.Drawables.ColorDrawable (), new Android.Graphics.Drawables.ColorDrawable () });
 
 		public virtual float Rating { get; set; }
 
@@ -405,12 +410,13 @@ namespace Android.Graphics
 		}
 	}
 
-	/// <summary>No image decoder here: decoding gives no bitmap.</summary>
+	/// <summary>No image decoder here: decoding bytes gives no bitmap; a drawable resource (the art here is a blank
+	/// placeholder) gives a blank 1x1 bitmap.</summary>
 	[Register ("android/graphics/BitmapFactory", DoNotGenerateAcw = true)]
 	public partial class BitmapFactory : Java.Lang.Object
 	{
-		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id) => null;
-		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts) => null;
+		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id) => Bitmap.CreateBitmap (1, 1, Bitmap.Config.Argb8888);
+		public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts) => DecodeResource (res, id);
 		public static System.Threading.Tasks.Task<Bitmap> DecodeResourceAsync (Android.Content.Res.Resources res, int id) => System.Threading.Tasks.Task.FromResult<Bitmap> (null);
 		public static System.Threading.Tasks.Task<Bitmap> DecodeResourceAsync (Android.Content.Res.Resources res, int id, Options opts) => System.Threading.Tasks.Task.FromResult<Bitmap> (null);
 		public static Bitmap DecodeByteArray (byte [] data, int offset, int length) => null;
