@@ -219,6 +219,9 @@ namespace MvvmCross.Binding.BindingContext
     {
         public static string Of(LambdaExpression expression)
         {
+            // a target-name helper (v => v.ClickEvent()): the extension method answers the name, its view is not read
+            if (expression.Body is MethodCallExpression call && call.Object == null && call.Type == typeof(string))
+                return (string)call.Method.Invoke(null, new object[call.Arguments.Count]);
             var names = new List<string>();
             var current = expression.Body;
             while (true)
