@@ -228,6 +228,18 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IManageSubscriptionService, ManageSubscriptionService>();
             Mvx.LazyConstructAndRegisterSingleton<Media.Services.IFeedFmToggleSettingService, Media.Services.FeedFmToggleSettingService>();
             Mvx.RegisterSingleton<Media.Services.IMediaSettings>(await Media.Services.MediaSettings.CreateAsync(blobCacheService, Mvx.Resolve<Media.Services.IFeedFmToggleSettingService>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>()).ConfigureAwait(false));
+            // The music screens' services (Feed.fm availability, analytics and stations, the music state, the music and media services)
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IFeedFmAvailabilityService, Music.FeedFm.FeedFmAvailabilityService>();
+            Mvx.LazyConstructAndRegisterSingleton<Media.Analytics.IFeedFmAnalyticsService, Media.Analytics.FeedFmAnalyticsService>();
+            Mvx.LazyConstructAndRegisterSingleton<Music.FeedFm.IFeedFmNativeStationService, Music.FeedFm.FeedFmNativeStationService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IMusicStateService, Shire.Core.Music.FeedFm.MusicStateService>();
+            Mvx.RegisterSingleton<IPersistentMusicSettings>(await PersistentMusicSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<Music.IMusicService, Music.MusicService>();
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IReadWriteFacadeFactoryDependencies, Pelrenia.Core.Facades.ReadWriteFacadeFactoryDependencies>();
+            Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IVolumeFacade>(() => Mvx.Resolve<Pelrenia.Core.Facades.IReadWriteFacadeFactoryDependencies>().VolumeFacade);
+            Mvx.LazyConstructAndRegisterSingleton<Media.Services.IFeedFmMuteDisablingService, Media.Services.FeedFmMuteDisablingService>();
+            Mvx.LazyConstructAndRegisterSingleton<Media.IMediaService, Media.MediaService>();
+            Mvx.LazyConstructAndRegisterSingleton<Util.IOverlayNotifier, Util.OverlayNotifier>();
             // update files are kept in the app's local storage
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Update.ISaveUpdateFilesService>(() => new Shire.Core.Services.Update.SaveUpdateFilesService(string.Empty));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Wifi.IWifiIconService, Shire.Core.Wifi.WifiIconService>();
