@@ -216,6 +216,10 @@ namespace Wolf.Core
             Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
+            // The in-workout heart-rate widget's services
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Pulse.IActivePulseService, Shire.Core.Services.Pulse.ActivePulseService>();
+            Mvx.LazyConstructAndRegisterSingleton<IHRTrainingService, HRTrainingService>();
+            Mvx.LazyConstructAndRegisterSingleton<IHRZoneUpdatingAnalyticsService, HRZoneUpdatingAnalyticsService>();
             // The settings screens' services: television, club, units, routing (a club console routes to its club's settings)
             Mvx.LazyConstructAndRegisterSingleton<ITelevisionSettings, TelevisionSettings>();
             Mvx.RegisterSingleton<IClubLocalSettings>(await ClubLocalSettings.CreateAsync(blobCacheService, Mvx.Resolve<ITelevisionSettings>(), Mvx.Resolve<IPreferenceResolver>()).ConfigureAwait(false));
