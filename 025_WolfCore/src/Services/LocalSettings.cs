@@ -438,7 +438,7 @@ namespace Wolf.Core.Services
 			=> WorkoutContainer != null && Console?.LatestBasicInfo?.IsInRecoverableWorkout() == true;
 
 		[JsonIgnore]
-		public IWorkoutContainer WorkoutContainer { get; set; }
+		public IWorkoutContainer WorkoutContainer { get => Mvx.Resolve<IWorkoutSettings>().WorkoutContainer; set => Mvx.Resolve<IWorkoutSettings>().WorkoutContainer = value; }
 
 		/// <summary>
 		/// Built-in installs never use BLE, so this is always null for them; otherwise the service
