@@ -45,7 +45,6 @@ namespace Wolf.Core.Util.Monitoring
             switch (state)
             {
                 case ConsoleState.WarmUp:
-                case ConsoleState.Warmup:
                 case ConsoleState.WarmupMode:
                 case ConsoleState.WARM_UP:
                     inWorkout = true;
@@ -56,7 +55,6 @@ namespace Wolf.Core.Util.Monitoring
                     await ConsoleStateChangeDetected(MonitoringReportTypes.InWorkout);
                     break;
                 case ConsoleState.CoolDown:
-                case ConsoleState.Cooldown:
                 case ConsoleState.CooldownMode:
                 case ConsoleState.COOL_DOWN:
                     inWorkout = true;
