@@ -70,10 +70,10 @@ namespace Wolf.Android.Views.InWorkout
         private void Initialize(Context context)
         {
             Orientation = Orientation.Vertical;
-            stepUpButton = new Button(context) { Text = "+" };
-            valueLabel = new TextView(context);
-            metricLabel = new TextView(context);
-            stepDownButton = new Button(context) { Text = "-" };
+            stepUpButton = new Button(context) { Text = "+", Id = Resource.Id.workoutSliderStepUp };
+            valueLabel = new TextView(context) { Id = Resource.Id.workoutSliderValue };
+            metricLabel = new TextView(context) { Id = Resource.Id.workoutSliderLabel };
+            stepDownButton = new Button(context) { Text = "-", Id = Resource.Id.workoutSliderStepDown };
             AddView(stepUpButton);
             AddView(valueLabel);
             AddView(metricLabel);
