@@ -358,6 +358,21 @@ namespace ApiServer
                 return Results.NoContent();
             });
 
+            // The kinds of activity a log may be (the seed's list), for a signed-in user.
+            app.MapGet("/v1/activity_logs/types", (HttpRequest req) =>
+                store.UserForToken(Bearer(req)) == null
+                    ? Error(401, "unauthorized", "a valid bearer token is required")
+                    : Results.Json(store.Seed["activity_log_types"] ?? new JsonArray()));
+
+            // The dashboard's featured content of a console's software number (workouts and navigation tiles).
+            app.MapGet("/v1/equipment-featured-content/{software}", (string software, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var content = store.Seed["equipment_featured_content"]?[software];
+                return content == null ? Error(404, "not_found", $"no featured content for {software}") : Results.Json(content);
+            });
+
             // The console board's firmware update for a software number (the seed's list).
             // the user's heart-rate settings (the gateway's pulse service): resting and max heart rate from the user's
             // data (else 60 and 185), and the five training zones from them (50-100 % of the heart-rate reserve)
