@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
 using fenreVio.Logger;
@@ -95,7 +96,7 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<ISocialShareUtil>(() => new AndroidSocialShareUtil(new FacebookShareProvider(), new TwitterShareProvider()));
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IWebAuthenticatorService, WebAuthenticatorService>();
             Mvx.RegisterType<fenreVio.Video.ICombinedAudioVideoPlayer>(() => new fenreVio.Video.Android.CombinedAudioVideoPlayer(global::Android.App.Application.Context,
-                new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()));
+                new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>(), VideoSourceUri));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.TimeZone.ITimeZoneService>(() => new Shire.Android.TimeZone.TimeZoneService(
                 (global::Android.App.AlarmManager)applicationContext.GetSystemService(Context.AlarmService), applicationContext));
             // the built-in console's screensaver: brightness and last touch through the console's system (IPC), its versions
@@ -119,6 +120,18 @@ namespace Wolf.Android
             }
             else
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();
+        }
+
+        /// <summary>
+        /// A video id's source from the video service: its best progressive file for progressive playback, else its
+        /// HLS stream (each the other when there is none); none for a video the service does not have.
+        /// </summary>
+        static async Task<string> VideoSourceUri(string videoId, fenreVio.Video.PlaybackType playbackType)
+        {
+            var sources = (await Shire.Core.Hollywood.Video.Get(Mvx.Resolve<fenreVio.Api.IFenrevioApiService>(), videoId))?.Sources;
+            var best = sources?.FixedSources?.OrderByDescending(x => x.Bitrate).FirstOrDefault()?.SourceUrl;
+            var hls = sources?.HlsSource?.SourceUrl;
+            return playbackType == fenreVio.Video.PlaybackType.Progressive ? best ?? hls : hls ?? best;
         }
 
         public void NukeSQLDB() => blobCacheFileManager.NukeSQLDB();

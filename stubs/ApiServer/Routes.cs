@@ -1,7 +1,7 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
 // console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
-// workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
+// workout videos and videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
 // and sources under /brightcove, the caller's country under /maxmind.
 using System;
 using System.Linq;
@@ -412,6 +412,10 @@ namespace ApiServer
                 return update == null ? Error(404, "not_found", $"no update for {software}") : Results.Json(update);
             });
 
+            // The product web site's pages that the app shows in web views (e.g. the log screen's): a blank page, as the
+            // site's own is not here; what a page sends the app is a run's `js` line.
+            app.MapGet("/web/{**page}", (string page) => Results.Content($"<!DOCTYPE html><html><head><title>{page}</title></head><body></body></html>", "text/html"));
+
             // The download server's table of the board software numbers each app version supports ("*": any version).
             app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
 
@@ -422,6 +426,15 @@ namespace ApiServer
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var video = store.Seed["workout_videos"]?[workoutId];
                 return video == null ? Error(404, "not_found", $"no video for workout {workoutId}") : Results.Json(video);
+            });
+
+            // The gateway's video service: a video (by its slug, the id a workout or screen names) with its sources.
+            app.MapGet("/video-streaming-service/v1/video/{slug}", (string slug, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var video = store.Seed["videos"]?[slug];
+                return video == null ? Error(404, "not_found", $"no video {slug}") : Results.Json(video);
             });
 
             // Helpdesk: a feedback ticket.

@@ -33,12 +33,15 @@ namespace ApiServer
         {
             seedPath ??= Path.Combine(AppContext.BaseDirectory, "seed.json");
             var seed = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
-            return new Store
+            var store = new Store
             {
                 Seed = seed,
                 TokenExpiresIn = tokenExpiresIn != null ? int.Parse(tokenExpiresIn) : (int?)seed["token_expires_in"] ?? 7200,
                 nextTicketId = (int?)seed["zendesk"]?["first_ticket_id"] ?? 1,
             };
+            // the users' earlier logs (a history to open), before those posted
+            store.ActivityLogs.AddRange(seed["activity_logs"]?.AsArray().Select(l => l.DeepClone().AsObject()) ?? Enumerable.Empty<JsonObject>());
+            return store;
         }
 
         public IEnumerable<JsonObject> Users => Seed["users"].AsArray().Select(u => u.AsObject());

@@ -76,7 +76,7 @@ namespace Wolf.Core.Tests
             var workout = await Workout.Get(app.Api, "w-hill-2", true);
             app.Settings.WorkoutContainer = Container(workout, 900, 2250);
             await LogScreen(app, dialogs).OnViewShown();
-            var saved = Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1"));
+            var saved = Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1" && (string)l["workout_id"] == "w-hill-2"));
             Assert.Equal(("w-hill-2", 900000L, 2250d), ((string)saved["workout_id"], (long)saved["duration"], (double)saved["summary"]["total_meters"]));
             Assert.Equal(1, (await Workout.GetCompletedCount(app.Api, "w-hill-2")).Count);
             Assert.Empty(dialogs.Shown);
@@ -84,7 +84,7 @@ namespace Wolf.Core.Tests
             // A workout under a minute is not saved: the screen says so.
             app.Settings.WorkoutContainer = Container(workout, 40, 100);
             await LogScreen(app, dialogs).OnViewShown();
-            Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1"));
+            Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1" && (string)l["workout_id"] == "w-hill-2"));
             Assert.Equal(Wolf.Core.Resources.AppStrings.workout_too_short_text, Assert.Single(dialogs.Shown).Message);
         }
     }

@@ -31,6 +31,7 @@ namespace fenreVio.Video.Android
         private readonly ILoadControlFactory loadControlFactory;
         private readonly IAdaptiveTrackSelectionFactory adaptiveTrackSelectionFactory;
         private readonly IVideoQualitySettings qualitySettings;
+        private readonly Func<string, PlaybackType, Task<string>> videoSourceUri;
 
         private readonly VideoPlayerEventListener videoListener;
         private readonly PlayerStateListener stateListener;
@@ -59,13 +60,17 @@ namespace fenreVio.Video.Android
         public DefaultTrackSelector videoTrackSelector;
         public IAdaptiveTrackSelectionFactory TrackSelectionFactory => adaptiveTrackSelectionFactory;
 
+        /// <param name="videoSourceUri">The source URI of a video id for a playback type (the video service's
+        /// lookup), for <see cref="StartLoadSource"/>; none: a video id cannot be loaded.</param>
         public CombinedAudioVideoPlayer(Context context, ILoadControlFactory loadControlFactory,
-            IAdaptiveTrackSelectionFactory adaptiveTrackSelectionFactory, IVideoQualitySettings qualitySettings)
+            IAdaptiveTrackSelectionFactory adaptiveTrackSelectionFactory, IVideoQualitySettings qualitySettings,
+            Func<string, PlaybackType, Task<string>> videoSourceUri = null)
         {
             this.context = context;
             this.loadControlFactory = loadControlFactory;
             this.adaptiveTrackSelectionFactory = adaptiveTrackSelectionFactory;
             this.qualitySettings = qualitySettings;
+            this.videoSourceUri = videoSourceUri;
 
             videoListener = new VideoPlayerEventListener(this);
             stateListener = new PlayerStateListener(this);
@@ -188,14 +193,31 @@ namespace fenreVio.Video.Android
         public int VideoStutteredUnknownCount => stutterCounts[UnknownStutter];
 
         /// <summary>
-        /// This player has no way to look a video id up, so the load fails.
+        /// Makes the players at once (a view attaches them while the lookup runs), then looks the video id's source
+        /// up and loads it; a failed lookup leaves the players without a source and the load failed.
         /// </summary>
-        public Task StartLoadSource(string videoId, PlaybackType playbackType, string audioUri = null)
+        public async Task StartLoadSource(string videoId, PlaybackType playbackType, string audioUri = null)
         {
-            Log.Error(Tag, $"Cannot load video id {videoId}: the player loads sources by URI only", null);
-            SelectedPlaybackType = playbackType;
-            VideoFailedToLoad = true;
-            return Task.CompletedTask;
+            if (!StartPlayers(playbackType, audioUri, qualitySettings?.VodSettings, true))
+                return;
+            string videoUri = null;
+            try
+            {
+                videoUri = videoSourceUri == null || string.IsNullOrEmpty(videoId) ? null : await videoSourceUri(videoId, playbackType);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(Tag, $"Could not look up the sources of video id {videoId}", ex);
+            }
+            if (string.IsNullOrEmpty(videoUri) || VideoPlayer == null)
+            {
+                Log.Error(Tag, $"No video source for video id {videoId}", null);
+                VideoFailedToLoad = true;
+                return;
+            }
+            Log.Trace(Tag, $"Loading video id {videoId} from {videoUri}");
+            VideoPlayer.SetMediaItem(MediaItem.FromUri(videoUri));
+            VideoPlayer.Prepare();
         }
 
         public Task StartLoadVodSource(string videoUri, PlaybackType playbackType, string audioUri = null)
@@ -272,6 +294,20 @@ namespace fenreVio.Video.Android
 
         private Task StartLoad(string videoUri, PlaybackType playbackType, string audioUri, SettingsInfo settingsInfo)
         {
+            if (StartPlayers(playbackType, audioUri, settingsInfo, !string.IsNullOrEmpty(videoUri)))
+            {
+                VideoPlayer.SetMediaItem(MediaItem.FromUri(videoUri));
+                VideoPlayer.Prepare();
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Replaces the players with new ones (the video player without its source yet, the audio player loading the
+        /// audio); false when there is no source or they could not be made.
+        /// </summary>
+        private bool StartPlayers(PlaybackType playbackType, string audioUri, SettingsInfo settingsInfo, bool hasSource)
+        {
             SelectedPlaybackType = playbackType;
             CurrentSettingsInfo = settingsInfo;
             SelectedVideoQuality = qualitySettings?.VideoQuality ?? VideoQuality.Auto;
@@ -280,11 +316,11 @@ namespace fenreVio.Video.Android
             Array.Clear(stutterCounts, 0, stutterCounts.Length);
             ReleasePlayers();
 
-            if (string.IsNullOrEmpty(videoUri))
+            if (!hasSource)
             {
                 Log.Error(Tag, "No video source to load", null);
                 VideoFailedToLoad = true;
-                return Task.CompletedTask;
+                return false;
             }
 
             try
@@ -299,8 +335,6 @@ namespace fenreVio.Video.Android
                 VideoPlayer.RepeatMode = repeatMode;
                 VideoPlayer.Volume = videoVolume;
                 VideoPlayer.SetHandleAudioBecomingNoisy(audioSourceDisconnectedOption == AudioSourceChangeOption.Pause);
-                VideoPlayer.SetMediaItem(MediaItem.FromUri(videoUri));
-                VideoPlayer.Prepare();
 
                 if (!string.IsNullOrEmpty(audioUri))
                 {
@@ -319,12 +353,12 @@ namespace fenreVio.Video.Android
                 Log.Error(Tag, "Could not create the video player", ex);
                 ReleasePlayers();
                 VideoFailedToLoad = true;
-                return Task.CompletedTask;
+                return false;
             }
 
             positionUpdates = positionUpdates ?? Observable.Interval(PositionUpdateInterval).Subscribe(_ => UpdatePosition());
             videoPlayerChanged.OnNext(VideoPlayer);
-            return Task.CompletedTask;
+            return true;
         }
 
         /// <summary>

@@ -39,9 +39,18 @@ namespace Shire.Android.Controls.WebViews
             Init();
         }
 
+        /// <summary>
+        /// Made from a layout: a screen whose view model is a web view delegate gets this view's bridge built and
+        /// its navigation reported.
+        /// </summary>
         public ShireWebView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
             Init();
+            if ((context as MvvmCross.Core.Views.IMvxView)?.ViewModel is IWebViewDelegate screen)
+            {
+                screen.BuildBridge(Bridge);
+                DidNavigateDelegate = screen;
+            }
         }
 
         public JavascriptBridge Bridge
