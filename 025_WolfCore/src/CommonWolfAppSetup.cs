@@ -238,6 +238,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Music.FeedFm.IFeedFmNativeStationService, Music.FeedFm.FeedFmNativeStationService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IMusicStateService, Shire.Core.Music.FeedFm.MusicStateService>();
             Mvx.RegisterSingleton<IPersistentMusicSettings>(await PersistentMusicSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<Shire.Core.Music.ILockScreenMediaSettings>(await Shire.Core.Music.LockScreenMediaSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<Music.IMusicService, Music.MusicService>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IReadWriteFacadeFactoryDependencies, Pelrenia.Core.Facades.ReadWriteFacadeFactoryDependencies>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IVolumeFacade>(() => Mvx.Resolve<Pelrenia.Core.Facades.IReadWriteFacadeFactoryDependencies>().VolumeFacade);
