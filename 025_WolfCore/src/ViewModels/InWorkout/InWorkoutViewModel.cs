@@ -1016,7 +1016,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             if (MvvmCross.Platform.Mvx.TryResolve<IDialogPresenter>(out var dialogPresenter))
             {
-                dialogPresenter?.ShowDialog<InWorkoutMusicControlsViewModel>();
+                dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>();
             }
         }
 

@@ -67,7 +67,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
 
                 // If no presenter is present, the flag stays true and later taps will not open the
                 // dialog.
-                this.dialogPresenter?.ShowDialog<InWorkoutMusicControlsViewModel>(
+                this.dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>(
                     null,
                     true,
                     new MusicControlsInitializationData
