@@ -106,6 +106,8 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.IScreenBrightness, Ipc.Methods.ScreenBrightness>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.ILastTouch, Ipc.Methods.LastTouch>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IVersionInfo, Util.VersionInfo>();
+            // the safety-key, screensaver and preparing screens' background images
+            Mvx.LazyConstructAndRegisterSingleton<IBackgroundImageUtil, BackgroundImageUtil>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Util.IMainThreadSchedulerService, Util.MainThreadSchedulerService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Headphone.HeadphoneConnectionHelperBase>(() => new Ble.Headphone.WolfHeadphoneConnectionHelper(applicationContext,
                 new Shire.Android.Ble.Headphone.HeadphoneScanner(applicationContext), Mvx.Resolve<IBleRadioStatusService>(), new Shire.Android.Ble.Headphone.HeadphoneDeviceFilter(),

@@ -68,7 +68,7 @@ namespace Wolf.Core.ViewModels.SafetyKey
 
                 // If the console is not paused or counting down, including when its state is
                 // unknown, the key is taken as already back and the alert closes.
-                if (state != ConsoleState.Paused && state != ConsoleState.Countdown)
+                if (state != ConsoleState.Paused && state != ConsoleState.Countdown && state != ConsoleState.Dmk)
                 {
                     DmkReplaced();
                     return;
@@ -78,7 +78,7 @@ namespace Wolf.Core.ViewModels.SafetyKey
                 // Only the first change to a state other than paused or countdown closes the
                 // alert.
                 dmkReplacedSub = localSettings.Console.WhenStateChanged
-                                                      .Where(x=>!x.ChangedToState(ConsoleState.Paused,ConsoleState.Countdown))
+                                                      .Where(x=>!x.ChangedToState(ConsoleState.Paused,ConsoleState.Countdown,ConsoleState.Dmk))
                                                       .Take(1)
                                                       .Subscribe(x => DmkReplaced());
 
