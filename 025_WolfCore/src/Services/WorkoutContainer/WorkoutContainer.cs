@@ -275,6 +275,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             ConsoleState.ShortSafetyPause,
             ConsoleState.UserSafetyPause,
             ConsoleState.AskForSetup,
+            ConsoleState.Running, ConsoleState.Pause, ConsoleState.SafetyPause, // the same states as a FitPro1 console names them
         };
 
         void SetupStateChangeSub()
