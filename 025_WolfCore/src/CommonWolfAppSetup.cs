@@ -171,6 +171,8 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutContainerFactory, WorkoutContainerFactory>();
             Mvx.LazyConstructAndRegisterSingleton<IVideoService, VideoService>();
             Mvx.RegisterType<IVideoBufferMonitoringService, VideoBufferMonitoringService>();
+            Mvx.LazyConstructAndRegisterSingleton<Hollywood.Services.VideoSync.IVideoSyncService, VideoSyncService>();
+            Mvx.LazyConstructAndRegisterSingleton<IVideoPlayerErrorHandler, VideoPlayerErrorHandler>();
             Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);

@@ -122,11 +122,12 @@ namespace AndroidHost
             var launchMode = type.GetCustomAttribute<ActivityAttribute>(false)?.LaunchMode ?? default; // default: standard
             var existing = stack.LastOrDefault(r => r.Activity.GetType() == type);
 
+            List<Record> cleared = null;
             if ((flags & ActivityFlags.NewTask) != 0 && (flags & ActivityFlags.ClearTask) != 0)
             {
-                // the task is emptied: every activity in it finishes
-                foreach (var r in stack.ToList())
-                    Remove(r, resumeBelow: false);
+                // the task is emptied: every activity in it finishes, as Android orders it: the top one pauses, the
+                // new one comes to the front, then they stop and are destroyed (the app never is at the home screen)
+                cleared = stack.ToList();
                 existing = null;
             }
             else if (existing != null && ((flags & ActivityFlags.ClearTop) != 0 || launchMode == LaunchMode.SingleTask))
@@ -152,12 +153,17 @@ namespace AndroidHost
             var record = new Record { Activity = HostEnvironment.CreateActivity(type, intent), Caller = requestCode >= 0 ? callerRecord : null, RequestCode = requestCode };
             if (previous != null)
                 Pause(previous);
+            if (cleared != null)
+                stack.RemoveAll(cleared.Contains);
             stack.Add(record);
             Program.Say($"start {type.FullName}");
             HostEnvironment.Create(record.Activity);
+            if (!record.Activity.IsFinishing) // finished in OnCreate: Finish's post takes it off again
+                StartAndResume(record);
+            foreach (var r in cleared ?? new List<Record>())
+                Remove(r, resumeBelow: false);
             if (record.Activity.IsFinishing)
-                return; // finished in OnCreate: Finish's post takes it off again
-            StartAndResume(record);
+                return;
             if (previous != null && stack.Contains(previous))
             {
                 if (NoHistory(previous.Activity) && !previous.Activity.IsFinishing)
