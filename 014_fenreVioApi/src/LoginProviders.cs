@@ -38,17 +38,12 @@ namespace fenreVio.Api
         UsernameInUse,
         UsernameAvailable,
         SubscriptionTypeNotSupported,
-        SUCCESS,
         INVALID_URL,
-        ERROR_CONNECTING_TO_FENREVIO,
         FACEBOOK_CONNECTION_ERROR,
         FACEBOOK_USER_DOES_NOT_EXIST,
-        INVALID_AUTHTOKEN,
-        ALREADY_LOGGED_IN,
         CANNOT_GET_NETWORKINFO,
         USER_HAS_TOO_MANY_ATTEMPTS,
         INVALID_USERNAME,
-        INVALID_CREDENTIALS,
         Unknown,
         FacebookError,
         fenreVioLoginError,
@@ -60,17 +55,12 @@ namespace fenreVio.Api
         AuthenticationFailure,
         InternetConnectionLost,
         SignInTimeout,
-        AuthenticationSuccess,
-        AuthenticationFailureGrantAccess,
-        InvalidLogin,
-        InvalidSubscriptionType,
         UnknownError,
         NoInternet,
         Timeout,
         OtherError,
         Other,
         DeviceTypeNotAuthorized,
-        WrongCredentials,
         AuthenticationTimedOut,
         EmailNotRegistered,
         UsernameAlreadyExists,
@@ -80,6 +70,19 @@ namespace fenreVio.Api
         ServerSideFailure,
         /// <summary>Another version's name of Success (the sign-in page's login checks it); last, so the
         /// members before keep their values.</summary>
-        Ok = Success
+        Ok = Success,
+        /// <summary>The other versions' names of the sign-in service's results (the built-in's login screen, the
+        /// account switch's password check, the club login dialog each check their own names), kept at the end so
+        /// the members before keep their values.</summary>
+        SUCCESS = Success,
+        AuthenticationSuccess = Success,
+        ALREADY_LOGGED_IN = AlreadyLoggedIn,
+        INVALID_AUTHTOKEN = InvalidToken,
+        AuthenticationFailureGrantAccess = InvalidToken,
+        INVALID_CREDENTIALS = InvalidPassword,
+        WrongCredentials = InvalidPassword,
+        InvalidLogin = InvalidPassword,
+        InvalidSubscriptionType = SubscriptionTypeNotSupported,
+        ERROR_CONNECTING_TO_FENREVIO = UnknownFailure
     }
 }

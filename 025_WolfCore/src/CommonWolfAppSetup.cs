@@ -175,6 +175,8 @@ namespace Wolf.Core
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IFenrevioLoginService, Shire.Core.Services.Login.FenrevioLoginService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IFenrevioUserExistenceService, Shire.Core.Services.FenrevioUserExistenceService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
             Mvx.RegisterSingleton(Mvx.Resolve<IFatalityService>() as Pelrenia.Core.Services.Fatality.IFatalityService);
