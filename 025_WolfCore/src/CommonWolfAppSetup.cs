@@ -309,6 +309,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.ISupportedLanguageService>(() => (Source.Services.Culture.ISupportedLanguageService)Mvx.Resolve<Source.Services.Culture.IChangeLanguageService>());
             Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings, Hollywood.ClosedCaptions.ClosedCaptionsSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
 

@@ -69,7 +69,11 @@ namespace Wolf.Core.ViewModels.Settings
             {
                 account.Add(new SettingsCollectionCellModel(AppStrings.settings_my_profile, "icn_user_line", new MvxCommand(DoOpenMyProfile), true));
                 account.Add(new SettingsCollectionCellModel(AppStrings.settings_manage_accounts, "icn_user_add_line", new MvxCommand(DoOpenManageAccounts), true));
+                // the base's lock PIN action: its settings when a PIN is set, else the dialog that sets one
+                account.Add(new SettingsCollectionCellModel(AppStrings.settings_lock_pin, "icn_locked_line",
+                    new MvxCommand(() => LockPinFeatureAction.Execute(MvvmCross.Platform.Mvx.Resolve<Services.LockPin.ILockPinService>().IsLockPinNumberConfigured)), true));
             }
+            account.Add(new SettingsCollectionCellModel(AppStrings.settings_languages, "icn_globe_line", new MvxCommand(DoOpenLanguageSettings), true));
             account.Add(new SettingsCollectionCellModel(AppStrings.settings_in_workout, "icn_exercise_line", new MvxCommand(DoOpenInWorkout)));
             this.AccountList.Value = account;
 
