@@ -6,8 +6,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 3's log-in on a built-in console: after the first run, the pre-login pages' Log In signs in with
-    /// e-mail and password against the API stand-in.</summary>
+    /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
+    /// e-mail and password against the API stand-in), then job 14's lock PIN from the built-in's settings.</summary>
     public class BuiltInTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -18,20 +18,37 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
-        public void OnABuiltInAWrongPasswordIsRefusedAndTheRightOneOpensTheDashboard()
+        public void OnABuiltInTheRightPasswordOpensTheDashboardAndOnlyTheRightLockPinOpensItsChange()
         {
+            const string key = "click ev_profile_lock_pin_keyboard_";
             var output = RunHost("wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "wait 3",
                 "text input_email owner@example.com", "click register_button", "wait 3",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "wait 3",
-                "text loginEditText stride-4-miles", "click nextButton", "wait 5", "quit");
+                "text loginEditText stride-4-miles", "click nextButton", "wait 5",
+                // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
+                "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
+                key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm",
+                key + "5", key + "6", key + "7", key + "8", "click ev_profile_lock_pin_button_confirm", "wait 1",
+                key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm", "wait 2",
+                "click fragment_clear_wod_delete_button", "wait 3", "click cell_text=Lock PIN", "wait 2", "click LockPinSettingsIem", "wait 2",
+                "text password_edit_text 9999", "click confirm_button", "wait 3", "text password_edit_text 1234", "click confirm_button", "wait 2",
+                "quit");
 
             var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: InvalidPassword", StringComparison.Ordinal);
             Assert.True(refused > 0, "the wrong password was not refused");
             Assert.Contains("host: toast Invalid email or password.", output);
             Assert.True(output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView", refused, StringComparison.Ordinal) > 0,
                 "the right password did not open the dashboard");
+            // the mismatch is refused, the PIN saved; the wrong PIN is tried as the account password and refused, the
+            // right one closes the dialog and the new PIN's dialog opens
+            var pinSet = output.IndexOf("Showing dialog Wolf.Core.ViewModels.Dialogs.InformationDialogViewModel", StringComparison.Ordinal);
+            Assert.True(pinSet > 0, "the PIN was not saved");
+            var wrongPin = output.IndexOf("\"password\":\"9999\",\"username\":\"runner\"", pinSet, StringComparison.Ordinal);
+            Assert.True(wrongPin > 0, "the wrong PIN was not checked as the password");
+            var closed = output.IndexOf("Requesting close of InputPasswordDialogViewModel", pinSet, StringComparison.Ordinal);
+            Assert.True(closed > wrongPin, "the right PIN did not close the dialog");
             Assert.DoesNotContain("the app crashed", output);
         }
 
