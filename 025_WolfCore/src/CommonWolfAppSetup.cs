@@ -177,6 +177,8 @@ namespace Wolf.Core
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IFenrevioLoginService, Shire.Core.Services.Login.FenrevioLoginService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IFenrevioUserExistenceService, Shire.Core.Services.FenrevioUserExistenceService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
             Mvx.RegisterSingleton(Mvx.Resolve<IFatalityService>() as Pelrenia.Core.Services.Fatality.IFatalityService);
@@ -310,6 +312,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.ISupportedLanguageService>(() => (Source.Services.Culture.ISupportedLanguageService)Mvx.Resolve<Source.Services.Culture.IChangeLanguageService>());
             Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings, Hollywood.ClosedCaptions.ClosedCaptionsSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
 
