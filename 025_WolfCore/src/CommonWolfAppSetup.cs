@@ -295,8 +295,17 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationHandlingService, Source.Services.PushNotificationHandlingService>();
-            // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)
-            Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[0], Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
+            // The retail demo modes: the first one's service (its screens make the second's setup and screensaver too),
+            // the second one's settings, asset repository and downloaders, and the app's demo mode over the second
+            Mvx.LazyConstructAndRegisterSingleton<Util.Downloader.IFileSystem, Util.Downloader.FileSystem>();
+            Mvx.LazyConstructAndRegisterSingleton<RetailDemo.Services.IOldRetailDemoMode1Service, RetailDemo.Services.RetailDemoMode1Service>();
+            Mvx.LazyConstructAndRegisterSingleton<RetailDemo.Services.IOldDemoModeService>(() => Mvx.Resolve<RetailDemo.Services.IOldRetailDemoMode1Service>());
+            Mvx.RegisterSingleton<RetailDemo.Services.IRetailDemoMode2Settings>(await DemoMode.RetailDemoMode2.RetailDemoMode2Settings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.RetailDemoMode2.Repository.IRetailDemoMode2RepositoryFactory, DemoMode.RetailDemoMode2.Repository.RetailDemoMode2Repository>();
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.RetailDemoMode2.Repository.Download.IRetailDemoMode2DownloaderFactory, DemoMode.RetailDemoMode2.Repository.Download.RetailDemoMode2DownloaderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.RetailDemoMode2.RetailDemoMode2Service, DemoMode.RetailDemoMode2.RetailDemoMode2Service>();
+            Mvx.LazyConstructAndRegisterSingleton<RetailDemo.ViewModels.RetailDemoMode2MarketingViewModel.IDelegate>(() => Mvx.Resolve<DemoMode.RetailDemoMode2.RetailDemoMode2Service>());
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[] { Mvx.Resolve<DemoMode.RetailDemoMode2.RetailDemoMode2Service>() }, Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
             // The screensaver runs on built-in consoles only
             if (localSettings.IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();

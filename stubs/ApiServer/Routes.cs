@@ -400,6 +400,18 @@ namespace ApiServer
             // The download server's table of the board software numbers each app version supports ("*": any version).
             app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
 
+            // The download server's retail demo content: the asset list (per manufacturer and console type) and its files
+            // (a JSON file as JSON, any other the seed's text as its bytes).
+            app.MapGet("/retail-demo-mode-2/assets.json", () => Results.Json(store.Seed["retail_demo_mode_2"]?["assets"]));
+            app.MapGet("/retail-demo-mode-2/files/{**name}", (string name) =>
+            {
+                var file = store.Seed["retail_demo_mode_2"]?["files"]?[name];
+                if (file == null)
+                    return Error(404, "not_found", $"no demo file {name}");
+                return file is System.Text.Json.Nodes.JsonObject ? Results.Json(file)
+                    : Results.Bytes(System.Text.Encoding.UTF8.GetBytes((string)file), "application/octet-stream");
+            });
+
             // The gateway's video service: a workout's video sources.
             app.MapGet("/video-streaming-service/v1/workoutVideo/{workoutId}", (string workoutId, HttpRequest req) =>
             {
