@@ -107,6 +107,8 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Interfaces.ILastTouch, Ipc.Methods.LastTouch>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IVersionInfo, Util.VersionInfo>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Util.IMainThreadSchedulerService, Util.MainThreadSchedulerService>();
+            // the device's media volume (the demo screensaver's and the workout video's volume go to it)
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.Platform.IPlatformMediaVolumeService, Services.Platform.AndroidPlatformMediaVolumeService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Headphone.HeadphoneConnectionHelperBase>(() => new Ble.Headphone.WolfHeadphoneConnectionHelper(applicationContext,
                 new Shire.Android.Ble.Headphone.HeadphoneScanner(applicationContext), Mvx.Resolve<IBleRadioStatusService>(), new Shire.Android.Ble.Headphone.HeadphoneDeviceFilter(),
                 Mvx.Resolve<Shire.Core.Analytics.ICoreAnalytics>(), Mvx.Resolve<Pelrenia.Core.Ble.IPersistentBluetoothDevices>(), Mvx.TryResolve(out Wolf.Core.Services.IIdleLogoutService idle) ? idle : null));

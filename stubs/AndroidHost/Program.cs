@@ -247,7 +247,15 @@ namespace AndroidHost
                     if (taps > 1)
                         rest = rest.Substring(0, last);
                     var view = Screen.Find(manager.Top, rest, out var problem);
-                    if (view == null)
+                    var popup = AndroidX.AppCompat.View.Menu.MenuPopupHelper.Shown;
+                    var item = popup?.Menu.FindItem(Android.Runtime.ResourceTable.GetId("id", rest));
+                    if (item != null && item.IsVisible)
+                    {
+                        // A pick from the popup menu shown: the menu closes, its callback takes the item.
+                        popup.Dismiss();
+                        popup.Menu.PerformItemAction(item, 0);
+                    }
+                    else if (view == null)
                         Say("click: " + problem);
                     else
                         for (var i = 0; i < taps; i++)

@@ -105,6 +105,15 @@ namespace AndroidHost
             }
             foreach (var dialog in HostEnvironment.ShownDialogs)
                 output.WriteLine($"dialog {dialog.GetType().FullName}" + (dialog.Title != null ? $" title {Quote(dialog.Title)}" : ""));
+            // A popup menu shown (by its anchor): its items, which "click ID" picks.
+            var popup = AndroidX.AppCompat.View.Menu.MenuPopupHelper.Shown?.Menu;
+            if (popup != null)
+            {
+                output.WriteLine("popup menu:");
+                for (var i = 0; i < popup.Size(); i++)
+                    if (popup.GetItem(i) is SimpleMenuItem item && item.IsVisible)
+                        output.WriteLine($"  {ResourceTable.GetName(item.ItemId)?.Replace("id/", "")}  {Quote(item.Title ?? "")}");
+            }
             foreach (var window in Windows(top).Reverse())
             {
                 output.WriteLine($"views of the {window.Owner}:");

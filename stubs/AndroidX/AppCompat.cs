@@ -136,6 +136,16 @@ namespace AndroidX.AppCompat.View.Menu
 		public IMenuItem FindItem (int id) => items.Find (i => i.ItemId == id);
 		public void Clear () => items.Clear ();
 
+		public IMenuItem Add (int groupId, int itemId, int order, string title)
+		{
+			var item = new SimpleMenuItem (itemId, title);
+			items.Add (item);
+			return item;
+		}
+
+		/// <summary>A selection of the item: its callback takes it.</summary>
+		public bool PerformItemAction (IMenuItem item, int flags) => callback?.OnMenuItemSelected (this, item) ?? false;
+
 		[Register ("androidx/appcompat/view/menu/MenuBuilder$Callback", "", "AndroidX.AppCompat.View.Menu.MenuBuilder/ICallbackInvoker")]
 		public partial interface ICallback : IJavaObject
 		{
@@ -144,7 +154,7 @@ namespace AndroidX.AppCompat.View.Menu
 		}
 	}
 
-	/// <summary>Shows a menu as a popup by its anchor view; no window is shown here.</summary>
+	/// <summary>Shows a menu as a popup by its anchor view; no window is drawn here: the one shown is <see cref="Shown"/>, whose items the user may pick.</summary>
 	[Register ("androidx/appcompat/view/menu/MenuPopupHelper", DoNotGenerateAcw = true)]
 	public partial class MenuPopupHelper : Java.Lang.Object
 	{
@@ -161,6 +171,19 @@ namespace AndroidX.AppCompat.View.Menu
 
 		public void SetForceShowIcon (bool forceShowIcon) => ForceShowIcon = forceShowIcon;
 
-		public void Show () => IsShowing = true;
+		public static MenuPopupHelper Shown { get; private set; }
+
+		public void Show ()
+		{
+			IsShowing = true;
+			Shown = this;
+		}
+
+		public void Dismiss ()
+		{
+			IsShowing = false;
+			if (Shown == this)
+				Shown = null;
+		}
 	}
 }

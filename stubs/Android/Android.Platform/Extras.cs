@@ -437,6 +437,13 @@ namespace Android.Views
 		public IMenuItem GetItem (int index) => items [index];
 		public IMenuItem FindItem (int id) => items.Find (i => i.ItemId == id);
 		public void Clear () => items.Clear ();
+
+		public IMenuItem Add (int groupId, int itemId, int order, string title)
+		{
+			var item = new SimpleMenuItem (itemId, title);
+			items.Add (item);
+			return item;
+		}
 	}
 }
 

@@ -53,6 +53,24 @@ namespace Android.Views
 		IMenuItem SetTitle (string title);
 	}
 
+	/// <summary>An item of a menu: its id, title, shown and enabled state.</summary>
+	public sealed class SimpleMenuItem : Java.Lang.Object, IMenuItem
+	{
+		public SimpleMenuItem (int itemId, string title)
+		{
+			ItemId = itemId;
+			Title = title;
+		}
+
+		public int ItemId { get; }
+		public string Title { get; private set; }
+		public bool IsVisible { get; private set; } = true;
+		public bool IsEnabled { get; private set; } = true;
+		public IMenuItem SetVisible (bool visible) { IsVisible = visible; return this; }
+		public IMenuItem SetEnabled (bool enabled) { IsEnabled = enabled; return this; }
+		public IMenuItem SetTitle (string title) { Title = title; return this; }
+	}
+
 	[Register ("android/view/Menu", "", "Android.Views.IMenuInvoker")]
 	public partial interface IMenu : IJavaObject
 	{
@@ -60,6 +78,7 @@ namespace Android.Views
 		IMenuItem GetItem (int index);
 		IMenuItem FindItem (int id);
 		void Clear ();
+		IMenuItem Add (int groupId, int itemId, int order, string title);
 	}
 
 	[Register ("android/view/MenuInflater", DoNotGenerateAcw = true)]
@@ -67,8 +86,17 @@ namespace Android.Views
 	{
 		public MenuInflater (Android.Content.Context context) { }
 
-		/// <summary>No menus are shown here: nothing is added.</summary>
-		public virtual void Inflate (int menuRes, IMenu menu) { }
+		/// <summary>Adds the items of the menu resource (its XML file's &lt;item&gt;s: id and title) to the menu.</summary>
+		public virtual void Inflate (int menuRes, IMenu menu)
+		{
+			var file = Android.Runtime.ResourceTable.GetFile (menuRes);
+			if (file == null)
+				return;
+			XNamespace android = LayoutInflater.AndroidNamespace;
+			var order = 0;
+			foreach (var item in System.Xml.Linq.XDocument.Load (file).Root.Descendants ("item"))
+				menu.Add (0, Android.Runtime.ResourceTable.ResolveReference ((string) item.Attribute (android + "id")), order++, (string) item.Attribute (android + "title"));
+		}
 	}
 
 	[Register ("android/view/WindowManager", "", "Android.Views.IWindowManagerInvoker")]

@@ -70,6 +70,23 @@ namespace fenreVio.Video.Android
             videoListener = new VideoPlayerEventListener(this);
             stateListener = new PlayerStateListener(this);
             errorSubscription = videoListener.VideoErrorOccured.Subscribe(_ => VideoFailedToLoad = true);
+            // A video player stands ready before the first load: views attach it (and set its repeat mode) when made.
+            VideoPlayer = NewVideoPlayer();
+        }
+
+        private SimpleExoPlayer NewVideoPlayer()
+        {
+            videoTrackSelector = new DefaultTrackSelector(context, adaptiveTrackSelectionFactory.CreateAdaptiveTrackSelectionFactory());
+            var player = new SimpleExoPlayer.Builder(context, new InterceptSubtitlesRendererFactory(context, this))
+                .SetTrackSelector(videoTrackSelector)
+                .SetLoadControl(loadControlFactory.CreateVideoLoadControl())
+                .Build();
+            player.AddListener(videoListener);
+            player.AddListener(stateListener);
+            player.RepeatMode = repeatMode;
+            player.Volume = videoVolume;
+            player.SetHandleAudioBecomingNoisy(audioSourceDisconnectedOption == AudioSourceChangeOption.Pause);
+            return player;
         }
 
         public SimpleExoPlayer VideoPlayer { get; private set; }
@@ -289,16 +306,7 @@ namespace fenreVio.Video.Android
 
             try
             {
-                videoTrackSelector = new DefaultTrackSelector(context, adaptiveTrackSelectionFactory.CreateAdaptiveTrackSelectionFactory());
-                VideoPlayer = new SimpleExoPlayer.Builder(context, new InterceptSubtitlesRendererFactory(context, this))
-                    .SetTrackSelector(videoTrackSelector)
-                    .SetLoadControl(loadControlFactory.CreateVideoLoadControl())
-                    .Build();
-                VideoPlayer.AddListener(videoListener);
-                VideoPlayer.AddListener(stateListener);
-                VideoPlayer.RepeatMode = repeatMode;
-                VideoPlayer.Volume = videoVolume;
-                VideoPlayer.SetHandleAudioBecomingNoisy(audioSourceDisconnectedOption == AudioSourceChangeOption.Pause);
+                VideoPlayer = NewVideoPlayer();
                 VideoPlayer.SetMediaItem(MediaItem.FromUri(videoUri));
                 VideoPlayer.Prepare();
 

@@ -128,9 +128,13 @@ namespace MvvmCross.Binding.Bindings.Source
 
         private void OnPathChanged()
         {
-            // An object on the path may have been replaced: watch the new path.
-            Unsubscribe();
-            Subscribe();
+            // An object on the path may have been replaced: watch the new path. A field's change may come from
+            // another thread than the main one's property changes: one at a time.
+            lock (unsubscribers)
+            {
+                Unsubscribe();
+                Subscribe();
+            }
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
