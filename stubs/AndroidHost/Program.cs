@@ -328,8 +328,14 @@ namespace AndroidHost
         {
             for (var v = view; v != null; v = v.Parent as Android.Views.View)
             {
+                // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener.
                 if (v.HasOnClickListeners)
                     return v.PerformClick();
+                if (v is CompoundButton)
+                {
+                    v.PerformClick();
+                    return true;
+                }
                 if (v.Parent is AdapterView list)
                 {
                     var position = list.GetPositionForView(v);
