@@ -111,6 +111,8 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<IBackgroundImageUtil, BackgroundImageUtil>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Util.IMainThreadSchedulerService, Util.MainThreadSchedulerService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IAudioService, Shire.Android.Music.FeedFm.FeedFmServiceAndroid>();
+            // the device's media volume (the demo screensaver's and the workout video's volume go to it)
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.Platform.IPlatformMediaVolumeService, Services.Platform.AndroidPlatformMediaVolumeService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Ble.Headphone.HeadphoneConnectionHelperBase>(() => new Ble.Headphone.WolfHeadphoneConnectionHelper(applicationContext,
                 new Shire.Android.Ble.Headphone.HeadphoneScanner(applicationContext), Mvx.Resolve<IBleRadioStatusService>(), new Shire.Android.Ble.Headphone.HeadphoneDeviceFilter(),
                 Mvx.Resolve<Shire.Core.Analytics.ICoreAnalytics>(), Mvx.Resolve<Pelrenia.Core.Ble.IPersistentBluetoothDevices>(), Mvx.TryResolve(out Wolf.Core.Services.IIdleLogoutService idle) ? idle : null));
