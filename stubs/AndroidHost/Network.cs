@@ -1,7 +1,8 @@
 // Android's network as the app sees it here: the product's download server, which the app names by its own host
 // (downloads.example, e.g. the board-compatibility table BleSoftwareNumberCompatibilityService fetches), is the
-// API stand-in at --api. Requests are re-addressed as they leave the app's HttpClient (its diagnostics hook runs
-// before the request is sent); every other address is left as it is.
+// API stand-in at --api; so is the crash-report service (api.raygun.com, under the stand-in's raygun/). Requests
+// are re-addressed as they leave the app's HttpClient (its diagnostics hook runs before the request is sent);
+// every other address is left as it is.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -11,7 +12,8 @@ namespace AndroidHost
 {
     sealed class Network : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
-        static readonly string[] ProductServers = { "downloads.example" };
+        /// <summary>Server -> the path under the API stand-in where it is served.</summary>
+        static readonly Dictionary<string, string> ProductServers = new() { ["downloads.example"] = "", ["api.raygun.com"] = "raygun/" };
         readonly Uri api;
 
         Network(Uri api) => this.api = api;
@@ -29,8 +31,8 @@ namespace AndroidHost
             if (e.Key != "System.Net.Http.HttpRequestOut.Start" && e.Key != "System.Net.Http.Request")
                 return;
             var request = e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) as HttpRequestMessage;
-            if (request?.RequestUri != null && Array.IndexOf(ProductServers, request.RequestUri.Host) >= 0)
-                request.RequestUri = new Uri(api, request.RequestUri.PathAndQuery.TrimStart('/'));
+            if (request?.RequestUri != null && ProductServers.TryGetValue(request.RequestUri.Host, out var under))
+                request.RequestUri = new Uri(api, under + request.RequestUri.PathAndQuery.TrimStart('/'));
         }
 
         public void OnError(Exception error) { }

@@ -294,6 +294,9 @@ namespace AndroidHost
                     else
                         Say("wait SECONDS");
                     break;
+                case "throw":
+                    // an exception out of the app's main loop, as a failing screen's code throws one (a crash to make)
+                    throw new InvalidOperationException(rest.Length > 0 ? rest : "thrown on the main loop");
                 default:
                     Say($"unknown command {parts[0]} (screen, click ID, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
                     break;

@@ -2,7 +2,7 @@
 // console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
 // workout videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
-// and sources under /brightcove, the caller's country under /maxmind.
+// and sources under /brightcove, the caller's country under /maxmind, crash reports under /raygun.
 using System;
 using System.Linq;
 using System.Net.Http.Headers;
@@ -472,6 +472,21 @@ namespace ApiServer
                     return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
                 Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
                 return Results.Json(new JsonObject { ["success"] = true });
+            });
+
+            // Crash reports: the crash-report service's entries (the app's key in X-ApiKey), kept and printed.
+            app.MapPost("/raygun/entries", async (HttpRequest req) =>
+            {
+                if (string.IsNullOrEmpty(req.Headers["X-ApiKey"].ToString()))
+                    return Error(403, "forbidden", "an api key is required");
+                var body = await Body(req);
+                var error = body?["Details"]?["Error"];
+                if (error == null)
+                    return Error(400, "invalid_request", "a message with its error details is required");
+                lock (store.Gate)
+                    store.CrashReports.Add(body);
+                Console.WriteLine($"raygun: {(string)error["ClassName"]}: {(string)error["Message"]} tags={body["Details"]["Tags"]?.ToJsonString()} user={(string)body["Details"]["User"]?["Identifier"] ?? "none"}");
+                return Results.StatusCode(202);
             });
 
             // Country service: the caller's country from its address.

@@ -26,6 +26,8 @@ namespace ApiServer
         /// <summary>The activity logs posted, in order.</summary>
         public readonly List<JsonObject> ActivityLogs = new();
         int nextLogId = 1;
+        /// <summary>The crash reports the crash-report service was sent, in order.</summary>
+        public readonly List<JsonObject> CrashReports = new();
         /// <summary>user id -> the (entity, id) pairs the user marked as favourites, in the order marked.</summary>
         readonly Dictionary<string, List<(string Entity, string Id)>> favorites = new();
 

@@ -1,12 +1,16 @@
-// Stands in for Raygun4Net's client (Xamarin.Android). The crash-report service is not here: each message
-// the client sends is written as a JSON file into the app's folder (LocalApplicationData/Raygun, one file a
-// message), so what was sent can be read. Before a message goes, CustomGroupingKey and SendingMessage are
-// raised as the library does; a handler may set the grouping key, change the message or cancel it.
+// Stands in for Raygun4Net's client (Xamarin.Android). Each message the client sends is posted as JSON to the
+// crash-report service's entries address (ApiEndpoint: https://api.raygun.com/entries, or the environment
+// variable RAYGUN_ENDPOINT) with the app's key in X-ApiKey; a message the service did not take (no network,
+// refused) is kept as a JSON file in the app's folder (LocalApplicationData/Raygun, one file a message), so
+// what was sent can be read. Before a message goes, CustomGroupingKey and SendingMessage are raised as the
+// library does; a handler may set the grouping key, change the message or cancel it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 
@@ -65,10 +69,34 @@ namespace Mindscape.Raygun4Net
             if (sending.Cancel)
                 return;
 
+            var json = JsonConvert.SerializeObject(message, Formatting.Indented);
+            try
+            {
+                using (var request = new HttpRequestMessage(HttpMethod.Post, ApiEndpoint) { Content = new StringContent(json, Encoding.UTF8, "application/json") })
+                {
+                    request.Headers.Add("X-ApiKey", ApiKey ?? "");
+                    using (var response = Http.SendAsync(request).GetAwaiter().GetResult())
+                    {
+                        if (response.IsSuccessStatusCode)
+                            return;
+                    }
+                }
+            }
+            catch (HttpRequestException)
+            {
+            }
+            catch (TaskCanceledException)
+            {
+            }
             Directory.CreateDirectory(MessageFolder);
             var file = Path.Combine(MessageFolder, $"{message.OccurredOn:yyyyMMddTHHmmssfff}-{Guid.NewGuid():N}.json");
-            File.WriteAllText(file, JsonConvert.SerializeObject(message, Formatting.Indented));
+            File.WriteAllText(file, json);
         }
+
+        static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+        /// <summary>The service's address for new entries.</summary>
+        public static string ApiEndpoint { get; set; } = Environment.GetEnvironmentVariable("RAYGUN_ENDPOINT") ?? "https://api.raygun.com/entries";
 
         public void SendInBackground(Exception exception, IList<string> tags = null, IDictionary userCustomData = null)
         {
