@@ -358,6 +358,18 @@ namespace ApiServer
                 return Results.NoContent();
             });
 
+            // The signed-in user's totals over the logs posted (the dashboard's week, the pre-workout's year).
+            app.MapGet("/v1/me/stats", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                long? Time(string name) => long.TryParse(req.Query[name], out var t) ? t : null;
+                var types = req.Query["activity_log_type"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                var workoutBased = bool.TryParse(req.Query["workout_based"], out var w) && w;
+                return Results.Json(store.Stats((string)user["id"], Time("before"), Time("after"), types, workoutBased));
+            });
+
             // The kinds of activity a log may be (the seed's list), for a signed-in user.
             app.MapGet("/v1/activity_logs/types", (HttpRequest req) =>
                 store.UserForToken(Bearer(req)) == null
@@ -371,6 +383,18 @@ namespace ApiServer
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var content = store.Seed["equipment_featured_content"]?[software];
                 return content == null ? Error(404, "not_found", $"no featured content for {software}") : Results.Json(content);
+            });
+
+            // The workout of the day of a console's software number and a workout type, scheduled for today.
+            app.MapGet("/v1/workout_of_the_day/{type}/{software}", (string type, string software, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var wotd = store.Seed["workouts_of_the_day"]?[software]?[type]?.DeepClone().AsObject();
+                if (wotd == null)
+                    return Error(404, "not_found", $"no {type} workout of the day for {software}");
+                wotd["schedule_date"] = new DateTimeOffset(DateTime.UtcNow.Date).ToUnixTimeMilliseconds();
+                return Results.Json(wotd);
             });
 
             // The console board's firmware update for a software number (the seed's list).

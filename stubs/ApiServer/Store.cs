@@ -184,6 +184,34 @@ namespace ApiServer
                 return ActivityLogs.Remove(log);
         }
 
+        /// <summary>A user's totals over the logs posted since after (epoch ms) and up to before, of the types given
+        /// (none: all), only those of a workout when workoutBased.</summary>
+        public JsonObject Stats(string userId, long? before, long? after, string[] types, bool workoutBased)
+        {
+            lock (Gate)
+            {
+                var logs = ActivityLogs.Where(l => (string)l["user_id"] == userId
+                        && (after == null || ((long?)l["start"] ?? 0) >= after) && (before == null || ((long?)l["start"] ?? 0) <= before)
+                        && (types.Length == 0 || types.Contains((string)l["type"]))
+                        && (!workoutBased || !string.IsNullOrEmpty((string)l["workout_id"]))).ToList();
+                double Sum(string field) => logs.Sum(l => (double?)l["summary"]?[field] ?? 0);
+                var bpm = logs.Select(l => (double?)l["summary"]?["average_bpm"] ?? 0).Where(b => b > 0).ToList();
+                var duration = logs.Sum(l => (long?)l["duration"] ?? 0);
+                return new JsonObject
+                {
+                    ["user_id"] = userId,
+                    ["calories"] = Sum("total_calories"),
+                    ["meters"] = Sum("total_meters"),
+                    ["elevation_gain"] = Sum("total_elevation_gain"),
+                    ["duration"] = duration,
+                    ["active_time"] = duration,
+                    ["activity_log_count"] = logs.Count,
+                    ["average_heart_rate"] = bpm.Count > 0 ? bpm.Average() : 0,
+                    ["max_hear_rate"] = logs.Select(l => (double?)l["summary"]?["max_bpm"] ?? 0).DefaultIfEmpty(0).Max(),
+                };
+            }
+        }
+
         /// <summary>How many logs were posted for a workout.</summary>
         public int CompletedCount(string workoutId)
         {
