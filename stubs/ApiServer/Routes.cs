@@ -462,6 +462,7 @@ namespace ApiServer
                     return Error(422, "RecordInvalid", "comment body is required");
                 var ticket = store.AddTicket(request.DeepClone().AsObject());
                 ticket["url"] = $"{req.Scheme}://{req.Host}{req.PathBase}/zendesk/api/v2/requests/{ticket["id"]}.json";
+                Console.WriteLine($"zendesk: request {ticket["id"]} from {email}");
                 return Results.Json(new JsonObject { ["request"] = ticket.DeepClone() }, statusCode: 201);
             });
 
