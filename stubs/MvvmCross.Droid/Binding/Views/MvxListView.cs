@@ -34,7 +34,7 @@ namespace MvvmCross.Binding.Droid.Views
             command.Execute(item);
         }
 
-        /// <summary>Hands the old adapter's items and templates to the new one; false when it is the same adapter.</summary>
+        /// <summary>Hands the old adapter's items and the templates its layout named to the new one; false when it is the same adapter.</summary>
         public static bool Replace(IMvxAdapter existing, IMvxAdapter value)
         {
             if (existing == value)
@@ -42,8 +42,11 @@ namespace MvvmCross.Binding.Droid.Views
             if (value != null && existing != null)
             {
                 value.ItemsSource = existing.ItemsSource;
-                value.ItemTemplateId = existing.ItemTemplateId;
-                value.DropDownItemTemplateId = existing.DropDownItemTemplateId;
+                // a template the layout named (0: none; the new adapter keeps its own)
+                if (existing.ItemTemplateId != 0)
+                    value.ItemTemplateId = existing.ItemTemplateId;
+                if (existing.DropDownItemTemplateId != 0)
+                    value.DropDownItemTemplateId = existing.DropDownItemTemplateId;
                 existing.ItemsSource = null;
             }
             return true;

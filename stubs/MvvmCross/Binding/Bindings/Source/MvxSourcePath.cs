@@ -90,7 +90,8 @@ namespace MvvmCross.Binding.Bindings.Source
 
         public void Dispose()
         {
-            Unsubscribe();
+            lock (unsubscribers)
+                Unsubscribe();
             source = null;
         }
 
@@ -128,9 +129,13 @@ namespace MvvmCross.Binding.Bindings.Source
 
         private void OnPathChanged()
         {
-            // An object on the path may have been replaced: watch the new path.
-            Unsubscribe();
-            Subscribe();
+            // An object on the path may have been replaced: watch the new path (a change raised on another
+            // thread may come at the same time).
+            lock (unsubscribers)
+            {
+                Unsubscribe();
+                Subscribe();
+            }
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
