@@ -173,6 +173,7 @@ namespace Wolf.Core
             Mvx.RegisterType<IVideoBufferMonitoringService, VideoBufferMonitoringService>();
             Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
+            Mvx.RegisterType<IUpgradeService, UpgradeService>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Log.Trace(Tag, "Registering FatalityService");
