@@ -472,7 +472,13 @@ namespace AndroidX.Fragment.App
 					OnDismiss (Dialog);
 			}
 			viewDestroyed = true;
-			FragmentManager?.BeginTransaction ().Remove (this).CommitAllowingStateLoss ();
+			var removal = FragmentManager?.BeginTransaction ().Remove (this);
+			// dismissed by its dialog (Back, a tap outside): the removal runs after the dialog's listeners, as
+			// Android's commit does, so the fragment keeps its dialog through OnDismiss
+			if (fromOnDismiss)
+				new Handler (Looper.MainLooper).Post (() => removal?.CommitAllowingStateLoss ());
+			else
+				removal?.CommitAllowingStateLoss ();
 		}
 
 		public virtual void OnCancel (IDialogInterface dialog) { }
