@@ -175,6 +175,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IVideoPlayerErrorHandler, VideoPlayerErrorHandler>();
             Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
+            Mvx.RegisterType<IUpgradeService, UpgradeService>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IFenrevioLoginService, Shire.Core.Services.Login.FenrevioLoginService>();
