@@ -166,6 +166,15 @@ namespace ApiServer
         {
             lock (Gate)
             {
+                // A log with no workout of its own (a manual workout) gets one that the API makes for it, whose id the app
+                // then reads back from the created log (BaseLogScreenViewModel.UploadActivityLog).
+                if (string.IsNullOrEmpty((string)log["workout_id"]))
+                {
+                    var workout = new JsonObject { ["id"] = $"w-log-{nextLogId}", ["title"] = (string)log["title"] ?? "Manual Workout",
+                        ["type"] = log["type"]?.DeepClone(), ["target_type"] = "seconds", ["target_value"] = ((long?)log["duration"] ?? 0) / 1000 };
+                    Seed["workouts"].AsArray().Add(workout);
+                    log["workout_id"] = (string)workout["id"];
+                }
                 log["id"] = $"log-{nextLogId++}";
                 log["user_id"] = userId;
                 ActivityLogs.Add(log);
