@@ -2,7 +2,7 @@
 // console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
 // workout videos and videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
-// and sources under /brightcove, the caller's country under /maxmind.
+// and sources under /brightcove, the caller's country under /maxmind, crash reports under /raygun.
 using System;
 using System.Linq;
 using System.Net.Http.Headers;
@@ -358,6 +358,18 @@ namespace ApiServer
                 return Results.NoContent();
             });
 
+            // The signed-in user's totals over the logs posted (the dashboard's week, the pre-workout's year).
+            app.MapGet("/v1/me/stats", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                long? Time(string name) => long.TryParse(req.Query[name], out var t) ? t : null;
+                var types = req.Query["activity_log_type"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                var workoutBased = bool.TryParse(req.Query["workout_based"], out var w) && w;
+                return Results.Json(store.Stats((string)user["id"], Time("before"), Time("after"), types, workoutBased));
+            });
+
             // The kinds of activity a log may be (the seed's list), for a signed-in user.
             app.MapGet("/v1/activity_logs/types", (HttpRequest req) =>
                 store.UserForToken(Bearer(req)) == null
@@ -371,6 +383,18 @@ namespace ApiServer
                     return Error(401, "unauthorized", "client credentials or a bearer token are required");
                 var content = store.Seed["equipment_featured_content"]?[software];
                 return content == null ? Error(404, "not_found", $"no featured content for {software}") : Results.Json(content);
+            });
+
+            // The workout of the day of a console's software number and a workout type, scheduled for today.
+            app.MapGet("/v1/workout_of_the_day/{type}/{software}", (string type, string software, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var wotd = store.Seed["workouts_of_the_day"]?[software]?[type]?.DeepClone().AsObject();
+                if (wotd == null)
+                    return Error(404, "not_found", $"no {type} workout of the day for {software}");
+                wotd["schedule_date"] = new DateTimeOffset(DateTime.UtcNow.Date).ToUnixTimeMilliseconds();
+                return Results.Json(wotd);
             });
 
             // The console board's firmware update for a software number (the seed's list).
@@ -419,6 +443,18 @@ namespace ApiServer
             // The download server's table of the board software numbers each app version supports ("*": any version).
             app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
 
+            // The download server's retail demo content: the asset list (per manufacturer and console type) and its files
+            // (a JSON file as JSON, any other the seed's text as its bytes).
+            app.MapGet("/retail-demo-mode-2/assets.json", () => Results.Json(store.Seed["retail_demo_mode_2"]?["assets"]));
+            app.MapGet("/retail-demo-mode-2/files/{**name}", (string name) =>
+            {
+                var file = store.Seed["retail_demo_mode_2"]?["files"]?[name];
+                if (file == null)
+                    return Error(404, "not_found", $"no demo file {name}");
+                return file is System.Text.Json.Nodes.JsonObject ? Results.Json(file)
+                    : Results.Bytes(System.Text.Encoding.UTF8.GetBytes((string)file), "application/octet-stream");
+            });
+
             // The gateway's video service: a workout's video sources.
             app.MapGet("/video-streaming-service/v1/workoutVideo/{workoutId}", (string workoutId, HttpRequest req) =>
             {
@@ -451,6 +487,7 @@ namespace ApiServer
                     return Error(422, "RecordInvalid", "comment body is required");
                 var ticket = store.AddTicket(request.DeepClone().AsObject());
                 ticket["url"] = $"{req.Scheme}://{req.Host}{req.PathBase}/zendesk/api/v2/requests/{ticket["id"]}.json";
+                Console.WriteLine($"zendesk: request {ticket["id"]} from {email}");
                 return Results.Json(new JsonObject { ["request"] = ticket.DeepClone() }, statusCode: 201);
             });
 
@@ -485,6 +522,21 @@ namespace ApiServer
                     return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
                 Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
                 return Results.Json(new JsonObject { ["success"] = true });
+            });
+
+            // Crash reports: the crash-report service's entries (the app's key in X-ApiKey), kept and printed.
+            app.MapPost("/raygun/entries", async (HttpRequest req) =>
+            {
+                if (string.IsNullOrEmpty(req.Headers["X-ApiKey"].ToString()))
+                    return Error(403, "forbidden", "an api key is required");
+                var body = await Body(req);
+                var error = body?["Details"]?["Error"];
+                if (error == null)
+                    return Error(400, "invalid_request", "a message with its error details is required");
+                lock (store.Gate)
+                    store.CrashReports.Add(body);
+                Console.WriteLine($"raygun: {(string)error["ClassName"]}: {(string)error["Message"]} tags={body["Details"]["Tags"]?.ToJsonString()} user={(string)body["Details"]["User"]?["Identifier"] ?? "none"}");
+                return Results.StatusCode(202);
             });
 
             // Country service: the caller's country from its address.
