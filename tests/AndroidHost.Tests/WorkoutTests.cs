@@ -1,0 +1,137 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using ConsoleSimulator;
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Job 8 through the host: a manual workout from the dashboard on the console simulator, its live values on the
+    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted.</summary>
+    public class WorkoutTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture api;
+
+        public WorkoutTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void AManualWorkoutShowsTheConsolesLiveValuesAndEndsOnTheLogScreenWithItsLogPosted()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            var flags = Path.Combine(data, "flags.json");
+            File.WriteAllText(flags, "{\"LogScreenWebviewV2Url\": \"" + api.Url + "web/log\"}");
+            try
+            {
+                using var host = new Host(api.Url, data, flags);
+                host.Send("wait 6", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back", "wait 2",
+                          "click active_member_login_button", "wait 2", "signin runner@example.com stride-4-miles", "wait 4",
+                          "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2",
+                          "click ble_device_name_text_view=Virtual Console", "wait 2", $"text inputLayout 127.0.0.1:{board.Port}",
+                          "click confirmBtn", "wait 12", "click cancel_btn");
+                host.WaitFor("host: start Wolf.Android.Views.Dashboard.DashboardView");
+                host.Send("click manualWorkoutTextview");
+                host.WaitFor("Waiting for user to press treadmill start button");
+                Thread.Sleep(2000);
+                board.Input("start");
+                host.WaitFor("InWorkoutView is being resumed");
+                host.Send("wait 5", "click button_warmup_skip");
+                host.WaitFor("manually finishing the warmup");
+                board.Input("speed 5");
+                board.Input("incline 2");
+                host.Send("wait 15", "screen");
+                host.WaitFor("workoutSliderLabel");
+                // a log needs a minute of workout
+                Thread.Sleep(60000);
+                board.Input("stop");
+                Thread.Sleep(4000);
+                board.Input("stop");
+                host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
+                host.Send("wait 8", "screen", "quit");
+                var output = host.End();
+
+                // the in-workout screen: speed and incline on its sliders, time, distance and calories on its flippers
+                Assert.Contains("workoutSliderValue  TextView  shown  \"5.0\"\n    workoutSliderLabel  TextView  shown  \"kph\"", output);
+                Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (°)\"", output);
+                foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
+                    Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n        flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
+                // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
+                Assert.Contains("activity Wolf.Android.Views.LogScreen.LogScreenView", output);
+                Assert.DoesNotContain("WORKOUT NOT SAVED", output);
+                Assert.DoesNotContain("the app crashed", output);
+                lock (api.Store.Gate)
+                {
+                    var log = Assert.Single(api.Store.ActivityLogs, l => ((string)l["workout_id"])?.StartsWith("w-log-") == true);
+                    Assert.Equal("u1", (string)log["user_id"]);
+                    Assert.True((long)log["duration"] >= 60000);
+                }
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
+        /// <summary>The host with commands sent as its output calls for them, as a user at the screen and the console does.</summary>
+        sealed class Host : IDisposable
+        {
+            readonly Process process;
+            readonly StringBuilder output = new StringBuilder();
+
+            public Host(string apiUrl, string data, string flags)
+            {
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
+                    dir = dir.Parent;
+                var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
+                var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+                foreach (var arg in new[] { Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll"),
+                                            "--api", apiUrl, "--data", data, "--flags", flags })
+                    start.ArgumentList.Add(arg);
+                process = Process.Start(start);
+                process.OutputDataReceived += (s, e) => { lock (output) output.Append(e.Data).Append('\n'); };
+                process.BeginOutputReadLine();
+            }
+
+            public void Send(params string[] commands)
+            {
+                foreach (var command in commands)
+                    process.StandardInput.WriteLine(command);
+            }
+
+            /// <summary>The output so far, once it holds the text (at most three minutes).</summary>
+            public string WaitFor(string text)
+            {
+                for (var i = 0; i < 360; i++, Thread.Sleep(500))
+                    lock (output)
+                        if (output.ToString().Contains(text))
+                            return output.ToString();
+                throw new Xunit.Sdk.XunitException($"the host never printed \"{text}\"");
+            }
+
+            public string End()
+            {
+                process.StandardInput.Close();
+                Assert.True(process.WaitForExit(180000), "the host did not end");
+                process.WaitForExit();
+                lock (output)
+                    return output.ToString();
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited)
+                    process.Kill(true);
+                process.Dispose();
+            }
+        }
+    }
+}
