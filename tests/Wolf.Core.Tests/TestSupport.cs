@@ -47,6 +47,8 @@ namespace Wolf.Core.Tests
             Mvx.ResetContainer();
             app.Settings = await LocalSettings.LoadLocalSettings(new InMemoryBlobCache());
             Mvx.RegisterSingleton<ILocalSettings>(app.Settings);
+            // the workout settings, as the app's setup registers them: the running workout's container is theirs
+            Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache())));
             app.Api = new FenrevioApiService(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), new LocalEnvironment(url),
                 new AuthenticatedHttpClientHandlerFactory(), gzipPostData: true, isDebug: false);
             Mvx.RegisterSingleton<IFenrevioApiService>(app.Api);
