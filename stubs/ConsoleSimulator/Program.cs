@@ -27,6 +27,7 @@ namespace ConsoleSimulator
             using (var board = new TreadmillBoard())
             using (var done = new ManualResetEventSlim())
             {
+                board.Log = System.Console.WriteLine;
                 board.Start(port);
                 System.Console.WriteLine($"Console simulator listening on 127.0.0.1:{board.Port}");
                 System.Console.CancelKeyPress += (s, e) =>

@@ -60,8 +60,14 @@ namespace ConsoleSimulator
         private double distanceMeters;
         private double runningSeconds;
         private double modeSeconds;
+        private bool keyOutInWorkout;
 
         public int Port { get; private set; }
+
+        /// <summary>
+        /// Told each value the app writes (field, value sent, value the board keeps).
+        /// </summary>
+        public Action<string> Log { get; set; }
 
         /// <summary>
         /// How fast the belt follows the set speed (kph per second) and the deck the set grade
@@ -179,9 +185,16 @@ namespace ConsoleSimulator
                     case "key":
                         if (arg != "out" && arg != "in")
                             return "refused: key out|in";
-                        Write(BitField.WorkoutMode, arg == "out" ? WorkoutMode.Dmk : WorkoutMode.Idle);
+                        // The key back in after it was pulled during a workout leaves the workout paused (start resumes it).
+                        Write(BitField.WorkoutMode, arg == "out" ? WorkoutMode.Dmk : keyOutInWorkout ? WorkoutMode.Pause : WorkoutMode.Idle);
                         if (arg == "out")
+                        {
                             table[BitField.Kph] = 0d;
+                            keyOutInWorkout = mode == WorkoutMode.Running || mode == WorkoutMode.WarmUp || mode == WorkoutMode.CoolDown || mode == WorkoutMode.Pause
+                                              || (keyOutInWorkout && mode == WorkoutMode.Dmk);
+                        }
+                        else
+                            keyOutInWorkout = false;
                         break;
                     case "fault":
                         Faulted = arg != "off";
@@ -459,7 +472,10 @@ namespace ConsoleSimulator
                 lock (tableLock)
                 {
                     foreach (var (field, value) in written)
+                    {
                         Write(field, value);
+                        Log?.Invoke($"app set {field} {value} -> {table[field]}");
+                    }
 
                     var data = reads.SelectMany(x => table[x] as byte[] ?? x.GetConverter().DataToBytes(table[x])).ToArray();
                     return Reply(device, id, CmdStatus.Done, data);
@@ -501,6 +517,11 @@ namespace ConsoleSimulator
                         table[BitField.CurrentDistance] = 0;
                         table[BitField.CurrentCalories] = 0d;
                     }
+                    break;
+                case BitField.RequireStartRequested:
+                    // The app asks for a new press of the start key: an earlier request is spent.
+                    table[field] = value;
+                    table[BitField.StartRequested] = false;
                     break;
                 default:
                     table[field] = value;

@@ -62,6 +62,9 @@ namespace Wolf.Android.Views.InWorkout
                     return;
                 if (metricLabel != null)
                     metricLabel.Text = value.MetricLabel;
+                // the step buttons name their metric, so the two sliders' buttons can be told apart
+                stepUpButton.Text = "+ " + value.MetricLabel;
+                stepDownButton.Text = "- " + value.MetricLabel;
                 ShowValue(value.MetricValue);
                 metricValueSubscription = value.WhenMetricValueChanged.Subscribe(metricValue => Post(() => ShowValue(metricValue)));
             }
@@ -70,10 +73,10 @@ namespace Wolf.Android.Views.InWorkout
         private void Initialize(Context context)
         {
             Orientation = Orientation.Vertical;
-            stepUpButton = new Button(context) { Text = "+" };
-            valueLabel = new TextView(context);
-            metricLabel = new TextView(context);
-            stepDownButton = new Button(context) { Text = "-" };
+            stepUpButton = new Button(context) { Text = "+", Id = Resource.Id.slider_step_up };
+            valueLabel = new TextView(context) { Id = Resource.Id.slider_value_label };
+            metricLabel = new TextView(context) { Id = Resource.Id.slider_metric_label };
+            stepDownButton = new Button(context) { Text = "-", Id = Resource.Id.slider_step_down };
             AddView(stepUpButton);
             AddView(valueLabel);
             AddView(metricLabel);
