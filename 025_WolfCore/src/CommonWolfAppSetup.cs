@@ -171,10 +171,15 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutContainerFactory, WorkoutContainerFactory>();
             Mvx.LazyConstructAndRegisterSingleton<IVideoService, VideoService>();
             Mvx.RegisterType<IVideoBufferMonitoringService, VideoBufferMonitoringService>();
+            Mvx.LazyConstructAndRegisterSingleton<Hollywood.Services.VideoSync.IVideoSyncService, VideoSyncService>();
+            Mvx.LazyConstructAndRegisterSingleton<IVideoPlayerErrorHandler, VideoPlayerErrorHandler>();
             Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
+            Mvx.RegisterType<IUpgradeService, UpgradeService>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IFenrevioLoginService, Shire.Core.Services.Login.FenrevioLoginService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IFenrevioUserExistenceService, Shire.Core.Services.FenrevioUserExistenceService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
             Mvx.RegisterSingleton(Mvx.Resolve<IFatalityService>() as Pelrenia.Core.Services.Fatality.IFatalityService);
@@ -238,6 +243,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Music.FeedFm.IFeedFmNativeStationService, Music.FeedFm.FeedFmNativeStationService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IMusicStateService, Shire.Core.Music.FeedFm.MusicStateService>();
             Mvx.RegisterSingleton<IPersistentMusicSettings>(await PersistentMusicSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.RegisterSingleton<Shire.Core.Music.ILockScreenMediaSettings>(await Shire.Core.Music.LockScreenMediaSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<Music.IMusicService, Music.MusicService>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IReadWriteFacadeFactoryDependencies, Pelrenia.Core.Facades.ReadWriteFacadeFactoryDependencies>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Facades.IVolumeFacade>(() => Mvx.Resolve<Pelrenia.Core.Facades.IReadWriteFacadeFactoryDependencies>().VolumeFacade);
@@ -295,8 +301,17 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationService, Source.Services.PushNotificationService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.IPushNotificationHandlingService, Source.Services.PushNotificationHandlingService>();
-            // no demo-mode service of this build's is registered under the newer interface (the retail demos run as IOldDemoModeService)
-            Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[0], Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
+            // The retail demo modes: the first one's service (its screens make the second's setup and screensaver too),
+            // the second one's settings, asset repository and downloaders, and the app's demo mode over the second
+            Mvx.LazyConstructAndRegisterSingleton<Util.Downloader.IFileSystem, Util.Downloader.FileSystem>();
+            Mvx.LazyConstructAndRegisterSingleton<RetailDemo.Services.IOldRetailDemoMode1Service, RetailDemo.Services.RetailDemoMode1Service>();
+            Mvx.LazyConstructAndRegisterSingleton<RetailDemo.Services.IOldDemoModeService>(() => Mvx.Resolve<RetailDemo.Services.IOldRetailDemoMode1Service>());
+            Mvx.RegisterSingleton<RetailDemo.Services.IRetailDemoMode2Settings>(await DemoMode.RetailDemoMode2.RetailDemoMode2Settings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.RetailDemoMode2.Repository.IRetailDemoMode2RepositoryFactory, DemoMode.RetailDemoMode2.Repository.RetailDemoMode2Repository>();
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.RetailDemoMode2.Repository.Download.IRetailDemoMode2DownloaderFactory, DemoMode.RetailDemoMode2.Repository.Download.RetailDemoMode2DownloaderFactory>();
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.RetailDemoMode2.RetailDemoMode2Service, DemoMode.RetailDemoMode2.RetailDemoMode2Service>();
+            Mvx.LazyConstructAndRegisterSingleton<RetailDemo.ViewModels.RetailDemoMode2MarketingViewModel.IDelegate>(() => Mvx.Resolve<DemoMode.RetailDemoMode2.RetailDemoMode2Service>());
+            Mvx.LazyConstructAndRegisterSingleton<DemoMode.IDemoModeService>(() => new DemoMode.DemoModeService(new DemoMode.IDemoModeService[] { Mvx.Resolve<DemoMode.RetailDemoMode2.RetailDemoMode2Service>() }, Mvx.IocConstruct<DemoMode.DemoModeServiceSelectorDelegate>()));
             // The screensaver runs on built-in consoles only
             if (localSettings.IsBuiltIn)
                 Mvx.LazyConstructAndRegisterSingleton<IScreenSaverHandler, ScreenSaverHandler>();
@@ -307,6 +322,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IPostWorkoutInteractor, Services.PostWorkout.PostWorkoutInteractor>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.ISupportedLanguageService>(() => (Source.Services.Culture.ISupportedLanguageService)Mvx.Resolve<Source.Services.Culture.IChangeLanguageService>());
             Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings, Hollywood.ClosedCaptions.ClosedCaptionsSettings>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
 

@@ -26,6 +26,8 @@ namespace ApiServer
         /// <summary>The activity logs posted, in order.</summary>
         public readonly List<JsonObject> ActivityLogs = new();
         int nextLogId = 1;
+        /// <summary>The crash reports the crash-report service was sent, in order.</summary>
+        public readonly List<JsonObject> CrashReports = new();
         /// <summary>user id -> the (entity, id) pairs the user marked as favourites, in the order marked.</summary>
         readonly Dictionary<string, List<(string Entity, string Id)>> favorites = new();
 
@@ -33,12 +35,15 @@ namespace ApiServer
         {
             seedPath ??= Path.Combine(AppContext.BaseDirectory, "seed.json");
             var seed = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
-            return new Store
+            var store = new Store
             {
                 Seed = seed,
                 TokenExpiresIn = tokenExpiresIn != null ? int.Parse(tokenExpiresIn) : (int?)seed["token_expires_in"] ?? 7200,
                 nextTicketId = (int?)seed["zendesk"]?["first_ticket_id"] ?? 1,
             };
+            // the users' earlier logs (a history to open), before those posted
+            store.ActivityLogs.AddRange(seed["activity_logs"]?.AsArray().Select(l => l.DeepClone().AsObject()) ?? Enumerable.Empty<JsonObject>());
+            return store;
         }
 
         public IEnumerable<JsonObject> Users => Seed["users"].AsArray().Select(u => u.AsObject());
@@ -180,6 +185,34 @@ namespace ApiServer
         {
             lock (Gate)
                 return ActivityLogs.Remove(log);
+        }
+
+        /// <summary>A user's totals over the logs posted since after (epoch ms) and up to before, of the types given
+        /// (none: all), only those of a workout when workoutBased.</summary>
+        public JsonObject Stats(string userId, long? before, long? after, string[] types, bool workoutBased)
+        {
+            lock (Gate)
+            {
+                var logs = ActivityLogs.Where(l => (string)l["user_id"] == userId
+                        && (after == null || ((long?)l["start"] ?? 0) >= after) && (before == null || ((long?)l["start"] ?? 0) <= before)
+                        && (types.Length == 0 || types.Contains((string)l["type"]))
+                        && (!workoutBased || !string.IsNullOrEmpty((string)l["workout_id"]))).ToList();
+                double Sum(string field) => logs.Sum(l => (double?)l["summary"]?[field] ?? 0);
+                var bpm = logs.Select(l => (double?)l["summary"]?["average_bpm"] ?? 0).Where(b => b > 0).ToList();
+                var duration = logs.Sum(l => (long?)l["duration"] ?? 0);
+                return new JsonObject
+                {
+                    ["user_id"] = userId,
+                    ["calories"] = Sum("total_calories"),
+                    ["meters"] = Sum("total_meters"),
+                    ["elevation_gain"] = Sum("total_elevation_gain"),
+                    ["duration"] = duration,
+                    ["active_time"] = duration,
+                    ["activity_log_count"] = logs.Count,
+                    ["average_heart_rate"] = bpm.Count > 0 ? bpm.Average() : 0,
+                    ["max_hear_rate"] = logs.Select(l => (double?)l["summary"]?["max_bpm"] ?? 0).DefaultIfEmpty(0).Max(),
+                };
+            }
         }
 
         /// <summary>How many logs were posted for a workout.</summary>

@@ -73,10 +73,10 @@ namespace Wolf.Android.Views.InWorkout
         private void Initialize(Context context)
         {
             Orientation = Orientation.Vertical;
-            stepUpButton = new Button(context) { Text = "+", Id = Resource.Id.slider_step_up };
-            valueLabel = new TextView(context) { Id = Resource.Id.slider_value_label };
-            metricLabel = new TextView(context) { Id = Resource.Id.slider_metric_label };
-            stepDownButton = new Button(context) { Text = "-", Id = Resource.Id.slider_step_down };
+            stepUpButton = new Button(context) { Text = "+", Id = Resource.Id.workoutSliderStepUp };
+            valueLabel = new TextView(context) { Id = Resource.Id.workoutSliderValue };
+            metricLabel = new TextView(context) { Id = Resource.Id.workoutSliderLabel };
+            stepDownButton = new Button(context) { Text = "-", Id = Resource.Id.workoutSliderStepDown };
             AddView(stepUpButton);
             AddView(valueLabel);
             AddView(metricLabel);
