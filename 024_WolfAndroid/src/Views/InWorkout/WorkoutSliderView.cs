@@ -62,6 +62,9 @@ namespace Wolf.Android.Views.InWorkout
                     return;
                 if (metricLabel != null)
                     metricLabel.Text = value.MetricLabel;
+                // the step buttons name their metric, so the two sliders' buttons can be told apart
+                stepUpButton.Text = "+ " + value.MetricLabel;
+                stepDownButton.Text = "- " + value.MetricLabel;
                 ShowValue(value.MetricValue);
                 metricValueSubscription = value.WhenMetricValueChanged.Subscribe(metricValue => Post(() => ShowValue(metricValue)));
             }
