@@ -49,13 +49,39 @@ namespace Wolf.Core.Tests
             return container;
         }
 
-        LogScreenViewModel LogScreen(App app, WorkoutScreenTests.Dialogs dialogs)
+        LogScreenViewModel LogScreen(App app, WorkoutScreenTests.Dialogs dialogs, BaseLogScreenViewModel.LogScreenNavObject nav = null)
         {
             var log = new LogScreenViewModel(app.Settings, app.Api, App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(), new PreferenceResolver(app.Settings, app.Api),
                 App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<IWolfSharingService>(), dialogs, Mvx.Resolve<IFeatureFlagManager>(),
                 uploadWorkoutLogsService: new UploadWorkoutLogsService(app.Api, app.Settings));
-            log.Init(new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, FromWolf = true });
+            log.Init(nav ?? new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, FromWolf = true });
             return log;
+        }
+
+        /// <summary>A log opened from the history (the feed's item, a link with its id): read from the API, not saved
+        /// again; the page's rating of its workout reaches the API through the screen's bridge.</summary>
+        [Fact]
+        public async Task ALogFromTheHistoryIsReadNotSavedAndItsPagesRatingReachesTheApi()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var dialogs = new WorkoutScreenTests.Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            var logs = server.Store.ActivityLogs.Count;
+
+            var log = LogScreen(app, dialogs, new BaseLogScreenViewModel.LogScreenNavObject { ActivityLogId = "log-100", FromFeed = true, FromWolf = true });
+            var bridge = new JavascriptBridge();
+            log.BuildBridge(bridge);
+            await log.OnViewShown();
+            bridge.HandleMessage("{\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"3\"}");
+            int? Rated() => (int?)server.Store.WorkoutWithRatings(server.Store.Workout("w-hill-1"), "u1")["ratings"]["current_user"];
+            for (int i = 0; i < 50 && Rated() != 3; i++)
+                await Task.Delay(100);
+
+            Assert.Equal("Rolling Hills", log.WorkoutTitle.Value);
+            Assert.Equal(3, Rated());
+            Assert.Equal(logs, server.Store.ActivityLogs.Count);
+            Assert.Empty(dialogs.Shown);
         }
 
         [Fact]

@@ -47,6 +47,7 @@ namespace Wolf.Core.Tests
             Mvx.ResetContainer();
             app.Settings = await LocalSettings.LoadLocalSettings(new InMemoryBlobCache());
             Mvx.RegisterSingleton<ILocalSettings>(app.Settings);
+            Mvx.RegisterSingleton(await WorkoutSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache())));
             app.Api = new FenrevioApiService(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), new LocalEnvironment(url),
                 new AuthenticatedHttpClientHandlerFactory(), gzipPostData: true, isDebug: false);
             Mvx.RegisterSingleton<IFenrevioApiService>(app.Api);

@@ -96,5 +96,29 @@ namespace fenreVio.Video.Android.Tests
 			Assert.Null(player.VideoPlayer);
 			Assert.Equal(42, player.LastVideoPositionSeconds);
 		}
+
+		/// <summary>Job 19: a screen gives the player a video id; the player is there at once (the screen attaches it) and
+		/// loads the source the lookup answers; a video without sources leaves it without one, the load failed.</summary>
+		[Fact]
+		public async Task A_video_id_loads_the_looked_up_source_into_the_players_made_at_once()
+		{
+			var settings = new QualitySettings();
+			var answer = new TaskCompletionSource<string>();
+			var asked = new List<(string, PlaybackType)>();
+			using var player = new CombinedAudioVideoPlayer(null, new LoadControlFactory(settings), new AdaptiveTrackSelectionFactory(settings), settings,
+				(id, type) => { asked.Add((id, type)); return id == "vid-100" ? answer.Task : Task.FromResult<string>(null); });
+
+			var load = player.StartLoadSource("vid-100", PlaybackType.Progressive);
+			Assert.Equal(PlaybackState.Idle, player.VideoPlayer.PlaybackState);
+			answer.SetResult("https://media.example/vid-100/720p.mp4");
+			await load;
+			Assert.Equal(new[] { ("vid-100", PlaybackType.Progressive) }, asked);
+			Assert.Equal(PlaybackState.Buffering, player.VideoPlayer.PlaybackState);
+			Assert.False(player.VideoFailedToLoad);
+
+			await player.StartLoadSource("vid-unknown", PlaybackType.Progressive);
+			Assert.True(player.VideoFailedToLoad);
+			Assert.Equal(PlaybackState.Idle, player.VideoPlayer.PlaybackState);
+		}
 	}
 }
