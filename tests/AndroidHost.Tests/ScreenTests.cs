@@ -1,0 +1,31 @@
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Screens opened where the app goes to them, run through the host against the API stand-in.</summary>
+    public class ScreenTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture api;
+
+        public ScreenTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void TheSecretSettingsPickersListTheirChoices()
+        {
+            // ten quick taps on the landing screen's Activate open the secret settings
+            var output = HostRun.Output(api.Url, "wait 6", "click active_member_activate_button 10", "wait 2", "screen", "quit");
+
+            Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
+            // each picker's items come from its own adapter's item template
+            Assert.Matches("SetEnvironment  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"Prod\"", output);
+            Assert.Matches("SetSpoofSubscriptionData  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"Premium\"", output);
+            Assert.Matches("HermesViewModels  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"None\"", output);
+            Assert.DoesNotContain("has no layout file", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+    }
+}
