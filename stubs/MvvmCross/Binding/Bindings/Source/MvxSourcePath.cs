@@ -129,8 +129,8 @@ namespace MvvmCross.Binding.Bindings.Source
 
         private void OnPathChanged()
         {
-            // An object on the path may have been replaced: watch the new path (a change raised on another
-            // thread may come at the same time).
+            // An object on the path may have been replaced: watch the new path (a view model may change it from
+            // any thread, as MvvmCross takes).
             lock (unsubscribers)
             {
                 Unsubscribe();
