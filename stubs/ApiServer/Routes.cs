@@ -1,5 +1,5 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
-// console workout lists, workouts with ratings, favourites, activity logs, firmware updates (the product API), heart-rate
+// console workout lists, workouts with ratings, favourites, activity logs, store items (membership plans), firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
 // workout videos and videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
 // and sources under /brightcove, the caller's country under /maxmind, crash reports under /raygun.
@@ -425,6 +425,20 @@ namespace ApiServer
                     user["heart_rate"] = new JsonObject { ["resting_heart_rate"] = resting, ["max_heart_rate"] = max };
                     return Results.Json(HeartRateSettings(user));
                 }
+            });
+
+            // The store: the membership plans a console offers (the seed's items marked embedded, in the seed's order)
+            // and one item by its id.
+            app.MapGet("/v1/embedded_sku", (HttpRequest req) =>
+                !ClientOrUser(req, store)
+                    ? Error(401, "unauthorized", "client credentials or a bearer token are required")
+                    : Results.Json(new JsonArray(store.Seed["store_items"]?.AsArray().Where(i => (bool?)i["embedded"] == true).Select(i => i.DeepClone()).ToArray() ?? [])));
+            app.MapGet("/v1/store_items/{id}", (string id, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var item = store.Seed["store_items"]?.AsArray().FirstOrDefault(i => (string)i["id"] == id);
+                return item == null ? Error(404, "not_found", $"no store item {id}") : Results.Json(item);
             });
 
             app.MapGet("/v1/brainboard-updates/{software}", (int software, HttpRequest req) =>
