@@ -1,6 +1,7 @@
 // The stand-in server's data: the seed file's accounts, consoles, workouts and service accounts,
 // plus what requests add (tokens, tickets, changed settings). Kept in memory while the server runs.
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -203,7 +204,7 @@ namespace ApiServer
             lock (Gate)
             {
                 var logs = ActivityLogs.Where(l => (string)l["user_id"] == userId
-                        && (after == null || ((long?)l["start"] ?? 0) >= after) && (before == null || ((long?)l["start"] ?? 0) <= before)
+                        && (after == null || Millis(l["start"]) >= after) && (before == null || Millis(l["start"]) <= before)
                         && (types.Length == 0 || types.Contains((string)l["type"]))
                         && (!workoutBased || !string.IsNullOrEmpty((string)l["workout_id"]))).ToList();
                 double Sum(string field) => logs.Sum(l => (double?)l["summary"]?[field] ?? 0);
@@ -223,6 +224,10 @@ namespace ApiServer
                 };
             }
         }
+
+        /// <summary>A log's time as the seed holds it (epoch milliseconds) or as the app posts it (a date string).</summary>
+        static long Millis(JsonNode time) => time is not JsonValue v ? 0 : v.TryGetValue(out long ms) ? ms
+            : v.TryGetValue(out string text) && DateTimeOffset.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var t) ? t.ToUnixTimeMilliseconds() : 0;
 
         /// <summary>How many logs were posted for a workout.</summary>
         public int CompletedCount(string workoutId)
