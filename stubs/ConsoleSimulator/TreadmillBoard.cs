@@ -478,6 +478,9 @@ namespace ConsoleSimulator
                     }
 
                     var data = reads.SelectMany(x => table[x] as byte[] ?? x.GetConverter().DataToBytes(table[x])).ToArray();
+                    // A start request is reported once, as a key press: the next press is a new request.
+                    if (reads.Contains(BitField.StartRequested))
+                        table[BitField.StartRequested] = false;
                     return Reply(device, id, CmdStatus.Done, data);
                 }
             }
@@ -517,11 +520,6 @@ namespace ConsoleSimulator
                         table[BitField.CurrentDistance] = 0;
                         table[BitField.CurrentCalories] = 0d;
                     }
-                    break;
-                case BitField.RequireStartRequested:
-                    // The app asks for a new press of the start key: an earlier request is spent.
-                    table[field] = value;
-                    table[BitField.StartRequested] = false;
                     break;
                 default:
                     table[field] = value;
