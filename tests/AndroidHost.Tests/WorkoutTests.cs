@@ -45,6 +45,9 @@ namespace AndroidHost.Tests
                 host.WaitFor("InWorkoutView is being resumed");
                 host.Send("wait 5", "click button_warmup_skip");
                 host.WaitFor("manually finishing the warmup");
+                // the workout's start values written and read back (running), the person's own speed and incline
+                host.WaitFor("Changed state from: WarmUp to: ");
+                Thread.Sleep(2000);
                 board.Input("speed 5");
                 board.Input("incline 2");
                 host.Send("wait 15", "screen");
