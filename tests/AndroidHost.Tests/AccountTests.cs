@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -20,12 +19,12 @@ namespace AndroidHost.Tests
         [Fact]
         public void AFreeAccountIsHeldAtTheWallAndAPurchaseStaysUnpaid()
         {
-            var data = NewDataFolder();
+            var data = HostRun.NewDataFolder();
             try
             {
-                RunHost(data, "wait 6", "click active_member_login_button", "wait 2",
+                HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2",
                         "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-                var output = RunHost(data, "wait 6", "screen", "js {\"methodName\":\"handleCallToAction\"}", "wait 2",
+                var output = HostRun.OutputIn(data, api.Url, "wait 6", "screen", "js {\"methodName\":\"handleCallToAction\"}", "wait 2",
                                      "js {\"methodName\":\"MakePayment\",\"membershipSku\":\"wolf_monthly\",\"paymentType\":\"monthly\",\"kitOrItemId\":\"1\"}",
                                      "wait 3", "screen", "quit");
 
@@ -49,12 +48,12 @@ namespace AndroidHost.Tests
             // what the profile page saves for this user: the launch rules then pass it on to the dashboard
             lock (api.Store.Gate)
                 api.Store.User("u1")["birthday"] = "1990-05-01";
-            var data = NewDataFolder();
+            var data = HostRun.NewDataFolder();
             try
             {
-                RunHost(data, "wait 6", "click active_member_login_button", "wait 2",
+                HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2",
                         "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
-                var output = RunHost(data, "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2", "screen",
+                var output = HostRun.OutputIn(data, api.Url, "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2", "screen",
                                      "click nav_item_login_logout", "wait 2", "click ok_btn", "wait 4", "screen", "quit");
 
                 Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
@@ -76,15 +75,15 @@ namespace AndroidHost.Tests
         {
             lock (api.Store.Gate)
                 api.Store.User("u1")["birthday"] = "1990-05-01";
-            var data = NewDataFolder();
+            var data = HostRun.NewDataFolder();
             var toEquipmentInfo = new[] { "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2",
                                           "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2" };
             try
             {
-                RunHost(data, "wait 6", "click active_member_login_button", "wait 2",
+                HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2",
                         "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
-                var changed = RunHost(data, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen", "quit"]);
-                var again = RunHost(data, [.. toEquipmentInfo, "screen", "quit"]);
+                var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen", "quit"]);
+                var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "quit"]);
 
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", changed);
@@ -98,30 +97,6 @@ namespace AndroidHost.Tests
             finally
             {
                 Directory.Delete(data, true);
-            }
-        }
-
-        static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-
-        /// <summary>The host's output for these commands, with this data folder (the same folder: the app started again).</summary>
-        string RunHost(string data, params string[] commands)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
-                dir = dir.Parent;
-            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
-            var host = Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var arg in new[] { host, "--api", api.Url, "--data", data })
-                start.ArgumentList.Add(arg);
-            using (var process = Process.Start(start))
-            {
-                var read = process.StandardOutput.ReadToEndAsync();
-                foreach (var command in commands)
-                    process.StandardInput.WriteLine(command);
-                process.StandardInput.Close();
-                Assert.True(process.WaitForExit(120000), "the host did not end");
-                return read.Result;
             }
         }
     }

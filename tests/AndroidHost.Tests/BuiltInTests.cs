@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -21,7 +19,7 @@ namespace AndroidHost.Tests
         public void OnABuiltInTheRightPasswordOpensTheDashboardAndOnlyTheRightLockPinOpensItsChange()
         {
             const string key = "click ev_profile_lock_pin_keyboard_";
-            var output = RunHost("wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "wait 3",
                 "text input_email owner@example.com", "click register_button", "wait 3",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
@@ -50,37 +48,6 @@ namespace AndroidHost.Tests
             var closed = output.IndexOf("Requesting close of InputPasswordDialogViewModel", pinSet, StringComparison.Ordinal);
             Assert.True(closed > wrongPin, "the right PIN did not close the dialog");
             Assert.DoesNotContain("the app crashed", output);
-        }
-
-        /// <summary>The host's output for these commands, as a new MTKArgon console.</summary>
-        string RunHost(params string[] commands)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
-                dir = dir.Parent;
-            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
-            var host = Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
-            var data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var arg in new[] { host, "--api", api.Url, "--data", data, "--built-in", "MTKArgon" })
-                start.ArgumentList.Add(arg);
-            try
-            {
-                using (var process = Process.Start(start))
-                {
-                    var read = process.StandardOutput.ReadToEndAsync();
-                    foreach (var command in commands)
-                        process.StandardInput.WriteLine(command);
-                    process.StandardInput.Close();
-                    Assert.True(process.WaitForExit(120000), "the host did not end");
-                    return read.Result;
-                }
-            }
-            finally
-            {
-                if (Directory.Exists(data))
-                    Directory.Delete(data, true);
-            }
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 // each test runs a whole app, whose screens follow the clock: one at a time
@@ -12,22 +14,39 @@ namespace AndroidHost.Tests
     static class HostRun
     {
         /// <summary>The host's output for these commands against the API at apiUrl, with a new data folder (a new install).</summary>
-        public static string Output(string apiUrl, params string[] commands)
+        public static string Output(string apiUrl, params string[] commands) => OutputWith(null, apiUrl, null, commands);
+
+        /// <summary>The host's output for these commands with this data folder (the same folder again: the app started again).</summary>
+        public static string OutputIn(string data, string apiUrl, params string[] commands) => OutputWith(data, apiUrl, null, commands);
+
+        /// <summary>The host's output for these commands with these host options (--flags, --built-in), in this data folder
+        /// or, where none is given, a new one.</summary>
+        public static string OutputWith(string data, string apiUrl, string[] options, params string[] commands)
         {
-            var data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+            var folder = data ?? NewDataFolder();
             try
             {
-                return OutputIn(data, apiUrl, commands);
+                using (var process = Process.Start(StartInfo(folder, apiUrl, options)))
+                {
+                    var read = process.StandardOutput.ReadToEndAsync();
+                    foreach (var command in commands)
+                        process.StandardInput.WriteLine(command);
+                    process.StandardInput.Close();
+                    Assert.True(process.WaitForExit(180000), "the host did not end");
+                    return read.Result;
+                }
             }
             finally
             {
-                if (Directory.Exists(data))
-                    Directory.Delete(data, true);
+                if (data == null && Directory.Exists(folder))
+                    Directory.Delete(folder, true);
             }
         }
 
-        /// <summary>The host's output for these commands with this data folder (the same folder again: the app started again).</summary>
-        public static string OutputIn(string data, string apiUrl, params string[] commands)
+        public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>The host started on this data folder against the API at apiUrl, with these options.</summary>
+        public static ProcessStartInfo StartInfo(string data, string apiUrl, string[] options)
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
@@ -37,15 +56,101 @@ namespace AndroidHost.Tests
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             foreach (var arg in new[] { host, "--api", apiUrl, "--data", data })
                 start.ArgumentList.Add(arg);
-            using (var process = Process.Start(start))
+            foreach (var option in options ?? new string[0])
+                start.ArgumentList.Add(option);
+            return start;
+        }
+    }
+
+    /// <summary>The host fed step by step on a new data folder, so the console's keys come between its commands, as a
+    /// user at the screen and the console gives them.</summary>
+    sealed class HostSession : IDisposable
+    {
+        readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
+        readonly string data = HostRun.NewDataFolder();
+        int synced;
+
+        public HostSession(string apiUrl, params string[] options)
+        {
+            process = Process.Start(HostRun.StartInfo(data, apiUrl, options));
+            process.OutputDataReceived += (s, e) =>
             {
-                var read = process.StandardOutput.ReadToEndAsync();
-                foreach (var command in commands)
-                    process.StandardInput.WriteLine(command);
-                process.StandardInput.Close();
-                Assert.True(process.WaitForExit(180000), "the host did not end");
-                return read.Result;
+                lock (output)
+                    output.Append(e.Data).Append('\n');
+            };
+            process.BeginOutputReadLine();
+        }
+
+        public string Output
+        {
+            get
+            {
+                lock (output)
+                    return output.ToString();
             }
+        }
+
+        public void Send(params string[] commands)
+        {
+            foreach (var command in commands)
+                process.StandardInput.WriteLine(command);
+            process.StandardInput.Flush();
+        }
+
+        /// <summary>The output so far, once it holds the text (at most three minutes).</summary>
+        public string WaitFor(string text)
+        {
+            for (var i = 0; i < 360; i++, Thread.Sleep(500))
+                if (Output.Contains(text))
+                    return Output;
+            throw new Xunit.Sdk.XunitException($"the host never printed \"{text}\"");
+        }
+
+        /// <summary>Waits until the host has run every command sent so far; returns its output since the last sync.</summary>
+        public string Sync(string name)
+        {
+            // an unknown command is answered in order, after those before it
+            Send("sync-" + name);
+            var deadline = DateTime.UtcNow.AddSeconds(240);
+            while (!Output.Contains("unknown command sync-" + name))
+            {
+                Assert.True(DateTime.UtcNow < deadline && !process.HasExited, $"the host did not reach {name}");
+                Thread.Sleep(200);
+            }
+            var all = Output;
+            var since = all.Substring(synced);
+            synced = all.Length;
+            return since;
+        }
+
+        /// <summary>The whole output once the host has ended with the commands sent.</summary>
+        public string End()
+        {
+            process.StandardInput.Close();
+            Assert.True(process.WaitForExit(180000), "the host did not end");
+            process.WaitForExit();
+            return Output;
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!process.HasExited)
+                {
+                    Send("quit");
+                    if (!process.WaitForExit(30000))
+                        process.Kill(true);
+                }
+            }
+            catch (Exception)
+            {
+                // the host already ended
+            }
+            process.Dispose();
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -20,7 +19,7 @@ namespace AndroidHost.Tests
         [Fact]
         public void ATokenTheServerRefusesBringsTheLoginFailedDialogThenTheLoginAgain()
         {
-            var output = RunHost(NewData(), null, null, "wait 6", "click active_member_login_button", "wait 2",
+            var output = HostRun.OutputIn(NewData(), api.Url, "wait 6", "click active_member_login_button", "wait 2",
                 "js {\"methodName\":\"SetAuthCredentials\",\"bearerToken\":\"not-a-token\",\"refreshToken\":\"x\",\"expiresIn\":3600}",
                 "wait 3", "screen", "click ok_btn", "wait 2", "screen", "quit");
 
@@ -36,8 +35,8 @@ namespace AndroidHost.Tests
         public void TheFreeAccountEndsAtTheWall()
         {
             var data = NewData();
-            RunHost(data, null, null, "wait 6", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-            var output = RunHost(data, null, null, "wait 6", "screen", "quit");
+            HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
+            var output = HostRun.OutputIn(data, api.Url, "wait 6", "screen", "quit");
 
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
             Assert.DoesNotContain("DashboardView", output);
@@ -54,7 +53,7 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
 
             // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
-            var output = RunHost(data, null, new[] { "--flags", flags }, "wait 6", "click active_member_activate_button 10", "wait 2",
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "wait 6", "click active_member_activate_button 10", "wait 2",
                 "click SettingsMockButton", "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2",
                 "signin runner@example.com stride-4-miles", "wait 4", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3",
                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
@@ -69,10 +68,10 @@ namespace AndroidHost.Tests
         public void ABuiltInConsoleFirstRunsWifiUnitsTimeZoneThenRegistration()
         {
             var data = NewData();
-            var output = RunHost(data, "MTKArgon", null, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
                 "click skip_wifi_button", "wait 3", "screen", "text input_email owner@example.com", "click register_button", "wait 2", "quit");
-            var again = RunHost(data, "MTKArgon", null, "wait 6", "quit");
+            var again = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "quit");
 
             // the screens in the code's order, each choice taken
             var steps = new[] { "\"childViewModel\":\"Wolf.Core.ViewModels.Onboarding.Wifi.WifiSelectionViewModel\"",
@@ -102,35 +101,6 @@ namespace AndroidHost.Tests
             foreach (var folder in folders)
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
-        }
-
-        /// <summary>The host's output for these commands, with that data folder (the same one: the app started again).</summary>
-        string RunHost(string data, string builtIn, string[] options, params string[] commands)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
-                dir = dir.Parent;
-            var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
-            var host = Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var arg in new[] { host, "--api", api.Url, "--data", data })
-                start.ArgumentList.Add(arg);
-            foreach (var option in options ?? new string[0])
-                start.ArgumentList.Add(option);
-            if (builtIn != null)
-            {
-                start.ArgumentList.Add("--built-in");
-                start.ArgumentList.Add(builtIn);
-            }
-            using (var process = Process.Start(start))
-            {
-                var read = process.StandardOutput.ReadToEndAsync();
-                foreach (var command in commands)
-                    process.StandardInput.WriteLine(command);
-                process.StandardInput.Close();
-                Assert.True(process.WaitForExit(120000), "the host did not end");
-                return read.Result;
-            }
         }
     }
 }

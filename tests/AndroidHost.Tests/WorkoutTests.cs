@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Threading;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
@@ -25,13 +23,11 @@ namespace AndroidHost.Tests
         {
             using var board = new TreadmillBoard();
             board.Start(0);
-            var data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            var flags = Path.Combine(data, "flags.json");
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, "{\"LogScreenWebviewV2Url\": \"" + api.Url + "web/log\"}");
             try
             {
-                using var host = new Host(api.Url, data, flags);
+                using var host = new HostSession(api.Url, "--flags", flags);
                 host.Send("wait 6", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back", "wait 2",
                           "click active_member_login_button", "wait 2", "signin runner@example.com stride-4-miles", "wait 4",
                           "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2",
@@ -79,61 +75,7 @@ namespace AndroidHost.Tests
             }
             finally
             {
-                Directory.Delete(data, true);
-            }
-        }
-
-        /// <summary>The host with commands sent as its output calls for them, as a user at the screen and the console does.</summary>
-        sealed class Host : IDisposable
-        {
-            readonly Process process;
-            readonly StringBuilder output = new StringBuilder();
-
-            public Host(string apiUrl, string data, string flags)
-            {
-                var dir = new DirectoryInfo(AppContext.BaseDirectory);
-                while (!File.Exists(Path.Combine(dir.FullName, "Wolf.sln")))
-                    dir = dir.Parent;
-                var configuration = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory)).Parent.Name;
-                var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-                foreach (var arg in new[] { Path.Combine(dir.FullName, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll"),
-                                            "--api", apiUrl, "--data", data, "--flags", flags })
-                    start.ArgumentList.Add(arg);
-                process = Process.Start(start);
-                process.OutputDataReceived += (s, e) => { lock (output) output.Append(e.Data).Append('\n'); };
-                process.BeginOutputReadLine();
-            }
-
-            public void Send(params string[] commands)
-            {
-                foreach (var command in commands)
-                    process.StandardInput.WriteLine(command);
-            }
-
-            /// <summary>The output so far, once it holds the text (at most three minutes).</summary>
-            public string WaitFor(string text)
-            {
-                for (var i = 0; i < 360; i++, Thread.Sleep(500))
-                    lock (output)
-                        if (output.ToString().Contains(text))
-                            return output.ToString();
-                throw new Xunit.Sdk.XunitException($"the host never printed \"{text}\"");
-            }
-
-            public string End()
-            {
-                process.StandardInput.Close();
-                Assert.True(process.WaitForExit(180000), "the host did not end");
-                process.WaitForExit();
-                lock (output)
-                    return output.ToString();
-            }
-
-            public void Dispose()
-            {
-                if (!process.HasExited)
-                    process.Kill(true);
-                process.Dispose();
+                File.Delete(flags);
             }
         }
     }
