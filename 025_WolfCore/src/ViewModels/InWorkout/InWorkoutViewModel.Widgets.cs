@@ -54,7 +54,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         public DateTime upSwipeTime;
         public DateTime downSwipeTime;
 
-        public readonly INC<WidgetType> ActiveHRwidget = new NC<WidgetType>(WidgetType.HRTarget);
+        public readonly INC<WidgetType> ActiveHRwidget = new NC<WidgetType>();
         public readonly BooleanCycle NavContainerOpen = new BooleanCycle();
         public readonly INC<bool> HudIsDown = new NC<bool>(false);
         public readonly INC<bool> HeaderViewContainerVisible = new NC<bool>(true);

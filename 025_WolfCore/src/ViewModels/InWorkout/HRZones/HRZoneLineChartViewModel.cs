@@ -138,7 +138,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
             if (ChartData != null)
             {
                 var hrIndex = Array.FindIndex(ChartData.CurrentMetrics,
-                    metric => metric.DataConfig.Metric == ChartMetricConfiguration.MetricType.HeartRate);
+                    metric => metric?.DataConfig.Metric == ChartMetricConfiguration.MetricType.HeartRate);
 
                 if (hrIndex > -1)
                 {
@@ -227,7 +227,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HRZones
 
             //current is data we want to move into the bound data
             var currentIndex = Array.FindIndex(this.ChartData.CurrentMetrics,
-                x => x.DataConfig.Metric == ChartMetricConfiguration.MetricType.HeartRate);
+                x => x?.DataConfig.Metric == ChartMetricConfiguration.MetricType.HeartRate);
 
             if (currentIndex > -1)
             {
