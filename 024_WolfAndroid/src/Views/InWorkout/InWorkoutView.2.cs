@@ -455,6 +455,7 @@ namespace Wolf.Android.Views.InWorkout {
             lazyViewInflationQueue.Enqueue(SetupAndBindConstantWatts);
             lazyViewInflationQueue.Enqueue(SetupMockHRUI);
             lazyViewInflationQueue.Enqueue(SetupClosedCaptions);
+            lazyViewInflationQueue.Enqueue(ApplyBindings);
 
             // this will call on GlobalLayout() which will sequentially dequeue each lazy initialization
             inWorkoutRoot?.ViewTreeObserver?.AddOnGlobalLayoutListener(this);
