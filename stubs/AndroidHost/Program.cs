@@ -121,11 +121,9 @@ namespace AndroidHost
                     manager.Launch(launcher);
             });
 
-            var settle = true;
             while (true)
             {
-                if (settle)
-                    Settle();
+                Settle();
                 string command;
                 while (!lines.TryTake(out command))
                 {
@@ -138,8 +136,6 @@ namespace AndroidHost
                     continue;
                 if (command == "quit")
                     return 0;
-                // printing the screen is no input to the app: the next command follows at once, as a user's next tap
-                settle = command != "screen";
                 Guard(() => Execute(command));
             }
         }
@@ -184,14 +180,12 @@ namespace AndroidHost
 
         /// <summary>
         /// Runs the main loop until the app is quiet for 300 ms (nothing ran on the main loop, and no work of the
-        /// thread pool, where its background work and I/O completions run, was waiting or done), 4 s at most: a user's next tap
-        /// comes sooner than an app that never goes quiet (a workout's console traffic) would allow, and screens that
-        /// close by themselves (the in-workout pause screen's 6 s) are still up for it.
+        /// thread pool, where its background work and I/O completions run, was waiting or done), 10 s at most.
         /// </summary>
         static void Settle()
         {
             var quiet = 0;
-            var end = DateTime.UtcNow.AddSeconds(4);
+            var end = DateTime.UtcNow.AddSeconds(10);
             while (quiet < 3 && DateTime.UtcNow < end)
             {
                 var ran = 0;
