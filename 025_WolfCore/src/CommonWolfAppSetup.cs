@@ -176,6 +176,7 @@ namespace Wolf.Core
             Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();
             Mvx.RegisterType<IDashboardActivityStatLoader, DashboardActivityStatLoader>();
             Mvx.RegisterType<IUpgradeService, UpgradeService>();
+            Mvx.RegisterType<Services.PreWorkout.IPreWorkoutNavigator, Services.PreWorkout.PreWorkoutNavigator>();
             Mvx.RegisterSingleton<IConnectivity>(() => CrossConnectivity.Current);
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IFenrevioLoginService, Shire.Core.Services.Login.FenrevioLoginService>();
@@ -233,6 +234,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ISettingsRouter>(() => Mvx.Resolve<ICurrentConsoleService>().IsCurrentConsoleClub
                 ? Mvx.IocConstruct<ClubUserClubSettingsRouter>() : Mvx.IocConstruct<AccountSettingsRouter>());
             Mvx.LazyConstructAndRegisterSingleton<IVelleNiaService, VelleNiaService>();
+            Mvx.LazyConstructAndRegisterSingleton<Source.Services.ILibraryViewModelSelectionService, Source.Services.LibraryViewModelSelectionService>();
             Mvx.RegisterSingleton<Pelrenia.Core.Ble.IPersistentBluetoothDevices>(await Ble.PersistentBluetoothDevices.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IManageSubscriptionService, ManageSubscriptionService>();
             Mvx.LazyConstructAndRegisterSingleton<Media.Services.IFeedFmToggleSettingService, Media.Services.FeedFmToggleSettingService>();

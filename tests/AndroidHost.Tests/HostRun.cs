@@ -56,6 +56,15 @@ namespace AndroidHost.Tests
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             foreach (var arg in new[] { host, "--api", apiUrl, "--data", data })
                 start.ArgumentList.Add(arg);
+            if (Array.IndexOf(options ?? new string[0], "--flags") < 0)
+            {
+                // a device has the dashboard page's address from the flag server (without it the dashboard's override
+                // opens the no-wifi screen in its place)
+                Directory.CreateDirectory(data);
+                File.WriteAllText(Path.Combine(data, "flags.json"), "{\"WolfDashboardWebviewUrl\": \"" + apiUrl + "dashboard\"}");
+                start.ArgumentList.Add("--flags");
+                start.ArgumentList.Add(Path.Combine(data, "flags.json"));
+            }
             foreach (var option in options ?? new string[0])
                 start.ArgumentList.Add(option);
             return start;

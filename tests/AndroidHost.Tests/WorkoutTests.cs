@@ -24,7 +24,7 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(flags, "{\"LogScreenWebviewV2Url\": \"" + api.Url + "web/log\"}");
+            File.WriteAllText(flags, "{\"LogScreenWebviewV2Url\": \"" + api.Url + "web/log\", \"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);

@@ -1,0 +1,17 @@
+using Android.App;
+using Android.Content.PM;
+using Wolf.Core.ViewModels.Onboarding;
+
+namespace Wolf.Android.Views.Onboarding
+{
+    /// <summary>
+    /// The web onboarding off a built-in console (a phone or tablet pairing over Bluetooth): OnboardingWebViewModelOverride's
+    /// choice there for the web onboarding and the log-in.
+    /// </summary>
+    [Activity(Theme = "@style/LightNoActionBarTheme",
+            ScreenOrientation = ScreenOrientation.Behind,
+            ConfigurationChanges = NO_CONFIG_CHANGES)]
+    public class BleOnboardingWebView : OnboardingWebView<BleOnboardingWebViewModel>
+    {
+    }
+}
