@@ -36,10 +36,13 @@ namespace AndroidHost.Tests
         {
             var data = NewData();
             HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-            var output = HostRun.OutputIn(data, api.Url, "wait 6", "screen", "quit");
+            var output = HostRun.OutputIn(data, api.Url, "wait 6", "screen", "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPayment\"}", "wait 3", "quit");
 
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
             Assert.DoesNotContain("DashboardView", output);
+            // the wall's payment asks for the login, which the overrides take to the web onboarding off a built-in
+            Assert.Contains("host: start Wolf.Android.Views.Onboarding.BleOnboardingWebView", output);
+            Assert.DoesNotContain("the app crashed", output);
         }
 
         [Fact]

@@ -6,6 +6,8 @@ using MvvmCross.Core.Platform;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+using Shire.Core.PresentationFilters;
 using Shire.Core.ShireMvx.PresentationHints;
 using Shire.Core.ShireMvx;
 using Shire.Core.Util;
@@ -98,6 +100,9 @@ namespace Shire.Android.ShireMvx
 					$"enqueuing dialog {dialogFragmentViewModel}");
 				return;
 			}
+            // The presentation filters (the view-model overrides) may show another dialog in its place.
+            dialogFragmentViewModel = Mvx.Resolve<IPresentationFilterResolver>().OnShowing(
+                new MvxViewModelRequest(ViewModelAssembly.GetType(dialogFragmentViewModel), init, null)).ViewModelType.FullName;
             Log.Trace("Navigation", $"Showing dialog {dialogFragmentViewModel}");
 
 			var viewModelType = ViewModelAssembly.GetType(dialogFragmentViewModel);
