@@ -5,7 +5,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Jobs 5 and 6 through the host: with the virtual console paired, the dashboard page's messages open
-    /// the native screens they ask for, with the workouts of the API stand-in.</summary>
+    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name.</summary>
     public class WebMessageTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -27,7 +27,8 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
                 "wait 2", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 12", "click cancel_btn",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
-                "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "quit");
+                "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
             Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PhonePreWorkoutView", output);
@@ -37,6 +38,8 @@ namespace AndroidHost.Tests
             // A program: its workouts, from the console's "Hill Program" group.
             Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
             Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);
+            // A live workout's path with live off (its flags have no key): a new dashboard, which opens the public schedule page.
+            Assert.Contains("Dashboard is showing an external URL: https://www.fitness-app.example/live-schedule", output);
             Assert.DoesNotContain("the app crashed", output);
         }
     }

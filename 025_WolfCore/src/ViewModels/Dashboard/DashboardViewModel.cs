@@ -62,6 +62,8 @@ namespace Wolf.Core.ViewModels.Dashboard
 		private const int DashboardWebviewTTL = 4 * 60 * 60; // 4 hours
 		private bool oldIsMetric;
 		private bool isNavigatingAway;
+		private bool promptForBleWhenShown;
+		private string externalUrlToOpenWhenShown;
 		private int? lastSpoofedSoftwareNumber = null;
 
 		#region Commands
@@ -378,6 +380,13 @@ namespace Wolf.Core.ViewModels.Dashboard
 			Log.Trace(LogTag, $"UpdateDashboard done, loadingData={IsLoadingData.Value} loadingTiles={IsLoadingTiles.Value}");
 		}
 
+		public override void Init(NavObject nav)
+		{
+			base.Init(nav);
+			promptForBleWhenShown = nav?.PromptForBleWhenShown ?? false;
+			externalUrlToOpenWhenShown = nav?.ExternalUrlToOpen;
+		}
+
 		public override async Task OnViewShown()
 		{
 			PreloadWebview(fenrevioApi, localSettings, IsTablet);
@@ -462,6 +471,19 @@ namespace Wolf.Core.ViewModels.Dashboard
 			if (localSettings != null)
 			{
 				localSettings.DashboardShownOnce = true;
+			}
+
+			// What a link asked of the dashboard (Init): pair a console, or open a page outside the app.
+			if (promptForBleWhenShown)
+			{
+				ShowBleScanningDialog(true);
+				promptForBleWhenShown = false;
+			}
+			if (!string.IsNullOrWhiteSpace(externalUrlToOpenWhenShown))
+			{
+				Log.Trace(LogTag, $"Dashboard is showing an external URL: {externalUrlToOpenWhenShown}");
+				Mvx.Resolve<MvvmCross.Plugins.WebBrowser.IMvxWebBrowserTask>().ShowWebPage(externalUrlToOpenWhenShown);
+				externalUrlToOpenWhenShown = null;
 			}
 
 			//Update whether we are Metric or Standard
