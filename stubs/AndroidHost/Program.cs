@@ -179,19 +179,24 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Runs the main loop until the app is quiet for 300 ms (nothing ran on the main loop, and no work of the
-        /// thread pool, where its background work and I/O completions run, was waiting or done), 10 s at most.
+        /// Runs the main loop until the app is idle: quiet for 300 ms (nothing ran on the main loop, and no work of the
+        /// thread pool, where its background work and I/O completions run, was waiting or done), or its main loop alone
+        /// for 500 ms (a connected console's steady traffic keeps the thread pool busy for good); 2 s at most, as a
+        /// user's next tap does not wait for an app whose main loop never rests (a running workout's live values), nor
+        /// for screens that close by themselves (the in-workout pause screen's 6 s).
         /// </summary>
         static void Settle()
         {
             var quiet = 0;
-            var end = DateTime.UtcNow.AddSeconds(10);
-            while (quiet < 3 && DateTime.UtcNow < end)
+            var mainQuiet = 0;
+            var end = DateTime.UtcNow.AddSeconds(2);
+            while (quiet < 3 && mainQuiet < 5 && DateTime.UtcNow < end)
             {
                 var ran = 0;
                 var done = ThreadPool.CompletedWorkItemCount;
                 Guard(() => ran = HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(100)));
                 quiet = ran == 0 && ThreadPool.CompletedWorkItemCount == done && ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
+                mainQuiet = ran == 0 && ThreadPool.PendingWorkItemCount == 0 ? mainQuiet + 1 : 0;
             }
         }
 

@@ -32,19 +32,25 @@ namespace AndroidHost.Tests
             Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", host.Output);
 
             board.Input("key out");
-            host.Send("wait 4", "screen");
+            host.WaitFor("Showing dialog Wolf.Core.ViewModels.SafetyKey.SafetyKeyDialogViewModel");
+            host.Send("wait 1", "screen");
             var keyOut = host.Sync("key-out");
             Assert.Contains("fragment Wolf.Android.Views.Dialogs.SafetyKey.SafetyKeyDialogView shown", keyOut);
             Assert.Contains("title_label  FenrevioTextView  shown  \"Safety Key Removed\"", keyOut);
 
             board.Input("key in");
-            host.Send("wait 4", "screen");
+            host.WaitFor("closing view model Wolf.Core.ViewModels.SafetyKey.SafetyKeyDialogViewModel");
+            host.Send("wait 1", "screen");
             var keyIn = host.Sync("key-in");
             Assert.Contains("closing view model Wolf.Core.ViewModels.SafetyKey.SafetyKeyDialogViewModel", keyIn);
             Assert.DoesNotContain("SafetyKeyDialogView shown", keyIn);
 
+            // the app reports the fault once three replies are lost within its decay (some 30 s): the test waits for that
+            // report, not a fixed time, then for the 5 s after which the app shows it (FatalityHandler: none if the console
+            // answers again)
             board.Input("fault");
-            host.Send("wait 25", "screen");
+            host.WaitFor("3 console replies lost");
+            host.Send("wait 6", "screen");
             var fault = host.Sync("fault");
             Assert.Contains("title_view  FenrevioTextView  shown  \"EQUIPMENT ERROR\"", fault);
             Assert.Contains("description_view  FenrevioTextView  shown  \"Lost communication with the console\"", fault);

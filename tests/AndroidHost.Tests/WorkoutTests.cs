@@ -48,6 +48,10 @@ namespace AndroidHost.Tests
                 board.Input("incline 2");
                 host.Send("wait 15", "screen");
                 host.WaitFor("workoutSliderLabel");
+                // a tap on the workout: the pause screen, still up for the next command (it closes itself after 6 s); a manual
+                // workout has no audio track, so no audio button (job 12's music controls: a workout with one, w-hill-2)
+                host.Send("click pauseOverlay", "screen");
+                host.WaitFor("Showing PauseResumeScreen from ViewPagerClicked");
                 // a log needs a minute of workout
                 Thread.Sleep(60000);
                 board.Input("stop");
@@ -62,6 +66,8 @@ namespace AndroidHost.Tests
                 Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (°)\"", output);
                 foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
                     Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n        flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
+                // the tap's pause screen, its audio button hidden
+                Assert.Matches("\n  pause_container  ConstraintLayout  shown\n(    .*\n)*    audioSettingsButton  MaterialButton  hidden  \"AUDIO\"", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
                 Assert.Contains("activity Wolf.Android.Views.LogScreen.LogScreenView", output);
                 Assert.DoesNotContain("WORKOUT NOT SAVED", output);
