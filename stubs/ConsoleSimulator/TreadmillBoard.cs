@@ -61,6 +61,8 @@ namespace ConsoleSimulator
         private double runningSeconds;
         private double modeSeconds;
         private bool keyOutInWorkout;
+        // Where the pulse comes from: the chest strap the board receives (as the runner wears one), or the hand grips.
+        private Pulse.Source pulseSource = Pulse.Source.Chest;
 
         public int Port { get; private set; }
 
@@ -199,8 +201,13 @@ namespace ConsoleSimulator
                     case "fault":
                         Faulted = arg != "off";
                         break;
+                    case "pulse":
+                        if (arg != "chest" && arg != "hand")
+                            return "refused: pulse chest|hand";
+                        pulseSource = arg == "chest" ? Pulse.Source.Chest : Pulse.Source.Hand;
+                        break;
                     default:
-                        return "refused: start | stop | speed N|+|- | incline N|+|- | key out|in | fault [off]";
+                        return "refused: start | stop | speed N|+|- | incline N|+|- | key out|in | fault [off] | pulse chest|hand";
                 }
 
                 return $"mode {table[BitField.WorkoutMode]}, speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %{(Faulted ? ", faulted" : "")}";
@@ -570,9 +577,9 @@ namespace ConsoleSimulator
                 // About one kilocalorie per kilogram and kilometre.
                 table[BitField.CurrentCalories] = (double) table[BitField.CurrentCalories] + (double) table[BitField.Weight] * meters / 1000d;
 
-                // The hand-grip pulse rises with speed.
+                // The pulse rises with speed; its source byte says strap or grips.
                 var pulse = (int) Math.Round(70 + actual * 6);
-                table[BitField.Pulse] = new Pulse(pulse, pulse, 0, Pulse.Source.Hand);
+                table[BitField.Pulse] = new Pulse(pulse, pulse, 0, pulseSource);
             }
         }
 

@@ -306,6 +306,45 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 11: the pulse of the chest strap the board receives is the workout's live heart rate (the
+        /// workout's strap helper passes it on, the stats page shows its heart-rate flippers); the hand grips' pulse is,
+        /// by the helper's rule, no strap link.</summary>
+        [Fact]
+        public async Task TheConsolesStrapPulseIsTheLiveHeartRateAndItsHandGripsAreNoStrapLink()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
+                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
+                new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
+                App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
+            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
+                new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
+            app.Settings.WorkoutContainer = container;
+            var stats = new Wolf.Core.ViewModels.InWorkout.Header.Pages.StatsHeaderPageViewModel(app.Settings);
+            var heartRate = new Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate.HeartRateMetric(container);
+            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
+            await runner.Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            await runner.FinishWarmUp();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+
+            // At 8 kph the board's pulse is 118, from its chest strap.
+            board.Input("speed 8");
+            await WaitFor(() => heartRate.Metric == "118" && stats.ConnectedToHeartRateMonitor.Value, 40);
+            Assert.Equal("118", heartRate.Metric);
+            Assert.True(container.HeartRateHelper.IsConnected);
+            Assert.True(stats.ConnectedToHeartRateMonitor.Value);
+
+            board.Input("pulse hand");
+            await WaitFor(() => !container.HeartRateHelper.IsConnected);
+            Assert.False(container.HeartRateHelper.IsConnected);
+            console.Dispose();
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using fenreVio.Logger;
 using Pelrenia.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.DataObjects;
 using Pelrenia.Core.HeartRate;
 using Shire.Core.Ble.Scan;
 using Shire.Core.FitPro.Console;
@@ -20,12 +21,31 @@ namespace Shire.Core.Ble.HeartRate
         private readonly IBleRadioStatusService bluetoothStatusService;
         private IDisposable scanSub;
         private IDisposable connectionSub;
+        private readonly IDisposable consolePulseSub;
 
         public HeartRateHelper(IScanner scanner, FenreVioProConsole console, IBleRadioStatusService bluetoothStatusService)
             : base(console)
         {
             this.scanner = scanner;
             this.bluetoothStatusService = bluetoothStatusService;
+            consolePulseSub = console?.WhenMetricChanged.Where(x => x.Metric == MetricChange.MetricType.CurrentPulse).Subscribe(OnConsolePulse);
+        }
+
+        /// <summary>
+        /// The console's own pulse, by the rule of Pelrenia's helper (OnMetricChange): while no strap of the app's is
+        /// linked, a strap the console receives counts as a link and its pulse is passed on; the console's hand grips,
+        /// or a Bluetooth pulse it reports, count as no link.
+        /// </summary>
+        private void OnConsolePulse(MetricChange change)
+        {
+            var pulse = console.LatestBasicInfo?.CurrentPulse;
+            if (pulse == null || bleConnected)
+                return;
+            var linked = pulse.PulseSource != Pulse.Source.Bluetooth && pulse.PulseSource != Pulse.Source.Hand;
+            if (linked != _whenConnectionChanged.Value)
+                _whenConnectionChanged.OnNext(linked);
+            if (linked)
+                LastPulse = pulse.UserPulse;
         }
 
         public override Task ScanForHeartRateDevices(TimeSpan scanTimeout = default(TimeSpan))
@@ -78,6 +98,12 @@ namespace Shire.Core.Ble.HeartRate
             SafelySendZeroPulse();
             if (wasConnected)
                 _whenConnectionChanged.OnNext(false);
+        }
+
+        public override void Dispose()
+        {
+            consolePulseSub?.Dispose();
+            base.Dispose();
         }
     }
 }
