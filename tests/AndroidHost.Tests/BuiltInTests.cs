@@ -25,8 +25,10 @@ namespace AndroidHost.Tests
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "wait 3",
                 "text loginEditText stride-4-miles", "click nextButton", "wait 5",
+                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) runs to the radio; back closes it
+                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 3", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
-                "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
+                "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm",
                 key + "5", key + "6", key + "7", key + "8", "click ev_profile_lock_pin_button_confirm", "wait 1",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm", "wait 2",
@@ -47,6 +49,9 @@ namespace AndroidHost.Tests
             Assert.True(wrongPin > 0, "the wrong PIN was not checked as the password");
             var closed = output.IndexOf("Requesting close of InputPasswordDialogViewModel", pinSet, StringComparison.Ordinal);
             Assert.True(closed > wrongPin, "the right PIN did not close the dialog");
+            var picker = output.IndexOf("Showing dialog Wolf.Core.ViewModels.BluetoothDevicePicker.BluetoothDevicePickerViewModel", StringComparison.Ordinal);
+            Assert.True(picker > 0 && output.IndexOf("[Trace:Ble] RequestEnableBluetooth called", picker, StringComparison.Ordinal) > 0,
+                "the Bluetooth picker did not run to the radio");
             Assert.DoesNotContain("the app crashed", output);
         }
     }
