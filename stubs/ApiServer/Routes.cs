@@ -1,4 +1,4 @@
-// The stand-in server's routes: OAuth tokens, the signed-in user, user settings and preferences,
+// The stand-in server's routes: OAuth tokens, the signed-in user, other users, family accounts (secondary users), user settings and preferences,
 // console workout lists, workouts with ratings, favourites, activity logs, store items (membership plans), firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
 // workout videos and videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
@@ -107,6 +107,20 @@ namespace ApiServer
             return o;
         }
 
+        /// <summary>The public user with its family account: a secondary user shares its primary's membership.</summary>
+        static JsonObject Profile(JsonObject user, Store store)
+        {
+            var o = PublicUser(user);
+            var primary = store.Links(l => l.Secondary == (string)user["id"]).Select(l => store.User(l.Primary)).FirstOrDefault();
+            o["is_secondary"] = primary != null;
+            if (primary != null)
+            {
+                o["subscription_type"] = primary["subscription_type"]?.DeepClone();
+                o["premium"] = primary["premium"]?.DeepClone();
+            }
+            return o;
+        }
+
         public static void Map(WebApplication app, Store store)
         {
             app.MapPost("/oauth/token", async (HttpRequest req) =>
@@ -138,7 +152,9 @@ namespace ApiServer
             app.MapGet("/v1/me", (HttpRequest req) =>
             {
                 var user = store.UserForToken(Bearer(req));
-                return user == null ? Error(401, "unauthorized", "a valid bearer token is required") : Results.Json(PublicUser(user));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                return Results.Json(Profile(user, store));
             });
 
             // whether the user's membership was renewed: a premium membership in the data is a renewed one
@@ -189,6 +205,73 @@ namespace ApiServer
                     }
                 });
             }
+
+            // Another user's public profile (a secondary user's or its primary's), for a signed-in user.
+            app.MapGet("/v1/users/{id}", (string id, HttpRequest req) =>
+            {
+                if (store.UserForToken(Bearer(req)) == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var user = store.User(id);
+                if (user == null)
+                    return Error(404, "not_found", $"no user {id}");
+                return Results.Json(Profile(user, store));
+            });
+
+            // Family accounts: a primary user invites others (by id or e-mail), the invited user answers, the primary
+            // lists and removes its secondary users and withdraws invitations; a user with no primary gets 404.
+            JsonArray Listed(System.Collections.Generic.IEnumerable<(string Primary, string Secondary, long Date)> entries, bool primaries)
+                => new JsonArray(entries.Select(e => (JsonNode)new JsonObject { ["user"] = primaries ? e.Primary : e.Secondary, ["date"] = e.Date }).ToArray());
+            IResult OwnOnly(string id, HttpRequest req)
+            {
+                var caller = store.UserForToken(Bearer(req));
+                if (caller == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                return (string)caller["id"] != id ? Error(403, "forbidden", "the family accounts of another user") : null;
+            }
+            app.MapGet("/v1/users/{id}/secondary", (string id, HttpRequest req)
+                => OwnOnly(id, req) ?? Results.Json(Listed(store.Links(l => l.Primary == id), false)));
+            app.MapGet("/v1/users/{id}/secondary/invitations", (string id, HttpRequest req)
+                => OwnOnly(id, req) ?? Results.Json(Listed(store.Invitations(i => i.Primary == id), false)));
+            app.MapGet("/v1/users/{id}/primary/invitations", (string id, HttpRequest req)
+                => OwnOnly(id, req) ?? Results.Json(Listed(store.Invitations(i => i.Secondary == id), true)));
+            app.MapGet("/v1/users/{id}/primary", (string id, HttpRequest req) =>
+            {
+                var refused = OwnOnly(id, req);
+                if (refused != null)
+                    return refused;
+                var link = store.Links(l => l.Secondary == id).FirstOrDefault();
+                return link.Primary == null ? Error(404, "not_found", "the user has no primary user")
+                    : Results.Json(new JsonObject { ["user"] = link.Primary, ["date"] = link.Date });
+            });
+            app.MapPut("/v1/users/{id}/secondary/invitations/{secondaryId}", (string id, string secondaryId, HttpRequest req) =>
+            {
+                var refused = OwnOnly(id, req);
+                if (refused != null)
+                    return refused;
+                if ((string)store.User(id)["subscription_type"] != "coach-plus")
+                    return Error(403, "forbidden", "the membership has no secondary users");
+                var invited = store.User(secondaryId) ?? store.UserByLogin(secondaryId);
+                if (invited == null)
+                    return Error(404, "not_found", $"no user {secondaryId}");
+                var error = store.Invite(id, (string)invited["id"]);
+                return error == null ? Results.NoContent() : Error(422, "invalid_invitation", error);
+            });
+            app.MapPut("/v1/users/{id}/secondary/response/{primaryId}", async (string id, string primaryId, HttpRequest req) =>
+            {
+                var refused = OwnOnly(id, req);
+                if (refused != null)
+                    return refused;
+                var answer = (string)(await Body(req))?["response"];
+                if (answer != "approve" && answer != "deny")
+                    return Error(400, "invalid_request", "the response is approve or deny");
+                return store.Respond(id, primaryId, answer == "approve") ? Results.NoContent() : Error(404, "not_found", "no invitation from that user");
+            });
+            app.MapDelete("/v1/users/{id}/secondary/invitations/{secondaryId}", (string id, string secondaryId, HttpRequest req)
+                => OwnOnly(id, req) ?? (store.RevokeInvitation(id, secondaryId) ? Results.NoContent() : Error(404, "not_found", "no such invitation")));
+            app.MapDelete("/v1/users/{id}/secondary/{secondaryId}", (string id, string secondaryId, HttpRequest req)
+                => OwnOnly(id, req) ?? (store.Unlink(id, secondaryId) ? Results.NoContent() : Error(404, "not_found", "no such secondary user")));
+            app.MapDelete("/v1/users/{id}/link", (string id, HttpRequest req)
+                => OwnOnly(id, req) ?? (store.Unlink(null, id) ? Results.NoContent() : Error(404, "not_found", "the user has no primary user")));
 
             app.MapGet("/v1/consoles/{software}/workouts", (string software, HttpRequest req) =>
             {

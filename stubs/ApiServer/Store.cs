@@ -256,6 +256,68 @@ namespace ApiServer
                 return favorites.TryGetValue(userId, out var list) && list.Remove((entity, id));
         }
 
+        /// <summary>Family accounts: the invitations a primary user sent (pending until the invited user answers) and the
+        /// accepted links, each (primary id, secondary id, when, epoch ms).</summary>
+        readonly List<(string Primary, string Secondary, long Date)> invitations = new();
+        readonly List<(string Primary, string Secondary, long Date)> secondaryLinks = new();
+
+        public List<(string Primary, string Secondary, long Date)> Invitations(Func<(string Primary, string Secondary, long Date), bool> which)
+        {
+            lock (Gate)
+                return invitations.Where(which).ToList();
+        }
+
+        public List<(string Primary, string Secondary, long Date)> Links(Func<(string Primary, string Secondary, long Date), bool> which)
+        {
+            lock (Gate)
+                return secondaryLinks.Where(which).ToList();
+        }
+
+        /// <summary>A primary's invitation of another user (by id or login): null when taken, else the error.</summary>
+        public string Invite(string primaryId, string secondaryId)
+        {
+            lock (Gate)
+            {
+                if (primaryId == secondaryId)
+                    return "a user cannot invite itself";
+                if (secondaryLinks.Any(l => l.Secondary == secondaryId || l.Secondary == primaryId))
+                    return "the user is already a secondary user";
+                invitations.RemoveAll(i => i.Primary == primaryId && i.Secondary == secondaryId);
+                invitations.Add((primaryId, secondaryId, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
+                return null;
+            }
+        }
+
+        /// <summary>The invited user's answer: approve links it to the primary; either way the invitation goes. False
+        /// when there was no invitation.</summary>
+        public bool Respond(string secondaryId, string primaryId, bool approve)
+        {
+            lock (Gate)
+            {
+                if (invitations.RemoveAll(i => i.Primary == primaryId && i.Secondary == secondaryId) == 0)
+                    return false;
+                if (approve)
+                {
+                    invitations.RemoveAll(i => i.Secondary == secondaryId);
+                    secondaryLinks.Add((primaryId, secondaryId, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
+                }
+                return true;
+            }
+        }
+
+        public bool RevokeInvitation(string primaryId, string secondaryId)
+        {
+            lock (Gate)
+                return invitations.RemoveAll(i => i.Primary == primaryId && i.Secondary == secondaryId) > 0;
+        }
+
+        /// <summary>Ends a link; a null primary: the secondary's link, whichever its primary.</summary>
+        public bool Unlink(string primaryId, string secondaryId)
+        {
+            lock (Gate)
+                return secondaryLinks.RemoveAll(l => (primaryId == null || l.Primary == primaryId) && l.Secondary == secondaryId) > 0;
+        }
+
         /// <summary>The ids of a user's favourites of one entity, in the order marked.</summary>
         public List<string> Favorites(string userId, string entity)
         {

@@ -1,0 +1,70 @@
+using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using fenreVio.Api;
+using Shire.Core.ShireMvx;
+using Wolf.Core.Analytics;
+using Wolf.Core.Services;
+using Wolf.Core.ViewModels.Settings.ManageAccounts;
+using Xunit;
+using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
+
+namespace Wolf.Core.Tests
+{
+    /// <summary>Job 2: a family account's primary user invites a secondary user from Manage Accounts, the secondary
+    /// one (once it accepted) signs in and shares the membership, and the primary one removes it.</summary>
+    public class AccountTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture server;
+
+        public AccountTests(ApiServerFixture server) => this.server = server;
+
+        [Fact]
+        public async Task APrimaryUserInvitesListsAndRemovesASecondaryUser()
+        {
+            var app = await App.Start(server.Url);
+            var secondaryUsers = new SecondaryUsersService(app.Api);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("coach@example.com", "family-of-four"));
+            var manage = new ManageAccountsViewModel(app.Settings, app.Api, App.Null<IDialogPresenter>(), secondaryUsers);
+            await manage.Init();
+            Assert.Equal(new[] { "Cora Coach" }, manage.Users.Select(u => u.UserTitle));
+            Assert.Equal(3, manage.InvitesLeft.Value);
+
+            // an address nobody has is refused; the walker's is sent and waits for an answer
+            var results = secondaryUsers.SecondaryOpStatus.Replay();
+            using (results.Connect())
+            {
+                await secondaryUsers.InviteAsSecondaryUser("nobody@example.com");
+                await secondaryUsers.InviteAsSecondaryUser("walker@example.com");
+                Assert.Equal(new[] { SecondaryOperationResult.ErrorSendingInvite, SecondaryOperationResult.InviteSent },
+                    await results.Take(2).ToList());
+            }
+            await manage.Init();
+            Assert.Equal(2, manage.InvitesLeft.Value);
+            Assert.Equal("walker", (await secondaryUsers.GetPendingInvitations("u4")).Single().Username);
+
+            // the walker accepts (outside the app), signs in and shares the coach's membership
+            Assert.True(server.Store.Respond("u5", "u4", approve: true));
+            Assert.Equal(LoginResult.Success, await app.Api.Login("walker@example.com", "ten-thousand-steps"));
+            Assert.True(app.Api.CurrentlyAuthenticatedUser.IsSecondary);
+            Assert.Equal(fenreVio.Api.DataObjects.User.SubscriptionTypes.CoachPlus, app.Api.CurrentlyAuthenticatedUser.SubscriptionType);
+            var walkersView = await secondaryUsers.RetrieveUsers(app.Api.CurrentlyAuthenticatedUser);
+            Assert.False(walkersView.UserIsPrimary);
+            Assert.Equal(new[] { "Wade Walker", "Cora Coach" }, walkersView.UserList.Select(u => u.FullName));
+
+            await app.Api.SwitchUser("u4");
+            await manage.Init();
+            Assert.Equal(new[] { "Cora Coach", "Wade Walker" }, manage.Users.Select(u => u.UserTitle));
+            var remove = new RemoveAccountViewModel(app.Settings, app.Api, secondaryUsers);
+            await remove.Init(new RemoveAccountViewModel.NavObject { Id = "u5" });
+            Assert.Equal("Wade Walker", remove.Name.Value);
+            var removed = secondaryUsers.SecondaryOpStatus.FirstAsync().ToTask();
+            remove.RemoveUser.Execute(null);
+            Assert.Equal(SecondaryOperationResult.SecondaryRemoved, await removed);
+            await manage.Init();
+            Assert.Equal(new[] { "Cora Coach" }, manage.Users.Select(u => u.UserTitle));
+            Assert.Equal(3, manage.InvitesLeft.Value);
+        }
+    }
+}
