@@ -18,10 +18,9 @@ namespace Wolf.Core.Controls.AccountSelection
         public bool IsPossibleToInviteUsers { get; }
 
         /// <summary>
-        /// The field name is passed as a string, so renaming the field means updating this
-        /// attribute too.
+        /// Raised by UpdateInvitesLeft. (It was [DependsOn("invitesLeft")], the field: Shire's DependsOn matches names
+        /// without case, so the property depended on itself and each raise raised it again, without end.)
         /// </summary>
-        [DependsOn("invitesLeft")]
         public string InvitesLeft => string.Format(AppStrings.settings_invite_count, invitesLeft);
 
         public AccountSelectionSendInviteItemModel(
