@@ -4,7 +4,11 @@ using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using Shire.Core.ShireMvx;
-using Wolf.Core.Analytics;
+using MvvmCross.Core.ViewModels;
+using Wolf.Core.Controls.AccountSelection;
+using Wolf.Core.Resources;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.ViewModels.Settings.AccountSelection;
 using Wolf.Core.Services;
 using Wolf.Core.ViewModels.Settings.ManageAccounts;
 using Xunit;
@@ -31,6 +35,13 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { "Cora Coach" }, manage.Users.Select(u => u.UserTitle));
             Assert.Equal(3, manage.InvitesLeft.Value);
 
+            // the account selection (a built-in's drawer) lists the coach and offers an invitation
+            DependencySetup.InitializeDependencySupport();
+            var selection = new AccountSelectionViewModel(app.Settings, app.Api, App.Null<IDialogPresenter>(), App.Null<IFailedUploadMonitor>(),
+                secondaryUsers, App.Null<IScreenSaverHandler>());
+            await selection.Init();
+            Assert.Equal(2, selection.ItemCollection.Count);
+
             // an address nobody has is refused; the walker's is sent and waits for an answer
             var results = secondaryUsers.SecondaryOpStatus.Replay();
             using (results.Connect())
@@ -43,6 +54,9 @@ namespace Wolf.Core.Tests
             await manage.Init();
             Assert.Equal(2, manage.InvitesLeft.Value);
             Assert.Equal("walker", (await secondaryUsers.GetPendingInvitations("u4")).Single().Username);
+            await ((IMvxAsyncCommand)selection.RefreshUsersCommand).ExecuteAsync();
+            Assert.Equal("walker", selection.ItemCollection.OfType<AccountSelectionPendingInviteItemModel>().Single().User.Username);
+            Assert.Equal(string.Format(AppStrings.settings_invite_count, 3), selection.ItemCollection.OfType<AccountSelectionSendInviteItemModel>().Single().InvitesLeft);
 
             // the walker accepts (outside the app), signs in and shares the coach's membership
             Assert.True(server.Store.Respond("u5", "u4", approve: true));
