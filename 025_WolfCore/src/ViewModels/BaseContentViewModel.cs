@@ -33,9 +33,10 @@ namespace Wolf.Core.ViewModels
 		/// </summary>
 		public IMvxCommand OtherAccountsClicked => new MvxCommand(() =>
 		{
-			// The content's parent is the drawer: the accounts drawer opens over the screen under it.
+			// The content's parent is the drawer: it closes (the content's own close leaves it open), and the accounts
+			// drawer opens over the screen under it.
 			var screen = dialogPresenter?.CurrentMainViewModel?.GetType() ?? ParentType;
-			DoClose();
+			ClearDialogs();
 			ShowViewModel(screen, null, ShireViewParams.DialogView<AccountsNavigationDrawerViewModel>(false));
 		});
 
