@@ -214,6 +214,7 @@ namespace Wolf.Core
             Mvx.ConstructAndRegisterSingleton<IDataFetcher, DataFetcher>();
 
             Mvx.ConstructAndRegisterSingleton<IProgramWorkoutManager, ProgramWorkoutManager>();
+            Mvx.RegisterSingleton(new InWorkoutHudViewMapper(typeof(CommonWolfAppSetup).Assembly.GetTypes()));
 
             // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();

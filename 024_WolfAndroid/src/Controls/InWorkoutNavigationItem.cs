@@ -107,6 +107,7 @@ namespace Wolf.Android.Controls
             AddView(NavigationButton);
             AddView(label);
             AddView(NavigationSecondaryLabel);
+            Click += (sender, e) => NavigationButton.PerformClick(); // a tap on the item (its label too) is its button's
         }
     }
 }

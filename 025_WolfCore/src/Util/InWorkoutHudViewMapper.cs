@@ -29,7 +29,7 @@ namespace Wolf.Core.Util
                 x => x,
                 StringComparer.CurrentCultureIgnoreCase);
 
-            foreach (var value in (InWorkoutHeaderHudType[])Enum.GetValues(typeof(InWorkoutHeaderHudType)))
+            foreach (var value in ((InWorkoutHeaderHudType[])Enum.GetValues(typeof(InWorkoutHeaderHudType))).Distinct())
             {
                 var searchKey = string.Format("InWorkout{0}HudViewModel", value);
 

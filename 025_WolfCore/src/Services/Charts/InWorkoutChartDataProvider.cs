@@ -102,7 +102,7 @@ namespace Wolf.Core.Services.Charts
         public readonly INC<Tuple<double, double>> Current6 = new NC<Tuple<double, double>>();
 
 
-        public ChartMetricModel[] MetricModels = new ChartMetricModel[9];
+        public ChartMetricModel[] MetricModels = new ChartMetricModel[10];
 
         /// <summary>
         /// The planned heart rate over the whole workout (HUD chart).

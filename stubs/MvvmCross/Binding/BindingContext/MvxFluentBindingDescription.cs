@@ -245,12 +245,19 @@ namespace MvvmCross.Binding.BindingContext
                     current = member.Expression;
                     continue;
                 }
+                // an indexer (vm => vm.Groups[i].Enabled): the index as the binding is made, "Groups[3].Enabled"
+                if (current is MethodCallExpression item && item.Method.Name == "get_Item" && item.Object != null && item.Arguments.Count == 1)
+                {
+                    names.Add("[" + Expression.Lambda(item.Arguments[0]).Compile().DynamicInvoke() + "]");
+                    current = item.Object;
+                    continue;
+                }
                 break;
             }
             if (!(current is ParameterExpression))
                 throw new ArgumentException("A binding path is a chain of members of the lambda's parameter: " + expression);
             names.Reverse();
-            return string.Join(".", names);
+            return string.Join(".", names).Replace(".[", "[");
         }
     }
 

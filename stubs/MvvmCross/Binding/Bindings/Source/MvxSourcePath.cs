@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 5.x source bindings (MvvmCross.Binding.Bindings.Source): a dotted member path read from a
-// source object ("User.Name", "Title.Value"), watched for changes along the way (INotifyPropertyChanged of each
+// source object ("User.Name", "Title.Value", a list's item "Groups[3].Enabled"), watched for changes along the way (INotifyPropertyChanged of each
 // object on the path, and the Changed event of the bindable fields, INotifyChange, whose Value is read). A public
 // method with at most one parameter at the end of the path reads as a command that calls it (method binding).
 using System;
@@ -23,7 +23,7 @@ namespace MvvmCross.Binding.Bindings.Source
             this.source = source;
             members = string.IsNullOrEmpty(path) || path == "."
                 ? new string[0]
-                : path.Split('.').Select(m => m.Trim()).Where(m => m.Length > 0).ToArray();
+                : path.Replace("[", ".[").Split('.').Select(m => m.Trim()).Where(m => m.Length > 0).ToArray();
             Subscribe();
         }
 
@@ -169,6 +169,12 @@ namespace MvvmCross.Binding.Bindings.Source
 
         private static bool TryRead(object owner, string member, out object value)
         {
+            // an index into a list ("Groups[3]")
+            if (member.StartsWith("[") && owner is System.Collections.IList list && int.TryParse(member.Trim('[', ']'), out var index))
+            {
+                value = index < list.Count ? list[index] : null;
+                return index < list.Count;
+            }
             switch (FindMember(owner.GetType(), member))
             {
                 case PropertyInfo property when property.CanRead:

@@ -10,6 +10,6 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
         Music = 0x4,
         Chart = Charts,
         MUSIC = Music,
-        ProgressWheel = 0x8
+        ProgressWheel = Stats
     }
 }
