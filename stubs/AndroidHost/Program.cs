@@ -87,6 +87,10 @@ namespace AndroidHost
                         (int)Enum.Parse<Shire.Core.FitPro.Equipment.DataObjects.BuiltInType>(builtIn))))
                     .Save(Path.Combine(HostEnvironment.DataFolder, "shared_prefs", "device_information.xml"));
 
+            // a built-in console's own system app, which the app calls over IPC
+            if (builtIn != null)
+                Eru.Install();
+
             var here = AppContext.BaseDirectory;
             ReadManifest(Path.Combine(here, "AndroidManifest.xml"));
             ResourceTable.Folder = Path.Combine(here, "Resources");
@@ -233,6 +237,9 @@ namespace AndroidHost
         {
             var parts = command.Split(new[] { ' ' }, 2);
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            // the user's touch on the screen (or a key), which the system keeps
+            if (parts[0] == "click" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
+                Eru.LastTouch = DateTime.Now;
             switch (parts[0])
             {
                 case "screen":

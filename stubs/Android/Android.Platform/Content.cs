@@ -119,8 +119,8 @@ namespace Android.Content
 			return HostEnvironment.StopServiceHandler != null;
 		}
 
-		/// <summary>Binds to a service; none runs here, so nothing is bound.</summary>
-		public virtual bool BindService (Intent service, IServiceConnection conn, Bind flags) => false;
+		/// <summary>Binds to a service: the host's handler binds the services it stands in for (another app's); else nothing is bound.</summary>
+		public virtual bool BindService (Intent service, IServiceConnection conn, Bind flags) => HostEnvironment.BindServiceHandler?.Invoke (this, service, conn) ?? false;
 
 		public virtual void UnbindService (IServiceConnection conn) { }
 
@@ -534,7 +534,8 @@ namespace Android.Content.PM
 
 		public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
 
-		public virtual IList<ResolveInfo> QueryIntentServices (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+		/// <summary>The services of other apps that take the intent: those the host stands in for.</summary>
+		public virtual IList<ResolveInfo> QueryIntentServices (Intent intent, PackageInfoFlags flags) => HostEnvironment.QueryServicesHandler?.Invoke (intent) ?? new List<ResolveInfo> ();
 
 		public virtual Intent GetLaunchIntentForPackage (string packageName) => null;
 

@@ -248,13 +248,15 @@ namespace Android.OS
 		readonly Handler target;
 
 		public Messenger (Handler target) { this.target = target; }
-		public Messenger (IBinder target) { }
+		/// <summary>A messenger over another one's binder (a bound service's answer) sends to that one's handler.</summary>
+		public Messenger (IBinder target) { this.target = (target as MessengerBinder)?.Target; }
 
-		public IBinder Binder => null;
+		public IBinder Binder => new MessengerBinder { Target = target };
 
-
-		/// <summary>Sends to the handler; a messenger over a binder reaches no process here.</summary>
+		/// <summary>Sends to the handler, on its looper.</summary>
 		public void Send (Message message) => target?.SendMessage (message);
+
+		sealed class MessengerBinder : Java.Lang.Object, IBinder { public Handler Target; }
 	}
 
 	[Register ("android/os/PersistableBundle", DoNotGenerateAcw = true)]

@@ -38,6 +38,12 @@ namespace Android.Runtime
 		/// <summary>Called when the app stops a service.</summary>
 		public static Action<Context, Intent> StopServiceHandler { get; set; }
 
+		/// <summary>Binds the app to another app's service (caller, intent, connection): true when bound; none, nothing is.</summary>
+		public static Func<Context, Intent, IServiceConnection, bool> BindServiceHandler { get; set; }
+
+		/// <summary>The services of other apps that take an intent (the device's installed apps); none, no service.</summary>
+		public static Func<Intent, IList<Android.Content.PM.ResolveInfo>> QueryServicesHandler { get; set; }
+
 		/// <summary>Called when an activity calls Finish.</summary>
 		public static Action<Activity> FinishHandler { get; set; }
 

@@ -1,0 +1,89 @@
+// Stand-in for the console's own system app on a built-in console (the launcher, "Eru"): the service that apps on
+// the console bind to (action com.fenrevio.eru.IpcService) and call over IPC, one message each (the call as JSON
+// under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
+// its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
+// brightness; any other call gets an error, as a method the system lacks.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+
+namespace AndroidHost
+{
+    static class Eru
+    {
+        const string Action = "com.fenrevio.eru.IpcService", Package = "com.fenrevio.eru";
+        const string Version = "1.0.47";
+
+        static float brightness = 1f, savedBrightness = 1f;
+
+        /// <summary>The screen's last touch (local time).</summary>
+        public static DateTime LastTouch { get; set; } = DateTime.Now;
+
+        /// <summary>The system app is installed: its service takes the action, and binds.</summary>
+        public static void Install()
+        {
+            HostEnvironment.QueryServicesHandler = intent => intent?.Action == Action
+                ? new List<ResolveInfo> { new ResolveInfo { ServiceInfo = new ServiceInfo { PackageName = Package, Name = Action } } }
+                : new List<ResolveInfo>();
+            HostEnvironment.BindServiceHandler = (context, intent, connection) =>
+            {
+                if (intent?.Component?.PackageName != Package)
+                    return false;
+                var binder = new Messenger(new Service()).Binder;
+                new Handler(Looper.MainLooper).Post(() => connection.OnServiceConnected(intent.Component, binder));
+                return true;
+            };
+        }
+
+        sealed class Service : Handler
+        {
+            public Service() : base(Looper.MainLooper) { }
+
+            public override void HandleMessage(Message msg)
+            {
+                var call = JsonNode.Parse(msg.Data.GetString("IpcDataKey") ?? "{}") as JsonObject ?? new JsonObject();
+                var name = (string)call["Name"];
+                var data = (string)call["Data"];
+                string answer = null;
+                switch (name)
+                {
+                    case "GetAllVersions":
+                        answer = new JsonObject { ["EruVersion"] = Version, ["LauncherVersion"] = Version, ["SystemVersion"] = Version }.ToJsonString();
+                        break;
+                    case "GetLastTouch":
+                        answer = LastTouch.Ticks.ToString();
+                        break;
+                    case "GetCurrentScreenBrightness":
+                        answer = brightness.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    case "GetSavedScreenBrightness":
+                        answer = savedBrightness.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    case "SetScreenBrightness":
+                        // {"Brightness": B, "ShouldSaveBrightness": S}, or the older form: B alone
+                        var value = string.IsNullOrEmpty(data) ? null : JsonNode.Parse(data);
+                        var level = value is JsonObject o ? (float)o["Brightness"] : (float)value;
+                        if (value is JsonObject s && (bool)s["ShouldSaveBrightness"])
+                            savedBrightness = level;
+                        if (level != brightness)
+                            Program.Say($"screen brightness {level:0.##}");
+                        brightness = level;
+                        answer = "";
+                        break;
+                }
+                call["Data"] = answer ?? "";
+                if (answer == null)
+                    call["Error"] = $"{Package} has no method {name}";
+                if (msg.ReplyTo == null)
+                    return;
+                var reply = Message.Obtain();
+                reply.Data.PutString("IpcDataKey", call.ToJsonString());
+                msg.ReplyTo.Send(reply);
+            }
+        }
+    }
+}
