@@ -224,6 +224,62 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
+        /// shows it once the console is in a state its rule takes (here the key pulled), not while the belt runs;
+        /// a touch on it closes it and the screen is bright again.</summary>
+        [Fact]
+        public async Task IdleTimeBringsTheScreensaverAndATouchClosesIt()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Mvx.RegisterSingleton<Shire.Core.Eru.IVersionInfo>(new EruVersions());
+            var screen = new Screen();
+            var handler = new ScreenSaverHandler(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, screen,
+                App.Null<Wolf.Core.Interfaces.ILastTouch>(), null);
+            await Pair(app, dialogs, ble, developer, board.Port);
+            await WaitFor(() => screen.Levels.Count > 0);
+            Assert.Equal(1f, screen.Levels.Last());
+
+            board.Input("speed 3");
+            await WaitFor(() => app.Settings.Console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            app.Settings.LastObservedTouch = DateTime.Now.AddSeconds(-301);
+            await Task.Delay(6000);
+            Assert.False(dialogs.IsDialogShown<Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel>());
+
+            board.Input("key out");
+            await dialogs.Next<Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel>(0, 10);
+            Assert.True(handler.IsScreenSaverVisible);
+            await WaitFor(() => screen.Levels.Last() == 0.1f);
+
+            new Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel(app.Settings, handler).ScreenTouched.Execute(null);
+            Assert.False(handler.IsScreenSaverVisible);
+            await WaitFor(() => screen.Levels.Last() == 1f);
+            Assert.Equal(1f, screen.Levels.Last());
+            handler.Dispose();
+        }
+
+        class Screen : Wolf.Core.Interfaces.IScreenBrightness
+        {
+            public readonly List<float> Levels = new List<float>();
+            public bool IsDimmed { get; set; }
+            public Task SetBrightness(float percentage) { lock (Levels) Levels.Add(percentage); return Task.CompletedTask; }
+            public Task<float> GetSavedBrightness() => Task.FromResult(1f);
+        }
+
+        class EruVersions : Shire.Core.Eru.IVersionInfo
+        {
+            public string EruVersion => "1.0.47";
+            public string WolfVersion => null;
+            public string LauncherVersion => null;
+            public string BrainboardVersion => null;
+            public int SoftwareNumber => 0;
+            public string SystemVersion => null;
+            public string IpAddress => null;
+            public string MacAddress => null;
+            public Task GetVersions() => Task.CompletedTask;
+        }
+
         [Fact]
         public async Task TheStartKeyOnTheSimulatorStartsAManualWorkoutFromTheDashboard()
         {

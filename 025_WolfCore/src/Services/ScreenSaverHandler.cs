@@ -104,6 +104,7 @@ namespace Wolf.Core.Services
             {
                 case ConsoleState.Unknown:
                 case ConsoleState.Workout:
+                case ConsoleState.Running:
                     AdjustBrightness(false);
                     break;
             }
@@ -170,10 +171,14 @@ namespace Wolf.Core.Services
                 // every other state also shows the screen saver dialog.
                 case ConsoleState.Brake:
                 case ConsoleState.Cool:
+                case ConsoleState.CoolDown:
                     AdjustBrightness(true);
                     break;
 
+                // (Running and WarmUp: a FitPro1 console's names of the workout)
                 case ConsoleState.Workout:
+                case ConsoleState.Running:
+                case ConsoleState.WarmUp:
                 case ConsoleState.Pause:
                 case ConsoleState.Idle:
                 case ConsoleState.Unknown:
