@@ -2,13 +2,15 @@
 // console workout lists, workouts with ratings, favourites, activity logs, store items (membership plans), firmware updates (the product API), heart-rate
 // settings (the pulse service), workouts and
 // workout videos and videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
-// and sources under /brightcove, the caller's country under /maxmind, crash reports under /raygun.
+// and sources under /brightcove, the caller's country under /maxmind, crash reports under /raygun, the card payment
+// gateway under /cybersource.
 using System;
 using System.Linq;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 
@@ -551,6 +553,23 @@ namespace ApiServer
                     store.CrashReports.Add(body);
                 Console.WriteLine($"raygun: {(string)error["ClassName"]}: {(string)error["Message"]} tags={body["Details"]["Tags"]?.ToJsonString()} user={(string)body["Details"]["User"]?["Identifier"] ?? "none"}");
                 return Results.StatusCode(202);
+            });
+
+            // Card payment gateway: a SOAP request message; a billing stand-in answers unpaid, so each card is declined.
+            app.MapPost("/cybersource/commerce/1.x/transactionProcessor", async (HttpRequest req) =>
+            {
+                XNamespace soap = "http://schemas.xmlsoap.org/soap/envelope/", ns = "urn:schemas-cybersource-com:transaction-data-1.127";
+                XDocument request;
+                try { request = await XDocument.LoadAsync(req.Body, LoadOptions.None, default); }
+                catch (System.Xml.XmlException) { return Results.BadRequest(); }
+                var message = request.Descendants(ns + "requestMessage").FirstOrDefault();
+                if (message == null)
+                    return Results.BadRequest();
+                var reference = (string)message.Element(ns + "merchantReferenceCode");
+                Console.WriteLine($"cybersource: request {reference} for {(string)message.Element(ns + "billTo")?.Element(ns + "email")} declined (reason 203)");
+                var reply = new XElement(ns + "replyMessage", new XElement(ns + "merchantReferenceCode", reference),
+                    new XElement(ns + "requestID", Guid.NewGuid().ToString("N")), new XElement(ns + "decision", "REJECT"), new XElement(ns + "reasonCode", "203"));
+                return Results.Content(new XDocument(new XElement(soap + "Envelope", new XElement(soap + "Body", reply))).ToString(), "text/xml");
             });
 
             // Country service: the caller's country from its address.
