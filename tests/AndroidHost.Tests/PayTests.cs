@@ -1,0 +1,45 @@
+using System;
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Job 4 on a built-in: the free account's plan screen -> billing address -> card; the card payment
+    /// gateway's stand-in answers unpaid, so the payment error shows and nothing opens behind the wall.</summary>
+    public class PayTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture api;
+
+        public PayTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void OnABuiltInTheFreeAccountsCardIsDeclinedAndNothingOpensBehindTheWall()
+        {
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "wait 3",
+                "text input_email owner@example.com", "click register_button", "wait 3",
+                "click registration_login_button", "wait 2", "text usernameEditText cyclist@example.com",
+                "text loginEditText pedal-hard", "click nextButton", "wait 5", "click tv_next", "wait 3",
+                // the city left out, then given; a card number that fails its check, then a good one
+                "text frag_join_payment_billing_address 12 Elm Street", "text frag_join_payment_billing_postal 84321", "click tv_next",
+                "text frag_join_payment_billing_city Logan", "click tv_next", "wait 3",
+                "text frag_join_payment_card_number 4111 1111 1111 1112", "text frag_join_payment_card_security_code 123", "click tv_next",
+                "text frag_join_payment_card_number 4111111111111111", "click tv_next", "wait 8", "quit");
+
+            var billing = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentBillingInfoView", StringComparison.Ordinal);
+            Assert.True(billing > 0, "the plan's Next did not open the billing screen");
+            var card = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentCardInfoView", billing, StringComparison.Ordinal);
+            Assert.True(card > 0, "the billing screen's Next did not open the card screen");
+            Assert.True(output.IndexOf("host: click: tv_next is not enabled", billing, StringComparison.Ordinal) < card, "Next took the billing screen without a city");
+            Assert.True(output.IndexOf("host: click: tv_next is not enabled", card, StringComparison.Ordinal) > card, "Next took a card number that fails its check");
+            var declined = output.IndexOf("CyberSource response not successful, ReasonCode = 203", card, StringComparison.Ordinal);
+            Assert.True(declined > 0, "the payment did not reach the gateway's stand-in");
+            Assert.True(output.IndexOf("host: toast There was a problem with your payment.", declined, StringComparison.Ordinal) > 0, "the payment error did not show");
+            Assert.True(output.IndexOf("host: start", card + 1, StringComparison.Ordinal) < 0, "a screen opened behind the wall");
+            Assert.DoesNotContain("the app crashed", output);
+        }
+    }
+}
