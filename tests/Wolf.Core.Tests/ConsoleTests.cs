@@ -306,6 +306,44 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 17: the demo's marketing page's workout start, through its presenter as the demo service makes
+        /// it, with the simulator's idle board paired: the demo's stored workout goes to the start.</summary>
+        [Fact]
+        public async Task TheDemoWorkoutStartsOnTheIdleConsole()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var start = new StartWorkoutService(app.Settings);
+            Mvx.RegisterSingleton<IStartWorkoutService>(start);
+            Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            Mvx.RegisterSingleton(App.Null<Wolf.Core.Media.Services.IMediaSettings>());
+            Mvx.RegisterSingleton(App.Null<Wolf.Core.Services.Platform.IPlatformMediaVolumeService>());
+            Mvx.RegisterSingleton(App.Null<Pelrenia.Core.Facades.IVolumeFacade>());
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "demo-workout-" + System.IO.Path.GetRandomFileName());
+            var repository = new Wolf.Core.DemoMode.RetailDemoMode2.Repository.RetailDemoMode2Repository(new Wolf.Core.Util.Downloader.FileSystem(), folder);
+            var node = repository.NodeFolder(Pelrenia.Core.Console.Manufacturer.NorraNex, Pelrenia.Core.ConsoleType.Default);
+            System.IO.Directory.CreateDirectory(node);
+            System.IO.File.WriteAllText(repository.AssetsListPath, "[{\"manufacturer\":\"NorraNex\",\"consoleType\":\"Default\",\"workoutVideo\":{\"fileName\":\"workout.mp4\"},\"workoutData\":{\"fileName\":\"workout.json\"}}]");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(node, "workout.mp4"), "video");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(node, "workout.json"), "{\"id\":\"w-demo-1\",\"title\":\"Store Demo Walk\"}");
+            repository.Select(Pelrenia.Core.Console.Manufacturer.NorraNex, Pelrenia.Core.ConsoleType.Default);
+            string started = null;
+            using (start.WhenWorkoutStarted.Subscribe(x => started = x.WorkoutId))
+            {
+                var presenter = new Wolf.Core.DemoMode.RetailDemoMode2.Workout.RetailDemoMode2WorkoutPresenter(Mvx.Resolve<ICurrentConsoleService>(), start,
+                    new Wolf.Core.DemoMode.RetailDemoMode2.Workout.RetailDemoMode2LocalWorkoutService(new Wolf.Core.Util.Downloader.FileSystem(), repository.Selected),
+                    new Wolf.Core.ViewModels.BaseViewModel(app.Settings));
+                Assert.Equal(Pelrenia.Core.Console.ConsoleState.Idle, console.LatestBasicInfo.CurrentState);
+                Assert.True(await presenter.StartWorkoutAsync(0.5f));
+            }
+            Assert.Equal("w-demo-1", started);
+            Assert.DoesNotContain(dialogs.Shown, x => x.Name.Contains("SimpleConfirmation"));
+            console.Dispose();
+            System.IO.Directory.Delete(folder, true);
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;
