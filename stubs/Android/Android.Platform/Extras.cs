@@ -3,7 +3,8 @@
 // AsyncTask. Nothing is drawn or recognised here; what has no device behind it is quiet (a transition
 // applies its end state at once, an alarm is not delivered, a notification is not shown, no location
 // provider is enabled); AsyncTask runs its work off the main thread and posts progress and result to it,
-// and the clipboard keeps its clip. Java reflection finds no field or method (there is no JVM class).
+// and the clipboard keeps its clip. Java reflection finds no method (there is no JVM class), and only the fields a
+// stand-in class declares under the platform's own name (NumberPicker's divider drawable).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -739,8 +740,13 @@ namespace Java.Lang
 
 		public string Name => type?.FullName;
 
-		/// <summary>No JVM class backs the type: it declares no Java field or method.</summary>
-		public Reflect.Field GetDeclaredField (string name) => throw new NoSuchFieldException (name);
+		/// <summary>No JVM class backs the type: it declares no Java method, and only the fields its stand-in declares.</summary>
+		public Reflect.Field GetDeclaredField (string name)
+		{
+			var field = type?.GetField (name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+				| System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+			return field != null ? new Reflect.Field (field) : throw new NoSuchFieldException (name);
+		}
 		public Reflect.Method GetDeclaredMethod (string name, params Class [] parameterTypes) => throw new NoSuchMethodException (name);
 		public Reflect.Method GetMethod (string name, params Class [] parameterTypes) => throw new NoSuchMethodException (name);
 
@@ -794,9 +800,10 @@ namespace Java.Lang.Reflect
 	[Register ("java/lang/reflect/Field", DoNotGenerateAcw = true)]
 	public sealed partial class Field : AccessibleObject
 	{
-		Field () { }
-		public Java.Lang.Object Get (Java.Lang.Object obj) => null;
-		public void Set (Java.Lang.Object obj, Java.Lang.Object value) { }
+		readonly System.Reflection.FieldInfo field;
+		internal Field (System.Reflection.FieldInfo field) { this.field = field; }
+		public Java.Lang.Object Get (Java.Lang.Object obj) => field.GetValue (obj) as Java.Lang.Object;
+		public void Set (Java.Lang.Object obj, Java.Lang.Object value) => field.SetValue (obj, value);
 	}
 
 	[Register ("java/lang/reflect/Method", DoNotGenerateAcw = true)]

@@ -284,6 +284,8 @@ namespace Android.Widget
 		int value;
 		string [] displayed;
 		IOnValueChangeListener listener;
+		/// <summary>The platform's private divider drawable, which apps replace through Java reflection.</summary>
+		Android.Graphics.Drawables.Drawable mSelectionDivider;
 
 		public NumberPicker (Context context) : base (context) { }
 		public NumberPicker (Context context, IAttributeSet attrs) : base (context, attrs) { }
