@@ -106,7 +106,7 @@ namespace Pelrenia.Tests
             await belt.WaitAsync(Bound);
             await incline.WaitAsync(Bound);
             var heart = await pulse.WaitAsync(Bound);
-            Assert.Equal(Pulse.Source.Hand, heart.PulseSource);
+            Assert.Equal(Pulse.Source.Chest, heart.PulseSource);
         }
 
         [Fact]

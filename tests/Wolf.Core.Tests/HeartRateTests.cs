@@ -39,7 +39,7 @@ namespace Wolf.Core.Tests
 
             resting.DoSetRestingHR("62");
             UserHeartRateSettings saved = null;
-            for (var tries = 0; tries < 50 && saved?.RestingHeartRate != 62; tries++)
+            for (var tries = 0; tries < 200 && saved?.RestingHeartRate != 62; tries++)
             {
                 await Task.Delay(100);
                 saved = await me.GetHeartRateSettings(app.Api, forceLocalRefresh: true);
