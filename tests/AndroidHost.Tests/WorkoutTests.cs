@@ -53,7 +53,9 @@ namespace AndroidHost.Tests
                 board.Input("stop");
                 Thread.Sleep(4000);
                 board.Input("stop");
-                host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
+                // a tablet's log screen after a workout whose upload has no result yet: the log screen's override opens the
+                // no-wifi log screen, which saves the log as the log screen does
+                host.WaitFor("host: start Wolf.Android.Views.LogScreen.NoWifiLogScreenView");
                 host.Send("wait 8", "screen", "quit");
                 var output = host.End();
 
@@ -63,7 +65,7 @@ namespace AndroidHost.Tests
                 foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
                     Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n        flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
-                Assert.Contains("activity Wolf.Android.Views.LogScreen.LogScreenView", output);
+                Assert.Contains("activity Wolf.Android.Views.LogScreen.NoWifiLogScreenView", output);
                 Assert.DoesNotContain("WORKOUT NOT SAVED", output);
                 Assert.DoesNotContain("the app crashed", output);
                 lock (api.Store.Gate)
