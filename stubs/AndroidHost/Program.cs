@@ -87,11 +87,19 @@ namespace AndroidHost
                         (int)Enum.Parse<Shire.Core.FitPro.Equipment.DataObjects.BuiltInType>(builtIn))))
                     .Save(Path.Combine(HostEnvironment.DataFolder, "shared_prefs", "device_information.xml"));
 
+            // a built-in console's own system app, which the app calls over IPC
+            if (builtIn != null)
+                Eru.Install();
+
             var here = AppContext.BaseDirectory;
             ReadManifest(Path.Combine(here, "AndroidManifest.xml"));
             ResourceTable.Folder = Path.Combine(here, "Resources");
             if (File.Exists(Path.Combine(here, "Resources", "R.txt")))
                 ResourceTable.LoadSymbols(Path.Combine(here, "Resources", "R.txt"));
+            // an alert dialog's own buttons (android:id/button1..3: positive, negative, neutral), for "click button1"
+            foreach (var (name, id) in new[] { ("button1", Android.Resource.Id.Button1), ("button2", Android.Resource.Id.Button2), ("button3", Android.Resource.Id.Button3) })
+                if (ResourceTable.GetId("id", name) == 0)
+                    ResourceTable.Register("id", name, id);
             if (apiUrl != null)
                 PointAppAt(apiUrl);
             if (apiUrl != null)
@@ -179,19 +187,24 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Runs the main loop until the app is quiet for 300 ms (nothing ran on the main loop, and no work of the
-        /// thread pool, where its background work and I/O completions run, was waiting or done), 10 s at most.
+        /// Runs the main loop until the app is idle: quiet for 300 ms (nothing ran on the main loop, and no work of the
+        /// thread pool, where its background work and I/O completions run, was waiting or done), or its main loop alone
+        /// for 500 ms (a connected console's steady traffic keeps the thread pool busy for good); 2 s at most, as a
+        /// user's next tap does not wait for an app whose main loop never rests (a running workout's live values), nor
+        /// for screens that close by themselves (the in-workout pause screen's 6 s).
         /// </summary>
         static void Settle()
         {
             var quiet = 0;
-            var end = DateTime.UtcNow.AddSeconds(10);
-            while (quiet < 3 && DateTime.UtcNow < end)
+            var mainQuiet = 0;
+            var end = DateTime.UtcNow.AddSeconds(2);
+            while (quiet < 3 && mainQuiet < 5 && DateTime.UtcNow < end)
             {
                 var ran = 0;
                 var done = ThreadPool.CompletedWorkItemCount;
                 Guard(() => ran = HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(100)));
                 quiet = ran == 0 && ThreadPool.CompletedWorkItemCount == done && ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
+                mainQuiet = ran == 0 && ThreadPool.PendingWorkItemCount == 0 ? mainQuiet + 1 : 0;
             }
         }
 
@@ -233,6 +246,9 @@ namespace AndroidHost
         {
             var parts = command.Split(new[] { ' ' }, 2);
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
+            // the user's touch on the screen (or a key), which the system keeps
+            if (parts[0] == "click" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
+                Eru.LastTouch = DateTime.Now;
             switch (parts[0])
             {
                 case "screen":

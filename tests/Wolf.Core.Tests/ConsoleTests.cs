@@ -224,6 +224,62 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
+        /// shows it once the console is in a state its rule takes (here the key pulled), not while the belt runs;
+        /// a touch on it closes it and the screen is bright again.</summary>
+        [Fact]
+        public async Task IdleTimeBringsTheScreensaverAndATouchClosesIt()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Mvx.RegisterSingleton<Shire.Core.Eru.IVersionInfo>(new EruVersions());
+            var screen = new Screen();
+            var handler = new ScreenSaverHandler(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, screen,
+                App.Null<Wolf.Core.Interfaces.ILastTouch>(), null);
+            await Pair(app, dialogs, ble, developer, board.Port);
+            await WaitFor(() => screen.Levels.Count > 0);
+            Assert.Equal(1f, screen.Levels.Last());
+
+            board.Input("speed 3");
+            await WaitFor(() => app.Settings.Console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            app.Settings.LastObservedTouch = DateTime.Now.AddSeconds(-301);
+            await Task.Delay(6000);
+            Assert.False(dialogs.IsDialogShown<Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel>());
+
+            board.Input("key out");
+            await dialogs.Next<Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel>(0, 10);
+            Assert.True(handler.IsScreenSaverVisible);
+            await WaitFor(() => screen.Levels.Last() == 0.1f);
+
+            new Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel(app.Settings, handler).ScreenTouched.Execute(null);
+            Assert.False(handler.IsScreenSaverVisible);
+            await WaitFor(() => screen.Levels.Last() == 1f);
+            Assert.Equal(1f, screen.Levels.Last());
+            handler.Dispose();
+        }
+
+        class Screen : Wolf.Core.Interfaces.IScreenBrightness
+        {
+            public readonly List<float> Levels = new List<float>();
+            public bool IsDimmed { get; set; }
+            public Task SetBrightness(float percentage) { lock (Levels) Levels.Add(percentage); return Task.CompletedTask; }
+            public Task<float> GetSavedBrightness() => Task.FromResult(1f);
+        }
+
+        class EruVersions : Shire.Core.Eru.IVersionInfo
+        {
+            public string EruVersion => "1.0.47";
+            public string WolfVersion => null;
+            public string LauncherVersion => null;
+            public string BrainboardVersion => null;
+            public int SoftwareNumber => 0;
+            public string SystemVersion => null;
+            public string IpAddress => null;
+            public string MacAddress => null;
+            public Task GetVersions() => Task.CompletedTask;
+        }
+
         [Fact]
         public async Task TheStartKeyOnTheSimulatorStartsAManualWorkoutFromTheDashboard()
         {
@@ -304,6 +360,83 @@ namespace Wolf.Core.Tests
             var saved = server.Store.ActivityLogs.Last(l => (string) l["user_id"] == "u1");
             Assert.InRange((double) saved["summary"]["total_meters"], meters - 15, meters + 1);
             console.Dispose();
+        }
+
+        /// <summary>Job 11: the pulse of the chest strap the board receives is the workout's live heart rate (the
+        /// workout's strap helper passes it on, the stats page shows its heart-rate flippers); the hand grips' pulse is,
+        /// by the helper's rule, no strap link.</summary>
+        [Fact]
+        public async Task TheConsolesStrapPulseIsTheLiveHeartRateAndItsHandGripsAreNoStrapLink()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
+                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
+                new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
+                App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
+            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
+                new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
+            app.Settings.WorkoutContainer = container;
+            var stats = new Wolf.Core.ViewModels.InWorkout.Header.Pages.StatsHeaderPageViewModel(app.Settings);
+            var heartRate = new Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate.HeartRateMetric(container);
+            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
+            await runner.Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            await runner.FinishWarmUp();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+
+            // At 8 kph the board's pulse is 118, from its chest strap.
+            board.Input("speed 8");
+            await WaitFor(() => heartRate.Metric == "118" && stats.ConnectedToHeartRateMonitor.Value, 40);
+            Assert.Equal("118", heartRate.Metric);
+            Assert.True(container.HeartRateHelper.IsConnected);
+            Assert.True(stats.ConnectedToHeartRateMonitor.Value);
+
+            board.Input("pulse hand");
+            await WaitFor(() => !container.HeartRateHelper.IsConnected);
+            Assert.False(container.HeartRateHelper.IsConnected);
+            console.Dispose();
+        }
+
+        /// <summary>Job 17: the demo's marketing page's workout start, through its presenter as the demo service makes
+        /// it, with the simulator's idle board paired: the demo's stored workout goes to the start.</summary>
+        [Fact]
+        public async Task TheDemoWorkoutStartsOnTheIdleConsole()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var start = new StartWorkoutService(app.Settings);
+            Mvx.RegisterSingleton<IStartWorkoutService>(start);
+            Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            Mvx.RegisterSingleton(App.Null<Wolf.Core.Media.Services.IMediaSettings>());
+            Mvx.RegisterSingleton(App.Null<Wolf.Core.Services.Platform.IPlatformMediaVolumeService>());
+            Mvx.RegisterSingleton(App.Null<Pelrenia.Core.Facades.IVolumeFacade>());
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "demo-workout-" + System.IO.Path.GetRandomFileName());
+            var repository = new Wolf.Core.DemoMode.RetailDemoMode2.Repository.RetailDemoMode2Repository(new Wolf.Core.Util.Downloader.FileSystem(), folder);
+            var node = repository.NodeFolder(Pelrenia.Core.Console.Manufacturer.NorraNex, Pelrenia.Core.ConsoleType.Default);
+            System.IO.Directory.CreateDirectory(node);
+            System.IO.File.WriteAllText(repository.AssetsListPath, "[{\"manufacturer\":\"NorraNex\",\"consoleType\":\"Default\",\"workoutVideo\":{\"fileName\":\"workout.mp4\"},\"workoutData\":{\"fileName\":\"workout.json\"}}]");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(node, "workout.mp4"), "video");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(node, "workout.json"), "{\"id\":\"w-demo-1\",\"title\":\"Store Demo Walk\"}");
+            repository.Select(Pelrenia.Core.Console.Manufacturer.NorraNex, Pelrenia.Core.ConsoleType.Default);
+            string started = null;
+            using (start.WhenWorkoutStarted.Subscribe(x => started = x.WorkoutId))
+            {
+                var presenter = new Wolf.Core.DemoMode.RetailDemoMode2.Workout.RetailDemoMode2WorkoutPresenter(Mvx.Resolve<ICurrentConsoleService>(), start,
+                    new Wolf.Core.DemoMode.RetailDemoMode2.Workout.RetailDemoMode2LocalWorkoutService(new Wolf.Core.Util.Downloader.FileSystem(), repository.Selected),
+                    new Wolf.Core.ViewModels.BaseViewModel(app.Settings));
+                Assert.Equal(Pelrenia.Core.Console.ConsoleState.Idle, console.LatestBasicInfo.CurrentState);
+                Assert.True(await presenter.StartWorkoutAsync(0.5f));
+            }
+            Assert.Equal("w-demo-1", started);
+            Assert.DoesNotContain(dialogs.Shown, x => x.Name.Contains("SimpleConfirmation"));
+            console.Dispose();
+            System.IO.Directory.Delete(folder, true);
         }
 
         class Tablet : IPlatformInformation
