@@ -241,9 +241,14 @@ namespace AndroidHost
             switch (parts[0])
             {
                 case "screen":
+                {
+                    // one write, so the app's log lines from other threads (a console's traffic) don't land inside the screen
+                    var printed = new StringWriter();
+                    Screen.Print(printed, manager);
                     lock (consoleGate)
-                        Screen.Print(Console.Out, manager);
+                        Console.Out.Write(printed.ToString());
                     break;
+                }
                 case "click":
                 {
                     // "click ID N" (or "click ID=TEXT N"): N taps in a quick burst, as a finger tapping fast (no main-loop pause between them).
