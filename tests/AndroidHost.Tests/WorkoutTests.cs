@@ -67,7 +67,7 @@ namespace AndroidHost.Tests
                 Assert.Contains("workoutSliderValue  TextView  shown  \"5.0\"\n    workoutSliderLabel  TextView  shown  \"kph\"", output);
                 Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (°)\"", output);
                 foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
-                    Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n        flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
+                    Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n *flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
                 // the tap's pause screen, its audio button hidden
                 Assert.Matches("\n  pause_container  ConstraintLayout  shown\n(    .*\n)*    audioSettingsButton  MaterialButton  hidden  \"AUDIO\"", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
