@@ -109,7 +109,8 @@ namespace MvvmCross.Binding.Bindings.Source
 
         private void Watch(object target, string member)
         {
-            if (target is INotifyPropertyChanged inpc && member != null)
+            // a field is watched through its own Changed only (as MvvmCross's field source bindings), not its owner's PropertyChanged
+            if (target is INotifyPropertyChanged inpc && member != null && !(FindMember(target.GetType(), member) is FieldInfo))
             {
                 PropertyChangedEventHandler handler = (s, e) =>
                 {
