@@ -38,6 +38,7 @@ namespace AndroidHost.Tests
             var declined = output.IndexOf("CyberSource response not successful, ReasonCode = 203", card, StringComparison.Ordinal);
             Assert.True(declined > 0, "the payment did not reach the gateway's stand-in");
             Assert.True(output.IndexOf("host: toast There was a problem with your payment.", declined, StringComparison.Ordinal) > 0, "the payment error did not show");
+            Assert.Equal(2, output.Split("host: toast There was a problem with your payment.").Length); // shown once
             Assert.True(output.IndexOf("host: start", card + 1, StringComparison.Ordinal) < 0, "a screen opened behind the wall");
             Assert.DoesNotContain("the app crashed", output);
         }
