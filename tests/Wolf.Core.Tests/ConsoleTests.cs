@@ -307,6 +307,29 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>A manual workout's container, made as the preparing screen makes it, and set as the current one.</summary>
+        static async Task<IWorkoutContainer> ManualWorkout(App app)
+        {
+            var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
+                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
+                new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
+                App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
+            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
+                new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
+            app.Settings.WorkoutContainer = container;
+            return container;
+        }
+
+        /// <summary>The workout started, its warm-up skipped as its button does, and the board running.</summary>
+        static async Task PastWarmUp(IWorkoutContainer container, FenreVioProConsole console)
+        {
+            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
+            await runner.Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            await runner.FinishWarmUp();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+        }
+
         [Fact]
         public async Task AManualWorkoutOnTheSimulatorShowsItsLiveValuesAndItsLogIsPosted()
         {
@@ -315,25 +338,14 @@ namespace Wolf.Core.Tests
             var (app, dialogs, ble, developer) = await Start();
             Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
             var console = await Pair(app, dialogs, ble, developer, board.Port);
-            var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
-                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
-                new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
-                App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
-            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
-                new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
-            app.Settings.WorkoutContainer = container;
+            var container = await ManualWorkout(app);
             var speed = new Wolf.Core.Services.WorkoutContainer.Metrics.Speed.SpeedMetric(container);
             var incline = new Wolf.Core.Services.WorkoutContainer.Metrics.Incline.InclineMetric(container);
             var time = new Wolf.Core.Services.WorkoutContainer.Metrics.Time.TimeMetric(container);
             var distance = new Wolf.Core.Services.WorkoutContainer.Metrics.Distance.DistanceInMetersMetric(container);
             var calories = new Wolf.Core.Services.WorkoutContainer.Metrics.Calories.CaloriesBurnedMetric(container);
 
-            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
-            await runner.Start();
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
-            // The warm-up skipped, as its button does.
-            await runner.FinishWarmUp();
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            await PastWarmUp(container, console);
             board.Input("speed 12");
             board.Input("incline 2");
             // Past a minute (shorter logs are not saved), the in-workout values are the board's.
@@ -373,20 +385,10 @@ namespace Wolf.Core.Tests
             var (app, dialogs, ble, developer) = await Start();
             Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
             var console = await Pair(app, dialogs, ble, developer, board.Port);
-            var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
-                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
-                new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
-                App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
-            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
-                new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
-            app.Settings.WorkoutContainer = container;
+            var container = await ManualWorkout(app);
             var stats = new Wolf.Core.ViewModels.InWorkout.Header.Pages.StatsHeaderPageViewModel(app.Settings);
             var heartRate = new Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate.HeartRateMetric(container);
-            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
-            await runner.Start();
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
-            await runner.FinishWarmUp();
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            await PastWarmUp(container, console);
 
             // At 8 kph the board's pulse is 118, from its chest strap.
             board.Input("speed 8");
