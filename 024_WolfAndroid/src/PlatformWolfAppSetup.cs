@@ -63,6 +63,11 @@ namespace Wolf.Android
             Mvx.ConstructAndRegisterSingleton<Wolf.Core.Services.IAppDeepLinks, Wolf.Core.Services.AppDeepLinks>(); // made now: it registers its link routes on IAppLinking
 
             Mvx.RegisterSingleton<IMvxAppStart>(new CustomAppStart());
+            // a built-in's console is its own board on USB (WolfUsbDevice: vendor 8508, products 2 and 3), connected as
+            // BrainBoardUpdater.ReconnectAfterUpdate connects it, through the settings' console (as the Bluetooth one's)
+            if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
+                Mvx.Resolve<Wolf.Core.Services.ILocalSettings>().ConnectAndRememberUsbMachine(Mvx.IocConstruct<BrainBoard.WolfUsbDevice>(), device => Shire.Android.Usb.FitPro.FitProUsbConsoleFactory.Create(device,
+                    Mvx.Resolve<Shire.Core.FitPro.FenreVioProEventHandler>(), Mvx.Resolve<Shire.Core.Services.Fatality.IFatalityService>(), Mvx.Resolve<fenreVio.Logger.Files.ILogFileService>()));
             Log.Trace(Tag, "Platform setup complete");
         }
 
@@ -119,6 +124,7 @@ namespace Wolf.Android
             if (Mvx.Resolve<IDeviceInformation>().IsBuiltIn)
             {
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, BleRadioStatusService>();
+                Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Usb.Android.Permissions.IUsbPermissionService, Pelrenia.Usb.Android.Permissions.UsbPermissionService>();
                 // the console's system installs a built-in's updates (the BLE ones are the core's, for the others)
                 Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ICheckUpdateService, CheckUpdateEruService>();
                 Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ILaunchUpdate, LaunchEruUpdateService>();

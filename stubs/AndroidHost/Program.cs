@@ -11,7 +11,8 @@
 //   quit              the process ends (as Android ends an app's process)
 // Options (the app's stored data on a device, set before the start): --api URL (LocalSettings EnvironmentToUse =
 // Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder),
-// --built-in TYPE (the device is a console's own tablet of that BuiltInType: its device_information preferences).
+// --built-in TYPE (the device is a console's own tablet of that BuiltInType: its device_information preferences),
+// --usb-console HOST:PORT (with --built-in: the console's board on the USB bus, its transfers going to that address).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -49,7 +50,7 @@ namespace AndroidHost
         /// <summary>Runs the app whose Android layer is that assembly.</summary>
         public static int Run(string[] args, Assembly app)
         {
-            string flags = null, data = null, builtIn = null;
+            string flags = null, data = null, builtIn = null, usbConsole = null;
             for (var i = 0; i < args.Length; i++)
             {
                 string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException(args[i] + " needs a value");
@@ -59,8 +60,9 @@ namespace AndroidHost
                     case "--flags": flags = Path.GetFullPath(Next()); break;
                     case "--data": data = Path.GetFullPath(Next()); break;
                     case "--built-in": builtIn = Next(); break;
+                    case "--usb-console": usbConsole = Next(); break;
                     default:
-                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE]");
+                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE [--usb-console HOST:PORT]]");
                         return 2;
                 }
             }
@@ -90,6 +92,13 @@ namespace AndroidHost
             // a built-in console's own system app, which the app calls over IPC
             if (builtIn != null)
                 Eru.Install();
+            // the built-in's board on its USB bus (vendor 0x213C, product 2), its transfers going to the console at that
+            // address; the system's permission dialog is answered OK
+            if (builtIn != null && usbConsole != null)
+            {
+                HostEnvironment.AttachUsbDevice(0x213C, 2, () => new System.Net.Sockets.TcpClient(usbConsole.Split(':')[0], int.Parse(usbConsole.Split(':')[1])).GetStream());
+                HostEnvironment.UsbPermissionHandler = device => { Say($"USB permission for {device.DeviceName} ({device.VendorId:X4}:{device.ProductId:X4}): OK"); return true; };
+            }
 
             var here = AppContext.BaseDirectory;
             ReadManifest(Path.Combine(here, "AndroidManifest.xml"));

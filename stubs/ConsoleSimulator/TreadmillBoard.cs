@@ -1,7 +1,8 @@
 // Stand-in for a treadmill's console board (no hardware here): keeps a table of field values,
 // answers the FitPro1 start-up commands, applies writes, answers reads from its table, and moves
 // its values as a running belt would. Speaks the virtual-console TCP framing: every frame is
-// BE CE <len> <payload>, a message goes as an FE 02 <len> <count> packet and 20-byte packets.
+// BE CE <len> <payload>, a message goes as an FE 02 <len> <count> packet and 20-byte packets; a client whose
+// first byte is not BE is a built-in's USB link (the host's USB bus): raw command frames in, raw replies out.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -258,7 +259,12 @@ namespace ConsoleSimulator
                     while (!stop.IsCancellationRequested)
                     {
                         await stream.ReadExactlyAsync(header, stop.Token);
-                        if (header[0] != 0xBE || header[1] != 0xCE)
+                        if (header[0] != 0xBE)
+                        {
+                            await ServeUsb(stream, header);
+                            return;
+                        }
+                        if (header[1] != 0xCE)
                             return;
 
                         var payload = new byte[header[2]];
@@ -290,6 +296,32 @@ namespace ConsoleSimulator
                 {
                     // The client went away.
                 }
+            }
+        }
+
+        /// <summary>
+        /// The USB format: each command is its raw frame [Device, Len, CmdId, ..., checksum] (begun by the bytes
+        /// already read), each reply the raw frame, one transfer.
+        /// </summary>
+        private async Task ServeUsb(NetworkStream stream, byte[] begun)
+        {
+            var pending = new List<byte>(begun);
+            while (!stop.IsCancellationRequested)
+            {
+                while (pending.Count < 2 || pending.Count < pending[1])
+                {
+                    var more = new byte[64];
+                    var count = await stream.ReadAsync(more, stop.Token);
+                    if (count == 0)
+                        return;
+                    pending.AddRange(more.Take(count));
+                }
+
+                var length = Math.Max((int) pending[1], 2);
+                var reply = Faulted ? null : Handle(pending.Take(length).ToArray());
+                pending.RemoveRange(0, length);
+                if (reply != null)
+                    await stream.WriteAsync(reply, stop.Token);
             }
         }
 

@@ -1,9 +1,10 @@
 // Stand-in for the device APIs (Mono.Android): Bluetooth, Wi-Fi, network state, audio, USB, power. There is
-// no radio, USB bus or audio hardware here: an adapter is present but off, no device is bonded or found,
-// no USB device is attached, audio focus is granted and volumes are kept; the network is reported
+// no radio or audio hardware here: an adapter is present but off, no device is bonded or found,
+// the USB bus holds only what the host attaches (HostEnvironment.AttachUsbDevice), audio focus is granted and volumes are kept; the network is reported
 // connected (the machine's own). These are quiet stand-ins, so the app's code runs past them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Runtime;
 
@@ -598,53 +599,157 @@ namespace Android.Media
 
 namespace Android.Hardware.Usb
 {
+	/// <summary>A device on the USB bus (HostEnvironment.AttachUsbDevice): one interface with a bulk in and a bulk out endpoint.</summary>
 	[Register ("android/hardware/usb/UsbDevice", DoNotGenerateAcw = true)]
 	public partial class UsbDevice : Java.Lang.Object, Android.OS.IParcelable
 	{
+		readonly UsbInterface usbInterface;
+
 		internal UsbDevice () { }
-		public virtual string DeviceName => null;
-		public virtual int DeviceId => 0;
-		public virtual int VendorId => 0;
-		public virtual int ProductId => 0;
-		public virtual int InterfaceCount => 0;
-		public virtual UsbInterface GetInterface (int index) => null;
+
+		internal UsbDevice (string name, int id, int vendorId, int productId, Func<System.IO.Stream> open)
+		{
+			DeviceName = name;
+			DeviceId = id;
+			VendorId = vendorId;
+			ProductId = productId;
+			Open = open;
+			usbInterface = new UsbInterface ();
+		}
+
+		/// <summary>The link to the device's own end (its transfers), opened by OpenDevice.</summary>
+		internal Func<System.IO.Stream> Open { get; }
+		internal bool Permitted { get; set; }
+
+		public virtual string DeviceName { get; }
+		public virtual int DeviceId { get; }
+		public virtual int VendorId { get; }
+		public virtual int ProductId { get; }
+		public virtual int InterfaceCount => usbInterface == null ? 0 : 1;
+		public virtual UsbInterface GetInterface (int index) => index == 0 ? usbInterface : null;
 	}
 
 	[Register ("android/hardware/usb/UsbInterface", DoNotGenerateAcw = true)]
 	public partial class UsbInterface : Java.Lang.Object
 	{
+		readonly UsbEndpoint [] endpoints = { new UsbEndpoint (UsbAddressing.In), new UsbEndpoint (UsbAddressing.Out) };
+
 		internal UsbInterface () { }
+
+		public virtual int EndpointCount => endpoints.Length;
+		public virtual UsbEndpoint GetEndpoint (int index) => index >= 0 && index < endpoints.Length ? endpoints [index] : null;
 	}
 
 	[Register ("android/hardware/usb/UsbEndpoint", DoNotGenerateAcw = true)]
 	public partial class UsbEndpoint : Java.Lang.Object
 	{
 		internal UsbEndpoint () { }
+		internal UsbEndpoint (UsbAddressing direction) { Direction = direction; }
+
+		public virtual UsbAddressing Direction { get; } = UsbAddressing.Out;
+		public virtual int MaxPacketSize => 64;
 	}
 
+	/// <summary>An opened device: bulk transfers out are written to its link, transfers in take what it sent (each read
+	/// of the link one transfer, as the device's packets), waiting up to the timeout (-1 when nothing came).</summary>
 	[Register ("android/hardware/usb/UsbDeviceConnection", DoNotGenerateAcw = true)]
 	public partial class UsbDeviceConnection : Java.Lang.Object
 	{
+		readonly System.IO.Stream link;
+		readonly System.Collections.Concurrent.BlockingCollection<byte []> received = new System.Collections.Concurrent.BlockingCollection<byte []> ();
+
 		internal UsbDeviceConnection () { }
-		public virtual bool ClaimInterface (UsbInterface intf, bool force) => false;
-		public virtual bool ReleaseInterface (UsbInterface intf) => false;
-		public virtual void Close () { }
+
+		internal UsbDeviceConnection (System.IO.Stream link)
+		{
+			this.link = link;
+			new System.Threading.Thread (() => {
+				var buffer = new byte [64];
+				try {
+					int count;
+					while ((count = link.Read (buffer, 0, buffer.Length)) > 0)
+						received.Add (buffer.Take (count).ToArray ());
+				} catch (Exception) {
+					// the link was closed
+				}
+			}) { IsBackground = true, Name = "usb in" }.Start ();
+		}
+
+		public virtual bool ClaimInterface (UsbInterface intf, bool force) => link != null && intf != null;
+		public virtual bool ReleaseInterface (UsbInterface intf) => link != null;
+		public virtual void Close () => link?.Dispose ();
+
+		public virtual int BulkTransfer (UsbEndpoint endpoint, byte [] buffer, int length, int timeout)
+		{
+			try {
+				if (link == null || endpoint == null)
+					return -1;
+				if (endpoint.Direction == UsbAddressing.Out) {
+					link.Write (buffer, 0, length);
+					return length;
+				}
+				if (!received.TryTake (out var packet, timeout <= 0 ? -1 : timeout))
+					return -1;
+				var count = Math.Min (length, packet.Length);
+				Array.Copy (packet, buffer, count);
+				return count;
+			} catch (Exception) {
+				return -1;
+			}
+		}
 	}
 
-	/// <summary>The USB bus: nothing is attached here.</summary>
+	/// <summary>The USB bus: the devices the host attached; access to one is asked of the user (the system's dialog,
+	/// HostEnvironment.UsbPermissionHandler), whose answer goes to the app as the broadcast it gave.</summary>
 	[Register ("android/hardware/usb/UsbManager", DoNotGenerateAcw = true)]
 	public partial class UsbManager : Java.Lang.Object
 	{
 		public const string ActionUsbDeviceAttached = "android.hardware.usb.action.USB_DEVICE_ATTACHED";
 		public const string ActionUsbDeviceDetached = "android.hardware.usb.action.USB_DEVICE_DETACHED";
 		public const string ExtraDevice = "device";
+		public const string ExtraPermissionGranted = "permission";
+
+		internal static readonly List<UsbDevice> attached = new List<UsbDevice> ();
 
 		internal UsbManager () { }
 
-		public virtual IDictionary<string, UsbDevice> DeviceList => new Dictionary<string, UsbDevice> ();
-		public virtual bool HasPermission (UsbDevice device) => false;
-		public virtual void RequestPermission (UsbDevice device, Android.App.PendingIntent pi) { }
-		public virtual UsbDeviceConnection OpenDevice (UsbDevice device) => null;
+		public virtual IDictionary<string, UsbDevice> DeviceList {
+			get { lock (attached) return attached.ToDictionary (d => d.DeviceName); }
+		}
+
+		public virtual bool HasPermission (UsbDevice device) => device?.Permitted == true;
+
+		public virtual void RequestPermission (UsbDevice device, Android.App.PendingIntent pi)
+		{
+			if (device == null)
+				return;
+			device.Permitted = device.Permitted || Android.Runtime.HostEnvironment.UsbPermissionHandler?.Invoke (device) == true;
+			if (pi?.Intent != null)
+				Android.Content.ContextWrapper.Broadcast (Android.App.Application.Context, pi.Intent.PutExtra (ExtraDevice, device).PutExtra (ExtraPermissionGranted, device.Permitted));
+		}
+
+		public virtual UsbDeviceConnection OpenDevice (UsbDevice device) =>
+			device?.Permitted == true && device.Open != null ? new UsbDeviceConnection (device.Open ()) : null;
+	}
+}
+
+namespace Android.Runtime
+{
+	public static partial class HostEnvironment
+	{
+		/// <summary>Asked when the app requests access to a USB device (the system's dialog): true grants it; none, refused.</summary>
+		public static Func<Android.Hardware.Usb.UsbDevice, bool> UsbPermissionHandler { get; set; }
+
+		/// <summary>A device plugged into the USB bus before the app starts; open makes the link its transfers go over.</summary>
+		public static Android.Hardware.Usb.UsbDevice AttachUsbDevice (int vendorId, int productId, Func<System.IO.Stream> open)
+		{
+			lock (Android.Hardware.Usb.UsbManager.attached) {
+				var id = 1001 + Android.Hardware.Usb.UsbManager.attached.Count;
+				var device = new Android.Hardware.Usb.UsbDevice ($"/dev/bus/usb/001/{id - 1000:000}", id, vendorId, productId, open);
+				Android.Hardware.Usb.UsbManager.attached.Add (device);
+				return device;
+			}
+		}
 	}
 }
 
