@@ -1,11 +1,13 @@
 using System;
+using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
 
 namespace AndroidHost.Tests
 {
     /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
-    /// e-mail and password against the API stand-in), then job 14's lock PIN from the built-in's settings.</summary>
+    /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info), then
+    /// job 14's lock PIN from the built-in's settings.</summary>
     public class BuiltInTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -19,7 +21,9 @@ namespace AndroidHost.Tests
         public void OnABuiltInTheRightPasswordOpensTheDashboardAndOnlyTheRightLockPinOpensItsChange()
         {
             const string key = "click ev_profile_lock_pin_keyboard_";
-            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "wait 3",
                 "text input_email owner@example.com", "click register_button", "wait 3",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
@@ -28,7 +32,8 @@ namespace AndroidHost.Tests
                 // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) runs to the radio; back closes it
                 "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 3", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
-                "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
+                "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_uiInfoItem", "wait 2",
+                "screen", "back", "wait 1", "back", "wait 1", "click cell_text=Lock PIN", "wait 2",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm",
                 key + "5", key + "6", key + "7", key + "8", "click ev_profile_lock_pin_button_confirm", "wait 1",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm", "wait 2",
@@ -52,6 +57,11 @@ namespace AndroidHost.Tests
             var picker = output.IndexOf("Showing dialog Wolf.Core.ViewModels.BluetoothDevicePicker.BluetoothDevicePickerViewModel", StringComparison.Ordinal);
             Assert.True(picker > 0 && output.IndexOf("[Trace:Ble] RequestEnableBluetooth called", picker, StringComparison.Ordinal) > 0,
                 "the Bluetooth picker did not run to the radio");
+            // the board on USB: access granted at the start, its serial and part number in Machine Info
+            Assert.Contains("host: USB permission for /dev/bus/usb/001/001 (213C:0002): OK", output);
+            var machine = output.IndexOf("activity Wolf.Android.Views.Settings.MachineInfoView", StringComparison.Ordinal);
+            Assert.True(machine > 0 && output.IndexOf($"\"{TreadmillBoard.BrainboardSerial}\"", machine, StringComparison.Ordinal) > 0
+                        && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");
             Assert.DoesNotContain("the app crashed", output);
         }
     }
