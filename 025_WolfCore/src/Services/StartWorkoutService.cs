@@ -238,17 +238,21 @@ namespace Wolf.Core.Services
             return false;
         }
        
-        public Task<bool> DoStartWorkout(Workout workout, WorkoutRunnerContext context,
+        public async Task<bool> DoStartWorkout(Workout workout, WorkoutRunnerContext context,
             Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady,
             AnalyticsSource analyticsSource = null, string programId = null, string challengeId = null)
         {
             if (workout == null)
             {
                 whenPrepareWorkoutFailed.OnNext(null);
-                return Task.FromResult(false);
+                return false;
             }
 
-            return DoStartWorkoutFromId(workout.Id, waitForConsoleReady, analyticsSource);
+            // the workout given (a retail demo's own, from its files) is where the preparing screen's Workout.Get looks
+            // first: the API's cache under its id
+            if (Mvx.TryResolve(out fenreVio.Api.IFenrevioApiService api) && api.Cache != null)
+                await Akavache.BlobCacheExtensions.InsertObject(api.Cache, workout.Id, workout, DateTimeOffset.Now.AddDays(1));
+            return await DoStartWorkoutFromId(workout.Id, waitForConsoleReady, analyticsSource);
         }
 
         public async Task<bool> StartCyclicalManualWorkout(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource)
