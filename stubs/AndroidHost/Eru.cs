@@ -2,9 +2,11 @@
 // the console bind to (action com.fenrevio.eru.IpcService) and call over IPC, one message each (the call as JSON
 // under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
-// brightness; any other call gets an error, as a method the system lacks.
+// brightness; any other call gets an error, as a method the system lacks. The system calls the app's own IPC service
+// too (CallApp: the host's "ipc NAME [DATA]").
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Content;
 using Android.Content.PM;
@@ -37,6 +39,40 @@ namespace AndroidHost
                 new Handler(Looper.MainLooper).Post(() => connection.OnServiceConnected(intent.Component, binder));
                 return true;
             };
+        }
+
+        static Messenger app;
+        static int callId;
+
+        /// <summary>A call of the system's to the app's own IPC service (the exported service taking
+        /// com.fenrevio.standalone.IpcService), bound once; its answer is shown as a host line.</summary>
+        public static void CallApp(string name, string data)
+        {
+            if (app == null)
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
+                    .FirstOrDefault(t => typeof(Android.App.Service).IsAssignableFrom(t) && !t.IsAbstract && t.GetCustomAttributes(typeof(Android.App.IntentFilterAttribute), false)
+                        .Cast<Android.App.IntentFilterAttribute>().Any(f => f.Actions.Contains("com.fenrevio.standalone.IpcService")));
+                if (type == null)
+                {
+                    Program.Say("ipc: the app has no IPC service");
+                    return;
+                }
+                var service = (Android.App.Service)Activator.CreateInstance(type);
+                service.OnCreate();
+                app = new Messenger(service.OnBind(new Intent("com.fenrevio.standalone.IpcService")));
+            }
+            var message = Message.Obtain();
+            message.Data.PutString("IpcDataKey", new JsonObject { ["Id"] = ++callId, ["Name"] = name, ["Data"] = data }.ToJsonString());
+            message.ReplyTo = new Messenger(new Answer());
+            app.Send(message);
+        }
+
+        sealed class Answer : Handler
+        {
+            public Answer() : base(Looper.MainLooper) { }
+
+            public override void HandleMessage(Message msg) => Program.Say("ipc answer " + msg.Data.GetString("IpcDataKey"));
         }
 
         sealed class Service : Handler

@@ -8,6 +8,7 @@
 //   js JSON           a message from the page in the web view shown, through the JavaScript interface the app added
 //   signin EMAIL PASSWORD   what the sign-in page does: a password token from the API, then its SetAuthCredentials message
 //   wait SECONDS      the main loop runs that long
+//   ipc NAME [DATA]   (a built-in) the console's system app calls the app's IPC service
 //   quit              the process ends (as Android ends an app's process)
 // Options (the app's stored data on a device, set before the start): --api URL (LocalSettings EnvironmentToUse =
 // Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder),
@@ -332,6 +333,13 @@ namespace AndroidHost
                     else
                         Say("wait SECONDS");
                     break;
+                case "ipc":
+                {
+                    // the console's system app calls the app's IPC service: ipc NAME [DATA]
+                    var split = rest.Split(new[] { ' ' }, 2);
+                    Eru.CallApp(split[0], split.Length > 1 ? split[1] : null);
+                    break;
+                }
                 case "throw":
                     // an exception out of the app's main loop, as a failing screen's code throws one (a crash to make)
                     throw new InvalidOperationException(rest.Length > 0 ? rest : "thrown on the main loop");
