@@ -274,6 +274,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsCalculationService, Services.UploadWorkoutLogs.InWorkout.StatsCalculationService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.UploadWorkoutLogs.InWorkout.IStatsToActivityLogTranslator, Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator>();
             Mvx.LazyConstructAndRegisterSingleton<Services.PostWorkout.IActivityLogRepository, Services.PostWorkout.ActivityLogRepository>();
+            Mvx.RegisterType<Services.UploadWorkoutLogs.InWorkout.IInWorkoutLogUploadInteractor, Services.UploadWorkoutLogs.InWorkout.InWorkoutLogUploadInteractor>();
             Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitorResolver, FailedUploadMonitorResolver>();
             Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitor>(() => Mvx.Resolve<IFailedUploadMonitorResolver>().WolfGenerated);
             Mvx.LazyConstructAndRegisterSingleton<IRecentActivityLogMonitor, RecentActivityLogMonitor>();

@@ -8,7 +8,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 8 through the host: a manual workout from the dashboard on the console simulator, its live values on the
-    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted.</summary>
+    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating.</summary>
     public class WorkoutTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -57,10 +57,10 @@ namespace AndroidHost.Tests
                 board.Input("stop");
                 Thread.Sleep(4000);
                 board.Input("stop");
-                // a tablet's log screen after a workout whose upload has no result yet: the log screen's override opens the
-                // no-wifi log screen, which saves the log as the log screen does
-                host.WaitFor("host: start Wolf.Android.Views.LogScreen.NoWifiLogScreenView");
-                host.Send("wait 8", "screen", "quit");
+                // the log is uploaded as the workout ends; the log screen opens with its upload result (the tablet's override
+                // keeps the log screen then), and the page's rating goes to the log's workout
+                host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
+                host.Send("wait 8", "js {\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"4\"}", "wait 3", "screen", "quit");
                 var output = host.End();
 
                 // the in-workout screen: speed and incline on its sliders, time, distance and calories on its flippers
@@ -71,7 +71,7 @@ namespace AndroidHost.Tests
                 // the tap's pause screen, its audio button hidden
                 Assert.Matches("\n  pause_container  ConstraintLayout  shown\n(    .*\n)*    audioSettingsButton  MaterialButton  hidden  \"AUDIO\"", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
-                Assert.Contains("activity Wolf.Android.Views.LogScreen.NoWifiLogScreenView", output);
+                Assert.Contains("activity Wolf.Android.Views.LogScreen.LogScreenView", output);
                 Assert.DoesNotContain("WORKOUT NOT SAVED", output);
                 Assert.DoesNotContain("the app crashed", output);
                 lock (api.Store.Gate)
@@ -79,6 +79,7 @@ namespace AndroidHost.Tests
                     var log = Assert.Single(api.Store.ActivityLogs, l => ((string)l["workout_id"])?.StartsWith("w-log-") == true);
                     Assert.Equal("u1", (string)log["user_id"]);
                     Assert.True((long)log["duration"] >= 60000);
+                    Assert.Equal(4, (int)api.Store.WorkoutWithRatings(api.Store.Workout((string)log["workout_id"]), "u1")["ratings"]["current_user"]);
                 }
             }
             finally

@@ -43,10 +43,13 @@ using Wolf.Core.Ble.ConnectedBluetoothAccessories;
 using Wolf.Core.ViewModels.InWorkout.Notifications;
 using Wolf.Core.ViewModels.InWorkout.Widgets;
 using ConsoleState = Pelrenia.Core.Console.ConsoleState;
+using Wolf.Core.Services.UploadWorkoutLogs;
+using Wolf.Core.Services.UploadWorkoutLogs.InWorkout;
+using Wolf.Core.Source.Services.InWorkout;
 
 namespace Wolf.Core.ViewModels.InWorkout
 {
-    public partial class InWorkoutViewModel : BaseViewModel, ISingletonScreen
+    public partial class InWorkoutViewModel : BaseViewModel, ISingletonScreen, ILogScreenNavigator, IInWorkoutUploadViewPresenter
     {
         protected int BleReconnectTimeoutSeconds = 600;
         private CancellationTokenSource reconnectCountdownCTS;
@@ -1133,35 +1136,42 @@ namespace Wolf.Core.ViewModels.InWorkout
             }
             else
             {
-                var navRequest = ShireViewParams.AnimateTransition(false
-                ).AnimateClose(false);
-                navRequest = ShireViewParams.ClearStackToRequested().AppendOrUpdate(navRequest);
-
-                // If the log screen cannot be shown, the user confirms a connection error and is
-                // sent to the dashboard. Completion analytics are skipped in that case.
-                if (!ShowLogScreen(new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true }, navRequest))
+                // The log is uploaded first (the screen shows its uploading animation meanwhile). The
+                // interactor then opens the log screen with the upload's result, which the log
+                // screen's override reads, through ShowLogScreen below, and counts the completed
+                // workout; or it shows why the log was not saved, and this screen stays under that
+                // dialog until the user confirms it.
+                var uploadInteractor = Mvx.Resolve<IInWorkoutLogUploadInteractor>();
+                uploadInteractor.Initialize(this);
+                if (await uploadInteractor.UploadAndNavigateAway(this, showError) != UploadResult.Success)
                 {
-                    this.ShowSimpleConfirmationDialog(AppStrings.not_connected, AppStrings.internet_connection_error_post_workout,
-                        (Action)(() =>
-                        {
-                            this.NavigateToDashboardViewModel();
-                            this.DoClose();
-                        }),
-                        confirmButtonText: AppStrings.ok.ToUpper());
                     return;
-                }
-
-                if (!showError && this.analytics != null)
-                {
-                    if (this.localSettings?.WorkoutContainer?.Workout != null)
-                    {
-                        await analytics.CompletedWorkout(this.localSettings.WorkoutContainer.Workout);
-                    }
                 }
             }
 
             // The error flag is only ever raised here, never cleared.
             this.ErrorRunningWorkout.Value |= showError;
+            this.DoClose();
+        }
+
+        /// <summary>
+        /// The log upload's way to the log screen. If it cannot be shown, the user confirms a
+        /// connection error and is sent to the dashboard.
+        /// </summary>
+        bool ILogScreenNavigator.ShowLogScreen(object parameterValuesObject, IMvxBundle presentationBundle)
+        {
+            if (!ShowLogScreen(parameterValuesObject, presentationBundle))
+            {
+                this.ShowSimpleConfirmationDialog(AppStrings.not_connected, AppStrings.internet_connection_error_post_workout,
+                    (Action)FinishAndNavigateAway, confirmButtonText: AppStrings.ok.ToUpper());
+                return false;
+            }
+            return true;
+        }
+
+        public void FinishAndNavigateAway()
+        {
+            this.NavigateToDashboardViewModel();
             this.DoClose();
         }
 
