@@ -247,7 +247,7 @@ namespace AndroidHost
             var parts = command.Split(new[] { ' ' }, 2);
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
             // the user's touch on the screen (or a key), which the system keeps
-            if (parts[0] == "click" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
+            if (parts[0] == "click" || parts[0] == "touch" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
                 Eru.LastTouch = DateTime.Now;
             switch (parts[0])
             {
@@ -285,6 +285,22 @@ namespace AndroidHost
                                 Say($"click: neither {rest} nor a view around it takes a click");
                                 break;
                             }
+                    break;
+                }
+                case "touch":
+                {
+                    // "touch ID X Y": a finger put down and lifted at (X, Y) pixels in the view (e.g. a map's point)
+                    var split = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    string problem = null;
+                    var view = split.Length == 3 ? Screen.Find(manager.Top, split[0], out problem) : null;
+                    var number = System.Globalization.CultureInfo.InvariantCulture;
+                    if (split.Length != 3 || !float.TryParse(split[1], number, out var x) || !float.TryParse(split[2], number, out var y))
+                        Say("touch ID X Y");
+                    else if (view == null)
+                        Say("touch: " + problem);
+                    else
+                        foreach (var action in new[] { Android.Views.MotionEventActions.Down, Android.Views.MotionEventActions.Up })
+                            view.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, action, x, y, 0));
                     break;
                 }
                 case "text":

@@ -47,6 +47,7 @@ namespace ApiServer
             var app = builder.Build();
             app.UseRequestDecompression();
             Routes.Map(app, store);
+            Maps.Map(app, store);
             return app;
         }
 

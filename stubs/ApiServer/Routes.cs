@@ -311,6 +311,25 @@ namespace ApiServer
                 return Results.Json(found);
             });
 
+            // A workout the user made (a drawn route), kept under a new id while the server runs.
+            app.MapPost("/lycan/v1/workouts", async (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var workout = await Body(req);
+                if (workout == null || workout["controls"] is not JsonArray { Count: > 0 })
+                    return Error(422, "invalid_workout", "a workout needs its controls");
+                lock (store.Gate)
+                {
+                    workout["id"] = $"w-user-{store.Seed["workouts"].AsArray().Count + 1}";
+                    workout["user_id"] = (string)user["id"];
+                    store.Seed["workouts"].AsArray().Add(workout);
+                }
+                Console.WriteLine($"workouts: {(string)user["id"]} created {(string)workout["id"]} \"{(string)workout["title"]}\" ({workout["controls"].AsArray().Count} controls)");
+                return Results.Json(workout);
+            });
+
             app.MapGet("/lycan/v1/workouts/{id}", (string id, HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))

@@ -1,7 +1,9 @@
 // Stand-in for the Mapbox Maps SDK for Android (Xamarin binding: Mapbox.Maps, Mapbox.Annotations, Mapbox.Camera,
-// Mapbox.Geometry). No map engine here: a map view never loads its map (GetMapAsync does not complete). The
-// value types (LatLng, bounds, camera updates, marker and line options) keep what they are given; a map, were one
-// made, keeps its style, camera, markers and lines as data.
+// Mapbox.Geometry). No map engine here: nothing is drawn. A map view's map loads on the main loop after it is asked
+// for (GetMapAsync) and keeps its style, camera, markers and lines as data; a tap on the view (a touch down and up)
+// is the map's click at the LatLng under the finger, projected from the camera (Web Mercator, 512-pixel tiles, the
+// camera's target at the view's centre; a view not laid out fills the screen). The value types (LatLng, bounds,
+// camera updates, marker and line options) keep what they are given.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -27,8 +29,22 @@ namespace Mapbox.Maps
 
 		readonly TaskCompletionSource<MapboxMap> map = new TaskCompletionSource<MapboxMap> ();
 
-		/// <summary>The map once it has loaded; with no map engine it never loads.</summary>
-		public Task<MapboxMap> GetMapAsync () => map.Task;
+		/// <summary>The map once it has loaded (on the main loop, after this call).</summary>
+		public Task<MapboxMap> GetMapAsync ()
+		{
+			new Handler (Looper.MainLooper).Post (() => map.TrySetResult (new MapboxMap ()));
+			return map.Task;
+		}
+
+		/// <summary>A tap (down, then up) is the map's click where the finger lifts.</summary>
+		public override bool OnTouchEvent (Android.Views.MotionEvent e)
+		{
+			if (e.ActionMasked == Android.Views.MotionEventActions.Up && map.Task.IsCompleted) {
+				var screen = Resources.DisplayMetrics;
+				map.Task.Result.Click (e.GetX (), e.GetY (), Width > 0 ? Width : screen.WidthPixels, Height > 0 ? Height : screen.HeightPixels);
+			}
+			return true;
+		}
 
 		// the host activity's lifecycle, forwarded to the (absent) map engine
 		public void OnCreate (Bundle savedInstanceState) { }
@@ -76,6 +92,18 @@ namespace Mapbox.Maps
 		public Polyline AddPolyline (PolylineOptions options) => new Polyline (options);
 
 		public void DeselectMarker (Marker marker) { }
+
+		/// <summary>A tap at (x, y) on a view of that size: the LatLng there, from the camera, to the click listener.</summary>
+		internal void Click (float x, float y, int width, int height)
+		{
+			var world = 512 * Math.Pow (2, CameraPosition.Zoom);
+			var target = CameraPosition.Target;
+			var sin = Math.Sin (target.Latitude * Math.PI / 180);
+			var px = (target.Longitude + 180) / 360 * world + (x - width / 2.0);
+			var py = (0.5 - Math.Log ((1 + sin) / (1 - sin)) / (4 * Math.PI)) * world + (y - height / 2.0);
+			var latitude = Math.Atan (Math.Sinh (Math.PI * (1 - 2 * py / world))) * 180 / Math.PI;
+			mapClickListener?.OnMapClick (new LatLng (latitude, px / world * 360 - 180));
+		}
 
 		[Register ("com/mapbox/mapboxsdk/maps/MapboxMap$OnMapClickListener", "", "Mapbox.Maps.MapboxMap/IOnMapClickListenerInvoker")]
 		public partial interface IOnMapClickListener : IJavaObject

@@ -5,7 +5,8 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Jobs 5 and 6 through the host: with the virtual console paired, the dashboard page's messages open
-    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name.</summary>
+    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name; on the
+    /// draw-a-route screen, taps on the map make a route.</summary>
     public class WebMessageTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -28,6 +29,8 @@ namespace AndroidHost.Tests
                 "wait 2", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 12", "click cancel_btn",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
+                "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
+                "touch mapview 1360 140", "wait 3", "screen", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
@@ -38,6 +41,11 @@ namespace AndroidHost.Tests
             // A program: its workouts, from the console's "Hill Program" group.
             Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
             Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);
+            // Draw a route: three taps on the map (about 300-470 m apart, by the landmark's latitude) and the route's
+            // distance and elevation gain, from the maps services' directions and terrain (the API stand-in's seed).
+            Assert.Contains("host: start Wolf.Android.Views.DrawMap.DrawMapView", output);
+            Assert.Matches("distance  FenrevioTextView  shown  \"0\\.[5-9]\"", output);
+            Assert.Matches("verticalGain  FenrevioTextView  shown  \"[1-9][0-9]*\"", output);
             // A live workout's path with live off (its flags have no key): a new dashboard, which opens the public schedule page.
             Assert.Contains("Dashboard is showing an external URL: https://www.fitness-app.example/live-schedule", output);
             Assert.DoesNotContain("the app crashed", output);

@@ -40,6 +40,7 @@ namespace Wolf.Core.Tests
             // what the screen's view does when it is bound
             Mvx.GetSingleton<INotifyChangedRegistrar>().InitializeNotifyChangeCallbacks(drawMap);
             drawMap.IsMetric.Value = true;
+            drawMap.WorkoutSpeed.Value = 9; // the screen's speed (kph), which its start sets from the console type
 
             // One point is no route yet: no distance, nothing to save.
             drawMap.RoutePoints.Value = new List<LatLng> { new LatLng(47.000, 8.000) };
@@ -62,6 +63,9 @@ namespace Wolf.Core.Tests
             Assert.Equal(4, drawMap.RouteElevationPoints.Value.Count);
             var inclines = drawMap.WorkoutControls.Value.Where(c => c.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.INCLINE).ToList();
             Assert.True(inclines.First().Value > 8 && inclines.Last().Value < -8, string.Join(", ", inclines.Select(c => c.Value)));
+            // the workout runs at the screen's speed, and its last incline comes after about 3 km at 2.5 m/s
+            Assert.Equal(2.5, drawMap.WorkoutControls.Value.First().Value, 3);
+            Assert.InRange(inclines.Last().At, 1180, 1212);
         }
 
         /// <summary>The maps service's elevation lookup over a plain terrain: 10 m higher each 0.001 degree north

@@ -791,7 +791,7 @@ namespace Wolf.Core.ViewModels.DrawMap {
                 var currentSpeed = this.IsMetric.Value
                     ? UnitUtil.EnsureMps(SpeedUnit.KMH, WorkoutSpeed.Value)
                     : UnitUtil.EnsureMps(SpeedUnit.MPH, WorkoutSpeed.Value);
-                ElevationGainWorkoutControlResult result = await this.elevationGainWorkoutControlService.CalculateElevationGainAndWorkoutControls(this.RoutePoints.Value.ToList(), this.IsMetric.Value);
+                ElevationGainWorkoutControlResult result = await this.elevationGainWorkoutControlService.CalculateElevationGainAndWorkoutControls(this.RoutePoints.Value.ToList(), this.IsMetric.Value, currentSpeed);
                 // A null result flags an error and leaves the previous controls, gain and chart in
                 // place. The loading flag is cleared either way.
                 this.WorkoutMetricsError.Value = result == null;
