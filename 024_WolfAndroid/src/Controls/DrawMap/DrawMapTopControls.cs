@@ -57,6 +57,10 @@ namespace Wolf.Android.Controls.DrawMap
             closeLoopButton = ToolButton(context, Resource.Drawable.ic_drawmap_close_loop);
             outAndBackButton = ToolButton(context, Resource.Drawable.ic_drawmap_out_and_back);
             clearButton = ToolButton(context, Resource.Drawable.ic_drawmap_clear);
+            undoButton.Id = Resource.Id.drawmap_undo_button;
+            closeLoopButton.Id = Resource.Id.drawmap_close_loop_button;
+            outAndBackButton.Id = Resource.Id.drawmap_out_and_back_button;
+            clearButton.Id = Resource.Id.drawmap_clear_button;
             buttons.AddView(undoButton);
             buttons.AddView(closeLoopButton);
             buttons.AddView(outAndBackButton);
