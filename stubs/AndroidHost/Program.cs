@@ -3,6 +3,7 @@
 // the main loop, and the user at the screen, who types commands, one a line, on standard input:
 //   screen            the top activity, its fragments, the dialogs shown, each view with an id (name, class, shown, text)
 //   click ID          a tap on the view with that id name (PerformClick)
+//   swipe ID left|right|up|down   a finger swiped over that view (its touch events: down, moves, up)
 //   text ID VALUE     typing VALUE into the EditText with that id name (its text-changed events run)
 //   back              the Back key (the top dialog, else the top activity's OnBackPressed)
 //   js JSON           a message from the page in the web view shown, through the JavaScript interface the app added
@@ -247,7 +248,7 @@ namespace AndroidHost
             var parts = command.Split(new[] { ' ' }, 2);
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
             // the user's touch on the screen (or a key), which the system keeps
-            if (parts[0] == "click" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
+            if (parts[0] == "click" || parts[0] == "swipe" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
                 Eru.LastTouch = DateTime.Now;
             switch (parts[0])
             {
@@ -285,6 +286,20 @@ namespace AndroidHost
                                 Say($"click: neither {rest} nor a view around it takes a click");
                                 break;
                             }
+                    break;
+                }
+                case "swipe":
+                {
+                    var split = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    string problem = null;
+                    var view = split.Length == 2 ? Screen.Find(manager.Top, split[0], out problem) : null;
+                    var way = Array.IndexOf(new[] { "left", "right", "up", "down" }, split.Length == 2 ? split[1] : "");
+                    if (way < 0)
+                        Say("swipe ID left|right|up|down");
+                    else if (view == null)
+                        Say("swipe: " + problem);
+                    else
+                        Swipe(view, way < 2 ? (way == 0 ? -300 : 300) : 0, way < 2 ? 0 : (way == 2 ? -300 : 300));
                     break;
                 }
                 case "text":
@@ -327,7 +342,7 @@ namespace AndroidHost
                     // an exception out of the app's main loop, as a failing screen's code throws one (a crash to make)
                     throw new InvalidOperationException(rest.Length > 0 ? rest : "thrown on the main loop");
                 default:
-                    Say($"unknown command {parts[0]} (screen, click ID, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
+                    Say($"unknown command {parts[0]} (screen, click ID, swipe ID left|right|up|down, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
                     break;
             }
         }
@@ -368,6 +383,39 @@ namespace AndroidHost
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// A swipe on the view, as the touch screen reports it: a finger down at the view's place, moved (dx, dy)
+        /// pixels in 100 ms, lifted. Each event goes the way Android sends it: the view groups around it, outermost
+        /// first, and the view itself if it is one, may intercept the gesture (OnInterceptTouchEvent); the one that
+        /// does takes the rest of it (the view hears that event as a cancel); until then the view takes each event
+        /// (its touch listener, then OnTouchEvent).
+        /// </summary>
+        static void Swipe(Android.Views.View view, float dx, float dy)
+        {
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            var (x, y) = (location[0] + view.Width / 2f, location[1] + view.Height / 2f);
+            var around = new List<Android.Views.View>();
+            for (var v = view as Android.Views.ViewGroup ?? view.Parent as Android.Views.View; v != null; v = v.Parent as Android.Views.View)
+                around.Insert(0, v);
+            Android.Views.View taker = null;
+            var downTime = Android.OS.SystemClock.UptimeMillis();
+            for (var step = 0; step <= 6; step++)
+            {
+                var action = step == 0 ? Android.Views.MotionEventActions.Down : step == 6 ? Android.Views.MotionEventActions.Up : Android.Views.MotionEventActions.Move;
+                var part = Math.Min(step, 5) / 5f;
+                var e = Android.Views.MotionEvent.Obtain(downTime, downTime + step * 20, action, x + dx * part, y + dy * part, 0);
+                if (taker == null && (taker = around.FirstOrDefault(v => v.OnInterceptTouchEvent(e))) != null && taker != view && step > 0)
+                {
+                    var cancel = Android.Views.MotionEvent.Obtain(e);
+                    cancel.Action = Android.Views.MotionEventActions.Cancel;
+                    view.DispatchTouchEvent(cancel);
+                    continue;
+                }
+                (taker ?? view).DispatchTouchEvent(e);
+            }
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for AndroidX ViewPager (Xamarin.AndroidX.ViewPager): ViewPager and PagerAdapter. No screen here:
 // the pager holds the pages its adapter makes for the current item and the one on each side, and changing
-// the current item raises PageSelected.
+// the current item raises PageSelected; a sideways drag (touch events) moves it one page.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -54,6 +54,53 @@ namespace AndroidX.ViewPager.Widget
 			foreach (var listener in pageChangeListeners.ToArray ())
 				listener.OnPageSelected (item);
 			PageSelected?.Invoke (this, new PageSelectedEventArgs (item));
+		}
+
+		// ---- the drag: a finger moved sideways past the touch slop drags the pages; lifted past the fling
+		// distance (25 dp; a dp is a pixel here), the pager settles on the next page that way, if it can scroll there
+
+		const int FlingDistance = 25;
+		float downX, downY;
+		bool dragging;
+
+		public override bool CanScrollHorizontally (int direction)
+			=> adapter != null && (direction < 0 ? currentItem > 0 : direction > 0 && currentItem < adapter.Count - 1);
+
+		/// <summary>Takes the gesture from the pages once the finger moves sideways more than it moves up or down.</summary>
+		public override bool OnInterceptTouchEvent (MotionEvent ev)
+		{
+			if (ev.ActionMasked == MotionEventActions.Down)
+				(downX, downY, dragging) = (ev.GetX (), ev.GetY (), false);
+			else if (ev.ActionMasked == MotionEventActions.Move) {
+				var (dx, dy) = (Math.Abs (ev.GetX () - downX), Math.Abs (ev.GetY () - downY));
+				dragging |= dx > ViewConfiguration.Get (Context).ScaledTouchSlop && dx * 0.5f > dy;
+			}
+			return dragging;
+		}
+
+		public override bool OnTouchEvent (MotionEvent ev)
+		{
+			if (adapter == null || adapter.Count == 0)
+				return false;
+			switch (ev.ActionMasked) {
+			case MotionEventActions.Down:
+				(downX, downY, dragging) = (ev.GetX (), ev.GetY (), false);
+				break;
+			case MotionEventActions.Move:
+				dragging |= Math.Abs (ev.GetX () - downX) > ViewConfiguration.Get (Context).ScaledTouchSlop;
+				break;
+			case MotionEventActions.Up:
+				var dragged = ev.GetX () - downX;
+				var direction = dragged < 0 ? 1 : -1;
+				if (dragging && Math.Abs (dragged) > FlingDistance && CanScrollHorizontally (direction))
+					SetCurrentItem (currentItem + direction, true);
+				dragging = false;
+				break;
+			case MotionEventActions.Cancel:
+				dragging = false;
+				break;
+			}
+			return true;
 		}
 
 		readonly List<IOnPageChangeListener> pageChangeListeners = new List<IOnPageChangeListener> ();

@@ -27,12 +27,45 @@ namespace Android.Views
 		public GestureDetector (Context context, IOnGestureListener listener, Handler handler) : this (listener) { }
 
 
-		/// <summary>A down then up counts as a single tap; other motions are not recognised here.</summary>
+		MotionEvent down;
+		float lastX, lastY;
+		bool scrolling;
+
+		/// <summary>
+		/// A down then up within the touch slop is a single tap; a move past the slop scrolls (the distance since the
+		/// last move), and its up is a fling when the finger's speed is past the minimum fling velocity (pixels a second).
+		/// </summary>
 		public virtual bool OnTouchEvent (MotionEvent ev)
 		{
 			switch (ev.ActionMasked) {
-			case MotionEventActions.Down: return listener.OnDown (ev);
-			case MotionEventActions.Up: return listener.OnSingleTapUp (ev);
+			case MotionEventActions.Down:
+				down = MotionEvent.Obtain (ev);
+				(lastX, lastY, scrolling) = (ev.GetX (), ev.GetY (), false);
+				return listener.OnDown (ev);
+			case MotionEventActions.Move:
+				if (down == null)
+					return false;
+				var slop = ViewConfiguration.Get (null).ScaledTouchSlop;
+				scrolling |= Math.Abs (ev.GetX () - down.GetX ()) > slop || Math.Abs (ev.GetY () - down.GetY ()) > slop;
+				if (!scrolling)
+					return false;
+				var handled = listener.OnScroll (down, ev, lastX - ev.GetX (), lastY - ev.GetY ());
+				(lastX, lastY) = (ev.GetX (), ev.GetY ());
+				return handled;
+			case MotionEventActions.Up:
+				var start = down;
+				down = null;
+				if (start == null)
+					return false;
+				if (!scrolling)
+					return listener.OnSingleTapUp (ev);
+				var seconds = Math.Max (1, ev.EventTime - start.EventTime) / 1000f;
+				var (vx, vy) = ((ev.GetX () - start.GetX ()) / seconds, (ev.GetY () - start.GetY ()) / seconds);
+				return (Math.Abs (vx) > ViewConfiguration.MinimumFlingVelocity || Math.Abs (vy) > ViewConfiguration.MinimumFlingVelocity)
+					&& listener.OnFling (start, ev, vx, vy);
+			case MotionEventActions.Cancel:
+				down = null;
+				return false;
 			default: return false;
 			}
 		}

@@ -290,7 +290,7 @@ namespace Android.Views
 		public virtual View DecorView {
 			get {
 				if (decorView == null) {
-					decorView = new Android.Widget.FrameLayout (Context);
+					decorView = new Android.Widget.FrameLayout (Context) { LayoutParameters = new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent) };
 					contentParent = new Android.Widget.FrameLayout (Context) { Id = Android.Resource.Id.Content };
 					decorView.AddView (contentParent, new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 				}

@@ -166,9 +166,15 @@ namespace Android.Views
 		public virtual int MinimumHeight { get; set; }
 		public virtual int MinimumWidth { get; set; }
 
-		/// <summary>Laid out size and position; nothing is laid out here.</summary>
-		public virtual int Height => 0;
-		public virtual int Width => 0;
+		/// <summary>
+		/// Laid out size and position. Nothing is measured here: a view has the exact size its layout gives it, its
+		/// parent's where it fills it (match_parent; the window's root fills the screen), else none.
+		/// </summary>
+		public virtual int Height => LaidOut (LayoutParameters?.Height, v => v.Height, Resources?.DisplayMetrics?.HeightPixels);
+		public virtual int Width => LaidOut (LayoutParameters?.Width, v => v.Width, Resources?.DisplayMetrics?.WidthPixels);
+
+		int LaidOut (int? size, Func<View, int> parents, int? screen)
+			=> size >= 0 ? size.Value : size != ViewGroup.LayoutParams.MatchParent ? 0 : Parent is View parent ? parents (parent) : screen ?? 0;
 		public virtual int MeasuredHeight => 0;
 		public virtual int MeasuredWidth => 0;
 		public virtual int Left { get; set; }

@@ -62,6 +62,8 @@ namespace Android.Views
 		public static int LongPressTimeout => 500;
 		public static int TapTimeout => 100;
 		public static int DoubleTapTimeout => 300;
+		/// <summary>The speed, in pixels a second, past which a lifted finger flings (50 dp/s).</summary>
+		internal const int MinimumFlingVelocity = 50;
 	}
 }
 

@@ -43,12 +43,13 @@ namespace Android.Views
 	public sealed partial class MotionEvent
 	{
 		MotionEventActions action;
+		long downTime, eventTime;
 
 		/// <summary>A touch event at (x, y).</summary>
-		public static MotionEvent Obtain (MotionEvent other) => new MotionEvent (other.GetX (), other.GetY ()) { action = other.action };
+		public static MotionEvent Obtain (MotionEvent other) => new MotionEvent (other.GetX (), other.GetY ()) { action = other.action, downTime = other.downTime, eventTime = other.eventTime };
 
 		public static MotionEvent Obtain (long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
-			=> new MotionEvent (x, y) { action = action };
+			=> new MotionEvent (x, y) { action = action, downTime = downTime, eventTime = eventTime };
 
 		public MotionEventActions Action { get => action; set => action = value; }
 		public MotionEventActions ActionMasked => action & MotionEventActions.Mask;
@@ -56,7 +57,8 @@ namespace Android.Views
 		public float RawY => GetY ();
 		public float GetX (int pointerIndex) => GetX ();
 		public float GetY (int pointerIndex) => GetY ();
-		public long EventTime => SystemClock.UptimeMillis ();
+		public long EventTime => eventTime;
+		public long DownTime => downTime;
 		public void Recycle () { }
 	}
 
