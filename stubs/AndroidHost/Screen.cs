@@ -84,6 +84,8 @@ namespace AndroidHost
                     return (button.Checked ? "checked " : "unchecked ") + Quote(button.Text);
                 case TextView text:
                     return Quote(text.Text);
+                case AndroidX.ViewPager.Widget.ViewPager pager when pager.Adapter != null:
+                    return $"page {pager.CurrentItem + 1} of {pager.Adapter.Count}";
                 default:
                     return "";
             }

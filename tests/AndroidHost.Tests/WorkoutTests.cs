@@ -52,6 +52,9 @@ namespace AndroidHost.Tests
                 // workout has no audio track, so no audio button (job 12's music controls: a workout with one, w-hill-2)
                 host.Send("click pauseOverlay", "screen");
                 host.WaitFor("Showing PauseResumeScreen from ViewPagerClicked");
+                // the HUD pulled down over the header, then the header swiped on to its next page (the charts)
+                host.Send("wait 8", "swipe viewpager down", "swipe viewpager left", "screen");
+                host.WaitFor("viewpager  ViewPager  shown  page 2 of 2");
                 // a log needs a minute of workout
                 Thread.Sleep(60000);
                 board.Input("stop");
@@ -68,6 +71,8 @@ namespace AndroidHost.Tests
                 Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (°)\"", output);
                 foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
                     Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n *flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
+                // the charts page of the header: the live speed
+                Assert.Matches("flipperTextViewLabel  TextView  shown  \"Speed \\(kph\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"5.0\"", output);
                 // the tap's pause screen, its audio button hidden
                 Assert.Matches("\n  pause_container  ConstraintLayout  shown\n(    .*\n)*    audioSettingsButton  MaterialButton  hidden  \"AUDIO\"", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
