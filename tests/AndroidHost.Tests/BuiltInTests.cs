@@ -25,8 +25,9 @@ namespace AndroidHost.Tests
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "wait 3",
                 "text loginEditText stride-4-miles", "click nextButton", "wait 5",
-                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) runs to the radio; back closes it
-                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 3", "back", "wait 1",
+                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (after the app's
+                // 10 s wait for it to go off) and scans; back closes it
+                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 13", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
                 "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm",
@@ -52,6 +53,8 @@ namespace AndroidHost.Tests
             var picker = output.IndexOf("Showing dialog Wolf.Core.ViewModels.BluetoothDevicePicker.BluetoothDevicePickerViewModel", StringComparison.Ordinal);
             Assert.True(picker > 0 && output.IndexOf("[Trace:Ble] RequestEnableBluetooth called", picker, StringComparison.Ordinal) > 0,
                 "the Bluetooth picker did not run to the radio");
+            var on = output.IndexOf("[Trace:Ble] Enabling Bluetooth", picker, StringComparison.Ordinal);
+            Assert.True(on > 0 && output.IndexOf("[Trace:Ble] Scanning for", on, StringComparison.Ordinal) > 0, "the radio turned on gave no scan");
             Assert.DoesNotContain("the app crashed", output);
         }
     }

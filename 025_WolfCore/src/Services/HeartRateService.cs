@@ -80,7 +80,8 @@ namespace Wolf.Core.Services
         {
             StopScanning();
             var done = scanDone = new TaskCompletionSource<bool>();
-            var seconds = scanTimeout.TotalSeconds >= int.MaxValue ? int.MaxValue : (int)scanTimeout.TotalSeconds;
+            // a scan with no end (TimeSpan.MaxValue) runs until stopped: the longest timeout a timer takes (49 days)
+            var seconds = (int)Math.Min(scanTimeout.TotalSeconds, uint.MaxValue / 1000 - 1);
             scanSub = scanner.ScanWithFilter(new HeartRateDeviceFilter(), seconds)
                 .OfType<IBleDevice>()
                 .Subscribe(onFoundDevice.OnNext, e =>

@@ -1,5 +1,5 @@
 // Stand-in for the device APIs (Mono.Android): Bluetooth, Wi-Fi, network state, audio, USB, power. There is
-// no radio, USB bus or audio hardware here: an adapter is present but off, no device is bonded or found,
+// no radio, USB bus or audio hardware here: an adapter is present, off until turned on, no device is bonded or found,
 // no USB device is attached, audio focus is granted and volumes are kept; the network is reported
 // connected (the machine's own). These are quiet stand-ins, so the app's code runs past them.
 using System;
@@ -121,7 +121,7 @@ namespace Android.Bluetooth
 		public ProfileState GetConnectionState (BluetoothDevice device) => ProfileState.Disconnected;
 	}
 
-	/// <summary>The Bluetooth adapter: present, off; it finds and bonds nothing.</summary>
+	/// <summary>The Bluetooth adapter: present, off until the app turns it on; it finds and bonds nothing.</summary>
 	[Register ("android/bluetooth/BluetoothAdapter", DoNotGenerateAcw = true)]
 	public sealed partial class BluetoothAdapter : Java.Lang.Object
 	{
@@ -137,19 +137,34 @@ namespace Android.Bluetooth
 
 		public static BluetoothAdapter DefaultAdapter => defaultAdapter;
 
-		public bool IsEnabled => false;
-		public bool IsDiscovering => false;
-		public State State => State.Off;
+		bool enabled;
+
+		public bool IsEnabled => enabled;
+		public bool IsDiscovering { get; private set; }
+		public State State => enabled ? State.On : State.Off;
 		public string Name => null;
 		public string Address => "02:00:00:00:00:00";
 		public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice> ();
 		public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => null;
-		public bool Enable () => false;
-		public bool Disable () => false;
-		public bool StartDiscovery () => false;
-		public bool CancelDiscovery () => false;
+		public bool Enable () => Turn (true);
+		public bool Disable () => Turn (false);
+		public bool StartDiscovery () => IsDiscovering = enabled;
+		public bool CancelDiscovery () => !(IsDiscovering = false);
+
+		/// <summary>The radio turned on or off (a change only), told to the app's receivers as Android's state-changed broadcast.</summary>
+		bool Turn (bool on)
+		{
+			if (enabled != on) {
+				enabled = on;
+				IsDiscovering = false;
+				Android.App.Application.Context?.SendBroadcast (new Intent (ActionStateChanged).PutExtra (ExtraState, (int) State).PutExtra (ExtraPreviousState, (int) (on ? State.Off : State.On)));
+			}
+			return true;
+		}
 		public ProfileState GetProfileConnectionState (ProfileType profile) => ProfileState.Disconnected;
-		public bool GetProfileProxy (Context context, IBluetoothProfileServiceListener listener, ProfileType profile) => false;
+		/// <summary>The profile's proxy goes to the listener from the main loop, as Android's bound profile service answers.</summary>
+		public bool GetProfileProxy (Context context, IBluetoothProfileServiceListener listener, ProfileType profile)
+			=> new Android.OS.Handler (Android.OS.Looper.MainLooper).Post (() => listener.OnServiceConnected (profile, profile == ProfileType.A2dp ? new BluetoothA2dp () : (IBluetoothProfile) new BluetoothHeadset ()));
 	}
 
 	[Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
