@@ -542,6 +542,11 @@ namespace ApiServer
             // The download server's table of the board software numbers each app version supports ("*": any version).
             app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
 
+            // The update server's files (a board's firmware, e.g. a BLE board's application.hex and .dat under its update's
+            // url): the seed's text as its bytes.
+            app.MapGet("/updates/{**name}", (string name) => store.Seed["update_files"]?[name] is { } file
+                ? Results.Bytes(System.Text.Encoding.UTF8.GetBytes((string)file), "application/octet-stream") : Error(404, "not_found", $"no update file {name}"));
+
             // The download server's retail demo content: the asset list (per manufacturer and console type) and its files
             // (a JSON file as JSON, any other the seed's text as its bytes).
             app.MapGet("/retail-demo-mode-2/assets.json", () => Results.Json(store.Seed["retail_demo_mode_2"]?["assets"]));

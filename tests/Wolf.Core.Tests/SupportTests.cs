@@ -100,7 +100,11 @@ namespace Wolf.Core.Tests
             Assert.Equal(CheckUpdateState.Off, await check.CheckForUpdate());
             // The same board with an older library than the server's: an update.
             app.Settings.SpoofedSoftwareNumber = 401123;
-            Assert.Equal(CheckUpdateState.Outdated, await check.CheckForUpdate());
+            var outdated = await check.CheckForUpdate();
+            Assert.Equal(CheckUpdateState.Outdated, outdated);
+            // the answer as the pairing (NeedsUpdate), the dashboard's dormant check (HasUpdate) and the update's launch
+            // (NotStarted) read it
+            Assert.All(new[] { CheckUpdateState.NeedsUpdate, CheckUpdateState.HasUpdate, CheckUpdateState.NotStarted }, name => Assert.Equal(name, outdated));
         }
     }
 }

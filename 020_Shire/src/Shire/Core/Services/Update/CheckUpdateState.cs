@@ -2,7 +2,8 @@ namespace Shire.Core.Services.Update
 {
 
     /// <summary>
-    /// Outcome of an update check.
+    /// Outcome of an update check. Its versions name the same outcome differently (the check answers Off or Outdated,
+    /// its callers read UpToDate, HasUpdate, NeedsUpdate ...): each other name is one of the first six.
     /// </summary>
     public enum CheckUpdateState
     {
@@ -12,24 +13,24 @@ namespace Shire.Core.Services.Update
         NoMachine,
         NoNetwork,
         Error,
-        ReadyToUpdate,
-        MissingNetwork,
-        NeedsUpdate,
-        RequiresUpdate,
-        AlreadyUpToDate,
-        NotStarted,
-        HasUpdate,
-        NoConsole,
-        NoInternet,
-        Off,
-        Outdated,
-        Busy,
-        NothingToDo,
-        NoUpdateNeeded,
-        UpdateNeeds,
-        NoMachineConnected,
-        Unavailable,
-        IsUpToDate,
-        NewVersionAvailable
+        ReadyToUpdate = UpdateAvailable,
+        MissingNetwork = NoNetwork,
+        NeedsUpdate = UpdateAvailable,
+        RequiresUpdate = UpdateAvailable,
+        AlreadyUpToDate = UpToDate,
+        NotStarted = UpdateAvailable,
+        HasUpdate = UpdateAvailable,
+        NoConsole = NoMachine,
+        NoInternet = NoNetwork,
+        Off = UpToDate,
+        Outdated = UpdateAvailable,
+        Busy = Checking,
+        NothingToDo = NoMachine,
+        NoUpdateNeeded = UpToDate,
+        UpdateNeeds = UpdateAvailable,
+        NoMachineConnected = NoMachine,
+        Unavailable = Error,
+        IsUpToDate = UpToDate,
+        NewVersionAvailable = UpdateAvailable
     }
 }
