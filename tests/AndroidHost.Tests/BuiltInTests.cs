@@ -29,8 +29,9 @@ namespace AndroidHost.Tests
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "wait 3",
                 "text loginEditText stride-4-miles", "click nextButton", "wait 5",
-                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) runs to the radio; back closes it
-                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 3", "back", "wait 1",
+                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (after the app's
+                // 10 s wait for it to go off) and scans; back closes it
+                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 13", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
                 "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_uiInfoItem", "wait 2",
                 "screen", "back", "wait 1", "back", "wait 1", "click cell_text=Lock PIN", "wait 2",
@@ -62,6 +63,8 @@ namespace AndroidHost.Tests
             var machine = output.IndexOf("activity Wolf.Android.Views.Settings.MachineInfoView", StringComparison.Ordinal);
             Assert.True(machine > 0 && output.IndexOf($"\"{TreadmillBoard.BrainboardSerial}\"", machine, StringComparison.Ordinal) > 0
                         && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");
+            var on = output.IndexOf("[Trace:Ble] Enabling Bluetooth", picker, StringComparison.Ordinal);
+            Assert.True(on > 0 && output.IndexOf("[Trace:Ble] Scanning for", on, StringComparison.Ordinal) > 0, "the radio turned on gave no scan");
             Assert.DoesNotContain("the app crashed", output);
         }
     }
