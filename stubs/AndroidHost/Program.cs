@@ -360,6 +360,12 @@ namespace AndroidHost
                     v.PerformClick();
                     return true;
                 }
+                // a spinner's item picked from its drop-down is selected
+                if (v.Parent is AbsSpinner spinner)
+                {
+                    spinner.SetSelection(spinner.GetPositionForView(v));
+                    return true;
+                }
                 if (v.Parent is AdapterView list)
                 {
                     var position = list.GetPositionForView(v);

@@ -47,6 +47,17 @@ namespace AndroidHost
         public static View Find(Activity top, string idName, out string problem)
         {
             problem = null;
+            // "OUTER/ID": the view with that id inside the view named OUTER (a row's switch or picker).
+            var roots = Windows(top).Select(w => w.Root);
+            var path = idName.Split(new[] { '/' }, 2);
+            if (path.Length == 2 && !path[0].Contains('='))
+            {
+                var outer = Find(top, path[0], out problem);
+                if (outer == null)
+                    return null;
+                roots = new[] { outer };
+                idName = path[1];
+            }
             // "ID=TEXT": of the views with that id (a list's rows), the one showing TEXT.
             var split = idName.Split(new[] { '=' }, 2);
             idName = split[0];
@@ -56,7 +67,7 @@ namespace AndroidHost
                 problem = $"no id named {idName} in the resource table";
                 return null;
             }
-            var found = Windows(top).SelectMany(w => Walk(w.Root)).Where(v => v.Id == id && (split.Length < 2 || (v as TextView)?.Text == split[1])).ToList();
+            var found = roots.SelectMany(Walk).Where(v => v.Id == id && (split.Length < 2 || (v as TextView)?.Text == split[1])).ToList();
             var view = found.FirstOrDefault(v => v.IsShown) ?? found.FirstOrDefault();
             if (view == null)
                 problem = $"no view {idName} on the screen";
@@ -80,6 +91,9 @@ namespace AndroidHost
             {
                 case WebView web:
                     return "url " + (web.Url ?? "(none)");
+                case AbsSpinner spinner:
+                    // a spinner shows its selected item
+                    return "selected " + (spinner.SelectedView == null ? "none" : Quote(Walk(spinner.SelectedView).OfType<TextView>().FirstOrDefault()?.Text));
                 case CompoundButton button:
                     return (button.Checked ? "checked " : "unchecked ") + Quote(button.Text);
                 case TextView text:

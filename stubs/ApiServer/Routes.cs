@@ -99,13 +99,14 @@ namespace ApiServer
             }
         }
 
-        /// <summary>The user as /v1/me and /v1/users/{id} show it: no password, settings or preferences.</summary>
+        /// <summary>The user as /v1/me and /v1/users/{id} show it: no password, settings, preferences or workout settings.</summary>
         static JsonObject PublicUser(JsonObject user)
         {
             var o = user.DeepClone().AsObject();
             o.Remove("password");
             o.Remove("settings");
             o.Remove("preferences");
+            o.Remove("workout_settings");
             return o;
         }
 
@@ -166,9 +167,11 @@ namespace ApiServer
                 return user == null ? Error(401, "unauthorized", "a valid bearer token is required") : Results.Json((bool?)user["premium"] == true);
             });
 
-            foreach (var part in new[] { "settings", "preferences" })
+            // the user's settings and preferences, and the gateway's workout settings (the treadmill's top speed)
+            foreach (var (route, part) in new[] { ("/v1/users/{id}/settings", "settings"), ("/v1/users/{id}/preferences", "preferences"),
+                                                  ("/lycan/v1/users/{id}/settings", "workout_settings") })
             {
-                app.MapGet($"/v1/users/{{id}}/{part}", (string id, HttpRequest req) =>
+                app.MapGet(route, (string id, HttpRequest req) =>
                 {
                     var user = store.UserForToken(Bearer(req));
                     if (user == null)
@@ -183,7 +186,7 @@ namespace ApiServer
                     }
                 });
 
-                app.MapPut($"/v1/users/{{id}}/{part}", async (string id, HttpRequest req) =>
+                app.MapPut(route, async (string id, HttpRequest req) =>
                 {
                     var user = store.UserForToken(Bearer(req));
                     if (user == null)
