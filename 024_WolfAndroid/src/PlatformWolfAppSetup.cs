@@ -53,6 +53,9 @@ namespace Wolf.Android
 
             Log.Trace(Tag, "Platform setup: shared setup");
             await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
+            // after the settings are loaded (their verbose-mode setter passes it on only to a store already there;
+            // SharedFinalSetup gives it the stored mode) and the analytics and crash reporter it needs are registered
+            Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
 
             // the app's themes with each screen's style: one service under the core's interface and the views'
             var themeService = Mvx.IocConstruct<Services.Theme.AndroidThemeService>();
@@ -77,7 +80,6 @@ namespace Wolf.Android
             Mvx.RegisterType<WolfProdEnvironment, WolfProdAndroidEnvironment>();
             Mvx.RegisterType<WolfTestEnvironment, WolfTestAndroidEnvironment>();
             Mvx.RegisterType<WolfDevEnvironment, WolfDevAndroidEnvironment>();
-            Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();
             Mvx.LazyConstructAndRegisterSingleton<IPlatformInformation, PlatformInformation>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.InAppPurchase.IInAppPurchaseService, InAppPurchaseServiceAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Ble.Android.Connection.IScannerFlags, Shire.Android.Ble.ScannerFlags>();

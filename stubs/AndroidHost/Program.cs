@@ -352,10 +352,11 @@ namespace AndroidHost
         {
             for (var v = view; v != null; v = v.Parent as Android.Views.View)
             {
-                // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener.
+                // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener;
+                // one made not clickable (a settings row's switch) leaves it to the row.
                 if (v.HasOnClickListeners)
                     return v.PerformClick();
-                if (v is CompoundButton)
+                if (v is CompoundButton && v.Clickable)
                 {
                     v.PerformClick();
                     return true;

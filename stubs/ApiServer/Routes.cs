@@ -222,6 +222,26 @@ namespace ApiServer
                 return Results.Json(Profile(user, store));
             });
 
+            // The user's own profile changed (name, gender, height, weight, birthday ...); the account's own fields stay.
+            app.MapPut("/v1/users/{id}", async (string id, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                if ((string)user["id"] != id)
+                    return Error(403, "forbidden", "the profile of another user");
+                var body = await Body(req);
+                if (body == null)
+                    return Error(400, "invalid_request", "a JSON body is required");
+                lock (store.Gate)
+                {
+                    foreach (var kv in body.ToList())
+                        if (!new[] { "id", "username", "email", "password", "premium", "subscription_type", "is_secondary" }.Contains(kv.Key))
+                            user[kv.Key] = kv.Value?.DeepClone();
+                    return Results.Json(Profile(user, store));
+                }
+            });
+
             // Family accounts: a primary user invites others (by id or e-mail), the invited user answers, the primary
             // lists and removes its secondary users and withdraws invitations; a user with no primary gets 404.
             JsonArray Listed(System.Collections.Generic.IEnumerable<(string Primary, string Secondary, long Date)> entries, bool primaries)

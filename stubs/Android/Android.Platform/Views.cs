@@ -103,7 +103,7 @@ namespace AndroidX.Core.Content
 	{
 		protected ContextCompat (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
-		/// <summary>The color resource's ARGB value; no resources are packaged here, so the default, 0.</summary>
-		public static int GetColor (Context context, int id) => 0;
+		/// <summary>The color resource's ARGB value, from the app's resources.</summary>
+		public static int GetColor (Context context, int id) => context.Resources.GetColor (id).ToArgb ();
 	}
 }

@@ -411,12 +411,14 @@ namespace Android.Widget
 		bool broadcasting;
 		IOnCheckedChangeListener checkedChangeListener;
 
-		protected CompoundButton (Context context) : base (context) { }
+		// clickable unless the layout or the code says not (its style's default)
+		protected CompoundButton (Context context) : base (context) { Clickable = true; }
 		protected CompoundButton (Context context, IAttributeSet attrs) : this (context, attrs, 0) { }
 		protected CompoundButton (Context context, IAttributeSet attrs, int defStyleAttr) : this (context, attrs, defStyleAttr, 0) { }
 		protected CompoundButton (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes)
 		{
 			isChecked = attrs?.GetAttributeBooleanValue (LayoutInflater.AndroidNamespace, "checked", false) ?? false;
+			Clickable = attrs?.GetAttributeBooleanValue (LayoutInflater.AndroidNamespace, "clickable", true) ?? true;
 		}
 		protected CompoundButton (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
