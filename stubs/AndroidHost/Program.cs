@@ -296,6 +296,8 @@ namespace AndroidHost
                         view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? view;
                     if (view == null)
                         Say("text: " + problem);
+                    else if (view is SeekBar seekBar && int.TryParse(split.Length > 1 ? split[1] : "", out var progress))
+                        seekBar.PerformUserSeek(progress); // a slider: the user drags its thumb to that progress
                     else if (!(view is EditText edit))
                         Say($"text: {split[0]} is a {view.GetType().Name}, not an EditText");
                     else

@@ -94,6 +94,8 @@ namespace AndroidHost
                 case AbsSpinner spinner:
                     // a spinner shows its selected item
                     return "selected " + (spinner.SelectedView == null ? "none" : Quote(Walk(spinner.SelectedView).OfType<TextView>().FirstOrDefault()?.Text));
+                case ProgressBar bar:
+                    return $"progress {bar.Progress}/{bar.Max}";
                 case CompoundButton button:
                     return (button.Checked ? "checked " : "unchecked ") + Quote(button.Text);
                 case TextView text:

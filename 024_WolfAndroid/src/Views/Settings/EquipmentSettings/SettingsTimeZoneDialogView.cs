@@ -13,7 +13,7 @@ using Shire.Android.Converters;
 using Wolf.Android.Controls.MvxBindings;
 using Wolf.Android.Services.Theme;
 using Wolf.Core.Resources;
-using Wolf.Core.Services.TimeZone;
+using Wolf.Core.ViewModels.Onboarding.TimeZone; // the items the view model lists (SystemTimeZones.GenerateFenrevioTimeZoneList)
 using Wolf.Core.Services.Theming;
 using Wolf.Core.ViewModels.Settings.EquipmentSettings;
 
