@@ -68,5 +68,24 @@ namespace Wolf.Core.Tests
             Assert.False(lockScreen.LockPinDoesntMatch.Value);
             Assert.Contains(typeof(DashboardViewModel), app.ShownTypes);
         }
+
+        [Fact]
+        public async Task MyProfilesNameAndTheInWorkoutTopSpeedAreKeptByTheAccount()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("cyclist@example.com", "pedal-hard"));
+
+            // My Profile's name dialog: the name, trimmed, is the account's
+            var nameDialog = new FullNameDialogViewModel(app.Settings, app.Api);
+            nameDialog.Init(new FullNameDialogViewModel.NavObj { First = " Cora ", Last = "Cycle" });
+            await ((IMvxAsyncCommand)nameDialog.SaveIt).ExecuteAsync();
+            Assert.Equal("Cora", (await User.GetMe(app.Api, true, true)).Firstname);
+
+            // the in-workout settings' top treadmill speed is the account's workout setting
+            var me = await User.GetMe(app.Api, true, true);
+            (await me.GetWorkoutScalingSettings(app.Api)).MaxTreadmillMPS = 3.5;
+            await me.UpdateWorkoutScalingSettings(app.Api);
+            Assert.Equal(3.5, (await (await User.GetMe(app.Api, true, true)).GetWorkoutScalingSettings(app.Api)).MaxTreadmillMPS);
+        }
     }
 }
