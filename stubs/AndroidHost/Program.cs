@@ -337,6 +337,8 @@ namespace AndroidHost
                         view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? view;
                     if (view == null)
                         Say("text: " + problem);
+                    else if (view is SeekBar seekBar && int.TryParse(split.Length > 1 ? split[1] : "", out var progress))
+                        seekBar.PerformUserSeek(progress); // a slider: the user drags its thumb to that progress
                     else if (!(view is EditText edit))
                         Say($"text: {split[0]} is a {view.GetType().Name}, not an EditText");
                     else
@@ -400,12 +402,19 @@ namespace AndroidHost
         {
             for (var v = view; v != null; v = v.Parent as Android.Views.View)
             {
-                // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener.
+                // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener;
+                // one made not clickable (a settings row's switch) leaves it to the row.
                 if (v.HasOnClickListeners)
                     return v.PerformClick();
-                if (v is CompoundButton)
+                if (v is CompoundButton && v.Clickable)
                 {
                     v.PerformClick();
+                    return true;
+                }
+                // a spinner's item picked from its drop-down is selected
+                if (v.Parent is AbsSpinner spinner)
+                {
+                    spinner.SetSelection(spinner.GetPositionForView(v));
                     return true;
                 }
                 if (v.Parent is AdapterView list)
