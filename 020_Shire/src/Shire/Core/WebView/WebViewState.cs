@@ -14,7 +14,7 @@ namespace Shire.Core.WebView
         Errored = 1 << 3,
         Disposed = 1 << 4,
         Ready = 1 << 5,
-        Stopped = 1 << 6,
+        Stopped = Loaded, // 024's name for a page that has stopped loading (finished): Back then closes its screen
         Idle = 1 << 7,
         Error = Errored,
         Failed = Errored
