@@ -29,7 +29,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             ILocalSettings localSettings,
             IFeatureFlagManager featureFlagManager,
             IFenrevioApiService apiService,
-            IBleConsoleService bleConsoleService) : base(localSettings, featureFlagManager, apiService)
+            IBleConsoleService bleConsoleService = null) : base(localSettings, featureFlagManager, apiService)
 		{
             this.bleConsoleService = bleConsoleService;
 		}
