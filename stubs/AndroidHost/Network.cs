@@ -1,7 +1,7 @@
 // Android's network as the app sees it here: the product's download server, which the app names by its own host
 // (downloads.example, e.g. the board-compatibility table BleSoftwareNumberCompatibilityService fetches), is the
-// API stand-in at --api; so are the crash-report service (api.raygun.com, under the stand-in's raygun/) and the card
-// payment gateway (its test and live hosts, under cybersource/). Requests
+// API stand-in at --api; so are the crash-report service (api.raygun.com, under the stand-in's raygun/), the analytics
+// service (api.segment.io, under segment/) and the card payment gateway (its test and live hosts, under cybersource/). Requests
 // are re-addressed as they leave the app's HttpClient (its diagnostics hook runs before the request is sent);
 // every other address is left as it is.
 using System;
@@ -15,6 +15,7 @@ namespace AndroidHost
     {
         /// <summary>Server -> the path under the API stand-in where it is served.</summary>
         static readonly Dictionary<string, string> ProductServers = new() { ["downloads.example"] = "", ["api.raygun.com"] = "raygun/",
+            ["api.segment.io"] = "segment/",
             ["ics2wstesta.ic3.com"] = "cybersource/", ["ics2wsa.ic3.com"] = "cybersource/" };
         readonly Uri api;
 

@@ -611,7 +611,7 @@ namespace ApiServer
             });
 
             // Analytics: Segment's tracking API (identify, alias, screen, track) under /segment, authenticated by the
-            // write key; each message is printed, as the tracking service's debugger shows it.
+            // write key; each message is kept and printed, as the tracking service's debugger shows it.
             app.MapPost("/segment/v1/{type}", async (string type, HttpRequest req) =>
             {
                 if (string.IsNullOrEmpty(Basic(req)?.Id))
@@ -619,6 +619,8 @@ namespace ApiServer
                 var body = await Body(req);
                 if (body == null || ((string)body["userId"] ?? (string)body["anonymousId"]) == null)
                     return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
+                lock (store.Gate)
+                    store.AnalyticsMessages.Add(body);
                 Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
                 return Results.Json(new JsonObject { ["success"] = true });
             });

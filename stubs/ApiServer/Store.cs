@@ -29,6 +29,8 @@ namespace ApiServer
         int nextLogId = 1;
         /// <summary>The crash reports the crash-report service was sent, in order.</summary>
         public readonly List<JsonObject> CrashReports = new();
+        /// <summary>The analytics messages (identify, alias, screen, track) the tracking API was sent, in order.</summary>
+        public readonly List<JsonObject> AnalyticsMessages = new();
         /// <summary>user id -> the (entity, id) pairs the user marked as favourites, in the order marked.</summary>
         readonly Dictionary<string, List<(string Entity, string Id)>> favorites = new();
 

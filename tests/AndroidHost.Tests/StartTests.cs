@@ -26,6 +26,13 @@ namespace AndroidHost.Tests
             // The page's SetAuthCredentials signs the premium user in; the launch rules then ask for the profile.
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingPersonalizationView", output);
             Assert.DoesNotContain("the app crashed", output);
+            // the analytics reach the tracking API's stand-in: the screens as the device's, then the sign-in's identify and alias
+            lock (api.Store.Gate)
+            {
+                Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "screen" && (string)m["name"] == "OnboardingLandingViewModel" && m["userId"] == null);
+                Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "identify" && (string)m["userId"] == "u1");
+                Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "alias" && (string)m["userId"] == "u1");
+            }
         }
 
         string RunHost(params string[] commands) => HostRun.Output(api.Url, commands);
