@@ -17,7 +17,10 @@ namespace AndroidHost.Tests
         public void TheSecretSettingsPickersListTheirChoices()
         {
             // ten quick taps on the landing screen's Activate open the secret settings
-            var output = HostRun.Output(api.Url, "wait 6", "click active_member_activate_button 10", "wait 2", "screen", "quit");
+            using var host = new HostSession(api.Url);
+            host.WaitFor("host: start Wolf.Android.OnboardingLandingView");
+            host.Send("wait 2", "click active_member_activate_button 10", "wait 2", "screen", "quit");
+            var output = host.End();
 
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
             // each picker's items come from its own adapter's item template
