@@ -2,9 +2,11 @@
 // the console bind to (action com.fenrevio.eru.IpcService) and call over IPC, one message each (the call as JSON
 // under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
-// brightness; any other call gets an error, as a method the system lacks.
+// brightness; any other call gets an error, as a method the system lacks. It calls the app's own IPC service too
+// (`ipc NAME DATA`), as it does to start a built-in board's update from the file it downloaded.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Android.Content;
 using Android.Content.PM;
@@ -37,6 +39,28 @@ namespace AndroidHost
                 new Handler(Looper.MainLooper).Post(() => connection.OnServiceConnected(intent.Component, binder));
                 return true;
             };
+        }
+
+        /// <summary>The system app calls the app's own IPC service (the app's service taking its IPC action): it binds to
+        /// it, sends the call (`ipc NAME DATA`, DATA the call's data as JSON) and tells the app's reply.</summary>
+        public static void Call(string call)
+        {
+            const string appAction = "com.fenrevio.standalone.IpcService";
+            var split = call.Split(new[] { ' ' }, 2);
+            var type = typeof(Wolf.Android.Resource).Assembly.GetTypes().FirstOrDefault(t => typeof(Android.App.Service).IsAssignableFrom(t)
+                && t.GetCustomAttributes(typeof(Android.App.IntentFilterAttribute), false).Any(f => ((Android.App.IntentFilterAttribute)f).Actions.Contains(appAction)));
+            var service = (Android.App.Service)Activator.CreateInstance(type);
+            service.OnCreate();
+            var message = Message.Obtain();
+            message.Data.PutString("IpcDataKey", new JsonObject { ["Id"] = 1, ["Name"] = split[0], ["Data"] = split.Length > 1 ? split[1] : "" }.ToJsonString());
+            message.ReplyTo = new Messenger(new Reply());
+            new Messenger(service.OnBind(new Intent(appAction))).Send(message);
+        }
+
+        sealed class Reply : Handler
+        {
+            public Reply() : base(Looper.MainLooper) { }
+            public override void HandleMessage(Message msg) => Program.Say("ipc reply " + msg.Data.GetString("IpcDataKey"));
         }
 
         sealed class Service : Handler

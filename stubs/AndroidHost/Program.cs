@@ -323,6 +323,10 @@ namespace AndroidHost
                     else
                         Say("wait SECONDS");
                     break;
+                case "ipc":
+                    // the console's system app calling the app's IPC service (e.g. BeginUsbBrainBoardUpdate "FILE")
+                    Eru.Call(rest);
+                    break;
                 case "throw":
                     // an exception out of the app's main loop, as a failing screen's code throws one (a crash to make)
                     throw new InvalidOperationException(rest.Length > 0 ? rest : "thrown on the main loop");
