@@ -2,8 +2,8 @@
 // the console bind to (action com.fenrevio.eru.IpcService) and call over IPC, one message each (the call as JSON
 // under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
-// brightness; any other call gets an error, as a method the system lacks. It calls the app's own IPC service too
-// (`ipc NAME DATA`), as it does to start a built-in board's update from the file it downloaded.
+// brightness; any other call gets an error, as a method the system lacks. The system calls the app's own IPC service
+// too (CallApp: the host's "ipc NAME [DATA]").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,26 +41,38 @@ namespace AndroidHost
             };
         }
 
-        /// <summary>The system app calls the app's own IPC service (the app's service taking its IPC action): it binds to
-        /// it, sends the call (`ipc NAME DATA`, DATA the call's data as JSON) and tells the app's reply.</summary>
-        public static void Call(string call)
+        static Messenger app;
+        static int callId;
+
+        /// <summary>A call of the system's to the app's own IPC service (the exported service taking
+        /// com.fenrevio.standalone.IpcService), bound once; its answer is shown as a host line.</summary>
+        public static void CallApp(string name, string data)
         {
-            const string appAction = "com.fenrevio.standalone.IpcService";
-            var split = call.Split(new[] { ' ' }, 2);
-            var type = typeof(Wolf.Android.Resource).Assembly.GetTypes().FirstOrDefault(t => typeof(Android.App.Service).IsAssignableFrom(t)
-                && t.GetCustomAttributes(typeof(Android.App.IntentFilterAttribute), false).Any(f => ((Android.App.IntentFilterAttribute)f).Actions.Contains(appAction)));
-            var service = (Android.App.Service)Activator.CreateInstance(type);
-            service.OnCreate();
+            if (app == null)
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
+                    .FirstOrDefault(t => typeof(Android.App.Service).IsAssignableFrom(t) && !t.IsAbstract && t.GetCustomAttributes(typeof(Android.App.IntentFilterAttribute), false)
+                        .Cast<Android.App.IntentFilterAttribute>().Any(f => f.Actions.Contains("com.fenrevio.standalone.IpcService")));
+                if (type == null)
+                {
+                    Program.Say("ipc: the app has no IPC service");
+                    return;
+                }
+                var service = (Android.App.Service)Activator.CreateInstance(type);
+                service.OnCreate();
+                app = new Messenger(service.OnBind(new Intent("com.fenrevio.standalone.IpcService")));
+            }
             var message = Message.Obtain();
-            message.Data.PutString("IpcDataKey", new JsonObject { ["Id"] = 1, ["Name"] = split[0], ["Data"] = split.Length > 1 ? split[1] : "" }.ToJsonString());
-            message.ReplyTo = new Messenger(new Reply());
-            new Messenger(service.OnBind(new Intent(appAction))).Send(message);
+            message.Data.PutString("IpcDataKey", new JsonObject { ["Id"] = ++callId, ["Name"] = name, ["Data"] = data }.ToJsonString());
+            message.ReplyTo = new Messenger(new Answer());
+            app.Send(message);
         }
 
-        sealed class Reply : Handler
+        sealed class Answer : Handler
         {
-            public Reply() : base(Looper.MainLooper) { }
-            public override void HandleMessage(Message msg) => Program.Say("ipc reply " + msg.Data.GetString("IpcDataKey"));
+            public Answer() : base(Looper.MainLooper) { }
+
+            public override void HandleMessage(Message msg) => Program.Say("ipc answer " + msg.Data.GetString("IpcDataKey"));
         }
 
         sealed class Service : Handler

@@ -8,7 +8,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 8 through the host: a manual workout from the dashboard on the console simulator, its live values on the
-    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted.</summary>
+    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating.</summary>
     public class WorkoutTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -52,15 +52,18 @@ namespace AndroidHost.Tests
                 // workout has no audio track, so no audio button (job 12's music controls: a workout with one, w-hill-2)
                 host.Send("click pauseOverlay", "screen");
                 host.WaitFor("Showing PauseResumeScreen from ViewPagerClicked");
+                // the HUD pulled down over the header, then the header swiped on to its next page (the charts)
+                host.Send("wait 8", "swipe viewpager down", "swipe viewpager left", "screen");
+                host.WaitFor("viewpager  ViewPager  shown  page 2 of 2");
                 // a log needs a minute of workout
                 Thread.Sleep(60000);
                 board.Input("stop");
                 Thread.Sleep(4000);
                 board.Input("stop");
-                // a tablet's log screen after a workout whose upload has no result yet: the log screen's override opens the
-                // no-wifi log screen, which saves the log as the log screen does
-                host.WaitFor("host: start Wolf.Android.Views.LogScreen.NoWifiLogScreenView");
-                host.Send("wait 8", "screen", "quit");
+                // the log is uploaded as the workout ends; the log screen opens with its upload result (the tablet's override
+                // keeps the log screen then), and the page's rating goes to the log's workout
+                host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
+                host.Send("wait 8", "js {\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"4\"}", "wait 3", "screen", "quit");
                 var output = host.End();
 
                 // the in-workout screen: speed and incline on its sliders, time, distance and calories on its flippers
@@ -68,10 +71,12 @@ namespace AndroidHost.Tests
                 Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (°)\"", output);
                 foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
                     Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n *flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
+                // the charts page of the header: the live speed
+                Assert.Matches("flipperTextViewLabel  TextView  shown  \"Speed \\(kph\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"5.0\"", output);
                 // the tap's pause screen, its audio button hidden
                 Assert.Matches("\n  pause_container  ConstraintLayout  shown\n(    .*\n)*    audioSettingsButton  MaterialButton  hidden  \"AUDIO\"", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
-                Assert.Contains("activity Wolf.Android.Views.LogScreen.NoWifiLogScreenView", output);
+                Assert.Contains("activity Wolf.Android.Views.LogScreen.LogScreenView", output);
                 Assert.DoesNotContain("WORKOUT NOT SAVED", output);
                 Assert.DoesNotContain("the app crashed", output);
                 lock (api.Store.Gate)
@@ -79,6 +84,7 @@ namespace AndroidHost.Tests
                     var log = Assert.Single(api.Store.ActivityLogs, l => ((string)l["workout_id"])?.StartsWith("w-log-") == true);
                     Assert.Equal("u1", (string)log["user_id"]);
                     Assert.True((long)log["duration"] >= 60000);
+                    Assert.Equal(4, (int)api.Store.WorkoutWithRatings(api.Store.Workout((string)log["workout_id"]), "u1")["ratings"]["current_user"]);
                 }
             }
             finally

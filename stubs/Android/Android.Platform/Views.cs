@@ -62,6 +62,8 @@ namespace Android.Views
 		public static int LongPressTimeout => 500;
 		public static int TapTimeout => 100;
 		public static int DoubleTapTimeout => 300;
+		/// <summary>The speed, in pixels a second, past which a lifted finger flings (50 dp/s).</summary>
+		internal const int MinimumFlingVelocity = 50;
 	}
 }
 
@@ -103,7 +105,7 @@ namespace AndroidX.Core.Content
 	{
 		protected ContextCompat (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
-		/// <summary>The color resource's ARGB value; no resources are packaged here, so the default, 0.</summary>
-		public static int GetColor (Context context, int id) => 0;
+		/// <summary>The color resource's ARGB value, from the app's resources.</summary>
+		public static int GetColor (Context context, int id) => context.Resources.GetColor (id).ToArgb ();
 	}
 }
