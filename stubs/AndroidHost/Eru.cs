@@ -2,7 +2,7 @@
 // the console bind to (action com.fenrevio.eru.IpcService) and call over IPC, one message each (the call as JSON
 // under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
-// brightness; any other call gets an error, as a method the system lacks.
+// brightness (the saved one kept in the data folder, as the device keeps it); any other call gets an error, as a method the system lacks.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -20,12 +20,17 @@ namespace AndroidHost
 
         static float brightness = 1f, savedBrightness = 1f;
 
+        /// <summary>Where the system keeps the brightness saved (the device's, kept while the app is started again).</summary>
+        static string SavedFile => System.IO.Path.Combine(HostEnvironment.DataFolder, "eru-brightness");
+
         /// <summary>The screen's last touch (local time).</summary>
         public static DateTime LastTouch { get; set; } = DateTime.Now;
 
         /// <summary>The system app is installed: its service takes the action, and binds.</summary>
         public static void Install()
         {
+            if (System.IO.File.Exists(SavedFile))
+                brightness = savedBrightness = float.Parse(System.IO.File.ReadAllText(SavedFile), System.Globalization.CultureInfo.InvariantCulture);
             HostEnvironment.QueryServicesHandler = intent => intent?.Action == Action
                 ? new List<ResolveInfo> { new ResolveInfo { ServiceInfo = new ServiceInfo { PackageName = Package, Name = Action } } }
                 : new List<ResolveInfo>();
@@ -68,7 +73,7 @@ namespace AndroidHost
                         var value = string.IsNullOrEmpty(data) ? null : JsonNode.Parse(data);
                         var level = value is JsonObject o ? (float)o["Brightness"] : (float)value;
                         if (value is JsonObject s && (bool)s["ShouldSaveBrightness"])
-                            savedBrightness = level;
+                            System.IO.File.WriteAllText(SavedFile, (savedBrightness = level).ToString(System.Globalization.CultureInfo.InvariantCulture));
                         if (level != brightness)
                             Program.Say($"screen brightness {level:0.##}");
                         brightness = level;
