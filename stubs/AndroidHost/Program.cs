@@ -3,15 +3,18 @@
 // the main loop, and the user at the screen, who types commands, one a line, on standard input:
 //   screen            the top activity, its fragments, the dialogs shown, each view with an id (name, class, shown, text)
 //   click ID          a tap on the view with that id name (PerformClick)
+//   swipe ID left|right|up|down   a finger swiped over that view (its touch events: down, moves, up)
 //   text ID VALUE     typing VALUE into the EditText with that id name (its text-changed events run)
 //   back              the Back key (the top dialog, else the top activity's OnBackPressed)
 //   js JSON           a message from the page in the web view shown, through the JavaScript interface the app added
 //   signin EMAIL PASSWORD   what the sign-in page does: a password token from the API, then its SetAuthCredentials message
 //   wait SECONDS      the main loop runs that long
+//   ipc NAME [DATA]   (a built-in) the console's system app calls the app's IPC service
 //   quit              the process ends (as Android ends an app's process)
 // Options (the app's stored data on a device, set before the start): --api URL (LocalSettings EnvironmentToUse =
 // Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder),
-// --built-in TYPE (the device is a console's own tablet of that BuiltInType: its device_information preferences).
+// --built-in TYPE (the device is a console's own tablet of that BuiltInType: its device_information preferences),
+// --usb-console HOST:PORT (with --built-in: the console's board on the USB bus, its transfers going to that address).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -49,7 +52,7 @@ namespace AndroidHost
         /// <summary>Runs the app whose Android layer is that assembly.</summary>
         public static int Run(string[] args, Assembly app)
         {
-            string flags = null, data = null, builtIn = null;
+            string flags = null, data = null, builtIn = null, usbConsole = null;
             for (var i = 0; i < args.Length; i++)
             {
                 string Next() => i + 1 < args.Length ? args[++i] : throw new ArgumentException(args[i] + " needs a value");
@@ -59,8 +62,9 @@ namespace AndroidHost
                     case "--flags": flags = Path.GetFullPath(Next()); break;
                     case "--data": data = Path.GetFullPath(Next()); break;
                     case "--built-in": builtIn = Next(); break;
+                    case "--usb-console": usbConsole = Next(); break;
                     default:
-                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE]");
+                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE [--usb-console HOST:PORT]]");
                         return 2;
                 }
             }
@@ -90,6 +94,13 @@ namespace AndroidHost
             // a built-in console's own system app, which the app calls over IPC
             if (builtIn != null)
                 Eru.Install();
+            // the built-in's board on its USB bus (vendor 0x213C, product 2), its transfers going to the console at that
+            // address; the system's permission dialog is answered OK
+            if (builtIn != null && usbConsole != null)
+            {
+                HostEnvironment.AttachUsbDevice(0x213C, 2, () => new System.Net.Sockets.TcpClient(usbConsole.Split(':')[0], int.Parse(usbConsole.Split(':')[1])).GetStream());
+                HostEnvironment.UsbPermissionHandler = device => { Say($"USB permission for {device.DeviceName} ({device.VendorId:X4}:{device.ProductId:X4}): OK"); return true; };
+            }
 
             var here = AppContext.BaseDirectory;
             ReadManifest(Path.Combine(here, "AndroidManifest.xml"));
@@ -247,7 +258,7 @@ namespace AndroidHost
             var parts = command.Split(new[] { ' ' }, 2);
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
             // the user's touch on the screen (or a key), which the system keeps
-            if (parts[0] == "click" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
+            if (parts[0] == "click" || parts[0] == "touch" || parts[0] == "swipe" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
                 Eru.LastTouch = DateTime.Now;
             switch (parts[0])
             {
@@ -285,6 +296,36 @@ namespace AndroidHost
                                 Say($"click: neither {rest} nor a view around it takes a click");
                                 break;
                             }
+                    break;
+                }
+                case "touch":
+                {
+                    // "touch ID X Y": a finger put down and lifted at (X, Y) pixels in the view (e.g. a map's point)
+                    var split = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    string problem = null;
+                    var view = split.Length == 3 ? Screen.Find(manager.Top, split[0], out problem) : null;
+                    var number = System.Globalization.CultureInfo.InvariantCulture;
+                    if (split.Length != 3 || !float.TryParse(split[1], number, out var x) || !float.TryParse(split[2], number, out var y))
+                        Say("touch ID X Y");
+                    else if (view == null)
+                        Say("touch: " + problem);
+                    else
+                        foreach (var action in new[] { Android.Views.MotionEventActions.Down, Android.Views.MotionEventActions.Up })
+                            view.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(0, 0, action, x, y, 0));
+                    break;
+                }
+                case "swipe":
+                {
+                    var split = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    string problem = null;
+                    var view = split.Length == 2 ? Screen.Find(manager.Top, split[0], out problem) : null;
+                    var way = Array.IndexOf(new[] { "left", "right", "up", "down" }, split.Length == 2 ? split[1] : "");
+                    if (way < 0)
+                        Say("swipe ID left|right|up|down");
+                    else if (view == null)
+                        Say("swipe: " + problem);
+                    else
+                        Swipe(view, way < 2 ? (way == 0 ? -300 : 300) : 0, way < 2 ? 0 : (way == 2 ? -300 : 300));
                     break;
                 }
                 case "text":
@@ -325,11 +366,18 @@ namespace AndroidHost
                     else
                         Say("wait SECONDS");
                     break;
+                case "ipc":
+                {
+                    // the console's system app calls the app's IPC service: ipc NAME [DATA]
+                    var split = rest.Split(new[] { ' ' }, 2);
+                    Eru.CallApp(split[0], split.Length > 1 ? split[1] : null);
+                    break;
+                }
                 case "throw":
                     // an exception out of the app's main loop, as a failing screen's code throws one (a crash to make)
                     throw new InvalidOperationException(rest.Length > 0 ? rest : "thrown on the main loop");
                 default:
-                    Say($"unknown command {parts[0]} (screen, click ID, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
+                    Say($"unknown command {parts[0]} (screen, click ID, swipe ID left|right|up|down, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
                     break;
             }
         }
@@ -377,6 +425,39 @@ namespace AndroidHost
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// A swipe on the view, as the touch screen reports it: a finger down at the view's place, moved (dx, dy)
+        /// pixels in 100 ms, lifted. Each event goes the way Android sends it: the view groups around it, outermost
+        /// first, and the view itself if it is one, may intercept the gesture (OnInterceptTouchEvent); the one that
+        /// does takes the rest of it (the view hears that event as a cancel); until then the view takes each event
+        /// (its touch listener, then OnTouchEvent).
+        /// </summary>
+        static void Swipe(Android.Views.View view, float dx, float dy)
+        {
+            var location = new int[2];
+            view.GetLocationOnScreen(location);
+            var (x, y) = (location[0] + view.Width / 2f, location[1] + view.Height / 2f);
+            var around = new List<Android.Views.View>();
+            for (var v = view as Android.Views.ViewGroup ?? view.Parent as Android.Views.View; v != null; v = v.Parent as Android.Views.View)
+                around.Insert(0, v);
+            Android.Views.View taker = null;
+            var downTime = Android.OS.SystemClock.UptimeMillis();
+            for (var step = 0; step <= 6; step++)
+            {
+                var action = step == 0 ? Android.Views.MotionEventActions.Down : step == 6 ? Android.Views.MotionEventActions.Up : Android.Views.MotionEventActions.Move;
+                var part = Math.Min(step, 5) / 5f;
+                var e = Android.Views.MotionEvent.Obtain(downTime, downTime + step * 20, action, x + dx * part, y + dy * part, 0);
+                if (taker == null && (taker = around.FirstOrDefault(v => v.OnInterceptTouchEvent(e))) != null && taker != view && step > 0)
+                {
+                    var cancel = Android.Views.MotionEvent.Obtain(e);
+                    cancel.Action = Android.Views.MotionEventActions.Cancel;
+                    view.DispatchTouchEvent(cancel);
+                    continue;
+                }
+                (taker ?? view).DispatchTouchEvent(e);
+            }
         }
 
         /// <summary>

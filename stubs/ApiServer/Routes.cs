@@ -334,6 +334,25 @@ namespace ApiServer
                 return Results.Json(found);
             });
 
+            // A workout the user made (a drawn route), kept under a new id while the server runs.
+            app.MapPost("/lycan/v1/workouts", async (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var workout = await Body(req);
+                if (workout == null || workout["controls"] is not JsonArray { Count: > 0 })
+                    return Error(422, "invalid_workout", "a workout needs its controls");
+                lock (store.Gate)
+                {
+                    workout["id"] = $"w-user-{store.Seed["workouts"].AsArray().Count + 1}";
+                    workout["user_id"] = (string)user["id"];
+                    store.Seed["workouts"].AsArray().Add(workout);
+                }
+                Console.WriteLine($"workouts: {(string)user["id"]} created {(string)workout["id"]} \"{(string)workout["title"]}\" ({workout["controls"].AsArray().Count} controls)");
+                return Results.Json(workout);
+            });
+
             app.MapGet("/lycan/v1/workouts/{id}", (string id, HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))
@@ -565,6 +584,11 @@ namespace ApiServer
             // The download server's table of the board software numbers each app version supports ("*": any version).
             app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
 
+            // The update server's files (a board's firmware, e.g. a BLE board's application.hex and .dat under its update's
+            // url): the seed's text as its bytes.
+            app.MapGet("/updates/{**name}", (string name) => store.Seed["update_files"]?[name] is { } file
+                ? Results.Bytes(System.Text.Encoding.UTF8.GetBytes((string)file), "application/octet-stream") : Error(404, "not_found", $"no update file {name}"));
+
             // The download server's retail demo content: the asset list (per manufacturer and console type) and its files
             // (a JSON file as JSON, any other the seed's text as its bytes).
             app.MapGet("/retail-demo-mode-2/assets.json", () => Results.Json(store.Seed["retail_demo_mode_2"]?["assets"]));
@@ -634,7 +658,7 @@ namespace ApiServer
             });
 
             // Analytics: Segment's tracking API (identify, alias, screen, track) under /segment, authenticated by the
-            // write key; each message is printed, as the tracking service's debugger shows it.
+            // write key; each message is kept and printed, as the tracking service's debugger shows it.
             app.MapPost("/segment/v1/{type}", async (string type, HttpRequest req) =>
             {
                 if (string.IsNullOrEmpty(Basic(req)?.Id))
@@ -642,6 +666,8 @@ namespace ApiServer
                 var body = await Body(req);
                 if (body == null || ((string)body["userId"] ?? (string)body["anonymousId"]) == null)
                     return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
+                lock (store.Gate)
+                    store.AnalyticsMessages.Add(body);
                 Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
                 return Results.Json(new JsonObject { ["success"] = true });
             });
