@@ -122,6 +122,9 @@ namespace Wolf.Android
                 // the console's system installs a built-in's updates (the BLE ones are the core's, for the others)
                 Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ICheckUpdateService, CheckUpdateEruService>();
                 Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.ILaunchUpdate, LaunchEruUpdateService>();
+                // the console system's versions (settings -> Equipment Info -> App Info, machine info)
+                Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IVersionInfoGetter, Ipc.Methods.VersionInfoGetter>();
+                Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IIpcVersionInfo, Ipc.IpcVersionInfo>();
             }
             else
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();
