@@ -99,13 +99,14 @@ namespace ApiServer
             }
         }
 
-        /// <summary>The user as /v1/me and /v1/users/{id} show it: no password, settings or preferences.</summary>
+        /// <summary>The user as /v1/me and /v1/users/{id} show it: no password, settings, preferences or workout settings.</summary>
         static JsonObject PublicUser(JsonObject user)
         {
             var o = user.DeepClone().AsObject();
             o.Remove("password");
             o.Remove("settings");
             o.Remove("preferences");
+            o.Remove("workout_settings");
             return o;
         }
 
@@ -166,9 +167,11 @@ namespace ApiServer
                 return user == null ? Error(401, "unauthorized", "a valid bearer token is required") : Results.Json((bool?)user["premium"] == true);
             });
 
-            foreach (var part in new[] { "settings", "preferences" })
+            // the user's settings and preferences, and the gateway's workout settings (the treadmill's top speed)
+            foreach (var (route, part) in new[] { ("/v1/users/{id}/settings", "settings"), ("/v1/users/{id}/preferences", "preferences"),
+                                                  ("/lycan/v1/users/{id}/settings", "workout_settings") })
             {
-                app.MapGet($"/v1/users/{{id}}/{part}", (string id, HttpRequest req) =>
+                app.MapGet(route, (string id, HttpRequest req) =>
                 {
                     var user = store.UserForToken(Bearer(req));
                     if (user == null)
@@ -183,7 +186,7 @@ namespace ApiServer
                     }
                 });
 
-                app.MapPut($"/v1/users/{{id}}/{part}", async (string id, HttpRequest req) =>
+                app.MapPut(route, async (string id, HttpRequest req) =>
                 {
                     var user = store.UserForToken(Bearer(req));
                     if (user == null)
@@ -217,6 +220,26 @@ namespace ApiServer
                 if (user == null)
                     return Error(404, "not_found", $"no user {id}");
                 return Results.Json(Profile(user, store));
+            });
+
+            // The user's own profile changed (name, gender, height, weight, birthday ...); the account's own fields stay.
+            app.MapPut("/v1/users/{id}", async (string id, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                if ((string)user["id"] != id)
+                    return Error(403, "forbidden", "the profile of another user");
+                var body = await Body(req);
+                if (body == null)
+                    return Error(400, "invalid_request", "a JSON body is required");
+                lock (store.Gate)
+                {
+                    foreach (var kv in body.ToList())
+                        if (!new[] { "id", "username", "email", "password", "premium", "subscription_type", "is_secondary" }.Contains(kv.Key))
+                            user[kv.Key] = kv.Value?.DeepClone();
+                    return Results.Json(Profile(user, store));
+                }
             });
 
             // Family accounts: a primary user invites others (by id or e-mail), the invited user answers, the primary
@@ -309,6 +332,25 @@ namespace ApiServer
                     found.Add(o);
                 }
                 return Results.Json(found);
+            });
+
+            // A workout the user made (a drawn route), kept under a new id while the server runs.
+            app.MapPost("/lycan/v1/workouts", async (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var workout = await Body(req);
+                if (workout == null || workout["controls"] is not JsonArray { Count: > 0 })
+                    return Error(422, "invalid_workout", "a workout needs its controls");
+                lock (store.Gate)
+                {
+                    workout["id"] = $"w-user-{store.Seed["workouts"].AsArray().Count + 1}";
+                    workout["user_id"] = (string)user["id"];
+                    store.Seed["workouts"].AsArray().Add(workout);
+                }
+                Console.WriteLine($"workouts: {(string)user["id"]} created {(string)workout["id"]} \"{(string)workout["title"]}\" ({workout["controls"].AsArray().Count} controls)");
+                return Results.Json(workout);
             });
 
             app.MapGet("/lycan/v1/workouts/{id}", (string id, HttpRequest req) =>
@@ -542,6 +584,11 @@ namespace ApiServer
             // The download server's table of the board software numbers each app version supports ("*": any version).
             app.MapGet("/release/compatibility.json", () => Results.Json(store.Seed["compatibility"]));
 
+            // The update server's files (a board's firmware, e.g. a BLE board's application.hex and .dat under its update's
+            // url): the seed's text as its bytes.
+            app.MapGet("/updates/{**name}", (string name) => store.Seed["update_files"]?[name] is { } file
+                ? Results.Bytes(System.Text.Encoding.UTF8.GetBytes((string)file), "application/octet-stream") : Error(404, "not_found", $"no update file {name}"));
+
             // The download server's retail demo content: the asset list (per manufacturer and console type) and its files
             // (a JSON file as JSON, any other the seed's text as its bytes).
             app.MapGet("/retail-demo-mode-2/assets.json", () => Results.Json(store.Seed["retail_demo_mode_2"]?["assets"]));
@@ -611,7 +658,7 @@ namespace ApiServer
             });
 
             // Analytics: Segment's tracking API (identify, alias, screen, track) under /segment, authenticated by the
-            // write key; each message is printed, as the tracking service's debugger shows it.
+            // write key; each message is kept and printed, as the tracking service's debugger shows it.
             app.MapPost("/segment/v1/{type}", async (string type, HttpRequest req) =>
             {
                 if (string.IsNullOrEmpty(Basic(req)?.Id))
@@ -619,6 +666,8 @@ namespace ApiServer
                 var body = await Body(req);
                 if (body == null || ((string)body["userId"] ?? (string)body["anonymousId"]) == null)
                     return Error(400, "invalid_request", "a message with a user id or an anonymous id is required");
+                lock (store.Gate)
+                    store.AnalyticsMessages.Add(body);
                 Console.WriteLine($"segment: {type} {(string)body["event"] ?? (string)body["name"] ?? (string)body["previousId"]} user={(string)body["userId"] ?? "anonymous " + (string)body["anonymousId"]}");
                 return Results.Json(new JsonObject { ["success"] = true });
             });
