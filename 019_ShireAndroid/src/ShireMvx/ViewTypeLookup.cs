@@ -62,11 +62,6 @@ namespace Shire.Android.ShireMvx
                 if (viewModelType != null && !map.ContainsKey(viewModelType))
                     map[viewModelType] = viewType;
             }
-            // a view model with no view of its own is shown by the activity of the view model it extends (the
-            // tablet's CalendarViewModel, the feed page's calendar, by the feed's view)
-            foreach (var viewModelType in viewModelsByName.Values.Where(t => !activities.ContainsKey(t) && !fragments.ContainsKey(t) && !dialogFragments.ContainsKey(t)).ToList())
-                for (var baseType = viewModelType.BaseType; baseType != null; baseType = baseType.BaseType)
-                    if (activities.TryGetValue(baseType, out var viewType)) { activities[viewModelType] = viewType; break; }
         }
 
         public IDictionary<Type, Type> ViewTypeMapping => activities;
