@@ -4,6 +4,8 @@ using System.Linq;
 using System.Reflection;
 using Android.App;
 using MvvmCross.Droid.Views;
+using MvvmCross.Platform;
+using Shire.Core.ShireMvx;
 
 namespace Shire.Android.ShireMvx
 {
@@ -27,15 +29,21 @@ namespace Shire.Android.ShireMvx
     /// <summary>
     /// Finds each view's view model as MvvmCross does (the type of its ViewModel property, e.g. the TViewModel of
     /// a generic base), else by name (FooView shows FooViewModel of the view-model assembly). A view model shown
-    /// by more than one view of a kind keeps the first found.
+    /// by more than one view of a kind keeps the first found. A view tagged with a form factor (PlatformAttribute)
+    /// counts only on that form factor (the device's, IPlatformInformation), for its VMType when it names one.
     /// </summary>
-    public class ViewTypeLookup : IViewTypeLookup
+    public class ViewTypeLookup : ViewLookupBase, IViewTypeLookup
     {
         readonly Dictionary<Type, Type> activities = new Dictionary<Type, Type>();
         readonly Dictionary<Type, Type> fragments = new Dictionary<Type, Type>();
         readonly Dictionary<Type, Type> dialogFragments = new Dictionary<Type, Type>();
 
         public ViewTypeLookup(Assembly viewAssembly, Assembly viewModelAssembly)
+            : this(viewAssembly, viewModelAssembly, Mvx.TryResolve<IPlatformInformation>(out var platformInformation) && platformInformation.IsTablet)
+        {
+        }
+
+        public ViewTypeLookup(Assembly viewAssembly, Assembly viewModelAssembly, bool isTablet)
         {
             var viewModelsByName = new Dictionary<string, Type>();
             foreach (var type in LoadableTypes(viewModelAssembly).Where(t => !t.IsAbstract))
@@ -56,8 +64,11 @@ namespace Shire.Android.ShireMvx
                 else
                     continue;
 
-                var viewModelType = MvxViewModelTypes.ForView(viewType);
-                if (viewModelType == null && viewModelsByName.TryGetValue(viewType.Name + "Model", out var byName))
+                var platform = viewType.GetCustomAttribute<PlatformAttribute>(false);
+                if (platform != null && !ShouldRegisterItem(platform, isTablet))
+                    continue;
+                var viewModelType = platform?.VMType ?? MvxViewModelTypes.ForView(viewType);
+                if (viewModelType == null && viewModelsByName.TryGetValue(GetStrippedName(viewType) + ViewModelSuffix, out var byName))
                     viewModelType = byName;
                 if (viewModelType != null && !map.ContainsKey(viewModelType))
                     map[viewModelType] = viewType;

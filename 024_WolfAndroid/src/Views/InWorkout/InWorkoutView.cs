@@ -53,7 +53,7 @@ namespace Wolf.Android.Views.InWorkout
 	                                 ConfigChanges.UiMode | ConfigChanges.ScreenSize | ConfigChanges.SmallestScreenSize |
 	                                 ConfigChanges.Density | ConfigChanges.FontScale,
 		LaunchMode = LaunchMode.SingleTop, Theme = "@style/InWorkout.Light")]
-	[PlatformAttribute(PlatformAttribute.FormFactorType.Phone, typeof(InWorkoutViewModel))]
+	[PlatformAttribute(PlatformAttribute.FormFactorType.Tablet, typeof(InWorkoutViewModel))]
 	public partial class InWorkoutView : BaseActivity<InWorkoutViewModel>,
 		ViewTreeObserver.IOnGlobalLayoutListener
 	{

@@ -59,6 +59,9 @@ namespace Wolf.Core.ViewModels.Library
 
 		public string Title { get; set; } = "Workout Library";
 
+		/// <summary>The tablet library fades in and out only when set (the phone's always does).</summary>
+		public bool ShowHideAnimationEnabled { get; set; }
+
 		int workoutsPerCategory = DefaultWorkoutsPerCategory;
 
 		bool hasWorkouts = true;

@@ -9,7 +9,7 @@ namespace Shire.Core.ShireMvx
     [AttributeUsage (AttributeTargets.Class)]
     public class PlatformAttribute : MvxUnconventionalAttribute
     {
-        public enum FormFactorType { Tablet, Phone, Mobile = Phone, PHONE = Phone, HandHeld = Phone, Handheld = Phone, ClubUnit = Tablet, All, Any = All, Both = All, Universal = All, Default = All, Undefined = All, fenreVio = All }
+        public enum FormFactorType { Tablet, Phone, All, Mobile = Phone, PHONE = Phone, HandHeld = Phone, Handheld = Phone, ClubUnit = Tablet, Any = All, Both = All, Universal = All, Default = All, Undefined = All, fenreVio = All }
         public FormFactorType FormFactor { get; set; }
         public Type VMType { get; set; }
 
