@@ -28,16 +28,20 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
                 "wait 2", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 12", "click cancel_btn",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
+                "js {\"methodName\":\"Library\"}", "screen", "back",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
                 "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
                 "touch mapview 1360 140", "wait 3", "screen", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
-            Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PhonePreWorkoutView", output);
+            Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PreWorkoutView", output);
             Assert.Contains("txtviewtitle  FenrevioTextView  shown  \"Rolling Hills\"", output);
             Assert.Contains("descriptionView  FenrevioTextView  shown  \"Twenty minutes over gentle hills.\"", output);
             Assert.Matches("preworkout_summary_value  FenrevioTextView  shown  \"~[1-9][0-9]*\"", output);
+            // The library (the tablet's): its categories, the console's groups, with their workouts' cards.
+            Assert.Contains("host: start Wolf.Android.Views.Library.Tablet.LibraryView", output);
+            Assert.Contains("categoryNameLabel  FenrevioTextView  shown  \"Hill Program\"", output);
             // A program: its workouts, from the console's "Hill Program" group.
             Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
             Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);

@@ -30,7 +30,7 @@ namespace Shire.Android.ShireMvx
     /// Finds each view's view model as MvvmCross does (the type of its ViewModel property, e.g. the TViewModel of
     /// a generic base), else by name (FooView shows FooViewModel of the view-model assembly). A view model shown
     /// by more than one view of a kind keeps the first found. A view tagged with a form factor (PlatformAttribute)
-    /// counts only on that form factor (the device's, IPlatformInformation), for its VMType when it names one.
+    /// counts only on that form factor (the device's, IDeviceInformation: registered before the presenter), for its VMType when it names one.
     /// </summary>
     public class ViewTypeLookup : ViewLookupBase, IViewTypeLookup
     {
@@ -39,7 +39,7 @@ namespace Shire.Android.ShireMvx
         readonly Dictionary<Type, Type> dialogFragments = new Dictionary<Type, Type>();
 
         public ViewTypeLookup(Assembly viewAssembly, Assembly viewModelAssembly)
-            : this(viewAssembly, viewModelAssembly, Mvx.TryResolve<IPlatformInformation>(out var platformInformation) && platformInformation.IsTablet)
+            : this(viewAssembly, viewModelAssembly, Mvx.TryResolve<IDeviceInformation>(out var deviceInformation) && deviceInformation.IsTablet)
         {
         }
 
