@@ -30,7 +30,8 @@ namespace Shire.Android.ShireMvx
     /// Finds each view's view model as MvvmCross does (the type of its ViewModel property, e.g. the TViewModel of
     /// a generic base), else by name (FooView shows FooViewModel of the view-model assembly). A view model shown
     /// by more than one view of a kind keeps the first found. A view tagged with a form factor (PlatformAttribute)
-    /// counts only on that form factor (the device's, IDeviceInformation: registered before the presenter), for its VMType when it names one.
+    /// counts only on that form factor (the device's: IDeviceInformation, registered before the presenter), for its
+    /// VMType when it names one.
     /// </summary>
     public class ViewTypeLookup : ViewLookupBase, IViewTypeLookup
     {
