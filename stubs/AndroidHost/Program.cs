@@ -94,11 +94,11 @@ namespace AndroidHost
             // a built-in console's own system app, which the app calls over IPC
             if (builtIn != null)
                 Eru.Install();
-            // the built-in's board on its USB bus (vendor 0x213C, product 2), its transfers going to the console at that
-            // address; the system's permission dialog is answered OK
+            // the built-in's board on its USB bus (vendor 0x213C, product 2; 3 while it runs its bootloader), its transfers
+            // going to the console at that address; the system's permission dialog is answered OK
             if (builtIn != null && usbConsole != null)
             {
-                HostEnvironment.AttachUsbDevice(0x213C, 2, () => new System.Net.Sockets.TcpClient(usbConsole.Split(':')[0], int.Parse(usbConsole.Split(':')[1])).GetStream());
+                UsbBus.Plug(usbConsole);
                 HostEnvironment.UsbPermissionHandler = device => { Say($"USB permission for {device.DeviceName} ({device.VendorId:X4}:{device.ProductId:X4}): OK"); return true; };
             }
 

@@ -2,7 +2,9 @@
 // answers the FitPro1 start-up commands, applies writes, answers reads from its table, and moves
 // its values as a running belt would. Speaks the virtual-console TCP framing: every frame is
 // BE CE <len> <payload>, a message goes as an FE 02 <len> <count> packet and 20-byte packets; a client whose
-// first byte is not BE is a built-in's USB link (the host's USB bus): raw command frames in, raw replies out.
+// first byte is not BE is a built-in's USB link (the host's USB bus): raw command frames in, raw replies out; the bus
+// asks each link's device for its descriptor (vendor 0x213C, product 2: the console; 3: the board's bootloader, which
+// it runs after the app's reset command, Update, until the update's exit; each restart drops the board's USB links).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +66,9 @@ namespace ConsoleSimulator
         private bool keyOutInWorkout;
         // Where the pulse comes from: the chest strap the board receives (as the runner wears one), or the hand grips.
         private Pulse.Source pulseSource = Pulse.Source.Chest;
+        // The board's USB links, and its bootloader while it runs one (null: the console runs).
+        private readonly List<TcpClient> usbLinks = new List<TcpClient>();
+        private Bootloader bootloader;
 
         public int Port { get; private set; }
 
@@ -261,7 +266,7 @@ namespace ConsoleSimulator
                         await stream.ReadExactlyAsync(header, stop.Token);
                         if (header[0] != 0xBE)
                         {
-                            await ServeUsb(stream, header);
+                            await ServeUsb(client, stream, header);
                             return;
                         }
                         if (header[1] != 0xCE)
@@ -301,27 +306,88 @@ namespace ConsoleSimulator
 
         /// <summary>
         /// The USB format: each command is its raw frame [Device, Len, CmdId, ..., checksum] (begun by the bytes
-        /// already read), each reply the raw frame, one transfer.
+        /// already read), each reply the raw frame, one transfer; the bus's setup packet asking for the device
+        /// descriptor (80 06 00 01 ...) is answered with it; while the bootloader runs, its packets go to it.
         /// </summary>
-        private async Task ServeUsb(NetworkStream stream, byte[] begun)
+        private async Task ServeUsb(TcpClient client, NetworkStream stream, byte[] begun)
         {
-            var pending = new List<byte>(begun);
-            while (!stop.IsCancellationRequested)
+            lock (usbLinks)
+                usbLinks.Add(client);
+            try
             {
-                while (pending.Count < 2 || pending.Count < pending[1])
+                var pending = new List<byte>(begun);
+                while (!stop.IsCancellationRequested)
                 {
-                    var more = new byte[64];
-                    var count = await stream.ReadAsync(more, stop.Token);
-                    if (count == 0)
-                        return;
-                    pending.AddRange(more.Take(count));
-                }
+                    int length;
+                    while (pending.Count < (length = Needed(pending)))
+                    {
+                        var more = new byte[64];
+                        var count = await stream.ReadAsync(more, stop.Token);
+                        if (count == 0)
+                            return;
+                        pending.AddRange(more.Take(count));
+                    }
 
-                var length = Math.Max((int) pending[1], 2);
-                var reply = Faulted ? null : Handle(pending.Take(length).ToArray());
-                pending.RemoveRange(0, length);
-                if (reply != null)
-                    await stream.WriteAsync(reply, stop.Token);
+                    var message = pending.Take(length).ToArray();
+                    pending.RemoveRange(0, length);
+                    byte[] reply = null;
+                    var loader = bootloader;
+                    if (message[0] == 0x80)
+                        reply = message[1] == 0x06 && message[3] == 0x01 ? DeviceDescriptor((byte) (loader == null ? 2 : 3)) : null;
+                    else if (loader == null)
+                        reply = Faulted ? null : Handle(message);
+                    else if (message[0] == Bootloader.StartOfPacket)
+                    {
+                        reply = loader.Handle(message, out var exit);
+                        if (exit)
+                            Restart(null);
+                    }
+
+                    if (reply != null)
+                        await stream.WriteAsync(reply, stop.Token);
+                }
+            }
+            finally
+            {
+                lock (usbLinks)
+                    usbLinks.Remove(client);
+            }
+        }
+
+        /// <summary>
+        /// Bytes the transfer begun in <paramref name="pending"/> takes: a setup packet 8, a bootloader packet its
+        /// length (a byte that begins none is dropped alone), a FitPro frame its length byte.
+        /// </summary>
+        private int Needed(List<byte> pending)
+        {
+            if (pending.Count == 0)
+                return 1;
+            if (pending[0] == 0x80)
+                return 8;
+            if (bootloader != null)
+                return pending[0] == Bootloader.StartOfPacket ? Bootloader.Needed(pending) : 1;
+            return pending.Count < 2 ? 2 : Math.Max((int) pending[1], 2);
+        }
+
+        /// <summary>
+        /// The USB device descriptor: vendor 0x213C, the product (2: the console, 3: the bootloader).
+        /// </summary>
+        private static byte[] DeviceDescriptor(byte product) =>
+            new byte[] { 18, 1, 0x00, 0x02, 0, 0, 0, 64, 0x3C, 0x21, product, 0, 0x00, 0x01, 1, 2, 3, 1 };
+
+        /// <summary>
+        /// The board restarts, into its bootloader or (null) its console: its USB device leaves the bus, so its links end.
+        /// </summary>
+        private void Restart(Bootloader next)
+        {
+            var done = bootloader;
+            bootloader = next;
+            Log?.Invoke(next != null ? "board reset: bootloader (USB 213C:0003)" : $"bootloader exit: {done?.RowsProgrammed} rows programmed, console (USB 213C:0002)");
+            lock (usbLinks)
+            {
+                foreach (var link in usbLinks)
+                    link.Dispose();
+                usbLinks.Clear();
             }
         }
 
@@ -372,7 +438,7 @@ namespace ConsoleSimulator
 
         private byte[] Handle(byte[] cmd)
         {
-            if (cmd.Length < 4 || cmd[1] > cmd.Length)
+            if (cmd.Length < 4 || cmd[1] > cmd.Length || bootloader != null)
                 return null;
 
             var device = (Device) cmd[0];
@@ -405,6 +471,10 @@ namespace ConsoleSimulator
                     return ReadWriteData(device, id, content);
                 case Command.Calibrate:
                     return Reply(device, id, CmdStatus.Done);
+                case Command.Update when device == Device.Main:
+                    // the board resets into its bootloader (a reset answers nothing)
+                    Restart(new Bootloader());
+                    return null;
                 default:
                     return Reply(device, id, CmdStatus.CmdNotSupported);
             }

@@ -107,6 +107,32 @@ namespace Pelrenia.FitPro1.Communication
             }
         }
 
+        /// <summary>
+        /// Sends an exchange whose command expects no reply (the board's reset, after which it answers nothing), in
+        /// the adapter's format; no reply is waited for.
+        /// </summary>
+        public async Task Send(FenreVioProCommunication comm)
+        {
+            await exchangeLock.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                comm.Format = ConnectionType;
+                comm.CreateRequest();
+                foreach (var group in comm.Groups)
+                {
+                    // a USB link's write that reads no reply (one that read one would retry the write while none comes)
+                    if (comm.Format == ConnectionType.Usb && Connection is RetryingConnection usb)
+                        usb.SendPacket(new SendPacket(group.OriginalBytes, false, true, comm.ReadDelay));
+                    else
+                        await SendBytes(group, comm.ReadDelay).ConfigureAwait(false);
+                }
+            }
+            finally
+            {
+                exchangeLock.Release();
+            }
+        }
+
         private async Task<bool> RunGroup(FenreVioProCommunication comm, FitProCommunicationGroup group)
         {
             while (true)

@@ -273,7 +273,7 @@ namespace Pelrenia.FitPro1.Console
 
         /// <summary>
         /// Sends one command and returns its parsed reply; throws when the reply is lost or
-        /// invalid.
+        /// invalid. A command that expects no reply is sent, and none is awaited.
         /// </summary>
         internal async Task<T> SendCommand<T>(CommandBase<T> cmd)
         {
@@ -283,6 +283,11 @@ namespace Pelrenia.FitPro1.Console
                 ReadDelay = TimeSpan.FromMilliseconds(cmd.ReadDelayMs),
                 Timeout = TimeSpan.FromMilliseconds(cmd.ResponseTimeoutMs)
             };
+            if (!cmd.ExpectResponse)
+            {
+                await adapter.Send(comm).ConfigureAwait(false);
+                return default;
+            }
 
             var response = await adapter.Fetch(comm).ConfigureAwait(false);
             var bytes = response.FormattedBytes;

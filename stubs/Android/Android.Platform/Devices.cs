@@ -755,15 +755,36 @@ namespace Android.Runtime
 		/// <summary>Asked when the app requests access to a USB device (the system's dialog): true grants it; none, refused.</summary>
 		public static Func<Android.Hardware.Usb.UsbDevice, bool> UsbPermissionHandler { get; set; }
 
-		/// <summary>A device plugged into the USB bus before the app starts; open makes the link its transfers go over.</summary>
+		static int usbDevices;
+
+		/// <summary>A device plugged into the USB bus (each a new number); open makes the link its transfers go over. A running
+		/// app is told (USB_DEVICE_ATTACHED, the device its extra).</summary>
 		public static Android.Hardware.Usb.UsbDevice AttachUsbDevice (int vendorId, int productId, Func<System.IO.Stream> open)
 		{
+			Android.Hardware.Usb.UsbDevice device;
 			lock (Android.Hardware.Usb.UsbManager.attached) {
-				var id = 1001 + Android.Hardware.Usb.UsbManager.attached.Count;
-				var device = new Android.Hardware.Usb.UsbDevice ($"/dev/bus/usb/001/{id - 1000:000}", id, vendorId, productId, open);
+				var id = 1001 + usbDevices++;
+				device = new Android.Hardware.Usb.UsbDevice ($"/dev/bus/usb/001/{id - 1000:000}", id, vendorId, productId, open);
 				Android.Hardware.Usb.UsbManager.attached.Add (device);
-				return device;
 			}
+			UsbBroadcast (Android.Hardware.Usb.UsbManager.ActionUsbDeviceAttached, device);
+			return device;
+		}
+
+		/// <summary>A device gone from the USB bus (unplugged, or reset): a running app is told (USB_DEVICE_DETACHED); false: it was not there.</summary>
+		public static bool DetachUsbDevice (Android.Hardware.Usb.UsbDevice device)
+		{
+			lock (Android.Hardware.Usb.UsbManager.attached)
+				if (!Android.Hardware.Usb.UsbManager.attached.Remove (device))
+					return false;
+			UsbBroadcast (Android.Hardware.Usb.UsbManager.ActionUsbDeviceDetached, device);
+			return true;
+		}
+
+		static void UsbBroadcast (string action, Android.Hardware.Usb.UsbDevice device)
+		{
+			if (Android.App.Application.Context != null)
+				Android.Content.ContextWrapper.Broadcast (Android.App.Application.Context, new Android.Content.Intent (action).PutExtra (Android.Hardware.Usb.UsbManager.ExtraDevice, device));
 		}
 	}
 }
