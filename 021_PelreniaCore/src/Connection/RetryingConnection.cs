@@ -147,6 +147,11 @@ namespace Pelrenia.Core.Connection
             }
         }
 
+        /// <summary>
+        /// Drops the writes not yet done (the device they were for has gone).
+        /// </summary>
+        protected void ClearPendingWrites() => PendingWrites.Clear();
+
         void DequeuePacket()
         {
             if (PendingWrites.Count > 0)

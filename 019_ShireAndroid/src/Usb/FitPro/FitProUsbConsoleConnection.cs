@@ -55,7 +55,11 @@ namespace Shire.Android.Usb.FitPro
             }
 
             Initialized = connected && endpointIn != null && endpointOut != null;
-            // Packets queued while the device was away are sent once it is back.
+            // What was queued for a device that has left the bus is not sent to the one that comes next (the board back
+            // from a reset: a reset queued behind unanswered reads would reset it again); packets queued while it was
+            // away are sent once it is back.
+            if (!connected)
+                ClearPendingWrites();
             CheckQueue(0);
         }
 
