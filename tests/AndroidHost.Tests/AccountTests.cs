@@ -22,9 +22,10 @@ namespace AndroidHost.Tests
             var data = HostRun.NewDataFolder();
             try
             {
-                HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2",
-                        "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-                var output = HostRun.OutputIn(data, api.Url, "wait 6", "screen", "js {\"methodName\":\"handleCallToAction\"}", "wait 2",
+                HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                        "signin cyclist@example.com pedal-hard", "waitfor: OnboardingPersonalizationView is being resumed", "quit");
+                var output = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingWallView is being resumed", "screen", "js {\"methodName\":\"handleCallToAction\"}",
+                                     "waitfor: OnboardingPaymentView is being resumed",
                                      "js {\"methodName\":\"MakePayment\",\"membershipSku\":\"wolf_monthly\",\"paymentType\":\"monthly\",\"kitOrItemId\":\"1\"}",
                                      "wait 3", "screen", "quit");
 
@@ -51,10 +52,11 @@ namespace AndroidHost.Tests
             var data = HostRun.NewDataFolder();
             try
             {
-                HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2",
-                        "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
-                var output = HostRun.OutputIn(data, api.Url, "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2", "screen",
-                                     "click nav_item_login_logout", "wait 2", "click ok_btn", "wait 4", "screen", "quit");
+                HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                        "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                        "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
+                var output = HostRun.OutputIn(data, api.Url, "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click cancel_btn", "wait 1", "click dashboard_side_menu",
+                                     "wait 2", "screen", "click nav_item_login_logout", "wait 2", "click ok_btn", "waitfor: OnboardingWallView is being resumed", "screen", "quit");
 
                 Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
                 Assert.Contains("fragment Wolf.Android.Views.NavigationDrawer.NavigationDrawerView shown", output);
@@ -76,12 +78,14 @@ namespace AndroidHost.Tests
             lock (api.Store.Gate)
                 api.Store.User("u1")["birthday"] = "1990-05-01";
             var data = HostRun.NewDataFolder();
-            var toEquipmentInfo = new[] { "wait 6", "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2",
+            var toEquipmentInfo = new[] { "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
+                                          "click cancel_btn", "wait 1", "click dashboard_side_menu", "wait 2",
                                           "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2" };
             try
             {
-                HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2",
-                        "signin runner@example.com stride-4-miles", "wait 3", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 2", "quit");
+                HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                        "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                        "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
                 var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen", "quit"]);
                 var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "quit"]);
 

@@ -23,15 +23,18 @@ namespace AndroidHost.Tests
             const string key = "click ev_profile_lock_pin_keyboard_";
             using var board = new TreadmillBoard();
             board.Start(0);
-            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
-                "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "wait 3",
-                "text input_email owner@example.com", "click register_button", "wait 3",
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" },
+                // the app starts its splash again once the USB access is granted: the welcome after it
+                "waitfor: host: USB permission for", "waitfor: host: start Wolf.Android.Views.SplashScreen",
+                "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
-                "text loginEditText wrong-one", "click nextButton", "wait 3",
-                "text loginEditText stride-4-miles", "click nextButton", "wait 5",
+                "text loginEditText wrong-one", "click nextButton", "waitfor: LoginFenrevioViewModel user unable to login: InvalidPassword",
+                "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed",
                 // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (after the app's
                 // 10 s wait for it to go off) and scans; back closes it
-                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "wait 13", "back", "wait 1",
+                "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "waitfor: [Trace:Ble] Scanning for", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
                 "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_uiInfoItem", "wait 2",
                 "screen", "back", "wait 1", "back", "wait 1", "click cell_text=Lock PIN", "wait 2",

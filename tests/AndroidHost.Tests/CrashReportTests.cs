@@ -22,14 +22,14 @@ namespace AndroidHost.Tests
             var data = Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
             try
             {
-                var crashed = HostRun.OutputIn(data, api.Url, "wait 6", "throw a screen failed", "wait 1");
+                var crashed = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "throw a screen failed", "wait 1");
                 var crashes = Path.Combine(data, "files", ".wolflogs", "crashes");
                 Assert.Contains("Persisting error: UnhandledException", crashed);
                 Assert.Single(Directory.GetFiles(crashes));
                 lock (api.Store.Gate)
                     Assert.Empty(api.Store.CrashReports);
 
-                var again = HostRun.OutputIn(data, api.Url, "wait 6", "quit");
+                var again = HostRun.OutputIn(data, api.Url, "waitfor: Reported error \"UnhandledException\" successfully", "waitfor: OnboardingLandingView is being resumed", "quit");
 
                 Assert.Contains("Found 1 persisted errors", again);
                 Assert.Empty(Directory.GetFiles(crashes));

@@ -20,26 +20,13 @@ namespace AndroidHost.Tests
         public static string OutputIn(string data, string apiUrl, params string[] commands) => OutputWith(data, apiUrl, null, commands);
 
         /// <summary>The host's output for these commands with these host options (--flags, --built-in), in this data folder
-        /// or, where none is given, a new one.</summary>
+        /// or, where none is given, a new one; a "waitfor: TEXT" line waits for the host to print TEXT (HostSession.Run).</summary>
         public static string OutputWith(string data, string apiUrl, string[] options, params string[] commands)
         {
-            var folder = data ?? NewDataFolder();
-            try
+            using (var host = new HostSession(data, apiUrl, options))
             {
-                using (var process = Process.Start(StartInfo(folder, apiUrl, options)))
-                {
-                    var read = process.StandardOutput.ReadToEndAsync();
-                    foreach (var command in commands)
-                        process.StandardInput.WriteLine(command);
-                    process.StandardInput.Close();
-                    Assert.True(process.WaitForExit(180000), "the host did not end");
-                    return read.Result;
-                }
-            }
-            finally
-            {
-                if (data == null && Directory.Exists(folder))
-                    Directory.Delete(folder, true);
+                host.Run(commands);
+                return host.End();
             }
         }
 
@@ -77,12 +64,21 @@ namespace AndroidHost.Tests
     {
         readonly Process process;
         readonly StringBuilder output = new StringBuilder();
-        readonly string data = HostRun.NewDataFolder();
-        int synced;
+        readonly string data;
+        readonly bool ownData;
+        int synced, sent, waited;
 
-        public HostSession(string apiUrl, params string[] options)
+        public HostSession(string apiUrl, params string[] options) : this(null, apiUrl, options)
         {
-            process = Process.Start(HostRun.StartInfo(data, apiUrl, options));
+        }
+
+        /// <summary>The host on this data folder (the same folder again: the app started again), or, where none is given,
+        /// on a new one, removed at the end.</summary>
+        public HostSession(string data, string apiUrl, string[] options)
+        {
+            ownData = data == null;
+            this.data = data ?? HostRun.NewDataFolder();
+            process = Process.Start(HostRun.StartInfo(this.data, apiUrl, options));
             process.OutputDataReceived += (s, e) =>
             {
                 lock (output)
@@ -102,17 +98,44 @@ namespace AndroidHost.Tests
 
         public void Send(params string[] commands)
         {
+            sent = Output.Length;
             foreach (var command in commands)
                 process.StandardInput.WriteLine(command);
             process.StandardInput.Flush();
         }
 
-        /// <summary>The output so far, once it holds the text (at most three minutes).</summary>
-        public string WaitFor(string text)
+        /// <summary>Sends these commands in order; a line "waitfor: TEXT" in place of a command waits until the host prints
+        /// TEXT after the commands before it were sent and after what the waitfor before it found (a screen or a line the
+        /// next command needs, however long the app takes under load), as WaitFor does.</summary>
+        public void Run(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                if (!command.StartsWith("waitfor: ", StringComparison.Ordinal))
+                {
+                    Send(command);
+                    continue;
+                }
+                var text = command.Substring("waitfor: ".Length);
+                var from = Math.Max(sent, waited);
+                waited = WaitFor(text, from).IndexOf(text, from, StringComparison.Ordinal) + text.Length;
+            }
+        }
+
+        /// <summary>The output so far, once it holds the text (after the first from characters; at most three minutes, and
+        /// not once the host has ended without it).</summary>
+        public string WaitFor(string text, int from = 0)
         {
             for (var i = 0; i < 360; i++, Thread.Sleep(500))
-                if (Output.Contains(text))
+            {
+                var ended = process.HasExited;
+                if (ended)
+                    process.WaitForExit(); // its last lines read
+                if (Output.IndexOf(text, from, StringComparison.Ordinal) >= 0)
                     return Output;
+                if (ended)
+                    break;
+            }
             throw new Xunit.Sdk.XunitException($"the host never printed \"{text}\"");
         }
 
@@ -158,7 +181,7 @@ namespace AndroidHost.Tests
                 // the host already ended
             }
             process.Dispose();
-            if (Directory.Exists(data))
+            if (ownData && Directory.Exists(data))
                 Directory.Delete(data, true);
         }
     }

@@ -21,13 +21,14 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
 
-            var output = RunHost("wait 6", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
-                                 "back", "wait 2", "click active_member_login_button", "wait 2",
-                                 "signin runner@example.com stride-4-miles", "wait 4", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3",
-                                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
+            var output = RunHost("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
+                                 "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                                 "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                                 "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
+                                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
                                  "text inputLayout 127.0.0.1:notaport", "click confirmBtn", "wait 1", "screen", "click ok_btn", "wait 1",
-                                 "click ble_device_name_text_view=Virtual Console", "wait 2",
-                                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 20", "screen",
+                                 "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
+                                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "screen",
                                  // settings -> equipment info -> machine info, from the drawer
                                  "click ok_btn", "click dashboard_side_menu", "click nav_item_settings", "click cell_text=Equipment Info",
                                  "click EquipmentInfoView_uiInfoItem", "screen", "quit");

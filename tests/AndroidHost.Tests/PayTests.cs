@@ -18,16 +18,18 @@ namespace AndroidHost.Tests
         [Fact]
         public void OnABuiltInTheFreeAccountsCardIsDeclinedAndNothingOpensBehindTheWall()
         {
-            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
-                "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "wait 3",
-                "text input_email owner@example.com", "click register_button", "wait 3",
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button",
+                "wait 2", "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
                 "click registration_login_button", "wait 2", "text usernameEditText cyclist@example.com",
-                "text loginEditText pedal-hard", "click nextButton", "wait 5", "click tv_next", "wait 3",
+                "text loginEditText pedal-hard", "click nextButton", "waitfor: MembershipPlanView is being resumed", "click tv_next",
+                "waitfor: PaymentBillingInfoView is being resumed",
                 // the city left out, then given; a card number that fails its check, then a good one
                 "text frag_join_payment_billing_address 12 Elm Street", "text frag_join_payment_billing_postal 84321", "click tv_next",
-                "text frag_join_payment_billing_city Logan", "click tv_next", "wait 3",
+                "text frag_join_payment_billing_city Logan", "click tv_next", "waitfor: PaymentCardInfoView is being resumed",
                 "text frag_join_payment_card_number 4111 1111 1111 1112", "text frag_join_payment_card_security_code 123", "click tv_next",
-                "text frag_join_payment_card_number 4111111111111111", "click tv_next", "wait 8", "quit");
+                "text frag_join_payment_card_number 4111111111111111", "click tv_next",
+                "waitfor: host: toast There was a problem with your payment.", "wait 2", "quit");
 
             var billing = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentBillingInfoView", StringComparison.Ordinal);
             Assert.True(billing > 0, "the plan's Next did not open the billing screen");

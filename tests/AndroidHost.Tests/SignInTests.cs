@@ -19,9 +19,9 @@ namespace AndroidHost.Tests
         [Fact]
         public void ATokenTheServerRefusesBringsTheLoginFailedDialogThenTheLoginAgain()
         {
-            var output = HostRun.OutputIn(NewData(), api.Url, "wait 6", "click active_member_login_button", "wait 2",
+            var output = HostRun.OutputIn(NewData(), api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
                 "js {\"methodName\":\"SetAuthCredentials\",\"bearerToken\":\"not-a-token\",\"refreshToken\":\"x\",\"expiresIn\":3600}",
-                "wait 3", "screen", "click ok_btn", "wait 2", "screen", "quit");
+                "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "screen", "click ok_btn", "wait 2", "screen", "quit");
 
             Assert.Contains("title_view  FenrevioTextView  shown  \"Sign-In Error\"", output);
             Assert.Contains("host: finish Wolf.Android.Views.Onboarding.OnboardingLoginView", output);
@@ -35,8 +35,10 @@ namespace AndroidHost.Tests
         public void TheFreeAccountEndsAtTheWall()
         {
             var data = NewData();
-            HostRun.OutputIn(data, api.Url, "wait 6", "click active_member_login_button", "wait 2", "signin cyclist@example.com pedal-hard", "wait 3", "quit");
-            var output = HostRun.OutputIn(data, api.Url, "wait 6", "screen", "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPayment\"}", "wait 3", "quit");
+            HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                "signin cyclist@example.com pedal-hard", "waitfor: OnboardingPersonalizationView is being resumed", "quit");
+            var output = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingWallView is being resumed", "screen", "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPayment\"}",
+                "waitfor: host: start Wolf.Android.Views.Onboarding.BleOnboardingWebView", "quit");
 
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
             Assert.DoesNotContain("DashboardView", output);
@@ -56,11 +58,11 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
 
             // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
-            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "wait 6", "click active_member_activate_button 10", "wait 2",
-                "click SettingsMockButton", "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2",
-                "signin runner@example.com stride-4-miles", "wait 4", "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3",
-                "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "wait 2",
-                $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 30", "quit");
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2",
+                "click SettingsMockButton", "wait 1", "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
+                $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "quit");
 
             var dashboard = output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView");
             Assert.True(dashboard > 0, "no dashboard");
@@ -71,10 +73,11 @@ namespace AndroidHost.Tests
         public void ABuiltInConsoleFirstRunsWifiUnitsTimeZoneThenRegistration()
         {
             var data = NewData();
-            var output = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
-                "click skip_wifi_button", "wait 3", "screen", "text input_email owner@example.com", "click register_button", "wait 2", "quit");
-            var again = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "wait 6", "quit");
+                "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed", "screen", "text input_email owner@example.com",
+                "click register_button", "waitfor: PreLoginPagerView is being resumed", "quit");
+            var again = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: [Trace:Welcome] First run:", "quit");
 
             // the screens in the code's order, each choice taken
             var steps = new[] { "\"childViewModel\":\"Wolf.Core.ViewModels.Onboarding.Wifi.WifiSelectionViewModel\"",

@@ -16,8 +16,8 @@ namespace AndroidHost.Tests
         [Fact]
         public void ANewUserGetsTheLaunchScreenThenTheOnboardingAndSignsIn()
         {
-            var output = RunHost("wait 6", "screen", "click active_member_login_button", "wait 2",
-                                 "signin runner@example.com stride-4-miles", "wait 3", "screen", "quit");
+            var output = RunHost("waitfor: OnboardingLandingView is being resumed", "screen", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                                 "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "screen", "quit");
 
             Assert.Contains("host: start Wolf.Android.Views.LaunchScreen.LaunchScreenView", output);
             Assert.Contains("activity Wolf.Android.OnboardingLandingView", output);
