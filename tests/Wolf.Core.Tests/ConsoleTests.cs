@@ -163,6 +163,7 @@ namespace Wolf.Core.Tests
             Assert.Equal("Treadmill", info.MachineType.Value);
             Assert.Equal(TreadmillBoard.PartNumber.ToString(), info.PartNo.Value);
             Assert.Equal("20", info.MaxKph.Value);
+            Assert.Equal("12.4", info.MaxMph.Value);
             Assert.Equal("15", info.MaxIncline.Value);
             Assert.Equal("-3", info.MinIncline.Value);
             Assert.NotEqual(Wolf.Core.Resources.AppStrings.not_available, info.Version.Value);

@@ -187,7 +187,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
             MaxIncline = new EquipmentInfoModel(AppStrings.settings_max_incline, maxIncline);
             MinIncline = new EquipmentInfoModel(AppStrings.settings_min_incline, minIncline);
             // The Mph entry is derived from MaxKph through UnitUtil.EnsureMph.
-            MaxMph = new EquipmentInfoModel(AppStrings.settings_max_mph, maxKph.HasValue ? UnitUtil.EnsureMph(SpeedUnit.MilesPerHour, maxKph.Value).ToString() : notAvailable);
+            MaxMph = new EquipmentInfoModel(AppStrings.settings_max_mph, maxKph.HasValue ? UnitUtil.EnsureMph(SpeedUnit.Kph, maxKph.Value, 1).ToString() : notAvailable);
             MaxKph = new EquipmentInfoModel(AppStrings.settings_max_kph, maxKph.HasValue ? maxKph.ToString() : notAvailable);
             TotalMiles = new EquipmentInfoModel(AppStrings.settings_total_miles, notAvailable);
             TotalTime = new EquipmentInfoModel(AppStrings.settings_total_time, notAvailable);
