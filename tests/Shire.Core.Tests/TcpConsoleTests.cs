@@ -37,5 +37,32 @@ namespace Shire.Core.Tests
                 console.Dispose();
             }
         }
+        [Fact]
+        public async Task TheStartKeyLockedAndUnlockedAtOnceLeavesTheBoardUnlocked()
+        {
+            using (var board = new TreadmillBoard())
+            {
+                board.Start(0);
+                var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress,
+                    Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
+                var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
+                var console = FitProTcpConsoleFactory.Create(device, null, null, null);
+                await console.WhenConsoleInitialized.Timeout(TimeSpan.FromSeconds(20)).FirstAsync();
+
+                // after the start's own writes, as a screen leaving and the next one coming do: two writes
+                // of the lockout in one poll
+                await Task.Delay(1000);
+                console.StartKeyEnabled = false;
+                console.StartKeyEnabled = true;
+                console.SetKph(9.5, true);
+                var deadline = DateTime.Now.AddSeconds(10);
+                while (((double) board.Get(BitField.Kph) != 9.5 || (bool) board.Get(BitField.IdleModeLockout)) && DateTime.Now < deadline)
+                    await Task.Delay(100);
+
+                Assert.Equal(9.5, (double) board.Get(BitField.Kph));
+                Assert.False((bool) board.Get(BitField.IdleModeLockout));
+                console.Dispose();
+            }
+        }
     }
 }

@@ -239,6 +239,10 @@ namespace Pelrenia.FitPro1.Console
                             items.Cast<ICommItem>().ToList(), queue, item);
                     }
 
+                    // one item per field and direction in a command (its mask has one bit for the field): a
+                    // later write of the same field goes into the next command, so the board ends with the last
+                    if ((item.IsWrite ? writes : reads).Any(x => x.BitField == item.BitField))
+                        continue;
                     var tryReads = item.IsWrite ? reads : reads.Concat(new[] { item }).ToList();
                     var tryWrites = item.IsWrite ? writes.Concat(new[] { item }).ToList() : writes;
                     if (RequestSize(tryReads, tryWrites) <= EquipmentUtil.MaxMsgLength &&
