@@ -7,10 +7,14 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using Pelrenia.Core.Console;
 using Shire.Core.ShireMvx;
+using Wolf.Core.DemoMode;
 using Wolf.Core.DemoMode.RetailDemoMode2;
 using Wolf.Core.DemoMode.RetailDemoMode2.Repository;
 using Wolf.Core.RetailDemo.ViewModels;
 using Wolf.Core.Util.Downloader;
+using Wolf.Core.ViewModels.InWorkout;
+using Wolf.Core.Hollywood.Services.VideoBufferMonitoring;
+using Shire.Core.Hollywood;
 using Wolf.Core.ViewModels.Onboarding;
 using Xunit;
 
@@ -19,7 +23,7 @@ namespace Wolf.Core.Tests
     /// <summary>
     /// Retail demo mode (job 17): a touch on the screensaver opens the marketing page, which returns to the
     /// looping screensaver; leaving (confirmed in the exit dialog, assets deleted) clears the stored demo flag and
-    /// goes back to the start.
+    /// goes back to the start. A demo workout's end goes back to the loop's screensaver (unlogged).
     /// </summary>
     public class DemoTests
     {
@@ -27,17 +31,7 @@ namespace Wolf.Core.Tests
         public async Task TheDemoLoopsAndLeavingItReturnsToTheStart()
         {
             var app = await App.Start("http://127.0.0.1:9/");
-            var folder = Path.Combine(Path.GetTempPath(), "demo-test-" + Path.GetRandomFileName());
-            var node = Path.Combine(folder, $"{Manufacturer.NorraNex}-Default");
-            Directory.CreateDirectory(node);
-            File.WriteAllText(Path.Combine(folder, "assets.json"),
-                "[{\"manufacturer\":\"NorraNex\",\"consoleType\":\"Default\",\"screensaverVideo\":{\"fileName\":\"screensaver.mp4\"}}]");
-            File.WriteAllText(Path.Combine(node, "screensaver.mp4"), "video");
-
-            var settings = await RetailDemoMode2Settings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()));
-            settings.SetIsInDemoModeWithSelectedManufacturer(Manufacturer.NorraNex);
-            var demo = new RetailDemoMode2Service(app.Settings, settings, new RetailDemoMode2Repository(new FileSystem(), folder), null,
-                new ExitConfirmed(app.Settings), null, null, new FileSystem());
+            var (demo, folder) = await InDemo(app);
 
             demo.ResumeDemoMode();
             Assert.True(await demo.ScreenTouched());
@@ -49,6 +43,34 @@ namespace Wolf.Core.Tests
             Assert.False(demo.IsInDemoMode);
             Assert.False(Directory.Exists(folder));
             Assert.Equal(typeof(WelcomeViewModel), app.ShownTypes.Last());
+        }
+
+        [Fact]
+        public async Task TheDemoWorkoutsEndGoesBackToTheScreensaver()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            var (demo, _) = await InDemo(app);
+            Mvx.RegisterSingleton<IDemoModeService>(demo);
+            Mvx.RegisterSingleton(App.Null<Shire.Core.Services.ICurrentConsoleService>());
+            var workout = new InWorkoutViewModel(app.Settings, App.Null<IVideoBufferMonitoringService>(), App.Null<IVideoService>(), App.Null<IMvxViewModelLoader>());
+
+            await workout.NavigateAway();
+            Assert.Equal(new[] { typeof(RetailDemoModeVideoViewModel) }, app.ShownTypes);
+        }
+
+        static async Task<(RetailDemoMode2Service, string)> InDemo(App app)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "demo-test-" + Path.GetRandomFileName());
+            var node = Path.Combine(folder, $"{Manufacturer.NorraNex}-Default");
+            Directory.CreateDirectory(node);
+            File.WriteAllText(Path.Combine(folder, "assets.json"),
+                "[{\"manufacturer\":\"NorraNex\",\"consoleType\":\"Default\",\"screensaverVideo\":{\"fileName\":\"screensaver.mp4\"}}]");
+            File.WriteAllText(Path.Combine(node, "screensaver.mp4"), "video");
+
+            var settings = await RetailDemoMode2Settings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()));
+            settings.SetIsInDemoModeWithSelectedManufacturer(Manufacturer.NorraNex);
+            return (new RetailDemoMode2Service(app.Settings, settings, new RetailDemoMode2Repository(new FileSystem(), folder), null,
+                new ExitConfirmed(app.Settings), null, null, new FileSystem()), folder);
         }
 
         /// <summary>The exit dialog as the user answers it: delete the demo content ticked, then Exit Demo Mode.</summary>

@@ -1125,9 +1125,16 @@ namespace Wolf.Core.ViewModels.InWorkout
             CleanUp();
             OnWorkoutFinished?.Invoke(this, EventArgs.Empty);
 
+            // A retail demo's workout is not logged: its container is disposed and the demo goes back to its loop.
+            if (localSettings.IsRetailDemoModeEnabled && Mvx.TryResolve(out Wolf.Core.DemoMode.IDemoModeService demoModeService))
+            {
+                this.localSettings.WorkoutContainer?.Dispose();
+                this.localSettings.WorkoutContainer = null;
+                demoModeService.DemoWorkoutCompleted();
+            }
             // A workout that never reached Running or cool-down has no log. Its container is
             // disposed and the user goes back to the dashboard.
-            if (!workoutEntered)
+            else if (!workoutEntered)
             {
                 this.localSettings.WorkoutContainer?.Dispose();
                 this.localSettings.WorkoutContainer = null;
