@@ -577,6 +577,16 @@ namespace ApiServer
                 return update == null ? Error(404, "not_found", $"no update for {software}") : Results.Json(update);
             });
 
+            // The latest versions of a console's apps, by its board's software number (a built-in's update check).
+            app.MapGet("/v1/console-apps-updates/{software}", (int software, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var updates = store.Seed["console_apps_updates"]?.AsArray()
+                    .FirstOrDefault(u => u["software_numbers"].AsArray().Any(n => (int)n == software));
+                return updates == null ? Error(404, "not_found", $"no apps for {software}") : Results.Json(updates);
+            });
+
             // The product web site's pages that the app shows in web views (e.g. the log screen's): a blank page, as the
             // site's own is not here; what a page sends the app is a run's `js` line.
             app.MapGet("/web/{**page}", (string page) => Results.Content($"<!DOCTYPE html><html><head><title>{page}</title></head><body></body></html>", "text/html"));
