@@ -106,6 +106,8 @@ namespace Wolf.Android
                 new fenreVio.Video.Android.LoadControlFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), new fenreVio.Video.Android.AdaptiveTrackSelectionFactory(Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>()), Mvx.Resolve<fenreVio.Video.IVideoQualitySettings>(), VideoSourceUri));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.TimeZone.ITimeZoneService>(() => new Shire.Android.TimeZone.TimeZoneService(
                 (global::Android.App.AlarmManager)applicationContext.GetSystemService(Context.AlarmService), applicationContext));
+            // the zone a time-zone-changed broadcast names (equipment settings), and a built-in's user zone set after a log-in
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.TimeZone.ITimeZoneService, Wolf.Core.Services.TimeZone.TimeZoneService>();
             // the built-in console's screensaver: brightness and last touch through the console's system (IPC), its versions
             Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IGetCurrentScreenBrightness, Ipc.Methods.GetCurrentScreenBrightness>();
             Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.ISetScreenBrightness, Ipc.Methods.SetScreenBrightness>();
@@ -133,6 +135,9 @@ namespace Wolf.Android
                 // the console system's versions (settings -> Equipment Info -> App Info, machine info)
                 Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.IVersionInfoGetter, Ipc.Methods.VersionInfoGetter>();
                 Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IIpcVersionInfo, Ipc.IpcVersionInfo>();
+                // the console's system sets a built-in's time zone
+                Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.ISendTimeZone, Ipc.Methods.SendTimeZone>();
+                Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.TimeZone.ISetTimeZone, Ipc.Methods.SetTimeZone>();
             }
             else
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();

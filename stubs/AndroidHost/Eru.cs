@@ -2,7 +2,7 @@
 // the console bind to (action com.fenrevio.eru.IpcService) and call over IPC, one message each (the call as JSON
 // under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
-// brightness (the saved one kept in the data folder, as the device keeps it); any other call gets an error, as a method
+// brightness (the saved one kept in the data folder, as the device keeps it), the device's time zone (set); any other call gets an error, as a method
 // the system lacks. The system calls the app's own IPC service too (CallApp: the host's "ipc NAME [DATA]").
 using System;
 using System.Collections.Generic;
@@ -114,6 +114,14 @@ namespace AndroidHost
                             Program.Say($"screen brightness {level:0.##}");
                         brightness = level;
                         answer = "";
+                        break;
+                    case "SetTimeZone":
+                        // (zone id, UTC offset): the system sets the device's zone, as the platform's AlarmManager does
+                        var zone = (string)JsonNode.Parse(string.IsNullOrEmpty(data) ? "{}" : data)?["Item1"];
+                        var known = zone != null && Java.Util.TimeZone.GetAvailableIDs().Contains(zone);
+                        if (known)
+                            ((Android.App.AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService)).SetTimeZone(zone);
+                        answer = known ? "true" : "false";
                         break;
                 }
                 call["Data"] = answer ?? "";

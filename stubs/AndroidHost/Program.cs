@@ -74,6 +74,8 @@ namespace AndroidHost
             if (data != null)
                 HostEnvironment.DataFolder = data;
             Directory.CreateDirectory(HostEnvironment.DataFolder);
+            // the device's time zone, as its system keeps it (the app's choice of an earlier run)
+            HostEnvironment.RestoreTimeZone();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(HostEnvironment.DataFolder, "files"));
             // Android's Personal (MyDocuments) folder is the files folder too (the app's log folder is in it); .NET on
             // Linux reads it from the XDG user dirs

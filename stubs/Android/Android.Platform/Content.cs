@@ -177,6 +177,12 @@ namespace Android.Content
 		public virtual Android.Content.PM.Permission CheckCallingOrSelfPermission (string permission) => Android.Content.PM.Permission.Granted;
 	}
 
+	/// <summary>The system's sticky broadcasts by action (their current intent), e.g. Wi-Fi's state.</summary>
+	static class StickyBroadcasts
+	{
+		internal static readonly Dictionary<string, Func<Intent>> All = new Dictionary<string, Func<Intent>> ();
+	}
+
 	[Register ("android/content/ContextWrapper", DoNotGenerateAcw = true)]
 	public partial class ContextWrapper : Context
 	{
@@ -211,14 +217,18 @@ namespace Android.Content
 			return baseContext?.GetSystemService (name) ?? SystemService (name);
 		}
 
-		/// <summary>Registers a receiver for the filter's broadcasts; no sticky broadcast is returned.</summary>
+		/// <summary>Registers a receiver for the filter's broadcasts; a sticky one the filter takes is returned and
+		/// delivered to it at once (from the main loop), as Android does.</summary>
 		public override Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter)
 		{
 			lock (registeredReceivers)
 				registeredReceivers.Add (receiver);
 			lock (receivers)
 				receivers.Add (new KeyValuePair<BroadcastReceiver, IntentFilter> (receiver, filter));
-			return null;
+			var sticky = StickyBroadcasts.All.Where (s => filter?.HasAction (s.Key) == true).Select (s => s.Value ()).FirstOrDefault ();
+			if (sticky != null && receiver != null)
+				new Handler (Looper.MainLooper).Post (() => receiver.OnReceive (this, sticky));
+			return sticky;
 		}
 
 		public virtual Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter, ActivityFlags flags) => RegisterReceiver (receiver, filter);

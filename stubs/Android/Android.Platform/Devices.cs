@@ -348,18 +348,38 @@ namespace Android.Net.Wifi
 		FullHighPerf = 3,
 	}
 
-	/// <summary>Wi-Fi: no radio here; it is off and knows no network.</summary>
+	/// <summary>Wi-Fi: a radio that finds no network; off until the app turns it on, its state kept in the device's data
+	/// folder (as Android keeps it across restarts) and told to the app's receivers as Android's state-changed broadcast.</summary>
 	[Register ("android/net/wifi/WifiManager", DoNotGenerateAcw = true)]
 	public partial class WifiManager : Java.Lang.Object
 	{
 		public const string ExtraWifiState = "wifi_state";
 
-		internal WifiManager () { }
+		internal WifiManager ()
+		{
+			StickyBroadcasts.All ["android.net.wifi.WIFI_STATE_CHANGED"] = () => new Intent ("android.net.wifi.WIFI_STATE_CHANGED").PutExtra (ExtraWifiState, (int) WifiState);
+		}
 
-		public virtual bool IsWifiEnabled => false;
-		public virtual WifiState WifiState => WifiState.Disabled;
-		public virtual bool SetWifiEnabled (bool enabled) => false;
-		public virtual bool StartScan () => false;
+		static string StateFile => System.IO.Path.Combine (HostEnvironment.Folder ("system"), "wifi_on");
+
+		public virtual bool IsWifiEnabled => System.IO.File.Exists (StateFile) && System.IO.File.ReadAllText (StateFile) == "1";
+		public virtual WifiState WifiState => IsWifiEnabled ? WifiState.Enabled : WifiState.Disabled;
+		public virtual bool SetWifiEnabled (bool enabled)
+		{
+			if (IsWifiEnabled != enabled) {
+				System.IO.File.WriteAllText (StateFile, enabled ? "1" : "0");
+				Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.WIFI_STATE_CHANGED").PutExtra (ExtraWifiState, (int) WifiState));
+			}
+			return true;
+		}
+
+		/// <summary>A scan (radio on) finds nothing: its results, none, are told as Android's scan-results broadcast.</summary>
+		public virtual bool StartScan ()
+		{
+			if (IsWifiEnabled)
+				Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.SCAN_RESULTS"));
+			return IsWifiEnabled;
+		}
 		public virtual IList<ScanResult> ScanResults => new List<ScanResult> ();
 		public virtual IList<WifiConfiguration> ConfiguredNetworks => new List<WifiConfiguration> ();
 		public virtual int AddNetwork (WifiConfiguration config) => -1;

@@ -508,14 +508,21 @@ namespace Android.App
 		ElapsedRealtimeWakeup = 2,
 	}
 
-	/// <summary>Alarms are not delivered here; the time zone set is the process's own.</summary>
+	/// <summary>Alarms are not delivered here; the time zone set is the device's (HostEnvironment.SetTimeZone), told to the
+	/// app's receivers as Android's time-zone-changed broadcast.</summary>
 	[Register ("android/app/AlarmManager", DoNotGenerateAcw = true)]
 	public partial class AlarmManager : Java.Lang.Object
 	{
 		internal AlarmManager () { }
 		public virtual void Set (AlarmType type, long triggerAtMillis, PendingIntent operation) { }
 		public virtual void Cancel (PendingIntent operation) { }
-		public virtual void SetTimeZone (string timeZone) { }
+		public virtual void SetTimeZone (string timeZone)
+		{
+			if (string.IsNullOrEmpty (timeZone))
+				return;
+			HostEnvironment.SetTimeZone (timeZone);
+			Application.Context?.SendBroadcast (new Intent (Intent.ActionTimezoneChanged).PutExtra ("time-zone", timeZone));
+		}
 	}
 
 	public enum NotificationImportance
@@ -929,7 +936,7 @@ namespace Android.Accounts
 
 namespace Java.Util
 {
-	/// <summary>Time zones: this machine's (IANA ids).</summary>
+	/// <summary>Time zones: this machine's (IANA ids, with tzdata's links such as US/Eastern, as Android's list has them).</summary>
 	[Register ("java/util/TimeZone", DoNotGenerateAcw = true)]
 	public partial class TimeZone : Java.Lang.Object
 	{
@@ -937,11 +944,48 @@ namespace Java.Util
 
 		TimeZone (TimeZoneInfo info) { this.info = info; }
 
+		static TimeZoneInfo [] zones;
+
+		static TimeZoneInfo [] Zones => zones ?? (zones = System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Concat (TimeZoneInfo.GetSystemTimeZones (),
+			System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (System.IO.File.Exists ("/usr/share/zoneinfo/tzdata.zi") ? System.IO.File.ReadAllLines ("/usr/share/zoneinfo/tzdata.zi") : new string [0],
+				l => l.StartsWith ("L ", StringComparison.Ordinal) && System.IO.File.Exists ("/usr/share/zoneinfo/" + l.Split (' ') [2])), l => TimeZoneInfo.FindSystemTimeZoneById (l.Split (' ') [2])))));
+
 		public static TimeZone Default => new TimeZone (TimeZoneInfo.Local);
-		public static string [] GetAvailableIDs () => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (TimeZoneInfo.GetSystemTimeZones (), z => z.Id));
-		public static string [] GetAvailableIDs (int rawOffset) => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (TimeZoneInfo.GetSystemTimeZones (), z => (int) z.BaseUtcOffset.TotalMilliseconds == rawOffset), z => z.Id));
+		public static string [] GetAvailableIDs () => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (Zones, z => z.Id));
+		public static string [] GetAvailableIDs (int rawOffset) => System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select (System.Linq.Enumerable.Where (Zones, z => (int) z.BaseUtcOffset.TotalMilliseconds == rawOffset), z => z.Id));
 		public string ID => info.Id;
 		public string DisplayName => info.DisplayName;
+	}
+}
+
+namespace Android.Runtime
+{
+	public static partial class HostEnvironment
+	{
+		static string TimeZoneFile => System.IO.Path.Combine (Folder ("system"), "persist.sys.timezone");
+
+		/// <summary>The device's time zone (Android's persist.sys.timezone, kept in the data folder) set to that zone id; the
+		/// process's local zone follows it, its display name being the id, as Mono's on Android.</summary>
+		public static void SetTimeZone (string id)
+		{
+			TimeZoneInfo.FindSystemTimeZoneById (id);
+			System.IO.File.WriteAllText (TimeZoneFile, id);
+			UseTimeZone (id);
+		}
+
+		/// <summary>At the start: the process's local zone is the device's kept one (none kept: the machine's).</summary>
+		public static void RestoreTimeZone ()
+		{
+			if (System.IO.File.Exists (TimeZoneFile))
+				UseTimeZone (System.IO.File.ReadAllText (TimeZoneFile).Trim ());
+		}
+
+		static void UseTimeZone (string id)
+		{
+			System.Environment.SetEnvironmentVariable ("TZ", id);
+			TimeZoneInfo.ClearCachedData ();
+			typeof (TimeZoneInfo).GetField ("_displayName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue (TimeZoneInfo.Local, id);
+		}
 	}
 }
 
