@@ -2,6 +2,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
+using Shire.Core.Converters;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Binding.Droid.Views;
 using Wolf.Core.Models;
@@ -41,7 +42,7 @@ namespace Wolf.Android.Controls.Library
                 set.Bind(name).For(x => x.Text).To(x => x.Title);
                 set.Bind(targetLabel).For(x => x.Text).To(x => x.TargetTypeString);
                 set.Bind(burnLabel).For(x => x.Text).To(x => x.CalorieUnit);
-                set.Bind(burnValue).For(x => x.Text).To(x => x.Calories.Value);
+                set.Bind(burnValue).For(x => x.Text).To(x => x.Calories.Value).WithConversion(new DoubleToStringValueConverter(0, true, true, "~"));
                 set.Apply();
             });
         }
