@@ -47,7 +47,14 @@ namespace AndroidHost
                 Console.Out.WriteLine("host: " + text);
         }
 
-        public static int Main(string[] args) => Run(args, typeof(Wolf.Android.Resource).Assembly);
+        // the process ends as Android ends an app's: the app's threads (e.g. a NewThreadScheduler's) end with it
+        public static int Main(string[] args)
+        {
+            var code = Run(args, typeof(Wolf.Android.Resource).Assembly);
+            Console.Out.Flush();
+            Environment.Exit(code);
+            return code;
+        }
 
         /// <summary>Runs the app whose Android layer is that assembly.</summary>
         public static int Run(string[] args, Assembly app)
