@@ -46,11 +46,11 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("SafetyKeyDialogView shown", keyIn);
 
             // the app reports the fault once three replies are lost within its decay (some 30 s): the test waits for that
-            // report, not a fixed time, then for the 5 s after which the app shows it (FatalityHandler: none if the console
+            // report, not a fixed time, then for the dialog the app shows 5 s later (FatalityHandler: none if the console
             // answers again)
             board.Input("fault");
             host.WaitFor("3 console replies lost");
-            host.Send("wait 6", "screen");
+            host.Run("waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "screen");
             var fault = host.Sync("fault");
             Assert.Contains("title_view  FenrevioTextView  shown  \"EQUIPMENT ERROR\"", fault);
             Assert.Contains("description_view  FenrevioTextView  shown  \"Lost communication with the console\"", fault);
