@@ -3,7 +3,8 @@
 // the main loop, and the user at the screen, who types commands, one a line, on standard input:
 //   screen            the top activity, its fragments, the dialogs shown, each view with an id (name, class, shown, text)
 //   click ID          a tap on the view with that id name (PerformClick)
-//   swipe ID left|right|up|down   a finger swiped over that view (its touch events: down, moves, up)
+//   swipe ID left|right|up|down [X Y]   a finger swiped over that view (its touch events: down, moves, up), put
+//                     down at its middle or at (X, Y) pixels in it (e.g. at a screen edge)
 //   text ID VALUE     typing VALUE into the EditText with that id name (its text-changed events run)
 //   back              the Back key (the top dialog, else the top activity's OnBackPressed)
 //   js JSON           a message from the page in the web view shown, through the JavaScript interface the app added
@@ -318,14 +319,17 @@ namespace AndroidHost
                 {
                     var split = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     string problem = null;
-                    var view = split.Length == 2 ? Screen.Find(manager.Top, split[0], out problem) : null;
-                    var way = Array.IndexOf(new[] { "left", "right", "up", "down" }, split.Length == 2 ? split[1] : "");
-                    if (way < 0)
-                        Say("swipe ID left|right|up|down");
+                    var view = split.Length == 2 || split.Length == 4 ? Screen.Find(manager.Top, split[0], out problem) : null;
+                    var way = Array.IndexOf(new[] { "left", "right", "up", "down" }, split.Length >= 2 ? split[1] : "");
+                    var number = System.Globalization.CultureInfo.InvariantCulture;
+                    float x = float.NaN, y = float.NaN;
+                    if (way < 0 || split.Length == 3 || split.Length > 4 ||
+                        split.Length == 4 && !(float.TryParse(split[2], number, out x) && float.TryParse(split[3], number, out y)))
+                        Say("swipe ID left|right|up|down [X Y]");
                     else if (view == null)
                         Say("swipe: " + problem);
                     else
-                        Swipe(view, way < 2 ? (way == 0 ? -300 : 300) : 0, way < 2 ? 0 : (way == 2 ? -300 : 300));
+                        Swipe(view, way < 2 ? (way == 0 ? -300 : 300) : 0, way < 2 ? 0 : (way == 2 ? -300 : 300), x, y);
                     break;
                 }
                 case "text":
@@ -432,13 +436,13 @@ namespace AndroidHost
         /// pixels in 100 ms, lifted. Each event goes the way Android sends it: the view groups around it, outermost
         /// first, and the view itself if it is one, may intercept the gesture (OnInterceptTouchEvent); the one that
         /// does takes the rest of it (the view hears that event as a cancel); until then the view takes each event
-        /// (its touch listener, then OnTouchEvent).
+        /// (its touch listener, then OnTouchEvent). The finger goes down at the view's middle, or at (atX, atY) in it.
         /// </summary>
-        static void Swipe(Android.Views.View view, float dx, float dy)
+        static void Swipe(Android.Views.View view, float dx, float dy, float atX = float.NaN, float atY = float.NaN)
         {
             var location = new int[2];
             view.GetLocationOnScreen(location);
-            var (x, y) = (location[0] + view.Width / 2f, location[1] + view.Height / 2f);
+            var (x, y) = (location[0] + (float.IsNaN(atX) ? view.Width / 2f : atX), location[1] + (float.IsNaN(atY) ? view.Height / 2f : atY));
             var around = new List<Android.Views.View>();
             for (var v = view as Android.Views.ViewGroup ?? view.Parent as Android.Views.View; v != null; v = v.Parent as Android.Views.View)
                 around.Insert(0, v);

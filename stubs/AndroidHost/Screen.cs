@@ -159,11 +159,15 @@ namespace AndroidHost
             catch (Exception) { return null; } // a fragment not attached has no child manager
         }
 
+        /// <summary>Where a view is moved from its place (its translation, e.g. a widget slid off the screen's edge).</summary>
+        static string Moved(View view)
+            => view.TranslationX != 0 || view.TranslationY != 0 ? FormattableString.Invariant($"  moved {view.TranslationX:0.#},{view.TranslationY:0.#}") : "";
+
         static void PrintViews(TextWriter output, View view, string indent)
         {
             var name = IdName(view);
             if (name != null)
-                output.WriteLine($"{indent}{name}  {view.GetType().Name}  {(view.IsShown ? "shown" : "hidden")}  {Text(view)}".TrimEnd());
+                output.WriteLine($"{indent}{name}  {view.GetType().Name}  {(view.IsShown ? "shown" : "hidden")}  {Text(view)}".TrimEnd() + Moved(view));
             if (view is ViewGroup group)
                 for (var i = 0; i < group.ChildCount; i++)
                     PrintViews(output, group.GetChildAt(i), name != null ? indent + "  " : indent);

@@ -55,6 +55,21 @@ namespace AndroidHost.Tests
                 // the HUD pulled down over the header, then the header swiped on to its next page (the charts)
                 host.Send("wait 8", "swipe viewpager down", "swipe viewpager left", "screen");
                 host.WaitFor("viewpager  ViewPager  shown  page 2 of 2");
+                // the side widgets: from the left edge the HR widget slides in over the incline slider, which slides off its
+                // width (296 px); back, and from the right edge the speed slider slides off and in again
+                host.Sync("widgets");
+                host.Send("swipe widgetSwiperContainer right 20 600", "screen");
+                var left = host.Sync("left");
+                host.Send("swipe widgetSwiperContainer left 20 600", "swipe widgetSwiperContainer right 1900 600", "screen");
+                var right = host.Sync("right");
+                host.Send("swipe widgetSwiperContainer left 1900 600", "screen");
+                var back = host.Sync("back");
+                Assert.Contains("hrTargetContainer  FrameLayout  shown\n", left);
+                Assert.Contains("enable_ap_header  TextView  shown  \"Enable ActivePulse?\"", left);
+                Assert.Contains("leftSlider  WorkoutSliderView  hidden  moved -296,0", left);
+                Assert.Contains("leftSlider  WorkoutSliderView  shown\n", right);
+                Assert.Contains("rightSlider  WorkoutSliderView  hidden  moved 296,0", right);
+                Assert.Contains("rightSlider  WorkoutSliderView  shown\n", back);
                 // a log needs a minute of workout
                 Thread.Sleep(60000);
                 board.Input("stop");

@@ -51,7 +51,11 @@ namespace Wolf.Core.ViewModels.InWorkout
     public partial class InWorkoutViewModel
     {
         public readonly WidgetManager widgetManager;
-        public DateTime upSwipeTime;
+        // The in-workout swipe container skips a down swipe that comes within 400 ms after an up
+        // swipe (downSwipeTime - upSwipeTime). Before any up swipe there is no such pair: the up
+        // time starts past every down time (both at their default read as one, so the first
+        // sideways swipes were judged "too fast" until an up and a down had been made).
+        public DateTime upSwipeTime = DateTime.MaxValue;
         public DateTime downSwipeTime;
 
         public readonly INC<WidgetType> ActiveHRwidget = new NC<WidgetType>();

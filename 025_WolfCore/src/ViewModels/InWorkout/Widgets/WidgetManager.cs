@@ -697,7 +697,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets
             List<IWidgetAnimator> animators = new List<IWidgetAnimator>();
             // The leaderboard and constant watts join the gesture only while the console is
             // Started. A suppressed touch on either one cancels the whole gesture.
-            if (consoleState == ConsoleState.Started)
+            if (consoleState == ConsoleState.Running)
             {
                 widgetAnimators.TryGetValue(WidgetType.Leaderboard, out IWidgetAnimator ldAnim);
                 if (ldAnim != null)
@@ -735,7 +735,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets
             List<IWidgetAnimator> animators = new List<IWidgetAnimator>();
 
             // The HR widget is swipeable only while the console is Started.
-            if (ActiveHRWidget != null && consoleState == ConsoleState.Started)
+            if (ActiveHRWidget != null && consoleState == ConsoleState.Running)
             {
                 animators.Add(ActiveHRWidget);
             }
