@@ -75,6 +75,8 @@ namespace AndroidHost
             if (data != null)
                 HostEnvironment.DataFolder = data;
             Directory.CreateDirectory(HostEnvironment.DataFolder);
+            // the device's time zone, as its system keeps it (the app's choice of an earlier run)
+            HostEnvironment.RestoreTimeZone();
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(HostEnvironment.DataFolder, "files"));
             // Android's Personal (MyDocuments) folder is the files folder too (the app's log folder is in it); .NET on
             // Linux reads it from the XDG user dirs
@@ -95,11 +97,11 @@ namespace AndroidHost
             // a built-in console's own system app, which the app calls over IPC
             if (builtIn != null)
                 Eru.Install();
-            // the built-in's board on its USB bus (vendor 0x213C, product 2), its transfers going to the console at that
-            // address; the system's permission dialog is answered OK
+            // the built-in's board on its USB bus (vendor 0x213C, product 2; 3 while it runs its bootloader), its transfers
+            // going to the console at that address; the system's permission dialog is answered OK
             if (builtIn != null && usbConsole != null)
             {
-                HostEnvironment.AttachUsbDevice(0x213C, 2, () => new System.Net.Sockets.TcpClient(usbConsole.Split(':')[0], int.Parse(usbConsole.Split(':')[1])).GetStream());
+                UsbBus.Plug(usbConsole);
                 HostEnvironment.UsbPermissionHandler = device => { Say($"USB permission for {device.DeviceName} ({device.VendorId:X4}:{device.ProductId:X4}): OK"); return true; };
             }
 

@@ -23,21 +23,26 @@ namespace AndroidHost.Tests
             board.Start(0);
 
             // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
-            var output = HostRun.Output(api.Url, "wait 6", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
-                "wait 1", "back", "wait 2", "click active_member_login_button", "wait 2", "signin runner@example.com stride-4-miles", "wait 4",
-                "js {\"methodName\":\"OnboardingCompleted\"}", "wait 3", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
-                "wait 2", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "wait 12", "click cancel_btn",
+            var output = HostRun.Output(api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
+                "wait 1", "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed", "signin runner@example.com stride-4-miles",
+                "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
+                "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
+                $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "click cancel_btn",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
+                "js {\"methodName\":\"Library\"}", "screen", "back",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
                 "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
                 "touch mapview 1360 140", "wait 3", "screen", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
-            Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PhonePreWorkoutView", output);
+            Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PreWorkoutView", output);
             Assert.Contains("txtviewtitle  FenrevioTextView  shown  \"Rolling Hills\"", output);
             Assert.Contains("descriptionView  FenrevioTextView  shown  \"Twenty minutes over gentle hills.\"", output);
             Assert.Matches("preworkout_summary_value  FenrevioTextView  shown  \"~[1-9][0-9]*\"", output);
+            // The library (the tablet's): its categories, the console's groups, with their workouts' cards.
+            Assert.Contains("host: start Wolf.Android.Views.Library.Tablet.LibraryView", output);
+            Assert.Contains("categoryNameLabel  FenrevioTextView  shown  \"Hill Program\"", output);
             // A program: its workouts, from the console's "Hill Program" group.
             Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
             Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);

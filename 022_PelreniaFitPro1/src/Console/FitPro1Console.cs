@@ -239,6 +239,10 @@ namespace Pelrenia.FitPro1.Console
                             items.Cast<ICommItem>().ToList(), queue, item);
                     }
 
+                    // one item per field and direction in a command (its mask has one bit for the field): a
+                    // later write of the same field goes into the next command, so the board ends with the last
+                    if ((item.IsWrite ? writes : reads).Any(x => x.BitField == item.BitField))
+                        continue;
                     var tryReads = item.IsWrite ? reads : reads.Concat(new[] { item }).ToList();
                     var tryWrites = item.IsWrite ? writes.Concat(new[] { item }).ToList() : writes;
                     if (RequestSize(tryReads, tryWrites) <= EquipmentUtil.MaxMsgLength &&
@@ -273,7 +277,7 @@ namespace Pelrenia.FitPro1.Console
 
         /// <summary>
         /// Sends one command and returns its parsed reply; throws when the reply is lost or
-        /// invalid.
+        /// invalid. A command that expects no reply is sent, and none is awaited.
         /// </summary>
         internal async Task<T> SendCommand<T>(CommandBase<T> cmd)
         {
@@ -283,6 +287,11 @@ namespace Pelrenia.FitPro1.Console
                 ReadDelay = TimeSpan.FromMilliseconds(cmd.ReadDelayMs),
                 Timeout = TimeSpan.FromMilliseconds(cmd.ResponseTimeoutMs)
             };
+            if (!cmd.ExpectResponse)
+            {
+                await adapter.Send(comm).ConfigureAwait(false);
+                return default;
+            }
 
             var response = await adapter.Fetch(comm).ConfigureAwait(false);
             var bytes = response.FormattedBytes;

@@ -348,18 +348,38 @@ namespace Android.Net.Wifi
 		FullHighPerf = 3,
 	}
 
-	/// <summary>Wi-Fi: no radio here; it is off and knows no network.</summary>
+	/// <summary>Wi-Fi: a radio that finds no network; off until the app turns it on, its state kept in the device's data
+	/// folder (as Android keeps it across restarts) and told to the app's receivers as Android's state-changed broadcast.</summary>
 	[Register ("android/net/wifi/WifiManager", DoNotGenerateAcw = true)]
 	public partial class WifiManager : Java.Lang.Object
 	{
 		public const string ExtraWifiState = "wifi_state";
 
-		internal WifiManager () { }
+		internal WifiManager ()
+		{
+			StickyBroadcasts.All ["android.net.wifi.WIFI_STATE_CHANGED"] = () => new Intent ("android.net.wifi.WIFI_STATE_CHANGED").PutExtra (ExtraWifiState, (int) WifiState);
+		}
 
-		public virtual bool IsWifiEnabled => false;
-		public virtual WifiState WifiState => WifiState.Disabled;
-		public virtual bool SetWifiEnabled (bool enabled) => false;
-		public virtual bool StartScan () => false;
+		static string StateFile => System.IO.Path.Combine (HostEnvironment.Folder ("system"), "wifi_on");
+
+		public virtual bool IsWifiEnabled => System.IO.File.Exists (StateFile) && System.IO.File.ReadAllText (StateFile) == "1";
+		public virtual WifiState WifiState => IsWifiEnabled ? WifiState.Enabled : WifiState.Disabled;
+		public virtual bool SetWifiEnabled (bool enabled)
+		{
+			if (IsWifiEnabled != enabled) {
+				System.IO.File.WriteAllText (StateFile, enabled ? "1" : "0");
+				Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.WIFI_STATE_CHANGED").PutExtra (ExtraWifiState, (int) WifiState));
+			}
+			return true;
+		}
+
+		/// <summary>A scan (radio on) finds nothing: its results, none, are told as Android's scan-results broadcast.</summary>
+		public virtual bool StartScan ()
+		{
+			if (IsWifiEnabled)
+				Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.SCAN_RESULTS"));
+			return IsWifiEnabled;
+		}
 		public virtual IList<ScanResult> ScanResults => new List<ScanResult> ();
 		public virtual IList<WifiConfiguration> ConfiguredNetworks => new List<WifiConfiguration> ();
 		public virtual int AddNetwork (WifiConfiguration config) => -1;
@@ -755,15 +775,36 @@ namespace Android.Runtime
 		/// <summary>Asked when the app requests access to a USB device (the system's dialog): true grants it; none, refused.</summary>
 		public static Func<Android.Hardware.Usb.UsbDevice, bool> UsbPermissionHandler { get; set; }
 
-		/// <summary>A device plugged into the USB bus before the app starts; open makes the link its transfers go over.</summary>
+		static int usbDevices;
+
+		/// <summary>A device plugged into the USB bus (each a new number); open makes the link its transfers go over. A running
+		/// app is told (USB_DEVICE_ATTACHED, the device its extra).</summary>
 		public static Android.Hardware.Usb.UsbDevice AttachUsbDevice (int vendorId, int productId, Func<System.IO.Stream> open)
 		{
+			Android.Hardware.Usb.UsbDevice device;
 			lock (Android.Hardware.Usb.UsbManager.attached) {
-				var id = 1001 + Android.Hardware.Usb.UsbManager.attached.Count;
-				var device = new Android.Hardware.Usb.UsbDevice ($"/dev/bus/usb/001/{id - 1000:000}", id, vendorId, productId, open);
+				var id = 1001 + usbDevices++;
+				device = new Android.Hardware.Usb.UsbDevice ($"/dev/bus/usb/001/{id - 1000:000}", id, vendorId, productId, open);
 				Android.Hardware.Usb.UsbManager.attached.Add (device);
-				return device;
 			}
+			UsbBroadcast (Android.Hardware.Usb.UsbManager.ActionUsbDeviceAttached, device);
+			return device;
+		}
+
+		/// <summary>A device gone from the USB bus (unplugged, or reset): a running app is told (USB_DEVICE_DETACHED); false: it was not there.</summary>
+		public static bool DetachUsbDevice (Android.Hardware.Usb.UsbDevice device)
+		{
+			lock (Android.Hardware.Usb.UsbManager.attached)
+				if (!Android.Hardware.Usb.UsbManager.attached.Remove (device))
+					return false;
+			UsbBroadcast (Android.Hardware.Usb.UsbManager.ActionUsbDeviceDetached, device);
+			return true;
+		}
+
+		static void UsbBroadcast (string action, Android.Hardware.Usb.UsbDevice device)
+		{
+			if (Android.App.Application.Context != null)
+				Android.Content.ContextWrapper.Broadcast (Android.App.Application.Context, new Android.Content.Intent (action).PutExtra (Android.Hardware.Usb.UsbManager.ExtraDevice, device));
 		}
 	}
 }
