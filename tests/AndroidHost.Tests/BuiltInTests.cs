@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -7,7 +8,8 @@ namespace AndroidHost.Tests
 {
     /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
     /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info), then
-    /// job 14's lock PIN from the built-in's settings.</summary>
+    /// job 14's lock PIN from the built-in's settings, then job 15's USB board update (the console's system app starts it):
+    /// a file for another chip stops at the board's bootloader, the right one is programmed and the console comes back.</summary>
     public class BuiltInTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -22,7 +24,17 @@ namespace AndroidHost.Tests
         {
             const string key = "click ev_profile_lock_pin_keyboard_";
             using var board = new TreadmillBoard();
+            var boardLog = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            board.Log = boardLog.Enqueue;
             board.Start(0);
+            // board files: a header, then rows (array 0, row number, length, data, checksum); the board's rows are 128 bytes
+            string BoardFile(string name, int rows, int size) => WriteFile(name, new[] { "04A611930000" }.Concat(Enumerable.Range(0x20, rows).Select(row =>
+            {
+                var body = new byte[] { 0, 0, (byte) row, 0, (byte) size }.Concat(Enumerable.Range(0, size).Select(i => (byte) (i * 7 + row))).ToArray();
+                return ":" + Convert.ToHexString(body.Append((byte) -body.Sum(b => b)).ToArray());
+            })));
+            var otherChip = BoardFile("other-chip.cyacd", 2, 64);
+            var firmware = BoardFile("board.cyacd", 4, 128);
             var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" },
                 // the app starts its splash again once the USB access is granted: the welcome after it
                 "waitfor: host: USB permission for", "waitfor: host: start Wolf.Android.Views.SplashScreen",
@@ -43,6 +55,9 @@ namespace AndroidHost.Tests
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm", "wait 2",
                 "click fragment_clear_wod_delete_button", "wait 3", "click cell_text=Lock PIN", "wait 2", "click LockPinSettingsIem", "wait 2",
                 "text password_edit_text 9999", "click confirm_button", "wait 3", "text password_edit_text 1234", "click confirm_button", "wait 2",
+                $"ipc BeginUsbBrainBoardUpdate \"{otherChip}\"", "wait 8", "ipc GetBrainBoardUpdateStatus", "wait 1",
+                $"ipc BeginUsbBrainBoardUpdate \"{firmware}\"", "waitfor: (BBUpdate) Creating and sending exit bootloader packet", "waitfor: [Trace:FitPro] Console Initialized",
+                "ipc GetBrainBoardUpdateStatus", "wait 1",
                 "quit");
 
             var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: InvalidPassword", StringComparison.Ordinal);
@@ -68,7 +83,23 @@ namespace AndroidHost.Tests
                         && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");
             var on = output.IndexOf("[Trace:Ble] Enabling Bluetooth", picker, StringComparison.Ordinal);
             Assert.True(on > 0 && output.IndexOf("[Trace:Ble] Scanning for", on, StringComparison.Ordinal) > 0, "the radio turned on gave no scan");
+            // job 15: the board's bootloader refuses the other chip's rows; the right file's four rows are programmed, the
+            // bootloader exits and the console is back
+            var failed = output.IndexOf("\\\"CurrentState\\\":\\\"FailedToUploadFirmware\\\"", StringComparison.Ordinal);
+            Assert.True(failed > 0 && output.IndexOf("host: USB permission for /dev/bus/usb/001/002 (213C:0003): OK", StringComparison.Ordinal) > 0, "the other chip's file was not refused by the bootloader");
+            var done = output.IndexOf("\\\"CurrentState\\\":\\\"UpdateComplete\\\",\\\"Progress\\\":1", failed, StringComparison.Ordinal);
+            Assert.True(done > 0, "the update did not complete");
+            Assert.Contains("bootloader exit: 4 rows programmed, console (USB 213C:0002)", boardLog);
+            var exit = output.IndexOf("(BBUpdate) Creating and sending exit bootloader packet", failed, StringComparison.Ordinal);
+            Assert.True(exit > 0 && output.IndexOf("[Trace:FitPro] Console Initialized", exit, StringComparison.Ordinal) > 0, "the console did not come back");
             Assert.DoesNotContain("the app crashed", output);
+        }
+
+        static string WriteFile(string name, System.Collections.Generic.IEnumerable<string> lines)
+        {
+            var path = HostRun.NewDataFolder() + "-" + name;
+            System.IO.File.WriteAllLines(path, lines);
+            return path;
         }
     }
 }
