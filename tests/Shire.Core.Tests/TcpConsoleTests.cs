@@ -7,6 +7,7 @@ using ConsoleSimulator;
 using Pelrenia.Core.Ble.Scan;
 using Pelrenia.Core.Tcp;
 using Pelrenia.FitPro1.Bits;
+using Shire.Core.FitPro.Console;
 using Shire.Core.Tcp;
 using Xunit;
 
@@ -14,17 +15,22 @@ namespace Shire.Core.Tests
 {
     public class TcpConsoleTests
     {
+        /// <summary>The virtual console at the simulator's board, as the pairing's address gives it.</summary>
+        static FenreVioProConsole Connect(TreadmillBoard board)
+        {
+            board.Start(0);
+            var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress,
+                Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
+            var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
+            return FitProTcpConsoleFactory.Create(device, null, null, null);
+        }
+
         [Fact]
         public async Task TheVirtualConsoleConnectsAndASetSpeedReachesTheBoard()
         {
             using (var board = new TreadmillBoard())
             {
-                board.Start(0);
-                var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress,
-                    Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
-                var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
-
-                var console = FitProTcpConsoleFactory.Create(device, null, null, null);
+                var console = Connect(board);
                 var info = await console.WhenConsoleInitialized.Timeout(TimeSpan.FromSeconds(20)).FirstAsync();
                 Assert.Equal(TreadmillBoard.BrainboardSerial, info.BrainboardSerialNumber);
 
@@ -37,16 +43,13 @@ namespace Shire.Core.Tests
                 console.Dispose();
             }
         }
+
         [Fact]
         public async Task TheStartKeyLockedAndUnlockedAtOnceLeavesTheBoardUnlocked()
         {
             using (var board = new TreadmillBoard())
             {
-                board.Start(0);
-                var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress,
-                    Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
-                var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
-                var console = FitProTcpConsoleFactory.Create(device, null, null, null);
+                var console = Connect(board);
                 await console.WhenConsoleInitialized.Timeout(TimeSpan.FromSeconds(20)).FirstAsync();
 
                 // after the start's own writes, as a screen leaving and the next one coming do: two writes
