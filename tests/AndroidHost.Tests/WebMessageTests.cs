@@ -28,6 +28,7 @@ namespace AndroidHost.Tests
                 "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "click cancel_btn",
+                "click dashboard_calendar_button_and_label", "waitfor: host: start Wolf.Android.Views.Feed.FeedView", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
                 "js {\"methodName\":\"Library\"}", "screen", "back",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
@@ -35,6 +36,8 @@ namespace AndroidHost.Tests
                 "touch mapview 1360 140", "wait 3", "screen", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
+            // The toolbar's Calendar (a tablet's): the calendar's feed page.
+            Assert.Contains("Navigating from: DashboardViewModel to: FeedViewModel", output);
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
             Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PreWorkoutView", output);
             Assert.Contains("txtviewtitle  FenrevioTextView  shown  \"Rolling Hills\"", output);

@@ -232,7 +232,7 @@ namespace Wolf.Core.Services
         bool IsAllAuthenticatedUsersLinked { get; set; }
 
         /// <summary>
-        /// The calendar opens the feed page instead.
+        /// The calendar opens the feed page instead (on by default; nothing in the app sets it).
         /// </summary>
         bool ShouldUseFeedWebview { get; set; }
 

@@ -103,7 +103,9 @@ namespace Wolf.Core.Services
 
 		private bool _isAllAuthenticatedUsersLinked = true;
 
-		private bool _shouldUseFeedWebview;
+		// On unless set off: this version's calendar is the feed page (the /calendar link opens FeedViewModel, whose
+		// mode and title are the Calendar tab's); the paged view model of the native CalendarView is in no part.
+		private bool _shouldUseFeedWebview = true;
 
 		public LocalSettings(IBlobCache cache) : base(cache)
 		{
