@@ -8,7 +8,8 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 8 through the host: a manual workout from the dashboard on the console simulator, its live values on the
-    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating.</summary>
+    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating; then job 10: back on the dashboard, the console's
+    /// start key starts the next manual workout.</summary>
     public class WorkoutTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -52,12 +53,14 @@ namespace AndroidHost.Tests
                 // workout has no audio track, so no audio button (job 12's music controls: a workout with one, w-hill-2)
                 host.Send("click pauseOverlay", "screen");
                 host.WaitFor("Showing PauseResumeScreen from ViewPagerClicked");
-                // the HUD pulled down over the header, then the header swiped on to its next page (the charts)
-                host.Send("wait 8", "swipe viewpager down", "swipe viewpager left", "screen");
+                // the header swiped on to its next page (the charts) while the HUD is up, then the HUD pulled down over it: the
+                // charts HUD; while it is down the header's page stays
+                host.Send("wait 8", "swipe viewpager left", "swipe viewpager down", "swipe viewpager right", "screen");
                 host.WaitFor("viewpager  ViewPager  shown  page 2 of 2");
                 // the side widgets: from the left edge the HR widget slides in over the incline slider, which slides off its
                 // width (296 px); back, and from the right edge the speed slider slides off and in again
-                host.Sync("widgets");
+                var hud = host.Sync("widgets");
+                Assert.Contains("charts_switch_1  FenrevioSwitch  shown  checked \"Speed\"", hud);
                 host.Send("swipe widgetSwiperContainer right 20 600", "screen");
                 var left = host.Sync("left");
                 host.Send("swipe widgetSwiperContainer left 20 600", "swipe widgetSwiperContainer right 1900 600", "screen");
@@ -78,7 +81,14 @@ namespace AndroidHost.Tests
                 // the log is uploaded as the workout ends; the log screen opens with its upload result (the tablet's override
                 // keeps the log screen then), and the page's rating goes to the log's workout
                 host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
-                host.Send("wait 8", "js {\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"4\"}", "wait 3", "screen", "quit");
+                host.Send("wait 8", "js {\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"4\"}", "wait 3", "screen");
+                // job 10 after it: back on the dashboard the start key asks the app again, which starts a manual workout
+                host.Run("back", "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3");
+                host.Sync("dashboard");
+                var atDashboard = host.Output.Length;
+                board.Input("start");
+                host.WaitFor("Waiting for user to press treadmill start button", atDashboard);
+                host.Send("quit");
                 var output = host.End();
 
                 // the in-workout screen: speed and incline on its sliders, time, distance and calories on its flippers

@@ -214,8 +214,9 @@ namespace Wolf.Core.ViewModels.InWorkout
         [DependsOn(nameof(HudIsDown))]
         public bool HudDropDownEnabled => !IsStrengthWorkout;
 
-        [DependsOn(nameof(HudIsDown))]
-        public bool HeaderPageSwipeEnabled => HudIsDown.Value && HudScreenTypes.Value?.Count > 1;
+        // The header's pages turn while the HUD is up: a turn makes the new page's HUD current but hidden (InWorkoutView).
+        [DependsOn(nameof(HudIsDown), nameof(HudScreenTypes))]
+        public bool HeaderPageSwipeEnabled => !HudIsDown.Value && HudScreenTypes.Value?.Count > 1;
 
         public bool IsInFullscreenMode => widgetManager?.IsFullScreen.Value == true;
 

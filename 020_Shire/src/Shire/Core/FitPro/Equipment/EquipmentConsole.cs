@@ -159,7 +159,11 @@ namespace Shire.Core.FitPro.Equipment
 
         public void StopWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Results));
 
-        public void CleanUpWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Idle));
+        /// <summary>
+        /// The board back to idle and, as a cool-down leaves it (WorkoutRunner), asking the app for the next start: the
+        /// start key pressed for a workout cleared that, and a workout ended from the console or without a cool-down never set it again.
+        /// </summary>
+        public void CleanUpWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Idle), (BitField.RequireStartRequested, true));
 
         public void SetKph(double kph, bool userInitiated) => Write(userInitiated, (BitField.Kph, kph));
 
