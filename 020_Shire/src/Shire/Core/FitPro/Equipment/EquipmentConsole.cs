@@ -160,8 +160,8 @@ namespace Shire.Core.FitPro.Equipment
         public void StopWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Results));
 
         /// <summary>
-        /// The board back to idle and, as a cool-down leaves it (WorkoutRunner), asking the app for the next start: the
-        /// start key pressed for a workout cleared that, and a workout ended from the console or without a cool-down never set it again.
+        /// The board back to idle, and set to ask the app at the next start key (RequireStartRequested) as WorkoutRunner's cool-down
+        /// sets it: the press that started the workout cleared it, and a workout ended at the console or without a cool-down never set it again.
         /// </summary>
         public void CleanUpWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Idle), (BitField.RequireStartRequested, true));
 
