@@ -159,7 +159,11 @@ namespace Shire.Core.FitPro.Equipment
 
         public void StopWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Results));
 
-        public void CleanUpWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Idle));
+        /// <summary>
+        /// The board back to idle, and set to ask the app at the next start key (RequireStartRequested) as WorkoutRunner's cool-down
+        /// sets it: the press that started the workout cleared it, and a workout ended at the console or without a cool-down never set it again.
+        /// </summary>
+        public void CleanUpWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Idle), (BitField.RequireStartRequested, true));
 
         public void SetKph(double kph, bool userInitiated) => Write(userInitiated, (BitField.Kph, kph));
 
