@@ -3,7 +3,7 @@
 // API stand-in at --api; so are the update server (updates.example, the boards' firmware, under updates/), the
 // crash-report service (api.raygun.com, under the stand-in's raygun/), the analytics service (api.segment.io, under
 // segment/) and the card payment gateway (its test and live hosts, under cybersource/); the maps web services
-// (maps.googleapis.com, the stand-in's /maps/api: heights, directions, geocodes). Requests
+// (maps.googleapis.com, the stand-in's /maps/api: heights, directions, geocodes, place searches). Requests
 // are re-addressed as they leave the app's HttpClient (its diagnostics hook runs before the request is sent);
 // every other address is left as it is.
 using System;

@@ -1,7 +1,8 @@
 // The maps web services the app calls (its GoogleApiService, under /maps/api; the host takes maps.googleapis.com here):
 // ground heights from the seed's terrain ("maps"."terrain": a base height and hills, each a height over a radius),
-// walking directions (no road network here: the way between two points is the straight line), and the reverse
-// geocode of a point (the seed's nearest place within its radius) or of a place's id. Every reply carries the services' status.
+// walking directions (no road network here: the way between two points is the straight line), the reverse
+// geocode of a point (the seed's nearest place within its radius) or of a place's id, and the places whose names match
+// what the user typed (place autocomplete, from the seed's places). Every reply carries the services' status.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -83,6 +84,21 @@ namespace ApiServer
                     ["distance"] = new JsonObject { ["value"] = Math.Round(Meters(origin, destination[0], destination[1])) } };
                 var leg = new JsonObject { ["start_location"] = LatLng(origin), ["end_location"] = LatLng(destination), ["steps"] = new JsonArray(step) };
                 return Results.Json(new JsonObject { ["status"] = "OK", ["routes"] = new JsonArray(new JsonObject { ["legs"] = new JsonArray(leg) }) });
+            });
+
+            // Each word typed starts a word of the place's name (the last may be half typed): "cape to" finds "Sea Point, Cape Town, ...".
+            app.MapGet("/maps/api/place/autocomplete/json", (HttpRequest req) =>
+            {
+                if (string.IsNullOrEmpty(req.Query["key"]))
+                    return Status("REQUEST_DENIED", "an API key is required");
+                string[] Words(string text) => text.ToLowerInvariant().Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                var typed = Words(req.Query["input"].ToString());
+                if (typed.Length == 0)
+                    return Status("INVALID_REQUEST", "input is required");
+                var predictions = new JsonArray(store.Seed["maps"]["places"].AsArray()
+                    .Where(p => typed.All(t => Words((string)p["name"]).Any(w => w.StartsWith(t, StringComparison.Ordinal))))
+                    .Select(p => (JsonNode)new JsonObject { ["description"] = (string)p["name"], ["place_id"] = (string)p["place_id"] }).ToArray());
+                return Results.Json(new JsonObject { ["status"] = predictions.Count > 0 ? "OK" : "ZERO_RESULTS", ["predictions"] = predictions });
             });
 
             app.MapGet("/maps/api/geocode/json", (HttpRequest req) =>
