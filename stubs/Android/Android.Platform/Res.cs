@@ -1,10 +1,11 @@
 // Stand-in for Android.Content.Res (Mono.Android): the app's resources read from the resource folder the
 // host sets (Android.Runtime.ResourceTable): strings, colors, dimensions (a dp is a pixel: density 1),
-// integers, booleans from values/*.xml; raw files from raw/; a styled attribute from the layout element's
-// attribute of that name. The display is a 1920x1080 landscape screen at density 1.
+// integers, booleans from values/*.xml; layer lists from drawable/; raw files from raw/; a styled attribute
+// from the layout element's attribute of that name. The display is a 1920x1080 landscape screen at density 1.
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Xml.Linq;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Runtime;
@@ -75,7 +76,8 @@ namespace Android.Content.Res
 			return number * (parent ? pbase : @base);
 		}
 
-		/// <summary>A drawable: a color resource gives a ColorDrawable; other art is not rendered here.</summary>
+		/// <summary>A drawable: a color resource gives a ColorDrawable, a layer list (drawable/NAME.xml) a LayerDrawable of
+		/// its items with their ids; other art is not rendered here.</summary>
 		public virtual Drawable GetDrawable (int id)
 		{
 			if (ResourceTable.GetName (id) == null)
@@ -83,7 +85,19 @@ namespace Android.Content.Res
 			var value = ResourceTable.GetValue (id);
 			if (value != null && value.StartsWith ("#", StringComparison.Ordinal))
 				return new ColorDrawable (new Color (ResourceTable.ParseColor (value)));
-			return new ResourceDrawable (id);
+			var file = ResourceTable.GetFile (id);
+			return file != null && file.EndsWith (".xml", StringComparison.Ordinal) ? Inflate (XDocument.Load (file).Root, id) : new ResourceDrawable (id);
+		}
+
+		Drawable Inflate (XElement element, int id)
+		{
+			if (element.Name.LocalName != "layer-list")
+				return new ResourceDrawable (id);
+			XNamespace android = "http://schemas.android.com/apk/res/android";
+			var items = element.Elements ("item").ToList ();
+			return new LayerDrawable (items.Select (item => (string) item.Attribute (android + "drawable") is string reference
+					? GetDrawable (ResourceTable.ResolveReference (reference)) : Inflate (item.Elements ().First (), 0)).ToArray (),
+				items.Select (item => ResourceTable.ResolveReference ((string) item.Attribute (android + "id"))).ToArray ());
 		}
 
 		public virtual Drawable GetDrawable (int id, Theme theme) => GetDrawable (id);

@@ -472,10 +472,13 @@ namespace Android.Graphics.Drawables
 	public partial class LayerDrawable : Drawable
 	{
 		readonly Drawable [] layers;
-		public LayerDrawable (Drawable [] layers) { this.layers = layers; }
+		readonly int [] ids;
+		public LayerDrawable (Drawable [] layers) : this (layers, new int [layers.Length]) { }
+		internal LayerDrawable (Drawable [] layers, int [] ids) { this.layers = layers; this.ids = ids; }
 		public virtual int NumberOfLayers => layers.Length;
 		public virtual Drawable GetDrawable (int index) => layers [index];
-		public virtual Drawable FindDrawableByLayerId (int id) => null;
+		/// <summary>The layer given that id (android:id of its item), the last if several; null if none.</summary>
+		public virtual Drawable FindDrawableByLayerId (int id) => Array.LastIndexOf (ids, id) is int i && i >= 0 && id != 0 ? layers [i] : null;
 		public virtual void SetLayerInset (int index, int l, int t, int r, int b) { }
 	}
 
