@@ -16,9 +16,11 @@ namespace AndroidHost
 {
     static class Screen
     {
-        /// <summary>The windows the user sees, topmost first: the shown dialogs (newest first), then the top activity.</summary>
+        /// <summary>The windows the user sees, topmost first: the shown popups and dialogs (newest first), then the top activity.</summary>
         public static IEnumerable<(string Owner, View Root)> Windows(Activity top)
         {
+            foreach (var popup in HostEnvironment.ShownPopups.Reverse())
+                yield return ("popup window", popup);
             foreach (var dialog in HostEnvironment.ShownDialogs.Reverse())
                 yield return ("dialog " + dialog.GetType().FullName, dialog.Window.DecorView);
             if (top != null)

@@ -353,6 +353,8 @@ namespace Android.Widget
 				return;
 			IsShowing = true;
 			WindowManagerImpl.Instance.AddView (ContentView, new ViewGroup.LayoutParams (Width, Height));
+			lock (HostEnvironment.shownPopups)
+				HostEnvironment.shownPopups.Add (ContentView);
 		}
 
 		public virtual void Dismiss ()
@@ -360,6 +362,8 @@ namespace Android.Widget
 			if (!IsShowing)
 				return;
 			IsShowing = false;
+			lock (HostEnvironment.shownPopups)
+				HostEnvironment.shownPopups.Remove (ContentView);
 			WindowManagerImpl.Instance.RemoveView (ContentView);
 			DismissEvent?.Invoke (this, EventArgs.Empty);
 		}

@@ -60,6 +60,13 @@ namespace Android.Runtime
 
 		internal static readonly List<Dialog> shownDialogs = new List<Dialog> ();
 
+		/// <summary>The content of the popup windows shown now (a search field's drop-down ...), oldest first.</summary>
+		public static IReadOnlyList<Android.Views.View> ShownPopups {
+			get { lock (shownPopups) return shownPopups.ToList (); }
+		}
+
+		internal static readonly List<Android.Views.View> shownPopups = new List<Android.Views.View> ();
+
 		internal static string Folder (params string [] parts)
 		{
 			var path = Path.Combine (new [] { DataFolder }.Concat (parts).ToArray ());
