@@ -240,7 +240,7 @@ namespace Wolf.Android.Views.PreWorkout
 			var distance = FindViewById<PreWorkoutSummary>(Resource.Id.distanceSummary);
 			distance.IconResource = Resource.Drawable.FenrevioDistance_White;
 			distance.Title = AppStrings.route_distance;
-			bindingSet.Bind(distance).For(x => x.Value).To(vm => vm.Distance);
+			bindingSet.Bind(distance).For(x => x.Value).To(vm => vm.Distance).WithConversion(new DoubleToStringValueConverter(2, true, true));
 			bindingSet.Bind(distance).For(x => x.Unit).To(vm => vm.DistanceUnits);
 			bindingSet.Bind(distance).For(x => x.Visibility).To(vm => vm.ShouldHideDistance).WithConversion(
 				new BoolToIntConverter((int)ViewStates.Gone, (int)ViewStates.Visible));
