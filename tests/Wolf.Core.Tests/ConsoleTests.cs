@@ -308,14 +308,14 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>A manual workout's container, made as the preparing screen makes it, and set as the current one.</summary>
-        static async Task<IWorkoutContainer> ManualWorkout(App app)
+        /// <summary>A manual workout's container (or that workout's), made as the preparing screen makes it, and set as the current one.</summary>
+        static async Task<IWorkoutContainer> ManualWorkout(App app, fenreVio.Api.DataObjects.Workout workout = null)
         {
             var factory = new WorkoutContainerFactory(app.Settings, new PreferenceResolver(app.Settings, app.Api), App.Null<IScanner>(),
                 Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<IBleRadioStatusService>(),
                 new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<Shire.Core.Hollywood.IVideoService>(), app.Api,
                 App.Null<ICompetitionService>(), App.Null<Wolf.Core.Util.Dashboard.IDashboardActivityStatLoader>());
-            var container = await factory.Create(true, 75, 1.8, fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
+            var container = await factory.Create(true, 75, 1.8, workout ?? fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
                 new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
             app.Settings.WorkoutContainer = container;
             return container;
@@ -372,6 +372,29 @@ namespace Wolf.Core.Tests
             await log.OnViewShown();
             var saved = server.Store.ActivityLogs.Last(l => (string) l["user_id"] == "u1");
             Assert.InRange((double) saved["summary"]["total_meters"], meters - 15, meters + 1);
+            console.Dispose();
+        }
+
+        /// <summary>Job 6's map workout (w-map-1, a route) on the simulator: the runner's place on the map (the current user's
+        /// position update, which moves the in-workout map's marker) goes along the route with the distance the board reports.</summary>
+        [Fact]
+        public async Task AMapWorkoutsRunnerGoesAlongItsRouteWithTheBoardsDistance()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var workout = await fenreVio.Api.DataObjects.Workout.Get(app.Api, "w-map-1", true);
+            Mvx.RegisterSingleton(App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>());
+            var container = await ManualWorkout(app, workout);
+            var runner = Assert.Single(container.ConsoleConfiguration.UserUpdates);
+            await PastWarmUp(container, console);
+            board.Input("speed 16");
+            await WaitFor(() => runner.Meter >= 20, 60);
+            var path = workout.Geo.Path;
+            Assert.True(runner.Location.GetDistanceTo(Shire.Core.Util.LatLngConverter.ToGoogleLatLng(path.LatLngAtMeter(runner.Meter))) < 5);
+            Assert.True(runner.Location.GetDistanceTo(Shire.Core.Util.LatLngConverter.ToGoogleLatLng(path.LatLngAtMeter(0))) >= 15);
             console.Dispose();
         }
 

@@ -17,7 +17,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.UserUpdate
 
         protected override void SubscribeForDistanceTimeChange()
         {
-            this.updateSub = this.workoutContainer.Console.WhenMetricChanged.Where(x => x.Metric == MetricChange.MetricType.VirtualCourseAt)?.Select(x => x.Current)?.Subscribe(x =>
+            this.updateSub = this.workoutContainer.Console.WhenMetricChanged.Where(x => x.Metric == MetricChange.MetricType.DistanceMeters)?.Select(x => x.Current)?.Subscribe(x =>
             {
                 // Time is taken from the latest console info and not from the event, so time and
                 // distance may come from slightly different readings.
