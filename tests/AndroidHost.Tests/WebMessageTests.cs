@@ -31,8 +31,9 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
                 "js {\"methodName\":\"Library\"}", "screen", "back",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
-                "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
-                "touch mapview 1360 140", "wait 3", "screen", "back",
+                "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "text inputEditText logan", "wait 2", "screen",
+                "click drawmapsearchbar_item_resulttext=River Trail, Logan, UT, USA", "wait 2", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
+                "touch mapview 1360 140", "wait 3", "click saveButton", "wait 2", "screen", "back", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
@@ -40,15 +41,20 @@ namespace AndroidHost.Tests
             Assert.Contains("txtviewtitle  FenrevioTextView  shown  \"Rolling Hills\"", output);
             Assert.Contains("descriptionView  FenrevioTextView  shown  \"Twenty minutes over gentle hills.\"", output);
             Assert.Matches("preworkout_summary_value  FenrevioTextView  shown  \"~[1-9][0-9]*\"", output);
+            Assert.Matches("preworkout_summary_title  FenrevioTextView  shown  \"Route Distance\"\n.*\n *preworkout_summary_value  FenrevioTextView  shown  \"[0-9]+\\.[0-9]{2}\"", output);
             // The library (the tablet's): its categories, the console's groups, with their workouts' cards.
             Assert.Contains("host: start Wolf.Android.Views.Library.Tablet.LibraryView", output);
             Assert.Contains("categoryNameLabel  FenrevioTextView  shown  \"Hill Program\"", output);
             // A program: its workouts, from the console's "Hill Program" group.
             Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
             Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);
-            // Draw a route: three taps on the map (about 300-470 m apart, by the landmark's latitude) and the route's
-            // distance and elevation gain, from the maps services' directions and terrain (the API stand-in's seed).
+            // Draw a route: a place searched (the maps services' place search, the seed's places) and picked from the search
+            // box's suggestions moves the map there; three taps on the map (about 400 m apart at its latitude) make a route
+            // that starts there (the save form's title, its reverse geocode), with its distance and elevation gain from the
+            // maps services' directions and terrain (the API stand-in's seed).
             Assert.Contains("host: start Wolf.Android.Views.DrawMap.DrawMapView", output);
+            Assert.Contains("drawmapsearchbar_item_resulttext  FenrevioTextView  shown  \"River Trail, Logan, UT, USA\"", output);
+            Assert.Contains("workout_title_et  FenrevioEditTextView  shown  \"Logan\"", output);
             Assert.Matches("distance  FenrevioTextView  shown  \"0\\.[5-9]\"", output);
             Assert.Matches("verticalGain  FenrevioTextView  shown  \"[1-9][0-9]*\"", output);
             // A live workout's path with live off (its flags have no key): a new dashboard, which opens the public schedule page.
