@@ -95,11 +95,17 @@ namespace AndroidHost
                 Environment.SetEnvironmentVariable("LD_FLAG_FILE", flags);
             // a console's own tablet (a BuiltInType name, e.g. Argon): the device's built-in facts, as its
             // provisioning stores them in the app's device_information preferences
-            if (builtIn != null && Directory.CreateDirectory(Path.Combine(HostEnvironment.DataFolder, "shared_prefs")) != null)
-                new XElement("map", new XElement("boolean", new XAttribute("name", "IsBuiltIn"), new XAttribute("value", "true")),
+            // (what the app keeps there itself, e.g. a spoofed software number, stays)
+            var deviceInformation = Path.Combine(HostEnvironment.DataFolder, "shared_prefs", "device_information.xml");
+            if (builtIn != null && Directory.CreateDirectory(Path.GetDirectoryName(deviceInformation)) != null)
+            {
+                var map = File.Exists(deviceInformation) ? XElement.Load(deviceInformation) : new XElement("map");
+                map.Elements().Where(e => (string)e.Attribute("name") is "IsBuiltIn" or "BuiltInType").Remove();
+                map.Add(new XElement("boolean", new XAttribute("name", "IsBuiltIn"), new XAttribute("value", "true")),
                     new XElement("int", new XAttribute("name", "BuiltInType"), new XAttribute("value",
-                        (int)Enum.Parse<Shire.Core.FitPro.Equipment.DataObjects.BuiltInType>(builtIn))))
-                    .Save(Path.Combine(HostEnvironment.DataFolder, "shared_prefs", "device_information.xml"));
+                        (int)Enum.Parse<Shire.Core.FitPro.Equipment.DataObjects.BuiltInType>(builtIn))));
+                map.Save(deviceInformation);
+            }
 
             // a built-in console's own system app, which the app calls over IPC
             if (builtIn != null)

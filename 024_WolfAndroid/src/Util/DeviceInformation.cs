@@ -99,8 +99,11 @@ namespace Wolf.Android.Util
         public string LastBuiltInOSVersion { get; set; }
 
         public int WolfDefaultSoftwareNumber => DefaultSoftwareNumber;
-        public int? SpoofedSoftwareNumber { get; set; }
-        public int? LatestSoftwareNumber { get; set; }
+        private int? spoofedSoftwareNumber, latestSoftwareNumber;
+
+        /// <summary>Kept in the device's preferences, as the number the console reported is, so both last over a restart.</summary>
+        public int? SpoofedSoftwareNumber { get => spoofedSoftwareNumber; set => Keep(nameof(SpoofedSoftwareNumber), spoofedSoftwareNumber = value); }
+        public int? LatestSoftwareNumber { get => latestSoftwareNumber; set => Keep(nameof(LatestSoftwareNumber), latestSoftwareNumber = value); }
 
         /// <summary>A spoofed number wins over the one the console reported, which wins over the default.</summary>
         public int SoftwareNumber => SpoofedSoftwareNumber ?? LatestSoftwareNumber ?? WolfDefaultSoftwareNumber;
@@ -119,13 +122,18 @@ namespace Wolf.Android.Util
             if (preferences == null)
                 return;
             var latest = preferences.GetInt(nameof(LatestSoftwareNumber), -1);
-            LatestSoftwareNumber = latest < 0 ? (int?)null : latest;
+            latestSoftwareNumber = latest < 0 ? (int?)null : latest;
+            var spoofed = preferences.GetInt(nameof(SpoofedSoftwareNumber), -1);
+            spoofedSoftwareNumber = spoofed < 0 ? (int?)null : spoofed;
             LastBuiltInOSVersion = preferences.GetString(nameof(LastBuiltInOSVersion), LastBuiltInOSVersion);
             // a console's own tablet: its provisioning stores these
             IsBuiltIn = preferences.GetBoolean(nameof(IsBuiltIn), IsBuiltIn);
             BuiltInType = (BuiltInType)preferences.GetInt(nameof(BuiltInType), (int)BuiltInType);
             NumberOfWorkouts = (uint)preferences.GetLong(nameof(NumberOfWorkouts), NumberOfWorkouts);
         }
+
+        private void Keep(string name, int? number) =>
+            application?.GetSharedPreferences(PreferencesName, global::Android.Content.FileCreationMode.Private)?.Edit().PutInt(name, number ?? -1).Apply();
 
         public void LogDeviceInfo()
         {

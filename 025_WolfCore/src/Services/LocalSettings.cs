@@ -746,8 +746,22 @@ namespace Wolf.Core.Services
 			}
 		}
 
+		/// <summary>
+		/// Kept with the device's information (which keeps it over a restart, and whose SoftwareNumber the workout
+		/// and web requests read), not in these settings.
+		/// </summary>
 		[JsonIgnore]
-		public int? SpoofedSoftwareNumber { get; set; }
+		public int? SpoofedSoftwareNumber
+		{
+			get => _spoofedSoftwareNumber ?? (Mvx.TryResolve(out Shire.Core.ShireMvx.IDeviceInformation device) ? device.SpoofedSoftwareNumber : null);
+			set
+			{
+				_spoofedSoftwareNumber = value;
+				if (Mvx.TryResolve(out Shire.Core.ShireMvx.IDeviceInformation device)) device.SpoofedSoftwareNumber = value;
+			}
+		}
+
+		private int? _spoofedSoftwareNumber;
 
 		/// <summary>
 		/// Priority order: spoofed value, then the live console's part number, then the last
