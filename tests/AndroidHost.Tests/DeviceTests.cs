@@ -6,7 +6,8 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 3 on a built-in: the time zone chosen on the first run's time-zone screen is the device's, shown in
-    /// equipment settings after the app is started again; the Wi-Fi the first run's Wi-Fi screen turned on stays on.</summary>
+    /// equipment settings after the app is started again; the Wi-Fi the first run's Wi-Fi screen turned on stays on; a
+    /// software number spoofed in the secret settings is still the device's.</summary>
     public class DeviceTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -27,7 +28,10 @@ namespace AndroidHost.Tests
                     "click measurementSelection_nextButton", "wait 2", "click timezone_title=Central European Time", "wait 1",
                     "click skip_wifi_button", "wait 3", "text input_email owner@example.com", "click register_button", "wait 3",
                     "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
-                    "text loginEditText stride-4-miles", "click nextButton", "wait 5", "quit");
+                    "text loginEditText stride-4-miles", "click nextButton", "wait 5",
+                    // the secret settings (ten taps on Equipment Info): a spoofed software number
+                    "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Equipment Info 10", "wait 3",
+                    "text spoofedSoftwareNumberText 401123", "wait 1", "quit");
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
                     "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "quit");
 
@@ -37,6 +41,7 @@ namespace AndroidHost.Tests
                 var wifi = output.IndexOf("activity Wolf.Android.Settings.Wifi.SettingsWifiView", StringComparison.Ordinal);
                 Assert.True(wifi > 0 && output.IndexOf("switchCompat  SwitchCompat  shown  checked", wifi, StringComparison.Ordinal) > 0,
                     "the Wi-Fi switch is not on after the restart");
+                Assert.Contains("Passing 401123 to LaunchDarkly as softwareNumber", output);
             }
             finally
             {
