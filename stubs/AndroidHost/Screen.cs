@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Android.App;
 using Android.Runtime;
 using Android.Views;
@@ -100,6 +101,8 @@ namespace AndroidHost
                     return (button.Checked ? "checked " : "unchecked ") + Quote(button.Text);
                 case TextView text:
                     return Quote(text.Text);
+                case ImageView image when image.Drawable?.GetType().GetProperty("ResourceId", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(image.Drawable) is int drawable:
+                    return "image " + ResourceTable.GetName(drawable); // the drawable resource it shows
                 case AndroidX.ViewPager.Widget.ViewPager pager when pager.Adapter != null:
                     return $"page {pager.CurrentItem + 1} of {pager.Adapter.Count}";
                 default:

@@ -6,7 +6,8 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 3 on a built-in: the time zone chosen on the first run's time-zone screen is the device's, shown in
-    /// equipment settings after the app is started again; the Wi-Fi the first run's Wi-Fi screen turned on stays on.</summary>
+    /// equipment settings after the app is started again (its row's check icon moves to it at once); the Wi-Fi the first
+    /// run's Wi-Fi screen turned on stays on.</summary>
     public class DeviceTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -23,14 +24,18 @@ namespace AndroidHost.Tests
             var builtIn = new[] { "--built-in", "MTKArgon" };
             try
             {
-                HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
-                    "click measurementSelection_nextButton", "wait 2", "click timezone_title=Central European Time", "wait 1",
+                var firstRun = HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                    "click measurementSelection_nextButton", "wait 2", "click timezone_title=Central European Time", "wait 1", "screen",
                     "click skip_wifi_button", "wait 3", "text input_email owner@example.com", "click register_button", "wait 3",
                     "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                     "text loginEditText stride-4-miles", "click nextButton", "wait 5", "quit");
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
                     "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "quit");
 
+                // the picked row's check icon is redrawn (the zone's Selected change reaches its row), the old one cleared
+                var picked = firstRun.Substring(firstRun.IndexOf("setting Europe/Paris to True", StringComparison.Ordinal));
+                Assert.Matches("settings_active\\s+timezone_title  TextView  shown  \"Central European Time\"", picked);
+                Assert.Matches("settings_new\\s+timezone_title  TextView  shown  \"Eastern Standard Time\"", picked);
                 var settings = output.IndexOf("activity Wolf.Android.Views.Settings.EquipmentSettings.EquipmentSettingsView", StringComparison.Ordinal);
                 Assert.True(settings > 0 && output.IndexOf("shown  \"Central European Time\"", settings, StringComparison.Ordinal) > 0,
                     "equipment settings do not show the zone chosen before the restart");

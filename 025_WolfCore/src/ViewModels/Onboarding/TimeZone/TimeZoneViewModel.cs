@@ -11,6 +11,7 @@ using fenreVio.Collections;
 using fenreVio.Logger;
 using MvvmCross.FieldBinding;
 using MvvmCross;
+using PropertyChanged;
 
 namespace Wolf.Core.ViewModels.Onboarding.TimeZone
 {
@@ -79,8 +80,7 @@ namespace Wolf.Core.ViewModels.Onboarding.TimeZone
 
         private void DoSetTimeZone(AvailableTimeZone timeZone)
         {
-            // Raised before the Selected flags change, so the view may show the old selection
-            // until it is notified again.
+            // The list itself stays the same; each row hears its own zone's Selected change.
             RaisePropertyChanged(() => FenrevioTimeZones);
             try
             {
@@ -103,7 +103,9 @@ namespace Wolf.Core.ViewModels.Onboarding.TimeZone
 
     /// <summary>
     /// One entry in the fixed zone list. UTCOffset is whole hours, for example -5 for US/Eastern.
+    /// Its row's check icon follows Selected (a change is raised).
     /// </summary>
+    [AddINotifyPropertyChangedInterface]
     public class AvailableTimeZone
     {
         public AvailableTimeZone(TimeZoneTypes tZType, string text, string androidName, int offset)
