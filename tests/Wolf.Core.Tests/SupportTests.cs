@@ -105,6 +105,11 @@ namespace Wolf.Core.Tests
             // the answer as the pairing (NeedsUpdate), the dashboard's dormant check (HasUpdate) and the update's launch
             // (NotStarted) read it
             Assert.All(new[] { CheckUpdateState.NeedsUpdate, CheckUpdateState.HasUpdate, CheckUpdateState.NotStarted }, name => Assert.Equal(name, outdated));
+            // the BLE update's end (BleUpdaterService) as the update screens read it: a failure shows the failed section
+            // and asks for Bluetooth, a success reconnects the console
+            Assert.Equal(UpdateState.Failed, UpdateState.FirmwareUpdateFailed);
+            Assert.Equal(UpdateState.Success, UpdateState.DfuCompleted);
+            Assert.Equal(UpdateState.Completed, UpdateState.DfuCompleted);
         }
     }
 }

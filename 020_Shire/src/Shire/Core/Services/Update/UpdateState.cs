@@ -18,17 +18,18 @@ namespace Shire.Core.Services.Update
         DisconnectedBeforeComplete,
         Failed,
         Done,
-        Active,
-        Uploading,
-        FailedDisconnect,
-        Success,
+        // the other versions' names for the same steps (their updaters report and their screens read them)
+        Active = ActivateAndReset,
+        Uploading = Transfering,
+        FailedDisconnect = DisconnectedBeforeComplete,
+        Success = Done,
         Waiting,
-        Transfer,
-        Completed,
-        Initializing,
-        ActivateReset,
-        Scanning,
-        DfuCompleted,
-        FirmwareUpdateFailed
+        Transfer = Transfering,
+        Completed = Done,
+        Initializing = InitializingTransfer,
+        ActivateReset = ActivateAndReset,
+        Scanning = ScanningForDevice,
+        DfuCompleted = Done,
+        FirmwareUpdateFailed = Failed
     }
 }
