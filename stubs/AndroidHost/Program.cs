@@ -290,12 +290,18 @@ namespace AndroidHost
                         rest = rest.Substring(0, last);
                     var view = Screen.Find(manager.Top, rest, out var problem);
                     var popup = AndroidX.AppCompat.View.Menu.MenuPopupHelper.Shown;
-                    var item = popup?.Menu.FindItem(Android.Runtime.ResourceTable.GetId("id", rest));
+                    var widgetPopup = Android.Widget.PopupMenu.Shown;
+                    var item = (popup?.Menu ?? widgetPopup?.Menu)?.FindItem(Android.Runtime.ResourceTable.GetId("id", rest));
                     if (item != null && item.IsVisible)
                     {
                         // A pick from the popup menu shown: the menu closes, its callback takes the item.
-                        popup.Dismiss();
-                        popup.Menu.PerformItemAction(item, 0);
+                        if (popup == null)
+                            widgetPopup.PerformItemClick(item);
+                        else
+                        {
+                            popup.Dismiss();
+                            popup.Menu.PerformItemAction(item, 0);
+                        }
                     }
                     else if (view == null)
                         Say("click: " + problem);

@@ -124,7 +124,7 @@ namespace AndroidHost
             foreach (var dialog in HostEnvironment.ShownDialogs)
                 output.WriteLine($"dialog {dialog.GetType().FullName}" + (dialog.Title != null ? $" title {Quote(dialog.Title)}" : ""));
             // A popup menu shown (by its anchor): its items, which "click ID" picks.
-            var popup = AndroidX.AppCompat.View.Menu.MenuPopupHelper.Shown?.Menu;
+            var popup = (Android.Views.IMenu)AndroidX.AppCompat.View.Menu.MenuPopupHelper.Shown?.Menu ?? Android.Widget.PopupMenu.Shown?.Menu;
             if (popup != null)
             {
                 output.WriteLine("popup menu:");

@@ -309,8 +309,25 @@ namespace Android.Widget
 
 		public virtual IMenu Menu { get; } = new Android.Views.SimpleMenu ();
 		public virtual MenuInflater MenuInflater { get; }
-		public virtual void Show () { }
-		public virtual void Dismiss () { }
+
+		/// <summary>The popup menu shown (nothing is drawn): the host lists its items and picks one.</summary>
+		public static PopupMenu Shown { get; private set; }
+		public virtual void Show () => Shown = this;
+
+		public virtual void Dismiss ()
+		{
+			if (Shown != this)
+				return;
+			Shown = null;
+			DismissEvent?.Invoke (this, EventArgs.Empty);
+		}
+
+		/// <summary>A pick of one of its items: the menu closes, its listener takes the item.</summary>
+		public void PerformItemClick (IMenuItem item)
+		{
+			Dismiss ();
+			MenuItemClick?.Invoke (this, new MenuItemClickEventArgs (true, item));
+		}
 
 		public partial class MenuItemClickEventArgs : EventArgs
 		{
