@@ -1,3 +1,4 @@
+using System.IO;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -5,7 +6,8 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Jobs 5 and 6 through the host: with the virtual console paired, the dashboard page's messages open
-    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name; on the
+    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name (job 13: a log from
+    /// history, deleted); on the
     /// draw-a-route screen, taps on the map make a route.</summary>
     public class WebMessageTests : IClassFixture<ApiServerFixture>
     {
@@ -22,8 +24,14 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
 
+            // the log screen's page too, as the flag server gives it
+            var data = HostRun.NewDataFolder();
+            Directory.CreateDirectory(data);
+            var flags = Path.Combine(data, "flags.json");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"LogScreenWebviewV2Url\": \"{api.Url}web/log\"}}");
+
             // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
-            var output = HostRun.Output(api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
                 "wait 1", "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed", "signin runner@example.com stride-4-miles",
                 "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
@@ -33,6 +41,10 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
                 "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
                 "touch mapview 1360 140", "wait 3", "screen", "back",
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/calendar\"}", "waitfor: FeedView is being resumed",
+                "js {\"methodName\":\"FeedItemSelected\",\"appDeepLink\":\"ifitcardio://log?id=log-100\",\"isHistorical\":\"true\",\"feedItemId\":\"log-100\"}",
+                "waitfor: MainApplication] LogScreenView is being resumed", "wait 2", "click log_screen_btn_header_menu", "click delete_workout", "click ok_btn",
+                "waitfor: host: finish Wolf.Android.Views.LogScreen.LogScreenView", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
@@ -51,9 +63,13 @@ namespace AndroidHost.Tests
             Assert.Contains("host: start Wolf.Android.Views.DrawMap.DrawMapView", output);
             Assert.Matches("distance  FenrevioTextView  shown  \"0\\.[5-9]\"", output);
             Assert.Matches("verticalGain  FenrevioTextView  shown  \"[1-9][0-9]*\"", output);
+            // From history (the feed page's item): the log screen of the earlier log, deleted from its menu at the API stand-in.
+            Assert.Contains("Showed SimpleConfirmationDialog: DELETE WORKOUT?", output);
+            Assert.Null(api.Store.ActivityLog("log-100"));
             // A live workout's path with live off (its flags have no key): a new dashboard, which opens the public schedule page.
             Assert.Contains("Dashboard is showing an external URL: https://www.fitness-app.example/live-schedule", output);
             Assert.DoesNotContain("the app crashed", output);
+            Directory.Delete(data, true);
         }
     }
 }
