@@ -220,7 +220,10 @@ namespace Wolf.Core
             // The services the screens and view models resolve (console, workouts, logs, web views, drawer)
             Mvx.LazyConstructAndRegisterSingleton<Pelrenia.Core.Console.IFitnessConsoleManager, Pelrenia.Core.Console.FitnessConsoleManager>();
             Mvx.RegisterSingleton<IWorkoutSettings>(await WorkoutSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
-            Mvx.RegisterSingleton<IDeveloperSettings>(await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
+            var developerSettings = await DeveloperSettings.CreateAsync(blobCacheService).ConfigureAwait(false);
+            Mvx.RegisterSingleton<IDeveloperSettings>(developerSettings);
+            // The secret settings' mock devices (kept in the developer settings) stay on after a restart.
+            localSettings.MockDevicesEnabled |= developerSettings.MockDevicesEnabled;
             Mvx.RegisterSingleton<ICurrentConsoleService>(await CurrentConsoleService.CreateAsync(Mvx.Resolve<Pelrenia.Core.Console.IFitnessConsoleManager>(), blobCacheService, Mvx.Resolve<IHardwareInfo>(), Mvx.Resolve<IPreferenceResolver>(), Mvx.Resolve<Shire.Core.ShireMvx.IDeviceInformation>(), Mvx.Resolve<IWorkoutSettings>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutFeatureService, WorkoutFeatureService>();
             // The in-workout heart-rate widget's services

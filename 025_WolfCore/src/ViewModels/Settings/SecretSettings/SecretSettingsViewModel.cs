@@ -244,6 +244,8 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
         void DoToggleMock()
         {
             localSettings.MockDevicesEnabled = !localSettings.MockDevicesEnabled;
+            if (Mvx.TryResolve(out IDeveloperSettings developerSettings))
+                developerSettings.MockDevicesEnabled = localSettings.MockDevicesEnabled;
             MockDevicesEnabled.Value = localSettings.MockDevicesEnabled;
 
             // Turning mock devices off drops a console that is already connected as a mock. A real
