@@ -1,3 +1,4 @@
+using System.IO;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -21,7 +22,8 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
 
-            var output = RunHost("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
+            var data = HostRun.NewDataFolder();
+            var output = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
                                  "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
                                  "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                                  "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
@@ -32,6 +34,13 @@ namespace AndroidHost.Tests
                                  // settings -> equipment info -> machine info, from the drawer
                                  "click ok_btn", "click dashboard_side_menu", "click nav_item_settings", "click cell_text=Equipment Info",
                                  "click EquipmentInfoView_uiInfoItem", "screen", "quit");
+            // The app started again: the saved machine's scan does not find the virtual console; the scan's list (mock
+            // devices still on) lists it, and its address prompt offers the last address.
+            var again = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Ble.BleFoundView", "click ble_device_name_text_view=Virtual Console",
+                                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", "click confirmBtn",
+                                         "waitfor: [Trace:Dashboard] OnViewShown done", "quit");
+            Directory.Delete(data, true);
 
             // The secret settings (ten quick taps on Activate) turn the mock devices on; the scan lists the virtual console.
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
@@ -50,8 +59,8 @@ namespace AndroidHost.Tests
                                                 ("maxIncline", "15"), ("minIncline", "-3"), ("version", $"{TreadmillBoard.MasterLibraryVersion}.12") })
                 Assert.Contains($"  {id}  SettingsSimpleTwoTextsItem  shown\n    setting_content_text_view  FenrevioTextView  shown  \"{value}\"", output);
             Assert.DoesNotContain("the app crashed", output);
+            Assert.Contains("Successfully connected to and initialized device Virtual Console", again);
+            Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", again);
         }
-
-        string RunHost(params string[] commands) => HostRun.Output(api.Url, commands);
     }
 }
