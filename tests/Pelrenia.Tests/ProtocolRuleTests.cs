@@ -63,17 +63,18 @@ namespace Pelrenia.Tests
             var adapter = new FitProCommunicationAdapter(connection, fatality);
             var failed = adapter.WhenCommsFailed.FirstAsync().Timeout(TimeSpan.FromSeconds(5)).ToTask();
 
-            for (var i = 0; i < 3; i++)
+            // each reply lost counts: the first exchange's two (sent, then once more), then the second's first is the third
+            for (var i = 0; i < 2; i++)
             {
                 var comm = new FitProCommunication(new DeviceInfoCmd(Device.Main).GetRequestBytes())
                     { Timeout = TimeSpan.FromMilliseconds(50), ShouldRetryCount = 1 };
                 await Assert.ThrowsAsync<Exception>(() => adapter.Fetch(comm));
-                Assert.Equal(i == 2, fatality.InFatalState);
+                Assert.Equal(i == 1, fatality.InFatalState);
             }
 
             Assert.True(await failed);
             // Each lost exchange was sent once more before it was given up.
-            Assert.Equal(6, connection.Sent.Count(p => p[0] == 0xFE));
+            Assert.Equal(4, connection.Sent.Count(p => p[0] == 0xFE));
 
             connection.Answer = true;
             await adapter.Fetch(new FitProCommunication(new DeviceInfoCmd(Device.Main).GetRequestBytes()));

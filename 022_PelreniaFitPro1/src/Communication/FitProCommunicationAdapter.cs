@@ -23,7 +23,7 @@ namespace Pelrenia.FitPro1.Communication
     /// <summary>
     /// Runs exchanges with a console over a connection, one at a time: sends each group of an
     /// exchange, gathers its reply packets, retries a group that gets no reply, and reports a
-    /// fatality when too many exchanges are lost in a short time. The Bluetooth packet format is
+    /// fatality when too many replies are lost in a short time. The Bluetooth packet format is
     /// the default (TCP uses it too); the USB adapter overrides sending and receiving.
     /// </summary>
     public class FitProCommunicationAdapter : IDisposable
@@ -90,7 +90,6 @@ namespace Pelrenia.FitPro1.Communication
                     {
                         Log.Trace(Tag, $"Lost reply after {group.Retries} retries:{group.Markdown()}");
                         comm.ReceiveFailed();
-                        IncrementItemsRecentlyLost();
                         return await comm.TCS.Task.ConfigureAwait(false);
                     }
                 }
@@ -159,6 +158,10 @@ namespace Pelrenia.FitPro1.Communication
                         return true;
                 }
 
+                // each reply that did not come in its timeout is one lost item: the USB adapter's five within its
+                // two-second decay are reached only so, its replies being a second apart
+                IncrementItemsRecentlyLost();
+
                 if (group.Retries >= comm.ShouldRetryCount)
                     return false;
 
@@ -215,7 +218,7 @@ namespace Pelrenia.FitPro1.Communication
         }
 
         /// <summary>
-        /// Counts a lost exchange; the count falls by one every rateOfItemLostDecay, and reaching
+        /// Counts a lost reply; the count falls by one every rateOfItemLostDecay, and reaching
         /// maxItemLostBeforeFatality is fatal.
         /// </summary>
         protected virtual void IncrementItemsRecentlyLost()

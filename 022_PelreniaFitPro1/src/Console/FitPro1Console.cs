@@ -395,6 +395,11 @@ namespace Pelrenia.FitPro1.Console
             return expectResponse ? response.FormattedBytes : null;
         }
 
+        /// <summary>
+        /// Ends the polling after its current exchange; a command sent later still goes out.
+        /// </summary>
+        protected void StopPolling() => stop.Cancel();
+
         public void Dispose()
         {
             stop.Cancel();

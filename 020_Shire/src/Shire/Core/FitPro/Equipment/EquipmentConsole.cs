@@ -183,7 +183,16 @@ namespace Shire.Core.FitPro.Equipment
 
         public void SetVolume(int volumePercentage) => Write(false, (BitField.Volume, volumePercentage));
 
-        public Task ResetBrainboard() => SendCommand(new ResetCmd());
+        /// <summary>
+        /// The board restarts into its bootloader and answers this console no more: its polling ends (polls lost there
+        /// are lost replies, fatal when a failed update leaves the board there); once the board is back the updater
+        /// connects a new console (BrainBoardUpdater.ReconnectAfterUpdate).
+        /// </summary>
+        public Task ResetBrainboard()
+        {
+            StopPolling();
+            return SendCommand(new ResetCmd());
+        }
 
         public void SetTachOverrideMode(bool overrideTach, int rpms, int kph, int timeBetweenTachs) =>
             SendCommand(new SetTachOverrideCmd(DeviceType, overrideTach, rpms, kph, timeBetweenTachs));
