@@ -9,7 +9,8 @@ namespace AndroidHost.Tests
     /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
     /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info), then
     /// job 14's lock PIN from the built-in's settings, then job 15's USB board update (the console's system app starts it):
-    /// a file for another chip stops at the board's bootloader, the right one is programmed and the console comes back.</summary>
+    /// a file for another chip stops at the board's bootloader, the right one is programmed and the console comes back; then
+    /// job 16's hung board on USB: the error dialog.</summary>
     public class BuiltInTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -35,7 +36,8 @@ namespace AndroidHost.Tests
             })));
             var otherChip = BoardFile("other-chip.cyacd", 2, 64);
             var firmware = BoardFile("board.cyacd", 4, 128);
-            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" },
+            using var host = new HostSession(api.Url, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
+            host.Run(
                 // the app starts its splash again once the USB access is granted: the welcome after it
                 "waitfor: host: USB permission for", "waitfor: host: start Wolf.Android.Views.SplashScreen",
                 "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
@@ -57,8 +59,11 @@ namespace AndroidHost.Tests
                 "text password_edit_text 9999", "click confirm_button", "wait 3", "text password_edit_text 1234", "click confirm_button", "wait 2",
                 $"ipc BeginUsbBrainBoardUpdate \"{otherChip}\"", "wait 8", "ipc GetBrainBoardUpdateStatus", "wait 1",
                 $"ipc BeginUsbBrainBoardUpdate \"{firmware}\"", "waitfor: (BBUpdate) Creating and sending exit bootloader packet", "waitfor: [Trace:FitPro] Console Initialized",
-                "ipc GetBrainBoardUpdateStatus", "wait 1",
-                "quit");
+                "ipc GetBrainBoardUpdateStatus", "wait 1");
+            // job 16 on USB: the board hangs; five replies lost within the adapter's decay are fatal, its restart dialog shows
+            board.Input("fault");
+            host.Run("waitfor: 5 console replies lost", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", "screen");
+            var output = host.End();
 
             var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: InvalidPassword", StringComparison.Ordinal);
             Assert.True(refused > 0, "the wrong password was not refused");
@@ -92,6 +97,10 @@ namespace AndroidHost.Tests
             Assert.Contains("bootloader exit: 4 rows programmed, console (USB 213C:0002)", boardLog);
             var exit = output.IndexOf("(BBUpdate) Creating and sending exit bootloader packet", failed, StringComparison.Ordinal);
             Assert.True(exit > 0 && output.IndexOf("[Trace:FitPro] Console Initialized", exit, StringComparison.Ordinal) > 0, "the console did not come back");
+            // none before (the failed update left the board in its bootloader, which the console no longer polls)
+            var lost = output.IndexOf("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", StringComparison.Ordinal);
+            Assert.True(lost > exit && output.IndexOf("textView1  FenrevioTextView  shown  \"Lost communication with the console\"", lost, StringComparison.Ordinal) > 0,
+                "the hung board gave no error dialog");
             Assert.DoesNotContain("the app crashed", output);
         }
 
