@@ -45,7 +45,7 @@ namespace AndroidHost.Tests
             Assert.Contains("closing view model Wolf.Core.ViewModels.SafetyKey.SafetyKeyDialogViewModel", keyIn);
             Assert.DoesNotContain("SafetyKeyDialogView shown", keyIn);
 
-            // the app reports the fault once three replies are lost within its decay (some 30 s): the test waits for that
+            // the app reports the fault once three replies are lost within its decay (each a second apart): the test waits for that
             // report, not a fixed time, then for the dialog the app shows 5 s later (FatalityHandler: none if the console
             // answers again)
             board.Input("fault");
