@@ -13,7 +13,7 @@ namespace Wolf.Core.NavObjects
 
         /// <summary>
         /// Open on the sign-in page (the login override takes the request to the onboarding web
-        /// view, whose navigation reads the same name).
+        /// view, whose navigation reads the same name; on a built-in the pre-login pages open their login).
         /// </summary>
         public bool ShowLogin { get; set; }
     }

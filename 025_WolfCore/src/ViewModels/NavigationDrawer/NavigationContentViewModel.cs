@@ -129,7 +129,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		[DependsOn(nameof(LoggedInUser))]
 		public bool IsBuiltInCoachPlusUser =>
 			this.deviceInfo.IsBuiltIn && !currentConsoleService.IsBuiltinClub && this.LoggedInUser.Value?.SubscriptionType ==
-			fenreVio.Api.DataObjects.User.SubscriptionTypes.PersonalTrainer;
+			fenreVio.Api.DataObjects.User.SubscriptionTypes.CoachPlus;
 
 		[DependsOn(nameof(LoggedInUser))]
 		public bool ShowMembership => (HasLoggedInUser && !(deviceInfo.IsBuiltIn && currentConsoleService.IsBuiltinClub));

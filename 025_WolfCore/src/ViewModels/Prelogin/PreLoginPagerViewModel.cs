@@ -26,6 +26,8 @@ namespace Wolf.Core.ViewModels.PreLogin
 
         // fields
         string UserNameParam;
+        /// <summary>Asked to open on the login (an account selection's account that must sign in again).</summary>
+        bool showLogin;
 
         // commands
         public ICommand GoToLogin { get { return new MvxCommand(DoGoToLogin); } }
@@ -67,6 +69,7 @@ namespace Wolf.Core.ViewModels.PreLogin
             {
                 UserNameParam = nav.UserName;
             }
+            showLogin = nav.ShowLogin;
             // The caption is Cancel only when AllowCancel is exactly true. A false or missing
             // value shows the continue caption.
             this.SkipText.Value = nav?.AllowCancel == true ? AppStrings.cancel : AppStrings.registration_continue;
@@ -78,9 +81,10 @@ namespace Wolf.Core.ViewModels.PreLogin
 
             // A user name passed in through Init sends the user straight to login, and that path
             // runs its own network check.
-            if (!string.IsNullOrWhiteSpace(UserNameParam))
+            if (!string.IsNullOrWhiteSpace(UserNameParam) || showLogin)
             {
                 // If user came from Activation Screen (via email), redirect to Login page with email populated
+                showLogin = false;
                 DoGoToLogin();
             }
             else
