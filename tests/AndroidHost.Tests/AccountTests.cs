@@ -103,5 +103,45 @@ namespace AndroidHost.Tests
                 Directory.Delete(data, true);
             }
         }
+
+        [Fact]
+        public void OnABuiltInTheCoachSwitchesToTheWalkerWhoSignsInFromTheAccountSelectionAndBack()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            using var host = new HostSession(api.Url, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
+            host.Run("waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                     "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                     "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
+                     "click registration_login_button", "wait 2", "text usernameEditText coach@example.com", "text loginEditText family-of-four",
+                     "click nextButton", "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "screen",
+                     "click nav_item_settings", "wait 3", "click cell_text=Manage Accounts", "wait 3", "click addAccount", "wait 2",
+                     "text email_edit walker@example.com", "click tv_invite", "waitfor: host: toast The invitation was sent.");
+            var coach = host.Sync("coach");
+            // the walker accepts (outside the app)
+            lock (api.Store.Gate)
+                Assert.True(api.Store.Respond("u5", "u4", approve: true));
+            host.Run("back", "wait 2", "back", "wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_switch_profile", "wait 4", "screen",
+                     "click title=Wade Walker", "wait 4", "screen");
+            var selection = host.Sync("selection");
+            host.Run("text usernameEditText walker@example.com", "text loginEditText ten-thousand-steps", "click nextButton",
+                     "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "screen");
+            var walker = host.Sync("walker");
+            host.Run("click nav_item_switch_profile", "wait 4", "click title=Cora Coach", "waitfor: DashboardView is being resumed", "wait 3",
+                     "click dashboard_side_menu", "wait 2", "screen");
+            var back = host.Sync("back");
+
+            // the coach-plus account's drawer offers Invite Users
+            Assert.Contains("nav_item_invite_users  NavigationDrawerMenuItem  shown", coach);
+            // the account selection lists the walker, who must sign in: its row opens the login page
+            Assert.Contains("title  FenrevioTextView  shown  \"Wade Walker\"", selection);
+            Assert.Contains("signin  FenrevioTextView  shown  \"SIGN IN\"", selection);
+            Assert.Contains("usernameEditText  JoinLoginEditTextView  shown", selection.Substring(selection.IndexOf("Failed to find authenticated user while switching [id: u5]")));
+            Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Wade Walker\"", walker);
+            // back to the coach, with no new sign-in
+            Assert.Contains("Attempting to switch to user with id [u4]", back);
+            Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Cora Coach\"", back);
+            Assert.DoesNotContain("the app crashed", host.Output);
+        }
     }
 }

@@ -36,6 +36,12 @@ namespace fenreVio.Api.Tests
             Assert.NotEqual(first, refreshed);
             Assert.Equal(refreshed, (await api.SecureCache.GetObject<AuthToken>("u1-auth-token")).AccessToken);
             Assert.Equal("u1", (await api.Service.Me()).Id);
+
+            // A token the server no longer takes (401): the handler refreshes with the refresh token and asks again.
+            var refresh = api.Token.RefreshToken;
+            api.Token.AccessToken = "revoked";
+            Assert.Equal("u1", (await api.Service.Me()).Id);
+            Assert.NotEqual(refresh, api.Token.RefreshToken);
         }
 
         [Fact]
