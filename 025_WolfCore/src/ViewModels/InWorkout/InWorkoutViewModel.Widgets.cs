@@ -101,7 +101,8 @@ namespace Wolf.Core.ViewModels.InWorkout
         private readonly IMediaSettings mediaSettings;
         private readonly IClosedCaptionsSettings closedCaptionsSettings;
         private readonly IClosedCaptionsMonitoringService closedCaptionsMonitoringService;
-        private IDisposable hrWidgetModeSub;
+        // one subscription for each HR widget (the target's info button opens the zones, the zones' close goes back)
+        private readonly System.Reactive.Disposables.CompositeDisposable hrWidgetModeSub = new System.Reactive.Disposables.CompositeDisposable();
         private IDisposable activePulseModeSub;
         private IDisposable smartAdjustModeSub;
         private IDisposable debugPulseSub;
@@ -396,8 +397,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             if (notifier == null)
                 return;
-            hrWidgetModeSub?.Dispose();
-            hrWidgetModeSub = notifier.HRWidgetTypeChanged.SubscribeWithErrorLogging(type => ActiveHRwidget.Value = type);
+            hrWidgetModeSub.Add(notifier.HRWidgetTypeChanged.SubscribeWithErrorLogging(type => ActiveHRwidget.Value = type));
         }
 
         public void UpdateActivePulseToggleVisibility()
@@ -488,8 +488,7 @@ namespace Wolf.Core.ViewModels.InWorkout
 
         private void CleanUpWidgets()
         {
-            hrWidgetModeSub?.Dispose();
-            hrWidgetModeSub = null;
+            hrWidgetModeSub.Clear();
             activePulseModeSub?.Dispose();
             activePulseModeSub = null;
             smartAdjustModeSub?.Dispose();
