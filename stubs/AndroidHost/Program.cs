@@ -365,6 +365,8 @@ namespace AndroidHost
                         Say("text: " + problem);
                     else if (view is SeekBar seekBar && int.TryParse(split.Length > 1 ? split[1] : "", out var progress))
                         seekBar.PerformUserSeek(progress); // a slider: the user drags its thumb to that progress
+                    else if (view is DatePicker picker && DateTime.TryParseExact(split.Length > 1 ? split[1] : "", "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var date))
+                        picker.UpdateDate(date.Year, date.Month - 1, date.Day); // a date picker: the user turns its wheels to that date
                     else if (!(view is EditText edit))
                         Say($"text: {split[0]} is a {view.GetType().Name}, not an EditText");
                     else

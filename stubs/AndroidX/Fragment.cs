@@ -473,12 +473,10 @@ namespace AndroidX.Fragment.App
 			}
 			viewDestroyed = true;
 			var removal = FragmentManager?.BeginTransaction ().Remove (this);
-			// dismissed by its dialog (Back, a tap outside): the removal runs after the dialog's listeners, as
-			// Android's commit does, so the fragment keeps its dialog through OnDismiss
-			if (fromOnDismiss)
-				new Handler (Looper.MainLooper).Post (() => removal?.CommitAllowingStateLoss ());
-			else
-				removal?.CommitAllowingStateLoss ();
+			// the removal runs on the main loop's next turn, as Android's commit does: the fragment keeps its dialog
+			// through OnDismiss (dismissed by its dialog: Back, a tap outside), and its view model through what its
+			// caller does after the dismissal (a date picker's activity reads the date picked)
+			new Handler (Looper.MainLooper).Post (() => removal?.CommitAllowingStateLoss ());
 		}
 
 		public virtual void OnCancel (IDialogInterface dialog) { }

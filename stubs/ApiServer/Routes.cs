@@ -65,7 +65,10 @@ namespace ApiServer
         static JsonObject HeartRateSettings(JsonObject user)
         {
             var resting = (int?)user["heart_rate"]?["resting_heart_rate"] ?? 60;
-            var max = (int?)user["heart_rate"]?["max_heart_rate"] ?? 185;
+            // a max the user set, else the estimate from the birthday (220 - age, as the app's own), else 185
+            var age = DateTime.TryParse((string)user["birthday"], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var born)
+                ? DateTime.Today.Year - born.Year - (born.AddYears(DateTime.Today.Year - born.Year) > DateTime.Today ? 1 : 0) : 0;
+            var max = (int?)user["heart_rate"]?["max_heart_rate"] ?? (age > 0 && age < 220 ? 220 - age : 185);
             var reserve = max - resting;
             var zones = new JsonArray();
             for (var zone = 0; zone < 5; zone++)
@@ -526,7 +529,7 @@ namespace ApiServer
 
             // The console board's firmware update for a software number (the seed's list).
             // the user's heart-rate settings (the gateway's pulse service): resting and max heart rate from the user's
-            // data (else 60 and 185), and the five training zones from them (50-100 % of the heart-rate reserve)
+            // data (else 60, and 220 - age from the birthday, or 185), and the five training zones from them (50-100 % of the heart-rate reserve)
             app.MapGet("/pulse/v1/heart-rate", (HttpRequest req) =>
             {
                 var user = store.UserForToken(Bearer(req));
