@@ -9,7 +9,8 @@ namespace AndroidHost.Tests
 {
     /// <summary>Job 8 through the host: a manual workout from the dashboard on the console simulator, its live values on the
     /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating; then job 10: back on the dashboard, the console's
-    /// start key starts the next manual workout.</summary>
+    /// start key starts the next manual workout. Before it, job 11: a birthday picked in the profile gives the zones the
+    /// workout's HR widget shows.</summary>
     public class WorkoutTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -35,6 +36,13 @@ namespace AndroidHost.Tests
                          "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
                          "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
                          "waitfor: [Trace:Dashboard] OnViewShown done", "click cancel_btn");
+                // job 11: with no max heart rate of the runner's own, the birthday picked in the profile (saved as the
+                // profile closes) gives the zones of the workout's HR widget: 220 - age at the top
+                lock (api.Store.Gate)
+                    api.Store.User("u1")["heart_rate"] = new System.Text.Json.Nodes.JsonObject { ["resting_heart_rate"] = 58 };
+                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=My Profile", "wait 3",
+                         "click birthday", "wait 2", "text date_picker 1960-05-01", "click confirm", "wait 2", "back", "wait 3", "back",
+                         "waitfor: [Trace:Dashboard] OnViewShown done", "wait 2");
                 host.Send("click manualWorkoutTextview");
                 host.WaitFor("Waiting for user to press treadmill start button");
                 Thread.Sleep(2000);
@@ -63,6 +71,10 @@ namespace AndroidHost.Tests
                 Assert.Contains("charts_switch_1  FenrevioSwitch  shown  checked \"Speed\"", hud);
                 host.Send("swipe widgetSwiperContainer right 20 600", "screen");
                 var left = host.Sync("left");
+                // its info button shows the zones, their close the target again
+                host.Send("click info_button", "screen");
+                var zones = host.Sync("zones");
+                host.Send("click close");
                 host.Send("swipe widgetSwiperContainer left 20 600", "swipe widgetSwiperContainer right 1900 600", "screen");
                 var right = host.Sync("right");
                 host.Send("swipe widgetSwiperContainer left 1900 600", "screen");
@@ -70,6 +82,9 @@ namespace AndroidHost.Tests
                 Assert.Contains("hrTargetContainer  FrameLayout  shown\n", left);
                 Assert.Contains("enable_ap_header  TextView  shown  \"Enable ActivePulse?\"", left);
                 Assert.Contains("leftSlider  WorkoutSliderView  hidden  moved -296,0", left);
+                var age = DateTime.Today.Year - 1960 - (DateTime.Today < new DateTime(DateTime.Today.Year, 5, 1) ? 1 : 0);
+                Assert.Contains("hrMyZonesContainer  FrameLayout  shown\n", zones);
+                Assert.Matches($"zoneBpm  FenrevioTextView  shown  \"\\d+-{220 - age} BPM\"", zones);
                 Assert.Contains("leftSlider  WorkoutSliderView  shown\n", right);
                 Assert.Contains("rightSlider  WorkoutSliderView  hidden  moved 296,0", right);
                 Assert.Contains("rightSlider  WorkoutSliderView  shown\n", back);

@@ -1,6 +1,9 @@
 using System;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
+using MvvmCross.Core.ViewModels;
+using Wolf.Core.ViewModels.Dialogs;
+using Wolf.Core.ViewModels.InWorkout.HRZones;
 using Wolf.Core.ViewModels.Settings.InWorkout;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
@@ -9,7 +12,8 @@ namespace Wolf.Core.Tests
 {
     /// <summary>
     /// Heart rate (job 11): the heart-rate zone screen shows the zones of the user's settings; a resting heart rate
-    /// chosen in settings is saved and the zones follow it; one outside the list is refused.
+    /// chosen in settings is saved and the zones follow it; one outside the list is refused; with no max heart rate of
+    /// its own, a user's zones (the in-workout widget's) follow the birthday picked in the profile.
     /// </summary>
     public class HeartRateTests : IClassFixture<ApiServerFixture>
     {
@@ -47,6 +51,25 @@ namespace Wolf.Core.Tests
             Assert.Equal(62, saved.RestingHeartRate);
             await zones.LoadHeartRateSettings();
             Assert.Equal(125, zones.Zone1.Value.Zone.MinBpm);
+        }
+
+        [Fact]
+        public async Task WithNoMaxHeartRateSetTheZonesFollowTheBirthdayPickedInTheProfile()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("walker@example.com", "ten-thousand-steps"));
+            var zones = new HRZoneMyZonesViewModel(app.Settings, app.Api);
+            await zones.Init();
+            var before = zones.Zone5.Value.Zone.MaxBpm;
+
+            var picker = new DatePickerDialogViewModel(app.Settings, app.Api);
+            picker.Init(new DatePickerDialogViewModel.NavObj { Year = 1960, Month = 5, Day = 1 });
+            await ((MvxAsyncCommand)picker.Save).ExecuteAsync();
+            await zones.Init();
+
+            // 220 - age: walker born 1992-07-04, then 1960-05-01
+            Assert.Equal(220 - (DateTime.Today.Year - 1992 - (DateTime.Today < new DateTime(DateTime.Today.Year, 7, 4) ? 1 : 0)), before);
+            Assert.Equal(220 - (DateTime.Today.Year - 1960 - (DateTime.Today < new DateTime(DateTime.Today.Year, 5, 1) ? 1 : 0)), zones.Zone5.Value.Zone.MaxBpm);
         }
     }
 }
