@@ -86,17 +86,24 @@ namespace AndroidHost.Tests
                 HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                         "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
-                var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen", "quit"]);
-                var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "quit"]);
+                // the dashboard's page then asks for the user's units
+                var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
+                                                               "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2", "quit"]);
+                lock (api.Store.Gate)
+                    Assert.Equal("standard", (string)api.Store.User("u1")["settings"]["unit_system"]);
+                // the page's own SetUnits goes back to metric
+                var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "back", "wait 2", "back", "wait 2",
+                                                             "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3", "quit"]);
 
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", changed);
+                Assert.Contains("DataAvailable Called with $[\"userinfo://is-metric\":\"false\"]", changed);
                 // the app started again shows the units chosen, from its own settings and the user's
                 Assert.Contains("activity Wolf.Android.Views.Settings.EquipmentInfoView", again);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", again);
                 Assert.DoesNotContain("Metric (KPH)", again);
                 lock (api.Store.Gate)
-                    Assert.Equal("standard", (string)api.Store.User("u1")["settings"]["unit_system"]);
+                    Assert.Equal("metric", (string)api.Store.User("u1")["settings"]["unit_system"]);
             }
             finally
             {

@@ -24,7 +24,7 @@ namespace Wolf.Core.Services
         /// <returns>the task that contains the result</returns>
         Task<bool> IsMetric();
         /// <summary>
-        /// The given user's unit choice; without one, the signed-in user's (see IsMetric).
+        /// The given user's unit choice; without one, or for the signed-in user, the signed-in user's (see IsMetric).
         /// </summary>
         Task<bool> GetIsMetric(fenreVio.Api.DataObjects.User user = null, bool clubOwnerSettings = false);
         Task<IWorkoutEstimator> GetEstimator();

@@ -50,7 +50,9 @@ namespace Wolf.Core.Services
 
         public Task<bool> GetIsMetric(User user = null, bool clubOwnerSettings = false)
         {
-            if (user != null && ConsoleType != ConsoleType.SpVirtual)
+            // The signed-in user's choice is its settings as last saved (IsMetric), not the copy the caller holds,
+            // which a units change in the settings does not reach.
+            if (user != null && user.Id != fenrevioApi.CurrentlyAuthenticatedUserId && ConsoleType != ConsoleType.SpVirtual)
             {
                 return Task.FromResult(user.IsMetric);
             }

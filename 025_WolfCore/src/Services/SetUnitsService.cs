@@ -48,7 +48,7 @@ namespace Wolf.Core.Services
             if (user == null || user.IsMetric == isMetric)
                 return;
             user.IsMetric = isMetric;
-            await user.Update(api).ConfigureAwait(false);
+            await user.UpdateSettings(api).ConfigureAwait(false);
         }
     }
 }
