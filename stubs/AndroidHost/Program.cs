@@ -123,8 +123,10 @@ namespace AndroidHost
             ResourceTable.Folder = Path.Combine(here, "Resources");
             if (File.Exists(Path.Combine(here, "Resources", "R.txt")))
                 ResourceTable.LoadSymbols(Path.Combine(here, "Resources", "R.txt"));
-            // an alert dialog's own buttons (android:id/button1..3: positive, negative, neutral), for "click button1"
-            foreach (var (name, id) in new[] { ("button1", Android.Resource.Id.Button1), ("button2", Android.Resource.Id.Button2), ("button3", Android.Resource.Id.Button3) })
+            // an alert dialog's own buttons (android:id/button1..3: positive, negative, neutral), for "click button1", and its
+            // list's items (android:id/text1), for "click text1=Female"
+            foreach (var (name, id) in new[] { ("button1", Android.Resource.Id.Button1), ("button2", Android.Resource.Id.Button2), ("button3", Android.Resource.Id.Button3),
+                                               ("text1", Android.Resource.Id.Text1) })
                 if (ResourceTable.GetId("id", name) == 0)
                     ResourceTable.Register("id", name, id);
             if (apiUrl != null)

@@ -87,10 +87,17 @@ namespace AndroidHost.Tests
                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                         "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
                 // the dashboard's page then asks for the user's units
+                // and a gender picked in My Profile is saved when it closes, and shown again
                 var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
+                                                               "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
+                                                               "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
                                                                "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2", "quit"]);
                 lock (api.Store.Gate)
+                {
                     Assert.Equal("standard", (string)api.Store.User("u1")["settings"]["unit_system"]);
+                    Assert.Equal("female", (string)api.Store.User("u1")["gender"]);
+                }
+                Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
                 // the page's own SetUnits goes back to metric
                 var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "back", "wait 2", "back", "wait 2",
                                                              "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3", "quit"]);
