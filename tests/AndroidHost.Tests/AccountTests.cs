@@ -91,6 +91,7 @@ namespace AndroidHost.Tests
                 var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
                                                                "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
                                                                "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
+                                                               "back", "wait 2", "click cell_text=In-Workout", "wait 3", "click main_settings_inworkout_street_view", "wait 1",
                                                                "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2", "quit"]);
                 lock (api.Store.Gate)
                 {
@@ -99,7 +100,8 @@ namespace AndroidHost.Tests
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
                 // the page's own SetUnits goes back to metric
-                var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "back", "wait 2", "back", "wait 2",
+                var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
+                                                             "back", "wait 2", "back", "wait 2",
                                                              "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3", "quit"]);
 
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
@@ -109,6 +111,9 @@ namespace AndroidHost.Tests
                 Assert.Contains("activity Wolf.Android.Views.Settings.EquipmentInfoView", again);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", again);
                 Assert.DoesNotContain("Metric (KPH)", again);
+                // the map view turned off in the in-workout settings stays off (opening them again turned it back on)
+                Assert.Matches("main_settings_inworkout_street_view  SwipableSettingsSwitchItem  shown\n(    .*\n)*?    switchCompat  SwitchCompat  shown  unchecked", again);
+                Assert.DoesNotContain("Select at least two views", again);
                 lock (api.Store.Gate)
                     Assert.Equal("metric", (string)api.Store.User("u1")["settings"]["unit_system"]);
             }

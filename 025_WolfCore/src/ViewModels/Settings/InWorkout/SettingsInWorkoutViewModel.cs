@@ -134,6 +134,9 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             // assigned.
             try
             {
+                // the base's constructor registered them already; the initial values below (a map view turned off, read
+                // while the other two are still off) must not run the handlers that keep two map views on
+                UnregisterChangeHandlers();
                 this.closedCaptionsSettings = closedCaptionsSettings;
                 bool isMetric = localSettings.IsMetric;
                 MinimumMaxTreadmillSpeed = isMetric ? MinKph : MinMph;
