@@ -1,10 +1,10 @@
 // Stand-in for MvvmCross 5.x MvvmCross.Binding.Droid.Target (the Android views' target bindings: MvxViewClickBinding,
 // MvxTextViewTextTargetBinding, MvxViewVisibleBinding, MvxViewHiddenBinding, MvxViewVisibilityBinding,
-// MvxCompoundButtonCheckedTargetBinding, MvxAndroidTargetBinding, MvxAdapterViewSelectedItemTargetBinding
+// MvxCompoundButtonCheckedTargetBinding, MvxSeekBarProgressTargetBinding, MvxAndroidTargetBinding, MvxAdapterViewSelectedItemTargetBinding
 // with its spinner and list-view forms) and MvvmCross.Binding.Droid.MvxAndroidBindingBuilder, which registers them
 // by name: a Click binding runs the bound command when the view is clicked (and enables the view as the command
 // can execute); a Text binding shows the value and, two-way, pushes typed text to the source; Checked likewise for
-// compound buttons; Visible/Hidden/Visibility show or hide the view.
+// compound buttons and Progress for seek bars (the user's drag); Visible/Hidden/Visibility show or hide the view.
 using System;
 using System.Windows.Input;
 using Android.Views;
@@ -27,6 +27,7 @@ namespace MvvmCross.Binding.Droid
             registry.RegisterCustomBindingFactory<View>("Visibility", view => new MvxViewVisibilityBinding(view));
             registry.RegisterCustomBindingFactory<TextView>("Text", view => new MvxTextViewTextTargetBinding(view));
             registry.RegisterCustomBindingFactory<CompoundButton>("Checked", view => new MvxCompoundButtonCheckedTargetBinding(view));
+            registry.RegisterCustomBindingFactory<SeekBar>("Progress", view => new MvxSeekBarProgressTargetBinding(view));
             registry.RegisterCustomBindingFactory<MvxSpinner>("SelectedItem", view => new MvxSpinnerSelectedItemBinding(view));
             registry.RegisterCustomBindingFactory<MvxListView>("SelectedItem", view => new MvxListViewSelectedItemTargetBinding(view));
         }
@@ -240,6 +241,45 @@ namespace MvvmCross.Binding.Droid.Target
         {
             if (isDisposing && subscribed && Target is CompoundButton view)
                 view.CheckedChange -= OnCheckedChange;
+            base.Dispose(isDisposing);
+        }
+    }
+
+    /// <summary>A seek bar's progress; two-way by default: a progress the user drags to reaches the source.</summary>
+    public class MvxSeekBarProgressTargetBinding : MvxAndroidTargetBinding
+    {
+        private bool subscribed;
+
+        public MvxSeekBarProgressTargetBinding(SeekBar view)
+            : base(view)
+        {
+        }
+
+        public override Type TargetType => typeof(int);
+
+        public override MvxBindingMode DefaultMode => MvxBindingMode.TwoWay;
+
+        protected override void SetValueImpl(object target, object value) => ((SeekBar)target).Progress = Convert.ToInt32(value ?? 0);
+
+        public override void SubscribeToEvents()
+        {
+            if (Target is SeekBar view)
+            {
+                view.ProgressChanged += OnProgressChanged;
+                subscribed = true;
+            }
+        }
+
+        private void OnProgressChanged(object sender, SeekBar.ProgressChangedEventArgs e)
+        {
+            if (e.FromUser)
+                FireValueChanged(e.Progress);
+        }
+
+        protected override void Dispose(bool isDisposing)
+        {
+            if (isDisposing && subscribed && Target is SeekBar view)
+                view.ProgressChanged -= OnProgressChanged;
             base.Dispose(isDisposing);
         }
     }
