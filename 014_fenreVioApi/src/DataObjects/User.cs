@@ -49,10 +49,6 @@ namespace fenreVio.Api.DataObjects
 			CoachPlus,
 			[EnumMember(Value = "premium-non-equipment")]
 			PremiumNonEquipment,
-			Family,
-			Individual,
-			NonEquipment,
-			PersonalTrainer,
 			Trial
 		}
 

@@ -16,10 +16,10 @@ namespace Wolf.Core.ViewModels
         /// </summary>
         private static readonly Dictionary<User.SubscriptionTypes, string> subscriptionTypeToStringMap = new Dictionary<User.SubscriptionTypes, string>
         {
-            { User.SubscriptionTypes.Family, AppStrings.fenrevio_coach_family },
+            { User.SubscriptionTypes.CoachPlus, AppStrings.fenrevio_coach_family },
             { User.SubscriptionTypes.Free, AppStrings.free },
-            { User.SubscriptionTypes.Individual, AppStrings.fenrevio_coach_individual },
-            { User.SubscriptionTypes.NonEquipment, AppStrings.fenrevio_coach_non_equipment }
+            { User.SubscriptionTypes.Premium, AppStrings.fenrevio_coach_individual },
+            { User.SubscriptionTypes.PremiumNonEquipment, AppStrings.fenrevio_coach_non_equipment }
         };
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			// With one other distinct account plus the active one this is 2; the initial value of
 			// 1 stands until the list is built.
 			UserCount.Value = Users.Count;
-			IsFamilyPlan.Value = api.CurrentlyAuthenticatedUser.SubscriptionType == User.SubscriptionTypes.Family;
+			IsFamilyPlan.Value = api.CurrentlyAuthenticatedUser.SubscriptionType == User.SubscriptionTypes.CoachPlus;
 		}
 
 		protected async Task DoSwitchUserAsync(User toUser)
