@@ -10,6 +10,7 @@ using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Pelrenia.Core.Ble.Service;
+using Pelrenia.Core.Connection;
 using Pelrenia.FitPro1.Bits;
 using Shire.Core.Ble.Scan;
 using Shire.Core.FitPro.Console;
@@ -372,6 +373,55 @@ namespace Wolf.Core.Tests
             await log.OnViewShown();
             var saved = server.Store.ActivityLogs.Last(l => (string) l["user_id"] == "u1");
             Assert.InRange((double) saved["summary"]["total_meters"], meters - 15, meters + 1);
+            console.Dispose();
+        }
+
+        /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
+        /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
+        /// factory for it: its embedded JSON file is there and builds the screen's layout.</summary>
+        [Fact]
+        public async Task EachMachinesWorkoutConfigurationLoads()
+        {
+            var (app, _, _, _) = await Start();
+            foreach (var type in new[] { MockType.Treadmill, MockType.Bike, MockType.InclineBike, MockType.SpinBike, MockType.Elliptical, MockType.Rower, MockType.Hybrid })
+            {
+                app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(type, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+                var container = await ManualWorkout(app);
+                Assert.True(container?.ConsoleConfiguration is Wolf.Core.Services.WorkoutContainer.Configurations.JsonConsoleConfiguration, type.ToString());
+                Assert.NotEmpty(container.ConsoleConfiguration.FlipperGroup1);
+            }
+        }
+
+        /// <summary>Jobs 8 and 9, a program workout: each segment sets the board's speed and incline when the workout's time
+        /// reaches it (the board's read-back of what the app wrote is no key pressed), the person's own speed key holds over
+        /// the next segment while its incline still follows, and the workout goes to its cool-down by itself at its length.</summary>
+        [Fact]
+        public async Task AProgramWorkoutsSegmentsSetTheBoardAndItEndsAtItsLength()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            fenreVio.Api.DataObjects.Workout.Control At(double at, fenreVio.Api.DataObjects.Workout.Control.ControlType type, double value) =>
+                new fenreVio.Api.DataObjects.Workout.Control { At = at, Type = type, Value = value };
+            var mps = fenreVio.Api.DataObjects.Workout.Control.ControlType.Mps;
+            var grade = fenreVio.Api.DataObjects.Workout.Control.ControlType.Incline;
+            var workout = new fenreVio.Api.DataObjects.Workout
+            {
+                Id = "w-short", Title = "Short Hills", Target = fenreVio.Api.DataObjects.Workout.TargetType.Seconds, TargetValue = 16,
+                Controls = new List<fenreVio.Api.DataObjects.Workout.Control> { At(0, mps, 2), At(0, grade, 1), At(6, mps, 2.5), At(6, grade, 3), At(11, mps, 3), At(11, grade, 2) }
+            };
+            var container = await ManualWorkout(app, workout);
+            await PastWarmUp(container, console);
+            await WaitFor(() => (int) board.Get(BitField.RunningTime) >= 8, 30);
+            Assert.Equal(9.0, (double) board.Get(BitField.Kph), 1);
+            Assert.Equal(3.0, (double) board.Get(BitField.Grade), 1);
+            board.Input("speed 8");
+            await WaitFor(() => (int) board.Get(BitField.RunningTime) >= 13, 30);
+            Assert.Equal(8.0, (double) board.Get(BitField.Kph), 1);
+            Assert.Equal(2.0, (double) board.Get(BitField.Grade), 1);
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.CoolDown, 30);
+            Assert.InRange((int) board.Get(BitField.RunningTime), 16, 19);
             console.Dispose();
         }
 

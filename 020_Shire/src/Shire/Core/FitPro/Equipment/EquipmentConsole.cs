@@ -35,6 +35,8 @@ namespace Shire.Core.FitPro.Equipment
         private readonly BitFieldValues bits = new BitFieldValues();
         private readonly Subject<CommandCommItemResult> whenCommItemFinishes = new Subject<CommandCommItemResult>();
         private readonly Subject<BitField> whenControlValueChangedOnConsole = new Subject<BitField>();
+        // the control values the app wrote last: their read-back is the app's own change, not one made at the console
+        private readonly System.Collections.Concurrent.ConcurrentDictionary<BitField, double> written = new System.Collections.Concurrent.ConcurrentDictionary<BitField, double>();
         private readonly Task initialized;
         private readonly IDisposable valuesSub;
 
@@ -69,7 +71,11 @@ namespace Shire.Core.FitPro.Equipment
                 Log.Trace("FitPro", $"{field} not kept: {e.Message}");
                 return;
             }
-            if (ControlFields.Contains(field) && change.Old != null)
+            // a control changed at the console (its keys): not the read-back of the app's own last write, nor a belt stopped or
+            // started (its speed from or to 0: the board's pause or resume)
+            if (ControlFields.Contains(field) && change.Old != null
+                && !(written.TryGetValue(field, out var own) && change.Current is IConvertible c && Math.Abs(c.ToDouble(null) - own) < 0.01)
+                && !(field == BitField.Kph && (Convert.ToDouble(change.Old) == 0 || Convert.ToDouble(change.Current) == 0)))
                 whenControlValueChangedOnConsole.OnNext(field);
         }
 
@@ -95,6 +101,8 @@ namespace Shire.Core.FitPro.Equipment
         private async Task<bool> Write(bool userInitiated, params (BitField field, object value)[] values)
         {
             var items = new List<BitFieldCommItem>();
+            foreach (var (field, value) in values.Where(x => ControlFields.Contains(x.field) && x.value is IConvertible))
+                written[field] = ((IConvertible) value).ToDouble(null);
             bool done;
             try
             {

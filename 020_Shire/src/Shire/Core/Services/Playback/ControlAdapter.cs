@@ -84,6 +84,9 @@ namespace Shire.Core.Services.Playback {
 			{ TargetType.Incline, MetricChange.MetricType.Grade },
 			{ TargetType.Wattage, MetricChange.MetricType.Watts },
 			{ TargetType.HeartRate, MetricChange.MetricType.HeartRate },
+			{ TargetType.Seconds, MetricChange.MetricType.TimeSeconds },
+			{ TargetType.Meters, MetricChange.MetricType.DistanceMeters },
+			{ TargetType.Calories, MetricChange.MetricType.Calories },
 		};
 
 		/// <summary>
