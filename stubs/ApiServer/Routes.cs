@@ -460,6 +460,7 @@ namespace ApiServer
                 if (!string.IsNullOrEmpty(wid) && store.Workout(wid) == null)
                     return Error(422, "invalid_log", $"no workout {wid}");
                 var kept = store.AddActivityLog(log, (string)user?["id"]).DeepClone().AsObject();
+                Console.WriteLine($"activity_logs: {(string)user?["id"] ?? "anonymous"} posted {(string)kept["id"]} ({wid}) duration {(long?)log["duration"]} ms, summary {log["summary"]?.ToJsonString()}");
                 if (req.Query["trim"] == "stats")
                     kept.Remove("stats");
                 return Results.Json(kept, statusCode: 201);

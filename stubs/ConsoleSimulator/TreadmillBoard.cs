@@ -44,7 +44,7 @@ namespace ConsoleSimulator
             BitField.MaxGrade, BitField.MinGrade, BitField.MaxKph, BitField.MinKph, BitField.IdleTimeout,
             BitField.PauseTimeout, BitField.SystemUnits, BitField.MaxWeight, BitField.WarmupTimeout,
             BitField.CoolDownTimeout, BitField.IsClubUnit, BitField.IdleModeLockout, BitField.StartRequested,
-            BitField.RequireStartRequested, BitField.KeyObject
+            BitField.RequireStartRequested, BitField.KeyObject, BitField.VerticalMeterGain, BitField.VerticalMeterNet
         };
 
         private static readonly Command[] SupportedCommands =
@@ -64,6 +64,8 @@ namespace ConsoleSimulator
         private double runningSeconds;
         private double modeSeconds;
         private bool keyOutInWorkout;
+        // the belt's set speed when it was paused: a resume (the app's or the start key's) goes back to it
+        private double pausedKph;
         // Where the pulse comes from: the chest strap the board receives (as the runner wears one), or the hand grips.
         private Pulse.Source pulseSource = Pulse.Source.Chest;
         // The board's USB links, and its bootloader while it runs one (null: the console runs).
@@ -111,6 +113,8 @@ namespace ConsoleSimulator
             table[BitField.CurrentTime] = 0;
             table[BitField.CurrentDistance] = 0;
             table[BitField.CurrentCalories] = 0d;
+            table[BitField.VerticalMeterGain] = 0d;
+            table[BitField.VerticalMeterNet] = 0d;
             table[BitField.GoalTime] = 0;
             table[BitField.Weight] = 75d;
             table[BitField.IdleTimeout] = 600;
@@ -171,7 +175,8 @@ namespace ConsoleSimulator
                             return "start requested";
                         }
                         Write(BitField.WorkoutMode, mode == WorkoutMode.Pause ? WorkoutMode.Resume : WorkoutMode.Running);
-                        Write(BitField.Kph, table[BitField.MinKph]);
+                        if (mode != WorkoutMode.Pause || (double) table[BitField.Kph] <= 0)
+                            Write(BitField.Kph, table[BitField.MinKph]);
                         break;
                     case "stop":
                         Write(BitField.WorkoutMode, mode == WorkoutMode.Running ? WorkoutMode.Pause : WorkoutMode.Results);
@@ -216,7 +221,8 @@ namespace ConsoleSimulator
                         return "refused: start | stop | speed N|+|- | incline N|+|- | key out|in | fault [off] | pulse chest|hand";
                 }
 
-                return $"mode {table[BitField.WorkoutMode]}, speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %{(Faulted ? ", faulted" : "")}";
+                return $"mode {table[BitField.WorkoutMode]}, speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %, time {table[BitField.RunningTime]} s, " +
+                       $"distance {table[BitField.CurrentDistance]} m, calories {(double) table[BitField.CurrentCalories]:0}, vertical {(double) table[BitField.VerticalMeterGain]:0.0} m{(Faulted ? ", faulted" : "")}";
             }
         }
 
@@ -617,7 +623,12 @@ namespace ConsoleSimulator
                     var mode = (WorkoutMode) value;
                     table[BitField.StartRequested] = false;
                     modeSeconds = 0;
+                    var was = (WorkoutMode) table[field];
                     table[field] = mode == WorkoutMode.Resume ? WorkoutMode.Running : mode;
+                    if (mode == WorkoutMode.Pause && was != WorkoutMode.Pause)
+                        pausedKph = (double) table[BitField.Kph];
+                    if (was == WorkoutMode.Pause && (mode == WorkoutMode.Resume || mode == WorkoutMode.Running))
+                        table[BitField.Kph] = pausedKph;
                     if (mode == WorkoutMode.Pause || mode == WorkoutMode.Results || mode == WorkoutMode.Idle)
                         table[BitField.Kph] = 0d;
                     if (mode == WorkoutMode.Idle)
@@ -628,6 +639,8 @@ namespace ConsoleSimulator
                         table[BitField.CurrentTime] = 0;
                         table[BitField.CurrentDistance] = 0;
                         table[BitField.CurrentCalories] = 0d;
+                        table[BitField.VerticalMeterGain] = 0d;
+                        table[BitField.VerticalMeterNet] = 0d;
                     }
                     break;
                 default:
@@ -675,6 +688,10 @@ namespace ConsoleSimulator
                 table[BitField.CurrentDistance] = (int) distanceMeters;
                 table[BitField.RunningTime] = (int) runningSeconds;
                 table[BitField.CurrentTime] = (int) runningSeconds;
+                // The climb: the metres run times the deck's grade (the gain counts only the way up).
+                var rise = meters * (double) table[BitField.ActualIncline] / 100d;
+                table[BitField.VerticalMeterNet] = (double) table[BitField.VerticalMeterNet] + rise;
+                table[BitField.VerticalMeterGain] = (double) table[BitField.VerticalMeterGain] + Math.Max(rise, 0);
 
                 // About one kilocalorie per kilogram and kilometre.
                 table[BitField.CurrentCalories] = (double) table[BitField.CurrentCalories] + (double) table[BitField.Weight] * meters / 1000d;
