@@ -675,6 +675,8 @@ namespace ConsoleSimulator
                 {
                     modeSeconds += seconds;
                     var timeout = current == WorkoutMode.WarmUp ? BitField.WarmupTimeout : BitField.CoolDownTimeout;
+                    // The board's clock counts the warm-up's or cool-down's time down from its timeout.
+                    table[BitField.CurrentTime] = Math.Max(0, (int) (Convert.ToDouble(table[timeout]) - modeSeconds));
                     if (modeSeconds >= Convert.ToDouble(table[timeout]))
                         Write(BitField.WorkoutMode, current == WorkoutMode.WarmUp ? WorkoutMode.Running : WorkoutMode.Results);
                 }

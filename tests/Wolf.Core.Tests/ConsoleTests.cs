@@ -392,7 +392,7 @@ namespace Wolf.Core.Tests
             }
         }
 
-        /// <summary>Jobs 8 and 9, a program workout: each segment sets the board's speed and incline when the workout's time
+        /// <summary>Jobs 8 and 9, a program workout: its warm-up page counts down the board's warm-up clock; each segment sets the board's speed and incline when the workout's time
         /// reaches it (the board's read-back of what the app wrote is no key pressed), the person's own speed key holds over
         /// the next segment while its incline still follows, and the workout goes to its cool-down by itself at its length.</summary>
         [Fact]
@@ -412,7 +412,16 @@ namespace Wolf.Core.Tests
                 Controls = new List<fenreVio.Api.DataObjects.Workout.Control> { At(0, mps, 2), At(0, grade, 1), At(6, mps, 2.5), At(6, grade, 3), At(11, mps, 3), At(11, grade, 2) }
             };
             var container = await ManualWorkout(app, workout);
-            await PastWarmUp(container, console);
+            // the warm-up page counts down the board's warm-up clock
+            var runner = (Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner;
+            await runner.Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            var warmUp = new Wolf.Core.ViewModels.InWorkout.Pages.InWorkoutWarmCoolViewModel(app.Settings,
+                App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>());
+            await WaitFor(() => warmUp.TimeRemainingToDisplay == "2:57", 10);
+            Assert.Equal("2:57", warmUp.TimeRemainingToDisplay);
+            await runner.FinishWarmUp();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
             await WaitFor(() => (int) board.Get(BitField.RunningTime) >= 8, 30);
             Assert.Equal(9.0, (double) board.Get(BitField.Kph), 1);
             Assert.Equal(3.0, (double) board.Get(BitField.Grade), 1);

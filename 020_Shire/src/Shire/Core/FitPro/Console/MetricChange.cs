@@ -86,7 +86,7 @@ namespace Shire.Core.FitPro.Console
       avg_pulse = AvgPulse,
       avg_grade = AvgGrade,
       CurrentRpm = Rpm,
-      ElapsedTime = 55,
+      ElapsedTime = TimeSeconds,
       StrokeCount = Strokes,
       StrokePerMin = StrokesPerMin
     }
