@@ -20,6 +20,7 @@ using Shire.Core.ShireMvx;
 using Shire.Core.Services.Login;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Plugin.DeviceInfo;
 using Shire.Core.Util;
@@ -295,6 +296,9 @@ namespace Wolf.Core.ViewModels.Settings.LockPinSettings
         {
             // This subject drives the progress dialog; one OnNext dismisses it.
             var observable = new NonGenericSubject();
+            // The dialog waits its turn behind the password dialog, so it may be shown after the
+            // signal; the signal is replayed to it.
+            var signal = observable.ReactiveSubject.Replay(1).AutoConnect(0);
 
             // The progress dialog is shown only if both services resolve; sign-in proceeds either
             // way.
@@ -303,7 +307,7 @@ namespace Wolf.Core.ViewModels.Settings.LockPinSettings
             {
                 mainThreadDispatcher.RequestMainThreadAction(() =>
                 {
-                    ShowProgressDialog(null, observable.ReactiveSubject).ConfigureAwait(false);
+                    ShowProgressDialog(null, signal).ConfigureAwait(false);
                 });
             }
 
@@ -368,7 +372,12 @@ namespace Wolf.Core.ViewModels.Settings.LockPinSettings
 
             var success = await DoSignIn(password);
 
-            tcs.TrySetResult(success);
+            // A refused password leaves the dialog open with its error, so only a success settles
+            // the prompt (its cancel settles it false); the right password after a wrong one opens.
+            if (success)
+            {
+                tcs.TrySetResult(true);
+            }
 
             return success;
         }
