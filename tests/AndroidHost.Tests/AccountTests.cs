@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -75,6 +77,7 @@ namespace AndroidHost.Tests
         [Fact]
         public void AUnitsChangeInTheSettingsIsKeptOverARestart()
         {
+            static string[] Pin(string pin) => [.. pin.Select(d => "click ev_profile_lock_pin_keyboard_" + d), "click ev_profile_lock_pin_button_confirm", "wait 1"];
             lock (api.Store.Gate)
                 api.Store.User("u1")["birthday"] = "1990-05-01";
             var data = HostRun.NewDataFolder();
@@ -92,7 +95,13 @@ namespace AndroidHost.Tests
                                                                "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
                                                                "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
                                                                "back", "wait 2", "click cell_text=In-Workout", "wait 3", "click main_settings_inworkout_street_view", "wait 1",
-                                                               "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2", "quit"]);
+                                                               "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2",
+                                                               // job 14: a lock PIN set, then changed: a wrong password first, then the right one
+                                                               "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
+                                                               .. Pin("1234"), .. Pin("1234"), "wait 2", "screen", "click fragment_clear_wod_delete_button", "wait 3",
+                                                               "click cell_text=Lock PIN", "wait 2", "click LockPinSettingsIem", "wait 2", "text password_edit_text 9999",
+                                                               "click confirm_button", "wait 3", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3",
+                                                               .. Pin("5678"), .. Pin("5678"), "wait 3", "screen", "quit"]);
                 lock (api.Store.Gate)
                 {
                     Assert.Equal("standard", (string)api.Store.User("u1")["settings"]["unit_system"]);
@@ -102,11 +111,22 @@ namespace AndroidHost.Tests
                 // the page's own SetUnits goes back to metric
                 var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
                                                              "back", "wait 2", "back", "wait 2",
-                                                             "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3", "quit"]);
+                                                             "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3",
+                                                             "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
+                                                             "click ShowPin", "wait 2", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3", "screen",
+                                                             "click LockPinSettingsIem", "wait 2", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3", "quit"]);
 
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", changed);
                 Assert.Contains("DataAvailable Called with $[\"userinfo://is-metric\":\"false\"]", changed);
+                // the wrong password is refused; the right one then opens the PIN change (it closed the dialog and nothing
+                // opened), and each sign-in's progress dialog closes (one shown after its signal stayed open)
+                var wrong = changed.IndexOf("\"password\":\"9999\"", StringComparison.Ordinal);
+                Assert.True(changed.IndexOf("Your lock PIN is now active.", StringComparison.Ordinal) is > 0 and var active && active < wrong);
+                Assert.True(changed.IndexOf("Showing dialog Wolf.Core.ViewModels.Dialogs.LockPinDialogViewModel", wrong, StringComparison.Ordinal) > 0, "the right password did not open the PIN change");
+                Assert.Contains("\"Your new lock PIN has been saved.\"", changed);
+                Assert.Equal(Regex.Matches(changed, "Showing dialog Wolf.Core.ViewModels.Dialogs.Progress.ProgressDialogViewModel").Count,
+                             Regex.Matches(changed, "Requesting close of ProgressDialogViewModel").Count);
                 // the app started again shows the units chosen, from its own settings and the user's
                 Assert.Contains("activity Wolf.Android.Views.Settings.EquipmentInfoView", again);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", again);
@@ -114,6 +134,10 @@ namespace AndroidHost.Tests
                 // the map view turned off in the in-workout settings stays off (opening them again turned it back on)
                 Assert.Matches("main_settings_inworkout_street_view  SwipableSettingsSwitchItem  shown\n(    .*\n)*?    switchCompat  SwitchCompat  shown  unchecked", again);
                 Assert.DoesNotContain("Select at least two views", again);
+                // the new PIN is kept: the right password at the first try shows it, and opens the PIN change
+                Assert.Contains("LockPinText1  TextView  shown  \"5\"", again);
+                Assert.Contains("LockPinText4  TextView  shown  \"8\"", again);
+                Assert.Contains("Showing dialog Wolf.Core.ViewModels.Dialogs.LockPinDialogViewModel", again);
                 lock (api.Store.Gate)
                     Assert.Equal("metric", (string)api.Store.User("u1")["settings"]["unit_system"]);
             }
