@@ -60,7 +60,9 @@ namespace AndroidHost.Tests
                 $"ipc BeginUsbBrainBoardUpdate \"{otherChip}\"", "wait 8", "ipc GetBrainBoardUpdateStatus", "wait 1",
                 $"ipc BeginUsbBrainBoardUpdate \"{firmware}\"", "waitfor: (BBUpdate) Creating and sending exit bootloader packet", "waitfor: [Trace:FitPro] Console Initialized",
                 "ipc GetBrainBoardUpdateStatus", "wait 1");
-            // job 16 on USB: the board hangs; five replies lost within the adapter's decay are fatal, its restart dialog shows
+            // job 16 on USB: once the app has started again on the board (its dashboard shown), the board hangs; five replies
+            // lost within the adapter's decay are fatal, its restart dialog shows
+            host.WaitFor("[Trace:Dashboard] OnViewShown done", host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal));
             board.Input("fault");
             host.Run("waitfor: 5 console replies lost", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", "screen");
             var output = host.End();
