@@ -63,8 +63,12 @@ namespace AndroidHost.Tests
             // job 16 on USB: once the app has started again on the board (its dashboard shown), the board hangs; five replies
             // lost within the adapter's decay are fatal, its restart dialog shows
             host.WaitFor("[Trace:Dashboard] OnViewShown done", host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal));
+            // (the USB link's own loss may report first and show the dialog; the lost replies are reported in either order)
+            var hung = host.Output.Length;
             board.Input("fault");
-            host.Run("waitfor: 5 console replies lost", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", "screen");
+            host.WaitFor("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", hung);
+            host.WaitFor("Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", hung);
+            host.Run("screen");
             var output = host.End();
 
             var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: InvalidPassword", StringComparison.Ordinal);
@@ -101,7 +105,7 @@ namespace AndroidHost.Tests
             Assert.True(exit > 0 && output.IndexOf("[Trace:FitPro] Console Initialized", exit, StringComparison.Ordinal) > 0, "the console did not come back");
             // none before (the failed update left the board in its bootloader, which the console no longer polls)
             var lost = output.IndexOf("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", StringComparison.Ordinal);
-            Assert.True(lost > exit && output.IndexOf("textView1  FenrevioTextView  shown  \"Lost communication with the console\"", lost, StringComparison.Ordinal) > 0,
+            Assert.True(lost > exit && output.IndexOf("Wolf.Android.Views.Dialogs.RestartDialogView shown", lost, StringComparison.Ordinal) > 0,
                 "the hung board gave no error dialog");
             Assert.DoesNotContain("the app crashed", output);
         }
