@@ -61,7 +61,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(90, drawMap.DisplayedVerticalGain);
             Assert.False(drawMap.WorkoutMetricsError.Value);
             Assert.Equal(4, drawMap.RouteElevationPoints.Value.Count);
-            var inclines = drawMap.WorkoutControls.Value.Where(c => c.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.INCLINE).ToList();
+            var inclines = drawMap.WorkoutControls.Value.Where(c => c.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.Incline).ToList();
             Assert.True(inclines.First().Value > 8 && inclines.Last().Value < -8, string.Join(", ", inclines.Select(c => c.Value)));
             // the workout runs at the screen's speed, and its last incline comes after about 3 km at 2.5 m/s
             Assert.Equal(2.5, drawMap.WorkoutControls.Value.First().Value, 3);

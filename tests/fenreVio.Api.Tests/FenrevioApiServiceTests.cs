@@ -86,6 +86,11 @@ namespace fenreVio.Api.Tests
             Assert.Equal(ids, workouts.Select(w => w.Id));
             Assert.Equal(Workout.TargetType.Meters, workouts[1].Target);
             Assert.Equal(4, workouts[0].Controls.Count);
+            // Written back (the cache, a drawn route's post) under the API's own names.
+            var json = Newtonsoft.Json.JsonConvert.SerializeObject(workouts[0], api.JsonSerializerSettings);
+            Assert.Contains("\"target_type\":\"seconds\"", json);
+            Assert.Contains("\"type\":\"mps\"", json);
+            Assert.Contains("\"type\":\"incline\"", json);
             var map = await Workout.Get(api, "w-map-1", 392570);
             Assert.True(map.Geo.Path.LatLngAtMeter(10000).Latitude > 41.744);
 

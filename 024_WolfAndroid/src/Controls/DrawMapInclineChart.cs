@@ -193,7 +193,7 @@ namespace Wolf.Android.Controls
             chart = FindViewById<LineChart>(Resource.Id.fenrevioDrawMapSubviewControlsInclineChart_View);
             chart.AxisLeft.SetDrawZeroLine(false);
 
-            xAxisValueFormatter = new ScaledXAxisValueFormatter(new WorkoutChartLabelUtil(TargetType.Distance));
+            xAxisValueFormatter = new ScaledXAxisValueFormatter(new WorkoutChartLabelUtil(TargetType.Meters));
             chart.XAxis.ValueFormatter = xAxisValueFormatter;
 
             FindViewById<FenrevioTextView>(Resource.Id.fenrevioDrawMapSubviewControlsInclineChart_inclineLabel).Text = AppStrings.draw_map_incline;

@@ -20,10 +20,10 @@ namespace Wolf.Android.Converters
 				case TargetType.Calories:
 					return AppStrings.workout_type_calorie;
 
-				case TargetType.Distance:
+				case TargetType.Meters:
 					return AppStrings.workout_type_distance;
 
-				case TargetType.Time:
+				case TargetType.Seconds:
 					return AppStrings.workout_type_time;
 			}
 

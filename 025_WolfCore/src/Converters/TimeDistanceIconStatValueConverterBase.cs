@@ -17,7 +17,7 @@ namespace Wolf.Core.Converters {
         {
             // Any target other than Distance, including All, gets the time icon, so a new target
             // type falls through to time without a change here.
-            return (Workout.TargetType) value != Workout.TargetType.Distance
+            return (Workout.TargetType) value != Workout.TargetType.Meters
                     ? LoadTimeIcon()
                     : LoadDistanceIcon();
         }

@@ -14,7 +14,7 @@ namespace Wolf.Core.Converters {
             var workout = (WorkoutDisplayModel) value;
             // Non-distance targets get an empty label because the time string from the metric
             // converter carries its own units.
-            return workout.Workout.Target != fenreVio.Api.DataObjects.Workout.TargetType.Distance
+            return workout.Workout.Target != fenreVio.Api.DataObjects.Workout.TargetType.Meters
                     ? string.Empty
                     : workout.DistanceUnits.Value;
         }

@@ -15,7 +15,7 @@ namespace Wolf.Core.Converters {
             var workout = (WorkoutDisplayModel) value;
             // Non-distance targets, All included, show the estimated seconds formatted with zero
             // decimals; distance targets show the raw distance value's default ToString.
-            return workout.Workout.Target != fenreVio.Api.DataObjects.Workout.TargetType.Distance
+            return workout.Workout.Target != fenreVio.Api.DataObjects.Workout.TargetType.Meters
                     ? SecondsFormatter.Format(workout.Estimates.Seconds, 0)
                     : workout.Distance.Value.ToString();
         }

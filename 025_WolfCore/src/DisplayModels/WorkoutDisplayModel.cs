@@ -152,13 +152,13 @@ namespace Wolf.Core.DisplayModels
 
                 switch (workout.Target)
                 {
-                    case Workout.TargetType.Distance:
+                    case Workout.TargetType.Meters:
                         Description.Value = AppStrings.workout_type_distance;
                         break;
-                    case Workout.TargetType.Time:
+                    case Workout.TargetType.Seconds:
                         Description.Value = AppStrings.workout_type_time;
                         break;
-                    case Workout.TargetType.Calorie:
+                    case Workout.TargetType.Calories:
                         Description.Value = AppStrings.workout_type_calorie;
                         break;
                 }
@@ -171,8 +171,8 @@ namespace Wolf.Core.DisplayModels
                 }
 
                 IsRunWorkout.Value = workout.Type == Workout.WorkoutType.Run;
-                IsDistanceWorkout.Value = workout.Target == Workout.TargetType.Distance;
-                IsTimeWorkout.Value = workout.Target == Workout.TargetType.Time;
+                IsDistanceWorkout.Value = workout.Target == Workout.TargetType.Meters;
+                IsTimeWorkout.Value = workout.Target == Workout.TargetType.Seconds;
             }
             else
             {

@@ -82,9 +82,9 @@ namespace Wolf.Core.Models
         {
             switch (Genre)
             {
-                case Workout.TargetType.Calorie: return AppStrings.workout_type_calorie;
-                case Workout.TargetType.Distance: return AppStrings.workout_type_distance;
-                case Workout.TargetType.Time: return AppStrings.workout_type_time;
+                case Workout.TargetType.Calories: return AppStrings.workout_type_calorie;
+                case Workout.TargetType.Meters: return AppStrings.workout_type_distance;
+                case Workout.TargetType.Seconds: return AppStrings.workout_type_time;
                 default: return AppStrings.workout;
             }
         }

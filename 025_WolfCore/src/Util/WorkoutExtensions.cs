@@ -23,11 +23,11 @@ namespace Wolf.Core.Util
         {
             switch (workout.Target)
             {
-                case Workout.TargetType.Calorie:
+                case Workout.TargetType.Calories:
                     return MetricType.Calories;
-                case Workout.TargetType.Distance:
+                case Workout.TargetType.Meters:
                     return MetricType.Distance;
-                case Workout.TargetType.Time:
+                case Workout.TargetType.Seconds:
                     return MetricType.Time;
             }
 

@@ -14,7 +14,7 @@ namespace Wolf.Core.Workouts
             return new Workout
             {
                 Type = Workout.WorkoutType.Rower,
-                Target = Workout.TargetType.Time,
+                Target = Workout.TargetType.Seconds,
                 TargetValue = seconds,
                 Controls = new List<Workout.Control>
                 {

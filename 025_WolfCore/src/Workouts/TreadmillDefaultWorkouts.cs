@@ -16,13 +16,13 @@ namespace Wolf.Core.Workouts
             return new Workout
             {
                 Type = Workout.WorkoutType.Temporary,
-                Target = Workout.TargetType.Duration,
+                Target = Workout.TargetType.Seconds,
                 TargetValue = seconds,
                 Controls = new System.Collections.Generic.List<Workout.Control>
                 {
                     new Workout.Control
                     {
-                        Type = Workout.Control.ControlType.Speed,
+                        Type = Workout.Control.ControlType.Mps,
                         At = 0,
                         Value = controlInitialMps
                     },

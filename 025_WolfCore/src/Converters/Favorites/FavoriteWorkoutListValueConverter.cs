@@ -114,12 +114,12 @@ namespace Wolf.Core.Converters.Favorites {
 
                         switch (value.Target)
                         {
-                            case Workout.TargetType.Distance:
+                            case Workout.TargetType.Meters:
                                 // Distance is shown to one decimal in km or miles, e.g. 5,000 m
                                 // shows as 5.0 km or about 3.1 mi.
                                 result.TargetValueString = string.Format("{0:N1}", localSettings.IsMetric ? UnitUtil.EnsureKilometers(DistanceUnit.Meters, stats.Meters, 1) : UnitUtil.EnsureMiles(DistanceUnit.Meters, stats.Meters, 1));
                                 break;
-                            case Workout.TargetType.Time:
+                            case Workout.TargetType.Seconds:
                                 result.TargetValueString = SecondsFormatter.Format(stats.Seconds, 0);
                                 break;
                         }
@@ -140,11 +140,11 @@ namespace Wolf.Core.Converters.Favorites {
                 // estimates.
                 switch (value.Target)
                 {
-                    case Workout.TargetType.Distance:
+                    case Workout.TargetType.Meters:
                         result.TargetTypeString = AppStrings.distance;
                         result.TargetUnitsString = localSettings.IsMetric ? AppStrings.km : AppStrings.mi;
                         break;
-                    case Workout.TargetType.Time:
+                    case Workout.TargetType.Seconds:
                         result.TargetTypeString = AppStrings.time;
                         result.TargetUnitsString = "";
                         break;

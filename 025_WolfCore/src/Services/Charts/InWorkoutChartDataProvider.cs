@@ -511,7 +511,7 @@ namespace Wolf.Core.Services.Charts
         {
             switch (targetType)
             {
-                case TargetType.Time:
+                case TargetType.Seconds:
                     return GetTimeLabelForIndex(i);
                 case TargetType.Calories:
                     return GetCalorieLabelForIndex(i);

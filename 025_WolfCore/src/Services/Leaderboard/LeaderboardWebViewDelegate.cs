@@ -57,7 +57,7 @@ namespace Wolf.Core.Services.Leaderboard
         /// <summary>
         /// Distance-target workouts report progress in meters; every other target uses seconds.
         /// </summary>
-        private string MomentField => workoutSettings?.WorkoutContainer?.Workout?.Target == TargetType.Distance ? "meters" : "seconds";
+        private string MomentField => workoutSettings?.WorkoutContainer?.Workout?.Target == TargetType.Meters ? "meters" : "seconds";
         private Dictionary<string, string> WebviewParameters
         {
             get

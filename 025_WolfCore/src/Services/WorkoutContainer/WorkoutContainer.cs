@@ -199,7 +199,7 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             // Goal-based items are hidden in manual workouts because there is no goal to track.
             if (Workout.IsManual() && hardwareDependentItem.IsGoalBased == true) return false;
-            if (hardwareDependentItem.HideWhenTimeBased == true && Workout.Target == Workout.TargetType.Time) return false;
+            if (hardwareDependentItem.HideWhenTimeBased == true && Workout.Target == Workout.TargetType.Seconds) return false;
 
             // Every required bit field must be supported by the primary device; one missing field
             // hides the item.
@@ -211,10 +211,10 @@ namespace Wolf.Core.Services.WorkoutContainer
             // This distance-based hiding applies only to rowers; other machines still show the
             // item on distance workouts.
             if (hardwareDependentItem.HideWhenDistanceBased == true
-             && Workout.Target == Workout.TargetType.Distance
+             && Workout.Target == Workout.TargetType.Meters
              && consoleInfo.MachineType == ConsoleType.Rower) return false;
 
-            if (hardwareDependentItem.HideWhenTimeBased == true && Workout.Target == Workout.TargetType.Time) return false;
+            if (hardwareDependentItem.HideWhenTimeBased == true && Workout.Target == Workout.TargetType.Seconds) return false;
 
             return true;
         }

@@ -55,7 +55,7 @@ namespace Wolf.Core.ViewModels.DrawMap {
                 if(WorkoutControls.Value == null || WorkoutControls.Value.Count == 0) {
                     return 0;
                 }
-                return WorkoutControls.Value.Where(x => x.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.INCLINE && !double.IsNaN(x.Value)).Average(x => x.Value);
+                return WorkoutControls.Value.Where(x => x.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.Incline && !double.IsNaN(x.Value)).Average(x => x.Value);
             }
         }
 

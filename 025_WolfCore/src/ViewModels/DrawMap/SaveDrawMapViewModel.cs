@@ -124,7 +124,7 @@ namespace Wolf.Core.ViewModels.DrawMap
 				Type = Workout.WorkoutType.Custom,
 				Controls = workoutControls,
 				Created = DateTime.Now,
-				Target = Workout.TargetType.Time,
+				Target = Workout.TargetType.Seconds,
 				TargetValue = workoutControls.Last().At,
 				Geo = new Workout.GeoSet
 				{

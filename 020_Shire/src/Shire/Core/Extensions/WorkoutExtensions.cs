@@ -37,7 +37,7 @@ namespace Shire.Core.Extensions
         {
             // A time target of three hours (10800 s), within the tolerance given to AlmostEqual,
             // marks a manual workout.
-            return workout != null && workout.Target == Workout.TargetType.Time && Precision.AlmostEqual(workout.TargetValue, 60 * 60 * 3, 2);
+            return workout != null && workout.Target == Workout.TargetType.Seconds && Precision.AlmostEqual(workout.TargetValue, 60 * 60 * 3, 2);
         }
 
         public static bool IsVideoWorkout(this Workout workout)
@@ -50,7 +50,7 @@ namespace Shire.Core.Extensions
         /// </summary>
         public static bool IsTimeDistanceWorkout(this Workout workout)
         {
-            return workout != null && !workout.IsManual() && (workout.Target == Workout.TargetType.Time || workout.Target == Workout.TargetType.Distance);
+            return workout != null && !workout.IsManual() && (workout.Target == Workout.TargetType.Seconds || workout.Target == Workout.TargetType.Meters);
         }
 
         public static string GetWorkoutMetadataAudioUrl(this Workout workout)
@@ -97,10 +97,10 @@ namespace Shire.Core.Extensions
 
             switch (workout.Target)
             {
-                case Workout.TargetType.Time:
+                case Workout.TargetType.Seconds:
                     return console.LatestBasicInfo.TimeSeconds;
 
-                case Workout.TargetType.Distance:
+                case Workout.TargetType.Meters:
                     return console.LatestBasicInfo.DistanceMeters;
 
                 default:
@@ -155,7 +155,7 @@ namespace Shire.Core.Extensions
 
             // A constant speed, resistance or gear replaces every value of that type outright and
             // is not clamped to the machine limits.
-            controls.Where(x => x.Type == Workout.Control.ControlType.MetersPerSecond).ForEach(x => x.Value = constantMps ?? Math.Min(x.Value, maxMps));
+            controls.Where(x => x.Type == Workout.Control.ControlType.Mps).ForEach(x => x.Value = constantMps ?? Math.Min(x.Value, maxMps));
             controls.Where(x => x.Type == Workout.Control.ControlType.Incline).ForEach(x =>
             {
                 // Incline is clamped on both sides, while speed and resistance are only capped
@@ -173,7 +173,7 @@ namespace Shire.Core.Extensions
         public static bool MustUseEstimatedPace(this Workout workout)
         {
             // Null workouts give false; otherwise true when no meaningful speed control exists.
-            return !workout?.HasControlsFor(Workout.Control.ControlType.MetersPerSecond) ?? false;
+            return !workout?.HasControlsFor(Workout.Control.ControlType.Mps) ?? false;
         }
 
         /// <summary>
@@ -486,7 +486,7 @@ namespace Shire.Core.Extensions
             double? constantMps = null;
             // A constant pace is used only on non-aerobic machines for non-map workouts that have
             // speed controls, or when the workout or its controls are null.
-            if (!type.IsAerobicMachine() && workout?.IsGoogleMap != true && (workout?.Controls?.Any(c => c.Type == Workout.Control.ControlType.MetersPerSecond) ?? true))
+            if (!type.IsAerobicMachine() && workout?.IsGoogleMap != true && (workout?.Controls?.Any(c => c.Type == Workout.Control.ControlType.Mps) ?? true))
             {
                 // The estimated speed is in kph or mph depending on isMetric and is converted to
                 // meters per second.

@@ -352,7 +352,7 @@ namespace Shire.Core.Services
         private void InitializeData(Workout workout)
         {
             var data = new List<Tuple<double, double>>();
-            var controls = workout.Controls.Where(x => x.Type == Workout.Control.ControlType.Speed).ToList();
+            var controls = workout.Controls.Where(x => x.Type == Workout.Control.ControlType.Mps).ToList();
 
             if (controls.Count > 0)
             {

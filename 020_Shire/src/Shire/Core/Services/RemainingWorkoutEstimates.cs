@@ -117,12 +117,12 @@ namespace Shire.Core.Services
             // set the baseline of all controls to the current control values
             // so the estimator doesn't assume the rider goes from 0 kph/incline/resistance/etc
             // to whatever the current control value is
-            BaselineControl(Workout.Control.ControlType.Grade, console.LatestBasicInfo.Grade, temp.Controls, currentAt);
+            BaselineControl(Workout.Control.ControlType.Incline, console.LatestBasicInfo.Grade, temp.Controls, currentAt);
             // Speed is compared in m/s with a 1% tolerance; other controls allow 0.1% before the
             // current console value replaces them.
-            BaselineControl(Workout.Control.ControlType.Kph, UnitUtil.EnsureMps(SpeedUnit.Kph, console.LatestBasicInfo.Kph), temp.Controls, currentAt, 0.01);
+            BaselineControl(Workout.Control.ControlType.Mps, UnitUtil.EnsureMps(SpeedUnit.Kph, console.LatestBasicInfo.Kph), temp.Controls, currentAt, 0.01);
             BaselineControl(Workout.Control.ControlType.Resistance, console.LatestBasicInfo.Resistance, temp.Controls, currentAt);
-            BaselineControl(Workout.Control.ControlType.GearShift, console.LatestBasicInfo.Gear?.CurrentGear ?? 0, temp.Controls, currentAt);
+            BaselineControl(Workout.Control.ControlType.Gear, console.LatestBasicInfo.Gear?.CurrentGear ?? 0, temp.Controls, currentAt);
 
             temp.TargetValue = GetTargetRemaining(temp, currentAt);
 

@@ -350,13 +350,13 @@ namespace Shire.Core.Util
                 // Target types other than distance, calories or time add no profile point.
                 switch (targetType)
                 {
-                    case Workout.TargetType.Distance:
+                    case Workout.TargetType.Meters:
                         x = Meters;
                         break;
                     case Workout.TargetType.Calories:
                         x = Calories;
                         break;
-                    case Workout.TargetType.Time:
+                    case Workout.TargetType.Seconds:
                         x = Seconds;
                         break;
                     default:

@@ -145,12 +145,7 @@ namespace fenreVio.Api.DataObjects
             Incline,
             HeartRate,
             Disabled,
-            All,
-            // Names of another version for the same targets (after the members above, so their numbers stay).
-            Time = Seconds,
-            Duration = Seconds,
-            Distance = Meters,
-            Calorie = Calories
+            All
         };
 
         public enum WorkoutCategory
@@ -958,19 +953,7 @@ namespace fenreVio.Api.DataObjects
                 EstimatedBPM,
                 AscentResistance,
                 IntervalMessage,
-                Crank,
-                // Names of another version for the same controls (speed controls hold metres per second).
-                Speed = Mps,
-                kKph = Mps,
-                Kph = Mps,
-                MetersPerSecond = Mps,
-                Grade = Incline,
-                kGrade = Incline,
-                INCLINE = Incline,
-                kResistance = Resistance,
-                kGear = Gear,
-                GearShift = Gear,
-                Spm = SPM
+                Crank
             };
 
             public override string ToString()

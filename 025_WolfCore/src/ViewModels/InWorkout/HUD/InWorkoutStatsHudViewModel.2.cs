@@ -104,12 +104,12 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
             // Distance remaining is hidden for time-targeted row workouts and for every interval
             // workout.
             this.HideDueToTimeGoalBased =  
-                ((workoutSettings?.WorkoutContainer?.Workout?.Target == TargetType.Time) &&
+                ((workoutSettings?.WorkoutContainer?.Workout?.Target == TargetType.Seconds) &&
                  (workoutSettings?.WorkoutContainer?.Workout?.Type.IsRowWorkout() == true)) ||
                 workoutSettings?.WorkoutContainer?.WorkoutRunner?.RunContext.Context == WorkoutContext.Interval;
 
             // Only distance-targeted workouts have a goal distance; every other case uses 0.
-            this.GoalDistanceMeters.Value = (workoutSettings?.WorkoutContainer?.Workout?.Target == TargetType.Distance) ? workoutSettings.WorkoutContainer.Workout.TargetValue : 0;
+            this.GoalDistanceMeters.Value = (workoutSettings?.WorkoutContainer?.Workout?.Target == TargetType.Meters) ? workoutSettings.WorkoutContainer.Workout.TargetValue : 0;
 
             this.HideTimeRemaining = (workoutSettings?.WorkoutContainer?.WorkoutRunner?.RunContext.Context == WorkoutContext.Interval);
         }

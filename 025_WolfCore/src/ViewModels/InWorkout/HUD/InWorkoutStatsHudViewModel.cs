@@ -133,12 +133,12 @@ namespace Wolf.Core.ViewModels.InWorkout.HUD {
                 MetricGroupBottomCenter.Value = Configuration.HudMetricGroup7;
             }
 
-            HideDueToTimeGoalBased = localSettings.WorkoutContainer?.Workout?.Target == fenreVio.Api.DataObjects.Workout.TargetType.Time
+            HideDueToTimeGoalBased = localSettings.WorkoutContainer?.Workout?.Target == fenreVio.Api.DataObjects.Workout.TargetType.Seconds
                                         &&
                                      localSettings.WorkoutContainer?.Workout?.Type == fenreVio.Api.DataObjects.Workout.WorkoutType.TargetSpeed;
 
             // Zero when the workout has no distance target; TargetValue is taken as meters here.
-            GoalDistanceMeters.Value = localSettings.WorkoutContainer?.Workout?.Target == fenreVio.Api.DataObjects.Workout.TargetType.Distance
+            GoalDistanceMeters.Value = localSettings.WorkoutContainer?.Workout?.Target == fenreVio.Api.DataObjects.Workout.TargetType.Meters
                 ? localSettings.WorkoutContainer.Workout.TargetValue
                 : 0;
 

@@ -210,7 +210,7 @@ namespace Shire.Core.Services.Charts
 
         private List<Workout.Control> GetSpeedData()
         {
-            var speedData = workout.Controls.Where(x => x.Type == Workout.Control.ControlType.Speed).ToList();
+            var speedData = workout.Controls.Where(x => x.Type == Workout.Control.ControlType.Mps).ToList();
             // Without console limits the raw workout values are used unbounded.
             if (console?.ConsoleInfo != null)
                 speedData = speedData.BoundDataWithoutModification(c => c.Value, (c, v) => new Workout.Control { At = c.At, Type = c.Type, OverriddenByUser = c.OverriddenByUser, Value = v },

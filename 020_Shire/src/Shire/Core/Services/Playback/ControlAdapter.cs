@@ -155,7 +155,7 @@ namespace Shire.Core.Services.Playback {
 			double? resistance = null;
 			double? kph = null;
 			int? gear = null;
-			controls_to_execute.OrderBy(c => c.Type == Control.ControlType.Grade ? 0 : 1) //always execute incline first so speed reg will pick it up properly
+			controls_to_execute.OrderBy(c => c.Type == Control.ControlType.Incline ? 0 : 1) //always execute incline first so speed reg will pick it up properly
 				.ForEach(c => {
 					// Decorators run before the override check, because they are what set
 					// OverriddenByUser.
@@ -168,13 +168,13 @@ namespace Shire.Core.Services.Playback {
 					}
 
 					switch (c.Type) {
-						case Control.ControlType.Grade:
+						case Control.ControlType.Incline:
 							this.UpdateInclineControl(c, out incline);
 							break;
 						case Control.ControlType.Resistance:
 							this.UpdateResistanceControl(c, out resistance);
 							break;
-						case Control.ControlType.Speed:
+						case Control.ControlType.Mps:
 							this.UpdateSpeedControl(c, out kph);
 							break;
 						case Control.ControlType.Gear:

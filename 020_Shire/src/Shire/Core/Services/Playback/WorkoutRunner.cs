@@ -49,8 +49,8 @@ namespace Shire.Core.Services.Playback
             <Workout.TargetType, double>
         {
             {Workout.TargetType.Calories, 1},
-            {Workout.TargetType.Distance, 1},
-            {Workout.TargetType.Time, 2.1}
+            {Workout.TargetType.Meters, 1},
+            {Workout.TargetType.Seconds, 2.1}
         };
 
         private readonly int DefaultWarmUpTimeoutSeconds = (int) TimeSpan.FromMinutes(3).TotalSeconds;
@@ -70,10 +70,10 @@ namespace Shire.Core.Services.Playback
         private static readonly IDictionary<MetricChange.MetricType, Workout.Control.ControlType>
             MetricControlTypeTable = new Dictionary<MetricChange.MetricType, Workout.Control.ControlType>
             {
-                {MetricChange.MetricType.Grade, Workout.Control.ControlType.kGrade},
-                {MetricChange.MetricType.Kph, Workout.Control.ControlType.kKph},
-                {MetricChange.MetricType.Resistance, Workout.Control.ControlType.kResistance},
-                {MetricChange.MetricType.Gear, Workout.Control.ControlType.kGear}
+                {MetricChange.MetricType.Grade, Workout.Control.ControlType.Incline},
+                {MetricChange.MetricType.Kph, Workout.Control.ControlType.Mps},
+                {MetricChange.MetricType.Resistance, Workout.Control.ControlType.Resistance},
+                {MetricChange.MetricType.Gear, Workout.Control.ControlType.Gear}
             };
 
         private IDisposable followWorkoutMetricChangedSub;
@@ -88,8 +88,8 @@ namespace Shire.Core.Services.Playback
         private readonly Dictionary<Workout.TargetType, WorkoutGoal> TargetToGoalType = new Dictionary
             <Workout.TargetType, WorkoutGoal>
         {
-            {Workout.TargetType.Distance, WorkoutGoal.Meters},
-            {Workout.TargetType.Time, WorkoutGoal.Seconds}
+            {Workout.TargetType.Meters, WorkoutGoal.Meters},
+            {Workout.TargetType.Seconds, WorkoutGoal.Seconds}
         };
 
         private readonly List<ConsoleState> acceptableStartWarmUpStates = new List<ConsoleState>
@@ -325,7 +325,7 @@ namespace Shire.Core.Services.Playback
             }
             // A speed override is added only for a non-map workout with speed controls on a
             // console that can set kph. A null workout yields no speed override.
-            if ((workout?.IsGoogleMap == false) && workout.HasControlsFor(Workout.Control.ControlType.kKph) &&
+            if ((workout?.IsGoogleMap == false) && workout.HasControlsFor(Workout.Control.ControlType.Mps) &&
                 console != null && console.ConsoleInfo?.CanSetKph == true)
             {
                 decorators.Add(new UserOverrideSpeedDecorator());
@@ -333,19 +333,19 @@ namespace Shire.Core.Services.Playback
 
             // Resistance overrides are never offered on spin bikes.
             if (((console == null) || (console.ConsoleInfo?.MachineType != ConsoleType.SpinBike)) &&
-                workout.HasControlsFor(Workout.Control.ControlType.kResistance) && console != null &&
+                workout.HasControlsFor(Workout.Control.ControlType.Resistance) && console != null &&
                 console.ConsoleInfo?.CanSetResistance == true)
             {
                 decorators.Add(new UserOverrideResistanceDecorator());
             }
 
-            if (workout.HasControlsFor(Workout.Control.ControlType.kGrade) &&
+            if (workout.HasControlsFor(Workout.Control.ControlType.Incline) &&
                 console != null && console.ConsoleInfo?.CanSetIncline == true)
             {
                 decorators.Add(new UserOverrideInclineDecorator());
             }
 
-            if (workout.HasControlsFor(Workout.Control.ControlType.kGear) && console != null &&
+            if (workout.HasControlsFor(Workout.Control.ControlType.Gear) && console != null &&
                 console.ConsoleInfo?.CanSetGear == true)
             {
                 decorators.Add(new UserOverrideGearDecorator());
@@ -680,10 +680,10 @@ namespace Shire.Core.Services.Playback
                 var speed = Console?.LatestBasicInfo?.Kph ?? 0;
                 // Any metric the workout has no controls for keeps the console's current value, so
                 // starting does not jump it to a default.
-                var kph = Workout?.HasControlsFor(Workout.Control.ControlType.kKph) == true ? desiredKph : speed;
-                var grade = Workout?.HasControlsFor(Workout.Control.ControlType.kGrade) != true ? Console?.LatestBasicInfo?.Grade ?? 0 : desiredIncline;
-                var resitance = Workout?.HasControlsFor(Workout.Control.ControlType.kResistance) != true ? Console?.LatestBasicInfo?.Resistance ?? 1 : desiredResistance;
-                var gear = Workout?.HasControlsFor(Workout.Control.ControlType.kGear) != true ? Console?.LatestBasicInfo?.Gear?.CurrentGear ?? 1 : desiredGear;
+                var kph = Workout?.HasControlsFor(Workout.Control.ControlType.Mps) == true ? desiredKph : speed;
+                var grade = Workout?.HasControlsFor(Workout.Control.ControlType.Incline) != true ? Console?.LatestBasicInfo?.Grade ?? 0 : desiredIncline;
+                var resitance = Workout?.HasControlsFor(Workout.Control.ControlType.Resistance) != true ? Console?.LatestBasicInfo?.Resistance ?? 1 : desiredResistance;
+                var gear = Workout?.HasControlsFor(Workout.Control.ControlType.Gear) != true ? Console?.LatestBasicInfo?.Gear?.CurrentGear ?? 1 : desiredGear;
                 Console?.StartWorkout(
                    kph, grade, resitance, gear
                     );
@@ -789,7 +789,7 @@ namespace Shire.Core.Services.Playback
 
             // The cool-down speed controls are overwritten before GetFirstValues reads them.
             // Changing this order would send the workout's own cool-down speed instead.
-            Cooldown?.Controls?.Where(x => x.Type == Workout.Control.ControlType.kKph)
+            Cooldown?.Controls?.Where(x => x.Type == Workout.Control.ControlType.Mps)
                 .ForEach(x => { x.Value = desiredMps; });
 
             if (Console?.LatestBasicInfo?.CurrentState != ConsoleState.CoolDown)
@@ -840,10 +840,10 @@ namespace Shire.Core.Services.Playback
             var defaultKphEne1 = isMetric ? 2 : UnitUtil.EnsureKph(SpeedUnit.Mph, 1.0);
             // Only controls at time 0 count as starting values; if several of one type sit at 0,
             // LastOrDefault makes the last one win. Each chosen control is flagged HasBeenSent.
-            var firstSpeedEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.kKph && x.At.AlmostEqual(0));
-            var firstInclineEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.kGrade && x.At.AlmostEqual(0));
-            var firstResistanceEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.kResistance && x.At.AlmostEqual(0));
-            var firstGearEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.kGear && x.At.AlmostEqual(0));
+            var firstSpeedEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Mps && x.At.AlmostEqual(0));
+            var firstInclineEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Incline && x.At.AlmostEqual(0));
+            var firstResistanceEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Resistance && x.At.AlmostEqual(0));
+            var firstGearEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Gear && x.At.AlmostEqual(0));
             if (null != firstSpeedEne1)
             {
                 firstSpeedEne1.HasBeenSent = true;

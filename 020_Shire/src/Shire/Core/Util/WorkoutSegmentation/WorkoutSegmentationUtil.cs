@@ -92,7 +92,7 @@ namespace Shire.Core.Util.WorkoutSegmentation
                     case Control.ControlType.Mps:
                         currentMps = current.Value;
                         break;
-                    case Control.ControlType.Spm:
+                    case Control.ControlType.SPM:
                         // A stroke rate also sets the speed: 24 spm * 9 / 60 = 3.6 mps. An Mps
                         // control afterwards changes the speed but leaves the stroke rate
                         // unchanged.

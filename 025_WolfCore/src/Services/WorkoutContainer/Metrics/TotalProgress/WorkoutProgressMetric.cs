@@ -32,10 +32,10 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.TotalProgress {
 
             // Target types other than Time and Distance leave the progress at 0.
             switch (workoutContainer?.Workout?.Target) {
-                case TargetType.Time:
+                case TargetType.Seconds:
                     metricvalue = workoutContainer.Console?.LatestBasicInfo?.TimeSeconds ?? 0;
                     break;
-                case TargetType.Distance:
+                case TargetType.Meters:
                     metricvalue = workoutContainer.Console?.LatestBasicInfo?.DistanceMeters ?? 0;
                     break;
             }

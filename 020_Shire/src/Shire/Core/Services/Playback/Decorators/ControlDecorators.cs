@@ -9,7 +9,7 @@ using fenreVio.Api.DataObjects;
 namespace Shire.Core.Services.Playback.Decorators {
     public class UserOverrideInclineDecorator : UserOverrideDecorator {
         public override BitField BitField => BitField.Grade;
-        public override Control.ControlType ControlType => Control.ControlType.Grade;
+        public override Control.ControlType ControlType => Control.ControlType.Incline;
     }
 
     public class UserOverrideResistanceDecorator : UserOverrideDecorator {
@@ -19,7 +19,7 @@ namespace Shire.Core.Services.Playback.Decorators {
 
     public class UserOverrideSpeedDecorator : UserOverrideDecorator {
         public override BitField BitField => BitField.Kph;
-        public override Control.ControlType ControlType => Control.ControlType.Speed;
+        public override Control.ControlType ControlType => Control.ControlType.Mps;
     }
 
     /// <summary>
