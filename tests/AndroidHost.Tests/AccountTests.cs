@@ -95,7 +95,7 @@ namespace AndroidHost.Tests
                                                                "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
                                                                "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
                                                                "back", "wait 2", "click cell_text=In-Workout", "wait 3", "click main_settings_inworkout_street_view", "wait 1",
-                                                               "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2",
+                                                               "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric,userinfo://unit-preference\"}", "wait 2",
                                                                // job 14: a lock PIN set, then changed: a wrong password first, then the right one
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                                                                .. Pin("1234"), .. Pin("1234"), "wait 2", "screen", "click fragment_clear_wod_delete_button", "wait 3",
@@ -118,7 +118,8 @@ namespace AndroidHost.Tests
 
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", changed);
-                Assert.Contains("DataAvailable Called with $[\"userinfo://is-metric\":\"false\"]", changed);
+                Assert.Contains("DataAvailable Called with $[\"userinfo://is-metric\":\"false\"", changed);
+                Assert.Contains("\"userinfo://unit-preference\":\"standard\"", changed);
                 // the wrong password is refused; the right one then opens the PIN change (it closed the dialog and nothing
                 // opened), and each sign-in's progress dialog closes (one shown after its signal stayed open)
                 var wrong = changed.IndexOf("\"password\":\"9999\"", StringComparison.Ordinal);

@@ -185,7 +185,7 @@ namespace Wolf.Core.Services.WebView
                 case IsVelleNiaUserKeyString:
                     return WebviewParamValues.WebviewParamValue(user.IsVelleNiaUser);
                 case UnitPreferenceKeyString:
-                    return user.IsMetric ? "metric" : "standard";
+                    return await preferenceResolver.GetIsMetric(user, false) ? "metric" : "standard";
                 case IsPausedKeyString:
                     return WebviewParamValues.WebviewParamValue(user.IsPaused);
                 case IsMetricKeyString:
