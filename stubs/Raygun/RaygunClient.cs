@@ -1,8 +1,8 @@
 // Stands in for Raygun4Net's client (Xamarin.Android). Each message the client sends is posted as JSON to the
 // crash-report service's entries address (ApiEndpoint: https://api.raygun.com/entries, or the environment
 // variable RAYGUN_ENDPOINT) with the app's key in X-ApiKey; a message the service did not take (no network,
-// refused) is kept as a JSON file in the app's folder (LocalApplicationData/Raygun, one file a message), so
-// what was sent can be read. Before a message goes, CustomGroupingKey and SendingMessage are raised as the
+// refused) is kept as a JSON file in the app's folder (LocalApplicationData/Raygun, one file a message) and sent,
+// oldest first, when a client is made (the app's next start) or the service takes a message again. Before a message goes, CustomGroupingKey and SendingMessage are raised as the
 // library does; a handler may set the grouping key, change the message or cancel it.
 using System;
 using System.Collections;
@@ -29,6 +29,7 @@ namespace Mindscape.Raygun4Net
         public static RaygunClient Initialize(string apiKey)
         {
             Current = new RaygunClient(apiKey);
+            Task.Run(Current.SendStoredMessages);
             return Current;
         }
 
@@ -70,16 +71,46 @@ namespace Mindscape.Raygun4Net
                 return;
 
             var json = JsonConvert.SerializeObject(message, Formatting.Indented);
+            if (Post(json))
+            {
+                SendStoredMessages();
+                return;
+            }
+            lock (StoreGate)
+            {
+                Directory.CreateDirectory(MessageFolder);
+                var file = Path.Combine(MessageFolder, $"{message.OccurredOn:yyyyMMddTHHmmssfff}-{Guid.NewGuid():N}.json");
+                File.WriteAllText(file, json);
+            }
+        }
+
+        static readonly object StoreGate = new object();
+
+        /// <summary>The kept messages, oldest first, until the service refuses one; each one it takes is deleted.</summary>
+        void SendStoredMessages()
+        {
+            lock (StoreGate)
+            {
+                if (!Directory.Exists(MessageFolder))
+                    return;
+                foreach (var file in Directory.GetFiles(MessageFolder, "*.json").OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    if (!Post(File.ReadAllText(file)))
+                        return;
+                    File.Delete(file);
+                }
+            }
+        }
+
+        bool Post(string json)
+        {
             try
             {
                 using (var request = new HttpRequestMessage(HttpMethod.Post, ApiEndpoint) { Content = new StringContent(json, Encoding.UTF8, "application/json") })
                 {
                     request.Headers.Add("X-ApiKey", ApiKey ?? "");
                     using (var response = Http.SendAsync(request).GetAwaiter().GetResult())
-                    {
-                        if (response.IsSuccessStatusCode)
-                            return;
-                    }
+                        return response.IsSuccessStatusCode;
                 }
             }
             catch (HttpRequestException)
@@ -88,9 +119,7 @@ namespace Mindscape.Raygun4Net
             catch (TaskCanceledException)
             {
             }
-            Directory.CreateDirectory(MessageFolder);
-            var file = Path.Combine(MessageFolder, $"{message.OccurredOn:yyyyMMddTHHmmssfff}-{Guid.NewGuid():N}.json");
-            File.WriteAllText(file, json);
+            return false;
         }
 
         static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };

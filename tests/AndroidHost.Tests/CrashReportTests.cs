@@ -6,7 +6,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>A crash persisted by the app, and its report sent to the crash-report service on the next start.</summary>
+    /// <summary>A crash persisted by the app, and its report sent to the crash-report service on the next start (one made
+    /// offline kept by the crash-report client and sent on the start after).</summary>
     public class CrashReportTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -29,10 +30,16 @@ namespace AndroidHost.Tests
                 lock (api.Store.Gate)
                     Assert.Empty(api.Store.CrashReports);
 
-                var again = HostRun.OutputIn(data, api.Url, "waitfor: Reported error \"UnhandledException\" successfully", "waitfor: OnboardingLandingView is being resumed", "quit");
-
-                Assert.Contains("Found 1 persisted errors", again);
+                // started again offline (nothing listens at the API's address): the report is made, and the crash-report
+                // client keeps what the service did not take
+                var offline = HostRun.OutputIn(data, "http://127.0.0.1:9/", "waitfor: Reported error \"UnhandledException\" successfully", "waitfor: OnboardingLandingView is being resumed", "wait 2", "quit");
+                Assert.Contains("Found 1 persisted errors", offline);
                 Assert.Empty(Directory.GetFiles(crashes));
+                Assert.Single(Directory.GetFiles(Path.Combine(data, "files", "Raygun")));
+
+                // online again: the kept report is sent
+                HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "wait 2", "quit");
+                Assert.Empty(Directory.GetFiles(Path.Combine(data, "files", "Raygun")));
                 lock (api.Store.Gate)
                 {
                     var report = Assert.Single(api.Store.CrashReports);
