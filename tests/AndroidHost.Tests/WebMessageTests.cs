@@ -24,11 +24,11 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
 
-            // the log screen's page too, as the flag server gives it
+            // the log screen's and the feed's pages too, as the flag server gives them
             var data = HostRun.NewDataFolder();
             Directory.CreateDirectory(data);
             var flags = Path.Combine(data, "flags.json");
-            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"LogScreenWebviewV2Url\": \"{api.Url}web/log\"}}");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"LogScreenWebviewV2Url\": \"{api.Url}web/log\", \"SSOFeed\": \"{api.Url}web/feed\"}}");
 
             // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
             var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
@@ -49,8 +49,9 @@ namespace AndroidHost.Tests
                 "waitfor: host: finish Wolf.Android.Views.LogScreen.LogScreenView", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
-            // The toolbar's Calendar (a tablet's): the calendar's feed page.
+            // The toolbar's Calendar (a tablet's): the calendar's feed page, at the address its flag gives.
             Assert.Contains("Navigating from: DashboardViewModel to: FeedViewModel", output);
+            Assert.Contains($"WVS stored url: {api.Url}web/feed", output);
             // A workout tile: the pre-workout screen with the workout's details and its estimate.
             Assert.Contains("host: start Wolf.Android.Views.PreWorkout.PreWorkoutView", output);
             Assert.Contains("txtviewtitle  FenrevioTextView  shown  \"Rolling Hills\"", output);
