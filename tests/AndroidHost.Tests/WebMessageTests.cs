@@ -7,7 +7,7 @@ namespace AndroidHost.Tests
 {
     /// <summary>Jobs 5 and 6 through the host: with the virtual console paired, the dashboard page's messages open
     /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name (job 13: a log from
-    /// history, deleted); on the
+    /// history, shared, deleted); on the
     /// draw-a-route screen, taps on the map make a route.</summary>
     public class WebMessageTests : IClassFixture<ApiServerFixture>
     {
@@ -45,7 +45,9 @@ namespace AndroidHost.Tests
                 "touch mapview 1360 140", "wait 3", "click saveButton", "wait 2", "screen", "back", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/calendar\"}", "waitfor: FeedView is being resumed",
                 "js {\"methodName\":\"FeedItemSelected\",\"appDeepLink\":\"ifitcardio://log?id=log-100\",\"isHistorical\":\"true\",\"feedItemId\":\"log-100\"}",
-                "waitfor: MainApplication] LogScreenView is being resumed", "wait 2", "click log_screen_btn_header_menu", "click delete_workout", "click ok_btn",
+                "waitfor: MainApplication] LogScreenView is being resumed", "wait 2",
+                "js {\"methodName\":\"logViewShareWorkout\",\"provider\":\"Twitter\"}", "wait 2", "screen", "back", "js {\"methodName\":\"logViewShareWorkout\",\"provider\":\"Twitter\"}", "wait 2", "back",
+                "click log_screen_btn_header_menu", "click delete_workout", "click ok_btn",
                 "waitfor: host: finish Wolf.Android.Views.LogScreen.LogScreenView", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
 
@@ -73,7 +75,11 @@ namespace AndroidHost.Tests
             Assert.Contains("workout_title_et  FenrevioEditTextView  shown  \"Logan\"", output);
             Assert.Matches("distance  FenrevioTextView  shown  \"0\\.[5-9]\"", output);
             Assert.Matches("verticalGain  FenrevioTextView  shown  \"[1-9][0-9]*\"", output);
-            // From history (the feed page's item): the log screen of the earlier log, deleted from its menu at the API stand-in.
+            // From history (the feed page's item): the log screen of the earlier log; its page's share on Twitter (no Twitter app
+            // here) opens the tweet's web dialog, which Back closes, and the next share opens it again with no error
+            Assert.Contains("fragment Shire.Android.Dialogs.TwitterShareDialogFragment", output);
+            Assert.DoesNotContain("Share $Twitter error", output);
+            // the log, deleted from its menu at the API stand-in.
             Assert.Contains("Showed SimpleConfirmationDialog: DELETE WORKOUT?", output);
             Assert.Null(api.Store.ActivityLog("log-100"));
             // A live workout's path with live off (its flags have no key): a new dashboard, which opens the public schedule page.

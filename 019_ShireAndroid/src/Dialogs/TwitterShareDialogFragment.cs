@@ -1,5 +1,6 @@
 using System;
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Webkit;
 using Shire.Android.Util;
@@ -8,7 +9,7 @@ using Shire.Core.Resources;
 namespace Shire.Android.Dialogs
 {
     /// <summary>
-    /// A share's web page in a dialog (the tweet composer when the Twitter app is not installed): Cancel closes it
+    /// A share's web page in a dialog (the tweet composer when the Twitter app is not installed): Cancel or Back closes it
     /// (CancelClick); when the page reaches the done url it was given, the dialog closes and hands Ok to its callback
     /// listener under its request code.
     /// </summary>
@@ -49,6 +50,13 @@ namespace Shire.Android.Dialogs
                 builder.SetTitle(title);
             }
             return builder.Create();
+        }
+
+        /// <summary>Closed by Back: the same as Cancel, so the share's caller hears that it ended.</summary>
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            CancelClick?.Invoke(this, EventArgs.Empty);
         }
 
         private void Done()
