@@ -108,7 +108,7 @@ namespace AndroidHost
                 case AndroidX.ViewPager.Widget.ViewPager pager when pager.Adapter != null:
                     return $"page {pager.CurrentItem + 1} of {pager.Adapter.Count}";
                 default:
-                    return "";
+                    return view.Selected ? "selected" : ""; // a view in its selected state (a favourite's button)
             }
         }
 

@@ -38,6 +38,10 @@ namespace AndroidHost.Tests
                 $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "click cancel_btn",
                 "click dashboard_calendar_button_and_label", "waitfor: host: start Wolf.Android.Views.Feed.FeedView", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
+                // a favourite marked on a workout's pre-workout screen: the favourites tile lists it
+                "waitfor: [Trace:Dashboard] OnViewShown done", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-2\",\"tileIndex\":\"1\"}",
+                "waitfor: PreWorkoutView is being resumed", "wait 3", "click favoriteWidget", "wait 3", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
+                "js {\"methodName\":\"FavoritesClicked\"}", "waitfor: FavoritesView is being resumed", "wait 3", "screen", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
                 "js {\"methodName\":\"Library\"}", "screen", "back",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
                 "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "text inputEditText logan", "wait 2", "screen",
@@ -57,6 +61,9 @@ namespace AndroidHost.Tests
             Assert.Contains("descriptionView  FenrevioTextView  shown  \"Twenty minutes over gentle hills.\"", output);
             Assert.Matches("preworkout_summary_value  FenrevioTextView  shown  \"~[1-9][0-9]*\"", output);
             Assert.Matches("preworkout_summary_title  FenrevioTextView  shown  \"Route Distance\"\n.*\n *preworkout_summary_value  FenrevioTextView  shown  \"[0-9]+\\.[0-9]{2}\"", output);
+            // The favourites (a workout of a type the list shows, w-hill-2), at the API stand-in and listed.
+            Assert.Contains("w-hill-2", api.Store.Favorites("u1", "workouts"));
+            Assert.Matches("activity Wolf.Android.Views.Favorites.FavoritesView\n(.*\n)*?  FavoritesGridView  MvxGridView  shown\n(    .*\n)*?    workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);
             // The library (the tablet's): its categories, the console's groups, with their workouts' cards.
             Assert.Contains("host: start Wolf.Android.Views.Library.Tablet.LibraryView", output);
             Assert.Contains("categoryNameLabel  FenrevioTextView  shown  \"Hill Program\"", output);
