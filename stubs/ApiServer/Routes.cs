@@ -245,6 +245,27 @@ namespace ApiServer
                 }
             });
 
+            // Whether an account has that e-mail or username (404 when none), and a password reset mail to a known e-mail
+            // (with the client credentials or a user's token).
+            app.MapGet("/v1/users/exists/{type}/{value}", (string type, string value, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var user = store.Users.FirstOrDefault(u => (type == "email" || type == "username") && string.Equals((string)u[type], value, StringComparison.OrdinalIgnoreCase));
+                return user == null ? Error(404, "not_found", $"no user with {type} {value}") : Results.Json(new JsonObject { ["id"] = (string)user["id"] });
+            });
+            app.MapPost("/v1/users/forgot_password", async (HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var email = (string)(await Body(req))?["email"];
+                var user = store.Users.FirstOrDefault(u => string.Equals((string)u["email"], email, StringComparison.OrdinalIgnoreCase));
+                if (user == null)
+                    return Error(404, "not_found", $"no user with email {email}");
+                Console.WriteLine($"users: password reset mail to {email} ({(string)user["id"]})");
+                return Results.NoContent();
+            });
+
             // Family accounts: a primary user invites others (by id or e-mail), the invited user answers, the primary
             // lists and removes its secondary users and withdraws invitations; a user with no primary gets 404.
             JsonArray Listed(System.Collections.Generic.IEnumerable<(string Primary, string Secondary, long Date)> entries, bool primaries)

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Shire.Core.PropertyDependency.Attributes;
 using fenreVio.Api;
@@ -72,7 +73,10 @@ namespace Wolf.Core.Source.ViewModels.Dialogs
             // OnNext on this subject dismisses the progress dialog, so each exit path must call it
             // once.
             Shire.Core.Util.NonGenericSubject obs = new Shire.Core.Util.NonGenericSubject();
-            InvokeOnMainThread(() => this.ShowProgressDialog(AppStrings.please_wait, obs.ReactiveSubject));
+            // The progress dialog waits its turn behind this dialog, so it may be shown after the
+            // signal; the signal is replayed to it.
+            var signal = obs.ReactiveSubject.Replay(1).AutoConnect(0);
+            InvokeOnMainThread(() => this.ShowProgressDialog(AppStrings.please_wait, signal));
             bool success = false;
             // Trimmed so stray spaces around a pasted address don't fail the lookup or show in the
             // message.
@@ -83,10 +87,11 @@ namespace Wolf.Core.Source.ViewModels.Dialogs
                 bool exists = await User.ExistsWithEmail(fenrevioApi, email).ConfigureAwait(false);
 
                 // An unknown email returns early, so the dialog stays open for a correction and
-                // the failure message is not shown.
+                // the failure message is not shown; the unknown email's message shows over it (a
+                // safe show would wait until it closed, and come after the corrected email's).
                 if (exists == false)
                 {
-                    this.ShowSimpleConfirmationDialog(AppStrings.login_unable_to_validate_email, null, AppStrings.okay_title);
+                    ShowDialogViewModel<SimpleConfirmationDialogViewModel>(new ConfirmationInitializationData(AppStrings.login_unable_to_validate_email, null, AppStrings.okay_title, true, true));
                     obs.OnNext();
                     return;
                 }
