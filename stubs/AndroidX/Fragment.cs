@@ -235,12 +235,15 @@ namespace AndroidX.Fragment.App
 
 		internal void Commit (FragmentTransaction transaction, bool now)
 		{
-			if (now || state >= LifecycleState.Started) {
+			if (now) {
 				ExecutePendingTransactions ();
 				Run (transaction, false);
-			} else {
-				pending.Add (transaction);
+				return;
 			}
+			// as Android's: a commit runs on the main loop's next turn (a shown dialog's view model starts after Show returns)
+			pending.Add (transaction);
+			if (state >= LifecycleState.Started)
+				new Handler (Looper.MainLooper).Post (() => { if (state >= LifecycleState.Started) ExecutePendingTransactions (); });
 		}
 
 		// the manager's owner moved to a state: so do its fragments

@@ -99,7 +99,11 @@ namespace AndroidHost.Tests
                                                                // job 14: a lock PIN set, then changed: a wrong password first, then the right one
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                                                                .. Pin("1234"), .. Pin("1234"), "wait 2", "screen", "click fragment_clear_wod_delete_button", "wait 3",
-                                                               "click cell_text=Lock PIN", "wait 2", "click LockPinSettingsIem", "wait 2", "text password_edit_text 9999",
+                                                               "click cell_text=Lock PIN", "wait 2", "click LockPinSettingsIem", "wait 2",
+                                                               // job 2: the password prompt's Forgot Password, an unknown e-mail, then the user's
+                                                               "click buttonForgotPassword", "wait 2", "text editemail nobody@example.com", "click reset_button", "wait 3",
+                                                               "screen", "click ok_btn", "wait 2", "text editemail runner@example.com", "click reset_button", "wait 4",
+                                                               "screen", "click close_type_face_button", "wait 2", "click LockPinSettingsIem", "wait 2", "text password_edit_text 9999",
                                                                "click confirm_button", "wait 3", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3",
                                                                .. Pin("5678"), .. Pin("5678"), "wait 3", "screen", "quit"]);
                 lock (api.Store.Gate)
@@ -127,6 +131,14 @@ namespace AndroidHost.Tests
                 Assert.Contains("\"Your new lock PIN has been saved.\"", changed);
                 Assert.Equal(Regex.Matches(changed, "Showing dialog Wolf.Core.ViewModels.Dialogs.Progress.ProgressDialogViewModel").Count,
                              Regex.Matches(changed, "Requesting close of ProgressDialogViewModel").Count);
+                // the unknown e-mail's message shows over the dialog kept open (it waited behind it), and each reset's progress
+                // dialog shows and closes (the one shown after its signal stayed open and held the next); the reset mail is sent
+                var forgot = changed[changed.IndexOf("Showing dialog Wolf.Core.Source.ViewModels.Dialogs.ForgotPasswordDialogViewModel", StringComparison.Ordinal)..
+                                     changed.IndexOf("Showing dialog Wolf.Core.ViewModels.Dialogs.PasswordResetDialogViewModel", StringComparison.Ordinal)];
+                Assert.Matches("fragment Wolf.Android.Views.Dialogs.ForgotPasswordDialogView shown.*\n.*SimpleConfirmationDialogView shown(.*\n)*.*\"Unable to validate your email.\"", forgot);
+                Assert.Equal(2, Regex.Matches(forgot, "Showing dialog Wolf.Core.ViewModels.Dialogs.Progress.ProgressDialogViewModel").Count);
+                Assert.Equal(2, Regex.Matches(forgot, "Requesting close of ProgressDialogViewModel").Count);
+                Assert.Contains("We sent a password reset email to runner@example.com.", changed);
                 // the app started again shows the units chosen, from its own settings and the user's
                 Assert.Contains("activity Wolf.Android.Views.Settings.EquipmentInfoView", again);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", again);
