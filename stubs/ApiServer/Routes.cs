@@ -113,17 +113,15 @@ namespace ApiServer
             return o;
         }
 
-        /// <summary>The public user with its family account: a secondary user shares its primary's membership.</summary>
+        /// <summary>The public user with its family account: a secondary user shares its primary's premium membership and
+        /// keeps its own subscription type (the app offers a free primary, not a secondary, the upgrade).</summary>
         static JsonObject Profile(JsonObject user, Store store)
         {
             var o = PublicUser(user);
             var primary = store.Links(l => l.Secondary == (string)user["id"]).Select(l => store.User(l.Primary)).FirstOrDefault();
             o["is_secondary"] = primary != null;
             if (primary != null)
-            {
-                o["subscription_type"] = primary["subscription_type"]?.DeepClone();
                 o["premium"] = primary["premium"]?.DeepClone();
-            }
             return o;
         }
 

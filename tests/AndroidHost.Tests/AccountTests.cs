@@ -193,6 +193,8 @@ namespace AndroidHost.Tests
             Assert.Contains("signin  FenrevioTextView  shown  \"SIGN IN\"", selection);
             Assert.Contains("usernameEditText  JoinLoginEditTextView  shown", selection.Substring(selection.IndexOf("Failed to find authenticated user while switching [id: u5]")));
             Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Wade Walker\"", walker);
+            // the walker, a secondary user, shares the coach's premium but not the coach-plus plan: no Invite Users
+            Assert.Contains("nav_item_invite_users  NavigationDrawerMenuItem  hidden", walker);
             // back to the coach, with no new sign-in
             Assert.Contains("Attempting to switch to user with id [u4]", back);
             Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Cora Coach\"", back);
