@@ -76,7 +76,10 @@ namespace AndroidHost.Tests
             var output = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
                 "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed", "screen", "text input_email owner@example.com",
-                "click register_button", "waitfor: PreLoginPagerView is being resumed", "quit");
+                "click register_button", "waitfor: PreLoginPagerView is being resumed",
+                // job 2: the login page's Forgot Password, an unknown e-mail, then a known one
+                "click registration_login_button", "wait 2", "click ForgotPasswordLink", "wait 3", "text emailAddressEditTextContainer nobody@example.com",
+                "click nextButton", "wait 3", "click ok_btn", "wait 2", "text emailAddressEditTextContainer runner@example.com", "click nextButton", "wait 3", "quit");
             var again = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: [Trace:Welcome] First run:", "quit");
 
             // the screens in the code's order, each choice taken
@@ -88,6 +91,9 @@ namespace AndroidHost.Tests
             // registered with the API stand-in: the pre-login pages come next
             Assert.Contains("host: start Wolf.Android.Views.Prelogin.PreLoginPagerView", output);
             Assert.DoesNotContain("Exception trying to register equipment", output);
+            // the forgot-password page opens (its e-mail field was missing) and the reset mail goes to the known e-mail only
+            Assert.Contains("Showed SimpleConfirmationDialog: ERROR / The password reset email could not be sent.", output);
+            Assert.Contains("Showed SimpleConfirmationDialog: SUCCESS / A password reset email has been sent.", output);
             // the choices are kept: the next start is no first run
             Assert.Contains("[Trace:Welcome] First run: False", again);
             Assert.DoesNotContain("the app crashed", output + again);
