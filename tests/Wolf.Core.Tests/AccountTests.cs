@@ -58,11 +58,12 @@ namespace Wolf.Core.Tests
             Assert.Equal("walker", selection.ItemCollection.OfType<AccountSelectionPendingInviteItemModel>().Single().User.Username);
             Assert.Equal(string.Format(AppStrings.settings_invite_count, 3), selection.ItemCollection.OfType<AccountSelectionSendInviteItemModel>().Single().InvitesLeft);
 
-            // the walker accepts (outside the app), signs in and shares the coach's membership
+            // the walker accepts (outside the app), signs in and shares the coach's premium, not its coach-plus plan
             Assert.True(server.Store.Respond("u5", "u4", approve: true));
             Assert.Equal(LoginResult.Success, await app.Api.Login("walker@example.com", "ten-thousand-steps"));
             Assert.True(app.Api.CurrentlyAuthenticatedUser.IsSecondary);
-            Assert.Equal(fenreVio.Api.DataObjects.User.SubscriptionTypes.CoachPlus, app.Api.CurrentlyAuthenticatedUser.SubscriptionType);
+            Assert.True(app.Api.CurrentlyAuthenticatedUser.Premium == true);
+            Assert.Equal(fenreVio.Api.DataObjects.User.SubscriptionTypes.Free, app.Api.CurrentlyAuthenticatedUser.SubscriptionType);
             var walkersView = await secondaryUsers.RetrieveUsers(app.Api.CurrentlyAuthenticatedUser);
             Assert.False(walkersView.UserIsPrimary);
             Assert.Equal(new[] { "Wade Walker", "Cora Coach" }, walkersView.UserList.Select(u => u.FullName));
