@@ -113,17 +113,15 @@ namespace ApiServer
             return o;
         }
 
-        /// <summary>The public user with its family account: a secondary user shares its primary's membership.</summary>
+        /// <summary>The public user with its family account: a secondary user shares its primary's premium membership and
+        /// keeps its own subscription type (the app offers a free primary, not a secondary, the upgrade).</summary>
         static JsonObject Profile(JsonObject user, Store store)
         {
             var o = PublicUser(user);
             var primary = store.Links(l => l.Secondary == (string)user["id"]).Select(l => store.User(l.Primary)).FirstOrDefault();
             o["is_secondary"] = primary != null;
             if (primary != null)
-            {
-                o["subscription_type"] = primary["subscription_type"]?.DeepClone();
                 o["premium"] = primary["premium"]?.DeepClone();
-            }
             return o;
         }
 
@@ -243,6 +241,27 @@ namespace ApiServer
                             user[kv.Key] = kv.Value?.DeepClone();
                     return Results.Json(Profile(user, store));
                 }
+            });
+
+            // Whether an account has that e-mail or username (404 when none), and a password reset mail to a known e-mail
+            // (with the client credentials or a user's token).
+            app.MapGet("/v1/users/exists/{type}/{value}", (string type, string value, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var user = store.Users.FirstOrDefault(u => (type == "email" || type == "username") && string.Equals((string)u[type], value, StringComparison.OrdinalIgnoreCase));
+                return user == null ? Error(404, "not_found", $"no user with {type} {value}") : Results.Json(new JsonObject { ["id"] = (string)user["id"] });
+            });
+            app.MapPost("/v1/users/forgot_password", async (HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var email = (string)(await Body(req))?["email"];
+                var user = store.Users.FirstOrDefault(u => string.Equals((string)u["email"], email, StringComparison.OrdinalIgnoreCase));
+                if (user == null)
+                    return Error(404, "not_found", $"no user with email {email}");
+                Console.WriteLine($"users: password reset mail to {email} ({(string)user["id"]})");
+                return Results.NoContent();
             });
 
             // Family accounts: a primary user invites others (by id or e-mail), the invited user answers, the primary
