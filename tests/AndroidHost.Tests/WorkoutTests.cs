@@ -81,6 +81,8 @@ namespace AndroidHost.Tests
                 var back = host.Sync("back");
                 Assert.Contains("hrTargetContainer  FrameLayout  shown\n", left);
                 Assert.Contains("enable_ap_header  TextView  shown  \"Enable ActivePulse?\"", left);
+                // the widget's pulse status (its binding names no target: a text view's Text)
+                Assert.Matches("pulse_update_message_1  FenrevioTextView  \\w+  \"[^\"]+\"", left);
                 Assert.Contains("leftSlider  WorkoutSliderView  hidden  moved -296,0", left);
                 var age = DateTime.Today.Year - 1960 - (DateTime.Today < new DateTime(DateTime.Today.Year, 5, 1) ? 1 : 0);
                 Assert.Contains("hrMyZonesContainer  FrameLayout  shown\n", zones);

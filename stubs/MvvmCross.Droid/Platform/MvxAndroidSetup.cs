@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using MvvmCross.Binding.Binders;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Binding.Droid;
 using MvvmCross.Binding.Droid.BindingContext;
@@ -135,6 +136,13 @@ namespace MvvmCross.Droid.Platform
         {
             base.FillTargetFactories(registry);
             MvxAndroidBindingBuilder.FillTargetFactories(registry);
+        }
+
+        /// <summary>The property a binding that names no target takes: a text view's Text.</summary>
+        protected override void FillBindingNames(IMvxBindingNameRegistry registry)
+        {
+            base.FillBindingNames(registry);
+            registry.AddOrOverwrite(typeof(Android.Widget.TextView), "Text");
         }
 
         /// <summary>Short prefixes that layouts may use for the namespaces of their view classes.</summary>

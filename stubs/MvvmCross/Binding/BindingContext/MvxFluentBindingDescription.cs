@@ -142,7 +142,8 @@ namespace MvvmCross.Binding.BindingContext
                 MvxBindingTrace.Trace(MvxTraceLevel.Error, "Failed to create target binding for {0}: the target is null", sourcePath ?? "(the source)");
                 return;
             }
-            var name = targetName ?? (Mvx.TryResolve(out IMvxBindingNameLookup names) ? names.DefaultFor(target.GetType()) : null);
+            // no target name, or an empty one, takes the view type's default binding (a text view's Text)
+            var name = !string.IsNullOrEmpty(targetName) ? targetName : (Mvx.TryResolve(out IMvxBindingNameLookup names) ? names.DefaultFor(target.GetType()) : null);
             var targetBinding = MvxTargetBindings.Create(target, name);
             if (targetBinding == null)
             {
