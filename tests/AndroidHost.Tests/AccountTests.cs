@@ -89,13 +89,20 @@ namespace AndroidHost.Tests
                 HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                         "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
+                // the flag server turns on the colour scheme, which the drawer's Appearance needs
+                string[] flags = ["--flags", Path.Combine(data, "theme-flags.json")];
+                File.WriteAllText(flags[1], "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"WolfColorSchemeFeature\": true}");
                 // the dashboard's page then asks for the user's units
                 // and a gender picked in My Profile is saved when it closes, and shown again
-                var changed = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
+                var changed = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
                                                                "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
                                                                "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
                                                                "back", "wait 2", "click cell_text=In-Workout", "wait 3", "click main_settings_inworkout_street_view", "wait 1",
-                                                               "back", "wait 2", "back", "wait 2", "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2",
+                                                               "back", "wait 2", "back", "wait 2",
+                                                               // the dark theme picked in Appearance: the app restarts its screens in it
+                                                               "click dashboard_side_menu", "wait 2", "click nav_item_appearance", "wait 3", "click appearanceDarkTheme", "wait 2",
+                                                               "click ok_btn", toEquipmentInfo[0], "click cancel_btn", "wait 1",
+                                                               "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2",
                                                                // job 14: a lock PIN set, then changed: a wrong password first, then the right one
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                                                                .. Pin("1234"), .. Pin("1234"), "wait 2", "screen", "click fragment_clear_wod_delete_button", "wait 3",
@@ -109,8 +116,9 @@ namespace AndroidHost.Tests
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
                 // the page's own SetUnits goes back to metric
-                var again = HostRun.OutputIn(data, api.Url, [.. toEquipmentInfo, "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
-                                                             "back", "wait 2", "back", "wait 2",
+                var again = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
+                                                             "back", "wait 2", "back", "wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_appearance", "wait 3",
+                                                             "screen", "back", "wait 2",
                                                              "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3",
                                                              "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                                                              "click ShowPin", "wait 2", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3", "screen",
@@ -134,6 +142,8 @@ namespace AndroidHost.Tests
                 // the map view turned off in the in-workout settings stays off (opening them again turned it back on)
                 Assert.Matches("main_settings_inworkout_street_view  SwipableSettingsSwitchItem  shown\n(    .*\n)*?    switchCompat  SwitchCompat  shown  unchecked", again);
                 Assert.DoesNotContain("Select at least two views", again);
+                // the dark theme is kept (the drawer had no Appearance: its flag had no key)
+                Assert.Matches("appearanceDarkTheme  SettingsSwitchItem  shown\n(    .*\n)*?    switchCompat  SwitchCompat  shown  checked", again);
                 // the new PIN is kept: the right password at the first try shows it, and opens the PIN change
                 Assert.Contains("LockPinText1  TextView  shown  \"5\"", again);
                 Assert.Contains("LockPinText4  TextView  shown  \"8\"", again);

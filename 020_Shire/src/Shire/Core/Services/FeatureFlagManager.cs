@@ -389,9 +389,9 @@ namespace Shire.Core.Services
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return "min-android-webview-engine-version";
                 // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
-                // flags are kept under their names.
+                // flags, and the colour scheme switch that gates the appearance setting, are kept under their names.
                 default:
-                    return flag.IsOtherVersionUrl() ? flag.ToString() : null;
+                    return flag.IsOtherVersionUrl() || flag == FeatureFlags.WolfColorSchemeFeature ? flag.ToString() : null;
             }
         }
         /// <summary>
