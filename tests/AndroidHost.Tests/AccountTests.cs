@@ -101,7 +101,7 @@ namespace AndroidHost.Tests
                                                                "back", "wait 2", "back", "wait 2",
                                                                // the dark theme picked in Appearance: the app restarts its screens in it
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_appearance", "wait 3", "click appearanceDarkTheme", "wait 2",
-                                                               "click ok_btn", toEquipmentInfo[0], "click cancel_btn", "wait 1",
+                                                               "click ok_btn", "waitfor: host: start Wolf.Android.Views.LaunchScreen.LaunchScreenView", toEquipmentInfo[0], "click cancel_btn", "wait 1",
                                                                "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric\"}", "wait 2",
                                                                // job 14: a lock PIN set, then changed: a wrong password first, then the right one
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
