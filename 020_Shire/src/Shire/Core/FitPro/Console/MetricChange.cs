@@ -69,7 +69,7 @@ namespace Shire.Core.FitPro.Console
       Time = TimeSeconds,
       Speed = Kph,
       SystemVolume = 37,
-      CurrentWattsImportant = 38,
+      CurrentWattsImportant = Watts,
       TotalTime = TimeSeconds,
       None = 40,
       VirtualCourseAt = 41,

@@ -5,10 +5,10 @@ using Pelrenia.FitPro1.Bits;
 
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Watts {
     /// <summary>
-    /// Power metrics need the CurrentWatts bit field and show whole numbers.
+    /// Power metrics need the Watts bit field and show whole numbers.
     /// </summary>
     public abstract class WattsMetricBase : MetricBase {
-        public override IList<BitField> RequiredBitFields => new List<BitField> { BitField.CurrentWatts };
+        public override IList<BitField> RequiredBitFields => new List<BitField> { BitField.Watts };
 
         protected override int DecimalDigits => 0;
 
