@@ -1,4 +1,4 @@
-// Stand-in for a treadmill's console board (no hardware here): serves FitPro1 over TCP on 127.0.0.1.
+// Stand-in for a treadmill's (or a bike's) console board (no hardware here): serves FitPro1 over TCP on 127.0.0.1.
 using System;
 using System.Threading;
 
@@ -7,24 +7,27 @@ namespace ConsoleSimulator
     public static class Program
     {
         /// <summary>
-        /// ConsoleSimulator [--port N] (default 34567). Runs until Ctrl+C; reads what the person at the
+        /// ConsoleSimulator [--port N] (default 34567) [--machine treadmill|bike] (default treadmill). Runs until Ctrl+C; reads what the person at the
         /// machine does from standard input, one a line (TreadmillBoard.Input).
         /// </summary>
         public static int Main(string[] args)
         {
             var port = TreadmillBoard.DefaultPort;
+            var machine = Pelrenia.FitPro1.DataObjects.Device.Treadmill;
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--port" && i + 1 < args.Length && int.TryParse(args[i + 1], out var p))
                     port = p;
+                else if (args[i] == "--machine" && i + 1 < args.Length && args[i + 1] == "bike")
+                    machine = Pelrenia.FitPro1.DataObjects.Device.FitnessBike;
                 else if (args[i] == "--help")
                 {
-                    System.Console.WriteLine("ConsoleSimulator [--port N]   (127.0.0.1, default port 34567)");
+                    System.Console.WriteLine("ConsoleSimulator [--port N] [--machine treadmill|bike]   (127.0.0.1, default port 34567, a treadmill)");
                     return 0;
                 }
             }
 
-            using (var board = new TreadmillBoard())
+            using (var board = new TreadmillBoard(machine))
             using (var done = new ManualResetEventSlim())
             {
                 board.Log = System.Console.WriteLine;

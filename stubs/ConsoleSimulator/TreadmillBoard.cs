@@ -1,4 +1,4 @@
-// Stand-in for a treadmill's console board (no hardware here): keeps a table of field values,
+// Stand-in for a treadmill's (or, made with Device.FitnessBike, a bike's) console board (no hardware here): keeps a table of field values,
 // answers the FitPro1 start-up commands, applies writes, answers reads from its table, and moves
 // its values as a running belt would. Speaks the virtual-console TCP framing: every frame is
 // BE CE <len> <payload>, a message goes as an FE 02 <len> <count> packet and 20-byte packets; a client whose
@@ -47,6 +47,18 @@ namespace ConsoleSimulator
             BitField.RequireStartRequested, BitField.KeyObject, BitField.VerticalMeterGain, BitField.VerticalMeterNet
         };
 
+        // A bike's: no belt or deck (its speed, the wheel's, has no range to set; no incline), its resistance levels, the rider's
+        // cadence and power.
+        internal static readonly BitField[] BikeFields = SupportedFields.Except(new[]
+        {
+            BitField.Grade, BitField.ActualIncline, BitField.MaxGrade, BitField.MinGrade, BitField.MaxKph, BitField.MinKph,
+            BitField.VerticalMeterGain, BitField.VerticalMeterNet
+        }).Concat(new[] { BitField.Resistance, BitField.MaxResistanceLevel, BitField.Rpm, BitField.Watts }).ToArray();
+        public const int MaxResistance = 20;
+        // The bike's rider pedals at 60 rpm while the workout runs, the wheel going 0.25 kph a turn a minute.
+        private const int Cadence = 60;
+        private const double KphPerRpm = 0.25;
+
         private static readonly Command[] SupportedCommands =
         {
             Command.ReadWriteData, Command.SupportedDevices, Command.DeviceInfo, Command.SystemInfo,
@@ -75,6 +87,13 @@ namespace ConsoleSimulator
         public int Port { get; private set; }
 
         /// <summary>
+        /// The machine the board drives (the device it names besides itself): Treadmill or FitnessBike.
+        /// </summary>
+        public Device Machine { get; }
+
+        private BitField[] Fields => Machine == Device.Treadmill ? SupportedFields : BikeFields;
+
+        /// <summary>
         /// Told each value the app writes (field, value sent, value the board keeps).
         /// </summary>
         public Action<string> Log { get; set; }
@@ -96,8 +115,13 @@ namespace ConsoleSimulator
         /// </summary>
         public bool Faulted { get; private set; }
 
-        public TreadmillBoard()
+        public TreadmillBoard(Device machine = Device.Treadmill)
         {
+            Machine = machine;
+            table[BitField.Resistance] = 1d;
+            table[BitField.MaxResistanceLevel] = MaxResistance;
+            table[BitField.Rpm] = 0;
+            table[BitField.Watts] = 0;
             table[BitField.Kph] = 0d;
             table[BitField.ActualKph] = 0d;
             table[BitField.Grade] = 0d;
@@ -147,7 +171,7 @@ namespace ConsoleSimulator
         }
 
         /// <summary>
-        /// What the person at the machine does, one line: start, stop, speed N|+|-, incline N|+|-,
+        /// What the person at the machine does, one line: start, stop, speed N|+|-, incline N|+|-, resistance N|+|- (a bike),
         /// key out|in (the safety key), fault [off]. Returns what the board shows then, or why it refused.
         /// The start key on an idle belt raises a start request while RequireStartRequested is set (as it is
         /// at power-up; the app then starts the workout), else it runs the belt; IdleModeLockout refuses it.
@@ -183,8 +207,11 @@ namespace ConsoleSimulator
                         break;
                     case "speed":
                     case "incline":
-                        var field = words[0] == "speed" ? BitField.Kph : BitField.Grade;
-                        var step = words[0] == "speed" ? 0.8 : 0.5;
+                    case "resistance":
+                        var field = words[0] == "speed" ? BitField.Kph : words[0] == "incline" ? BitField.Grade : BitField.Resistance;
+                        var step = words[0] == "speed" ? 0.8 : words[0] == "incline" ? 0.5 : 1;
+                        if (!Fields.Contains(field))
+                            return $"refused: no {words[0]} on this machine";
                         var current = (double) table[field];
                         double value;
                         if (arg == "+") value = current + step;
@@ -218,10 +245,12 @@ namespace ConsoleSimulator
                         pulseSource = arg == "chest" ? Pulse.Source.Chest : Pulse.Source.Hand;
                         break;
                     default:
-                        return "refused: start | stop | speed N|+|- | incline N|+|- | key out|in | fault [off] | pulse chest|hand";
+                        return "refused: start | stop | speed N|+|- | incline N|+|- | resistance N|+|- | key out|in | fault [off] | pulse chest|hand";
                 }
 
-                return $"mode {table[BitField.WorkoutMode]}, speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %, time {table[BitField.RunningTime]} s, " +
+                var controls = Machine == Device.Treadmill ? $"speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %"
+                    : $"resistance {table[BitField.Resistance]}, rpm {table[BitField.Rpm]}, watts {table[BitField.Watts]}";
+                return $"mode {table[BitField.WorkoutMode]}, {controls}, time {table[BitField.RunningTime]} s, " +
                        $"distance {table[BitField.CurrentDistance]} m, calories {(double) table[BitField.CurrentCalories]:0}, vertical {(double) table[BitField.VerticalMeterGain]:0.0} m{(Faulted ? ", faulted" : "")}";
             }
         }
@@ -452,20 +481,20 @@ namespace ConsoleSimulator
             if (cmd[cmd[1] - 1] != EquipmentUtil.GetCheckSum(cmd))
                 return Reply(device, id, CmdStatus.UnknownFailure);
 
-            if (device != Device.Main && device != Device.Treadmill)
+            if (device != Device.Main && device != Machine)
                 return Reply(device, id, CmdStatus.DevNotSupported);
 
             var content = cmd.Skip(3).Take(cmd[1] - 4).ToArray();
             switch (id)
             {
                 case Command.DeviceInfo:
-                    return Reply(device, id, CmdStatus.Done, DeviceInfo(device));
+                    return Reply(device, id, CmdStatus.Done, DeviceInfo(device, device == Machine ? Fields : new BitField[0]));
                 case Command.SupportedDevices:
-                    return Reply(device, id, CmdStatus.Done, new byte[] { 1, (byte) Device.Treadmill });
+                    return Reply(device, id, CmdStatus.Done, new byte[] { 1, (byte) Machine });
                 case Command.SupportedCommands:
                     return Reply(device, id, CmdStatus.Done, SupportedCommands.Select(x => (byte) x).ToArray());
                 case Command.SystemInfo:
-                    return Reply(device, id, CmdStatus.Done, SystemInfo());
+                    return Reply(device, id, CmdStatus.Done, SystemInfo(Machine == Device.Treadmill ? ConsoleName : "Sim Bike"));
                 case Command.VersionInfo:
                     return Reply(device, id, CmdStatus.Done, VersionInfo());
                 case Command.SerialNumber:
@@ -486,7 +515,7 @@ namespace ConsoleSimulator
             }
         }
 
-        private static byte[] DeviceInfo(Device device)
+        private static byte[] DeviceInfo(Device device, BitField[] fields)
         {
             using (var ms = new MemoryStream())
             using (var bw = new BinaryWriter(ms))
@@ -495,7 +524,6 @@ namespace ConsoleSimulator
                 bw.Write((byte) 1); // hardware version
                 bw.Write((uint) SerialNumber);
                 bw.Write((ushort) Manufacturer.ICON);
-                var fields = device == Device.Treadmill ? SupportedFields : new BitField[0];
                 var sections = fields.Length == 0 ? 0 : fields.Max(x => (int) x) / 8 + 1;
                 bw.Write((byte) sections);
                 for (var i = 0; i < sections; i++)
@@ -504,7 +532,7 @@ namespace ConsoleSimulator
             }
         }
 
-        private static byte[] SystemInfo()
+        private static byte[] SystemInfo(string consoleName)
         {
             using (var ms = new MemoryStream())
             using (var bw = new BinaryWriter(ms))
@@ -523,7 +551,7 @@ namespace ConsoleSimulator
                 bw.Write((byte) 1);       // config lib version
                 bw.Write((byte) SystemDeviceInfo.SystemLanguage.English);
                 bw.Write((byte) 0);       // no MCU name
-                var name = System.Text.Encoding.ASCII.GetBytes(ConsoleName);
+                var name = System.Text.Encoding.ASCII.GetBytes(consoleName);
                 bw.Write((byte) name.Length);
                 bw.Write(name);
                 return ms.ToArray();
@@ -575,13 +603,13 @@ namespace ConsoleSimulator
                 var written = new List<(BitField, object)>();
                 foreach (var field in writes)
                 {
-                    var converter = field.GetConverter();
-                    written.Add((field, converter.BytesToData(content.Skip(index).Take(converter.Size).ToArray())));
-                    index += converter.Size;
+                    var size = field == BitField.Resistance ? 2 : field.GetConverter().Size;
+                    written.Add((field, FromBytes(field, content.Skip(index).Take(size).ToArray())));
+                    index += size;
                 }
 
                 var reads = FieldsOf(content, ref index);
-                if (writes.Concat(reads).Any(x => !SupportedFields.Contains(x)))
+                if (writes.Concat(reads).Any(x => !Fields.Contains(x)))
                     return Reply(device, id, CmdStatus.Failed);
 
                 lock (tableLock)
@@ -592,7 +620,7 @@ namespace ConsoleSimulator
                         Log?.Invoke($"app set {field} {value} -> {table[field]}");
                     }
 
-                    var data = reads.SelectMany(x => table[x] as byte[] ?? x.GetConverter().DataToBytes(table[x])).ToArray();
+                    var data = reads.SelectMany(x => table[x] as byte[] ?? ToBytes(x, table[x])).ToArray();
                     // A start request is reported once, as a key press: the next press is a new request.
                     if (reads.Contains(BitField.StartRequested))
                         table[BitField.StartRequested] = false;
@@ -605,10 +633,21 @@ namespace ConsoleSimulator
             }
         }
 
+        // Resistance goes as its share of the top level's 10000, as the app scales it (the converter map holds no resistance
+        // converter here: it takes a console's levels).
+        private static object FromBytes(BitField field, byte[] bytes) => field == BitField.Resistance
+            ? Math.Round(BitConverter.ToUInt16(bytes, 0) * MaxResistance / 10000d) : field.GetConverter().BytesToData(bytes);
+
+        private static byte[] ToBytes(BitField field, object value) => field == BitField.Resistance
+            ? BitConverter.GetBytes((ushort) ((double) value * 10000 / MaxResistance)) : field.GetConverter().DataToBytes(value);
+
         private void Write(BitField field, object value)
         {
             switch (field)
             {
+                case BitField.Resistance:
+                    table[field] = Math.Min(Math.Max(Math.Round((double) value), 1), MaxResistance);
+                    break;
                 case BitField.Kph:
                     var kph = (double) value;
                     table[field] = kph <= 0 ? 0 : Math.Min(Math.Max(kph, (double) table[BitField.MinKph]), (double) table[BitField.MaxKph]);
@@ -661,10 +700,17 @@ namespace ConsoleSimulator
                 var seconds = (now - lastTick).TotalSeconds;
                 lastTick = now;
 
+                // A bike's wheel follows the rider's cadence while the workout runs.
+                var pedalling = (WorkoutMode) table[BitField.WorkoutMode] is WorkoutMode.Running or WorkoutMode.WarmUp or WorkoutMode.CoolDown;
+                if (Machine != Device.Treadmill)
+                    table[BitField.Kph] = pedalling ? Cadence * KphPerRpm : 0d;
                 var actual = (double) table[BitField.ActualKph];
                 var set = (double) table[BitField.Kph];
                 actual = Approach(actual, set, Acceleration * seconds);
                 table[BitField.ActualKph] = Math.Round(actual, 2);
+                // its power: a quarter watt a turn a minute and resistance level
+                table[BitField.Rpm] = (int) Math.Round(actual / KphPerRpm);
+                table[BitField.Watts] = (int) Math.Round((int) table[BitField.Rpm] * (double) table[BitField.Resistance] / 4);
 
                 table[BitField.ActualIncline] = Math.Round(
                     Approach((double) table[BitField.ActualIncline], (double) table[BitField.Grade], InclineRate * seconds), 2);

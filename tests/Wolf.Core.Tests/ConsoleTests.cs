@@ -202,6 +202,32 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 9 on a bike (the simulator's FitnessBike, 20 levels): the resistance slider sets the board's level, one past
+        /// its top is held at it, and the rider's resistance key shows on the slider.</summary>
+        [Fact]
+        public async Task TheResistanceSliderDrivesABikesLevelWithinItsRangeAndFollowsItsKey()
+        {
+            using var board = new TreadmillBoard(Pelrenia.FitPro1.DataObjects.Device.FitnessBike);
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            Assert.Equal(Pelrenia.Core.ConsoleType.Bike, console.ConsoleInfo.MachineType);
+            Assert.False(console.ConsoleInfo.CanSetKph);
+            var resistance = new ResistanceSlider(Container.For(console));
+            console.StartWorkout(0, 0, 3, 0);
+            await WaitFor(() => resistance.MetricValue == 3);
+
+            resistance.RequestUserInitiatedChange(25);
+            await WaitFor(() => (double) board.Get(BitField.Resistance) == 20);
+            Assert.Equal(20d, (double) board.Get(BitField.Resistance));
+
+            await Task.Delay(3000);
+            board.Input("resistance 7");
+            await WaitFor(() => resistance.MetricValue == 7);
+            Assert.Equal(7, resistance.MetricValue);
+            console.Dispose();
+        }
+
         [Fact]
         public async Task ThePulledSafetyKeyBringsItsDialogAndAHungBoardTheErrorDialog()
         {
