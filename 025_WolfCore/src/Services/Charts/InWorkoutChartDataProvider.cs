@@ -437,12 +437,14 @@ namespace Wolf.Core.Services.Charts
                     return stats.RunningStats.VerticalMetersNetChanges;
                 case ChartMetricConfiguration.MetricType.HeartRate:
                     return stats.RunningStats.PulseChanges;
+                case ChartMetricConfiguration.MetricType.Rpm:
                 case ChartMetricConfiguration.MetricType.Cadence:
                     return stats.RunningStats.RpmChanges;
                 case ChartMetricConfiguration.MetricType.Resistance:
                     return stats.RunningStats.ResistanceChanges;
                 case ChartMetricConfiguration.MetricType.Gear:
                     return stats.RunningStats.GearChanges;
+                case ChartMetricConfiguration.MetricType.FiveHundredSplit:
                 case ChartMetricConfiguration.MetricType.FiveHundredMeterSplit:
                     return stats.RunningStats.FiveHundredSplitDecimalChanges;
                 default:
