@@ -132,5 +132,41 @@ namespace AndroidHost.Tests
                 File.Delete(flags);
             }
         }
+
+        /// <summary>Job 9 on a bike (the simulator's bike board): the in-workout screen's resistance slider steps the board's
+        /// level, its watts flipper shows, and its charts page opens with the cadence line.</summary>
+        [Fact]
+        public void ABikesWorkoutStepsItsResistanceAndShowsItsWattsAndCadence()
+        {
+            using var board = new TreadmillBoard(Pelrenia.FitPro1.DataObjects.Device.FitnessBike);
+            var written = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            board.Log = written.Enqueue;
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back",
+                         "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
+                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
+                         "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
+                         "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen");
+                var screen = host.Sync("charts");
+                host.Send("quit");
+                var output = host.End();
+                Assert.Contains("app set Resistance 2 -> 2", written);
+                Assert.Contains("workoutSliderValue  TextView  shown  \"2\"\n    workoutSliderLabel  TextView  shown  \"Resistance\"", screen);
+                Assert.Matches("flipperTextViewLabel  TextView  shown  \"Watts\"\n.*\n *flipperTextViewValue  TextView  shown  \"[1-9]", screen);
+                Assert.Matches("flipperTextViewLabel  TextView  shown  \"Cadence \\(RPM\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"60\"", screen);
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
     }
 }

@@ -225,6 +225,12 @@ namespace Wolf.Core.Tests
             board.Input("resistance 7");
             await WaitFor(() => resistance.MetricValue == 7);
             Assert.Equal(7, resistance.MetricValue);
+
+            // A bike's workout: its watts flipper, and its charts (the rpm line) ready.
+            var container = await ManualWorkout(app);
+            Assert.Contains(container.ConsoleConfiguration.FlipperGroup5, x => x is Wolf.Core.Services.WorkoutContainer.Metrics.Watts.WattsMetric);
+            await WaitFor(() => container.ChartData.DataInitialized.Value);
+            Assert.True(container.ChartData.DataInitialized.Value);
             console.Dispose();
         }
 
