@@ -64,8 +64,10 @@ namespace ConsoleSimulator
         private double runningSeconds;
         private double modeSeconds;
         private bool keyOutInWorkout;
-        // the belt's set speed when it was paused: a resume (the app's or the start key's) goes back to it
+        // the belt's set speed, the mode and its clock when it was paused: a resume (the app's or the start key's) goes back to them
         private double pausedKph;
+        private WorkoutMode pausedMode;
+        private double pausedModeSeconds;
         // Where the pulse comes from: the chest strap the board receives (as the runner wears one), or the hand grips.
         private Pulse.Source pulseSource = Pulse.Source.Chest;
         // The board's USB links, and its bootloader while it runs one (null: the console runs).
@@ -622,11 +624,13 @@ namespace ConsoleSimulator
                 case BitField.WorkoutMode:
                     var mode = (WorkoutMode) value;
                     table[BitField.StartRequested] = false;
-                    modeSeconds = 0;
                     var was = (WorkoutMode) table[field];
-                    table[field] = mode == WorkoutMode.Resume ? WorkoutMode.Running : mode;
                     if (mode == WorkoutMode.Pause && was != WorkoutMode.Pause)
-                        pausedKph = (double) table[BitField.Kph];
+                        (pausedKph, pausedMode, pausedModeSeconds) = ((double) table[BitField.Kph], was, modeSeconds);
+                    // A resume goes back to the warm-up or cool-down it paused, its clock where it stopped; else the belt runs.
+                    var backTo = was == WorkoutMode.Pause && mode == WorkoutMode.Resume && (pausedMode == WorkoutMode.WarmUp || pausedMode == WorkoutMode.CoolDown);
+                    modeSeconds = backTo ? pausedModeSeconds : 0;
+                    table[field] = mode == WorkoutMode.Resume ? (backTo ? pausedMode : WorkoutMode.Running) : mode;
                     if (was == WorkoutMode.Pause && (mode == WorkoutMode.Resume || mode == WorkoutMode.Running))
                         table[BitField.Kph] = pausedKph;
                     if (mode == WorkoutMode.Pause || mode == WorkoutMode.Results || mode == WorkoutMode.Idle)

@@ -392,7 +392,7 @@ namespace Wolf.Core.Tests
             }
         }
 
-        /// <summary>Jobs 8 and 9, a program workout: its warm-up page counts down the board's warm-up clock; each segment sets the board's speed and incline when the workout's time
+        /// <summary>Jobs 8 and 9, a program workout: its warm-up page counts down the board's warm-up clock, and a pause there resumes the warm-up; each segment sets the board's speed and incline when the workout's time
         /// reaches it (the board's read-back of what the app wrote is no key pressed), the person's own speed key holds over
         /// the next segment while its incline still follows, and the workout goes to its cool-down by itself at its length.</summary>
         [Fact]
@@ -420,6 +420,14 @@ namespace Wolf.Core.Tests
                 App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>());
             await WaitFor(() => warmUp.TimeRemainingToDisplay == "2:57", 10);
             Assert.Equal("2:57", warmUp.TimeRemainingToDisplay);
+            // paused in the warm-up and resumed, the board goes on with its warm-up, its clock where it stopped (the running stats and
+            // the workout's entry wait for the warm-up's end: resumed as running, its log was lost)
+            console.PauseWorkout();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Pause);
+            console.ResumeWorkout();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Pause);
+            Assert.Equal(Pelrenia.Core.Console.ConsoleState.WarmUp, console.LatestBasicInfo.CurrentState);
+            Assert.InRange((int) board.Get(BitField.CurrentTime), 165, 178);
             await runner.FinishWarmUp();
             await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
             await WaitFor(() => (int) board.Get(BitField.RunningTime) >= 8, 30);

@@ -163,7 +163,10 @@ namespace Shire.Core.FitPro.Equipment
 
         public void PauseWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Paused));
 
-        public void ResumeWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Running));
+        /// <summary>
+        /// The board resumes the mode it paused (a warm-up goes on as one): it is told Resume, and its reads then give the mode.
+        /// </summary>
+        public void ResumeWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Resume));
 
         public void StopWorkout() => Write(false, (BitField.WorkoutMode, ConsoleState.Results));
 
