@@ -19,8 +19,15 @@ namespace AndroidHost.Tests
             // ten quick taps on the landing screen's Activate open the secret settings
             using var host = new HostSession(api.Url);
             host.WaitFor("host: start Wolf.Android.OnboardingLandingView");
-            host.Send("wait 2", "click active_member_activate_button 10", "wait 2", "screen", "quit");
+            host.Send("wait 2", "click active_member_activate_button 10", "wait 2", "screen");
+            // its feature flag viewer lists each keyed flag by its key; a toggle's edit button flips it
+            host.Send("click fFlagButton", "wait 3", "screen");
+            var flags = host.Sync("flags");
+            host.Send("click button_edit", "wait 2", "screen", "quit");
             var output = host.End();
+            Assert.Contains("text_flag_name  FenrevioTextView  shown  \"leaderboard-data-upload\"", flags);
+            Assert.DoesNotContain("flag_value  FenrevioEditTextView  shown  \"True\"", flags);
+            Assert.Contains("flag_value  FenrevioEditTextView  shown  \"True\"", output);
 
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
             // each picker's items come from its own adapter's item template

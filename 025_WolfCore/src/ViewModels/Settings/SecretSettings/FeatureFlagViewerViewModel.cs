@@ -16,12 +16,12 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings
         public readonly INC<string> Message = new NC<string>();
         public readonly INC<bool> ShowLoadingContainer = new NC<bool>();
 
-        ObservableCollection<FeatureFlagViewerItemViewModel> _allFlags;
+        ObservableCollection<FeatureFlagItemViewModel> _allFlags;
         public ICommand RefreshFlags => new MvxAsyncCommand(DoRefreshFlags);
 
         private readonly IFeatureFlagManager featureFlagManager;
 
-        public ObservableCollection<FeatureFlagViewerItemViewModel> AllFlags
+        public ObservableCollection<FeatureFlagItemViewModel> AllFlags
         {
             get { return _allFlags; }
             private set
@@ -43,10 +43,12 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings
 
         private void PopulateFlagsList()
         {
-            var flags = featureFlagManager.GetAllUsedFlags()
-                       .Select(x => new FeatureFlagViewerItemViewModel(x));
+            // each used flag's row, the one the viewer's list items show and edit
+            var usedFlags = featureFlagManager.GetAllUsedFlags();
+            var flags = FeatureFlagsExtensions.AllFlags.Where(x => x.GetLaunchDarklyKey() is { } key && usedFlags.ContainsKey(key))
+                       .Select(x => new FeatureFlagItemViewModel(x, featureFlagManager));
 
-            AllFlags = new ObservableCollection<FeatureFlagViewerItemViewModel>(flags);
+            AllFlags = new ObservableCollection<FeatureFlagItemViewModel>(flags);
         }
 
         /// <summary>
