@@ -30,6 +30,22 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>The user's own walk from a new install to the virtual console's address prompt: ten quick taps on the
+        /// landing screen's Activate open the secret settings (mock consoles on), the seed's runner logs in and completes the
+        /// profile, and the scan lists the Virtual Console.</summary>
+        public static readonly string[] ToConsolePrompt =
+        [
+            "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back",
+            "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+            "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+            "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2",
+            "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
+        ];
+
+        /// <summary>That walk on to the dashboard over the simulator at this port, then these commands.</summary>
+        public static string[] ToDashboard(int port, params string[] then) =>
+            [.. ToConsolePrompt, $"text inputLayout 127.0.0.1:{port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", .. then];
+
         public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "host-test-" + Guid.NewGuid().ToString("N"));
 
         /// <summary>The host started on this data folder against the API at apiUrl, with these options.</summary>

@@ -23,11 +23,7 @@ namespace AndroidHost.Tests
             board.Start(0);
             using var host = new HostSession(api.Url);
 
-            host.Run("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
-                     "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
-                     "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
-                     "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
-                     $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "click ok_btn");
+            host.Run(HostRun.ToDashboard(board.Port, "click ok_btn"));
             host.Sync("dashboard");
             Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", host.Output);
 

@@ -23,17 +23,12 @@ namespace AndroidHost.Tests
             board.Start(0);
 
             var data = HostRun.NewDataFolder();
-            var output = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1",
-                                 "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
-                                 "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
-                                 "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
-                                 "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
-                                 "text inputLayout 127.0.0.1:notaport", "click confirmBtn", "wait 1", "screen", "click ok_btn", "wait 1",
+            var output = HostRun.OutputIn(data, api.Url, [.. HostRun.ToConsolePrompt, "text inputLayout 127.0.0.1:notaport", "click confirmBtn", "wait 1", "screen", "click ok_btn", "wait 1",
                                  "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
                                  $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "screen",
                                  // settings -> equipment info -> machine info, from the drawer
                                  "click ok_btn", "click dashboard_side_menu", "click nav_item_settings", "click cell_text=Equipment Info",
-                                 "click EquipmentInfoView_uiInfoItem", "screen", "quit");
+                                 "click EquipmentInfoView_uiInfoItem", "screen", "quit"]);
             // The app started again: the saved machine's scan does not find the virtual console; the scan's list (mock
             // devices still on) lists it, and its address prompt offers the last address.
             var again = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",

@@ -58,11 +58,7 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
 
             // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
-            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2",
-                "click SettingsMockButton", "wait 1", "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
-                "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
-                "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
-                $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "quit");
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port, "quit"));
 
             var dashboard = output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView");
             Assert.True(dashboard > 0, "no dashboard");

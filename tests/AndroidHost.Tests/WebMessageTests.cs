@@ -31,11 +31,7 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"LogScreenWebviewV2Url\": \"{api.Url}web/log\", \"SSOFeed\": \"{api.Url}web/feed\"}}");
 
             // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
-            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, "waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton",
-                "wait 1", "back", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed", "signin runner@example.com stride-4-miles",
-                "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
-                "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console", "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView",
-                $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "click cancel_btn",
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port, "click cancel_btn",
                 "click dashboard_calendar_button_and_label", "waitfor: host: start Wolf.Android.Views.Feed.FeedView", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
                 "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}", "screen", "back",
                 // a favourite marked on a workout's pre-workout screen: the favourites tile lists it
@@ -53,7 +49,7 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"logViewShareWorkout\",\"provider\":\"Twitter\"}", "wait 2", "screen", "back", "js {\"methodName\":\"logViewShareWorkout\",\"provider\":\"Twitter\"}", "wait 2", "back",
                 "click log_screen_btn_header_menu", "click delete_workout", "click ok_btn",
                 "waitfor: host: finish Wolf.Android.Views.LogScreen.LogScreenView", "back",
-                "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit");
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit"));
 
             // The toolbar's Calendar (a tablet's): the calendar's feed page, at the address its flag gives.
             Assert.Contains("Navigating from: DashboardViewModel to: FeedViewModel", output);

@@ -30,12 +30,7 @@ namespace AndroidHost.Tests
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
-                host.Run("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back",
-                         "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
-                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
-                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
-                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
-                         "waitfor: [Trace:Dashboard] OnViewShown done", "click cancel_btn");
+                host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn"));
                 // job 11: with no max heart rate of the runner's own, the birthday picked in the profile (saved as the
                 // profile closes) gives the zones of the workout's HR widget: 220 - age at the top
                 lock (api.Store.Gate)
@@ -149,13 +144,8 @@ namespace AndroidHost.Tests
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
-                host.Run("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back",
-                         "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
-                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
-                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
-                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
-                         "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
-                         "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen");
+                host.Run(HostRun.ToDashboard(board.Port, "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
+                         "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen"));
                 var screen = host.Sync("charts");
                 host.Send("quit");
                 var output = host.End();
