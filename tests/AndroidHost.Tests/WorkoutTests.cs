@@ -117,6 +117,8 @@ namespace AndroidHost.Tests
                 Assert.Matches("flipperTextViewLabel  TextView  shown  \"Speed \\(kph\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"5.0\"", output);
                 // the tap's pause screen, its audio button hidden
                 Assert.Matches("\n  pause_container  ConstraintLayout  shown\n(    .*\n)*    audioSettingsButton  MaterialButton  hidden  \"AUDIO\"", output);
+                // (a tablet's headphone button is the accessories one; the club unit's, which nothing binds here, stays gone)
+                Assert.Contains("head_phone_btn_club_no_connect  Button  hidden", output);
                 // ended at the console: the log screen, the log posted as the runner's with the minute it lasted
                 Assert.Contains("activity Wolf.Android.Views.LogScreen.LogScreenView", output);
                 Assert.DoesNotContain("WORKOUT NOT SAVED", output);
