@@ -95,6 +95,8 @@ namespace Wolf.Android
             Mvx.RegisterSingleton<IAppLinking>(Shire.Android.Services.AppLinkingService.Instance);
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.WebView.IWebviewHolderStore, Webview.AndroidWebviewHolderStore>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IAppLauncherService, Services.AppLauncher>();
+            // the framework's launcher (its own LaunchableApp set), which a built-in's update launch (LaunchEruUpdateService) takes
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IAppLauncherService, Shire.Android.Services.AppLauncher>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IBrowserService, Services.BrowserService>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Facebook.IFacebookIdService, FacebookIdService>();

@@ -48,6 +48,8 @@ namespace AndroidHost
                 var type = HostEnvironment.GetComponentType(intent);
                 if (type == null || !typeof(Activity).IsAssignableFrom(type))
                 {
+                    if (Eru.StartActivity(intent))
+                        return;
                     Program.Say($"no activity here for the intent (action {intent.Action ?? "none"}, data {intent.DataString ?? "none"})");
                     throw new ActivityNotFoundException($"No Activity found to handle Intent {{ act={intent.Action} dat={intent.DataString} }}");
                 }

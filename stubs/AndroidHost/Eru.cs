@@ -3,7 +3,8 @@
 // under "IpcDataKey": Id, Name, Data, Error), answered to the message's ReplyTo. It answers what the system keeps:
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
 // brightness (the saved one kept in the data folder, as the device keeps it), the device's time zone (set); any other call gets an error, as a method
-// the system lacks. The system calls the app's own IPC service too (CallApp: the host's "ipc NAME [DATA]").
+// the system lacks. The system calls the app's own IPC service too (CallApp: the host's "ipc NAME [DATA]"). Its update screen
+// (action com.fenrevio.eru.UPDATE), where the system installs the console's updates, is started as a host line.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,9 +29,21 @@ namespace AndroidHost
         /// <summary>The screen's last touch (local time).</summary>
         public static DateTime LastTouch { get; set; } = DateTime.Now;
 
+        static bool installed;
+
+        /// <summary>The system's update screen, if the intent asks for it: the system installs the updates (not here).</summary>
+        public static bool StartActivity(Intent intent)
+        {
+            if (!installed || intent?.Action != "com.fenrevio.eru.UPDATE")
+                return false;
+            Program.Say("eru: update screen started");
+            return true;
+        }
+
         /// <summary>The system app is installed: its service takes the action, and binds.</summary>
         public static void Install()
         {
+            installed = true;
             if (System.IO.File.Exists(SavedFile))
                 brightness = savedBrightness = float.Parse(System.IO.File.ReadAllText(SavedFile), System.Globalization.CultureInfo.InvariantCulture);
             HostEnvironment.QueryServicesHandler = intent => intent?.Action == Action

@@ -8,7 +8,7 @@ namespace AndroidHost.Tests
 {
     /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
     /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info), then
-    /// job 14's lock PIN from the built-in's settings, then job 15's USB board update (the console's system app starts it):
+    /// job 14's lock PIN from the built-in's settings, then job 15's board update offered in Maintenance, and the USB board update (the console's system app starts it):
     /// a file for another chip stops at the board's bootloader, the right one is programmed and the console comes back; then
     /// job 16's hung board on USB: the error dialog.</summary>
     public class BuiltInTests : IClassFixture<ApiServerFixture>
@@ -45,7 +45,17 @@ namespace AndroidHost.Tests
                 "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "waitfor: LoginFenrevioViewModel user unable to login: InvalidPassword",
-                "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed",
+                "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed");
+            // job 15: with a newer board version on the server, Maintenance offers it and its update opens the console
+            // system's update screen
+            var board374677 = api.Store.Seed["brainboard_updates"].AsArray().Single(u => u["software_numbers"].AsArray().Any(n => (int)n == 374677));
+            lock (api.Store.Gate)
+                board374677["version"] = "4.1";
+            host.Run("click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Maintenance",
+                "waitfor: [Has Update: True], [server version: 4.1.374677]", "wait 1", "click update_button", "waitfor: host: eru: update screen started", "back", "wait 1", "back", "wait 1");
+            lock (api.Store.Gate)
+                board374677["version"] = "1.1";
+            host.Run(
                 // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (after the app's
                 // 10 s wait for it to go off) and scans; back closes it
                 "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "waitfor: [Trace:Ble] Scanning for", "back", "wait 1",
