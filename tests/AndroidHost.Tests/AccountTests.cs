@@ -120,7 +120,8 @@ namespace AndroidHost.Tests
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
                 // the page's own SetUnits goes back to metric
-                var again = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
+                var again = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "click EquipmentInfoView_appInfoItem", "wait 2", "screen", "back", "wait 2",
+                                                             "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
                                                              "back", "wait 2", "back", "wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_appearance", "wait 3",
                                                              "screen", "back", "wait 2",
                                                              "js {\"methodName\":\"RunBehavior\",\"key\":\"SetUnits\",\"is-metric\":\"true\"}", "wait 3",
@@ -150,6 +151,8 @@ namespace AndroidHost.Tests
                 Assert.Contains("We sent a password reset email to runner@example.com.", changed);
                 // the app started again shows the units chosen, from its own settings and the user's
                 Assert.Contains("activity Wolf.Android.Views.Settings.EquipmentInfoView", again);
+                // its App Info shows no row for the console's system app, which only a built-in has
+                Assert.Contains("eru_version  SettingsItem  hidden", again);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", again);
                 Assert.DoesNotContain("Metric (KPH)", again);
                 // the map view turned off in the in-workout settings stays off (opening them again turned it back on)
