@@ -238,6 +238,12 @@ namespace ConsoleSimulator
                         else
                             keyOutInWorkout = false;
                         break;
+                    case "volume":
+                        // the console's own volume keys
+                        if (!int.TryParse(arg, out var volume))
+                            return "refused: volume N";
+                        table[BitField.Volume] = volume;
+                        break;
                     case "fault":
                         Faulted = arg != "off";
                         break;
@@ -247,7 +253,7 @@ namespace ConsoleSimulator
                         pulseSource = arg == "chest" ? Pulse.Source.Chest : Pulse.Source.Hand;
                         break;
                     default:
-                        return "refused: start | stop | speed N|+|- | incline N|+|- | resistance N|+|- | key out|in | fault [off] | pulse chest|hand";
+                        return "refused: start | stop | speed N|+|- | incline N|+|- | resistance N|+|- | key out|in | volume N | fault [off] | pulse chest|hand";
                 }
 
                 var controls = Machine == Device.Treadmill ? $"speed {table[BitField.Kph]} kph, incline {table[BitField.Grade]} %"
