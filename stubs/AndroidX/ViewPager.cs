@@ -128,7 +128,19 @@ namespace AndroidX.ViewPager.Widget
 			void OnPageScrollStateChanged (int state);
 		}
 
-		public int OffscreenPageLimit { get; set; } = 1;
+		int offscreenPageLimit = 1;
+
+		// as Android's: at least 1, and a new limit makes (or drops) the pages within it at once
+		public int OffscreenPageLimit {
+			get => offscreenPageLimit;
+			set {
+				value = Math.Max (1, value);
+				if (value == offscreenPageLimit)
+					return;
+				offscreenPageLimit = value;
+				Populate ();
+			}
+		}
 
 		void DestroyPages ()
 		{

@@ -80,6 +80,8 @@ namespace AndroidHost.Tests
                 host.Send("swipe widgetSwiperContainer left 1900 600", "screen");
                 var back = host.Sync("back");
                 Assert.Contains("hrTargetContainer  FrameLayout  shown\n", left);
+                // its pages are all made with it (the widget keeps them all), the zone line chart's too
+                Assert.Contains("    fragment Wolf.Android.Views.InWorkout.Tablet.HRZones.HRZoneLineChartView shown", left);
                 Assert.Contains("enable_ap_header  TextView  shown  \"Enable ActivePulse?\"", left);
                 // the widget's pulse status (its binding names no target: a text view's Text)
                 Assert.Matches("pulse_update_message_1  FenrevioTextView  \\w+  \"[^\"]+\"", left);
