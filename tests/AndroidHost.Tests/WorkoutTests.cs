@@ -156,11 +156,15 @@ namespace AndroidHost.Tests
                          "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                          "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
                          "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
-                         "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
+                         "waitfor: [Trace:Dashboard] OnViewShown done", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-ride-1\",\"tileIndex\":\"0\"}",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "screen", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
+                         "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
                          "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen");
                 var screen = host.Sync("charts");
                 host.Send("quit");
                 var output = host.End();
+                // a ride's pre-workout screen: its resistance page
+                Assert.Contains("fragment Wolf.Android.Views.PreWorkout.PreWorkoutResistancePageView shown", output);
                 Assert.Contains("app set Resistance 2 -> 2", written);
                 Assert.Contains("workoutSliderValue  TextView  shown  \"2\"\n    workoutSliderLabel  TextView  shown  \"Resistance\"", screen);
                 Assert.Matches("flipperTextViewLabel  TextView  shown  \"Watts\"\n.*\n *flipperTextViewValue  TextView  shown  \"[1-9]", screen);
