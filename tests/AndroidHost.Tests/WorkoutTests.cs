@@ -75,6 +75,8 @@ namespace AndroidHost.Tests
                 host.Send("swipe widgetSwiperContainer left 1900 600", "screen");
                 var back = host.Sync("back");
                 Assert.Contains("hrTargetContainer  FrameLayout  shown\n", left);
+                // its pages are all made with it (the widget keeps them all), the zone line chart's too
+                Assert.Contains("    fragment Wolf.Android.Views.InWorkout.Tablet.HRZones.HRZoneLineChartView shown", left);
                 Assert.Contains("enable_ap_header  TextView  shown  \"Enable ActivePulse?\"", left);
                 // the widget's pulse status (its binding names no target: a text view's Text)
                 Assert.Matches("pulse_update_message_1  FenrevioTextView  \\w+  \"[^\"]+\"", left);
@@ -146,11 +148,15 @@ namespace AndroidHost.Tests
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
-                host.Run(HostRun.ToDashboard(board.Port, "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
+                host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-ride-1\",\"tileIndex\":\"0\"}",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "screen", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
+                         "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
                          "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen"));
                 var screen = host.Sync("charts");
                 host.Send("quit");
                 var output = host.End();
+                // a ride's pre-workout screen: its resistance page
+                Assert.Contains("fragment Wolf.Android.Views.PreWorkout.PreWorkoutResistancePageView shown", output);
                 Assert.Contains("app set Resistance 2 -> 2", written);
                 Assert.Contains("workoutSliderValue  TextView  shown  \"2\"\n    workoutSliderLabel  TextView  shown  \"Resistance\"", screen);
                 Assert.Matches("flipperTextViewLabel  TextView  shown  \"Watts\"\n.*\n *flipperTextViewValue  TextView  shown  \"[1-9]", screen);
