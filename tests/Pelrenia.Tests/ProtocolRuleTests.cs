@@ -62,6 +62,8 @@ namespace Pelrenia.Tests
             var fatality = new FatalityService(new TestEventHandler());
             var adapter = new FitProCommunicationAdapter(connection, fatality);
             var failed = adapter.WhenCommsFailed.FirstAsync().Timeout(TimeSpan.FromSeconds(5)).ToTask();
+            var reports = 0;
+            fatality.WhenFatalityHappened.Subscribe(_ => reports++);
 
             // each reply lost counts: the first exchange's two (sent, then once more), then the second's first is the third
             for (var i = 0; i < 2; i++)
@@ -73,6 +75,8 @@ namespace Pelrenia.Tests
             }
 
             Assert.True(await failed);
+            // the fourth reply lost is the same loss: one report (each is an error dialog the user closes)
+            Assert.Equal(1, reports);
             // Each lost exchange was sent once more before it was given up.
             Assert.Equal(4, connection.Sent.Count(p => p[0] == 0xFE));
 

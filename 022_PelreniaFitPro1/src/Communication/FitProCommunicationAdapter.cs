@@ -219,7 +219,7 @@ namespace Pelrenia.FitPro1.Communication
 
         /// <summary>
         /// Counts a lost reply; the count falls by one every rateOfItemLostDecay, and reaching
-        /// maxItemLostBeforeFatality is fatal.
+        /// maxItemLostBeforeFatality is fatal, once (the replies lost after it are the same loss).
         /// </summary>
         protected virtual void IncrementItemsRecentlyLost()
         {
@@ -227,7 +227,7 @@ namespace Pelrenia.FitPro1.Communication
             lock (lostLock)
             {
                 itemsRecentlyLost++;
-                fatal = itemsRecentlyLost >= maxItemLostBeforeFatality;
+                fatal = itemsRecentlyLost == maxItemLostBeforeFatality;
                 if (decayTimer == null)
                 {
                     decayTimer = Observable.Interval(rateOfItemLostDecay).Subscribe(_ =>
