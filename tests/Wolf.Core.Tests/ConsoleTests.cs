@@ -252,9 +252,18 @@ namespace Wolf.Core.Tests
             Assert.Equal(0, console.LatestBasicInfo.Kph);
 
             shown = dialogs.Shown.Count;
+            var unobserved = 0;
+            EventHandler<UnobservedTaskExceptionEventArgs> count = (s, e) => { if (e.Exception.ToString().Contains("was not exchanged")) unobserved++; };
+            TaskScheduler.UnobservedTaskException += count;
             board.Input("fault");
             var error = (ConfirmationInitializationData) await dialogs.Next<SimpleConfirmationDialogViewModel>(shown, 60);
             Assert.Equal("Lost communication with the console", error.Message);
+            // the reads the hung board did not answer are no crash reports (each was one, with the logs uploaded)
+            await Task.Delay(8000);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            TaskScheduler.UnobservedTaskException -= count;
+            Assert.Equal(0, unobserved);
             console.Dispose();
         }
 

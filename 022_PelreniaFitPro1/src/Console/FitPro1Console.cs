@@ -211,8 +211,10 @@ namespace Pelrenia.FitPro1.Console
                 {
                     if (done)
                         item.Tcs.TrySetResult(null);
-                    else
-                        item.Tcs.TrySetException(new InvalidOperationException($"{item.BitField} was not exchanged"));
+                    else if (item.Tcs.TrySetException(new InvalidOperationException($"{item.BitField} was not exchanged")))
+                        // observed here: a poll's own reads and the app's unawaited ones have no other reader (the
+                        // finalizer's UnobservedTaskException is a crash report)
+                        _ = item.Tcs.Task.Exception;
                 }
             }
         }
