@@ -54,6 +54,9 @@ namespace AndroidHost.Tests
             var fault = host.Sync("fault");
             Assert.Contains("title_view  FenrevioTextView  shown  \"EQUIPMENT ERROR\"", fault);
             Assert.Contains("description_view  FenrevioTextView  shown  \"Lost communication with the console\"", fault);
+            // one loss, one dialog: closed, no other comes in the app's 5 s (each reply lost after the third came as one more)
+            host.Send("click ok_btn", "wait 8", "screen");
+            Assert.DoesNotContain("title_view  FenrevioTextView  shown  \"EQUIPMENT ERROR\"", host.Sync("closed"));
             Assert.DoesNotContain("the app crashed", host.Output);
         }
     }
