@@ -389,9 +389,9 @@ namespace Shire.Core.Services
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return "min-android-webview-engine-version";
                 // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
-                // flags, and the colour scheme switch that gates the appearance setting, are kept under their names.
+                // flags, the colour scheme switch that gates the appearance setting and the lock PIN's switch are kept under their names.
                 default:
-                    return flag.IsOtherVersionUrl() || flag == FeatureFlags.WolfColorSchemeFeature ? flag.ToString() : null;
+                    return flag.IsOtherVersionUrl() || flag == FeatureFlags.WolfColorSchemeFeature || flag == FeatureFlags.LockPinEnabled ? flag.ToString() : null;
             }
         }
         /// <summary>
