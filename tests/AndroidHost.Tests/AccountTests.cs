@@ -171,6 +171,49 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
+        public void TheDrawersLockScreenRefusesAWrongPinAndTheRightOneOpensIt()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            // the flag server turns on the lock PIN, which a treadmill connected needs too
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true}");
+            string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
+                            "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back",
+                         "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
+                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
+                         "waitfor: [Trace:Dashboard] OnViewShown done");
+                // job 14: the PIN set in the settings, then the drawer's lock: a wrong PIN, then the right one
+                host.Run(["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. pin, .. pin, "wait 2",
+                          "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 2", "click dashboard_side_menu", "wait 2",
+                          "click nav_item_lock_screen", "wait 3", "click btnNumber9", "click btnNumber9", "click btnNumber9", "click btnNumber9", "wait 2", "screen"]);
+                var wrong = host.Sync("wrong");
+                host.Run("click btnNumber1", "click btnNumber2", "click btnNumber3", "click btnNumber4", "wait 3", "screen");
+                var right = host.Sync("right");
+
+                Assert.Contains("fragment Wolf.Android.Views.Dialogs.LockScreenDialogView shown", wrong);
+                Assert.Contains("pinNumber1Red  TextView  shown", wrong);
+                Assert.Contains("tvSubTitle  FenrevioTextView  shown", wrong);
+                Assert.DoesNotContain("Screen Unlocked!", wrong);
+                // the right PIN unlocks and closes the lock: the dashboard again
+                Assert.Contains("Screen Unlocked!", right);
+                Assert.Contains("activity Wolf.Android.Views.Dashboard.DashboardView", right);
+                Assert.DoesNotContain("LockScreenDialogView shown", right);
+                Assert.DoesNotContain("the app crashed", host.Output);
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
+
+        [Fact]
         public void OnABuiltInTheCoachSwitchesToTheWalkerWhoSignsInFromTheAccountSelectionAndBack()
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
