@@ -186,12 +186,7 @@ namespace AndroidHost.Tests
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
-                host.Run("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "wait 2", "click SettingsMockButton", "wait 1", "back",
-                         "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
-                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
-                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click ok_btn", "wait 2", "click ble_device_name_text_view=Virtual Console",
-                         "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn",
-                         "waitfor: [Trace:Dashboard] OnViewShown done");
+                host.Run(HostRun.ToDashboard(board.Port));
                 // job 14: the PIN set in the settings, then the drawer's lock: a wrong PIN, then the right one
                 host.Run(["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. pin, .. pin, "wait 2",
                           "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 2", "click dashboard_side_menu", "wait 2",
