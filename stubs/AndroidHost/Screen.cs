@@ -105,6 +105,8 @@ namespace AndroidHost
                     return Quote(text.Text);
                 case ImageView image when image.Drawable?.GetType().GetProperty("ResourceId", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(image.Drawable) is int drawable:
                     return "image " + ResourceTable.GetName(drawable); // the drawable resource it shows
+                case TextSwitcher switcher when switcher.CurrentView is TextView shownText:
+                    return Quote(shownText.Text); // a toolbar's title: the text it shows
                 case AndroidX.ViewPager.Widget.ViewPager pager when pager.Adapter != null:
                     return $"page {pager.CurrentItem + 1} of {pager.Adapter.Count}";
                 default:
