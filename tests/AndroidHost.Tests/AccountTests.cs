@@ -119,6 +119,8 @@ namespace AndroidHost.Tests
                     Assert.Equal("female", (string)api.Store.User("u1")["gender"]);
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
+                // job 14: a settings screen's toolbar shows its title and its back button (our layouts set no items before)
+                Assert.Matches("toolbarBackButton  ImageView  shown  image drawable/back_to_x\n(    .*\n)*?    toolbarTitleText  TextSwitcher  shown  \"Equipment Info\"", changed);
                 // the page's own SetUnits goes back to metric
                 var again = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "click EquipmentInfoView_appInfoItem", "wait 2", "screen", "back", "wait 2",
                                                              "screen", "back", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
