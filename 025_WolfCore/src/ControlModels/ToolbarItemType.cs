@@ -27,8 +27,8 @@ namespace Wolf.Core.ControlModels
         RightText = 4096,
         Close = 8192,
         Info = 16384,
-        Text = 32768,
-        RightButton = 65536,
+        Text = Title,
+        RightButton = RightText,
         Equipment = 131072,
         OpenSideDrawer = 262144
     }
