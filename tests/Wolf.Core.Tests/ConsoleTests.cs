@@ -108,8 +108,9 @@ namespace Wolf.Core.Tests
         {
             var connecting = new BleOnboardingConnectingService(app.Settings, ble,
                 new BleTcpConnectionService(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, developer));
+            var shown = dialogs.Shown.Count;
             var connected = connecting.Connect(TcpDevice.SharedDevice, System.Threading.CancellationToken.None);
-            Type(app.Settings, await dialogs.Next<PromptForInputDialogViewModel>(0), $"127.0.0.1:{port}");
+            Type(app.Settings, await dialogs.Next<PromptForInputDialogViewModel>(shown), $"127.0.0.1:{port}");
             await connected;
             return ble.Console;
         }
@@ -264,7 +265,19 @@ namespace Wolf.Core.Tests
             GC.WaitForPendingFinalizers();
             TaskScheduler.UnobservedTaskException -= count;
             Assert.Equal(0, unobserved);
-            console.Dispose();
+            // the lost console is seen as lost at the app's next write (a workout writes each second; here a speed), as a
+            // workout's reconnect banner reads it; it pairs again, connected once the new console is, not as the device
+            // connects again (that read as the lost console connected)
+            _ = console.EquipmentConsole.SetBasicValuesAsync(new Shire.Core.FitPro.Equipment.DataObjects.BasicEquipmentValues { Kph = 3 });
+            await WaitFor(() => ble.ConnectionState == ConsoleConnectionState.NotConnected);
+            Assert.Equal(ConsoleConnectionState.NotConnected, ble.ConnectionState);
+            board.Input("fault off");
+            FenreVioProConsole again, atConnected = null;
+            using (ble.WhenConnectionStateChanged.Subscribe(x => atConnected ??= x == ConsoleConnectionState.Connected ? app.Settings.Console : null))
+                again = await Pair(app, dialogs, ble, developer, board.Port);
+            Assert.NotSame(console, again);
+            Assert.Same(again, atConnected);
+            again.Dispose();
         }
 
         /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s

@@ -91,6 +91,18 @@ namespace Pelrenia.Core.Tcp
             
         }
 
+        /// <summary>
+        /// The link is the TCP connection's; the device stands for it: connected when asked to be, and gone as soon as it is
+        /// asked to go (its connection tears the socket down itself), so the console service sees the drop.
+        /// </summary>
+        public override Task<bool> Connect(TimeSpan additionalTimeout)
+        {
+            State = DeviceState.Connected;
+            return base.Connect(additionalTimeout);
+        }
+
+        protected override void DisconnectWasCalled() => WasDisconnected();
+
         protected override async Task<List<IService>> GetServicesNative()
         {
             // Reports no services. The delay only makes the method genuinely asynchronous.

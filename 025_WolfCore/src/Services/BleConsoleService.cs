@@ -282,7 +282,10 @@ namespace Wolf.Core.Services
             }
             else if (device is TcpDevice tcpDevice)
             {
-                // The virtual console at the address BleTcpConnectionService asked for.
+                // The virtual console at the address BleTcpConnectionService asked for. Its device is one for good: the
+                // last console's watch on it goes first, else the device connecting again reads as that console connected.
+                deviceStateSub?.Dispose();
+                await device.Connect();
                 console = FitProTcpConsoleFactory.Create(tcpDevice, fitProEventHandler, fatalityService, logFileService);
             }
             else
