@@ -50,12 +50,12 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
             showUnitsConfiguration = type == null || !type.Value.IsRower();
         }
 
-        [DependsOn(nameof(IsScanning), nameof(IsConnecting))]
         /// <summary>
         /// The user went past this step with the setup's skip button instead of joining a network.
         /// </summary>
         public bool HasSkippedWifi { get; set; }
 
+        [DependsOn(nameof(IsScanning), nameof(IsConnecting))]
         public bool IsLoadingIndicatorVisible
         {
             get
