@@ -83,6 +83,16 @@ namespace Pelrenia.Tests
             connection.Answer = true;
             await adapter.Fetch(new FitProCommunication(new DeviceInfoCmd(Device.Main).GetRequestBytes()));
             Assert.False(fatality.InFatalState);
+
+            // a console the app let go (disconnected for a firmware update) while its exchange waited: the exchange
+            // ends, and its unanswered reply is no lost communication
+            connection.Answer = false;
+            var letGo = new FitProCommunicationAdapter(connection, fatality);
+            var waiting = letGo.Fetch(new FitProCommunication(new DeviceInfoCmd(Device.Main).GetRequestBytes())
+                { Timeout = TimeSpan.FromMilliseconds(50), ShouldRetryCount = 3 });
+            letGo.Dispose();
+            await Assert.ThrowsAsync<Exception>(() => waiting);
+            Assert.False(fatality.InFatalState);
         }
 
         /// <summary>

@@ -34,6 +34,7 @@ namespace Pelrenia.FitPro1.Communication
         private readonly object lostLock = new object();
         private TaskCompletionSource<bool> groupTcs;
         private int itemsRecentlyLost;
+        private volatile bool disposed;
         private bool setupDone;
 
         protected readonly Subject<bool> _whenCommsFailed = new Subject<bool>();
@@ -158,6 +159,10 @@ namespace Pelrenia.FitPro1.Communication
                         return true;
                 }
 
+                // the console was let go (the app disconnected it, e.g. for a firmware update): its exchange ends, no loss
+                if (disposed)
+                    return false;
+
                 // each reply that did not come in its timeout is one lost item: the USB adapter's five within its
                 // two-second decay are reached only so, its replies being a second apart
                 IncrementItemsRecentlyLost();
@@ -264,6 +269,7 @@ namespace Pelrenia.FitPro1.Communication
 
         public virtual void Dispose()
         {
+            disposed = true;
             decayTimer?.Dispose();
             decayTimer = null;
             Connection?.Dispose();
