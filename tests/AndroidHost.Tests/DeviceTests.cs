@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 3 on a built-in: the time zone chosen on the first run's time-zone screen is the device's, shown in
+    /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends; the time zone chosen on the first run's time-zone screen is the device's, shown in
     /// equipment settings after the app is started again (its row's check icon moves to it at once); the Wi-Fi the first
     /// run's Wi-Fi screen turned on stays on; a software number spoofed in the secret settings is still the device's.</summary>
     public class DeviceTests : IClassFixture<ApiServerFixture>
@@ -24,7 +24,7 @@ namespace AndroidHost.Tests
             var builtIn = new[] { "--built-in", "MTKArgon" };
             try
             {
-                var firstRun = HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                var firstRun = HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "waitfor: [Trace:Wifi] Scanning for networks...", "wait 1", "screen", "click skip_wifi_button", "wait 2",
                     "click measurementSelection_nextButton", "wait 2", "click timezone_title=Central European Time", "wait 1", "screen",
                     "click skip_wifi_button", "wait 3", "text input_email owner@example.com", "click register_button", "wait 3",
                     "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
@@ -35,6 +35,8 @@ namespace AndroidHost.Tests
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
                     "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "quit");
 
+                // the Wi-Fi screen's scan ended: its list (no network here) in place of the loading indicator
+                Assert.Contains("wifiSelection_loadingIndicator  BlockedLoadingView  hidden", firstRun);
                 // the picked row's check icon is redrawn (the zone's Selected change reaches its row), the old one cleared
                 var picked = firstRun.Substring(firstRun.IndexOf("setting Europe/Paris to True", StringComparison.Ordinal));
                 Assert.Matches("settings_active\\s+timezone_title  TextView  shown  \"Central European Time\"", picked);
