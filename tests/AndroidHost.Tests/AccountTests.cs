@@ -89,9 +89,10 @@ namespace AndroidHost.Tests
                 HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                         "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
-                // the flag server turns on the colour scheme, which the drawer's Appearance needs
+                // the flag server turns on the colour scheme, which the drawer's Appearance needs, and the languages
                 string[] flags = ["--flags", Path.Combine(data, "theme-flags.json")];
-                File.WriteAllText(flags[1], "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"WolfColorSchemeFeature\": true}");
+                File.WriteAllText(flags[1], "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"WolfColorSchemeFeature\": true, " +
+                                            "\"UseLocalizedStrings\": true, \"SupportedLanguages\": \"de,es\"}");
                 // the dashboard's page then asks for the user's units
                 // and a gender picked in My Profile is saved when it closes, and shown again
                 var changed = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
@@ -112,7 +113,11 @@ namespace AndroidHost.Tests
                                                                "screen", "click ok_btn", "wait 2", "text editemail runner@example.com", "click reset_button", "wait 4",
                                                                "screen", "click close_type_face_button", "wait 2", "click LockPinSettingsIem", "wait 2", "text password_edit_text 9999",
                                                                "click confirm_button", "wait 3", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3",
-                                                               .. Pin("5678"), .. Pin("5678"), "wait 3", "screen", "quit"]);
+                                                               .. Pin("5678"), .. Pin("5678"), "wait 3", "screen",
+                                                               // job 14: a language picked last, kept over the restart
+                                                               // (the saved PIN's message closed, the app opens the dashboard, settings and Lock PIN again)
+                                                               "back", "waitfor: [Trace:Dashboard] OnViewShown done", "back", "wait 2", "click cell_text=Languages", "wait 3", "click textViewLanguage=Deutsch",
+                                                               "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3", "quit"]);
                 lock (api.Store.Gate)
                 {
                     Assert.Equal("standard", (string)api.Store.User("u1")["settings"]["unit_system"]);
@@ -131,6 +136,8 @@ namespace AndroidHost.Tests
                                                              "click ShowPin", "wait 2", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3", "screen",
                                                              "click LockPinSettingsIem", "wait 2", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3", "quit"]);
 
+                Assert.Contains("Language changed to German", changed);
+                Assert.Contains("[Trace:ChangeLanguageService] Restoring saved language setting", again);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Metric (KPH)\"", changed);
                 Assert.Contains("si_content  FenrevioTextView  shown  \"Standard (MPH)\"", changed);
                 Assert.Contains("DataAvailable Called with $[\"userinfo://is-metric\":\"false\"", changed);

@@ -42,6 +42,7 @@ namespace Wolf.Core.Services
 		protected Subject<bool> whenIsMetricChanged = new Subject<bool>();
 		private const int _wolfDefaultSoftwareNumber = 384970;
 		private string _currentVersion;
+		private Culture.Language _currentLanguage = Culture.Language.SystemDefault;
 		private string _lastLaunchedVersion;
 		private const string settingsCacheKey = "local-settings";
 		private bool _isMetric;
@@ -363,7 +364,18 @@ namespace Wolf.Core.Services
 		[JsonIgnore]
 		public bool IsBuiltIn { get; set; }
 
-		public Culture.Language CurrentLanguage { get; set; } = Culture.Language.SystemDefault;
+		public Culture.Language CurrentLanguage
+		{
+			get => _currentLanguage;
+			set
+			{
+				if (value != _currentLanguage)
+				{
+					_currentLanguage = value;
+					Flush();
+				}
+			}
+		}
 
 		/// <summary>
 		/// Null means "unknown": not built-in and no current BLE device. Built-in installs use one

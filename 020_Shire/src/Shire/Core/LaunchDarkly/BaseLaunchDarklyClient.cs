@@ -23,7 +23,8 @@ namespace Shire.Core.LaunchDarkly
             FeatureFlags.FeedWebViewUrl.GetLaunchDarklyKey(),
             FeatureFlags.OnboardingWebViewUrl.GetLaunchDarklyKey(),
             FeatureFlags.DashboardWebviewUrl.GetLaunchDarklyKey(),
-            FeatureFlags.LogSummaryWebviewUrl.GetLaunchDarklyKey()
+            FeatureFlags.LogSummaryWebviewUrl.GetLaunchDarklyKey(),
+            FeatureFlags.SupportedLanguages.GetLaunchDarklyKey()
         }.Concat(FeatureFlagsExtensions.AllFlags.Where(flag => flag.IsOtherVersionUrl()).Select(flag => flag.GetLaunchDarklyKey())).ToList();
 
         readonly IReadOnlyList<string> IntsToFetch = new List<string>

@@ -389,9 +389,11 @@ namespace Shire.Core.Services
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return "min-android-webview-engine-version";
                 // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
-                // flags, the colour scheme switch that gates the appearance setting and the lock PIN's switch are kept under their names.
+                // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch and the languages' two
+                // (localized strings on, the supported languages' codes) are kept under their names.
                 default:
-                    return flag.IsOtherVersionUrl() || flag == FeatureFlags.WolfColorSchemeFeature || flag == FeatureFlags.LockPinEnabled ? flag.ToString() : null;
+                    return flag.IsOtherVersionUrl() || flag is FeatureFlags.WolfColorSchemeFeature or FeatureFlags.LockPinEnabled
+                        or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages ? flag.ToString() : null;
             }
         }
         /// <summary>
