@@ -10,7 +10,9 @@ using Wolf.Core.Services.LockScreen;
 using Wolf.Core.ViewModels.Dashboard;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.LockScreen;
+using Shire.Core.Wifi;
 using Wolf.Core.ViewModels.Settings.EquipmentInfo;
+using Wolf.Core.ViewModels.Settings.Wifi;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
@@ -86,6 +88,22 @@ namespace Wolf.Core.Tests
             (await me.GetWorkoutScalingSettings(app.Api)).MaxTreadmillMPS = 3.5;
             await me.UpdateWorkoutScalingSettings(app.Api);
             Assert.Equal(3.5, (await (await User.GetMe(app.Api, true, true)).GetWorkoutScalingSettings(app.Api)).MaxTreadmillMPS);
+        }
+
+        [Fact]
+        public async Task TheOtherNetworkDialogListsEachSecurityOnceAndOpensOnTheNetworks()
+        {
+            var app = await App.Start(server.Url);
+            var dialog = new SettingsOtherWifiDialogViewModel(app.Settings);
+            Assert.Equal(new[] { "WPAWPA2", "WPAENT", "WEP", "NONE" }, dialog.SecurityTypes);
+
+            // a new network opens on its default (open, no password); a scanned enterprise one on WPAENT, asking for the identity
+            dialog.Init(new WifiNetworkInfo());
+            Assert.Equal("NONE", dialog.Security.Value);
+            Assert.False(dialog.NeedsPassword);
+            dialog.Init(new WifiNetworkInfo(false, "Office", WifiNetworkInfo.SecurityType.WpaEnt, -60));
+            Assert.Equal("WPAENT", dialog.Security.Value);
+            Assert.True(dialog.IsWpaEnt);
         }
     }
 }

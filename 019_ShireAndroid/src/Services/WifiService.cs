@@ -453,7 +453,7 @@ namespace Shire.Android.Services
                             var isHidden = string.IsNullOrWhiteSpace(x.Ssid);
                             networks.Add(new WifiNetworkInfo(isHidden, x.Ssid, security, x.Level));
                             Log.Trace(Tag, $"Network found: {networks.Last()}");
-                            if (security == WifiNetworkInfo.SecurityType.Unknown) { Log.Warn(Tag, "SSID " + x?.Ssid + " has unsupported security capabilities: " + x?.Capabilities); }
+                            if (security == WifiNetworkInfo.SecurityType.Unsupported) { Log.Warn(Tag, "SSID " + x?.Ssid + " has unsupported security capabilities: " + x?.Capabilities); }
                         });
 
             tcs.TrySetResult(networks);
@@ -465,26 +465,26 @@ namespace Shire.Android.Services
         {
 
             // Enterprise key management is checked before PSK, and PSK before the WEP group
-            // ciphers, because one config can carry several bits. The WPA and NONE configs built
+            // ciphers, because one config can carry several bits. The WpaWpa2 and None configs built
             // in SetupWifiConfig also set the WEP40/WEP104 group ciphers, so testing WEP first
             // would misreport them.
             if (config.AllowedKeyManagement.Get((int)KeyManagementType.WpaEap) || config.AllowedKeyManagement.Get((int)KeyManagementType.Ieee8021x))
             {
-                return WifiNetworkInfo.SecurityType.WPA2;
+                return WifiNetworkInfo.SecurityType.WpaEnt;
             }
             else if (config.AllowedKeyManagement.Get((int)KeyManagementType.WpaPsk))
             {
-                return WifiNetworkInfo.SecurityType.WPA;
+                return WifiNetworkInfo.SecurityType.WpaWpa2;
             }
             else if (config.AllowedGroupCiphers.Get((int)GroupCipherType.Wep40) || config.AllowedGroupCiphers.Get((int)GroupCipherType.Wep104))
             {
-                return WifiNetworkInfo.SecurityType.WEP;
+                return WifiNetworkInfo.SecurityType.Wep;
             }
             else if (config.AllowedKeyManagement.Get((int)KeyManagementType.None))
             {
-                return WifiNetworkInfo.SecurityType.NONE;
+                return WifiNetworkInfo.SecurityType.None;
             }
-            return WifiNetworkInfo.SecurityType.Unknown;
+            return WifiNetworkInfo.SecurityType.Unsupported;
         }
 
         public override WifiNetworkInfo.SecurityType GetSecurityType(string sr)
@@ -493,27 +493,27 @@ namespace Shire.Android.Services
             {
                 // A capabilities string such as "[WPA2-PSK-CCMP][ESS]" contains both "WPA" and
                 // "ESS", so the order of these checks decides the result. "EAP" or "ENT" inside a
-                // WPA string maps to the WPA2 type, which this service uses for enterprise
+                // WPA string maps to the WpaEnt type, which this service uses for enterprise
                 // networks. Anything matching no tag, or a null string caught below, returns
-                // Unknown.
+                // Unsupported.
                 if (sr.Contains("WPA")) // Must check WPA first, since a WPA network will also follow the "WEP" tag on AOSP
                 {
                     if (sr.Contains("EAP") || sr.Contains("ENT"))
                     {
-                        return WifiNetworkInfo.SecurityType.WPA2;
+                        return WifiNetworkInfo.SecurityType.WpaEnt;
                     }
                     else
                     {
-                        return WifiNetworkInfo.SecurityType.WPA;
+                        return WifiNetworkInfo.SecurityType.WpaWpa2;
                     }
                 }
                 else if (sr.Contains("WEP"))
                 {
-                    return WifiNetworkInfo.SecurityType.WEP;
+                    return WifiNetworkInfo.SecurityType.Wep;
                 }
                 else if (sr.Contains("ESS") || sr.Contains("NONE"))
                 {
-                    return WifiNetworkInfo.SecurityType.NONE;
+                    return WifiNetworkInfo.SecurityType.None;
                 }
             }
             catch (Exception ex)
@@ -521,7 +521,7 @@ namespace Shire.Android.Services
                 Log.Trace(Tag, "Exception determining network security type: " + ex.Message);
             }
 
-            return WifiNetworkInfo.SecurityType.Unknown;
+            return WifiNetworkInfo.SecurityType.Unsupported;
         }
         #endregion
 
@@ -591,10 +591,10 @@ namespace Shire.Android.Services
                 connectedListener = WhenNetworkStateChanged.SkipWhile(state => state == WifiNetworkState.Connected)
                                             .Subscribe(state => OnConnectingToNetworkStateChange(state, tcs, connectedListener, timeoutListener, wifiInfo));
 
-                // Enterprise (WPA2) connects get 45 seconds and every other type gets 25.
+                // Enterprise (WpaEnt) connects get 45 seconds and every other type gets 25.
                 // Whichever of this timer or a terminal state fires first sets the result, and
                 // TrySetResult makes the later one a no-op.
-                timeoutListener = Observable.Timer(wifiInfo.Security == WifiNetworkInfo.SecurityType.WPA2 ?
+                timeoutListener = Observable.Timer(wifiInfo.Security == WifiNetworkInfo.SecurityType.WpaEnt ?
                                                                        TimeSpan.FromSeconds(45) : TimeSpan.FromSeconds(25))
                                             .Subscribe(x => OnConnectingTimedOut(tcs, connectedListener, timeoutListener, wifiInfo));
 
@@ -682,7 +682,7 @@ namespace Shire.Android.Services
 
             switch (wifiInfo.Security)
             {
-                case WifiNetworkInfo.SecurityType.NONE:
+                case WifiNetworkInfo.SecurityType.None:
                     wc.AllowedKeyManagement.Set((int)KeyManagementType.None);
                     wc.AllowedProtocols.Set((int)ProtocolType.Wpa);
                     wc.AllowedAuthAlgorithms.Clear();
@@ -694,7 +694,7 @@ namespace Shire.Android.Services
                     wc.AllowedGroupCiphers.Set((int)GroupCipherType.Wep104);
                     break;
 
-                case WifiNetworkInfo.SecurityType.WPA2:
+                case WifiNetworkInfo.SecurityType.WpaEnt:
                     WifiEnterpriseConfig wec = new WifiEnterpriseConfig
                     {
                         Identity = wifiInfo.EnterpiseIdentity,
@@ -708,7 +708,7 @@ namespace Shire.Android.Services
                     wc.AllowedPairwiseCiphers.Set((int)PairwiseCipherType.Ccmp);
                     break;
 
-                case WifiNetworkInfo.SecurityType.WEP:
+                case WifiNetworkInfo.SecurityType.Wep:
                     wc.WepTxKeyIndex = 0;
                     wc.AllowedKeyManagement.Set((int)KeyManagementType.None);
                     wc.AllowedGroupCiphers.Set((int)GroupCipherType.Wep40);
@@ -733,7 +733,7 @@ namespace Shire.Android.Services
                     wc.WepTxKeyIndex = 0;
                     break;
 
-                case WifiNetworkInfo.SecurityType.WPA:
+                case WifiNetworkInfo.SecurityType.WpaWpa2:
                     wc.AllowedGroupCiphers.Set((int)GroupCipherType.Tkip);
                     wc.AllowedGroupCiphers.Set((int)GroupCipherType.Ccmp);
                     wc.AllowedPairwiseCiphers.Set((int)PairwiseCipherType.Tkip);

@@ -159,7 +159,7 @@ namespace Wolf.Android.Settings.Wifi
                 // the list entries must be upper case for these checks to match. Enterprise moves
                 // focus to identity, None keeps focus where it is, and any other type goes to
                 // password.
-                if (WifiNetworkInfo.SecurityType.Wpaent.ToString().ToUpper() == securtiyTypeLayout.DataContext.ToString())
+                if (WifiNetworkInfo.SecurityType.WpaEnt.ToString().ToUpper() == securtiyTypeLayout.DataContext.ToString())
                 {
                     toFocus = identity;
                 }

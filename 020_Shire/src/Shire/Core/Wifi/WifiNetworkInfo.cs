@@ -19,14 +19,7 @@ namespace Shire.Core.Wifi
             WpaEnt,
             Wep,
             None,
-            Unsupported,
-            Unknown,
-            WPA2,
-            WPA,
-            WEP,
-            NONE,
-            Open,
-            Wpaent = WpaEnt
+            Unsupported
         }
 
         public enum AuthType

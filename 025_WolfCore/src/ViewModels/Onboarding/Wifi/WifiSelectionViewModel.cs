@@ -182,7 +182,7 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
                     IsConnecting.Value = false;
 
                     // brutal hack to fix the case where wifi authenticates with WPA/WPA2 but security is WEP 
-                    if (connected != WifiConnectionResults.Authenticated && wifi.Security == WifiNetworkInfo.SecurityType.Open)
+                    if (connected != WifiConnectionResults.Authenticated && wifi.Security == WifiNetworkInfo.SecurityType.None)
                     {
                         Log.Trace("Wifi", "Connection failed over WPA/WPA2, attempting to connect over WEP");
                         wifi.Security = WifiNetworkInfo.SecurityType.Wep;
