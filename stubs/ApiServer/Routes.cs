@@ -1,6 +1,6 @@
 // The stand-in server's routes: OAuth tokens, the signed-in user, other users, family accounts (secondary users), user settings and preferences,
 // console workout lists, workouts with ratings, favourites, activity logs, store items (membership plans), firmware updates (the product API), heart-rate
-// settings (the pulse service), workouts and
+// settings (the pulse service), linked apps (the third-party adapter), workouts and
 // workout videos and videos (the gateway's workout and video services); helpdesk tickets under /zendesk, analytics under /segment, video token
 // and sources under /brightcove, the caller's country under /maxmind, crash reports under /raygun, the card payment
 // gateway under /cybersource.
@@ -609,6 +609,22 @@ namespace ApiServer
                     .FirstOrDefault(u => u["software_numbers"].AsArray().Any(n => (int)n == software));
                 return updates == null ? Error(404, "not_found", $"no apps for {software}") : Results.Json(updates);
             });
+
+            // The gateway's third-party adapter (connected apps): the user's linked apps (the user's "integrations", none in
+            // the seed: a link is made at the app's own site, which is not here), and the address where an app's linking
+            // starts (the web site's blank page standing for it).
+            app.MapGet("/third-party-adapter/user/integrations", (HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                lock (store.Gate)
+                    return Results.Json(user["integrations"]?.DeepClone() ?? new JsonArray());
+            });
+            app.MapGet("/third-party-adapter/connect/{type}/init", (string type, HttpRequest req) =>
+                store.UserForToken(Bearer(req)) == null
+                    ? Error(401, "unauthorized", "a valid bearer token is required")
+                    : Results.Json(new JsonObject { ["redirectUrl"] = $"{req.Scheme}://{req.Host}/web/connect/{Uri.EscapeDataString(type)}" }));
 
             // The product web site's pages that the app shows in web views (e.g. the log screen's): a blank page, as the
             // site's own is not here; what a page sends the app is a run's `js` line.

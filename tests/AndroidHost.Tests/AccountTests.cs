@@ -225,7 +225,13 @@ namespace AndroidHost.Tests
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            using var host = new HostSession(api.Url, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
+            // the flag server turns on the screens behind flags (issue 18): the drawer's shop, the toolbar's trophy case and live
+            // classes, connected apps and Strava
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"WolfAthenaeumWebViewUrl\": \"{api.Url}library\", \"LiveScheduleWebViewUrl\": " +
+                                     $"\"{api.Url}web/live\", \"ShowShopSectionInNavigationDrawer\": true, \"ChallengesButtonEnabled\": true, \"TrophyCaseEnabled\": true, " +
+                                     "\"LiveWorkoutTablet\": true, \"ConnectedAppsFeature\": true, \"ConnectedAppsStrava\": true}");
+            using var host = new HostSession(api.Url, "--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
             host.Run("waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                      "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
                      "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
@@ -246,6 +252,16 @@ namespace AndroidHost.Tests
             host.Run("click nav_item_switch_profile", "wait 4", "click title=Cora Coach", "waitfor: DashboardView is being resumed", "wait 3",
                      "click dashboard_side_menu", "wait 2", "screen");
             var back = host.Sync("back");
+            // the drawer's shop (its QR code on a built-in), the toolbar's trophy case and live classes, the dashboard page's
+            // connected-apps path: Strava's Connect opens its linking page (in the browser, not here)
+            host.Run("click nav_item_shop_accessories", "wait 2", "screen", "back", "wait 1", "click dashboard_challenges_button_and_label",
+                     "waitfor: TrophyCaseView is being resumed", "back", "waitfor: DashboardView is being resumed", "click dashboard_live_button_and_label",
+                     "waitfor: LiveScheduleView is being resumed", "back", "waitfor: DashboardView is being resumed",
+                     "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/settings/connected\"}",
+                     "waitfor: ConnectedAppsListView is being resumed", "wait 2", "screen", "click appTitleLight=Strava", "waitfor: ConnectToAppView is being resumed",
+                     "click connectButton", "waitfor: Authorization cancelled", "back", "wait 1", "back", "waitfor: DashboardView is being resumed");
+            var flagged = host.Sync("flagged");
+            File.Delete(flags);
 
             // the coach-plus account's drawer offers Invite Users
             Assert.Contains("nav_item_invite_users  NavigationDrawerMenuItem  shown", coach);
@@ -259,6 +275,13 @@ namespace AndroidHost.Tests
             // back to the coach, with no new sign-in
             Assert.Contains("Attempting to switch to user with id [u4]", back);
             Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Cora Coach\"", back);
+            Assert.Contains("shop_qr_code_title  TextView  shown  \"Shop Accessories\"", flagged);
+            Assert.Contains("Navigating from: TrophyCaseViewModel to: DashboardViewModel", flagged);
+            Assert.Contains("Navigating from: LiveScheduleViewModel to: DashboardViewModel", flagged);
+            // the list (its rows enabled once the user's links are read: none linked), no loading overlay over it on the tablet
+            Assert.Contains("appTitleLight  TextView  shown  \"Strava\"", flagged);
+            Assert.DoesNotContain("activityOverlay  BlockedLoadingView  shown", flagged);
+            Assert.Contains("ShirePresenter closing view model Wolf.Core.ViewModels.Settings.ConnectedApps.ConnectedAppsListViewModel", flagged);
             Assert.DoesNotContain("the app crashed", host.Output);
         }
     }

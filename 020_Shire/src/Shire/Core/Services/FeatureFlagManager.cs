@@ -389,11 +389,15 @@ namespace Shire.Core.Services
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return "min-android-webview-engine-version";
                 // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
-                // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch and the languages' two
-                // (localized strings on, the supported languages' codes) are kept under their names.
+                // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch, the languages' two
+                // (localized strings on, the supported languages' codes) and the switches of screens reached from the toolbar,
+                // the drawer and deep links (connected apps and each Android app's, trophy case, live, shop) are kept under their names.
                 default:
                     return flag.IsOtherVersionUrl() || flag is FeatureFlags.WolfColorSchemeFeature or FeatureFlags.LockPinEnabled
-                        or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages ? flag.ToString() : null;
+                        or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages
+                        or FeatureFlags.ConnectedAppsFeature or FeatureFlags.ConnectedAppsStrava or FeatureFlags.ConnectedAppsGarminConnect
+                        or FeatureFlags.ConnectedAppsGoogleFit or FeatureFlags.TrophyCaseEnabled or FeatureFlags.ChallengesButtonEnabled
+                        or FeatureFlags.LiveWorkoutTablet or FeatureFlags.LiveWorkoutPhone or FeatureFlags.ShowShopSectionInNavigationDrawer ? flag.ToString() : null;
             }
         }
         /// <summary>
