@@ -91,7 +91,7 @@ namespace AndroidHost.Tests
             // the log, deleted from its menu at the API stand-in.
             Assert.Contains("Showed SimpleConfirmationDialog: DELETE WORKOUT?", output);
             Assert.Null(api.Store.ActivityLog("log-100"));
-            // A live workout's path with live off (its flags have no key): a new dashboard, which opens the public schedule page.
+            // A live workout's path with live off (its flags not given): a new dashboard, which opens the public schedule page.
             Assert.Contains("Dashboard is showing an external URL: https://www.fitness-app.example/live-schedule", output);
             Assert.DoesNotContain("the app crashed", output);
             Directory.Delete(data, true);
