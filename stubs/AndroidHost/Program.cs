@@ -123,10 +123,10 @@ namespace AndroidHost
             ResourceTable.Folder = Path.Combine(here, "Resources");
             if (File.Exists(Path.Combine(here, "Resources", "R.txt")))
                 ResourceTable.LoadSymbols(Path.Combine(here, "Resources", "R.txt"));
-            // an alert dialog's own buttons (android:id/button1..3: positive, negative, neutral), for "click button1", and its
-            // list's items (android:id/text1), for "click text1=Female"
+            // an alert dialog's own buttons (android:id/button1..3: positive, negative, neutral), for "click button1", its
+            // list's items (android:id/text1), for "click text1=Female", and its custom view's frame (android:id/custom)
             foreach (var (name, id) in new[] { ("button1", Android.Resource.Id.Button1), ("button2", Android.Resource.Id.Button2), ("button3", Android.Resource.Id.Button3),
-                                               ("text1", Android.Resource.Id.Text1) })
+                                               ("text1", Android.Resource.Id.Text1), ("custom", Android.Resource.Id.Custom) })
                 if (ResourceTable.GetId("id", name) == 0)
                     ResourceTable.Register("id", name, id);
             if (apiUrl != null)
@@ -362,13 +362,16 @@ namespace AndroidHost
                     // A field's layout (e.g. a TextInputLayout) takes the typing into the EditText it holds, as a tap on it does;
                     // a control that holds a slider (the volume sliders) takes the drag into its slider.
                     if (view is Android.Views.ViewGroup group && !(view is EditText))
-                        view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? Descendants(group).OfType<SeekBar>().FirstOrDefault() ?? view;
+                        view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? Descendants(group).OfType<SeekBar>().FirstOrDefault()
+                            ?? Descendants(group).OfType<NumberPicker>().FirstOrDefault() ?? view;
                     if (view == null)
                         Say("text: " + problem);
                     else if (view is SeekBar seekBar && int.TryParse(split.Length > 1 ? split[1] : "", out var progress))
                         seekBar.PerformUserSeek(progress); // a slider: the user drags its thumb to that progress
                     else if (view is DatePicker picker && DateTime.TryParseExact(split.Length > 1 ? split[1] : "", "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var date))
                         picker.UpdateDate(date.Year, date.Month - 1, date.Day); // a date picker: the user turns its wheels to that date
+                    else if (view is NumberPicker numbers && Array.IndexOf(numbers.GetDisplayedValues() ?? new string[0], split.Length > 1 ? split[1] : "") is var shown && shown >= 0)
+                        numbers.PerformValueChange(shown); // a number picker: the user turns its wheel to the value it shows
                     else if (!(view is EditText edit))
                         Say($"text: {split[0]} is a {view.GetType().Name}, not an EditText");
                     else

@@ -753,8 +753,12 @@ namespace Android.App
 				panel.AddView (new TextView (Context) { Id = Android.Resource.Id.Title, Text = Title });
 			if (message != null)
 				panel.AddView (new TextView (Context) { Id = Android.Resource.Id.Message, Text = message });
-			if (customView != null)
-				panel.AddView (customView);
+			if (customView != null) {
+				// the custom view sits in the dialog's own frame (android:id/custom)
+				var frame = new FrameLayout (Context) { Id = Android.Resource.Id.Custom };
+				frame.AddView (customView);
+				panel.AddView (frame);
+			}
 			for (var i = 0; items != null && i < items.Length; i++) {
 				var which = i;
 				var item = new TextView (Context) { Id = Android.Resource.Id.Text1, Text = items [i] };

@@ -406,6 +406,7 @@ namespace Android
 			public const int Button2 = 16908314;
 			public const int Button3 = 16908315;
 			public const int Content = 16908290;
+			public const int Custom = 16908331;
 			public const int Empty = 16908292;
 			public const int Home = 16908332;
 			public const int Icon = 16908294;

@@ -24,7 +24,9 @@ namespace Shire.Core.LaunchDarkly
             FeatureFlags.OnboardingWebViewUrl.GetLaunchDarklyKey(),
             FeatureFlags.DashboardWebviewUrl.GetLaunchDarklyKey(),
             FeatureFlags.LogSummaryWebviewUrl.GetLaunchDarklyKey(),
-            FeatureFlags.SupportedLanguages.GetLaunchDarklyKey()
+            FeatureFlags.SupportedLanguages.GetLaunchDarklyKey(),
+            FeatureFlags.SmartAdjustDevices.GetLaunchDarklyKey(),
+            FeatureFlags.ActivePulseDevices.GetLaunchDarklyKey()
         }.Concat(FeatureFlagsExtensions.AllFlags.Where(flag => flag.IsOtherVersionUrl()).Select(flag => flag.GetLaunchDarklyKey())).ToList();
 
         readonly IReadOnlyList<string> IntsToFetch = new List<string>

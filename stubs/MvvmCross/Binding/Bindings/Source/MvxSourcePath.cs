@@ -179,7 +179,9 @@ namespace MvvmCross.Binding.Bindings.Source
             switch (FindMember(owner.GetType(), member))
             {
                 case PropertyInfo property when property.CanRead:
-                    value = property.GetValue(owner);
+                    // a getter that throws (a view model's value not loaded yet) leaves the path unread, as MvvmCross takes it
+                    try { value = property.GetValue(owner); }
+                    catch (TargetInvocationException) { value = null; return false; }
                     return true;
                 case FieldInfo field:
                     value = field.GetValue(owner);
