@@ -189,7 +189,8 @@ namespace AndroidHost.Tests
             board.Start(0);
             // the flag server turns on the lock PIN, which a treadmill connected needs too
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true}");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true, " +
+                              "\"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\"}");
             string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
                             "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
             try
@@ -212,6 +213,26 @@ namespace AndroidHost.Tests
                 Assert.Contains("Screen Unlocked!", right);
                 Assert.Contains("activity Wolf.Android.Views.Dashboard.DashboardView", right);
                 Assert.DoesNotContain("LockScreenDialogView shown", right);
+
+                // job 11: the flags' treadmills show settings -> In-Workout's My HR Zones; a resting HR picked is saved, a max HR
+                // under it refused, one over it saved, and both shown again when the zones reopen
+                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3",
+                         "click main_settings_inworkout_heartrate_zone", "wait 4", "click valueTextViewDescriptionResting", "wait 4",
+                         "click rest_hr/si_action_picker", "wait 1", "text custom 110", "click button1", "wait 3", "back", "wait 3",
+                         "click valueTextViewDescriptionMax", "wait 4", "click max_hr_setting_horizontal_item/si_action_picker", "wait 1",
+                         "text custom 100", "click button1", "wait 3", "screen");
+                var refused = host.Sync("refused");
+                host.Run("click ok_btn", "wait 2", "click max_hr_setting_horizontal_item/si_action_picker", "wait 1", "text custom 190",
+                         "click button1", "wait 3", "back", "wait 3", "back", "wait 3", "click main_settings_inworkout_heartrate_zone", "wait 4", "screen");
+                var zones = host.Sync("zones");
+                Assert.Contains("title_view  FenrevioTextView  shown  \"Invalid Max Heart Rate\"", refused);
+                lock (api.Store.Gate)
+                {
+                    Assert.Equal(110, (int)api.Store.User("u1")["heart_rate"]["resting_heart_rate"]);
+                    Assert.Equal(190, (int)api.Store.User("u1")["heart_rate"]["max_heart_rate"]);
+                }
+                Assert.Matches("valueTextViewDescriptionMax  SettingsItem  shown\n *si_content  FenrevioTextView  shown  \"190 BPM\"", zones);
+                Assert.Matches("valueTextViewDescriptionResting  SettingsItem  shown\n *si_content  FenrevioTextView  shown  \"110 BPM\"", zones);
                 Assert.DoesNotContain("the app crashed", host.Output);
             }
             finally
