@@ -389,11 +389,15 @@ namespace Shire.Core.Services
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
                     return "min-android-webview-engine-version";
                 // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
-                // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch and the languages' two
-                // (localized strings on, the supported languages' codes) are kept under their names.
+                // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch, the languages' two
+                // (localized strings on, the supported languages' codes) and Feed.fm's (music, on a tablet, on by default there, on
+                // other than video workouts, its station changer, the built-in's headphone picker) are kept under their names.
                 default:
                     return flag.IsOtherVersionUrl() || flag is FeatureFlags.WolfColorSchemeFeature or FeatureFlags.LockPinEnabled
-                        or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages ? flag.ToString() : null;
+                        or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages or FeatureFlags.WolfFeedFMFeature
+                        or FeatureFlags.WolfFeedFMFeatureTablet or FeatureFlags.WolfFeedFmBleDefaultStateEnabled
+                        or FeatureFlags.WolfFeedFMManualWorkouts or FeatureFlags.WolfFeedFMStationChanger
+                        or FeatureFlags.EmbeddedBluetoothHeadphoneFeature ? flag.ToString() : null;
             }
         }
         /// <summary>
