@@ -14,6 +14,10 @@ namespace Java.Interop
 		/// <summary>An instance method of the class called on the peer; answers a peer, bool or int (or null).</summary>
 		public virtual object InvokeInstance (string encodedMember, IJavaPeerable self) => null;
 
+		/// <summary>The same with the call's arguments, read by the member's signature: a peer (or null) for a reference,
+		/// bool, int, long or float.</summary>
+		public virtual object InvokeInstance (string encodedMember, IJavaPeerable self, object [] args) => InvokeInstance (encodedMember, self);
+
 		/// <summary>A static method of the class; answers a peer, bool or int (or null).</summary>
 		public virtual object InvokeStatic (string encodedMember) => null;
 	}
@@ -44,7 +48,8 @@ namespace Java.Interop
 				return classes.Count != 0 && classes.TryGetValue (members.JniPeerType.Name, out var implementation) ? implementation : null;
 		}
 
-		internal static void Bind (IJavaPeerable peer)
+		/// <summary>Makes a peer made on the managed side known by its handle (a call that names it finds it).</summary>
+		public static void Bind (IJavaPeerable peer)
 		{
 			var handle = peer.PeerReference.Handle;
 			if (handle == IntPtr.Zero)
@@ -63,6 +68,28 @@ namespace Java.Interop
 				return null;
 			lock (sync)
 				return peers.TryGetValue (handle, out var reference) ? reference.Target : null;
+		}
+
+		internal static unsafe object [] Arguments (string encodedMember, JniArgumentValue* parameters)
+		{
+			var args = new List<object> ();
+			var signature = encodedMember.Substring (encodedMember.IndexOf ('(') + 1);
+			for (var i = 0; signature [i] != ')'; i++) {
+				var value = parameters [args.Count].Value;
+				var type = signature [i];
+				while (signature [i] == '[')
+					i++;
+				if (signature [i] == 'L')
+					i = signature.IndexOf (';', i);
+				args.Add (type switch {
+					'Z' => value != 0,
+					'I' => (int) value,
+					'J' => value,
+					'F' => BitConverter.Int32BitsToSingle ((int) value),
+					_ => Peer (new IntPtr (value)),
+				});
+			}
+			return args.ToArray ();
 		}
 
 		internal static JniObjectReference ToReference (object value)

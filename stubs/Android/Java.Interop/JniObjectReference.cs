@@ -23,6 +23,8 @@ namespace Java.Interop
 		public JniArgumentValue (long value) { this.value = value; }
 		public JniArgumentValue (float value) { this.value = BitConverter.SingleToInt32Bits (value); }
 		public JniArgumentValue (IntPtr value) { this.value = value.ToInt64 (); }
+
+		internal long Value => value;
 	}
 
 	public interface IJavaPeerable : IDisposable
