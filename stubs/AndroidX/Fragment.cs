@@ -41,7 +41,17 @@ namespace AndroidX.Fragment.App
 		public int Id { get; internal set; }
 		public View View { get; private set; }
 		public FragmentManager FragmentManager { get; internal set; }
-		public FragmentManager ChildFragmentManager => childFragmentManager ??= new FragmentManager (null, this);
+		// made when first asked for, in the fragment's state (a pager's pages added to it after its view is up get theirs)
+		public FragmentManager ChildFragmentManager
+		{
+			get {
+				if (childFragmentManager == null) {
+					childFragmentManager = new FragmentManager (null, this);
+					childFragmentManager.Dispatch (state);
+				}
+				return childFragmentManager;
+			}
+		}
 		public bool IsAdded => FragmentManager != null && state > LifecycleState.Initializing;
 		public bool IsHidden { get; internal set; }
 		public bool IsVisible => IsAdded && !IsHidden && View != null;

@@ -1,7 +1,7 @@
 // Stand-in for AndroidX RecyclerView (Xamarin.AndroidX.RecyclerView): RecyclerView, its Adapter, ViewHolder,
 // LayoutManager, ItemDecoration and scroll listener, LinearLayoutManager, GridLayoutManager.
 // No screen here, so nothing is recycled: the view holds one item view per adapter position, made through the
-// adapter (OnCreateViewHolder, OnBindViewHolder) when the adapter is set and again on each change it notifies.
+// adapter (OnCreateViewHolder, OnBindViewHolder) at the layout pass after the adapter is set and after each change it notifies.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -32,7 +32,7 @@ namespace AndroidX.RecyclerView.Widget
 			adapter?.Detach (this);
 			adapter = value;
 			adapter?.Attach (this);
-			Populate ();
+			RequestPopulate ();
 		}
 
 		public virtual void SetLayoutManager (LayoutManager layout)
@@ -44,8 +44,23 @@ namespace AndroidX.RecyclerView.Widget
 
 		readonly List<ItemDecoration> decorations = new List<ItemDecoration> ();
 
+		bool populatePending;
+
+		// as Android's layout pass: the item views are made on the main loop's next turn, not while the adapter is set or
+		// notifies (a view binding the list's item click after its items gives its rows the click)
+		internal void RequestPopulate ()
+		{
+			if (populatePending)
+				return;
+			populatePending = true;
+			new Android.OS.Handler (Android.OS.Looper.MainLooper).Post (() => {
+				populatePending = false;
+				Populate ();
+			});
+		}
+
 		// one item view per position, in order
-		internal void Populate ()
+		void Populate ()
 		{
 			foreach (var holder in holders)
 				RemoveView (holder.ItemView);
@@ -81,7 +96,7 @@ namespace AndroidX.RecyclerView.Widget
 			void Changed ()
 			{
 				foreach (var view in views.ToArray ())
-					view.Populate ();
+					view.RequestPopulate ();
 			}
 
 			public void NotifyDataSetChanged () => Changed ();

@@ -1019,7 +1019,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             if (MvvmCross.Platform.Mvx.TryResolve<IDialogPresenter>(out var dialogPresenter))
             {
-                dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>();
+                dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>(arbitraryData: new Music.MusicControlsInitializationData());
             }
         }
 

@@ -264,6 +264,12 @@ namespace Wolf.Core.ViewModels.InWorkout
                 }
 
                 await FetchRecommendedMix();
+                // the workout's Feed.fm stations (none but for a premium user with Feed.fm's flags on) and the player set up on them
+                if (workout != null && Mvx.TryResolve(out Wolf.Core.Music.IMusicService music))
+                {
+                    await music.SetFeedFmStationsForWorkoutIfAvailable(workout);
+                    music.SetUpFeedFmAudioServiceIfAvailable(true);
+                }
 
                 // A video workout shows the legal text first, and AcceptLegal continues to the
                 // start prompt. Without a console, even a video workout goes straight to the start
