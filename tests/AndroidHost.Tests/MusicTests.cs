@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Threading;
+using ConsoleSimulator;
+using fenreVio.Api.Tests;
+using Xunit;
+
+namespace AndroidHost.Tests
+{
+    /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
+    /// the Feed.fm player; the pause screen's audio settings list the account's stations, a station picked is asked of the
+    /// player, and the volume mixer's music slider sets the player's volume. (The free account's gate: Wolf.Core's MusicTests.)</summary>
+    public class MusicTests : IClassFixture<ApiServerFixture>
+    {
+        readonly ApiServerFixture api;
+
+        public MusicTests(ApiServerFixture api)
+        {
+            this.api = api;
+        }
+
+        [Fact]
+        public void TheAudioSettingsPickAStationAndSetTheMusicVolumeOfTheFeedFmPlayer()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            var stations = Path.Combine(Path.GetTempPath(), "stations-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"WolfFeedFMFeature\": true, \"WolfFeedFMFeatureTablet\": true, " +
+                "\"WolfFeedFmBleDefaultStateEnabled\": true, \"WolfFeedFMManualWorkouts\": true, \"WolfFeedFMStationChanger\": true}");
+            File.WriteAllText(stations, "[{\"id\": \"cardio-v1\", \"internalName\": \"cardio-v1\", \"displayName\": \"Cardio\", \"sortOrder\": \"1\", \"isSelectableStation\": \"true\"}," +
+                "{\"id\": \"rock-v1\", \"internalName\": \"rock-v1\", \"displayName\": \"Rock\", \"sortOrder\": \"2\", \"isSelectableStation\": \"true\"}]");
+            Environment.SetEnvironmentVariable("FEEDFM_STATIONS", stations);
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "wait 2", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-2\",\"tileIndex\":\"1\"}",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView"));
+                host.WaitFor("Waiting for user to press treadmill start button");
+                Thread.Sleep(2000);
+                board.Input("start");
+                host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5",
+                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Rock",
+                         "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
+                var output = host.End();
+
+                Assert.Contains("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", output);
+                Assert.Contains("Found station with name rock-v1, calling SetActiveStation...", output);
+                Assert.Contains("feedfm: station rock-v1 active", output);
+                Assert.Contains("feedfm: volume 0.3", output);
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FEEDFM_STATIONS", null);
+                File.Delete(flags);
+                File.Delete(stations);
+            }
+        }
+    }
+}
