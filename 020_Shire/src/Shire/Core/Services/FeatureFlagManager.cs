@@ -391,12 +391,17 @@ namespace Shire.Core.Services
                 // Flags without a key return null and are skipped by GetAllUsedFlags; the other versions' url
                 // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch, the languages' two
                 // (localized strings on, the supported languages' codes), the console types of SmartAdjust and ActivePulse
-                // (the heart-rate zone settings) and the switches of screens reached from the toolbar, the drawer and deep
-                // links (connected apps and each Android app's, trophy case, live, shop) are kept under their names.
+                // (the heart-rate zone settings), Feed.fm's (music, on a tablet, on by default there, on other than video
+                // workouts, its station changer, the built-in's headphone picker) and the switches of screens reached from the
+                // toolbar, the drawer and deep links (connected apps and each Android app's, trophy case, live, shop) are kept
+                // under their names.
                 default:
                     return flag.IsOtherVersionUrl() || flag is FeatureFlags.WolfColorSchemeFeature or FeatureFlags.LockPinEnabled
                         or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages
-                        or FeatureFlags.SmartAdjustDevices or FeatureFlags.ActivePulseDevices
+                        or FeatureFlags.SmartAdjustDevices or FeatureFlags.ActivePulseDevices or FeatureFlags.WolfFeedFMFeature
+                        or FeatureFlags.WolfFeedFMFeatureTablet or FeatureFlags.WolfFeedFmBleDefaultStateEnabled
+                        or FeatureFlags.WolfFeedFMManualWorkouts or FeatureFlags.WolfFeedFMStationChanger
+                        or FeatureFlags.EmbeddedBluetoothHeadphoneFeature
                         or FeatureFlags.ConnectedAppsFeature or FeatureFlags.ConnectedAppsStrava or FeatureFlags.ConnectedAppsGarminConnect
                         or FeatureFlags.ConnectedAppsGoogleFit or FeatureFlags.TrophyCaseEnabled or FeatureFlags.ChallengesButtonEnabled
                         or FeatureFlags.LiveWorkoutTablet or FeatureFlags.LiveWorkoutPhone or FeatureFlags.ShowShopSectionInNavigationDrawer ? flag.ToString() : null;
