@@ -2,11 +2,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using fenreVio.Video;
+using MvvmCross.Platform;
 using PCLStorage;
 using Shire.Core.Util;
+using Wolf.Core.Analytics;
 using Wolf.Core.Hollywood;
+using Wolf.Core.Hollywood.Analytics;
+using Wolf.Core.Services;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
@@ -50,6 +56,36 @@ namespace Wolf.Core.Tests
             // No video for this workout: no path, so the workout screen streams instead.
             Assert.Null(await cache.DownloadOrRetrieveCachedVodVideoPath("w-hill-1"));
             Assert.Single(media.Asked);
+        }
+
+        /// <summary>The analytics service: the properties of the last event posted.</summary>
+        internal class Posted : App.NullProxy
+        {
+            public IDictionary<string, object> Properties;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == "PostEvent")
+                    Properties = (IDictionary<string, object>)args[1];
+                return base.Invoke(method, args);
+            }
+        }
+
+        /// <summary>The quality the in-workout settings save (Low) is the one the player takes, and the one a video
+        /// workout's buffering summary reports.</summary>
+        [Fact]
+        public async Task TheQualityPickedInTheSettingsIsTheOneTheBufferingSummaryReports()
+        {
+            var app = await App.Start(server.Url);
+            // as the app's setup registers them: the local settings are the player's quality settings
+            Mvx.RegisterSingleton<IVideoQualitySettings>(app.Settings);
+#pragma warning disable CS0618
+            app.Settings.VideoQuality = VideoQuality.Low;
+#pragma warning restore CS0618
+            var analytics = DispatchProxy.Create<IWolfAnalytics, Posted>();
+
+            await analytics.PostWorkoutBufferingSummary(Mvx.Resolve<IVideoQualitySettings>(), null, new MediaAnalyticsSyncDataObject(), Mvx.Resolve<IWorkoutSettings>());
+            Assert.Equal("Low", ((Posted)(object)analytics).Properties["videoQuality"]);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Wolf.Core.Hollywood
             try
             {
                 selectedPlaybackType = GetSelectedPlaybackType();
-                Log.Trace(nameof(Video), $"Determined video settings: PlaybackType: {selectedPlaybackType} | VideoQuality: {workoutSettings.VideoQuality}");
+                Log.Trace(nameof(Video), $"Determined video settings: PlaybackType: {selectedPlaybackType} | VideoQuality: {Mvx.Resolve<IVideoQualitySettings>().VideoQuality}");
                 return Mvx.Resolve<ICombinedAudioVideoPlayer>();
             }
             catch (Exception e)

@@ -246,7 +246,7 @@ namespace Wolf.Core.Hollywood.Analytics
                 { CaptionsAreMalformedCount, analyticsDataObject.CaptionsAreMalformedCount },
                 { ScheduleInfoId, workoutSettings?.WorkoutContainer?.WorkoutRunner?.RunContext?.ScheduleInfo?.Id },
                 { ScheduleInfoContext, workoutSettings?.WorkoutContainer?.WorkoutRunner?.RunContext?.ScheduleInfo?.Context },
-                { VideoQuality, workoutSettings?.VideoQuality.ToString() },
+                { VideoQuality, videoSettings?.VideoQuality.ToString() },
                 { VideoOptimizedQuality, workoutSettings?.OptimizedVideoQuality.ToString() },
                 { MinBufferMsLive, videoSettings?.LiveSettings?.MinBufferMs },
                 { MinBufferMsVod, videoSettings?.VodSettings.MinBufferMs },
