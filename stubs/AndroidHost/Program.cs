@@ -16,6 +16,7 @@
 // Custom, CustomApiUrl), --flags FILE (the feature-flag stand-in's flag file), --data DIR (the app's data folder),
 // --built-in TYPE (the device is a console's own tablet of that BuiltInType: its device_information preferences),
 // --usb-console HOST:PORT (with --built-in: the console's board on the USB bus, its transfers going to that address).
+// --wifi FILE (the Wi-Fi networks in reach, a line each: SSID|capabilities|level|key).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -71,8 +72,9 @@ namespace AndroidHost
                     case "--data": data = Path.GetFullPath(Next()); break;
                     case "--built-in": builtIn = Next(); break;
                     case "--usb-console": usbConsole = Next(); break;
+                    case "--wifi": HostEnvironment.WifiNetworksFile = Path.GetFullPath(Next()); break;
                     default:
-                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE [--usb-console HOST:PORT]]");
+                        Console.Error.WriteLine("usage: AndroidHost [--api URL] [--flags FILE] [--data DIR] [--built-in TYPE [--usb-console HOST:PORT]] [--wifi FILE]");
                         return 2;
                 }
             }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends; the time zone chosen on the first run's time-zone screen is the device's, shown in
+    /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends, a scanned network joined (settings -> Wi-Fi shows it); the time zone chosen on the first run's time-zone screen is the device's, shown in
     /// equipment settings after the app is started again (its row's check icon moves to it at once); the Wi-Fi the first
     /// run's Wi-Fi screen turned on stays on; a software number spoofed in the secret settings is still the device's.</summary>
     public class DeviceTests : IClassFixture<ApiServerFixture>
@@ -21,22 +21,34 @@ namespace AndroidHost.Tests
         public void ABuiltInsTimeZoneAndWiFiAreKeptAfterARestart()
         {
             var data = HostRun.NewDataFolder();
-            var builtIn = new[] { "--built-in", "MTKArgon" };
+            var builtIn = new[] { "--built-in", "MTKArgon", "--wifi", Path.Combine(data, "wifi.txt") };
             try
             {
-                var firstRun = HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "waitfor: [Trace:Wifi] Scanning for networks...", "wait 1", "screen", "click skip_wifi_button", "wait 2",
+                Directory.CreateDirectory(data);
+                File.WriteAllText(Path.Combine(data, "wifi.txt"), "Home Net|[WPA2-PSK-CCMP][ESS]|-52|stride-4-miles\nCafe|[ESS]|-75|\n");
+                var firstRun = HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "waitfor: [Trace:Wifi] Scanning for networks...", "wait 1", "screen",
+                    // a scanned WPA2 network: a wrong password is refused, its own joins it and the setup goes on to the units
+                    "click found_network_text=Home Net", "waitfor: SettingsOtherWifiDialogView is being resumed", "text wifiPassword wrong-pass-1", "click wifi_join_button", "wait 3",
+                    "click found_network_text=Home Net", "waitfor: SettingsOtherWifiDialogView is being resumed", "text wifiPassword stride-4-miles", "click wifi_join_button", "wait 3",
                     "click measurementSelection_nextButton", "wait 2", "click timezone_title=Central European Time", "wait 1", "screen",
                     "click skip_wifi_button", "wait 3", "text input_email owner@example.com", "click register_button", "wait 3",
                     "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                     "text loginEditText stride-4-miles", "click nextButton", "wait 5",
                     // the secret settings (ten taps on Equipment Info): a spoofed software number
-                    "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Equipment Info 10", "wait 3",
+                    "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Wi-Fi", "wait 3", "screen", "back", "wait 1",
+                    "click cell_text=Equipment Info 10", "wait 3",
                     "text spoofedSoftwareNumberText 401123", "wait 1", "quit");
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
                     "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "quit");
 
-                // the Wi-Fi screen's scan ended: its list (no network here) in place of the loading indicator
+                // the Wi-Fi screen's scan ended: its list (the --wifi file's networks) in place of the loading indicator
                 Assert.Contains("wifiSelection_loadingIndicator  BlockedLoadingView  hidden", firstRun);
+                Assert.Contains("found_network_text  FenrevioTextView  shown  \"Cafe\"", firstRun);
+                var refused = firstRun.IndexOf("When Connecting Network Authentication Error", StringComparison.Ordinal);
+                Assert.True(refused > 0 && firstRun.IndexOf("Wifi connected with internet", refused, StringComparison.Ordinal) > 0, "the wrong password was not refused, or the right one joined nothing");
+                // settings -> Wi-Fi: the network joined, and the others found
+                Assert.Matches("wifi_selected  SettingsItem  shown\\s+si_content[^\\n]*\\s+si_icon[^\\n]*\\s+si_title  FenrevioTextView  shown  \"Home Net\"", firstRun);
+                Assert.Contains("si_title  FenrevioTextView  shown  \"Cafe\"", firstRun);
                 // the picked row's check icon is redrawn (the zone's Selected change reaches its row), the old one cleared
                 var picked = firstRun.Substring(firstRun.IndexOf("setting Europe/Paris to True", StringComparison.Ordinal));
                 Assert.Matches("settings_active\\s+timezone_title  TextView  shown  \"Central European Time\"", picked);

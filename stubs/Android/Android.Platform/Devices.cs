@@ -211,16 +211,18 @@ namespace Android.Net
 	}
 
 	[Register ("android/net/NetworkInfo", DoNotGenerateAcw = true)]
-	public partial class NetworkInfo : Java.Lang.Object
+	public partial class NetworkInfo : Java.Lang.Object, Android.OS.IParcelable
 	{
-		internal NetworkInfo () { }
+		readonly DetailedState state;
+		/// <summary>The host's network (connected), or a Wi-Fi network's in that state (Wi-Fi's state-change broadcast).</summary>
+		internal NetworkInfo (DetailedState state = null) { this.state = state ?? DetailedState.Connected; }
 
 		public bool IsConnected => true;
 		public bool IsAvailable => true;
 		public ConnectivityType Type => ConnectivityType.Ethernet;
 		public string TypeName => "ETHERNET";
 		public NetworkInfo.State GetState () => NetworkInfo.State.Connected;
-		public DetailedState GetDetailedState () => DetailedState.Connected;
+		public DetailedState GetDetailedState () => state;
 
 		[Register ("android/net/NetworkInfo$DetailedState", DoNotGenerateAcw = true)]
 		public sealed partial class DetailedState : Java.Lang.Enum
@@ -348,8 +350,9 @@ namespace Android.Net.Wifi
 		FullHighPerf = 3,
 	}
 
-	/// <summary>Wi-Fi: a radio that finds no network; off until the app turns it on, its state kept in the device's data
-	/// folder (as Android keeps it across restarts) and told to the app's receivers as Android's state-changed broadcast.</summary>
+	/// <summary>Wi-Fi: off until the app turns it on, its state kept in the device's data folder (as Android keeps it across
+	/// restarts) and told to the app's receivers as Android's state-changed broadcast. A scan finds the networks of the host's
+	/// --wifi file (none without it); a network the app adds and enables is joined when the key it was given is the network's own.</summary>
 	[Register ("android/net/wifi/WifiManager", DoNotGenerateAcw = true)]
 	public partial class WifiManager : Java.Lang.Object
 	{
@@ -373,23 +376,71 @@ namespace Android.Net.Wifi
 			return true;
 		}
 
-		/// <summary>A scan (radio on) finds nothing: its results, none, are told as Android's scan-results broadcast.</summary>
+		/// <summary>A scan (radio on): its results are told as Android's scan-results broadcast.</summary>
 		public virtual bool StartScan ()
 		{
 			if (IsWifiEnabled)
 				Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.SCAN_RESULTS"));
 			return IsWifiEnabled;
 		}
-		public virtual IList<ScanResult> ScanResults => new List<ScanResult> ();
-		public virtual IList<WifiConfiguration> ConfiguredNetworks => new List<WifiConfiguration> ();
-		public virtual int AddNetwork (WifiConfiguration config) => -1;
-		public virtual bool EnableNetwork (int netId, bool attemptConnect) => false;
-		public virtual bool RemoveNetwork (int netId) => false;
-		public virtual bool DisableNetwork (int netId) => false;
 
-		/// <summary>No Wi-Fi connection: an empty connection info (network id -1).</summary>
-		public virtual WifiInfo ConnectionInfo => new WifiInfo ();
-		public virtual bool Disconnect () => false;
+		/// <summary>The networks in reach: the --wifi file's lines, "SSID|capabilities|level in dBm|key" (e.g.
+		/// "Home|[WPA2-PSK-CCMP][ESS]|-50|secret-pass"; an open network's key is empty).</summary>
+		List<(ScanResult Result, string Key)> InReach => !IsWifiEnabled || HostEnvironment.WifiNetworksFile == null ? new List<(ScanResult, string)> ()
+			: System.IO.File.ReadAllLines (HostEnvironment.WifiNetworksFile).Select (l => l.Split ('|')).Where (f => f.Length == 4)
+				.Select (f => (new ScanResult { Ssid = f [0], Capabilities = f [1], Level = int.Parse (f [2]) }, f [3])).ToList ();
+
+		readonly List<WifiConfiguration> configured = new List<WifiConfiguration> ();
+		WifiConfiguration joined;
+
+		public virtual IList<ScanResult> ScanResults => InReach.Select (n => n.Result).ToList ();
+		public virtual IList<WifiConfiguration> ConfiguredNetworks { get { lock (configured) return configured.ToList (); } }
+
+		/// <summary>Android refuses a WPA passphrase outside 8 to 63 characters (-1).</summary>
+		public virtual int AddNetwork (WifiConfiguration config)
+		{
+			if (config.PreSharedKey != null && (config.PreSharedKey.Trim ('"').Length < 8 || config.PreSharedKey.Trim ('"').Length > 63))
+				return -1;
+			lock (configured) {
+				config.NetworkId = configured.Select (c => c.NetworkId + 1).DefaultIfEmpty (0).Max ();
+				configured.Add (config);
+			}
+			return config.NetworkId;
+		}
+
+		/// <summary>Enabled to connect: the network is joined (connecting, then connected) when it is in reach and the config's
+		/// key (passphrase, WEP key or enterprise password) is its own; a wrong key is the supplicant's authentication error.</summary>
+		public virtual bool EnableNetwork (int netId, bool attemptConnect)
+		{
+			var config = ConfiguredNetworks.FirstOrDefault (c => c.NetworkId == netId);
+			var network = InReach.FirstOrDefault (n => "\"" + n.Result.Ssid + "\"" == config?.Ssid);
+			if (!attemptConnect || config == null || network.Result == null)
+				return config != null;
+			TellState (NetworkInfo.DetailedState.Connecting);
+			if ((config.PreSharedKey ?? config.WepKeys [0] ?? config.EnterpriseConfig?.Password ?? "").Trim ('"') != network.Key) {
+				Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.supplicant.STATE_CHANGE").PutExtra ("supplicantError", 1));
+				return true;
+			}
+			joined = config;
+			TellState (NetworkInfo.DetailedState.Connected);
+			return true;
+		}
+		public virtual bool RemoveNetwork (int netId) { lock (configured) return configured.RemoveAll (c => c.NetworkId == netId) > 0; }
+		public virtual bool DisableNetwork (int netId) => ConfiguredNetworks.Any (c => c.NetworkId == netId);
+
+		static void TellState (NetworkInfo.DetailedState state)
+			=> Android.App.Application.Context?.SendBroadcast (new Intent ("android.net.wifi.STATE_CHANGE").PutExtra ("networkInfo", new NetworkInfo (state)));
+
+		/// <summary>The network joined (its SSID quoted, as Android gives it), or none: an empty connection info (network id -1).</summary>
+		public virtual WifiInfo ConnectionInfo => joined == null ? new WifiInfo () : new WifiInfo (joined.Ssid, InReach.FirstOrDefault (n => "\"" + n.Result.Ssid + "\"" == joined.Ssid).Result?.Level ?? -127, joined.NetworkId);
+		public virtual bool Disconnect ()
+		{
+			if (joined == null)
+				return false;
+			joined = null;
+			TellState (NetworkInfo.DetailedState.Disconnected);
+			return true;
+		}
 		public virtual bool Reconnect () => false;
 		public virtual bool SaveConfiguration () => false;
 		public static int CalculateSignalLevel (int rssi, int numLevels) => rssi <= -100 ? 0 : rssi >= -55 ? numLevels - 1 : (int) ((rssi + 100) * (numLevels - 1) / 45f);
@@ -409,12 +460,14 @@ namespace Android.Net.Wifi
 	[Register ("android/net/wifi/WifiInfo", DoNotGenerateAcw = true)]
 	public partial class WifiInfo : Java.Lang.Object
 	{
-		internal WifiInfo () { }
-		public virtual string SSID => "<unknown ssid>";
+		readonly string ssid;
+		readonly int rssi, networkId;
+		internal WifiInfo (string ssid = "<unknown ssid>", int rssi = -127, int networkId = -1) { this.ssid = ssid; this.rssi = rssi; this.networkId = networkId; }
+		public virtual string SSID => ssid;
 		public virtual string BSSID => null;
-		public virtual int Rssi => -127;
+		public virtual int Rssi => rssi;
 		public virtual int IpAddress => 0;
-		public virtual int NetworkId => -1;
+		public virtual int NetworkId => networkId;
 		public virtual int Frequency => -1;
 		public virtual string MacAddress => "02:00:00:00:00:00";
 		public virtual SupplicantState SupplicantState => SupplicantState.Disconnected;
@@ -772,6 +825,9 @@ namespace Android.Runtime
 {
 	public static partial class HostEnvironment
 	{
+		/// <summary>The Wi-Fi networks in the device's reach (the host's --wifi file), or null: none.</summary>
+		public static string WifiNetworksFile { get; set; }
+
 		/// <summary>Asked when the app requests access to a USB device (the system's dialog): true grants it; none, refused.</summary>
 		public static Func<Android.Hardware.Usb.UsbDevice, bool> UsbPermissionHandler { get; set; }
 

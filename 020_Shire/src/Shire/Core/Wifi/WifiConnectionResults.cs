@@ -12,7 +12,6 @@ namespace Shire.Core.Wifi
         UnknownError,
         InvalidSelection,
         Timeout,
-        Authenticated,
         Failure
     }
 }

@@ -27,10 +27,7 @@ namespace Shire.Core.Wifi
             Pass,
             IdentityPass,
             None,
-            Unsupported,
-            Rsna,
-            WpaPsk,
-            WpaEap
+            Unsupported
         }
         
         /// <summary>

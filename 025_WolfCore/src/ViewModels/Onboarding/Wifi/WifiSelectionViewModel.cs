@@ -176,13 +176,13 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
 
             switch (wifi.Auth)
             {
-                case WifiNetworkInfo.AuthType.Rsna:
+                case WifiNetworkInfo.AuthType.None:
                     IsConnecting.Value = true;
                     var connected = await wifiService.ConnectToNetwork(wifi);
                     IsConnecting.Value = false;
 
                     // brutal hack to fix the case where wifi authenticates with WPA/WPA2 but security is WEP 
-                    if (connected != WifiConnectionResults.Authenticated && wifi.Security == WifiNetworkInfo.SecurityType.None)
+                    if (connected != WifiConnectionResults.Success && wifi.Security == WifiNetworkInfo.SecurityType.None)
                     {
                         Log.Trace("Wifi", "Connection failed over WPA/WPA2, attempting to connect over WEP");
                         wifi.Security = WifiNetworkInfo.SecurityType.Wep;
@@ -194,10 +194,10 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
                     if (connected == WifiConnectionResults.AuthenticationError)
                     {
                         // An authentication error gets its own message. Any other result that is
-                        // not Authenticated gets the generic connect error.
+                        // not Success gets the generic connect error.
                         WifiConnectError.Value = AppStrings.authentication_invalid_user_pass;
                     }
-                    else if (connected == WifiConnectionResults.Authenticated)
+                    else if (connected == WifiConnectionResults.Success)
                     {
                         ShowNextOnboardingViewModel();
                         DoClose();
@@ -207,8 +207,8 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
                         WifiConnectError.Value = AppStrings.wifi_connect_error;
                     }
                     break;
-                case WifiNetworkInfo.AuthType.WpaPsk:
-                case WifiNetworkInfo.AuthType.WpaEap:
+                case WifiNetworkInfo.AuthType.Pass:
+                case WifiNetworkInfo.AuthType.IdentityPass:
                     // These types need credentials, so the dialog is opened with the chosen
                     // network and does the connecting.
                     ShowViewModel<SettingsOtherWifiDialogViewModel>(wifi);
