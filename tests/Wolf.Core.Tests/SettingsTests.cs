@@ -104,6 +104,11 @@ namespace Wolf.Core.Tests
             dialog.Init(new WifiNetworkInfo(false, "Office", WifiNetworkInfo.SecurityType.WpaEnt, -60));
             Assert.Equal("WPAENT", dialog.Security.Value);
             Assert.True(dialog.IsWpaEnt);
+
+            // settings -> Wi-Fi: an open network the radio refuses (the null service's connect answers AuthenticationError) gets the invalid credentials message
+            var wifi = new SettingsWifiViewModel(app.Settings, App.Null<IWifiService>(), App.Null<Plugin.Connectivity.Abstractions.IConnectivity>());
+            await ((IMvxAsyncCommand<WifiNetworkInfo>)wifi.SelectWifiNetwork).ExecuteAsync(new WifiNetworkInfo(false, "Cafe", WifiNetworkInfo.SecurityType.None, -75));
+            Assert.Equal(Resources.AppStrings.authentication_invalid_user_pass, wifi.ErrorMsg.Value);
         }
     }
 }

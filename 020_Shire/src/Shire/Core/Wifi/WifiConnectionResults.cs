@@ -11,7 +11,6 @@ namespace Shire.Core.Wifi
         TimeoutError,
         UnknownError,
         InvalidSelection,
-        Timeout,
-        Failure
+        Timeout
     }
 }

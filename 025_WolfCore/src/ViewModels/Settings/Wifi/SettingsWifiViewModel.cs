@@ -200,7 +200,7 @@ namespace Wolf.Core.ViewModels.Settings.Wifi
         }
 
         /// <summary>
-        /// Open networks connect directly without the dialog. A Failure result is shown as an
+        /// Open networks connect directly without the dialog. An authentication error is shown as an
         /// invalid credentials message, and any other non-success result as a general connect
         /// error.
         /// </summary>
@@ -209,7 +209,7 @@ namespace Wolf.Core.ViewModels.Settings.Wifi
             if (network.Security == WifiNetworkInfo.SecurityType.None)
             {
                 var result = await wifiService.ConnectToNetwork(network);
-                if (result == WifiConnectionResults.Failure)
+                if (result == WifiConnectionResults.AuthenticationError)
                 {
                     ErrorMsg.Value = AppStrings.authentication_invalid_user_pass;
                 }
