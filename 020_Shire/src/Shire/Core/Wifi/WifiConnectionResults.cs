@@ -11,8 +11,6 @@ namespace Shire.Core.Wifi
         TimeoutError,
         UnknownError,
         InvalidSelection,
-        Timeout,
-        Authenticated,
-        Failure
+        Timeout
     }
 }
