@@ -8,8 +8,9 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
-    /// the Feed.fm player; the pause screen's audio settings list the account's stations, a station picked is asked of the
-    /// player, and the volume mixer's music slider sets the player's volume. (The free account's gate: Wolf.Core's MusicTests.)</summary>
+    /// the Feed.fm player, which, once available, plays by itself; the pause screen's audio settings list the account's
+    /// stations, another station picked is asked of the player and goes on playing, and the volume mixer's music slider sets
+    /// the player's volume. (The free account's gate: Wolf.Core's MusicTests.)</summary>
     public class MusicTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -40,13 +41,14 @@ namespace AndroidHost.Tests
                 Thread.Sleep(2000);
                 board.Input("start");
                 host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5",
-                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Rock",
+                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Cardio",
                          "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
                 var output = host.End();
 
-                Assert.Contains("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", output);
-                Assert.Contains("Found station with name rock-v1, calling SetActiveStation...", output);
-                Assert.Contains("feedfm: station rock-v1 active", output);
+                var dialog = output.IndexOf("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", StringComparison.Ordinal);
+                Assert.InRange(output.IndexOf("feedfm: playing station rock-v1", StringComparison.Ordinal), 0, dialog);
+                Assert.Contains("Found station with name cardio-v1, calling SetActiveStation...", output);
+                Assert.Contains("feedfm: station cardio-v1 active, playing", output);
                 Assert.Contains("feedfm: volume 0.3", output);
                 Assert.DoesNotContain("the app crashed", output);
             }

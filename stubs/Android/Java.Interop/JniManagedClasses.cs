@@ -27,12 +27,36 @@ namespace Java.Interop
 		static readonly object sync = new object ();
 		static readonly Dictionary<string, JniManagedClass> classes = new Dictionary<string, JniManagedClass> ();
 		static readonly Dictionary<IntPtr, WeakReference> peers = new Dictionary<IntPtr, WeakReference> ();
+		static readonly HashSet<Type> callbacks = new HashSet<Type> ();
+		static readonly Dictionary<Type, bool> callbackTypes = new Dictionary<Type, bool> ();
 		static long lastHandle;
 
 		public static void Register (string jniTypeName, JniManagedClass implementation)
 		{
 			lock (sync)
 				classes [jniTypeName] = implementation;
+		}
+
+		/// <summary>A Java interface whose implementations a library stand-in calls back (a listener): an object made on the
+		/// managed side that implements it gets a handle when it is made, as its Java callable wrapper would, so the stand-in
+		/// it is handed to finds it.</summary>
+		public static void RegisterCallback (Type javaInterface)
+		{
+			lock (sync) {
+				callbacks.Add (javaInterface);
+				callbackTypes.Clear ();
+			}
+		}
+
+		internal static bool IsCallback (Type type)
+		{
+			lock (sync) {
+				if (callbacks.Count == 0)
+					return false;
+				if (!callbackTypes.TryGetValue (type, out var isCallback))
+					callbackTypes [type] = isCallback = Array.Exists (type.GetInterfaces (), callbacks.Contains);
+				return isCallback;
+			}
 		}
 
 		/// <summary>A fresh handle for a peer made on the managed side (it is bound once it crosses).</summary>

@@ -1,6 +1,7 @@
 // Stand-in for Java.Lang.Object (Mono.Android): the base of every Java peer. No JVM here: a peer's
 // handle stays zero, so constructing and disposing one does nothing, and GetObject of handle zero is null
-// (only peers of the classes a library stand-in implements get handles: Java.Interop.JniManagedClasses).
+// (only peers of the classes a library stand-in implements, and the listeners it calls back, get handles:
+// Java.Interop.JniManagedClasses).
 using System;
 using Android.Runtime;
 using Java.Interop;
@@ -16,6 +17,10 @@ namespace Java.Lang
 
 		public Object ()
 		{
+			if (JniManagedClasses.IsCallback (GetType ())) {
+				handle = JniManagedClasses.NewHandle ();
+				JniManagedClasses.Bind (this);
+			}
 		}
 
 		public Object (IntPtr handle, JniHandleOwnership transfer)
