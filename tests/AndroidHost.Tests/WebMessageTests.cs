@@ -28,7 +28,7 @@ namespace AndroidHost.Tests
             var data = HostRun.NewDataFolder();
             Directory.CreateDirectory(data);
             var flags = Path.Combine(data, "flags.json");
-            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"LogScreenWebviewV2Url\": \"{api.Url}web/log\", \"SSOFeed\": \"{api.Url}web/feed\", \"WolfAthenaeumWebViewUrl\": \"{api.Url}library\"}}");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"LogScreenWebviewV2Url\": \"{api.Url}web/log\", \"SSOFeed\": \"{api.Url}web/feed\", \"WolfAthenaeumWebViewUrl\": \"{api.Url}library\", \"UseAthenaeumWebViewFilter\": true}}");
 
             // Once the console polls, each command runs the main loop its full 10 s: few commands after the pairing.
             var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port, "click cancel_btn",
@@ -41,7 +41,7 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"Library\"}", "screen", "back",
                 // a search path: the library page at its search, the title the page sets shown in its toolbar
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/library?duration=10-20\"}", "waitfor: LibraryAthenaeumView is being resumed",
-                "js {\"methodName\":\"SetToolbarTitle\",\"title\":\"Results\",\"buttonStyle\":\"back\"}", "screen", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
+                "js {\"methodName\":\"SetToolbarTitle\",\"title\":\"Results\",\"buttonStyle\":\"back\",\"searchIsVisible\":\"true\"}", "screen", "click toolbarRightImageButton", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
                 "js {\"methodName\":\"ProgramClicked\",\"description\":\"Hill Program\",\"isAvailable\":\"true\"}", "screen", "back",
                 "js {\"methodName\":\"DrawMap\"}", "click cancel_btn", "text inputEditText logan", "wait 2", "screen",
                 "click drawmapsearchbar_item_resulttext=River Trail, Logan, UT, USA", "wait 2", "touch mapview 960 540", "wait 2", "touch mapview 1360 540", "wait 2",
@@ -69,9 +69,11 @@ namespace AndroidHost.Tests
             // The library (the tablet's): its categories, the console's groups, with their workouts' cards.
             Assert.Contains("host: start Wolf.Android.Views.Library.Tablet.LibraryView", output);
             Assert.Contains("categoryNameLabel  FenrevioTextView  shown  \"Hill Program\"", output);
-            // The library page's search: its address, and the title the page sets (Title, the toolbar's Text) shown.
+            // The library page's search: its address, the title the page sets (Title, the toolbar's Text) and, with the filter's
+            // flag, the search button it asks for shown.
             Assert.Contains("use key: " + api.Url + "library#/search", output);
-            Assert.Matches("activity Wolf.Android.Views.Library.LibraryAthenaeumView\n((?!activity ).*\n)*?  toolbar  FenrevioToolbar  shown\n(    .*\n)*?    toolbarTitleText  TextSwitcher  shown", output);
+            Assert.Matches("activity Wolf.Android.Views.Library.LibraryAthenaeumView\n((?!activity ).*\n)*?  toolbar  FenrevioToolbar  shown\n(    .*\n)*?    toolbarRightImageButton  ImageView  shown  image drawable/ic_search_black_18dp\n    toolbarTitleText  TextSwitcher  shown", output);
+            Assert.DoesNotContain("host: click: toolbarRightImageButton", output);
             // A program: its workouts, from the console's "Hill Program" group.
             Assert.Contains("textView4  FenrevioTextView  shown  \"HILL PROGRAM\"", output);
             Assert.Contains("workoutNameLabel  FenrevioTextView  shown  \"Steep Climb\"", output);

@@ -139,7 +139,8 @@ namespace Wolf.Android.Controls
 		};
 		private readonly IReadOnlyDictionary<ToolbarItemType, int> rightButtonDrawables = new Dictionary<ToolbarItemType, int>
 		{
-			{ ToolbarItemType.Info, Resource.Drawable.ic_info_outline_black_18dp }
+			{ ToolbarItemType.Info, Resource.Drawable.ic_info_outline_black_18dp },
+			{ ToolbarItemType.Search, Resource.Drawable.ic_search_black_18dp }
 		};
 
 		#endregion
@@ -293,7 +294,7 @@ namespace Wolf.Android.Controls
 			if(hasRightButton)
 			{
 				RightImageButton.Visibility = ViewStates.Visible;
-				// This uses the first matching entry, which today is only Info.
+				// This uses the first matching entry (Info, then Search).
 				RightImageButton.SetImageResource(rightButtonDrawables.FirstOrDefault(x => newItems.HasFlag(x.Key)).Value);
 				RightImageButton.SetColorFilter(TintColor, PorterDuff.Mode.SrcIn);
 			}
