@@ -58,11 +58,17 @@ namespace AndroidHost.Tests
                         "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
                         "waitfor: Showing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", "quit");
                 var output = HostRun.OutputIn(data, api.Url, "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", "click cancel_btn", "wait 1", "click dashboard_side_menu",
-                                     "wait 2", "screen", "click nav_item_login_logout", "wait 2", "click ok_btn", "waitfor: OnboardingWallView is being resumed", "screen", "quit");
+                                     "wait 2", "screen", "click nav_item_login_logout", "wait 2", "click cancel_btn", "wait 2", "screen", "click dashboard_side_menu", "wait 2",
+                                     "click nav_item_login_logout", "wait 2", "click ok_btn", "waitfor: OnboardingWallView is being resumed", "screen", "quit");
 
                 Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
                 Assert.Contains("fragment Wolf.Android.Views.NavigationDrawer.NavigationDrawerView shown", output);
                 Assert.Contains("nav_content_user_profile_name  FenrevioTextView  shown  \"Rita Runner\"", output);
+                // Log Out closes the drawer before it asks: cancelled, the dashboard shows no drawer
+                var logOut = output.IndexOf("Showed SimpleConfirmationDialog: Log Out", StringComparison.Ordinal);
+                var cancelled = output.Substring(logOut, output.IndexOf("Showed SimpleConfirmationDialog: Log Out", logOut + 1, StringComparison.Ordinal) - logOut);
+                Assert.Contains("activity Wolf.Android.Views.Dashboard.DashboardView", cancelled);
+                Assert.DoesNotContain("NavigationDrawerView shown", cancelled);
                 // signed out: the onboarding's wall, with no user
                 var afterSignOut = output.Substring(output.LastIndexOf("Attempting to remove user from authenticated users list", StringComparison.Ordinal));
                 Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", afterSignOut);

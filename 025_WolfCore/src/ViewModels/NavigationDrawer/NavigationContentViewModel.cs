@@ -326,6 +326,18 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 			continuation.Invoke();
 		}
 
+		/// <summary>
+		/// The menu is shown in the drawer's dialog: its close closes the drawer.
+		/// </summary>
+		protected override void DoClose()
+		{
+			var drawer = dialogPresenter?.CurrentDialogViewModel<NavigationDrawerViewModel>();
+			if (drawer != null)
+				Close(drawer);
+			else
+				base.DoClose();
+		}
+
 		private void OnSettingsButtonClicked()
 		{
 			ShowViewModel<SettingsViewModel>();
