@@ -80,7 +80,8 @@ namespace Wolf.Core.Tests
         [Fact]
         public async Task TheCountryComesFromTheLookupService()
         {
-            var country = new Country(server.Url + "maxmind/geoip/v2.1", "lk-test-key");
+            // the app's own service, as its setup makes it (its account, the placeholders as the app sends them)
+            var country = new GeoLocationService(server.Url + "maxmind/geoip/v2.1");
             await country.PreFetchIsLocatedInUs();
             Assert.True(country.IsLocatedInUs);
 
