@@ -32,6 +32,10 @@ namespace AndroidHost.Tests
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
             // each picker's items come from its own adapter's item template
             Assert.Matches("SetEnvironment  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"Prod\"", output);
+            // the environment the app runs on (Custom, from --api) is listed once, and its address field shows
+            Assert.Contains("selected \"Custom\"", output);
+            Assert.DoesNotContain("spinner_text  FenrevioTextView  shown  \"CUSTOM\"", output);
+            Assert.Contains("  TextView  TextInputLayout  shown", output);
             Assert.Matches("SetSpoofSubscriptionData  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"Premium\"", output);
             Assert.Matches("HermesViewModels  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"None\"", output);
             Assert.DoesNotContain("has no layout file", output);

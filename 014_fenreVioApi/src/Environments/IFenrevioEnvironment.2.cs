@@ -13,10 +13,8 @@ namespace fenreVio.Api.Environments
         Test,
         Dev,
         Custom,
-        Production,
         Alpha,
         Beta,
-        CUSTOM,
         UAT
     }
 

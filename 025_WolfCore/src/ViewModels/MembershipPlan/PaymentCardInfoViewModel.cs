@@ -530,9 +530,9 @@ namespace Wolf.Core.ViewModels.MembershipPlan
             try
             {
                 XDocument request = RequestBuilder.BuildRequest(cardInfo,
-                    localSettings.EnvironmentToUse == Environments.Production);
+                    localSettings.EnvironmentToUse == Environments.Prod);
                 reply = await transactionRunner.RunTransaction(request,
-                    localSettings.EnvironmentToUse == Environments.Production);
+                    localSettings.EnvironmentToUse == Environments.Prod);
             }
             catch (Exception e)
             {

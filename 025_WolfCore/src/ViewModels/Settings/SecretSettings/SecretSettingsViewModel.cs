@@ -146,7 +146,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
             ApiText.Value = localSettings.CustomApiUrl;
             IsWebviewVerboseMode.Value = localSettings.IsWebviewVerboseMode;
             SpoofedSoftwareNumberText.Value = localSettings.SpoofedSoftwareNumber?.ToString() ?? string.Empty;
-            ShowCustomApi.Value = localSettings.EnvironmentToUse == Environments.CUSTOM;
+            ShowCustomApi.Value = localSettings.EnvironmentToUse == Environments.Custom;
             AllowSubmit.Value = false;
             //only set the environment here, letting the notifycheck subscribe to value changes
             //was causing some issue.  It was calling handleapi selection (which calls show hide) which
@@ -302,10 +302,10 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
         }
 
         void HandleApiSelection(object sender, EventArgs e) {
-            // A preset environment can be submitted at once. CUSTOM waits until
+            // A preset environment can be submitted at once. Custom waits until
             // HandleApiTextValueChange accepts the text.
-            AllowSubmit.Value = SelectedEnvironment.Value != Environments.CUSTOM;
-            ShowCustomApi.Value = SelectedEnvironment.Value == Environments.CUSTOM;
+            AllowSubmit.Value = SelectedEnvironment.Value != Environments.Custom;
+            ShowCustomApi.Value = SelectedEnvironment.Value == Environments.Custom;
         }
 
         //called from notify check
@@ -333,7 +333,7 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
         }
 
         async Task EnvironmentUpdate() {
-            if (SelectedEnvironment.Value  == Environments.CUSTOM) {
+            if (SelectedEnvironment.Value  == Environments.Custom) {
                 //stop unauthenticated calls
                 if (localSettings.CustomApiUrl == ApiText.Value) {
                     return;
