@@ -4,7 +4,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 4 on a built-in: the free account's plan screen -> billing address -> card; the card payment
+    /// <summary>Job 4 on a built-in: the pre-login Join refuses a taken e-mail and takes a new one on to the user details;
+    /// then the free account's plan screen -> billing address -> card; the card payment
     /// gateway's stand-in answers unpaid, so the payment error shows and nothing opens behind the wall.</summary>
     public class PayTests : IClassFixture<ApiServerFixture>
     {
@@ -21,6 +22,9 @@ namespace AndroidHost.Tests
             var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button",
                 "wait 2", "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
                 "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
+                "click registration_join_button", "wait 2", "text emailEditText runner@example.com", "click nextButton",
+                "waitfor: host: toast This email is already in use.", "text emailEditText new-runner@example.com", "click nextButton",
+                "waitfor: \"childViewModel\":\"Wolf.Core.ViewModels.Prelogin.Join.JoinUserDetailsViewModel\"", "wait 1",
                 "click registration_login_button", "wait 2", "text usernameEditText cyclist@example.com",
                 "text loginEditText pedal-hard", "click nextButton", "waitfor: MembershipPlanView is being resumed", "click tv_next",
                 "waitfor: PaymentBillingInfoView is being resumed",
@@ -31,6 +35,10 @@ namespace AndroidHost.Tests
                 "text frag_join_payment_card_number 4111111111111111", "click tv_next",
                 "waitfor: host: toast There was a problem with your payment.", "wait 2", "quit");
 
+            var taken = output.IndexOf("host: toast This email is already in use.", StringComparison.Ordinal);
+            Assert.True(taken > 0, "Join did not refuse the taken e-mail");
+            Assert.True(output.IndexOf("\"ParameterValues\":{\"Email\":\"new-runner@example.com\"", taken, StringComparison.Ordinal) > 0,
+                "Join's Continue did not take the new e-mail on to the user details");
             var billing = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentBillingInfoView", StringComparison.Ordinal);
             Assert.True(billing > 0, "the plan's Next did not open the billing screen");
             var card = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentCardInfoView", billing, StringComparison.Ordinal);

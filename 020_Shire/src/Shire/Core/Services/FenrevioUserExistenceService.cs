@@ -98,7 +98,7 @@ namespace Shire.Core.Services
                     if (await EmailInUse(usernameOrEmail))
                         validity = LoginResult.EmailInUse;
                     else
-                        validity = LoginResult.EmailNotRegistered;
+                        validity = LoginResult.EmailAvailable;
                 }
                 else if (usernameOrEmail.IsValidUsername())
                 {
