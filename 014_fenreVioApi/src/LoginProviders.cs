@@ -62,7 +62,6 @@ namespace fenreVio.Api
         Other,
         DeviceTypeNotAuthorized,
         AuthenticationTimedOut,
-        EmailNotRegistered,
         UsernameAlreadyExists,
         UsernameNotFound,
         InvalidUserNameOrPassword,
