@@ -181,6 +181,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<ISecondaryUsersService, SecondaryUsersService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Login.IFenrevioLoginService, Shire.Core.Services.Login.FenrevioLoginService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IFenrevioUserExistenceService, Shire.Core.Services.FenrevioUserExistenceService>();
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IFenrevioJoinService, Shire.Core.Services.FenrevioJoinService>();
             Log.Trace(Tag, "Registering FatalityService");
             Mvx.ConstructAndRegisterSingleton<IFatalityService, FatalityService>();
             Mvx.RegisterSingleton(Mvx.Resolve<IFatalityService>() as Pelrenia.Core.Services.Fatality.IFatalityService);

@@ -362,10 +362,10 @@ namespace AndroidHost
                     var split = rest.Split(new[] { ' ' }, 2);
                     var view = Screen.Find(manager.Top, split[0], out var problem);
                     // A field's layout (e.g. a TextInputLayout) takes the typing into the EditText it holds, as a tap on it does;
-                    // a control that holds a slider (the volume sliders) takes the drag into its slider.
+                    // a control that holds a slider (the volume sliders) takes the drag into its slider, a dialog's custom view into its picker.
                     if (view is Android.Views.ViewGroup group && !(view is EditText))
                         view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? Descendants(group).OfType<SeekBar>().FirstOrDefault()
-                            ?? Descendants(group).OfType<NumberPicker>().FirstOrDefault() ?? view;
+                            ?? Descendants(group).OfType<NumberPicker>().FirstOrDefault() ?? Descendants(group).OfType<DatePicker>().FirstOrDefault() ?? view;
                     if (view == null)
                         Say("text: " + problem);
                     else if (view is SeekBar seekBar && int.TryParse(split.Length > 1 ? split[1] : "", out var progress))

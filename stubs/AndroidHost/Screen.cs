@@ -102,7 +102,7 @@ namespace AndroidHost
                 case CompoundButton button:
                     return (button.Checked ? "checked " : "unchecked ") + Quote(button.Text);
                 case TextView text:
-                    return Quote(text.Text);
+                    return Quote(text.Text) + (text.Error != null ? " error " + Quote(text.Error) : ""); // a field's error shown by it
                 case ImageView image when image.Drawable?.GetType().GetProperty("ResourceId", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(image.Drawable) is int drawable:
                     return "image " + ResourceTable.GetName(drawable); // the drawable resource it shows
                 case TextSwitcher switcher when switcher.CurrentView is TextView shownText:

@@ -252,6 +252,30 @@ namespace ApiServer
                 var user = store.Users.FirstOrDefault(u => (type == "email" || type == "username") && string.Equals((string)u[type], value, StringComparison.OrdinalIgnoreCase));
                 return user == null ? Error(404, "not_found", $"no user with {type} {value}") : Results.Json(new JsonObject { ["id"] = (string)user["id"] });
             });
+            // A new account (the Join, with the client credentials): kept as a free user, signed in with the password given;
+            // an e-mail or username an account has (as the exists check finds it) is refused.
+            app.MapPost("/v1/users", async (HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var user = await Body(req);
+                if (user == null)
+                    return Error(400, "invalid_request", "a JSON body is required");
+                if (new[] { "email", "username", "password" }.FirstOrDefault(k => string.IsNullOrWhiteSpace((string)user[k])) is { } missing)
+                    return Error(422, "invalid_user", $"{missing} is required");
+                lock (store.Gate)
+                {
+                    if (new[] { "email", "username" }.FirstOrDefault(k => store.Users.Any(u => string.Equals((string)u[k], (string)user[k], StringComparison.OrdinalIgnoreCase))) is { } taken)
+                        return Error(422, "invalid_user", $"{taken} {user[taken]} is already in use");
+                    user["id"] = "u" + (store.Users.Count() + 1);
+                    user["subscription_type"] = "free";
+                    user["premium"] = false;
+                    user.Remove("is_secondary");
+                    store.Seed["users"].AsArray().Add(user);
+                    Console.WriteLine($"users: created {(string)user["id"]} ({(string)user["email"]}, {(string)user["username"]})");
+                    return Results.Json(Profile(user, store), statusCode: 201);
+                }
+            });
             app.MapPost("/v1/users/forgot_password", async (HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))

@@ -4,8 +4,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 4 on a built-in: the pre-login Join refuses a taken e-mail and takes a new one on to the user details;
-    /// then the free account's plan screen -> billing address -> card; the card payment
+    /// <summary>Job 4 on a built-in: the pre-login Join refuses a taken e-mail and takes a new one on to the user details, where
+    /// a password too short is refused and good details make the free account; then its plan screen -> billing address -> card; the card payment
     /// gateway's stand-in answers unpaid, so the payment error shows and nothing opens behind the wall.</summary>
     public class PayTests : IClassFixture<ApiServerFixture>
     {
@@ -25,8 +25,10 @@ namespace AndroidHost.Tests
                 "click registration_join_button", "wait 2", "text emailEditText runner@example.com", "click nextButton",
                 "waitfor: host: toast This email is already in use.", "text emailEditText new-runner@example.com", "click nextButton",
                 "waitfor: \"childViewModel\":\"Wolf.Core.ViewModels.Prelogin.Join.JoinUserDetailsViewModel\"", "wait 1",
-                "click registration_login_button", "wait 2", "text usernameEditText cyclist@example.com",
-                "text loginEditText pedal-hard", "click nextButton", "waitfor: MembershipPlanView is being resumed", "click tv_next",
+                // the details with a password too short, then a good one: the new account is made and signed in
+                "text passwordEditText short", "text firstNameEditText Nora", "text lastNameEditText Newrunner", "click birthdayEditText", "wait 1",
+                "text custom 1990-05-01", "click button1", "wait 1", "screen", "click nextButton", "text passwordEditText long-enough-1",
+                "click nextButton", "waitfor: MembershipPlanView is being resumed", "click tv_next",
                 "waitfor: PaymentBillingInfoView is being resumed",
                 // the city left out, then given; a card number that fails its check, then a good one
                 "text frag_join_payment_billing_address 12 Elm Street", "text frag_join_payment_billing_postal 84321", "click tv_next",
@@ -39,6 +41,16 @@ namespace AndroidHost.Tests
             Assert.True(taken > 0, "Join did not refuse the taken e-mail");
             Assert.True(output.IndexOf("\"ParameterValues\":{\"Email\":\"new-runner@example.com\"", taken, StringComparison.Ordinal) > 0,
                 "Join's Continue did not take the new e-mail on to the user details");
+            var details = output.IndexOf("fragment Wolf.Android.Views.Prelogin.Join.JoinUserDetailsView shown", taken, StringComparison.Ordinal);
+            Assert.True(details > 0, "the user details were not shown");
+            Assert.True(output.IndexOf("passwordEditText  JoinLoginEditTextView  shown  \"short\" error \"The password is too short.\"", details, StringComparison.Ordinal) > 0,
+                "the short password's error did not show");
+            Assert.True(output.IndexOf("birthdayEditText  JoinLoginEditTextView  shown  \"05/01/1990\"", details, StringComparison.Ordinal) > 0, "the birthday picked did not show");
+            Assert.True(output.IndexOf("host: click: nextButton is not enabled", details, StringComparison.Ordinal) > 0, "Continue took a password too short");
+            var created = api.Store.UserByLogin("new-runner@example.com");
+            Assert.True(created != null, "the account was not created");
+            Assert.Equal(("Nora", "Newrunner", "1990-05-01", "long-enough-1"), ((string)created["firstname"], (string)created["lastname"], (string)created["birthday"], (string)created["password"]));
+            Assert.True(output.IndexOf($"Finished adding user to authenticated users list [id: {(string)created["id"]}]", details, StringComparison.Ordinal) > 0, "the new account was not signed in");
             var billing = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentBillingInfoView", StringComparison.Ordinal);
             Assert.True(billing > 0, "the plan's Next did not open the billing screen");
             var card = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentCardInfoView", billing, StringComparison.Ordinal);

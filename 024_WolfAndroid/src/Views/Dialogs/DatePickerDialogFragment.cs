@@ -22,6 +22,15 @@ namespace Wolf.Android.Views.Dialogs
             this.minDate = minDate;
         }
 
+        public override Dialog OnCreateDialog(Bundle savedInstanceState)
+        {
+            // DatePickerDialog's month runs 0-11.
+            var dialog = new DatePickerDialog(context, listener, date.Year, date.Month - 1, date.Day);
+            dialog.DatePicker.MaxDate = JavaDateTimeToTimeStamp(maxDate);
+            dialog.DatePicker.MinDate = JavaDateTimeToTimeStamp(minDate);
+            return dialog;
+        }
+
         /// <summary>
         /// Milliseconds since 1970-01-01, as Java expects; one tick is 100 ns so dividing by 10000
         /// gives ms, and the Kind of the input is ignored.
