@@ -9,8 +9,9 @@ namespace AndroidHost.Tests
 {
     /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
     /// the Feed.fm player, which, once available, plays by itself; the pause screen's audio settings list the account's
-    /// stations, another station picked is asked of the player and goes on playing, and the volume mixer's music slider sets
-    /// the player's volume. (The free account's gate: Wolf.Core's MusicTests.)</summary>
+    /// stations, another station picked is asked of the player and goes on playing, the MUSIC switch turned off pauses the
+    /// player and on plays it again, and the volume mixer's music slider sets the player's volume. (The free account's gate:
+    /// Wolf.Core's MusicTests.)</summary>
     public class MusicTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -42,13 +43,16 @@ namespace AndroidHost.Tests
                 board.Input("start");
                 host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5",
                          "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Cardio",
-                         "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
+                         "click feed_fm_toggle", "wait 1", "click feed_fm_toggle", "wait 1", "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
                 var output = host.End();
 
                 var dialog = output.IndexOf("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", StringComparison.Ordinal);
                 Assert.InRange(output.IndexOf("feedfm: playing station rock-v1", StringComparison.Ordinal), 0, dialog);
                 Assert.Contains("Found station with name cardio-v1, calling SetActiveStation...", output);
-                Assert.Contains("feedfm: station cardio-v1 active, playing", output);
+                var picked = output.IndexOf("feedfm: station cardio-v1 active, playing", StringComparison.Ordinal);
+                var paused = output.IndexOf("feedfm: pause", StringComparison.Ordinal);
+                Assert.InRange(picked, 0, paused);
+                Assert.Contains("feedfm: playing station cardio-v1", output.Substring(paused));
                 Assert.Contains("feedfm: volume 0.3", output);
                 Assert.DoesNotContain("the app crashed", output);
             }

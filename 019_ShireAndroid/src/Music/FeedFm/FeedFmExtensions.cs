@@ -182,9 +182,8 @@ namespace Shire.Android.Music.FeedFm
             }
             if (feedFmState == FeedFmPlayerState.Paused)
             {
-                // A paused state maps to a specific paused state only for these pause types; any
-                // other pause type falls through the remaining checks and reaches the exception
-                // below.
+                // A paused state maps to a specific paused state for these pause types; any
+                // other pause type is a plain pause.
                 switch (pauseType)
                 {
                     case PauseMusicType.BleDisconnect:
@@ -195,6 +194,7 @@ namespace Shire.Android.Music.FeedFm
                     case PauseMusicType.Pairing:
                         return PlayerState.PairingPaused;
                 }
+                return PlayerState.Paused;
             }
             if (feedFmState == FeedFmPlayerState.Playing)
             {
@@ -221,7 +221,7 @@ namespace Shire.Android.Music.FeedFm
                 return PlayerState.WaitingForItem;
             }
 
-            // Reached for any unmapped SDK state, including Paused with an unhandled pause type.
+            // Reached for any unmapped SDK state.
             throw new ArgumentOutOfRangeException(nameof(feedFmState), feedFmState, "Unknown PlayerState");
         }
     }

@@ -146,14 +146,7 @@ namespace Wolf.Core.Music.ViewModels
             }
             feedFmToggleSettingService?.SetFeedFmToggleSettingForCurrentUser(enabled);
             FeedFmEnabledByUser.Value = enabled;
-            if (enabled)
-            {
-                Music?.PlayAudioServicePlayerIfEnabled();
-            }
-            else
-            {
-                Music?.FeedFmDisabled();
-            }
+            mvxMessenger?.Publish(new InWorkoutMusicControlsViewModel.InWorkoutFeedFmMusicToggledMessage(this, enabled));
             UpdateVisibility();
             mvxMessenger?.Publish(new InWorkoutMusicSettingsActionMessage(this, stationIsLoading: false, shouldChangeMusicState: false));
         }
