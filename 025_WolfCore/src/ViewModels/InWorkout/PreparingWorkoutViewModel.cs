@@ -264,10 +264,11 @@ namespace Wolf.Core.ViewModels.InWorkout
                 }
 
                 await FetchRecommendedMix();
-                // the workout's Feed.fm stations (none but for a premium user with Feed.fm's flags on) and the player set up on them
+                // the workout's Feed.fm stations (none but for a premium user with Feed.fm's flags on) and the player set up on them, anew for each workout
                 if (workout != null && Mvx.TryResolve(out Wolf.Core.Music.IMusicService music))
                 {
                     await music.SetFeedFmStationsForWorkoutIfAvailable(workout);
+                    music.HasInitializedAudioService = false;
                     music.SetUpFeedFmAudioServiceIfAvailable(true);
                 }
 
