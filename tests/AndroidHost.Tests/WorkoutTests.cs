@@ -134,6 +134,28 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 8: a page's workout stopped at the console within its first second (no time read yet: no stats) ends as
+        /// one too short to be saved, as a longer short one does; it stayed on "Finishing workout...".</summary>
+        [Fact]
+        public void AWorkoutStoppedInItsFirstSecondEndsAsTooShortToBeSaved()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-3\",\"tileIndex\":\"0\"}",
+                     "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView", "waitfor: Waiting for user to press treadmill start button"));
+            Thread.Sleep(2000);
+            board.Input("start");
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 3", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ");
+            board.Input("stop");
+            board.Input("stop");
+            host.WaitFor("Showed SimpleConfirmationDialog: Workout Not Saved / This workout is too short to be saved.");
+            host.Send("quit");
+            var output = host.End();
+            Assert.DoesNotContain("Sequence contains no elements", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
         /// <summary>Job 9 on a bike (the simulator's bike board): the in-workout screen's resistance slider steps the board's
         /// level, its watts flipper shows, and its charts page opens with the cadence line.</summary>
         [Fact]

@@ -19,10 +19,10 @@ namespace Shire.Core.Util
         public static ActivityLog FromConsole(MetricStats stats, IConsoleInfo console, string userId, int softwareNumber, string workoutId = null)
         {
             // Duration is the largest time offset, in seconds, across all non-empty stat lists,
-            // converted to milliseconds; Max throws if every list is empty.
+            // converted to milliseconds; 0 if every list is empty.
             var log = new ActivityLog
             {
-                Duration = (long)(stats.StatLists.Where(x => x.Count > 0).Max(x => x.Max(k => k.Item1)) * 1000L)
+                Duration = (long)(stats.MaxDuration * 1000L)
             };
             // The start is back-dated from now by the duration, so this assumes the log is built
             // right as the workout ends.
