@@ -134,6 +134,40 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 19: a video workout starts the background video service, which the workout's end (the console's stop
+        /// in its warm-up) stops.</summary>
+        [Fact]
+        public void AVideoWorkoutsBackgroundServiceStopsWhenTheWorkoutEnds()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-video-1\",\"tileIndex\":\"0\"}",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "click floatingActionButton", "waitfor: PreparingWorkoutView is being resumed",
+                         "wait 2", "click acceptButton", "wait 2"));
+                host.Sync("accepted");
+                board.Input("start");
+                host.WaitFor("service Wolf.Android.Hollywood.WolfBackgroundVideoService created");
+                host.Run("wait 5");
+                host.Sync("running");
+                board.Input("stop");
+                host.WaitFor("host: finish Wolf.Android.Views.InWorkout.InWorkoutView");
+                host.Run("wait 3");
+                host.Send("quit");
+                var output = host.End();
+                Assert.Contains("host: service Wolf.Android.Hollywood.WolfBackgroundVideoService destroyed", output);
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
+
         /// <summary>Job 9 on a bike (the simulator's bike board): the in-workout screen's resistance slider steps the board's
         /// level, its watts flipper shows, and its charts page opens with the cadence line.</summary>
         [Fact]

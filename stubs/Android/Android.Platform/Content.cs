@@ -265,7 +265,8 @@ namespace Android.Content
 	[Register ("android/content/ComponentName", DoNotGenerateAcw = true)]
 	public sealed partial class ComponentName : Java.Lang.Object
 	{
-		public ComponentName (string pkg, string cls)
+		// a Java object, as StartService's answer is on Android (the app takes a zero handle for no service)
+		public ComponentName (string pkg, string cls) : base (Java.Interop.JniManagedClasses.NewHandle (), JniHandleOwnership.DoNotTransfer)
 		{
 			PackageName = pkg;
 			ClassName = cls;
