@@ -76,6 +76,8 @@ namespace ConsoleSimulator
         private double runningSeconds;
         private double modeSeconds;
         private bool keyOutInWorkout;
+        // the incline's calibration runs through its range: the board answers InProgress until it is done
+        private DateTime? calibratedAt;
         // the belt's set speed, the mode and its clock when it was paused: a resume (the app's or the start key's) goes back to them
         private double pausedKph;
         private WorkoutMode pausedMode;
@@ -513,6 +515,10 @@ namespace ConsoleSimulator
                 case Command.ReadWriteData:
                     return ReadWriteData(device, id, content);
                 case Command.Calibrate:
+                    calibratedAt ??= DateTime.UtcNow.AddSeconds(6);
+                    if (DateTime.UtcNow < calibratedAt)
+                        return Reply(device, id, CmdStatus.InProgress);
+                    calibratedAt = null;
                     return Reply(device, id, CmdStatus.Done);
                 case Command.Update when device == Device.Main:
                     // the board resets into its bootloader (a reset answers nothing)

@@ -45,14 +45,17 @@ namespace AndroidHost.Tests
                 "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "waitfor: LoginFenrevioViewModel user unable to login: InvalidPassword",
-                "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed");
+                "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed", "wait 2", "ipc GetConsoleState", "wait 1");
             // job 15: with a newer board version on the server, Maintenance offers it and its update opens the console
             // system's update screen
             var board374677 = api.Store.Seed["brainboard_updates"].AsArray().Single(u => u["software_numbers"].AsArray().Any(n => (int)n == 374677));
             lock (api.Store.Gate)
                 board374677["version"] = "4.1";
             host.Run("click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2", "click cell_text=Maintenance",
-                "waitfor: [Has Update: True], [server version: 4.1.374677]", "wait 1", "click update_button", "waitfor: host: eru: update screen started", "back", "wait 1", "back", "wait 1");
+                "waitfor: [Has Update: True], [server version: 4.1.374677]", "wait 1",
+                "click calibrate_button", "waitfor: for: Wolf.Android.Views.Settings.Maintenance.CalibrateInclineDialogView", "wait 1", "click begin_btn",
+                "waitfor: Called stop incline calibration monitoring", "wait 1", "screen", "click finish_btn", "wait 1",
+                "click update_button", "waitfor: host: eru: update screen started", "back", "wait 1", "back", "wait 1");
             lock (api.Store.Gate)
                 board374677["version"] = "1.1";
             host.Run(
@@ -83,6 +86,10 @@ namespace AndroidHost.Tests
 
             var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: InvalidPassword", StringComparison.Ordinal);
             Assert.True(refused > 0, "the wrong password was not refused");
+            // the console's system app asks for the board's state: Idle (EruConsoleState 1)
+            Assert.Contains("host: ipc answer {\"Id\":1,\"Name\":\"GetConsoleState\",\"Data\":\"1\"", output);
+            // the board's calibration answers InProgress, then Done: the dialog shows it complete
+            Assert.Contains("status_txt  FenrevioTextView  shown  \"Calibration complete.\"", output);
             Assert.Contains("host: toast Invalid email or password.", output);
             Assert.True(output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView", refused, StringComparison.Ordinal) > 0,
                 "the right password did not open the dashboard");

@@ -40,13 +40,7 @@ namespace Pelrenia.FitPro1.DataObjects
         Done = 0x02,
         InProgress = 0x03,
         Failed = 0x04,
-        UnknownFailure = 0x05,
-        Success,
-        Fail,
-        Run,
-        FAIL,
-        COMPLETED,
-        FAILED
+        UnknownFailure = 0x05
     }
 
     /// <summary>

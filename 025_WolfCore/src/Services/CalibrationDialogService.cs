@@ -46,8 +46,8 @@ namespace Wolf.Core.Services
             if (console != null)
             {
                 calibratingSub = console.WhenConsoleStartsCalibration.Subscribe(CalibrationChanged);
-                // Only FAIL statuses reach the handler; other statuses are ignored.
-                calibrationFailSub = console.WhenCalibrationStatusChanged.Where(x => x == CmdStatus.FAIL).Subscribe(OnFailedCalibration);
+                // Only Failed statuses reach the handler; other statuses are ignored.
+                calibrationFailSub = console.WhenCalibrationStatusChanged.Where(x => x == CmdStatus.Failed).Subscribe(OnFailedCalibration);
             }
         }
 

@@ -60,21 +60,21 @@ namespace Wolf.Core.ViewModels
         }
 
         /// <summary>
-        /// Any status other than Success, Fail or Run leaves Status unchanged.
+        /// Any status other than Done, Failed or InProgress leaves Status unchanged.
         /// </summary>
         private void UpdateUiString(CmdStatus status)
         {
             switch (status)
             {
-                case CmdStatus.Success:
+                case CmdStatus.Done:
                     Status.Value = AppStrings.calibration_complete;
                     CalibrationComplete();
                     break;
-                case CmdStatus.Fail:
+                case CmdStatus.Failed:
                     Status.Value = AppStrings.calibration_failed;
                     CalibrationFailed();
                     break;
-                case CmdStatus.Run:
+                case CmdStatus.InProgress:
                     Status.Value = AppStrings.calibrating_incline;
                     break;
             }

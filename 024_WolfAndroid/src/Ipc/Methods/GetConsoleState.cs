@@ -61,19 +61,19 @@ namespace Wolf.Android.Ipc.Methods
         {
             switch (consoleState)
             {
-                case ConsoleState.IDLE: return EruConsoleState.IDLE;
+                case ConsoleState.Idle: return EruConsoleState.IDLE;
                 case ConsoleState.RUNNING: return EruConsoleState.RUNNING;
-                case ConsoleState.PAUSE: return EruConsoleState.PAUSE;
-                case ConsoleState.RESULTS: return EruConsoleState.RESULTS;
-                case ConsoleState.DMK: return EruConsoleState.DMK;
-                case ConsoleState.DEMO: return EruConsoleState.DEMO;
-                case ConsoleState.WARM_UP: return EruConsoleState.WARM_UP;
-                case ConsoleState.COOL_DOWN: return EruConsoleState.COOL_DOWN;
-                case ConsoleState.SLEEP: return EruConsoleState.SLEEP;
-                case ConsoleState.RESUME: return EruConsoleState.RESUME;
-                case ConsoleState.LOCKED: return EruConsoleState.LOCKED;
-                case ConsoleState.PAUSE_OVERRIDE: return EruConsoleState.PAUSE_OVERRIDE;
-                case ConsoleState.ERROR: return EruConsoleState.ERROR;
+                case ConsoleState.Pause: return EruConsoleState.PAUSE;
+                case ConsoleState.Results: return EruConsoleState.RESULTS;
+                case ConsoleState.Dmk: return EruConsoleState.DMK;
+                case ConsoleState.Demo: return EruConsoleState.DEMO;
+                case ConsoleState.WarmUp: return EruConsoleState.WARM_UP;
+                case ConsoleState.CoolDown: return EruConsoleState.COOL_DOWN;
+                case ConsoleState.Sleep: return EruConsoleState.SLEEP;
+                case ConsoleState.Resume: return EruConsoleState.RESUME;
+                case ConsoleState.Locked: return EruConsoleState.LOCKED;
+                case ConsoleState.PauseOverride: return EruConsoleState.PAUSE_OVERRIDE;
+                case ConsoleState.Error: return EruConsoleState.ERROR;
                 default: return EruConsoleState.UNKNOWN;
             }
         }

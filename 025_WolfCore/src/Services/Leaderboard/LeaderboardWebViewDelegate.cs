@@ -222,7 +222,7 @@ namespace Wolf.Core.Services.Leaderboard
 
                 // Opens the leaderboard only while running, not fullscreen, when the user prefers
                 // it on the right, and only if it is not already visible, since the call toggles.
-                if (!isInFullscreenMode() && workoutMode() == ConsoleState.running &&
+                if (!isInFullscreenMode() && workoutMode() == ConsoleState.Running &&
                     ShouldAutomaticallyShowLeaderboard && !widgetManager.IsLeaderboardVisible.Value)
                 {
                     widgetManager.ToggleLeaderboardWidget();

@@ -46,7 +46,7 @@ namespace Wolf.Core.ViewModels.ConsoleError
             idleLogoutService?.SetActive(false);
 
             // in some cases we've already exited the console error state
-            if (currentConsoleService?.Console?.LatestBasicInfo?.CurrentState != ConsoleState.ERROR)
+            if (currentConsoleService?.Console?.LatestBasicInfo?.CurrentState != ConsoleState.Error)
             {
                 ConsoleStateCleared();
                 return;
@@ -54,11 +54,11 @@ namespace Wolf.Core.ViewModels.ConsoleError
 
             // We dispose the subscription when the state changes.
             consoleStateExitedSub?.Dispose();
-            // Take(1) ends the subscription after the first change out of ERROR, so the dialog
+            // Take(1) ends the subscription after the first change out of Error, so the dialog
             // closes only once per subscription.
             consoleStateExitedSub = currentConsoleService?.Console?
                 .WhenStateChanged
-                .Where(x => !x.ChangedToState(ConsoleState.ERROR))
+                .Where(x => !x.ChangedToState(ConsoleState.Error))
                 .Take(1)
                 .Subscribe(x => ConsoleStateCleared());
 

@@ -84,12 +84,12 @@ namespace Wolf.Core.ViewModels.Settings.Maintenance
             // progress.
             switch (status)
             {
-                case CmdStatus.COMPLETED:
+                case CmdStatus.Done:
                     Status.Value = AppStrings.calibration_complete;
                     CalibrationComplete();
                     break;
 
-                case CmdStatus.FAILED:
+                case CmdStatus.Failed:
                     Status.Value = AppStrings.calibration_failed;
                     CalibrationFailed();
                     break;
