@@ -115,6 +115,40 @@ namespace Wolf.Core.Tests
             return ble.Console;
         }
 
+        /// <summary>The in-workout leaderboard's rows: the trainer's row (as the competition's participants make it) shows
+        /// the trainer's icon and subtitle, the user's "you".</summary>
+        [Fact]
+        public void LeaderboardRowsShowTheTrainerAndTheUser()
+        {
+            var trainer = new Wolf.Core.ViewModels.InWorkout.LeaderboardParticipantItemViewModel(
+                new Shire.Core.Services.Competition.CompetitionParticipant { Name = "Dana K.", Type = Shire.Core.Services.Competition.ParticipantType.Trainer }, false);
+            var user = new Wolf.Core.ViewModels.InWorkout.LeaderboardParticipantItemViewModel(
+                new Shire.Core.Services.Competition.CompetitionParticipant { Name = "Sam R.", Type = Shire.Core.Services.Competition.ParticipantType.You }, false);
+            Assert.True(trainer.ShowTrainerIcon.Value);
+            Assert.Equal(Wolf.Core.Resources.AppStrings.trainer, trainer.Subtitle.Value);
+            Assert.Equal("you", user.Subtitle.Value);
+        }
+
+        /// <summary>A coaching message the workout posts is shown by the in-workout screen's notifications, and hidden once
+        /// dismissed.</summary>
+        [Fact]
+        public void ACoachingMessagePostedIsShownAndItsDismissalHidesIt()
+        {
+            var service = new Shire.Core.Services.InAppNotifications.InAppNotificationService();
+            var shown = new List<string>();
+            var hidden = new List<string>();
+            using var presenter = new Wolf.Core.ViewModels.InWorkout.Notifications.NotificationsPresenterModel(service)
+                { OnShowCoachNotification = shown.Add, OnDismissCoachNotification = hidden.Add };
+            var message = new Shire.Core.Services.InAppNotifications.CoachingMessageNotificationData(
+                Shire.Core.Services.Howl.HowlSmartAdjustType.TurnOnSmartAdjust, TimeSpan.FromMinutes(1));
+
+            service.Post(message);
+            service.Dismiss(message.Id);
+
+            Assert.Equal(new[] { message.Id }, shown);
+            Assert.Equal(new[] { message.Id }, hidden);
+        }
+
         [Fact]
         public async Task PairingTheVirtualConsoleConnectsToTheSimulatorAndItsInfoShows()
         {

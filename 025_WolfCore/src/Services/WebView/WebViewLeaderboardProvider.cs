@@ -121,8 +121,8 @@ namespace Wolf.Core.Services.WebView
               {
                   int count = nativeCompetitionDatabase.Cohorts.Count;
                   object trainer = nativeCompetitionDatabase.Cohorts.FirstOrDefault(c => c.Type == ParticipantType.Trainer).PostWorkoutParticipantClean();
-                  object currentUser = nativeCompetitionDatabase.Cohorts.FirstOrDefault(c => c.Type == ParticipantType.CurrentUser).PostWorkoutParticipantClean();
-                  IEnumerable<object> challengers = nativeCompetitionDatabase.Cohorts.FindAll(c => c.Type == ParticipantType.Challenger).Select(c => c.PostWorkoutParticipantClean());
+                  object currentUser = nativeCompetitionDatabase.Cohorts.FirstOrDefault(c => c.Type == ParticipantType.You).PostWorkoutParticipantClean();
+                  IEnumerable<object> challengers = nativeCompetitionDatabase.Cohorts.FindAll(c => c.Type == ParticipantType.Other).Select(c => c.PostWorkoutParticipantClean());
 
                   Dictionary<string, object> dict = new Dictionary<string, object>()
                   {

@@ -44,14 +44,14 @@ namespace Wolf.Core.ViewModels.InWorkout
 
 			switch (participant.Type)
 			{
-				case ParticipantType.LOCAL_PLAYER:
+				case ParticipantType.You:
 					Subtitle.Value = AppStrings.leaderboard_participant_you.ToLower(CultureInfo.CurrentUICulture);
 					break;
-				case ParticipantType.TRAINER:
+				case ParticipantType.Trainer:
 					ShowTrainerIcon.Value = true;
 					Subtitle.Value = AppStrings.trainer;
 					break;
-				case ParticipantType.NETWORK_PLAYER:
+				case ParticipantType.Other:
 					// Network players get a subtitle only when both gender and a positive age are
 					// known; otherwise it is empty.
 					Subtitle.Value = String.IsNullOrWhiteSpace(participant.Gender) || participant.Age <= 0 ? string.Empty : string.Format(AppStrings.leaderboard_demographics, participant.Gender, RoundAgeTo10s(participant.Age));

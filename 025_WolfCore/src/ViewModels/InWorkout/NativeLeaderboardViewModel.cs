@@ -150,7 +150,7 @@ namespace Wolf.Core.ViewModels.InWorkout
             ShouldShowRankingBlock.Value = list.Count > 2;
             if (ShouldShowRankingBlock.Value)
             {
-                var local = list.FirstOrDefault(x => x.Type == ParticipantType.LOCAL_PLAYER);
+                var local = list.FirstOrDefault(x => x.Type == ParticipantType.You);
                 if (local != null)
                 {
                     ShouldShowInTheLeadText.Value = local.Rank == 1;

@@ -53,13 +53,13 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
             if (this.NotificationDataType != notification.data.GetType())
                 return;
 
-            // Change types other than Show and Dismiss fall through and are ignored.
+            // Change types other than Add and Remove fall through and are ignored.
             switch (notification.type)
             {
-                case NotificationChangeType.Show:
+                case NotificationChangeType.Add:
                     this.OnShow(notification.data);
                     break;
-                case NotificationChangeType.Dismiss:
+                case NotificationChangeType.Remove:
                     this.OnDismiss(notification.data);
                     break;
             }

@@ -28,12 +28,12 @@ public class CoachingNotificationsPresenterModel : BaseNotificationPresenterMode
     {
         base.OnNotification(notification);
         
-        if (notification.type == NotificationChangeType.Added
+        if (notification.type == NotificationChangeType.Add
             && notification.data is FollowNotificationData)
         {
             OnShowFollowMessage(notification.data.Id);
         }
-        if (notification.type == NotificationChangeType.Removed
+        if (notification.type == NotificationChangeType.Remove
             && notification.data is FollowNotificationData)
         {
             OnDismissFollowMessage();

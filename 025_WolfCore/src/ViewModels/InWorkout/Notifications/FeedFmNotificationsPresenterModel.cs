@@ -27,13 +27,13 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
         private void OnNotification((NotificationChangeType Type, NotificationData e) notification)
         {
             // Only Feed.fm data is forwarded; other notification types, and change types other
-            // than Posted or Dismissed, are ignored.
-            if (notification.Type == NotificationChangeType.Posted && notification.e is FeedFmNotificationData feedFmData) 
+            // than Add or Remove, are ignored.
+            if (notification.Type == NotificationChangeType.Add && notification.e is FeedFmNotificationData feedFmData)
             {
                 this.OnShowFeedFmMessage(notification.e.Id);
             }
 
-            if (notification.Type == NotificationChangeType.Dismissed && notification.e is FeedFmNotificationData feedFmDismissalData)
+            if (notification.Type == NotificationChangeType.Remove && notification.e is FeedFmNotificationData feedFmDismissalData)
             {
                 this.OnDismissFeedFmMessage(notification.e.Id);
             }

@@ -203,7 +203,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
         /// </summary>
         void LookForFollowWorkoutDismissed((NotificationChangeType changeType, NotificationData data) obj)
         {
-            if (obj.changeType == NotificationChangeType.Removed &&
+            if (obj.changeType == NotificationChangeType.Remove &&
                 obj.data.Id.Equals(followWorkoutGuid))
             {
                 followWorkoutGuid = null;

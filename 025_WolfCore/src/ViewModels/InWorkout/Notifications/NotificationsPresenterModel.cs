@@ -34,7 +34,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
 		/// </summary>
 		void OnNotification((NotificationChangeType changeType, NotificationData data) notification)
 		{
-			if (notification.changeType == NotificationChangeType.Posted)
+			if (notification.changeType == NotificationChangeType.Add)
 			{
 				if (notification.data is CoachingMessageNotificationData)
 				{
@@ -49,7 +49,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
 					OnShowFeedFmNotification(notification.data.Id);
 				}
 			}
-			if (notification.changeType == NotificationChangeType.Dismissed)
+			if (notification.changeType == NotificationChangeType.Remove)
 			{
 				if (notification.data is CoachingMessageNotificationData)
 				{

@@ -8,11 +8,6 @@ namespace Shire.Core.Services.Competition
     {
         You,
         Trainer,
-        Other,
-        LOCAL_PLAYER,
-        TRAINER,
-        NETWORK_PLAYER,
-        CurrentUser,
-        Challenger
+        Other
     }
 }

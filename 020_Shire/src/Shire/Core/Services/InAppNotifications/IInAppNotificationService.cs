@@ -45,12 +45,6 @@ namespace Shire.Core.Services.InAppNotifications
     public enum NotificationChangeType
     {
         Add,
-        Remove,
-        Posted,
-        Dismissed,
-        Removed,
-        Added,
-        Show,
-        Dismiss
+        Remove
     }
 }
