@@ -49,6 +49,18 @@ namespace Wolf.Core.Tests
             return container;
         }
 
+        /// <summary>The post-workout screen as its interactor sees it: the calls it gets.</summary>
+        internal class Presenter : App.NullProxy
+        {
+            public readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                Calls.Add(method.Name);
+                return base.Invoke(method, args);
+            }
+        }
+
         LogScreenViewModel LogScreen(App app, WorkoutScreenTests.Dialogs dialogs, BaseLogScreenViewModel.LogScreenNavObject nav = null)
         {
             var log = new LogScreenViewModel(app.Settings, app.Api, App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(), new PreferenceResolver(app.Settings, app.Api),
@@ -82,6 +94,28 @@ namespace Wolf.Core.Tests
             Assert.Equal(3, Rated());
             Assert.Equal(logs, server.Store.ActivityLogs.Count);
             Assert.Empty(dialogs.Shown);
+        }
+
+        /// <summary>The post-workout page deletes the uploaded log: it is deleted at the API and the screen is left, with no
+        /// error dialog.</summary>
+        [Fact]
+        public async Task ALogDeletedFromThePostWorkoutPageLeavesTheScreenWithNoErrorDialog()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            string id;
+            lock (server.Store.Gate)
+                id = (string)server.Store.AddActivityLog(new System.Text.Json.Nodes.JsonObject { ["workout_id"] = "w-hill-1", ["duration"] = 600000 }, "u1")["id"];
+            var presenter = DispatchProxy.Create<Wolf.Core.Services.PostWorkout.IPostWorkoutViewPresenter, Presenter>();
+            var interactor = new Wolf.Core.Services.PostWorkout.PostWorkoutInteractor(app.Settings, null, null, null, null,
+                new Wolf.Core.Services.PostWorkout.ActivityLogRepository(app.Api, app.Settings, null, null, null, null, null, null), null, app.Api, null, null);
+            interactor.Initialize(new BaseLogScreenViewModel.LogScreenNavObject { UploadResult = Wolf.Core.Services.UploadWorkoutLogs.UploadResult.Successful }, presenter);
+
+            await interactor.DeleteActivityLog(id);
+
+            lock (server.Store.Gate)
+                Assert.Null(server.Store.ActivityLog(id));
+            Assert.Equal(new[] { "FinishAndNavigateAway" }, ((Presenter)(object)presenter).Calls);
         }
 
         [Fact]

@@ -174,7 +174,7 @@ namespace Wolf.Core.Services.PostWorkout
 				return;
 			}
 
-			if (errorCode == ErrorCode.NoError)
+			if (errorCode == ErrorCode.None)
 			{
 				viewPresenter.FinishAndNavigateAway();
 				return;

@@ -116,7 +116,6 @@ namespace Shire.Core.Source.ErrorHandling
         NO_ERROR,
         ConnectionFailure_FailedOther,
         XA_29502,
-        NoError,
         UploadWorkoutTimedOut,
         UploadWorkoutNetworkProblem,
         UploadWorkoutSqlLiteDbException,
