@@ -430,8 +430,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// A tap: the view takes it if it listens for clicks, else it goes to the view around it, as a touch on a
-        /// view that is not clickable does (a list row's tap is an item click of its list).
+        /// A tap: the view takes it if it listens for clicks and is clickable, else it goes to the view around it, as a
+        /// touch on a view that is not clickable does (a list row's tap is an item click of its list).
         /// </summary>
         static bool Tap(Android.Views.View view)
         {
@@ -439,7 +439,7 @@ namespace AndroidHost
             {
                 // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener;
                 // one made not clickable (a settings row's switch) leaves it to the row.
-                if (v.HasOnClickListeners)
+                if (v.HasOnClickListeners && (v.Clickable || v.LongClickable))
                     return v.PerformClick();
                 if (v is CompoundButton && v.Clickable)
                 {

@@ -59,8 +59,11 @@ namespace AndroidHost.Tests
                 // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (after the app's
                 // 10 s wait for it to go off) and scans; back closes it
                 "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "waitfor: [Trace:Ble] Scanning for", "back", "wait 1",
+                // with no newer board on the server, Maintenance's Update Firmware (not clickable) opens nothing
+                "click nav_item_settings", "wait 2", "click cell_text=Maintenance", "waitfor: [Has Update: False], [server version: 1.1.374677]",
+                "wait 1", "click update_button", "wait 1", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
-                "click nav_item_settings", "wait 2", "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_uiInfoItem", "wait 2",
+                "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_uiInfoItem", "wait 2",
                 "screen", "back", "wait 1", "back", "wait 1", "click cell_text=Lock PIN", "wait 2",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm",
                 key + "5", key + "6", key + "7", key + "8", "click ev_profile_lock_pin_button_confirm", "wait 1",
@@ -99,6 +102,7 @@ namespace AndroidHost.Tests
                 "the Bluetooth picker did not run to the radio");
             // the board on USB: access granted at the start, its serial and part number in Machine Info
             Assert.Contains("host: USB permission for /dev/bus/usb/001/001 (213C:0002): OK", output);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "host: eru: update screen started"));
             var machine = output.IndexOf("activity Wolf.Android.Views.Settings.MachineInfoView", StringComparison.Ordinal);
             Assert.True(machine > 0 && output.IndexOf($"\"{TreadmillBoard.BrainboardSerial}\"", machine, StringComparison.Ordinal) > 0
                         && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");
