@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -8,7 +9,9 @@ namespace AndroidHost.Tests
     /// <summary>Job 17 on a built-in: the welcome screen's retail demo (NorraNex) downloads its assets and loops its
     /// screensaver; a tap opens the marketing page, whose menu sets the screensaver's volume (kept) and returns to the
     /// screensaver; the app started again in demo mode comes back to the screensaver at that volume, and leaving the demo
-    /// with its content deleted goes back to the welcome screen.</summary>
+    /// with its content deleted goes back to the welcome screen. With the console's board on USB (its traffic keeps the host
+    /// from waiting out the screensaver's one-second start), a touch before the video has started opens that marketing page
+    /// alone.</summary>
     public class DemoTests : IClassFixture<ApiServerFixture>
     {
         const string Menu = "click retail_demo_mode_2_marketing_screen_settings_button/lower_button";
@@ -45,6 +48,14 @@ namespace AndroidHost.Tests
                     "leaving the demo did not go back to the welcome screen");
                 Assert.False(Directory.Exists(Path.Combine(data, "files", "RetailDemoMode2", "NorraNex-Default")));
                 Assert.DoesNotContain("the app crashed", first + again);
+
+                using var board = new TreadmillBoard();
+                board.Start(0);
+                var early = HostRun.OutputWith(null, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
+                    "waitfor: WelcomeView is being resumed", "click enable_retail_demo_mode_button", "wait 2", "click ok_btn", "wait 2", "click radio_norranex",
+                    "click ok_btn", "waitfor: RetailDemoModeVideoView is being resumed", "click screen", "waitfor: RetailDemoMode2MarketingView is being resumed", "wait 3", "quit");
+                Assert.DoesNotContain("host: start Wolf.Android.RetailDemo.Views.RetailDemoModeMarketingView", early);
+                Assert.DoesNotContain("the app crashed", early);
             }
             finally
             {

@@ -301,6 +301,7 @@ namespace Wolf.Core.RetailDemo.ViewModels
 
                 if (dismiss)
                 {
+                    isNavigatingAway = true;
                     VideoPlayer.Stop(PlayerType.Viewer);
                     DoClose();
                 }
