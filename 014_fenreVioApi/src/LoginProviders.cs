@@ -39,16 +39,11 @@ namespace fenreVio.Api
         UsernameAvailable,
         SubscriptionTypeNotSupported,
         INVALID_URL,
-        FACEBOOK_CONNECTION_ERROR,
-        FACEBOOK_USER_DOES_NOT_EXIST,
         CANNOT_GET_NETWORKINFO,
         USER_HAS_TOO_MANY_ATTEMPTS,
         INVALID_USERNAME,
-        Unknown,
         FacebookError,
         fenreVioLoginError,
-        CreateAccountFailure,
-        NetworkError,
         ServerError,
         InvalidEmail,
         InvalidName,
@@ -60,7 +55,6 @@ namespace fenreVio.Api
         Timeout,
         OtherError,
         Other,
-        DeviceTypeNotAuthorized,
         AuthenticationTimedOut,
         UsernameAlreadyExists,
         UsernameNotFound,
@@ -82,6 +76,14 @@ namespace fenreVio.Api
         WrongCredentials = InvalidPassword,
         InvalidLogin = InvalidPassword,
         InvalidSubscriptionType = SubscriptionTypeNotSupported,
-        ERROR_CONNECTING_TO_FENREVIO = UnknownFailure
+        ERROR_CONNECTING_TO_FENREVIO = UnknownFailure,
+        /// <summary>The names the join's, the e-mail check's, the Facebook login's and the token login's screens read
+        /// for what their services set under another name; at the end, so the members before keep their values.</summary>
+        Unknown = UnknownError,
+        CreateAccountFailure = AccountCreationFailed,
+        NetworkError = NoInternet,
+        FACEBOOK_USER_DOES_NOT_EXIST = NeedsThirdPartyAssociation,
+        FACEBOOK_CONNECTION_ERROR = ServerSideFailure,
+        DeviceTypeNotAuthorized = SubscriptionTypeNotSupported
     }
 }
