@@ -44,7 +44,7 @@ namespace AndroidHost.Tests
                 "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
                 "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
-                "text loginEditText wrong-one", "click nextButton", "waitfor: LoginFenrevioViewModel user unable to login: InvalidPassword",
+                "text loginEditText wrong-one", "click nextButton", "waitfor: LoginFenrevioViewModel user unable to login: WrongCredentials",
                 "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed");
             // job 15: with a newer board version on the server, Maintenance offers it and its update opens the console
             // system's update screen
@@ -81,7 +81,7 @@ namespace AndroidHost.Tests
             host.Run("screen");
             var output = host.End();
 
-            var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: InvalidPassword", StringComparison.Ordinal);
+            var refused = output.IndexOf("LoginFenrevioViewModel user unable to login: WrongCredentials", StringComparison.Ordinal);
             Assert.True(refused > 0, "the wrong password was not refused");
             Assert.Contains("host: toast Invalid email or password.", output);
             Assert.True(output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView", refused, StringComparison.Ordinal) > 0,
