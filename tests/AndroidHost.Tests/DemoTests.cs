@@ -11,7 +11,7 @@ namespace AndroidHost.Tests
     /// screensaver; the app started again in demo mode comes back to the screensaver at that volume, and leaving the demo
     /// with its content deleted goes back to the welcome screen. With the console's board on USB (its traffic keeps the host
     /// from waiting out the screensaver's one-second start), a touch before the video has started opens that marketing page
-    /// alone.</summary>
+    /// alone, and the app started again (the board not yet connected at its start) comes back to the screensaver.</summary>
     public class DemoTests : IClassFixture<ApiServerFixture>
     {
         const string Menu = "click retail_demo_mode_2_marketing_screen_settings_button/lower_button";
@@ -26,6 +26,7 @@ namespace AndroidHost.Tests
         public void TheDemosVolumeIsKeptItComesBackAfterARestartAndLeavingItReturnsToTheWelcome()
         {
             var data = HostRun.NewDataFolder();
+            var usbData = HostRun.NewDataFolder();
             var builtIn = new[] { "--built-in", "MTKArgon" };
             try
             {
@@ -51,16 +52,21 @@ namespace AndroidHost.Tests
 
                 using var board = new TreadmillBoard();
                 board.Start(0);
-                var early = HostRun.OutputWith(null, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
+                var early = HostRun.OutputWith(usbData, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
                     "waitfor: WelcomeView is being resumed", "click enable_retail_demo_mode_button", "wait 2", "click ok_btn", "wait 2", "click radio_norranex",
                     "click ok_btn", "waitfor: RetailDemoModeVideoView is being resumed", "click screen", "waitfor: RetailDemoMode2MarketingView is being resumed", "wait 3", "quit");
                 Assert.DoesNotContain("host: start Wolf.Android.RetailDemo.Views.RetailDemoModeMarketingView", early);
                 Assert.DoesNotContain("the app crashed", early);
+                var resumed = HostRun.OutputWith(usbData, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
+                    "waitfor: host: finish Wolf.Android.Views.SplashScreen", "waitfor: host: finish Wolf.Android.Views.SplashScreen", "quit");
+                Assert.Contains("host: start Wolf.Android.RetailDemo.Views.RetailDemoModeVideoView", resumed);
+                Assert.DoesNotContain("host: start Wolf.Android.Views.Onboarding.WelcomeView", resumed);
             }
             finally
             {
-                if (Directory.Exists(data))
-                    Directory.Delete(data, true);
+                foreach (var folder in new[] { data, usbData })
+                    if (Directory.Exists(folder))
+                        Directory.Delete(folder, true);
             }
         }
     }

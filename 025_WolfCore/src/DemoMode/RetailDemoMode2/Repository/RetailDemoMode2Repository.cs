@@ -56,10 +56,11 @@ namespace Wolf.Core.DemoMode.RetailDemoMode2.Repository
         }
 
         /// <summary>
-        /// The stored list's node for the pair; the assets list given is the whole list (null: none stored).
+        /// The stored list's node for the pair; the assets list given is the whole list (null: none stored). The node is kept under
+        /// the list's console type (the manufacturer's Default node serves every console).
         /// </summary>
         public IRetailDemoMode2SingleNodeRepository GetNodeRepository(AssetsList assetsList, Manufacturer manufacturer, ConsoleType consoleType) =>
-            new NodeRepository(fileSystem, NodeFolder(manufacturer, consoleType), manufacturer, consoleType, assetsList);
+            new NodeRepository(fileSystem, NodeFolder(manufacturer, assetsList?.ConsoleType ?? consoleType), manufacturer, assetsList?.ConsoleType ?? consoleType, assetsList);
 
         private IRetailDemoMode2SingleNodeRepository GetNodeRepository(AllAssetsList all, Manufacturer manufacturer, ConsoleType consoleType) =>
             GetNodeRepository(all?.Find(manufacturer, consoleType), manufacturer, consoleType);

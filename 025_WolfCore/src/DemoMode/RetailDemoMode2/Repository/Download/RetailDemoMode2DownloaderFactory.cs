@@ -70,7 +70,7 @@ namespace Wolf.Core.DemoMode.RetailDemoMode2.Repository.Download
                 var assets = list?.Find(node.Manufacturer, node.ConsoleType)
                              ?? throw new InvalidOperationException($"The demo asset list has no assets for {node.Manufacturer} {node.ConsoleType}.");
 
-                var folder = main.NodeFolder(node.Manufacturer, node.ConsoleType);
+                var folder = main.NodeFolder(node.Manufacturer, assets.ConsoleType);
                 factory.fileSystem.CreateDirectory(folder);
                 factory.fileSystem.WriteAllText(main.AssetsListPath, JsonConvert.SerializeObject(list));
                 Log.Trace(LogTag, $"Downloading {assets.Files.Count()} demo assets for {node.Manufacturer} {node.ConsoleType}.");
