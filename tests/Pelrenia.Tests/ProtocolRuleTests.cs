@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Pelrenia.Core.Connection;
 using Pelrenia.Core.Services.Fatality;
 using Pelrenia.FitPro1;
+using Pelrenia.FitPro1.Bits;
 using Pelrenia.FitPro1.Commands;
 using Pelrenia.FitPro1.Communication;
 using Pelrenia.FitPro1.DataObjects;
@@ -29,6 +30,14 @@ namespace Pelrenia.Tests
             Assert.False(EquipmentUtil.IsValidCommandResponse(reply, Command.VersionInfo, true));
             reply[6]--;
             Assert.False(EquipmentUtil.IsValidCommandResponse(reply, Command.DeviceInfo, true));
+        }
+
+        [Fact]
+        public void ASpeedOrInclineIsWrittenInItsOwnHundredths()
+        {
+            // job 9: 19.9 kph and 2.3 % (19.9 * 100 is 1989.99... as a double) went to the board as 19.89 and 2.29
+            Assert.Equal(BitConverter.GetBytes((ushort) 1990), BitField.Kph.GetConverter().DataToBytes(19.9));
+            Assert.Equal(BitConverter.GetBytes((short) 230), BitField.Grade.GetConverter().DataToBytes(2.3));
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace Pelrenia.FitPro1.Bits.Converters
 
         public override byte[] Convert(double data)
         {
-            byte[] bytes = BitConverter.GetBytes((int)(data * 100));
+            byte[] bytes = BitConverter.GetBytes((int)Math.Round(data * 100));
             return bytes.Take(2).ToArray();
         }
 

@@ -10,7 +10,7 @@ namespace Pelrenia.FitPro1.Bits.Converters
         public override byte[] Convert(double data)
         {
             // Scales by 100, so 12.3 is sent as 1230. The unsigned range is 0 to 655.35.
-            var bytes = BitConverter.GetBytes((int)(data * 100));
+            var bytes = BitConverter.GetBytes((int)Math.Round(data * 100));
             return bytes.Take(2).ToArray();
         }
 

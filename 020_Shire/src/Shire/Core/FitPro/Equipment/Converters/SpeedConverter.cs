@@ -11,9 +11,8 @@ namespace Shire.Core.FitPro.Equipment.Converters
 
         public override byte[] Convert(double data)
         {
-            // Hundredths are kept in two bytes, e.g. 8.05 becomes 805; the truncating cast can
-            // drop one hundredth when the double is inexact.
-            return BitConverter.GetBytes((int) (data*100)).Take(2).ToArray();
+            // Hundredths are kept in two bytes, e.g. 8.05 becomes 805.
+            return BitConverter.GetBytes((int) Math.Round(data*100)).Take(2).ToArray();
         }
 
         public override double Convert(byte[] bytes)
