@@ -98,5 +98,27 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
             Directory.Delete(data, true);
         }
+
+        [Fact]
+        public void DetailsAskedForAWorkoutTheApiDoesNotHaveShowTheLoadErrorWhoseCloseGoesBack()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var data = HostRun.NewDataFolder();
+            Directory.CreateDirectory(data);
+            var flags = Path.Combine(data, "flags.json");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"WolfWorkoutsWebviewUrl\": \"{api.Url}web/workouts/\"}}");
+
+            // the page's details of an unknown workout: its page never answers, so the pre-workout page's load error comes
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port,
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"ShowDetails\",\"Id\":\"w-nope\",\"ReferralSource\":\"dashboard\"}",
+                "waitfor: Showed SimpleConfirmationDialog: Error / The workout details could not be loaded.", "click cancel_btn", "wait 3", "quit"));
+
+            // its Close leaves the page for the dashboard (hidden, the dialog kept the user there with Retry alone)
+            var error = output.IndexOf("The workout details could not be loaded.");
+            Assert.True(output.IndexOf("host: finish Wolf.Android.Views.PreWorkout.PreWorkoutWebviewView", error) > 0, "Close did not leave the page");
+            Assert.DoesNotContain("the app crashed", output);
+            Directory.Delete(data, true);
+        }
     }
 }

@@ -135,7 +135,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
                                      cancelButtonText: AppStrings.close.ToUpper(),
                                      confirmButtonText: AppStrings.retry.ToUpper(),
                                      onCancel: FlushAndClose,
-                                     cancellable: false);
+                                     dismissible: false);
 
         void FlushAndClose()
         {
