@@ -435,6 +435,13 @@ namespace AndroidHost
         /// </summary>
         static bool Tap(Android.Views.View view)
         {
+            // a text whose link a LinkMovementMethod follows (the pre-login page's Continue), with no click listener of its own: the tap is the link's click
+            if (view is TextView text && !text.HasOnClickListeners && text.MovementMethod is Android.Text.Method.LinkMovementMethod && text.TextFormatted is Android.Text.ISpanned spanned
+                && spanned.GetSpans(0, spanned.Length(), null).OfType<Android.Text.Style.ClickableSpan>().FirstOrDefault() is { } link)
+            {
+                link.OnClick(view);
+                return true;
+            }
             for (var v = view; v != null; v = v.Parent as Android.Views.View)
             {
                 // A check box or switch takes a tap itself (it toggles), as a clickable view does without a listener;

@@ -95,6 +95,19 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output + again);
         }
 
+        [Fact]
+        public void OnABuiltInsPreLoginPagesContinueOpensTheDashboardWithNoAccount()
+        {
+            var output = HostRun.OutputWith(NewData(), api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3",
+                "click skip_wifi_button", "wait 2", "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "wait 4", "quit");
+
+            // the page's Continue is a link in its text (a ClickableSpan the LinkMovementMethod follows)
+            Assert.DoesNotContain("click: neither registration_no_signin", output);
+            Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
         readonly System.Collections.Generic.List<string> folders = new System.Collections.Generic.List<string>();
 
         /// <summary>A new data folder (a new install), removed after the test.</summary>
