@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -54,6 +55,29 @@ namespace AndroidHost.Tests
             host.Send("click ok_btn", "wait 8", "screen");
             Assert.DoesNotContain("title_view  FenrevioTextView  shown  \"EQUIPMENT ERROR\"", host.Sync("closed"));
             Assert.DoesNotContain("the app crashed", host.Output);
+        }
+
+        [Fact]
+        public void AWorkoutStartedFromItsPageWithTheSafetyKeyOutAsksForTheKey()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var data = HostRun.NewDataFolder();
+            Directory.CreateDirectory(data);
+            var flags = Path.Combine(data, "flags.json");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"WolfWorkoutsWebviewUrl\": \"{api.Url}web/workouts/\"}}");
+            board.Input("key out");
+
+            // the pre-workout page's Start with the key out: the app asks for the key (the console reports Dmk) and starts nothing
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port,
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"ShowDetails\",\"Id\":\"w-hill-1\",\"ReferralSource\":\"dashboard\"}",
+                "waitfor: PreWorkoutWebviewView is being resumed", "wait 2", "js {\"methodName\":\"RunBehavior\",\"key\":\"StartWorkout\",\"workoutId\":\"w-hill-1\"}",
+                "wait 4", "screen", "quit"));
+
+            Assert.Contains("description_view  FenrevioTextView  shown  \"Attach the safety key to begin your workout.\"", output);
+            Assert.Contains("cancel_btn  FenrevioTextView  shown  \"NO\"", output);
+            Assert.DoesNotContain("the app crashed", output);
+            Directory.Delete(data, true);
         }
     }
 }

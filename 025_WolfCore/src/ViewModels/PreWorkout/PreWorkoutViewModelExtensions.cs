@@ -33,7 +33,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
         public static bool ShowDmkError(this IShowSimpleConfirmationDialog viewModel, ConsoleState? currentConsoleState)
         {
             // A null console state never matches, so no dialog is shown and false is returned.
-            if (currentConsoleState == ConsoleState.RequiresDmk)
+            if (currentConsoleState == ConsoleState.Dmk)
             {
                 // The action runs after the dialog closes, and the button title is upper-cased to
                 // match the other error dialogs.
@@ -46,7 +46,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
                                         AppStrings.no.ToUpper(),
                                         AppStrings.ok.ToUpper(),
                                         OnConfirmActionTiming.AfterClose,
-                                        cancellable: false);
+                                        dismissible: false);
 
                 // This goes through the resolved dialog presenter, not through the viewModel the
                 // method extends.
