@@ -252,12 +252,12 @@ namespace AndroidHost.Tests
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            // the flag server turns on the screens behind flags (issue 18): the drawer's shop, the toolbar's trophy case and live
-            // classes, connected apps and Strava
+            // the flag server turns on the screens behind flags (issue 18): the drawer's shop and what's new, the toolbar's trophy
+            // case and live classes, connected apps and Strava
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"WolfAthenaeumWebViewUrl\": \"{api.Url}library\", \"LiveScheduleWebViewUrl\": " +
                                      $"\"{api.Url}web/live\", \"ShowShopSectionInNavigationDrawer\": true, \"ChallengesButtonEnabled\": true, \"TrophyCaseEnabled\": true, " +
-                                     "\"LiveWorkoutTablet\": true, \"ConnectedAppsFeature\": true, \"ConnectedAppsStrava\": true}");
+                                     "\"LiveWorkoutTablet\": true, \"ConnectedAppsFeature\": true, \"ConnectedAppsStrava\": true, \"FeatureAnnouncementsEnabled\": true}");
             using var host = new HostSession(api.Url, "--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
             host.Run("waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                      "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
@@ -292,6 +292,7 @@ namespace AndroidHost.Tests
 
             // the coach-plus account's drawer offers Invite Users
             Assert.Contains("nav_item_invite_users  NavigationDrawerMenuItem  shown", coach);
+            Assert.Contains("nav_item_whats_new  NavigationDrawerMenuItem  shown", coach);
             // the account selection lists the walker, who must sign in: its row opens the login page
             Assert.Contains("title  FenrevioTextView  shown  \"Wade Walker\"", selection);
             Assert.Contains("signin  FenrevioTextView  shown  \"SIGN IN\"", selection);
