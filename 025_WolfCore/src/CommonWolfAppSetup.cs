@@ -331,7 +331,11 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.INativeShareService, Source.Services.NativeShareService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.IChangeLanguageService, Source.Services.Culture.ChangeLanguageService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.Culture.ISupportedLanguageService>(() => (Source.Services.Culture.ISupportedLanguageService)Mvx.Resolve<Source.Services.Culture.IChangeLanguageService>());
-            Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings, Hollywood.ClosedCaptions.ClosedCaptionsSettings>();
+            // the captions' settings as kept on the device (their device language looked up on first use)
+            Mvx.LazyConstructAndRegisterSingleton<Hollywood.ClosedCaptions.IClosedCaptionsSettings>(() => Hollywood.ClosedCaptions.ClosedCaptionsSettings.LoadClosedCaptionsSettings(
+                Mvx.Resolve<Services.Platform.ISystemAccessibilityOptions>(), Mvx.Resolve<IFeatureFlagManager>(), Mvx.Resolve<IAppLifecycleService>(), blobCacheService,
+                Mvx.Resolve<IBlobCacheFileManager>(), Mvx.Resolve<Source.Services.Culture.IChangeLanguageService>(), localSettings, Mvx.Resolve<IFenrevioApiService>(),
+                Mvx.Resolve<IConnectivity>()).Result);
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.ConnectedApps.IConnectedAppsCollection, ConnectedApps.ConnectedAppsCollection>();
 
             Log.Trace(Tag, "Registering UploadWorkoutLogsService");

@@ -193,10 +193,11 @@ namespace AndroidHost.Tests
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            // the flag server turns on the lock PIN, which a treadmill connected needs too
+            // the flag server turns on the lock PIN, which a treadmill connected needs too, and the workout captions
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true, " +
-                              "\"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\"}");
+                              "\"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\", \"ClosedCaptioningEnabled\": true, " +
+                              "\"ClosedCaptioningLanguages\": [{\"Name\": \"English\", \"LanguageCode\": \"eng\"}]}");
             string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
                             "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
             try
@@ -222,7 +223,7 @@ namespace AndroidHost.Tests
 
                 // job 11: the flags' treadmills show settings -> In-Workout's My HR Zones; a resting HR picked is saved, a max HR
                 // under it refused, one over it saved, and both shown again when the zones reopen
-                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3",
+                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
                          "click main_settings_inworkout_heartrate_zone", "wait 4", "click valueTextViewDescriptionResting", "wait 4",
                          "click rest_hr/si_action_picker", "wait 1", "text custom 110", "click button1", "wait 3", "back", "wait 3",
                          "click valueTextViewDescriptionMax", "wait 4", "click max_hr_setting_horizontal_item/si_action_picker", "wait 1",
@@ -232,6 +233,8 @@ namespace AndroidHost.Tests
                          "click button1", "wait 3", "back", "wait 3", "back", "wait 3", "click main_settings_inworkout_heartrate_zone", "wait 4", "screen");
                 var zones = host.Sync("zones");
                 Assert.Contains("title_view  FenrevioTextView  shown  \"Invalid Max Heart Rate\"", refused);
+                // the captions' language picker, its languages from the flag
+                Assert.Matches("main_settings_inworkout_caption_language_view  SettingsPickerItem  shown\n(    .*\n)*? *item_spinner  MvxSpinner  shown  selected \"English\"", refused);
                 lock (api.Store.Gate)
                 {
                     Assert.Equal(110, (int)api.Store.User("u1")["heart_rate"]["resting_heart_rate"]);

@@ -26,7 +26,8 @@ namespace Shire.Core.LaunchDarkly
             FeatureFlags.LogSummaryWebviewUrl.GetLaunchDarklyKey(),
             FeatureFlags.SupportedLanguages.GetLaunchDarklyKey(),
             FeatureFlags.SmartAdjustDevices.GetLaunchDarklyKey(),
-            FeatureFlags.ActivePulseDevices.GetLaunchDarklyKey()
+            FeatureFlags.ActivePulseDevices.GetLaunchDarklyKey(),
+            FeatureFlags.ClosedCaptioningLanguages.GetLaunchDarklyKey()
         }.Concat(FeatureFlagsExtensions.AllFlags.Where(flag => flag.IsOtherVersionUrl()).Select(flag => flag.GetLaunchDarklyKey())).ToList();
 
         readonly IReadOnlyList<string> IntsToFetch = new List<string>

@@ -392,9 +392,9 @@ namespace Shire.Core.Services
                 // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch, the languages' two
                 // (localized strings on, the supported languages' codes), the console types of SmartAdjust and ActivePulse
                 // (the heart-rate zone settings), Feed.fm's (music, on a tablet, on by default there, on other than video
-                // workouts, its station changer, the built-in's headphone picker) and the switches of screens reached from the
-                // toolbar, the drawer and deep links (connected apps and each Android app's, trophy case, live, shop, what's new, the
-                // library page's search) are kept under their names.
+                // workouts, its station changer, the built-in's headphone picker), the captions' (on, their languages) and the
+                // switches of screens reached from the toolbar, the drawer and deep links (connected apps and each Android app's,
+                // trophy case, live, shop, what's new, the library page's search) are kept under their names.
                 default:
                     return flag.IsOtherVersionUrl() || flag is FeatureFlags.WolfColorSchemeFeature or FeatureFlags.LockPinEnabled
                         or FeatureFlags.UseLocalizedStrings or FeatureFlags.SupportedLanguages
@@ -405,7 +405,8 @@ namespace Shire.Core.Services
                         or FeatureFlags.ConnectedAppsFeature or FeatureFlags.ConnectedAppsStrava or FeatureFlags.ConnectedAppsGarminConnect
                         or FeatureFlags.ConnectedAppsGoogleFit or FeatureFlags.TrophyCaseEnabled or FeatureFlags.ChallengesButtonEnabled
                         or FeatureFlags.LiveWorkoutTablet or FeatureFlags.LiveWorkoutPhone or FeatureFlags.ShowShopSectionInNavigationDrawer
-                        or FeatureFlags.UseAthenaeumWebViewFilter or FeatureFlags.FeatureAnnouncementsEnabled ? flag.ToString() : null;
+                        or FeatureFlags.UseAthenaeumWebViewFilter or FeatureFlags.FeatureAnnouncementsEnabled
+                        or FeatureFlags.ClosedCaptioningEnabled or FeatureFlags.ClosedCaptioningLanguages ? flag.ToString() : null;
             }
         }
         /// <summary>
