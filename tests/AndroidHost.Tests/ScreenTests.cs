@@ -30,6 +30,8 @@ namespace AndroidHost.Tests
             Assert.Contains("flag_value  FenrevioEditTextView  shown  \"True\"", output);
 
             Assert.Contains("host: start Wolf.Android.Views.Settings.SecretSettings.Tablet.SecretSettingsTabletView", output);
+            // the log upload's spinner shows only while Email Logs uploads
+            Assert.Contains("EmailLogsProcessingIndicator  CircularLoadingView  hidden", output);
             // each picker's items come from its own adapter's item template
             Assert.Matches("SetEnvironment  SettingsPickerItem  shown\n(    .*\n)*      spinner_text  FenrevioTextView  shown  \"Prod\"", output);
             // the environment the app runs on (Custom, from --api) is listed once, and its address field shows
