@@ -193,10 +193,11 @@ namespace AndroidHost.Tests
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            // the flag server turns on the lock PIN, which a treadmill connected needs too
+            // the flag server turns on the lock PIN, which a treadmill connected needs too, and the workout captions
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true, " +
-                              "\"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\"}");
+                              "\"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\", \"ClosedCaptioningEnabled\": true, " +
+                              "\"ClosedCaptioningLanguages\": [{\"Name\": \"English\", \"LanguageCode\": \"eng\"}]}");
             string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
                             "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
             try
@@ -222,7 +223,7 @@ namespace AndroidHost.Tests
 
                 // job 11: the flags' treadmills show settings -> In-Workout's My HR Zones; a resting HR picked is saved, a max HR
                 // under it refused, one over it saved, and both shown again when the zones reopen
-                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3",
+                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
                          "click main_settings_inworkout_heartrate_zone", "wait 4", "click valueTextViewDescriptionResting", "wait 4",
                          "click rest_hr/si_action_picker", "wait 1", "text custom 110", "click button1", "wait 3", "back", "wait 3",
                          "click valueTextViewDescriptionMax", "wait 4", "click max_hr_setting_horizontal_item/si_action_picker", "wait 1",
@@ -232,6 +233,8 @@ namespace AndroidHost.Tests
                          "click button1", "wait 3", "back", "wait 3", "back", "wait 3", "click main_settings_inworkout_heartrate_zone", "wait 4", "screen");
                 var zones = host.Sync("zones");
                 Assert.Contains("title_view  FenrevioTextView  shown  \"Invalid Max Heart Rate\"", refused);
+                // the captions' language picker, its languages from the flag
+                Assert.Matches("main_settings_inworkout_caption_language_view  SettingsPickerItem  shown\n(    .*\n)*? *item_spinner  MvxSpinner  shown  selected \"English\"", refused);
                 lock (api.Store.Gate)
                 {
                     Assert.Equal(110, (int)api.Store.User("u1")["heart_rate"]["resting_heart_rate"]);
@@ -252,12 +255,12 @@ namespace AndroidHost.Tests
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            // the flag server turns on the screens behind flags (issue 18): the drawer's shop, the toolbar's trophy case and live
-            // classes, connected apps and Strava
+            // the flag server turns on the screens behind flags (issue 18): the drawer's shop and what's new, the toolbar's trophy
+            // case and live classes, connected apps and Strava
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"WolfAthenaeumWebViewUrl\": \"{api.Url}library\", \"LiveScheduleWebViewUrl\": " +
                                      $"\"{api.Url}web/live\", \"ShowShopSectionInNavigationDrawer\": true, \"ChallengesButtonEnabled\": true, \"TrophyCaseEnabled\": true, " +
-                                     "\"LiveWorkoutTablet\": true, \"ConnectedAppsFeature\": true, \"ConnectedAppsStrava\": true}");
+                                     "\"LiveWorkoutTablet\": true, \"ConnectedAppsFeature\": true, \"ConnectedAppsStrava\": true, \"FeatureAnnouncementsEnabled\": true}");
             using var host = new HostSession(api.Url, "--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
             host.Run("waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                      "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
@@ -292,6 +295,7 @@ namespace AndroidHost.Tests
 
             // the coach-plus account's drawer offers Invite Users
             Assert.Contains("nav_item_invite_users  NavigationDrawerMenuItem  shown", coach);
+            Assert.Contains("nav_item_whats_new  NavigationDrawerMenuItem  shown", coach);
             // the account selection lists the walker, who must sign in: its row opens the login page
             Assert.Contains("title  FenrevioTextView  shown  \"Wade Walker\"", selection);
             Assert.Contains("signin  FenrevioTextView  shown  \"SIGN IN\"", selection);
