@@ -118,6 +118,34 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { "FinishAndNavigateAway" }, ((Presenter)(object)presenter).Calls);
         }
 
+        class Network : Plugin.Connectivity.Abstractions.IConnectivity
+        {
+            public bool IsConnected => false;
+            public Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000) => Task.FromResult(false);
+            public event Plugin.Connectivity.Abstractions.ConnectivityChangedEventHandler ConnectivityChanged;
+            public void Lose() => ConnectivityChanged?.Invoke(this, new Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs { IsConnected = false });
+            public void Dispose() { }
+        }
+
+        /// <summary>The network lost on the summary of a workout just done: the refresh service sends LostInternet, the
+        /// summary (which reads it as InternetLost) opens the no-Wi-Fi log screen.</summary>
+        [Fact]
+        public async Task TheNetworkLostOnTheSummaryOpensTheNoWifiLogScreen()
+        {
+            var app = await App.Start(server.Url);
+            var network = new Network();
+            Mvx.RegisterSingleton<Wolf.Core.Services.Refreshing.INeedsRefreshService>(new Wolf.Core.Services.Refreshing.NeedsRefreshService(app.Settings, app.Api,
+                App.Null<Shire.Core.Services.ISchedulerService>(), network, App.Null<IScreenSaverHandler>(), Mvx.Resolve<IFeatureFlagManager>(), new PreferenceResolver(app.Settings, app.Api)));
+            var summary = new Wolf.Core.ViewModels.PostWorkout.PostWorkoutWebviewViewModel(app.Settings, app.Api, App.Null<Wolf.Core.Services.PostWorkout.IPostWorkoutInteractor>(),
+                Mvx.Resolve<IFeatureFlagManager>(), null, null, null, null, null, null, null, Mvx.Resolve<Wolf.Core.Services.Refreshing.INeedsRefreshService>(),
+                null, null, null, null, App.Null<Wolf.Core.Services.WebView.IWebViewDataService>(), null, null, null, null, null, null);
+            await summary.Init(new BaseLogScreenViewModel.LogScreenNavObject { ActivityLogId = "log-100", PostWorkout = true });
+
+            network.Lose();
+
+            Assert.Contains(typeof(NoWifiLogScreenViewModel), app.ShownTypes);
+        }
+
         [Fact]
         public async Task TheRatingAndTheLogOfAWorkoutAreSavedToTheApi()
         {

@@ -578,7 +578,6 @@ namespace Wolf.Core.ViewModels
             switch (payload?.Cause)
             {
                 case RefreshCause.LostInternet:
-                case RefreshCause.InternetLost:
                 case RefreshCause.GainedInternet:
                     InternetGainedOrLost(payload.Cause);
                     break;

@@ -16,6 +16,6 @@ namespace Wolf.Core.Services.Refreshing
         Favorites,
         TokenRefreshed,
         Unspecified,
-        InternetLost
+        InternetLost = LostInternet
     }
 }
