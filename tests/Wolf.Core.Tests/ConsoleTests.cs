@@ -129,6 +129,26 @@ namespace Wolf.Core.Tests
             Assert.Equal("you", user.Subtitle.Value);
         }
 
+        /// <summary>The in-workout leaderboard's page that never loads: once its reloader's tries are spent (Fail), the
+        /// leaderboard asks for its web view to be built again.</summary>
+        [Fact]
+        public async Task ALeaderboardPageThatNeverLoadsIsBuiltAgainOnceItsRetriesAreSpent()
+        {
+            await App.Start(server.Url);
+            using var leaderboard = new Wolf.Core.Services.Leaderboard.LeaderboardWebViewDelegate(null, null, null, Mvx.Resolve<IFeatureFlagManager>(),
+                null, null, Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), null, null, null, null, null);
+            leaderboard.Init(null, "w-hill-1", false, null, null, null, null);
+            var rebuilt = new TaskCompletionSource<bool>();
+            leaderboard.RetryLoadWebView = () => rebuilt.TrySetResult(true);
+            leaderboard.GetViewUrl = () => "about:blank";
+            leaderboard.AutomaticWebviewReloader.Properties.RetryDelay = TimeSpan.Zero;
+            leaderboard.AutomaticWebviewReloader.Properties.LoadingTimeout = TimeSpan.FromMilliseconds(100);
+
+            leaderboard.OnWebViewErrorLoading(null, EventArgs.Empty);
+
+            Assert.Same(rebuilt.Task, await Task.WhenAny(rebuilt.Task, Task.Delay(10000)));
+        }
+
         /// <summary>A coaching message the workout posts is shown by the in-workout screen's notifications, and hidden once
         /// dismissed.</summary>
         [Fact]

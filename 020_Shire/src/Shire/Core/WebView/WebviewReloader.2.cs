@@ -17,12 +17,12 @@ namespace Shire.Core.WebView
         Failed,
         ShouldReload,
         Idle,
-        MaximumRetriesExceeded,
         Offline = NoInternet,
         Success = Finished,
         Waiting = WaitingOnReload,
         RetryLoadingWebView = ShouldReload,
-        Fail = Failed
+        Fail = Failed,
+        MaximumRetriesExceeded = Failed
     }
 
     /// <summary>
