@@ -334,6 +334,33 @@ namespace Wolf.Core.Tests
             again.Dispose();
         }
 
+        /// <summary>The Bluetooth console service as a workout sees it: the connection states it reports.</summary>
+        internal class Link : App.NullProxy
+        {
+            public readonly System.Reactive.Subjects.Subject<ConsoleConnectionState> States = new System.Reactive.Subjects.Subject<ConsoleConnectionState>();
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+                => method.Name == "get_WhenConnectionStateChanged" ? States : base.Invoke(method, args);
+        }
+
+        /// <summary>The console lost in a workout (the service reports NotConnected, as for a lost device): the workout's
+        /// reconnect countdown starts from its 600 s, at whose end the workout ends with an error.</summary>
+        [Fact]
+        public async Task AConsoleLostInAWorkoutStartsItsReconnectCountdown()
+        {
+            var (app, _, _, _) = await Start();
+            app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            var ble = System.Reflection.DispatchProxy.Create<IBleConsoleService, Link>();
+            using var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<IMvxViewModelLoader>(), ble);
+            await workout.Init();
+
+            ((Link)(object)ble).States.OnNext(ConsoleConnectionState.NotConnected);
+            await WaitFor(() => workout.BLEDisconnectTimeoutSecondsRemaining.Value > 0, 5);
+
+            Assert.InRange(workout.BLEDisconnectTimeoutSecondsRemaining.Value, 590, 600);
+        }
+
         /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
         /// shows it once the console is in a state its rule takes (here the key pulled), not while the belt runs;
         /// a touch on it closes it and the screen is bright again.</summary>

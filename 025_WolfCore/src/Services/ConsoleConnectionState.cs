@@ -9,6 +9,6 @@ namespace Wolf.Core.Services
         Connected,
         Connecting,
         Disconnecting,
-        Disconnected
+        Disconnected = NotConnected
     }
 }
