@@ -129,6 +129,26 @@ namespace Wolf.Core.Tests
             Assert.Equal("you", user.Subtitle.Value);
         }
 
+        /// <summary>The in-workout leaderboard's page that never loads: once its reloader's tries are spent (Fail), the
+        /// leaderboard asks for its web view to be built again.</summary>
+        [Fact]
+        public async Task ALeaderboardPageThatNeverLoadsIsBuiltAgainOnceItsRetriesAreSpent()
+        {
+            await App.Start(server.Url);
+            using var leaderboard = new Wolf.Core.Services.Leaderboard.LeaderboardWebViewDelegate(null, null, null, Mvx.Resolve<IFeatureFlagManager>(),
+                null, null, Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(), null, null, null, null, null);
+            leaderboard.Init(null, "w-hill-1", false, null, null, null, null);
+            var rebuilt = new TaskCompletionSource<bool>();
+            leaderboard.RetryLoadWebView = () => rebuilt.TrySetResult(true);
+            leaderboard.GetViewUrl = () => "about:blank";
+            leaderboard.AutomaticWebviewReloader.Properties.RetryDelay = TimeSpan.Zero;
+            leaderboard.AutomaticWebviewReloader.Properties.LoadingTimeout = TimeSpan.FromMilliseconds(100);
+
+            leaderboard.OnWebViewErrorLoading(null, EventArgs.Empty);
+
+            Assert.Same(rebuilt.Task, await Task.WhenAny(rebuilt.Task, Task.Delay(10000)));
+        }
+
         /// <summary>A coaching message the workout posts is shown by the in-workout screen's notifications, and hidden once
         /// dismissed.</summary>
         [Fact]
@@ -312,6 +332,33 @@ namespace Wolf.Core.Tests
             Assert.NotSame(console, again);
             Assert.Same(again, atConnected);
             again.Dispose();
+        }
+
+        /// <summary>The Bluetooth console service as a workout sees it: the connection states it reports.</summary>
+        internal class Link : App.NullProxy
+        {
+            public readonly System.Reactive.Subjects.Subject<ConsoleConnectionState> States = new System.Reactive.Subjects.Subject<ConsoleConnectionState>();
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+                => method.Name == "get_WhenConnectionStateChanged" ? States : base.Invoke(method, args);
+        }
+
+        /// <summary>The console lost in a workout (the service reports NotConnected, as for a lost device): the workout's
+        /// reconnect countdown starts from its 600 s, at whose end the workout ends with an error.</summary>
+        [Fact]
+        public async Task AConsoleLostInAWorkoutStartsItsReconnectCountdown()
+        {
+            var (app, _, _, _) = await Start();
+            app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            var ble = System.Reflection.DispatchProxy.Create<IBleConsoleService, Link>();
+            using var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<IMvxViewModelLoader>(), ble);
+            await workout.Init();
+
+            ((Link)(object)ble).States.OnNext(ConsoleConnectionState.NotConnected);
+            await WaitFor(() => workout.BLEDisconnectTimeoutSecondsRemaining.Value > 0, 5);
+
+            Assert.InRange(workout.BLEDisconnectTimeoutSecondsRemaining.Value, 590, 600);
         }
 
         /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
