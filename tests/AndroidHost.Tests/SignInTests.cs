@@ -32,6 +32,18 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
+        public void APagesLogoutSignsOutToTheWall()
+        {
+            var output = HostRun.OutputIn(NewData(), api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"RunBehavior\",\"key\":\"Logout\"}",
+                "waitfor: OnboardingWallView is being resumed", "quit");
+
+            // the behaviour's reset asks the launch screen for the wall, as the drawer's Log Out does
+            Assert.Contains("host: start Wolf.Android.Views.Onboarding.OnboardingWallView", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
         public void TheFreeAccountEndsAtTheWall()
         {
             var data = NewData();

@@ -34,6 +34,7 @@ namespace Wolf.Core.ViewModels.LaunchScreen
     public class NavObject
     {
       public LaunchScreenDestination Destination { get; set; }
+      public bool ShouldBleShowWall { get; set; }
     }
 
     const string Tag = "LaunchScreen";
@@ -61,7 +62,7 @@ namespace Wolf.Core.ViewModels.LaunchScreen
 
     public void Init(NavObject nav)
     {
-      destination = nav.Destination;
+      destination = nav.ShouldBleShowWall ? LaunchScreenDestination.Wall : nav.Destination;
       if (destination != LaunchScreenDestination.Default)
       {
         Log.Trace(Tag, $"{nameof(LaunchScreenViewModel)}: Custom destination = {destination}");
