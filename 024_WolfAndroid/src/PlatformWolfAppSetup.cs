@@ -140,6 +140,8 @@ namespace Wolf.Android
                 // the console's system sets a built-in's time zone
                 Mvx.LazyConstructAndRegisterSingleton<Ipc.Interfaces.ISendTimeZone, Ipc.Methods.SendTimeZone>();
                 Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.TimeZone.ISetTimeZone, Ipc.Methods.SetTimeZone>();
+                // and its language (settings -> Languages)
+                Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.Broadcast.ISendBroadcastService>(() => new Services.Broadcast.SendBroadcastService(applicationContext));
             }
             else
                 Mvx.LazyConstructAndRegisterSingleton<IBleRadioStatusService, StandaloneBleRadioStatusService>();

@@ -100,6 +100,16 @@ namespace AndroidHost
                 Application.Context = Application;
                 Application.OnCreate();
             }
+            // the receivers its manifest declares with an intent filter take the broadcasts it names, as Android gives them
+            // (the locale changed by the system: LocaleChangedReceiver)
+            foreach (var receiver in app.GetTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && t.IsDefined(typeof(BroadcastReceiverAttribute), false)))
+                foreach (var filter in receiver.GetCustomAttributes<IntentFilterAttribute>(false))
+                {
+                    var intentFilter = new IntentFilter();
+                    foreach (var action in filter.Actions)
+                        intentFilter.AddAction(action);
+                    Application.RegisterReceiver((BroadcastReceiver)Activator.CreateInstance(receiver), intentFilter);
+                }
         }
 
         /// <summary>The activity whose [Activity] has MainLauncher = true, or null.</summary>

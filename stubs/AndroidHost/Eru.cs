@@ -4,7 +4,8 @@
 // its versions, the time of the screen's last touch (each tap, typing or key the host hands the app), the screen's
 // brightness (the saved one kept in the data folder, as the device keeps it), the device's time zone (set); any other call gets an error, as a method
 // the system lacks. The system calls the app's own IPC service too (CallApp: the host's "ipc NAME [DATA]"). Its update screen
-// (action com.fenrevio.eru.UPDATE), where the system installs the console's updates, is started as a host line.
+// (action com.fenrevio.eru.UPDATE), where the system installs the console's updates, is started as a host line. It takes
+// an app's language broadcast (com.fenrevio.eru.SET_LANGUAGE), a host line, and tells the apps the locale changed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,6 +58,19 @@ namespace AndroidHost
                 new Handler(Looper.MainLooper).Post(() => connection.OnServiceConnected(intent.Component, binder));
                 return true;
             };
+        }
+
+        /// <summary>The system takes an app's language (com.fenrevio.eru.SET_LANGUAGE, its code under "language"): the
+        /// device's locale is set, and Android tells the apps so (LOCALE_CHANGED).</summary>
+        public static void Listen(Context context) => context.RegisterReceiver(new LanguageReceiver(), new IntentFilter("com.fenrevio.eru.SET_LANGUAGE"));
+
+        sealed class LanguageReceiver : BroadcastReceiver
+        {
+            public override void OnReceive(Context context, Intent intent)
+            {
+                Program.Say("eru: system language " + intent.GetStringExtra("language"));
+                context.SendBroadcast(new Intent(Intent.ActionLocaleChanged));
+            }
         }
 
         static Messenger app;

@@ -153,6 +153,8 @@ namespace AndroidHost
             Guard(() =>
             {
                 manager.CreateApplication(app);
+                if (builtIn != null)
+                    Eru.Listen(manager.Application);
                 var launcher = ActivityManager.FindLauncher(app);
                 if (launcher == null)
                     Say($"no activity of {app.GetName().Name} has MainLauncher = true: nothing to start");

@@ -7,7 +7,8 @@ namespace AndroidHost.Tests
 {
     /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends, a scanned network joined (settings -> Wi-Fi shows it); the time zone chosen on the first run's time-zone screen is the device's, shown in
     /// equipment settings after the app is started again (its row's check icon moves to it at once); the Wi-Fi the first
-    /// run's Wi-Fi screen turned on stays on; a software number spoofed in the secret settings is still the device's.</summary>
+    /// run's Wi-Fi screen turned on stays on; a software number spoofed in the secret settings is still the device's; a language
+    /// picked in the settings goes to the console's system and the dashboard opens (job 14).</summary>
     public class DeviceTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -21,11 +22,13 @@ namespace AndroidHost.Tests
         public void ABuiltInsTimeZoneAndWiFiAreKeptAfterARestart()
         {
             var data = HostRun.NewDataFolder();
-            var builtIn = new[] { "--built-in", "MTKArgon", "--wifi", Path.Combine(data, "wifi.txt") };
+            // the flag server turns on the languages (job 14)
+            var builtIn = new[] { "--built-in", "MTKArgon", "--wifi", Path.Combine(data, "wifi.txt"), "--flags", Path.Combine(data, "flags.json") };
             try
             {
                 Directory.CreateDirectory(data);
                 File.WriteAllText(Path.Combine(data, "wifi.txt"), "Home Net|[WPA2-PSK-CCMP][ESS]|-52|stride-4-miles\nCafe|[ESS]|-75|\n");
+                File.WriteAllText(Path.Combine(data, "flags.json"), "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"UseLocalizedStrings\": true, \"SupportedLanguages\": \"de,es\"}");
                 var firstRun = HostRun.OutputWith(data, api.Url, builtIn, "wait 6", "click next_button", "waitfor: [Trace:Wifi] Scanning for networks...", "wait 1", "screen",
                     // a scanned WPA2 network: a wrong password is refused, its own joins it and the setup goes on to the units
                     "click found_network_text=Home Net", "waitfor: SettingsOtherWifiDialogView is being resumed", "text wifiPassword wrong-pass-1", "click wifi_join_button", "wait 3",
@@ -39,7 +42,9 @@ namespace AndroidHost.Tests
                     "click cell_text=Equipment Info 10", "wait 3",
                     "text spoofedSoftwareNumberText 401123", "wait 1", "quit");
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
-                    "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "quit");
+                    "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "back", "wait 1",
+                    // job 14: a language picked is sent to the console's system, and the dashboard opens in it
+                    "click cell_text=Languages", "wait 2", "click textViewLanguage=Deutsch", "wait 4", "quit");
 
                 // the Wi-Fi screen's scan ended: its list (the --wifi file's networks) in place of the loading indicator
                 Assert.Contains("wifiSelection_loadingIndicator  BlockedLoadingView  hidden", firstRun);
@@ -60,6 +65,10 @@ namespace AndroidHost.Tests
                 Assert.True(wifi > 0 && output.IndexOf("switchCompat  SwitchCompat  shown  checked", wifi, StringComparison.Ordinal) > 0,
                     "the Wi-Fi switch is not on after the restart");
                 Assert.Contains("Passing 401123 to LaunchDarkly as softwareNumber", output);
+                var german = output.IndexOf("Language changed to German", StringComparison.Ordinal);
+                Assert.True(german > 0 && output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView", german, StringComparison.Ordinal) > 0,
+                    "the language picked did not open the dashboard");
+                Assert.Contains("host: eru: system language de", output);
             }
             finally
             {
