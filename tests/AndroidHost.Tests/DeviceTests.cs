@@ -44,7 +44,7 @@ namespace AndroidHost.Tests
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
                     "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "back", "wait 1",
                     // job 14: a language picked is sent to the console's system, and the dashboard opens in it
-                    "click cell_text=Languages", "wait 2", "click textViewLanguage=Deutsch", "wait 4", "quit");
+                    "click cell_text=Languages", "wait 2", "screen", "click textViewLanguage=Deutsch", "wait 4", "quit");
 
                 // the Wi-Fi screen's scan ended: its list (the --wifi file's networks) in place of the loading indicator
                 Assert.Contains("wifiSelection_loadingIndicator  BlockedLoadingView  hidden", firstRun);
@@ -69,6 +69,9 @@ namespace AndroidHost.Tests
                 Assert.True(german > 0 && output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView", german, StringComparison.Ordinal) > 0,
                     "the language picked did not open the dashboard");
                 Assert.Contains("host: eru: system language de", output);
+                // the list offers the flags' languages and English, not a language with no culture (Unknown)
+                Assert.Contains("textViewLanguage  FenrevioTextView  shown  \"Español\"", output);
+                Assert.DoesNotContain("textViewLanguage  FenrevioTextView  shown  \"Unknown\"", output);
             }
             finally
             {

@@ -172,9 +172,9 @@ namespace Wolf.Core.Source.Services.Culture
 
             var featureFlaggedSupportedLanguages = featureFlagManager.GetString(FeatureFlags.SupportedLanguages);
 
-            // return true if featureFlaggedSupportedLanguages is not null and contains cultureInfoIsoCode,
-            // else return false
-            return featureFlaggedSupportedLanguages?.Contains(cultureInfoIsoCode) ?? false;
+            // return true if the language has a culture and featureFlaggedSupportedLanguages is not null and contains
+            // cultureInfoIsoCode, else return false
+            return cultureInfo != null && (featureFlaggedSupportedLanguages?.Contains(cultureInfoIsoCode) ?? false);
         }
         /// <summary>
         /// Does nothing while localized strings are off. Unsupported languages become English.
