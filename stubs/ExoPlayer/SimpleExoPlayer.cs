@@ -2,7 +2,7 @@
 // CombinedAudioVideoPlayer) builds it with: its builder, MediaItem.fromUri, DecoderCounters, Cue text.
 // Compiled into 007. No JVM: nothing is loaded, decoded or rendered and no listener is ever called back;
 // the player keeps on the managed side what the app sets (play-when-ready, position, volume, repeat mode,
-// listeners, media item) and reports it back.
+// listeners, media item) and reports it back; it prints each play and pause it is asked (exoplayer: play URI).
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -47,8 +47,11 @@ namespace Com.Google.Android.Exoplayer2
 				PlaybackState = PlaybackState.Buffering;
 		}
 
-		public void Play () => PlayWhenReady = true;
-		public void Pause () => PlayWhenReady = false;
+		public void Play () => Say (PlayWhenReady = true);
+		public void Pause () => Say (PlayWhenReady = false);
+
+		void Say (bool play) => Console.WriteLine ($"exoplayer: {(play ? "play" : "pause")} {mediaItem?.Uri}");
+
 		public void SeekTo (long positionMs) => this.positionMs = Math.Max (0, positionMs);
 		public void SetHandleAudioBecomingNoisy (bool handleAudioBecomingNoisy) { }
 

@@ -190,6 +190,38 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 19: the console's start key in a video workout's warm-up runs the workout, and the video plays.</summary>
+        [Fact]
+        public void AVideoWorkoutsVideoPlaysWhenTheConsoleRuns()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-video-1\",\"tileIndex\":\"0\"}",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "click floatingActionButton", "waitfor: PreparingWorkoutView is being resumed",
+                         "wait 2", "click acceptButton", "wait 2"));
+                host.Sync("accepted");
+                board.Input("start");
+                host.WaitFor("service Wolf.Android.Hollywood.WolfBackgroundVideoService created");
+                host.Run("wait 3");
+                host.Sync("warm-up");
+                board.Input("start");
+                host.WaitFor("Changed state from: WarmUp to: Active");
+                host.Run("wait 3");
+                Assert.Contains("exoplayer: play https://media.example/vid-100/", host.Sync("running"));
+                host.Send("quit");
+                Assert.DoesNotContain("the app crashed", host.End());
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
+
         /// <summary>Job 9 on a bike (the simulator's bike board): the in-workout screen's resistance slider steps the board's
         /// level, its watts flipper shows, and its charts page opens with the cadence line.</summary>
         [Fact]

@@ -184,6 +184,7 @@ namespace Wolf.Core.Hollywood
 
                     break;
 
+                case Pelrenia.Core.Console.ConsoleState.Running:
                 case Pelrenia.Core.Console.ConsoleState.Workout:
                 case Pelrenia.Core.Console.ConsoleState.POST_COUNTDOWN:
                     StartPlaying(state);
