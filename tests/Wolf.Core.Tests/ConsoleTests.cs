@@ -359,6 +359,8 @@ namespace Wolf.Core.Tests
             await WaitFor(() => workout.BLEDisconnectTimeoutSecondsRemaining.Value > 0, 5);
 
             Assert.InRange(workout.BLEDisconnectTimeoutSecondsRemaining.Value, 590, 600);
+            // connected again: the countdown and the reconnect stop, so nothing of this workout outlives the test
+            ((Link)(object)ble).States.OnNext(ConsoleConnectionState.Connected);
         }
 
         /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
