@@ -322,9 +322,10 @@ namespace Wolf.Core.Tests
             // the lost console is seen as lost at the app's next write (a workout writes each second; here a speed), as a
             // workout's reconnect banner reads it; it pairs again, connected once the new console is, not as the device
             // connects again (that read as the lost console connected)
-            _ = console.EquipmentConsole.SetBasicValuesAsync(new Shire.Core.FitPro.Equipment.DataObjects.BasicEquipmentValues { Kph = 3 });
+            var write = console.EquipmentConsole.SetBasicValuesAsync(new Shire.Core.FitPro.Equipment.DataObjects.BasicEquipmentValues { Kph = 3 });
             await WaitFor(() => ble.ConnectionState == ConsoleConnectionState.NotConnected);
             Assert.Equal(ConsoleConnectionState.NotConnected, ble.ConnectionState);
+            Assert.False(await write.WaitAsync(TimeSpan.FromSeconds(20)));
             board.Input("fault off");
             FenreVioProConsole again, atConnected = null;
             using (ble.WhenConnectionStateChanged.Subscribe(x => atConnected ??= x == ConsoleConnectionState.Connected ? app.Settings.Console : null))

@@ -330,8 +330,13 @@ namespace Pelrenia.FitPro1.Console
                 item = new BitFieldCommItem(field, value);
             }
 
-            lock (pending)
-                pending.Add(item);
+            // once the poll has stopped (the board lost, or the console let go) the item goes out alone: it fails as
+            // its link does (a TCP link's failed write drops its device), where queued it would wait for good
+            if (stop.IsCancellationRequested)
+                _ = RunBatches(new List<IBitFieldCommItem> { item });
+            else
+                lock (pending)
+                    pending.Add(item);
             return item;
         }
 
