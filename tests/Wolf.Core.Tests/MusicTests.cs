@@ -1,11 +1,22 @@
+using System.Collections.Generic;
+using System.Reactive.Subjects;
+using System.Reflection;
 using System.Threading.Tasks;
+using Akavache;
 using fenreVio.Api.DataObjects;
+using fenreVio.Api.Util;
 using MvvmCross.Core.ViewModels;
+using Shire.Core.Music.FeedFm;
 using Shire.Core.Services;
+using Shire.Core.Util;
 using Shire.Core.ShireMvx;
+using Wolf.Core.Media;
+using Wolf.Core.Media.Services;
+using Wolf.Core.Music;
 using Wolf.Core.Music.FeedFm;
 using Wolf.Core.Music.ViewModelResolvers;
 using Wolf.Core.Music.ViewModels;
+using Wolf.Core.Util;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
@@ -40,6 +51,40 @@ namespace Wolf.Core.Tests
             Assert.Equal(premium, mix?.IsFeedFm == true);
             Assert.Equal(premium ? "cardio-v1" : null, mix?.StationId);
             Assert.Equal(premium ? typeof(InWorkoutAudioSettingsViewModel) : typeof(InWorkoutMusicControlsViewModel), controls.ViewModelType);
+        }
+
+        /// <summary>An interface whose named properties answer the values given, the others their defaults.</summary>
+        internal class Answers : App.NullProxy
+        {
+            public Dictionary<string, object> Values;
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args) =>
+                Values.TryGetValue(targetMethod.Name.Replace("get_", ""), out var value) ? value : base.Invoke(targetMethod, args);
+
+            public static T Of<T>(Dictionary<string, object> values) where T : class
+            {
+                var proxy = DispatchProxy.Create<T, Answers>();
+                ((Answers)(object)proxy).Values = values;
+                return proxy;
+            }
+        }
+
+        [Fact]
+        public async Task TheVolumeMixerLocksTheMusicSliderWhileTheFeedFmPlayerIsPaused()
+        {
+            var app = await App.Start(server.Url);
+            var playerState = new BehaviorSubject<AudioPlayerState>(AudioPlayerState.Playing);
+            var player = Answers.Of<IAudioService>(new Dictionary<string, object> { ["WhenPlayerStateChanged"] = playerState });
+            var music = Answers.Of<IMusicService>(new Dictionary<string, object> { ["FeedFm"] = player, ["IsUsingFeedFMService"] = true });
+            var mixer = new InWorkoutVolumeMixerViewModel(app.Settings, new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()),
+                App.Null<IMainThreadSchedulerService>(), null, App.Null<IOverlayNotifier>(),
+                Answers.Of<IMediaService>(new Dictionary<string, object> { ["Music"] = music }), null, App.Null<IMediaSettings>());
+
+            Assert.False(mixer.DisableMusicVolume.Value);
+            playerState.OnNext(AudioPlayerState.Paused);
+            Assert.True(mixer.DisableMusicVolume.Value);
+            playerState.OnNext(AudioPlayerState.Playing);
+            Assert.False(mixer.DisableMusicVolume.Value);
         }
     }
 }

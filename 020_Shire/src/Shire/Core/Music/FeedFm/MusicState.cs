@@ -30,7 +30,6 @@ namespace Shire.Core.Music.FeedFm
         Off,
         Disconnected,
         ErrorUnhandled,
-        Paused,
         TSSStartingSoonOrHolidayMix,
         UserDisabled,
         VideoMusicRegion,
@@ -54,6 +53,7 @@ namespace Shire.Core.Music.FeedFm
         NotEnoughTracks,
         UserPause,
         StoppedDueToWorkoutComplete,
-        AwaitingUserChoice, BikeCoolDown, BikeTotalTimeAndPace, Default, Disabled, DisabledButMusicSelected, Discovery, HeroUpdated, Heroed, In, NetworkConnectionRequired, NoAdsAvailable, None, NotAvailable, NotHeroed, PaidAdvert, Pending, PlayingAvailable, PlayingForTheFirstTime, PremiumUserRequired, SimulcastPlayerRequired, StationsQueued, TrackComplete
+        AwaitingUserChoice, BikeCoolDown, BikeTotalTimeAndPace, Default, Disabled, DisabledButMusicSelected, Discovery, HeroUpdated, Heroed, In, NetworkConnectionRequired, NoAdsAvailable, None, NotAvailable, NotHeroed, PaidAdvert, Pending, PlayingAvailable, PlayingForTheFirstTime, PremiumUserRequired, SimulcastPlayerRequired, StationsQueued, TrackComplete,
+        Paused = PausedManually
     }
 }
