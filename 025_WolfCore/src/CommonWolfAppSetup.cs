@@ -248,7 +248,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IFeedFmAvailabilityService, Music.FeedFm.FeedFmAvailabilityService>();
             Mvx.LazyConstructAndRegisterSingleton<Media.Analytics.IFeedFmAnalyticsService, Media.Analytics.FeedFmAnalyticsService>();
             Mvx.LazyConstructAndRegisterSingleton<Music.FeedFm.IFeedFmNativeStationService, Music.FeedFm.FeedFmNativeStationService>();
-            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IMusicStateService, Shire.Core.Music.FeedFm.MusicStateService>();
+            Mvx.RegisterType<Shire.Core.Music.FeedFm.IMusicStateService, Shire.Core.Music.FeedFm.MusicStateService>();
             Mvx.RegisterSingleton<IPersistentMusicSettings>(await PersistentMusicSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.RegisterSingleton<Shire.Core.Music.ILockScreenMediaSettings>(await Shire.Core.Music.LockScreenMediaSettings.CreateAsync(blobCacheService).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<Music.IMusicService, Music.MusicService>();

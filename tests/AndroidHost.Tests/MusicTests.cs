@@ -10,7 +10,7 @@ namespace AndroidHost.Tests
     /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
     /// the Feed.fm player, which, once available, plays by itself; the pause screen's audio settings list the account's
     /// stations, another station picked is asked of the player and goes on playing, the MUSIC switch turned off pauses the
-    /// player and on plays it again, and the volume mixer's music slider sets the player's volume. (The free account's gate:
+    /// player (the music service hears it) and on plays it again, and the volume mixer's music slider sets the player's volume. (The free account's gate:
     /// Wolf.Core's MusicTests.)</summary>
     public class MusicTests : IClassFixture<ApiServerFixture>
     {
@@ -52,7 +52,10 @@ namespace AndroidHost.Tests
                 var picked = output.IndexOf("feedfm: station cardio-v1 active, playing", StringComparison.Ordinal);
                 var paused = output.IndexOf("feedfm: pause", StringComparison.Ordinal);
                 Assert.InRange(picked, 0, paused);
-                Assert.Contains("feedfm: playing station cardio-v1", output.Substring(paused));
+                var playedAgain = output.IndexOf("feedfm: playing station cardio-v1", paused, StringComparison.Ordinal);
+                Assert.InRange(playedAgain, paused, output.Length);
+                // the music service, not only the open audio settings, hears the player's pause: it sets the player's volumes again
+                Assert.Contains("feedfm: volume", output.Substring(paused, playedAgain - paused));
                 Assert.Contains("feedfm: volume 0.3", output);
                 Assert.DoesNotContain("the app crashed", output);
             }
