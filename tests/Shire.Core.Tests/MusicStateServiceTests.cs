@@ -67,8 +67,8 @@ namespace Shire.Core.Tests
             using (Watch(player, calls))
             {
                 calls.Clear(); // the player's current state, reported on subscribing
-                player.Report(AudioPlayerState.Waiting);
-                player.Report(AudioPlayerState.Ready);
+                player.Report(AudioPlayerState.WaitingForItem); // as the Android player reports them
+                player.Report(AudioPlayerState.ReadyToPlay);
                 player.Play();
                 player.Report(AudioPlayerState.PausedTemporary);
                 player.Report(AudioPlayerState.Stalled);

@@ -16,10 +16,12 @@ namespace Shire.Core.Music.FeedFm
                 case AudioPlayerState.PausedTemporary: return MusicState.PausedForMusicRegion;
                 case AudioPlayerState.PausedByHeadphoneRemoval: return MusicState.PausedByHeadphoneRemoval;
                 case AudioPlayerState.Playing: return MusicState.Playing;
-                case AudioPlayerState.Ready: return MusicState.Ready;
+                case AudioPlayerState.Ready:
+                case AudioPlayerState.ReadyToPlay: return MusicState.Ready;
                 case AudioPlayerState.Stalled: return MusicState.Stalled;
                 case AudioPlayerState.Unavailable: return MusicState.Unavailable;
-                case AudioPlayerState.Waiting: return MusicState.Waiting;
+                case AudioPlayerState.Waiting:
+                case AudioPlayerState.WaitingForItem: return MusicState.Waiting;
                 case AudioPlayerState.RequestingSkip: return MusicState.RequestingSkip;
                 case AudioPlayerState.Complete: return MusicState.Complete;
                 default: return MusicState.Uninitialized;
