@@ -99,6 +99,8 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.IAppLauncherService, Shire.Android.Services.AppLauncher>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.IBrowserService, Services.BrowserService>();
             Mvx.LazyConstructAndRegisterSingleton<IFeatureFlagManager, FeatureFlagManagerAndroid>();
+            // Google's analytics (Firebase), which WolfAnalytics.TrackWithGoogleAnalytics sends to
+            Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Analytics.IGoogleAnalytics>(() => new Shire.Android.Analytics.GoogleAnalytics(applicationContext));
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Facebook.IFacebookIdService, FacebookIdService>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.Platform.ISystemAccessibilityOptions, Services.Platform.AndroidSystemAccessibilityOptions>();
             Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Services.IPermissionsService, Wolf.Android.Util.PermissionsServiceAndroid>();

@@ -1,5 +1,6 @@
 // Stands in for Acr.DeviceInfo's hardware information (not served here), written from its callers. The app
-// runs as an Android app, so the operating system is Android; the rest describes the machine it runs on.
+// runs as an Android app, so the operating system is Android and the form factor is the device's (Android's screen
+// layout); the rest describes the machine it runs on.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -54,7 +55,9 @@ namespace Acr.DeviceInfo
 
         /// <summary>Not an emulator image.</summary>
         public bool IsSimulator => false;
-        public bool IsTablet => false;
+        /// <summary>As Acr reads it on Android: a large or extra-large screen layout (the host's screen is a tablet's).</summary>
+        public bool IsTablet => (global::Android.Content.Res.Resources.System.Configuration.ScreenLayout & global::Android.Content.Res.ScreenLayout.SizeMask)
+            >= global::Android.Content.Res.ScreenLayout.SizeLarge;
         public OperatingSystemType OS => OperatingSystemType.Android;
 
         /// <summary>None of the optional hardware features is present here.</summary>

@@ -1,7 +1,9 @@
 // Stand-in for Firebase (Xamarin.Firebase.Common, .Analytics, .DynamicLinks): FirebaseApp, FirebaseAnalytics,
 // FirebaseDynamicLinks. No Firebase service here: the app is set up from no options file (so none is made),
-// analytics go nowhere, and no link is a Firebase dynamic link (the lookup succeeds with no link data).
+// each analytics event logged while collection is on is printed ("firebase: event NAME" and its parameters' names), as the
+// service's debug view shows it, and no link is a Firebase dynamic link (the lookup succeeds with no link data).
 using System;
+using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
@@ -41,11 +43,18 @@ namespace Firebase.Analytics
 
 		public static FirebaseAnalytics GetInstance (Context context) => instance ??= new FirebaseAnalytics ();
 
-		// no analytics service here: nothing is collected or sent
-		public void SetAnalyticsCollectionEnabled (bool enabled) { }
+		// collection is on until the app turns it off, as Firebase's default is
+		bool enabled = true;
+
+		public void SetAnalyticsCollectionEnabled (bool enabled) => this.enabled = enabled;
 		public void SetUserId (string id) { }
 		public void SetUserProperty (string name, string value) { }
-		public void LogEvent (string name, Bundle parameters) { }
+
+		public void LogEvent (string name, Bundle parameters)
+		{
+			if (enabled)
+				Console.WriteLine ($"firebase: event {name}{string.Concat ((parameters?.KeySet () ?? new string [0]).Select (key => " " + key))}");
+		}
 	}
 }
 

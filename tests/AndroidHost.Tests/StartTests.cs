@@ -32,7 +32,19 @@ namespace AndroidHost.Tests
                 Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "screen" && (string)m["name"] == "OnboardingLandingViewModel" && m["userId"] == null);
                 Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "identify" && (string)m["userId"] == "u1");
                 Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "alias" && (string)m["userId"] == "u1");
+                // the events tell the device's form factor: the host's is a tablet's
+                Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "track" && (string)m["properties"]?["deviceCategory"] == "tablet");
+                Assert.DoesNotContain(api.Store.AnalyticsMessages, m => (string)m["properties"]?["deviceCategory"] == "phone");
             }
+        }
+
+        [Fact]
+        public void TheSecretSettingsTestEventGoesToGoogleAnalytics()
+        {
+            var output = RunHost("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "waitfor: SecretSettingsTabletView is being resumed",
+                                 "click sendTestAnalytics", "wait 2", "quit");
+
+            Assert.Contains("firebase: event secret_settings_test_event sent_at", output);
         }
 
         string RunHost(params string[] commands) => HostRun.Output(api.Url, commands);

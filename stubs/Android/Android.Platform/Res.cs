@@ -251,6 +251,7 @@ namespace Android.Content.Res
 	[Flags]
 	public enum ScreenLayout
 	{
+		SizeLarge = 3,
 		SizeXlarge = 4,
 		SizeMask = 15,
 	}
