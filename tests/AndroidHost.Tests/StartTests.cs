@@ -1,3 +1,4 @@
+using System.IO;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -45,6 +46,29 @@ namespace AndroidHost.Tests
                                  "click sendTestAnalytics", "wait 2", "quit");
 
             Assert.Contains("firebase: event secret_settings_test_event sent_at", output);
+        }
+
+        [Fact]
+        public void WithFileLoggingOffTheFlagServerStopsTheLogFile()
+        {
+            var data = HostRun.NewDataFolder();
+            try
+            {
+                Directory.CreateDirectory(data);
+                string[] flags = ["--flags", Path.Combine(data, "log-flags.json")];
+                File.WriteAllText(flags[1], "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LogToFileEnabled\": false}");
+                var output = HostRun.OutputWith(data, api.Url, flags, "waitfor: OnboardingLandingView is being resumed", "quit");
+
+                // the start's lines before the flag is read are in the day's log, the landing screen's are not
+                Assert.Contains("OnboardingLandingView is being resumed", output);
+                var log = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(data, "files", ".wolflogs"), "*_logs.txt")));
+                Assert.Contains("Startup", log);
+                Assert.DoesNotContain("OnboardingLandingView is being resumed", log);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
         }
 
         string RunHost(params string[] commands) => HostRun.Output(api.Url, commands);

@@ -239,7 +239,8 @@ namespace Shire.Core.Services
 
         /// <summary>
         /// The flag's value once a sync has set it; a flag with no LaunchDarkly key, or any flag before the
-        /// first sync, answers the default unless it was turned on here.
+        /// first sync, answers the default unless it was turned on here; a flag the sync left off answers the
+        /// default where the flag service serves no value for it.
         /// </summary>
         public bool IsFeatureEnabled(FeatureFlags flag, bool defaultValue)
         {
@@ -247,7 +248,7 @@ namespace Shire.Core.Services
             {
                 return IsFeatureEnabled(flag) || defaultValue;
             }
-            return IsFeatureEnabled(flag);
+            return IsFeatureEnabled(flag) || defaultValue && (launchDarklyClient?.GetBool(flag.GetLaunchDarklyKey(), true) ?? true);
         }
 
         public bool GetBool(FeatureFlags flag, bool defaultValue = false) => IsFeatureEnabled(flag, defaultValue);
@@ -392,7 +393,7 @@ namespace Shire.Core.Services
                 // flags, the colour scheme switch that gates the appearance setting, the lock PIN's switch, the languages' two
                 // (localized strings on, the supported languages' codes), the console types of SmartAdjust and ActivePulse
                 // (the heart-rate zone settings), Feed.fm's (music, on a tablet, on by default there, on other than video
-                // workouts, its station changer, the built-in's headphone picker), the captions' (on, their languages) and the
+                // workouts, its station changer, the built-in's headphone picker), the captions' (on, their languages), file logging's and the
                 // switches of screens reached from the toolbar, the drawer and deep links (connected apps and each Android app's,
                 // trophy case, live, shop, what's new, the library page's search) are kept under their names.
                 default:
@@ -406,7 +407,7 @@ namespace Shire.Core.Services
                         or FeatureFlags.ConnectedAppsGoogleFit or FeatureFlags.TrophyCaseEnabled or FeatureFlags.ChallengesButtonEnabled
                         or FeatureFlags.LiveWorkoutTablet or FeatureFlags.LiveWorkoutPhone or FeatureFlags.ShowShopSectionInNavigationDrawer
                         or FeatureFlags.UseAthenaeumWebViewFilter or FeatureFlags.FeatureAnnouncementsEnabled
-                        or FeatureFlags.ClosedCaptioningEnabled or FeatureFlags.ClosedCaptioningLanguages ? flag.ToString() : null;
+                        or FeatureFlags.ClosedCaptioningEnabled or FeatureFlags.ClosedCaptioningLanguages or FeatureFlags.LogToFileEnabled ? flag.ToString() : null;
             }
         }
         /// <summary>
