@@ -1,3 +1,4 @@
+using System.IO;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -32,6 +33,41 @@ namespace AndroidHost.Tests
                 Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "screen" && (string)m["name"] == "OnboardingLandingViewModel" && m["userId"] == null);
                 Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "identify" && (string)m["userId"] == "u1");
                 Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "alias" && (string)m["userId"] == "u1");
+                // the events tell the device's form factor: the host's is a tablet's
+                Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["type"] == "track" && (string)m["properties"]?["deviceCategory"] == "tablet");
+                Assert.DoesNotContain(api.Store.AnalyticsMessages, m => (string)m["properties"]?["deviceCategory"] == "phone");
+            }
+        }
+
+        [Fact]
+        public void TheSecretSettingsTestEventGoesToGoogleAnalytics()
+        {
+            var output = RunHost("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "waitfor: SecretSettingsTabletView is being resumed",
+                                 "click sendTestAnalytics", "wait 2", "quit");
+
+            Assert.Contains("firebase: event secret_settings_test_event sent_at", output);
+        }
+
+        [Fact]
+        public void WithFileLoggingOffTheFlagServerStopsTheLogFile()
+        {
+            var data = HostRun.NewDataFolder();
+            try
+            {
+                Directory.CreateDirectory(data);
+                string[] flags = ["--flags", Path.Combine(data, "log-flags.json")];
+                File.WriteAllText(flags[1], "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LogToFileEnabled\": false}");
+                var output = HostRun.OutputWith(data, api.Url, flags, "waitfor: OnboardingLandingView is being resumed", "quit");
+
+                // the start's lines before the flag is read are in the day's log, the landing screen's are not
+                Assert.Contains("OnboardingLandingView is being resumed", output);
+                var log = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(data, "files", ".wolflogs"), "*_logs.txt")));
+                Assert.Contains("Startup", log);
+                Assert.DoesNotContain("OnboardingLandingView is being resumed", log);
+            }
+            finally
+            {
+                Directory.Delete(data, true);
             }
         }
 
