@@ -366,7 +366,7 @@ namespace Wolf.Core.Tests
 
         /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
         /// shows it once the console is in a state its rule takes (here the key pulled), not while the belt runs;
-        /// a touch on it closes it and the screen is bright again.</summary>
+        /// a touch on it closes it and the screen is bright again; shown again, the key put back closes it.</summary>
         [Fact]
         public async Task IdleTimeBringsTheScreensaverAndATouchClosesIt()
         {
@@ -396,6 +396,14 @@ namespace Wolf.Core.Tests
             Assert.False(handler.IsScreenSaverVisible);
             await WaitFor(() => screen.Levels.Last() == 1f);
             Assert.Equal(1f, screen.Levels.Last());
+
+            app.Settings.LastObservedTouch = DateTime.Now.AddSeconds(-301);
+            await WaitFor(() => handler.IsScreenSaverVisible);
+            Assert.True(handler.IsScreenSaverVisible);
+            new Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel(app.Settings, handler);
+            board.Input("key in");
+            await WaitFor(() => !handler.IsScreenSaverVisible);
+            Assert.False(handler.IsScreenSaverVisible);
             handler.Dispose();
         }
 

@@ -57,7 +57,7 @@ namespace Wolf.Core.ScreenSaver
 
         private bool KeyInsertedOrRemoved(Shire.Core.FitPro.Console.StateChange state)
         {
-            if (state.ChangedToOrFromState(Pelrenia.Core.Console.ConsoleState.SafetyKeyInserted, Pelrenia.Core.Console.ConsoleState.SafetyKeyRemoved))
+            if (state.ChangedToOrFromState(Pelrenia.Core.Console.ConsoleState.SafetyKeyInserted, Pelrenia.Core.Console.ConsoleState.SafetyKeyRemoved, Pelrenia.Core.Console.ConsoleState.Dmk))
             {
                 return true;
             }
