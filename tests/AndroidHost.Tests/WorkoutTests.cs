@@ -134,6 +134,47 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 14 in a workout: the pause screen's Lock Screen is not offered while the console runs (a FitPro1 console's
+        /// Running, as a FitPro2 one's Workout: it locked the screen over the running belt) and locks it once the console is paused.</summary>
+        [Fact]
+        public void ThePauseScreensLockIsRefusedWhileTheConsoleRunsAndLocksItPaused()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true}");
+            string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
+                            "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, ["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN",
+                         "wait 2", .. pin, .. pin, "wait 2", "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 3"]));
+                host.Sync("pin");
+                board.Input("start");
+                host.WaitFor("Waiting for user to press treadmill start button");
+                Thread.Sleep(2000);
+                board.Input("start");
+                host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 3",
+                         "click pauseOverlay", "click go_to_lock_screen_button", "wait 8");
+                var running = host.Sync("running");
+                board.Input("stop");
+                host.Run("waitfor: to: Paused", "wait 3", "click go_to_lock_screen_button", "wait 3", "screen");
+                var paused = host.Sync("paused");
+                host.Send("quit");
+                host.End();
+
+                Assert.Contains("host: click: go_to_lock_screen_button is not shown", running);
+                Assert.DoesNotContain("Screen Locked!", running);
+                Assert.Contains("Screen Locked!", paused);
+                Assert.Contains("fragment Wolf.Android.Views.Dialogs.LockScreenDialogView shown", paused);
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
+
         /// <summary>Job 8: a page's workout stopped at the console within its first second (no time read yet: no stats) ends as
         /// one too short to be saved, as a longer short one does; it stayed on "Finishing workout...".</summary>
         [Fact]

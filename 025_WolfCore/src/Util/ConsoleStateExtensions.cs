@@ -15,6 +15,7 @@ namespace Wolf.Core.Util{
                     case ConsoleState.Test:
                     case ConsoleState.PreWorkout:
                     case ConsoleState.Workout:
+                    case ConsoleState.Running: // a FitPro1 console's Workout
                     case ConsoleState.PostWorkout:
                         return true;
 

@@ -189,6 +189,7 @@ namespace Wolf.Core.ViewModels.InWorkout
 
         public bool IsScreenLocked => LockScreenHandler?.IsScreenLocked == true;
 
+        [DependsOn(nameof(WorkoutMode))]
         public bool LockScreenVisible => LockScreenHandler?.CanShowLockScreen == true;
 
         public bool UseVideoBackgroundService => IsVideoWorkout;
