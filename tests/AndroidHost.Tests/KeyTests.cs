@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -7,7 +8,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 16 through the host: on the dashboard, the simulator's safety key pulled and put back, then a
-    /// console fault (the board stops answering).</summary>
+    /// console fault (the board stops answering); a fault in a workout too.</summary>
     public class KeyTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -55,6 +56,33 @@ namespace AndroidHost.Tests
             host.Send("click ok_btn", "wait 8", "screen");
             Assert.DoesNotContain("title_view  FenrevioTextView  shown  \"EQUIPMENT ERROR\"", host.Sync("closed"));
             Assert.DoesNotContain("the app crashed", host.Output);
+        }
+
+        [Fact]
+        public void AConsoleLostInAWorkoutShowsTheReconnectBannersCountdown()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-1\",\"tileIndex\":\"0\"}",
+                     "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView", "waitfor: Waiting for user to press treadmill start button"));
+            Thread.Sleep(2000);
+            board.Input("start");
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 3");
+            board.Input("fault");
+            host.WaitFor("3 console replies lost");
+            host.Run("waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView",
+                     "click ok_btn", "wait 1", "screen");
+            // the tablet's banner shows the 600 s the workout has left to reconnect (m:ss), counting down
+            int Left(string screen)
+            {
+                var m = System.Text.RegularExpressions.Regex.Match(screen, "workout_ends_timer  FenrevioTextView  shown  \"(\\d+):(\\d\\d)\"");
+                Assert.True(m.Success, "the reconnect banner shows no time left");
+                return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
+            }
+            var first = Left(host.Sync("banner"));
+            host.Send("wait 3", "screen");
+            Assert.InRange(Left(host.Sync("later")), 1, first - 1);
         }
 
         [Fact]

@@ -71,6 +71,7 @@ namespace Wolf.Android.Views.InWorkout
 			reconnectPopup = reconnectPopupStub.Inflate() as TryingToReconnect;
 			bindingSet.Bind(reconnectPopup).For(x => x.ConnectingText).To(vm => vm.ReconnectingText);
 			bindingSet.Bind(reconnectPopup).For(x => x.ShowEndWorkoutButton).To(vm => vm.EndWorkoutVisible);
+			bindingSet.Bind(reconnectPopup).For(x => x.WorkoutEndsTimer).To(vm => vm.BLEDisconnectTimeRemainingText);
 			bindingSet.Bind(reconnectPopup.EndWorkoutButton).For(MvxBindingHelpers.ClickEvent(reconnectPopup.EndWorkoutButton)).To(vm => vm.QuitWorkoutWithFailedReconnect);
 			tryingToReconnectAnimation = FindViewById<CircularLoadingView>(Resource.Id.trying_to_reconnect_circular_loading_view);
 			bindingSet.Bind(tryingToReconnectAnimation).For(x => x.Visibility).To(vm => vm.Reconnecting).WithConversion(new VisibilityGoneValueConverter());
