@@ -109,6 +109,17 @@ namespace Wolf.Core.Tests
             Assert.Equal(Wolf.Core.Resources.AppStrings.pre_workout_load_workout_error, Assert.Single(dialogs.Shown).Message);
         }
 
+        /// <summary>The library screen's toolbar marks its Library tab, which the toolbar view names DrawLibrary.</summary>
+        [Fact]
+        public async Task TheLibraryScreensToolbarMarksItsLibraryTab()
+        {
+            var app = await App.Start(server.Url);
+            var library = new LibraryViewModel(app.Settings, app.Api, App.Null<Shire.Core.Wifi.IWifiIconService>(), new PreferenceResolver(app.Settings, app.Api),
+                App.Null<IDataFetcher>(), App.Null<IPlatformInformation>(), Mvx.Resolve<IFeatureFlagManager>());
+
+            Assert.Equal(MainToolbarViewModel.ToolbarMode.DrawLibrary, library.Mode.Value);
+        }
+
         /// <summary>Keeps the dialogs the app asks for.</summary>
         public class Dialogs : IDialogPresenter
         {

@@ -45,7 +45,7 @@ namespace Wolf.Core.ViewModels
 			Challenges,
 			Live,
 			LiveSchedule = Live,
-			DrawLibrary
+			DrawLibrary = Library
 		}
 
 		#region Dependent properties
