@@ -120,6 +120,19 @@ namespace Wolf.Core.Tests
             Assert.Equal(MainToolbarViewModel.ToolbarMode.DrawLibrary, library.Mode.Value);
         }
 
+        /// <summary>The pause screen's Training Mode switch is SmartAdjust: on in a smart-adjust workout, off to the workout's
+        /// own levels.</summary>
+        [Fact]
+        public void ThePauseScreensTrainingModeSwitchIsSmartAdjust()
+        {
+            var modes = new ScalingModeStateMachine(new System.Reactive.Subjects.Subject<bool>(), new System.Reactive.Subjects.Subject<bool>());
+            modes.WorkoutStarting(apAvailable: false, saAvailable: true, apSettingTurnedOn: false, smartAdjustEnabled: true, recoveryWorkout: false);
+
+            Assert.True(modes.IsModeEnabled(ScalingMode.TrainingMode));
+            modes.TurnMode(ScalingMode.TrainingMode, false);
+            Assert.Equal(ScalingMode.Legacy, modes.Current);
+        }
+
         /// <summary>Keeps the dialogs the app asks for.</summary>
         public class Dialogs : IDialogPresenter
         {

@@ -19,7 +19,7 @@ namespace Shire.Core.Services
         HeartRateMonitor,
         ZoneRange,
         RawBpn,
-        TrainingMode
+        TrainingMode = SmartAdjust
     }
     public interface IWorkoutFeatureService
     {
