@@ -169,6 +169,25 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { message.Id }, hidden);
         }
 
+        /// <summary>A smart-adjust coaching message (the howl's adaptive training) shows as Training Mode's, not with Active
+        /// Pulse's heart.</summary>
+        [Fact]
+        public async Task ASmartAdjustCoachingMessageShowsAsTrainingModes()
+        {
+            var app = await App.Start(server.Url);
+            var service = new Shire.Core.Services.InAppNotifications.InAppNotificationService();
+            var message = new Shire.Core.Services.InAppNotifications.CoachingMessageNotificationData(
+                Shire.Core.Services.Howl.HowlSmartAdjustType.TurnOnSmartAdjust, TimeSpan.FromMinutes(1));
+            service.Post(message);
+            var coach = new Wolf.Core.ViewModels.InWorkout.Notifications.CoachingNotificationViewModel(app.Settings, app.Api, service,
+                new Shire.Core.Services.Howl.HowlService(app.Api), Mvx.Resolve<IWorkoutSettings>());
+
+            await coach.Init(message.Id);
+
+            Assert.Equal((Shire.Core.Services.Howl.HowlTriggerType.TrainingMode, Wolf.Core.Resources.AppStrings.training_mode),
+                (coach.TriggerType.Value, coach.NotificationType.Value));
+        }
+
         [Fact]
         public async Task PairingTheVirtualConsoleConnectsToTheSimulatorAndItsInfoShows()
         {

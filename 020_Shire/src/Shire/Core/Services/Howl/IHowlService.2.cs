@@ -18,7 +18,7 @@ namespace Shire.Core.Services.Howl
         /// </summary>
         [EnumMember(Value = "adaptive_training")] SmartAdjust,
         [EnumMember(Value = "active_pulse")] ActivePulse,
-        TrainingMode
+        TrainingMode = SmartAdjust
     }
 
     public enum HowlSmartAdjustType
