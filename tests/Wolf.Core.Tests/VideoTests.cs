@@ -87,5 +87,29 @@ namespace Wolf.Core.Tests
             await analytics.PostWorkoutBufferingSummary(Mvx.Resolve<IVideoQualitySettings>(), null, new MediaAnalyticsSyncDataObject(), Mvx.Resolve<IWorkoutSettings>());
             Assert.Equal("Low", ((Posted)(object)analytics).Properties["videoQuality"]);
         }
+
+        class SystemCaptions : Wolf.Core.Services.Platform.ISystemAccessibilityOptions
+        {
+            public bool IsClosedCaptionsOn { get; set; }
+        }
+
+        /// <summary>A guest's workout captions follow the system's caption setting changed while the app was away, once it is
+        /// back in front.</summary>
+        [Fact]
+        public async Task AGuestsCaptionsFollowTheSystemsSettingWhenTheAppIsBackInFront()
+        {
+            var app = await App.Start(server.Url);
+            var system = new SystemCaptions();
+            var lifecycle = new Shire.Core.Services.AppLifecycleService();
+            var captions = new Wolf.Core.Hollywood.ClosedCaptions.ClosedCaptionsSettings(system, Mvx.Resolve<Shire.Core.Services.IFeatureFlagManager>(),
+                lifecycle, new fenreVio.Api.Util.BlobCacheService(new Akavache.InMemoryBlobCache(), new Akavache.InMemoryBlobCache()), null, app.Settings, null, app.Api,
+                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>());
+
+            lifecycle.AppPaused();
+            system.IsClosedCaptionsOn = true;
+            lifecycle.AppResumed();
+
+            Assert.True(captions.IsClosedCaptionsOn);
+        }
     }
 }

@@ -68,7 +68,7 @@ namespace Shire.Core.Services
             Foreground,
             ShuttingDown,
             Sleep,
-            Enter
+            Enter = Foreground
         }
 
         /// <summary>
