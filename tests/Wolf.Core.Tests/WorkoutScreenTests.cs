@@ -109,6 +109,30 @@ namespace Wolf.Core.Tests
             Assert.Equal(Wolf.Core.Resources.AppStrings.pre_workout_load_workout_error, Assert.Single(dialogs.Shown).Message);
         }
 
+        /// <summary>The library screen's toolbar marks its Library tab, which the toolbar view names DrawLibrary.</summary>
+        [Fact]
+        public async Task TheLibraryScreensToolbarMarksItsLibraryTab()
+        {
+            var app = await App.Start(server.Url);
+            var library = new LibraryViewModel(app.Settings, app.Api, App.Null<Shire.Core.Wifi.IWifiIconService>(), new PreferenceResolver(app.Settings, app.Api),
+                App.Null<IDataFetcher>(), App.Null<IPlatformInformation>(), Mvx.Resolve<IFeatureFlagManager>());
+
+            Assert.Equal(MainToolbarViewModel.ToolbarMode.DrawLibrary, library.Mode.Value);
+        }
+
+        /// <summary>The pause screen's Training Mode switch is SmartAdjust: on in a smart-adjust workout, off to the workout's
+        /// own levels.</summary>
+        [Fact]
+        public void ThePauseScreensTrainingModeSwitchIsSmartAdjust()
+        {
+            var modes = new ScalingModeStateMachine(new System.Reactive.Subjects.Subject<bool>(), new System.Reactive.Subjects.Subject<bool>());
+            modes.WorkoutStarting(apAvailable: false, saAvailable: true, apSettingTurnedOn: false, smartAdjustEnabled: true, recoveryWorkout: false);
+
+            Assert.True(modes.IsModeEnabled(ScalingMode.TrainingMode));
+            modes.TurnMode(ScalingMode.TrainingMode, false);
+            Assert.Equal(ScalingMode.Legacy, modes.Current);
+        }
+
         /// <summary>Keeps the dialogs the app asks for.</summary>
         public class Dialogs : IDialogPresenter
         {
