@@ -66,6 +66,7 @@ namespace Pelrenia.FitPro1.Console
         private readonly CancellationTokenSource stop = new CancellationTokenSource();
         private IDisposable initializedSub;
         private IDisposable commsFailedSub;
+        private bool lost;
         private DeviceInfo primaryDevice;
 
         public TimeSpan PollInterval { get; set; } = TimeSpan.FromMilliseconds(250);
@@ -96,7 +97,7 @@ namespace Pelrenia.FitPro1.Console
             ConverterMap.UpdateConsole(this);
             BitFieldExtensions.Clear();
 
-            commsFailedSub = adapter.WhenCommsFailed.Where(x => x).Subscribe(_ => stop.Cancel());
+            commsFailedSub = adapter.WhenCommsFailed.Where(x => x).Subscribe(_ => { lost = true; stop.Cancel(); });
 
             if (connection.Initialized)
                 Task.Run(ConnectionInitialized);
@@ -330,9 +331,9 @@ namespace Pelrenia.FitPro1.Console
                 item = new BitFieldCommItem(field, value);
             }
 
-            // once the poll has stopped (the board lost, or the console let go) the item goes out alone: it fails as
-            // its link does (a TCP link's failed write drops its device), where queued it would wait for good
-            if (stop.IsCancellationRequested)
+            // once the board is lost (its poll stopped) the item goes out alone: it fails as its link does (a TCP link's
+            // failed write drops its device), where queued it would wait for good
+            if (lost)
                 _ = RunBatches(new List<IBitFieldCommItem> { item });
             else
                 lock (pending)
