@@ -25,6 +25,8 @@ namespace AndroidHost.Tests
         {
             using var board = new TreadmillBoard();
             board.Start(0);
+            // job 11: the runner holds the grips (no strap): their pulse is the workout's heart rate
+            board.Input("pulse hand");
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, "{\"LogScreenWebviewV2Url\": \"" + api.Url + "web/log\", \"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
             try
@@ -52,6 +54,8 @@ namespace AndroidHost.Tests
                 board.Input("incline 2");
                 host.Send("wait 15", "screen");
                 host.WaitFor("workoutSliderLabel");
+                // the header's stats show the grips' pulse (70 + 6 per kph)
+                Assert.Matches("flipperTextViewLabel  TextView  shown  \"Heart Rate \\(bpm\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"1\\d\\d\"", host.Sync("stats"));
                 // a tap on the workout: the pause screen, still up for the next command (it closes itself after 6 s); a manual
                 // workout has no audio track, so no audio button (job 12's music controls: a workout with one, w-hill-2)
                 host.Send("click pauseOverlay", "screen");

@@ -124,7 +124,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
             // Hand-grip pulse comes from the console's metric changes, not from the heart-rate
             // helper.
             handHeartRateValueSub = container.Console.WhenMetricChanged
-                .Where(x => x.Metric == MetricChange.MetricType.PulseHand)
+                .Where(x => x.Metric == MetricChange.MetricType.CurrentPulse)
                 .SubscribeWithErrorLogging(x =>
                 {
                     var lastPulseSourceUpdate = container?.Console?.LatestBasicInfo?.CurrentPulse?.PulseSource;
