@@ -267,6 +267,46 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 11: with the flags' SmartAdjust and ActivePulse treadmills, a video workout's pause screen offers Training
+        /// Mode (the workout is the feature service's), off as the user's setting is, and its switch turns it on.</summary>
+        [Fact]
+        public void AVideoWorkoutsPauseScreenTurnsTrainingModeOn()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\"}");
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-video-1\",\"tileIndex\":\"0\"}",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "click floatingActionButton", "waitfor: PreparingWorkoutView is being resumed",
+                         "wait 2", "click acceptButton", "wait 2"));
+                host.Sync("accepted");
+                board.Input("start");
+                host.WaitFor("InWorkoutView is being resumed");
+                host.Run("wait 3");
+                host.Sync("warm-up");
+                board.Input("start");
+                host.WaitFor("Changed state from: WarmUp to: Active");
+                host.Run("wait 3");
+                host.Sync("running");
+                board.Input("stop");
+                host.Run("waitfor: to: Paused", "wait 3", "screen");
+                var paused = host.Sync("paused");
+                host.Run("click smartAdjustButton", "wait 1", "screen");
+                var on = host.Sync("on");
+                host.Send("quit");
+                Assert.Contains("smartAdjustButton  SwitchCompat  shown  unchecked \"TRAINING MODE\"", paused);
+                Assert.Contains("smartAdjustButton  SwitchCompat  shown  checked \"TRAINING MODE\"", on);
+                Assert.DoesNotContain("the app crashed", host.End());
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
+
         /// <summary>Job 9 on a bike (the simulator's bike board): the in-workout screen's resistance slider steps the board's
         /// level, its watts flipper shows, and its charts page opens with the cadence line.</summary>
         [Fact]

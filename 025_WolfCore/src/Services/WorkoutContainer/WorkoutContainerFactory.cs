@@ -216,6 +216,12 @@ namespace Wolf.Core.Services.WorkoutContainer
             Mvx.TryResolve<Pelrenia.Core.Facades.IVolumeFacade>(out var volumeFacade);
             container.InWorkoutSystemVolumeInteractor = new InWorkoutSystemVolumeInteractor(currentConsoleService, deviceInformation, mediaSettings, platformService, volumeFacade, 200L);
 
+            // The feature service is told of the workout, as the handlers' smart adjust link does: its in-workout
+            // checks (the pause screen's Training Mode and ActivePulse switches) and its scaling mode start from it.
+            if (Mvx.TryResolve<IWorkoutFeatureService>(out var workoutFeatureService) && Mvx.TryResolve<IPersonalTrainingSettings>(out var trainingSettings))
+                workoutFeatureService.WorkoutStarting(workout, runner.RunContext.Context, type, trainingSettings.ActivePulseEnabled, trainingSettings.SmartAdjustEnabled,
+                                                      console.LatestBasicInfo?.IsInRecoverableWorkout() == true);
+
             // Set after construction because the recovery manager needs the finished container.
             container.RecoveryStateManager = new RecoveryStateManager(console, container, competitionService, videoService);
             
