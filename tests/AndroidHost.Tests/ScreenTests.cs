@@ -43,5 +43,18 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("has no layout file", output);
             Assert.DoesNotContain("the app crashed", output);
         }
+
+        [Fact]
+        public void OnABuiltInTheBluetoothAccessoriesTroubleshootingOpensItsDialog()
+        {
+            // the drawer's Bluetooth accessories (a built-in's), then the picker's troubleshooting link
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3",
+                "click skip_wifi_button", "wait 2", "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: DashboardView is being resumed", "wait 3",
+                "click dashboard_side_menu", "wait 2", "click nav_item_bluetooth_accessories", "wait 3", "click troubleshooting_button", "wait 3", "screen", "quit");
+
+            Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.BluetoothDevicePicker.BluetoothTroubleshootingView", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
     }
 }

@@ -1,9 +1,11 @@
 using Android.OS;
+using Android.Text;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
+using Shire.Android.Controls;
 using Wolf.Android.Views.BluetoothDevicePicker.Picker;
 using Wolf.Core.ViewModels.BluetoothDevicePicker;
 using Wolf.Core.ViewModels.BluetoothDevicePicker.Picker;
@@ -36,6 +38,10 @@ namespace Wolf.Android.Views.BluetoothDevicePicker
             var set = this.CreateBindingSet<BluetoothDevicePickerView, PickerViewModel>();
             deviceList = PickerUtils.InitDevices<BluetoothDevicePickerView, PickerViewModel>(view, ViewModel, Activity, BindingContext as IMvxAndroidBindingContext, set);
             otherList = PickerUtils.InitOthers<BluetoothDevicePickerView, PickerViewModel>(view, ViewModel, Activity, BindingContext as IMvxAndroidBindingContext, set);
+            // The troubleshooting text is HTML; its tap opens the troubleshooting dialog.
+            var troubleshootingButton = view.FindViewById<TextView>(Resource.Id.troubleshooting_button);
+            troubleshootingButton.TextFormatted = Html.FromHtml(ViewModel.TroubleshootingText);
+            set.Bind(troubleshootingButton).For(troubleshootingButton.ClickEvent()).To<BluetoothDevicePickerViewModel>(vm => vm.TroubleshootingButtonTapped);
             set.Apply();
         }
 

@@ -5,6 +5,7 @@ using Android.Widget;
 using fenreVio.Extensions.Android;
 using MvvmCross.Binding.BindingContext;
 using Shire.Android.Controls;
+using Shire.Core.ShireMvx;
 using Wolf.Core.ViewModels.BluetoothDevicePicker;
 
 namespace Wolf.Android.Views.BluetoothDevicePicker
@@ -13,6 +14,7 @@ namespace Wolf.Android.Views.BluetoothDevicePicker
     /// Help for Bluetooth accessories that do not connect: the general and the Apple sections (HTML
     /// strings of the view model); the back button or a tap on it closes it.
     /// </summary>
+    [Platform(PlatformAttribute.FormFactorType.All, typeof(BluetoothDeviceTroubleshootingViewModel))]
     public class BluetoothTroubleshootingView : BaseDialogFragment<BluetoothDeviceTroubleshootingViewModel>
     {
         ImageButton backButton;
