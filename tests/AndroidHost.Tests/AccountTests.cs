@@ -104,6 +104,8 @@ namespace AndroidHost.Tests
                 var changed = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
                                                                "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
                                                                "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
+                                                               // job 4: the membership's Manage Membership, on a device with no browser
+                                                               "click membership", "wait 2", "click membershipButton", "wait 2", "back", "wait 2",
                                                                "back", "wait 2", "click cell_text=In-Workout", "wait 3", "click main_settings_inworkout_street_view", "wait 1",
                                                                "back", "wait 2", "back", "wait 2",
                                                                // the dark theme picked in Appearance: the app restarts its screens in it
@@ -130,6 +132,7 @@ namespace AndroidHost.Tests
                     Assert.Equal("female", (string)api.Store.User("u1")["gender"]);
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
+                Assert.Contains("No browser to open https://www.fitness-maker.example/membership", changed);
                 // job 14: a settings screen's toolbar shows its title and its back button (our layouts set no items before)
                 Assert.Matches("toolbarBackButton  ImageView  shown  image drawable/back_to_x\n(    .*\n)*?    toolbarTitleText  TextSwitcher  shown  \"Equipment Info\"", changed);
                 // the page's own SetUnits goes back to metric

@@ -50,12 +50,15 @@ namespace AndroidHost.Tests
             HostRun.OutputIn(data, api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
                 "signin cyclist@example.com pedal-hard", "waitfor: OnboardingPersonalizationView is being resumed", "quit");
             var output = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingWallView is being resumed", "screen", "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPayment\"}",
-                "waitfor: host: start Wolf.Android.Views.Onboarding.BleOnboardingWebView", "quit");
+                "waitfor: host: start Wolf.Android.Views.Onboarding.BleOnboardingWebView", "wait 2", "js {\"methodName\":\"NavigateToPayment\"}",
+                "waitfor: host: start Wolf.Android.Views.Onboarding.OnboardingEmbeddedPaymentView", "quit");
 
             Assert.Contains("activity Wolf.Android.Views.Onboarding.OnboardingWallView", output);
             Assert.DoesNotContain("DashboardView", output);
             // the wall's payment asks for the login, which the overrides take to the web onboarding off a built-in
             Assert.Contains("host: start Wolf.Android.Views.Onboarding.BleOnboardingWebView", output);
+            // and its page's payment opens the payment page
+            Assert.Contains("host: start Wolf.Android.Views.Onboarding.OnboardingEmbeddedPaymentView", output);
             Assert.DoesNotContain("the app crashed", output);
         }
 
