@@ -1,7 +1,10 @@
+using System.Reflection;
 using System.Threading.Tasks;
 using fenreVio.Api;
 using Wolf.Core.Resources;
+using Shire.Core.ShireMvx;
 using Wolf.Core.Services;
+using Wolf.Core.Services.WebView;
 using Wolf.Core.ViewModels;
 using Wolf.Core.ViewModels.MembershipPlan;
 using Xunit;
@@ -32,6 +35,37 @@ namespace Wolf.Core.Tests
 
             Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
             Assert.Equal(AppStrings.fenrevio_coach_individual, SettingsExtensions.SubscriptionTypeToStringMap(app.Api));
+        }
+
+        /// <summary>A page's upgrade request on a built-in (the free account's locked content): its membership dialog asks the
+        /// account to activate a membership (it said the membership was active).</summary>
+        [Fact]
+        public async Task AnUpgradeAskedOnABuiltInTellsTheFreeAccountToActivateAMembership()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("cyclist@example.com", "pedal-hard"));
+            var page = DispatchProxy.Create<IBehaviorContext, Page>();
+            await new UpgradeService(DispatchProxy.Create<IDeviceInformation, BuiltIn>(), app.Api).Upgrade(page);
+            var dialog = ((Page)(object)page).Dialog;
+            Assert.Equal(AppStrings.fenrevio_subscription, dialog[0]);
+            Assert.DoesNotContain("is active", dialog[1]);
+        }
+
+        internal class BuiltIn : App.NullProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name == "get_IsBuiltIn" ? true : base.Invoke(method, args);
+        }
+
+        internal class Page : App.NullProxy
+        {
+            public string[] Dialog;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                if (method.Name == "ShowSimpleConfirmationDialog")
+                    Dialog = new[] { (string)args[0], (string)args[1] };
+                return base.Invoke(method, args);
+            }
         }
     }
 }
