@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using ConsoleSimulator;
 using Pelrenia.Core;
+using Pelrenia.Core.Ble.Connection;
 using Pelrenia.Core.Ble.Scan;
 using Pelrenia.Core.Console;
 using Pelrenia.Core.DataObjects;
@@ -124,6 +125,22 @@ namespace Pelrenia.Tests
             await readBack.WaitAsync(Bound);
             Assert.Equal(9.5, facades.KphFacade.GetMostRecentKph());
             Assert.Equal(4d, await facades.GradeFacade.GetGradeAsync().WaitAsync(Bound));
+        }
+
+        [Fact]
+        public async Task ALinkLetGoLeavesItsDeviceDisconnected()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress, Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
+            var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
+            await device.Connect();
+            using var connection = new FitProTcpConnection(device);
+            await Observable.Interval(TimeSpan.FromMilliseconds(50)).Where(_ => connection.Initialized).FirstAsync().Timeout(Bound);
+
+            // the app's disconnect (the pairing list's DISCONNECT): the device is no longer connected, so the list offers it again
+            Assert.True(await connection.Disconnect());
+            Assert.Equal(DeviceState.Disconnected, device.State);
         }
 
         /// <summary>

@@ -182,7 +182,7 @@ namespace Pelrenia.Core.Tcp
         public Task<bool> Disconnect()
         {
             tcpClient?.Client?.Disconnect(true);
-            return Task.FromResult(true);
+            return device.Disconnect();
         }
 
         public Task ReadBytesWithDelay(TimeSpan delay)
