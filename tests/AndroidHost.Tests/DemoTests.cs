@@ -11,7 +11,7 @@ namespace AndroidHost.Tests
     /// screensaver; the app started again in demo mode comes back to the screensaver at that volume, and leaving the demo
     /// with its content deleted goes back to the welcome screen. With the console's board on USB (its traffic keeps the host
     /// from waiting out the screensaver's one-second start), a touch before the video has started opens that marketing page
-    /// alone, and the app started again (the board not yet connected at its start) comes back to the screensaver.</summary>
+    /// alone, in the treadmill's words, and the app started again (the board not yet connected at its start) comes back to the screensaver.</summary>
     public class DemoTests : IClassFixture<ApiServerFixture>
     {
         const string Menu = "click retail_demo_mode_2_marketing_screen_settings_button/lower_button";
@@ -54,8 +54,10 @@ namespace AndroidHost.Tests
                 board.Start(0);
                 var early = HostRun.OutputWith(usbData, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
                     "waitfor: WelcomeView is being resumed", "click enable_retail_demo_mode_button", "wait 2", "click ok_btn", "wait 2", "click radio_norranex",
-                    "click ok_btn", "waitfor: RetailDemoModeVideoView is being resumed", "click screen", "waitfor: RetailDemoMode2MarketingView is being resumed", "wait 3", "quit");
+                    "click ok_btn", "waitfor: RetailDemoModeVideoView is being resumed", "click screen", "waitfor: RetailDemoMode2MarketingView is being resumed", "wait 3", "screen", "quit");
                 Assert.DoesNotContain("host: start Wolf.Android.RetailDemo.Views.RetailDemoModeMarketingView", early);
+                // its texts are the treadmill's (the board's machine type)
+                Assert.Contains("rdm_rtc_header_title  AppCompatTextView  shown  \"Meet Your Smart Treadmill\"", early);
                 Assert.DoesNotContain("the app crashed", early);
                 var resumed = HostRun.OutputWith(usbData, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
                     "waitfor: host: finish Wolf.Android.Views.SplashScreen", "waitfor: host: finish Wolf.Android.Views.SplashScreen", "quit");

@@ -638,6 +638,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
         {
             switch (ViewModel.CurrentConsoleType)
             {
+                case ConsoleType.Treadmill:
+                case ConsoleType.InclineTrainer:
                 case ConsoleType.TreadmillStandard:
                 case ConsoleType.TreadmillCurved:
                     workoutExperienceSectionOneLogo.SetImageResource(Resource.Drawable.rtc_file);
@@ -649,6 +651,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
                     break;
                 case ConsoleType.BikeHomeBeta:
                 case ConsoleType.BikeHome:
+                case ConsoleType.FitnessBike:
+                case ConsoleType.SpinBike:
                     workoutExperienceSectionOneLogo.SetImageResource(Resource.Drawable.multiple_console_compatibility);
                     workoutExperienceSectionTwoLogo.SetImageResource(Resource.Drawable.use_machine_as_tv_monitor);
                     workoutExperienceSectionThreeLogo.SetImageResource(Resource.Drawable.instructor_led_equipment);
@@ -660,6 +664,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
                 case ConsoleType.BikeEliptical:
                 case ConsoleType.BikeExercise:
                 case ConsoleType.BikePro:
+                case ConsoleType.Elliptical:
+                case ConsoleType.VerticalElliptical:
 
                     workoutExperienceSectionOneLogo.SetImageResource(Resource.Drawable.multiple_console_compatibility);
                     workoutExperienceSectionTwoLogo.SetImageResource(Resource.Drawable.use_machine_as_tv_monitor);
@@ -670,6 +676,7 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
                     break;
 
                 case ConsoleType.BikeElite:
+                case ConsoleType.Rower:
                     workoutExperienceSectionOneLogo.SetImageResource(Resource.Drawable.multiple_console_compatibility);
                     workoutExperienceSectionTwoLogo.SetImageResource(Resource.Drawable.use_machine_as_tv_monitor);
                     workoutExperienceSectionThreeLogo.SetImageResource(Resource.Drawable.instructor_led_equipment);
@@ -703,6 +710,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
         {
             switch (ViewModel.CurrentConsoleType)
             {
+                case ConsoleType.Treadmill:
+                case ConsoleType.InclineTrainer:
                 case ConsoleType.TreadmillStandard:
                 case ConsoleType.TreadmillCurved:
                     headerTitle.Text = AppStrings.retail_demo_mode_2_marketing_header_title_treadmill;
@@ -731,6 +740,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
                     break;
                 case ConsoleType.BikeHomeBeta:
                 case ConsoleType.BikeHome:
+                case ConsoleType.FitnessBike:
+                case ConsoleType.SpinBike:
                     headerTitle.Text = AppStrings.retail_demo_mode_2_marketing_header_title_bike;
                     headerBody.Text = AppStrings.retail_demo_mode_2_marketing_header_body_bike;
 
@@ -759,6 +770,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
                 case ConsoleType.BikeEliptical:
                 case ConsoleType.BikeExercise:
                 case ConsoleType.BikePro:
+                case ConsoleType.Elliptical:
+                case ConsoleType.VerticalElliptical:
                     headerTitle.Text = AppStrings.retail_demo_mode_2_marketing_header_title_elliptical;
                     headerBody.Text = AppStrings.retail_demo_mode_2_marketing_header_body_elliptical;
 
@@ -785,6 +798,7 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
                     break;
 
                 case ConsoleType.BikeElite:
+                case ConsoleType.Rower:
                     headerTitle.Text = AppStrings.retail_demo_mode_2_marketing_header_title_rower;
                     headerBody.Text = AppStrings.retail_demo_mode_2_marketing_header_body_rower;
 
