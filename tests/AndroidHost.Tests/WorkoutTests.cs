@@ -179,6 +179,32 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 11: the workout's heart-rate badge shows the strap the console receives connected, and lost once the runner
+        /// takes the grips (the helper's link lost, no strap pulse: it went on showing the monitor connected).</summary>
+        [Fact]
+        public void TheHeartRateBadgeShowsTheStrapLostOnceTheGripsTakeOver()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, "wait 3"));
+            board.Input("start");
+            host.WaitFor("Waiting for user to press treadmill start button");
+            Thread.Sleep(2000);
+            board.Input("start");
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: host: toast Heart rate monitor connected",
+                     "wait 2", "screen");
+            var chest = host.Sync("chest");
+            board.Input("pulse hand");
+            host.Send("wait 6", "screen");
+            var hand = host.Sync("hand");
+            host.Send("quit");
+            host.End();
+            Assert.Contains("hr_widget_bubble_light  FenrevioTextView  shown  \"Heart rate monitor connected\"", chest);
+            Assert.Contains("hr_widget_bubble_icon  BasicImageView  shown  image drawable/hr_badge_disconnected", hand);
+            Assert.DoesNotContain("Heart rate monitor connected", hand);
+        }
+
         /// <summary>Job 8: a page's workout stopped at the console within its first second (no time read yet: no stats) ends as
         /// one too short to be saved, as a longer short one does; it stayed on "Finishing workout...".</summary>
         [Fact]

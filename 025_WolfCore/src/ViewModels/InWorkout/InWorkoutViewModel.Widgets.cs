@@ -361,8 +361,8 @@ namespace Wolf.Core.ViewModels.InWorkout
             if (helper != null)
             {
                 UpdateHRBadge(Widgets.HRBadgeState.Searching);
-                badgeSub = helper.WhenStrapHeartRateUpdated.SubscribeWithErrorLogging(hr =>
-                    UpdateHRBadge(hr > 0 ? Widgets.HRBadgeState.Found : Widgets.HRBadgeState.Disconnected));
+                badgeSub = helper.WhenStrapHeartRateUpdated.Select(hr => hr > 0).Merge(helper.WhenHeartRateConnectionLost).SubscribeWithErrorLogging(found =>
+                    UpdateHRBadge(found ? Widgets.HRBadgeState.Found : Widgets.HRBadgeState.Disconnected));
             }
         }
 
