@@ -130,6 +130,8 @@ namespace AndroidHost.Tests
                     Assert.Equal("female", (string)api.Store.User("u1")["gender"]);
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
+                // the tablet's profile holds none of the phone's rows (they showed empty: its code gives them no text)
+                Assert.DoesNotContain("save_bio  SettingsItem", changed);
                 // job 14: a settings screen's toolbar shows its title and its back button (our layouts set no items before)
                 Assert.Matches("toolbarBackButton  ImageView  shown  image drawable/back_to_x\n(    .*\n)*?    toolbarTitleText  TextSwitcher  shown  \"Equipment Info\"", changed);
                 // the page's own SetUnits goes back to metric
