@@ -133,6 +133,8 @@ namespace AndroidHost.Tests
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
                 Assert.Contains("No browser to open https://www.fitness-maker.example/membership", changed);
+                // the tablet's profile holds none of the phone's rows (they showed empty: its code gives them no text)
+                Assert.DoesNotContain("save_bio  SettingsItem", changed);
                 // job 14: a settings screen's toolbar shows its title and its back button (our layouts set no items before)
                 Assert.Matches("toolbarBackButton  ImageView  shown  image drawable/back_to_x\n(    .*\n)*?    toolbarTitleText  TextSwitcher  shown  \"Equipment Info\"", changed);
                 // the page's own SetUnits goes back to metric
