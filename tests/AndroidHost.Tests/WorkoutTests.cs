@@ -268,7 +268,7 @@ namespace AndroidHost.Tests
         }
 
         /// <summary>Job 11: with the flags' SmartAdjust and ActivePulse treadmills, a video workout's pause screen offers Training
-        /// Mode (the workout is the feature service's), off as the user's setting is, and its switch turns it on.</summary>
+        /// Mode (the workout is the feature service's), off as the user's setting is, and its switch turns it on and saves it to the account.</summary>
         [Fact]
         public void AVideoWorkoutsPauseScreenTurnsTrainingModeOn()
         {
@@ -296,9 +296,13 @@ namespace AndroidHost.Tests
                 var paused = host.Sync("paused");
                 host.Run("click smartAdjustButton", "wait 1", "screen");
                 var on = host.Sync("on");
+                host.Run("wait 2");
+                host.Sync("saved");
                 host.Send("quit");
                 Assert.Contains("smartAdjustButton  SwitchCompat  shown  unchecked \"TRAINING MODE\"", paused);
                 Assert.Contains("smartAdjustButton  SwitchCompat  shown  checked \"TRAINING MODE\"", on);
+                lock (api.Store.Gate)
+                    Assert.True((bool?)api.Store.User("u1")["settings"]?["smart_adjust"] == true); // the switch is saved to the account
                 Assert.DoesNotContain("the app crashed", host.End());
             }
             finally

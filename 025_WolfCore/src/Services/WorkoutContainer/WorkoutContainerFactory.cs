@@ -218,9 +218,14 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             // The feature service is told of the workout, as the handlers' smart adjust link does: its in-workout
             // checks (the pause screen's Training Mode and ActivePulse switches) and its scaling mode start from it.
+            // The training settings follow (and save) the workout's mode switches.
             if (Mvx.TryResolve<IWorkoutFeatureService>(out var workoutFeatureService) && Mvx.TryResolve<IPersonalTrainingSettings>(out var trainingSettings))
+            {
+                trainingSettings.ListenForSmartAdjustEnabledChanges(workoutFeatureService);
+                trainingSettings.ListenForActivePulseEnabledChanges(workoutFeatureService);
                 workoutFeatureService.WorkoutStarting(workout, runner.RunContext.Context, type, trainingSettings.ActivePulseEnabled, trainingSettings.SmartAdjustEnabled,
                                                       console.LatestBasicInfo?.IsInRecoverableWorkout() == true);
+            }
 
             // Set after construction because the recovery manager needs the finished container.
             container.RecoveryStateManager = new RecoveryStateManager(console, container, competitionService, videoService);
