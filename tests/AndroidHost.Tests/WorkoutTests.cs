@@ -235,7 +235,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 19: the console's start key in a video workout's warm-up runs the workout, and the video plays.</summary>
+        /// <summary>Job 19: the console's start key in a video workout's warm-up runs the workout, and the video plays in its page.</summary>
         [Fact]
         public void AVideoWorkoutsVideoPlaysWhenTheConsoleRuns()
         {
@@ -256,10 +256,15 @@ namespace AndroidHost.Tests
                 host.Sync("warm-up");
                 board.Input("start");
                 host.WaitFor("Changed state from: WarmUp to: Active");
-                host.Run("wait 3");
-                Assert.Contains("exoplayer: play https://media.example/vid-100/", host.Sync("running"));
+                host.Run("wait 3", "screen");
+                var running = host.Sync("running");
+                Assert.Contains("exoplayer: play https://media.example/vid-100/", running);
+                // the video page is in the in-workout screen's video frame, and the pager takes no page for it
+                Assert.Contains("videoFrameLayout  FrameLayout  shown\n      debugview", running);
                 host.Send("quit");
-                Assert.DoesNotContain("the app crashed", host.End());
+                var output = host.End();
+                Assert.DoesNotContain("binding execution for Pages", output);
+                Assert.DoesNotContain("the app crashed", output);
             }
             finally
             {

@@ -325,7 +325,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Configurations
 
 			if (workoutContainer.Workout.IsVideoWorkout())
 			{
-				MainWorkoutPages.Add(typeof(InWorkoutStreamingVideoViewModel));
+				MainWorkoutPages.Add(typeof(Hollywood.InWorkoutStreamingVideoViewModel));
 			}
 
 			// The track page is the fallback, so the workout page list is never empty.
