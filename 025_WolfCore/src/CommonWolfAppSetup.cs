@@ -410,6 +410,7 @@ namespace Wolf.Core
             {
                 Log.Trace(Tag, $"App version: {versionService.AppVersion}.{versionService.BuildNumber}");
                 Log.Trace("DeviceAdmin", $"LocalSettings build number: {localSettings.BuildNumber}");
+                localSettings.CurrentVersion = versionService.AppVersion;
 
                 if (localSettings.BuildNumber == versionService.BuildNumber)
                 {

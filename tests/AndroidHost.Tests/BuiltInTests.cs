@@ -110,6 +110,8 @@ namespace AndroidHost.Tests
             // the board on USB: access granted at the start, its serial and part number in Machine Info
             Assert.Contains("host: USB permission for /dev/bus/usb/001/001 (213C:0002): OK", output);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "host: eru: update screen started"));
+            // the app's own version is the server's latest: no app update
+            Assert.Contains("Console App version [Has Update: False], [server version: 1.0], [local version: 1.0]", output);
             var machine = output.IndexOf("activity Wolf.Android.Views.Settings.MachineInfoView", StringComparison.Ordinal);
             Assert.True(machine > 0 && output.IndexOf($"\"{TreadmillBoard.BrainboardSerial}\"", machine, StringComparison.Ordinal) > 0
                         && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");
