@@ -201,8 +201,8 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>Job 19: a video workout starts the background video service, which the workout's end (the console's stop
-        /// in its warm-up) stops.</summary>
+        /// <summary>Job 19: a video workout starts the background video service and buffer polling, which the workout's end (the
+        /// console's stop in its warm-up) stops.</summary>
         [Fact]
         public void AVideoWorkoutsBackgroundServiceStopsWhenTheWorkoutEnds()
         {
@@ -227,6 +227,9 @@ namespace AndroidHost.Tests
                 host.Send("quit");
                 var output = host.End();
                 Assert.Contains("host: service Wolf.Android.Hollywood.WolfBackgroundVideoService destroyed", output);
+                // the pages' video buffer pollers end with them
+                Assert.True(output.IndexOf("[Trace:Video] Buffered seconds", output.IndexOf("host: finish Wolf.Android.Views.InWorkout.InWorkoutView", StringComparison.Ordinal), StringComparison.Ordinal) < 0,
+                    "the video buffer polling outlived the workout");
                 Assert.DoesNotContain("the app crashed", output);
             }
             finally

@@ -313,6 +313,7 @@ namespace Wolf.Core.Hollywood
             videoErrorSub = null;
             videoBufferStatusSub?.Dispose();
             videoBufferStatusSub = null;
+            videoBufferService?.Dispose();
             playerStateSub?.Dispose();
             playerStateSub = null;
             headphoneConnectionSub?.Dispose();

@@ -321,6 +321,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             timeUpdatedSub?.Dispose();
             stateSub?.Dispose();
             videoBufferStatusSub?.Dispose();
+            videoBufferService?.Dispose();
         }
     }
 }
