@@ -227,8 +227,8 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>Job 19: a video workout starts the background video service, which the workout's end (the console's stop
-        /// in its warm-up) stops.</summary>
+        /// <summary>Job 19: a video workout starts the background video service and buffer polling, which the workout's end (the
+        /// console's stop in its warm-up) stops.</summary>
         [Fact]
         public void AVideoWorkoutsBackgroundServiceStopsWhenTheWorkoutEnds()
         {
@@ -253,6 +253,9 @@ namespace AndroidHost.Tests
                 host.Send("quit");
                 var output = host.End();
                 Assert.Contains("host: service Wolf.Android.Hollywood.WolfBackgroundVideoService destroyed", output);
+                // the pages' video buffer pollers end with them
+                Assert.True(output.IndexOf("[Trace:Video] Buffered seconds", output.IndexOf("host: finish Wolf.Android.Views.InWorkout.InWorkoutView", StringComparison.Ordinal), StringComparison.Ordinal) < 0,
+                    "the video buffer polling outlived the workout");
                 Assert.DoesNotContain("the app crashed", output);
             }
             finally
@@ -261,7 +264,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 19: the console's start key in a video workout's warm-up runs the workout, and the video plays.</summary>
+        /// <summary>Job 19: the console's start key in a video workout's warm-up runs the workout, and the video plays in its page.</summary>
         [Fact]
         public void AVideoWorkoutsVideoPlaysWhenTheConsoleRuns()
         {
@@ -282,10 +285,15 @@ namespace AndroidHost.Tests
                 host.Sync("warm-up");
                 board.Input("start");
                 host.WaitFor("Changed state from: WarmUp to: Active");
-                host.Run("wait 3");
-                Assert.Contains("exoplayer: play https://media.example/vid-100/", host.Sync("running"));
+                host.Run("wait 3", "screen");
+                var running = host.Sync("running");
+                Assert.Contains("exoplayer: play https://media.example/vid-100/", running);
+                // the video page is in the in-workout screen's video frame, and the pager takes no page for it
+                Assert.Contains("videoFrameLayout  FrameLayout  shown\n      debugview", running);
                 host.Send("quit");
-                Assert.DoesNotContain("the app crashed", host.End());
+                var output = host.End();
+                Assert.DoesNotContain("binding execution for Pages", output);
+                Assert.DoesNotContain("the app crashed", output);
             }
             finally
             {
