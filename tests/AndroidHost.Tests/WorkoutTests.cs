@@ -249,12 +249,16 @@ namespace AndroidHost.Tests
                 host.Sync("running");
                 board.Input("stop");
                 host.WaitFor("host: finish Wolf.Android.Views.InWorkout.InWorkoutView");
+                // a poll already under way when the screen finished may still print; none starts after it
+                host.Run("wait 2");
+                host.Sync("settled");
+                var settled = host.Output.Length;
                 host.Run("wait 3");
                 host.Send("quit");
                 var output = host.End();
                 Assert.Contains("host: service Wolf.Android.Hollywood.WolfBackgroundVideoService destroyed", output);
                 // the pages' video buffer pollers end with them
-                Assert.True(output.IndexOf("[Trace:Video] Buffered seconds", output.IndexOf("host: finish Wolf.Android.Views.InWorkout.InWorkoutView", StringComparison.Ordinal), StringComparison.Ordinal) < 0,
+                Assert.True(output.IndexOf("[Trace:Video] Buffered seconds", settled, StringComparison.Ordinal) < 0,
                     "the video buffer polling outlived the workout");
                 Assert.DoesNotContain("the app crashed", output);
             }
