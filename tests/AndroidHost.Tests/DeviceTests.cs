@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends, a scanned network joined (settings -> Wi-Fi shows it); the time zone chosen on the first run's time-zone screen is the device's, shown in
+    /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends, a wrong password refused with its message, a scanned network joined (settings -> Wi-Fi shows it); the time zone chosen on the first run's time-zone screen is the device's, shown in
     /// equipment settings after the app is started again (its row's check icon moves to it at once); the Wi-Fi the first
     /// run's Wi-Fi screen turned on stays on; a software number spoofed in the secret settings is still the device's; a language
     /// picked in the settings goes to the console's system and the dashboard opens (job 14).</summary>
@@ -51,6 +51,8 @@ namespace AndroidHost.Tests
                 Assert.Contains("found_network_text  FenrevioTextView  shown  \"Cafe\"", firstRun);
                 var refused = firstRun.IndexOf("When Connecting Network Authentication Error", StringComparison.Ordinal);
                 Assert.True(refused > 0 && firstRun.IndexOf("Wifi connected with internet", refused, StringComparison.Ordinal) > 0, "the wrong password was not refused, or the right one joined nothing");
+                // the dialog closes on the refusal with its message
+                Assert.Contains("host: toast Could not connect to the Wi-Fi network.", firstRun.Substring(refused));
                 // settings -> Wi-Fi: the network joined, and the others found
                 Assert.Matches("wifi_selected  SettingsItem  shown\\s+si_content[^\\n]*\\s+si_icon[^\\n]*\\s+si_title  FenrevioTextView  shown  \"Home Net\"", firstRun);
                 Assert.Contains("si_title  FenrevioTextView  shown  \"Cafe\"", firstRun);

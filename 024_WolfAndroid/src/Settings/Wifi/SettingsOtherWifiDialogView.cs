@@ -118,6 +118,8 @@ namespace Wolf.Android.Settings.Wifi
             // A tap on the translucent root outside the dialog content closes the dialog, the same
             // as Cancel.
             bindingSet.Bind(root).For(MvxBindingHelpers.ClickEvent(root)).To(vm => vm.CloseViewModel);
+            // A join that fails closes the dialog with its message, a toast
+            bindingSet.Bind(this).For("Message").To(vm => vm.ErrorMsg);
 
             bindingSet.Apply();
 
