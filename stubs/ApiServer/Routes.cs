@@ -488,6 +488,7 @@ namespace ApiServer
                     equipmentUser["id"] = "eu" + (equipmentUsers.Count + 1);
                     equipmentUsers.Add(equipmentUser);
                 }
+                Console.WriteLine($"equipment_users: registered {equipmentUser.ToJsonString()}");
                 return Results.Json(equipmentUser, statusCode: 201);
             });
 
