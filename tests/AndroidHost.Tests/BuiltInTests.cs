@@ -115,6 +115,8 @@ namespace AndroidHost.Tests
             var machine = output.IndexOf("activity Wolf.Android.Views.Settings.MachineInfoView", StringComparison.Ordinal);
             Assert.True(machine > 0 && output.IndexOf($"\"{TreadmillBoard.BrainboardSerial}\"", machine, StringComparison.Ordinal) > 0
                         && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");
+            // and the device's built-in type (--built-in MTKArgon)
+            Assert.True(output.IndexOf("shown  \"Argon - MTK\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the built-in type");
             var on = output.IndexOf("[Trace:Ble] Enabling Bluetooth", picker, StringComparison.Ordinal);
             Assert.True(on > 0 && output.IndexOf("[Trace:Ble] Scanning for", on, StringComparison.Ordinal) > 0, "the radio turned on gave no scan");
             // job 15: the board's bootloader refuses the other chip's rows; the right file's four rows are programmed, the

@@ -3,6 +3,7 @@ using MvvmCross.Platform;
 using Pelrenia.Core;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
+using Shire.Core.FitPro.Equipment.DataObjects;
 using Shire.Core.Util.Extensions;
 using UnitConversion;
 using Wolf.Core.Models;
@@ -192,7 +193,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
             TotalMiles = new EquipmentInfoModel(AppStrings.settings_total_miles, notAvailable);
             TotalTime = new EquipmentInfoModel(AppStrings.settings_total_time, notAvailable);
 
-            BuiltInType = new EquipmentInfoModel(AppStrings.settings_secret_settings_builtin, deviceInfo?.DeviceName ?? notAvailable);
+            BuiltInType = new EquipmentInfoModel(AppStrings.settings_secret_settings_builtin, deviceInfo?.BuiltInType.ToFriendlyString() ?? notAvailable);
             var attached = currentConsoleService?.PhysicalConsole?.ConsoleInfo;
             AttachedMachineType = new EquipmentInfoModel(AppStrings.settings_attached_machine_type, attached?.MachineType.ToLegalString() ?? notAvailable);
             AttachedPartNo = new EquipmentInfoModel(AppStrings.settings_attached_part_number, attached?.PartNumber.ToString() ?? notAvailable);
