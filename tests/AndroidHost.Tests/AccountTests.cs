@@ -272,7 +272,7 @@ namespace AndroidHost.Tests
                      "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
                      "click registration_login_button", "wait 2", "text usernameEditText coach@example.com", "text loginEditText family-of-four",
                      "click nextButton", "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "screen",
-                     "click nav_item_settings", "wait 3", "click cell_text=Manage Accounts", "wait 3", "click addAccount", "wait 2",
+                     "click nav_item_settings", "wait 3", "click cell_text=Manage Accounts", "wait 3", "click addAccount", "wait 2", "screen",
                      "text email_edit walker@example.com", "click tv_invite", "waitfor: host: toast The invitation was sent.");
             var coach = host.Sync("coach");
             // the walker accepts (outside the app)
@@ -297,10 +297,18 @@ namespace AndroidHost.Tests
                      "click connectButton", "waitfor: Authorization cancelled", "back", "wait 1", "back", "waitfor: DashboardView is being resumed");
             var flagged = host.Sync("flagged");
             File.Delete(flags);
+            // job 2: the coach removes the walker from the membership (settings -> Manage Accounts, the walker's row)
+            host.Run("click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 3", "click cell_text=Manage Accounts", "wait 3",
+                     "click titleText=Wade Walker", "wait 3", "screen", "click remove", "waitfor: host: toast The user was removed.");
+            var removed = host.Sync("removed");
 
             // the coach-plus account's drawer offers Invite Users
             Assert.Contains("nav_item_invite_users  NavigationDrawerMenuItem  shown", coach);
             Assert.Contains("nav_item_whats_new  NavigationDrawerMenuItem  shown", coach);
+            // the tablet's add and remove dialogs hold their own views only (the phone's showed as two more e-mail fields
+            // and empty rows)
+            Assert.Contains("email_edit  TextInputLayout  shown", coach);
+            Assert.DoesNotContain("editTextEmail  TextInputLayout", coach);
             // the account selection lists the walker, who must sign in: its row opens the login page
             Assert.Contains("title  FenrevioTextView  shown  \"Wade Walker\"", selection);
             Assert.Contains("signin  FenrevioTextView  shown  \"SIGN IN\"", selection);
@@ -318,6 +326,10 @@ namespace AndroidHost.Tests
             Assert.Contains("appTitleLight  TextView  shown  \"Strava\"", flagged);
             Assert.DoesNotContain("activityOverlay  BlockedLoadingView  shown", flagged);
             Assert.Contains("ShirePresenter closing view model Wolf.Core.ViewModels.Settings.ConnectedApps.ConnectedAppsListViewModel", flagged);
+            Assert.Contains("userName  FenrevioTextView  shown  \"Wade Walker\"", removed);
+            Assert.DoesNotContain("settings_fullname  FenrevioTextView", removed);
+            lock (api.Store.Gate)
+                Assert.Empty(api.Store.Links(l => l.Secondary == "u5"));
             Assert.DoesNotContain("the app crashed", host.Output);
         }
     }
