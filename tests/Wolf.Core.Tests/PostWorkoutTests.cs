@@ -118,6 +118,28 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { "FinishAndNavigateAway" }, ((Presenter)(object)presenter).Calls);
         }
 
+        /// <summary>A workout whose upload at its end failed (no network) is kept in that upload's queue; the no-Wi-Fi log
+        /// screen it opens saved it again (its own queue or the API): it was sent twice once the network was back.</summary>
+        [Fact]
+        public async Task ALogTheWorkoutsUploadQueuedIsNotSavedAgainByTheLogScreen()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var dialogs = new WorkoutScreenTests.Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            int Logs() { lock (server.Store.Gate) return server.Store.ActivityLogs.Count(l => (string)l["workout_id"] == "w-hill-3"); }
+            var before = Logs();
+
+            app.Settings.Console = MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new MockFitProConsoleOptions());
+            app.Settings.WorkoutContainer = Container(await Workout.Get(app.Api, "w-hill-3", true), 120, 265);
+            await LogScreen(app, dialogs, new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, UploadLogItemId = Guid.NewGuid(),
+                UploadResult = Wolf.Core.Services.UploadWorkoutLogs.UploadResult.NoNetwork }).OnViewShown();
+
+            Assert.Equal(before, Logs());
+            Assert.Empty(app.Settings.StackedActivityLogs ?? new System.Collections.Generic.Stack<UploadWorkoutLogsServiceItem>());
+            Assert.Empty(dialogs.Shown);
+        }
+
         class Network : Plugin.Connectivity.Abstractions.IConnectivity
         {
             public bool IsConnected => false;

@@ -162,6 +162,8 @@ namespace Wolf.Core.ViewModels.LogScreen
 
         protected ActivityLog ActivityLog;
         private Guid? stackedActivityLogGuid;
+        // The workout's log as the in-workout upload queued it (kept there for a retry when its upload failed).
+        private Guid uploadLogItemId;
 
         public BaseLogScreenViewModel(ILocalSettings localSettings,
             IFeatureFlagManager featureFlagManager,
@@ -195,6 +197,7 @@ namespace Wolf.Core.ViewModels.LogScreen
             ActivityIsFeedRequest = nav?.FromFeed ?? false;
             ActivityIsWolfWorkout = nav?.FromWolf ?? false;
             IsPostWorkout.Value = nav?.PostWorkout ?? false;
+            uploadLogItemId = nav?.UploadLogItemId ?? Guid.Empty;
         }
 
         public override async Task OnViewShown()
@@ -268,8 +271,8 @@ namespace Wolf.Core.ViewModels.LogScreen
             }
 
             // Only a new log, one without an id yet, is saved; logs opened by id are already
-            // stored.
-            if (HasLoggedInUser && string.IsNullOrWhiteSpace(ActivityLogId))
+            // stored, and one the in-workout upload queued is retried from its queue.
+            if (HasLoggedInUser && string.IsNullOrWhiteSpace(ActivityLogId) && uploadLogItemId == Guid.Empty)
             {
                 try
                 {
@@ -622,6 +625,11 @@ namespace Wolf.Core.ViewModels.LogScreen
             if(stackedActivityLogGuid != null)
             {
                 await uploadWorkoutLogsService?.RemoveLogFromStack((Guid)stackedActivityLogGuid);
+                DoFinish();
+            }
+            else if (uploadLogItemId != Guid.Empty && string.IsNullOrEmpty(ActivityLogId) && MvvmCross.Platform.Mvx.TryResolve<Wolf.Core.Services.UploadWorkoutLogs.IUploadWorkoutLogsService>(out var uploadQueue))
+            {
+                await uploadQueue.RemoveLogItem(uploadLogItemId);
                 DoFinish();
             }
 
