@@ -349,8 +349,8 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 9 on a bike (the simulator's bike board): the in-workout screen's resistance slider steps the board's
-        /// level, its watts flipper shows, and its charts page opens with the cadence line.</summary>
+        /// <summary>Job 9 on a bike (the simulator's bike board): a ride's in-workout screen's resistance slider steps the board's
+        /// level, its watts flipper shows, its charts page opens with the cadence line, and its follow button takes the ride's level back.</summary>
         [Fact]
         public void ABikesWorkoutStepsItsResistanceAndShowsItsWattsAndCadence()
         {
@@ -364,16 +364,20 @@ namespace AndroidHost.Tests
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
                 host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-ride-1\",\"tileIndex\":\"0\"}",
-                         "waitfor: PreWorkoutView is being resumed", "wait 3", "screen", "back", "waitfor: [Trace:Dashboard] OnViewShown done",
-                         "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5",
+                         "waitfor: PreWorkoutView is being resumed", "wait 3", "screen", "click startTextView", "waitfor: InWorkoutView is being resumed", "wait 5",
                          "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen"));
                 var screen = host.Sync("charts");
+                // the ride's level changed by hand: its follow button takes the ride's own level (4) back
+                host.Send("click followButtonHitbox", "wait 4");
+                host.Sync("followed");
                 host.Send("quit");
                 var output = host.End();
                 // a ride's pre-workout screen: its resistance page
                 Assert.Contains("fragment Wolf.Android.Views.PreWorkout.PreWorkoutResistancePageView shown", output);
-                Assert.Contains("app set Resistance 2 -> 2", written);
-                Assert.Contains("workoutSliderValue  TextView  shown  \"2\"\n    workoutSliderLabel  TextView  shown  \"Resistance\"", screen);
+                Assert.Contains("app set Resistance 5 -> 5", written);
+                Assert.Contains("workoutSliderValue  TextView  shown  \"5\"\n    workoutSliderLabel  TextView  shown  \"Resistance\"", screen);
+                Assert.Contains("followButtonTV  FenrevioTextView  shown  \"Follow the Workout\"", screen);
+                Assert.Equal(2, System.Linq.Enumerable.Count(written, l => l == "app set Resistance 4 -> 4"));
                 Assert.Matches("flipperTextViewLabel  TextView  shown  \"Watts\"\n.*\n *flipperTextViewValue  TextView  shown  \"[1-9]", screen);
                 Assert.Matches("flipperTextViewLabel  TextView  shown  \"Cadence \\(RPM\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"60\"", screen);
                 Assert.DoesNotContain("the app crashed", output);

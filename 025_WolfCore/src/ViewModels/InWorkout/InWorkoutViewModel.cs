@@ -1013,6 +1013,8 @@ namespace Wolf.Core.ViewModels.InWorkout
                         .OfType<Shire.Core.Services.Playback.Decorators.UserOverrideDecorator>()?.Any(
                         d => d.Enabled == true) == true;
             }
+            // the follow prompt (the tablet's follow button) is posted as an override begins
+            this.FollowMessageViewModel?.CheckDecorators(this.NoLongerFollowingWorkout.Value);
         }
 
         public void DoShowMusicControls()
