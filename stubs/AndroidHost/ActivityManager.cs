@@ -50,6 +50,12 @@ namespace AndroidHost
                 {
                     if (Eru.StartActivity(intent))
                         return;
+                    // Android's own Settings app takes its screens' actions (Wi-Fi, Bluetooth, all settings)
+                    if (intent.Action?.StartsWith("android.settings.") == true)
+                    {
+                        Program.Say($"system settings shown ({intent.Action})");
+                        return;
+                    }
                     Program.Say($"no activity here for the intent (action {intent.Action ?? "none"}, data {intent.DataString ?? "none"})");
                     throw new ActivityNotFoundException($"No Activity found to handle Intent {{ act={intent.Action} dat={intent.DataString} }}");
                 }

@@ -410,11 +410,18 @@ namespace AndroidHost
                     Eru.CallApp(split[0], split.Length > 1 ? split[1] : null);
                     break;
                 }
+                case "network":
+                    // the device's network lost or back (the connectivity state and its change event)
+                    if (rest == "off" || rest == "on")
+                        ((Plugin.Connectivity.ConnectivityImplementation)Plugin.Connectivity.CrossConnectivity.Current).Set(rest == "on");
+                    else
+                        Say("network off|on");
+                    break;
                 case "throw":
                     // an exception out of the app's main loop, as a failing screen's code throws one (a crash to make)
                     throw new InvalidOperationException(rest.Length > 0 ? rest : "thrown on the main loop");
                 default:
-                    Say($"unknown command {parts[0]} (screen, click ID, swipe ID left|right|up|down, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, quit)");
+                    Say($"unknown command {parts[0]} (screen, click ID, swipe ID left|right|up|down, text ID VALUE, back, js JSON, signin EMAIL PASSWORD, wait SECONDS, network off|on, quit)");
                     break;
             }
         }

@@ -23,6 +23,7 @@ namespace Plugin.Connectivity
     public class ConnectivityImplementation : IConnectivity
     {
         bool lastConnected;
+        bool? set;
 
         public ConnectivityImplementation()
         {
@@ -35,6 +36,8 @@ namespace Plugin.Connectivity
         {
             get
             {
+                if (set.HasValue)
+                    return set.Value;
                 try
                 {
                     var up = NetworkInterface.GetAllNetworkInterfaces().Where(n => n.OperationalStatus == OperationalStatus.Up || n.OperationalStatus == OperationalStatus.Unknown).ToList();
@@ -48,6 +51,14 @@ namespace Plugin.Connectivity
         }
 
         public event ConnectivityChangedEventHandler ConnectivityChanged;
+
+        /// <summary>The device's network lost (false) or back (true), as the host's `network off|on` plays it: the state
+        /// reported from then on, told as a change.</summary>
+        public void Set(bool connected)
+        {
+            set = connected;
+            OnNetworkAvailabilityChanged(this, null);
+        }
 
         public async Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000)
         {

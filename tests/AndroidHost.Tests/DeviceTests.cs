@@ -81,5 +81,33 @@ namespace AndroidHost.Tests
                     Directory.Delete(data, true);
             }
         }
+
+        /// <summary>#18's offline screens, reached as a device loses its network (the host's network off): on the landing
+        /// screen the full-screen internet error (Try Again still offline says so, its settings open the system's Wi-Fi
+        /// settings), closed once the network is back; on the dashboard the no-Wi-Fi dialog, its Turn On Wi-Fi opening the
+        /// system's Wi-Fi settings, closed with its toast once the network is back.</summary>
+        [Fact]
+        public void TheNetworkLostShowsTheOfflineScreensWhichCloseWhenItIsBack()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            var output = HostRun.Output(api.Url, [
+                "waitfor: OnboardingLandingView is being resumed", "wait 2", "network off", "wait 2", "screen", "click TryAgainText", "wait 1",
+                "click SettingsText", "wait 1", "network on", "wait 2",
+                .. HostRun.ToDashboard(board.Port, "wait 2", "network off", "wait 2", "screen", "click ok_textview", "wait 1", "network on", "wait 2", "screen", "quit")]);
+
+            var lost = output.Substring(output.IndexOf("start Wolf.Android.Views.InternetError.InternetErrorView", StringComparison.Ordinal));
+            Assert.Contains("InternetErrorText  FenrevioTextView  shown  \"There is a problem with your internet connection.\"", lost);
+            Assert.Contains("host: toast Unable to connect.", lost);
+            Assert.Contains("host: system settings shown (android.settings.WIFI_SETTINGS)", lost);
+            Assert.Contains("host: finish Wolf.Android.Views.InternetError.InternetErrorView", lost);
+            var dialog = lost.Substring(lost.IndexOf("[Trace:Dashboard] OnViewShown done", StringComparison.Ordinal));
+            Assert.Contains("fragment Wolf.Android.Views.Dialogs.NoWifiDialogView shown", dialog);
+            Assert.Contains("ok_textview  FenrevioTextView  shown  \"Turn On Wi-Fi\"", dialog);
+            Assert.Contains("host: system settings shown (android.settings.WIFI_SETTINGS)", dialog);
+            Assert.Contains("host: toast Connected to Wi-Fi.", dialog);
+            Assert.Contains("Setting dialog visibility to: False for: Wolf.Android.Views.Dialogs.NoWifiDialogView", dialog);
+            Assert.DoesNotContain("the app crashed", output);
+        }
     }
 }
