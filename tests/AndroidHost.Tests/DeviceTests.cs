@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -85,16 +86,34 @@ namespace AndroidHost.Tests
         /// <summary>#18's offline screens, reached as a device loses its network (the host's network off): on the landing
         /// screen the full-screen internet error (Try Again still offline says so, its settings open the system's Wi-Fi
         /// settings), closed once the network is back; on the dashboard the no-Wi-Fi dialog, its Turn On Wi-Fi opening the
-        /// system's Wi-Fi settings, closed with its toast once the network is back.</summary>
+        /// system's Wi-Fi settings, closed with its toast once the network is back; a workout ended offline: its log not
+        /// uploaded, the no-Wi-Fi log screen with the workout's stats, whose Finish goes to the no-Wi-Fi dashboard, which
+        /// goes on to the dashboard once the network is back.</summary>
         [Fact]
         public void TheNetworkLostShowsTheOfflineScreensWhichCloseWhenItIsBack()
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            var output = HostRun.Output(api.Url, [
+            using var host = new HostSession(api.Url);
+            host.Run([
                 "waitfor: OnboardingLandingView is being resumed", "wait 2", "network off", "wait 2", "screen", "click TryAgainText", "wait 1",
                 "click SettingsText", "wait 1", "network on", "wait 2",
-                .. HostRun.ToDashboard(board.Port, "wait 2", "network off", "wait 2", "screen", "click ok_textview", "wait 1", "network on", "wait 2", "screen", "quit")]);
+                .. HostRun.ToDashboard(board.Port, "wait 2", "network off", "wait 2", "screen", "click ok_textview", "wait 1", "network on", "wait 2", "screen",
+                    "click manualWorkoutTextview", "waitfor: Waiting for user to press treadmill start button")]);
+            Thread.Sleep(2000);
+            board.Input("start");
+            host.WaitFor("InWorkoutView is being resumed");
+            host.Run("wait 5", "click button_warmup_skip", "waitfor: manually finishing the warmup");
+            // a log needs a minute of workout
+            Thread.Sleep(62000);
+            host.Send("network off", "wait 2");
+            var ended = host.Output.Length;
+            board.Input("stop");
+            Thread.Sleep(4000);
+            board.Input("stop");
+            host.WaitFor("Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.SimpleConfirmation.SimpleConfirmationDialogView", ended);
+            host.Run("click ok_btn", "waitfor: NoWifiLogScreenView is being resumed", "wait 3", "screen", "click bottom_button", "wait 3", "network on", "wait 3", "quit");
+            var output = host.End();
 
             var lost = output.Substring(output.IndexOf("start Wolf.Android.Views.InternetError.InternetErrorView", StringComparison.Ordinal));
             Assert.Contains("InternetErrorText  FenrevioTextView  shown  \"There is a problem with your internet connection.\"", lost);
@@ -107,6 +126,11 @@ namespace AndroidHost.Tests
             Assert.Contains("host: system settings shown (android.settings.WIFI_SETTINGS)", dialog);
             Assert.Contains("host: toast Connected to Wi-Fi.", dialog);
             Assert.Contains("Setting dialog visibility to: False for: Wolf.Android.Views.Dialogs.NoWifiDialogView", dialog);
+            var log = output.Substring(ended);
+            Assert.Contains("Your workout could not be uploaded because there is no internet connection.", log);
+            Assert.Matches("label  NoPaddingTextView  shown  \"TIME\"\n *main_value  NoPaddingTextView  shown  \"1:0\\d\"", log);
+            var finished = log.Substring(log.IndexOf("host: start Wolf.Android.Views.Dashboard.NoWifi.MobileNoWifiView", StringComparison.Ordinal));
+            Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", finished);
             Assert.DoesNotContain("the app crashed", output);
         }
     }
