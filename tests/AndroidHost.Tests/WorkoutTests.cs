@@ -111,7 +111,7 @@ namespace AndroidHost.Tests
 
                 // the in-workout screen: speed and incline on its sliders, time, distance and calories on its flippers
                 Assert.Contains("workoutSliderValue  TextView  shown  \"5.0\"\n    workoutSliderLabel  TextView  shown  \"kph\"", output);
-                Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (°)\"", output);
+                Assert.Contains("workoutSliderValue  TextView  shown  \"2.0\"\n    workoutSliderLabel  TextView  shown  \"Incline (%)\"", output);
                 foreach (var label in new[] { "Elapsed Time", "Distance \\(km\\)", "Calories Burned" })
                     Assert.Matches($"flipperTextViewLabel  TextView  shown  \"{label}\"\n.*\n *flipperTextViewValue  TextView  shown  \"0?[.:]?0*[1-9]", output);
                 // the charts page of the header: the live speed

@@ -255,6 +255,8 @@ namespace Wolf.Core.Tests
             var container = Container.For(console);
             var speed = new SpeedSlider(container);
             var incline = new InclineSlider(container);
+            // a treadmill's incline is its grade, in percent (as the console and the incline metric give it)
+            Assert.Equal("Incline (%)", incline.MetricLabel);
             board.Input("speed 3");
             await WaitFor(() => speed.MetricValue == 3);
 

@@ -39,8 +39,8 @@ using Pelrenia.Core;
             this.Maximum = this.workoutContainer.Console.ConsoleInfo.MaxIncline;
 
             this.MetricValue = this.Minimum;
-            // Treadmill incline is labelled in degrees, other machines in percent.
-            string label = container.Console.ConsoleInfo.MachineType == ConsoleType.Treadmill ?
+            // A reclining machine's incline is labelled in degrees, other machines' (a treadmill's grade) in percent.
+            string label = container.Console.ConsoleInfo.MachineType == ConsoleType.Recline ?
                            AppStrings.degrees :
                            AppStrings.percent;
 
