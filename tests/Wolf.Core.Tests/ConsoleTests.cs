@@ -278,6 +278,23 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
+        /// a state no console reports: LAP 0 the whole workout).</summary>
+        [Fact]
+        public async Task TheLapCounterCountsWhileTheBeltRuns()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var lap = new Wolf.Core.Services.WorkoutContainer.Metrics.Interval.LapCurrentMetric(Container.For(console), 400,
+                Wolf.Core.Services.WorkoutContainer.Metrics.Interval.IntervalMetricBase.IntervalType.Distance);
+            console.StartWorkout(12, 0, 0, 0);
+            await WaitFor(() => lap.Metric == "1");
+            Assert.Equal("1", lap.Metric);
+            console.Dispose();
+        }
+
         /// <summary>Job 9 on a bike (the simulator's FitnessBike, 20 levels): the resistance slider sets the board's level, one past
         /// its top is held at it, and the rider's resistance key shows on the slider.</summary>
         [Fact]
@@ -715,6 +732,7 @@ namespace Wolf.Core.Tests
         public class Container : System.Reflection.DispatchProxy
         {
             FenreVioProConsole console;
+            ConsoleStateStats stats;
 
             public static IWorkoutContainer For(FenreVioProConsole console)
             {
@@ -727,6 +745,7 @@ namespace Wolf.Core.Tests
             {
                 "get_Console" => console,
                 "get_IsMetric" => true,
+                "get_Stats" => stats ??= new ConsoleStateStats(console),
                 _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
             };
         }

@@ -86,7 +86,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 				: MetricChange.MetricType.TimeSeconds;
 
 			this.sub = this.workoutContainer?.Console?.WhenMetricChanged
-				.Where(x => x.Metric == metricType && this.workoutContainer.Console.LatestBasicInfo?.CurrentState == ConsoleState.SessionActive
+				.Where(x => x.Metric == metricType && this.workoutContainer.Console.LatestBasicInfo?.CurrentState is ConsoleState.SessionActive or ConsoleState.Running // a FitPro1 console's running state
 				).Select(x => x.Current)
 				.SubscribeWithErrorLogging(
 					x =>
