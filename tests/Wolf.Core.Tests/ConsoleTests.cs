@@ -255,6 +255,8 @@ namespace Wolf.Core.Tests
             var container = Container.For(console);
             var speed = new SpeedSlider(container);
             var incline = new InclineSlider(container);
+            // a treadmill's incline is its grade, in percent (as the console and the incline metric give it)
+            Assert.Equal("Incline (%)", incline.MetricLabel);
             board.Input("speed 3");
             await WaitFor(() => speed.MetricValue == 3);
 
@@ -273,6 +275,23 @@ namespace Wolf.Core.Tests
             await WaitFor(() => speed.MetricValue == 8 && incline.MetricValue == 4);
             Assert.Equal(8, speed.MetricValue, 1);
             Assert.Equal(4, incline.MetricValue, 1);
+            console.Dispose();
+        }
+
+        /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
+        /// a state no console reports: LAP 0 the whole workout).</summary>
+        [Fact]
+        public async Task TheLapCounterCountsWhileTheBeltRuns()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var lap = new Wolf.Core.Services.WorkoutContainer.Metrics.Interval.LapCurrentMetric(Container.For(console), 400,
+                Wolf.Core.Services.WorkoutContainer.Metrics.Interval.IntervalMetricBase.IntervalType.Distance);
+            console.StartWorkout(12, 0, 0, 0);
+            await WaitFor(() => lap.Metric == "1");
+            Assert.Equal("1", lap.Metric);
             console.Dispose();
         }
 
@@ -713,6 +732,7 @@ namespace Wolf.Core.Tests
         public class Container : System.Reflection.DispatchProxy
         {
             FenreVioProConsole console;
+            ConsoleStateStats stats;
 
             public static IWorkoutContainer For(FenreVioProConsole console)
             {
@@ -725,6 +745,7 @@ namespace Wolf.Core.Tests
             {
                 "get_Console" => console,
                 "get_IsMetric" => true,
+                "get_Stats" => stats ??= new ConsoleStateStats(console),
                 _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
             };
         }
