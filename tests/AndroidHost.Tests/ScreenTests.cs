@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -54,6 +56,22 @@ namespace AndroidHost.Tests
                 "click dashboard_side_menu", "wait 2", "click nav_item_bluetooth_accessories", "wait 3", "click troubleshooting_button", "wait 3", "screen", "quit");
 
             Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.BluetoothDevicePicker.BluetoothTroubleshootingView", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
+        public void OnABikeAVideoRunAsksToPairAgainOnceItsPairingWasCancelled()
+        {
+            // a video run asked of the dashboard's page with a bike connected: the pair filter (its video is a treadmill's)
+            using var board = new TreadmillBoard(Pelrenia.FitPro1.DataObjects.Device.FitnessBike);
+            board.Start(0);
+            var start = "js {\"methodName\":\"RunBehavior\",\"key\":\"StartWorkout\",\"workoutId\":\"w-video-1\"}";
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, start, "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Ble.BlePairFilterDialogView",
+                "wait 5", "click CancelButtonLayout", "wait 2", start, "wait 3", "quit"));
+            var output = host.End();
+
+            Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.Ble.BlePairFilterDialogViewModel").Count);
             Assert.DoesNotContain("the app crashed", output);
         }
     }

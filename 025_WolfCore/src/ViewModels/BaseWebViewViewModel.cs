@@ -716,7 +716,8 @@ namespace Wolf.Core.ViewModels
         public async Task DisplayBlePairFilterVM(IMvxMessenger messenger, Action resolvedAction = null, Action cancelledAction = null, Workout workout = null, Func<Task> resolvedTask = null)
         {
             var resolution = new TaskCompletionSource<ResolvedConsoleMessage.Resolution>();
-            var token = messenger.Subscribe<ResolvedConsoleMessage>(m => resolution.TrySetResult(m.Status));
+            // held strongly: nothing else holds this wait (the messenger's default reference is weak), and it is let go in finally
+            var token = messenger.Subscribe<ResolvedConsoleMessage>(m => resolution.TrySetResult(m.Status), MvxReference.Strong);
             try
             {
                 var options = new BlePairFilterDialogViewModel.BlePairFilterOptions();
