@@ -60,7 +60,7 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
-        public void OnABikeAVideoRunAsksToPairAgainOnceItsPairingWasCancelled()
+        public void OnABikeAVideoRunAsksToPairAgainOnceItsPairingWasCancelledAndItsPairScans()
         {
             // a video run asked of the dashboard's page with a bike connected: the pair filter (its video is a treadmill's)
             using var board = new TreadmillBoard(Pelrenia.FitPro1.DataObjects.Device.FitnessBike);
@@ -68,10 +68,13 @@ namespace AndroidHost.Tests
             var start = "js {\"methodName\":\"RunBehavior\",\"key\":\"StartWorkout\",\"workoutId\":\"w-video-1\"}";
             using var host = new HostSession(api.Url);
             host.Run(HostRun.ToDashboard(board.Port, start, "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Ble.BlePairFilterDialogView",
-                "wait 5", "click CancelButtonLayout", "wait 2", start, "wait 3", "quit"));
+                "wait 5", "click CancelButtonLayout", "wait 2", start, "wait 3", "click PairDeviceConnectionButton", "wait 3", "screen", "quit"));
             var output = host.End();
 
             Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.Ble.BlePairFilterDialogViewModel").Count);
+            // its Pair Equipment: the scan over it, whose found list can be closed
+            Assert.DoesNotContain("enqueuing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", output);
+            Assert.Contains("CancelButtonLayout  ImageButton  shown", output);
             Assert.DoesNotContain("the app crashed", output);
         }
     }

@@ -793,13 +793,13 @@ namespace Wolf.Core.ViewModels
         }
 
         /// <summary>
-        /// The console scanning dialog with the caller's own initialization (its callbacks), closable or not.
+        /// The console scanning dialog with the caller's own initialization (its callbacks, whether it closes); shown
+        /// safely (queued behind a dialog already shown) or over the caller's own dialog (the pair filter's).
         /// </summary>
-        public void ShowBleScanningDialog(bool canClose, BleDialogInitializationData data)
+        public void ShowBleScanningDialog(bool showSafely, BleDialogInitializationData data)
         {
             data = data ?? new BleDialogInitializationData();
-            data.CanClose = canClose;
-            InvokeOnMainThread(() => Mvx.Resolve<IDialogPresenter>()?.ShowDialog<BleScanningViewModel>(null, true, data));
+            InvokeOnMainThread(() => Mvx.Resolve<IDialogPresenter>()?.ShowDialog<BleScanningViewModel>(null, showSafely, data));
         }
 
         /// <summary>
