@@ -119,6 +119,11 @@ namespace ConsoleSimulator
         /// </summary>
         public bool Faulted { get; private set; }
 
+        /// <summary>
+        /// A club's (commercial) console: its system info says so.
+        /// </summary>
+        public bool Club { get; set; }
+
         public TreadmillBoard(Device machine = Device.Treadmill)
         {
             Machine = machine;
@@ -504,7 +509,7 @@ namespace ConsoleSimulator
                 case Command.SupportedCommands:
                     return Reply(device, id, CmdStatus.Done, SupportedCommands.Select(x => (byte) x).ToArray());
                 case Command.SystemInfo:
-                    return Reply(device, id, CmdStatus.Done, SystemInfo(Machine == Device.Treadmill ? ConsoleName : "Sim Bike"));
+                    return Reply(device, id, CmdStatus.Done, SystemInfo(Machine == Device.Treadmill ? ConsoleName : "Sim Bike", Club));
                 case Command.VersionInfo:
                     return Reply(device, id, CmdStatus.Done, VersionInfo());
                 case Command.SerialNumber:
@@ -546,7 +551,7 @@ namespace ConsoleSimulator
             }
         }
 
-        private static byte[] SystemInfo(string consoleName)
+        private static byte[] SystemInfo(string consoleName, bool club)
         {
             using (var ms = new MemoryStream())
             using (var bw = new BinaryWriter(ms))
@@ -561,7 +566,7 @@ namespace ConsoleSimulator
                 bw.Write((uint) 48000000); // cpu frequency
                 bw.Write((ushort) 100);   // polling frequency
                 bw.Write(true);           // metric by default
-                bw.Write((byte) 0);       // home market
+                bw.Write(club);           // commercial (a club's) or home market
                 bw.Write((byte) 1);       // config lib version
                 bw.Write((byte) SystemDeviceInfo.SystemLanguage.English);
                 bw.Write((byte) 0);       // no MCU name

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
@@ -76,6 +78,35 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("enqueuing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", output);
             Assert.Contains("CancelButtonLayout  ImageButton  shown", output);
             Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
+        public void OnAClubsBuiltInThePauseScreensHeadphonesOpenThePickerAndItsTroubleshooting()
+        {
+            // a built-in on a club's console (the board on its USB), a guest's manual workout paused: its HEADPHONES
+            using var board = new TreadmillBoard { Club = true };
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"EmbeddedBluetoothHeadphoneFeature\": true}");
+            try
+            {
+                var output = HostRun.OutputWith(null, api.Url, new[] { "--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" },
+                    "waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                    "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                    "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: DashboardView is being resumed", "wait 3",
+                    "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "wait 5", "click pauseOverlay",
+                    "click head_phone_btn_club_no_connect", "wait 2", "click troubleshooting_button", "wait 2", "screen", "click backButton", "wait 2", "quit");
+
+                Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.InWorkout.InWorkoutHeadphoneTroubleshootingView", output);
+                Assert.Contains("title  TextView  shown  \"Headphones Troubleshooting\"", output);
+                // its back: the picker again
+                Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel").Count);
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
         }
     }
 }
