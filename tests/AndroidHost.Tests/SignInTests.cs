@@ -115,11 +115,14 @@ namespace AndroidHost.Tests
         {
             var output = HostRun.OutputWith(NewData(), api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: WelcomeView is being resumed", "click next_button", "wait 3",
                 "click skip_wifi_button", "wait 2", "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
-                "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "wait 4", "quit");
+                "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: [Trace:Dashboard] OnViewShown done",
+                // the dashboard page's NavigateToPayment: the log-in, on a built-in the embedded web onboarding
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPayment\"}", "wait 3", "quit");
 
             // the page's Continue is a link in its text (a ClickableSpan the LinkMovementMethod follows)
             Assert.DoesNotContain("click: neither registration_no_signin", output);
             Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", output);
+            Assert.Contains("host: start Wolf.Android.Views.Onboarding.EmbeddedOnboardingWebView", output);
             Assert.DoesNotContain("the app crashed", output);
         }
 
