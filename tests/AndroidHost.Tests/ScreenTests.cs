@@ -101,6 +101,11 @@ namespace AndroidHost.Tests
                 Assert.Contains("title  TextView  shown  \"Headphones Troubleshooting\"", output);
                 // its back: the picker again
                 Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel").Count);
+                // the first picker, closed while Bluetooth was being turned on for it, starts no scan
+                var cancelled = output.IndexOf("Cancelled enabling Bluetooth", StringComparison.Ordinal);
+                var again = output.LastIndexOf("Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel", StringComparison.Ordinal);
+                Assert.InRange(cancelled, 0, again);
+                Assert.DoesNotContain("HeadphonePickerViewModel starting scan", output.Substring(cancelled, again - cancelled));
                 Assert.DoesNotContain("the app crashed", output);
             }
             finally

@@ -80,6 +80,9 @@ namespace Wolf.Core.ViewModels.InWorkout.HeadphonePicker
             ConnectionHelper.ScanEnded += OnScanEnded;
 
             await ConnectionHelper.Start().ConfigureAwait(false);
+            // closed while the helper waited for the radio (its Stop ended the wait): no scan for it
+            if (isDisposed)
+                return;
             fenreVio.Logger.Log.Trace(
                 nameof(Shire.Core.Ble.Headphone).Split('.').Last(),
                 $"{nameof(HeadphonePickerViewModel)} starting scan.");
@@ -206,6 +209,8 @@ namespace Wolf.Core.ViewModels.InWorkout.HeadphonePicker
                 return;
             }
 
+            // set before the helper's Stop, which may end Start's wait at once (OnViewShown then starts no scan)
+            isDisposed = true;
             CleanUp();
             base.Dispose();
         }
