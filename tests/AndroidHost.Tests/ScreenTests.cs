@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
 
@@ -55,6 +59,59 @@ namespace AndroidHost.Tests
 
             Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.BluetoothDevicePicker.BluetoothTroubleshootingView", output);
             Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
+        public void OnABikeAVideoRunAsksToPairAgainOnceItsPairingWasCancelledAndItsPairScans()
+        {
+            // a video run asked of the dashboard's page with a bike connected: the pair filter (its video is a treadmill's)
+            using var board = new TreadmillBoard(Pelrenia.FitPro1.DataObjects.Device.FitnessBike);
+            board.Start(0);
+            var start = "js {\"methodName\":\"RunBehavior\",\"key\":\"StartWorkout\",\"workoutId\":\"w-video-1\"}";
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, start, "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Ble.BlePairFilterDialogView",
+                "wait 5", "click CancelButtonLayout", "wait 2", start, "wait 3", "click PairDeviceConnectionButton", "wait 3", "screen", "quit"));
+            var output = host.End();
+
+            Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.Ble.BlePairFilterDialogViewModel").Count);
+            // its Pair Equipment: the scan over it, whose found list can be closed
+            Assert.DoesNotContain("enqueuing dialog Wolf.Core.ViewModels.Ble.BleScanningViewModel", output);
+            Assert.Contains("CancelButtonLayout  ImageButton  shown", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
+        public void OnAClubsBuiltInThePauseScreensHeadphonesOpenThePickerAndItsTroubleshooting()
+        {
+            // a built-in on a club's console (the board on its USB), a guest's manual workout paused: its HEADPHONES
+            using var board = new TreadmillBoard { Club = true };
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"EmbeddedBluetoothHeadphoneFeature\": true}");
+            try
+            {
+                var output = HostRun.OutputWith(null, api.Url, new[] { "--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" },
+                    "waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                    "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                    "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: DashboardView is being resumed", "wait 3",
+                    "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "wait 5", "click pauseOverlay",
+                    "click head_phone_btn_club_no_connect", "wait 2", "click troubleshooting_button", "wait 2", "screen", "click backButton", "wait 2", "quit");
+
+                Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.InWorkout.InWorkoutHeadphoneTroubleshootingView", output);
+                Assert.Contains("title  TextView  shown  \"Headphones Troubleshooting\"", output);
+                // its back: the picker again
+                Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel").Count);
+                // the first picker, closed while Bluetooth was being turned on for it, starts no scan
+                var cancelled = output.IndexOf("Cancelled enabling Bluetooth", StringComparison.Ordinal);
+                var again = output.LastIndexOf("Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel", StringComparison.Ordinal);
+                Assert.InRange(cancelled, 0, again);
+                Assert.DoesNotContain("HeadphonePickerViewModel starting scan", output.Substring(cancelled, again - cancelled));
+                Assert.DoesNotContain("the app crashed", output);
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
         }
     }
 }
