@@ -221,8 +221,11 @@ namespace AndroidHost.Tests
             board.Input("stop");
             board.Input("stop");
             host.WaitFor("Showed SimpleConfirmationDialog: Workout Not Saved / This workout is too short to be saved.");
+            host.Run("wait 2", "screen");
             host.Send("quit");
             var output = host.End();
+            // the interactor shows it as a warning: the dialog's warning icon
+            Assert.Contains("warning_icon  ImageView  shown", output);
             Assert.DoesNotContain("Sequence contains no elements", output);
             Assert.DoesNotContain("the app crashed", output);
         }

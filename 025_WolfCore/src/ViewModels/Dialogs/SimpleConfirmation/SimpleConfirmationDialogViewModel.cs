@@ -107,6 +107,8 @@ namespace Wolf.Core.ViewModels.Dialogs.SimpleConfirmation
 			{
 				TitleText.Value = data.Title;
 				MessageText.Value = data.Message;
+				SubtitleText.Value = data.Subtitle;
+				IsWarning.Value = data.IsWarning;
 				cancellableOperation = data.CancellableOperation;
 				CancelButtonText.Value = data.CancelButtonText;
 				ConfirmButtonText.Value = data.ConfirmButtonText;
