@@ -333,7 +333,8 @@ namespace AndroidHost.Tests
                 host.Run("wait 3");
                 host.Sync("running");
                 board.Input("stop");
-                host.Run("waitfor: to: Paused", "wait 3", "screen");
+                // the pause screen closes itself after 6 s
+                host.Run("waitfor: Setting PauseScreenShown to True.", "wait 1", "screen");
                 var paused = host.Sync("paused");
                 host.Run("click smartAdjustButton", "wait 1", "screen");
                 var on = host.Sync("on");

@@ -390,6 +390,7 @@ namespace Wolf.Core.Tests
             var (app, _, _, _) = await Start();
             app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
             var ble = System.Reflection.DispatchProxy.Create<IBleConsoleService, Link>();
+            Mvx.RegisterSingleton(App.Null<IWorkoutFeatureService>()); // the app's, as the start registers one
             using var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
                 App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<IMvxViewModelLoader>(), ble);
             await workout.Init();
