@@ -319,6 +319,9 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\"}");
             try
             {
+                // the account's Training Mode off, as the seed has it (a followed ride turns it on: FollowMessageViewModel)
+                lock (api.Store.Gate)
+                    (api.Store.User("u1")["settings"] as System.Text.Json.Nodes.JsonObject)?.Remove("smart_adjust");
                 using var host = new HostSession(api.Url, "--flags", flags);
                 host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-video-1\",\"tileIndex\":\"0\"}",
                          "waitfor: PreWorkoutView is being resumed", "wait 3", "click floatingActionButton", "waitfor: PreparingWorkoutView is being resumed",
