@@ -113,11 +113,11 @@ namespace AndroidHost
             if (builtIn != null)
                 Eru.Install();
             // the built-in's board on its USB bus (vendor 0x213C, product 2; 3 while it runs its bootloader), its transfers
-            // going to the console at that address; the system's permission dialog is answered OK
+            // going to the console at that address; the system's permission dialog is answered OK, two seconds on (a user's tap)
             if (builtIn != null && usbConsole != null)
             {
                 UsbBus.Plug(usbConsole);
-                HostEnvironment.UsbPermissionHandler = device => { Say($"USB permission for {device.DeviceName} ({device.VendorId:X4}:{device.ProductId:X4}): OK"); return true; };
+                HostEnvironment.UsbPermissionHandler = device => { Thread.Sleep(2000); Say($"USB permission for {device.DeviceName} ({device.VendorId:X4}:{device.ProductId:X4}): OK"); return true; };
             }
 
             var here = AppContext.BaseDirectory;

@@ -60,7 +60,7 @@ namespace AndroidHost.Tests
                 Assert.Contains("rdm_rtc_header_title  AppCompatTextView  shown  \"Meet Your Smart Treadmill\"", early);
                 Assert.DoesNotContain("the app crashed", early);
                 var resumed = HostRun.OutputWith(usbData, api.Url, [.. builtIn, "--usb-console", $"127.0.0.1:{board.Port}"], "waitfor: host: USB permission for",
-                    "waitfor: host: finish Wolf.Android.Views.SplashScreen", "waitfor: host: finish Wolf.Android.Views.SplashScreen", "quit");
+                    "waitfor: host: start Wolf.Android.Views.SplashScreen", "waitfor: host: finish Wolf.Android.Views.SplashScreen", "quit");
                 Assert.Contains("host: start Wolf.Android.RetailDemo.Views.RetailDemoModeVideoView", resumed);
                 Assert.DoesNotContain("host: start Wolf.Android.Views.Onboarding.WelcomeView", resumed);
             }

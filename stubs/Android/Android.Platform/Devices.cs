@@ -811,9 +811,12 @@ namespace Android.Hardware.Usb
 		{
 			if (device == null)
 				return;
-			device.Permitted = device.Permitted || Android.Runtime.HostEnvironment.UsbPermissionHandler?.Invoke (device) == true;
-			if (pi?.Intent != null)
-				Android.Content.ContextWrapper.Broadcast (Android.App.Application.Context, pi.Intent.PutExtra (ExtraDevice, device).PutExtra (ExtraPermissionGranted, device.Permitted));
+			// the system's dialog: the call returns at once, the answer comes later
+			System.Threading.Tasks.Task.Run (() => {
+				device.Permitted = device.Permitted || Android.Runtime.HostEnvironment.UsbPermissionHandler?.Invoke (device) == true;
+				if (pi?.Intent != null)
+					Android.Content.ContextWrapper.Broadcast (Android.App.Application.Context, pi.Intent.PutExtra (ExtraDevice, device).PutExtra (ExtraPermissionGranted, device.Permitted));
+			});
 		}
 
 		public virtual UsbDeviceConnection OpenDevice (UsbDevice device) =>
