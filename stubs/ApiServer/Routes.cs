@@ -637,7 +637,7 @@ namespace ApiServer
 
             // The gateway's third-party adapter (connected apps): the user's linked apps (the user's "integrations", none in
             // the seed: a link is made at the app's own site, which is not here), and the address where an app's linking
-            // starts (the web site's blank page standing for it).
+            // starts (the web site's blank page standing for it); a link's sync settings and its removal are kept while the server runs.
             app.MapGet("/third-party-adapter/user/integrations", (HttpRequest req) =>
             {
                 var user = store.UserForToken(Bearer(req));
@@ -645,6 +645,40 @@ namespace ApiServer
                     return Error(401, "unauthorized", "a valid bearer token is required");
                 lock (store.Gate)
                     return Results.Json(user["integrations"]?.DeepClone() ?? new JsonArray());
+            });
+            // A linked app's sync settings changed (the app's permissions screen), or the link removed (its Disconnect).
+            JsonObject Integration(JsonObject user, string type) =>
+                (user["integrations"] as JsonArray)?.OfType<JsonObject>().FirstOrDefault(i => (string)i["integrationType"] == type);
+            app.MapPatch("/third-party-adapter/user/integrations/{type}/sync-settings", async (string type, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                var settings = await Body(req);
+                lock (store.Gate)
+                {
+                    var link = Integration(user, type);
+                    if (link == null || settings == null)
+                        return Error(404, "not_found", $"no linked {type}");
+                    link["syncSettings"] = settings;
+                    Console.WriteLine($"integrations: {user["id"]} {type} sync settings {settings.ToJsonString()}");
+                    return Results.NoContent();
+                }
+            });
+            app.MapDelete("/third-party-adapter/user/integrations/{type}", (string type, HttpRequest req) =>
+            {
+                var user = store.UserForToken(Bearer(req));
+                if (user == null)
+                    return Error(401, "unauthorized", "a valid bearer token is required");
+                lock (store.Gate)
+                {
+                    var link = Integration(user, type);
+                    if (link == null)
+                        return Error(404, "not_found", $"no linked {type}");
+                    ((JsonArray)user["integrations"]).Remove(link);
+                    Console.WriteLine($"integrations: {user["id"]} {type} removed");
+                    return Results.NoContent();
+                }
             });
             app.MapGet("/third-party-adapter/connect/{type}/init", (string type, HttpRequest req) =>
                 store.UserForToken(Bearer(req)) == null

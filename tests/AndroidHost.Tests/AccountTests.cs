@@ -296,6 +296,22 @@ namespace AndroidHost.Tests
                      "waitfor: ConnectedAppsListView is being resumed", "wait 2", "screen", "click appTitleLight=Strava", "waitfor: ConnectToAppView is being resumed",
                      "click connectButton", "waitfor: Authorization cancelled", "back", "wait 1", "back", "waitfor: DashboardView is being resumed");
             var flagged = host.Sync("flagged");
+            // Strava linked at its site (receive only): its row opens the permissions screen; Send turned on is saved, Disconnect removes the link
+            lock (api.Store.Gate)
+                api.Store.User("u4")["integrations"] = System.Text.Json.Nodes.JsonNode.Parse(
+                    "[{\"integrationType\": \"strava\", \"isActive\": true, \"syncSettings\": {\"fromThirdParty\": true, \"toThirdParty\": false}}]");
+            host.Run("js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/settings/connected\"}",
+                     "waitfor: ConnectedAppsListView is being resumed", "wait 2", "click appTitle=Strava", "waitfor: ConnectedAppPermissionsView is being resumed",
+                     "wait 1", "click toggle", "click toolbarBackButton", "waitfor: ConnectedAppsListView is being resumed");
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { lock (api.Store.Gate) return (bool)api.Store.User("u4")["integrations"][0]["syncSettings"]["toThirdParty"]; },
+                                                            TimeSpan.FromSeconds(20)), "Send was not saved");
+            host.Run("click appTitle=Strava", "waitfor: ConnectedAppPermissionsView is being resumed", "wait 1", "click actionButton", "wait 1", "click ok_btn",
+                     "waitfor: ConnectedAppsListView is being resumed", "wait 2", "screen", "back", "waitfor: DashboardView is being resumed");
+            var unlinked = host.Sync("unlinked");
+            Assert.Contains("appTitleLight  TextView  shown  \"Strava\"", unlinked.Substring(unlinked.LastIndexOf("views of the activity")));
+            lock (api.Store.Gate)
+                Assert.Empty(api.Store.User("u4")["integrations"].AsArray());
+            Assert.DoesNotContain("could not be", unlinked);
             File.Delete(flags);
             // job 2: the coach removes the walker from the membership (settings -> Manage Accounts, the walker's row)
             host.Run("click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 3", "click cell_text=Manage Accounts", "wait 3",
