@@ -52,7 +52,11 @@ namespace Wolf.Android
             RegisterPlatformServices();
 
             Log.Trace(Tag, "Platform setup: shared setup");
-            await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
+            var localSettings = await CommonWolfAppSetup.SharedSetup(NukeSQLDB, NukeLocalMachineCacheDir).ConfigureAwait(false);
+            // the device's screen, which the settings hold for their readers (the feedback report, street view's image size)
+            var device = Mvx.Resolve<IDeviceInformation>();
+            (localSettings.ScreenWidth, localSettings.ScreenHeight, localSettings.ScreenPixelDensity) = (device.ScreenWidth, device.ScreenHeight, device.ScreenPixelDensity);
+            (localSettings.PixelScreenWidth, localSettings.PixelScreenHeight) = (device.PixelScreenWidth, device.PixelScreenHeight);
             // after the settings are loaded (their verbose-mode setter passes it on only to a store already there;
             // SharedFinalSetup gives it the stored mode) and the analytics and crash reporter it needs are registered
             Mvx.LazyConstructAndRegisterSingleton<IWebViewStore, AndroidWebViewStore>();

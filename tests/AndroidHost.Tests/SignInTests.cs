@@ -6,7 +6,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Sign-in's other outcomes through the host (job 2's refused token, job 4's free account), the dashboard's page
-    /// from the flag file, and job 3, the built-in console's first run.</summary>
+    /// from the flag file (then job 20's feedback ticket), and job 3, the built-in console's first run.</summary>
     public class SignInTests : IClassFixture<ApiServerFixture>, IDisposable
     {
         readonly ApiServerFixture api;
@@ -73,11 +73,20 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
 
             // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
-            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port, "quit"));
+            // then job 20: the drawer's Feedback, a ticket with the feedback typed
+            var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port, "click dashboard_side_menu", "wait 2",
+                "click nav_item_feedback", "waitfor: FeedbackView is being resumed", "wait 1", "text feedbackContainer The belt slips.",
+                "click toolbarRightButton", "waitfor: Requesting close of FeedbackViewModel", "quit"));
 
             var dashboard = output.IndexOf("host: start Wolf.Android.Views.Dashboard.DashboardView");
             Assert.True(dashboard > 0, "no dashboard");
             Assert.Contains("WVS Fetch/create requested...\nfor url: " + api.Url + "dashboard", output.Substring(dashboard));
+            // the ticket holds what was typed, and the device's screen (the settings held 0x0: nothing gave them the screen)
+            string body;
+            lock (api.Store.Gate)
+                body = (string)api.Store.Tickets[^1]["comment"]["body"];
+            Assert.Contains("- User Feedback: The belt slips.\n", body);
+            Assert.Contains("- Screen Size: 1920x1080\n", body);
         }
 
         [Fact]
