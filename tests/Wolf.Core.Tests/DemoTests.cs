@@ -23,7 +23,8 @@ namespace Wolf.Core.Tests
     /// <summary>
     /// Retail demo mode (job 17): a touch on the screensaver opens the marketing page, which returns to the
     /// looping screensaver; leaving (confirmed in the exit dialog, assets deleted) clears the stored demo flag and
-    /// goes back to the start. A demo workout's end goes back to the loop's screensaver (unlogged).
+    /// goes back to the start. A demo workout's end goes back to the loop's screensaver (unlogged). The setup screen's
+    /// Exit on its no-Wi-Fi dialog leaves without trying again.
     /// </summary>
     public class DemoTests
     {
@@ -56,6 +57,46 @@ namespace Wolf.Core.Tests
 
             await workout.NavigateAway();
             Assert.Equal(new[] { typeof(RetailDemoModeVideoViewModel) }, app.ShownTypes);
+        }
+
+        [Fact]
+        public async Task TheSetupsExitOnNoWifiLeavesWithoutTryingAgain()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            Mvx.RegisterSingleton(App.Null<Plugin.Connectivity.Abstractions.IConnectivity>());
+            Mvx.RegisterSingleton(App.Null<Services.IWolfTrackingService>());
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            var left = new SetupLeft();
+            var setup = new RetailDemoModeSetupViewModel(app.Settings, App.Null<RetailDemo.Services.IOldRetailDemoMode1Service>(), null,
+                App.Null<Services.IWolfTrackingService>(), left);
+
+            await setup.OnViewShown();
+            var noWifi = Assert.Single(dialogs.Shown);
+            new ViewModels.Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel(app.Settings) { ArbitraryData = noWifi }.Confirm.Execute(null);
+            Assert.True(left.Failed.Task.Wait(5000));
+            Assert.Single(dialogs.Shown);
+        }
+
+        class SetupLeft : RetailDemoModeSetupViewModel.IDelegate
+        {
+            public readonly TaskCompletionSource<bool> Failed = new TaskCompletionSource<bool>();
+            public Task<System.IObservable<DownloadProgress>> StartDownloadAsync(System.Threading.CancellationToken cancellationToken) => null;
+            public void DownloadCompleted() { }
+            public void DownloadFailed(System.Exception exception) => Failed.TrySetResult(true);
+        }
+
+        /// <summary>The dialogs asked for, kept unanswered.</summary>
+        class Dialogs : IDialogPresenter
+        {
+            public readonly System.Collections.Generic.List<object> Shown = new System.Collections.Generic.List<object>();
+            public void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) => Shown.Add(arbitraryData);
+            public ShireBaseViewModel CurrentMainViewModel => null;
+            public void ShowDialog(string dialogViewModel, IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) { }
+            public void ShowDialog<TDialogViewModel, TInit>(TInit init, bool showSafely = false, object arbitraryData = null) { }
+            public bool IsDialogShown(string dialogViewModel) => false;
+            public bool IsDialogShown<TDialogViewModel>() => false;
+            public TDialogViewModel CurrentDialogViewModel<TDialogViewModel>() where TDialogViewModel : ShireBaseViewModel => null;
         }
 
         static async Task<(RetailDemoMode2Service, string)> InDemo(App app)

@@ -352,8 +352,8 @@ namespace Wolf.Core.RetailDemo.ViewModels
             hasErrorShown = true;
             ProgressStatus.Value = AppStrings.strength_mirror_demo_mode_progress_failed;
 
-            // The dialog cannot be dismissed. The exit action runs on a pool thread; retry runs
-            // StartInitialization after the dialog closes.
+            // The dialog cannot be dismissed. The exit action runs on a pool thread; retry (the
+            // cancel button) runs StartInitialization after the dialog closes.
             this.ShowSimpleConfirmationDialog(title, errorMessage, 
                 async (C) =>
                 {
@@ -366,7 +366,7 @@ namespace Wolf.Core.RetailDemo.ViewModels
                 },
                 cancellableOperation: false, onFinished: null,
                 (retryButtonText ?? string.Empty).ToUpper(), (exitButtonText ?? string.Empty).ToUpper(), OnConfirmActionTiming.AfterClose,
-                onClose: StartInitialization, dismissible: false, isWarning: true);
+                onCancel: StartInitialization, dismissible: false, isWarning: true);
         }
 
         private void PromptUserToRetryAfterFailedSync(string errorMessage, Exception exception)
