@@ -7,7 +7,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
-    /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info), then
+    /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info, the console system's version in App Info), then
     /// job 14's lock PIN from the built-in's settings, then job 15's board update offered in Maintenance, and the USB board update (the console's system app starts it):
     /// a file for another chip stops at the board's bootloader, the right one is programmed and the console comes back; then
     /// job 16's hung board on USB: the error dialog.</summary>
@@ -66,7 +66,7 @@ namespace AndroidHost.Tests
                 "click nav_item_settings", "wait 2", "click cell_text=Maintenance", "waitfor: [Has Update: False], [server version: 1.1.374677]",
                 "wait 1", "click update_button", "wait 1", "back", "wait 1",
                 // a PIN set twice (a mismatch first), then its change asks for it: a wrong one, then the right one
-                "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_uiInfoItem", "wait 2",
+                "click cell_text=Equipment Info", "wait 2", "click EquipmentInfoView_appInfoItem", "wait 2", "screen", "back", "wait 1", "click EquipmentInfoView_uiInfoItem", "wait 2",
                 "screen", "back", "wait 1", "back", "wait 1", "click cell_text=Lock PIN", "wait 2",
                 key + "1", key + "2", key + "3", key + "4", "click ev_profile_lock_pin_button_confirm",
                 key + "5", key + "6", key + "7", key + "8", "click ev_profile_lock_pin_button_confirm", "wait 1",
@@ -112,6 +112,8 @@ namespace AndroidHost.Tests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(output, "host: eru: update screen started"));
             // the app's own version is the server's latest: no app update
             Assert.Contains("Console App version [Has Update: False], [server version: 1.0], [local version: 1.0]", output);
+            // App Info (before Machine Info asks the system too) shows the version the console's system answers
+            Assert.Matches("eru_version  SettingsItem  shown\n    si_content  FenrevioTextView  shown  \"1.0.47\"", output);
             var machine = output.IndexOf("activity Wolf.Android.Views.Settings.MachineInfoView", StringComparison.Ordinal);
             Assert.True(machine > 0 && output.IndexOf($"\"{TreadmillBoard.BrainboardSerial}\"", machine, StringComparison.Ordinal) > 0
                         && output.IndexOf($"\"{TreadmillBoard.PartNumber}\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the board on USB");

@@ -70,7 +70,7 @@ namespace Wolf.Android.Views.Settings.EquipmentInfo
                 if (eruVersion != null)
                 {
                     eruVersion.Title = AppStrings.settings_eru_version;
-                    eruVersion.Content = ViewModel.IpcVersionInfo.EruVersion;
+                    set.Bind(eruVersion).For(x => x.Content).To(vm => vm.EruVersion).OneWay();
                     eruVersion.Visibility = ViewStates.Visible;
                 }
             }

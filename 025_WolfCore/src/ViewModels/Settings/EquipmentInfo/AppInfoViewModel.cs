@@ -34,6 +34,9 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
         /// </summary>
         public Shire.Core.Eru.IIpcVersionInfo IpcVersionInfo => MvvmCross.Platform.Mvx.TryResolve(out Shire.Core.Eru.IIpcVersionInfo versionInfo) ? versionInfo : null;
 
+        // The console system's own version, as it answers once asked (GetVersions)
+        public readonly INC<string> EruVersion = new NC<string>();
+
         // Brainboard Version
         public EquipmentInfoModel BrainboardVersion
         {
@@ -72,6 +75,14 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
             {
                 BrainboardVersion = new EquipmentInfoModel(AppStrings.settings_brainboard_version, ConsoleInfo.FirmwareVersion);
             }
+        }
+
+        public async System.Threading.Tasks.Task Init()
+        {
+            if (IpcVersionInfo == null)
+                return;
+            await IpcVersionInfo.GetVersions();
+            EruVersion.Value = IpcVersionInfo.EruVersion;
         }
 
         public override async System.Threading.Tasks.Task OnViewShown()
