@@ -231,14 +231,14 @@ namespace AndroidHost.Tests
         }
 
         /// <summary>Job 19: a video workout starts the background video service and buffer polling, which the workout's end (the
-        /// console's stop in its warm-up) stops.</summary>
+        /// console's stop in its warm-up) stops; with the flag's buffer analytics, the video session's end posts its buffering summary.</summary>
         [Fact]
         public void AVideoWorkoutsBackgroundServiceStopsWhenTheWorkoutEnds()
         {
             using var board = new TreadmillBoard();
             board.Start(0);
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"VideoBufferAnalytics\": true}");
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
@@ -263,6 +263,8 @@ namespace AndroidHost.Tests
                 // the pages' video buffer pollers end with them
                 Assert.True(output.IndexOf("[Trace:Video] Buffered seconds", settled, StringComparison.Ordinal) < 0,
                     "the video buffer polling outlived the workout");
+                lock (api.Store.Gate)
+                    Assert.Contains(api.Store.AnalyticsMessages, m => (string)m["event"] == "Post Workout Buffering Summary");
                 Assert.DoesNotContain("the app crashed", output);
             }
             finally
