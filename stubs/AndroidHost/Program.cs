@@ -366,7 +366,7 @@ namespace AndroidHost
                     // A field's layout (e.g. a TextInputLayout) takes the typing into the EditText it holds, as a tap on it does;
                     // a control that holds a slider (the volume sliders) takes the drag into its slider, a dialog's custom view into its picker.
                     if (view is Android.Views.ViewGroup group && !(view is EditText))
-                        view = Descendants(group).OfType<EditText>().FirstOrDefault() ?? Descendants(group).OfType<SeekBar>().FirstOrDefault()
+                        view = Descendants(group).OfType<EditText>().FirstOrDefault(e => !(e.Parent is NumberPicker)) ?? Descendants(group).OfType<SeekBar>().FirstOrDefault()
                             ?? Descendants(group).OfType<NumberPicker>().FirstOrDefault() ?? Descendants(group).OfType<DatePicker>().FirstOrDefault() ?? view;
                     if (view == null)
                         Say("text: " + problem);
@@ -374,8 +374,9 @@ namespace AndroidHost
                         seekBar.PerformUserSeek(progress); // a slider: the user drags its thumb to that progress
                     else if (view is DatePicker picker && DateTime.TryParseExact(split.Length > 1 ? split[1] : "", "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var date))
                         picker.UpdateDate(date.Year, date.Month - 1, date.Day); // a date picker: the user turns its wheels to that date
-                    else if (view is NumberPicker numbers && Array.IndexOf(numbers.GetDisplayedValues() ?? new string[0], split.Length > 1 ? split[1] : "") is var shown && shown >= 0)
-                        numbers.PerformValueChange(shown); // a number picker: the user turns its wheel to the value it shows
+                    else if (view is NumberPicker numbers && (numbers.GetDisplayedValues() is string[] values ? Array.IndexOf(values, split.Length > 1 ? split[1] : "")
+                             : int.TryParse(split.Length > 1 ? split[1] : "", out var number) ? number : -1) is var shown && shown >= 0)
+                        numbers.PerformValueChange(shown); // a number picker: the user turns its wheel to the value it shows (a plain number's, to that number)
                     else if (!(view is EditText edit))
                         Say($"text: {split[0]} is a {view.GetType().Name}, not an EditText");
                     else

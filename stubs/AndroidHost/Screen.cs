@@ -107,6 +107,8 @@ namespace AndroidHost
                     return "image " + ResourceTable.GetName(drawable); // the drawable resource it shows
                 case TextSwitcher switcher when switcher.CurrentView is TextView shownText:
                     return Quote(shownText.Text); // a toolbar's title: the text it shows
+                case NumberPicker picker:
+                    return Quote(Walk(picker).OfType<EditText>().FirstOrDefault()?.Text); // a number picker: the value its text field shows
                 case AndroidX.ViewPager.Widget.ViewPager pager when pager.Adapter != null:
                     return $"page {pager.CurrentItem + 1} of {pager.Adapter.Count}";
                 default:

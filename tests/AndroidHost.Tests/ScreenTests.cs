@@ -85,6 +85,8 @@ namespace AndroidHost.Tests
         {
             // a built-in on a club's console (the board on its USB), a guest's manual workout paused: its HEADPHONES
             using var board = new TreadmillBoard { Club = true };
+            var boardLog = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            board.Log = boardLog.Enqueue;
             board.Start(0);
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"EmbeddedBluetoothHeadphoneFeature\": true}");
@@ -94,9 +96,14 @@ namespace AndroidHost.Tests
                     "waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
                     "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
                     "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: DashboardView is being resumed", "wait 3",
-                    "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "wait 5", "click pauseOverlay",
+                    "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5", "screen",
+                    "text weightUnitOfMeasurePicker kg", "text weightAmountPicker 80", "click guestWeightLogModalKgsButton", "wait 3", "click button_warmup_skip", "wait 5", "click pauseOverlay",
                     "click head_phone_btn_club_no_connect", "wait 2", "click troubleshooting_button", "wait 2", "screen", "click backButton", "wait 2", "quit");
 
+                // the guest's start asks for a weight in the warm-up page; the one picked goes to the console
+                Assert.Contains("guestWeightLogModalKgsButton  Button  shown  \"CONTINUE\"", output);
+                Assert.Contains("weightUnitOfMeasurePicker  NumberPicker  shown  \"lbs\"", output);
+                Assert.Contains("app set Weight 80 -> 80", boardLog);
                 Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.InWorkout.InWorkoutHeadphoneTroubleshootingView", output);
                 Assert.Contains("title  TextView  shown  \"Headphones Troubleshooting\"", output);
                 // its back: the picker again

@@ -205,6 +205,15 @@ namespace Shire.Android.ShireMvx
 		    var jsonRequest = JsonConvert.SerializeObject(request);
 		    Log.Trace("Navigation","Navigating with request data " + jsonRequest);
 
+			// A fragment whose FragmentPresentation names the screen on top as its parent is added into that screen.
+			var fragmentType = viewTypeLookup?.GetFragmentType(request.ViewModelType);
+			var parentType = fragmentType?.GetCustomAttribute<FragmentPresentationAttribute>()?.ParentType;
+			if (parentType != null && parentType == CurrentMainViewModel?.GetType())
+			{
+				(Activity as ShireActivity)?.CreateTargetFragment(fragmentType.FullName, request.ViewModelType.FullName, parentType.FullName, new MvxBundle(request.ParameterValues));
+				return;
+			}
+
 			// Moving to a different screen closes dialogs and empties the queue, except when a
 			// screen saver is open and the target is account selection, where only the current
 			// name is cleared.

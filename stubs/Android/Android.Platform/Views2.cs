@@ -288,9 +288,13 @@ namespace Android.Widget
 		IOnValueChangeListener listener;
 		/// <summary>The platform's private divider drawable, which apps replace through Java reflection.</summary>
 		Android.Graphics.Drawables.Drawable mSelectionDivider;
+		/// <summary>The platform's private wheel paint, whose colour apps set through Java reflection.</summary>
+		Paint mSelectorWheelPaint = new Paint ();
+		/// <summary>The platform's text field among the picker's children, showing the value (its displayed value).</summary>
+		EditText input;
 
-		public NumberPicker (Context context) : base (context) { }
-		public NumberPicker (Context context, IAttributeSet attrs) : base (context, attrs) { }
+		public NumberPicker (Context context) : base (context) { AddView (input = new EditText (context)); }
+		public NumberPicker (Context context, IAttributeSet attrs) : base (context, attrs) { AddView (input = new EditText (context)); }
 		protected NumberPicker (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 
 		public virtual int MinValue { get; set; }
@@ -299,10 +303,16 @@ namespace Android.Widget
 		/// <summary>The value within Min..Max; a change by the user raises ValueChanged (PerformValueChange).</summary>
 		public virtual int Value {
 			get => value;
-			set => this.value = Math.Max (MinValue, Math.Min (MaxValue, value));
+			set { this.value = Math.Max (MinValue, Math.Min (MaxValue, value)); Show (); }
 		}
 
-		public virtual void SetDisplayedValues (string [] displayedValues) => displayed = displayedValues;
+		public virtual void SetDisplayedValues (string [] displayedValues) { displayed = displayedValues; Show (); }
+
+		void Show ()
+		{
+			if (input != null)
+				input.Text = displayed != null && value >= 0 && value < displayed.Length ? displayed [value] : value.ToString ();
+		}
 		public virtual string [] GetDisplayedValues () => displayed;
 		public virtual void SetOnValueChangedListener (IOnValueChangeListener onValueChangedListener) => listener = onValueChangedListener;
 
