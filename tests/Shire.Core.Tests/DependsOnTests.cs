@@ -31,6 +31,34 @@ namespace Shire.Core.Tests
             private void UpdateSummary() => SummaryUpdates++;
         }
 
+        private abstract class FormViewModel : MvxNotifyPropertyChanged
+        {
+            public string Email { get; set; }
+
+            [DependsOn(nameof(Email))]
+            public abstract bool CanSubmit { get; }
+        }
+
+        private class ConfirmedFormViewModel : FormViewModel
+        {
+            public bool Confirmed { get; set; }
+
+            [DependsOn(nameof(Email), nameof(Confirmed))]
+            public override bool CanSubmit => Confirmed && Email != null;
+        }
+
+        [Fact]
+        public void AnOverrideDependsOnWhatItAndItsBaseMemberName()
+        {
+            // A club's sign-up form: its submit button's state overrides the base form's.
+            var retriever = new PropertyDependencyRetriever();
+
+            var maps = retriever.RetrieveDependenciesForType(typeof(ConfirmedFormViewModel));
+
+            Assert.Contains(maps, m => m.PropertyName == nameof(ConfirmedFormViewModel.Confirmed));
+            Assert.Contains(maps, m => m.PropertyName == nameof(FormViewModel.Email));
+        }
+
         [Fact]
         public void AChangeRaisesItsDependentsThroughTheRegisteredInterceptor()
         {

@@ -23,10 +23,10 @@ namespace Shire.Core.PropertyDependency.Retrievers
             var dictionary = new Dictionary<string, DependencyMap<TMapItem>>();
 
             //get all member info that's dependent
-            foreach (var member in FindDependencies(type).Where(x => x.GetCustomAttribute<DependsOnAttribute>() != null))
+            foreach (var member in FindDependencies(type))
             {
-                var attribute = member.GetCustomAttribute<DependsOnAttribute>();
-
+                // A member may carry more than one (an override's own and its base member's).
+                foreach (var attribute in member.GetCustomAttributes<DependsOnAttribute>())
                 foreach (var dependency in attribute.DependProperties)
                 {
                     //create the data across the properties listed
