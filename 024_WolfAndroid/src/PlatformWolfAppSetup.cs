@@ -122,6 +122,8 @@ namespace Wolf.Android
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Eru.IVersionInfo, Util.VersionInfo>();
             // the safety-key, screensaver and preparing screens' background images
             Mvx.LazyConstructAndRegisterSingleton<IBackgroundImageUtil, BackgroundImageUtil>();
+            // the users' avatars (the club's login dialog, account deletion, the drawer's avatar)
+            Mvx.LazyConstructAndRegisterSingleton<Wolf.Core.Util.IUserAvatarImage, Util.UserAvatarImageFactory>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Util.IMainThreadSchedulerService, Util.MainThreadSchedulerService>();
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Music.FeedFm.IAudioService, Shire.Android.Music.FeedFm.FeedFmServiceAndroid>();
             // the device's media volume (the demo screensaver's and the workout video's volume go to it)
