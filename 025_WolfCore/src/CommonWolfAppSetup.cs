@@ -304,6 +304,7 @@ namespace Wolf.Core
             // The pages' behaviours (RunBehavior): the service and the providers it is made with
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IShareWorkoutBehaviorProvider, Services.WebView.ShareWorkoutBehaviorProvider>();
             Mvx.LazyConstructAndRegisterSingleton<ILogOutService, LogOutService>();
+            Mvx.LazyConstructAndRegisterSingleton<IIdleLogoutService, IdleLogoutService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IStartWorkoutBehaviorService, Services.WebView.StartWorkoutBehaviorService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewBehaviorsService, Services.WebView.WebViewBehaviorsService>();
             Mvx.LazyConstructAndRegisterSingleton<ViewModels.Dashboard.IDashboardWebviewCalls, ViewModels.Dashboard.DashboardWebviewCalls>();

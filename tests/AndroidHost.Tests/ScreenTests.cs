@@ -81,6 +81,33 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
+        public void OnAClubsBuiltInTheAccountSelectionsDialogsOpen()
+        {
+            // a built-in on a club's console: a page's payment link leads to the club's account selection
+            using var board = new TreadmillBoard { Club = true };
+            board.Start(0);
+            var output = HostRun.OutputWith(null, api.Url, new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" },
+                "waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: DashboardView is being resumed", "wait 3",
+                "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPayment\"}", "waitfor: ClubUnitAccountSelectionView is being resumed", "wait 2",
+                "click login_button", "wait 2", "text user_name nobody", "text password x", "click login_button", "wait 3",
+                "click forget_password", "wait 2", "screen", "click dialog_view_close_button", "wait 2",
+                "click create_account", "wait 2", "click requestAvailableCheckbox", "text email_address_edittext runner@example.com",
+                "click edit_renewal_form_apply_button", "wait 3", "quit");
+
+            // MY ACCOUNT's sign-in, refused for a wrong password
+            Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.Prelogin.ClubUnitLoginDialogView", output);
+            Assert.Contains("ClubUnitLoginDialogViewModel user unable to login : WrongCredentials", output);
+            // its forgotten password
+            Assert.Contains("emailProcessingTagline  AppCompatTextView  shown  \"Enter your email to reset your password.\"", output);
+            // the sign-up's request, sent with idle logout off
+            Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.Prelogin.ClubRequestInformationDialogView", output);
+            Assert.Contains("Idle logout off", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
         public void OnAClubsBuiltInThePauseScreensHeadphonesOpenThePickerAndItsTroubleshooting()
         {
             // a built-in on a club's console (the board on its USB), a guest's manual workout paused: its HEADPHONES
