@@ -287,6 +287,16 @@ namespace ApiServer
                 Console.WriteLine($"users: password reset mail to {email} ({(string)user["id"]})");
                 return Results.NoContent();
             });
+            // A club's sign-up request (a club console's 'Create your account', with the client credentials): the e-mail is
+            // echoed back, as the app checks it.
+            app.MapPost("/club-service/v1/club-activity", async (HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var email = (string)(await Body(req))?["Email"];
+                Console.WriteLine($"club: sign-up mail to {email}");
+                return Results.Json(new JsonObject { ["Email"] = email });
+            });
 
             // Family accounts: a primary user invites others (by id or e-mail), the invited user answers, the primary
             // lists and removes its secondary users and withdraws invitations; a user with no primary gets 404.

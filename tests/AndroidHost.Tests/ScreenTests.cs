@@ -94,7 +94,8 @@ namespace AndroidHost.Tests
                 "click login_button", "wait 2", "text user_name nobody", "text password x", "click login_button", "wait 3",
                 "click forget_password", "wait 2", "screen", "click dialog_view_close_button", "wait 2",
                 "click create_account", "wait 2", "click requestAvailableCheckbox", "text email_address_edittext runner@example.com",
-                "click edit_renewal_form_apply_button", "wait 3", "quit");
+                "click edit_renewal_form_apply_button", "wait 3", "text email_address_edittext newguest@example.com", "click edit_renewal_form_apply_button", "wait 3",
+                "screen", "quit");
 
             // MY ACCOUNT's sign-in, refused for a wrong password
             Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.Prelogin.ClubUnitLoginDialogView", output);
@@ -104,6 +105,8 @@ namespace AndroidHost.Tests
             // the sign-up's request, sent with idle logout off
             Assert.Contains("Setting dialog visibility to: True for: Wolf.Android.Views.Prelogin.ClubRequestInformationDialogView", output);
             Assert.Contains("Idle logout off", output);
+            // a new e-mail is signed up
+            Assert.Contains("successTitle  AppCompatTextView  shown  \"YOU'RE SIGNED UP!\"", output);
             Assert.DoesNotContain("the app crashed", output);
         }
 
