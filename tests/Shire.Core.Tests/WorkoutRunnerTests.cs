@@ -94,5 +94,23 @@ namespace Shire.Core.Tests
             // 11.7 kcal a minute.
             Assert.InRange(stats.Calories, 110, 125);
         }
+
+        [Fact]
+        public async Task AnEstimateOfARideAtTheBikesPaceGivesItsCaloriesFromTheResistance()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            var bike = new MockBikeFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
+            await WaitFor(() => bike.IsInitialized);
+            // 20 minutes at half the bike's resistance and 24 km/h
+            var ride = new Workout { Target = Workout.TargetType.Seconds, TargetValue = 1200,
+                Controls = new List<Workout.Control> { new Workout.Control { At = 0, Type = Workout.Control.ControlType.Resistance, Value = bike.ConsoleInfo.MaxResistanceLevel / 2 } } };
+            var estimator = WorkoutEstimator.Factory(bike, 70, 1.75, isMetric: true);
+            var flat = await estimator.Estimate(new Workout { Target = Workout.TargetType.Seconds, TargetValue = 1200, Controls = new List<Workout.Control>() }, 24 / 3.6, false);
+            var stats = await estimator.Estimate(ride, 24 / 3.6, false);
+
+            Assert.Equal(8000, stats.Meters, 0);
+            Assert.InRange(stats.Calories, flat.Calories + 1, 2000);
+        }
     }
 }

@@ -22,14 +22,14 @@ namespace Shire.Core.Extensions
             return round ? Math.Round(resistance) : resistance;
         }
 
+        /// <summary>
+        /// The inverse of InclineToResistance over the same span, held within the caller's limits (the estimator's
+        /// are unbounded: double.MinValue, double.MaxValue).
+        /// </summary>
         public static double ResistanceToIncline(double resistance, double maxResistance, double minGrade, double maxGrade)
         {
-            if (maxResistance <= 0)
-            {
-                return minGrade;
-            }
-            var fraction = Math.Max(0.0, Math.Min(1.0, resistance / maxResistance));
-            return minGrade + fraction * (maxGrade - minGrade);
+            var fraction = maxResistance > 0 ? Math.Max(0.0, Math.Min(1.0, resistance / maxResistance)) : 0.0;
+            return Math.Min(Math.Max(MinGrade + fraction * (MaxGrade - MinGrade), minGrade), maxGrade);
         }
     }
 }

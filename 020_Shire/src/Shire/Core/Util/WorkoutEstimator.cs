@@ -247,7 +247,7 @@ namespace Shire.Core.Util
             if (type.IsAerobicMachine() && (type.IsRower() || (aerobicWattsTable != null)))
                 controls = controls.ConvertInclineControlsToResistanceIfNecessary(Console, targetValue).ConvertResistanceControlsToRelativeResistance(Console?.ConsoleInfo);
             else
-                controls = controls.ConvertRelativeResistanceToResistance(Console?.ConsoleInfo).ConvertResistanceControlsToIncline(maxResistance, double.MaxValue, double.MinValue);
+                controls = controls.ConvertRelativeResistanceToResistance(Console?.ConsoleInfo).ConvertResistanceControlsToIncline(maxResistance, double.MinValue, double.MaxValue);
         }
 
         private Stats EstimateSegments(Workout workout, IList<WorkoutSegment> segments, Workout.TargetType target)
