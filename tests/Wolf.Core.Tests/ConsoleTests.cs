@@ -504,6 +504,8 @@ namespace Wolf.Core.Tests
             var container = await factory.Create(true, 75, 1.8, workout ?? fenreVio.Api.DataObjects.Workout.ManualWorkout(true, 0, 0),
                 new Wolf.Core.Analytics.AnalyticsSource(Wolf.Core.Analytics.WorkoutSource.NA));
             app.Settings.WorkoutContainer = container;
+            // its charts are made on a pool thread, each subscribing to the console: none may meet the console the test disposes
+            await WaitFor(() => container?.ChartData?.DataInitialized.Value != false);
             return container;
         }
 
