@@ -90,7 +90,7 @@ namespace Wolf.Core.Tests
         class Dialogs : IDialogPresenter
         {
             public readonly System.Collections.Generic.List<object> Shown = new System.Collections.Generic.List<object>();
-            public void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) => Shown.Add(arbitraryData);
+            public virtual void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) => Shown.Add(arbitraryData);
             public ShireBaseViewModel CurrentMainViewModel => null;
             public void ShowDialog(string dialogViewModel, IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) { }
             public void ShowDialog<TDialogViewModel, TInit>(TInit init, bool showSafely = false, object arbitraryData = null) { }
@@ -115,25 +115,18 @@ namespace Wolf.Core.Tests
         }
 
         /// <summary>The exit dialog as the user answers it: delete the demo content ticked, then Exit Demo Mode.</summary>
-        class ExitConfirmed : IDialogPresenter
+        class ExitConfirmed : Dialogs
         {
             readonly Services.ILocalSettings settings;
 
             public ExitConfirmed(Services.ILocalSettings settings) => this.settings = settings;
 
-            public void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
+            public override void ShowDialog<TDialogViewModel>(IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false)
             {
                 var dialog = new ExitDemoModeDialogViewModel(settings) { ArbitraryData = arbitraryData };
                 dialog.DeleteDemoModeChecked.Value = true;
                 dialog.ConfirmCommand.Execute(null);
             }
-
-            public ShireBaseViewModel CurrentMainViewModel => null;
-            public void ShowDialog(string dialogViewModel, IMvxBundle init = null, bool showSafely = false, object arbitraryData = null, bool cancelOnBackgroundTap = false) { }
-            public void ShowDialog<TDialogViewModel, TInit>(TInit init, bool showSafely = false, object arbitraryData = null) { }
-            public bool IsDialogShown(string dialogViewModel) => false;
-            public bool IsDialogShown<TDialogViewModel>() => false;
-            public TDialogViewModel CurrentDialogViewModel<TDialogViewModel>() where TDialogViewModel : ShireBaseViewModel => null;
         }
     }
 }
