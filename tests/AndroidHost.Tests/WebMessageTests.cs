@@ -50,7 +50,7 @@ namespace AndroidHost.Tests
                 "js {\"methodName\":\"FeedItemSelected\",\"appDeepLink\":\"ifitcardio://log?id=log-100\",\"isHistorical\":\"true\",\"feedItemId\":\"log-100\"}",
                 "waitfor: MainApplication] LogScreenView is being resumed", "wait 2",
                 "js {\"methodName\":\"logViewShareWorkout\",\"provider\":\"Twitter\"}", "wait 2", "screen", "back", "js {\"methodName\":\"logViewShareWorkout\",\"provider\":\"Twitter\"}", "wait 2", "back",
-                "click log_screen_btn_header_menu", "click delete_workout", "click ok_btn",
+                "click log_screen_btn_header_menu", "screen", "click delete_workout", "click ok_btn",
                 "waitfor: host: finish Wolf.Android.Views.LogScreen.LogScreenView", "back",
                 "js {\"methodName\":\"RunBehavior\",\"key\":\"NavigateToPath\",\"path\":\"/liveworkout/abc123\"}", "quit"));
 
@@ -90,7 +90,8 @@ namespace AndroidHost.Tests
             // here) opens the tweet's web dialog, which Back closes, and the next share opens it again with no error
             Assert.Contains("fragment Shire.Android.Dialogs.TwitterShareDialogFragment", output);
             Assert.DoesNotContain("Share $Twitter error", output);
-            // the log, deleted from its menu at the API stand-in.
+            // the log, deleted from its menu (its items named) at the API stand-in.
+            Assert.Contains("popup menu:\n  repeat_workout  \"Repeat\"\n  delete_workout  \"Delete\"", output);
             Assert.Contains("Showed SimpleConfirmationDialog: DELETE WORKOUT?", output);
             Assert.Null(api.Store.ActivityLog("log-100"));
             // A live workout's path with live off (its flags not given): a new dashboard, which opens the public schedule page.
