@@ -474,6 +474,7 @@ namespace ApiServer
                 if (value is not (>= 1 and <= 5))
                     return Error(422, "invalid_rating", "value must be 1 to 5");
                 store.Rate(id, (string)user["id"], value.Value);
+                Console.WriteLine($"ratings: {(string)user["id"]} rated {id} {value} stars");
                 return Results.Json(store.WorkoutWithRatings(w, (string)user["id"]));
             });
 
@@ -540,6 +541,7 @@ namespace ApiServer
                 var log = store.ActivityLog(id);
                 if (log == null || (string)log["user_id"] != (string)user["id"] || !store.RemoveActivityLog(log))
                     return Error(404, "not_found", $"no activity log {id}");
+                Console.WriteLine($"activity_logs: {(string)user["id"]} deleted {id}");
                 return Results.NoContent();
             });
 
