@@ -37,6 +37,20 @@ namespace Wolf.Core.Tests
             Assert.Equal(AppStrings.fenrevio_coach_individual, SettingsExtensions.SubscriptionTypeToStringMap(app.Api));
         }
 
+        /// <summary>Job 3: on a built-in with no console yet, the free account's plan (after its log-in) goes back to the dashboard,
+        /// not to the BLE pairing a built-in does not have (an empty screen whose Back opened the plan again).</summary>
+        [Fact]
+        public async Task OnABuiltInThePlansBackAfterTheLogInOpensTheDashboard()
+        {
+            var app = await App.Start(server.Url);
+            app.Settings.IsBuiltIn = true;
+            Assert.Equal(LoginResult.Success, await app.Api.Login("cyclist@example.com", "pedal-hard"));
+            var screen = new MembershipPlanViewModel(app.Settings, app.Api, new WolfMembershipSettings(app.Api));
+            await screen.Init(new BaseSignUpViewModel.NavObject { CameFromLoginOrJoin = true });
+            screen.GoBack.Execute();
+            Assert.Equal(typeof(Wolf.Core.ViewModels.Dashboard.DashboardViewModel), app.ShownTypes[^1]);
+        }
+
         /// <summary>A page's upgrade request on a built-in (the free account's locked content): its membership dialog asks the
         /// account to activate a membership (it said the membership was active).</summary>
         [Fact]

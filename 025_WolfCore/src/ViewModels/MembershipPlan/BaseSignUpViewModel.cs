@@ -41,8 +41,8 @@ namespace Wolf.Core.ViewModels.MembershipPlan
     protected void ShowPairPopupOrDashboard()
     {
       // The pairing flow is offered only right after login or join and only when no console is
-      // stored; otherwise the dashboard is shown.
-      if (localSettings.Console == null && CameFromLoginOrJoin)
+      // stored, and not on a built-in (its console is its own; it has no BLE pairing); otherwise the dashboard is shown.
+      if (localSettings.Console == null && CameFromLoginOrJoin && !localSettings.IsBuiltIn)
       {
         ShowViewModel<FirstBleContainerViewModel>();
         return;
