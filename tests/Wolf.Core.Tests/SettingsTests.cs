@@ -91,6 +91,16 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheSecretSettingsHermesScreenIsKeptOverARestart()
+        {
+            // the picker's choice is written to the app's cache; the next start's developer settings read it back
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            (await Services.DeveloperSettings.CreateAsync(cache)).HermesViewModel = "LiveScheduleViewModel";
+            await Task.Delay(200);
+            Assert.Equal("LiveScheduleViewModel", (await Services.DeveloperSettings.CreateAsync(cache)).HermesViewModel);
+        }
+
+        [Fact]
         public async Task TheOtherNetworkDialogListsEachSecurityOnceAndOpensOnTheNetworks()
         {
             var app = await App.Start(server.Url);

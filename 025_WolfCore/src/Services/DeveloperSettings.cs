@@ -38,8 +38,6 @@ public sealed class DeveloperSettings : IDeveloperSettings
     }
     /// <summary>
     /// Each field is read back under its own name, matching the key its setter flushes to.
-    /// HermesViewModel is not loaded here, so it starts null after a restart even though its setter
-    /// writes it.
     /// </summary>
     private async Task<IDeveloperSettings> InitializeAsync()
     {
@@ -55,6 +53,7 @@ public sealed class DeveloperSettings : IDeveloperSettings
         _mockDMKServiceEnabled = await cacheService.GetFromCache<bool>(nameof(_mockDMKServiceEnabled), nameof(IDeveloperSettings), "", false);
         _visibleAnalytics = await cacheService.GetFromCache<bool>(nameof(_visibleAnalytics), nameof(IDeveloperSettings), "", false);
         _showHRDebugInfo = await cacheService.GetFromCache<bool>(nameof(_showHRDebugInfo), nameof(IDeveloperSettings), "", false);
+        _hermesViewModel = await cacheService.GetFromCache<string?>(nameof(_hermesViewModel), nameof(IDeveloperSettings), "", false);
         // Pushes the loaded value so subscribers of the BehaviorSubject see the stored state
         // instead of the initial false.
         _onMockHRUIChanged.OnNext(_mockHRUIEnabled);
