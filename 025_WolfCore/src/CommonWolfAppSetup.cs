@@ -232,7 +232,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IHRTrainingService, HRTrainingService>();
             Mvx.LazyConstructAndRegisterSingleton<IHRZoneUpdatingAnalyticsService, HRZoneUpdatingAnalyticsService>();
             // The settings screens' services: television, club, units, routing (a club console routes to its club's settings)
-            Mvx.LazyConstructAndRegisterSingleton<ITelevisionSettings, TelevisionSettings>();
+            Mvx.RegisterSingleton<ITelevisionSettings>(await TelevisionSettings.CreateAsync(blobCacheService, Mvx.Resolve<IBlobCacheFileManager>()).ConfigureAwait(false));
             Mvx.RegisterSingleton<IClubLocalSettings>(await ClubLocalSettings.CreateAsync(blobCacheService, Mvx.Resolve<ITelevisionSettings>(), Mvx.Resolve<IPreferenceResolver>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<ITelevisionTunerService, TelevisionTunerService>();
             Mvx.LazyConstructAndRegisterSingleton<ISetUnitsService, SetUnitsService>();

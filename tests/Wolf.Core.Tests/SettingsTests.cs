@@ -101,6 +101,16 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheSecretSettingsTelevisionAddressIsKeptOverARestart()
+        {
+            // typed in the secret settings' TV URL, kept in the app's cache; the next start's settings hold it
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            (await Services.TelevisionSettings.CreateAsync(cache, null)).TelevisionUrl = "http://tv.example/x";
+            await Task.Delay(200);
+            Assert.Equal("http://tv.example/x", (await Services.TelevisionSettings.CreateAsync(cache, null)).TelevisionUrl);
+        }
+
+        [Fact]
         public async Task TheOtherNetworkDialogListsEachSecurityOnceAndOpensOnTheNetworks()
         {
             var app = await App.Start(server.Url);

@@ -1,3 +1,7 @@
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using Akavache;
 using fenreVio.Api.Util;
 using Wolf.Core.Util;
 
@@ -5,7 +9,7 @@ namespace Wolf.Core.Services
 {
     /// <summary>
     /// The console's television settings, persisted under "television-settings" as WebviewSettings is. No default
-    /// television address is known, so a reset leaves none.
+    /// television address is known, so a reset leaves none. CreateAsync reads back what was kept.
     /// </summary>
     public class TelevisionSettings : PersistentSettings, ITelevisionSettings
     {
@@ -18,6 +22,22 @@ namespace Wolf.Core.Services
         public TelevisionSettings(IBlobCacheService blobCacheService, IBlobCacheFileManager blobCacheFileManager)
             : base(blobCacheService, blobCacheFileManager)
         {
+        }
+
+        /// <summary>The settings kept in the secure cache (new ones when none are kept), as ClosedCaptionsSettings loads its own.</summary>
+        public static async Task<TelevisionSettings> CreateAsync(IBlobCacheService blobCacheService, IBlobCacheFileManager blobCacheFileManager)
+        {
+            try
+            {
+                var settings = await blobCacheService.Secure.GetObject<TelevisionSettings>("television-settings").FirstAsync().ToTask().ConfigureAwait(false);
+                settings.BlobCacheService = blobCacheService;
+                settings.BlobCacheFileManager = blobCacheFileManager;
+                return settings;
+            }
+            catch (System.Exception)
+            {
+                return new TelevisionSettings(blobCacheService, blobCacheFileManager);
+            }
         }
 
         public string TelevisionUrl
