@@ -111,6 +111,16 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheSecretSettingsFlagViewerShowsTheSupportedLanguagesText()
+        {
+            // the languages' flag holds a list ("de,es", as the flag file gives it), which the viewer's row shows, not a toggle's False
+            var app = await App.Start(server.Url);
+            var flags = new FeatureFlagManager(app.Api, null);
+            flags.SetStringFlagTemporarily(FeatureFlags.SupportedLanguages, "de,es");
+            Assert.Equal("de,es", new ViewModels.Settings.SecretSettings.FeatureFlagItemViewModel(FeatureFlags.SupportedLanguages, flags).DisplayValue);
+        }
+
+        [Fact]
         public async Task TheOtherNetworkDialogListsEachSecurityOnceAndOpensOnTheNetworks()
         {
             var app = await App.Start(server.Url);

@@ -419,7 +419,7 @@ namespace Shire.Core.Services
             Enum.GetValues(typeof(FeatureFlags)).Cast<FeatureFlags>().ToList();
 
         /// <summary>
-        /// The flags that hold a web view's text (URL or version) rather than a toggle.
+        /// The flags that hold text (a web view's URL or version, a list) rather than a toggle.
         /// </summary>
         public static IReadOnlyList<FeatureFlags> WebviewFlags { get; } =
             Enum.GetValues(typeof(FeatureFlags)).Cast<FeatureFlags>().Where(x => !x.IsToggle()).ToList();
@@ -450,6 +450,11 @@ namespace Shire.Core.Services
                 case FeatureFlags.LogSummaryWebviewUrl:
                 case FeatureFlags.DashboardWebviewUrl:
                 case FeatureFlags.MinAndroidWebViewEngineVersion:
+                // the lists the flag client fetches as text, as it does the urls
+                case FeatureFlags.SupportedLanguages:
+                case FeatureFlags.SmartAdjustDevices:
+                case FeatureFlags.ActivePulseDevices:
+                case FeatureFlags.ClosedCaptioningLanguages:
                     return false;
                 default:
                     return !flag.IsOtherVersionUrl();
