@@ -91,6 +91,36 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheSecretSettingsHermesScreenIsKeptOverARestart()
+        {
+            // the picker's choice is written to the app's cache; the next start's developer settings read it back
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            (await Services.DeveloperSettings.CreateAsync(cache)).HermesViewModel = "LiveScheduleViewModel";
+            await Task.Delay(200);
+            Assert.Equal("LiveScheduleViewModel", (await Services.DeveloperSettings.CreateAsync(cache)).HermesViewModel);
+        }
+
+        [Fact]
+        public async Task TheSecretSettingsTelevisionAddressIsKeptOverARestart()
+        {
+            // typed in the secret settings' TV URL, kept in the app's cache; the next start's settings hold it
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            (await Services.TelevisionSettings.CreateAsync(cache, null)).TelevisionUrl = "http://tv.example/x";
+            await Task.Delay(200);
+            Assert.Equal("http://tv.example/x", (await Services.TelevisionSettings.CreateAsync(cache, null)).TelevisionUrl);
+        }
+
+        [Fact]
+        public async Task TheSecretSettingsFlagViewerShowsTheSupportedLanguagesText()
+        {
+            // the languages' flag holds a list ("de,es", as the flag file gives it), which the viewer's row shows, not a toggle's False
+            var app = await App.Start(server.Url);
+            var flags = new FeatureFlagManager(app.Api, null);
+            flags.SetStringFlagTemporarily(FeatureFlags.SupportedLanguages, "de,es");
+            Assert.Equal("de,es", new ViewModels.Settings.SecretSettings.FeatureFlagItemViewModel(FeatureFlags.SupportedLanguages, flags).DisplayValue);
+        }
+
+        [Fact]
         public async Task TheOtherNetworkDialogListsEachSecurityOnceAndOpensOnTheNetworks()
         {
             var app = await App.Start(server.Url);
