@@ -54,6 +54,28 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task SmartHrTrainingIsSavedAfterTheProfileWasSaved()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("cyclist@example.com", "pedal-hard"));
+            var training = new Wolf.Core.Services.PersonalTrainingSettings(app.Api);
+            await training.RefreshUserSettings(false);
+            // the profile's save (MyProfileViewModel.SaveUser): the signed-in user is read back from the cache
+            await (await User.GetMe(app.Api)).Update(app.Api);
+            await app.Api.InvalidateUserMemoryCache();
+
+            training.ActivePulseEnabled = true;
+            bool? saved = null;
+            for (var tries = 0; tries < 50 && saved != true; tries++)
+            {
+                await Task.Delay(100);
+                lock (server.Store.Gate)
+                    saved = (bool?)server.Store.User("u2")["settings"]?["active_pulse"];
+            }
+            Assert.True(saved);
+        }
+
+        [Fact]
         public async Task WithNoMaxHeartRateSetTheZonesFollowTheBirthdayPickedInTheProfile()
         {
             var app = await App.Start(server.Url);

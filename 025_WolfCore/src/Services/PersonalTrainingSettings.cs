@@ -137,6 +137,9 @@ namespace Wolf.Core.Services
                             return;
                         }
 
+                        // a user read back from the cache (the profile's save puts it there) holds no settings: loaded as RefreshUserSettings does
+                        if (user.Settings == null)
+                            await user.GetSettings(fenrevioApiService);
                         // The values are read when the save runs, not when the timer started, so
                         // the latest state is the one sent.
                         user.Settings.ActivePulse = ActivePulseEnabled;
