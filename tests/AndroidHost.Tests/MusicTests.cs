@@ -48,6 +48,8 @@ namespace AndroidHost.Tests
 
                 var dialog = output.IndexOf("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", StringComparison.Ordinal);
                 Assert.InRange(output.IndexOf("feedfm: playing station rock-v1", StringComparison.Ordinal), 0, dialog);
+                // the player, made silent, is turned up to the music volume as it becomes ready (the music service has its volume control)
+                Assert.Matches(@"feedfm: volume (0\.\d+|1)\n", output.Substring(0, dialog));
                 Assert.Contains("Found station with name cardio-v1, calling SetActiveStation...", output);
                 var picked = output.IndexOf("feedfm: station cardio-v1 active, playing", StringComparison.Ordinal);
                 var paused = output.IndexOf("feedfm: pause", StringComparison.Ordinal);

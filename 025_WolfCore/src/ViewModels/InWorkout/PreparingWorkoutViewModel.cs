@@ -265,7 +265,8 @@ namespace Wolf.Core.ViewModels.InWorkout
 
                 await FetchRecommendedMix();
                 // the workout's Feed.fm stations (none but for a premium user with Feed.fm's flags on) and the player set up on them, anew for each workout
-                if (workout != null && Mvx.TryResolve(out Wolf.Core.Music.IMusicService music))
+                // (through the media service, which hands the music service its volume control)
+                if (workout != null && Mvx.TryResolve(out Wolf.Core.Media.IMediaService media) && media.Music is { } music)
                 {
                     await music.SetFeedFmStationsForWorkoutIfAvailable(workout);
                     music.HasInitializedAudioService = false;
