@@ -8,7 +8,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
-    /// the Feed.fm player, which, once available, plays by itself; the pause screen's audio settings list the account's
+    /// the Feed.fm player, which, once available, plays the workout's station by itself; the pause screen's audio settings list the account's
     /// stations, another station picked is asked of the player and goes on playing, the MUSIC switch turned off pauses the
     /// player (the music service hears it) and on plays it again, and the volume mixer's music slider sets the player's volume. (The free account's gate:
     /// Wolf.Core's MusicTests.)</summary>
@@ -42,19 +42,21 @@ namespace AndroidHost.Tests
                 Thread.Sleep(2000);
                 board.Input("start");
                 host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5",
-                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Cardio",
+                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Rock",
                          "click feed_fm_toggle", "wait 1", "click feed_fm_toggle", "wait 1", "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
                 var output = host.End();
 
                 var dialog = output.IndexOf("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", StringComparison.Ordinal);
-                Assert.InRange(output.IndexOf("feedfm: playing station rock-v1", StringComparison.Ordinal), 0, dialog);
+                // the workout's own station (the first of its priority list), which the player already has, plays and stays
+                Assert.InRange(output.IndexOf("feedfm: playing station cardio-v1", StringComparison.Ordinal), 0, dialog);
+                Assert.DoesNotContain("feedfm: station rock-v1 active", output.Substring(0, dialog));
                 // the player, made silent, is turned up to the music volume as it becomes ready (the music service has its volume control)
                 Assert.Matches(@"feedfm: volume (0\.\d+|1)\n", output.Substring(0, dialog));
-                Assert.Contains("Found station with name cardio-v1, calling SetActiveStation...", output);
-                var picked = output.IndexOf("feedfm: station cardio-v1 active, playing", StringComparison.Ordinal);
+                Assert.Contains("Found station with name rock-v1, calling SetActiveStation...", output);
+                var picked = output.IndexOf("feedfm: station rock-v1 active, playing", StringComparison.Ordinal);
                 var paused = output.IndexOf("feedfm: pause", StringComparison.Ordinal);
                 Assert.InRange(picked, 0, paused);
-                var playedAgain = output.IndexOf("feedfm: playing station cardio-v1", paused, StringComparison.Ordinal);
+                var playedAgain = output.IndexOf("feedfm: playing station rock-v1", paused, StringComparison.Ordinal);
                 Assert.InRange(playedAgain, paused, output.Length);
                 // the music service, not only the open audio settings, hears the player's pause: it sets the player's volumes again
                 Assert.Contains("feedfm: volume", output.Substring(paused, playedAgain - paused));

@@ -739,15 +739,16 @@ namespace Wolf.Core.Music
                 var trackSeconds = stationId == trainerSelectStationId ? initialStartAt : 0;
                 var autoPlaySpecialtyStation = shouldPlayWhenReady;
 
-                SwitchToFeedFmStation(
+                var switched = SwitchToFeedFmStation(
                     stationId: stationId,
                     shouldPlayWhenReady: autoPlaySpecialtyStation,
                     startAt: trackSeconds);
                 
-                // The first station that reports IsPlaying ends the loop. If none plays, for
-                // example when shouldPlayWhenReady is false, every listed station is switched to
-                // in turn and the last one stays active.
-                if (FeedFm.IsPlaying)
+                // The first station the player takes (or already has), or one that reports
+                // IsPlaying, ends the loop; a station the player does not offer is passed over.
+                // (The player switches and plays on the main thread later, so IsPlaying alone is
+                // not yet true here.)
+                if (switched || FeedFm.IsPlaying)
                 {
                     break;
                 }
@@ -1249,7 +1250,7 @@ namespace Wolf.Core.Music
             FeedFm.Init(currentUser.HasFeedFmClientId ? currentUser.FeedFmClientId : null);
         }
 
-        protected void SwitchToFeedFmStation(string stationId, bool shouldPlayWhenReady = true, float startAt = 0)
+        protected bool SwitchToFeedFmStation(string stationId, bool shouldPlayWhenReady = true, float startAt = 0)
         {
             if (string.IsNullOrWhiteSpace(stationId))
             {
@@ -1275,7 +1276,7 @@ namespace Wolf.Core.Music
                         .SubscribeWithErrorLogging(_ => PlayAudioServicePlayerIfEnabled());
             }
 
-            this.FeedFm?.ChangeToStationWithId(stationId, startAt);
+            var switched = this.FeedFm?.ChangeToStationWithId(stationId, startAt) == true;
             // Switching to the station that is already active raises no WhenStationChanged for it,
             // so play is requested directly instead.
             if (shouldPlayWhenReady && !changedStation)
@@ -1283,6 +1284,7 @@ namespace Wolf.Core.Music
                 PlayAudioServicePlayerIfEnabled();
             }
             feedFmAnalyticsService.HandleStationChanged(stationId);
+            return switched || !changedStation;
         }
 
         public void PlayAudioServicePlayerIfEnabled()
