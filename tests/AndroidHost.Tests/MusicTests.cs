@@ -70,5 +70,26 @@ namespace AndroidHost.Tests
                 File.Delete(stations);
             }
         }
+
+        /// <summary>Without Feed.fm, the pause screen's audio button opens the plain music controls (a free account's, or any
+        /// with Feed.fm's flags off), which stay up until their time after the last touch runs out.</summary>
+        [Fact]
+        public void ThePlainMusicControlsStayOpen()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "wait 2", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-2\",\"tileIndex\":\"1\"}",
+                     "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView"));
+            host.WaitFor("Waiting for user to press treadmill start button");
+            Thread.Sleep(2000);
+            board.Input("start");
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 2",
+                     "click pauseOverlay", "click audioSettingsButton", "wait 3", "screen", "quit");
+            var output = host.End();
+
+            Assert.Contains("fragment Wolf.Android.Views.InWorkout.InWorkoutMusicControlsView shown", output);
+            Assert.DoesNotContain("Requesting close of InWorkoutMusicControlsViewModel", output);
+        }
     }
 }

@@ -472,6 +472,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                 dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>(showSafely: showSafely,
                     arbitraryData: new MusicControlsInitializationData
                     {
+                        SecondsToKeepAliveAfterInteraction = TimeSpan.FromSeconds(Music.ViewModels.InWorkoutMusicControlsViewModel.SecondsToKeepAliveAfterInteraction),
                         OnAppear = () =>
                         {
                             volumeScreenCurrentlyUp = true;

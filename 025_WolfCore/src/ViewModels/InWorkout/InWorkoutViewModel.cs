@@ -1021,7 +1021,8 @@ namespace Wolf.Core.ViewModels.InWorkout
         {
             if (MvvmCross.Platform.Mvx.TryResolve<IDialogPresenter>(out var dialogPresenter))
             {
-                dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>(arbitraryData: new Music.MusicControlsInitializationData());
+                dialogPresenter?.ShowDialog<Music.ViewModels.InWorkoutMusicControlsViewModel>(arbitraryData: new Music.MusicControlsInitializationData
+                    { SecondsToKeepAliveAfterInteraction = TimeSpan.FromSeconds(Music.ViewModels.InWorkoutMusicControlsViewModel.SecondsToKeepAliveAfterInteraction) });
             }
         }
 
