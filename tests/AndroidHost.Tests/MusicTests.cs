@@ -8,7 +8,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
-    /// the Feed.fm player, which, once available, plays by itself; the pause screen's audio settings list the account's
+    /// the Feed.fm player, which, once available, plays the workout's station by itself; the pause screen's audio settings list the account's
     /// stations, another station picked is asked of the player and goes on playing, the MUSIC switch turned off pauses the
     /// player (the music service hears it) and on plays it again, and the volume mixer's music slider sets the player's volume. (The free account's gate:
     /// Wolf.Core's MusicTests.)</summary>
@@ -42,17 +42,21 @@ namespace AndroidHost.Tests
                 Thread.Sleep(2000);
                 board.Input("start");
                 host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5",
-                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Cardio",
+                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Rock",
                          "click feed_fm_toggle", "wait 1", "click feed_fm_toggle", "wait 1", "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
                 var output = host.End();
 
                 var dialog = output.IndexOf("Showing dialog Wolf.Core.Music.ViewModels.InWorkoutAudioSettingsViewModel", StringComparison.Ordinal);
-                Assert.InRange(output.IndexOf("feedfm: playing station rock-v1", StringComparison.Ordinal), 0, dialog);
-                Assert.Contains("Found station with name cardio-v1, calling SetActiveStation...", output);
-                var picked = output.IndexOf("feedfm: station cardio-v1 active, playing", StringComparison.Ordinal);
+                // the workout's own station (the first of its priority list), which the player already has, plays and stays
+                Assert.InRange(output.IndexOf("feedfm: playing station cardio-v1", StringComparison.Ordinal), 0, dialog);
+                Assert.DoesNotContain("feedfm: station rock-v1 active", output.Substring(0, dialog));
+                // the player, made silent, is turned up to the music volume as it becomes ready (the music service has its volume control)
+                Assert.Matches(@"feedfm: volume (0\.\d+|1)\n", output.Substring(0, dialog));
+                Assert.Contains("Found station with name rock-v1, calling SetActiveStation...", output);
+                var picked = output.IndexOf("feedfm: station rock-v1 active, playing", StringComparison.Ordinal);
                 var paused = output.IndexOf("feedfm: pause", StringComparison.Ordinal);
                 Assert.InRange(picked, 0, paused);
-                var playedAgain = output.IndexOf("feedfm: playing station cardio-v1", paused, StringComparison.Ordinal);
+                var playedAgain = output.IndexOf("feedfm: playing station rock-v1", paused, StringComparison.Ordinal);
                 Assert.InRange(playedAgain, paused, output.Length);
                 // the music service, not only the open audio settings, hears the player's pause: it sets the player's volumes again
                 Assert.Contains("feedfm: volume", output.Substring(paused, playedAgain - paused));
@@ -65,6 +69,27 @@ namespace AndroidHost.Tests
                 File.Delete(flags);
                 File.Delete(stations);
             }
+        }
+
+        /// <summary>Without Feed.fm, the pause screen's audio button opens the plain music controls (a free account's, or any
+        /// with Feed.fm's flags off), which stay up until their time after the last touch runs out.</summary>
+        [Fact]
+        public void ThePlainMusicControlsStayOpen()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "wait 2", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-2\",\"tileIndex\":\"1\"}",
+                     "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView"));
+            host.WaitFor("Waiting for user to press treadmill start button");
+            Thread.Sleep(2000);
+            board.Input("start");
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 2",
+                     "click pauseOverlay", "click audioSettingsButton", "wait 3", "screen", "quit");
+            var output = host.End();
+
+            Assert.Contains("fragment Wolf.Android.Views.InWorkout.InWorkoutMusicControlsView shown", output);
+            Assert.DoesNotContain("Requesting close of InWorkoutMusicControlsViewModel", output);
         }
     }
 }
