@@ -230,6 +230,39 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
+        /// <summary>Job 13: with the post-workout page's flag, a workout whose log was posted ends on that page.</summary>
+        [Fact]
+        public void WithItsFlagAWorkoutEndsOnThePostWorkoutPage()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"WolfWorkoutsWebviewUrl\": \"" + api.Url + "web/workouts/\", \"WolfUsePostworkoutWebview\": true}");
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "wait 2", "click manualWorkoutTextview"));
+                host.WaitFor("Waiting for user to press treadmill start button");
+                Thread.Sleep(2000);
+                board.Input("start");
+                host.WaitFor("InWorkoutView is being resumed");
+                host.Send("wait 3", "click button_warmup_skip");
+                host.WaitFor("Changed state from: WarmUp to: ");
+                host.Run("wait 65");
+                host.Sync("ran");
+                board.Input("stop");
+                Thread.Sleep(2000);
+                board.Input("stop");
+                host.WaitFor("host: start Wolf.Android.Views.PostWorkout.PostWorkoutWebviewView");
+                host.Send("quit");
+                Assert.Contains("web/workouts/post", host.End());
+            }
+            finally
+            {
+                File.Delete(flags);
+            }
+        }
+
         /// <summary>Job 19: a video workout starts the background video service and buffer polling, which the workout's end (the
         /// console's stop in its warm-up) stops; with the flag's buffer analytics, the video session's end posts its buffering summary.</summary>
         [Fact]

@@ -394,7 +394,7 @@ namespace Shire.Core.Services
                 // (localized strings on, the supported languages' codes), the console types of SmartAdjust and ActivePulse
                 // (the heart-rate zone settings), Feed.fm's (music, on a tablet, on by default there, on other than video
                 // workouts, its station changer, the built-in's headphone picker), the captions' (on, their languages), file logging's, the video
-                // buffer analytics' and the
+                // buffer analytics', the post-workout page's and the
                 // switches of screens reached from the toolbar, the drawer and deep links (connected apps and each Android app's,
                 // trophy case, live, shop, what's new, the library page's search) are kept under their names.
                 default:
@@ -409,7 +409,7 @@ namespace Shire.Core.Services
                         or FeatureFlags.LiveWorkoutTablet or FeatureFlags.LiveWorkoutPhone or FeatureFlags.ShowShopSectionInNavigationDrawer
                         or FeatureFlags.UseAthenaeumWebViewFilter or FeatureFlags.FeatureAnnouncementsEnabled
                         or FeatureFlags.ClosedCaptioningEnabled or FeatureFlags.ClosedCaptioningLanguages or FeatureFlags.LogToFileEnabled
-                        or FeatureFlags.VideoBufferAnalytics ? flag.ToString() : null;
+                        or FeatureFlags.VideoBufferAnalytics or FeatureFlags.WolfUsePostworkoutWebview ? flag.ToString() : null;
             }
         }
         /// <summary>
