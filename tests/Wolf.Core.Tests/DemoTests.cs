@@ -24,7 +24,8 @@ namespace Wolf.Core.Tests
     /// Retail demo mode (job 17): a touch on the screensaver opens the marketing page, which returns to the
     /// looping screensaver; leaving (confirmed in the exit dialog, assets deleted) clears the stored demo flag and
     /// goes back to the start. A demo workout's end goes back to the loop's screensaver (unlogged). The setup screen's
-    /// Exit on its no-Wi-Fi dialog leaves without trying again.
+    /// Exit on its no-Wi-Fi dialog leaves without trying again. The screensaver's volume is the console's volume key's,
+    /// not the board's own volume that it reports first.
     /// </summary>
     public class DemoTests
     {
@@ -76,6 +77,42 @@ namespace Wolf.Core.Tests
             new ViewModels.Dialogs.SimpleConfirmation.SimpleConfirmationDialogViewModel(app.Settings) { ArbitraryData = noWifi }.Confirm.Execute(null);
             Assert.True(left.Failed.Task.Wait(5000));
             Assert.Single(dialogs.Shown);
+        }
+
+        [Fact]
+        public async Task TheBoardsOwnVolumeDoesNotReplaceTheScreensaversVolume()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            Mvx.RegisterSingleton(App.Null<Shire.Core.Services.ICurrentConsoleService>());
+            Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            var consoles = new Pelrenia.Core.Console.FitnessConsoleManager();
+            var volumes = new Volumes();
+            var screensaver = new RetailDemoModeVideoViewModel(app.Settings, null, null, null, App.Null<Media.Services.IMediaSettings>(),
+                App.Null<Services.Platform.IPlatformMediaVolumeService>(), new Pelrenia.Core.Facades.VolumeFacade(consoles), volumes);
+            await screensaver.Init(new DemoModeVideoViewModel.NavObject { LoopVideo = true, InitialVolume = 0.3f });
+
+            // the board connects after the screensaver has opened: its first report, then the console's volume key
+            var board = System.Reflection.DispatchProxy.Create<Pelrenia.Core.Console.IFitnessConsole, Board>();
+            consoles.CurrentConsole = board;
+            var values = ((Board)(object)board).Info;
+            values.SetValue(Pelrenia.Core.FitnessValue.Volume, 5);
+            values.SetValue(Pelrenia.Core.FitnessValue.Volume, 40);
+            Assert.Equal(new[] { 0.4f }, volumes.Changed);
+        }
+
+        class Volumes : DemoModeVideoViewModel.IDelegate
+        {
+            public readonly System.Collections.Generic.List<float> Changed = new System.Collections.Generic.List<float>();
+            public Task<bool> ScreenTouched() => Task.FromResult(false);
+            public void ScreensaverVolumeChanged(float volume) => Changed.Add(volume);
+        }
+
+        /// <summary>A console's board whose values are read into its basic info.</summary>
+        internal class Board : App.NullProxy
+        {
+            public readonly Pelrenia.Core.Console.ConsoleBasicInfo Info = new Pelrenia.Core.Console.ConsoleBasicInfo();
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) =>
+                targetMethod.Name == "get_WhenValueChanged" ? Info.WhenValueChanged : base.Invoke(targetMethod, args);
         }
 
         class SetupLeft : RetailDemoModeSetupViewModel.IDelegate

@@ -250,8 +250,10 @@ namespace Wolf.Core.RetailDemo.ViewModels
         {
             // The first volume change after Init may be the echo of the initial volume set there;
             // it is skipped once so it is not forwarded to the delegate. The marker is cleared
-            // after any change, so a later change to the same value is handled normally.
-            if (ignoreInitialVolume.HasValue && ignoreInitialVolume.Value == volumeChange.Current)
+            // after any change, so a later change to the same value is handled normally. A console
+            // that connects after Init reports its own volume first, as a change from itself: that
+            // is not the user's change either.
+            if ((ignoreInitialVolume.HasValue && ignoreInitialVolume.Value == volumeChange.Current) || volumeChange.Old == volumeChange.Current)
             {
                 Log.Trace(LogTag, $"Demo mode video ignoring initial volume change from {volumeChange.Old} to {volumeChange.Current}.");
             }
