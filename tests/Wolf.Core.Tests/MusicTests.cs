@@ -86,5 +86,37 @@ namespace Wolf.Core.Tests
             playerState.OnNext(AudioPlayerState.Playing);
             Assert.False(mixer.DisableMusicVolume.Value);
         }
+
+        /// <summary>The pause screen's volume slider (a tablet's: the trainer's and the music's volume) shows the volume as it
+        /// opens; its close commits the volume only when it was slid, so a music volume set meanwhile (the audio settings'
+        /// mixer) stays as it was set.</summary>
+        [Fact]
+        public async Task ThePauseScreensCloseCommitsOnlyASlidVolume()
+        {
+            var app = await App.Start(server.Url);
+            var media = DispatchProxy.Create<IMediaService, Volumes>();
+            app.Settings.WorkoutContainer = Answers.Of<Wolf.Core.Services.WorkoutContainer.IWorkoutContainer>(new Dictionary<string, object> { ["Media"] = media });
+            MvvmCross.Platform.Mvx.RegisterSingleton(App.Null<ICurrentConsoleService>());
+            var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<MvvmCross.Core.ViewModels.IMvxViewModelLoader>());
+
+            workout.CommitVolumeChange.Execute(null);
+            Assert.Empty(((Volumes)(object)media).Set);
+            workout.UpdateVolume.Execute(0.4f);
+            workout.CommitVolumeChange.Execute(null);
+            Assert.Contains("SetMusicVolume 0.4 True", ((Volumes)(object)media).Set);
+        }
+
+        class Volumes : App.NullProxy
+        {
+            public readonly List<string> Set = new List<string>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name.EndsWith("Volume"))
+                    Set.Add($"{targetMethod.Name} {args[0]} {args[1]}");
+                return base.Invoke(targetMethod, args);
+            }
+        }
     }
 }

@@ -114,6 +114,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         private bool isClosedCaptionsOn;
         private bool isUserSlidingVolume;
         private bool volumeScreenCurrentlyUp;
+        private bool volumeSlid;
 
         public ICommand ToggleNavMenu => new MvxCommand(() => NavContainerOpen.SwitchValue());
         public MvxCommand CloseNavMenu => new MvxCommand(() => NavContainerOpen.Value = false);
@@ -164,8 +165,10 @@ namespace Wolf.Core.ViewModels.InWorkout
             ConnectedToHeartRateMonitor.Value = false;
             UpdateHRBadge(Widgets.HRBadgeState.Disconnected);
         });
-        public ICommand UpdateVolume => new MvxCommand<float>(volume => ApplyVolume(volume, false));
-        public ICommand CommitVolumeChange => new MvxCommand(() => ApplyVolume(SystemVolume.Value, true));
+        public ICommand UpdateVolume => new MvxCommand<float>(volume => { volumeSlid = true; ApplyVolume(volume, false); });
+        // The pause overlay's close: the slider shows the volume read afresh at its opening (InWorkoutView), so an
+        // unmoved slider leaves that volume (set meanwhile by the music controls) as it is.
+        public ICommand CommitVolumeChange => new MvxCommand(() => { if (volumeSlid) ApplyVolume(SystemVolume.Value, true); volumeSlid = false; });
 
         private ILockScreenHandler LockScreenHandler => Mvx.TryResolve(out ILockScreenHandler handler) ? handler : null;
 
