@@ -753,7 +753,10 @@ namespace ApiServer
                     return Error(422, "RecordInvalid", "comment body is required");
                 var ticket = store.AddTicket(request.DeepClone().AsObject());
                 ticket["url"] = $"{req.Scheme}://{req.Host}{req.PathBase}/zendesk/api/v2/requests/{ticket["id"]}.json";
-                Console.WriteLine($"zendesk: request {ticket["id"]} from {email}");
+                Console.WriteLine($"zendesk: request {ticket["id"]} from {email} ({(string)request["requester"]?["name"]}): {(string)request["subject"]}");
+                // the comment's first part: what the user typed (the feedback form's summary)
+                foreach (var line in ((string)request["comment"]["body"]).Split("\n\n")[0].Split('\n'))
+                    Console.WriteLine($"zendesk:   {line}");
                 return Results.Json(new JsonObject { ["request"] = ticket.DeepClone() }, statusCode: 201);
             });
 
@@ -835,6 +838,7 @@ namespace ApiServer
                 var iso = (string)store.Seed["maxmind"]["countries"][ip ?? ""];
                 if (iso == null)
                     return Error(404, "IP_ADDRESS_NOT_FOUND", $"no country for {ip}");
+                Console.WriteLine($"maxmind: country {iso} for {ip}");
                 return Results.Json(new JsonObject
                 {
                     ["country"] = new JsonObject { ["iso_code"] = iso },
