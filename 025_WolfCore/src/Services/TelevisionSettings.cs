@@ -13,7 +13,8 @@ namespace Wolf.Core.Services
     /// </summary>
     public class TelevisionSettings : PersistentSettings, ITelevisionSettings
     {
-        protected override string Key => "television-settings";
+        private const string CacheKey = "television-settings";
+        protected override string Key => CacheKey;
         private string _televisionUrl;
         private bool _showTvClosedCaptions;
         private bool _clubDefaultTvClosedCaptions;
@@ -29,7 +30,7 @@ namespace Wolf.Core.Services
         {
             try
             {
-                var settings = await blobCacheService.Secure.GetObject<TelevisionSettings>("television-settings").FirstAsync().ToTask().ConfigureAwait(false);
+                var settings = await blobCacheService.Secure.GetObject<TelevisionSettings>(CacheKey).FirstAsync().ToTask().ConfigureAwait(false);
                 settings.BlobCacheService = blobCacheService;
                 settings.BlobCacheFileManager = blobCacheFileManager;
                 return settings;
