@@ -36,13 +36,8 @@ namespace AndroidHost.Tests
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
-                host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "wait 2", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-2\",\"tileIndex\":\"1\"}",
-                         "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView"));
-                host.WaitFor("Waiting for user to press treadmill start button");
-                Thread.Sleep(2000);
-                board.Input("start");
-                host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5",
-                         "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Rock",
+                ToTheWorkout(host, board);
+                host.Run("wait 5", "click pauseOverlay", "click audioSettingsButton", "wait 1", "click AnimatedStationChangerItem_StationName=Rock",
                          "click feed_fm_toggle", "wait 1", "click feed_fm_toggle", "wait 1", "click tab_volume_mixer", "text volumeMixer_musicVolume 30", "quit");
                 var output = host.End();
 
@@ -79,17 +74,23 @@ namespace AndroidHost.Tests
             using var board = new TreadmillBoard();
             board.Start(0);
             using var host = new HostSession(api.Url);
+            ToTheWorkout(host, board);
+            host.Run("wait 2", "click pauseOverlay", "click audioSettingsButton", "wait 3", "screen", "quit");
+            var output = host.End();
+
+            Assert.Contains("fragment Wolf.Android.Views.InWorkout.InWorkoutMusicControlsView shown", output);
+            Assert.DoesNotContain("Requesting close of InWorkoutMusicControlsViewModel", output);
+        }
+
+        /// <summary>From the dashboard into w-hill-2 (its audio track), started at the console, past its warm-up.</summary>
+        static void ToTheWorkout(HostSession host, TreadmillBoard board)
+        {
             host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn", "wait 2", "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-hill-2\",\"tileIndex\":\"1\"}",
                      "waitfor: PreWorkoutView is being resumed", "wait 3", "click startTextView"));
             host.WaitFor("Waiting for user to press treadmill start button");
             Thread.Sleep(2000);
             board.Input("start");
-            host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 2",
-                     "click pauseOverlay", "click audioSettingsButton", "wait 3", "screen", "quit");
-            var output = host.End();
-
-            Assert.Contains("fragment Wolf.Android.Views.InWorkout.InWorkoutMusicControlsView shown", output);
-            Assert.DoesNotContain("Requesting close of InWorkoutMusicControlsViewModel", output);
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 5", "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ");
         }
     }
 }
