@@ -416,7 +416,7 @@ namespace Wolf.Core.Tests
             var screen = new Screen();
             var handler = new ScreenSaverHandler(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, screen,
                 App.Null<Wolf.Core.Interfaces.ILastTouch>(), null);
-            await Pair(app, dialogs, ble, developer, board.Port);
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
             await WaitFor(() => screen.Levels.Count > 0);
             Assert.Equal(1f, screen.Levels.Last());
 
@@ -444,6 +444,7 @@ namespace Wolf.Core.Tests
             await WaitFor(() => !handler.IsScreenSaverVisible);
             Assert.False(handler.IsScreenSaverVisible);
             handler.Dispose();
+            console.Dispose();
         }
 
         class Screen : Wolf.Core.Interfaces.IScreenBrightness

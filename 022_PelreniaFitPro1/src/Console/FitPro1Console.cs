@@ -67,6 +67,7 @@ namespace Pelrenia.FitPro1.Console
         private IDisposable initializedSub;
         private IDisposable commsFailedSub;
         private bool lost;
+        private volatile bool disposed;
         private DeviceInfo primaryDevice;
 
         public TimeSpan PollInterval { get; set; } = TimeSpan.FromMilliseconds(250);
@@ -200,7 +201,9 @@ namespace Pelrenia.FitPro1.Console
                 bool done;
                 try
                 {
-                    done = await SendCommand(cmd).ConfigureAwait(false);
+                    // a console let go (disposed, its board not lost) sends nothing more: its link's device may be the
+                    // next console's by then, and a failed write drops it
+                    done = (!disposed || lost) && await SendCommand(cmd).ConfigureAwait(false);
                 }
                 catch (Exception e)
                 {
@@ -410,6 +413,7 @@ namespace Pelrenia.FitPro1.Console
 
         public void Dispose()
         {
+            disposed = true;
             stop.Cancel();
             initializedSub?.Dispose();
             commsFailedSub?.Dispose();
