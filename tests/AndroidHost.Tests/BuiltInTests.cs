@@ -78,12 +78,14 @@ namespace AndroidHost.Tests
                 "ipc GetBrainBoardUpdateStatus", "wait 1");
             // job 16 on USB: once the app has started again on the board (its dashboard shown), the board hangs; five replies
             // lost within the adapter's decay are fatal, its restart dialog shows
-            host.WaitFor("[Trace:Dashboard] OnViewShown done", host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal));
-            // (the USB link's own loss may report first and show the dialog; the lost replies are reported in either order)
+            var exited = host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal);
+            host.WaitFor("[Trace:Dashboard] OnViewShown done", exited);
+            // (the USB link's own loss, reported after the update's detach, may show the dialog first, on a slow machine even
+            // before the board hangs; the lost replies are reported in either order)
             var hung = host.Output.Length;
             board.Input("fault");
             host.WaitFor("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", hung);
-            host.WaitFor("Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", hung);
+            host.WaitFor("Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", exited);
             host.Run("screen");
             var output = host.End();
 
