@@ -31,8 +31,8 @@ namespace Pelrenia.FitPro1.Bits
     static class BitFieldExtensions
     {
         /// <summary>
-        /// The semaphore guards the shared cache, but the final lookup happens after release, so a
-        /// concurrent Clear can make it throw.
+        /// The semaphore guards the shared cache, the lookup included, so a concurrent Clear cannot
+        /// make it throw.
         /// </summary>
         static readonly SemaphoreSlim threadLock = new SemaphoreSlim(1);
         static readonly Dictionary<BitField, BitFieldInfo> BitFieldInfoMapping = new Dictionary<BitField, BitFieldInfo>();
@@ -79,12 +79,12 @@ namespace Pelrenia.FitPro1.Bits
                 {
                     BitFieldInfoMapping[item] = item.GetAttribute<BitFieldInfo>();
                 }
+                return BitFieldInfoMapping[item];
             }
             finally
             {
                 threadLock.Release();
             }
-            return BitFieldInfoMapping[item];
         }
 
         /// <summary>
