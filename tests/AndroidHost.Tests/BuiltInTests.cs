@@ -80,12 +80,11 @@ namespace AndroidHost.Tests
             // lost within the adapter's decay are fatal, its restart dialog shows
             var exited = host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal);
             host.WaitFor("[Trace:Dashboard] OnViewShown done", exited);
-            // (the USB link's own loss, reported after the update's detach, may show the dialog first, on a slow machine even
-            // before the board hangs; the lost replies are reported in either order)
+            // (the USB link's own loss may report first and show the dialog; the lost replies are reported in either order)
             var hung = host.Output.Length;
             board.Input("fault");
             host.WaitFor("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", hung);
-            host.WaitFor("Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", exited);
+            host.WaitFor("Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.RestartDialogView", hung);
             host.Run("screen");
             var output = host.End();
 
@@ -132,6 +131,8 @@ namespace AndroidHost.Tests
             Assert.Contains("bootloader exit: 4 rows programmed, console (USB 213C:0002)", boardLog);
             var exit = output.IndexOf("(BBUpdate) Creating and sending exit bootloader packet", failed, StringComparison.Ordinal);
             Assert.True(exit > 0 && output.IndexOf("[Trace:FitPro] Console Initialized", exit, StringComparison.Ordinal) > 0, "the console did not come back");
+            // the bootloader's detach, the console's attach right after it: no USB loss is reported
+            Assert.DoesNotContain("ReportFatalEvent from : Usb connection lost", output);
             // none before (the failed update left the board in its bootloader, which the console no longer polls)
             var lost = output.IndexOf("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", StringComparison.Ordinal);
             Assert.True(lost > exit && output.IndexOf("Wolf.Android.Views.Dialogs.RestartDialogView shown", lost, StringComparison.Ordinal) > 0,

@@ -180,12 +180,12 @@ namespace Shire.Android.Usb.Connection
 
                     Disconnect();
                     // Waits five seconds and reports a fatal USB fault unless an attach broadcast
-                    // cancels the delay first.
+                    // cancels the delay first (its token is made here, so an attach right after is seen).
+                    cancellationTokenSource = new CancellationTokenSource();
                     Task.Run(async () =>
                     {
                         try
                         {
-                            cancellationTokenSource = new CancellationTokenSource();
                             await Task.Delay(usbReconnectTimeout, cancellationTokenSource.Token);
                             if (Mvx.TryResolve(out IFatalityService fatalityService))
                             {
