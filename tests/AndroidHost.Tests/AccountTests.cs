@@ -132,6 +132,8 @@ namespace AndroidHost.Tests
                     Assert.Equal("female", (string)api.Store.User("u1")["gender"]);
                 }
                 Assert.Contains("si_action_text  FenrevioTextView  shown  \"Female\"", changed);
+                // its avatar shows the default icon until the user is read, then the user's
+                Assert.DoesNotContain("Could not show the avatar", changed);
                 Assert.Contains("No browser to open https://www.fitness-maker.example/membership", changed);
                 // the tablet's profile holds none of the phone's rows (they showed empty: its code gives them no text)
                 Assert.DoesNotContain("save_bio  SettingsItem", changed);
