@@ -80,7 +80,7 @@ namespace AndroidHost.Tests
             // lost within the adapter's decay are fatal, its restart dialog shows
             var exited = host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal);
             host.WaitFor("[Trace:Dashboard] OnViewShown done", exited);
-            // (the USB link's own loss may report first and show the dialog; the lost replies are reported in either order)
+            // (the lost replies are reported in either order)
             var hung = host.Output.Length;
             board.Input("fault");
             host.WaitFor("FatalityService.ReportFatalEvent from SubmitFatality: 5 console replies lost", hung);
