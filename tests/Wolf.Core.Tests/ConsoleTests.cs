@@ -564,6 +564,25 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8: a walk at the belt's least speed (0.8 kph) averages over an hour a km; the Avg Pace flipper shows it
+        /// as hours and minutes, and its unit says hours, as the Pace flipper's does.</summary>
+        [Fact]
+        public async Task TheAveragePaceOfASlowWalkIsInHoursPerKm()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = await ManualWorkout(app);
+            var pace = new Wolf.Core.Services.WorkoutContainer.Metrics.Pace.AveragePaceMetric(container);
+            await PastWarmUp(container, console);
+            board.Input("speed 0.8");
+            await WaitFor(() => pace.Metric == "1:15", 120);
+            Assert.Equal("1:15", pace.Metric);
+            Assert.Equal("hrs\u00A0\u2044\u00A0km", pace.UnitLabel);
+            console.Dispose();
+        }
+
         /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
         /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
         /// factory for it: its embedded JSON file is there and builds the screen's layout.</summary>

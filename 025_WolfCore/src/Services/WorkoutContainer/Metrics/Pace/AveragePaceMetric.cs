@@ -35,8 +35,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Pace
                 ? MetricStats.GetAverage(MetricStats.AverageType.Distance, this.CurrentStateStats.MpsChanges, 1, TimeSeconds)
                 : 0;
             double secs = GetPaceFrom(SpeedUnit.Mps, isMs, mps);
-            // The unit label is rebuilt on every update because it depends on the current speed.
-            this.UnitLabel = this.ReformatSlashes(this.FormattedUnitLabel(mps, isMs));
+            // The unit label is rebuilt on every update because it depends on the computed pace.
+            this.UnitLabel = this.ReformatSlashes(this.FormattedUnitLabel(secs, isMs));
             this.UpdateDynamicLabels();
             this.Metric = AbbreviatedTimeFormatter.Format(secs, 1);
         }
