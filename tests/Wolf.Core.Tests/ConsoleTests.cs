@@ -585,17 +585,20 @@ namespace Wolf.Core.Tests
 
         /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
         /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
-        /// factory for it: its embedded JSON file is there and builds the screen's layout.</summary>
+        /// factory for it: its embedded JSON file is there and builds the screen's layout; its warm-up is the one the
+        /// in-workout settings' picker keeps.</summary>
         [Fact]
         public async Task EachMachinesWorkoutConfigurationLoads()
         {
             var (app, _, _, _) = await Start();
+            Mvx.Resolve<IWorkoutSettings>().WarmUpSeconds = 5 * 60;
             foreach (var type in new[] { MockType.Treadmill, MockType.Bike, MockType.InclineBike, MockType.SpinBike, MockType.Elliptical, MockType.Rower, MockType.Hybrid })
             {
                 app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(type, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
                 var container = await ManualWorkout(app);
                 Assert.True(container?.ConsoleConfiguration is Wolf.Core.Services.WorkoutContainer.Configurations.JsonConsoleConfiguration, type.ToString());
                 Assert.NotEmpty(container.ConsoleConfiguration.FlipperGroup1);
+                Assert.Equal(5 * 60, container.WorkoutRunner.Warmup.TargetValue);
             }
         }
 

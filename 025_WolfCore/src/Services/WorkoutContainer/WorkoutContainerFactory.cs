@@ -163,7 +163,7 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             try
             {
-                var warmupWorkout = WorkoutResolver.Warmup(type, isMetric, localSettings.WarmUpSeconds, initialIncline: initialIncline);
+                var warmupWorkout = WorkoutResolver.Warmup(type, isMetric, Mvx.Resolve<IWorkoutSettings>().WarmUpSeconds, initialIncline: initialIncline);
                 // The cooldown is always built with 18000 as its length argument, independent of
                 // user settings.
                 var cooldownWorkout = WorkoutResolver.Cooldown(type, isMetric, 18000);
