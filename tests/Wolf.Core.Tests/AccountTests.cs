@@ -10,6 +10,8 @@ using Wolf.Core.Resources;
 using Wolf.Core.Services.UploadWorkoutLogs;
 using Wolf.Core.ViewModels.Settings.AccountSelection;
 using Wolf.Core.Services;
+using Wolf.Core.Services.LockScreen;
+using Shire.Core.Services.Login;
 using Wolf.Core.ViewModels.Settings.ManageAccounts;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
@@ -80,6 +82,27 @@ namespace Wolf.Core.Tests
             await manage.Init();
             Assert.Equal(new[] { "Cora Coach" }, manage.Users.Select(u => u.UserTitle));
             Assert.Equal(3, manage.InvitesLeft.Value);
+        }
+
+        [Fact]
+        public async Task AnInvitationRefusedOnTheForgotPinAccountListLeavesItsUsersAsTheyAre()
+        {
+            var app = await App.Start(server.Url);
+            var secondaryUsers = new SecondaryUsersService(app.Api);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("coach@example.com", "family-of-four"));
+            DependencySetup.InitializeDependencySupport();
+            var verify = new AccountSelectionVerifyPasswordViewModel(app.Settings, app.Api, App.Null<IDialogPresenter>(), App.Null<IFailedUploadMonitor>(),
+                secondaryUsers, App.Null<IScreenSaverHandler>(), App.Null<ILockScreenHandler>(), App.Null<IFenrevioLoginService>());
+            await verify.Init();
+            await verify.OnViewShown();
+            var rows = verify.ItemCollection.Count;
+
+            // the refusal reloads the list, which compares it with the users it shows
+            await secondaryUsers.InviteAsSecondaryUser("nobody@example.com");
+            for (var i = 0; i < 20 && verify.ItemCollection.Count == rows; i++)
+                await Task.Delay(100);
+            Assert.Equal(rows, verify.ItemCollection.Count);
+            Assert.Equal("Cora Coach", verify.ItemCollection.OfType<AccountSelectionUserPasswordItemModel>().Single().User.FullName);
         }
     }
 }

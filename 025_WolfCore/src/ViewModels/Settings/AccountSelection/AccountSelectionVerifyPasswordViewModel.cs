@@ -232,7 +232,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
         private void UpdateItemCollection(List<User> updatedUsers, List<User> updatedInvites)
         {
             var currentUsers = ItemCollection
-                .OfType<AccountSelectionUserItemModel>()
+                .OfType<AccountSelectionUserPasswordItemModel>()
                 .Select(itemModel => itemModel.User)
                 .ToList();
             var currentInvites = ItemCollection
@@ -265,7 +265,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
                     return;
                 }
 
-                var lastUserAccount = ItemCollection.OfType<AccountSelectionUserItemModel>().LastOrDefault();
+                var lastUserAccount = ItemCollection.OfType<AccountSelectionUserPasswordItemModel>().LastOrDefault();
                 // A secondary user goes right after the last existing user item. Any other user,
                 // or a secondary user when no user items exist, goes to the top at index 0.
                 var itemIndex = itemModel.User.IsSecondary && lastUserAccount != null ? ItemCollection.IndexOf(lastUserAccount) + 1 : 0;
@@ -291,7 +291,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
             else if (usersToRemove.Count > 0)
             {
                 var userToRemove = usersToRemove[0];
-                var userItemModel = ItemCollection.OfType<AccountSelectionUserItemModel>().FirstOrDefault(model => model.User.Id == userToRemove.Id);
+                var userItemModel = ItemCollection.OfType<AccountSelectionUserPasswordItemModel>().FirstOrDefault(model => model.User.Id == userToRemove.Id);
                 if (userItemModel != null)
                 {
                     // When the list is full with no slot, removal either turns the last entry into
