@@ -53,6 +53,30 @@ namespace Wolf.Core.Tests
             Assert.Equal(premium ? typeof(InWorkoutAudioSettingsViewModel) : typeof(InWorkoutMusicControlsViewModel), controls.ViewModelType);
         }
 
+        /// <summary>The audio settings' station changer shows the player's stations only with its flag (WolfFeedFMStationChanger).</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task TheStationChangerFollowsItsFlag(bool changer)
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var flags = new FeatureFlagManager(app.Api, null);
+            foreach (var flag in new[] { FeatureFlags.WolfFeedFMFeature, FeatureFlags.WolfFeedFMFeaturePhone })
+                flags.ToggleFeature(flag, true);
+            flags.ToggleFeature(FeatureFlags.WolfFeedFMStationChanger, changer);
+            var stations = new List<AudioPlayerStation> { new AudioPlayerStation { Id = "cardio-v1", IsSelectableStation = true }, new AudioPlayerStation { Id = "rock-v1", IsSelectableStation = true } };
+            var player = Answers.Of<IAudioService>(new Dictionary<string, object> { ["Stations"] = stations, ["ActiveStation"] = stations[0] });
+            var media = Answers.Of<IMediaService>(new Dictionary<string, object> { ["Music"] = Answers.Of<IMusicService>(new Dictionary<string, object> { ["FeedFm"] = player }) });
+
+            var settings = new InWorkoutMusicSettingsViewModel(app.Settings, media,
+                Answers.Of<IFeedFmToggleSettingService>(new Dictionary<string, object> { ["FeedFmEnabledForCurrentUser"] = true }), null,
+                new FeedFmAvailabilityService(flags, App.Null<IDeviceInformation>(), app.Api));
+
+            Assert.Equal(2, settings.Stations.Count);
+            Assert.Equal(changer, settings.StationChangerVisible.Value);
+        }
+
         /// <summary>An interface whose named properties answer the values given, the others their defaults.</summary>
         internal class Answers : App.NullProxy
         {

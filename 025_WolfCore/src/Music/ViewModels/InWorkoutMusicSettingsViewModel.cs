@@ -37,6 +37,7 @@ namespace Wolf.Core.Music.ViewModels
 
         private readonly IMediaService mediaService;
         private readonly IFeedFmToggleSettingService feedFmToggleSettingService;
+        private readonly IFeedFmAvailabilityService feedFmAvailabilityService;
         private readonly IMvxMessenger mvxMessenger;
         private IDisposable musicStateSub;
         private IDisposable trainerSelectSub;
@@ -57,10 +58,11 @@ namespace Wolf.Core.Music.ViewModels
         private IMusicService Music => mediaService?.Music;
 
         public InWorkoutMusicSettingsViewModel(ILocalSettings localSettings, IMediaService mediaService,
-            IFeedFmToggleSettingService feedFmToggleSettingService, IMvxMessenger mvxMessenger = null) : base(localSettings)
+            IFeedFmToggleSettingService feedFmToggleSettingService, IMvxMessenger mvxMessenger = null, IFeedFmAvailabilityService feedFmAvailabilityService = null) : base(localSettings)
         {
             this.mediaService = mediaService;
             this.feedFmToggleSettingService = feedFmToggleSettingService;
+            this.feedFmAvailabilityService = feedFmAvailabilityService;
             this.mvxMessenger = mvxMessenger;
 
             HandleStationSelected = new MvxCommand<StationChangerItemViewModel>(SelectStation);
@@ -100,7 +102,8 @@ namespace Wolf.Core.Music.ViewModels
         {
             var trainerSelect = Music?.CurrentStationIsTrainerSelect == true;
             TrainerSelectStationTextVisible.Value = FeedFmEnabledByUser.Value && trainerSelect;
-            StationChangerVisible.Value = FeedFmEnabledByUser.Value && !trainerSelect && Stations.Count > 1;
+            StationChangerVisible.Value = FeedFmEnabledByUser.Value && !trainerSelect && Stations.Count > 1
+                && feedFmAvailabilityService?.ShouldShowStationChanger() == true;
         }
 
         private void SelectStation(StationChangerItemViewModel item)
