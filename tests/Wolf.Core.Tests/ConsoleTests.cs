@@ -583,6 +583,27 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 11: the Avg HR flipper (a treadmill's heart-rate flippers) follows the board's pulse as it rises with the speed,
+        /// as the Max HR flipper does.</summary>
+        [Fact]
+        public async Task TheAverageHeartRateFollowsTheBoardsPulse()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = await ManualWorkout(app);
+            var average = new Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate.AverageHeartRateMetric(container);
+            await PastWarmUp(container, console);
+            // At 8 kph the board's pulse is 118 for some seconds, then 130 at 10 kph.
+            board.Input("speed 8");
+            await Task.Delay(8000);
+            board.Input("speed 10");
+            await WaitFor(() => double.TryParse(average.Metric, out var bpm) && bpm > 95, 40);
+            Assert.True(double.Parse(average.Metric) > 95, average.Metric);
+            console.Dispose();
+        }
+
         /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
         /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
         /// factory for it: its embedded JSON file is there and builds the screen's layout; its warm-up is the one the

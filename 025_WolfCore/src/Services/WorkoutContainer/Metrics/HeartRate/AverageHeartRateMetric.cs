@@ -9,7 +9,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate
     public class AverageHeartRateMetric : HeartRateMetricBase
     {
         public override IconType Icon { get { return IconType.AverageHeartRate; } }
-        protected override MetricType MetricTarget { get { return MetricType.avg_pulse; } }
+        protected override MetricType MetricTarget { get { return MetricType.hr; } }
 
         public AverageHeartRateMetric(IWorkoutContainer workoutContainer) : base(workoutContainer) { }
 
