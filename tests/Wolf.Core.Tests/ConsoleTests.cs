@@ -604,6 +604,23 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8 on a rower (the secret settings' mock devices): the Avg 500M Split flipper shows the console's average split
+        /// as it comes, as the 500M Split flipper shows the split.</summary>
+        [Fact]
+        public async Task ARowersAverageSplitIsShown()
+        {
+            var (app, _, _, _) = await Start();
+            var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Rower,
+                new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
+            app.Settings.Console = console;
+            var container = await ManualWorkout(app);
+            var average = new Wolf.Core.Services.WorkoutContainer.Metrics.FiveHundredSplit.AvgFiveHundredSplitMetric(container);
+            await PastWarmUp(container, console);
+            await WaitFor(() => average.Metric != Wolf.Core.Resources.AppStrings.blank_stat, 10);
+            Assert.Matches(@"^\d:\d\d$", average.Metric);
+            console.Dispose();
+        }
+
         /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
         /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
         /// factory for it: its embedded JSON file is there and builds the screen's layout; its warm-up is the one the

@@ -26,7 +26,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.FiveHundredSplit
         {
             get
             {
-                return Shire.Core.FitPro.Console.MetricChange.MetricType.First500MAvgPace;
+                return Shire.Core.FitPro.Console.MetricChange.MetricType.AvgFiveHundredSplit;
             }
         }        
 
