@@ -621,6 +621,26 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8 on an elliptical and a spin bike (the secret settings' mock devices): the Calories / Hour flipper
+        /// works out the rate from the machine's watts, as on a bike.</summary>
+        [Fact]
+        public async Task AnEllipticalsAndASpinBikesCaloriesPerHourAreShown()
+        {
+            var (app, _, _, _) = await Start();
+            foreach (var type in new[] { MockType.Elliptical, MockType.SpinBike })
+            {
+                var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(type,
+                    new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
+                app.Settings.Console = console;
+                var container = await ManualWorkout(app);
+                var perHour = new Wolf.Core.Services.WorkoutContainer.Metrics.Calories.CaloriesPerHourMetric(container);
+                await PastWarmUp(container, console);
+                await WaitFor(() => perHour.Metric != "0", 10);
+                Assert.True(double.Parse(perHour.Metric) > 0, type + ": " + perHour.Metric);
+                console.Dispose();
+            }
+        }
+
         /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
         /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
         /// factory for it: its embedded JSON file is there and builds the screen's layout; its warm-up is the one the

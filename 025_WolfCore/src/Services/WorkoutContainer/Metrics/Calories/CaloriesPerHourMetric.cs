@@ -129,11 +129,13 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Calories
                     var grade = consoleBasicInfo.Grade;
                     return CalorieFormulas.Running(this.workoutContainer.UserWeightKgs, seconds, kph, grade);
                 case ConsoleType.Bike:
+                case ConsoleType.SpinBike:
                 case ConsoleType.SelfPoweredBike:
                     return CalorieFormulas.Bike(this.workoutContainer.UserWeightKgs, seconds, value);
                 case ConsoleType.Rower:
                     // The rower formula takes no user weight, unlike the other machine types.
                     return CalorieFormulas.Rower(seconds, value);
+                case ConsoleType.Elliptical:
                 case ConsoleType.Orbital:
                 case ConsoleType.HEAElliptical:
                 case ConsoleType.SelfPoweredElliptical:
