@@ -111,5 +111,31 @@ namespace Wolf.Core.Tests
 
             Assert.True(captions.IsClosedCaptionsOn);
         }
+
+        /// <summary>A signed-in user's workout captions, turned on (kept in the account), are on as the next workout screen begins.</summary>
+        [Fact]
+        public async Task AUsersCaptionsTurnedOnAreOnAsTheNextWorkoutScreenBegins()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            Wolf.Core.Hollywood.ClosedCaptions.ClosedCaptionsSettings Captions() => new Wolf.Core.Hollywood.ClosedCaptions.ClosedCaptionsSettings(new SystemCaptions(),
+                Mvx.Resolve<Shire.Core.Services.IFeatureFlagManager>(), new Shire.Core.Services.AppLifecycleService(),
+                new fenreVio.Api.Util.BlobCacheService(new Akavache.InMemoryBlobCache(), new Akavache.InMemoryBlobCache()), null, app.Settings, null, app.Api,
+                Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>());
+            var first = Captions();
+            if (!await first.GetIsClosedCaptionsOn())
+                await first.ToggleClosedCaptions();
+            Mvx.RegisterSingleton<Wolf.Core.Hollywood.ClosedCaptions.IClosedCaptionsSettings>(Captions());
+            Mvx.RegisterSingleton(App.Null<Shire.Core.Services.IWorkoutFeatureService>());
+            Mvx.RegisterSingleton(App.Null<Shire.Core.Services.ICurrentConsoleService>());
+            app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(Pelrenia.Core.Connection.MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            using var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<MvvmCross.Core.ViewModels.IMvxViewModelLoader>());
+            await workout.Init();
+
+            for (var i = 0; i < 50 && !workout.IsClosedCaptionsToggled; i++)
+                await Task.Delay(100);
+            Assert.True(workout.IsClosedCaptionsToggled);
+        }
     }
 }

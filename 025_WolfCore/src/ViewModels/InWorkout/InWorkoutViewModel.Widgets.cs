@@ -348,12 +348,10 @@ namespace Wolf.Core.ViewModels.InWorkout
                 trainerSelectSub = music.CurrentStationIsTrainerSelectChanged?.SubscribeWithErrorLogging(on => TrainerSelectStationEnabled.Value = on);
             }
 
-            closedCaptionsOnSub = closedCaptionsSettings?.IsClosedCaptionsOnObservable?.SubscribeWithErrorLogging(on =>
-            {
-                isClosedCaptionsOn = on;
-                IsClosedCaptionsVisible.Value = on && IsVideoWorkout;
-                RaisePropertyChanged(nameof(IsClosedCaptionsToggled));
-            });
+            closedCaptionsOnSub = closedCaptionsSettings?.IsClosedCaptionsOnObservable?.SubscribeWithErrorLogging(ClosedCaptionsOnChanged);
+            // the observable tells only of changes: the captions start as the settings hold them (a signed-in user's account)
+            if (closedCaptionsSettings != null)
+                ReadClosedCaptionsOn().SafeFireAndForget(false, e => Log.Error("Workout", "Could not read the closed captions' state", e));
             if (closedCaptionsMonitoringService != null && IsVideoWorkout)
             {
                 closedCaptionsMonitoringService.ClosedCaptionReceived += OnClosedCaptionReceived;
@@ -367,6 +365,15 @@ namespace Wolf.Core.ViewModels.InWorkout
                 badgeSub = helper.WhenStrapHeartRateUpdated.Select(hr => hr > 0).Merge(helper.WhenHeartRateConnectionLost).SubscribeWithErrorLogging(found =>
                     UpdateHRBadge(found ? Widgets.HRBadgeState.Found : Widgets.HRBadgeState.Disconnected));
             }
+        }
+
+        private async System.Threading.Tasks.Task ReadClosedCaptionsOn() => ClosedCaptionsOnChanged(await closedCaptionsSettings.GetIsClosedCaptionsOn());
+
+        private void ClosedCaptionsOnChanged(bool on)
+        {
+            isClosedCaptionsOn = on;
+            IsClosedCaptionsVisible.Value = on && IsVideoWorkout;
+            RaisePropertyChanged(nameof(IsClosedCaptionsToggled));
         }
 
         private void OnClosedCaptionReceived(object sender, string caption)
