@@ -197,5 +197,18 @@ namespace Wolf.Core.Tests
             Assert.Single(server.Store.ActivityLogs.Where(l => (string)l["user_id"] == "u1" && (string)l["workout_id"] == "w-hill-2"));
             Assert.Equal(Wolf.Core.Resources.AppStrings.workout_too_short_text, Assert.Single(dialogs.Shown).Message);
         }
+
+        /// <summary>A built-in guest's run (no account signed in): its log gets its steps from the stride of no user, as the
+        /// workout's end builds it (a guest's end stopped there on the account's lookup, 401, and never left the workout screen).</summary>
+        [Fact]
+        public async Task AGuestsRunLogGetsItsSteps()
+        {
+            var app = await App.Start(server.Url);
+            var log = new ActivityLog { Type = Wolf.Core.Services.UploadWorkoutLogs.InWorkout.Activities.Run.Key,
+                Stats = new ActivityLog.StatGroup { Meters = Enumerable.Range(1, 10).Select(i => new ActivityLog.StatGroup.Stat(i * 1000, i * 2.5)).ToList() } };
+
+            await new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api).CalculateSteps(log);
+            Assert.True(log.Stats.Steps.Last().Value > 0);
+        }
     }
 }

@@ -250,7 +250,8 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
 
         public async Task CalculateSteps(ActivityLog log)
         {
-            var user = await User.GetMe(fenrevioApi); 
+            // A guest (a built-in's, no account) has no user to read: the defaults below stand for one.
+            var user = fenrevioApi.HasLoggedInUser ? await User.GetMe(fenrevioApi) : null;
             // Steps are counted for runs, and for cycling only when the user turns on the setting.
             var calculateSteps = log.Type == Activities.Cycle.Key && user?.Settings?.CalculateStepsForCycle == true;
             if(log.Type != Activities.Run.Key && !calculateSteps)
