@@ -104,5 +104,29 @@ namespace Wolf.Core.Tests
             Assert.Equal(rows, verify.ItemCollection.Count);
             Assert.Equal("Cora Coach", verify.ItemCollection.OfType<AccountSelectionUserPasswordItemModel>().Single().User.FullName);
         }
+
+        /// <summary>The drawer's Log In on a built-in with no network opens the setup screen with its Wi-Fi list in it.</summary>
+        [Fact]
+        public async Task ABuiltInsLogInWithNoNetworkOpensTheWifiList()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            MvvmCross.Platform.Mvx.RegisterSingleton(System.Reflection.DispatchProxy.Create<IDeviceInformation, MembershipTests.BuiltIn>());
+            Plugin.Connectivity.CrossConnectivity.Current = App.Null<Plugin.Connectivity.Abstractions.IConnectivity>();
+            try
+            {
+                new Content(app).LogInOrLogOut.Execute(null);
+            }
+            finally
+            {
+                Plugin.Connectivity.CrossConnectivity.Current = null;
+            }
+            var setup = app.Shown.Last(r => r.ViewModelType == typeof(ViewModels.Onboarding.OnBoardingSetupViewModel));
+            Assert.Equal(typeof(ViewModels.Onboarding.Wifi.WifiSelectionViewModel).FullName, setup.PresentationValues?["childViewModel"]);
+        }
+
+        class Content : ViewModels.BaseContentViewModel
+        {
+            public Content(App app) : base(app.Settings, app.Api, App.Null<IDialogPresenter>(), App.Null<IFailedUploadMonitor>()) { }
+        }
     }
 }

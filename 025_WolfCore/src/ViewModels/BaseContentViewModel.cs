@@ -79,7 +79,7 @@ namespace Wolf.Core.ViewModels
 				// signed-out case opens login.
 				if (!Connectivity.Current.IsConnected && deviceInfo.IsBuiltIn)
 				{
-					ShowViewModel<OnBoardingSetupViewModel>(ShireViewParams.ChildView<WifiSelectionViewModel>());
+					ShowViewModel<OnBoardingSetupViewModel>(null, ShireViewParams.ChildView<WifiSelectionViewModel>());
 				}
 				else
 				{
