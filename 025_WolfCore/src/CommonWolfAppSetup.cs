@@ -267,7 +267,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.InAppNotifications.IInAppNotificationService, Shire.Core.Services.InAppNotifications.InAppNotificationService>();
             Mvx.RegisterType<Services.Leaderboard.ILeaderboardAnalyticTracker, Services.Leaderboard.LeaderboardAnalyticTracker>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Api.IWorkoutApiService, Services.Api.WorkoutApiService>();
-            Mvx.LazyConstructAndRegisterSingleton<Services.Dashboard.INoWifiDashboardService, Services.Dashboard.NoWifiDashboardService>();
+            Mvx.RegisterType<Services.Dashboard.INoWifiDashboardService, Services.Dashboard.NoWifiDashboardService>();
             Mvx.LazyConstructAndRegisterSingleton<IAchievementStatsService, AchievementStatsService>();
             Mvx.LazyConstructAndRegisterSingleton<IModalityChangeService, ModalityChangeService>();
             Mvx.LazyConstructAndRegisterSingleton<IStartWorkoutService, StartWorkoutService>();

@@ -133,5 +133,20 @@ namespace AndroidHost.Tests
             Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", finished);
             Assert.DoesNotContain("the app crashed", output);
         }
+
+        /// <summary>Job 5: the toolbar's dashboard asked for with no network opens the no-Wi-Fi screen, which goes on to the
+        /// dashboard once the network is back: the second time as the first.</summary>
+        [Fact]
+        public void TheNoWifiScreenShownASecondTimeGoesOnToTheDashboardWhenTheNetworkIsBack()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            string[] lost = ["click dashboard_calendar_button_and_label", "waitfor: host: start Wolf.Android.Views.Feed.FeedView", "wait 2", "network off", "wait 2",
+                "click dashboard_button_and_label", "waitfor: MobileNoWifiView is being resumed", "network on", "wait 5"];
+            var output = HostRun.Output(api.Url, HostRun.ToDashboard(board.Port, [.. lost, .. lost, "quit"]));
+
+            var second = output.Substring(output.LastIndexOf("host: start Wolf.Android.Views.Dashboard.NoWifi.MobileNoWifiView", StringComparison.Ordinal));
+            Assert.Contains("host: finish Wolf.Android.Views.Dashboard.NoWifi.MobileNoWifiView", second);
+        }
     }
 }
