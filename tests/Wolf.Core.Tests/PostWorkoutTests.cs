@@ -198,17 +198,36 @@ namespace Wolf.Core.Tests
             Assert.Equal(Wolf.Core.Resources.AppStrings.workout_too_short_text, Assert.Single(dialogs.Shown).Message);
         }
 
-        /// <summary>A built-in guest's run (no account signed in): its log gets its steps from the stride of no user, as the
-        /// workout's end builds it (a guest's end stopped there on the account's lookup, 401, and never left the workout screen).</summary>
+        /// <summary>A built-in guest's run (no account signed in): its log gets its steps from the stride of no user, and the
+        /// calories the console gave none of from the default weight, as the workout's end builds it (a guest's end stopped
+        /// there on the account's lookup, 401, and never left the workout screen).</summary>
         [Fact]
-        public async Task AGuestsRunLogGetsItsSteps()
+        public async Task AGuestsRunLogGetsItsStepsAndCalories()
         {
             var app = await App.Start(server.Url);
-            var log = new ActivityLog { Type = Wolf.Core.Services.UploadWorkoutLogs.InWorkout.Activities.Run.Key,
+            var log = new ActivityLog { Type = Wolf.Core.Services.UploadWorkoutLogs.InWorkout.Activities.Run.Key, Duration = 600000,
                 Stats = new ActivityLog.StatGroup { Meters = Enumerable.Range(1, 10).Select(i => new ActivityLog.StatGroup.Stat(i * 1000, i * 2.5)).ToList() } };
 
-            await new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api).CalculateSteps(log);
+            var stats = new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api);
+            await stats.CalculateSteps(log);
             Assert.True(log.Stats.Steps.Last().Value > 0);
+            Assert.True(await stats.CalculateTotalCalories(log) > 0);
+        }
+
+        /// <summary>A built-in guest's summary of a run whose log was posted (anonymously): its stats are the run's, as the
+        /// guest cannot read the posted log back (401; the summary showed only its title).</summary>
+        [Fact]
+        public async Task AGuestsSummaryOfAPostedLogShowsItsRunsStats()
+        {
+            var app = await App.Start(server.Url);
+            var dialogs = new WorkoutScreenTests.Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            app.Settings.Console = MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new MockFitProConsoleOptions());
+            app.Settings.WorkoutContainer = Container(await Workout.Get(app.Api, "w-hill-3", true), 120, 265);
+
+            var log = LogScreen(app, dialogs, new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, ActivityLogId = "log-1" });
+            await log.OnViewShown();
+            Assert.NotEmpty(log.SummaryStats.Value);
         }
     }
 }

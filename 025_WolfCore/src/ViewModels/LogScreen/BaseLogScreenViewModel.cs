@@ -342,7 +342,7 @@ namespace Wolf.Core.ViewModels.LogScreen
         private async Task<ActivityLog> PopulateActivityLog(MetricStats runningStats)
         {
             ActivityLog activity = null;
-            if (!string.IsNullOrEmpty(this.ActivityLogId))
+            if (!string.IsNullOrEmpty(this.ActivityLogId) && HasLoggedInUser)
             {
                 activity = await GetActivityFromApi();
             }

@@ -47,7 +47,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
 
         public async Task<double> ActivityCalories(string logType, long seconds)
         {
-            User user = await User.GetMe(fenrevioApi);
+            User user = fenrevioApi.HasLoggedInUser ? await User.GetMe(fenrevioApi) : null;
 
             var calRate = Activities.Current.FirstOrDefault(x => x.Key == logType)?.CalorieRate ?? 0;
 
