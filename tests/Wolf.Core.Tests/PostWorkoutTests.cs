@@ -229,5 +229,31 @@ namespace Wolf.Core.Tests
             await log.OnViewShown();
             Assert.NotEmpty(log.SummaryStats.Value);
         }
+
+        /// <summary>The console a finished workout's log is built from.</summary>
+        internal class Consoles : App.NullProxy
+        {
+            public Shire.Core.FitPro.Console.FenreVioProConsole Console;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+                => method.Name == "get_ActiveConsole" ? Console : base.Invoke(method, args);
+        }
+
+        /// <summary>A rower's log as the workout's end builds it to post (the secret settings' mock rower): its summary has the
+        /// row's average 500 m split, the console's average as the row ended (it was 0: nothing filled the log's average split).</summary>
+        [Fact]
+        public async Task ARowersLogHasItsAverageSplit()
+        {
+            var app = await App.Start(server.Url);
+            var consoles = DispatchProxy.Create<ICurrentConsoleService, Consoles>();
+            ((Consoles)(object)consoles).Console = MockFitProConsoleFactory.GetMockConsole(MockType.Rower, new MockFitProConsoleOptions());
+            var stats = new Shire.Core.Util.MetricStats();
+            stats.FiveHundredSplitChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(10d, 130d), Tuple.Create(120d, 110d) });
+            stats.AvgFiveHundredSplitChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(10d, 130d), Tuple.Create(120d, 120d) });
+            var translator = new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator(app.Settings, app.Api,
+                new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api), consoles, App.Null<IDeviceInformation>(), App.Null<IWorkoutSettings>());
+            var log = await translator.ToActivityLog(stats);
+            Assert.Equal(120d, log.Summary.AverageFiveHundredSplit);
+        }
     }
 }

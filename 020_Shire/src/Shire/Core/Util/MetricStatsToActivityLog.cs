@@ -51,7 +51,8 @@ namespace Shire.Core.Util
                 Watts = TuplesToStats(stats.WattChanges, duration, "watts"),
                 Reps = TuplesToStats(stats.StrokeChanges, duration, "stroke"),
                 Spm = TuplesToStats(stats.StrokePerMinChanges, duration, "spm"),
-                FiveHundredSplit = TuplesToStats(stats.FiveHundredSplitChanges, duration, "splits", false, false)
+                FiveHundredSplit = TuplesToStats(stats.FiveHundredSplitChanges, duration, "splits", false, false),
+                AverageFiveHundredSplit = TuplesToStats(stats.AvgFiveHundredSplitChanges, duration, "avgSplits", false, false)
             };
         }
 
