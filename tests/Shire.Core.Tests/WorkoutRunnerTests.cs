@@ -72,6 +72,24 @@ namespace Shire.Core.Tests
             }
         }
 
+        /// <summary>Each run has its own instance id, as the newer runners give theirs: the log and the in-workout
+        /// analytics (music actions' wolfWorkoutInstanceId) read it.</summary>
+        [Fact]
+        public async Task EachRunnerHasItsOwnWolfGeneratedId()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
+            await WaitFor(() => console.IsInitialized);
+            var workout = new Workout { Id = "w1", Target = Workout.TargetType.Seconds, TargetValue = 30, Controls = new List<Workout.Control>() };
+            using (var first = new WorkoutRunner(console, true, 70, workout, null))
+            using (var second = new WorkoutRunner(console, true, 70, workout, null))
+            {
+                Assert.False(string.IsNullOrEmpty(first.WolfGeneratedId));
+                Assert.NotEqual(first.WolfGeneratedId, second.WolfGeneratedId);
+            }
+        }
+
         [Fact]
         public async Task AnEstimateOfATenMinuteRunGivesItsDistanceAndCalories()
         {

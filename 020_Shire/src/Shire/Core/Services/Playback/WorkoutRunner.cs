@@ -173,7 +173,7 @@ namespace Shire.Core.Services.Playback
 
         // The names the newer runners (BaseWorkoutRunner) give the same things.
         public WorkoutRunnerContext RunContext { get; set; } = WorkoutRunnerContext.DefaultOnDemandContext;
-        public string WolfGeneratedId { get; set; }
+        public string WolfGeneratedId { get; set; } = Guid.NewGuid().ToString();
         public Workout WarmUp => Warmup;
         public Workout CoolDown => Cooldown;
         public bool HasStartedWarmUp => HasStartedWarmup;
