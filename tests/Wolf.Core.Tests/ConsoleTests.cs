@@ -295,6 +295,20 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 7: a page's console type once the simulator's treadmill is paired (it asked the current console
+        /// service, which the pairing never told: Undefined).</summary>
+        [Fact]
+        public async Task APagesConsoleTypeIsThePairedConsoles()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var type = await new Wolf.Core.Services.WebView.WebViewConsoleInfoProvider(Mvx.Resolve<ICurrentConsoleService>()).GetData(new Uri("consoleinfo://console-type"));
+            Assert.Equal(Pelrenia.Core.ConsoleType.Treadmill.ToString(), type);
+            console.Dispose();
+        }
+
         /// <summary>Job 9 on a bike (the simulator's FitnessBike, 20 levels): the resistance slider sets the board's level, one past
         /// its top is held at it, and the rider's resistance key shows on the slider.</summary>
         [Fact]

@@ -590,6 +590,7 @@ namespace Wolf.Core.Services
 					_lastKnownConsoleType = value;
 					Flush();
 				}
+				if (Mvx.TryResolve(out Shire.Core.Services.ICurrentConsoleService currentConsoleService)) currentConsoleService.LastKnownConsoleType = value;
 			}
 		}
 
