@@ -283,7 +283,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IFailedUploadMonitor>(() => Mvx.Resolve<IFailedUploadMonitorResolver>().WolfGenerated);
             Mvx.LazyConstructAndRegisterSingleton<IRecentActivityLogMonitor, RecentActivityLogMonitor>();
             Mvx.LazyConstructAndRegisterSingleton<Services.Refreshing.INeedsRefreshService, Services.Refreshing.NeedsRefreshService>();
-            Mvx.LazyConstructAndRegisterSingleton<Source.Services.Webview.IWebviewSettings, Source.Services.Webview.WebviewSettings>();
+            Mvx.RegisterSingleton<Source.Services.Webview.IWebviewSettings>(await Source.Services.Webview.WebviewSettings.CreateAsync(blobCacheService, Mvx.Resolve<IBlobCacheFileManager>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<WebView.IWebviewHolderFactory, WebView.WebviewHolderFactory>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewUrlParameterService, Services.WebView.WebViewUrlParameterService>();
             Mvx.LazyConstructAndRegisterSingleton<Services.WebView.IWebViewConfigService, Services.WebView.WebViewConfigService>();

@@ -111,6 +111,16 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheOutdatedWebViewAlertsDontShowAgainIsKeptOverARestart()
+        {
+            // ticked on the outdated web view engine's alert, kept in the app's cache; the next start's settings hold it
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            (await Source.Services.Webview.WebviewSettings.CreateAsync(cache, null)).IgnoreOutdatedWebviewEngine = true;
+            await Task.Delay(200);
+            Assert.True((await Source.Services.Webview.WebviewSettings.CreateAsync(cache, null)).IgnoreOutdatedWebviewEngine);
+        }
+
+        [Fact]
         public async Task TheSecretSettingsFlagViewerShowsTheSupportedLanguagesText()
         {
             // the languages' flag holds a list ("de,es", as the flag file gives it), which the viewer's row shows, not a toggle's False

@@ -1,3 +1,7 @@
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using Akavache;
 using fenreVio.Api.Util;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
@@ -24,6 +28,22 @@ namespace Wolf.Core.Source.Services.Webview
         public WebviewSettings(IBlobCacheService blobCacheService, IBlobCacheFileManager blobCacheFileManager)
             : base(blobCacheService, blobCacheFileManager)
         {
+        }
+
+        /// <summary>The settings kept in the secure cache (new ones when none are kept), as TelevisionSettings loads its own.</summary>
+        public static async Task<WebviewSettings> CreateAsync(IBlobCacheService blobCacheService, IBlobCacheFileManager blobCacheFileManager)
+        {
+            try
+            {
+                var settings = await blobCacheService.Secure.GetObject<WebviewSettings>(webviewSettingsCacheKey).FirstAsync().ToTask().ConfigureAwait(false);
+                settings.BlobCacheService = blobCacheService;
+                settings.BlobCacheFileManager = blobCacheFileManager;
+                return settings;
+            }
+            catch (System.Exception)
+            {
+                return new WebviewSettings(blobCacheService, blobCacheFileManager);
+            }
         }
 
         public bool IsWebviewVerboseMode
