@@ -461,6 +461,51 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>The screensaver on a built-in set to Eastern time: the system app's last touch (UTC, as GetLastTouch
+        /// reads it) long past, no touch for 300 s still shows it (the local zone is the process's: no other test runs then).</summary>
+        [Collection("TimeZone")]
+        public class InAnotherTimeZone : IClassFixture<ApiServerFixture>
+        {
+            readonly ApiServerFixture server;
+
+            public InAnotherTimeZone(ApiServerFixture server) => this.server = server;
+
+            class LastTouch : Wolf.Core.Interfaces.ILastTouch
+            {
+                public Task<DateTime> GetLastTouchAysnc() => Task.FromResult(DateTime.UtcNow.AddSeconds(-400));
+            }
+
+            [Fact]
+            public async Task IdleTimeBringsTheScreensaverWhateverTheTimeZone()
+            {
+                var zone = Environment.GetEnvironmentVariable("TZ");
+                Environment.SetEnvironmentVariable("TZ", "America/New_York");
+                TimeZoneInfo.ClearCachedData();
+                try
+                {
+                    using var board = new TreadmillBoard();
+                    board.Start(0);
+                    var (app, dialogs, ble, developer) = await new ConsoleTests(server).Start();
+                    Mvx.RegisterSingleton<Shire.Core.Eru.IVersionInfo>(new EruVersions());
+                    var screen = new Screen();
+                    using var handler = new ScreenSaverHandler(app.Settings, Mvx.Resolve<IMvxMainThreadDispatcher>(), dialogs, screen, new LastTouch(), null);
+                    using var console = await Pair(app, dialogs, ble, developer, board.Port);
+                    await WaitFor(() => screen.Levels.Count > 0);
+
+                    board.Input("key out");
+                    await WaitFor(() => app.Settings.Console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Dmk);
+                    app.Settings.LastObservedTouch = DateTime.Now.AddSeconds(-301);
+                    await dialogs.Next<Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel>(0, 10);
+                    Assert.True(handler.IsScreenSaverVisible);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("TZ", zone);
+                    TimeZoneInfo.ClearCachedData();
+                }
+            }
+        }
+
         class Screen : Wolf.Core.Interfaces.IScreenBrightness
         {
             public readonly List<float> Levels = new List<float>();
@@ -847,5 +892,10 @@ namespace Wolf.Core.Tests
                 _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
             };
         }
+    }
+
+    [CollectionDefinition("TimeZone", DisableParallelization = true)]
+    public class TimeZoneCollection
+    {
     }
 }

@@ -124,7 +124,7 @@ namespace Wolf.Core.Services
         {
             try
             {
-                var lt = await lastTouch.GetLastTouchAysnc();
+                var lt = (await lastTouch.GetLastTouchAysnc()).ToLocalTime();
 
                 // Only moves the observed touch forward; an older or equal value from Eru is
                 // ignored.
