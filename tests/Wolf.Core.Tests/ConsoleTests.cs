@@ -821,6 +821,29 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 11: the workout's strap connected reaches the feature service, whose scaling mode turns ActivePulse on
+        /// with it (Smart HR Training on): nothing told it, so a video workout's ActivePulse stayed off with the strap's pulse shown.</summary>
+        [Fact]
+        public async Task TheWorkoutsStrapConnectedReachesTheFeatureService()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var features = new WorkoutFeatureService(Mvx.Resolve<IFeatureFlagManager>(), App.Null<IDeviceInformation>(), app.Api);
+            Mvx.RegisterSingleton<IWorkoutFeatureService>(features);
+            Mvx.RegisterSingleton<IPersonalTrainingSettings>(new PersonalTrainingSettings(app.Api));
+            var container = await ManualWorkout(app);
+            Assert.False(features.HeartRateMonitorConnected);
+            await PastWarmUp(container, console);
+
+            board.Input("speed 8");
+            await WaitFor(() => features.HeartRateMonitorConnected, 40);
+            Assert.True(features.HeartRateMonitorConnected);
+            console.Dispose();
+        }
+
         /// <summary>Job 17: the demo's marketing page's workout start, through its presenter as the demo service makes
         /// it, with the simulator's idle board paired: the demo's stored workout goes to the start.</summary>
         [Fact]

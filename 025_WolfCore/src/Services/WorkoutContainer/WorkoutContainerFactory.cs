@@ -225,6 +225,8 @@ namespace Wolf.Core.Services.WorkoutContainer
                 trainingSettings.ListenForActivePulseEnabledChanges(workoutFeatureService);
                 workoutFeatureService.WorkoutStarting(workout, runner.RunContext.Context, type, trainingSettings.ActivePulseEnabled, trainingSettings.SmartAdjustEnabled,
                                                       console.LatestBasicInfo?.IsInRecoverableWorkout() == true);
+                // the workout's heart-rate monitor (none at its start) turns ActivePulse's scaling mode on and off
+                container.HeartRateHelper?.WhenConnectionChanged.Subscribe(connected => workoutFeatureService.HeartRateMonitorConnected = connected);
             }
 
             // Set after construction because the recovery manager needs the finished container.
