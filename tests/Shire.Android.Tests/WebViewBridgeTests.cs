@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Shire.Android.Tests
 {
+	[Collection("main looper")]
 	public class WebViewBridgeTests
 	{
 		[Fact]

@@ -111,7 +111,8 @@ namespace Android.OS
 				return entries.Exists (e => e.Handler == handler && e.Token is Message m && m.What == what);
 		}
 
-		/// <summary>Runs each message when it is due, until the duration has passed (zero: only those due now).</summary>
+		/// <summary>Runs each message when it is due, until the duration has passed (zero: only those due now); a loop kept
+		/// busy past it (a message posting the next at once, as a looping animation does here) leaves the rest to the next call.</summary>
 		internal int RunDue (TimeSpan duration)
 		{
 			var end = Now + (long) duration.TotalMilliseconds;
@@ -120,7 +121,7 @@ namespace Android.OS
 				Entry next = null;
 				lock (entries) {
 					var now = Now;
-					if (entries.Count > 0 && entries [0].Due <= now) {
+					if (entries.Count > 0 && entries [0].Due <= now && (now < end || duration <= TimeSpan.Zero)) {
 						next = entries [0];
 						entries.RemoveAt (0);
 					} else if (now >= end) {
