@@ -1,6 +1,10 @@
 using System;
+using System.Reflection;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
+using fenreVio.Api.Gateway.DataObjects;
+using MvvmCross.Platform;
+using Shire.Core.Services;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.ViewModels.Dialogs;
 using Wolf.Core.ViewModels.InWorkout.HRZones;
@@ -92,6 +96,40 @@ namespace Wolf.Core.Tests
             // 220 - age: walker born 1992-07-04, then 1960-05-01
             Assert.Equal(220 - (DateTime.Today.Year - 1992 - (DateTime.Today < new DateTime(DateTime.Today.Year, 7, 4) ? 1 : 0)), before);
             Assert.Equal(220 - (DateTime.Today.Year - 1960 - (DateTime.Today < new DateTime(DateTime.Today.Year, 5, 1) ? 1 : 0)), zones.Zone5.Value.Zone.MaxBpm);
+        }
+
+        /// <summary>Job 11: in ActivePulse's scaling mode (Smart HR Training on, a strap connected) the HR widget's pages take a
+        /// zone update as ActivePulse's (its warm-up counting down): they read the mode as RawBpn, a name the enum union added
+        /// that the state machine never sets, and showed 'ActivePulse is off.'.</summary>
+        [Fact]
+        public async Task TheHrWidgetTakesActivePulsesScalingModeAsOn()
+        {
+            var app = await App.Start(server.Url);
+            Mvx.RegisterSingleton<Wolf.Core.Services.IPersonalTrainingSettings>(new Wolf.Core.Services.PersonalTrainingSettings(app.Api) { ActivePulseEnabled = true });
+            var zones = new System.Reactive.Subjects.Subject<HRZoneUpdate>();
+            var training = DispatchProxy.Create<IHRTrainingService, ActivePulseMode>();
+            ((ActivePulseMode)(object)training).Zones = zones;
+            var widget = new HRZoneTargetBpmViewModel(app.Settings, training, DispatchProxy.Create<IWorkoutFeatureService, ActivePulseMode>(), app.Api, null);
+
+            zones.OnNext(new HRZoneUpdate { TargetZone = new UserHeartRateZone(2, 136, 148) });
+            for (var tries = 0; tries < 50 && !widget.TargetZoneText.Value.Contains("2"); tries++)
+                await Task.Delay(100);
+            Assert.Contains("2", widget.TargetZoneText.Value);
+            Assert.Equal(WorkoutScaleState.Off, widget.ScaleState.Value);
+            Assert.NotEqual(Wolf.Core.Resources.AppStrings.activepulse_off, widget.PulseStatusMessage.Value);
+        }
+
+        /// <summary>The feature service in ActivePulse's scaling mode (as its state machine answers) and the training service's zones.</summary>
+        public class ActivePulseMode : DispatchProxy
+        {
+            public IObservable<HRZoneUpdate> Zones;
+
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name switch
+            {
+                "get_WhenHRZoneDataChanged" => Zones,
+                "IsScalingModeEnabled" => (ScalingMode)args[0] == ScalingMode.ActivePulse || (ScalingMode)args[0] == ScalingMode.SmartAdjust,
+                _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null
+            };
         }
     }
 }

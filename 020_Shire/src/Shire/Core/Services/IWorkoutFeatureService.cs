@@ -18,7 +18,7 @@ namespace Shire.Core.Services
         ActivePulse,
         HeartRateMonitor,
         ZoneRange,
-        RawBpn,
+        RawBpn = ActivePulse,
         TrainingMode = SmartAdjust
     }
     public interface IWorkoutFeatureService
