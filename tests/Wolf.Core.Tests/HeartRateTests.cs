@@ -131,5 +131,29 @@ namespace Wolf.Core.Tests
                 _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null
             };
         }
+
+        /// <summary>Job 11: with Smart HR Training on and no heart-rate monitor (the hand grips), ActivePulse's turn on leaves the
+        /// workout in SmartAdjust's scaling, and the HR widget's ActivePulse page asks for a monitor: it read that mode as
+        /// ZoneRange, a name the enum union added that the state machine never sets, and offered 'Enable ActivePulse' (which did nothing).</summary>
+        [Fact]
+        public async Task TheHrWidgetAsksForAMonitorWhenActivePulseIsOnWithoutOne()
+        {
+            var app = await App.Start(server.Url);
+            Mvx.RegisterSingleton<Wolf.Core.Services.IPersonalTrainingSettings>(new Wolf.Core.Services.PersonalTrainingSettings(app.Api) { ActivePulseEnabled = true });
+            var page = new EnableActivePulseViewModel(app.Settings, DispatchProxy.Create<IWorkoutFeatureService, SmartAdjustMode>());
+            Assert.True(page.ActivePulseEnabledButOff.Value);
+            Assert.False(page.ActivePulseDisabled.Value);
+        }
+
+        /// <summary>The feature service in SmartAdjust's scaling mode, no heart-rate monitor connected.</summary>
+        public class SmartAdjustMode : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name switch
+            {
+                "IsScalingModeEnabled" => (ScalingMode)args[0] == ScalingMode.SmartAdjust,
+                "get_WhenScalingModeChanged" => System.Reactive.Linq.Observable.Never<ScalingMode>(),
+                _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null
+            };
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace Shire.Core.Services
         SmartAdjust,
         ActivePulse,
         HeartRateMonitor,
-        ZoneRange,
+        ZoneRange = SmartAdjust,
         RawBpn = ActivePulse,
         TrainingMode = SmartAdjust
     }
