@@ -700,6 +700,23 @@ namespace Wolf.Core.Tests
             }
         }
 
+        /// <summary>The dashboard page's setup names the machine's kind: a bike's and a spin bike's is cycling (their
+        /// boards report ConsoleType.Bike and SpinBike).</summary>
+        [Fact]
+        public async Task TheDashboardPageIsToldABikeIsForCycling()
+        {
+            await Start();
+            var text = typeof(Wolf.Core.ViewModels.Dashboard.DashboardViewModel).GetMethod("EquipmentTypeText",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            foreach (var type in new[] { MockType.Bike, MockType.SpinBike })
+            {
+                var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(type,
+                    new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+                Assert.Equal("cycling", text.Invoke(null, new object[] { console.ConsoleInfo?.MachineType }));
+                console.Dispose();
+            }
+        }
+
         /// <summary>The in-workout configuration of each machine the app's consoles stand for (the mock consoles' types: treadmill,
         /// bike, incline bike, spin bike, elliptical, rower, hybrid) loads as the workout's start asks the configuration
         /// factory for it: its embedded JSON file is there and builds the screen's layout; its warm-up is the one the

@@ -1357,7 +1357,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 			{
 				equipmentType = WotdType.Running.ToString().ToLower();
 			}
-			else if (consoleType.Value == ConsoleType.Cycle)
+			else if (consoleType.Value == ConsoleType.Cycle || consoleType.Value.IsBike())
 			{
 				equipmentType = WotdType.Cycling.ToString().ToLower();
 			}
