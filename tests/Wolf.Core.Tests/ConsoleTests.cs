@@ -700,6 +700,25 @@ namespace Wolf.Core.Tests
             }
         }
 
+        /// <summary>Equipment Settings' units turned to standard on a rower: the notice that a rower's workout data is shown in
+        /// metric (its board reports ConsoleType.Rower).</summary>
+        [Fact]
+        public async Task ARowersUnitsTurnedToStandardShowTheMetricNotice()
+        {
+            var (app, dialogs, _, _) = await Start();
+            var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Rower,
+                new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            app.Settings.Console = console;
+            Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            var settings = new Wolf.Core.ViewModels.Settings.EquipmentSettings.EquipmentSettingsViewModel(app.Settings, app.Api,
+                App.Null<IPreferenceResolver>(), App.Null<Wolf.Core.Services.ISettingsRouter>(), App.Null<Wolf.Core.Services.ITelevisionTunerService>(),
+                App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<Wolf.Core.Services.ISetUnitsService>());
+            await ((IMvxAsyncCommand)settings.DoUnitOfMeasurement).ExecuteAsync();
+            var notice = (ConfirmationInitializationData) await dialogs.Next<SimpleConfirmationDialogViewModel>(0, 5);
+            Assert.Equal("Rower workout data is shown in metric units.", notice.Message);
+            console.Dispose();
+        }
+
         /// <summary>The dashboard page's setup names the machine's kind: a bike's and a spin bike's is cycling (their
         /// boards report ConsoleType.Bike and SpinBike).</summary>
         [Fact]

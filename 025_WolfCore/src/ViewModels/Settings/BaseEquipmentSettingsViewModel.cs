@@ -172,7 +172,7 @@ namespace Wolf.Core.ViewModels.Settings
 
         private void CheckForAndDisplayRowerMessage(bool isMetric)
         {
-            if (currentConsoleService.ConsoleType != ConsoleType.CrewRower || isMetric) { return; }
+            if (currentConsoleService.ConsoleType != ConsoleType.CrewRower && currentConsoleService.ConsoleType != ConsoleType.Rower || isMetric) { return; }
 
             ShowSimpleConfirmationDialog(this,
                 new Dialogs.SimpleConfirmation.ConfirmationInitializationData(
