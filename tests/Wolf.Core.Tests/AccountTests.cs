@@ -27,6 +27,17 @@ namespace Wolf.Core.Tests
         public AccountTests(ApiServerFixture server) => this.server = server;
 
         [Fact]
+        public async Task TheClubDialogsGuardSeesTheScreenLastShown()
+        {
+            // BaseViewModel.OnViewShown records the screen in the settings; SafeShowDialog reads it from the tracking service
+            var settings = new LocalSettings(new Akavache.InMemoryBlobCache());
+            var tracking = await WolfTrackingService.CreateAsync(settings, new fenreVio.Api.Util.BlobCacheService(new Akavache.InMemoryBlobCache(), new Akavache.InMemoryBlobCache()),
+                App.Null<Shire.Core.Services.ICurrentConsoleService>(), App.Null<IWorkoutSettings>());
+            settings.LatestViewModel = typeof(ViewModels.Prelogin.ClubUnitForgotPasswordDialogViewModel);
+            Assert.Equal(typeof(ViewModels.Prelogin.ClubUnitForgotPasswordDialogViewModel), tracking.LatestViewModel);
+        }
+
+        [Fact]
         public async Task APrimaryUserInvitesListsAndRemovesASecondaryUser()
         {
             var app = await App.Start(server.Url);

@@ -116,7 +116,7 @@ namespace Wolf.Core.Services
             }
         }
 
-        public Type LatestViewModel { get; set; }
+        public Type LatestViewModel { get => localSettings.LatestViewModel; set => localSettings.LatestViewModel = value; }
 
         public bool IsLoadingWorkout { get; set; }
 
