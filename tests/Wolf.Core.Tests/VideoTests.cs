@@ -25,6 +25,23 @@ namespace Wolf.Core.Tests
 
         public VideoTests(ApiServerFixture server) => this.server = server;
 
+        /// <summary>A built-in's settings with its board connected over USB (as ConnectAndRememberUsbMachine keeps it).</summary>
+        class UsbSettings : LocalSettings
+        {
+            public UsbSettings() : base(new Akavache.InMemoryBlobCache()) => CurrentUsbMachine = App.Null<Shire.Core.Usb.Connection.IUsbDevice>();
+        }
+
+        [Fact]
+        public void ABuiltInsVideoSyncTakesTheUsbOffset()
+        {
+            var sync = new VideoSyncService(new UsbSettings(), App.Null<Shire.Core.Hollywood.IVideoService>(), null, null, null, null, null,
+                App.Null<Shire.Core.Services.ICurrentConsoleService>(), null);
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(VideoSyncService).GetField("bufferingStartedTime", flags).SetValue(sync, System.DateTime.MinValue);
+            sync.UpdateGoalTime(null, App.Null<Pelrenia.Core.Console.IFitnessConsole>());
+            Assert.Equal(2, typeof(VideoSyncService).GetField("minOffsetSeconds", flags).GetValue(sync));
+        }
+
         /// <summary>The media host: each file asked for is answered with a few bytes, and noted.</summary>
         class MediaHost : HttpMessageHandler, IFileDownloaderFactory
         {

@@ -350,7 +350,7 @@ namespace Wolf.Core.Hollywood
         {
             // on usb set offset to 2, since it's high accuracy
             if (minOffsetSeconds == 0)
-                minOffsetSeconds = currentConsoleService?.CurrentUsbMachine != null ? UsbMinOffsetSeconds : BleMinOffsetSeconds;
+                minOffsetSeconds = localSettings?.CurrentUsbMachine != null ? UsbMinOffsetSeconds : BleMinOffsetSeconds;
         }
     }
 
