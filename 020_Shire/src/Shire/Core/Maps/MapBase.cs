@@ -636,7 +636,7 @@ namespace Shire.Core.Maps
 
 		public virtual void ClearRoute()
 		{
-			// ManuallyAddedPoints is not cleared here.
+			this.ManuallyAddedPoints.Clear();
 			this.RoutePoints.RemoveRange(0, this.RoutePoints.Count);
 			this.ClearRouteNative();
 			this.StartPointMarker?.RemoveMarkerNative();
