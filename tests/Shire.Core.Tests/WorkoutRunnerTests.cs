@@ -114,6 +114,19 @@ namespace Shire.Core.Tests
         }
 
         [Fact]
+        public async Task AnEstimateOfAWorkoutWithItsOwnSpeedsKeepsThem()
+        {
+            // w-hill-2: 3000 m at 2.5 m/s, estimated as the pre-workout screen does (with the pace its extension gives)
+            var workout = new Workout { Target = Workout.TargetType.Meters, TargetValue = 3000,
+                Controls = new List<Workout.Control> { new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 2.5 } } };
+
+            var stats = await WorkoutEstimator.Factory(null, 70, 1.75, isMetric: true)
+                .Estimate(workout, Shire.Core.Extensions.WorkoutExtensions.ConstantMapWorkoutPaceMps(workout, true, Pelrenia.Core.ConsoleType.Treadmill), false);
+
+            Assert.Equal(1200, stats.Seconds, 0);
+        }
+
+        [Fact]
         public async Task AnEstimateOfARideAtTheBikesPaceGivesItsCaloriesFromTheResistance()
         {
             Mvx.ResetContainer();

@@ -485,8 +485,8 @@ namespace Shire.Core.Extensions
         {
             double? constantMps = null;
             // A constant pace is used only on non-aerobic machines for non-map workouts that have
-            // speed controls, or when the workout or its controls are null.
-            if (!type.IsAerobicMachine() && workout?.IsGoogleMap != true && (workout?.Controls?.Any(c => c.Type == Workout.Control.ControlType.Mps) ?? true))
+            // no speed controls, or when the workout or its controls are null.
+            if (!type.IsAerobicMachine() && workout?.IsGoogleMap != true && (!workout?.Controls?.Any(c => c.Type == Workout.Control.ControlType.Mps) ?? true))
             {
                 // The estimated speed is in kph or mph depending on isMetric and is converted to
                 // meters per second.
