@@ -324,6 +324,15 @@ namespace ApiServer
                 return link.Primary == null ? Error(404, "not_found", "the user has no primary user")
                     : Results.Json(new JsonObject { ["user"] = link.Primary, ["date"] = link.Date });
             });
+            // The users whose username or name holds the query (an invitation by username looks the user up).
+            app.MapGet("/v1/users/{id}/lookup", (string id, string query, HttpRequest req) => OwnOnly(id, req) ?? Results.Json(new JsonObject
+            {
+                ["users"] = new JsonArray(store.Users.Where(u => new[] { "username", "firstname", "lastname" }
+                        .Any(k => ((string)u[k])?.Contains(query ?? "", StringComparison.OrdinalIgnoreCase) == true))
+                    .Select(u => (JsonNode)new JsonObject { ["id"] = (string)u["id"], ["username"] = (string)u["username"],
+                                                            ["name"] = $"{(string)u["firstname"]} {(string)u["lastname"]}".Trim() }).ToArray()),
+                ["query"] = query
+            }));
             app.MapPut("/v1/users/{id}/secondary/invitations/{secondaryId}", (string id, string secondaryId, HttpRequest req) =>
             {
                 var refused = OwnOnly(id, req);

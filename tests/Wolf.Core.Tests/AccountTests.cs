@@ -95,6 +95,26 @@ namespace Wolf.Core.Tests
             Assert.Equal(3, manage.InvitesLeft.Value);
         }
 
+        /// <summary>Add Account's invitation by username: the user is looked up by it and invited.</summary>
+        [Fact]
+        public async Task APrimaryUserInvitesASecondaryUserByUsername()
+        {
+            var app = await App.Start(server.Url);
+            var secondaryUsers = new SecondaryUsersService(app.Api);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("coach@example.com", "family-of-four"));
+            var sent = secondaryUsers.SecondaryOpStatus.FirstAsync().ToTask();
+            try
+            {
+                await secondaryUsers.InviteAsSecondaryUser("walker");
+                Assert.Equal(SecondaryOperationResult.InviteSent, await sent);
+                Assert.Equal("walker", (await secondaryUsers.GetPendingInvitations("u4")).Single().Username);
+            }
+            finally
+            {
+                server.Store.RevokeInvitation("u4", "u5");
+            }
+        }
+
         [Fact]
         public async Task AnInvitationRefusedOnTheForgotPinAccountListLeavesItsUsersAsTheyAre()
         {
