@@ -143,6 +143,31 @@ namespace Pelrenia.Tests
             Assert.Equal(DeviceState.Disconnected, device.State);
         }
 
+        [Fact]
+        public async Task ALinkLetGoEndsItsReadLoopWithNoCrashReport()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress, Encoding.UTF8.GetBytes($"127.0.0.1:{board.Port}"));
+            var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
+            await device.Connect();
+            var unobserved = 0;
+            EventHandler<UnobservedTaskExceptionEventArgs> count = (s, e) => { if (e.Exception.ToString().Contains(nameof(FitProTcpConnection))) unobserved++; };
+            TaskScheduler.UnobservedTaskException += count;
+            using (var connection = new FitProTcpConnection(device))
+            {
+                await Observable.Interval(TimeSpan.FromMilliseconds(50)).Where(_ => connection.Initialized).FirstAsync().Timeout(Bound);
+                // the app lets the virtual console go (a BLE firmware update, the pairing list's DISCONNECT): its read loop ends
+                await connection.Disconnect();
+                await Task.Delay(1000);
+            }
+            await Task.Delay(1000);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            TaskScheduler.UnobservedTaskException -= count;
+            Assert.Equal(0, unobserved);
+        }
+
         /// <summary>
         /// The first value meeting the condition: the current one, or the next change.
         /// </summary>

@@ -253,7 +253,7 @@ namespace Pelrenia.Core.Tcp
                         whenValueUpdated.OnNext(trimmed);
                     }
                 }
-                catch(System.IO.IOException)
+                catch(Exception e) when (e is System.IO.IOException || e is InvalidOperationException)
                 {
                     break;
                 }
