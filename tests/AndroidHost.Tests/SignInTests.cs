@@ -44,6 +44,17 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
+        public void TheConsoleSystemGetsTheSignedInUsersInfoWithTheFlags()
+        {
+            var output = HostRun.OutputIn(NewData(), api.Url, "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button", "waitfor: OnboardingLoginView is being resumed",
+                "signin runner@example.com stride-4-miles", "waitfor: OnboardingPersonalizationView is being resumed", "ipc GetUserInfo", "wait 1", "quit");
+
+            // a string flag the flag service does not serve goes out with no value, beside the others
+            Assert.Contains("host: ipc answer {\"Id\":1,\"Name\":\"GetUserInfo\",\"Data\":\"{\\\"Email\\\":\\\"runner@example.com\\\"", output);
+            Assert.Contains("{\\\"Key\\\":\\\"wolf-library-webview-1\\\",\\\"Value\\\":null}", output);
+        }
+
+        [Fact]
         public void TheFreeAccountEndsAtTheWall()
         {
             var data = NewData();

@@ -132,7 +132,7 @@ namespace Wolf.Android.Ipc.Methods
                             flagsList.Add(new UserInfoFlag
                             {
                                 Key = flag.GetLaunchDarklyKey() ?? flag.ToString(),
-                                Value = manager.GetString(flag).ToString()
+                                Value = manager.GetString(flag)
                             } );
                             break;
                     }
