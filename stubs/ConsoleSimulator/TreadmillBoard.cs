@@ -212,7 +212,7 @@ namespace ConsoleSimulator
                             Write(BitField.Kph, table[BitField.MinKph]);
                         break;
                     case "stop":
-                        Write(BitField.WorkoutMode, mode == WorkoutMode.Running ? WorkoutMode.Pause : WorkoutMode.Results);
+                        Write(BitField.WorkoutMode, mode is WorkoutMode.Running or WorkoutMode.WarmUp or WorkoutMode.CoolDown ? WorkoutMode.Pause : WorkoutMode.Results);
                         break;
                     case "speed":
                     case "incline":

@@ -284,6 +284,7 @@ namespace AndroidHost.Tests
                 host.Run("wait 5");
                 host.Sync("running");
                 board.Input("stop");
+                board.Input("stop");
                 host.WaitFor("host: finish Wolf.Android.Views.InWorkout.InWorkoutView");
                 // a poll already under way when the screen finished may still print; none starts after it
                 host.Run("wait 2");

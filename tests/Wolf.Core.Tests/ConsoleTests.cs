@@ -579,6 +579,26 @@ namespace Wolf.Core.Tests
             await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
         }
 
+        /// <summary>Job 16: the console's stop key in the warm-up pauses the workout (it ended it at once), and its start key resumes the warm-up.</summary>
+        [Fact]
+        public async Task TheStopKeyInTheWarmUpPausesTheWorkout()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = await ManualWorkout(app);
+            await ((Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner).Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            board.Input("stop");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.WarmUp);
+            Assert.Equal(Pelrenia.Core.Console.ConsoleState.Pause, console.LatestBasicInfo.CurrentState);
+            board.Input("start");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Pause);
+            Assert.Equal(Pelrenia.Core.Console.ConsoleState.WarmUp, console.LatestBasicInfo.CurrentState);
+            console.Dispose();
+        }
+
         [Fact]
         public async Task AManualWorkoutOnTheSimulatorShowsItsLiveValuesAndItsLogIsPosted()
         {
