@@ -681,7 +681,7 @@ namespace ConsoleSimulator
                     var mode = (WorkoutMode) value;
                     table[BitField.StartRequested] = false;
                     var was = (WorkoutMode) table[field];
-                    if (mode == WorkoutMode.Pause && was != WorkoutMode.Pause)
+                    if (mode is (WorkoutMode.Pause or WorkoutMode.Dmk) && was is not (WorkoutMode.Pause or WorkoutMode.Dmk))
                         (pausedKph, pausedMode, pausedModeSeconds) = ((double) table[BitField.Kph], was, modeSeconds);
                     // A resume goes back to the warm-up or cool-down it paused, its clock where it stopped; else the belt runs.
                     var backTo = was == WorkoutMode.Pause && mode == WorkoutMode.Resume && (pausedMode == WorkoutMode.WarmUp || pausedMode == WorkoutMode.CoolDown);

@@ -599,6 +599,27 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 16: the safety key pulled in the warm-up and put back leaves the workout paused, and the start key resumes the
+        /// warm-up (it ran the belt as a workout the app never counted as entered: its log was lost).</summary>
+        [Fact]
+        public async Task TheSafetyKeyPulledInTheWarmUpResumesTheWarmUp()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = await ManualWorkout(app);
+            await ((Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner).Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            board.Input("key out");
+            board.Input("key in");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Pause);
+            board.Input("start");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Pause);
+            Assert.Equal(Pelrenia.Core.Console.ConsoleState.WarmUp, console.LatestBasicInfo.CurrentState);
+            console.Dispose();
+        }
+
         [Fact]
         public async Task AManualWorkoutOnTheSimulatorShowsItsLiveValuesAndItsLogIsPosted()
         {
