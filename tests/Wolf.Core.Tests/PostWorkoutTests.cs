@@ -255,5 +255,25 @@ namespace Wolf.Core.Tests
             var log = await translator.ToActivityLog(stats);
             Assert.Equal(120d, log.Summary.AverageFiveHundredSplit);
         }
+
+        /// <summary>A treadmill's run as the workout's end builds its log to post: a run's log (the type the steps and the
+        /// calorie estimate read), its steps counted from its metres (it went out as a "Free" log with total_steps 0); a bike's, a
+        /// cycling log (it was "Bike").</summary>
+        [Fact]
+        public async Task ATreadmillsLogIsARunWithItsSteps()
+        {
+            var app = await App.Start(server.Url);
+            var consoles = DispatchProxy.Create<ICurrentConsoleService, Consoles>();
+            ((Consoles)(object)consoles).Console = MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new MockFitProConsoleOptions());
+            var stats = new Shire.Core.Util.MetricStats();
+            stats.DistanceChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(30d, 60d), Tuple.Create(65d, 137d) });
+            var translator = new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator(app.Settings, app.Api,
+                new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api), consoles, App.Null<IDeviceInformation>(), App.Null<IWorkoutSettings>());
+            var log = await translator.ToActivityLog(stats);
+            Assert.Equal("run", log.Type);
+            Assert.True(log.Summary.TotalSteps > 0);
+            ((Consoles)(object)consoles).Console = MockFitProConsoleFactory.GetMockConsole(MockType.Bike, new MockFitProConsoleOptions());
+            Assert.Equal("cycle", (await translator.ToActivityLog(stats)).Type);
+        }
     }
 }

@@ -126,11 +126,11 @@ namespace Shire.Core.Util
             {
                     case ConsoleType.Bike:
                     case ConsoleType.SpinBike:
-                        return Workout.WorkoutType.Bike.GetEnumMemberAttributeValue();
+                        return Workout.WorkoutType.Cycle.GetEnumMemberAttributeValue();
                     case ConsoleType.Rower:
-                        return Workout.WorkoutType.Rower.GetEnumMemberAttributeValue();
+                        return Workout.WorkoutType.Row.GetEnumMemberAttributeValue();
                     default:
-                        return Workout.WorkoutType.Free.GetEnumMemberAttributeValue();
+                        return Workout.WorkoutType.Run.GetEnumMemberAttributeValue();
             }
         }
     }
