@@ -275,5 +275,43 @@ namespace Wolf.Core.Tests
             ((Consoles)(object)consoles).Console = MockFitProConsoleFactory.GetMockConsole(MockType.Bike, new MockFitProConsoleOptions());
             Assert.Equal("cycle", (await translator.ToActivityLog(stats)).Type);
         }
+
+        /// <summary>The workout's end as its upload answers it: each log too short a distance to be saved.</summary>
+        internal class TooShortADistance : App.NullProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name == "UploadLog"
+                ? Task.FromResult(new Wolf.Core.Services.UploadWorkoutLogs.UploadWorkoutLogItem { UploadResult = Wolf.Core.Services.UploadWorkoutLogs.UploadResult.UnderMinDistance })
+                : base.Invoke(method, args);
+        }
+
+        /// <summary>The in-workout screen as the workout's end sees it: the texts of the dialogs it is asked to show.</summary>
+        internal class Texts : App.NullProxy
+        {
+            public readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                Shown.AddRange(args.OfType<string>());
+                return base.Invoke(method, args);
+            }
+        }
+
+        /// <summary>A standard-units user's run of a minute with the belt standing still: not saved, the least distance saved
+        /// told in feet, the 8 m limit's 26 (it said 24: the metres were converted as yards).</summary>
+        [Fact]
+        public async Task AWorkoutTooShortADistanceToSaveTellsTheLeastInFeet()
+        {
+            var app = await App.Start(server.Url);
+            var screen = DispatchProxy.Create<Wolf.Core.Source.Services.InWorkout.IInWorkoutUploadViewPresenter, Texts>();
+            var end = new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.InWorkoutLogUploadInteractor(app.Settings,
+                DispatchProxy.Create<Wolf.Core.Services.UploadWorkoutLogs.IUploadWorkoutLogsService, TooShortADistance>(), app.Api,
+                App.Null<Wolf.Core.Services.UploadWorkoutLogs.InWorkout.IStatsToActivityLogTranslator>(), null, App.Null<ICompetitionService>(), app.Settings,
+                App.Null<Plugin.Connectivity.Abstractions.IConnectivity>(), null, App.Null<ICurrentConsoleService>(), App.Null<IPreferenceResolver>(), App.Null<IWorkoutSettings>());
+            end.Initialize(screen);
+
+            await end.UploadAndNavigateAway(App.Null<Wolf.Core.Services.UploadWorkoutLogs.InWorkout.ILogScreenNavigator>(), false);
+
+            Assert.Contains("Workouts shorter than 26 Feet are not saved.", string.Join(" | ", ((Texts)(object)screen).Shown));
+        }
     }
 }

@@ -329,9 +329,9 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
                     break;
                 case UploadResult.UnderMinDistance:
                     await competitionService.DeleteCurrentCompetitionData();
-                    // The imperial branch converts the metre constant through a yard-to-feet
-                    // helper, then rounds to a whole number for display.
-                    double distance = await preferenceResolver.IsMetric() ? MinimumWorkoutDistanceInMeters : UnitUtil.EnsureFeet(DistanceUnit.Yard, MinimumWorkoutDistanceInMeters);
+                    // The imperial branch converts the metre constant to feet, then rounds to a
+                    // whole number for display.
+                    double distance = await preferenceResolver.IsMetric() ? MinimumWorkoutDistanceInMeters : UnitUtil.EnsureFeet(DistanceUnit.Meter, MinimumWorkoutDistanceInMeters);
                     string distanceUnit = await preferenceResolver.IsMetric() ? AppStrings.meters_label_full : AppStrings.feet_label_full;
                     string roundedValue = IntegerFormatter.Format(distance, 0);
                     string formattedDistance = roundedValue + " " + distanceUnit;
