@@ -7,7 +7,10 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Pelrenia.Core.Console;
 using Shire.Core.FitPro.Console.Mock;
+using Shire.Core.Services.Howl;
+using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Services.Playback;
+using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util;
 using Xunit;
 
@@ -142,6 +145,33 @@ namespace Shire.Core.Tests
 
             Assert.Equal(8000, stats.Meters, 0);
             Assert.InRange(stats.Calories, flat.Calories + 1, 2000);
+        }
+
+        [Fact]
+        public async Task AScaledWorkoutStepUpPostsActivePulsesScaleUpMessage()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            var notifications = new InAppNotificationService();
+            Mvx.RegisterSingleton<IInAppNotificationService>(notifications);
+            var posted = new List<CoachingMessageNotificationData>();
+            using var sub = notifications.NotificationChanges.Subscribe(x => { if (x.Item2 is CoachingMessageNotificationData m) posted.Add(m); });
+            var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
+            await WaitFor(() => console.IsInitialized);
+            // levels 0 to 2 at 2, 2.5 and 3 m/s, started at level 1 (as HRTrainingService steps it by its pulse)
+            Workout.Control At(double mps) => new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = mps };
+            var scaled = new Workout.ScaledWorkoutDetails(new Dictionary<int, List<Workout.Control>>
+                { [0] = new() { At(2) }, [1] = new() { At(2.5) }, [2] = new() { At(3) } }, 1);
+            var adapter = new ScalingControlAdapter(scaled.ScaledControls[1], console, new List<IControlDecorator>(), true, true, null, scaled);
+            var howl = new HowlService(null);
+            await howl.Retrieve(null, null, "en"); // no API: the app's default messages
+
+            adapter.ChangeWorkoutScaleBy(1);
+
+            var message = Assert.Single(posted);
+#pragma warning disable CS0618
+            Assert.Equal((true, Shire.Core.Resources.AppStrings.scale_up_message_1), (message.RequiresArrowUp, message.Message(howl).message));
+#pragma warning restore CS0618
         }
     }
 }

@@ -565,7 +565,7 @@ namespace Shire.Core.Services.Playback
 
 		private void PostScaleChangeNotification(int changeLevelsBy)
 		{
-			var type = changeLevelsBy > 0 ? HowlActivePulseType.AddSpeedLevel : HowlActivePulseType.SubtractSpeedLevel;
+			var type = changeLevelsBy > 0 ? HowlActivePulseType.ScaleUp : HowlActivePulseType.ScaleDown;
 
 			var coachMsgNotificationData = new CoachingMessageNotificationData(type);
 			inAppNotificationService?.Post(coachMsgNotificationData);
