@@ -148,6 +148,23 @@ namespace Shire.Core.Tests
         }
 
         [Fact]
+        public async Task AnEstimateOfARowOnTheRowerCountsItsStrokes()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            var rower = new MockRowerFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
+            await WaitFor(() => rower.IsInitialized);
+            // a row workout from the API (type row): 10 minutes at 24 strokes a minute
+            var row = new Workout { Type = Workout.WorkoutType.Row, Target = Workout.TargetType.Seconds, TargetValue = 600,
+                Controls = new List<Workout.Control> { new Workout.Control { At = 0, Type = Workout.Control.ControlType.SPM, Value = 24 },
+                    new Workout.Control { At = 0, Type = Workout.Control.ControlType.RelativeResistance, Value = 5 } } };
+
+            var stats = await WorkoutEstimator.Factory(rower, 70, 1.75, isMetric: true).Estimate(row, null, false);
+
+            Assert.Equal(Pelrenia.Core.Util.RowerEstimator.CalculateEstimatedDistance(24, 600, 1.75), stats.Meters, 0);
+        }
+
+        [Fact]
         public async Task AScaledWorkoutStepUpPostsActivePulsesScaleUpMessage()
         {
             Mvx.ResetContainer();

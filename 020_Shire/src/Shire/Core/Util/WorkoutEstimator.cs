@@ -258,7 +258,7 @@ namespace Shire.Core.Util
             // rowers only use the rower estimation for rower workouts, otherwise they're treated as a treadmill
             if (consoleType.IsRower())
             {
-                if (workout.Type == Workout.WorkoutType.Rower)
+                if (workout.Type == Workout.WorkoutType.Rower || workout.Type == Workout.WorkoutType.Row || workout.Type == Workout.WorkoutType.Rowing)
                     return EstimateRowerSegments(segments);
                 consoleType = ConsoleType.Treadmill;
             }
