@@ -234,8 +234,8 @@ namespace ConsoleSimulator
                     case "key":
                         if (arg != "out" && arg != "in")
                             return "refused: key out|in";
-                        // The key back in after it was pulled during a workout leaves the workout paused (start resumes it).
-                        Write(BitField.WorkoutMode, arg == "out" ? WorkoutMode.Dmk : keyOutInWorkout ? WorkoutMode.Pause : WorkoutMode.Idle);
+                        // The key back in after it was pulled during a workout leaves the workout paused (start resumes it), unless it ended meanwhile.
+                        Write(BitField.WorkoutMode, arg == "out" ? WorkoutMode.Dmk : keyOutInWorkout && mode == WorkoutMode.Dmk ? WorkoutMode.Pause : WorkoutMode.Idle);
                         if (arg == "out")
                         {
                             table[BitField.Kph] = 0d;

@@ -620,6 +620,27 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 16: the safety key pulled in a workout, the workout ended at the console's stop key, and the key put back: the
+        /// console is idle (it came back paused, as for a workout still going, and its start key then ran the belt with no workout).</summary>
+        [Fact]
+        public async Task TheSafetyKeyPutBackAfterTheWorkoutEndedLeavesTheConsoleIdle()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = await ManualWorkout(app);
+            await PastWarmUp(container, console);
+            board.Input("key out");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Dmk);
+            board.Input("stop");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Idle);
+            board.Input("key in");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Idle, 5);
+            Assert.Equal(Pelrenia.Core.Console.ConsoleState.Idle, console.LatestBasicInfo.CurrentState);
+            console.Dispose();
+        }
+
         [Fact]
         public async Task AManualWorkoutOnTheSimulatorShowsItsLiveValuesAndItsLogIsPosted()
         {
