@@ -145,6 +145,30 @@ namespace Wolf.Core.Tests
             Assert.False(page.ActivePulseDisabled.Value);
         }
 
+        /// <summary>Job 11: with no heart-rate settings of the user's (none signed in, as a built-in's guest), the HR widget's zones
+        /// are the training service's defaults (max 185, resting 65), whose heart-rate reserve was left at zero: the zone updates
+        /// carried it, and the widget's percentage page divides by it.</summary>
+        [Fact]
+        public async Task TheDefaultZonesCarryTheirHeartRateReserve()
+        {
+            var app = await App.Start(server.Url);
+            var training = new HRTrainingService(Mvx.Resolve<IFeatureFlagManager>(), app.Api, DispatchProxy.Create<IWorkoutFeatureService, NoModeChange>(), null, null, null);
+            var defaults = await training.CalculateDefaultHRSettings();
+            Assert.Equal(185, defaults.MaxHeartRate);
+            Assert.Equal(120, defaults.HeartRateReserve);
+        }
+
+        /// <summary>The feature service of a workout, its mode not changing.</summary>
+        public class NoModeChange : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name switch
+            {
+                "get_WhenScalingModeChanged" => System.Reactive.Linq.Observable.Never<ScalingMode>(),
+                "get_UserChangedMetric" => new System.Reactive.Subjects.Subject<Shire.Core.FitPro.Console.MetricChange.MetricType>(),
+                _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null
+            };
+        }
+
         /// <summary>The feature service in SmartAdjust's scaling mode, no heart-rate monitor connected.</summary>
         public class SmartAdjustMode : DispatchProxy
         {

@@ -550,7 +550,8 @@ namespace Shire.Core.Services
             {
                 Zones = zones,
                 MaxHeartRate = maxHR,
-                RestingHeartRate = DefaultRestingHR
+                RestingHeartRate = DefaultRestingHR,
+                HeartRateReserve = hrReserve
             };
 
             return defaultUserSettings;
