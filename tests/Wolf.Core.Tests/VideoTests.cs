@@ -42,6 +42,46 @@ namespace Wolf.Core.Tests
             Assert.Equal(2, typeof(VideoSyncService).GetField("minOffsetSeconds", flags).GetValue(sync));
         }
 
+        /// <summary>Job 19: a video workout whose video lags the running console (FitPro1's running state, Running) moves the
+        /// console's goal time by the lag: UpdateGoalTime went on only in WorkoutMode, a name the enum union added that no console
+        /// reports, so the goal was never moved.</summary>
+        [Fact]
+        public void AVideoLaggingTheRunningConsoleMovesItsGoalTime()
+        {
+            var goals = new List<int>();
+            Mvx.RegisterSingleton(Answer<Pelrenia.Core.Facades.IGoalTimeFacade>(("SetGoalTime", a => { goals.Add((int)a[0]); return null; })));
+            var player = Answer<ICombinedAudioVideoPlayer>(("get_LastVideoPositionSeconds", _ => 600));
+            var sync = new VideoSyncService(new UsbSettings(), Answer<Shire.Core.Hollywood.IVideoService>(("get_PreBufferedVideoPlayer", _ => player)), null, null, null, null, null,
+                App.Null<Shire.Core.Services.ICurrentConsoleService>(), null);
+            typeof(VideoSyncService).GetField("bufferingStartedTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(sync, System.DateTime.MinValue);
+            var info = Answer<Pelrenia.Core.Console.IConsoleBasicInfo>(("get_CurrentState", _ => Pelrenia.Core.Console.ConsoleState.Running),
+                ("get_RunningTime", _ => 605), ("get_GoalTime", _ => 1800), ("IsInState", _ => false));
+            sync.UpdateGoalTime(new fenreVio.Api.DataObjects.Workout { BrightcoveVideoId = "vid-100", TargetValue = 1800 },
+                Answer<Pelrenia.Core.Console.IFitnessConsole>(("get_LatestBasicInfo", _ => info)));
+            Assert.Equal(new[] { 1805 }, goals);
+        }
+
+        static T Answer<T>(params (string name, System.Func<object[], object> answer)[] answers) where T : class
+        {
+            var proxy = DispatchProxy.Create<T, AnswerProxy>();
+            ((AnswerProxy)(object)proxy).Answers = answers;
+            return proxy;
+        }
+
+        /// <summary>A null service whose named members give the answers set.</summary>
+        internal class AnswerProxy : App.NullProxy
+        {
+            public (string name, System.Func<object[], object> answer)[] Answers;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                foreach (var (name, answer) in Answers)
+                    if (name == method.Name)
+                        return answer(args);
+                return base.Invoke(method, args);
+            }
+        }
+
         /// <summary>The media host: each file asked for is answered with a few bytes, and noted.</summary>
         class MediaHost : HttpMessageHandler, IFileDownloaderFactory
         {

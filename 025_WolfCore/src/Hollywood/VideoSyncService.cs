@@ -297,7 +297,8 @@ namespace Wolf.Core.Hollywood
                 if (!currentWorkout.IsVideoWorkout())
                     return;
 
-                if (console.LatestBasicInfo.CurrentState != ConsoleState.WorkoutMode)
+                // the workout running: FitPro2's Workout, FitPro1's Running
+                if (console.LatestBasicInfo.CurrentState != ConsoleState.Workout && console.LatestBasicInfo.CurrentState != ConsoleState.Running)
                     return;
 
                 // Skips the first few seconds of video, where position is not yet reliable.
