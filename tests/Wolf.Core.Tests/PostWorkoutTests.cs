@@ -214,6 +214,19 @@ namespace Wolf.Core.Tests
             Assert.True(await stats.CalculateTotalCalories(log) > 0);
         }
 
+        /// <summary>A run at 2.5 m/s counts its steps with the running stride (the log's offsets are milliseconds: the speed
+        /// was taken per millisecond, always under 2, so each run had the walking stride and a third more steps).</summary>
+        [Fact]
+        public async Task ARunsStepsAreCountedWithTheRunningStride()
+        {
+            var app = await App.Start(server.Url);
+            var log = new ActivityLog { Type = Wolf.Core.Services.UploadWorkoutLogs.InWorkout.Activities.Run.Key, Duration = 100000,
+                Stats = new ActivityLog.StatGroup { Meters = Enumerable.Range(1, 10).Select(i => new ActivityLog.StatGroup.Stat(i * 10000, i * 25.0)).ToList() } };
+
+            await new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api).CalculateSteps(log);
+            Assert.Equal(9 * 26, log.Stats.Steps.Last().Value);
+        }
+
         /// <summary>A built-in guest's summary of a run whose log was posted (anonymously): its stats are the run's, as the
         /// guest cannot read the posted log back (401; the summary showed only its title).</summary>
         [Fact]

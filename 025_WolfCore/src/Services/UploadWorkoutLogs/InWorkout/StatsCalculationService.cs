@@ -299,9 +299,9 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
                 return (int)Math.Round(distance / (rateReductionFactor * stride));
             }
 
-            // Speed is metres per millisecond here, so for usual paces it stays below 2 and the
-            // short fixed stride is used.
-            var speed = distance / time;
+            // Speed in metres per second (the time is in milliseconds): below 2 m/s the walking
+            // stride is used.
+            var speed = distance / (time / 1000d);
             var strideLength = GetStrideLength(height, gender, speed);
             return (int)Math.Round(distance / strideLength);
         }
