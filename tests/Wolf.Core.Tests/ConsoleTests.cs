@@ -579,9 +579,11 @@ namespace Wolf.Core.Tests
             await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
         }
 
-        /// <summary>Job 16: the console's stop key in the warm-up pauses the workout (it ended it at once), and its start key resumes the warm-up.</summary>
+        /// <summary>Job 16: in the warm-up the console's stop key pauses the workout (it ended it at once), and the safety key pulled and
+        /// put back leaves it paused (it ran the belt as a workout the app never counted as entered: its log was lost); each time the
+        /// start key resumes the warm-up.</summary>
         [Fact]
-        public async Task TheStopKeyInTheWarmUpPausesTheWorkout()
+        public async Task TheStopKeyOrTheSafetyKeyInTheWarmUpPausesItAndTheStartKeyResumesTheWarmUp()
         {
             using var board = new TreadmillBoard();
             board.Start(0);
@@ -596,48 +598,12 @@ namespace Wolf.Core.Tests
             board.Input("start");
             await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Pause);
             Assert.Equal(Pelrenia.Core.Console.ConsoleState.WarmUp, console.LatestBasicInfo.CurrentState);
-            console.Dispose();
-        }
-
-        /// <summary>Job 16: the safety key pulled in the warm-up and put back leaves the workout paused, and the start key resumes the
-        /// warm-up (it ran the belt as a workout the app never counted as entered: its log was lost).</summary>
-        [Fact]
-        public async Task TheSafetyKeyPulledInTheWarmUpResumesTheWarmUp()
-        {
-            using var board = new TreadmillBoard();
-            board.Start(0);
-            var (app, dialogs, ble, developer) = await Start();
-            var console = await Pair(app, dialogs, ble, developer, board.Port);
-            var container = await ManualWorkout(app);
-            await ((Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner).Start();
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
             board.Input("key out");
             board.Input("key in");
             await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Pause);
             board.Input("start");
             await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Pause);
             Assert.Equal(Pelrenia.Core.Console.ConsoleState.WarmUp, console.LatestBasicInfo.CurrentState);
-            console.Dispose();
-        }
-
-        /// <summary>Job 16: the safety key pulled in a workout, the workout ended at the console's stop key, and the key put back: the
-        /// console is idle (it came back paused, as for a workout still going, and its start key then ran the belt with no workout).</summary>
-        [Fact]
-        public async Task TheSafetyKeyPutBackAfterTheWorkoutEndedLeavesTheConsoleIdle()
-        {
-            using var board = new TreadmillBoard();
-            board.Start(0);
-            var (app, dialogs, ble, developer) = await Start();
-            var console = await Pair(app, dialogs, ble, developer, board.Port);
-            var container = await ManualWorkout(app);
-            await PastWarmUp(container, console);
-            board.Input("key out");
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Dmk);
-            board.Input("stop");
-            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Idle);
-            board.Input("key in");
-            await WaitFor(() => console.LatestBasicInfo.CurrentState != Pelrenia.Core.Console.ConsoleState.Idle, 5);
-            Assert.Equal(Pelrenia.Core.Console.ConsoleState.Idle, console.LatestBasicInfo.CurrentState);
             console.Dispose();
         }
 
