@@ -7,6 +7,7 @@ using fenreVio.Logger;
 using fenreVio.Mathematics;
 using MoreLinq;
 using Newtonsoft.Json;
+using Shire.Core.Api.FenreVio.DataObjects;
 using Shire.Core.Extensions;
 using Shire.Core.FitPro.Console;
 using Shire.Core.FitPro.Equipment.DataObjects;
@@ -258,7 +259,7 @@ namespace Shire.Core.Util
             // rowers only use the rower estimation for rower workouts, otherwise they're treated as a treadmill
             if (consoleType.IsRower())
             {
-                if (workout.Type == Workout.WorkoutType.Rower || workout.Type == Workout.WorkoutType.Row || workout.Type == Workout.WorkoutType.Rowing)
+                if (workout.Type == Workout.WorkoutType.Rower || workout.Type.IsRowWorkout())
                     return EstimateRowerSegments(segments);
                 consoleType = ConsoleType.Treadmill;
             }
