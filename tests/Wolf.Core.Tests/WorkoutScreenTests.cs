@@ -120,6 +120,27 @@ namespace Wolf.Core.Tests
             Assert.Equal(MainToolbarViewModel.ToolbarMode.DrawLibrary, library.Mode.Value);
         }
 
+        /// <summary>A workout scheduled on a workout's page (its ModalClosed says the schedule changed) refreshes the calendar's
+        /// feed page when it is shown next.</summary>
+        [Fact]
+        public async Task AWorkoutScheduledOnItsPageRefreshesTheCalendarShownNext()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            Mvx.RegisterSingleton(App.Null<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>());
+            var feed = new Wolf.Core.ViewModels.Feed.FeedViewModel(app.Settings, App.Null<Shire.Core.Util.Hardware.IHardwareInfo>(), app.Api,
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), Mvx.Resolve<IFeatureFlagManager>());
+            var page = new System.Collections.Generic.List<string>();
+            feed.BuildBridge(new JavascriptBridge { CallJavascript = js => { lock (page) page.Add(js); } });
+
+            await new Wolf.Core.Services.WebView.CommonWorkoutModalClosedBehaviorProvider(app.Settings, App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(),
+                App.Null<Wolf.Core.Services.Refreshing.INeedsRefreshService>()).RunBehavior("ModalClosed",
+                new System.Collections.Generic.Dictionary<string, string> { ["scheduleHasChanged"] = "true" }, null);
+            await feed.OnViewShown();
+
+            Assert.Contains(page, js => js.Contains("refreshFeed"));
+        }
+
         /// <summary>The pause screen's Training Mode switch is SmartAdjust: on in a smart-adjust workout, off to the workout's
         /// own levels.</summary>
         [Fact]

@@ -48,7 +48,7 @@ namespace Wolf.Core.Services.WebView
 
 			if (scheduledHasChanged)
 			{
-				webviewSettings.ReloadFeedData = true;
+				localSettings.ReloadFeedData = true;
 			}
 
 			string favoritesValue = string.Empty;
