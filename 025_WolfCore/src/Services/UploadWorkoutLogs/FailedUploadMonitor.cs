@@ -273,7 +273,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
 
           // Items are expired only after they have been tried. Anything older than 7 days since
           // its workout start is dropped, whatever the result was.
-          if (!guidsToRemove.Contains(logItem.LogItemId) && DateTime.Now - logItem.ActivityLog.Start > ExpirationTime)
+          if (!guidsToRemove.Contains(logItem.LogItemId) && DateTime.UtcNow - logItem.ActivityLog.Start > ExpirationTime)
           {
             guidsToRemove.Add(logItem.LogItemId);
             logItem.ActivityLog.Dispose();

@@ -26,7 +26,7 @@ namespace Shire.Core.Util
             };
             // The start is back-dated from now by the duration, so this assumes the log is built
             // right as the workout ends.
-            log.Start = DateTime.Now - TimeSpan.FromMilliseconds(log.Duration);
+            log.Start = DateTime.UtcNow - TimeSpan.FromMilliseconds(log.Duration);
             log.Type = LogType(console);
             log.SoftwareNumber = softwareNumber;
             log.UserId = userId;
