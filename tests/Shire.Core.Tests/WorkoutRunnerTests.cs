@@ -7,6 +7,7 @@ using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using Pelrenia.Core.Console;
 using Shire.Core.FitPro.Console.Mock;
+using Shire.Core.Services;
 using Shire.Core.Services.Howl;
 using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Services.Playback;
@@ -91,6 +92,36 @@ namespace Shire.Core.Tests
                 Assert.False(string.IsNullOrEmpty(first.WolfGeneratedId));
                 Assert.NotEqual(first.WolfGeneratedId, second.WolfGeneratedId);
             }
+        }
+
+        /// <summary>Job 8: the in-workout time remaining is the estimate of what is left of the workout, not the whole
+        /// workout's estimate the pre-workout screen cached under its id.</summary>
+        [Fact]
+        public async Task TheTimeRemainingFollowsTheWorkoutPastTheCachedEstimate()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            Mvx.RegisterSingleton<IWorkoutEstimationCache>(new WorkoutEstimationCache(new Akavache.InMemoryBlobCache()));
+            var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(50) });
+            await WaitFor(() => console.IsInitialized);
+            // w-hill-3: two minutes, its segments at 0, 40 and 80 s
+            Workout.Control At(double at, double mps) => new Workout.Control { At = at, Type = Workout.Control.ControlType.Mps, Value = mps };
+            var workout = new Workout { Id = "w-hill-3", Target = Workout.TargetType.Seconds, TargetValue = 120,
+                Controls = new List<Workout.Control> { At(0, 2), At(40, 2.5), At(80, 2.2) } };
+            // the pre-workout screen's estimate of the whole workout
+            Assert.Equal(120, (await WorkoutEstimator.Factory(console, 70, 1.75).Estimate(workout)).Seconds, 0);
+            var left = new List<double>();
+
+            using (var remaining = new RemainingWorkoutEstimates(console, 70, 1.75, workout))
+            using (remaining.WhenRemainingStatsChanged.Subscribe(x => { if (x != null && console.LatestBasicInfo.TimeSeconds >= 60) lock (left) left.Add(x.Seconds); }))
+            using (var runner = new WorkoutRunner(console, true, 70, workout, null))
+            {
+                await ((IWorkoutRunner)runner).Start();
+                await WaitFor(() => console.LatestBasicInfo.TimeSeconds >= 90);
+            }
+
+            // past its first minute, at most a minute of it is left
+            lock (left) Assert.Contains(left, x => x <= 60);
         }
 
         [Fact]

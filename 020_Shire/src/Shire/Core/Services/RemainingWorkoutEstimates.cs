@@ -150,7 +150,7 @@ namespace Shire.Core.Services
                 }
             }
 
-            LatestRemainingStats = await estimator.Estimate(temp);
+            LatestRemainingStats = await estimator.Estimate(temp, null, false);
 
             _whenRemainingStatsChanged.OnNext(LatestRemainingStats);
         }
