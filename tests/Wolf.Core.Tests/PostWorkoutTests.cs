@@ -227,6 +227,17 @@ namespace Wolf.Core.Tests
             Assert.Equal(9 * 26, log.Stats.Steps.Last().Value);
         }
 
+        /// <summary>A ride held at 150 W for 78 s (the simulator's bike): its log's normalized power is 150 W (it was 154.7,
+        /// above the ride's max: the first second never left the rolling window, which held 32 seconds over 31).</summary>
+        [Fact]
+        public void ASteadyRidesNormalizedPowerIsItsPower()
+        {
+            var watts = new[] { new ActivityLog.StatGroup.Stat(0, 150), new ActivityLog.StatGroup.Stat(78000, 150) }.ToList();
+
+            var power = new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(null).CalculateNormalizedPower(watts, 78000);
+            Assert.Equal(150, power, 6);
+        }
+
         /// <summary>A built-in guest's summary of a run whose log was posted (anonymously): its stats are the run's, as the
         /// guest cannot read the posted log back (401; the summary showed only its title).</summary>
         [Fact]

@@ -106,7 +106,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
                 total_30_watt += val;
                 // Subtracts the sample that falls out of the window once enough seconds have
                 // passed.
-                if ((totalSeconds - 31) > 0 && avergae_30_watt.Count > totalSeconds - 31)
+                if ((totalSeconds - 31) >= 0 && avergae_30_watt.Count > totalSeconds - 31)
                 {
                     total_30_watt -= avergae_30_watt[totalSeconds - 31];
                 }
