@@ -154,6 +154,31 @@ namespace Wolf.Core.Tests
             Assert.Equal(ScalingMode.Legacy, modes.Current);
         }
 
+        /// <summary>With the colour scheme on, a workout page's address is the workouts flag's address and its route, the
+        /// scheme in its query (the route not after the query).</summary>
+        [Fact]
+        public async Task AWorkoutPagesRouteComesBeforeItsColorScheme()
+        {
+            await App.Start(server.Url);
+            var flags = System.Reflection.DispatchProxy.Create<IFeatureFlagManager, ColorSchemeFlags>();
+            Mvx.RegisterSingleton<Wolf.Core.Services.WebView.IWebViewUrlParameterService>(new Wolf.Core.Services.WebView.WebViewUrlParameterService(
+                Mvx.Resolve<ILocalSettings>(), flags, App.Null<Wolf.Core.Services.Theming.IThemeService>(),
+                App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(), App.Null<IDeviceInformation>()));
+
+            Assert.Equal("http://127.0.0.1/web/workouts/pre?colorScheme=default", BaseWorkoutWebviewViewModel.GenerateUrl(flags, PreWorkoutWebviewViewModel.PreWorkoutRoute));
+        }
+
+        /// <summary>The flags of a file giving the workouts' address and turning the colour scheme on.</summary>
+        public class ColorSchemeFlags : System.Reflection.DispatchProxy
+        {
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args) => method.Name switch
+            {
+                "GetString" when (FeatureFlags)args[0] == FeatureFlags.WolfWorkoutsWebviewUrl => "http://127.0.0.1/web/workouts/",
+                "IsFeatureEnabled" => (FeatureFlags)args[0] == FeatureFlags.WolfColorSchemeFeature,
+                _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null
+            };
+        }
+
         /// <summary>Keeps the dialogs the app asks for.</summary>
         public class Dialogs : IDialogPresenter
         {

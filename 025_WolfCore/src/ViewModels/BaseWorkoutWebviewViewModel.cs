@@ -69,7 +69,7 @@ namespace Wolf.Core.ViewModels
         public const string WebViewParamRecordContext = "recordContext";
         public static string GenerateUrl(IFeatureFlagManager featureFlagManager, string route)
         {
-            return DetermineUrl(featureFlagManager) + route;
+            return DetermineUrl(featureFlagManager, route);
         }
 
         protected BaseWorkoutWebviewViewModel(
@@ -272,7 +272,7 @@ namespace Wolf.Core.ViewModels
         /// The feature flag URL wins; without it a default is chosen by the selected environment,
         /// and only the flag URL gets extra query parameters.
         /// </summary>
-        private static string DetermineUrl(IFeatureFlagManager featureFlagManager)
+        private static string DetermineUrl(IFeatureFlagManager featureFlagManager, string route)
         {
             var localSettings = Mvx.Resolve<ILocalSettings>();
             var env = featureFlagManager.GetString(FeatureFlags.WolfWorkoutsWebviewUrl);
@@ -281,14 +281,15 @@ namespace Wolf.Core.ViewModels
                 switch (localSettings.EnvironmentToUse)
                 {
                     case Environments.Alpha:
-                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlTest);
+                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlTest) + route;
                     case Environments.Beta:
-                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlDev);
+                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrlDev) + route;
                     default:
-                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrl);
+                        return featureFlagManager.GetString(FeatureFlags.WolfWorkoutWebViewDefaultUrl) + route;
                 }
             }
             
+            env += route;
             // Parameters are appended only when the service is registered; otherwise the flag URL
             // is used as is.
             if (Mvx.TryResolve<IWebViewUrlParameterService>(out var parameterService))
