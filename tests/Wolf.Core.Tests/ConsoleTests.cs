@@ -946,6 +946,37 @@ namespace Wolf.Core.Tests
             System.IO.Directory.Delete(folder, true);
         }
 
+        /// <summary>Job 12 on a built-in: in a video workout the console's own volume keys bring up the music controls
+        /// (the board reports its volume as MetricType.Volume).</summary>
+        [Fact]
+        public async Task ABuiltInsVolumeKeyInAVideoWorkoutShowsTheMusicControls()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            // the board's first report (its idle state, its volume) in before the workout
+            var reported = false;
+            using (console.WhenMetricChanged.Subscribe(x => reported |= x.Metric == MetricChange.MetricType.Volume))
+                await WaitFor(() => reported, 5);
+            console.StartWorkout(8, 0, 0, 0);
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            app.Settings.IsBuiltIn = true;
+            Mvx.RegisterSingleton(App.Null<IWorkoutFeatureService>());
+            app.Settings.WorkoutContainer = MusicTests.Answers.Of<IWorkoutContainer>(new Dictionary<string, object>
+                { ["Console"] = console, ["WorkoutRunner"] = App.Null<Shire.Core.Services.Playback.IWorkoutRunner>(),
+                  ["Workout"] = new fenreVio.Api.DataObjects.Workout { BrightcoveVideoId = "vid-100" } });
+            var video = MusicTests.Answers.Of<Shire.Core.Hollywood.IVideoService>(new Dictionary<string, object>
+                { ["PreBufferedVideoPlayer"] = App.Null<fenreVio.Video.ICombinedAudioVideoPlayer>() });
+            var screen = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings,
+                App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(), video, App.Null<IMvxViewModelLoader>());
+            await screen.Init();
+            var shown = dialogs.Shown.Count;
+            board.Input("volume 8");
+            await dialogs.Next<Wolf.Core.Music.ViewModels.InWorkoutMusicControlsViewModel>(shown);
+            console.Dispose();
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;

@@ -377,7 +377,7 @@ namespace Wolf.Core.ViewModels.InWorkout
 
                         if (this.localSettings.IsBuiltIn)
                         {
-                            this.systemVolumeSub = workout.Console.WhenMetricChanged.Where(x => x.Metric == MetricChange.MetricType.SystemVolume).SubscribeWithErrorLogging(_ =>
+                            this.systemVolumeSub = workout.Console.WhenMetricChanged.Where(x => x.Metric == MetricChange.MetricType.Volume).SubscribeWithErrorLogging(_ =>
                             {
                                 this.DoShowMusicControls();
                             });
