@@ -977,6 +977,24 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 16, job 13: the post-workout page opened with the safety key out asks for the key (the consoles report
+        /// the key out as Dmk).</summary>
+        [Fact]
+        public async Task ThePostWorkoutPageAsksForTheSafetyKeyLeftOut()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            board.Input("key out");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Dmk);
+            var interactor = new Wolf.Core.Services.PostWorkout.PostWorkoutInteractor(app.Settings, dialogs, null, null, null, null, null, null,
+                Mvx.Resolve<ICurrentConsoleService>(), null);
+            interactor.CheckAndShowSafetyKeyDialog();
+            Assert.True(dialogs.IsDialogShown<SafetyKeyDialogViewModel>());
+            console.Dispose();
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;

@@ -105,7 +105,7 @@ namespace Wolf.Core.Services.PostWorkout
 		public void CheckAndShowSafetyKeyDialog()
 		{
 			var consoleState = currentConsoleService.Console?.LatestBasicInfo?.CurrentState;
-			if (consoleState == ConsoleState.SafetyKeyMissing || consoleState == ConsoleState.SafetyKeyInserted)
+			if (consoleState == ConsoleState.Dmk || consoleState == ConsoleState.SafetyKeyInserted)
 			{
 				ConsoleStateChangeHandler<SafetyKeyDialogViewModel>.ShowDialogViewModelSafely(dialogPresenter, false, false);
 			}
