@@ -995,6 +995,28 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 11, job 8: as the console goes into its cool-down, the in-workout heart-rate widget is taken down
+        /// (WidgetManager.DestroyWidgetsForCooldown; the consoles report the cool-down as CoolDown).</summary>
+        [Fact]
+        public async Task TheCoolDownTakesDownTheHeartRateWidget()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var widgets = new Wolf.Core.ViewModels.InWorkout.Widgets.WidgetManager(null, app.Settings,
+                App.Null<Shire.Core.Services.InAppNotifications.IInAppNotificationService>(), Mvx.Resolve<ICurrentConsoleService>(),
+                Mvx.Resolve<IWorkoutSettings>(), null, null);
+            widgets.Add(Wolf.Core.ViewModels.InWorkout.Widgets.WidgetType.HRTarget, App.Null<Wolf.Core.ViewModels.InWorkout.Widgets.IWidgetAnimator>());
+            console.StartWorkout(8, 0, 0, 0);
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
+            console.StartCoolDown(3, 0, 0, 0);
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.CoolDown);
+            await WaitFor(() => !widgets.Contains(Wolf.Core.ViewModels.InWorkout.Widgets.WidgetType.HRTarget), 5);
+            Assert.False(widgets.Contains(Wolf.Core.ViewModels.InWorkout.Widgets.WidgetType.HRTarget));
+            console.Dispose();
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;

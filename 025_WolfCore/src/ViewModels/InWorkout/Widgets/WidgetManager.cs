@@ -235,14 +235,14 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets
         {
             consoleState = stateChange.Current;
 
-            // Cooldown widgets are torn down on CoolingDown or Finished. CoolingDown also falls
+            // Cooldown widgets are torn down on CoolDown or Finished. CoolDown also falls
             // through to the re-report below.
-            if (consoleState == ConsoleState.CoolingDown || consoleState == ConsoleState.Finished)
+            if (consoleState == ConsoleState.CoolDown || consoleState == ConsoleState.Finished)
                 DestroyWidgetsForCooldown();
 
             if (consoleState == ConsoleState.ManualPause ||
                 consoleState == ConsoleState.Started ||
-                consoleState == ConsoleState.CoolingDown)
+                consoleState == ConsoleState.CoolDown)
             {
                 // The current control visibility is reported again on these states. This keeps the
                 // level-change service in step after pause, start or cooldown.
