@@ -691,6 +691,26 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8: w-hill-2's 3000 m at a slow 2 kph leave more than an hour: its Remaining Time shows hours, minutes and
+        /// seconds (the workout clocks show hours and minutes only from 10 hours on, where their "hrs" label starts), not "1:29",
+        /// which reads as a minute and a half.</summary>
+        [Fact]
+        public async Task ARemainingTimeOfOverAnHourShowsItsHoursMinutesAndSeconds()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            await app.Api.Login("runner@example.com", "stride-4-miles");
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var container = await ManualWorkout(app, await fenreVio.Api.DataObjects.Workout.Get(app.Api, "w-hill-2", true));
+            var remaining = new Wolf.Core.Services.WorkoutContainer.Metrics.Time.TimeRemainingMetric(container);
+            await PastWarmUp(container, console);
+            board.Input("speed 2");
+            await Task.Delay(5000);
+            Assert.Matches(@"^1:\d\d:\d\d$", remaining.Metric);
+            console.Dispose();
+        }
+
         /// <summary>Job 8 on a rower (the secret settings' mock devices): the Avg 500M Split flipper shows the console's average split
         /// as it comes, as the 500M Split flipper shows the split.</summary>
         [Fact]

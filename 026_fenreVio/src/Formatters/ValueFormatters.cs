@@ -15,7 +15,8 @@ namespace fenreVio.Formatters
 		public static readonly IValueFormatter SecondsFormatter = new TimeFormatter(false);
 
 		/// <summary>
-		/// Seconds as a short clock: "m:ss" under an hour, "h:mm" (no seconds) from an hour on.
+		/// Seconds as a short clock: "m:ss" under an hour, "h:mm" (no seconds) from the hours decimalDigits gives on
+		/// (an hour when none: the pace's 1, the workout clocks' 10, where their "hrs" label starts), "h:mm:ss" below them.
 		/// </summary>
 		public static readonly IValueFormatter AbbreviatedTimeFormatter = new TimeFormatter(true);
 
@@ -58,7 +59,7 @@ namespace fenreVio.Formatters
 				var time = TimeSpan.FromSeconds(Math.Floor(rounded));
 				var hours = (int)time.TotalHours;
 
-				if (abbreviated && hours > 0)
+				if (abbreviated && hours >= Math.Max(1, decimalDigits))
 				{
 					return $"{sign}{hours}:{time.Minutes:00}";
 				}
