@@ -300,6 +300,23 @@ namespace Wolf.Core.Tests
             Assert.Equal("cycle", (await translator.ToActivityLog(stats)).Type);
         }
 
+        /// <summary>Job 13: a treadmill's run whose pulse (the console's strap) climbed from 118 to 142 within one second of the board's
+        /// clock and held there: the log posted keeps the pulse that held, max 142 (it kept the second's first reading, max_bpm 130).</summary>
+        [Fact]
+        public async Task ALogKeepsThePulseThatHeldAfterASecondOfReadings()
+        {
+            var app = await App.Start(server.Url);
+            var consoles = DispatchProxy.Create<ICurrentConsoleService, Consoles>();
+            ((Consoles)(object)consoles).Console = MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new MockFitProConsoleOptions());
+            var stats = new Shire.Core.Util.MetricStats();
+            stats.DistanceChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(60d, 130d), Tuple.Create(69d, 154d) });
+            stats.PulseChanges.AddRange(new[] { Tuple.Create(0d, 118d), Tuple.Create(59d, 120d), Tuple.Create(60d, 130d), Tuple.Create(60d, 140d), Tuple.Create(60d, 142d) });
+            var translator = new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsToActivityLogTranslator(app.Settings, app.Api,
+                new Wolf.Core.Services.UploadWorkoutLogs.InWorkout.StatsCalculationService(app.Api), consoles, App.Null<IDeviceInformation>(), App.Null<IWorkoutSettings>());
+            var log = await translator.ToActivityLog(stats);
+            Assert.Equal(142d, log.Summary.MaxBpm);
+        }
+
         /// <summary>The workout's end as its upload answers it: each log too short a distance to be saved.</summary>
         internal class TooShortADistance : App.NullProxy
         {

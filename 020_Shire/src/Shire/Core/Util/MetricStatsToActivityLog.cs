@@ -76,9 +76,10 @@ namespace Shire.Core.Util
             try
             {
                 // Values are rounded to 3 decimals and samples past the duration are dropped; for
-                // repeated offsets DistinctBy keeps the first.
+                // repeated offsets the last one is kept (the value that held from then on).
                 transformed = source.Select(x => new ActivityLog.StatGroup.Stat((long)(x.Item1 * 1000D), Math.Round(x.Item2, 3)))
                     .Where(x => x.Offset <= duration)
+                    .Reverse()
                     .DistinctBy(x => x.Offset)
                     .OrderBy(x => x.Offset)
                     .ToList();
