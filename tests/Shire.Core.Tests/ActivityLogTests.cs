@@ -33,5 +33,21 @@ namespace Shire.Core.Tests
                 TimeZoneInfo.ClearCachedData();
             }
         }
+
+        /// <summary>Job 8's 500 m split chart on a rower already rowing as its workout starts: the split in minutes the running stats
+        /// begin with is the split over 60 (a split of 97 s began the line at 1, the whole minutes).</summary>
+        [Fact]
+        public async System.Threading.Tasks.Task ARowersSplitInMinutesStartsWithItsFractionOfAMinute()
+        {
+            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
+            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Rower, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
+            console.StartWorkout(0, 0, 1, 1);
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while ((console.LatestBasicInfo?.CurrentState != Pelrenia.Core.Console.ConsoleState.Running || console.LatestBasicInfo.FiveHundredSplit % 60 == 0) && DateTime.UtcNow < until)
+                await System.Threading.Tasks.Task.Delay(20);
+            var stats = new Shire.Core.Services.ConsoleStateStats(console);
+            Assert.Equal(stats.RunningStats.FiveHundredSplitChanges[0].Item2 / 60, stats.RunningStats.FiveHundredSplitDecimalChanges[0].Item2, 6);
+            console.Dispose();
+        }
     }
 }

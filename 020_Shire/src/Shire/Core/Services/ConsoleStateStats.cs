@@ -301,7 +301,7 @@ namespace Shire.Core.Services
                 InitializeMetric(RunningStats.FiveHundredSplitChanges, console?.LatestBasicInfo?.FiveHundredSplit ?? 0);
                 // Converts the split from seconds to minutes; example: 150 / 60 = 2.5.
                 InitializeMetric(RunningStats.FiveHundredSplitDecimalChanges,
-                                 (console?.LatestBasicInfo?.FiveHundredSplit / 60) ?? 0);
+                                 (console?.LatestBasicInfo?.FiveHundredSplit / 60d) ?? 0);
                 InitializeMetric(RunningStats.AvgFiveHundredSplitChanges, console?.LatestBasicInfo?.AvgFiveHundredSplit ?? 0);
             }
 
