@@ -90,6 +90,21 @@ namespace Wolf.Core.Tests
             Assert.Equal(3.5, (await (await User.GetMe(app.Api, true, true)).GetWorkoutScalingSettings(app.Api)).MaxTreadmillMPS);
         }
 
+        /// <summary>Job 14: My Profile's height picked in centimetres (a metric account) is the one shown when it is opened
+        /// again (201 cm, saved as 2.01 m, came back as 200 cm: 2.01 * 100 is 200.99999999999997, cut to its whole part).</summary>
+        [Fact]
+        public async Task MyProfilesHeightInCentimetresIsTheOneSaved()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("coach@example.com", "family-of-four"));
+            var me = await User.GetMe(app.Api, true, true);
+            me.Height = 201 / 100.0;
+            await me.Update(app.Api);
+            var profile = new Wolf.Core.ViewModels.Settings.MyProfile.MyProfileViewModel(app.Settings, app.Api, new Wolf.Core.Services.PreferenceResolver(app.Settings, app.Api));
+            await profile.OnViewShown();
+            Assert.Equal(201, profile.SelectedHeight.Value.Height);
+        }
+
         [Fact]
         public async Task TheSecretSettingsHermesScreenIsKeptOverARestart()
         {

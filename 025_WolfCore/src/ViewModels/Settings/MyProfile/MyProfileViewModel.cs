@@ -174,7 +174,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             if ( isMetric )
             {
                 // 1 Meter = 100 cm
-                temp = meters.Value * 100;
+                temp = Math.Round( meters.Value * 100 );
             }
             else
             {
