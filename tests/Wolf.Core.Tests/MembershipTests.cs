@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using fenreVio.Api;
@@ -63,6 +64,24 @@ namespace Wolf.Core.Tests
             var dialog = ((Page)(object)page).Dialog;
             Assert.Equal(AppStrings.fenrevio_subscription, dialog[0]);
             Assert.DoesNotContain("is active", dialog[1]);
+        }
+
+        /// <summary>Job 4: the billing screen shown again (the card's Back) lists each state and country once, the state chosen
+        /// kept (the lists were filled again at each showing, so the pickers held every state and country twice).</summary>
+        [Fact]
+        public async Task TheBillingScreenShownAgainListsEachStateOnce()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("cyclist@example.com", "pedal-hard"));
+            var billing = new PaymentBillingInfoViewModel(app.Settings, new WolfMembershipSettings(app.Api));
+            billing.IsVisible = true;
+            var states = billing.States.Count;
+            var chosen = billing.States[4];
+            billing.BillingState.Value = chosen;
+            billing.IsVisible = false;
+            billing.IsVisible = true;
+            Assert.Equal((states, 1), (billing.States.Count, billing.Countries.Count));
+            Assert.Equal(chosen.State, billing.BillingState.Value.State);
         }
 
         internal class BuiltIn : App.NullProxy

@@ -76,8 +76,7 @@ namespace Wolf.Core.ViewModels.MembershipPlan
 			await base.OnViewShown();
 
 			// Lists must be filled before restoring saved settings, because the restore looks up
-			// countries and states in these collections. This runs on every show and appends
-			// again, so a second showing holds each entry twice.
+			// countries and states in these collections.
 			PopulateCountryList();
 			PopulateStateList();
 			PopulateFromMembershipSettings();
@@ -94,6 +93,7 @@ namespace Wolf.Core.ViewModels.MembershipPlan
 		void PopulateCountryList()
 		{
 			var index = 0;
+			Countries.Clear();
 
 			foreach (CountryExtensions.Country country in Enum.GetValues(typeof(CountryExtensions.Country)))
 			{
@@ -110,6 +110,7 @@ namespace Wolf.Core.ViewModels.MembershipPlan
 		void PopulateStateList()
 		{
 			var index = 0;
+			States.Clear();
 
 			foreach (StateExtensions.States state in Enum.GetValues(typeof(StateExtensions.States)))
 			{
