@@ -8,14 +8,18 @@ using fenreVio.Api.Util;
 using MvvmCross.Core.ViewModels;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.Services;
+using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Util;
 using Shire.Core.ShireMvx;
+using Wolf.Core.Analytics;
 using Wolf.Core.Media;
+using Wolf.Core.Media.Analytics;
 using Wolf.Core.Media.Services;
 using Wolf.Core.Music;
 using Wolf.Core.Music.FeedFm;
 using Wolf.Core.Music.ViewModelResolvers;
 using Wolf.Core.Music.ViewModels;
+using Wolf.Core.Services;
 using Wolf.Core.Util;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
@@ -75,6 +79,31 @@ namespace Wolf.Core.Tests
 
             Assert.Equal(2, settings.Stations.Count);
             Assert.Equal(changer, settings.StationChangerVisible.Value);
+        }
+
+        /// <summary>A station the runner picks in the audio settings is kept as the runner's preferred station, which the
+        /// music service plays first in the next workouts.</summary>
+        [Fact]
+        public async Task AStationPickedIsKeptAsTheUsersPreferredStation()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var musicSettings = await PersistentMusicSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()));
+            MvvmCross.Platform.Mvx.RegisterSingleton(musicSettings);
+            var music = new MusicService(app.Api, App.Null<IWolfAnalytics>(), App.Null<IFeedFmAnalyticsService>(), App.Null<IInAppNotificationService>(), musicSettings,
+                App.Null<ICurrentConsoleService>(), App.Null<IWorkoutSettings>(), App.Null<IFeatureFlagManager>(), App.Null<IMediaSettings>(), App.Null<IMusicStateService>());
+            Assert.False(music.CurrentUserHasPreferredStation);
+            var stations = new List<AudioPlayerStation> { new AudioPlayerStation { Id = "cardio-v1", InternalName = "cardio-v1", IsSelectableStation = true },
+                new AudioPlayerStation { Id = "rock-v1", InternalName = "rock-v1", IsSelectableStation = true } };
+            var player = Answers.Of<IAudioService>(new Dictionary<string, object> { ["Stations"] = stations, ["ActiveStation"] = stations[0], ["ChangeToStationWithName"] = true });
+            var media = Answers.Of<IMediaService>(new Dictionary<string, object> { ["Music"] = Answers.Of<IMusicService>(new Dictionary<string, object> { ["FeedFm"] = player }) });
+            var settings = new InWorkoutMusicSettingsViewModel(app.Settings, media,
+                Answers.Of<IFeedFmToggleSettingService>(new Dictionary<string, object> { ["FeedFmEnabledForCurrentUser"] = true }));
+
+            settings.HandleStationSelected.Execute(settings.Stations[1]);
+
+            Assert.True(music.CurrentUserHasPreferredStation);
+            Assert.Equal(new[] { "rock-v1" }, musicSettings.UserPreferredStations[app.Api.CurrentlyAuthenticatedUserId]);
         }
 
         /// <summary>An interface whose named properties answer the values given, the others their defaults.</summary>

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using fenreVio.Api;
 using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
 using MvvmCross.FieldBinding;
 using MvvmCross.Plugins.Messenger;
 using Shire.Core.Music.FeedFm;
@@ -131,6 +134,13 @@ namespace Wolf.Core.Music.ViewModels
                 {
                     other.Selected.Value = other == item;
                     other.Playing.Value = other == item;
+                }
+                // the user's pick is the preferred station the music service plays first in the next workouts
+                if (Mvx.TryResolve(out IPersistentMusicSettings musicSettings) && Mvx.TryResolve(out IFenrevioApiService api) && api.CurrentlyAuthenticatedUserId != null)
+                {
+                    var preferred = musicSettings.UserPreferredStations ?? new Dictionary<string, List<string>>();
+                    preferred[api.CurrentlyAuthenticatedUserId] = new List<string> { station.Id };
+                    musicSettings.UserPreferredStations = preferred;
                 }
             }
             else
