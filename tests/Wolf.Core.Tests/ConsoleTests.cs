@@ -417,6 +417,29 @@ namespace Wolf.Core.Tests
             ((Link)(object)ble).States.OnNext(ConsoleConnectionState.Connected);
         }
 
+        /// <summary>The console back in the workout's countdown (the service reports Connected again): the reconnect banner
+        /// goes and the countdown stops, so the workout does not end with an error at its 600 s.</summary>
+        [Fact]
+        public async Task AConsoleBackInAWorkoutStopsItsReconnectCountdown()
+        {
+            var (app, _, _, _) = await Start();
+            app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            var ble = System.Reflection.DispatchProxy.Create<IBleConsoleService, Link>();
+            Mvx.RegisterSingleton(App.Null<IWorkoutFeatureService>());
+            using var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<IMvxViewModelLoader>(), ble);
+            await workout.Init();
+            ((Link)(object)ble).States.OnNext(ConsoleConnectionState.NotConnected);
+            await WaitFor(() => workout.BLEDisconnectTimeoutSecondsRemaining.Value is > 0 and < 600, 5);
+
+            ((Link)(object)ble).States.OnNext(ConsoleConnectionState.Connected);
+            await Task.Delay(2500);
+            var left = workout.BLEDisconnectTimeoutSecondsRemaining.Value;
+            await Task.Delay(3000);
+            Assert.False(workout.Reconnecting.Value);
+            Assert.InRange(workout.BLEDisconnectTimeoutSecondsRemaining.Value, left, 600);
+        }
+
         /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
         /// shows it once the console is in a state its rule takes (here the key pulled), not while the belt runs;
         /// a touch on it closes it and the screen is bright again; shown again, the key put back closes it.</summary>

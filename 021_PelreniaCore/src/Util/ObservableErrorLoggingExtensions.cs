@@ -29,8 +29,8 @@ namespace Pelrenia.Core.Util
         }
 
         /// <summary>
-        /// Runs an async handler for each item, one after the other; its errors and those of the
-        /// source are logged.
+        /// Starts an async handler for each item as it comes; its errors and those of the source are
+        /// logged.
         /// </summary>
         public static IDisposable SubscribeAsyncWithErrorLogging<T>(this IObservable<T> source, Func<T, Task> onNext)
         {
@@ -46,7 +46,7 @@ namespace Pelrenia.Core.Util
                         Log.Error(Tag, $"Error handling {typeof(T).Name}: {e}", e);
                     }
                 }))
-                .Concat()
+                .Merge()
                 .Subscribe(_ => { }, e => Log.Error(Tag, $"Error in observable of {typeof(T).Name}: {e}", e));
         }
 
