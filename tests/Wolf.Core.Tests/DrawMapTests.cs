@@ -68,6 +68,33 @@ namespace Wolf.Core.Tests
             Assert.InRange(inclines.Last().At, 1180, 1212);
         }
 
+        /// <summary>A route saved on a device west of UTC (Denver) goes out with the instant it was made: its created
+        /// was posted as the local clock read as UTC, seven hours early.</summary>
+        [Fact]
+        public async Task ASavedRoutesCreatedIsTheInstantItWasSavedWhateverTheTimeZone()
+        {
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "America/Denver");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var app = await App.Start(server.Url);
+                await app.Api.Login("runner@example.com", "stride-4-miles");
+                var save = new SaveDrawMapViewModel(app.Settings, app.Api, null, null, null);
+                save.Init(new SaveDrawMapViewModel.NavObject { WorkoutTitle = "Loop", JsonControls = "[{\"at\":0,\"value\":2.5,\"type\":\"mps\"},{\"at\":600,\"value\":2.5,\"type\":\"mps\"}]",
+                    JsonLatLng = "[{\"lat\":47.0,\"lng\":8.0},{\"lat\":47.009,\"lng\":8.0}]" });
+                await save.SaveWorkout.ExecuteAsync();
+                Assert.False(save.SaveError.Value);
+                var saved = server.Store.Seed["workouts"].AsArray().Last();
+                Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - long.Parse(saved["created"].ToString()), 0, 60000);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
         /// <summary>The maps service's elevation lookup over a plain terrain: 10 m higher each 0.001 degree north
         /// of 47; its other lookups find nothing.</summary>
         class Terrain : IGoogleApiService, IGoogleApi

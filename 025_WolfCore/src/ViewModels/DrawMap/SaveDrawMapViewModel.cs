@@ -123,7 +123,7 @@ namespace Wolf.Core.ViewModels.DrawMap
 				Description = WorkoutDescription.Value,
 				Type = Workout.WorkoutType.Custom,
 				Controls = workoutControls,
-				Created = DateTime.Now,
+				Created = DateTime.UtcNow,
 				Target = Workout.TargetType.Seconds,
 				TargetValue = workoutControls.Last().At,
 				Geo = new Workout.GeoSet
