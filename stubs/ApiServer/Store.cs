@@ -227,9 +227,10 @@ namespace ApiServer
             }
         }
 
-        /// <summary>A log's time as the seed holds it (epoch milliseconds) or as the app posts it (a date string).</summary>
+        /// <summary>A log's time as the seed holds it (epoch milliseconds), as the app posts it (those milliseconds as a string) or as a date string.</summary>
         static long Millis(JsonNode time) => time is not JsonValue v ? 0 : v.TryGetValue(out long ms) ? ms
-            : v.TryGetValue(out string text) && DateTimeOffset.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var t) ? t.ToUnixTimeMilliseconds() : 0;
+            : v.TryGetValue(out string text) && long.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out ms) ? ms
+            : v.TryGetValue(out text) && DateTimeOffset.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out var t) ? t.ToUnixTimeMilliseconds() : 0;
 
         /// <summary>How many logs were posted for a workout.</summary>
         public int CompletedCount(string workoutId)

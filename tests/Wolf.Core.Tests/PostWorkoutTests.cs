@@ -254,6 +254,22 @@ namespace Wolf.Core.Tests
             Assert.NotEmpty(log.SummaryStats.Value);
         }
 
+        /// <summary>The dashboard's week totals count a run whose log the app just posted: the stand-in read the log's start
+        /// (epoch milliseconds, which the app sends as a string of digits) as 0, before the week, and left it out.</summary>
+        [Fact]
+        public async Task TheWeeksTotalsCountARunJustPosted()
+        {
+            var app = await App.Start(server.Url);
+            await app.Api.Login("runner@example.com", "stride-4-miles");
+            var week = new Wolf.Core.Util.Dashboard.DashboardActivityStatLoader(app.Api);
+            var before = int.Parse((await week.LoadUserStats(true, true)).ActivityLogCount.ValueText);
+            var stats = new Shire.Core.Util.MetricStats();
+            stats.DistanceChanges.AddRange(new[] { Tuple.Create(0d, 0d), Tuple.Create(65d, 141d) });
+            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new MockFitProConsoleOptions());
+            await Shire.Core.Util.MetricStatsToActivityLog.FromConsole(stats, console.ConsoleInfo, "u1", 392570, "w-hill-1").Create(app.Api);
+            Assert.Equal((before + 1).ToString(), (await week.LoadUserStats(true, true)).ActivityLogCount.ValueText);
+        }
+
         /// <summary>The console a finished workout's log is built from.</summary>
         internal class Consoles : App.NullProxy
         {
