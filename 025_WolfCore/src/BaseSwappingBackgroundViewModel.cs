@@ -54,8 +54,7 @@ namespace Wolf.Core
         {
             await base.OnViewShown();
 
-            // Sets up the subscriptions off the calling thread. Each call makes new subscriptions
-            // without disposing the old ones.
+            // Sets up the subscriptions off the calling thread.
             await Task.Run(() =>
             {
                 SetupPositionChanges();
@@ -67,6 +66,7 @@ namespace Wolf.Core
         { 
             // Ticks are scheduled on intervalScheduler, so NextPosition runs on whatever thread
             // that scheduler uses.
+            positionSub?.Dispose();
             positionSub = Observable.Interval(TimeSpan.FromSeconds(SecondsBetweenPositionMoves), intervalScheduler).Subscribe(x =>
                 {
                     NextPosition();
@@ -75,6 +75,7 @@ namespace Wolf.Core
 
         protected void ImageChangeChanges()
         {   
+            imageSub?.Dispose();
             imageSub = Observable.Interval(TimeSpan.FromSeconds(SecondsBetweenImageChanges), intervalScheduler).Subscribe(x =>
                 {
                     NextImage();

@@ -1060,6 +1060,25 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 16: the screensaver shown again (its screen hidden and shown) moves its picture once each 30 s
+        /// (its intervals were made again at each showing, the old ones kept, so it moved twice).</summary>
+        [Fact]
+        public async Task TheScreenSaverShownAgainMovesItsPictureOnceEachTime()
+        {
+            var app = await App.Start(server.Url);
+            var scheduler = new System.Reactive.Concurrency.HistoricalScheduler();
+            var saver = new Wolf.Core.ScreenSaver.ScreenSaverDialogViewModel(app.Settings, App.Null<IScreenSaverHandler>());
+            typeof(Wolf.Core.ViewModels.BaseViewModel).GetField("intervalScheduler", System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Instance).SetValue(saver, scheduler);
+            saver.IsVisible = true;
+            await Task.Delay(1000);
+            saver.IsVisible = false;
+            saver.IsVisible = true;
+            await Task.Delay(1000);
+            scheduler.AdvanceBy(TimeSpan.FromSeconds(30));
+            Assert.Equal(1, saver.CurrentPositionIndex.Value);
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;
