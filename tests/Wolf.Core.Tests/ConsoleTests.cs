@@ -1079,6 +1079,32 @@ namespace Wolf.Core.Tests
             Assert.Equal(1, saver.CurrentPositionIndex.Value);
         }
 
+        /// <summary>Job 16: a built-in's safety-key alert shown again (its screen hidden and shown) counts its 300 s down a
+        /// second a second (its countdown was started again at each showing, the old one kept, so it fell two a second).</summary>
+        [Fact]
+        public async Task TheSafetyKeyAlertShownAgainCountsDownOneASecond()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            board.Input("key out");
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Dmk);
+            app.Settings.IsBuiltIn = true;
+            var scheduler = new System.Reactive.Concurrency.HistoricalScheduler();
+            var alert = new SafetyKeyDialogViewModel(app.Settings);
+            typeof(Wolf.Core.ViewModels.BaseViewModel).GetField("intervalScheduler", System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.Instance).SetValue(alert, scheduler);
+            alert.IsVisible = true;
+            await WaitFor(() => alert.CountdownVisible.Value);
+            alert.IsVisible = false;
+            alert.IsVisible = true;
+            await Task.Delay(1000);
+            scheduler.AdvanceBy(TimeSpan.FromSeconds(3));
+            Assert.Equal(297, alert.SecondsRemaining.Value);
+            console.Dispose();
+        }
+
         class Tablet : IPlatformInformation
         {
             public bool IsTablet => true;

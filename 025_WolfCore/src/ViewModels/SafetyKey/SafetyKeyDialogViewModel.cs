@@ -130,7 +130,7 @@ namespace Wolf.Core.ViewModels.SafetyKey
 
         private void SetupCountdown()
         {
-
+            countdownSub?.Dispose();
             countdownSub = Observable.Interval(TimeSpan.FromSeconds(1), intervalScheduler)
                                      .Where(x => SecondsRemaining.Value > 0)
                                      .Subscribe(x => 
