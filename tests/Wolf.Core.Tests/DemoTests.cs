@@ -100,6 +100,34 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { 0.4f }, volumes.Changed);
         }
 
+        /// <summary>Job 17: the first demo mode's marketing page shown again (its activity paused and resumed)
+        /// lists each of its pictures once (its lists were filled again at each showing, so each came twice).</summary>
+        [Fact]
+        public async Task TheMarketingPageShownAgainListsEachPictureOnce()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            Mvx.RegisterSingleton(App.Null<Shire.Core.Services.ICurrentConsoleService>());
+            var marketing = new RetailDemoModeMarketingViewModel(app.Settings,
+                System.Reflection.DispatchProxy.Create<RetailDemo.Services.IOldRetailDemoMode1Service, Assets>(), null, null);
+            marketing.IsVisible = true;
+            marketing.IsVisible = false;
+            marketing.IsVisible = true;
+            await Task.Delay(500);
+            Assert.Equal((1, 1), (marketing.ImagePathsMarketingHeader.Value.Count, marketing.ImagePathsTrainers.Value.Count));
+        }
+
+        /// <summary>A first demo mode's service whose assets are all stored.</summary>
+        internal class Assets : App.NullProxy
+        {
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) => targetMethod.Name switch
+            {
+                "DoesAssetExist" => true,
+                "GetStoredAssetList" => new System.Collections.Generic.List<string> { "marketing-header.jpg" },
+                "get_AssetFolderPath" => "/demo",
+                _ => base.Invoke(targetMethod, args)
+            };
+        }
+
         class Volumes : DemoModeVideoViewModel.IDelegate
         {
             public readonly System.Collections.Generic.List<float> Changed = new System.Collections.Generic.List<float>();

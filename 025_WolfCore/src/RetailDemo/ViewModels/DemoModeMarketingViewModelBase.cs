@@ -66,6 +66,10 @@ namespace Wolf.Core.RetailDemo.ViewModels
         public override async Task OnViewShown()
         {
             await base.OnViewShown();
+            ImagePathsMarketingHeader.Value.Clear();
+            ImagePathsFeatures.Value.Clear();
+            ImagePathsTrainers.Value.Clear();
+            ImagePathsWorkoutTypes.Value.Clear();
             UpdateAssetPaths();
         }
 
