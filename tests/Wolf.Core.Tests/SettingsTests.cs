@@ -146,6 +146,17 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheWorkoutPagesOfTheBetaEnvironmentTakeTheDevUrlFlag()
+        {
+            // with no workouts page flag, the Beta environment's workout pages are at the Dev url flag (as the flag file gives it)
+            var app = await App.Start(server.Url);
+            var flags = new FeatureFlagManager(app.Api, null);
+            flags.SetStringFlagTemporarily(FeatureFlags.WolfWorkoutWebViewDefaultUrlDev, "http://127.0.0.1/web/dev-workouts/");
+            app.Settings.EnvironmentToUse = fenreVio.Api.Environments.Environments.Beta;
+            Assert.Equal("http://127.0.0.1/web/dev-workouts/post", ViewModels.BaseWorkoutWebviewViewModel.GenerateUrl(flags, "post"));
+        }
+
+        [Fact]
         public async Task TheOtherNetworkDialogListsEachSecurityOnceAndOpensOnTheNetworks()
         {
             var app = await App.Start(server.Url);

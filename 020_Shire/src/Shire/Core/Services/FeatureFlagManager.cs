@@ -430,12 +430,12 @@ namespace Shire.Core.Services
         public static FeatureFlagType GetFlagType(this FeatureFlags flag) => flag.IsToggle() ? FeatureFlagType.Bool : FeatureFlagType.String;
 
         /// <summary>
-        /// The other versions' flags that hold a web page's url (named ...Url or ..._WEBVIEW, and the feed page's SSOFeed),
-        /// which the code reads as strings.
+        /// The other versions' flags that hold a web page's url (named ...Url or ..._WEBVIEW, the workout page's Dev and Test
+        /// urls, and the feed page's SSOFeed), which the code reads as strings.
         /// </summary>
         public static bool IsOtherVersionUrl(this FeatureFlags flag) => flag > FeatureFlags.LoadTimeAnalytics
             && (flag.ToString().EndsWith("Url", StringComparison.OrdinalIgnoreCase) || flag.ToString().EndsWith("_WEBVIEW", StringComparison.Ordinal)
-                || flag == FeatureFlags.SSOFeed);
+                || flag is FeatureFlags.SSOFeed or FeatureFlags.WolfWorkoutWebViewDefaultUrlDev or FeatureFlags.WolfWorkoutWebViewDefaultUrlTest);
 
         /// <summary>
         /// Any flag not listed here, including new ones, is treated as a toggle.
