@@ -278,6 +278,26 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 9 in a warm-up: the workout's speed slider follows the belt's key and its + steps up from it (it stayed
+        /// at 0.0, so + slowed a 5 kph belt to 0.8).</summary>
+        [Fact]
+        public async Task InAWarmUpTheSpeedSliderFollowsTheBeltAndStepsUpFromIt()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var speed = new SpeedSlider(Container.For(console));
+            console.StartWarmUp(2, 0, 0, 0);
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            board.Input("speed 5");
+            await WaitFor(() => speed.MetricValue == 5, 10);
+            speed.StepUp();
+            await WaitFor(() => (double) board.Get(BitField.Kph) != 5, 10);
+            Assert.True((double) board.Get(BitField.Kph) > 5);
+            console.Dispose();
+        }
+
         /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
         /// a state no console reports: LAP 0 the whole workout).</summary>
         [Fact]

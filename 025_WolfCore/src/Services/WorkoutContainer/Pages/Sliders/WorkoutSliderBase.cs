@@ -101,6 +101,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
             this.changeStateSub = workoutContainer.Console.WhenStateChanged
                 .Where(x =>
                         x.Current == ConsoleState.Running
+                        || x.Current == ConsoleState.WarmUp
                         || x.Current == ConsoleState.Resuming
                         || x.Current == ConsoleState.CompletedExtending)?
                 .Subscribe(
@@ -119,6 +120,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
             this.changeStateUnSub = workoutContainer.Console.WhenStateChanged
                 .Where(x =>
                         x.Current != ConsoleState.Running
+                        && x.Current != ConsoleState.WarmUp
                         && x.Current != ConsoleState.Resuming
                         && x.Current != ConsoleState.CompletedExtending
                         && x.Current != ConsoleState.Paused)?
