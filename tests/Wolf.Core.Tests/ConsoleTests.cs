@@ -298,6 +298,28 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 9 in a cool-down: the speed slider takes the cool-down's speed and the belt's key, and its + steps up
+        /// from it (it held the run's last 7.9, so + took a 6 kph belt to 8).</summary>
+        [Fact]
+        public async Task InACoolDownTheSpeedSliderFollowsTheBeltAndStepsUpFromIt()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var speed = new SpeedSlider(Container.For(console));
+            console.StartWorkout(8, 0, 0, 0);
+            await WaitFor(() => speed.MetricValue == 8);
+            console.StartCoolDown(3, 0, 0, 0);
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.CoolDown);
+            board.Input("speed 5");
+            await WaitFor(() => speed.MetricValue == 5, 10);
+            speed.StepUp();
+            await WaitFor(() => (double) board.Get(BitField.Kph) != 5, 10);
+            Assert.InRange((double) board.Get(BitField.Kph), 5.05, 5.5);
+            console.Dispose();
+        }
+
         /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
         /// a state no console reports: LAP 0 the whole workout).</summary>
         [Fact]

@@ -102,6 +102,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
                 .Where(x =>
                         x.Current == ConsoleState.Running
                         || x.Current == ConsoleState.WarmUp
+                        || x.Current == ConsoleState.CoolDown
                         || x.Current == ConsoleState.Resuming
                         || x.Current == ConsoleState.CompletedExtending)?
                 .Subscribe(
@@ -121,6 +122,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
                 .Where(x =>
                         x.Current != ConsoleState.Running
                         && x.Current != ConsoleState.WarmUp
+                        && x.Current != ConsoleState.CoolDown
                         && x.Current != ConsoleState.Resuming
                         && x.Current != ConsoleState.CompletedExtending
                         && x.Current != ConsoleState.Paused)?
