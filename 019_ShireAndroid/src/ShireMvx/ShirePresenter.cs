@@ -194,9 +194,8 @@ namespace Shire.Android.ShireMvx
 
 		public override void Show(MvxViewModelRequest request)
 		{
-		    // Repeat requests made soon after are dropped unless they replace dialog content; a
-		    // request with no presentation values is never dropped here.
-		    if (request?.PresentationValues?.ContainsKey("replaceDialogContent") == false &&
+		    // Repeat requests made soon after are dropped unless they replace dialog content.
+		    if (request?.PresentationValues?.ContainsKey("replaceDialogContent") != true &&
                 viewModelRequestHelper.WasRecentlyShown(request))
             {
                 return;
