@@ -619,6 +619,37 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 7: the console's Start key on a workout's pre-workout screen shown again (its activity paused and resumed)
+        /// starts that workout, as at its first showing (hiding it turned the key and its request off, and nothing turned them on again).</summary>
+        [Fact]
+        public async Task TheStartKeyOnThePreWorkoutScreenShownAgainStartsItsWorkout()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            Mvx.RegisterSingleton<IPlatformInformation>(new Tablet());
+            Mvx.RegisterSingleton<IStartWorkoutService>(new StartWorkoutService(app.Settings));
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var pre = new Wolf.Core.ViewModels.PreWorkout.PreWorkoutViewModel(app.Settings, Mvx.Resolve<IFeatureFlagManager>(), new PreferenceResolver(app.Settings, app.Api),
+                app.Api, App.Null<IBleRadioStatusService>(), new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()),
+                App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(), App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<Wolf.Core.Analytics.IWolfAnalytics>(),
+                App.Null<IScreenSaverHandler>(), ble);
+            pre.Init(new Wolf.Core.ViewModels.PreWorkout.PreWorkoutViewModel.NavObject { WorkoutId = "w-hill-1", WorkoutSource = Wolf.Core.Analytics.WorkoutSource.Dashboard });
+            pre.IsVisible = true;
+            await WaitFor(() => pre.StartWorkoutEnabled);
+            pre.IsVisible = false;
+            pre.IsVisible = true;
+            await Task.Delay(1000);
+            app.Shown.Clear();
+
+            board.Input("start");
+            await WaitFor(() => app.ShownTypes.Contains(typeof(Wolf.Core.ViewModels.InWorkout.PreparingWorkoutViewModel)));
+            var preparing = Assert.Single(app.Shown, x => x.ViewModelType == typeof(Wolf.Core.ViewModels.InWorkout.PreparingWorkoutViewModel));
+            Assert.Equal("w-hill-1", preparing.ParameterValues["WorkoutId"]);
+            console.Dispose();
+        }
+
         /// <summary>A manual workout's container (or that workout's), made as the preparing screen makes it, and set as the current one.</summary>
         static async Task<IWorkoutContainer> ManualWorkout(App app, fenreVio.Api.DataObjects.Workout workout = null)
         {

@@ -254,9 +254,12 @@ namespace Wolf.Core.ViewModels.PreWorkout
             await base.OnViewShown();
 
             // Loading happens only the first time the view is shown; later showings keep the data
-            // already loaded.
+            // already loaded, and turn the start key, turned off as the screen was hidden, on again.
             if (viewShownCount > 1)
+            {
+                EnableStartKey();
                 return;
+            }
 
             // Note: we simply set up/proxy the view-model and when the view appropriately lets us know it's shown,
             // then we start doing the actual loading and what-not that involves getting the workout data, etc.
@@ -314,22 +317,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
                 IsMapWorkout.Value = workout.IsGoogleMap;
                 
                 // Reset state for workout start / change workout / lock key start
-                if (localSettings.Console != null)
-                    localSettings.Console.StartKeyEnabled = true;
-
-                // Drops any earlier start-key subscription first, because this method runs again
-                // on every reconnect and would otherwise stack subscriptions.
-                startWorkoutChanged?.Dispose();
-                startWorkoutChanged = null;
-                var isAerobicConsole = localSettings?.Console?.ConsoleInfo?.MachineType.IsAerobicMachine() == true;
-                if (!isAerobicConsole)
-                {
-                    // On non-aerobic consoles a start request from the console itself starts the
-                    // workout, unless the screen saver is showing.
-                    this.startWorkoutChanged = localSettings.Console?.WhenStartRequestedChanged
-                        .Where(wasRequested => wasRequested && !screenSaverHandler.IsScreenSaverVisible)
-                        .Subscribe(_ => Task.Run(() => DoStartWorkout()));
-                }
+                EnableStartKey();
 
                 var checkFavoriteTask = CheckIfFavorite();
                 var loadCompletionTask = LoadCompletionData();
@@ -371,6 +359,26 @@ namespace Wolf.Core.ViewModels.PreWorkout
             {
                 Log.Error("Workout", $"Error loading workout data on pre-workout screen - Workout ID {workoutId}", exc);
                 ShowError(AppStrings.pre_workout_load_workout_error, true);
+            }
+        }
+
+        void EnableStartKey()
+        {
+            if (localSettings.Console != null)
+                localSettings.Console.StartKeyEnabled = true;
+
+            // Drops any earlier start-key subscription first, because this method runs again
+            // on every reconnect and would otherwise stack subscriptions.
+            startWorkoutChanged?.Dispose();
+            startWorkoutChanged = null;
+            var isAerobicConsole = localSettings?.Console?.ConsoleInfo?.MachineType.IsAerobicMachine() == true;
+            if (!isAerobicConsole)
+            {
+                // On non-aerobic consoles a start request from the console itself starts the
+                // workout, unless the screen saver is showing.
+                this.startWorkoutChanged = localSettings.Console?.WhenStartRequestedChanged
+                    .Where(wasRequested => wasRequested && !screenSaverHandler.IsScreenSaverVisible)
+                    .Subscribe(_ => Task.Run(() => DoStartWorkout()));
             }
         }
 
