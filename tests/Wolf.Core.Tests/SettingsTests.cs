@@ -116,6 +116,23 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task TheSecretSettingsMockDmkSwitchTogglesTheMockConsolesKey()
+        {
+            // the Mock DMK switch with a mock treadmill connected: the console starts pulling and putting back its key
+            var app = await App.Start(server.Url);
+            var console = (Shire.Core.FitPro.Console.Mock.MockFitProConsoleBase)Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(Pelrenia.Core.Connection.MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            app.Settings.Console = console;
+            Mvx.RegisterSingleton<Services.IDeveloperSettings>(await Services.DeveloperSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache())));
+            var secret = new ViewModels.Settings.SecretSettings.SecretSettingsViewModel(app.Settings, app.Api, Mvx.Resolve<IFeatureFlagManager>(),
+                App.Null<Services.IDormantUpdateChecker>(), App.Null<fenreVio.Logger.Files.ILogFileService>());
+            secret.ToggleMockDMK.Execute(null);
+            Assert.True(secret.TogglingDMKEnabled.Value);
+            Assert.True(console.IsTogglingDmk);
+            secret.ToggleMockDMK.Execute(null);
+            Assert.False(console.IsTogglingDmk);
+        }
+
+        [Fact]
         public async Task TheSecretSettingsTelevisionAddressIsKeptOverARestart()
         {
             // typed in the secret settings' TV URL, kept in the app's cache; the next start's settings hold it

@@ -51,7 +51,12 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
 
         public readonly INC<bool> TogglingDMKEnabled = new NC<bool>();
         public ICommand ToggleMockDMK => new MvxCommand(() =>
-            Toggle(TogglingDMKEnabled, DeveloperSettings, d => d.MockDMKServiceEnabled, (d, v) => d.MockDMKServiceEnabled = v));
+        {
+            Toggle(TogglingDMKEnabled, DeveloperSettings, d => d.MockDMKServiceEnabled, (d, v) => d.MockDMKServiceEnabled = v);
+            // passed to the mock console when one is connected, as the flag manager passes the mocking kit's flag
+            if (localSettings.Console is Shire.Core.FitPro.Console.Mock.MockFitProConsoleBase mockConsole)
+                mockConsole.IsTogglingDmk = TogglingDMKEnabled.Value;
+        });
 
         public bool IsAerobicMachine => currentConsoleService?.ConsoleType.IsAerobicMachine() == true;
 
