@@ -115,6 +115,27 @@ namespace Wolf.Core.Tests
             return ble.Console;
         }
 
+        /// <summary>The dashboard's machine picker with no console connected, a treadmill the last one paired: the treadmill
+        /// picked is the machine already shown, no change, and strength picked is a change (the treadmill was taken for
+        /// strength equipment, so the strength pick was dropped as no change).</summary>
+        [Fact]
+        public async Task TheMachinePickerTakesTheLastPairedTreadmillAsATreadmill()
+        {
+            var app = await App.Start(server.Url);
+            var consoles = System.Reflection.DispatchProxy.Create<ICurrentConsoleService, LastPairedTreadmill>();
+            var modality = new ModalityChangeService(App.Null<IStartWorkoutService>(), consoles, App.Null<IDialogPresenter>(), app.Api,
+                App.Null<IDeviceInformation>(), App.Null<IBleConsoleService>());
+            await Assert.ThrowsAsync<NotChangingModalityException>(() => modality.ChangeNonConnectedModality(MockType.TreadmillFreeRun));
+            await Assert.ThrowsAsync<ModalityChangeErroredException>(() => modality.ChangeNonConnectedModality(MockType.Strength));
+        }
+
+        /// <summary>No console now, the treadmill the last one known.</summary>
+        internal class LastPairedTreadmill : App.NullProxy
+        {
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+                => method.Name == "get_LastKnownConsoleType" ? Pelrenia.Core.ConsoleType.Treadmill : base.Invoke(method, args);
+        }
+
         /// <summary>The in-workout leaderboard's rows: the trainer's row (as the competition's participants make it) shows
         /// the trainer's icon and subtitle, the user's "you".</summary>
         [Fact]

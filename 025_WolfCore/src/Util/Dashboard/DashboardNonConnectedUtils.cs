@@ -147,18 +147,16 @@ namespace Wolf.Core.Util.Dashboard
             {
                 switch (type)
                 {
-                    case ConsoleType.IFTI1:
-                    case ConsoleType.IFTD1:
+                    case ConsoleType.Treadmill:
+                    case ConsoleType.InclineTrainer:
                         return MockType.TreadmillFreeRun;
-                    case ConsoleType.IFTE1:
-                    case ConsoleType.IFTE2:
-                    case ConsoleType.IFTE3:
-                    case ConsoleType.IFTE4:
+                    case ConsoleType.Elliptical:
+                    case ConsoleType.VerticalElliptical:
                         return MockType.EllipticalFreeRun;
-                    case ConsoleType.IFTB1:
-                    case ConsoleType.IFTB2:
+                    case ConsoleType.Bike:
+                    case ConsoleType.SpinBike:
                         return MockType.BikeFreeRun;
-                    case ConsoleType.TRRM1:
+                    case ConsoleType.Rower:
                         return MockType.RowerFreeRun;
                     case ConsoleType.IFTS1:
                     case ConsoleType.IFTS2:
