@@ -671,6 +671,36 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Jobs 7 and 15: a pairing dialog shown again (its activity paused and resumed) still swaps to the update
+        /// screen when a console's update starts, as at its first showing (hiding it dropped its watch of the updater).</summary>
+        [Fact]
+        public async Task ATryAgainDialogShownAgainOpensTheUpdateScreenWhenAnUpdateStarts()
+        {
+            var app = await App.Start(server.Url);
+            var updater = new Updater();
+            Mvx.RegisterSingleton<Shire.Core.Services.Update.Updater.IUpdater>(updater);
+            var tryAgain = new Wolf.Core.ViewModels.Dialogs.TryAgain.TryAgainViewModel(app.Settings);
+            tryAgain.IsVisible = true;
+            tryAgain.IsVisible = false;
+            tryAgain.IsVisible = true;
+
+            updater.Updating.OnNext(true);
+
+            Assert.Contains(typeof(Wolf.Core.ViewModels.Settings.Maintenance.SettingsUpdateViewModel), app.ShownTypes);
+        }
+
+        /// <summary>A console's updater whose update starts when the test says.</summary>
+        class Updater : Shire.Core.Services.Update.Updater.IUpdater
+        {
+            public readonly System.Reactive.Subjects.Subject<bool> Updating = new System.Reactive.Subjects.Subject<bool>();
+            public int UpdateSize => -1;
+            public IObservable<int> WhenProgressChanged => System.Reactive.Linq.Observable.Never<int>();
+            public IObservable<bool> WhenIsUpdatingChanged => Updating;
+            public IObservable<Shire.Core.Services.Update.UpdateState> WhenUpdateStateChanged => System.Reactive.Linq.Observable.Never<Shire.Core.Services.Update.UpdateState>();
+            public Task AttemptUpdateAsync(Shire.Core.Services.Update.Updater.UpdateArgs args) => Task.CompletedTask;
+            public void Dispose() { }
+        }
+
         /// <summary>A manual workout's container (or that workout's), made as the preparing screen makes it, and set as the current one.</summary>
         static async Task<IWorkoutContainer> ManualWorkout(App app, fenreVio.Api.DataObjects.Workout workout = null)
         {

@@ -26,7 +26,16 @@ namespace Wolf.Core.ViewModels.Dialogs
         }
 
         /// <summary>
-        /// Hiding drops the subscription, so an update that starts after hiding does not open the
+        /// Showing it again subscribes again, as the screens' AutoUpdateViewModel does.
+        /// </summary>
+        public override System.Threading.Tasks.Task OnViewShown()
+        {
+            SubscribeToUpdate();
+            return base.OnViewShown();
+        }
+
+        /// <summary>
+        /// Hiding drops the subscription, so an update that starts while hidden does not open the
         /// update screen.
         /// </summary>
         protected override void OnViewHidden()
