@@ -193,5 +193,54 @@ namespace Wolf.Core.Tests
             await ((IMvxAsyncCommand<WifiNetworkInfo>)wifi.SelectWifiNetwork).ExecuteAsync(new WifiNetworkInfo(false, "Cafe", WifiNetworkInfo.SecurityType.None, -75));
             Assert.Equal(Resources.AppStrings.authentication_invalid_user_pass, wifi.ErrorMsg.Value);
         }
+
+        /// <summary>Jobs 14 and 15: settings -> Maintenance shown again (its activity paused and resumed) tells of a Wi-Fi
+        /// lost for ten seconds, as at its first showing (hiding it dropped its watch of the network, made only once).</summary>
+        [Fact]
+        public async Task TheMaintenanceScreenShownAgainTellsOfAWifiLostForTenSeconds()
+        {
+            var app = await App.Start(server.Url);
+            var wifi = System.Reflection.DispatchProxy.Create<IWifiService, Wifi>();
+            Mvx.RegisterSingleton(wifi);
+            Mvx.RegisterSingleton(App.Null<Plugin.Connectivity.Abstractions.IConnectivity>());
+            Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(Mvx.Resolve<MvvmCross.Core.Views.IMvxViewDispatcher>());
+            var dialogs = System.Reflection.DispatchProxy.Create<Shire.Core.ShireMvx.IDialogPresenter, Dialogs>();
+            Mvx.RegisterSingleton(dialogs);
+            var maintenance = new ViewModels.Settings.Maintenance.MaintenanceViewModel(app.Settings, App.Null<Services.ICheckUpdateService>(),
+                App.Null<Services.ILaunchUpdate>(), app.Api, new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()),
+                App.Null<Shire.Core.Util.IWorkoutEstimationCache>(), App.Null<Services.IBleConsoleService>());
+            ((Dialogs)dialogs).Main = maintenance;
+            maintenance.IsVisible = true;
+            maintenance.IsVisible = false;
+            maintenance.IsVisible = true;
+
+            ((Wifi)wifi).States.OnNext(WifiNetworkState.Disconnected);
+            await Task.Delay(11000);
+
+            Assert.Contains(typeof(NoWifiDialogViewModel), ((Dialogs)dialogs).Shown);
+        }
+
+        /// <summary>A Wi-Fi radio whose network state changes when the test says.</summary>
+        internal class Wifi : App.NullProxy
+        {
+            public readonly System.Reactive.Subjects.Subject<WifiNetworkState> States = new System.Reactive.Subjects.Subject<WifiNetworkState>();
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) =>
+                targetMethod.Name == "get_WhenNetworkStateChanged" ? States : base.Invoke(targetMethod, args);
+        }
+
+        /// <summary>The dialogs shown over a main screen.</summary>
+        internal class Dialogs : App.NullProxy
+        {
+            public Shire.Core.ShireMvx.ShireBaseViewModel Main;
+            public readonly System.Collections.Generic.List<System.Type> Shown = new System.Collections.Generic.List<System.Type>();
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == "get_CurrentMainViewModel")
+                    return Main;
+                if (targetMethod.Name == "ShowDialog" && targetMethod.IsGenericMethod)
+                    lock (Shown) Shown.Add(targetMethod.GetGenericArguments()[0]);
+                return base.Invoke(targetMethod, args);
+            }
+        }
     }
 }

@@ -65,14 +65,19 @@ namespace Wolf.Core.ViewModels.Prelogin
         ) : base(localSettings)
         {
             this.geoLocationService = geoLocationService;
+        }
 
+        public override System.Threading.Tasks.Task OnViewShown()
+        {
             // If the network state is set to Disconnected, set up a ten-second timer to
             // recheck the state, and force it to an appropriate state if it hasn't
             // changed.  This is to avoid errant disconnected states that only last a
             // second or two.
+            this.DisposeNetworkSub();
             this.networkDisconnectedSub = this.wifiService.WhenNetworkStateChanged
                 .Where(state => state == WifiNetworkState.Disconnected)
                 .Subscribe(ShowDialogIfNotConnectingInTenSeconds);
+            return base.OnViewShown();
         }
 
         /// <summary>
@@ -220,8 +225,8 @@ namespace Wolf.Core.ViewModels.Prelogin
         }
 
         /// <summary>
-        /// Both subscriptions are dropped when the view hides and are never recreated, because the
-        /// disconnect watch is set up only in the constructor.
+        /// Both subscriptions are dropped when the view hides; the disconnect watch is made again
+        /// when it is shown.
         /// </summary>
         protected override void OnViewHidden()
         {
