@@ -41,7 +41,12 @@ namespace Wolf.Core.Tests
 
             var me = await User.GetMe(app.Api);
             var resting = new SettingsRestingHRViewModel(app.Settings, app.Api);
+            System.Text.Json.Nodes.JsonNode Stored() { lock (server.Store.Gate) return server.Store.User("u1")["heart_rate"]; }
+            var before = Stored();
             resting.Init(await me.GetHeartRateSettings(app.Api));
+            // Init's value is saved too (not awaited): waited for, so that it cannot land after the change below
+            for (var tries = 0; tries < 200 && Stored() == before; tries++)
+                await Task.Delay(100);
             resting.DoSetRestingHR("200");
             Assert.Equal(58, resting.SelectedHeartRateRest.Value.Bpm);
 
