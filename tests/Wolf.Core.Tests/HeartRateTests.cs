@@ -84,6 +84,30 @@ namespace Wolf.Core.Tests
             Assert.True(saved);
         }
 
+        /// <summary>Jobs 14 and 11: units turned to standard in settings, then Smart HR Training turned on: the account keeps
+        /// both (the training switches' save sent the settings the user held from before the units' change).</summary>
+        [Fact]
+        public async Task SmartHrTrainingTurnedOnAfterAUnitsChangeKeepsTheUnits()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var training = new Wolf.Core.Services.PersonalTrainingSettings(app.Api);
+            await training.RefreshUserSettings(false);
+
+            await new Wolf.Core.Services.SetUnitsService(app.Settings, null, app.Api).SetUnits(false);
+            training.ActivePulseEnabled = true;
+            bool? saved = null;
+            for (var tries = 0; tries < 50 && saved != true; tries++)
+            {
+                await Task.Delay(100);
+                lock (server.Store.Gate)
+                    saved = (bool?)server.Store.User("u1")["settings"]?["active_pulse"];
+            }
+            Assert.True(saved);
+            lock (server.Store.Gate)
+                Assert.Equal("standard", (string)server.Store.User("u1")["settings"]["unit_system"]);
+        }
+
         [Fact]
         public async Task WithNoMaxHeartRateSetTheZonesFollowTheBirthdayPickedInTheProfile()
         {

@@ -137,9 +137,9 @@ namespace Wolf.Core.Services
                             return;
                         }
 
-                        // a user read back from the cache (the profile's save puts it there) holds no settings: loaded as RefreshUserSettings does
-                        if (user.Settings == null)
-                            await user.GetSettings(fenrevioApiService);
+                        // the account's settings as they are now (each save of them updates the cache; a user read back from the
+                        // cache, as after the profile's save, holds none): loaded as RefreshUserSettings does
+                        await user.GetSettings(fenrevioApiService);
                         // The values are read when the save runs, not when the timer started, so
                         // the latest state is the one sent.
                         user.Settings.ActivePulse = ActivePulseEnabled;
