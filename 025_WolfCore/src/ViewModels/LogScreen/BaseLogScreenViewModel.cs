@@ -685,6 +685,12 @@ namespace Wolf.Core.ViewModels.LogScreen
             this.ShowSimpleConfirmationDialog(AppStrings.error.ToUpper(), AppStrings.delete_workout_save_error, null, string.Empty, AppStrings.close.ToUpper(), DoFinish, null, false, true);
         }
 
+        public override void RegisterCustomBehaviors(List<Services.WebView.IWebViewBehaviorProvider> behaviorProviders)
+        {
+            base.RegisterCustomBehaviors(behaviorProviders);
+            behaviorProviders.Add(MvvmCross.Platform.Mvx.IocConstruct<Services.WebView.BaseLogScreenModalClosedBehaviorProvider>());
+        }
+
         public void DoFinish()
         {
             if (HasNavigatedAway)
