@@ -47,5 +47,29 @@ namespace Wolf.Core.Tests
                 await Task.Delay(100);
             Assert.Equal(new[] { typeof(DashboardViewModel), typeof(SettingsViewModel) }, app.ShownTypes);
         }
+
+        /// <summary>A legacy item of the calendar's feed (its id and app, no link) of the Cardio App opens its log as a
+        /// Cardio App workout's, as the item's own link does.</summary>
+        [Fact]
+        public async Task AFeedItemOfTheCardioAppOpensItsLogAsTheAppsWorkout()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            Mvx.RegisterSingleton<IAppLinking>(new Links());
+            Mvx.RegisterSingleton(App.Null<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>());
+            await new Wolf.Core.ViewModels.LaunchScreen.LaunchScreenViewModel(app.Settings, Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(),
+                app.Api, Mvx.Resolve<IFeatureFlagManager>()).OnViewShown();
+            var feed = new Wolf.Core.ViewModels.Feed.FeedViewModel(app.Settings, App.Null<Shire.Core.Util.Hardware.IHardwareInfo>(), app.Api,
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), Mvx.Resolve<IFeatureFlagManager>());
+            var bridge = new JavascriptBridge { CallJavascript = _ => { } };
+            feed.BuildBridge(bridge);
+
+            bridge.HandleMessage("{\"methodName\":\"FeedItemSelected\",\"isHistorical\":\"true\",\"feedItemId\":\"log-100\",\"appName\":\"Cardio App\"}");
+            for (int i = 0; i < 50 && app.Shown.Count == 0; i++)
+                await Task.Delay(100);
+
+            var log = Assert.Single(app.Shown);
+            Assert.Equal(("log-100", "True"), (log.ParameterValues["ActivityLogId"], log.ParameterValues["FromWolf"]));
+        }
     }
 }

@@ -215,7 +215,7 @@ namespace Wolf.Core.ViewModels.Feed
                     // For the URL, converted as true or as false.
                     bool isWolf = appName == "Cardio App";
 
-                    feedLink = $"{"ifitcardio"}://{"applink"}?id={itemId}&isFeed=true&iswolf={isWolf}";
+                    feedLink = $"{"ifitcardio"}://{"applink"}?id={itemId}&isFeed=true&isWolf={isWolf.ToString().ToLowerInvariant()}";
 
                     if (linkService != null)
                     {
