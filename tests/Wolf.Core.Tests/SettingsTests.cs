@@ -71,6 +71,41 @@ namespace Wolf.Core.Tests
             Assert.Contains(typeof(DashboardViewModel), app.ShownTypes);
         }
 
+        /// <summary>The console's pause in a workout: the lock screen's "workout ends in" follows its countdown.</summary>
+        class Paused : App.NullProxy
+        {
+            public object Console;
+            public readonly System.Reactive.Subjects.Subject<int> Remaining = new System.Reactive.Subjects.Subject<int>();
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args) => method.Name switch
+            {
+                "get_Console" => Console,
+                "get_IsInWorkout" => true,
+                "get_PauseTimeoutSecondsRemaining" => 600,
+                "get_WhenPausedTimeRemainingChanged" => Remaining,
+                _ => base.Invoke(method, args),
+            };
+        }
+
+        [Fact]
+        public async Task TheLockScreensWorkoutEndsInFollowsThePausedConsolesCountdown()
+        {
+            var app = await App.Start(server.Url);
+            DependencySetup.InitializeDependencySupport();
+            var console = System.Reflection.DispatchProxy.Create<Shire.Core.FitPro.Console.FenreVioProConsole, Paused>();
+            var consoles = System.Reflection.DispatchProxy.Create<ICurrentConsoleService, Paused>();
+            ((Paused)(object)consoles).Console = console;
+            Mvx.RegisterSingleton(consoles);
+
+            var lockScreen = new LockScreenDialogViewModel(app.Settings, app.Api, App.Null<ILockPinService>(), App.Null<ILockScreenHandler>());
+            Assert.Equal("10:00", lockScreen.PauseTimeoutRemainingText);
+            var raised = new System.Collections.Generic.List<string>();
+            lockScreen.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            ((Paused)(object)console).Remaining.OnNext(590);
+            Assert.Contains(nameof(LockScreenDialogViewModel.PauseTimeoutRemainingText), raised);
+            Assert.Equal("9:50", lockScreen.PauseTimeoutRemainingText);
+        }
+
         [Fact]
         public async Task MyProfilesNameAndTheInWorkoutTopSpeedAreKeptByTheAccount()
         {

@@ -113,6 +113,7 @@ namespace Wolf.Core.ViewModels.LockScreen
                                     .SubscribeWithErrorLogging(UpdateStateChanged);
             consoleStateSub = currentConsoleService?.Console?.WhenStateChanged
                                                        .Subscribe(ConsoleStateChanged);
+            RegisterChangeHandlers();
         }
 
         public override void Dispose()
