@@ -141,6 +141,30 @@ namespace Wolf.Core.Tests
             Assert.Contains(page, js => js.Contains("refreshFeed"));
         }
 
+        /// <summary>A calendar item whose log screen cannot be shown (the internet error) leaves the feed's items to tap again.</summary>
+        [Fact]
+        public async Task ACalendarItemTappedAgainAfterTheInternetErrorTriesAgain()
+        {
+            var app = await App.Start(server.Url);
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            Mvx.RegisterSingleton(App.Null<IAppLinking>());
+            var feed = new Wolf.Core.ViewModels.Feed.FeedViewModel(app.Settings, App.Null<Shire.Core.Util.Hardware.IHardwareInfo>(), app.Api,
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), Mvx.Resolve<IFeatureFlagManager>());
+            var bridge = new JavascriptBridge { CallJavascript = _ => { } };
+            feed.BuildBridge(bridge);
+
+            // No one signed in: the log screen is not shown, the internet error is.
+            var tap = "{\"methodName\":\"FeedItemSelected\",\"appDeepLink\":\"ifitcardio://log?id=log-100\",\"isHistorical\":\"true\",\"feedItemId\":\"log-100\"}";
+            bridge.HandleMessage(tap);
+            await Until(() => dialogs.Shown.Count == 1);
+            bridge.HandleMessage(tap);
+            await Until(() => dialogs.Shown.Count == 2);
+
+            Assert.Equal(2, dialogs.Shown.Count);
+            Assert.All(dialogs.Shown, d => Assert.Equal(Wolf.Core.Resources.AppStrings.internet_connection_error_try_again, d.Message));
+        }
+
         /// <summary>The pause screen's Training Mode switch is SmartAdjust: on in a smart-adjust workout, off to the workout's
         /// own levels.</summary>
         [Fact]

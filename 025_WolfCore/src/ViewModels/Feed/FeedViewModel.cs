@@ -190,9 +190,10 @@ namespace Wolf.Core.ViewModels.Feed
 
             Log.Trace("MvxTrace", $"Feed WebView selected an item to open via \"{appDeepLinking}\".");
 
-            // When the log screen cannot be shown, the user sees an internet error.
+            // When the log screen cannot be shown, the user sees an internet error, and a later tap counts again.
             if (!ShowLogScreen(navObject))
             {
+                feedItemSelected = false;
                 ShowSimpleInternetErrorDialog();
             }
         }
