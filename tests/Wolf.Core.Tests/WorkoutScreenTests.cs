@@ -192,6 +192,28 @@ namespace Wolf.Core.Tests
             Assert.Equal("http://127.0.0.1/web/workouts/pre?colorScheme=default", BaseWorkoutWebviewViewModel.GenerateUrl(flags, PreWorkoutWebviewViewModel.PreWorkoutRoute));
         }
 
+        /// <summary>A pre-workout page's data keys of the workout scheme (workout://is-pre-workout) are answered by its screen,
+        /// as the keys of the base workout provider registered before it are by that one.</summary>
+        [Fact]
+        public async Task APreWorkoutPagesOwnWorkoutKeysAreAnswered()
+        {
+            var app = await App.Start(server.Url);
+            var data = new Wolf.Core.Services.WebView.WebViewDataService(App.Null<Wolf.Core.Services.WebView.IWebViewConsoleInfoProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewApiInfoProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewDeviceInfoProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewFeatureFlagProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewUserInfoProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewAppInfoProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewRecentActivityLogProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewApiProvider>(), App.Null<Wolf.Core.Services.IModalityChangeService>(), App.Null<ICurrentConsoleService>(),
+                App.Null<IDeviceInformation>(), App.Null<Wolf.Core.Services.WebView.IAchievementStatsProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewLeaderboardProvider>());
+            var page = new PreWorkoutWebviewViewModel(app.Settings, app.Api, Mvx.Resolve<IFeatureFlagManager>(), App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(),
+                App.Null<IWolfAnalytics>(), App.Null<MvvmCross.Plugins.Messenger.IMvxMessenger>(), App.Null<IVelleNiaService>(),
+                App.Null<Wolf.Core.Services.Refreshing.INeedsRefreshService>(), App.Null<Wolf.Core.Services.Api.IWorkoutApiService>(), data,
+                App.Null<Wolf.Core.Services.WebView.IWebViewUrlParameterService>(), App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(),
+                App.Null<IWorkoutFeatureService>(), App.Null<ICurrentConsoleService>());
+
+            Assert.Equal("true", await data.GetData("workout://is-pre-workout"));
+        }
+
         /// <summary>The flags of a file giving the workouts' address and turning the colour scheme on.</summary>
         public class ColorSchemeFlags : System.Reflection.DispatchProxy
         {
