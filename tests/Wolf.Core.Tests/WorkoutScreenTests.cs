@@ -198,13 +198,7 @@ namespace Wolf.Core.Tests
         public async Task APreWorkoutPagesOwnWorkoutKeysAreAnswered()
         {
             var app = await App.Start(server.Url);
-            var data = new Wolf.Core.Services.WebView.WebViewDataService(App.Null<Wolf.Core.Services.WebView.IWebViewConsoleInfoProvider>(),
-                App.Null<Wolf.Core.Services.WebView.IWebViewApiInfoProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewDeviceInfoProvider>(),
-                App.Null<Wolf.Core.Services.WebView.IWebViewFeatureFlagProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewUserInfoProvider>(),
-                App.Null<Wolf.Core.Services.WebView.IWebViewAppInfoProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewRecentActivityLogProvider>(),
-                App.Null<Wolf.Core.Services.WebView.IWebViewApiProvider>(), App.Null<Wolf.Core.Services.IModalityChangeService>(), App.Null<ICurrentConsoleService>(),
-                App.Null<IDeviceInformation>(), App.Null<Wolf.Core.Services.WebView.IAchievementStatsProvider>(),
-                App.Null<Wolf.Core.Services.WebView.IWebViewLeaderboardProvider>());
+            var data = DataService();
             var page = new PreWorkoutWebviewViewModel(app.Settings, app.Api, Mvx.Resolve<IFeatureFlagManager>(), App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(),
                 App.Null<IWolfAnalytics>(), App.Null<MvvmCross.Plugins.Messenger.IMvxMessenger>(), App.Null<IVelleNiaService>(),
                 App.Null<Wolf.Core.Services.Refreshing.INeedsRefreshService>(), App.Null<Wolf.Core.Services.Api.IWorkoutApiService>(), data,
@@ -213,6 +207,37 @@ namespace Wolf.Core.Tests
 
             Assert.Equal("true", await data.GetData("workout://is-pre-workout"));
         }
+
+        /// <summary>The toolbar's trophy case opened over a trainer's library page answers its page's library://entry-point (none:
+        /// its home) itself, not with the library's trainer path.</summary>
+        [Fact]
+        public async Task TheTrophyCaseOverTheLibraryAnswersItsOwnEntryPoint()
+        {
+            var app = await App.Start(server.Url);
+            var data = DataService();
+            var library = new LibraryAthenaeumViewModel(app.Settings, app.Api, Mvx.Resolve<IFeatureFlagManager>(), new PreferenceResolver(app.Settings, app.Api),
+                App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(), App.Null<IWolfAnalytics>(), data, App.Null<Wolf.Core.Services.IModalityChangeService>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewUrlParameterService>(), App.Null<IUpgradeService>(),
+                App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(), App.Null<ICurrentConsoleService>());
+            library.Init(LibraryAthenaeumViewModel.NavObject.CreateTrainer("t1"));
+            var trophies = new Wolf.Core.ViewModels.TrophyCase.TrophyCaseViewModel(app.Settings, app.Api, Mvx.Resolve<IFeatureFlagManager>(),
+                App.Null<Wolf.Core.Services.UploadWorkoutLogs.IFailedUploadMonitor>(), data, App.Null<Wolf.Core.Services.IModalityChangeService>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewUrlParameterService>(), App.Null<IUpgradeService>(),
+                App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>(), App.Null<ICurrentConsoleService>());
+            trophies.Init(null);
+
+            Assert.Null(await data.GetData("library://entry-point"));
+        }
+
+        /// <summary>The pages' data service, with no provider of its own answering.</summary>
+        static Wolf.Core.Services.WebView.WebViewDataService DataService()
+            => new Wolf.Core.Services.WebView.WebViewDataService(App.Null<Wolf.Core.Services.WebView.IWebViewConsoleInfoProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewApiInfoProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewDeviceInfoProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewFeatureFlagProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewUserInfoProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewAppInfoProvider>(), App.Null<Wolf.Core.Services.WebView.IWebViewRecentActivityLogProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewApiProvider>(), App.Null<Wolf.Core.Services.IModalityChangeService>(), App.Null<ICurrentConsoleService>(),
+                App.Null<IDeviceInformation>(), App.Null<Wolf.Core.Services.WebView.IAchievementStatsProvider>(),
+                App.Null<Wolf.Core.Services.WebView.IWebViewLeaderboardProvider>());
 
         /// <summary>The flags of a file giving the workouts' address and turning the colour scheme on.</summary>
         public class ColorSchemeFlags : System.Reflection.DispatchProxy

@@ -75,7 +75,7 @@ namespace Wolf.Core.Services.WebView
 
         /// <summary>
         /// Registration order matters: when two providers share a scheme and a key, GetData uses
-        /// the first one registered.
+        /// the last one registered.
         /// </summary>
         private void InitializeProviders()
         {
@@ -115,9 +115,9 @@ namespace Wolf.Core.Services.WebView
             var scheme = uri.Scheme;
             if (SupportsScheme(scheme))
             {
-                // The earliest registered provider of the scheme that lists the key, else the
-                // earliest of the scheme. SupportsScheme has just confirmed one exists.
-                var provider = providers.FirstOrDefault(p => p.Scheme == scheme && p.GetAllSupportedKeys().Contains(uri.Host)) ?? providers.First(p => p.Scheme == scheme);
+                // The latest registered provider of the scheme that lists the key (the newest
+                // screen), else the earliest of the scheme. SupportsScheme has just confirmed one exists.
+                var provider = providers.LastOrDefault(p => p.Scheme == scheme && p.GetAllSupportedKeys().Contains(uri.Host)) ?? providers.First(p => p.Scheme == scheme);
 
                 return provider.GetData(uri);
             }
@@ -170,7 +170,7 @@ namespace Wolf.Core.Services.WebView
 
         /// <summary>
         /// A second provider for a scheme that is already handled is still added, with a warning,
-        /// and answers the keys the earlier one does not list. Adding the same instance again is skipped.
+        /// and answers the keys it lists. Adding the same instance again is skipped.
         /// </summary>
         public void RegisterProvider(IWebViewDataProvider provider)
         {
