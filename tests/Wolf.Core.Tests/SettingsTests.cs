@@ -106,6 +106,22 @@ namespace Wolf.Core.Tests
             Assert.Equal("9:50", lockScreen.PauseTimeoutRemainingText);
         }
 
+        /// <summary>My Profile's name dialog: its Save follows the names typed.</summary>
+        [Fact]
+        public async Task TheFullNameDialogsSaveTurnsOffForANameItRefuses()
+        {
+            var app = await App.Start(server.Url);
+            DependencySetup.InitializeDependencySupport();
+            var dialog = new FullNameDialogViewModel(app.Settings, app.Api);
+            dialog.Init(new FullNameDialogViewModel.NavObj { First = "Rae", Last = "Runner" });
+            Assert.True(dialog.CanSave);
+            var raised = new System.Collections.Generic.List<string>();
+            dialog.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            dialog.LastName.Value = "R2D2";
+            Assert.Contains(nameof(FullNameDialogViewModel.CanSave), raised);
+            Assert.False(dialog.CanSave);
+        }
+
         [Fact]
         public async Task MyProfilesNameAndTheInWorkoutTopSpeedAreKeptByTheAccount()
         {

@@ -43,6 +43,7 @@ namespace Wolf.Core.ViewModels.Dialogs
             : base(localSettings)
         {
             this.fenrevioApi = fenrevioApi;
+            RegisterChangeHandlers();
         }
 
         /// <summary>
