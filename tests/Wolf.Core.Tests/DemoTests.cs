@@ -47,6 +47,21 @@ namespace Wolf.Core.Tests
             Assert.Equal(typeof(WelcomeViewModel), app.ShownTypes.Last());
         }
 
+        /// <summary>The demo's manufacturer prompt: the radio picked first is cleared when the other is picked.</summary>
+        [Fact]
+        public async Task TheManufacturerPickedLastIsTheOnlyOneChecked()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            DependencySetup.InitializeDependencySupport();
+            var prompt = new Wolf.Core.DemoMode.RetailDemoMode2.ViewModels.EnableDemoModeDialogViewModel(app.Settings);
+            prompt.EnableNorraNexCommand.Execute(null);
+            var raised = new System.Collections.Generic.List<string>();
+            prompt.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            prompt.EnablePritaRixCommand.Execute(null);
+            Assert.Contains(nameof(prompt.NorraNexEnabled), raised);
+            Assert.False(prompt.NorraNexEnabled);
+        }
+
         [Fact]
         public async Task TheDemoWorkoutsEndGoesBackToTheScreensaver()
         {

@@ -34,6 +34,7 @@ namespace Wolf.Core.DemoMode.RetailDemoMode2.ViewModels
             // OK stays disabled until a manufacturer is picked, so confirm cannot report an unset
             // choice.
             EnabledOkBtn.Value = false;
+            RegisterChangeHandlers();
         }
 
         public IMvxCommand ConfirmCommand { get; }
