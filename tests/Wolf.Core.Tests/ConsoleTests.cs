@@ -138,6 +138,32 @@ namespace Wolf.Core.Tests
 
         /// <summary>The in-workout leaderboard's rows: the trainer's row (as the competition's participants make it) shows
         /// the trainer's icon and subtitle, the user's "you".</summary>
+        /// <summary>The console's fan and volume keys: what the overlay shows.</summary>
+        class FanKeys : App.NullProxy
+        {
+            public readonly System.Reactive.Subjects.Subject<Wolf.Core.Services.FanVolume.FanVolumeUpdate> Updates = new System.Reactive.Subjects.Subject<Wolf.Core.Services.FanVolume.FanVolumeUpdate>();
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args) =>
+                method.Name == "get_WhenFanOrVolumeChange" ? Updates : base.Invoke(method, args);
+        }
+
+        [Fact]
+        public async Task TheOverlayOpenedByTheVolumeKeyShowsTheFanWhenItsKeyFollows()
+        {
+            var app = await App.Start(server.Url);
+            DependencySetup.InitializeDependencySupport();
+            var keys = System.Reflection.DispatchProxy.Create<Wolf.Core.Services.FanVolume.IFanVolumeHandler, FanKeys>();
+            var overlay = new Wolf.Core.ViewModels.Dialog.FanVolumeDialogViewModel(app.Settings, keys) { ArbitraryData = new Wolf.Core.Services.FanVolume.FanVolumeUpdate(6) };
+            await overlay.OnViewShown();
+            Assert.True(overlay.IsVolumeMode);
+            var raised = new List<string>();
+            overlay.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            ((FanKeys)(object)keys).Updates.OnNext(new Wolf.Core.Services.FanVolume.FanVolumeUpdate { IsFanUpdate = true, UpdateValue = 2 });
+            Assert.Contains(nameof(overlay.IsVolumeMode), raised);
+            Assert.False(overlay.IsVolumeMode);
+            ((FanKeys)(object)keys).Updates.OnNext(new Wolf.Core.Services.FanVolume.FanVolumeUpdate { IsUnknownFanUpdate = true });
+        }
+
         [Fact]
         public void LeaderboardRowsShowTheTrainerAndTheUser()
         {

@@ -35,6 +35,7 @@ namespace Wolf.Core.ViewModels.Dialog
         public FanVolumeDialogViewModel(ILocalSettings localSettings, IFanVolumeHandler fanHandler) : base(localSettings)
         {
             this.fanHandler = fanHandler;
+            RegisterChangeHandlers();
         }
 
         public override Task OnViewShown()
