@@ -1079,7 +1079,8 @@ namespace Wolf.Core.Tests
         }
 
         /// <summary>Job 11: the workout's strap connected reaches the feature service, whose scaling mode turns ActivePulse on
-        /// with it (Smart HR Training on): nothing told it, so a video workout's ActivePulse stayed off with the strap's pulse shown.</summary>
+        /// with it (Smart HR Training on): nothing told it, so a video workout's ActivePulse stayed off with the strap's pulse shown.
+        /// The idle board's first pulse (no source) counts, by the helper's rule, as a link, so the grips' pulse comes first.</summary>
         [Fact]
         public async Task TheWorkoutsStrapConnectedReachesTheFeatureService()
         {
@@ -1092,10 +1093,13 @@ namespace Wolf.Core.Tests
             Mvx.RegisterSingleton<IWorkoutFeatureService>(features);
             Mvx.RegisterSingleton<IPersonalTrainingSettings>(new PersonalTrainingSettings(app.Api));
             var container = await ManualWorkout(app);
-            Assert.False(features.HeartRateMonitorConnected);
             await PastWarmUp(container, console);
 
+            board.Input("pulse hand");
             board.Input("speed 8");
+            await WaitFor(() => console.LatestBasicInfo.CurrentPulse?.PulseSource == Pelrenia.Core.DataObjects.Pulse.Source.Hand && !features.HeartRateMonitorConnected, 40);
+            Assert.False(features.HeartRateMonitorConnected);
+            board.Input("pulse chest");
             await WaitFor(() => features.HeartRateMonitorConnected, 40);
             Assert.True(features.HeartRateMonitorConnected);
             console.Dispose();
