@@ -96,20 +96,6 @@ namespace Wolf.Core.Tests
             Assert.Empty(dialogs.Shown);
         }
 
-        /// <summary>Closes asked of the screens (a close's hint), beside the screens shown.</summary>
-        class Closes : MvvmCross.Core.Views.IMvxViewDispatcher
-        {
-            public readonly System.Collections.Generic.List<object> Closed = new System.Collections.Generic.List<object>();
-            public bool RequestMainThreadAction(Action action, bool maskExceptions = true) { action(); return true; }
-            public bool ShowViewModel(MvvmCross.Core.ViewModels.MvxViewModelRequest request) => true;
-            public bool ChangePresentation(MvvmCross.Core.ViewModels.MvxPresentationHint hint)
-            {
-                lock (Closed)
-                    Closed.Add((hint as MvvmCross.Core.ViewModels.MvxClosePresentationHint)?.ViewModelToClose);
-                return true;
-            }
-        }
-
         /// <summary>A log from the history whose page says its modal closed (RunBehavior ModalClosed) leaves the log screen.</summary>
         [Fact]
         public async Task TheLogPagesModalClosedLeavesTheLogScreen()
@@ -120,17 +106,15 @@ namespace Wolf.Core.Tests
             Mvx.RegisterSingleton(App.Null<Wolf.Core.Source.Services.Webview.IWebviewSettings>());
             Mvx.RegisterSingleton(App.Null<Wolf.Core.Services.Refreshing.INeedsRefreshService>());
             Mvx.RegisterSingleton(App.Null<MvvmCross.Plugins.Messenger.IMvxMessenger>());
-            var closes = new Closes();
-            Mvx.RegisterSingleton<MvvmCross.Core.Views.IMvxViewDispatcher>(closes);
 
             var log = LogScreen(app, dialogs, new BaseLogScreenViewModel.LogScreenNavObject { ActivityLogId = "log-100", FromFeed = true, FromWolf = true });
             var bridge = new JavascriptBridge();
             log.BuildBridge(bridge);
             bridge.HandleMessage("{\"methodName\":\"RunBehavior\",\"key\":\"ModalClosed\"}");
-            for (int i = 0; i < 30 && closes.Closed.Count == 0; i++)
+            for (int i = 0; i < 30 && app.Closed.Count == 0; i++)
                 await Task.Delay(100);
 
-            Assert.Contains(log, closes.Closed);
+            Assert.Contains(log, app.Closed);
         }
 
         /// <summary>The post-workout page deletes the uploaded log: it is deleted at the API and the screen is left, with no

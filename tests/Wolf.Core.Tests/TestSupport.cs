@@ -38,6 +38,8 @@ namespace Wolf.Core.Tests
         public const string ClientSecret = "wolf-console-secret";
 
         public readonly List<MvxViewModelRequest> Shown = new List<MvxViewModelRequest>();
+        /// <summary>The view models a close hint asked to close.</summary>
+        public readonly List<object> Closed = new List<object>();
         public LocalSettings Settings;
         public FenrevioApiService Api;
 
@@ -54,7 +56,7 @@ namespace Wolf.Core.Tests
             Mvx.RegisterSingleton<IFenrevioApiService>(app.Api);
             Mvx.RegisterSingleton<IConnectivity>(new Online());
             Mvx.RegisterSingleton<IFeatureFlagManager>(new Flags());
-            Mvx.RegisterSingleton<IMvxViewDispatcher>(new Recorder(app.Shown));
+            Mvx.RegisterSingleton<IMvxViewDispatcher>(new Recorder(app.Shown, app.Closed));
             Mvx.RegisterSingleton(Null<IPlatformInformation>());
             Mvx.RegisterSingleton(Null<IWifiService>());
             Mvx.RegisterSingleton(Null<IWebViewStore>());
@@ -102,8 +104,9 @@ namespace Wolf.Core.Tests
         class Recorder : IMvxViewDispatcher
         {
             readonly List<MvxViewModelRequest> shown;
+            readonly List<object> closed;
 
-            public Recorder(List<MvxViewModelRequest> shown) => this.shown = shown;
+            public Recorder(List<MvxViewModelRequest> shown, List<object> closed) => (this.shown, this.closed) = (shown, closed);
 
             public bool RequestMainThreadAction(Action action, bool maskExceptions = true)
             {
@@ -118,7 +121,12 @@ namespace Wolf.Core.Tests
                 return true;
             }
 
-            public bool ChangePresentation(MvxPresentationHint hint) => true;
+            public bool ChangePresentation(MvxPresentationHint hint)
+            {
+                lock (closed)
+                    closed.Add((hint as MvxClosePresentationHint)?.ViewModelToClose);
+                return true;
+            }
         }
 
         /// <summary>A platform service that does nothing: members answer their type's default (done tasks,
