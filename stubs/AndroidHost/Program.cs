@@ -139,6 +139,7 @@ namespace AndroidHost
             HostEnvironment.PrepareMainLooper();
             SynchronizationContext.SetSynchronizationContext(Application.SynchronizationContext);
             HostEnvironment.ToastHandler = text => Say("toast " + text);
+            HostEnvironment.ClipboardHandler = text => Say("clipboard " + text);
             manager = new ActivityManager();
 
             var lines = new BlockingCollection<string>();

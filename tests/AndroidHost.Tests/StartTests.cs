@@ -49,6 +49,16 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
+        public void TheSecretSettingsEmailLogsGivesEachLogsLinkALineOfItsOwn()
+        {
+            var output = RunHost("waitfor: OnboardingLandingView is being resumed", "click active_member_activate_button 10", "waitfor: SecretSettingsTabletView is being resumed",
+                                 "click EmailLogsButton", "wait 3", "quit");
+
+            // no mail app here: the text goes to the clipboard, the day's log's link a blank line below the heading
+            Assert.Matches(@"host: clipboard Logs:\n\n\d{4}-\d{2}-\d{2}_logs\.txt: file://", output);
+        }
+
+        [Fact]
         public void WithFileLoggingOffTheFlagServerStopsTheLogFile()
         {
             var data = HostRun.NewDataFolder();

@@ -665,7 +665,12 @@ namespace Android.Content
 	public partial class ClipboardManager : Java.Lang.Object
 	{
 		internal ClipboardManager () { }
-		public virtual ClipData PrimaryClip { get; set; }
+		ClipData primaryClip;
+		/// <summary>The clip set is kept, and the host's ClipboardHandler gets its text.</summary>
+		public virtual ClipData PrimaryClip {
+			get => primaryClip;
+			set { primaryClip = value; HostEnvironment.ClipboardHandler?.Invoke (value?.Text); }
+		}
 	}
 
 	public partial class ContextWrapper

@@ -50,6 +50,9 @@ namespace Android.Runtime
 		/// <summary>Called with the text of each toast shown.</summary>
 		public static Action<string> ToastHandler { get; set; }
 
+		/// <summary>Called with the text of each clip put on the clipboard.</summary>
+		public static Action<string> ClipboardHandler { get; set; }
+
 		/// <summary>Where Android.Util.Log writes (null: nowhere, as logcat is not shown).</summary>
 		public static TextWriter LogWriter { get; set; }
 

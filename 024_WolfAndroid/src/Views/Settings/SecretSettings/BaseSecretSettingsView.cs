@@ -310,10 +310,9 @@ namespace Wolf.Android.Views.Settings.SecretSettings
                 // as a failed upload and falls through to the message in the else branch.
                 if (Mvx.TryResolve(out _logFileService) && !string.IsNullOrEmpty(logUrl = await _logFileService.UploadLogsToS3AndCreateDescription(prefix: "logs/")))
                 {
-                    // The description separates entries with single newlines; doubling them leaves
-                    // a blank line between entries in the mail body. For example, "a\nb" becomes
-                    // "a\n\nb".
-                    logUrl = logUrl?.Replace("\n", "\n\n");
+                    // The description separates entries with a literal "\n"; each becomes a blank
+                    // line between entries in the mail body.
+                    logUrl = logUrl?.Replace("\\n", "\n\n");
                     /* "mailto" intent was used instead of "message/rfc822" intent because "message/rfc822" intent was
                      * also being consumed by other Wolf actions. */
                     Intent intent = new Intent(Intent.ActionSendto)
