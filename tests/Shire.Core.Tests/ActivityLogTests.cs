@@ -49,5 +49,24 @@ namespace Shire.Core.Tests
             Assert.Equal(stats.RunningStats.FiveHundredSplitChanges[0].Item2 / 60, stats.RunningStats.FiveHundredSplitDecimalChanges[0].Item2, 6);
             console.Dispose();
         }
+
+        /// <summary>Job 8's posted log of a bike ride: the running stats begin with the board's watts as the ride starts (a ride of
+        /// 30 s at 15 W then 40 s at 150 W posted average_watts 150, its watts list holding only the change at 30 s).</summary>
+        [Fact]
+        public async System.Threading.Tasks.Task ABikesWattsStartWithTheRide()
+        {
+            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
+            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Bike, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
+            console.StartWorkout(0, 0, 1, 1);
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while ((console.LatestBasicInfo?.CurrentState != Pelrenia.Core.Console.ConsoleState.Running || console.LatestBasicInfo.Watts <= 0) && DateTime.UtcNow < until)
+                await System.Threading.Tasks.Task.Delay(20);
+            var watts = console.LatestBasicInfo.Watts;
+            var stats = new Shire.Core.Services.ConsoleStateStats(console);
+            Assert.True(watts > 0);
+            Assert.Equal(0, stats.RunningStats.WattChanges[0].Item1);
+            Assert.True(stats.RunningStats.WattChanges[0].Item2 > 0);
+            console.Dispose();
+        }
     }
 }

@@ -260,7 +260,7 @@ namespace Shire.Core.Services
             stateChangedSub?.Dispose();
 
             // Belt machines record their speed under Kph; other machines record it under ActualKph
-            // and also record Rpm. Both record Mps.
+            // and also record Rpm and Watts. Both record Mps.
             if (console?.ConsoleInfo?.MachineType.IsBeltBasedMachine() == true)
             {
                 InitializeMetric(RunningStats.KphChanges, console?.LatestBasicInfo?.Kph ?? 0);
@@ -272,6 +272,7 @@ namespace Shire.Core.Services
                 InitializeMetric(RunningStats.ActualKphChanges, console?.LatestBasicInfo?.Kph ?? 0);
                 InitializeMetric(RunningStats.MpsChanges, UnitUtil.EnsureMps(SpeedUnit.Kph, console?.LatestBasicInfo?.Kph ?? 0));
                 InitializeMetric(RunningStats.RpmChanges, console?.LatestBasicInfo?.Rpm ?? 0);
+                InitializeMetric(RunningStats.WattChanges, console?.LatestBasicInfo?.Watts ?? 0);
             }
 
             InitializeMetric(RunningStats.GradeChanges, console?.LatestBasicInfo?.Grade ?? 0);
