@@ -68,5 +68,21 @@ namespace Shire.Core.Tests
             Assert.True(stats.RunningStats.WattChanges[0].Item2 > 0);
             console.Dispose();
         }
+
+        /// <summary>Job 9 on the secret settings' mock elliptical (no gears): its watts follow the resistance, cadence times level, as
+        /// its speed does (at level 5 they stayed at 50, the cadence times the gear 1 the start sets).</summary>
+        [Fact]
+        public async System.Threading.Tasks.Task AnEllipticalsWattsFollowItsResistance()
+        {
+            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
+            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Elliptical, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(50) });
+            console.StartWorkout(0, 0, 1, 1);
+            console.SetResistance(5, true);
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while (console.LatestBasicInfo?.Watts != 250 && DateTime.UtcNow < until)
+                await System.Threading.Tasks.Task.Delay(20);
+            Assert.Equal(250, console.LatestBasicInfo.Watts);
+            console.Dispose();
+        }
     }
 }

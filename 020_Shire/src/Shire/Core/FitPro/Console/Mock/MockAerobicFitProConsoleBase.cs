@@ -45,12 +45,12 @@ namespace Shire.Core.FitPro.Console.Mock
         }
 
         /// <summary>
-        /// Power = cadence × gear, or × resistance when Gear is null. For example, 50 rpm at
-        /// resistance 10 gives 500.
+        /// Power = cadence × gear, or × resistance when the console cannot set gear. For example,
+        /// 50 rpm at resistance 10 gives 500.
         /// </summary>
         private void UpdateWatts(bool saveAvgs)
         {
-            var gearValue = (double) (bits.Gear?.CurrentGear ?? bits.Resistance);
+            var gearValue = (double) (ConsoleInfo.CanSetGear ? bits.Gear.CurrentGear : bits.Resistance);
 
             var watts = (int)Math.Round(bits.Rpm * gearValue);
 
