@@ -901,6 +901,21 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8 on a rower (the secret settings' mock rower): the charts page's 500 m split line, the rower's first chart, starts
+        /// switched on, its board reporting the split (it waited for BitField.Ucd, which no board reports, and started off).</summary>
+        [Fact]
+        public async Task ARowersSplitChartStartsSwitchedOn()
+        {
+            var (app, _, _, _) = await Start();
+            var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Rower,
+                new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
+            app.Settings.Console = console;
+            var container = await ManualWorkout(app);
+            var split = container.ChartData.Groups.Single(x => x.GroupType.ToString() == "FiveHundredSplit");
+            Assert.False(container.ChartData.IsInitiallyDisabled(split));
+            console.Dispose();
+        }
+
         /// <summary>Job 8 on an elliptical and a spin bike (the secret settings' mock devices): the Calories / Hour flipper
         /// works out the rate from the machine's watts, as on a bike.</summary>
         [Fact]

@@ -157,7 +157,7 @@ namespace Wolf.Core.Services.Charts
             SupportsGear.Value = console.ConsoleInfo.CanSetGear;
             // The null-conditional chain makes a missing equipment console or primary device count
             // as unsupported rather than throw.
-            SupportsFiveHundredSplit.Value = console.EquipmentConsole?.PrimaryDevice?.SupportedBitFields.Contains(BitField.Ucd) == true;
+            SupportsFiveHundredSplit.Value = console.EquipmentConsole?.PrimaryDevice?.SupportedBitFields.Contains(BitField.FiveHundredSplit) == true;
             SupportsSpeed.Value = console.ConsoleInfo.MachineType != Pelrenia.Core.ConsoleType.eBike;
             XAxisFormatter = new WorkoutChartLabelUtil(workout.Target);
 
