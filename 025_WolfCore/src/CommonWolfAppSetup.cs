@@ -171,6 +171,7 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<IWorkoutContainerFactory, WorkoutContainerFactory>();
             Mvx.LazyConstructAndRegisterSingleton<IVideoService, VideoService>();
             Mvx.RegisterType<IVideoBufferMonitoringService, VideoBufferMonitoringService>();
+            Mvx.RegisterType<Hollywood.ClosedCaptions.IClosedCaptionsMonitoringService, Hollywood.ClosedCaptions.ClosedCaptionsMonitoringService>();
             Mvx.LazyConstructAndRegisterSingleton<Hollywood.Services.VideoSync.IVideoSyncService, VideoSyncService>();
             Mvx.LazyConstructAndRegisterSingleton<IVideoPlayerErrorHandler, VideoPlayerErrorHandler>();
             Mvx.RegisterType<IDashboardTileLoader, DashboardTileLoader>();

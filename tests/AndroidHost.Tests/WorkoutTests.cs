@@ -337,6 +337,8 @@ namespace AndroidHost.Tests
                 var output = host.End();
                 Assert.DoesNotContain("binding execution for Pages", output);
                 Assert.DoesNotContain("the app crashed", output);
+                // the screen's captions follow the video's player
+                Assert.Contains("[Trace:ClosedCaptions] StartMonitoringCaptions_VideoReady", output);
             }
             finally
             {
