@@ -1189,6 +1189,37 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 12: a tap on the Feed.fm notification in a workout brings up the music controls (the notification
+        /// asks for them by a message).</summary>
+        [Fact]
+        public async Task ATapOnTheFeedFmNotificationInAWorkoutShowsTheMusicControls()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var messenger = new MvvmCross.Plugins.Messenger.MvxMessengerHub();
+            Mvx.RegisterSingleton<MvvmCross.Plugins.Messenger.IMvxMessenger>(messenger);
+            Mvx.RegisterSingleton(App.Null<IWorkoutFeatureService>());
+            app.Settings.WorkoutContainer = MusicTests.Answers.Of<IWorkoutContainer>(new Dictionary<string, object>
+                { ["Console"] = console, ["WorkoutRunner"] = App.Null<Shire.Core.Services.Playback.IWorkoutRunner>(),
+                  ["Workout"] = new fenreVio.Api.DataObjects.Workout() });
+            var video = MusicTests.Answers.Of<Shire.Core.Hollywood.IVideoService>(new Dictionary<string, object>
+                { ["PreBufferedVideoPlayer"] = App.Null<fenreVio.Video.ICombinedAudioVideoPlayer>() });
+            var screen = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings,
+                App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(), video, App.Null<IMvxViewModelLoader>());
+            await screen.Init();
+            var notification = new Wolf.Core.Music.FeedFm.Notifications.FeedFmNotificationViewModel(
+                new Shire.Core.Services.InAppNotifications.InAppNotificationService(), null,
+                App.Null<Wolf.Core.Media.Analytics.IFeedFmAnalyticsService>(), messenger);
+            var shown = dialogs.Shown.Count;
+
+            notification.HandleNotificationTap();
+
+            await dialogs.Next<Wolf.Core.Music.ViewModels.InWorkoutMusicControlsViewModel>(shown);
+            console.Dispose();
+        }
+
         /// <summary>Job 16, job 13: the post-workout page opened with the safety key out asks for the key (the consoles report
         /// the key out as Dmk).</summary>
         [Fact]

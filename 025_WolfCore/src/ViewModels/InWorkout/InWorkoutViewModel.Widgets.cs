@@ -107,6 +107,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         private IDisposable smartAdjustModeSub;
         private IDisposable debugPulseSub;
         private IDisposable feedFmStateSub;
+        private MvvmCross.Plugins.Messenger.MvxSubscriptionToken feedFmNotificationTappedToken;
         private IDisposable audioTrackSub;
         private IDisposable trainerSelectSub;
         private IDisposable closedCaptionsOnSub;
@@ -347,6 +348,9 @@ namespace Wolf.Core.ViewModels.InWorkout
                 audioTrackSub = music.OnAudioTrackChanged?.SubscribeWithErrorLogging(track => AudioTrack.Value = track);
                 trainerSelectSub = music.CurrentStationIsTrainerSelectChanged?.SubscribeWithErrorLogging(on => TrainerSelectStationEnabled.Value = on);
             }
+            // the Feed.fm notification's tap asks for the music controls; their close clears its tap guard
+            if (Mvx.TryResolve<MvvmCross.Plugins.Messenger.IMvxMessenger>(out var messenger))
+                feedFmNotificationTappedToken = messenger.Subscribe<Music.FeedFm.Notifications.FeedFmNotificationViewModel.FeedFmNotificationTapped>(_ => DoShowMusicControls(15, true));
 
             closedCaptionsOnSub = closedCaptionsSettings?.IsClosedCaptionsOnObservable?.SubscribeWithErrorLogging(ClosedCaptionsOnChanged);
             // the observable tells only of changes: the captions start as the settings hold them (a signed-in user's account)
@@ -493,6 +497,8 @@ namespace Wolf.Core.ViewModels.InWorkout
                             volumeScreenCurrentlyUp = false;
                             MusicOverlayShowing.Value = false;
                             CanClickMusicControls.Value = true;
+                            if (Mvx.TryResolve<MvvmCross.Plugins.Messenger.IMvxMessenger>(out var messenger))
+                                messenger.Publish(new Music.FeedFm.Notifications.FeedFmNotificationViewModel.FeedFmNotificationDismissed(this));
                         },
                     });
             }
@@ -509,6 +515,8 @@ namespace Wolf.Core.ViewModels.InWorkout
             debugPulseSub = null;
             feedFmStateSub?.Dispose();
             feedFmStateSub = null;
+            feedFmNotificationTappedToken?.Dispose();
+            feedFmNotificationTappedToken = null;
             audioTrackSub?.Dispose();
             audioTrackSub = null;
             trainerSelectSub?.Dispose();
