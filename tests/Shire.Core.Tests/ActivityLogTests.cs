@@ -39,12 +39,7 @@ namespace Shire.Core.Tests
         [Fact]
         public async System.Threading.Tasks.Task ARowersSplitInMinutesStartsWithItsFractionOfAMinute()
         {
-            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
-            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Rower, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
-            console.StartWorkout(0, 0, 1, 1);
-            var until = DateTime.UtcNow.AddSeconds(10);
-            while ((console.LatestBasicInfo?.CurrentState != Pelrenia.Core.Console.ConsoleState.Running || console.LatestBasicInfo.FiveHundredSplit % 60 == 0) && DateTime.UtcNow < until)
-                await System.Threading.Tasks.Task.Delay(20);
+            var console = await Started(MockType.Rower, 200, info => info.CurrentState == Pelrenia.Core.Console.ConsoleState.Running && info.FiveHundredSplit % 60 != 0);
             var stats = new Shire.Core.Services.ConsoleStateStats(console);
             Assert.Equal(stats.RunningStats.FiveHundredSplitChanges[0].Item2 / 60, stats.RunningStats.FiveHundredSplitDecimalChanges[0].Item2, 6);
             console.Dispose();
@@ -55,12 +50,7 @@ namespace Shire.Core.Tests
         [Fact]
         public async System.Threading.Tasks.Task ABikesWattsStartWithTheRide()
         {
-            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
-            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Bike, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
-            console.StartWorkout(0, 0, 1, 1);
-            var until = DateTime.UtcNow.AddSeconds(10);
-            while ((console.LatestBasicInfo?.CurrentState != Pelrenia.Core.Console.ConsoleState.Running || console.LatestBasicInfo.Watts <= 0) && DateTime.UtcNow < until)
-                await System.Threading.Tasks.Task.Delay(20);
+            var console = await Started(MockType.Bike, 200, info => info.CurrentState == Pelrenia.Core.Console.ConsoleState.Running && info.Watts > 0);
             var watts = console.LatestBasicInfo.Watts;
             var stats = new Shire.Core.Services.ConsoleStateStats(console);
             Assert.True(watts > 0);
@@ -74,15 +64,24 @@ namespace Shire.Core.Tests
         [Fact]
         public async System.Threading.Tasks.Task AnEllipticalsWattsFollowItsResistance()
         {
-            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
-            var console = MockFitProConsoleFactory.GetMockConsole(MockType.Elliptical, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(50) });
-            console.StartWorkout(0, 0, 1, 1);
-            console.SetResistance(5, true);
-            var until = DateTime.UtcNow.AddSeconds(10);
-            while (console.LatestBasicInfo?.Watts != 250 && DateTime.UtcNow < until)
-                await System.Threading.Tasks.Task.Delay(20);
+            var console = await Started(MockType.Elliptical, 50, info => info.Watts == 250, started => started.SetResistance(5, true));
             Assert.Equal(250, console.LatestBasicInfo.Watts);
             console.Dispose();
+        }
+
+        /// <summary>A mock console of the type, its workout started (and then changed, if asked), once its report shows what is waited for
+        /// (10 s at most).</summary>
+        static async System.Threading.Tasks.Task<Shire.Core.FitPro.Console.FenreVioProConsole> Started(MockType type, int tickMilliseconds,
+            Func<Shire.Core.FitPro.Console.IConsoleBasicInfo, bool> shown, Action<Shire.Core.FitPro.Console.FenreVioProConsole> then = null)
+        {
+            MvvmCross.Platform.Mvx.RegisterSingleton<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>(new MvvmCross.Platform.Core.MvxImmediateMainThreadDispatcher());
+            var console = MockFitProConsoleFactory.GetMockConsole(type, new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(tickMilliseconds) });
+            console.StartWorkout(0, 0, 1, 1);
+            then?.Invoke(console);
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while ((console.LatestBasicInfo == null || !shown(console.LatestBasicInfo)) && DateTime.UtcNow < until)
+                await System.Threading.Tasks.Task.Delay(20);
+            return console;
         }
     }
 }

@@ -742,6 +742,15 @@ namespace Wolf.Core.Tests
             return container;
         }
 
+        /// <summary>A manual workout on one of the secret settings' mock consoles, the app's console.</summary>
+        static async Task<(IWorkoutContainer, Shire.Core.FitPro.Console.FenreVioProConsole)> MockWorkout(App app, MockType type)
+        {
+            var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(type,
+                new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
+            app.Settings.Console = console;
+            return (await ManualWorkout(app), console);
+        }
+
         /// <summary>The workout started, its warm-up skipped as its button does, and the board running.</summary>
         static async Task PastWarmUp(IWorkoutContainer container, FenreVioProConsole console)
         {
@@ -890,10 +899,7 @@ namespace Wolf.Core.Tests
         public async Task ARowersAverageSplitIsShown()
         {
             var (app, _, _, _) = await Start();
-            var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Rower,
-                new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
-            app.Settings.Console = console;
-            var container = await ManualWorkout(app);
+            var (container, console) = await MockWorkout(app, MockType.Rower);
             var average = new Wolf.Core.Services.WorkoutContainer.Metrics.FiveHundredSplit.AvgFiveHundredSplitMetric(container);
             await PastWarmUp(container, console);
             await WaitFor(() => average.Metric != Wolf.Core.Resources.AppStrings.blank_stat, 10);
@@ -907,10 +913,7 @@ namespace Wolf.Core.Tests
         public async Task ARowersSplitChartStartsSwitchedOn()
         {
             var (app, _, _, _) = await Start();
-            var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Rower,
-                new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
-            app.Settings.Console = console;
-            var container = await ManualWorkout(app);
+            var (container, console) = await MockWorkout(app, MockType.Rower);
             var split = container.ChartData.Groups.Single(x => x.GroupType.ToString() == "FiveHundredSplit");
             Assert.False(container.ChartData.IsInitiallyDisabled(split));
             console.Dispose();
@@ -924,10 +927,7 @@ namespace Wolf.Core.Tests
             var (app, _, _, _) = await Start();
             foreach (var type in new[] { MockType.Elliptical, MockType.SpinBike })
             {
-                var console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(type,
-                    new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(200) });
-                app.Settings.Console = console;
-                var container = await ManualWorkout(app);
+                var (container, console) = await MockWorkout(app, type);
                 var perHour = new Wolf.Core.Services.WorkoutContainer.Metrics.Calories.CaloriesPerHourMetric(container);
                 await PastWarmUp(container, console);
                 await WaitFor(() => perHour.Metric != "0", 10);
