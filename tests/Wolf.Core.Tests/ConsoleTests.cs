@@ -908,7 +908,7 @@ namespace Wolf.Core.Tests
         }
 
         /// <summary>Job 8 on a rower (the secret settings' mock rower): the charts page's 500 m split line, the rower's first chart, starts
-        /// switched on, its board reporting the split (it waited for BitField.Ucd, which no board reports, and started off).</summary>
+        /// switched on, its board reporting the split (it waited for a field no board reports, and started off).</summary>
         [Fact]
         public async Task ARowersSplitChartStartsSwitchedOn()
         {

@@ -542,8 +542,6 @@ namespace Pelrenia.FitPro1.Bits
         /// One-byte flag. This is the last member, so it has no trailing comma.
         /// </summary>
         [BitFieldInfo(typeof(BoolConverter), false)]
-        IsConstantWattsMode = 0x077, // BoolConverter: 1 byte
-        Ucd,
-        CurrentWatts
+        IsConstantWattsMode = 0x077 // BoolConverter: 1 byte
     }
 }
