@@ -20,6 +20,10 @@ namespace AndroidHost.Tests
             this.api = api;
         }
 
+        /// <summary>From the dashboard: settings -> In-Workout's Show Sliders switched on (off on a new install), back to the dashboard.</summary>
+        static readonly string[] SlidersOn = ["click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3",
+            "click main_settings_inworkout_show_sliders", "wait 1", "back", "wait 2", "back", "waitfor: [Trace:Dashboard] OnViewShown done"];
+
         [Fact]
         public void AManualWorkoutShowsTheConsolesLiveValuesAndEndsOnTheLogScreenWithItsLogPosted()
         {
@@ -37,9 +41,9 @@ namespace AndroidHost.Tests
                 // profile closes) gives the zones of the workout's HR widget: 220 - age at the top
                 lock (api.Store.Gate)
                     api.Store.User("u1")["heart_rate"] = new System.Text.Json.Nodes.JsonObject { ["resting_heart_rate"] = 58 };
-                host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=My Profile", "wait 3",
-                         "click birthday", "wait 2", "text date_picker 1960-05-01", "click confirm", "wait 2", "back", "wait 3", "back",
-                         "waitfor: [Trace:Dashboard] OnViewShown done", "wait 2");
+                // and settings -> In-Workout's Show Sliders switched on, for the workout's sliders
+                host.Run(["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=My Profile", "wait 3",
+                          "click birthday", "wait 2", "text date_picker 1960-05-01", "click confirm", "wait 2", "back", "wait 3", .. SlidersOn[4..], "wait 2"]);
                 host.Send("click manualWorkoutTextview");
                 host.WaitFor("Waiting for user to press treadmill start button");
                 Thread.Sleep(2000);
@@ -408,9 +412,9 @@ namespace AndroidHost.Tests
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
-                host.Run(HostRun.ToDashboard(board.Port, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-ride-1\",\"tileIndex\":\"0\"}",
+                host.Run(HostRun.ToDashboard(board.Port, [.. SlidersOn, "js {\"methodName\":\"StartWorkout\",\"workoutId\":\"w-ride-1\",\"tileIndex\":\"0\"}",
                          "waitfor: PreWorkoutView is being resumed", "wait 3", "screen", "click startTextView", "waitfor: InWorkoutView is being resumed", "wait 5",
-                         "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen"));
+                         "click button_warmup_skip", "waitfor: Changed state from: WarmUp to: ", "wait 5", "click workoutSliderStepUp", "wait 5", "swipe viewpager left", "wait 5", "screen"]));
                 var screen = host.Sync("charts");
                 // the ride's level changed by hand: its follow button takes the ride's own level (4) back
                 host.Send("click followButtonHitbox", "wait 4");

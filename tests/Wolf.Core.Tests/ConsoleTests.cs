@@ -506,6 +506,26 @@ namespace Wolf.Core.Tests
             ((Link)(object)ble).States.OnNext(ConsoleConnectionState.Connected);
         }
 
+        /// <summary>Job 14: settings -> In-Workout's Show Sliders, switched on and off again, is what the next workout's
+        /// screen reads to set up its sliders.</summary>
+        [Fact]
+        public async Task TheShowSlidersSwitchSetsTheWorkoutsSliders()
+        {
+            var (app, _, _, _) = await Start();
+            app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            Mvx.RegisterSingleton(App.Null<IWorkoutFeatureService>());
+            Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            Mvx.RegisterSingleton(App.Null<IPersonalTrainingSettings>());
+            var settings = new Wolf.Core.ViewModels.Settings.InWorkout.SettingsInWorkoutViewModel(app.Settings, null, app.Api, null, null,
+                App.Null<IWorkoutFeatureService>(), null, null, null);
+            settings.ShowSlidersClicked.Execute(null);
+            settings.ShowSlidersClicked.Execute(null);
+            using var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<IMvxViewModelLoader>(), System.Reflection.DispatchProxy.Create<IBleConsoleService, Link>());
+
+            Assert.False(workout.ShowSlidersOnStartUp);
+        }
+
         /// <summary>The console back in the workout's countdown (the service reports Connected again): the reconnect banner
         /// goes and the countdown stops, so the workout does not end with an error at its 600 s.</summary>
         [Fact]
@@ -946,6 +966,7 @@ namespace Wolf.Core.Tests
                 new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
             app.Settings.Console = console;
             Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            Mvx.RegisterSingleton(App.Null<IPersonalTrainingSettings>());
             var settings = new Wolf.Core.ViewModels.Settings.EquipmentSettings.EquipmentSettingsViewModel(app.Settings, app.Api,
                 App.Null<IPreferenceResolver>(), App.Null<Wolf.Core.Services.ISettingsRouter>(), App.Null<Wolf.Core.Services.ITelevisionTunerService>(),
                 App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<Wolf.Core.Services.ISetUnitsService>());
@@ -1131,6 +1152,7 @@ namespace Wolf.Core.Tests
             var start = new StartWorkoutService(app.Settings);
             Mvx.RegisterSingleton<IStartWorkoutService>(start);
             Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            Mvx.RegisterSingleton(App.Null<IPersonalTrainingSettings>());
             Mvx.RegisterSingleton(App.Null<Wolf.Core.Media.Services.IMediaSettings>());
             Mvx.RegisterSingleton(App.Null<Wolf.Core.Services.Platform.IPlatformMediaVolumeService>());
             Mvx.RegisterSingleton(App.Null<Pelrenia.Core.Facades.IVolumeFacade>());

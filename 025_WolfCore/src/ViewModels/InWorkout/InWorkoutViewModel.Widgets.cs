@@ -198,7 +198,7 @@ namespace Wolf.Core.ViewModels.InWorkout
 
         public bool UseVideoBackgroundService => IsVideoWorkout;
 
-        public bool ShowSlidersOnStartUp => ShowSliders;
+        public bool ShowSlidersOnStartUp => workoutSettings.ShowSliders;
 
         [DependsOn(nameof(WorkoutMode))]
         public bool ShowWorkoutSliderButton => !IsStrengthWorkout && LeftSliderModel != null && WorkoutMode.Value.IsRunningState();
