@@ -160,6 +160,25 @@ namespace Wolf.Core.Tests
             Assert.Contains("SetMusicVolume 0.4 True", ((Volumes)(object)media).Set);
         }
 
+        /// <summary>The pause screen's volume slider (InWorkoutView) starts at the louder of the trainer's and the music's volumes
+        /// the media service last set (a slide of it, or the audio settings' mixer), not at older stored ones.</summary>
+        [Fact]
+        public async Task ThePauseScreensVolumeSliderStartsAtTheVolumeItLastSet()
+        {
+            var app = await App.Start(server.Url);
+            var mediaSettings = await MediaSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), App.Null<IFeedFmToggleSettingService>(), App.Null<IDeviceInformation>());
+            MvvmCross.Platform.Mvx.RegisterSingleton(mediaSettings);
+            var media = new MediaService(App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<IMusicService>(), null, null, null, null, mediaSettings, null, null);
+            app.Settings.WorkoutContainer = Answers.Of<Wolf.Core.Services.WorkoutContainer.IWorkoutContainer>(new Dictionary<string, object> { ["Media"] = media });
+            MvvmCross.Platform.Mvx.RegisterSingleton(App.Null<ICurrentConsoleService>());
+            var workout = new Wolf.Core.ViewModels.InWorkout.InWorkoutViewModel(app.Settings, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>(),
+                App.Null<Shire.Core.Hollywood.IVideoService>(), App.Null<MvvmCross.Core.ViewModels.IMvxViewModelLoader>());
+
+            workout.UpdateVolume.Execute(0.3f);
+            workout.CommitVolumeChange.Execute(null);
+            Assert.Equal(0.3f, workout.LastMasterVolume);
+        }
+
         class Volumes : App.NullProxy
         {
             public readonly List<string> Set = new List<string>();

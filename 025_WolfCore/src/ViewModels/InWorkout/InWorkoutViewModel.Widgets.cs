@@ -313,7 +313,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         // volume on the pause overlay: the console's on a built-in console, the app's (trainer and music) elsewhere
         public VolumeType WorkoutPauseVolumeType => localSettings.IsBuiltIn ? VolumeType.System : VolumeType.Master;
 
-        public float LastMasterVolume => Math.Max(localSettings.LastTrainerVolume, localSettings.LastMusicVolume);
+        public float LastMasterVolume => new MasterVolumeMixerService(mediaSettings).UserDisplayedMasterVolume;
 
         public float LastSystemVolume => (localSettings.WorkoutContainer?.Console?.LatestBasicInfo?.Volume ?? 0) / 100f;
 
