@@ -966,7 +966,6 @@ namespace Wolf.Core.Tests
                 new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
             app.Settings.Console = console;
             Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
-            Mvx.RegisterSingleton(App.Null<IPersonalTrainingSettings>());
             var settings = new Wolf.Core.ViewModels.Settings.EquipmentSettings.EquipmentSettingsViewModel(app.Settings, app.Api,
                 App.Null<IPreferenceResolver>(), App.Null<Wolf.Core.Services.ISettingsRouter>(), App.Null<Wolf.Core.Services.ITelevisionTunerService>(),
                 App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<Wolf.Core.Services.ISetUnitsService>());
@@ -1152,7 +1151,6 @@ namespace Wolf.Core.Tests
             var start = new StartWorkoutService(app.Settings);
             Mvx.RegisterSingleton<IStartWorkoutService>(start);
             Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
-            Mvx.RegisterSingleton(App.Null<IPersonalTrainingSettings>());
             Mvx.RegisterSingleton(App.Null<Wolf.Core.Media.Services.IMediaSettings>());
             Mvx.RegisterSingleton(App.Null<Wolf.Core.Services.Platform.IPlatformMediaVolumeService>());
             Mvx.RegisterSingleton(App.Null<Pelrenia.Core.Facades.IVolumeFacade>());
