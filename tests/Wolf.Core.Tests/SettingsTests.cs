@@ -194,6 +194,22 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task ATelevisionAddressTypedInTheSecretSettingsMakesTheTunerAvailable()
+        {
+            // the equipment settings opened first (the tuner made with no address), then the TV URL typed in the secret settings
+            var app = await App.Start(server.Url);
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            Mvx.RegisterSingleton<Services.ITelevisionSettings>(await Services.TelevisionSettings.CreateAsync(cache, null));
+            Mvx.LazyConstructAndRegisterSingleton<Services.ITelevisionTunerService, Services.TelevisionTunerService>();
+            Assert.False(Mvx.Resolve<Services.ITelevisionTunerService>().IsAvailable);
+            Mvx.RegisterSingleton<Services.IDeveloperSettings>(await Services.DeveloperSettings.CreateAsync(cache));
+            var secret = new ViewModels.Settings.SecretSettings.SecretSettingsViewModel(app.Settings, app.Api, Mvx.Resolve<IFeatureFlagManager>(),
+                App.Null<Services.IDormantUpdateChecker>(), App.Null<fenreVio.Logger.Files.ILogFileService>());
+            secret.TelevisionUrl.Value = "http://127.0.0.1:1";
+            Assert.True(Mvx.Resolve<Services.ITelevisionTunerService>().IsAvailable);
+        }
+
+        [Fact]
         public async Task TheOutdatedWebViewAlertsDontShowAgainIsKeptOverARestart()
         {
             // ticked on the outdated web view engine's alert, kept in the app's cache; the next start's settings hold it

@@ -17,7 +17,16 @@ namespace Wolf.Core.Services
         private ITunerApi tunerApi;
         private string url;
 
-        public bool? IsAvailable { get; private set; }
+        /// <summary>Looks at the settings' address each time: one typed in the secret settings counts at once.</summary>
+        public bool? IsAvailable
+        {
+            get
+            {
+                if (url != televisionSettings.TelevisionUrl)
+                    UpdateUrl();
+                return tunerApi != null;
+            }
+        }
 
         public Task IsAvailableCheck { get; private set; }
 
@@ -31,7 +40,6 @@ namespace Wolf.Core.Services
         {
             url = televisionSettings.TelevisionUrl;
             tunerApi = string.IsNullOrEmpty(url) ? null : TunerApiService.Factory(url);
-            IsAvailable = tunerApi != null;
             IsAvailableCheck = Task.CompletedTask;
         }
 
