@@ -210,6 +210,22 @@ namespace Wolf.Core.Tests
         }
 
         [Fact]
+        public async Task AClubGuestGetsTheUnitsTheClubOwnerSet()
+        {
+            // the club owner's equipment settings set metric; the account selection screen then starts a guest's session
+            var app = await App.Start(server.Url);
+            var cache = new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache());
+            var tv = await Services.TelevisionSettings.CreateAsync(cache, null);
+            var resolver = new Services.PreferenceResolver(app.Settings, app.Api);
+            var club = await Services.ClubLocalSettings.CreateAsync(cache, tv, resolver);
+            Mvx.RegisterSingleton<Services.IClubLocalSettings>(club);
+            await new Services.SetUnitsService(app.Settings, club, app.Api).SetUnits(true, isClubOwner: true);
+            new ViewModels.Prelogin.ClubUnitAccountSelectionViewModel(app.Settings, club, App.Null<Services.GeoLocation.IGeoLocationService>(),
+                App.Null<Analytics.IWolfAnalytics>(), null, tv, App.Null<ICurrentConsoleService>(), resolver);
+            Assert.True(await new Services.ClubUserClubSettingsRouter(app.Settings, club, app.Api, resolver, tv).GetIsMetric());
+        }
+
+        [Fact]
         public async Task TheOutdatedWebViewAlertsDontShowAgainIsKeptOverARestart()
         {
             // ticked on the outdated web view engine's alert, kept in the app's cache; the next start's settings hold it

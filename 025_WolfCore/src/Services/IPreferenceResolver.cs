@@ -35,7 +35,7 @@ namespace Wolf.Core.Services
         double GuestWeight { get; set; }
         void ResetGuestWeight();
         /// <summary>
-        /// The unit choice used with no one signed in (a club guest) back to the app's default, imperial.
+        /// The unit choice used with no one signed in (a club guest) back to the club's default (the club owner's units).
         /// </summary>
         void ResetIsMetric();
     }

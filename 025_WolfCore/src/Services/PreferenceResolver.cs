@@ -30,7 +30,7 @@ namespace Wolf.Core.Services
 
         public void ResetGuestWeight() => GuestWeight = DefaultWeightKg;
 
-        public void ResetIsMetric() => localSettings.IsMetric = default(bool);
+        public void ResetIsMetric() => localSettings.IsMetric = MvvmCross.Platform.Mvx.TryResolve(out IClubLocalSettings club) && club.ClubDefaultIsMetric;
 
         public PreferenceResolver(ILocalSettings localSettings, IFenrevioApiService fenrevioApi)
         {
