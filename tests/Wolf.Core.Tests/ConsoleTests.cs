@@ -913,6 +913,25 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 8: the HUD's lap count of a time workout (w-hill-1, 20 minutes) is its current lap alone: it showed "1/3",
+        /// the 1200 s target counted as 1200 m of 400 m laps.</summary>
+        [Fact]
+        public async Task ATimeWorkoutsHudLapCountHasNoTotalFromItsSeconds()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            await app.Api.Login("runner@example.com", "stride-4-miles");
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            app.Settings.IsMetric = true;
+            var container = await ManualWorkout(app, await fenreVio.Api.DataObjects.Workout.Get(app.Api, "w-hill-1", true));
+            await PastWarmUp(container, console);
+            board.Input("speed 10");
+            await WaitFor(() => container.ConsoleConfiguration.HudWheelBottomMetric.Metric?.StartsWith("1") == true, 10);
+            Assert.Equal("1", container.ConsoleConfiguration.HudWheelBottomMetric.Metric);
+            console.Dispose();
+        }
+
         /// <summary>Job 8 on a rower (the secret settings' mock devices): the Avg 500M Split flipper shows the console's average split
         /// as it comes, as the 500M Split flipper shows the split.</summary>
         [Fact]

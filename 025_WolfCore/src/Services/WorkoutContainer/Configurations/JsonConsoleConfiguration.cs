@@ -340,8 +340,9 @@ namespace Wolf.Core.Services.WorkoutContainer.Configurations
             HudWheelSmallMetric1 = GetFallbackMetricFromTypeNameList(configModel.Hud.WheelSmallMetric1) ??
                                    this.CreateMetric<DistanceRemainingTwoDigitsMetric>();
             HudWheelSmallMetric2 = this.CreateMetric<TimeRemainingMetric>();
-            // With no target, a total lap count has no meaning, so only the current lap is shown.
-            if (workoutContainer.Workout.Target == Workout.TargetType.Disabled)
+            // Only a distance target gives a lap total (the total counts the target as meters), so
+            // other targets show the current lap alone.
+            if (workoutContainer.Workout.Target != Workout.TargetType.Meters)
             {
                 HudWheelBottomMetric = this.CreateIntervalMetric<LapCurrentMetric>(interval,
                     IntervalMetricBase.IntervalType.Distance);
