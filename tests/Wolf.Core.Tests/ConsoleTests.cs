@@ -994,6 +994,19 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Equipment Settings on a console with a TV (a TV URL in the secret settings): its TV captions switch is
+        /// named, as the in-workout settings' is.</summary>
+        [Fact]
+        public async Task TheEquipmentSettingsTvCaptionsSwitchHasItsTitle()
+        {
+            var (app, _, _, _) = await Start();
+            Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
+            var settings = new Wolf.Core.ViewModels.Settings.EquipmentSettings.EquipmentSettingsViewModel(app.Settings, app.Api,
+                App.Null<IPreferenceResolver>(), App.Null<Wolf.Core.Services.ISettingsRouter>(), App.Null<Wolf.Core.Services.ITelevisionTunerService>(),
+                App.Null<Wolf.Core.Analytics.IWolfAnalytics>(), App.Null<Wolf.Core.Services.ISetUnitsService>());
+            Assert.Equal("TV Closed Captions", settings.TvClosedCaptionsTitle.Value);
+        }
+
         /// <summary>The dashboard page's setup names the machine's kind: a bike's and a spin bike's is cycling (their
         /// boards report ConsoleType.Bike and SpinBike).</summary>
         [Fact]

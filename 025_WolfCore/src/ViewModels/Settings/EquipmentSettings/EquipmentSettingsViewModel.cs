@@ -78,6 +78,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 			this.fenrevioApi = fenrevioApi;
 			this.preferences = preferences;
 			this.clubLocalSettings = clubLocalSettings;
+			TvClosedCaptionsTitle.Value = AppStrings.tv_closed_captions_default;
 
 			FillMinutes(MaxWorkoutTimeData, SelectedMaxWorkoutTime, MaxWorkoutTimeMinutes, clubLocalSettings?.ClubMaxWorkoutTimeMinutes ?? 0);
 			FillMinutes(MaxPauseTimeData, SelectedMaxPauseTime, MaxPauseTimeMinutes, clubLocalSettings?.ClubMaxPauseTimeMinutes ?? settingsRouter.GetPauseTimeMinutes());
