@@ -436,5 +436,21 @@ namespace AndroidHost.Tests
                 File.Delete(flags);
             }
         }
+
+        /// <summary>Job 9 on a bike: the in-workout screen's constant watts widget (the navigation's Watts) holds its controls, as its
+        /// fragment goes into the in-workout layout's constantWattsFragmentContainer, and its + steps the target from 100 to 105.</summary>
+        [Fact]
+        public void ABikesConstantWattsWidgetHoldsItsControls()
+        {
+            using var board = new TreadmillBoard(Pelrenia.FitPro1.DataObjects.Device.FitnessBike);
+            board.Start(0);
+            using var host = new HostSession(api.Url);
+            host.Run(HostRun.ToDashboard(board.Port, "wait 3", "click manualWorkoutTextview", "waitfor: PreparingWorkoutView is being resumed", "wait 2"));
+            board.Input("start");
+            host.Run("waitfor: InWorkoutView is being resumed", "wait 3", "touch in_workout_constant_watts_increase_button 10 10", "wait 2", "screen");
+            var screen = host.Sync("watts");
+            Assert.Contains("in_workout_constant_watts_title_label  FenrevioTextView  shown  \"Watts\"", screen);
+            Assert.Contains("in_workout_constant_watts_watts_label  FenrevioTextView  shown  \"105\"", screen);
+        }
     }
 }
