@@ -958,6 +958,21 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>A club console whose owner set Max Workout Pause Time to 2 min (Equipment Settings): its workout's start gives
+        /// the console a 120 s pause timeout (it kept its 600 s).</summary>
+        [Fact]
+        public async Task AClubsMaxPauseTimeIsTheConsolesPauseTimeout()
+        {
+            var (app, _, _, _) = await Start();
+            var club = await ClubLocalSettings.CreateAsync(new BlobCacheService(new InMemoryBlobCache(), new InMemoryBlobCache()), null, null);
+            club.ClubMaxPauseTimeMinutes = 2;
+            Mvx.RegisterSingleton<ISettingsRouter>(new ClubUserClubSettingsRouter(app.Settings, club, app.Api, null, null));
+            var (container, console) = await MockWorkout(app, MockType.Treadmill);
+            await PastWarmUp(container, console);
+            Assert.Equal(120, console.ConsoleInfo.PauseTimeoutSeconds);
+            console.Dispose();
+        }
+
         /// <summary>Job 8 on an elliptical and a spin bike (the secret settings' mock devices): the Calories / Hour flipper
         /// works out the rate from the machine's watts, as on a bike.</summary>
         [Fact]

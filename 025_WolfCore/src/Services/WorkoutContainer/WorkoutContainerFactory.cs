@@ -171,6 +171,9 @@ namespace Wolf.Core.Services.WorkoutContainer
                 // recovered activity log.
                 competitionService.ActivityLogId = latestActivityLogId;
                 runner = new WorkoutRunner(console, isMetric, userWeightKgs, workout, competitionService, warmupWorkout, cooldownWorkout, whenIsLoading);
+                // The console's pause timeout is the settings' max pause time (a club owner's; 0, none set: the runner's default).
+                if (Mvx.TryResolve<ISettingsRouter>(out var settingsRouter) && settingsRouter.GetPauseTimeMinutes() > 0)
+                    runner.PauseTimeoutSeconds = settingsRouter.GetPauseTimeMinutes() * 60;
 
                 estimates = isVideo
                           ? (IRemainingWorkoutEstimates)new RemainingVideoWorkoutEstimates(videoSyncService, console, userWeightKgs, userHeightMeters, workout, warmupWorkout, cooldownWorkout)
