@@ -232,12 +232,13 @@ namespace Wolf.Core
             Mvx.LazyConstructAndRegisterSingleton<Shire.Core.Services.Pulse.IActivePulseService, Shire.Core.Services.Pulse.ActivePulseService>();
             Mvx.LazyConstructAndRegisterSingleton<IHRTrainingService, HRTrainingService>();
             Mvx.LazyConstructAndRegisterSingleton<IHRZoneUpdatingAnalyticsService, HRZoneUpdatingAnalyticsService>();
-            // The settings screens' services: television, club, units, routing (a club console routes to its club's settings)
+            // The settings screens' services: television, club, units, routing (a club console routes to its club's settings; the
+            // console is known only once connected, after the first screens, so each resolve looks at it)
             Mvx.RegisterSingleton<ITelevisionSettings>(await TelevisionSettings.CreateAsync(blobCacheService, Mvx.Resolve<IBlobCacheFileManager>()).ConfigureAwait(false));
             Mvx.RegisterSingleton<IClubLocalSettings>(await ClubLocalSettings.CreateAsync(blobCacheService, Mvx.Resolve<ITelevisionSettings>(), Mvx.Resolve<IPreferenceResolver>()).ConfigureAwait(false));
             Mvx.LazyConstructAndRegisterSingleton<ITelevisionTunerService, TelevisionTunerService>();
             Mvx.LazyConstructAndRegisterSingleton<ISetUnitsService, SetUnitsService>();
-            Mvx.LazyConstructAndRegisterSingleton<ISettingsRouter>(() => Mvx.Resolve<ICurrentConsoleService>().IsCurrentConsoleClub
+            Mvx.RegisterType<ISettingsRouter>(() => Mvx.Resolve<ICurrentConsoleService>().IsCurrentConsoleClub
                 ? Mvx.IocConstruct<ClubUserClubSettingsRouter>() : Mvx.IocConstruct<AccountSettingsRouter>());
             Mvx.LazyConstructAndRegisterSingleton<IVelleNiaService, VelleNiaService>();
             Mvx.LazyConstructAndRegisterSingleton<Source.Services.ILibraryViewModelSelectionService, Source.Services.LibraryViewModelSelectionService>();

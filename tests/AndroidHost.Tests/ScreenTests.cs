@@ -150,5 +150,36 @@ namespace AndroidHost.Tests
                 File.Delete(flags);
             }
         }
+
+        [Fact]
+        public void OnAClubsBuiltInTheMaxPauseTimePickedIsTheConsolesPauseTimeout()
+        {
+            // a built-in on a club's console: Equipment Settings' Max Workout Pause Time set to 2 min; the app started again
+            // (as each day), a manual workout
+            using var board = new TreadmillBoard { Club = true };
+            var boardLog = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            board.Log = boardLog.Enqueue;
+            board.Start(0);
+            var data = HostRun.NewDataFolder();
+            var options = new[] { "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}" };
+            try
+            {
+                HostRun.OutputWith(data, api.Url, options,
+                    "waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                    "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                    "click skip_button", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin", "waitfor: DashboardView is being resumed", "wait 3",
+                    "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 3", "click cell_text=Equipment Settings", "wait 3",
+                    "click settings_equipment_max_workout_pause_time_item/spinner_text=2 min", "wait 1", "quit");
+                HostRun.OutputWith(data, api.Url, options,
+                    "waitfor: host: USB permission for", "waitfor: PreLoginPagerView is being resumed", "click registration_no_signin",
+                    "waitfor: DashboardView is being resumed", "wait 3", "click manualWorkoutTextview", "waitfor: InWorkoutView is being resumed", "wait 5", "quit");
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+
+            Assert.Contains("app set PauseTimeout 120 -> 120", boardLog);
+        }
     }
 }
