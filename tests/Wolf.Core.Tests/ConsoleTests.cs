@@ -512,6 +512,7 @@ namespace Wolf.Core.Tests
         public async Task TheShowSlidersSwitchSetsTheWorkoutsSliders()
         {
             var (app, _, _, _) = await Start();
+            DependencySetup.InitializeDependencySupport();
             app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
             Mvx.RegisterSingleton(App.Null<IWorkoutFeatureService>());
             Mvx.RegisterSingleton(App.Null<IDeviceInformation>());
