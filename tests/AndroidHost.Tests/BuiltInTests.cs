@@ -140,6 +140,35 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
+        /// <summary>Job 3 with the flags' SmartAdjust treadmill: the account's SmartAdjust (on) shows in settings -> In-Workout
+        /// right after the built-in's Log In, not only once the app is started again.</summary>
+        [Fact]
+        public void AfterTheBuiltInsLogInTheInWorkoutSettingsShowTheAccountsSmartAdjust()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var flags = WriteFile("flags.json", ["{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"SmartAdjustDevices\": \"treadmill\"}"]);
+            lock (api.Store.Gate)
+                api.Store.User("u1")["settings"]["smart_adjust"] = true;
+            try
+            {
+                var output = HostRun.OutputWith(null, api.Url, ["--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}"],
+                    "waitfor: host: USB permission for", "waitfor: host: start Wolf.Android.Views.SplashScreen",
+                    "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                    "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                    "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
+                    "click registration_login_button", "wait 2", "text usernameEditText runner@example.com", "text loginEditText stride-4-miles",
+                    "click nextButton", "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2",
+                    "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3", "screen");
+                Assert.Matches("main_settings_inworkout_smart_adjust  SwipableSettingsSwitchItem  shown\n(    .*\n)*? *switchCompat  SwitchCompat  shown  checked", output);
+            }
+            finally
+            {
+                lock (api.Store.Gate)
+                    (api.Store.User("u1")["settings"] as System.Text.Json.Nodes.JsonObject)?.Remove("smart_adjust");
+            }
+        }
+
         static string WriteFile(string name, System.Collections.Generic.IEnumerable<string> lines)
         {
             var path = HostRun.NewDataFolder() + "-" + name;

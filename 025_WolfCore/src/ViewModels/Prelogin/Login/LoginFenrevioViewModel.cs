@@ -265,6 +265,9 @@ namespace Wolf.Core.ViewModels.Prelogin.Login
                 // IsSuccessfulLogin keeps the loading overlay up through navigation.
                 case LoginResult.SUCCESS:
                     IsSuccessfulLogin.Value = true;
+                    // the account's PT settings (SmartAdjust, ActivePulse), made before the login, synced as the onboarding's login does
+                    if (personalTrainingSettings != null)
+                        await personalTrainingSettings.RefreshUserSettings();
                     await NavigateBasedOnUserStatus ();
                     break;
 
