@@ -819,7 +819,7 @@ namespace ApiServer
                 return Results.StatusCode(202);
             });
 
-            // Card payment gateway: a SOAP request message; a billing stand-in answers unpaid, so each card is declined.
+            // Card payment gateway: a SOAP request message (its card type kept and printed); a billing stand-in answers unpaid, so each card is declined.
             app.MapPost("/cybersource/commerce/1.x/transactionProcessor", async (HttpRequest req) =>
             {
                 XNamespace soap = "http://schemas.xmlsoap.org/soap/envelope/", ns = "urn:schemas-cybersource-com:transaction-data-1.127";
@@ -830,7 +830,10 @@ namespace ApiServer
                 if (message == null)
                     return Results.BadRequest();
                 var reference = (string)message.Element(ns + "merchantReferenceCode");
-                Console.WriteLine($"cybersource: request {reference} for {(string)message.Element(ns + "billTo")?.Element(ns + "email")} declined (reason 203)");
+                var cardType = (string)message.Element(ns + "card")?.Element(ns + "cardType");
+                lock (store.Gate)
+                    store.CardTypes.Add(cardType);
+                Console.WriteLine($"cybersource: request {reference} for {(string)message.Element(ns + "billTo")?.Element(ns + "email")} card type {cardType} declined (reason 203)");
                 var reply = new XElement(ns + "replyMessage", new XElement(ns + "merchantReferenceCode", reference),
                     new XElement(ns + "requestID", Guid.NewGuid().ToString("N")), new XElement(ns + "decision", "REJECT"), new XElement(ns + "reasonCode", "203"));
                 return Results.Content(new XDocument(new XElement(soap + "Envelope", new XElement(soap + "Body", reply))).ToString(), "text/xml");

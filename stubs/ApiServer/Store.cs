@@ -31,6 +31,8 @@ namespace ApiServer
         public readonly List<JsonObject> CrashReports = new();
         /// <summary>The analytics messages (identify, alias, screen, track) the tracking API was sent, in order.</summary>
         public readonly List<JsonObject> AnalyticsMessages = new();
+        /// <summary>The card type codes (001 Visa ... 004 Discover) of the payments the card gateway was sent, in order.</summary>
+        public readonly List<string> CardTypes = new();
         /// <summary>user id -> the (entity, id) pairs the user marked as favourites, in the order marked.</summary>
         readonly Dictionary<string, List<(string Entity, string Id)>> favorites = new();
 

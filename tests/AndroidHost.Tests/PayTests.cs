@@ -5,7 +5,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Job 4 on a built-in: the pre-login Join refuses a taken e-mail and takes a new one on to the user details, where
-    /// a password too short is refused and good details make the free account; then its plan screen -> billing address -> card; the card payment
+    /// a password too short is refused and good details make the free account; then its plan screen -> billing address -> card (a Discover card, sent as one); the card payment
     /// gateway's stand-in answers unpaid, so the payment error shows and nothing opens behind the wall.</summary>
     public class PayTests : IClassFixture<ApiServerFixture>
     {
@@ -34,7 +34,7 @@ namespace AndroidHost.Tests
                 "text frag_join_payment_billing_address 12 Elm Street", "text frag_join_payment_billing_postal 84321", "click tv_next",
                 "text frag_join_payment_billing_city Logan", "click tv_next", "waitfor: PaymentCardInfoView is being resumed",
                 "text frag_join_payment_card_number 4111 1111 1111 1112", "text frag_join_payment_card_security_code 123", "click tv_next",
-                "text frag_join_payment_card_number 4111111111111111", "click tv_next",
+                "text frag_join_payment_card_number 6011111111111117", "click tv_next",
                 "waitfor: host: toast There was a problem with your payment.", "wait 2", "quit");
 
             var taken = output.IndexOf("host: toast This email is already in use.", StringComparison.Ordinal);
@@ -59,6 +59,8 @@ namespace AndroidHost.Tests
             Assert.True(output.IndexOf("host: click: tv_next is not enabled", card, StringComparison.Ordinal) > card, "Next took a card number that fails its check");
             var declined = output.IndexOf("CyberSource response not successful, ReasonCode = 203", card, StringComparison.Ordinal);
             Assert.True(declined > 0, "the payment did not reach the gateway's stand-in");
+            lock (api.Store.Gate)
+                Assert.Equal("004", Assert.Single(api.Store.CardTypes)); // the Discover card goes as a Discover's, not as a Visa's (001)
             Assert.True(output.IndexOf("host: toast There was a problem with your payment.", declined, StringComparison.Ordinal) > 0, "the payment error did not show");
             Assert.Equal(2, output.Split("host: toast There was a problem with your payment.").Length); // shown once
             Assert.True(output.IndexOf("host: start", card + 1, StringComparison.Ordinal) < 0, "a screen opened behind the wall");

@@ -662,7 +662,7 @@ namespace Wolf.Core.ViewModels.MembershipPlan
                 case CardIssuer.Mastercard:
                     return CardTypes.MasterCard;
                 case CardIssuer.Discover:
-                    return CardTypes.Discover;
+                    return CardTypes.DiscoverCard;
                 case CardIssuer.AmericanExpress:
                     return CardTypes.AmericanExpress;
                 // Any other issuer, including Unknown, is sent as Visa.
