@@ -234,7 +234,8 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>Job 13: with the post-workout page's flag, a workout whose log was posted ends on that page.</summary>
+        /// <summary>Job 13: with the post-workout page's flag, a workout whose log was posted ends on that page, whose link to an
+        /// Amazon Halo workout does not open it as a Strava activity.</summary>
         [Fact]
         public void WithItsFlagAWorkoutEndsOnThePostWorkoutPage()
         {
@@ -258,8 +259,13 @@ namespace AndroidHost.Tests
                 Thread.Sleep(2000);
                 board.Input("stop");
                 host.WaitFor("host: start Wolf.Android.Views.PostWorkout.PostWorkoutWebviewView");
+                // the page's links to a workout from Amazon Halo, then from Strava: only Strava's opens a Strava activity
+                host.Run("wait 3", "js {\"methodName\":\"OpenConnectedAppWorkout\",\"origin\":\"amazon-halo\",\"originId\":\"h-1\"}", "wait 1",
+                         "js {\"methodName\":\"OpenConnectedAppWorkout\",\"origin\":\"strava\",\"originId\":\"s-1\"}", "wait 1");
                 host.Send("quit");
-                Assert.Contains("web/workouts/post", host.End());
+                var output = host.End();
+                Assert.Contains("web/workouts/post", output);
+                Assert.Equal(2, output.Split("OpenConnectedAppWorkoutAsync : Launching").Length); // Strava's only
             }
             finally
             {

@@ -25,7 +25,7 @@ namespace Wolf.Core.ConnectedApps.Util
             switch (integrationType)
             {
                 case "amazon-halo":
-                    return ConnectedApp.Strava;
+                    return ConnectedApp.AmazonHalo;
                 case "apple-health":
                     return ConnectedApp.AppleHealth;
                 case "google-fit":
