@@ -120,6 +120,17 @@ namespace Wolf.Core.Tests
             Assert.Equal(MainToolbarViewModel.ToolbarMode.DrawLibrary, library.Mode.Value);
         }
 
+        /// <summary>A phone's toolbar shows its Feed tab (the calendar's place, which the toolbar view gives the feed on a phone).</summary>
+        [Fact]
+        public async Task APhonesToolbarShowsItsFeedTab()
+        {
+            var app = await App.Start(server.Url);
+            var library = new LibraryViewModel(app.Settings, app.Api, App.Null<Shire.Core.Wifi.IWifiIconService>(), new PreferenceResolver(app.Settings, app.Api),
+                App.Null<IDataFetcher>(), App.Null<IPlatformInformation>(), Mvx.Resolve<IFeatureFlagManager>());
+
+            Assert.True(library.ShowCalendarButton);
+        }
+
         /// <summary>A workout scheduled on a workout's page (its ModalClosed says the schedule changed) refreshes the calendar's
         /// feed page when it is shown next.</summary>
         [Fact]

@@ -78,11 +78,11 @@ namespace Wolf.Core.ViewModels
 		public ICommand ChallengesButtonClicked => new MvxCommand(OnChallengesButtonClicked);
 
 		/// <summary>
-		/// The toolbar's optional tabs: the calendar on tablets (phones have the feed in its place), draw-a-route where
+		/// The toolbar's optional tabs: the calendar's place always (the calendar on tablets, the feed on phones), draw-a-route where
 		/// route workouts are (not on the strength mirror), the library always (its click holds the premium gate), the
 		/// challenges tab and its trophy-case label by their flags; the divider under the header on tablets.
 		/// </summary>
-		public bool ShowCalendarButton => IsTablet;
+		public bool ShowCalendarButton => true;
 		public bool ShouldShowDrawMapButton => !IsStrengthMirror;
 		public bool IsLibraryButtonEnabled => true;
 		public bool ShowChallengesButton => FeatureFlagManager?.IsFeatureEnabled(FeatureFlags.ChallengesButtonEnabled) == true;
