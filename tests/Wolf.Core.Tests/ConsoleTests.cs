@@ -292,6 +292,15 @@ namespace Wolf.Core.Tests
             ble.Console.Dispose();
         }
 
+        /// <summary>A phone's equipment-found screen (the scan found machines to pick from) says they were found.</summary>
+        [Fact]
+        public async Task APhonesFoundEquipmentScreenSaysTheEquipmentWasFound()
+        {
+            var (app, _, _, _) = await Start();
+            var found = new Wolf.Core.ViewModels.Ble.BleFoundViewModel(app.Settings, App.Null<IScanner>(), App.Null<IBleRadioStatusService>());
+            Assert.Equal("Equipment Found", found.TitleText.Value);
+        }
+
         [Fact]
         public async Task TheSpeedAndInclineSlidersDriveTheBeltWithinItsLimitsAndFollowItsKeys()
         {
