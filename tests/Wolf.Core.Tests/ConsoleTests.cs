@@ -301,6 +301,15 @@ namespace Wolf.Core.Tests
             Assert.Equal("Equipment Found", found.TitleText.Value);
         }
 
+        /// <summary>A treadmill's incline calibration screen on a phone tells to keep clear of the belt.</summary>
+        [Fact]
+        public async Task APhonesInclineCalibrationOnATreadmillSpeaksOfTheBelt()
+        {
+            var (app, _, _, _) = await Start();
+            app.Settings.Console = Shire.Core.FitPro.Console.Mock.MockFitProConsoleFactory.GetMockConsole(MockType.Treadmill, new Shire.Core.FitPro.Console.Mock.MockFitProConsoleOptions());
+            Assert.Contains("Keep clear of the belt", new Wolf.Core.ViewModels.PhoneCalibrateInclineViewModel(app.Settings).InstructionDetails);
+        }
+
         [Fact]
         public async Task TheSpeedAndInclineSlidersDriveTheBeltWithinItsLimitsAndFollowItsKeys()
         {
