@@ -977,6 +977,50 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>A manual workout on a mock console and the in-workout charts page (the HUD's) over it, set up as it is shown.</summary>
+        static async Task<(Wolf.Core.ViewModels.InWorkout.Hud.InWorkoutChartsHudViewModel, FenreVioProConsole)> ChartsHud(App app, MockType type)
+        {
+            var (_, console) = await MockWorkout(app, type);
+            var hud = new Wolf.Core.ViewModels.InWorkout.Hud.InWorkoutChartsHudViewModel(app.Settings, App.Null<ISettingsRouter>(), app.Api,
+                App.Null<IHRTrainingService>(), App.Null<IWorkoutFeatureService>(), System.Reflection.DispatchProxy.Create<IHeartRateService, NoStrap>());
+            await hud.Init();
+            return (hud, console);
+        }
+
+        /// <summary>The heart-rate service with no strap known.</summary>
+        internal class NoStrap : App.NullProxy
+        {
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+                => method.Name == "get_HeartRate" ? App.Null<Shire.Core.Ble.HeartRate.IHeartRateHelper>() : base.Invoke(method, args);
+        }
+
+        /// <summary>The charts page's line of the given metric: its index among the page's lines, and its configuration.</summary>
+        static (int, Shire.Core.Charts.ChartMetricConfiguration) Line(Wolf.Core.ViewModels.InWorkout.Hud.InWorkoutChartsHudViewModel hud,
+            Shire.Core.Charts.ChartMetricConfiguration.MetricType metric)
+        {
+            var index = Array.FindIndex(hud.ChartData.MetricModels, x => x?.DataConfig.Metric == metric);
+            return (index, hud.ChartData.MetricModels[index].DataConfig);
+        }
+
+        /// <summary>Job 8 on a treadmill and an elliptical (the mock consoles): the charts page draws the incline line at the
+        /// console's grade on the left axis, whose range the page sets from the console's grades (it went through the elevation
+        /// scaler, made for metres climbed, onto the heart rate's right axis).</summary>
+        [Fact]
+        public async Task TheInclineIsChartedAtItsGradeOnTheLeftAxis()
+        {
+            var (app, _, _, _) = await Start();
+            foreach (var type in new[] { MockType.Treadmill, MockType.Elliptical })
+            {
+                var (hud, console) = await ChartsHud(app, type);
+                var (index, incline) = Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.Incline);
+                var grade = console.ConsoleInfo.MaxIncline;
+                Assert.Equal(grade, hud.ScalerForMetric(index)?.ScaleValue(grade) ?? grade);
+                Assert.True(incline.IsLeftAxis, type.ToString());
+                Assert.InRange(grade, hud.LeftMin.Value, hud.LeftMax.Value);
+                console.Dispose();
+            }
+        }
+
         /// <summary>A club console whose owner set Max Workout Pause Time to 2 min (Equipment Settings): its workout's start gives
         /// the console a 120 s pause timeout (it kept its 600 s).</summary>
         [Fact]
