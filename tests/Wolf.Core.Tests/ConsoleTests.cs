@@ -1021,6 +1021,23 @@ namespace Wolf.Core.Tests
             }
         }
 
+        /// <summary>Job 8 on a bike and an incline bike (the mock consoles): the charts page draws the resistance line on the left
+        /// axis, whose range the page sets from the console's levels, and the RPM on the right one (they were the other way round:
+        /// the RPM ran off the top of the left axis, the levels lay flat at the foot of the right).</summary>
+        [Fact]
+        public async Task ABikesResistanceIsChartedOnTheLeftAxisAndItsRpmOnTheRight()
+        {
+            var (app, _, _, _) = await Start();
+            foreach (var type in new[] { MockType.Bike, MockType.InclineBike })
+            {
+                var (hud, console) = await ChartsHud(app, type);
+                Assert.True(Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.Resistance).Item2.IsLeftAxis, type.ToString());
+                Assert.InRange(console.ConsoleInfo.MaxResistanceLevel, hud.LeftMin.Value, hud.LeftMax.Value);
+                Assert.False(Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.Rpm).Item2.IsLeftAxis, type.ToString());
+                console.Dispose();
+            }
+        }
+
         /// <summary>A club console whose owner set Max Workout Pause Time to 2 min (Equipment Settings): its workout's start gives
         /// the console a 120 s pause timeout (it kept its 600 s).</summary>
         [Fact]
