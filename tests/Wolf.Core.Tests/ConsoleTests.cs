@@ -1038,6 +1038,21 @@ namespace Wolf.Core.Tests
             }
         }
 
+        /// <summary>Job 8 on each machine (the mock consoles): the charts page draws the heart rate on the right axis, the heart-rate
+        /// zones' one, with its zone lines shown (no chart group was the heart rate's, so neither was drawn).</summary>
+        [Fact]
+        public async Task TheHeartRateIsChartedOnTheRightAxisWithItsZones()
+        {
+            var (app, _, _, _) = await Start();
+            foreach (var type in new[] { MockType.Treadmill, MockType.Bike, MockType.Elliptical, MockType.Rower })
+            {
+                var (hud, console) = await ChartsHud(app, type);
+                Assert.True(hud.ShowHRZoneLabels, type.ToString());
+                Assert.False(Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.HeartRate).Item2.IsLeftAxis, type.ToString());
+                console.Dispose();
+            }
+        }
+
         /// <summary>A club console whose owner set Max Workout Pause Time to 2 min (Equipment Settings): its workout's start gives
         /// the console a 120 s pause timeout (it kept its 600 s).</summary>
         [Fact]
