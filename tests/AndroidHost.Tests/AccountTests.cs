@@ -350,5 +350,50 @@ namespace AndroidHost.Tests
                 Assert.Empty(api.Store.Links(l => l.Secondary == "u5"));
             Assert.DoesNotContain("the app crashed", host.Output);
         }
+
+        /// <summary>Job 3 on a built-in with the flags' SmartAdjust treadmill: the coach, switched back to from the walker on the
+        /// account selection (drawer -> Switch Profile), shows the coach's SmartAdjust (on) in settings -> In-Workout, not the walker's.</summary>
+        [Fact]
+        public void AfterASwitchOnTheAccountSelectionTheInWorkoutSettingsShowTheAccountsSmartAdjust()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"SmartAdjustDevices\": \"treadmill\"}}");
+            lock (api.Store.Gate)
+            {
+                api.Store.User("u4")["settings"]["smart_adjust"] = true;
+                api.Store.Invite("u4", "u5");
+                Assert.True(api.Store.Respond("u5", "u4", approve: true));
+            }
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags, "--built-in", "MTKArgon", "--usb-console", $"127.0.0.1:{board.Port}");
+                host.Run("waitfor: host: USB permission for", "waitfor: WelcomeView is being resumed", "click next_button", "wait 3", "click skip_wifi_button", "wait 2",
+                         "click measurementSelection_nextButton", "wait 2", "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed",
+                         "text input_email owner@example.com", "click register_button", "waitfor: PreLoginPagerView is being resumed",
+                         "click registration_login_button", "wait 2", "text usernameEditText coach@example.com", "text loginEditText family-of-four",
+                         "click nextButton", "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "click nav_item_switch_profile",
+                         "wait 4", "click title=Wade Walker", "wait 4", "text usernameEditText walker@example.com", "text loginEditText ten-thousand-steps", "click nextButton",
+                         "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "click nav_item_switch_profile", "wait 4",
+                         "click title=Cora Coach", "waitfor: DashboardView is being resumed", "wait 3");
+                host.Run(InWorkoutSettings);
+                Assert.Matches(SmartAdjustChecked, host.Sync("settings"));
+            }
+            finally
+            {
+                File.Delete(flags);
+                lock (api.Store.Gate)
+                {
+                    (api.Store.User("u4")["settings"] as System.Text.Json.Nodes.JsonObject)?.Remove("smart_adjust");
+                    api.Store.Unlink("u4", "u5");
+                }
+            }
+        }
+
+        static readonly string[] InWorkoutSettings =
+            ["click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3", "screen"];
+
+        const string SmartAdjustChecked = "main_settings_inworkout_smart_adjust  SwipableSettingsSwitchItem  shown\n(    .*\n)*? *switchCompat  SwitchCompat  shown  checked";
     }
 }

@@ -78,6 +78,9 @@ namespace Wolf.Core.Controls.AccountSelection
                     try
                     {
                         await api.SwitchUser(User.Id);
+                        // the account's PT settings (SmartAdjust, ActivePulse), read for the user before, synced as the logins do
+                        if (personalTrainingSettings != null)
+                            await personalTrainingSettings.RefreshUserSettings();
                         // Cookies and navigation are reset only after SwitchUser succeeds, so the
                         // old session's state does not carry over.
                         ClearCookies();
