@@ -391,6 +391,43 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>Job 3 on a tablet with the flags' SmartAdjust treadmill: the runner, switched back to from the coach in the
+        /// drawer's Other Accounts, shows the runner's SmartAdjust (on) in settings -> In-Workout, not the coach's.</summary>
+        [Fact]
+        public void AfterASwitchInTheDrawersOtherAccountsTheInWorkoutSettingsShowTheAccountsSmartAdjust()
+        {
+            using var board = new ConsoleSimulator.TreadmillBoard();
+            board.Start(0);
+            var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"SmartAdjustDevices\": \"treadmill\"}}");
+            lock (api.Store.Gate)
+            {
+                // what the profile page saves for this user: the launch rules then pass it on to the dashboard
+                api.Store.User("u1")["birthday"] = "1990-05-01";
+                api.Store.User("u1")["settings"]["smart_adjust"] = true;
+            }
+            try
+            {
+                using var host = new HostSession(api.Url, "--flags", flags);
+                host.Run(HostRun.ToDashboard(board.Port, "wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_other_accounts", "wait 2",
+                          "click add_account_menu_item", "waitfor: OnboardingLandingView is being resumed", "click active_member_login_button",
+                          "waitfor: OnboardingLoginView is being resumed", "signin coach@example.com family-of-four", "waitfor: OnboardingPersonalizationView is being resumed",
+                          "js {\"methodName\":\"OnboardingCompleted\"}", "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2",
+                          "click nav_item_other_accounts", "wait 2", "click user_account_2_menu_item", "waitfor: DashboardView is being resumed", "wait 3"));
+                host.Run(InWorkoutSettings);
+                Assert.Matches(SmartAdjustChecked, host.Sync("settings"));
+            }
+            finally
+            {
+                File.Delete(flags);
+                lock (api.Store.Gate)
+                {
+                    (api.Store.User("u1")["settings"] as System.Text.Json.Nodes.JsonObject)?.Remove("smart_adjust");
+                    api.Store.User("u1").Remove("birthday");
+                }
+            }
+        }
+
         static readonly string[] InWorkoutSettings =
             ["click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3", "screen"];
 

@@ -104,6 +104,9 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 		    try
 		    {
 			    await api.SwitchUser(toUser.Id);
+			    // the account's PT settings (SmartAdjust, ActivePulse), read for the user before, synced as the logins do
+			    if (personalTrainingSettings != null)
+				    await personalTrainingSettings.RefreshUserSettings();
 			    ClearCookies();
 
 			    // Navigation restarts from the launch screen only after the switch and cookie
