@@ -1021,19 +1021,20 @@ namespace Wolf.Core.Tests
             }
         }
 
-        /// <summary>Job 8 on a bike and an incline bike (the mock consoles): the charts page draws the resistance line on the left
-        /// axis, whose range the page sets from the console's levels, and the RPM on the right one (they were the other way round:
+        /// <summary>Job 8 on a bike, an incline bike and a rower (the mock consoles): the charts page draws the resistance line on the left
+        /// axis, whose range the page sets from the console's levels, and a bike's RPM on the right one (they were the other way round:
         /// the RPM ran off the top of the left axis, the levels lay flat at the foot of the right).</summary>
         [Fact]
-        public async Task ABikesResistanceIsChartedOnTheLeftAxisAndItsRpmOnTheRight()
+        public async Task TheResistanceIsChartedOnTheLeftAxisAndABikesRpmOnTheRight()
         {
             var (app, _, _, _) = await Start();
-            foreach (var type in new[] { MockType.Bike, MockType.InclineBike })
+            foreach (var type in new[] { MockType.Bike, MockType.InclineBike, MockType.Rower })
             {
                 var (hud, console) = await ChartsHud(app, type);
                 Assert.True(Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.Resistance).Item2.IsLeftAxis, type.ToString());
                 Assert.InRange(console.ConsoleInfo.MaxResistanceLevel, hud.LeftMin.Value, hud.LeftMax.Value);
-                Assert.False(Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.Rpm).Item2.IsLeftAxis, type.ToString());
+                if (type != MockType.Rower)
+                    Assert.False(Line(hud, Shire.Core.Charts.ChartMetricConfiguration.MetricType.Rpm).Item2.IsLeftAxis, type.ToString());
                 console.Dispose();
             }
         }
