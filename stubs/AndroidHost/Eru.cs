@@ -27,8 +27,8 @@ namespace AndroidHost
         /// <summary>Where the system keeps the brightness saved (the device's, kept while the app is started again).</summary>
         static string SavedFile => System.IO.Path.Combine(HostEnvironment.DataFolder, "eru-brightness");
 
-        /// <summary>The screen's last touch (local time).</summary>
-        public static DateTime LastTouch { get; set; } = DateTime.Now;
+        /// <summary>The screen's last touch (UTC; answered in the device's local time, its zone as set now).</summary>
+        public static DateTime LastTouch { get; set; } = DateTime.UtcNow;
 
         static bool installed;
 
@@ -123,7 +123,7 @@ namespace AndroidHost
                         answer = new JsonObject { ["EruVersion"] = Version, ["LauncherVersion"] = Version, ["SystemVersion"] = Version }.ToJsonString();
                         break;
                     case "GetLastTouch":
-                        answer = LastTouch.Ticks.ToString();
+                        answer = LastTouch.ToLocalTime().Ticks.ToString();
                         break;
                     case "GetCurrentScreenBrightness":
                         answer = brightness.ToString(System.Globalization.CultureInfo.InvariantCulture);

@@ -282,7 +282,7 @@ namespace AndroidHost
             var rest = parts.Length > 1 ? parts[1].Trim() : "";
             // the user's touch on the screen (or a key), which the system keeps
             if (parts[0] == "click" || parts[0] == "touch" || parts[0] == "swipe" || parts[0] == "text" || parts[0] == "back" || parts[0] == "js")
-                Eru.LastTouch = DateTime.Now;
+                Eru.LastTouch = DateTime.UtcNow;
             switch (parts[0])
             {
                 case "screen":
