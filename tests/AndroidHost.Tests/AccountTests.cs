@@ -354,7 +354,18 @@ namespace AndroidHost.Tests
         /// <summary>Job 3 on a built-in with the flags' SmartAdjust treadmill: the coach, switched back to from the walker on the
         /// account selection (drawer -> Switch Profile), shows the coach's SmartAdjust (on) in settings -> In-Workout, not the walker's.</summary>
         [Fact]
-        public void AfterASwitchOnTheAccountSelectionTheInWorkoutSettingsShowTheAccountsSmartAdjust()
+        public void AfterASwitchOnTheAccountSelectionTheInWorkoutSettingsShowTheAccountsSmartAdjust() =>
+            AfterTheWalkerTheCoachsSmartAdjustShows("click nav_item_switch_profile", "wait 4", "click title=Cora Coach", "waitfor: DashboardView is being resumed", "wait 3");
+
+        /// <summary>Job 2 on a built-in with the flags' SmartAdjust treadmill: the walker signed out with the drawer's Log Out leaves
+        /// the coach signed in, and settings -> In-Workout shows the coach's SmartAdjust (on), not the walker's.</summary>
+        [Fact]
+        public void AfterASignOutToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust() =>
+            AfterTheWalkerTheCoachsSmartAdjustShows("click nav_item_login_logout", "wait 2", "click ok_btn", "wait 5");
+
+        /// <summary>On a built-in, the coach (SmartAdjust on) logs in, then the walker (off) through Switch Profile; the drawer's
+        /// commands given then leave the coach signed in, whose SmartAdjust settings -> In-Workout shows.</summary>
+        void AfterTheWalkerTheCoachsSmartAdjustShows(params string[] then)
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
@@ -375,8 +386,8 @@ namespace AndroidHost.Tests
                          "click registration_login_button", "wait 2", "text usernameEditText coach@example.com", "text loginEditText family-of-four",
                          "click nextButton", "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "click nav_item_switch_profile",
                          "wait 4", "click title=Wade Walker", "wait 4", "text usernameEditText walker@example.com", "text loginEditText ten-thousand-steps", "click nextButton",
-                         "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2", "click nav_item_switch_profile", "wait 4",
-                         "click title=Cora Coach", "waitfor: DashboardView is being resumed", "wait 3");
+                         "waitfor: DashboardView is being resumed", "wait 3", "click dashboard_side_menu", "wait 2");
+                host.Run(then);
                 host.Run(InWorkoutSettings);
                 Assert.Matches(SmartAdjustChecked, host.Sync("settings"));
             }

@@ -563,6 +563,9 @@ namespace Wolf.Core.ViewModels
                             if (user.Premium.Value)
                             {
                                 await api.SwitchUser(user.Id);
+                                // the account's PT settings (SmartAdjust, ActivePulse), read for the user signed out, synced as the logins do
+                                if (personalTrainingSettings != null)
+                                    await personalTrainingSettings.RefreshUserSettings();
                                 // Skips navigation when the parent is already the dashboard, to
                                 // avoid pushing a second dashboard on top of it.
                                 if (ParentType != typeof(DashboardViewModel))
