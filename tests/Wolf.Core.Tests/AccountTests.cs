@@ -155,6 +155,35 @@ namespace Wolf.Core.Tests
             Assert.Equal(typeof(ViewModels.Onboarding.Wifi.WifiSelectionViewModel).FullName, setup.PresentationValues?["childViewModel"]);
         }
 
+        /// <summary>Jobs 3 and 14 on a phone: the runner (SmartAdjust on), switched back to from the coach (off) in the accounts
+        /// drawer's list, is the account whose SmartAdjust settings -> In-Workout reads, not the coach's.</summary>
+        [Fact]
+        public async Task AfterASwitchInThePhonesAccountsDrawerTheInWorkoutSettingsReadTheAccountsSmartAdjust()
+        {
+            lock (server.Store.Gate)
+                server.Store.User("u1")["settings"]["smart_adjust"] = true;
+            try
+            {
+                var app = await App.Start(server.Url);
+                Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+                Assert.Equal(LoginResult.Success, await app.Api.Login("coach@example.com", "family-of-four"));
+                var training = new PersonalTrainingSettings(app.Api);
+                await training.RefreshUserSettings(false);
+                MvvmCross.Platform.Mvx.RegisterSingleton<IPersonalTrainingSettings>(training);
+                MvvmCross.Platform.Mvx.RegisterSingleton<WebView.IWebviewHolderFactory>(new WebView.WebviewHolderFactory(App.Null<WebView.IWebviewHolderStore>()));
+                var drawer = new ViewModels.NavigationDrawer.AccountsContentViewModel(app.Settings, app.Api, App.Null<IDialogPresenter>(), App.Null<IFailedUploadMonitor>());
+
+                await ((IMvxAsyncCommand)drawer.Users.Single(u => u.ItemUser.Id == "u1").SelectedCommand).ExecuteAsync();
+                Assert.Equal("u1", app.Api.CurrentlyAuthenticatedUserId);
+                Assert.True(training.SmartAdjustEnabled);
+            }
+            finally
+            {
+                lock (server.Store.Gate)
+                    (server.Store.User("u1")["settings"] as System.Text.Json.Nodes.JsonObject)?.Remove("smart_adjust");
+            }
+        }
+
         class Content : ViewModels.BaseContentViewModel
         {
             public Content(App app) : base(app.Settings, app.Api, App.Null<IDialogPresenter>(), App.Null<IFailedUploadMonitor>()) { }

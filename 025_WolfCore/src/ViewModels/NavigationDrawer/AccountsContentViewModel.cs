@@ -114,6 +114,9 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 					// Cookies are cleared and navigation reset only after the switch succeeds; if
 					// it throws, the login screen opens with that account's username filled in.
 					await api.SwitchUser(toUser.Id);
+					// the account's PT settings (SmartAdjust, ActivePulse), read for the user before, synced as the logins do
+					if (personalTrainingSettings != null)
+						await personalTrainingSettings.RefreshUserSettings();
 					ClearCookies();
 					DoClose();
 					HardResetNavigation();
