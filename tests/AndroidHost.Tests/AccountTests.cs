@@ -363,8 +363,14 @@ namespace AndroidHost.Tests
         public void AfterASignOutToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust() =>
             AfterTheWalkerTheCoachsSmartAdjustShows("click nav_item_login_logout", "wait 2", "click ok_btn", "wait 5");
 
-        /// <summary>On a built-in, the coach (SmartAdjust on) logs in, then the walker (off) through Switch Profile; the drawer's
-        /// commands given then leave the coach signed in, whose SmartAdjust settings -> In-Workout shows.</summary>
+        /// <summary>Job 2 on a built-in with the flags' SmartAdjust treadmill: the walker signed out by the dashboard page's Logout
+        /// (RunBehavior) leaves the coach signed in, and settings -> In-Workout shows the coach's SmartAdjust (on), not the walker's.</summary>
+        [Fact]
+        public void AfterThePagesLogOutToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust() =>
+            AfterTheWalkerTheCoachsSmartAdjustShows("js {\"methodName\":\"RunBehavior\",\"key\":\"Logout\"}", "waitfor: DashboardView is being resumed", "wait 3");
+
+        /// <summary>On a built-in, the coach (SmartAdjust on) logs in, then the walker (off) through Switch Profile; the drawer's or
+        /// page's commands given then leave the coach signed in, whose SmartAdjust settings -> In-Workout shows.</summary>
         void AfterTheWalkerTheCoachsSmartAdjustShows(params string[] then)
         {
             using var board = new ConsoleSimulator.TreadmillBoard();

@@ -99,6 +99,9 @@ namespace Wolf.Core.Services
                     // A failure while switching is logged and falls through to the plain
                     // navigation reset below.
                     await api.SwitchUser(premiumUser.Id);
+                    // the account's PT settings (SmartAdjust, ActivePulse), read for the user before, synced as the logins do
+                    if (MvvmCross.Platform.Mvx.TryResolve(out IPersonalTrainingSettings personalTrainingSettings))
+                        await personalTrainingSettings.RefreshUserSettings();
 
                     if (!skipNavigation)
                     {
