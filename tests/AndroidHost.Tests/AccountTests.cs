@@ -369,6 +369,20 @@ namespace AndroidHost.Tests
         public void AfterThePagesLogOutToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust() =>
             AfterTheWalkerTheCoachsSmartAdjustShows("js {\"methodName\":\"RunBehavior\",\"key\":\"Logout\"}", "waitfor: DashboardView is being resumed", "wait 3");
 
+        /// <summary>Job 14 on a built-in with the flags' SmartAdjust treadmill: the walker's PIN set and the drawer's lock screen's Forgot PIN,
+        /// the coach picked there with her password shows the coach's SmartAdjust (on) in settings -> In-Workout, not the walker's.</summary>
+        [Fact]
+        public void AfterTheLockScreensForgotPinToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust()
+        {
+            string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
+                            "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
+            AfterTheWalkerTheCoachsSmartAdjustShows(["click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. pin, .. pin, "wait 2",
+                "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 2", "click dashboard_side_menu", "wait 2",
+                "click nav_item_lock_screen", "wait 3", "click forgot_pin", "wait 4", "click title=Cora Coach", "wait 2",
+                "text account_selection_input_password family-of-four", "click account_selection_button_submit",
+                "waitfor: LockPinSettingsView is being resumed", "wait 2", "back", "wait 2", "back", "waitfor: DashboardView is being resumed", "wait 3"]);
+        }
+
         /// <summary>On a built-in, the coach (SmartAdjust on) logs in, then the walker (off) through Switch Profile; the drawer's or
         /// page's commands given then leave the coach signed in, whose SmartAdjust settings -> In-Workout shows.</summary>
         void AfterTheWalkerTheCoachsSmartAdjustShows(params string[] then)
@@ -376,7 +390,7 @@ namespace AndroidHost.Tests
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"SmartAdjustDevices\": \"treadmill\"}}");
+            File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"SmartAdjustDevices\": \"treadmill\", \"LockPinEnabled\": true}}");
             lock (api.Store.Gate)
             {
                 api.Store.User("u4")["settings"]["smart_adjust"] = true;

@@ -535,6 +535,9 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
                         try
                         {
                             await api.SwitchUser(SelectedUser.Value.Id);
+                            // the account's PT settings (SmartAdjust, ActivePulse), read for the user before, synced as the logins do
+                            if (personalTrainingSettings != null)
+                                await personalTrainingSettings.RefreshUserSettings();
                             ClearCookies();
                         }
                         catch (Exception)
