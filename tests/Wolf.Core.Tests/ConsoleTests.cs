@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Akavache;
 using ConsoleSimulator;
@@ -383,6 +384,24 @@ namespace Wolf.Core.Tests
             await WaitFor(() => (double) board.Get(BitField.Kph) != 5, 10);
             Assert.InRange((double) board.Get(BitField.Kph), 5.05, 5.5);
             console.Dispose();
+        }
+
+        /// <summary>Job 9: a console disposed as it starts running, before the speed slider hears of it (the race a console
+        /// disposed on the test's thread met on the board's timer), leaves the slider quiet (it read the disposed console's
+        /// metrics, null, and the throw on the timer ended the app).</summary>
+        [Fact]
+        public async Task AConsoleDisposedAsItStartsRunningLeavesItsSpeedSliderQuiet()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var disposed = false;
+            console.WhenStateChanged.Where(x => x.Current == Pelrenia.Core.Console.ConsoleState.Running).Subscribe(_ => { console.Dispose(); disposed = true; });
+            var speed = new SpeedSlider(Container.For(console));
+            console.StartWorkout(8, 0, 0, 0);
+            await WaitFor(() => disposed);
+            Assert.True(disposed);
         }
 
         /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for

@@ -327,7 +327,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
         {
             this.metricChangedSub?.Dispose();
 
-            this.metricChangedSub = this.workoutContainer.Console.WhenMetricChanged
+            this.metricChangedSub = this.workoutContainer.Console.WhenMetricChanged?
                 .Where(x => x.Metric == MetricType)?
                 .Subscribe(
                     x =>
