@@ -91,7 +91,7 @@ namespace Shire.Core.Services
                 return;
             }
 
-            metricSub = console.WhenMetricChanged
+            metricSub = console.WhenMetricChanged?
                 .Where(x => x.Metric == MetricChange.MetricType.TimeSeconds)
                 .ObserveOn(Scheduler.Default)
                 .SubscribeAsyncWithErrorLogging(async _ => await Estimate());
