@@ -421,6 +421,25 @@ namespace Wolf.Core.Tests
             Assert.True(disposed);
         }
 
+        /// <summary>A console disposed as its warm-up runs on into the workout leaves the workout's runner quiet (it read the
+        /// disposed console's metrics, null, on the board's timer).</summary>
+        [Fact]
+        public async Task AConsoleDisposedAsItsWarmUpRunsOnLeavesItsWorkoutRunnerQuiet()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var disposed = false;
+            console.WhenStateChanged.Where(x => x.Current == Pelrenia.Core.Console.ConsoleState.Running).Subscribe(_ => { console.Dispose(); disposed = true; });
+            var container = await ManualWorkout(app);
+            await ((Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner).Start();
+            await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
+            console.StartWorkout(8, 0, 0, 0);
+            await WaitFor(() => disposed);
+            Assert.True(disposed);
+        }
+
         /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
         /// a state no console reports: LAP 0 the whole workout).</summary>
         [Fact]

@@ -711,7 +711,7 @@ namespace Shire.Core.Services.Playback
             // Each time-seconds tick while IsRunning adds a competition moment that carries the
             // decorators' current state.
             Console?
-                .WhenMetricChanged.Where(x => x.Metric == MetricChange.MetricType.TimeSeconds)
+                .WhenMetricChanged?.Where(x => x.Metric == MetricChange.MetricType.TimeSeconds)
                 .Subscribe(x =>
                 {
                     if (IsRunning)
