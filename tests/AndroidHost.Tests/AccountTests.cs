@@ -80,10 +80,12 @@ namespace AndroidHost.Tests
             }
         }
 
+        /// <summary>A lock PIN typed on the Lock PIN settings' keyboard and confirmed.</summary>
+        static string[] Pin(string pin) => [.. pin.Select(d => "click ev_profile_lock_pin_keyboard_" + d), "click ev_profile_lock_pin_button_confirm", "wait 1"];
+
         [Fact]
         public void AUnitsChangeInTheSettingsIsKeptOverARestart()
         {
-            static string[] Pin(string pin) => [.. pin.Select(d => "click ev_profile_lock_pin_keyboard_" + d), "click ev_profile_lock_pin_button_confirm", "wait 1"];
             lock (api.Store.Gate)
                 api.Store.User("u1")["birthday"] = "1990-05-01";
             var data = HostRun.NewDataFolder();
@@ -205,14 +207,12 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\", \"LockPinEnabled\": true, " +
                               "\"SmartAdjustDevices\": \"treadmill\", \"ActivePulseDevices\": \"treadmill\", \"ClosedCaptioningEnabled\": true, " +
                               "\"ClosedCaptioningLanguages\": [{\"Name\": \"English\", \"LanguageCode\": \"eng\"}]}");
-            string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
-                            "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
             try
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
                 host.Run(HostRun.ToDashboard(board.Port));
                 // job 14: the PIN set in the settings, then the drawer's lock: a wrong PIN, then the right one
-                host.Run(["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. pin, .. pin, "wait 2",
+                host.Run(["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. Pin("1234"), .. Pin("1234"), "wait 2",
                           "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 2", "click dashboard_side_menu", "wait 2",
                           "click nav_item_lock_screen", "wait 3", "click btnNumber9", "click btnNumber9", "click btnNumber9", "click btnNumber9", "wait 2", "screen"]);
                 var wrong = host.Sync("wrong");
@@ -374,17 +374,15 @@ namespace AndroidHost.Tests
         [Fact]
         public void AfterTheLockScreensForgotPinToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust()
         {
-            string[] pin = ["click ev_profile_lock_pin_keyboard_1", "click ev_profile_lock_pin_keyboard_2", "click ev_profile_lock_pin_keyboard_3",
-                            "click ev_profile_lock_pin_keyboard_4", "click ev_profile_lock_pin_button_confirm", "wait 1"];
-            AfterTheWalkerTheCoachsSmartAdjustShows(["click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. pin, .. pin, "wait 2",
+            AfterTheWalkerTheCoachsSmartAdjustShows(["click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. Pin("1234"), .. Pin("1234"), "wait 2",
                 "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 2", "click dashboard_side_menu", "wait 2",
                 "click nav_item_lock_screen", "wait 3", "click forgot_pin", "wait 4", "click title=Cora Coach", "wait 2",
                 "text account_selection_input_password family-of-four", "click account_selection_button_submit",
                 "waitfor: LockPinSettingsView is being resumed", "wait 2", "back", "wait 2", "back", "waitfor: DashboardView is being resumed", "wait 3"]);
         }
 
-        /// <summary>On a built-in, the coach (SmartAdjust on) logs in, then the walker (off) through Switch Profile; the drawer's or
-        /// page's commands given then leave the coach signed in, whose SmartAdjust settings -> In-Workout shows.</summary>
+        /// <summary>On a built-in, the coach (SmartAdjust on) logs in, then the walker (off) through Switch Profile; the drawer's, lock
+        /// screen's or page's commands given then leave the coach signed in, whose SmartAdjust settings -> In-Workout shows.</summary>
         void AfterTheWalkerTheCoachsSmartAdjustShows(params string[] then)
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
