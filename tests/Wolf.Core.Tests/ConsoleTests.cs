@@ -386,11 +386,11 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 9: a console disposed as it starts running, before the speed slider hears of it (the race a console
-        /// disposed on the test's thread met on the board's timer), leaves the slider quiet (it read the disposed console's
-        /// metrics, null, and the throw on the timer ended the app).</summary>
+        /// <summary>Job 9: a console disposed as its warm-up runs on into the workout, before the speed slider, the workout's
+        /// remaining estimates and its runner hear of it (the race a console disposed on the test's thread met on the board's
+        /// timer), leaves them quiet (each read the disposed console's metrics, null, and the throw on the timer ended the app).</summary>
         [Fact]
-        public async Task AConsoleDisposedAsItStartsRunningLeavesItsSpeedSliderQuiet()
+        public async Task AConsoleDisposedAsItsWarmUpRunsOnLeavesItsWorkoutQuiet()
         {
             using var board = new TreadmillBoard();
             board.Start(0);
@@ -399,39 +399,6 @@ namespace Wolf.Core.Tests
             var disposed = false;
             console.WhenStateChanged.Where(x => x.Current == Pelrenia.Core.Console.ConsoleState.Running).Subscribe(_ => { console.Dispose(); disposed = true; });
             var speed = new SpeedSlider(Container.For(console));
-            console.StartWorkout(8, 0, 0, 0);
-            await WaitFor(() => disposed);
-            Assert.True(disposed);
-        }
-
-        /// <summary>A console disposed as it starts running leaves its workout's remaining estimates quiet (they read the
-        /// disposed console's metrics, null, on the board's timer).</summary>
-        [Fact]
-        public async Task AConsoleDisposedAsItStartsRunningLeavesItsWorkoutsEstimatesQuiet()
-        {
-            using var board = new TreadmillBoard();
-            board.Start(0);
-            var (app, dialogs, ble, developer) = await Start();
-            var console = await Pair(app, dialogs, ble, developer, board.Port);
-            var disposed = false;
-            console.WhenStateChanged.Where(x => x.Current == Pelrenia.Core.Console.ConsoleState.Running).Subscribe(_ => { console.Dispose(); disposed = true; });
-            await ManualWorkout(app);
-            console.StartWorkout(8, 0, 0, 0);
-            await WaitFor(() => disposed);
-            Assert.True(disposed);
-        }
-
-        /// <summary>A console disposed as its warm-up runs on into the workout leaves the workout's runner quiet (it read the
-        /// disposed console's metrics, null, on the board's timer).</summary>
-        [Fact]
-        public async Task AConsoleDisposedAsItsWarmUpRunsOnLeavesItsWorkoutRunnerQuiet()
-        {
-            using var board = new TreadmillBoard();
-            board.Start(0);
-            var (app, dialogs, ble, developer) = await Start();
-            var console = await Pair(app, dialogs, ble, developer, board.Port);
-            var disposed = false;
-            console.WhenStateChanged.Where(x => x.Current == Pelrenia.Core.Console.ConsoleState.Running).Subscribe(_ => { console.Dispose(); disposed = true; });
             var container = await ManualWorkout(app);
             await ((Shire.Core.Services.Playback.IWorkoutRunner) container.WorkoutRunner).Start();
             await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.WarmUp);
