@@ -104,12 +104,15 @@ namespace AndroidHost.Tests
                 // keeps the log screen then), and the page's rating goes to the log's workout
                 host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
                 host.Send("wait 8", "js {\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"4\"}", "wait 3", "screen");
-                // job 10 after it: back on the dashboard the start key asks the app again, which starts a manual workout
+                // job 10 after it: back on the dashboard the start key asks the app again, and pressed again starts a manual workout
                 host.Run("back", "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3");
                 host.Sync("dashboard");
                 var atDashboard = host.Output.Length;
                 board.Input("start");
                 host.WaitFor("Waiting for user to press treadmill start button", atDashboard);
+                Thread.Sleep(2000);
+                board.Input("start");
+                host.WaitFor("InWorkoutView is being resumed", atDashboard);
                 host.Send("quit");
                 var output = host.End();
 
