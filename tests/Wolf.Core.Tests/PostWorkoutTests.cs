@@ -61,10 +61,10 @@ namespace Wolf.Core.Tests
             }
         }
 
-        LogScreenViewModel LogScreen(App app, WorkoutScreenTests.Dialogs dialogs, BaseLogScreenViewModel.LogScreenNavObject nav = null)
+        LogScreenViewModel LogScreen(App app, WorkoutScreenTests.Dialogs dialogs, BaseLogScreenViewModel.LogScreenNavObject nav = null, IWolfSharingService sharing = null)
         {
             var log = new LogScreenViewModel(app.Settings, app.Api, App.Null<fenreVio.Api.Gateway.IIFitGatewayApiService>(), new PreferenceResolver(app.Settings, app.Api),
-                App.Null<Shire.Core.Wifi.IWifiIconService>(), App.Null<IWolfSharingService>(), dialogs, Mvx.Resolve<IFeatureFlagManager>(),
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), sharing ?? App.Null<IWolfSharingService>(), dialogs, Mvx.Resolve<IFeatureFlagManager>(),
                 uploadWorkoutLogsService: new UploadWorkoutLogsService(app.Api, app.Settings));
             log.Init(nav ?? new BaseLogScreenViewModel.LogScreenNavObject { PostWorkout = true, FromWolf = true });
             return log;
@@ -94,6 +94,42 @@ namespace Wolf.Core.Tests
             Assert.Equal(3, Rated());
             Assert.Equal(logs, server.Store.ActivityLogs.Count);
             Assert.Empty(dialogs.Shown);
+        }
+
+        /// <summary>The share sheet as the log screen hands it its text.</summary>
+        class Shares : Shire.Core.Util.Share.ISocialShareUtil
+        {
+            public readonly System.Collections.Generic.List<string> Messages = new System.Collections.Generic.List<string>();
+
+            public Task<bool> Share(Shire.Core.Util.Share.SocialShareProvider type, string message, string uri)
+            {
+                Messages.Add(message);
+                return Task.FromResult(true);
+            }
+        }
+
+        /// <summary>A log from the history shared to Facebook: its text tells the run's distance to two decimals.</summary>
+        [Fact]
+        public async Task ASharedRunTellsItsDistanceToTwoDecimals()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var dialogs = new WorkoutScreenTests.Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            string id;
+            lock (server.Store.Gate)
+                id = (string)server.Store.AddActivityLog(new System.Text.Json.Nodes.JsonObject { ["workout_id"] = "w-hill-1", ["duration"] = 600000,
+                    ["summary"] = new System.Text.Json.Nodes.JsonObject { ["total_meters"] = 1234.5 } }, "u1")["id"];
+            var shares = new Shares();
+            var log = LogScreen(app, dialogs, new BaseLogScreenViewModel.LogScreenNavObject { ActivityLogId = id, FromFeed = true, FromWolf = true },
+                new WolfSharingService(shares, app.Api, null));
+            await log.OnViewShown();
+
+            log.FacebookShareWorkout.Execute(null);
+            for (int i = 0; i < 50 && shares.Messages.Count == 0; i++)
+                await Task.Delay(100);
+
+            Assert.Equal("I just went 1.23 Km on my workout with @ExampleBrand! View workout", Assert.Single(shares.Messages));
         }
 
         /// <summary>A log from the history whose page says its modal closed (RunBehavior ModalClosed) leaves the log screen.</summary>
