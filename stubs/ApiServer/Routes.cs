@@ -637,6 +637,15 @@ namespace ApiServer
                 return item == null ? Error(404, "not_found", $"no store item {id}") : Results.Json(item);
             });
 
+            // A promo code by its code (the card screen's check): the seed's code, its discount and the store items it holds for.
+            app.MapGet("/v1/promo_codes/{code}", (string code, HttpRequest req) =>
+            {
+                if (!ClientOrUser(req, store))
+                    return Error(401, "unauthorized", "client credentials or a bearer token are required");
+                var promo = store.Seed["promo_codes"]?.AsArray().FirstOrDefault(p => string.Equals((string)p["code"], code, StringComparison.OrdinalIgnoreCase));
+                return promo == null ? Error(404, "not_found", $"no promo code {code}") : Results.Json(promo);
+            });
+
             app.MapGet("/v1/brainboard-updates/{software}", (int software, HttpRequest req) =>
             {
                 if (!ClientOrUser(req, store))

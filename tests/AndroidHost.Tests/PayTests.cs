@@ -32,9 +32,12 @@ namespace AndroidHost.Tests
                 "waitfor: PaymentBillingInfoView is being resumed",
                 // the city left out, then given; a card number that fails its check, then a good one
                 "text frag_join_payment_billing_address 12 Elm Street", "text frag_join_payment_billing_postal 84321", "click tv_next",
-                "text frag_join_payment_billing_city Logan", "click tv_next", "waitfor: PaymentCardInfoView is being resumed",
+                "text frag_join_payment_billing_city Logan", "click tv_next", "waitfor: PaymentCardInfoView is being resumed", "wait 1", "screen",
                 "text frag_join_payment_card_number 4111 1111 1111 1112", "text frag_join_payment_card_security_code 123", "click tv_next",
-                "text frag_join_payment_card_number 6011111111111117", "click tv_next",
+                "text frag_join_payment_card_number 6011111111111117",
+                // a promo code for a quarter off, then one that makes the month free: the charge line tells each
+                "click frag_join_payment_promo_code_text", "text frag_join_payment_promo_code SPRING25", "wait 5", "screen",
+                "text frag_join_payment_promo_code FREEMONTH", "wait 5", "screen", "click tv_next",
                 "waitfor: host: toast There was a problem with your payment.", "wait 2", "quit");
 
             var taken = output.IndexOf("host: toast This email is already in use.", StringComparison.Ordinal);
@@ -56,6 +59,12 @@ namespace AndroidHost.Tests
             var card = output.IndexOf("host: start Wolf.Android.Views.MembershipPlan.PaymentCardInfoView", billing, StringComparison.Ordinal);
             Assert.True(card > 0, "the billing screen's Next did not open the card screen");
             Assert.True(output.IndexOf("host: click: tv_next is not enabled", billing, StringComparison.Ordinal) < card, "Next took the billing screen without a city");
+            // the charge line, from its template's slots: the plan, then a quarter off, then free with the activation code
+            var charge = "frag_join_payment_card_feetop_text  FenrevioTextView  shown  ";
+            var plain = output.IndexOf(charge + "\"+ You will be charged ¤15 (¤15.00 per month)\"", card, StringComparison.Ordinal);
+            var quarterOff = output.IndexOf(charge + "\"+ You will be charged ¤15 ¤11.24 (¤11.24 per month)\"", card, StringComparison.Ordinal);
+            Assert.True(plain > 0 && quarterOff > plain && output.IndexOf(charge + "\"+ ¤15 ¤0 with your activation code\"", quarterOff, StringComparison.Ordinal) > 0,
+                "the card screen's charge line did not tell the plan's cost and each promo code's");
             Assert.True(output.IndexOf("host: click: tv_next is not enabled", card, StringComparison.Ordinal) > card, "Next took a card number that fails its check");
             var declined = output.IndexOf("CyberSource response not successful, ReasonCode = 203", card, StringComparison.Ordinal);
             Assert.True(declined > 0, "the payment did not reach the gateway's stand-in");
