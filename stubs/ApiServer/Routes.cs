@@ -183,6 +183,9 @@ namespace ApiServer
                     {
                         var o = (user[part]?.DeepClone() ?? new JsonObject()).AsObject();
                         o["id"] = id;
+                        // a treadmill's top speed never set is the settings list's top, 15 mph, as the account's default
+                        if (part == "workout_settings" && o["max_treadmill_mps"] == null)
+                            o["max_treadmill_mps"] = 6.7056;
                         return Results.Json(o);
                     }
                 });
