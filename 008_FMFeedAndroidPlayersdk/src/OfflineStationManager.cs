@@ -103,9 +103,13 @@ namespace FM.Feed.Android.Playersdk {
 		[Register ("downloadStation", "(Lfm/feed/android/playersdk/StationDownloadListener;)V", "")]
 		public unsafe void DownloadStation (global::FM.Feed.Android.Playersdk.IStationDownloadListener stationDownloadListener)
 		{
-			JniArgumentValue* __args = stackalloc JniArgumentValue [1];
-			__args [0] = new JniArgumentValue (stationDownloadListener == null ? IntPtr.Zero : ((global::Java.Lang.Object) stationDownloadListener).Handle);
-			_members.InstanceMethods.InvokeNonvirtualVoidMethod ("downloadStation.(Lfm/feed/android/playersdk/StationDownloadListener;)V", this, __args);
+			try {
+				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
+				__args [0] = new JniArgumentValue (stationDownloadListener == null ? IntPtr.Zero : ((global::Java.Lang.Object) stationDownloadListener).Handle);
+				_members.InstanceMethods.InvokeNonvirtualVoidMethod ("downloadStation.(Lfm/feed/android/playersdk/StationDownloadListener;)V", this, __args);
+			} finally {
+				global::System.GC.KeepAlive (stationDownloadListener);
+			}
 		}
 
 
