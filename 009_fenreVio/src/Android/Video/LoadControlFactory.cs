@@ -89,6 +89,7 @@ namespace fenreVio.Android.Video
                 qualitySettings.MaxBufferMs,
                 qualitySettings.PlaybackBufferMs,
                 qualitySettings.PlaybackBufferAfterRebufferMs);
+            builder.SetPrioritizeTimeOverSizeThresholds(ShouldPrioritizeBufferTimeOverSize);
             return builder.CreateDefaultLoadControl();
         }
 
