@@ -74,6 +74,7 @@ namespace fenreVio.Video.Android
             }
 
             Com.Google.Android.Exoplayer2.Source.TrackGroup selectedVideoTracks = null;
+            var videoGroupIndex = -1;
             // Picks the first group whose first format has a video MIME type. The other formats in
             // that group are assumed to be renditions of the same video.
             for (int i = 0; i < selectedTrackGroup?.Length; ++i)
@@ -84,6 +85,7 @@ namespace fenreVio.Video.Android
                     continue;
 
                 selectedVideoTracks = trackGroup;
+                videoGroupIndex = i;
                 break;
             }
 
@@ -96,7 +98,7 @@ namespace fenreVio.Video.Android
                 var qualityIndex = TrackSelectionUtils.GetTrackIndexForQuality(selectedVideoTracks, avPlayer.SelectedVideoQuality);
 
                 //Change the current overriden video track index only
-                var forceOverride = new Com.Google.Android.Exoplayer2.Trackselection.DefaultTrackSelector.SelectionOverride(videoTrackIndex, new int[] { qualityIndex });
+                var forceOverride = new Com.Google.Android.Exoplayer2.Trackselection.DefaultTrackSelector.SelectionOverride(videoGroupIndex, new int[] { qualityIndex });
                 trackSelector.SetParameters(trackSelector.BuildUponParameters().SetSelectionOverride(videoTrackIndex, selectedTrackGroup, forceOverride));
             }
             else
