@@ -92,6 +92,12 @@ namespace fenreVio.Api.DataObjects
 					{
 						result.Merge(x, k => k.Id);
 					}
+				},
+				ex =>
+				{
+					// An error before any emission fails the task; after one, the list already returned stands.
+					if (result == null)
+						tcs.TrySetException(ex);
 				});
 
 			return await tcs.Task;
