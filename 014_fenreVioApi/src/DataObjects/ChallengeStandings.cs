@@ -100,7 +100,7 @@ namespace fenreVio.Api.DataObjects
 						result.Clear();
 						result.AddRange(x);
 					}
-				});
+				}, ex => tcs.TrySetException(ex));
 
 			return await tcs.Task;
 		}
@@ -111,9 +111,9 @@ namespace fenreVio.Api.DataObjects
 			{
 				// Each enum filter is sent as its EnumMember value, such as "friends" or "bike".
 				return await api.Service.GetChallengeStandings(id,
-					query?.Gender.GetAttribute<EnumMemberAttribute>().Value,
-					query?.Group.GetAttribute<EnumMemberAttribute>().Value,
-					query?.Equipment.GetAttribute<EnumMemberAttribute>().Value,
+					query?.Gender?.GetAttribute<EnumMemberAttribute>().Value,
+					query?.Group?.GetAttribute<EnumMemberAttribute>().Value,
+					query?.Equipment?.GetAttribute<EnumMemberAttribute>().Value,
 					query?.MinAge,
 					query?.MaxAge);
 			});
