@@ -78,6 +78,11 @@ namespace fenreVio.Api.DataObjects
 		    		   }
 
                        result.Merge(x, k => k.Id);
+		    	   },
+		    	   ex =>
+		    	   {
+		    		   if (result == null)
+		    			   tcs.TrySetException(ex);
 		    	   });
 
 		    return await tcs.Task;
