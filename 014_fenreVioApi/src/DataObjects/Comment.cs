@@ -85,9 +85,8 @@ namespace fenreVio.Api.DataObjects
 
         public static async Task<Comment> Get(IFenrevioApiService api, Comment.Query query, bool force = false)
         {
-            // The key holds only EntityId, not CommentId or Entity, so two comments on the same
-            // entity share one cache entry.
-            var key = api.CurrentlyAuthenticatedUserId + "-comments-" + query.EntityId;
+            // The key holds Entity, EntityId and CommentId, so each comment has its own cache entry.
+            var key = api.CurrentlyAuthenticatedUserId + "-comments-" + query.Entity + "-" + query.EntityId + "-" + query.CommentId;
             if (force)
                 await api.Cache.InvalidateObject<Comment>(key);
 
@@ -136,6 +135,11 @@ namespace fenreVio.Api.DataObjects
                                    }
 
                                    result.Merge(x, k => k.Id);
+                               },
+                          ex =>
+                              {
+                                   if (result == null)
+                                       tcs.TrySetException(ex);
                                });
 
             return await tcs.Task;
