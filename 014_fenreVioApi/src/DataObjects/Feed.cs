@@ -62,9 +62,9 @@ namespace fenreVio.Api.DataObjects
         /// <returns>A collection of news feed items.</returns>
         public static async Task<ObservableCollection<Feed>> Get( IFenrevioApiService api, FeedGroup type, Query query = null, string id = null, bool force = false )
         {
-            // The cache key is the user id plus the group's wire name, so calls with a different
-            // id or query for the same group read and write the same cached list.
-            var key = api.CurrentlyAuthenticatedUserId + type.GetAttribute<EnumMemberAttribute>().Value;
+            // The cache key is the user id plus the group's wire name, the id and the query, so
+            // calls with a different id or query for the same group keep separate cached lists.
+            var key = api.CurrentlyAuthenticatedUserId + type.GetAttribute<EnumMemberAttribute>().Value + id + JsonConvert.SerializeObject( query );
 
             // Forcing drops the cached list so the next step has only the fetched result to emit.
             if( force )
@@ -94,6 +94,9 @@ namespace fenreVio.Api.DataObjects
                     // matching items by Id.
                     result.Merge( x, k => k.Id );
                 }
+            }, ex => {
+                if( result == null )
+                    tcs.TrySetException( ex );
             });
 
             return await tcs.Task;
@@ -108,10 +111,9 @@ namespace fenreVio.Api.DataObjects
         /// <param name="query">Query.</param>
         public static async Task<List<Feed>> FetchFeeds( IFenrevioApiService api, FeedGroup type, string id, Query query )
         {
-            // DateTime is never null, so when a query is given both bounds are always sent, even
-            // if left at their default value.
-            var before = query?.Before != null ? (long?)DateTimeToUnix( query.Before ) : null;
-            var after = query?.After != null ? (long?)DateTimeToUnix( query.After ) : null;
+            // DateTime is never null, so a bound left at its default value is not sent.
+            var before = query != null && query.Before != default(DateTime) ? (long?)DateTimeToUnix( query.Before ) : null;
+            var after = query != null && query.After != default(DateTime) ? (long?)DateTimeToUnix( query.After ) : null;
             // Filter types are sent by their wire names joined with commas, e.g. Sleep and Water
             // become "sleep,water".
             var filter = query?.Filter == null ? null : string.Join( ",", query.Filter.Select( f => f.GetAttribute<EnumMemberAttribute>().Value ) );
