@@ -190,12 +190,14 @@ namespace fenreVio.Api.DataObjects
     public class ListWorkoutLikeComment
     {
         /// <summary>
-        /// Date and Type have no setters, so they are only filled in when the JSON converter can
-        /// assign get-only properties, and callers can only set Comment.
+        /// Date and Type have private setters, so they are filled in by the JSON serializer,
+        /// and callers can only set Comment.
         /// </summary>
+        [JsonProperty]
         [JsonConverter(typeof(UnixTimeConverter))]
-        public DateTime Date { get; }
-        public string Type { get; }
+        public DateTime Date { get; private set; }
+        [JsonProperty]
+        public string Type { get; private set; }
         public string Comment { get; set; }
     }
 }
