@@ -96,7 +96,7 @@ namespace fenreVio.Api.DataObjects
 				{
 					result.Merge(x, k => k.Id);
 				}
-			});
+			}, ex => tcs.TrySetException(ex));
 
 			return await tcs.Task;
 		}
@@ -106,9 +106,9 @@ namespace fenreVio.Api.DataObjects
 			var _ids = query?.Ids == null ? null : string.Join(",", query.Ids);
 			return await DefaultPolicy.ExecuteAsync(async () =>
 			{
-				// With a query whose Type is null, GetAttribute is called on a null enum value;
-				// the type filter is sent as the enum's lowercase wire name.
-				return await api.Service.GetNotifications(_ids, query?.Type.GetAttribute<EnumMemberAttribute>().Value, query?.Viewed);
+				// With a query whose Type is null, no type filter is sent; else the type filter is
+				// sent as the enum's lowercase wire name.
+				return await api.Service.GetNotifications(_ids, query?.Type?.GetAttribute<EnumMemberAttribute>().Value, query?.Viewed);
 			});
 		}
 
