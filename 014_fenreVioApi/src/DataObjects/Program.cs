@@ -123,6 +123,8 @@ namespace fenreVio.Api.DataObjects
         {
             // The key includes the user id, so each signed-in user keeps a separate cached list.
             var cache_key = $"{api.CurrentlyAuthenticatedUserId}-myprograms";
+            if (query?.Ids != null || query?.Type != null)
+                cache_key += $"-{(query.Ids == null ? "" : string.Join(",", query.Ids))}-{query.Type}";
 
             if (force)
                 await api.Cache.InvalidateObject<List<Program>>(cache_key);
@@ -151,6 +153,11 @@ namespace fenreVio.Api.DataObjects
                 {
                     MergeLists.Merge(result, x, k => k.Id);
                 }
+            },
+            ex =>
+            {
+                if (result == null)
+                    tcs.TrySetException(ex);
             });
 
             return await tcs.Task;
@@ -182,7 +189,7 @@ namespace fenreVio.Api.DataObjects
             // Ids are sent as one comma-separated value, e.g. ["a","b"] becomes "a,b".
             var _ids = query?.Ids == null ? null : string.Join(",", query.Ids);
             // The type filter is sent as its EnumMember string, not the enum name.
-            return await DefaultPolicy.ExecuteAsync(async () => await api.Service.GetPrograms(_ids, query?.Type.GetAttribute<EnumMemberAttribute>().Value));
+            return await DefaultPolicy.ExecuteAsync(async () => await api.Service.GetPrograms(_ids, query?.Type?.GetAttribute<EnumMemberAttribute>().Value));
         }
     }
 }
