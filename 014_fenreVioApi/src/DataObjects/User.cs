@@ -394,10 +394,11 @@ namespace fenreVio.Api.DataObjects
 
 				// The response above is used only to learn the final URL after redirects. The
 				// image itself is loaded separately through the cache.
-				var http = new System.Net.Http.HttpClient();
-
-				var response = await http.GetAsync(ImageUrl);
-				var finalUrl = response?.RequestMessage?.RequestUri?.ToString();
+				string finalUrl;
+				using (var http = new System.Net.Http.HttpClient())
+				using (var response = await http.GetAsync(ImageUrl)) {
+					finalUrl = response?.RequestMessage?.RequestUri?.ToString();
+				}
 
 				// do not download images that we know are the generic avatars, 
 				if (finalUrl != null && (finalUrl.Contains(DefaultMaleAvatar) || finalUrl.Contains(DefaultFemaleAvatar))) {
@@ -549,7 +550,7 @@ namespace fenreVio.Api.DataObjects
 			var result = await fetch();
 
 			// update the cache
-			await api.SecureCache.InsertObject(UserKeyForId(result.Id), this);
+			await api.SecureCache.InsertObject(UserKeyForId(result.Id), result);
 
 			return result;
 		}
@@ -824,9 +825,8 @@ namespace fenreVio.Api.DataObjects
 		}
 
 		/// <summary>
-		/// Any exception, including a not-found response surfaced by Refit through the policy, is
-		/// read as "does not exist". A network failure therefore also returns false, and the result
-		/// of UserExists is ignored.
+		/// A not-found response surfaced by Refit through the policy is read as "does not exist".
+		/// Other failures propagate to the caller, and the result of UserExists is ignored.
 		/// </summary>
 		protected static async Task<bool> UserExists(IFenrevioApiService api, string type, string value) {
 			try {
@@ -835,7 +835,7 @@ namespace fenreVio.Api.DataObjects
 				});
 
 				return true;
-			} catch (Exception e) {
+			} catch (Refit.ApiException e) when (e.StatusCode == System.Net.HttpStatusCode.NotFound) {
 				return false;
 			}
 		}
