@@ -25,16 +25,16 @@ namespace fenreVio.Api.DataObjects
         public bool Generic { get; set; }
 
         /// <summary>
-        /// Cached for seven days under the bare id; the size is not part of the key, so a cached
-        /// image of one size is returned for any size asked.
+        /// Cached for seven days under the id together with the size, so each size is cached separately.
         /// </summary>
         public static async Task<UserProfileImage> GetImage(IFenrevioApiService api, string id, Sizes size, bool force = false)
         {
             // force removes the cached entry so the next call fetches again.
+            var key = id + "_" + size;
             if (force)
-                await api.SecureCache.InvalidateObject<UserProfileImage>(id);
+                await api.SecureCache.InvalidateObject<UserProfileImage>(key);
 
-            return await api.SecureCache.GetOrFetchObject(id, async () => await FetchImage(api, id, size), DateTimeOffset.Now + TimeSpan.FromDays(7));
+            return await api.SecureCache.GetOrFetchObject(key, async () => await FetchImage(api, id, size), DateTimeOffset.Now + TimeSpan.FromDays(7));
         }
 
         protected static async Task<UserProfileImage> FetchImage(IFenrevioApiService api, string id, Sizes size)
