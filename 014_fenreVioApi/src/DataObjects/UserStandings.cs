@@ -67,9 +67,8 @@ namespace fenreVio.Api.DataObjects
 
         public async static Task<UserStandings> Get(IFenrevioApiService api, Query query = null, bool force = false)
         {
-            // The key holds only the user id, so every query shares one cached entry; a cached
-            // result for one window or category is returned for another.
-            var cacheKey = string.Format("{0}-my-standings", api.CurrentlyAuthenticatedUserId);
+            // The key holds the user id, window and category, so each query has its own cached entry.
+            var cacheKey = string.Format("{0}-my-standings-{1}-{2}", api.CurrentlyAuthenticatedUserId, query?.Window, query?.Category);
             if (force)
                 await api.SecureCache.InvalidateObject<UserStandings>(cacheKey);
 
@@ -97,10 +96,13 @@ namespace fenreVio.Api.DataObjects
                 {
                     result = x;
                 }
+            }, (ex) =>
+            {
+                if (result == null)
+                    tcs.TrySetException(ex);
             });
 
-            // If the sequence errors before anything is emitted, this await never finishes,
-            // because the subscription has no error handler.
+            // If the sequence errors before anything is emitted, the error is passed to the caller.
             return await tcs.Task;
         }
 
