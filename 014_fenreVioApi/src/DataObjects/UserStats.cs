@@ -35,16 +35,15 @@ namespace fenreVio.Api.DataObjects
         {
             get { return DateTimeOffset.Now.AddHours(1); }
         }
-        protected static string UserStatCacheKey(IFenrevioApiService api)
+        protected static string UserStatCacheKey(IFenrevioApiService api, UserStats.Query query = null)
         {
-            // Like the standings key, it ignores the query, so differently filtered stats
-            // overwrite and serve each other.
-            return string.Format("{0}-user-stats", api.CurrentlyAuthenticatedUserId);
+            // The key holds the query, so differently filtered stats are cached apart.
+            return string.Format("{0}-user-stats{1}", api.CurrentlyAuthenticatedUserId, query == null ? "" : Newtonsoft.Json.JsonConvert.SerializeObject(query));
         }
 
         public async static Task<UserStats> GetMyStats(IFenrevioApiService api, UserStats.Query query = null, bool force = false)
         {
-            var cacheKey = UserStats.UserStatCacheKey(api);
+            var cacheKey = UserStats.UserStatCacheKey(api, query);
             if (force)
                 await api.SecureCache.InvalidateObject<UserStats>(cacheKey);
 
@@ -56,12 +55,11 @@ namespace fenreVio.Api.DataObjects
         }
 
         /// <summary>
-        /// Removes the key without a type, so it clears the same entry GetMyStats stores.
+        /// Removes every cached stats object, so it clears each filtered entry GetMyStats stores.
         /// </summary>
         public async static Task ClearStatCache(IFenrevioApiService api)
         {
-            var cacheKey = UserStats.UserStatCacheKey(api);
-            await api.SecureCache.Invalidate(cacheKey);
+            await api.SecureCache.InvalidateAllObjects<UserStats>();
         }
 
         protected async static Task<UserStats> FetchMyStats(IFenrevioApiService api, UserStats.Query query = null)
