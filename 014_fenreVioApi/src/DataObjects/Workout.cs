@@ -491,7 +491,7 @@ namespace fenreVio.Api.DataObjects
 
         public static async Task<List<Workout>> GetMyWorkouts(IFenrevioApiService api, User user)
         {
-            Query q = new Query() { OwnerId = user.Id };
+            Query q = new Query() { OwnerId = user.Id, Target = TargetType.Unknown };
             return await Search(api, q);
         }
 
