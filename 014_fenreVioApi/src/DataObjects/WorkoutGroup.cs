@@ -63,7 +63,7 @@ namespace fenreVio.Api.DataObjects
                 return null;
 
             // Note:	remove possible duplicate ids and store them as int for orig index in ids list
-            var groupIndexData = ids.Select((x, i) => new { Val = x, Index = i }).GroupBy(x => x.Val).ToDictionary(x => x.Key, x => x.Select(y => y.Index).ToArray());
+            var groupIndexData = ids.Select((x, i) => new { Val = x, Index = i }).GroupBy(x => x.Val, StringComparer.CurrentCultureIgnoreCase).ToDictionary(x => x.Key, x => x.Select(y => y.Index).ToArray(), StringComparer.CurrentCultureIgnoreCase);
 
             // ToDictionary never yields null, so this only guards the shape of the code; an empty
             // ids list gives an empty result list.
@@ -79,15 +79,20 @@ namespace fenreVio.Api.DataObjects
 
             var workoutGroupsByOriginalOrder = new List<WorkoutGroup>(Enumerable.Repeat<WorkoutGroup>(null, ids.Count));
 
+            foreach (var entry in groupIndexData)
+                if (workoutGroups.TryGetValue(entry.Key, out var requestedGroup))
+                    foreach (var idx in entry.Value)
+                        workoutGroupsByOriginalOrder[idx] = requestedGroup;
+
             // Note:	order workouts by difficulty and set to orig ids (that may contain duplicates and therefore the order also)
             foreach (var workoutGroup in workoutsDistinct.GroupBy(x => x.WorkoutGroupId, StringComparer.CurrentCultureIgnoreCase).ToList())
             {
                 var id = workoutGroup.Key;
 
-                // Both dictionaries must be keyed with the same comparer; workoutGroups ignores
-                // case but groupIndexData uses the default comparer, so a casing mismatch between
-                // requested ids and workout group ids can miss here.
-                var dataItem = workoutGroups[id];
+                // Both dictionaries must be keyed with the same comparer; both ignore case, so a
+                // casing mismatch between requested ids and workout group ids still matches here.
+                if (!workoutGroups.TryGetValue(id, out var dataItem))
+                    continue;
 
                 dataItem.WorkoutsOrderedByDifficulty = workoutGroup.OrderBy(x => x.Difficulty.Score).ToList();
 
@@ -237,9 +242,8 @@ namespace fenreVio.Api.DataObjects
 
         private static void SetGroupRating(WorkoutGroup workoutGroup)
         {
-            // First() throws on an empty workout list, so every group passed here must have at
-            // least one workout or a null list.
-            var groupRating = workoutGroup?.WorkoutsOrderedByDifficulty?.First().Ratings;
+            // An empty workout list gives no group rating.
+            var groupRating = workoutGroup?.WorkoutsOrderedByDifficulty?.FirstOrDefault()?.Ratings;
 
             // All workouts in the group share the same ratings reference as the easiest one.
             workoutGroup?.WorkoutsOrderedByDifficulty?.ForEach(x => x.Ratings = groupRating);
