@@ -71,9 +71,10 @@ namespace fenreVio.Api.DataObjects
 		public static async Task<ObservableCollection<WorkoutStanding>> MyWorkoutStandings(IFenrevioApiService api, string id, Query query = null, bool force = false)
 		{
 
-			// The key includes the signed-in user and workout id but not the query, so all filter
-			// combinations share one cached entry.
-			var key = api.CurrentlyAuthenticatedUserId + "-myworkoutstandings-" + id;
+			// The key includes the signed-in user, workout id and any query, so each filter
+			// combination has its own cached entry.
+			var key = api.CurrentlyAuthenticatedUserId + "-myworkoutstandings-" + id
+				+ (query == null ? "" : "-" + JsonConvert.SerializeObject(query));
 
 			// Invalidating first stops the stale cached copy from being emitted before the fresh
 			// fetch.
@@ -102,6 +103,13 @@ namespace fenreVio.Api.DataObjects
 						{
 							result.Merge(x, k => k.UserId);
 						}
+					},
+					ex =>
+					{
+						if (result == null)
+						{
+							tcs.TrySetException(ex);
+						}
 					});
 
 			return await tcs.Task;
@@ -113,9 +121,9 @@ namespace fenreVio.Api.DataObjects
 			// EnumMember string, such as "treadmill".
 			return await DefaultPolicy.ExecuteAsync(async () =>		    
 			    await api.Service.GetWorkoutStandings(id,
-			    	query?.Gender.GetAttribute<EnumMemberAttribute>().Value,
-			    	query?.Group.GetAttribute<EnumMemberAttribute>().Value,
-			    	query?.Equipment.GetAttribute<EnumMemberAttribute>().Value,
+			    	query?.Gender?.GetAttribute<EnumMemberAttribute>().Value,
+			    	query?.Group?.GetAttribute<EnumMemberAttribute>().Value,
+			    	query?.Equipment?.GetAttribute<EnumMemberAttribute>().Value,
 			    	query?.MinAge, query?.MaxAge)
 			);
 		}
