@@ -12,7 +12,9 @@ namespace fenreVio.Api.Gateway.DataObjects
         public static async Task<byte[]> Get(IIFitGatewayApiService api, int width, int height, double lat, double lng, double heading, CancellationToken token = default(CancellationToken))
         {
             token.ThrowIfCancellationRequested();
-            return await (await api.Service.StreetView(lat, lng, heading, width, height, false, token)).Content.ReadAsByteArrayAsync();
+            var response = await api.Service.StreetView(lat, lng, heading, width, height, false, token);
+            response.EnsureSuccessStatusCode();
+            return await response.Content.ReadAsByteArrayAsync();
         }
     }
 }

@@ -25,8 +25,7 @@ namespace fenreVio.Api.Gateway.DataObjects
                                              false,
                                              token);
 
-            // The status code is not checked, so an error response body is returned as bytes just
-            // like an image.
+            response.EnsureSuccessStatusCode();
             return await response.Content.ReadAsByteArrayAsync();
         }
     }
