@@ -1413,9 +1413,9 @@ namespace fenreVio.Api
         /// <remarks>
         /// Get feed of activities in a challenge.
         /// </remarks>
-        public virtual Task<List<fenreVio.Api.DataObjects.ChallengeStatus>> GetChallengeStatus(string id, int? time)
+        public virtual Task<List<fenreVio.Api.DataObjects.ChallengeStatus>> GetChallengeStatus(string id, long? time)
         {
-            // time is a nullable int, unlike the long bounds used by the feeds.
+            // time is a nullable long, like the bounds used by the feeds.
             var arguments = new object[] { id, time };
             return (Task<List<fenreVio.Api.DataObjects.ChallengeStatus>>)methodImpls["GetChallengeStatus"](Client, arguments);
         }

@@ -1616,7 +1616,7 @@ namespace fenreVio.Api
         /// <param name="time">a timestamp in milliseconds since the epoch, if supplied return statuses after this time</param>
         [Headers ("Authorization: Bearer")]
         [Get("/v1/challenges/{id}/statuses")]
-        Task<List<ChallengeStatus>> GetChallengeStatus(string id, int? time);
+        Task<List<ChallengeStatus>> GetChallengeStatus(string id, long? time);
 
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace fenreVio.Api.DataObjects
 
 		// Methods
 
-		public static async Task<List<ChallengeStatus>> Get(IFenrevioApiService api, string id, int? time = null)
+		public static async Task<List<ChallengeStatus>> Get(IFenrevioApiService api, string id, long? time = null)
 		{
 			return await DefaultPolicy.ExecuteAsync(async () =>
 			{
