@@ -66,7 +66,7 @@ namespace fenreVio.Api.Util
             }
 
             var converter = Math.Round(((DateTime)value - _epoch).TotalMilliseconds);
-            writer.WriteValue(converter);
+            writer.WriteValue((long)converter);
         }
     }
 
@@ -175,10 +175,12 @@ namespace fenreVio.Api.Util
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             var stringVal = value as string;
-            // For a blank value nothing is written, not even null, which can leave the JSON writer
-            // without a value for the property.
+            // For a blank value null is written, so the property still has a value.
             if (string.IsNullOrWhiteSpace(stringVal))
+            {
+                writer.WriteNull();
                 return;
+            }
             writer.WriteValue(stringVal.Replace(M4aExtension, AacExtension));
         }
 
