@@ -102,10 +102,10 @@ namespace fenreVio.Api.Brightcove
         {
             if (force)
             {
-                await api.Cache.Invalidate(videoId);
+                await api.Cache.Invalidate("sources_" + videoId);
             }
 
-            var res = await api.Cache.GetOrFetchObject(videoId, async () =>
+            var res = await api.Cache.GetOrFetchObject("sources_" + videoId, async () =>
             {
                 var sources = await FetchSourcesForVideo(api, videoId);
                 return sources;
