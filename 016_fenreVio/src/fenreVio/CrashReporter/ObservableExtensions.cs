@@ -44,7 +44,12 @@ namespace fenreVio.CrashReporter
 
         internal static IDisposable SubscribeAsyncWithErrorLogging<T>(this IObservable<T> observable, Func<T, Task> onNext)
         {
-            return observable.Select(async x => await onNext(x)).Subscribe(EmptyAction, ex => Log.Error(Tag, $"{ex}"));
+            // A handler's error is logged and the next item is still handled.
+            return observable.Select(x => Observable.FromAsync(async () =>
+            {
+                try { await onNext(x); }
+                catch (Exception ex) { Log.Error(Tag, $"{ex}"); }
+            })).Concat().Subscribe(_ => { }, ex => Log.Error(Tag, $"{ex}"));
         }
 
         internal static IDisposable SubscribeAsyncWithErrorLogging<T>(this IObservable<T> obs, Func<T, Task> onNext, Action onCompleted)
