@@ -321,7 +321,8 @@ namespace Shire.Android.Ble.Headphone
 			// A new unbond cancels any unbond still waiting, which then returns false.
 			unbondCanceller?.Cancel();
 			unbondCanceller?.Dispose();
-			unbondCanceller = new CancellationTokenSource();
+			var canceller = new CancellationTokenSource();
+			unbondCanceller = canceller;
 
 			Log.Trace(nameof(HeadphoneConnectionHelper), $"Unbonding with {headphone}");
 
@@ -332,7 +333,7 @@ namespace Shire.Android.Ble.Headphone
 				.Where(id => id == headphone.Id)
 				.Timeout(BondUnbondTimeout)
 				.FirstAsync()
-				.ToTask(unbondCanceller.Token);
+				.ToTask(canceller.Token);
 
 			method.Invoke(device);
 
@@ -353,9 +354,10 @@ namespace Shire.Android.Ble.Headphone
 			}
 			finally
 			{
-				// Clears the shared field even if a newer call already replaced it.
-				unbondCanceller?.Dispose();
-				unbondCanceller = null;
+				// Clears the shared field only if a newer call has not already replaced it.
+				canceller.Dispose();
+				if (unbondCanceller == canceller)
+					unbondCanceller = null;
 			}
 
 			return true;
