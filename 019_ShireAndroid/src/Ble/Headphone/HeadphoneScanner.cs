@@ -23,6 +23,7 @@ namespace Shire.Android.Ble.Headphone
 		private IDisposable rescanSub;
 
 		private readonly BluetoothAdapter adapter;
+		private readonly object gate = new object();
 
 		public HeadphoneScanner(Context context)
 		{
@@ -32,57 +33,66 @@ namespace Shire.Android.Ble.Headphone
 
 		protected override void ScanNative()
 		{
-			// Does nothing unless the radio is fully on; StartDiscovery fails otherwise.
-			if (adapter?.State != State.On)
-				return;
+			lock (gate)
+			{
+				// Does nothing unless the radio is fully on; StartDiscovery fails otherwise.
+				if (adapter?.State != State.On)
+					return;
 
-			// An earlier discovery is cancelled so that StartDiscovery begins a fresh run.
-			if (adapter.IsDiscovering)
-				adapter.CancelDiscovery();
+				// An earlier discovery is cancelled so that StartDiscovery begins a fresh run.
+				if (adapter.IsDiscovering)
+					adapter.CancelDiscovery();
 
-			// Also cancels the old rescan timer, so only one timer and one receiver are ever live.
-			DisposeScannerReceiver();
+				// Also cancels the old rescan timer, so only one timer and one receiver are ever live.
+				DisposeScannerReceiver();
 
-			RegisterScannerReceiver();
+				RegisterScannerReceiver();
 
-			onDeviceFoundSub = scannerReceiver.WhenBroadcastReceived.Subscribe(OnBroadcastReceived);
+				onDeviceFoundSub = scannerReceiver.WhenBroadcastReceived.Subscribe(OnBroadcastReceived);
 
-			adapter.StartDiscovery();
+				adapter.StartDiscovery();
 
-			StartRescanTimer();
+				StartRescanTimer();
+			}
 		}
 
 		protected override void StopScanNative()
 		{
-			if (adapter?.State == State.On)
+			lock (gate)
 			{
-				adapter.CancelDiscovery();
+				if (adapter?.State == State.On)
+				{
+					adapter.CancelDiscovery();
+				}
 				DisposeScannerReceiver();
 			}
 		}
 
 		private void OnBroadcastReceived(Intent intent)
 		{
-			if (Equals(intent.Action, BluetoothDevice.ActionFound))
+			lock (gate)
 			{
-				if (intent.GetParcelableExtra(BluetoothDevice.ExtraDevice) is BluetoothDevice device)
+				if (Equals(intent.Action, BluetoothDevice.ActionFound))
 				{
-					// Defaults to 0 when the broadcast carries no signal strength.
-					var rssi = intent.GetShortExtra(BluetoothDevice.ExtraRssi, 0);
-					var headphone = new Headphone(device, rssi);
-					OnDeviceFound(headphone);
-					// Each found device pushes the stall deadline back another 40 seconds.
+					if (intent.GetParcelableExtra(BluetoothDevice.ExtraDevice) is BluetoothDevice device)
+					{
+						// Defaults to 0 when the broadcast carries no signal strength.
+						var rssi = intent.GetShortExtra(BluetoothDevice.ExtraRssi, 0);
+						var headphone = new Headphone(device, rssi);
+						OnDeviceFound(headphone);
+						// Each found device pushes the stall deadline back another 40 seconds.
+						RestartRescanTimer();
+					}
+				}
+				else if (Equals(intent.Action, BluetoothAdapter.ActionDiscoveryFinished))
+				{
+					Log.Trace(nameof(Headphone), "HeadphoneScanner discovery finished");
+					InvokeEnded();
+					// Discovery runs in a loop: each finish is reported and discovery restarts right
+					// away until StopScanNative.
+					adapter.StartDiscovery();
 					RestartRescanTimer();
 				}
-			}
-			else if (Equals(intent.Action, BluetoothAdapter.ActionDiscoveryFinished))
-			{
-				Log.Trace(nameof(Headphone), "HeadphoneScanner discovery finished");
-				InvokeEnded();
-				// Discovery runs in a loop: each finish is reported and discovery restarts right
-				// away until StopScanNative.
-				adapter.StartDiscovery();
-				RestartRescanTimer();
 			}
 		}
 
@@ -97,15 +107,22 @@ namespace Shire.Android.Ble.Headphone
 
 		private void StartRescanTimer()
 		{
-			rescanSub = Observable.Timer(rescanDueTime).SubscribeWithErrorLogging(_ =>
+			IDisposable sub = null;
+			sub = Observable.Timer(rescanDueTime).SubscribeWithErrorLogging(_ =>
 			{
-				Log.Trace(nameof(Headphone),
-					$"Discovery did not find or finish for {rescanDueTime}, restarting scan.");
-				InvokeEnded();
-				// ScanNative returns early while the radio is not on, so the timer is not rearmed
-				// in that case.
-				ScanNative();
+				lock (gate)
+				{
+					if (rescanSub != sub)
+						return;
+					Log.Trace(nameof(Headphone),
+						$"Discovery did not find or finish for {rescanDueTime}, restarting scan.");
+					InvokeEnded();
+					// ScanNative returns early while the radio is not on, so the timer is not rearmed
+					// in that case.
+					ScanNative();
+				}
 			});
+			rescanSub = sub;
 		}
 
 		private void RestartRescanTimer()
@@ -117,7 +134,10 @@ namespace Shire.Android.Ble.Headphone
 		public override void Dispose()
 		{
 			base.Dispose();
-			DisposeScannerReceiver();
+			lock (gate)
+			{
+				DisposeScannerReceiver();
+			}
 		}
 
 		private void DisposeScannerReceiver()
