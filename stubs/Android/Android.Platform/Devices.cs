@@ -166,6 +166,8 @@ namespace Android.Bluetooth
 		/// <summary>The profile's proxy goes to the listener from the main loop, as Android's bound profile service answers.</summary>
 		public bool GetProfileProxy (Context context, IBluetoothProfileServiceListener listener, ProfileType profile)
 			=> new Android.OS.Handler (Android.OS.Looper.MainLooper).Post (() => listener.OnServiceConnected (profile, profile == ProfileType.A2dp ? new BluetoothA2dp () : (IBluetoothProfile) new BluetoothHeadset ()));
+		/// <summary>Lets go of a proxy that GetProfileProxy gave; there is no bound service to release here.</summary>
+		public void CloseProfileProxy (ProfileType profile, IBluetoothProfile proxy) { }
 	}
 
 	[Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]

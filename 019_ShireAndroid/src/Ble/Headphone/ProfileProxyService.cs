@@ -42,6 +42,7 @@ namespace Shire.Android.Ble.Headphone
             
             // Old proxies belong to the previous adapter. Clearing them makes WaitForProxies wait
             // for the new ones.
+            CloseProxies();
             A2dp = null;
             Headset = null;
             adapter = newAdapter;
@@ -120,8 +121,19 @@ namespace Shire.Android.Ble.Headphone
             }
         }
 
+        void CloseProxies()
+        {
+            if (A2dp != null)
+                adapter?.CloseProfileProxy(ProfileType.A2dp, A2dp);
+            if (Headset != null)
+                adapter?.CloseProfileProxy(ProfileType.Headset, Headset);
+        }
+
         public void Dispose()
         {
+            CloseProxies();
+            A2dp = null;
+            Headset = null;
             connectedSub?.Dispose();
             connectedSub = null;
             disconnectedSub?.Dispose();
