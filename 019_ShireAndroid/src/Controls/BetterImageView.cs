@@ -115,6 +115,8 @@ namespace Shire.Android.Controls
                     return;
                 }
 
+                _imageUrl = null;
+
                 if (animator?.IsRunning ?? false)
                 {
                     sourceWasUpdatedDuringAnimation = true;
@@ -163,6 +165,8 @@ namespace Shire.Android.Controls
                     ClearImage();
                     return;
                 }
+
+                _imageUrl = null;
 
                 if (animator?.IsRunning ?? false)
                 {
@@ -262,6 +266,8 @@ namespace Shire.Android.Controls
                 return;
             }
 
+            _imageUrl = null;
+
             // While the fade runs, the new source is only recorded. AnimationEnd reloads it, and
             // ByteArray's setter also calls CheckPendingImages.
             if (animator?.IsRunning ?? false)
@@ -325,6 +331,13 @@ namespace Shire.Android.Controls
                     }
                     else if (ByteArray != null && ByteArray.Length > 0)
                     {
+                        cancellationSource?.Cancel();
+
+                        imageSource = new CancellationTokenSource();
+                        cancellationSource = imageSource;
+
+                        _imageUrl = null;
+
                         if (cropByteArray)
                         {
                             bitmap = await ImageUtil.ScaleByteArrayWithCrop(ByteArray, MeasuredWidth, MeasuredHeight);
@@ -334,11 +347,10 @@ namespace Shire.Android.Controls
                             bitmap = await ImageUtil.ScaleByteArray(ByteArray, MeasuredWidth, MeasuredHeight, true);
                         }
 
-                        _imageUrl = null;
                         _resourceId = Resource.Id.none;
                         defaultResourceId = Resource.Id.none;
                     }
-                    else if (ResourceId != Resource.Id.none)
+                    else if (ResourceId > 0 && ResourceId != Resource.Id.none)
                     {
                         bitmap = await ImageUtil.ScaleResource(Resources, ResourceId, MeasuredWidth, MeasuredHeight);
 
@@ -391,7 +403,7 @@ namespace Shire.Android.Controls
 
                     Post(() =>
                     {
-                        // Only URL loads get a token, so only they are dropped here. The dropped
+                        // Only URL and byte loads get a token, so only they are dropped here. The dropped
                         // bitmap is recycled because no drawable owns it yet.
                         if (imageSource?.IsCancellationRequested ?? false)
                         {
