@@ -73,10 +73,6 @@ namespace Shire.Android.Controls.Charts
                             horizontalHalfPadding = horizontalPadding * 2;
                             verticalPadding = Utils.ConvertDpToPixel(backgroundLimitLine.PaddingVertical);
                             verticalHalfPadding = verticalPadding * 2;
-
-                            // Measured with the paint still carrying the line's settings, before
-                            // the text size and typeface below are applied.
-                            textWidth = MLimitLinePaint.MeasureText(label);
                         }
 
                         this.MLimitLinePaint.SetStyle(limitLine.TextStyle);
@@ -85,6 +81,11 @@ namespace Shire.Android.Controls.Charts
                         this.MLimitLinePaint.SetTypeface(limitLine.Typeface);
                         this.MLimitLinePaint.StrokeWidth = 0.5f;
                         this.MLimitLinePaint.TextSize = limitLine.TextSize;
+                        if (backgroundLimitLine != null)
+                        {
+                            // Measured after the label's text size and typeface are applied.
+                            textWidth = MLimitLinePaint.MeasureText(label);
+                        }
                         float textHeight = Utils.CalcTextHeight(this.MLimitLinePaint, label);
                         float xOffset = Utils.ConvertDpToPixel(4f) + (float)limitLine.XOffset;
                         // Distance from the limit line to the text baseline; for a 2px line and
