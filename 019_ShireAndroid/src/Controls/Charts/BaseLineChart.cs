@@ -432,6 +432,10 @@ namespace Shire.Android.Controls.Charts
             {
                 Log.Debug("Charting", "Caught a RuntimeException while updating chart", exc);
             }
+            catch (System.Exception exc)
+            {
+                Log.Debug("Charting", "Caught an exception while updating chart", exc);
+            }
 
             if (ShouldBeInvalidatingChart)
             {
