@@ -49,7 +49,6 @@ namespace Shire.Android.Controls.Charts
             DataSet?.Dispose();
             DataSet = null;
 
-            Axis?.Dispose();
             Axis = null;
 
             CustomStyleMetric = null;
@@ -100,9 +99,12 @@ namespace Shire.Android.Controls.Charts
                 CustomStyleMetric?.Invoke(DataSet);
             }
 
-            // When metric is null the existing DataSet is added back as-is if shown.
-            if (ShowMetric)
+            // When metric is null the existing DataSet is added back, with visibility following ShowMetric.
+            if (DataSet != null)
+            {
+                DataSet.Visible = ShowMetric;
                 chartController.LineChart.Data?.AddDataSet(DataSet);
+            }
 
             chartController.LineChart.NotifyDataSetChanged();
         }
