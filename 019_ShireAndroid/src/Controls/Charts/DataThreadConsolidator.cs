@@ -58,13 +58,22 @@ namespace Shire.Android.Controls.Charts
 
             dataIntegrityLock.Release();
 
-            foreach (var addData in addList)
+            var tcs = new TaskCompletionSource<bool>();
+
+            dispatcher.RequestMainThreadAction(() =>
             {
-                parent.AdjustXAxisMaxValue(addData.Item1);
-                // X is truncated to int before conversion, so 12.9 lands at x = 12; Y is scaled
-                // only when a Scaler exists.
-                set.AddEntryOrdered(new Entry((int)addData.Item1, (float)(Scaler?.ScaleValue(addData.Item2) ?? addData.Item2)));
-            }
+                foreach (var addData in addList)
+                {
+                    parent.AdjustXAxisMaxValue(addData.Item1);
+                    // X is truncated to int before conversion, so 12.9 lands at x = 12; Y is scaled
+                    // only when a Scaler exists.
+                    set.AddEntryOrdered(new Entry((int)addData.Item1, (float)(Scaler?.ScaleValue(addData.Item2) ?? addData.Item2)));
+                }
+
+                tcs.SetResult(true);
+            });
+
+            await tcs.Task;
 
             dataProcessingLock.Release();
         }
