@@ -376,6 +376,7 @@ namespace Shire.Android.Controls
             if (backgroundAnimator != null)
             {
                 backgroundAnimator.Update -= BackgroundAnimatorOnUpdate;
+                backgroundAnimator.Cancel();
                 backgroundAnimator.Dispose();
                 backgroundAnimator = null;
             }
@@ -384,6 +385,7 @@ namespace Shire.Android.Controls
             if (foregroundAnimator != null)
             {
                 foregroundAnimator.Update -= ForegroundAnimatorOnUpdate;
+                foregroundAnimator.Cancel();
                 foregroundAnimator.Dispose();
                 foregroundAnimator = null;
             }
