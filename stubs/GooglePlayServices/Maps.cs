@@ -60,7 +60,11 @@ namespace Android.Gms.Maps
 	{
 		CameraUpdateFactory () { }
 
+		public static CameraUpdate NewLatLng (LatLng latLng) => new CameraUpdate (latLng, null, null, 0);
+
 		public static CameraUpdate NewLatLngZoom (LatLng latLng, float zoom) => new CameraUpdate (latLng, zoom, null, 0);
+
+		public static CameraUpdate ZoomTo (float zoom) => new CameraUpdate (null, zoom, null, 0);
 
 		public static CameraUpdate NewLatLngBounds (LatLngBounds bounds, int padding) => new CameraUpdate (bounds.Center, null, bounds, padding);
 	}
@@ -72,6 +76,9 @@ namespace Android.Gms.Maps
 		IOnMapClickListener mapClickListener;
 		IOnMarkerClickListener markerClickListener;
 		IOnMapLoadedCallback mapLoadedCallback;
+
+		public const int MapTypeNormal = 1;
+		public const int MapTypeHybrid = 4;
 
 		internal GoogleMap () { }
 

@@ -211,7 +211,11 @@ namespace Mapbox.Camera
 	{
 		CameraUpdateFactory () { }
 
+		public static ICameraUpdate NewLatLng (LatLng latLng) => new Update (latLng, null);
+
 		public static ICameraUpdate NewLatLngZoom (LatLng latLng, double zoom) => new Update (latLng, zoom);
+
+		public static ICameraUpdate ZoomTo (double zoom) => new Update (null, zoom);
 
 		public static ICameraUpdate NewLatLngBounds (LatLngBounds bounds, int paddingLeft, int paddingTop, int paddingRight, int paddingBottom) =>
 			new Update (bounds.Center, null);

@@ -37,10 +37,10 @@ namespace Shire.Android.Controls
             switch (mapType)
             {
                 case MapType.Hybrid:
-                    mapTypeToChange = 1;
+                    mapTypeToChange = GoogleMap.MapTypeHybrid;
                     break;
                 case MapType.Roadmap:
-                    mapTypeToChange = 2;
+                    mapTypeToChange = GoogleMap.MapTypeNormal;
                     break;
                 case MapType.Terrain:
                     mapTypeToChange = 3;
@@ -89,7 +89,7 @@ namespace Shire.Android.Controls
                 }
                 else
                 {
-                    this.googleMap.CameraPosition.Zoom = zoomLevel;
+                    this.googleMap.MoveCamera(CameraUpdateFactory.ZoomTo(zoomLevel));
                 }
             });
         }
@@ -104,7 +104,7 @@ namespace Shire.Android.Controls
                 }
                 else
                 {
-                    this.googleMap.CameraPosition.Target = new LatLng(mapCenter.Lat, mapCenter.Lng);
+                    this.googleMap.MoveCamera(CameraUpdateFactory.NewLatLng(new LatLng(mapCenter.Lat, mapCenter.Lng)));
                 }
             });
         }

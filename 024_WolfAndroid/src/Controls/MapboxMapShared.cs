@@ -103,7 +103,7 @@ namespace Wolf.Android.Controls
 				if (MapMovementAnimates)
                     this.mapbox.AnimateCamera(CameraUpdateFactory.NewLatLngZoom(new Mapbox.Geometry.LatLng(MapCenter.Lat, MapCenter.Lng), zoomLevel));
 				else
-					this.mapbox.CameraPosition.Zoom = zoomLevel;
+					this.mapbox.MoveCamera(CameraUpdateFactory.ZoomTo(zoomLevel));
 			});
 		}
 
@@ -117,7 +117,7 @@ namespace Wolf.Android.Controls
 				if (MapMovementAnimates)
                     this.mapbox.AnimateCamera(CameraUpdateFactory.NewLatLngZoom(new Mapbox.Geometry.LatLng(mapCenter.Lat, mapCenter.Lng), ZoomLevel));
 				else
-					this.mapbox.CameraPosition.Target = new Mapbox.Geometry.LatLng(mapCenter.Lat, mapCenter.Lng);
+					this.mapbox.MoveCamera(CameraUpdateFactory.NewLatLng(new Mapbox.Geometry.LatLng(mapCenter.Lat, mapCenter.Lng)));
 			});
 		}
 
