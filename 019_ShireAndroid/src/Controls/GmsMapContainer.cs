@@ -35,6 +35,7 @@ namespace Shire.Android.Controls
 		private GoogleMap googleMap;
         private MapFragment mapFragment;
         private bool hasLoaded;
+        private static readonly Random IdRandom = new Random();
 
         public GmsMapContainer(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer)
 			: base(javaReference, transfer)
@@ -69,7 +70,7 @@ namespace Shire.Android.Controls
             int mapFragId = Resource.Id.map_fragment;
             if (mapFragmentWrapper != null)
             {
-                var random = new Random();
+                var random = IdRandom;
                 // Gives each wrapper its own id so several map controls on one screen do not
                 // replace one another's fragment. Ids are random from 1 to 100000, so a clash is
                 // possible.
@@ -192,6 +193,10 @@ namespace Shire.Android.Controls
                         {
                             Toast.MakeText((Activity)base.Context, this.DrawMapErrorText, ToastLength.Long).Show();
                         });
+                    }
+                    catch (Exception ex)
+                    {
+                        global::fenreVio.Logger.Log.Error(nameof(GmsMapContainer), "Failed to close the route loop", ex);
                     }
                 });
             }
