@@ -85,7 +85,7 @@ namespace Shire.Android.Controls
 
         public override void RemoveMarkerNative()
         {
-            this.InvokeOnMainThread(this.Marker.Remove);
+            this.InvokeOnMainThread(() => this.Marker.Remove());
         }
     }
 }
