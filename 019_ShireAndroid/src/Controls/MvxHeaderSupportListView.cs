@@ -178,7 +178,10 @@ namespace Shire.Android.Controls
                 return;
             // Moves the list position past headers. With 2 headers, tapping row 2 reads item 0.
             // Tapping a header gives a negative index.
-            var dataContext = Adapter.GetRawItem(position - headerCount);
+            var index = position - headerCount;
+            if (index < 0)
+                return;
+            var dataContext = Adapter.GetRawItem(index);
             if (dataContext == null)
                 return;
 
