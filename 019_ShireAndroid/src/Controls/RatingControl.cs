@@ -88,18 +88,18 @@ namespace Shire.Android.Controls
                 base.Context.GetColorCompat(Resource.Color.rating_container_text_color));
             ratingLabel.SetTextColor(textColor);
 
-            // The default passed is a resource id, not a pixel size, so it is used as given when
-            // the attribute is missing.
-            int textSize = attributes.GetDimensionPixelSize(Resource.Styleable.RatingControl_android_textSize, Resource.Dimension.rating_container_text_size);
+            // The default is the pixel size of the dimension resource, used when the attribute is
+            // missing.
+            int textSize = attributes.GetDimensionPixelSize(Resource.Styleable.RatingControl_android_textSize, base.Context.Resources.GetDimensionPixelSize(Resource.Dimension.rating_container_text_size));
             ratingLabel.SetTextSize(ComplexUnitType.Px, textSize);
         }
 
         void CreateAndSetRatingBarStyles(Context context, IAttributeSet attrs, TypedArray attributes)
         {
-            int ratingBarRef = attributes.GetResourceId(Resource.Styleable.RatingControl_ratingBarCustomStyle, Resource.Attribute.ratingBarStyleSmall);
-            // Creates the bar with ratingBarCustomStyle as its style attribute and that
-            // attribute's resource, or the small bar style, as its default style.
-            ratingBar = new RatingBar(context, attrs, Resource.Styleable.RatingControl_ratingBarCustomStyle, ratingBarRef);
+            int ratingBarRef = attributes.GetResourceId(Resource.Styleable.RatingControl_ratingBarCustomStyle, 0);
+            // Creates the bar with ratingBarCustomStyle's resource as its style or, when that is
+            // missing, with the theme's small bar style.
+            ratingBar = new RatingBar(context, attrs, ratingBarRef == 0 ? Resource.Attribute.ratingBarStyleSmall : 0, ratingBarRef);
 
             int ratingBarMarginStart = (int)attributes.GetDimension(Resource.Styleable.RatingControl_ratingBarMarginStart, 0);
             LinearLayout.LayoutParams layoutParams = new LayoutParams(ViewGroup.LayoutParams.WrapContent,
