@@ -91,8 +91,8 @@ namespace Shire.Android
 				return;
 			}
 
-			// If the cached file cannot be loaded, it is rewritten from the resource. The typeface
-			// stays out of the map until a later call loads the new file.
+			// If the cached file cannot be loaded, it is rewritten from the resource and the
+			// typeface is loaded from the new file.
 			try
 			{
 				var typeface = Typeface.CreateFromFile(name);
@@ -102,6 +102,7 @@ namespace Shire.Android
 			{
 				// Loading failed - recreate the cached file
 				CreateCachedFont(rawRes, _outputDir, name);
+				Typefaces[type] = Typeface.CreateFromFile(name);
 			}
 		}
 
