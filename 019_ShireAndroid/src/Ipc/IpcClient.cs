@@ -78,7 +78,7 @@ namespace Shire.Android.Ipc
             // The flag is cleared before unbinding because OnServiceDisconnected does not run for
             // an explicit unbind.
             IsConnected = false;
-            context?.UnbindService(this);
+            context?.ApplicationContext?.UnbindService(this);
         }
 
         /// <summary>
