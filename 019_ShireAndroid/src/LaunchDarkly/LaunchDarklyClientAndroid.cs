@@ -294,6 +294,11 @@ namespace Shire.Android.LaunchDarkly
                 Log.Trace("FeatureFlags", "LaunchDarkly identify future timed out: " + e.Message, e);
                 return;
             }
+            catch (Java.Util.Concurrent.ExecutionException e)
+            {
+                Log.Error("FeatureFlags", "LaunchDarkly identify failed: " + e.Message, e);
+                return;
+            }
             finally
             {
                 // Runs on success, timeout and any other exception, so userSynced always returns
@@ -313,6 +318,7 @@ namespace Shire.Android.LaunchDarkly
             {
                 // Close is called before Dispose so the SDK shuts down its connections before the
                 // Java peer is released.
+                UnRegisterListeners();
                 client?.Close();
                 client?.Dispose();
                 client = null;
@@ -343,11 +349,9 @@ namespace Shire.Android.LaunchDarkly
             public void OnInternalFailure(LDFailure p0)
             {
                 Log.Error("FeatureFlags", "LaunchDarkly failure: " + p0.Message, p0);
-                var exception = new Exception(p0.Message, p0);
-                // OnError ends both subjects, so later connection changes or sync updates are no
-                // longer delivered to subscribers.
-                client.LaunchDarklyConnectionChanged.OnError(exception);
-                client.userSynced.OnError(exception);
+                // The failure is reported as a connection update, so both subjects stay open and
+                // later connection changes or sync updates still reach subscribers.
+                client.LaunchDarklyConnectionChanged.OnNext(client.IsOnline());
             }
         }
     }

@@ -55,4 +55,11 @@ namespace Java.Util.Concurrent
 		public TimeoutException (string message) : base (message) { }
 		public TimeoutException (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
 	}
+
+	/// <summary>What Future.Get throws when the task it waits for failed.</summary>
+	[Register ("java/util/concurrent/ExecutionException", DoNotGenerateAcw = true)]
+	public partial class ExecutionException : Java.Lang.Exception
+	{
+		public ExecutionException (IntPtr handle, JniHandleOwnership transfer) : base (handle, transfer) { }
+	}
 }
