@@ -34,9 +34,9 @@ namespace Shire.Android.Services
             {
                 var wolfPackage = Application.Context.PackageManager.GetPackageInfo(packageName, 0);
                 var wolfAppInfo = Application.Context.PackageManager.GetApplicationInfo(packageName, PackageInfoFlags.MetaData);
-                // MetaData is null when the app declares no meta-data, so that case also ends in a
-                // null result.
-                string branchInfo = wolfAppInfo.MetaData.GetString(@"com.fenrevio.wolf.branch");
+                // MetaData is null when the app declares no meta-data, so that case gives a null
+                // branch.
+                string branchInfo = wolfAppInfo.MetaData?.GetString(@"com.fenrevio.wolf.branch");
                 return new VersionInfo(wolfPackage.VersionName, wolfPackage.VersionCode, branchInfo);
             }
             catch (Exception e)
