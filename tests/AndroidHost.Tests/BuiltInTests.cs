@@ -59,8 +59,8 @@ namespace AndroidHost.Tests
             lock (api.Store.Gate)
                 board374677["version"] = "1.1";
             host.Run(
-                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (after the app's
-                // 10 s wait for it to go off) and scans; back closes it
+                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (at once, with no
+                // wait for it to go off) and scans; back closes it
                 "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "waitfor: [Trace:Ble] Scanning for", "back", "wait 1",
                 // with no newer board on the server, Maintenance's Update Firmware (not clickable) opens nothing
                 "click nav_item_settings", "wait 2", "click cell_text=Maintenance", "waitfor: [Has Update: False], [server version: 1.1.374677]",

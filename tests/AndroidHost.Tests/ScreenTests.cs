@@ -138,11 +138,12 @@ namespace AndroidHost.Tests
                 Assert.Contains("title  TextView  shown  \"Headphones Troubleshooting\"", output);
                 // its back: the picker again
                 Assert.Equal(2, Regex.Matches(output, "Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel").Count);
-                // the first picker, closed while Bluetooth was being turned on for it, starts no scan
-                var cancelled = output.IndexOf("Cancelled enabling Bluetooth", StringComparison.Ordinal);
+                // the first picker turns the radio, off, on at once (no wait for an Off broadcast that never comes) and scans
+                var enabling = output.IndexOf("Enabling Bluetooth", StringComparison.Ordinal);
                 var again = output.LastIndexOf("Showing dialog Wolf.Core.ViewModels.InWorkout.InWorkoutHeadphonePickerViewModel", StringComparison.Ordinal);
-                Assert.InRange(cancelled, 0, again);
-                Assert.DoesNotContain("HeadphonePickerViewModel starting scan", output.Substring(cancelled, again - cancelled));
+                Assert.InRange(enabling, 0, again);
+                Assert.Contains("HeadphonePickerViewModel starting scan", output.Substring(enabling, again - enabling));
+                Assert.DoesNotContain("Exception cycling BLE radio", output);
                 Assert.DoesNotContain("the app crashed", output);
             }
             finally

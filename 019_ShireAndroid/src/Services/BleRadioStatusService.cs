@@ -61,6 +61,12 @@ namespace Shire.Android.Services
                 return;
             }
 
+            if (!this.IsBluetoothRadioEnabled())
+            {
+                this.EnableBleRadio();
+                return;
+            }
+
             this.CycleBluetoothRadio();
         }
 
