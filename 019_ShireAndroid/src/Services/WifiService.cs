@@ -42,6 +42,8 @@ namespace Shire.Android.Services
         IDisposable enablingTimeoutListener;
         bool showingEnablingTimeout;
         DateTime enablingStartTime;
+        readonly object enablingTimeoutLock = new object();
+        int enablingTimeoutGeneration;
         readonly Dictionary<NetworkInfo.DetailedState, WifiNetworkState> DetailStateToNetworkStateDic = new Dictionary<NetworkInfo.DetailedState, WifiNetworkState>
         {
             { NetworkInfo.DetailedState.Authenticating, WifiNetworkState.Authenticating },
@@ -143,15 +145,29 @@ namespace Shire.Android.Services
             // Any prior stall timer is cancelled on every enabled-state change, so only one is
             // ever pending. Only an Enabling state starts a new one, and it fires
             // OnEnablingTimedOut after 3 seconds.
-            enablingTimeoutListener?.Dispose();
-            if (state == WifiEnabledState.Enabling)
+            lock (enablingTimeoutLock)
             {
-                enablingStartTime = DateTime.UtcNow;
-                enablingTimeoutListener = Observable.Timer(TimeSpan.FromSeconds(EnablingTimeoutSeconds)).Subscribe(x => OnEnablingTimedOut());
-            }
-            else
-            {
-                DismissEnablingTimeoutDialogIfShowing();
+                enablingTimeoutGeneration++;
+                enablingTimeoutListener?.Dispose();
+                if (state == WifiEnabledState.Enabling)
+                {
+                    var generation = enablingTimeoutGeneration;
+                    enablingStartTime = DateTime.UtcNow;
+                    enablingTimeoutListener = Observable.Timer(TimeSpan.FromSeconds(EnablingTimeoutSeconds)).Subscribe(x =>
+                    {
+                        lock (enablingTimeoutLock)
+                        {
+                            if (generation == enablingTimeoutGeneration)
+                            {
+                                OnEnablingTimedOut();
+                            }
+                        }
+                    });
+                }
+                else
+                {
+                    DismissEnablingTimeoutDialogIfShowing();
+                }
             }
         }
 
@@ -280,8 +296,12 @@ namespace Shire.Android.Services
             NetworkState = state;
             Log.Trace(Tag, $"Wifi Network State Changed => {NetworkState}");
 
-            enablingTimeoutListener?.Dispose();
-            DismissEnablingTimeoutDialogIfShowing();
+            lock (enablingTimeoutLock)
+            {
+                enablingTimeoutGeneration++;
+                enablingTimeoutListener?.Dispose();
+                DismissEnablingTimeoutDialogIfShowing();
+            }
 
             _whenNetworkStateChanged.OnNext(NetworkState);
         }
@@ -476,7 +496,8 @@ namespace Shire.Android.Services
             {
                 return WifiNetworkInfo.SecurityType.WpaWpa2;
             }
-            else if (config.AllowedGroupCiphers.Get((int)GroupCipherType.Wep40) || config.AllowedGroupCiphers.Get((int)GroupCipherType.Wep104))
+            else if ((config.AllowedGroupCiphers.Get((int)GroupCipherType.Wep40) || config.AllowedGroupCiphers.Get((int)GroupCipherType.Wep104))
+                     && config.WepKeys != null && config.WepKeys.Any(k => !string.IsNullOrEmpty(k)))
             {
                 return WifiNetworkInfo.SecurityType.Wep;
             }
@@ -561,7 +582,6 @@ namespace Shire.Android.Services
             // an authentication error reported by the supplicant can remove that network.
             wifiNetworkId = GetNetworkId(wifiInfo);
 
-            DisableConfiguredNetworks();
             var activeNetwork = ActiveNetworkInfo;
             // Quotes are stripped from both SSIDs because configured SSIDs are stored wrapped in
             // quotes. If there is no active network, the default info is used, so this relies on
@@ -574,6 +594,7 @@ namespace Shire.Android.Services
             }
             else if (wifiNetworkId == -1)
             {
+                DisableConfiguredNetworks();
                 Log.Trace(Tag, $"Network id was -1 failed to find network => {wifiInfo}");
                 tcs.TrySetResult(WifiConnectionResults.InvalidSelection);
             }
@@ -584,6 +605,7 @@ namespace Shire.Android.Services
                 // which is why both disposals use ?.
                 IDisposable connectedListener = null;
                 IDisposable timeoutListener = null;
+                DisableConfiguredNetworks();
 
                 // SkipWhile ignores Connected states that arrive before the first other state, so
                 // a Connected value still being reported for the old network does not resolve the
