@@ -361,7 +361,7 @@ namespace Shire.Android.ShireMvx
 
 		protected virtual void AddFragment(ShireFragment fragment)
 		{
-			var fragAttribute = fragment.GetType().GetCustomAttribute<FragmentPresentationAttribute>();
+			var fragAttribute = fragment?.GetType().GetCustomAttribute<FragmentPresentationAttribute>();
 			if (fragAttribute != null)
 			{
 				var parentFrameResId = fragAttribute.FrameResourceId;
@@ -415,10 +415,10 @@ namespace Shire.Android.ShireMvx
 
 		public virtual void CloseDialogFragment(IMvxViewModel viewModel)
 		{
-			if (!vmTypeToFragment.ContainsKey(viewModel.GetType()))
+			if (!vmTypeToFragment.TryGetValue(viewModel.GetType(), out ShireDialogFragment dFrag))
 				return;
 			
-			RemoveDialogFragment(vmTypeToFragment[viewModel.GetType()]);
+			RemoveDialogFragment(dFrag);
 		}
 
 		// Blocks and server requests will sometimes face a race condition where they are already closed.
