@@ -220,7 +220,7 @@ namespace Shire.Android.ShireMvx
 		    {
 		        Log.Trace("Navigation",$"Navigating from: {(Activity as ShireActivity)?.ViewModel?.GetType().Name} to: {request.ViewModelType.Name}, closing all dialogs.");
 		        if (currentDialogViewModelName == null ||
-		            (currentDialogViewModelName != ScreenSaverName &&
+		            (currentDialogViewModelName.Split('.').Last() != ScreenSaverName ||
 		             request.ViewModelType.Name != AccountSelectionName))
 		        {
 		            CloseDialogs();
