@@ -56,9 +56,13 @@ namespace Shire.Android.TimeZone
                 // Offset is in hours and Java wants milliseconds, so 2 becomes 7,200,000. Takes
                 // the first id at that raw offset, or null if none exists.
                 var timezoneId = Java.Util.TimeZone.GetAvailableIDs(offset * 60 * 60 * 1000).FirstOrDefault();
+                if (timezoneId == null)
+                {
+                    return false;
+                }
                 alarmMan.SetTimeZone(timezoneId);
             }
-            // Always reports success, even when the fallback path is taken.
+            // Reports success whenever a zone was set, including when the fallback path is taken.
             return true;
         }
     }
