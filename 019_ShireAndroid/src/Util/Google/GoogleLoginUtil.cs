@@ -37,6 +37,7 @@ namespace Shire.Android.Util.Google
         private TaskCompletionSource<GoogleProfile> signInCompletion;
         private TaskCompletionSource<bool> connectionCompletion;
         private TaskCompletionSource<string> tokenCompletion;
+        private bool permissionRequested;
         private Fragment fragment;
 
         public void Initialize(Fragment fragment)
@@ -105,6 +106,7 @@ namespace Shire.Android.Util.Google
                 // GetToken blocks on the network, so it runs on a worker thread and reports back
                 // through tokenCompletion.
                 tokenCompletion = new TaskCompletionSource<string>();
+                permissionRequested = false;
                 Task.Factory.StartNew(GetToken);
                 // Stays pending while a permission screen is open; the retry from OnActivityResult
                 // resolves it.
@@ -140,13 +142,15 @@ namespace Shire.Android.Util.Google
                 };
 
                 signInCompletion?.TrySetResult(profile);
-                // Disconnects only on success; early returns leave the client connected.
-                apiClient.Disconnect();
             }
             catch (System.Exception e)
             {
                 Log.Error("Api", e.Message, null);
                 signInCompletion?.TrySetResult(null);
+            }
+            finally
+            {
+                apiClient.Disconnect();
             }
         }
 
@@ -199,6 +203,12 @@ namespace Shire.Android.Util.Google
             {
                 // Consent needed: the permission screen opens and tokenCompletion is left pending
                 // until the retry.
+                if (permissionRequested)
+                {
+                    tokenCompletion?.TrySetResult(null);
+                    return;
+                }
+                permissionRequested = true;
                 fragment.StartActivityForResult(e1.Intent, GooglePermissionRequest);
             }
             catch (System.Exception e2)
