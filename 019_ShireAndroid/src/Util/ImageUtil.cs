@@ -129,6 +129,11 @@ namespace Shire.Android.Util
             // The aspect ratio is kept, so the cached image matches the requested size along one
             // side only.
             Bitmap decodedImage = await ScaleByteArray(bytes, reqWidth, reqHeight, true);
+            if (decodedImage == null)
+            {
+                throw new InvalidDataException("Downloaded bytes are not a decodable image.");
+            }
+
             using (MemoryStream ms = new MemoryStream())
             {
                 decodedImage.Compress(Bitmap.CompressFormat.Png, 0, ms);
@@ -206,7 +211,7 @@ namespace Shire.Android.Util
         }
 
         /// <summary>
-        /// Scales by the larger requested side, then crops from the top-left corner to reqWidth x
+        /// Scales so both sides cover the request, then crops from the top-left corner to reqWidth x
         /// reqHeight. The crop throws if a scaled side comes out smaller than requested, and the
         /// catch then returns null.
         /// </summary>
@@ -216,7 +221,7 @@ namespace Shire.Android.Util
             var origWidth = options.OutWidth;
             var origHeight = options.OutHeight;
 
-            double scaleFactor = reqWidth > reqHeight ? (double)reqWidth / origWidth : (double)reqHeight / origHeight;
+            double scaleFactor = Math.Max((double)reqWidth / origWidth, (double)reqHeight / origHeight);
 
             int scaledWidth = (int)Math.Round(scaleFactor * origWidth);
             int scaledHeight = (int)Math.Round(scaleFactor * origHeight);
