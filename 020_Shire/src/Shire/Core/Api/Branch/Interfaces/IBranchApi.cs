@@ -18,7 +18,7 @@ namespace Shire.Core.Api.Branch.Interfaces
         /// Returns the raw response body as a string, not a parsed object.
         /// </summary>
         [ExcludeFromCodeCoverage]
-        [Get("/v1/url/details?branch_key={BranchKey}&push_identifier={PushIdentifier}&os={OS}")]
+        [Get("/v1/url/details?branch_key={valObject.BranchKey}&push_identifier={valObject.PushIdentifier}&os={valObject.OS}")]
         Task<string> ResolveBranchLinkGet(BranchLinkRequest valObject);
     }
 }
