@@ -56,11 +56,11 @@ namespace Shire.Core.Api
             var jsonDecimal = Newtonsoft.Json.Linq.JToken.Load(reader);
             if (jsonDecimal.Type == Newtonsoft.Json.Linq.JTokenType.Float || (jsonDecimal.Type == Newtonsoft.Json.Linq.JTokenType.Integer))
             {
-                return decimal.ToDouble(jsonDecimal.ToObject<decimal>());
+                return jsonDecimal.ToObject<decimal>();
             }
             else if ((jsonDecimal.Type == Newtonsoft.Json.Linq.JTokenType.Null) && (objectType == typeof (decimal?)))
             {
-                return 0d;
+                return null;
             }
 
             throw new JsonSerializationException("Unexpected token type: " + jsonDecimal.Type);
@@ -130,7 +130,7 @@ namespace Shire.Core.Api
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
             var dataString = value as string;
-            if (string.IsNullOrWhiteSpace(dataString)) return;
+            if (string.IsNullOrWhiteSpace(dataString)) { writer.WriteNull(); return; }
 
             writer.WriteValue(dataString.Replace(M4aExtension, AacExtension));
         }

@@ -72,7 +72,7 @@ namespace fenreVio.Api.Util
             }
 
             double tsEpoch = Math.Round(((DateTime)value - _epoch).TotalMilliseconds);
-            writer.WriteValue(tsEpoch);
+            writer.WriteValue((long)tsEpoch);
         }
     }
 
@@ -107,9 +107,9 @@ namespace fenreVio.Api.Util
             }
             else if (token.Type == JTokenType.Null && objectType == typeof(decimal?))
             {
-                // A JSON null on a decimal? property becomes 0 rather than null; null on a plain
-                // decimal falls through and throws.
-                return 0d;
+                // A JSON null on a decimal? property stays null; null on a plain decimal falls
+                // through and throws.
+                return null;
             }
 
             throw new JsonSerializationException("Unexpected token type: " + token.Type);
@@ -185,10 +185,10 @@ namespace fenreVio.Api.Util
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             var url = value as string;
-            // Returning without writing anything leaves the property with no value in the output,
-            // which can produce invalid JSON.
+            // A blank value is written as null, so the property still has a value.
             if (string.IsNullOrWhiteSpace(url))
             {
+                writer.WriteNull();
                 return;
             }
 
