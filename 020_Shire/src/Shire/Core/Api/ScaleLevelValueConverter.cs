@@ -170,6 +170,11 @@ namespace Shire.Core.Api
             {
                 decimal d = token.ToObject<decimal>();
 
+                if (objectType == typeof(decimal) || objectType == typeof(decimal?))
+                {
+                    return d;
+                }
+
                 if (objectType == typeof(int))
                 {
                     return decimal.ToInt32(d);
@@ -198,7 +203,7 @@ namespace Shire.Core.Api
             }
             if (token.Type == JTokenType.Null && objectType == typeof(decimal?))
             {
-                return 0.0;
+                return null;
             }
             throw new JsonSerializationException("Unexpected token type: " + token.Type.ToString());
         }
