@@ -209,9 +209,10 @@ namespace Pelrenia.Core.Ble.Connection
 		{
 			// A fallback for platforms that never report the drop. Whichever of this or
 			// WasDisconnected completes the task first decides the result.
+			var tcs = disconnectedTcs;
 			Observable.Timer(TimeSpan.FromSeconds(10)).Subscribe(_ =>
 			{
-				disconnectedTcs?.TrySetResult(false);
+				tcs?.TrySetResult(false);
 			});
 		}
 
