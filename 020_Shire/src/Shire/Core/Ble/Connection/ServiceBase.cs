@@ -48,6 +48,7 @@ namespace Shire.Core.Ble.Connection
 		public async Task<List<ICharacteristic>> GetCharacteristics()
 		{
 			var items = await GetCharacteristicsNative();
+			characteristics = items;
 			return items;
 		}
 	}
