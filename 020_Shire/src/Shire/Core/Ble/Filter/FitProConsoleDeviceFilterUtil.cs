@@ -22,7 +22,7 @@ namespace Shire.Core.Ble.Filter
             return
                 HasValidOldDeviceName(device) ||
                 // TL-10813-76DE
-                ValidFitProDeviceNames.Any(s => s.Equals(nameUpper)) ||
+                ValidFitProDeviceNames.Any(s => nameUpper.Contains(s)) ||
                 // DFU_0F2987
                 // FENREVIO UD 1
                 // I_UD 29C5
