@@ -101,15 +101,25 @@ namespace Shire.Core.Ble.FitPro
             Log.Trace("Connection", "initializing battery service");
 
             var services = await this.Device.GetServices();
-            var battery = await services
-                .FirstOrDefault(x => x.Id.Equals(KnownServices.BatteryService.Id))
-                .GetCharacteristics();
+            var batteryService = services.FirstOrDefault(x => x.Id.Equals(KnownServices.BatteryService.Id));
+
+            if (batteryService == null)
+            {
+                return;
+            }
+
+            var battery = await batteryService.GetCharacteristics();
 
             this.batteryLevel = battery.FirstOrDefault(x => x.Id.Equals(KnownCharacteristics.BatteryLevel.Id));
         }
 
         public async Task<int> GetBatteryLevel()
         {
+            if (this.batteryLevel == null)
+            {
+                return -1;
+            }
+
             var result = await this.batteryLevel.Read();
 
             // Only a single-byte reply counts, giving 0–255; anything else yields -1.
