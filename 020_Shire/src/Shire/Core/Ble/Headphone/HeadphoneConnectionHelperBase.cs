@@ -207,7 +207,8 @@ namespace Shire.Core.Ble.Headphone
             // Only one bond attempt runs at a time; starting another cancels the previous wait.
             bondCanceller?.Cancel();
             bondCanceller?.Dispose();
-            bondCanceller = new CancellationTokenSource();
+            var canceller = new CancellationTokenSource();
+            bondCanceller = canceller;
 
             try
             {
@@ -274,11 +275,14 @@ namespace Shire.Core.Ble.Headphone
             }
             finally
             {
-                bondCanceller?.Dispose();
-                bondCanceller = null;
+                if (bondCanceller == canceller)
+                {
+                    bondCanceller.Dispose();
+                    bondCanceller = null;
+                }
                 if (bondingConnectingHeadphones.Remove(headphone.Id))
                 {
-                    _onStateChanged.OnNext(headphone.Id);
+                    _onStateChanged?.OnNext(headphone.Id);
                 }
 
 
@@ -412,8 +416,11 @@ namespace Shire.Core.Ble.Headphone
             // Subjects are disposed and nulled; emitting on them afterwards would throw.
             EndScan();
 
+            enableCanceller?.Cancel();
             enableCanceller?.Dispose();
             enableCanceller = null;
+
+            bondCanceller?.Cancel();
 
             _onDeviceFound?.Dispose();
             _onDeviceFound = null;
