@@ -92,6 +92,11 @@ namespace Pelrenia.Core.HeartRate
                                    }
                                });
 
+            if (heartRateBase > 0)
+            {
+                bleConnected = true;
+            }
+
             _whenConnectionChanged.OnNext(true);
         }
 

@@ -72,6 +72,11 @@ namespace Shire.Core.Ble.HeartRate
                     }
                 });
 
+            if (heartRateBase > 0)
+            {
+                bleConnected = true;
+            }
+
             _whenConnectionChanged.OnNext(true);
 
             return Task.FromResult(0);
