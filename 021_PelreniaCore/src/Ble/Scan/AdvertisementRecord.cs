@@ -15,8 +15,8 @@ namespace Pelrenia.Core.Ble.Scan
 
         public override string ToString()
         {
-            // Data must not be null; BitConverter.ToString throws on a null array.
-            return $"Adv rec [Type {Type}; Data {BitConverter.ToString(Data)}]";
+            // Data may be null, since the constructor accepts null.
+            return $"Adv rec [Type {Type}; Data {(Data == null ? "null" : BitConverter.ToString(Data))}]";
         }
     }
 }

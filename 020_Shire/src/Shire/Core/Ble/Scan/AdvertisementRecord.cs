@@ -18,9 +18,9 @@ namespace Shire.Core.Ble.Scan
 
         public override String ToString()
         {
-            // Throws if Data is null, since the constructor accepts null.
+            // Data may be null, since the constructor accepts null.
             return String.Format("Adv rec [Type {0}; Data {1}]",
-                                 Type, BitConverter.ToString(Data));
+                                 Type, Data == null ? "null" : BitConverter.ToString(Data));
         }
     }
 }
