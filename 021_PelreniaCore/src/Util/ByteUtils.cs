@@ -62,7 +62,7 @@ namespace Pelrenia.Core.Util
             bool reversed = true)
         {
             // Two's complement: for length 2, max is 32767, so 0xFFFF (65535) becomes -1.
-            int max = (int)Math.Pow(2, length * 8) / 2 - 1;
+            long max = (long)Math.Pow(2, length * 8) / 2 - 1;
             int unsigned = GetIntFromBytes(bytes, index, length, reversed);
 
             if (unsigned > max)
