@@ -59,6 +59,7 @@ namespace Shire.Core.BuiltIn.UpdateCheck
 				AvailableUpdates = new SortedDictionary<UpdateType, (string, string)>()
 			};
 			Dictionary<string, string> appVersions = await GetCurrentAppVersions();
+			List<IUpdateManifestSource> sources = this.sources;
 			foreach (IUpdateManifestSource item in sources)
 			{
 				IUpdateManifestSource source = item;
@@ -76,7 +77,7 @@ namespace Shire.Core.BuiltIn.UpdateCheck
 				if (success)
 				{
 					// The first source that yields app updates becomes the only source for the
-					// brainboard and system checks, in this and every later call on this instance.
+					// brainboard and system checks in this call.
 					sources = new List<IUpdateManifestSource> { source };
 					break;
 				}
@@ -174,9 +175,9 @@ namespace Shire.Core.BuiltIn.UpdateCheck
 				// against remote "2.0".
 				bool different = enableDowngrade && currentVersion != remoteVersion;
 				bool fenrevioApkIsNewer = BuiltInUtil.CheckVersionStrings(currentVersion, remoteVersion);
-				// If the download URL already contains the installed version string, the update is
-				// rejected even when versions differ.
-				bool urlContainsNewVersion = !url.Contains(currentVersion);
+				// If the download URL already contains the installed version string, and not the
+				// remote version, the update is rejected even when versions differ.
+				bool urlContainsNewVersion = !url.Contains(currentVersion) || url.Contains(remoteVersion);
 				bool needsToUpdate = (different || fenrevioApkIsNewer) && urlContainsNewVersion;
 				Log.Trace("UpdateCheck", $"AppsNeedUpdating result: {needsToUpdate}");
 				return needsToUpdate;
