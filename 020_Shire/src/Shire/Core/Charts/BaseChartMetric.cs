@@ -162,6 +162,19 @@ namespace Shire.Core.Charts
             }
         }
 
+        private async Task RebuildDataSet()
+        {
+            await ThreadConsolidator.LockUpdates();
+            try
+            {
+                InitializeMetricDataSet();
+            }
+            finally
+            {
+                ThreadConsolidator.UnlockUpdates();
+            }
+        }
+
         protected void CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             switch (e.Action)
@@ -181,9 +194,12 @@ namespace Shire.Core.Charts
                 case NotifyCollectionChangedAction.Replace:
                     ThreadConsolidator.ReplaceData(e.OldItems, e.NewItems);
                     break;
+                case NotifyCollectionChangedAction.Reset:
+                    // A reset rebuilds the data set from the current contents of the collection.
+                    RebuildDataSet();
+                    break;
                 default:
-                    // Reset and other actions are ignored, so clearing the collection leaves the
-                    // chart data unchanged.
+                    // Other actions are ignored.
                     return;
             }
         }
