@@ -85,9 +85,10 @@ namespace Shire.Core.Charts
 
             try
             {
-                // If every line is empty, Last() throws InvalidOperationException, which this
-                // catch does not handle.
+                // If every line is empty, the caption is skipped.
                 var captions = caption.Split(new[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                if (captions.Length == 0)
+                    return;
 
                 values = captionParser?.GetWorkoutControlValues(captions.Last());
             }
