@@ -90,12 +90,18 @@ namespace Shire.Core.Competitions
 				return;
 			}	
 
+			var console = Console;
+			if (console == null)
+			{
+				return;
+			}
+
 			// Field order in the record: user and console info, then raw metrics, then override
 			// flags, then heart-rate percentage.
 			var jsonObj = new Second(ActiveUser, ActiveConsoleInfo, WorkoutId, ActivityLogId);
-			jsonObj.AddRawMetrics(Console.LatestBasicInfo);
+			jsonObj.AddRawMetrics(console.LatestBasicInfo);
 			jsonObj.AddDecorators(decorators);
-			jsonObj.AddCalculatedMetrics(Console.LatestBasicInfo, ActiveUser?.HrMax ?? 0);
+			jsonObj.AddCalculatedMetrics(console.LatestBasicInfo, ActiveUser?.HrMax ?? 0);
 			try
 			{
 				// Send failures are logged and swallowed, so one lost second never stops the
