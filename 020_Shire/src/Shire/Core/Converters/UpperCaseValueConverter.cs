@@ -11,7 +11,7 @@ namespace Shire.Core.Converters
         /// </summary>
         protected override string Convert(string value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value.ToUpper();
+            return value == null ? null : value.ToUpper();
         }
     }
 }
