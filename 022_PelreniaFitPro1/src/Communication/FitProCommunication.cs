@@ -103,9 +103,9 @@ namespace Pelrenia.FitPro1.Communication
 
                 this._format = value;
                 
-                // Non-BLE links drop the four-byte header written by the constructor. Switching
+                // Non-BLE links drop the four-byte header written by the raw constructor. Switching
                 // back to BLE does not restore it.
-                if (this._format != ConnectionType.Ble)
+                if (this._format != ConnectionType.Ble && this.isRawBytes)
                 {
                     this.requestBytes = this.RemoveBleBytes(this.requestBytes);
                 }
@@ -228,9 +228,8 @@ namespace Pelrenia.FitPro1.Communication
             var groupStart = this.startIndex;
             for (var i = 0; i < groupCount; i++)
             {
-                // The next start is a multiple of the limit counted from zero, not from
-                // startIndex.
-                var nextGroupStart = (i + 1) * BytesPerRequestLimit;
+                // Each next start follows the previous group, counted from startIndex.
+                var nextGroupStart = groupStart + BytesPerRequestLimit;
                 var requestByteCount = Math.Min(unhandledBytes, BytesPerRequestLimit);
                 var group = new FitProCommunicationGroup(this.isRead, this.fileIndex, groupStart, requestByteCount);
                 this.Groups.Add(group);
@@ -287,11 +286,11 @@ namespace Pelrenia.FitPro1.Communication
         {
             // Values above half the range are treated as two's complement. For example, one byte
             // 0xFF gives 255, which is above 127, so it becomes -1.
-            var weirdSignedNumberThreshold = (int) Math.Pow(2, length * 8) / 2 - 1;
+            var weirdSignedNumberThreshold = (long) Math.Pow(2, length * 8) / 2 - 1;
             var intAtIndex = this.GetIntAtIndex(index, length);
             if (intAtIndex > weirdSignedNumberThreshold)
             {
-                intAtIndex -= (int)Math.Pow(2, length * 8);
+                intAtIndex = (int)(intAtIndex - (long)Math.Pow(2, length * 8));
             }
 
             return intAtIndex;

@@ -105,7 +105,7 @@ namespace Shire.Core.FitPro.Communication
 					_format = value;
 					// Switching away from BLE drops the first 4 bytes of the request, the header
 					// the raw constructor adds; switching back does not restore them.
-					if (_format != FormatType.Ble)
+					if (_format != FormatType.Ble && isRawBytes)
 					{
 						requestBytes = RemoveBleBytes(requestBytes);
 					}
@@ -225,12 +225,12 @@ namespace Shire.Core.FitPro.Communication
 			int num3 = startIndex;
 			for (int i = 0; i < num2; i++)
 			{
-				int num4 = (i + 1) * 64;
+				int num4 = num3 + 64;
 				int length = Math.Min(num, 64);
 				FitProCommunicationGroup item = new FitProCommunicationGroup(isRead, fileIndex, num3, length);
 				Groups.Add(item);
-				// Later packets start at (i + 1) * 64 regardless of startIndex, so only a start of
-				// 0 gives contiguous offsets.
+				// Each later packet starts 64 bytes after the previous one, so offsets stay
+				// contiguous from startIndex.
 				num3 = num4;
 				num -= 64;
 			}
@@ -278,11 +278,11 @@ namespace Shire.Core.FitPro.Communication
 		public int GetSignedIntAtIndex(int index, int length)
 		{
 			// Two's complement: with 3 bytes the maximum is 8388607, and 0xFFFFFF becomes -1.
-			int num = (int)Math.Pow(2.0, length * 8) / 2 - 1;
+			long num = (long)Math.Pow(2.0, length * 8) / 2 - 1;
 			int intAtIndex = GetIntAtIndex(index, length);
 			if (intAtIndex > num)
 			{
-				intAtIndex -= (int)Math.Pow(2.0, length * 8);
+				intAtIndex = (int)(intAtIndex - (long)Math.Pow(2.0, length * 8));
 			}
 			return intAtIndex;
 		}
