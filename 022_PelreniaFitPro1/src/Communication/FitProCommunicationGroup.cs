@@ -150,7 +150,7 @@ namespace Pelrenia.FitPro1.Communication
         /// </summary>
         protected static List<byte[]> CreateMessages(byte[]? orig)
         {
-            var mgd = new List<byte[]> {CreateInitMessage(orig!)};
+            var mgd = new List<byte[]> {CreateInitMessage(orig ?? new byte[0])};
             if (orig == null || orig.Length == 0)
                 return mgd;
 

@@ -163,7 +163,7 @@ namespace Shire.Core.FitPro.Communication
 		{
 			// The init packet always comes first: FE, 2, total length, packet count including
 			// itself. A 40-byte message gives FE 02 28 04, then packets of 18, 18 and 4 bytes.
-			var messages = new List<byte[]> { CreateInitMessage(orig) };
+			var messages = new List<byte[]> { CreateInitMessage(orig ?? new byte[0]) };
 
 			if(orig == null || orig.Length == 0)
 			{
