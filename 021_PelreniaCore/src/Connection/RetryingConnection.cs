@@ -194,6 +194,7 @@ namespace Pelrenia.Core.Connection
             {
                 Log.Error(logTag, $"Write request failed, request bytes: {BitConverter.ToString(packet.Bytes)}");
                 failedWriteCount = 0;
+                DequeuePacket();
             }
 
             return null;
@@ -213,9 +214,8 @@ namespace Pelrenia.Core.Connection
             {
                 var sentByteCount = await DoBulkWriteAsync(bytes);
 
-                // Zero counts as success here even though DoBulkWriteAsync documents zero as
-                // failure; only negative counts fail.
-                return sentByteCount >= 0;
+                // Zero or negative counts fail, as DoBulkWriteAsync documents.
+                return sentByteCount > 0;
             }
             return await DoWriteAsync(bytes);
         }
