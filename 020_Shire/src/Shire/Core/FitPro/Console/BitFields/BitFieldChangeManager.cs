@@ -33,6 +33,7 @@ namespace Shire.Core.FitPro.Console.BitFields
         /// starts at 0 the first time it is seen.
         /// </summary>
         private readonly Dictionary<BitField, double> recentValues = new Dictionary<BitField, double>();
+        private readonly object syncRoot = new object();
         private IBitFieldValues _bits;
 
         private Subject<MetricChange> _whenMetricChanged = new Subject<MetricChange>();
@@ -108,7 +109,7 @@ namespace Shire.Core.FitPro.Console.BitFields
                     .Buffer(BufferDelay)
                     .Where(x => x.Count > 0)
                     .Select(x => x.Distinct().ToList())
-                    .Subscribe(WhenBitChanged);
+                    .Subscribe(x => { lock (syncRoot) WhenBitChanged(x); });
             }
         }
 
@@ -212,7 +213,7 @@ namespace Shire.Core.FitPro.Console.BitFields
             }
 
             PauseTimeUtc = DateTime.UtcNow;
-            pauseOverrideTimer = Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.Default).Subscribe(ProcessPauseTimerUpdate);
+            pauseOverrideTimer = Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.Default).Subscribe(x => { lock (syncRoot) ProcessPauseTimerUpdate(x); });
         }
 
         private void ProcessPauseTimerUpdate(long timeUpdate)
