@@ -180,6 +180,7 @@ namespace Shire.Core.FitPro.Console
 
         public void EnablePauseOverride()
         {
+            _pauseOverrideEnabled = SupportsPauseOverride;
             ChangeManager.PauseOverrideEnabled = SupportsPauseOverride;
             LatestBasicInfo.PauseOverrideEnabled = SupportsPauseOverride;
         }
