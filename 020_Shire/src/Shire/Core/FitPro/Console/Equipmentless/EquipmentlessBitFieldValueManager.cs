@@ -80,6 +80,7 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 
         private ConsoleState currentState;
         private int currentSeconds;
+        private int calorieSecondCounted;
         private Dictionary<ConsoleState, int> stateDurations;
 
         /// <summary>
@@ -184,7 +185,9 @@ namespace Shire.Core.FitPro.Console.Equipmentless
         {
             if (isDisposed) return;
 
+            var pauseSecondsLeft = stateDurations.GetValueSafely(ConsoleState.Pause, 0);
             stateDurations.Clear();
+            if (IsPaused) stateDurations.Add(ConsoleState.Pause, pauseSecondsLeft);
 
             stateDurations.Add(ConsoleState.WarmUp, warmupSeconds);
             _currentValues.WarmupTimeout = warmupSeconds;
@@ -232,6 +235,7 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 
             // Alwyas reset cumulative total when starting a new session.
             cumulativeBurnedCals = 0;
+            calorieSecondCounted = 0;
 
             // Immediately kick off the workout from the idle state and move into the warmup state.
             AdvanceToNextStateOrEnd();
@@ -471,9 +475,13 @@ namespace Shire.Core.FitPro.Console.Equipmentless
             if (CurrentState == ConsoleState.Running)
             {
                 // This runs on every update, including state changes, pause and resume, and not
-                // only on ticks. Any extra update while Running adds the current second's burn
-                // again.
-                cumulativeBurnedCals += CalsBurnedLastSecond();
+                // only on ticks. Each second's burn is added only once.
+                if (currentSeconds != calorieSecondCounted)
+                {
+                    cumulativeBurnedCals += CalsBurnedLastSecond();
+                    calorieSecondCounted = currentSeconds;
+                }
+
                 cals = cumulativeBurnedCals;
             }
 
