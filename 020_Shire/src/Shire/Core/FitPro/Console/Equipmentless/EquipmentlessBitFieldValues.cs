@@ -249,9 +249,8 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 		#endregion
 		#region -- Methods --
 		/// <summary>
-		/// Copies only the settable properties; fixed values need no copying. PauseOverrideTime is
-		/// not copied, so a clone has it at zero. Pulse and WhenBitFieldsChanged are reference
-		/// copies shared with the source.
+		/// Copies only the settable properties; fixed values need no copying. Pulse and
+		/// WhenBitFieldsChanged are reference copies shared with the source.
 		/// </summary>
 		public IBitFieldValues DeepClone()
 		{
@@ -287,6 +286,7 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 				RepLength = this.RepLength,
 				RepLeftLength = this.RepLeftLength,
 				RepRightLength = this.RepRightLength,
+				PauseOverrideTime = this.PauseOverrideTime,
 			};
 		}
 
