@@ -485,6 +485,7 @@ namespace Shire.Core.FitPro.Console
         public override void StartCalibrateIncline()
         {
             calibrationSub?.Dispose();
+            inclineCalibrationInProgress = false;
             // Polls calibration every 4 seconds until a fixed deadline 4 minutes from now. When
             // the deadline passes, Timeout raises TimeoutException, which is reported as Done
             // rather than Failed.
@@ -503,8 +504,7 @@ namespace Shire.Core.FitPro.Console
                 case (CmdStatus.Done):
                     // Done counts only after an InProgress reply has been seen, so an early Done
                     // before the machine starts calibrating keeps the polling going. The
-                    // in-progress flag is never cleared here, so a later calibration run starts
-                    // with it already set.
+                    // in-progress flag is cleared when a new calibration run starts.
                     if (inclineCalibrationInProgress)
                     {
                         StopCalibrationMonitoring();
