@@ -96,15 +96,11 @@ namespace Shire.Core.FitPro.Console.Mock
         }
 
         /// <summary>
-        /// Derives speed from cadence for each tick. Cadence is held at 50 unless random speed is
-        /// on.
+        /// Derives speed from cadence for each tick. Cadence is chosen by UpdateRpm.
         /// </summary>
         protected override void UpdateInfo(bool saveAvgs)
         {
-            if (!options.RandomSpeed)
-            {
-                bits.SetValue(BitField.Rpm, 50);
-            }
+            UpdateRpm(saveAvgs);
 
             //if the Kph was ever 0 or if we're calling for a random Kph
             if (LatestBasicInfo.Kph < double.Epsilon || options.ShouldChangeSpeed)
@@ -136,11 +132,13 @@ namespace Shire.Core.FitPro.Console.Mock
         }
 
         /// <summary>
-        /// Power average is cleared here. The cadence average is left to the base.
+        /// Power and cadence averages and peak cadence are cleared here.
         /// </summary>
         protected override void ResetAverages()
         {
             AvgWatts.Reset();
+            AvgRpms.Reset();
+            maxRpms = 0;
             base.ResetAverages();
         }
     }
