@@ -156,7 +156,7 @@ namespace Shire.Core.FitPro.Console.Mock
 
 		public Task ResetBrainboard()
 		{
-			return null;
+			return Task.FromResult(true);
 		}
 
 		/// <summary>
