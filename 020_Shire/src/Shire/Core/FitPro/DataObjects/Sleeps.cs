@@ -49,7 +49,7 @@ namespace Shire.Core.FitPro.DataObjects
             if (!IsValidateResponse(comm))
                 throw new System.Exception("sleep data is not valid");
             
-            // Every entry is given the header year. Year-boundary entries are corrected after
+            // Every entry is given the header year. Year-boundary entries are corrected before
             // sorting.
             var year = comm.GetIntAtIndex(37, 2);
 
@@ -77,10 +77,6 @@ namespace Shire.Core.FitPro.DataObjects
                 sleeps.Add(wearableSleep);
             }
 
-            // Sorting happens before the year correction, so December entries still sort after
-            // January ones within the same year.
-            sleeps.Sort();
-
             foreach (var sleep in sleeps)
             {
                 // If any January entry exists, December entries are assumed to belong to the
@@ -98,6 +94,10 @@ namespace Shire.Core.FitPro.DataObjects
                 }
             }
 
+            // Sorting happens after the year correction, so previous December entries sort
+            // before January ones.
+            sleeps.Sort();
+
             SleepItems = sleeps;
         }
 
@@ -109,11 +109,13 @@ namespace Shire.Core.FitPro.DataObjects
                 return false;
             }
 
-            // Checks every 5-byte slot up to the end of the response. Because empty zero-month
-            // slots fail this check, only a response whose entries fill it exactly passes.
+            // Checks every 5-byte slot up to the end of the response. A zero-month slot marks
+            // the end of the entries, so checking stops there.
             for (int i = 44, b = comm.ResponseBytesClean.Length; i < b; i += 5)
             {
                 var month = comm.GetByteAtIndex(i);
+                if (month == 0)
+                    break;
                 var day = comm.GetByteAtIndex(i + 1);
 
                 var c = (month <= 0 || month >= 13);
