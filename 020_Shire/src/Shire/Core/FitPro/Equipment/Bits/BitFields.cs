@@ -475,6 +475,7 @@ namespace Shire.Core.FitPro.Equipment.Bits
                 ActualResistance = ActualResistance,
                 ActualDistance = ActualDistance,
                 CurrentTime = CurrentTime,
+                PausedTime = PausedTime,
                 ReportedCurrentTime = ReportedCurrentTime,
 
                 CurrentCalories = CurrentCalories,
@@ -549,6 +550,10 @@ namespace Shire.Core.FitPro.Equipment.Bits
                 StrokesPerMin = StrokesPerMin,
                 FiveHundredSplit = FiveHundredSplit,
                 AvgFiveHundredSplit = AvgFiveHundredSplit,
+                SleepTimerState = SleepTimerState,
+                ActivationLock = ActivationLock,
+                IsClubUnit = IsClubUnit,
+                IsReadyToDisconnect = IsReadyToDisconnect,
             };
         }
 
