@@ -75,17 +75,17 @@ namespace Shire.Core.FitPro.Equipment.Commands
 
                 var mcuNameLen = reader.ReadByte();
 
-                // Each byte is appended as its decimal number, not as a character, so the bytes 65
-                // 66 give "6566".
+                // Each byte is appended as a character, so the bytes 65
+                // 66 give "AB".
                 for (var i = 0; i < mcuNameLen; i++)
                 {
-                    result.McuName += reader.ReadByte();
+                    result.McuName += (char) reader.ReadByte();
                 }
 
                 var consoleNameLen = reader.ReadByte();
                 for (var i = 0; i < consoleNameLen; i++)
                 {
-                    result.ConsoleName += reader.ReadByte();
+                    result.ConsoleName += (char) reader.ReadByte();
                 }
 
                 // This pair of part number and model is reported with a different part number.
