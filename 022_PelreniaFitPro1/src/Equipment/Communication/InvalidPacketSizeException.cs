@@ -66,7 +66,7 @@ namespace Pelrenia.FitPro1.Equipment.Communication
                 building.AppendLine($"failedComm: {failedComm.ToString()}");
                 building.AppendLine();
 
-                var nextComms = comms.SkipWhile(x => x == failedComm).ToList();
+                var nextComms = comms.SkipWhile(x => x != failedComm).Skip(1).ToList();
 
                 building.AppendLine($@"{nameof(nextComms)}.Count: {nextComms?.Count}");
 

@@ -47,9 +47,9 @@ namespace Shire.Core.FitPro.Equipment.Communication
                 // A null failedComm throws here, which falls through to the fallback message.
                 messageBuilder.AppendLine("failedComm: " + failedComm.ToString());
                 messageBuilder.AppendLine();
-                // SkipWhile skips only the items at the start of the list that equal failedComm.
-                // If the first item is something else, the whole list is kept.
-                var nextComms = comms.SkipWhile(x => x == failedComm).ToList();
+                // SkipWhile skips the items before failedComm, then Skip(1) drops failedComm itself.
+                // Only the comms that follow failedComm are kept.
+                var nextComms = comms.SkipWhile(x => x != failedComm).Skip(1).ToList();
                 messageBuilder.AppendLine($"{nameof(nextComms)}.Count: {nextComms?.Count}");
                 foreach (var item in nextComms)
                 {
