@@ -73,13 +73,16 @@ namespace Shire.Core.FitPro.Wearable
 				return;
 
 			initializing = true;
-			// Index before version: GetVersion builds its request from the index, and both pass
-			// force to skip the ready check that would call back into this method.
-			index = await GetIndex (true);
-			WearableVersion = await GetVersion (true);
-			// Raising ready here releases callers that subscribed while initializing was set.
-			ReadyToCommunicate = true;
-			initializing = false;
+			try {
+				// Index before version: GetVersion builds its request from the index, and both pass
+				// force to skip the ready check that would call back into this method.
+				index = await GetIndex (true);
+				WearableVersion = await GetVersion (true);
+				// Raising ready here releases callers that subscribed while initializing was set.
+				ReadyToCommunicate = true;
+			} finally {
+				initializing = false;
+			}
 		}
 
 		/// <summary>
@@ -368,7 +371,7 @@ namespace Shire.Core.FitPro.Wearable
 
 			} else if (initializing) {
 				// The next value pushed is taken as the result, even if it is false.
-				WhenReadyToCommunicateChanged.Timeout (TimeSpan.FromSeconds(10)).Subscribe (readyTask.SetResult, readyTask.SetException);
+				WhenReadyToCommunicateChanged.Take (1).Timeout (TimeSpan.FromSeconds(10)).Subscribe (readyTask.SetResult, readyTask.SetException);
 
 			} else {
 				await InitIndexes ();
