@@ -13,7 +13,7 @@ namespace Shire.Core {
 
 		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) {
 			var rgba = (System.Drawing.Color)value;
-			writer.WriteValue(string.Format("{0}{1}{2}{3}", rgba.R, rgba.G, rgba.B, rgba.A));
+			writer.WriteValue(string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", rgba.R, rgba.G, rgba.B, rgba.A));
 		}
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
