@@ -125,17 +125,17 @@ namespace Shire.Core.Hollywood
         }
 
         /// <summary>
-        /// The context argument is never forwarded; the fetch always asks for OnDemand. The cache
-        /// key also leaves it out, so one cached entry serves every context.
+        /// The context argument is forwarded to the fetch, and the cache key includes it, so each
+        /// context has its own cached entry.
         /// </summary>
         public static async Task<WorkoutVideo> GetWorkoutVideo(IFenrevioApiService api, string workoutId, WorkoutContext context = WorkoutContext.OnDemand)
         {
             try
             {
-                var key = $"videoForWorkout:{workoutId}";
+                var key = $"videoForWorkout:{workoutId}:{context}";
                 var video = await api.Cache.GetOrFetchObject(key, async () =>
                 {
-                    var apiVideo = await api.GetGatewayService<IIFitVideoServiceApi>().GetWorkoutVideo(workoutId, WorkoutContext.OnDemand);
+                    var apiVideo = await api.GetGatewayService<IIFitVideoServiceApi>().GetWorkoutVideo(workoutId, context);
                     return apiVideo;
                 }, DateTimeOffset.Now.AddHours(1));
 
