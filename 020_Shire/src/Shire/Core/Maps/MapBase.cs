@@ -373,6 +373,10 @@ namespace Shire.Core.Maps
 				{
 					this.Markers[marker.Id] = marker;
 				}
+				else
+				{
+					this.Markers.Add(marker.Id, marker);
+				}
 
 				await marker.SetIcon(iconBytes, xAnchor, yAnchor);
 			}
@@ -432,8 +436,7 @@ namespace Shire.Core.Maps
 
 		private void CheckMaxDistanceForNewRoute(IList<LatLng> route)
 		{
-			// The flag is cleared here too because OutAndBack calls this without the guard's
-			// finally block.
+			// The flag is cleared here too, so it is never left set when the limit is exceeded.
 			if (Polyline.PolylineMeters(route) > MaxWorkoutMeters)
 			{
 				this.updatingRoute = false;
@@ -552,7 +555,7 @@ namespace Shire.Core.Maps
 
 			var pointsToRemove = ManuallyAddedPoints.Last();
 
-			ManuallyAddedPoints.Remove(pointsToRemove);
+			ManuallyAddedPoints.RemoveAt(ManuallyAddedPoints.Count - 1);
 
 			// With fewer than two manual points left, the route becomes just that point, or empty.
 			if (ManuallyAddedPoints.Count < 2)
@@ -650,6 +653,11 @@ namespace Shire.Core.Maps
 			if (RoutePoints.Count < 2) { return; }
 			if (!RoutePoints.First().IsAtLeastXMetersAway(RoutePoints.Last(), MinMarkerMovementMeters)) { return; }
 
+			if (updatingRoute) { return; }
+			updatingRoute = true;
+
+			try
+			{
 			// This runs on a thread-pool thread, so RoutePoints and the native route are changed
 			// off the caller's thread.
 			await Task.Run(() =>
@@ -672,6 +680,11 @@ namespace Shire.Core.Maps
 				// Requires EndPointMarker, which exists whenever there are at least two points.
 				this.EndPointMarker.Location = newEndPoint;
 			});
+			}
+			finally
+			{
+				updatingRoute = false;
+			}
 		}
 
 		public void OnMapClickedInvoker(MapClickedEventArgs args)
