@@ -65,7 +65,7 @@ namespace Shire.Core.Music.FeedFm
 			    stateToCheck == MusicState.Waiting ||
 			    stateToCheck == MusicState.Stalled ||
 			    stateToCheck == MusicState.Ready)
-				await OnPausedAsync();
+				await (OnPausedAsync?.Invoke() ?? Task.CompletedTask);
 		}
 
 		private async Task HandleAudioServiceStateChanges(MusicState state)
@@ -76,31 +76,31 @@ namespace Shire.Core.Music.FeedFm
 			switch (state)
 			{
 				case MusicState.Stopped:
-					await OnStoppedAsync();
+					await (OnStoppedAsync?.Invoke() ?? Task.CompletedTask);
 					break;
 				case MusicState.PausedManually:
 				case MusicState.PausedForMusicRegion:
 				case MusicState.PausedByHeadphoneRemoval:
 				case MusicState.PausedDisabled:
-					await OnPausedAsync();
+					await (OnPausedAsync?.Invoke() ?? Task.CompletedTask);
 					break;
 				case MusicState.Playing:
-					await OnPlayingAsync();
+					await (OnPlayingAsync?.Invoke() ?? Task.CompletedTask);
 					break;
 				case MusicState.Ready:
-					await OnReadyAsync();
+					await (OnReadyAsync?.Invoke() ?? Task.CompletedTask);
 					break;
 				case MusicState.Loading:
 				case MusicState.Stalled:
 				case MusicState.Waiting:
-					await OnLoadingAsync();
+					await (OnLoadingAsync?.Invoke() ?? Task.CompletedTask);
 					break;
 				// Any state not listed in this switch invokes no callback.
 				case MusicState.Off:
 				case MusicState.Unavailable:
 				case MusicState.Available:
 				case MusicState.Uninitialized:
-					await OnStoppedAsync();
+					await (OnStoppedAsync?.Invoke() ?? Task.CompletedTask);
 					break;
 			}
 		}
