@@ -24,6 +24,7 @@ namespace Shire.Core.PropertyDependency.Cache
         {
             // With an upgradeable lock, a thread can read while others read and only one thread at
             // a time can upgrade to write.
+            IEnumerable<DependencyMap<TMapItem>> maps;
             locker.EnterUpgradeableReadLock();
 
             try
@@ -47,15 +48,17 @@ namespace Shire.Core.PropertyDependency.Cache
                         locker.ExitWriteLock();
                     }
                 }
+
+                maps = cache[type];
             }
             finally
             {
                 locker.ExitUpgradeableReadLock();
             }
 
-            // This read happens after the lock is released. Name matching ignores case; an unknown
+            // The cache entry was read while the lock was held. Name matching ignores case; an unknown
             // name gives an empty result.
-            return cache[type].FirstOrDefault(x => x.PropertyName.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase))?.Dependencies ?? new TMapItem[] { };
+            return maps.FirstOrDefault(x => x.PropertyName.Equals(propertyName, StringComparison.CurrentCultureIgnoreCase))?.Dependencies ?? new TMapItem[] { };
         }
     }
 }

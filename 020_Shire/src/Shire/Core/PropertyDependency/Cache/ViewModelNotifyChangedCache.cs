@@ -43,13 +43,13 @@ namespace Shire.Core.PropertyDependency.Cache
                         locker.ExitWriteLock();
                     }
                 }
+
+                return cache[type];
             }
             finally
             {
                 locker.ExitUpgradeableReadLock();
             }
-
-            return cache[type];
         }
     }
 }
