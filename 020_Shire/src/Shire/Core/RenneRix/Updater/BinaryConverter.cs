@@ -10,6 +10,10 @@ namespace Shire.Core.RenneRix.Updater
     {
         private static byte Ascii2Char(byte ascii)
         {
+            if (ascii >= 'a')
+            {
+                return (byte) (ascii - 87);
+            }
             if (ascii >= 'A')
             {
                 return (byte) (ascii - 55);
@@ -85,11 +89,11 @@ namespace Shire.Core.RenneRix.Updater
                 }
                 pointer += byteCount * 2;
                 pointer += 2; // checksum
-                if (hex[pointer] == '\r')
+                if (pointer < length && hex[pointer] == '\r')
                 {
                     pointer++;
                 }
-                if (hex[pointer] == '\n')
+                if (pointer < length && hex[pointer] == '\n')
                 {
                     pointer++;
                 }
@@ -166,11 +170,11 @@ namespace Shire.Core.RenneRix.Updater
                         break;
                 }
                 pointer += 2; // checksum
-                if (hex[pointer] == '\r')
+                if (pointer < length && hex[pointer] == '\r')
                 {
                     pointer++;
                 }
-                if (hex[pointer] == '\n')
+                if (pointer < length && hex[pointer] == '\n')
                 {
                     pointer++;
                 }
