@@ -217,16 +217,16 @@ namespace Shire.Core.Services.Charts
                     UnitUtil.EnsureMps(SpeedUnit.Kph, console.ConsoleInfo.MinKph), UnitUtil.EnsureMps(SpeedUnit.Kph, console.ConsoleInfo.MaxKph)).ToList();
 
             float minSpeed = 0, maxSpeed = 0;
-            // With one or no speed control the range stays 0 to 0 and is widened below to 0 to 5.
-            if (speedData.Count > 1)
+            // With no speed control the range stays 0 to 0 and is widened below to 0 to 5.
+            if (speedData.Count > 0)
             {
 				minSpeed = (float)Math.Floor(speedData.Min(arg => arg.Value));
                 maxSpeed = (float)Math.Ceiling(speedData.Max(arg => arg.Value));
             }
 
-            // Example: values 3.2 to 11.7 m/s floor and ceil to 3 and 12, then round to 5 and 10.
-            SpeedMinimum = RoundToMultipleOf(minSpeed, RoundSpeedTo);
-            SpeedMaximum = RoundToMultipleOf(maxSpeed, RoundSpeedTo);
+            // Example: values 3.2 to 11.7 m/s floor and ceil to 3 and 12, then round down and up to 0 and 15.
+            SpeedMinimum = (float)(Math.Floor(minSpeed / RoundSpeedTo) * RoundSpeedTo);
+            SpeedMaximum = (float)(Math.Ceiling(maxSpeed / RoundSpeedTo) * RoundSpeedTo);
 
             // A zero-height range would give the chart no visible axis, so it is widened by one
             // step.
@@ -244,7 +244,7 @@ namespace Shire.Core.Services.Charts
                     console.ConsoleInfo.MinIncline, console.ConsoleInfo.MaxIncline).ToList();
 
             float minIncline = 0, maxIncline = 0;
-            // Unlike speed and resistance, a single incline control is enough to set the range.
+            // Unlike resistance, a single incline control is enough to set the range.
             if (inclineData.Count > 0)
             {
 				minIncline = (float)Math.Floor(inclineData.Min(arg => arg.Value));
