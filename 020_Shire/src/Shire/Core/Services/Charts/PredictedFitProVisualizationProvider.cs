@@ -31,9 +31,8 @@ namespace Shire.Core.Services.Charts
 
             if (hasResistanceData)
             {
-                // The leading point and the trailing point use the unclamped first and last
-                // values, while the points in between are clamped to the console limits.
-                metricConfigEntries.Add(new Tuple<double, double>(0, resistanceData.First().Value));
+                // All points, including the leading and trailing ones, are clamped to the console limits.
+                metricConfigEntries.Add(new Tuple<double, double>(0, Math.Min(Math.Max(resistanceMin, resistanceData.First().Value), resistanceMax)));
                 foreach (var resistance in resistanceData)
                 {
                     var resistanceValue = Math.Min(Math.Max(resistanceMin, resistance.Value), resistanceMax);
@@ -41,7 +40,7 @@ namespace Shire.Core.Services.Charts
                 }
                 var targetInSeconds = Math.Ceiling(workout.TargetValue);
 
-                metricConfigEntries.Add(new Tuple<double, double>(targetInSeconds, resistanceData.Last().Value));
+                metricConfigEntries.Add(new Tuple<double, double>(targetInSeconds, Math.Min(Math.Max(resistanceMin, resistanceData.Last().Value), resistanceMax)));
 
                 ProviderData.AddRange(metricConfigEntries);
             }
@@ -71,7 +70,7 @@ namespace Shire.Core.Services.Charts
 
             if (hasUsableGearData)
             {
-                metricConfigEntries.Add(new Tuple<double, double>(0, gearData.First().Value));
+                metricConfigEntries.Add(new Tuple<double, double>(0, Math.Min(Math.Max(gearMin, gearData.First().Value), gearMax)));
 
                 double lastGearValue = 0;
                 foreach (var gear in gearData)
@@ -81,7 +80,7 @@ namespace Shire.Core.Services.Charts
                 }
                 targetInSeconds = Math.Ceiling(workout.TargetValue);
 
-                metricConfigEntries.Add(new Tuple<double, double>(targetInSeconds, gearData.Last().Value));
+                metricConfigEntries.Add(new Tuple<double, double>(targetInSeconds, lastGearValue));
 
                 ProviderData.AddRange(metricConfigEntries);
 
