@@ -67,7 +67,11 @@ namespace Shire.Core.Services.Charts
                 }
 
 
-                rawData.Add(new Tuple<double, double>(0, workout.HeartRateZones.First().Value));
+                var firstZone = Convert.ToInt32(workout.HeartRateZones.First().Value);
+                if (hrZonesAvgHeartRate.ContainsKey(firstZone))
+                {
+                    rawData.Add(new Tuple<double, double>(0, hrZonesAvgHeartRate[firstZone]));
+                }
 
                 foreach (var heartRateZone in workout.HeartRateZones)
                 {
@@ -81,7 +85,11 @@ namespace Shire.Core.Services.Charts
 
                 // The end time is rounded up, for example 1799.2 becomes 1800.
                 var targetValue = Math.Ceiling(workout.TargetValue);
-                rawData.Add(new Tuple<double, double>(targetValue, workout.HeartRateZones.Last().Value));
+                var lastZone = Convert.ToInt32(workout.HeartRateZones.Last().Value);
+                if (hrZonesAvgHeartRate.ContainsKey(lastZone))
+                {
+                    rawData.Add(new Tuple<double, double>(targetValue, hrZonesAvgHeartRate[lastZone]));
+                }
 
                 ProviderData.AddRange(rawData);
             }
