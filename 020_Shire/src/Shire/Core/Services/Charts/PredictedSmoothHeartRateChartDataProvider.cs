@@ -50,14 +50,14 @@ namespace Shire.Core.Services.Charts
             if(currentHRInserted) // Undo the transition points inserted on the previous update
             {
                 // Index 0 is the zero-bpm anchor and index 1 is the live-HR point from the last
-                // update. They collapse into a single point at the anchor's time carrying the live
-                // HR.
+                // update. They collapse into a single point at the anchor's time carrying the target
+                // HR held by the ramp end at index 2.
                 var start = dataPoints.ElementAtOrDefault(0);
                 var fakeStart = dataPoints.ElementAtOrDefault(1);
 
                 var fakeStartTime = start.Item1;
 
-                var startHr = fakeStart.Item2;
+                var startHr = dataPoints.ElementAtOrDefault(2).Item2;
 
                 dataPoints.RemoveRange(0, 2);
                 var temp = new Tuple<double, double>(fakeStartTime, startHr);
