@@ -95,7 +95,7 @@ namespace Shire.Core.Services.Competition
             }
 
             int currentKeyIndex = 0;
-            double currentDistance = 0;
+            double currentDistance = cohortDistances[0].Value.Intercept - cohortDistances[0].Value.Slope;
             // One sample per whole second up to targetValue, rounding up for a fractional target.
             for (int i = 0; i < targetValue; i++)
             {
