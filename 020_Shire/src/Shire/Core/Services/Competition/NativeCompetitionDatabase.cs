@@ -40,7 +40,9 @@ namespace Shire.Core.Services.Competition
             var user = new CompetitionParticipant()
             {
                 UserId = fenrevioApi.CurrentlyAuthenticatedUser.Id,
-                Name = $"{fenrevioApi.CurrentlyAuthenticatedUser.Firstname} {fenrevioApi.CurrentlyAuthenticatedUser.Lastname[0]}.",
+                Name = string.IsNullOrEmpty(fenrevioApi.CurrentlyAuthenticatedUser.Lastname)
+                    ? $"{fenrevioApi.CurrentlyAuthenticatedUser.Firstname}"
+                    : $"{fenrevioApi.CurrentlyAuthenticatedUser.Firstname} {fenrevioApi.CurrentlyAuthenticatedUser.Lastname[0]}.",
                 AvatarUrl = fenrevioApi.CurrentlyAuthenticatedUser.ImageUrl,
                 Type = ParticipantType.You,
                 ProgressPercent = 1,
