@@ -127,9 +127,12 @@ namespace Shire.Core.Services
         /// </summary>
         public void Reset()
         {
-            WarmUpStats.Reset();
-            RunningStats.Reset();
-            CoolDownStats.Reset();
+            lock (threadLock)
+            {
+                WarmUpStats.Reset();
+                RunningStats.Reset();
+                CoolDownStats.Reset();
+            }
         }
 
         /// <summary>
