@@ -61,12 +61,10 @@ namespace Shire.Core.Services.Fatality {
 				return;
 			}
 			if(fatalEvents.ContainsKey(exceptionTypeToRecover)) {
-				// Leaves the fatal state as soon as one type recovers, even if events of other
-				// types are still recorded; their later recovery is then ignored because
-				// inFatalState is false.
-				inFatalState = false;
+				// Leaves the fatal state only once no events of any type are still recorded.
 				Log.Trace(Tag, $"At {DateTime.Now} {nameof(FatalityService)}.RecoverFromFatalityEvent from {caller}, Message: {message}");
 				fatalEvents.Remove(exceptionTypeToRecover);
+				inFatalState = fatalEvents.Count > 0;
 				whenFatalityRecovered.OnNext(new FatalRecovery(exceptionTypeToRecover, message));
 			}
 		}
