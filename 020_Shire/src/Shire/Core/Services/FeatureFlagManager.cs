@@ -207,6 +207,7 @@ namespace Shire.Core.Services
             catch (Exception ex)
             {
                 userSynced.OnNext(new LaunchDarklySyncState(LaunchDarklySyncStatus.Failed, ex));
+                Log.Error("FeatureFlags", $"Failed to sync feature flags: {ex}");
                 // A failed sync resets the timestamp so that the next call syncs again without
                 // waiting 24 hours.
                 lastLaunchDarklySyncDate = DateTime.MinValue;
