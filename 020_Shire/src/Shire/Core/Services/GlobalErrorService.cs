@@ -21,7 +21,8 @@ namespace Shire.Core.Services
             string toDisplay = displayMessage ?? exception?.Message ?? AppStrings.global_error_default_message;
             var error = new GlobalError(toDisplay);
             Log.Error(Tag, $"Global Error: {error.Message} (ForceLogout = {forceLogout})");
-            // ShowDialog is never copied onto the error here, so subscribers always see it false.
+            // ShowDialog is copied onto the error here, so subscribers see the caller's choice.
+            error.ShowDialog = showDialog;
             error.ForceLogout = forceLogout;
             // Subscribers are notified synchronously on the caller's thread.
             whenGlobalErrorHappened.OnNext(error);
