@@ -211,6 +211,7 @@ namespace Shire.Core.Services
                 .Where(mt => (console?.LatestBasicInfo?.CurrentState == ConsoleState.Running))
                 .SubscribeAsyncWithErrorLogging(async change => await MetricChangedAsync(change));
 
+            workoutPausedSub?.Dispose();
             workoutPausedSub = console.WhenStateChanged
                 .Where(st => st.Current == ConsoleState.Pause)
                 .SubscribeWithErrorLogging(x =>
@@ -220,6 +221,7 @@ namespace Shire.Core.Services
 
             // Resume runs on both Resume and Running states, so each one also records a user
             // action at the current second.
+            workoutResumedSub?.Dispose();
             workoutResumedSub = console.WhenStateChanged
                 .Where(st => st.Current == ConsoleState.Resume || st.Current == ConsoleState.Running)
                 .SubscribeWithErrorLogging(x =>
@@ -709,7 +711,7 @@ namespace Shire.Core.Services
             {
                 // Recomputed only when zone data will be republished; the flag rides along on the
                 // next HRZoneUpdate.
-                suppressNotificationOnUpdate = ControlAdapter.SuppressScaleNotification(response.DeltaScale);
+                suppressNotificationOnUpdate = ControlAdapter?.SuppressScaleNotification(response.DeltaScale) ?? false;
                 await UpdateHRZoneData().ConfigureAwait(false);
             }
 
@@ -727,7 +729,7 @@ namespace Shire.Core.Services
         {
             if ((response.Change == WorkoutLevelChange.ScaleChange) && (response.DeltaScale != 0))
             {
-                ControlAdapter.ChangeWorkoutScaleBy(response.DeltaScale, suppressNotifications);
+                ControlAdapter?.ChangeWorkoutScaleBy(response.DeltaScale, suppressNotifications);
             }
         }
 
@@ -803,7 +805,9 @@ namespace Shire.Core.Services
             {
                 // Notifications are suppressed because the saved change is applied on a user's
                 // confirmation, not on a fresh reading.
-                ProcessScaleCheckResponse(sst, true);
+                ProcessScaleCheckResponse(sst, true).ContinueWith(
+                    t => Log.Error(LogTag, "ERROR applying saved scale response: " + t.Exception?.GetBaseException().Message, t.Exception?.GetBaseException()),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
