@@ -104,7 +104,7 @@ namespace Shire.Core.Services
                           .ObserveOn(Scheduler.Default)
                           .Subscribe(_ =>
             {
-                metricChangedBlock.Post(shouldBlock);
+                metricChangedBlock?.Post(shouldBlock);
             });
         }
 
@@ -319,9 +319,9 @@ namespace Shire.Core.Services
 
             if (tailingType == MaxTailingRangeType.Key)
             {
-                // Key mode measures age in console seconds from the end, whatever the key metric
-                // is.
-                itemValue = (x) => console.LatestBasicInfo.TimeSeconds - x.Item1;
+                // Key mode measures age in units of the key metric back from the latest key.
+                var latestKey = GetLatestKeyForType(KeyMetric);
+                itemValue = (x) => latestKey - x.Item1;
             }
             else
             {
@@ -388,18 +388,18 @@ namespace Shire.Core.Services
 
             if (controls?.Count > 0)
             {
-                data.Add(new Tuple<double, double>(0, controls.First().Value));
+                data.Add(new Tuple<double, double>(0, Math.Min(Math.Max(inclineMin, controls.First().Value), inclineMax)));
 
                 foreach (var control in controls)
                 {
                     // Each control is clamped to the console's incline range, e.g. 18 with max 15
-                    // becomes 15. The start and end points take the raw first and last values.
+                    // becomes 15. The start and end points take the clamped first and last values.
                     var clampedIncline = Math.Min(Math.Max(inclineMin, control.Value), inclineMax);
                     data.Add(new Tuple<double, double>(control.At, clampedIncline));
                 }
 
                 var ceiling = Math.Ceiling(workout.TargetValue);
-                data.Add(new Tuple<double, double>(ceiling, controls.Last().Value));
+                data.Add(new Tuple<double, double>(ceiling, Math.Min(Math.Max(inclineMin, controls.Last().Value), inclineMax)));
 
                 ProviderData.AddRange(data);
             }
