@@ -54,10 +54,10 @@ namespace Shire.Core.Services
     public void ExposeTask(string methodName, Func<IDictionary<string, string>, Task> methodBody)
     {
       // The returned Task is not awaited, so the message handler returns before async work
-      // finishes and its exceptions are not observed here.
+      // finishes; its exceptions are logged when the task faults.
       Expose(methodName, obj =>
       {
-        methodBody(obj);
+        methodBody(obj).ContinueWith(t => Log.Error(LogTag, $"{t.Exception}"), TaskContinuationOptions.OnlyOnFaulted);
       });
     }
 
@@ -163,8 +163,11 @@ namespace Shire.Core.Services
           var safeParamValue = parameters[key];
           if (!string.IsNullOrEmpty(safeParamValue))
           {
+            safeParamValue = safeParamValue.Replace(@"\", @"\\\\");
             safeParamValue = safeParamValue.Replace($"'", $"\\'");
             safeParamValue = safeParamValue.Replace("\"", @"\\""");
+            safeParamValue = safeParamValue.Replace("\n", @"\\n");
+            safeParamValue = safeParamValue.Replace("\r", @"\\r");
           }
 
           builder.Append($", ");
