@@ -179,7 +179,7 @@ namespace Shire.Core.Services
             foreach (var key in logDict.Keys)
             {
                 var value = logDict[key];
-                if (whiteList == null || !whiteList.Contains(key))
+                if (value != null && (whiteList == null || !whiteList.Contains(key)))
                 {
                     value = ShortenLog(value, maxSize);
                 }
