@@ -16,6 +16,7 @@ namespace Shire.Core.Services
     {
         private readonly IFenrevioApiService api;
         private IDisposable connectivityChanged;
+        private IDisposable initialCheck;
 
         public IObservable<bool> WhenConnectivityChanged => Observable.FromEventPattern<ConnectivityChangedEventHandler, ConnectivityChangedEventArgs>(
                 h => CrossConnectivity.Current.ConnectivityChanged += h,
@@ -26,7 +27,7 @@ namespace Shire.Core.Services
             this.api = api;
 
             // Give the fenrevio api time to setup, usually this resolves so we'll see connectivity change as 'connected' when just waiting, the periodic syncs will just fail first
-            Observable.Timer(TimeSpan.FromMinutes(5))
+            initialCheck = Observable.Timer(TimeSpan.FromMinutes(5))
                 .Take(1)
                 .SubscribeAsync(async _ => await InitialFiveMinuteCheck());
         }
@@ -45,6 +46,7 @@ namespace Shire.Core.Services
 
         public void Dispose()
         {
+            initialCheck?.Dispose();
             connectivityChanged?.Dispose();
         }
 
@@ -72,6 +74,8 @@ namespace Shire.Core.Services
                 // user is switched at most once per account instead of on every item.
                 pending = pending.OrderBy(x => x.PendingItem.RequestingUserId);
                 var users = await api.GetAuthenticatedUsers();
+                var originalUserId = api.CurrentlyAuthenticatedUserId;
+                var switched = false;
 
                 foreach (var item in pending)
                 {
@@ -86,6 +90,7 @@ namespace Shire.Core.Services
                             if (!api.CurrentlyAuthenticatedUserId.Equals(item.PendingItem.RequestingUserId))
                             {
                                 await api.SwitchUser(item.PendingItem.RequestingUserId);
+                                switched = true;
                             }
                             await item.PendingItem.RetryCreate(api);
                             // The cache entry is removed only after the create succeeds; if the
@@ -96,6 +101,11 @@ namespace Shire.Core.Services
                     catch (Exception)
                     {
                     }
+                }
+
+                if (switched && !Equals(api.CurrentlyAuthenticatedUserId, originalUserId))
+                {
+                    await api.SwitchUser(originalUserId);
                 }
             }
             catch (System.Collections.Generic.KeyNotFoundException)
