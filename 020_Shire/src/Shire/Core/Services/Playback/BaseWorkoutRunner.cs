@@ -58,7 +58,7 @@ namespace Shire.Core.Services.Playback
 
 		public class WorkoutStateException : Exception
 		{
-			public WorkoutStateException(string message)
+			public WorkoutStateException(string message) : base(message)
 			{
 
 			}
@@ -477,12 +477,13 @@ namespace Shire.Core.Services.Playback
 		protected async Task<bool> StartWarmUpSafely()
 		{
 		    // wait until the semaphore is released to get in or timeout
+		    var signalled = false;
 		    try
 		    {
 		        // If the semaphore is not obtained within SemaphoreTimeout seconds, no phase is
 		        // started. The method then reports whether the warm-up had already been started by
 		        // a concurrent caller.
-		        var signalled = await warmUpSemaphore.WaitAsync(TimeSpan.FromSeconds(SemaphoreTimeout)).ConfigureAwait(false);
+		        signalled = await warmUpSemaphore.WaitAsync(TimeSpan.FromSeconds(SemaphoreTimeout)).ConfigureAwait(false);
 		        if (signalled && CheckCanStartWarmUp())
 		        {
 		            Log.Trace(Constants.Workout, "starting a warmup");
@@ -493,7 +494,10 @@ namespace Shire.Core.Services.Playback
 		    }
 		    finally
 		    {
-		        warmUpSemaphore?.Release();
+		        if (signalled)
+		        {
+		            warmUpSemaphore?.Release();
+		        }
 		    }
 		    return HasStartedWarmUp;
 		}
@@ -562,9 +566,10 @@ namespace Shire.Core.Services.Playback
 		protected async Task<bool> StartWorkoutSafely()
 		{
             // wait until the semaphore is released to get in or timeout
+		    var signalled = false;
 		    try
 		    {
-		        var signalled = await workoutSemaphore.WaitAsync(TimeSpan.FromSeconds(SemaphoreTimeout)).ConfigureAwait(false);
+		        signalled = await workoutSemaphore.WaitAsync(TimeSpan.FromSeconds(SemaphoreTimeout)).ConfigureAwait(false);
 		        if (signalled && CheckCanStartWorkout())
 		        {
 		            Log.Trace(Constants.Workout, "starting the workout");
@@ -575,7 +580,10 @@ namespace Shire.Core.Services.Playback
 		    }
 		    finally
 		    {
-		        workoutSemaphore?.Release();
+		        if (signalled)
+		        {
+		            workoutSemaphore?.Release();
+		        }
 		    }
 		    return HasStartedWorkout;
 		}
@@ -632,6 +640,12 @@ namespace Shire.Core.Services.Playback
 
 		public virtual async Task<bool> FinishWorkout(bool completed)
 		{
+			// A second call after the cool-down has started returns true without doing anything.
+			if (HasStartedCoolDown || !IsConsoleStateAcceptable(finishWorkoutAcceptableStates))
+			{
+				return HasStartedCoolDown;
+			}
+
 			// Clear out the old control adapter
 			ControlAdapter?.Dispose();
 			// The setter only forwards IScalingControlAdapter values, so clearing it leaves the HR
@@ -646,17 +660,12 @@ namespace Shire.Core.Services.Playback
 				Console?.SetResistance(1, false);
 			}
 
-			// A second call after the cool-down has started returns true without doing anything.
-			if (HasStartedCoolDown || !IsConsoleStateAcceptable(finishWorkoutAcceptableStates))
-			{
-				return HasStartedCoolDown;
-			}
-
 			Log.Trace(Constants.Workout, $"manually finishing the workout - completed = {completed}");
 
 			if (CoolDown == null)
 			{
 				//if no cooldown, stop the competition so the competition doesn't run through the entire ride
+				EndCompetition(completed);
 				Stop();
 				return true;
 			}
@@ -671,9 +680,10 @@ namespace Shire.Core.Services.Playback
 		protected async Task<bool> StartCoolDownSafely()
 		{
             // wait until the semaphore is released to get in or timeout
+		    var signalled = false;
 		    try
 		    {
-		        var signalled = await coolDownSemaphore.WaitAsync(TimeSpan.FromSeconds(SemaphoreTimeout)).ConfigureAwait(false);
+		        signalled = await coolDownSemaphore.WaitAsync(TimeSpan.FromSeconds(SemaphoreTimeout)).ConfigureAwait(false);
 		        if (signalled && CheckCanStartCoolDown())
 		        {
 		            Log.Trace(Constants.Workout, "Starting the cooldown");
@@ -685,7 +695,10 @@ namespace Shire.Core.Services.Playback
 		    }
 		    finally
 		    {
-		        coolDownSemaphore?.Release();
+		        if (signalled)
+		        {
+		            coolDownSemaphore?.Release();
+		        }
 		    }
 		    return HasStartedCoolDown;
 		}
@@ -823,8 +836,8 @@ namespace Shire.Core.Services.Playback
 					Log.Trace(Constants.Workout, $"{controlType} was not found in Decorators, override will not occur");
 					return;
 				}
+				EnableUserOverride(controlType);
 			}
-			EnableUserOverride(controlType);
 		}
 
 		public void EnableUserOverrides(bool forceNotifications = false)
@@ -867,6 +880,10 @@ namespace Shire.Core.Services.Playback
 					Log.Trace(Constants.Workout, $"{controlType} was not found in Decorators, disable override will not occur");
 					return;
 				}
+			}
+			else
+			{
+				return;
 			}
 			Decorators?.OfType<UserOverrideDecorator>()?.Where(x => x.ControlType == controlType)?.ForEach(x => { x.Enabled = false; });
 			if (resetValues)
