@@ -194,7 +194,7 @@ namespace Shire.Core.Services.Playback.ChangeLevel
 
             // Resuming is only recognised when leaving Pause. When the machine goes from Pause
             // straight to Results, the mode stays as it was.
-            if (stateChange.Old == ConsoleState.Pause && paused)
+            if (stateChange.Old == ConsoleState.Pause && stateChange.Current != ConsoleState.Results && paused)
             {
                 paused = false;
                 if (stateChange.Current != ConsoleState.Results)
