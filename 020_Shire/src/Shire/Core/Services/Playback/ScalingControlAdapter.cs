@@ -586,12 +586,12 @@ namespace Shire.Core.Services.Playback
 					for (int i = currentScale - 1; i >= minScaleLevel; i--)
 					{
 						var valueAtScale = controlsTracking[KeyForControlTracking(dominantlyScaledType, i)].FindControlNearestToTime(latestTargetValue).Value;
-						if (MathNet.Numerics.Precision.AlmostEqual(valueAtScale, userMaxMps))
+						if (MathNet.Numerics.Precision.AlmostEqual(valueAtScale, userMaxMps) == false)
 						{
-							// When a lower level also sits at the cap, this counts the capped
+							// At the first lower level below the cap, this counts the capped
 							// levels strictly between it and the current one. Example: levels 3, 4
-							// and 5 all capped and current is 5, the scan hits level 4 and returns
-							// 0; that extra amount is added to a negative step so that stepping
+							// and 5 all capped and current is 5, the scan hits level 2 and returns
+							// 2; that extra amount is added to a negative step so that stepping
 							// down leaves the plateau.
 							numLevels = (currentScale - i) - 1;
 							break;
@@ -622,6 +622,9 @@ namespace Shire.Core.Services.Playback
 			{
 				controlInfo.Pending.Scale = pending.Scale;
 			}
+
+			UpdatePendingScaleControls(latestTargetValue, forceOverride: true);
+			UpdateControls(latestTargetValue);
 		}
 
 		private void UpdatePendingScaleControls(double at, bool forceOverride = false)
@@ -937,10 +940,12 @@ namespace Shire.Core.Services.Playback
 		{
 			Task.Run(async () =>
 			{
-				// The gate keeps dumps from interleaving in the log. An exception before Release
-				// would leave later dumps blocked.
+				// The gate keeps dumps from interleaving in the log. It is released even when
+				// building the dump throws.
 				await debugDumpGate.WaitAsync();
 
+				try
+				{
 				Log.Info("ScalingControl",
 					$"{label}: userMaxMps={DebugMpsToCurrent(userMaxMps)} minScaleLevel={minScaleLevel} maxScaleLevel={maxScaleLevel} MaxScaleLevelAllowed={MaxScaleLevelAllowed} EnableMaxSpeedGovernor={EnableMaxSpeedGovernor}");
 				foreach (var controlType in canSetControlTypes)
@@ -948,8 +953,11 @@ namespace Shire.Core.Services.Playback
 					var controlTypeName = controlType == ControlType.Mps ? CurrentSpeedUnit.ToString() : controlType.ToString();
 					Log.Info("ScalingControl", $"{label}: " + controlTypeName + " " + DebugScales(controlType));
 				}
-
-				debugDumpGate.Release();
+				}
+				finally
+				{
+					debugDumpGate.Release();
+				}
 			});
 		}
 
