@@ -12,7 +12,7 @@ namespace Shire.Core.Services.Pulse
     {
         private readonly IFenrevioApiService fenrevioApiService;
 
-        private InjectScaleLevel injectScaleLevel;
+        private InjectScaleLevel injectScaleLevel = InjectScaleLevel.Nope;
         private bool needTriggerPause;
         WorkoutScaleResponse lastResponse;
 
