@@ -67,8 +67,10 @@ namespace Shire.Core.Services
 
                 if (apSettingTurnedOn)
                 {
-                    if (Current == ScalingMode.SmartAdjust || Current == ScalingMode.ActivePulse)
-                        TurnMode(ScalingMode.ActivePulse, value);
+                    if (value && (Current == ScalingMode.SmartAdjust || Current == ScalingMode.ActivePulse))
+                        TurnMode(ScalingMode.ActivePulse, true);
+                    else if (!value && Current == ScalingMode.ActivePulse)
+                        Current = ScalingMode.SmartAdjust;
                 }
             }
         }
