@@ -329,7 +329,7 @@ namespace Shire.Core.Services.StreetView
 
             if (hash != previousImageHash)
             {
-                if(console?.LatestBasicInfo.CurrentState != ConsoleState.Pause)
+                if(console?.LatestBasicInfo?.CurrentState != ConsoleState.Pause)
                 {
                     // The flag tells subscribers whether the point changed, separately from
                     // whether the image bytes changed.
