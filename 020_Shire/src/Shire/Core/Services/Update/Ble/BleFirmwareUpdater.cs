@@ -206,16 +206,16 @@ namespace Shire.Core.Services.Update.Ble
 
       Log.Trace(Logging.Category.Updating, "DFU - Checking if device is Fitpro");
       Log.Trace(Logging.Category.Updating, $"DFU - Device is: {(isDfuDevice ? "DFU" : "FITPRO")}");
-      // A device that is not yet in DFU mode goes back through Update(IDevice). That sends the
+      // A device that is not yet in DFU mode goes back through EnableDfu. That sends the
       // reboot packet and calls this method again, so the two methods recurse until a DFU device
       // is found.
       if (!isDfuDevice)
       {
-        Log.Trace(Logging.Category.Updating, "DFU - Passing device to Update (IDevice) method");
+        Log.Trace(Logging.Category.Updating, "DFU - Passing device to EnableDfu method");
         // Drop the disconnect watcher before the machine is rebooted, so the expected disconnect
         // is not reported as DisconnectedBeforeComplete.
         disconnectSub?.Dispose();
-        await Update(dev);
+        await EnableDfu();
         return;
       }
 
@@ -290,6 +290,9 @@ namespace Shire.Core.Services.Update.Ble
 
       // Returning null leaves device unset. The caller will then fail when it uses dev or the
       // characteristics.
+      // The watcher is dropped first, so this disconnect is not reported as DisconnectedBeforeComplete.
+      disconnectSub?.Dispose();
+      await dev.Disconnect();
       device = null;
       return null;
     }
