@@ -173,7 +173,7 @@ namespace Shire.Core.Services.Update.Firmware
 
             if (incompleteBin == null)
             {
-                throw new ArgumentNullException($"unable to convert HexToBin from file {file.Name}");
+                throw new ArgumentNullException(null, $"unable to convert HexToBin from file {file.Name}");
             }
 
             return incompleteBin;
