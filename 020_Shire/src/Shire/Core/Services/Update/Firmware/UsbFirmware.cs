@@ -142,7 +142,7 @@ namespace Shire.Core.Services.Update.Firmware
         /// </summary>
         private async Task TryToEnsureFileExists(List<string> urls, IDownloadUpdate files)
         {
-            var firmwareFile = files.Files.Find(x => x.Name.Contains(".hex"));
+            var firmwareFile = files.Files.Find(x => x.Name.Contains(".cyacd"));
 
             if (firmwareFile?.Size >= 1 && firmwareFile?.DestinationFile != null)
             {
