@@ -8,13 +8,17 @@ namespace Shire.Core.Services.Update
 	public static class NRF51BinConverter
 	{
         /// <summary>
-        /// Expects an uppercase hex digit. A lowercase 'a' (97) would give 42, and any byte below
-        /// '0' gives 0xFF.
+        /// Takes an upper- or lowercase hex digit. Any byte below '0' gives 0xFF.
         /// </summary>
         private static byte Ascii2Char(byte ascii)
 		{
 			// ex. "A" => 0x41 and "1" => 0x31
-			if (ascii >= 65)
+			if (ascii >= 97)
+			{
+				// ex. "a" : 0x61 - 0x57 = 0x0A
+				return (byte)((ascii - 87));
+			}
+			else if (ascii >= 65)
 			{
 				// ex. "A" : 0x41 - 0x37 = 0x0A
 				return (byte)((ascii - 55));
@@ -137,9 +141,9 @@ namespace Shire.Core.Services.Update
 				// skip checksum
 				index += 2;
 				// next line character (0x0D, \r)
-				if (hex[index] == '\r') ++index;
+				if (index < count && hex[index] == '\r') ++index;
 				// next line character (0x0A, \n)
-				if (hex[index] == '\n') ++index;
+				if (index < count && hex[index] == '\n') ++index;
 			}
 			while (index < count);
 			// return value
@@ -238,9 +242,9 @@ namespace Shire.Core.Services.Update
 				// skip checksum
 				index += 2;
 				// next line character (13)
-				if (hex[index] == 13) ++index;
+				if (index < count && hex[index] == 13) ++index;
 				// next line character (10)
-				if (hex[index] == 10) ++index;
+				if (index < count && hex[index] == 10) ++index;
 			} while (index < count);
             // The result is shorter than length only when a stop condition differs between the
             // passes.
