@@ -76,9 +76,8 @@ namespace Shire.Core.Services.Update
                 await pairKeySS.WaitAsync();
                 await versionSS.WaitAsync();
                 var files = await SaveFolder.GetFilesAsync();
-                // ForEach with an async lambda does not await the deletes, so the method can
-                // return, and release the semaphores, before the files are gone.
-                files.ForEach(async (file) => await file.DeleteAsync());
+                // Every delete is awaited before the semaphores are released.
+                await Task.WhenAll(files.Select(file => file.DeleteAsync()));
             }
             catch (Exception ex)
             {
@@ -125,7 +124,7 @@ namespace Shire.Core.Services.Update
                 await folderTcs.Task;
                 // Skips the move when the file already has the target name inside the save folder,
                 // since moving a file onto itself with ReplaceExisting would delete it.
-                if (IO.Path.Combine(SaveFolder.Path,fileName).Equals(IO.Path.Combine(SaveFolder.Path, file.Name)))
+                if (IO.Path.Combine(SaveFolder.Path,fileName).Equals(file.Path))
                 {
                     return;
                 }
@@ -184,10 +183,12 @@ namespace Shire.Core.Services.Update
                 {
                     return null;
                 }
-                // These always return a file because GetFileFromFolder creates missing ones, so
-                // the null check below never skips the BLE path.
-                var firmware = await GetFileFromFolder(BleFirmwareFileName);
-                var metadata = await GetFileFromFolder(BleMetadataFileName);
+                // Missing files are treated as null, because GetFileFromFolder would create them
+                // empty, so the null check below skips the BLE path when they are absent.
+                var firmware = await SaveFolder.CheckExistsAsync(BleFirmwareFileName) == ExistenceCheckResult.FileExists
+                    ? await GetFileFromFolder(BleFirmwareFileName) : null;
+                var metadata = await SaveFolder.CheckExistsAsync(BleMetadataFileName) == ExistenceCheckResult.FileExists
+                    ? await GetFileFromFolder(BleMetadataFileName) : null;
                 if (firmware != null && metadata != null)
                 {
                     IFirmwareFactoryService factoryService;
@@ -256,30 +257,29 @@ namespace Shire.Core.Services.Update
 
         public async Task SavePairKeySoftwareNumber(string pairKey, int softwareNumber)
         {
-            var text = await ReadFile(PairKeySoftwareNumberFileName, pairKeySS);
-            if(String.IsNullOrWhiteSpace(text))
-            {
-                text = String.Empty;
-            }
-
-            //already exists
-            if (ParseFileForPairKey(text, pairKey) != -1)
-            {
-                return;
-            }
-
+            await folderTcs.Task;
+            await pairKeySS.WaitAsync();
             try {
-                await folderTcs.Task;
+                // The semaphore is held across read and write so no other writer can interleave.
+                var pairKeyFile = await SaveFolder.CreateFileAsync(
+                    PairKeySoftwareNumberFileName,
+                    CreationCollisionOption.OpenIfExists);
+                var text = await pairKeyFile.ReadAllTextAsync();
+                if(String.IsNullOrWhiteSpace(text))
+                {
+                    text = String.Empty;
+                }
+
+                //already exists
+                if (ParseFileForPairKey(text, pairKey) != -1)
+                {
+                    return;
+                }
+
                 // Each entry is one "pairKey:softwareNumber" line, e.g. "ABC:12\n".
                 text += string.Format("{0}:{1}\n",pairKey, softwareNumber);
-                // The read above released the semaphore, so another writer can interleave between
-                // read and write and one of the appends can be lost.
-                await pairKeySS.WaitAsync();
                 // WriteAllTextAsync replaces the whole file with the accumulated text.
-                await (await SaveFolder.CreateFileAsync(
-                    PairKeySoftwareNumberFileName,
-                    CreationCollisionOption.OpenIfExists))
-                    .WriteAllTextAsync(text);
+                await pairKeyFile.WriteAllTextAsync(text);
             }
             catch (Exception ex)
             {
@@ -287,8 +287,6 @@ namespace Shire.Core.Services.Update
             }
             finally
             {
-                // Released even if the wait above was never reached because folderTcs or the
-                // format threw.
                 pairKeySS.Release();
             }
         }
