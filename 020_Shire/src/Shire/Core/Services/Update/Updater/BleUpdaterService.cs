@@ -123,6 +123,11 @@ namespace Shire.Core.Services.Update.Updater
                 catch (Exception ex)
                 {
                     Log($"Cancelation Requested error: {ex}");
+                    if (isUpdating)
+                    {
+                        isUpdating = false;
+                        _whenUpdateStateChanged.OnNext(UpdateState.FirmwareUpdateFailed);
+                    }
                 }
             }
         }
