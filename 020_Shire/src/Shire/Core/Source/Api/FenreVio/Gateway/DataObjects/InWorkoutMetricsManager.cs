@@ -142,8 +142,8 @@ namespace Shire.Core.Source.Api.FenreVio.Gateway.DataObjects
         }
 
         /// <summary>
-        /// Adds the seconds since StartTime to the entry's integer Value. Example: Value 12 and a
-        /// 12.6 s run give DoubleValue 24.6 and Value 24.
+        /// Adds the seconds since StartTime to the entry's DoubleValue, and Value takes the truncated
+        /// total. Example: DoubleValue 12.0 and a 12.6 s run give DoubleValue 24.6 and Value 24.
         /// </summary>
         public void StopRecordingMetricTime(InWorkoutMetric metric, DateTime stopTime)
         {
@@ -158,7 +158,7 @@ namespace Shire.Core.Source.Api.FenreVio.Gateway.DataObjects
             if (MetricDictionary.TryGetValue(metric, out var pulseMetric))
             {
                 var difference = stopTime.Subtract(startTime).TotalSeconds;
-                var workoutSecondValue = difference + pulseMetric.Value;
+                var workoutSecondValue = difference + pulseMetric.DoubleValue;
 
                 // A negative total, as when stopTime is before StartTime, changes nothing and
                 // leaves the metric running.
