@@ -105,16 +105,15 @@ namespace Shire.Core.Source.Util.SystemResources
             cleanupAttempted = true;
 
             postExternalFreeSpace = externalFreeSpace;
-            // Unsigned subtraction: if free space shrank, the result wraps to a huge value instead
-            // of going negative.
-            externalBytesFreed = postExternalFreeSpace - preExternalFreeSpace;
+            // Unsigned values: if free space shrank, zero is recorded as the amount freed.
+            externalBytesFreed = postExternalFreeSpace > preExternalFreeSpace ? postExternalFreeSpace - preExternalFreeSpace : 0;
             postInternalFreeSpace = internalFreeSpace;
-            internalBytesFreed = postInternalFreeSpace - preInternalFreeSpace;
+            internalBytesFreed = postInternalFreeSpace > preInternalFreeSpace ? postInternalFreeSpace - preInternalFreeSpace : 0;
             
             postExternalFreePercent = externalFreePercent;
-            externalPercentFreed = postExternalFreePercent - preExternalFreePercent;
+            externalPercentFreed = postExternalFreePercent > preExternalFreePercent ? postExternalFreePercent - preExternalFreePercent : 0;
             postInternalFreePercent = internalFreePercent;
-            internalPercentFreed = postInternalFreePercent - preInternalFreePercent;
+            internalPercentFreed = postInternalFreePercent > preInternalFreePercent ? postInternalFreePercent - preInternalFreePercent : 0;
         }
 
         public IDictionary<string, object> AnalyticsProperties()
