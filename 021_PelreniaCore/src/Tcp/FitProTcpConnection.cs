@@ -234,23 +234,21 @@ namespace Pelrenia.Core.Tcp
             {
                 try
                 {
-                    // Discards the three-byte frame header. The following read takes up to 20
-                    // bytes as the payload.
-                    tcpClient.GetStream().Read(header, 0, 3);
+                    // Reads the three-byte frame header, then as many payload bytes as its length
+                    // byte gives. A connection closed by the console ends the loop.
+                    if(!ReadFully(header))
+                        break;
 
-                    bytes = new byte[20];
-                    int bytesRead = tcpClient.GetStream().Read(bytes, 0, bytes.Length);
+                    bytes = new byte[header[2]];
+                    if(!ReadFully(bytes))
+                        break;
 
-                    if(bytesRead > 0)
+                    if(bytes.Length > 0)
                     {
-                        var trimmed = new byte[bytesRead];
-                        Array.Copy(bytes, trimmed, bytesRead);
+                        Log.Trace(Tag, "Received bytes: " + FormatBytes(bytes));
 
-                        Log.Trace(Tag, "Received bytes: " + FormatBytes(trimmed));
-
-                        // Each read is published as one value. A payload split across TCP reads
-                        // arrives as separate updates.
-                        whenValueUpdated.OnNext(trimmed);
+                        // Each frame's payload is published as one value.
+                        whenValueUpdated.OnNext(bytes);
                     }
                 }
                 catch(Exception e) when (e is System.IO.IOException || e is InvalidOperationException)
@@ -258,6 +256,17 @@ namespace Pelrenia.Core.Tcp
                     break;
                 }
             }
+        }
+
+        private bool ReadFully(byte[] buffer)
+        {
+            for(int total = 0, read; total < buffer.Length; total += read)
+            {
+                read = tcpClient.GetStream().Read(buffer, total, buffer.Length - total);
+                if(read == 0)
+                    return false;
+            }
+            return true;
         }
 
         #region IDisposable Support

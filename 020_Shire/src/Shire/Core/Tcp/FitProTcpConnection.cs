@@ -222,9 +222,9 @@ namespace Shire.Core.Tcp
         /// </summary>
         void DoReadLoop()
         {
-            // Each pass reads a 3-byte header, then up to 20 more bytes, and publishes what the
-            // second read returned. The loop ends on IOException; any other exception ends the
-            // task.
+            // Each pass reads a 3-byte header, then the number of bytes given by its length byte,
+            // and publishes that payload. The loop ends on IOException or when the console closes
+            // the connection; any other exception ends the task.
             byte[] headerBuff = new byte[3];
             byte[] data = new byte[20];
 
@@ -232,11 +232,18 @@ namespace Shire.Core.Tcp
             {
                 try
                 {
-                    int n = tcpClient.GetStream().Read(headerBuff, 0, 3);
+                    if (!ReadFully(headerBuff, 3))
+                    {
+                        break;
+                    }
                     var msgLen = headerBuff[2];
 
-                    data = new byte[20];
-                    int m = tcpClient.GetStream().Read(data, 0, data.Length);
+                    data = new byte[msgLen];
+                    if (!ReadFully(data, msgLen))
+                    {
+                        break;
+                    }
+                    int m = msgLen;
                     if (m > 0)
                     {
                         // Copies only the m bytes read, so subscribers never see unused buffer
@@ -254,6 +261,21 @@ namespace Shire.Core.Tcp
                     break;
                 }
             }
+        }
+
+        private bool ReadFully(byte[] buff, int count)
+        {
+            int total = 0;
+            while (total < count)
+            {
+                int r = tcpClient.GetStream().Read(buff, total, count - total);
+                if (r == 0)
+                {
+                    return false;
+                }
+                total += r;
+            }
+            return true;
         }
 
         #region IDisposable Support
