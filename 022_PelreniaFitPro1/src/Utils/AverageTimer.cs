@@ -41,13 +41,14 @@ namespace Pelrenia.FitPro1.Utils {
 		}
 
 		public void End(string addition = null) {
-			// This check runs outside the semaphore, so a concurrent Abort can clear startTime
+			// This check runs inside the semaphore, so a concurrent Abort cannot clear startTime
 			// before startTime.Value is read.
+			ss.Wait();
 			if (!startTime.HasValue) {
+				ss.Release();
 				return;
 			}
 
-			ss.Wait();
 			var timeSinceStart = DateTime.UtcNow - startTime.Value;
 			Average.AddSample(timeSinceStart.TotalMilliseconds);
 			// With logFrequency 10, the log is written at samples 10, 20, 30 and so on.
