@@ -5,10 +5,18 @@ namespace Shire.Core.Util
 {
     public static class ColorUtils
     {
+        private static readonly Random SeedSource = new Random();
+
+        private static int NextSeed()
+        {
+            lock (SeedSource)
+                return SeedSource.Next();
+        }
+
         public static Color MakeRandomColor(bool opaque = true, bool cache = true, Random rng = null)
         {
             if (rng == null)
-                rng = new Random();
+                rng = new Random(NextSeed());
             if (cache)
             {
                 var keyBytes = new byte[opaque ? 3 : 4];
