@@ -70,7 +70,7 @@ namespace Shire.Core.Util.DataSampling
                     // A point exactly threshold away from the anchor is kept. Any X below the
                     // anchor plus the threshold is dropped, including values smaller than the
                     // anchor.
-                    if (v.CompareTo(funcAdditionDoubleX(lastValue, threshold)) < 0)
+                    if (funcAdditionDoubleX(v, 0.0).CompareTo(funcAdditionDoubleX(lastValue, threshold)) < 0)
                     {
                         // Marked as null here and removed after the loop, so indices stay stable
                         // while iterating.
