@@ -50,6 +50,7 @@ namespace Shire.Core.Util
 
             // A response without Content-Length counts as zero size and gives a rate of 0.
             var size = resp.Content.Headers.ContentLength ?? 0;
+            resp.Dispose();
 
             // Integer division: 512,000 bytes gives 512, and anything under 1000 bytes gives 0.
             var kilobytes = size / 1000;
