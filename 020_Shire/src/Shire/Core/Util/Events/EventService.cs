@@ -29,6 +29,8 @@ namespace Shire.Core.Util.Events
         /// Guards events. At most one TimedEvent per key is held at a time.
         /// </summary>
         private readonly SemaphoreSlim listSemaphore = new SemaphoreSlim(1);
+        // Events whose send has started and not yet finished. Also guarded by listSemaphore.
+        private readonly HashSet<TimedEvent> sendingEvents = new HashSet<TimedEvent>();
 
         private ICoreAnalytics coreAnalytics = null;
         private IFeatureFlagManager featureFlagManager = null;
@@ -75,7 +77,7 @@ namespace Shire.Core.Util.Events
 
         public async Task LogAsync(string key)
         {
-            // Only an event still in the list is logged. Once a send attempt finishes its key is
+            // Only an event still in the list is logged. Once a send attempt finishes the event is
             // removed, so a second call does nothing.
             if (await FetchEvent(key).ConfigureAwait(false) is TimedEvent timedEvent)
             {
@@ -88,6 +90,19 @@ namespace Shire.Core.Util.Events
             if (!FeatureEnabled() || timedEvent == null)
             {
                 return;
+            }
+
+            await listSemaphore.WaitAsync().ConfigureAwait(false);
+            try
+            {
+                if (!sendingEvents.Add(timedEvent))
+                {
+                    return;
+                }
+            }
+            finally
+            {
+                listSemaphore.Release();
             }
 
             await timedEvent.EndEvent().ConfigureAwait(false);
@@ -174,8 +189,8 @@ namespace Shire.Core.Util.Events
                 Log.Error("Api", $"TimedEvent: Failed to send event to analytics", ex);
             }
 
-            // Reached after a success or a logged failure. Removal is by key, so a newer event
-            // created under the same key during the send is removed too.
+            // Reached after a success or a logged failure. Only this event is removed, so a newer
+            // event created under the same key during the send stays pending.
             await ClearEventFromList(timedEvent).ConfigureAwait(false);
         }
 
@@ -251,7 +266,8 @@ namespace Shire.Core.Util.Events
             try
             {
                 await listSemaphore.WaitAsync().ConfigureAwait(false);
-                events.RemoveAll(x => x.Key == timedEvent.Key);
+                events.Remove(timedEvent);
+                sendingEvents.Remove(timedEvent);
             }
             finally
             {
