@@ -6,17 +6,15 @@ using fenreVio.Collections;
 namespace Wolf.Core.ViewModels.InWorkout.HeadphonePicker
 {
    /// <summary>
-   /// Orders the picker: at most one connected device, then at most one connecting device, then
-   /// disconnected ones by descending signal strength.
+   /// Orders the picker: connected devices, then connecting devices, then disconnected ones by
+   /// descending signal strength.
    /// </summary>
    public static class HeadphonePickerItemViewModelExtensions
    {
       public static void SortDevices(this ImprovedObservableCollection<HeadphonePickerItemViewModel> devices)
       {
-         // Take(1) shows only the first match for each state; a second connected or connecting
-         // device is left out of the list.
-         var connectedVitals = devices.Where(d => d.State.Value == HeadphoneDeviceState.Connected).Take(1).ToArray();
-         var connectingVitals = devices.Where(d => d.State.Value == HeadphoneDeviceState.Connecting).Take(1).ToArray();
+         var connectedVitals = devices.Where(d => d.State.Value == HeadphoneDeviceState.Connected).ToArray();
+         var connectingVitals = devices.Where(d => d.State.Value == HeadphoneDeviceState.Connecting).ToArray();
          var disconnected = devices.Where(d => d.State.Value == HeadphoneDeviceState.Disconnected).OrderByDescending(d => d.Device.Value.Rssi).ToArray();
 
          var newItems = new List<HeadphonePickerItemViewModel>();

@@ -8,15 +8,15 @@ namespace Shire.Core.Util.Extensions
     public static class IDeviceExtensions
     {
         /// <summary>
-        /// Reorders in place: the connected device, then the connecting device, then real devices
+        /// Reorders in place: connected devices, then connecting devices, then real devices
         /// by strongest RSSI, then mocks by name ignoring case.
         /// </summary>
         public static void SortDevices(this ImprovedObservableCollection<IDevice> devices)
         {
-            // Take(1) keeps at most one device for each of these states. Any other connected or
-            // connecting device is left out of the rebuilt list.
-            var connected = (from d in devices where d.State == DeviceState.Connected select d).Take(1).ToArray();
-            var connecting = (from d in devices where d.State == DeviceState.Connecting select d).Take(1)
+            // Every connected or connecting device is kept, ahead of the others in the rebuilt
+            // list.
+            var connected = (from d in devices where d.State == DeviceState.Connected select d).ToArray();
+            var connecting = (from d in devices where d.State == DeviceState.Connecting select d)
                                                                                                     .ToArray();
 
             var systems = (from d in devices where !d.IsMock && d.State != DeviceState.Connected && d.State != DeviceState.Connecting
