@@ -28,7 +28,7 @@ namespace Shire.Core.Util
 
         public override string ToString()
         {
-            var elementStrings = elements.Select(pair => string.Format("\"{0}\":{1}", pair.Item1, pair.Item2));
+            var elementStrings = elements.Select(pair => string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"{0}\":{1}", pair.Item1, pair.Item2));
             return string.Format("{{{0}}}", string.Join(",", elementStrings));
         }
     }
