@@ -199,14 +199,14 @@ namespace Shire.Core.Util
         /// </summary>
         public void RecordStat(double timestamp, double value)
         {
-            if (this.removeZerosFromAverages && Precision.AlmostEqual(value, 0.0) == false)
-            {
-                this.nonZeroCount++;
-            }
-
             this.threadSafe.Wait();
             try
             {
+                if (this.removeZerosFromAverages && Precision.AlmostEqual(value, 0.0) == false)
+                {
+                    this.nonZeroCount++;
+                }
+
                 this.valueSum += value;
 
                 // Both maximums start at 0, so they only move for positive values and later
@@ -318,14 +318,14 @@ namespace Shire.Core.Util
         /// </summary>
         public async Task PrependStat(double timestamp, double value)
         {
-            if (this.removeZerosFromAverages && Precision.AlmostEqual(value, 0.0) == false)
-            {
-                this.nonZeroCount++;
-            }
-
             await this.threadSafe.WaitAsync().ConfigureAwait(false);
             try
             {
+                if (this.removeZerosFromAverages && Precision.AlmostEqual(value, 0.0) == false)
+                {
+                    this.nonZeroCount++;
+                }
+
                 this.valueSum += value;
                 
                 // calculate time if list is not empty/has atleast one data point
@@ -335,8 +335,13 @@ namespace Shire.Core.Util
 
                     var timeInterval = oldFirst.Timestamp - timestamp;
                     this.valueTimeProductSum += timeInterval * value;
+                    if (this.removeZerosFromAverages && Precision.AlmostEqual(value, 0.0) == false)
+                    {
+                        this.nonZeroTotalTime += timeInterval;
+                    }
                 }
                 
+                this.UpdateMaximumValues(timestamp, value);
                 this.stats.AddFirst(new StatDataPoint(timestamp, value));
             }
             finally
@@ -350,14 +355,23 @@ namespace Shire.Core.Util
         /// </summary>
         public void Clear()
         {
-            this.stats.Clear();
+            this.threadSafe.Wait();
+            try
+            {
+                this.stats.Clear();
+                this.trailingNode = null;
 
-            this.valueSum = 0.0;
-            this.valueTimeProductSum = 0.0;
-            this.nonZeroCount = 0;
-            this.nonZeroTotalTime = 0.0;
-            this._maxValue = 0;
-            this._maxTimestamp = 0;
+                this.valueSum = 0.0;
+                this.valueTimeProductSum = 0.0;
+                this.nonZeroCount = 0;
+                this.nonZeroTotalTime = 0.0;
+                this._maxValue = 0;
+                this._maxTimestamp = 0;
+            }
+            finally
+            {
+                this.threadSafe.Release();
+            }
         }
 
         /// <summary>
@@ -471,6 +485,10 @@ namespace Shire.Core.Util
             }
             if (sc == 1)
             {
+                if (this.removeZerosFromAverages)
+                {
+                    return this.stats.FirstOrDefault(s => Precision.AlmostEqual(s.Value, 0.0) == false)?.Value ?? 0;
+                }
                 return this.stats.First.Value.Value;
             }
 
@@ -492,7 +510,7 @@ namespace Shire.Core.Util
                 }
                 else
                 {
-                    totalTime = currentRunningTime - first.Timestamp;
+                    totalTime = this.removeZerosFromAverages ? this.nonZeroTotalTime : currentRunningTime - first.Timestamp;
                 }
                 
 
@@ -654,7 +672,7 @@ namespace Shire.Core.Util
 
             if (list != null)
             {
-                foreach (var stat in list.stats)
+                foreach (var stat in list.GetStatList().GetAwaiter().GetResult())
                 {
                     writer.WriteStartObject();
 
