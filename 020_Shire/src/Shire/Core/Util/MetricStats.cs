@@ -467,6 +467,10 @@ namespace Shire.Core.Util
                 {
                     target.Add(Tuple.Create(start, lastzero));
                 }
+                if (j == source.CountSafe() - 1 && entry.Item1 < end)
+                {
+                    lastzero = entry.Item2;
+                }
                 if (entry.Item1 >= start && entry.Item1 <= end)
                 {
                     target.Add(entry);
