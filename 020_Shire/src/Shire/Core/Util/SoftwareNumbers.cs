@@ -32,7 +32,7 @@ namespace Shire.Core.Util
         // in the device will be the device specified in the plan and the locale will be the preferred_locale in the member account.
         public static readonly ReadOnlyCollection<int> NonConnectedSoftwareNumbers = new ReadOnlyCollection<int>(new List<int>()
         {
-            NonConnectedTreadmill, NonConnectedBike, NonConnectedRower, NonConnectedElliptical, NonConnectedStrength,
+            NonConnectedTreadmill, NonConnectedBike, NonConnectedHeadlessBike, NonConnectedRower, NonConnectedElliptical, NonConnectedStrength,
             NonConnectedYoga, NonConnectedMind, NonConnectedNutrition, NonConnectedCore, NonConnectedSleep, NonConnectedStretch
         });
     }
