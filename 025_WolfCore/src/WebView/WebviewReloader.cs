@@ -68,6 +68,7 @@ namespace Wolf.Core.WebView
                 return;
             }
             waitingToReload = true;
+            reloadAttempts = 0;
             HandleWebViewErrorLoading();
         }
 
@@ -98,6 +99,7 @@ namespace Wolf.Core.WebView
             if(ViewDidLoadUrl())
             {
                 CleanUpTimeout();
+                waitingToReload = false;
                 _reloadStatusChanged.OnNext(WebviewReloaderStatus.Success);
                 return;
             }
@@ -106,7 +108,7 @@ namespace Wolf.Core.WebView
             webviewHolderFactory?.WebviewHolderStore.Flush(Properties.DesiredWebviewUrl);
 
             // Post-increment: with MaxAttempts 3, counts 0, 1 and 2 retry, and the fourth check
-            // fails. The count is never reset in this class, so it applies across all cycles.
+            // fails. Each new cycle starts the count again.
             if (reloadAttempts++ < Properties.MaxAttempts)
             {
                 SubscribeTimeout();

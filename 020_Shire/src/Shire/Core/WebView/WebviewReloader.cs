@@ -105,8 +105,9 @@ namespace Shire.Core.WebView
             }
 
             // This is set before scheduling so that Reload calls during RetryDelay are absorbed.
-            // It is reset only in the Failed branch of DoRetryLoadWebView.
+            // It is reset when DoRetryLoadWebView finishes or fails.
             waitingToReload = true;
+            reloadAttempts = 0;
             HandleWebViewErrorLoading();
         }
 
@@ -150,6 +151,7 @@ namespace Shire.Core.WebView
             if (ViewDidLoadUrl())
             {
                 CleanUpTimeout();
+                waitingToReload = false;
                 _reloadStatusChanged.OnNext(WebviewReloaderStatus.Finished);
                 return;
             }
