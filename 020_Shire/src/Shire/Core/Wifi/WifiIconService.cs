@@ -14,7 +14,7 @@ namespace Shire.Core.Wifi
         /// waiting for the next change.
         /// </summary>
         readonly ReplaySubject<WifiIconState> _whenWifiIconChange = new ReplaySubject<WifiIconState>(1);
-        WifiIconState oldIcon;
+        WifiIconState? oldIcon;
         readonly IConnectivity connectivity;
 
         readonly IDisposable enableChanged;
@@ -41,7 +41,7 @@ namespace Shire.Core.Wifi
                 return;
 
             oldIcon = state;
-            _whenWifiIconChange.OnNext(oldIcon);
+            _whenWifiIconChange.OnNext(state);
         }
 
         WifiIconState CheckIconState()
