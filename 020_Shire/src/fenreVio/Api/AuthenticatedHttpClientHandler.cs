@@ -126,6 +126,7 @@ namespace fenreVio.Api
             // failed.
             fenrevioApi.HandleResponse(response);
 
+            var retrying = false;
             try
             {
                 if (!response.IsSuccessStatusCode)
@@ -138,6 +139,8 @@ namespace fenreVio.Api
                     if ((response.StatusCode == HttpStatusCode.Unauthorized || response.StatusCode == HttpStatusCode.Forbidden) &&
                         request.Headers.Authorization?.Scheme == Bearer && retries < MaxRetries)
                     {
+                        retrying = true;
+                        response.Dispose();
                         await fenrevioApi.RefreshToken();
                         // Headers.Add appends rather than replaces, so the request can carry
                         // several counts; RetryCount takes the largest.
@@ -162,7 +165,7 @@ namespace fenreVio.Api
                         $"Request Uri: {request?.RequestUri?.ToString() ?? "<null>"}, Request Content: '{requestContentString}', Response: '{errorMessage}'");
                 }
             }
-            catch (Exception e) { Log.Error(Modules.Api, $"Issue determining whether or not an API request returned an error: {e}"); }
+            catch (Exception e) when (!retrying) { Log.Error(Modules.Api, $"Issue determining whether or not an API request returned an error: {e}"); }
 
             return response;
         }
