@@ -89,9 +89,9 @@ namespace fenreVio.Api.DataObjects
                 absoluteExpiration: DateTimeOffset.Now.AddDays(14))
                 .Subscribe(x =>
                 {
-                    // The first emission becomes the returned collection; if nothing is ever
-                    // emitted, for example the fetch fails with no cached value, the awaited task
-                    // never completes.
+                    // The first emission becomes the returned collection; if the fetch fails
+                    // before anything is emitted, for example with no cached value, the awaited
+                    // task fails with that error.
                     if (result == null)
                     {
                         result = new ObservableCollection<Challenge>(x);
@@ -103,6 +103,10 @@ namespace fenreVio.Api.DataObjects
                         // so bound views update without the caller fetching again.
                         MergeLists.Merge(result, x, k => k.Id);
                     }
+                },
+                ex =>
+                {
+                    if (result == null) fetchTCS.TrySetException(ex);
                 });
             return await fetchTCS.Task;
         }
