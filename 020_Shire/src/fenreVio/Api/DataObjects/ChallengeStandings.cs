@@ -62,9 +62,10 @@ namespace fenreVio.Api.DataObjects
 		public async static Task<List<ChallengeStandings>> Get(
 			IFenrevioApiService api, string id, Query query=null, bool force = false)
 		{
-			// The cache key holds the user and challenge id but not the query, so different
-			// filters for the same challenge share one cached entry.
-			var key = $"{api.CurrentlyAuthenticatedUserId}-challengstandings-{id}";
+			// The cache key holds the user, the challenge id and any query, so each filter
+			// for the same challenge has its own cached entry.
+			var key = $"{api.CurrentlyAuthenticatedUserId}-challengstandings-{id}"
+				+ (query == null ? "" : "-" + JsonConvert.SerializeObject(query));
 
 			// Forcing drops the cached entry first, so the subscription below has nothing cached
 			// to emit and waits for the network.
@@ -94,9 +95,9 @@ namespace fenreVio.Api.DataObjects
 					result.Clear();
 					result.AddRange(x);
 				}
-			});
+			}, ex => tcs.TrySetException(ex));
 
-			// If the fetch fails before anything is emitted, the task never completes.
+			// If the fetch fails before anything is emitted, the task fails with that error.
 			return await tcs.Task;
 		}
 
