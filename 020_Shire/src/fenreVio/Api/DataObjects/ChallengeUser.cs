@@ -50,7 +50,7 @@ namespace fenreVio.Api.DataObjects
 			}
 
 			// Completes on the first emission, cached or fetched; a fetch failure before any
-			// emission leaves the task pending.
+			// emission faults the task.
 			var tcs = new TaskCompletionSource<ObservableCollection<ChallengeUser>>();
 			ObservableCollection<ChallengeUser> result = null;
 
@@ -71,6 +71,8 @@ namespace fenreVio.Api.DataObjects
 				{
 					result.Merge(x, k => k.Id);
 				}
+			}, ex => {
+				tcs.TrySetException(ex);
 			});
 
 			return await tcs.Task;
