@@ -59,9 +59,9 @@ namespace fenreVio.Api.DataObjects
 
         public static async Task<Comment> Get(IFenrevioApiService api, Query query, bool force = false)
         {
-            // The key omits CommentId and Entity, so every comment fetched for the same entity id
-            // by the same user shares one cache slot.
-            var key = api.CurrentlyAuthenticatedUserId + "-comments-" + query.EntityId;
+            // The key includes Entity, EntityId and CommentId, so each comment fetched by the
+            // same user has its own cache slot.
+            var key = api.CurrentlyAuthenticatedUserId + "-comments-" + query.Entity + "-" + query.EntityId + "-" + query.CommentId;
 
             if(force)
             {
@@ -123,10 +123,10 @@ namespace fenreVio.Api.DataObjects
                     // into the collection already handed out.
                     MergeLists.Merge<Comment>(result, x, k => k.Id);
                 }
-            });
+            }, ex => tcs.TrySetException(ex));
 
             // Waits only for the first value; if the observable errors before producing one, this
-            // await never completes.
+            // await throws that error.
             result = await tcs.Task;
 
             return result;
