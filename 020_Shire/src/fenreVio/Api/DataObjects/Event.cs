@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -126,9 +127,9 @@ namespace fenreVio.Api.DataObjects
         {
             // Each date filter is formatted only when present; a missing one stays null and is
             // left out of the request.
-            var _date = query?.Date?.ToString(Query.QueryDateFormat);
-            var _dateAfter = query?.DateAfter?.ToString(Query.QueryDateFormat);
-            var _dateBefore = query?.DateBefore?.ToString(Query.QueryDateFormat);
+            var _date = query?.Date?.ToString(Query.QueryDateFormat, CultureInfo.InvariantCulture);
+            var _dateAfter = query?.DateAfter?.ToString(Query.QueryDateFormat, CultureInfo.InvariantCulture);
+            var _dateBefore = query?.DateBefore?.ToString(Query.QueryDateFormat, CultureInfo.InvariantCulture);
             var ret = await DefaultPolicy.ExecuteAsync<List<Event>>(async () =>
             {
                 var r = await api.Service.SearchEvents(query?.Calendar, query?.WorkoutId, query?.ChallengeId,
