@@ -60,9 +60,9 @@ namespace fenreVio.Api.DataObjects
         /// </summary>
         public static async Task<ObservableCollection<Feed>> Get(IFenrevioApiService api, FeedGroup type, Query query = null, string id = null, bool force = false)
         {
-            // The key joins the user id with the group's wire name, so each user keeps one cached
-            // list per group; the id argument is not part of the key.
-            var cacheKey = api.CurrentlyAuthenticatedUserId + type.GetAttribute<EnumMemberAttribute>().Value;
+            // The key joins the user id with the group's wire name and the id argument, so each
+            // user keeps one cached list per group and requested id.
+            var cacheKey = api.CurrentlyAuthenticatedUserId + type.GetAttribute<EnumMemberAttribute>().Value + id;
 
             if (force)
             {
@@ -95,7 +95,7 @@ namespace fenreVio.Api.DataObjects
                 cacheKey,
                 fetch,
                 x => true,
-                DateTimeOffset.Now.AddDays(1)).Subscribe(apply);
+                DateTimeOffset.Now.AddDays(1)).Subscribe(apply, ex => tcs.TrySetException(ex));
             
             return await tcs.Task;
         }
@@ -106,12 +106,12 @@ namespace fenreVio.Api.DataObjects
             var _after = default(long?);
             var _filter = default(string);
 
-            // Before and After are non-nullable DateTime, so these checks only fail when query
-            // itself is null; with a query given, both bounds are always sent.
-            if (query?.Before != null)
+            // Before and After are non-nullable DateTime, so a bound is only sent when query is
+            // given and that date has been set to something other than its default.
+            if (query != null && query.Before != default(DateTime))
                 _before = DateTimeToUnix((DateTime)query?.Before);
 
-            if (query?.After != null)
+            if (query != null && query.After != default(DateTime))
                 _after = DateTimeToUnix((DateTime)query?.After);
 
             if (query?.Filter != null)
