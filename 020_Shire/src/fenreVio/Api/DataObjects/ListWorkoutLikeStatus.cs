@@ -24,14 +24,14 @@ namespace fenreVio.Api.DataObjects
         public string Comment { get; set; }
         
         /// <summary>
-        /// Type and Date have no setters, so they are filled only when deserialization writes them.
+        /// Type and Date are filled when deserialization writes them.
         /// </summary>
-        public string Type { get; }
+        public string Type { get; set; }
         
         /// <summary>
         /// Date comes from a Unix timestamp through UnixTimeConverter rather than an ISO string.
         /// </summary>
         [JsonConverter(typeof(UnixTimeConverter))]
-        public DateTime Date { get;  }
+        public DateTime Date { get; set; }
     }
 }
