@@ -15,8 +15,8 @@ namespace fenreVio.Api.DataObjects
     {
         private const string ScheduleCacheKey = "liveworkout-schedule";
         /// <summary>
-        /// Per-id key shared by GetWorkout and GetLiveWorkoutSchedule. It is built from the id
-        /// alone, so populateObjects does not change which entry is read.
+        /// Per-id key shared by GetWorkout and GetLiveWorkoutSchedule. Callers append a suffix
+        /// when populateObjects is set, so populated and plain results are cached apart.
         /// </summary>
         private static string CacheKeyForId(string id) => $"liveworkout-schedule-{id}";
 
@@ -55,7 +55,7 @@ namespace fenreVio.Api.DataObjects
             try
             {
                 // Retries inside FetchWorkout finish before this catch sees an exception.
-                return await api.Cache.GetOrFetchObject(CacheKeyForId(liveWorkoutId), () => FetchWorkout(api, liveWorkoutId, populateObjects), DateTimeOffset.Now.AddHours(1));
+                return await api.Cache.GetOrFetchObject(CacheKeyForId(liveWorkoutId) + (populateObjects ? "-populated" : ""), () => FetchWorkout(api, liveWorkoutId, populateObjects), DateTimeOffset.Now.AddHours(1));
             }catch(ApiException ex)
             {
                 // A missing class yields null. Every other ApiException, including other HTTP
@@ -89,7 +89,7 @@ namespace fenreVio.Api.DataObjects
         {
             try
             {
-                return await api.Cache.GetOrFetchObject(CacheKeyForId(workoutId), () => FetchLiveWorkoutsForWorkout(api, workoutId, populateObjects), DateTimeOffset.Now.AddHours(1));
+                return await api.Cache.GetOrFetchObject(CacheKeyForId(workoutId) + (populateObjects ? "-populated" : ""), () => FetchLiveWorkoutsForWorkout(api, workoutId, populateObjects), DateTimeOffset.Now.AddHours(1));
             }catch(ApiException ex)
             {
                 // NotFound becomes null, and other ApiExceptions are rethrown.
