@@ -61,9 +61,11 @@ namespace fenreVio.Api.DataObjects
 
         public static async Task<ObservableCollection<Notification>> MyNotifications(IFenrevioApiService api, Query query = null, bool force = false)
         {
-            // The cache key depends only on the user, not on the query, so different queries share
-            // and overwrite one cached list.
+            // The cache key depends on the user and, when given, on the query, so different queries
+            // keep separate cached lists.
             var key = $"{api.CurrentlyAuthenticatedUserId}-notifications";
+            if (query != null)
+                key += $"-{string.Join(",", query.Ids ?? new string[0])}-{query.Type}-{query.Viewed}";
 
             // Invalidates the key with the List type that the fetch stores.
             if (force)
@@ -89,6 +91,9 @@ namespace fenreVio.Api.DataObjects
                    {
                        MergeLists.Merge<Notification>(result, x, k => k.Id);
                    }
+               }, ex => {
+                   if (result == null)
+                       cacheTcs.TrySetException(ex);
                });
 
             return await cacheTcs.Task;
