@@ -81,6 +81,13 @@ namespace fenreVio.Api.DataObjects
 							// collection, so existing bindings keep their reference.
 							MergeLists.Merge(result, x, k => k.Id);
 						}
+					},
+					ex =>
+					{
+						// An error before any emission fails the task; after that the caller
+						// keeps the list it already holds.
+						if (result == null)
+							tcs.TrySetException(ex);
 					});
 
 			var program = await tcs.Task;
