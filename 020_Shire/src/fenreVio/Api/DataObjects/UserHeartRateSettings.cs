@@ -47,7 +47,7 @@ namespace fenreVio.Api.DataObjects
                 {
                     // Zones are rebuilt only when the cache is empty or the list content has
                     // changed.
-                    if (heartRateZonesCache.IsNullOrEmpty() || !HeartRateZones.SequenceEqual(heartRateZonesCache))
+                    if (heartRateZonesCache.IsNullOrEmpty() || HeartRateZones == null || !HeartRateZones.SequenceEqual(heartRateZonesCache))
                     {
                         // Entries with fewer than two numbers are skipped, and zone numbers count
                         // only the entries kept. Every zone except the fifth ends 1 bpm below its
