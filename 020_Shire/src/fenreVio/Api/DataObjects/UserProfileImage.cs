@@ -38,13 +38,13 @@ namespace fenreVio.Api.DataObjects
         /// <returns>The fetched image</returns>
         public static async Task<UserProfileImage> GetImage(IFenrevioApiService api, string id, Sizes size, bool force = false)
         {
-            string cacheId = $"profile-image{id}";
+            string cacheId = $"profile-image{id}-{size}";
             if (force)
-                await api.SecureCache.InvalidateObject<UserProfileImage>(id);
+                await api.SecureCache.InvalidateObject<UserProfileImage>(cacheId);
 
-            // The cache key is the user id alone, with no size, and an entry is reused for seven
+            // The cache key combines the user id and the size, and an entry is reused for seven
             // days.
-            return await api.SecureCache.GetOrFetchObject(id, async () =>
+            return await api.SecureCache.GetOrFetchObject(cacheId, async () =>
             {
                 return await FetchImage(api, id, size);
             },
