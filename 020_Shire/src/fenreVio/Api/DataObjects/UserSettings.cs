@@ -15,9 +15,9 @@ namespace fenreVio.Api.DataObjects
         [JsonIgnore]
         public bool IsMetric
         {
-            // Throws if UnitSystem is null, and any value other than exactly "metric" (including
-            // case variants) reads as not metric.
-            get{ return UnitSystem.Equals("metric"); }
+            // A null UnitSystem, and any value other than exactly "metric" (including
+            // case variants), reads as not metric.
+            get{ return string.Equals(UnitSystem, "metric"); }
             // Only ever writes "metric" or "standard", so setting this is the way to normalize
             // UnitSystem.
             set{ UnitSystem = value ? "metric" : "standard"; }
