@@ -86,9 +86,9 @@ namespace fenreVio.Api.DataObjects
 
 		public static async Task<UserStandings> Get(IFenrevioApiService api, Query query=null, bool force = false)
 		{
-			// Cache key is per user, not per query, so different window or category queries share
-			// one cached entry.
-			var key = api.CurrentlyAuthenticatedUserId+"-my-standings";
+			// Cache key is per user and per query, so each window and category has its own
+			// cached entry.
+			var key = api.CurrentlyAuthenticatedUserId+"-my-standings-"+query?.Window+"-"+query?.Category;
 			UserStandings result = null;
 
 			if (force)
@@ -118,7 +118,7 @@ namespace fenreVio.Api.DataObjects
 				{
 					result = x;
 				}
-			});
+			}, ex => tcs.TrySetException(ex));
 
 			var model = await tcs.Task;
 			return model;
