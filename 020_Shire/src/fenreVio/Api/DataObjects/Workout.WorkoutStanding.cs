@@ -57,9 +57,9 @@ namespace fenreVio.Api.DataObjects
     public static async Task<System.Collections.ObjectModel.ObservableCollection<WorkoutStanding>> MyWorkoutStandings(IFenrevioApiService api,
       string id, fenreVio.Api.DataObjects.WorkoutStanding.Query query = null, bool force = false)
     {
-      // Keyed by user and id, so the query filters are not part of the key and different filters
-      // share one cached list.
-      var key = api.CurrentlyAuthenticatedUserId + "-myworkoutstandings-" + id;
+      // Keyed by user, id and the query filters, so different filters get separate cached lists.
+      var key = api.CurrentlyAuthenticatedUserId + "-myworkoutstandings-" + id
+        + (query == null ? "" : "-" + JsonConvert.SerializeObject(query));
 
       if (force)
         await api.Cache.InvalidateObject<List<WorkoutStanding>>(key);
@@ -90,7 +90,7 @@ namespace fenreVio.Api.DataObjects
         {
           MergeLists.Merge(result, x, k => k.UserId);
         }
-      });
+      }, ex => tcs.TrySetException(ex));
 
       // Waits only for the first emission; a later server refresh arrives after this method has
       // returned.
@@ -105,9 +105,9 @@ namespace fenreVio.Api.DataObjects
         // When query is null, every filter is sent as null.
         var res = await api.Service.GetWorkoutStandings(
           id,
-          query?.Gender.GetAttribute<EnumMemberAttribute>().Value,
-          query?.Group.GetAttribute<EnumMemberAttribute>().Value,
-          query?.Equipment.GetAttribute<EnumMemberAttribute>().Value,
+          query?.Gender?.GetAttribute<EnumMemberAttribute>().Value,
+          query?.Group?.GetAttribute<EnumMemberAttribute>().Value,
+          query?.Equipment?.GetAttribute<EnumMemberAttribute>().Value,
           query?.MinAge,
           query?.MaxAge);
 
