@@ -1406,7 +1406,7 @@ namespace fenreVio.Api.DataObjects
         /// <param name="user">The user whose workouts are fetched.</param>
         public static async Task<List<Workout>> GetMyWorkouts(IFenrevioApiService api, User user)
 		{
-			var query = new Query() { OwnerId = user.Id };
+			var query = new Query() { OwnerId = user.Id, Target = TargetType.Unknown };
 			return await Search(api, query);
 		}
 
@@ -1601,8 +1601,14 @@ namespace fenreVio.Api.DataObjects
                 HeartRateZones = HeartRateZones?.DeepClone(),
                 StartingControlLevel = StartingControlLevel,
                 LibraryFilters = LibraryFilters?.Select(x => x?.DeepClone())?.ToList(),
-                WorkoutFilters = WorkoutFilters,
-                WorkoutNotificationFilters = WorkoutNotificationFilters?.ToList()
+                WorkoutFilters = WorkoutFilters?.ToList(),
+                WorkoutNotificationFilters = WorkoutNotificationFilters?.ToList(),
+                Estimates = Estimates?.DeepClone(),
+                IsComplete = IsComplete,
+                IsLiveWorkout = IsLiveWorkout,
+                IsPulseOptimized = IsPulseOptimized,
+                UsageCount = UsageCount,
+                CreatedFromActivityLog = CreatedFromActivityLog
             };
         }
 
@@ -1636,12 +1642,12 @@ namespace fenreVio.Api.DataObjects
         {
 			// The range check is made against the cached minimum and maximum only. A scale inside
 			// that range whose key is absent still throws KeyNotFoundException, unless gap filling
-			// has already added it. When scaled controls are missing and scale is 0,
-			// ScaledControls may be null or may lack key 0, and this indexer then throws.
+			// has already added it. When scaled controls are missing and scale is 0, a null
+			// ScaledControls returns null, while a dictionary lacking key 0 still throws.
 			if (scale < MinWorkoutScale || scale > MaxWorkoutScale)
 				return null;
 
-            return ScaledControls[scale];
+            return ScaledControls?[scale];
         }
 
         /// <summary>
