@@ -87,12 +87,12 @@ namespace fenreVio.Api.DataObjects
 			{
 				Index = i,
 				Val = x
-			}).GroupBy(x => x.Val)
+			}).GroupBy(x => x.Val, StringComparer.CurrentCultureIgnoreCase)
                                                         select new
                                                         {
                                                             Key = x.Key,
                                                             Indices = x.Select(y => y.Index).ToArray()
-                                                        }).ToDictionary(x => x.Key, x => x.Indices);
+                                                        }).ToDictionary(x => x.Key, x => x.Indices, StringComparer.CurrentCultureIgnoreCase);
 			if (((groupIndexData != null) ? groupIndexData.Keys : null) == null)
 			{
 				return null;
