@@ -867,6 +867,9 @@ Logout(bool logoutAllUsers = false)
 
             // Token now belongs to the target user, so the refresh below uses that user's refresh
             // token.
+            var previousToken = Token;
+            try
+            {
             Token = await SecureCache.GetObject<AuthToken>(userToSwitchTo.Id + AuthTokenSuffix);
 
             Log.Trace("User", $"Got AuthToken for user with id [{userId}].");
@@ -884,6 +887,13 @@ Logout(bool logoutAllUsers = false)
                 await SecureCache.InsertObject<AuthToken>(userToSwitchTo.Id + AuthTokenSuffix, Token);
 
                 Log.Trace("User", $"Inserted AuthToken for user with id [{userId}].");
+            }
+            }
+            catch
+            {
+                // The current user has not changed, so its own token is put back.
+                Token = previousToken;
+                throw;
             }
             // The user is switched after its token is in place, so userAuthTokenKey and Token
             // agree when the change event fires.
