@@ -221,5 +221,78 @@ namespace Shire.Core.Tests
             Assert.Equal((true, Shire.Core.Resources.AppStrings.scale_up_message_1), (message.RequiresArrowUp, message.Message(howl).message));
 #pragma warning restore CS0618
         }
+
+        /// <summary>A second Finish (a double tap) while the runner cools down leaves the cool-down's controls running.</summary>
+        [Fact]
+        public async Task FinishingAgainDuringTheCoolDownKeepsItsControls()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            Mvx.RegisterSingleton<IHRTrainingService>(System.Reflection.DispatchProxy.Create<IHRTrainingService, Nothing>());
+            var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(100) });
+            await WaitFor(() => console.IsInitialized);
+            Workout Run(double seconds) => new Workout { Id = "w1", Target = Workout.TargetType.Seconds, TargetValue = seconds,
+                Controls = new List<Workout.Control> { new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 2.5 } } };
+            using (var runner = new OnDemandWorkoutRunner(console, true, 70, Run(600), WorkoutRunnerContext.DefaultOnDemandContext, null, null,
+                System.Reflection.DispatchProxy.Create<IWorkoutFeatureService, Nothing>(), coolDown: Run(300)))
+            {
+                runner.Init();
+                Assert.True(await runner.Start());
+                await WaitFor(() => console.LatestBasicInfo.CurrentState == ConsoleState.Running);
+                Assert.True(await runner.FinishWorkout(true));
+                await WaitFor(() => runner.HasStartedCoolDown);
+                var coolDownControls = runner.ControlAdapter;
+
+                Assert.True(await runner.FinishWorkout(true));
+                Assert.NotNull(coolDownControls);
+                Assert.Same(coolDownControls, runner.ControlAdapter);
+            }
+        }
+
+        /// <summary>A service that does nothing and answers no.</summary>
+        public class Nothing : System.Reflection.DispatchProxy
+        {
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) =>
+                targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void) ? Activator.CreateInstance(targetMethod.ReturnType) : null;
+        }
+
+        /// <summary>With Smart HR Training on, a heart-rate strap that drops out and comes back brings ActivePulse back.</summary>
+        [Fact]
+        public void ActivePulseComesBackWithTheHeartRateStrap()
+        {
+            var modes = new ScalingModeStateMachine(new System.Reactive.Subjects.Subject<bool>(), new System.Reactive.Subjects.Subject<bool>());
+            modes.WorkoutStarting(apAvailable: true, saAvailable: true, apSettingTurnedOn: true, smartAdjustEnabled: true, recoveryWorkout: false);
+            modes.HeartRateMonitorConnected = true;
+            Assert.Equal(ScalingMode.ActivePulse, modes.Current);
+
+            modes.HeartRateMonitorConnected = false;
+            Assert.Equal(ScalingMode.SmartAdjust, modes.Current);
+            modes.HeartRateMonitorConnected = true;
+            Assert.Equal(ScalingMode.ActivePulse, modes.Current);
+        }
+
+        /// <summary>A downloaded firmware file is kept in the update folder, so an interrupted update can be taken up again.</summary>
+        [Fact]
+        public async Task ADownloadedFirmwareFileIsSavedForTheUpdate()
+        {
+            var dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+            var downloads = new PCLStorage.FileSystemFolder(System.IO.Path.Combine(dir, "downloads"));
+            var downloaded = await downloads.CreateFileAsync(Shire.Core.Services.Update.SaveUpdateFilesService.BleFirmwareFileName, PCLStorage.CreationCollisionOption.ReplaceExisting);
+            await PCLStorage.FileExtensions.WriteAllTextAsync(downloaded, ":00000001FF");
+            var saved = new Shire.Core.Services.Update.SaveUpdateFilesService(dir);
+
+            await saved.SaveFile(Shire.Core.Services.Update.SaveUpdateFilesService.BleFirmwareFileName, downloaded);
+
+            var kept = await saved.GetFileFromFolder(Shire.Core.Services.Update.SaveUpdateFilesService.BleFirmwareFileName);
+            Assert.Equal(":00000001FF", await PCLStorage.FileExtensions.ReadAllTextAsync(kept));
+        }
+
+        /// <summary>Firmware whose last record ends the file without a line break converts like one that has it.</summary>
+        [Fact]
+        public void AHexFileWithoutAFinalLineBreakConverts()
+        {
+            var hex = ":0410000001020304E2\r\n:00000001FF";
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, Shire.Core.Services.Update.NRF51BinConverter.HexToBin(System.Text.Encoding.ASCII.GetBytes(hex)));
+        }
     }
 }
