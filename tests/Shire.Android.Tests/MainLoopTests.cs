@@ -1,7 +1,11 @@
 using System;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Bluetooth;
+using Android.Content;
 using Android.OS;
 using Android.Runtime;
+using Shire.Android.Ble.Headphone;
 using Xunit;
 
 namespace Shire.Android.Tests
@@ -25,6 +29,34 @@ namespace Shire.Android.Tests
 			stop = true;
 			Assert.True(returned);
 			Assert.True(runs > 1);
+		}
+
+		/// <summary>A headphone scan stopped after the radio went off leaves no receiver behind: a later discovery end (a
+		/// broadcast, delivered from the main loop) reports no scan end.</summary>
+		[Fact]
+		public void A_headphone_scan_stopped_with_the_radio_off_reports_no_end_afterwards()
+		{
+			HostEnvironment.PrepareMainLooper();
+			var adapter = BluetoothAdapter.DefaultAdapter;
+			var context = new Application();
+			var scanner = new HeadphoneScanner(context);
+			var ended = 0;
+			scanner.Ended += (s, e) => ended++;
+			try
+			{
+				adapter.Enable();
+				scanner.ScanWithFilter(new HeadphoneDeviceFilter(), null);
+				adapter.Disable();
+				scanner.StopScan();
+				context.SendBroadcast(new Intent(BluetoothAdapter.ActionDiscoveryFinished));
+				HostEnvironment.RunMainLoop(TimeSpan.FromMilliseconds(100));
+				Assert.Equal(0, ended);
+			}
+			finally
+			{
+				scanner.Dispose();
+				adapter.Disable();
+			}
 		}
 	}
 }
