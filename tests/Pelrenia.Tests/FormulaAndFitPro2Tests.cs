@@ -60,6 +60,17 @@ namespace Pelrenia.Tests
             Assert.Equal(new[] { FeatureId.TargetKph, FeatureId.Pulse }, features.Payload);
         }
 
+        [Fact]
+        public async Task AWriteTheConsoleKeepsRejectingDoesNotBlockTheNextPacket()
+        {
+            var connection = new RejectingUsbConnection();
+            connection.SendPacket(new SendPacket(new byte[] { 1 }, false, true, TimeSpan.Zero));
+            connection.SendPacket(new SendPacket(new byte[] { 2 }, false, true, TimeSpan.Zero));
+
+            // The first packet is given up after its write attempts, so the second is sent.
+            await connection.SecondSent.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        }
+
         private static byte[] Event(FeatureId feature, float value) =>
             Frame(Response.Event, feature.ToBytes().Concat(BitConverter.GetBytes(value)).ToArray());
 
@@ -78,6 +89,36 @@ namespace Pelrenia.Tests
 
             protected override bool ShouldCheckQueue => false;
             protected override Task<int> DoBulkWriteAsync(byte[] buffer) => Task.FromResult(buffer.Length);
+            protected override Task<bool> DoWriteAsync(byte[] bytes) => Task.FromResult(true);
+            protected override Task<int> DoBulkReadAsync(byte[] buffer) => Task.FromResult(0);
+            protected override Task DoReadAsync(byte[] replyData) => Task.CompletedTask;
+            public override Task<bool> Disconnect() => Task.FromResult(true);
+            public override void Dispose() { }
+        }
+
+        /// <summary>
+        /// A USB link whose console rejects every write of packet 1 and takes packet 2.
+        /// </summary>
+        private class RejectingUsbConnection : RetryingConnection
+        {
+            public readonly TaskCompletionSource<bool> SecondSent = new TaskCompletionSource<bool>();
+
+            public RejectingUsbConnection() : base("Test")
+            {
+                Initialized = true;
+            }
+
+            protected override bool ShouldCheckQueue => true;
+
+            protected override async Task<int> DoBulkWriteAsync(byte[] buffer)
+            {
+                await Task.Yield();
+                if (buffer[0] == 1)
+                    return -1;
+                SecondSent.TrySetResult(true);
+                return buffer.Length;
+            }
+
             protected override Task<bool> DoWriteAsync(byte[] bytes) => Task.FromResult(true);
             protected override Task<int> DoBulkReadAsync(byte[] buffer) => Task.FromResult(0);
             protected override Task DoReadAsync(byte[] replyData) => Task.CompletedTask;
