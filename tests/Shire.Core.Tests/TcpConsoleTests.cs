@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Text;
 using System.Threading.Tasks;
 using ConsoleSimulator;
@@ -65,6 +66,35 @@ namespace Shire.Core.Tests
                 Assert.Equal(9.5, (double) board.Get(BitField.Kph));
                 Assert.False((bool) board.Get(BitField.IdleModeLockout));
                 console.Dispose();
+            }
+        }
+
+        /// <summary>A console that answers twice at once, each reply shorter than 20 bytes: each reply reaches the console code
+        /// on its own (the first was read together with the second and passed on as one, and the second never came).</summary>
+        [Fact]
+        public async Task TwoRepliesSentAtOnceArriveAsTwoReplies()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var port = ((System.Net.IPEndPoint) listener.LocalEndpoint).Port;
+                var address = new AdvertisementRecord(AdvertisementRecordType.DeviceAddress, Encoding.UTF8.GetBytes($"127.0.0.1:{port}"));
+                var device = new TcpDevice(new TcpPlatformDevice(), 100, new List<AdvertisementRecord> { address }, "VIRT");
+                using (var connection = new FitProTcpConsoleConnection(device))
+                using (var board = await listener.AcceptTcpClientAsync())
+                {
+                    var replies = connection.WhenValueUpdated.Take(2).ToList().ToTask();
+                    await board.GetStream().WriteAsync(new byte[] { 0xBE, 0xCE, 4, 1, 2, 3, 4, 0xBE, 0xCE, 3, 5, 6, 7 });
+
+                    var received = await replies.WaitAsync(TimeSpan.FromSeconds(15));
+                    Assert.Equal(new byte[] { 1, 2, 3, 4 }, received[0]);
+                    Assert.Equal(new byte[] { 5, 6, 7 }, received[1]);
+                }
+            }
+            finally
+            {
+                listener.Stop();
             }
         }
     }
