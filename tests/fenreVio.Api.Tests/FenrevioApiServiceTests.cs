@@ -128,6 +128,46 @@ namespace fenreVio.Api.Tests
         }
 
         [Fact]
+        public async Task A_name_check_offline_fails_instead_of_calling_the_name_free()
+        {
+            var api = TestSupport.NewService(server.Url);
+            Assert.True(await User.ExistsWithUsername(api, "runner"));
+            Assert.False(await User.ExistsWithUsername(api, "nobody-here"));
+            await TestSupport.Offline(() => Assert.ThrowsAsync<ConnectivityException>(() => User.ExistsWithUsername(api, "nobody-here")));
+        }
+
+        [Fact]
+        public async Task A_feed_that_cannot_be_fetched_fails_instead_of_never_answering()
+        {
+            var api = TestSupport.NewService(server.Url);
+            Assert.Equal(LoginResult.Success, await api.Login("runner", "stride-4-miles"));
+            await TestSupport.Offline(async () =>
+            {
+                var feed = Feed.Get(api, Feed.FeedGroup.Community);
+                Assert.Same(feed, await Task.WhenAny(feed, Task.Delay(TimeSpan.FromSeconds(20))));
+                await Assert.ThrowsAsync<ConnectivityException>(() => feed);
+            });
+        }
+
+        [Fact]
+        public async Task Stats_of_another_week_are_not_the_cached_ones_and_each_week_stays_cached()
+        {
+            var api = TestSupport.NewService(server.Url);
+            Assert.Equal(LoginResult.Success, await api.Login("runner", "stride-4-miles"));
+            var before = new UserStats.Query { After = new DateTime(2025, 12, 1, 0, 0, 0, DateTimeKind.Utc), WorkoutBased = true };
+            var after = new UserStats.Query { After = new DateTime(2025, 12, 9, 0, 0, 0, DateTimeKind.Utc), WorkoutBased = true };
+            Assert.Equal(240, (await UserStats.GetMyStats(api, before)).Calories);
+            Assert.Equal(0, (await UserStats.GetMyStats(api, after)).Calories);
+
+            await TestSupport.Offline(async () =>
+            {
+                Assert.Equal(240, (await UserStats.GetMyStats(api, before)).Calories);
+                await UserStats.ClearStatCache(api);
+                await Assert.ThrowsAsync<ConnectivityException>(() => UserStats.GetMyStats(api, before));
+            });
+        }
+
+        [Fact]
         public async Task A_premium_non_equipment_account_is_refused_and_not_kept()
         {
             var api = TestSupport.NewService(server.Url);
