@@ -14,7 +14,7 @@ namespace fenreVio.Api.Gateway
 		/// query. userType defaults to "free" and date defaults to an empty string.
 		/// </summary>
 		[Get("/wolf-dashboard-service/v1/combined/{softwareNumber}")]
-		[Headers("Authorization: Both", "language: {locale}")]
-		Task<string> GetWolfDashboard(int softwareNumber, string locale, string equipmentType, string platform, string userType = "free", string date = "");
+		[Headers("Authorization: Both")]
+		Task<string> GetWolfDashboard(int softwareNumber, [Header("language")] string locale, string equipmentType, string platform, string userType = "free", string date = "");
 	}
 }
