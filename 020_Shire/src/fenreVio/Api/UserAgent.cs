@@ -43,7 +43,7 @@ namespace fenreVio.Api
 
         #region Object
 
-        public string ToString()
+        public override string ToString()
         {
             // This gives "User-Agent: " followed by Value; a null Value leaves just "User-Agent:
             // ".
