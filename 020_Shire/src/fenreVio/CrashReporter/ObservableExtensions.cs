@@ -81,7 +81,14 @@ namespace fenreVio.CrashReporter
 			return observable
 				.Select(async x =>
 				{
-					await onNext(x);
+					try
+					{
+						await onNext(x);
+					}
+					catch (Exception ex)
+					{
+						fenreVio.Logger.Log.Error(Tag, $"{ex}");
+					}
 				})
 				.Subscribe(EmptyAction, ex => {
 					fenreVio.Logger.Log.Error(Tag, $"{ex}");
