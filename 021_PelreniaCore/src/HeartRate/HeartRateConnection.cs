@@ -62,6 +62,7 @@ namespace Pelrenia.Core.HeartRate {
                     await Connected();
                     break;
                 case DeviceState.LostConnection:
+                    connectedCount = 0;
                     Log.Trace( Tag, "LostConnection", null );
                     break;
                 default:
@@ -71,7 +72,7 @@ namespace Pelrenia.Core.HeartRate {
         }
 
         protected async Task Connected() {
-            // Only the first Connected runs setup, because connectedCount is never reset. Any
+            // Only the first Connected after construction or a lost connection runs setup. Any
             // later Connected disconnects the device and returns.
             if ( ++connectedCount > 1 ) {
                 if ( Device != null ) {
