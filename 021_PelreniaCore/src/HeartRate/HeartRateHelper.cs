@@ -144,10 +144,12 @@ namespace Pelrenia.Core.HeartRate
             }
 
             // Each scan run gets a fresh token source; StopScanning cancels only the current one.
+            scanningCts?.Cancel();
             scanningCts?.Dispose();
             scanningCts = null;
 
-            scanningCts = InitScanningCts();
+            var cts = InitScanningCts();
+            scanningCts = cts;
 
             if (delayScan)
             {
@@ -155,12 +157,12 @@ namespace Pelrenia.Core.HeartRate
                 try
                 {
                     // A cancel during the delay ends the run here, before IsScanning is ever set.
-                    await Task.Delay(OnDisconnectStartScanDelay, scanningCts.Token);
+                    await Task.Delay(OnDisconnectStartScanDelay, cts.Token);
                 }
                 catch (TaskCanceledException)
                 {
-                    scanningCts.Dispose();
-                    scanningCts = null;
+                    cts.Dispose();
+                    if (scanningCts == cts) scanningCts = null;
                     return;
                 }
             }
@@ -365,6 +367,8 @@ namespace Pelrenia.Core.HeartRate
             UpdateConnectionIfNeeded(false);
             SafelySendZeroPulse();
             heartRateDisconnectedSub?.Dispose();
+            heartRateConnectionLostSub?.Dispose();
+            heartRateUpdateSub?.Dispose();
             HeartRateConnection?.Device?.Disconnect(false);
             HeartRateConnection?.Dispose();
             // Assigning null clears only the field; the subscriptions were already released or die
@@ -376,9 +380,8 @@ namespace Pelrenia.Core.HeartRate
         {
             try
             {
-                // The device is disposed when this block ends, even on success, so the connection
-                // is left holding a disposed device.
-                using (var device = HeartRateConnection?.Device)
+                // The device stays with the connection, so it is not disposed here.
+                var device = HeartRateConnection?.Device;
                 {
                     if (device == null)
                     {
@@ -465,7 +468,7 @@ namespace Pelrenia.Core.HeartRate
                     // Blocks the calling thread for that wait, and the rescan task that follows is
                     // not awaited.
                     btEnabledTask.Wait();
-                    OnHeartRateDisconnected();
+                    RunHeartRateDisconnected();
                 }
                 catch (AggregateException e)
                 {
@@ -475,8 +478,15 @@ namespace Pelrenia.Core.HeartRate
             else
             {
                 HeartRateConnection?.Device?.Disconnect(false);
-                OnHeartRateDisconnected();
+                RunHeartRateDisconnected();
             }
+        }
+
+        private void RunHeartRateDisconnected()
+        {
+            OnHeartRateDisconnected().ContinueWith(
+                t => Log.Error(Tag, "Disconnect and rescan for HRM failed", t.Exception),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
 
         protected virtual IHeartRateConnection CreateHeartRateConnection(IBleDevice device)
