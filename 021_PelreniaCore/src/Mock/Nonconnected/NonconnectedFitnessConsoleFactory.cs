@@ -25,8 +25,6 @@ namespace Pelrenia.Core.Mock.Nonconnected
                 {
                     return new NonconnectedBikeFitnessConsole(options);
                 }
-                // HeadlessBike builds a console that reports MockType.Bike, so the type read back
-                // does not match the type requested.
                 case MockType.HeadlessBike:
                 {
                     return new NonconnectedFitnessHeadlessBikeConsole(options);

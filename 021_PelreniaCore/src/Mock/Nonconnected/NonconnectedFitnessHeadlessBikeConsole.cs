@@ -10,10 +10,10 @@ namespace Pelrenia.Core.Mock.Nonconnected
     public class NonconnectedFitnessHeadlessBikeConsole : MockBikeFitnessConsole, INonconnectedFitnessConsole
     {
         /// <summary>
-        /// Reports Bike, not HeadlessBike, so callers cannot tell it apart from the plain bike by
+        /// Reports HeadlessBike, so callers can tell it apart from the plain bike by
         /// MockType alone.
         /// </summary>
-        public MockType MockType => MockType.Bike;
+        public MockType MockType => MockType.HeadlessBike;
 
         public NonconnectedFitnessHeadlessBikeConsole(MockFitnessConsoleOptions options) : base(options)
         {

@@ -123,12 +123,12 @@ namespace Shire.Core.FitPro.Console.Mock.Nonconnected
     }
 
     /// <summary>
-    /// The headless bike reports the Bike type, so its type alone cannot tell it apart from the
-    /// regular bike. The part number does differ.
+    /// The headless bike reports the HeadlessBike type, so its type tells it apart from the
+    /// regular bike. The part number differs too.
     /// </summary>
     public class NonconnectedFitProHeadlessBikeConsole : MockBikeFitProConsole, INonconnectedFitProConsole
     {
-        public MockType MockType => MockType.Bike;
+        public MockType MockType => MockType.HeadlessBike;
 
         public NonconnectedFitProHeadlessBikeConsole(MockFitProConsoleOptions options, MockEquipmentConsole console = null) : base(options, console)
         {
