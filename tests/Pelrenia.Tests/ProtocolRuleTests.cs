@@ -65,6 +65,13 @@ namespace Pelrenia.Tests
         }
 
         [Fact]
+        public void AnEmptySerialIsBlank()
+        {
+            // Device, length, command, status, then a serial of length 0.
+            Assert.Null(new SerialNumberCmd().SetResponseBytes(new byte[] { 0x02, 0x05, 0x95, 0x02, 0x00 }));
+        }
+
+        [Fact]
         public async Task LostRepliesBecomeAFatalityAndAReplyRecoversIt()
         {
             var connection = new SilentConnection();

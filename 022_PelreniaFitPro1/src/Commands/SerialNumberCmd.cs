@@ -24,7 +24,7 @@ namespace Pelrenia.FitPro1.Commands
                 br.ReadBytes(4);
 
                 // The serial is length-prefixed. A zero length leaves the array empty, and
-                // array[0] then throws.
+                // an empty serial counts as blank.
                 var responseBytesLength = br.ReadByte();
                 var array = new byte[responseBytesLength];
                 for (var i = 0; i < responseBytesLength; i++)
@@ -34,7 +34,7 @@ namespace Pelrenia.FitPro1.Commands
                 
                 // A serial made only of 0xFF bytes or only of 0x00 bytes counts as unset.
                 var allAreSame = ((byte[]) array.Clone()).ToList().All(x => x == array[0]);
-                return (array[0] == 0xFF || array[0] == 0x00) && allAreSame ? null : System.BitConverter.ToString(array);
+                return array.Length == 0 || (array[0] == 0xFF || array[0] == 0x00) && allAreSame ? null : System.BitConverter.ToString(array);
             }
         }
     }

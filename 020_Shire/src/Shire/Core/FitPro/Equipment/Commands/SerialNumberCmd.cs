@@ -40,8 +40,8 @@ namespace Shire.Core.FitPro.Equipment.Commands
                         serialNumber[i] = reader.ReadByte();
                     }
                     // A serial made entirely of 0xFF or entirely of 0x00 counts as unset and gives
-                    // null. A length of zero throws on serialNumber[0].
-                    return (serialNumber[0] == 0xff || serialNumber[0] == 0x00) && serialNumber.ToList().All(x => x == serialNumber[0]) ? null : BitConverter.ToString(serialNumber);
+                    // null, as does a length of zero.
+                    return serialNumber.Length == 0 || (serialNumber[0] == 0xff || serialNumber[0] == 0x00) && serialNumber.ToList().All(x => x == serialNumber[0]) ? null : BitConverter.ToString(serialNumber);
                 }
             }
         }
