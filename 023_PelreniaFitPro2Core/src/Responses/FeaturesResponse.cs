@@ -16,8 +16,13 @@ internal class FeaturesResponse(Device device, byte payloadLength, byte[] payloa
     protected override void VerifyPayload(byte[] bytes)
     {
         base.VerifyPayload(bytes);
-        // Checks the declared length, not the array length, because parsing steps by the declared
+        // Checks the declared length against the array length, because parsing steps by the declared
         // length.
+        if (bytes.Length < payloadLength)
+        {
+            throw new ArgumentException(
+                $"{GetType()} declared a payload of {payloadLength} bytes, but only {bytes.Length} bytes were received");
+        }
         if (payloadLength % 2 != 0)
         {
             throw new ArgumentException(
@@ -28,8 +33,7 @@ internal class FeaturesResponse(Device device, byte payloadLength, byte[] payloa
     protected override List<FeatureId> ParsePayload(byte[] bytes)
     {
         var features = new List<FeatureId>();
-        // Assumes the array holds payloadLength bytes; a shorter array would throw
-        // IndexOutOfRangeException here.
+        // Relies on VerifyPayload having checked that the array holds payloadLength bytes.
         for (var i = 0; i < payloadLength; i += 2)
         {
             var feature = FeatureIdHelper.FromBytes(
