@@ -24,6 +24,7 @@ namespace Wolf.Android.Bindings
 
             // MinValue and MaxValue are indices into the displayed values, so three items give a
             // range of 0 to 2.
+            NumberPicker.SetDisplayedValues(null);
             NumberPicker.MinValue = 0;
             NumberPicker.MaxValue = listValues.Length - 1;
             NumberPicker.SetDisplayedValues(listValues);
