@@ -53,9 +53,9 @@ namespace Wolf.Android.Bindings
                     return false;
                 }
 
-                // A long but slow fling is rejected. A short drag of 40 pixels or less counts as a
-                // swipe at any speed.
-                if(Math.Abs(diffX) > SWIPE_THRESHOLD && Math.Abs(velocityX) <= SWIPE_VELOCITY_THRESHOLD)
+                // A slow fling is rejected. A short drag of 40 pixels or less is rejected at any
+                // speed.
+                if(Math.Abs(diffX) <= SWIPE_THRESHOLD || Math.Abs(velocityX) <= SWIPE_VELOCITY_THRESHOLD)
                 {
                     return false;
                 }
