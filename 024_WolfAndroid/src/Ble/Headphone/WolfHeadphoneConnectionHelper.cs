@@ -45,10 +45,15 @@ namespace Wolf.Android.Ble.Headphone
         public override async Task BondWithDevice(IHeadphone headphone)
         {
             idleLogoutService?.SetActive(false);
-            // If bonding throws, the SetActive(true) below is skipped and idle logout stays
-            // paused.
-            await base.BondWithDevice(headphone).ConfigureAwait(continueOnCapturedContext: false);
-            idleLogoutService?.SetActive(true);
+            // If bonding throws, the finally below still resumes idle logout.
+            try
+            {
+                await base.BondWithDevice(headphone).ConfigureAwait(continueOnCapturedContext: false);
+            }
+            finally
+            {
+                idleLogoutService?.SetActive(true);
+            }
         }
     }
 }
