@@ -204,8 +204,9 @@ namespace Wolf.Android.BrainBoard
 	            console.ConnectAndRememberUsbMachine(new CustomUsbDevice(),
 	                (device) => FitProUsbConsoleFactory.Create(device, eventHandler, fatalityService, logService));
 	        }
-	        catch (Exception)
+	        catch (Exception ex)
 	        {
+	            Log($"Reconnecting after update failed: {ex}");
 	        }
 	    }
 
