@@ -88,7 +88,7 @@ namespace Wolf.Android.Controls
             set
             {
                 _metrics = value;
-                RebuildFlippers();
+                RebuildFlippers(_connectedToHeartRate);
             }
         }
 
@@ -111,7 +111,7 @@ namespace Wolf.Android.Controls
                 // This reads both indexes after _index is set, so a value outside the rebuilt list
                 // throws here. The transition has already run by then. The command gets (previous
                 // metric, new metric).
-                var indexUpdate =  ((IMetric)flipperMetrics[oldIndex], (IMetric)flipperMetrics[value]);
+                var indexUpdate =  ((IMetric)flipperMetrics.ElementAtOrDefault(oldIndex), (IMetric)flipperMetrics[value]);
                 UpdateVisibleFlipperCommand?.Execute(indexUpdate);
             }
         }
@@ -123,16 +123,19 @@ namespace Wolf.Android.Controls
             get => _connectedToHeartRate;
             set
             {
-                // The toggle is ignored unless some metric needs a heart monitor. Otherwise it
-                // would trigger a rebuild that changes nothing.
-                if (_connectedToHeartRate == value
-                    || _metrics == null
-                    || !_metrics.Any(m => m.RequiresHeartMonitor))
+                // The value is always stored, but the rebuild is skipped unless some metric needs a
+                // heart monitor. Otherwise it would trigger a rebuild that changes nothing.
+                if (_connectedToHeartRate == value)
                 {
                     return;
                 }
 
                 _connectedToHeartRate = value;
+                if (_metrics == null
+                    || !_metrics.Any(m => m.RequiresHeartMonitor))
+                {
+                    return;
+                }
                 // When the monitor disconnects, the index goes back to 0 before the rebuild,
                 // because the heart-rate slot may be gone.
                 RebuildFlippers(_connectedToHeartRate, !_connectedToHeartRate);
@@ -245,7 +248,7 @@ namespace Wolf.Android.Controls
                 }
 
                 // This runs after the list is rebuilt. Note that SelectHeartRateMetric looks up
-                // the position in Metrics, not in the filtered list.
+                // the position in the filtered list.
                 if (heartRateConnected)
                 {
                     SelectHeartRateMetric();
@@ -323,13 +326,13 @@ namespace Wolf.Android.Controls
                 return;
             }
 
-            var hrm = Metrics?.FirstOrDefault(x => x is HeartRateMetric);
+            var hrm = flipperMetrics.FirstOrDefault(x => x is HeartRateMetric);
             if (hrm == null)
             {
                 return;
             }
 
-            var index = Metrics.IndexOf(hrm);
+            var index = flipperMetrics.IndexOf(hrm);
             Index = index;
         }
 
