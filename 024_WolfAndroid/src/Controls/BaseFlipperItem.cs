@@ -150,7 +150,7 @@ namespace Wolf.Android.Controls
 
 		void ClearBindings()
 		{
-			_bc.ClearAllBindings();
+			_bc?.ClearAllBindings();
 		}
 	}
 }
