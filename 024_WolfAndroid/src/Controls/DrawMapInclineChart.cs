@@ -333,11 +333,9 @@ namespace Wolf.Android.Controls
                 return;
             }
 
-            SetAxisMaxMin();
-
-            var elevationDataSet = elevationDataSetTask.Result.Item1;
-            var inclineControlDataSet = inclineControlDataSetTask.Result.Item1;
-            double elevationDataXAxisTickDistance = elevationDataSetTask.Result.Item2;
+            var elevationDataSet = elevationDataSetTask.Result?.Item1;
+            var inclineControlDataSet = inclineControlDataSetTask.Result?.Item1;
+            double elevationDataXAxisTickDistance = elevationDataSetTask.Result?.Item2 ?? 0;
 
             // A null series means the build was cancelled or failed.
             if (elevationDataSet == null || inclineControlDataSet == null)
@@ -396,13 +394,14 @@ namespace Wolf.Android.Controls
                 float previousValue = 0;
                 for (int sampleIndex = 0; sampleIndex < inclineControlDataSet.Values.Count(); sampleIndex++)
                 {
-                    float y = ConvertToSingle(inclineControlDataSet.Values[sampleIndex], previousValue);
-                    newEntryList.Add(new Entry(sampleIndex, y));
+                    var sourceEntry = inclineControlDataSet.Values[sampleIndex] as Entry;
+                    float y = sourceEntry != null ? sourceEntry.GetY() : previousValue;
+                    newEntryList.Add(new Entry(sourceEntry != null ? sourceEntry.GetX() : sampleIndex, y));
                     previousValue = y;
                 }
 
                 var lastValueIndex = elevationSampleCount;
-                newEntryList.Add(new Entry(lastValueIndex, ConvertToSingle(lastValue, 0)));
+                newEntryList.Add(new Entry(lastValueIndex, (lastValue as Entry)?.GetY() ?? previousValue));
                 inclineControlDataSet = new LineDataSet(newEntryList.ToArray(), inclineControlDataSet.Label);
             }
 
@@ -432,10 +431,15 @@ namespace Wolf.Android.Controls
                 return;
             }
 
-            chart.Data = lineData;
-
             (Context as Activity).RunOnUiThread(() =>
             {
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
+
+                SetAxisMaxMin();
+                chart.Data = lineData;
                 SetNeedsDisplay();
                 Updating = false;
                 BeganOrFinishedUpdating?.Invoke(this, Updating);
@@ -577,12 +581,12 @@ namespace Wolf.Android.Controls
 
                 var nextPoint = mutableDataPoints[currentAveragedPointIndex];
                 // When the next source point has been reached or passed, skip ahead to the first
-                // point at or beyond this position. The entry takes the value of the point just
+                // point beyond this position. The entry takes the value of the point just
                 // before it, which gives a step shape. Otherwise the previous entry's value is
                 // repeated.
                 if (xValueInSeconds >= nextPoint.Item1)
                 {
-                    while (mutableDataPoints[currentAveragedPointIndex].Item1 < xValueInSeconds)
+                    while (mutableDataPoints[currentAveragedPointIndex].Item1 <= xValueInSeconds)
                     {
                         currentAveragedPointIndex++;
 
