@@ -178,7 +178,7 @@ namespace Wolf.Android.Controls
 			{
 				// The current title view is taken before the switcher is disposed, so it is
 				// released as well.
-				var titleTextSwitcherFactory = TitleTextView.CurrentView;
+				var titleTextSwitcherFactory = TitleTextView?.CurrentView;
 
 				titleTextSwitcherFactory.DisposeSafe();
 
@@ -334,9 +334,11 @@ namespace Wolf.Android.Controls
 
 			// A new factory applies to views the switcher creates from now on. Re-setting the
 			// current text forces the new style to show.
+			var textView = TitleTextView.CurrentView as AppCompatTextView;
+			TitleTextView.RemoveAllViews();
 			TitleTextView.SetFactory(new TitleTextSwitcherFactory(titleStyle, Context, TextColor));
 
-			if (TitleTextView.CurrentView is AppCompatTextView textView)
+			if (textView != null)
 			{
 				TitleTextView.SetText(textView.Text);
 			}
