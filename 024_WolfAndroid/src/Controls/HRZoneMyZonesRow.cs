@@ -100,6 +100,7 @@ namespace Wolf.Android.Controls
                     zoneBpmText.SetTextColor(textColor);
                     zoneNumberText.SetTextColor(textColor);
                     zonePercentageText.SetTextColor(textColor);
+                    a.Recycle();
                 }
             }
 
