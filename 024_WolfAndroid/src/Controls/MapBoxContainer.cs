@@ -97,7 +97,7 @@ namespace Wolf.Android.Controls
 					}
 					finally
 					{
-						mapboxMap.DeselectMarker(marker);
+						Post(() => mapboxMap.DeselectMarker(marker));
 					}
         		});
 			}
