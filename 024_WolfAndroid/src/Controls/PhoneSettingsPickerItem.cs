@@ -65,15 +65,18 @@ namespace Wolf.Android.Controls
 
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
-            // These run whether or not disposing is true, and after the base dispose.
-            title?.Dispose();
-            title = null;
-            content?.Dispose();
-            content = null;
+            // These run only when disposing is true, and before the base dispose.
+            if (disposing)
+            {
+                title?.Dispose();
+                title = null;
+                content?.Dispose();
+                content = null;
 
-            Spinner?.Dispose();
-            Spinner = null;
+                Spinner?.Dispose();
+                Spinner = null;
+            }
+            base.Dispose(disposing);
         }
     }
 }
