@@ -261,13 +261,13 @@ namespace Wolf.Android.Controls
         #endregion
         /// <summary>
         /// Disposes the adapter first, which also disposes every cell it created, and then the
-        /// views. The class does not null-check listView before setting its adapter, so calling
-        /// this a second time fails.
+        /// views. A second call finds the fields already null and does nothing.
         /// </summary>
         public void CleanUp()
         {
             listView?.Adapter?.Dispose();
-            listView.Adapter = null;
+            if (listView != null)
+                listView.Adapter = null;
 
             listView?.Dispose();
             listView = null;
