@@ -105,7 +105,10 @@ namespace Wolf.Android.Controls
                 return;
             }
 
-            screenBrightnessBar.ProgressChanged -= OnProgressChanged;
+            if (screenBrightnessBar != null)
+            {
+                screenBrightnessBar.ProgressChanged -= OnProgressChanged;
+            }
             screenBrightnessBar?.Dispose();
             screenBrightnessBar = null;
 
