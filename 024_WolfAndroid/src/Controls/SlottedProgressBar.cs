@@ -233,11 +233,17 @@ namespace Wolf.Android.Controls
 			return (a + b) / 2;
 		}
 
+		protected override void OnAttachedToWindow()
+		{
+			base.OnAttachedToWindow();
+			Refresh();
+		}
+
 		protected override void OnDetachedFromWindow()
 		{
 			base.OnDetachedFromWindow();
-			// The paints are disposed on detach but never rebuilt on reattach. Only a later colour
-			// change calls Refresh again.
+			// The paints are disposed on detach and rebuilt on reattach, where OnAttachedToWindow
+			// calls Refresh again.
 			FillPaint?.Dispose();
 			EmptyPaint?.Dispose();
 		}
