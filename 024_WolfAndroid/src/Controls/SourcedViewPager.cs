@@ -41,6 +41,7 @@ namespace Wolf.Android.Controls
 
         public void BindSource(ViewPagerSource source, FragmentManager fm)
         {
+            if (this.source != null) this.source.CurrentPage.Changed -= SourcePageChanged;
             this.source = source;
 
             Adapter = CreateAdapter(source, Context, fm);
@@ -50,8 +51,8 @@ namespace Wolf.Android.Controls
             PageSelected -= OnPageSelected;
             PageSelected += OnPageSelected;
 
-            // This subscription is not removed, so binding again adds another handler, and a
-            // previous source keeps a reference to this pager.
+            // The handler is removed from any previous source above, so binding again does not
+            // leave the old source holding a reference to this pager.
             this.source.CurrentPage.Changed += SourcePageChanged;
         }
 
