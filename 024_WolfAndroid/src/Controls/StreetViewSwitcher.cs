@@ -18,6 +18,7 @@ namespace Wolf.Android.Controls
             set
             {
                 _svService = value;
+                imageBytesSub?.Dispose();
                 imageBytesSub = _svService?.WhenImageAvailableAtCurrentDistance
                     .Subscribe(x =>
                     {
