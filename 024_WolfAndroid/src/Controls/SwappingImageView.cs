@@ -320,7 +320,9 @@ namespace Wolf.Android.Controls
                     {
                         // Decoding failures are caught and logged below rather than thrown out of
                         // the posted action.
-                        var nextBitmap = new BitmapDrawable(Resources, BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length));
+                        var decodedBitmap = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length)
+                            ?? throw new InvalidOperationException("Image data could not be decoded");
+                        var nextBitmap = new BitmapDrawable(Resources, decodedBitmap);
                         HandleFadeSwapAnimation(nextBitmap);
                     }
                 }
@@ -372,7 +374,12 @@ namespace Wolf.Android.Controls
         {
             // Cross-fades in place on the current view from its present drawable to the new one;
             // the two views are not swapped on this path.
-            var td = new TransitionDrawable(new []{currentImageView.Drawable?.Current, next});
+            var previous = currentImageView.Drawable?.Current;
+            if (previous is TransitionDrawable previousTransition)
+            {
+                previous = previousTransition.GetDrawable(previousTransition.NumberOfLayers - 1);
+            }
+            var td = new TransitionDrawable(new []{previous, next});
             td.CrossFadeEnabled = true;
             currentImageView.SetImageDrawable(td);
             td.StartTransition(FadeDurationMs);
