@@ -116,11 +116,11 @@ namespace Wolf.Android.Controls
                 var valueDefaultSize = 0;
                 
                 // A missing attribute gives a size of 0.
-                Value.TextSize = styleAttrs.GetDimensionPixelSize(Resource.Styleable.InWorkoutHeader_valueTextSize, valueDefaultSize);
+                Value.SetTextSize(ComplexUnitType.Px, styleAttrs.GetDimensionPixelSize(Resource.Styleable.InWorkoutHeader_valueTextSize, valueDefaultSize));
 
                 var targetDefaultSize = 0;
 
-                Target.TextSize = styleAttrs.GetDimensionPixelSize(Resource.Styleable.InWorkoutHeader_targetTextSize, targetDefaultSize);
+                Target.SetTextSize(ComplexUnitType.Px, styleAttrs.GetDimensionPixelSize(Resource.Styleable.InWorkoutHeader_targetTextSize, targetDefaultSize));
             }
             finally
             {
