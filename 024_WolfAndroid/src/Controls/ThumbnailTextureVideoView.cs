@@ -105,7 +105,7 @@ namespace Wolf.Android.Controls
                 {
                     // An empty header dictionary selects the URL overload of SetDataSource.
                     retriever.SetDataSource(url, new Dictionary<string, string>());
-                    using (var thumb = retriever.GetFrameAtTime(0, Option.ClosestSync))
+                    var thumb = retriever.GetFrameAtTime(0, Option.ClosestSync);
                     {
                         try
                         {
@@ -180,6 +180,10 @@ namespace Wolf.Android.Controls
         public void Start()
         {
             CreateAndPrepareMediaPlayer();
+            if (textureSurface != null)
+            {
+                Player?.SetSurface(textureSurface);
+            }
             Player?.SafeStart();
         }
 
@@ -231,8 +235,8 @@ namespace Wolf.Android.Controls
 
         public void OnSurfaceTextureAvailable(SurfaceTexture surface, int width, int height)
         {
-            // The surface is created and handed to the player only here, so playback cannot show
-            // until the texture exists.
+            // The surface is created only here (Start hands it to a new player as well), so
+            // playback cannot show until the texture exists.
             textureSurface = new Surface(texture.SurfaceTexture);
             CreateAndPrepareMediaPlayer();
             this.Player?.SetSurface(textureSurface);
@@ -241,6 +245,8 @@ namespace Wolf.Android.Controls
         public bool OnSurfaceTextureDestroyed(SurfaceTexture surface)
         {
             // Returning true lets the platform release the surface texture itself.
+            textureSurface?.Release();
+            textureSurface = null;
             return true;
         }
 
