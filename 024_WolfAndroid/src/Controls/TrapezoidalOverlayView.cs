@@ -41,6 +41,7 @@ namespace Wolf.Android.Controls
             // instead.
             topRatio = ta.GetFloat(Resource.Styleable.TrapezoidalOverlayView_topRatio, -1);
             bottomRatio = ta.GetFloat(Resource.Styleable.TrapezoidalOverlayView_bottomRatio, -1);
+            ta.Recycle();
             Initialize(overlayColor);
         }
 
