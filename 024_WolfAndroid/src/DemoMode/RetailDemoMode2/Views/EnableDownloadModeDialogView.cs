@@ -122,7 +122,9 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             {
                 // Reads attribute index 5 of SimpleConfirmationDialog. If the theme does not set
                 // it, the retail demo title colour is used.
-                return themeAttributes.GetColor(5, contextThemeWrapper.GetColorCompat(Wolf.Usb.Treadmill.Android.Resource.Color.retail_demo_mode_title_bg));
+                var titleColor = themeAttributes.GetColor(5, contextThemeWrapper.GetColorCompat(Wolf.Usb.Treadmill.Android.Resource.Color.retail_demo_mode_title_bg));
+                themeAttributes.Recycle();
+                return titleColor;
             }
             return Context.GetColorCompat(Wolf.Usb.Treadmill.Android.Resource.Color.retail_demo_mode_title_bg);
         }
