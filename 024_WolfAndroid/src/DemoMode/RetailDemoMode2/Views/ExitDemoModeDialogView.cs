@@ -103,7 +103,9 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             var typedArray = contextThemeWrapper?.ObtainStyledAttributes(Resource.Styleable.SimpleConfirmationDialog);
             if (typedArray != null)
             {
-                return typedArray.GetColor(5, contextThemeWrapper.GetColorCompat(Resource.Color.table_background));
+                var color = typedArray.GetColor(5, contextThemeWrapper.GetColorCompat(Resource.Color.table_background));
+                typedArray.Recycle();
+                return color;
             }
             return Context.GetColorCompat(Resource.Color.table_background);
         }

@@ -175,11 +175,18 @@ namespace Wolf.Android.Views.Dialogs.SimpleConfirmation
 
             if (ta != null)
             {
-                if (ViewModel.IsWarning.Value)
+                try
                 {
-                    return ta.GetColor(Resource.Styleable.SimpleConfirmationDialog_TitleLayoutColorWarning, contextThemeWrapper.GetColorCompat(Resource.Color.fire));
+                    if (ViewModel.IsWarning.Value)
+                    {
+                        return ta.GetColor(Resource.Styleable.SimpleConfirmationDialog_TitleLayoutColorWarning, contextThemeWrapper.GetColorCompat(Resource.Color.fire));
+                    }
+                    return ta.GetColor(Resource.Styleable.SimpleConfirmationDialog_TitleLayoutColor, contextThemeWrapper.GetColorCompat(Resource.Color.deepBlue));
                 }
-                return ta.GetColor(Resource.Styleable.SimpleConfirmationDialog_TitleLayoutColor, contextThemeWrapper.GetColorCompat(Resource.Color.deepBlue));
+                finally
+                {
+                    ta.Recycle();
+                }
             }
 
             if (ViewModel.IsWarning.Value)
