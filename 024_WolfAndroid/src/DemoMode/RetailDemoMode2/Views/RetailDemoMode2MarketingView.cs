@@ -245,6 +245,7 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             SetUpSettingsButtonMenu();
             SetPageHeights();
             SetViewText();
+            UpdateScrollIndicatorUI();
 
             ImageScaleTypeConverter imageScaleTypeConverter = new ImageScaleTypeConverter();
 
@@ -602,7 +603,7 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             TextView buttonText = button.FindViewById<TextView>(Resource.Id.button_text);
             if (buttonText == null) return;
             buttonText.Text = AppStrings.retail_demo_mode_2_repeat_demo_workout_button;
-            buttonText.TextSize = Resources.GetDimension(Resource.Dimension.rdm_marketing_2_vault_run_buttons_font_size);
+            buttonText.SetTextSize(ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.rdm_marketing_2_vault_run_buttons_font_size));
             try
             {
                 ImageView buttonSymbol = button.FindViewById<ImageView>(Resource.Id.button_graphic);
@@ -618,8 +619,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
         {
             icon.LayoutParameters.Width = (Int32)Resources.GetDimension(Resource.Dimension.rdm_2_marketing_vault_header_symbols_image_size);
             icon.LayoutParameters.Height = (Int32)Resources.GetDimension(Resource.Dimension.rdm_2_marketing_vault_header_symbols_image_size);
-            title.TextSize = Resources.GetDimension(Resource.Dimension.rdm_2_marketing_vault_header_key_feature_title_font_size);
-            body.TextSize = Resources.GetDimension(Resource.Dimension.rdm_2_marketing_vault_header_key_feature_body_font_size);
+            title.SetTextSize(ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.rdm_2_marketing_vault_header_key_feature_title_font_size));
+            body.SetTextSize(ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.rdm_2_marketing_vault_header_key_feature_body_font_size));
             // A body outside a RelativeLayout keeps its margin. Assigning LayoutParameters again
             // is what makes the new margin apply.
             RelativeLayout.LayoutParams lp = body.LayoutParameters as RelativeLayout.LayoutParams;
