@@ -58,8 +58,8 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             get => _audioPath;
             set
             {
-                // Every new path builds a fresh MediaPlayer; the one held before is replaced
-                // without being released here.
+                // Every new path builds a fresh MediaPlayer; the one held before is released
+                // when it is replaced.
                 _audioPath = value;
                 PrepareMediaPlayer();
             }
@@ -151,10 +151,18 @@ namespace Wolf.Android.DemoMode.RetailDemoMode2.Views
             {
                 // Looping keeps the sample going until paused. Volume is left at full here; the
                 // audible level comes from the slider via the view model.
+                mediaPlayer?.Release();
                 mediaPlayer = new MediaPlayer();
                 var fs = new Java.IO.FileInputStream(_audioPath);
                 var fd = fs.FD;
-                mediaPlayer.SetDataSource(fd);
+                try
+                {
+                    mediaPlayer.SetDataSource(fd);
+                }
+                finally
+                {
+                    fs.Close();
+                }
                 mediaPlayer.Looping = true;
                 // Prepare is synchronous and must finish before Start; a bad path or unreadable
                 // file throws here.
