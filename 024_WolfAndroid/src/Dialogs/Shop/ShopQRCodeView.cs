@@ -52,11 +52,11 @@ namespace Wolf.Android.Dialogs.Shop
 
             set.Bind(ShopSubTitle).For(x => x.Text).To(vm => vm.ShopSubTitle);
 
-            // Html.FromHtml with flags exists only from API 24, so API 22 and below use the
+            // Html.FromHtml with flags exists only from API 24, so API 23 and below use the
             // single-argument overload.
-            var isVersion22OrBelow = (int)Build.VERSION.SdkInt <= 22;
-            ShopTitle.TextFormatted = (ICharSequence)(isVersion22OrBelow ? Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_title) : Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_title, FromHtmlOptions.ModeLegacy));
-            ShopFooter.TextFormatted = (ICharSequence)(isVersion22OrBelow ? Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_footer) : Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_footer, FromHtmlOptions.ModeLegacy));
+            var isVersion23OrBelow = (int)Build.VERSION.SdkInt <= 23;
+            ShopTitle.TextFormatted = (ICharSequence)(isVersion23OrBelow ? Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_title) : Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_title, FromHtmlOptions.ModeLegacy));
+            ShopFooter.TextFormatted = (ICharSequence)(isVersion23OrBelow ? Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_footer) : Html.FromHtml(Core.Resources.AppStrings.shop_qr_code_footer, FromHtmlOptions.ModeLegacy));
 
             // If the view model has no QR arguments the image gets a null bitmap and stays empty.
             QRCodeImage.SetImageBitmap(GetQrCodeImage());
