@@ -30,16 +30,16 @@ namespace Wolf.Android
         }
 
         /// <summary>
-        /// Only removes a child view; the base implementation is not called, so the fragment itself
-        /// is not detached here.
+        /// The base implementation is not called, so the fragment is not detached and its view stays
+        /// for when the page comes back; a child's tag is no view, so nothing is removed either.
         /// </summary>
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {
             try
             {
-                // Any exception, such as no child at this position, is swallowed so paging
-                // continues.
-                container.RemoveView(container.GetChildAt(position).Tag as global::Android.Views.View);
+                // A missing child at this position is skipped, and any other exception is
+                // swallowed so paging continues.
+                container.RemoveView(container.GetChildAt(position)?.Tag as global::Android.Views.View);
             }
             catch (Exception)
             {
