@@ -44,13 +44,13 @@ namespace Wolf.Android.Hollywood
 
         public void CountLoadData(MediaSourceEventListenerLoadEventInfo loadEventInfo, MediaSourceEventListenerMediaLoadData mediaLoadData)
         {
-            if (loadEventInfo == null || mediaLoadData == null || mediaLoadData.TrackFormat == null)
+            if (loadEventInfo == null || mediaLoadData == null)
                 return;
 
             // Counted for every load type, manifests included.
             TotalDownloadDurationMs += (int)loadEventInfo.LoadDurationMs;
 
-            if (mediaLoadData.DataType == Com.Google.Android.Exoplayer2.C.DataTypeMedia) //1
+            if (mediaLoadData.DataType == Com.Google.Android.Exoplayer2.C.DataTypeMedia && mediaLoadData.TrackFormat != null) //1
             {
                 //https://developer.android.com/guide/topics/media/exoplayer/faqs
                 //NOTE: Playback is also considered short if the player spent some time not playing due to low or empty buffer.
