@@ -240,15 +240,20 @@ namespace Wolf.Android.Hollywood
             if (Mvx.TryResolve(out IMediaAnalyticsService analyticsService))
             {
                 var mediaAnalyticsService = (AndroidMediaAnalyticsService)analyticsService;
+                firstFrameListener?.Dispose();
                 firstFrameListener = mediaAnalyticsService.WhenFirstFrameRendered.Subscribe(_ => HandleFirstFrameRendered());
+                bitrateEstimateListener?.Dispose();
                 bitrateEstimateListener = mediaAnalyticsService.WhenNetworkActivityHandled.Subscribe(activityData => HandleNetworkActivity(activityData.DownloadedBytes, activityData.EstimatedBitrate));
+                analyticsDataListener?.Dispose();
                 analyticsDataListener = mediaAnalyticsService.WhenAnalyticsDataUpdated.Subscribe(data => HandleAnalyticsDataUpdated(data));
                 // A zero due time produces a first tick straight away, followed by one tick each
                 // second.
+                networkTimer?.Dispose();
                 networkTimer = new System.Threading.Timer(HandleTimeTick, this, TimeSpan.Zero, TimeSpan.FromSeconds(1));
             }
             if (Mvx.TryResolve(out IVideoBufferMonitoringService bufferMonitoringService))
             {
+                bufferStatusListener?.Dispose();
                 bufferStatusListener = bufferMonitoringService.WhenVideoBufferStatusChanged.Subscribe(status => HandleBufferStatusUpdate(status));
             }
 
@@ -348,7 +353,7 @@ namespace Wolf.Android.Hollywood
         private void HandleNetworkActivity(long bytes, long bitrate)
         {
             // Accumulates between timer ticks; HandleTimeTick reads this total and clears it.
-            bytesDownloaded += bytes;
+            System.Threading.Interlocked.Add(ref bytesDownloaded, bytes);
             UpdateStatChart(player_stats_speed_chart, bitrate, Color.LightGray, "Conn Speed: " + ExoPlayerLogUtil.GetHumanReadableByteCount(bitrate, true, true) + "ps (Avg: " + ExoPlayerLogUtil.GetHumanReadableByteCount(Convert.ToInt64(averageBitrate), true, true) + "ps)");
         }
 
@@ -370,13 +375,14 @@ namespace Wolf.Android.Hollywood
 
         /// <summary>
         /// Runs on a thread-pool thread once per second from the timer started in AttachNewPlayer.
-        /// It charts the bytes gathered since the last tick and then resets the total, so each
-        /// point is bytes per second.
+        /// It takes the bytes gathered since the last tick, resets the total and charts them on
+        /// the UI thread, so each point is bytes per second.
         /// </summary>
         private void HandleTimeTick(object state)
         {
-            UpdateStatChart(player_stats_nw_chart, bytesDownloaded, Color.Cyan, $"Network Activity: {ExoPlayerLogUtil.GetHumanReadableByteCount(bytesDownloaded, true)}");
-            bytesDownloaded = 0;
+            long bytes = System.Threading.Interlocked.Exchange(ref bytesDownloaded, 0);
+            Activity?.RunOnUiThread(() =>
+                UpdateStatChart(player_stats_nw_chart, bytes, Color.Cyan, $"Network Activity: {ExoPlayerLogUtil.GetHumanReadableByteCount(bytes, true)}"));
         }
 
         private void HandleAnalyticsDataUpdated(AndroidMediaAnalyticsData data)
