@@ -27,11 +27,14 @@ namespace Wolf.Android.Hollywood.Listeners
         {
             // Clears the initial-load flag so the load time below belongs to the first frame after
             // InitialLoadStartTime was set.
-            storage.IsInitialLoad = false;
-            // Uses local wall-clock time, so a clock change between start and first frame skews
-            // the result. For example, starting at 10:00:00.000 and rendering at 10:00:01.250
-            // gives 1250 ms.
-            storage.Data.InitialLoadTimeMs = DateTime.Now.Subtract(storage.InitialLoadStartTime).TotalMilliseconds;
+            if (storage.IsInitialLoad)
+            {
+                storage.IsInitialLoad = false;
+                // Uses local wall-clock time, so a clock change between start and first frame skews
+                // the result. For example, starting at 10:00:00.000 and rendering at 10:00:01.250
+                // gives 1250 ms.
+                storage.Data.InitialLoadTimeMs = DateTime.Now.Subtract(storage.InitialLoadStartTime).TotalMilliseconds;
+            }
             
             mediaAnalyticsLogService.WriteToLog(nameof(OnRenderedFirstFrame), "");
             // Raised after the load time is stored, so handlers can read the final value.
