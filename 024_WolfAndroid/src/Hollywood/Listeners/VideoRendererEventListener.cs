@@ -52,6 +52,11 @@ namespace Wolf.Android.Hollywood.Listeners
                 mediaAnalyticsLogService.WriteToLog(nameof(OnRenderedFirstFrame), $"isValid: {surface.IsValid}");
             }
 
+            if (!storage.IsInitialLoad)
+            {
+                return;
+            }
+
             // Ends the initial-load measurement. The load time runs from InitialLoadStartTime to
             // this first frame, measured in local clock milliseconds. For example, a start at
             // 10:00:00.000 and a frame at 10:00:01.250 give 1250.
