@@ -66,23 +66,37 @@ namespace Wolf.Android.Hollywood
 
 		private void AcquireLocks()
 		{
-			InitializeServicesIfNeeded(true);
-
-			audioManager = (AudioManager)ApplicationContext.GetSystemService(AudioService);
-			// When focus is refused at startup, the video is muted as on a full loss rather than
-			// playing over other audio.
-			if (RequestAudioFocus() != AudioFocusRequest.Granted)
+			lock (cleanUpGate)
 			{
-				OnAudioFocusChange(AudioFocus.Loss);
-			}
+				if (cleanedUp)
+				{
+					return;
+				}
 
-			// Aqcuire locks to maintain background execution for long-running tasks
-			var powerManager = ApplicationContext.GetSystemService(PowerService) as PowerManager;
-			var wifiManager = ApplicationContext.GetSystemService(WifiService) as WifiManager;
-			wakeLock = powerManager.NewWakeLock(WakeLockFlags.ScreenBright, "workoutWakeLock");
-			wifiLock = wifiManager.CreateWifiLock(WifiMode.FullHighPerf, "workoutWifiLock");
-			wakeLock.Acquire();
-			wifiLock.Acquire();
+				InitializeServicesIfNeeded(true);
+
+				audioManager = (AudioManager)ApplicationContext.GetSystemService(AudioService);
+				// When focus is refused at startup, the video is muted as on a full loss rather than
+				// playing over other audio.
+				var focusRequest = RequestAudioFocus();
+				if (focusRequest == AudioFocusRequest.Delayed)
+				{
+					// A delayed request stays silent, holding the request, until its gain arrives.
+					OnAudioFocusChange(AudioFocus.LossTransient);
+				}
+				else if (focusRequest != AudioFocusRequest.Granted)
+				{
+					OnAudioFocusChange(AudioFocus.Loss);
+				}
+
+				// Aqcuire locks to maintain background execution for long-running tasks
+				var powerManager = ApplicationContext.GetSystemService(PowerService) as PowerManager;
+				var wifiManager = ApplicationContext.GetSystemService(WifiService) as WifiManager;
+				wakeLock = powerManager.NewWakeLock(WakeLockFlags.ScreenBright, "workoutWakeLock");
+				wifiLock = wifiManager.CreateWifiLock(WifiMode.FullHighPerf, "workoutWifiLock");
+				wakeLock.Acquire();
+				wifiLock.Acquire();
+			}
 		}
 
 		private void InitializeServicesIfNeeded(bool logFailures = false)
@@ -324,39 +338,43 @@ namespace Wolf.Android.Hollywood
 			CleanUp();
 		}
 
+		private readonly object cleanUpGate = new object();
 		private bool cleanedUp;
 		private void CleanUp()
 		{
-			// CleanUp can run from both OnTaskRemoved and OnDestroy; the flag makes the second
-			// call do nothing.
-			if (cleanedUp)
+			lock (cleanUpGate)
 			{
-				return;
+				// CleanUp can run from both OnTaskRemoved and OnDestroy; the flag makes the second
+				// call do nothing.
+				if (cleanedUp)
+				{
+					return;
+				}
+
+				if (lifecycleService is not null)
+				{
+					lifecycleService.AppStateChanged -= LifecycleService_AppStateChanged;
+				}
+
+				ReleaseAudioFocus();
+
+				// Focus is released before the request is disposed, because release on O and later
+				// needs that request.
+				audioFocusRequest = audioFocusRequest?.DisposeSafe();
+				audioManager = null;
+				videoService = null;
+				mediaService = null;
+
+				// Locks are released only if AcquireLocks ran before cleanup and created them.
+				wakeLock?.Release();
+				wifiLock?.Release();
+				wakeLock = null;
+				wifiLock = null;
+				var notificationManager = (NotificationManager)GetSystemService(NotificationService);
+				notificationManager.Cancel(ServiceRunningNotificationId);
+
+				cleanedUp = true;
 			}
-
-			if (lifecycleService is not null)
-			{
-				lifecycleService.AppStateChanged -= LifecycleService_AppStateChanged;
-			}
-
-			ReleaseAudioFocus();
-
-			// Focus is released before the request is disposed, because release on O and later
-			// needs that request.
-			audioFocusRequest = audioFocusRequest?.DisposeSafe();
-			audioManager = null;
-			videoService = null;
-			mediaService = null;
-
-			// Locks are released only if AcquireLocks got far enough to create them.
-			wakeLock?.Release();
-			wifiLock?.Release();
-			wakeLock = null;
-			wifiLock = null;
-			var notificationManager = (NotificationManager)GetSystemService(NotificationService);
-			notificationManager.Cancel(ServiceRunningNotificationId);
-
-			cleanedUp = true;
 		}
 
 		#endregion

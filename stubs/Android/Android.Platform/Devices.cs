@@ -568,6 +568,7 @@ namespace Android.Media
 	{
 		Failed = 0,
 		Granted = 1,
+		Delayed = 2,
 	}
 
 	[Flags]
