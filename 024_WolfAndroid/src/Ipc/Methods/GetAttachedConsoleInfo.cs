@@ -67,12 +67,12 @@ namespace Wolf.Android.Ipc.Methods
                 // Live data comes first and is cached as it is read; the cache is used only when
                 // no console is available.
                 consoleInfo = GetInfo() ?? GetSavedInfo();
-                // masterConsoleInfo is read without a null check below, so the JSON needs both
+                // masterConsoleInfo is checked below as well, because the JSON needs both
                 // values.
                 masterConsoleInfo = GetMasterPartInfo() ?? GetSavedMasterPartInfo();
             }
 
-            if (consoleInfo != null)
+            if (consoleInfo != null && masterConsoleInfo != null)
             {
                 var info = new MinimumAttachedConsoleInfo
                 {
