@@ -39,16 +39,18 @@ namespace Wolf.Android.Music.FeedFm
 
     public AudioSettingsTabButton(Context context, IAttributeSet attrs) : base(context, attrs)
     {
-      Init(context);
+      Init(context, attrs);
     }
 
     public AudioSettingsTabButton(Context context, IAttributeSet attrs, int defStyleAttr)
       : base(context, attrs, defStyleAttr)
     {
-      Init(context);
+      Init(context, attrs);
     }
 
-    private void Init(Context context)
+    private void Init(Context context) => Init(context, null);
+
+    private void Init(Context context, IAttributeSet attrs)
     {
       View view = LayoutInflater.From(context).Inflate(Layout, this, true);
 
@@ -57,7 +59,7 @@ namespace Wolf.Android.Music.FeedFm
 
       // Attributes are read from the AudioSettingsPageBar styleable. Colour defaults are used when
       // an attribute is absent.
-      TypedArray attributes = Context?.ObtainStyledAttributes(Resource.Styleable.AudioSettingsPageBar);
+      TypedArray attributes = Context?.ObtainStyledAttributes(attrs, Resource.Styleable.AudioSettingsPageBar);
       try
       {
         if (attributes != null)
