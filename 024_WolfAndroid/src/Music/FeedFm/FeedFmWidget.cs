@@ -188,9 +188,9 @@ namespace Wolf.Android.Music.FeedFm
 
             this.AudioTrack = audioTrack;
             this.titleTextView.Text = audioTrack?.Title;
-            if (audioTrack?.Album.IsNullOrEmpty() == true)
+            if (audioTrack?.Album.IsNullOrEmpty() != false)
             {
-                this.artistAlbumTextView.Text = audioTrack.Artist;
+                this.artistAlbumTextView.Text = audioTrack?.Artist;
             }
             else
             {
@@ -199,7 +199,7 @@ namespace Wolf.Android.Music.FeedFm
             this.ForceUpdateViews();
             // Only the pancake subclass restarts scrolling on every new track, after a 2 s delay.
             // The base widget restarts only on becoming visible.
-            if ((this is PancakeFeedFmWidget) && Visibility == ViewStates.Visible)
+            if ((this is PancakeFeedFmWidget) && Visibility == ViewStates.Visible && !this.showingAsNotification)
             {
                 this.CancelAnimation();
                 this.animationCts = new CancellationTokenSource();
@@ -397,19 +397,32 @@ namespace Wolf.Android.Music.FeedFm
                         // Unhooked first so the handler runs once per layout pass and the retry
                         // does not register again.
                         viewTreeObserver.GlobalLayout -= OnGlobalLayout;
+                        if (child.Width <= 0)
+                        {
+                            taskCompletionSource.TrySetResult(false);
+                            return;
+                        }
                         var result = await this.AnimateMarquee(scrollView, ctx);
-                        taskCompletionSource.SetResult(result);
+                        taskCompletionSource.TrySetResult(result);
                     }
                     catch (OperationCanceledException exception)
                     {
+                        taskCompletionSource.TrySetCanceled();
                         this.ForceUpdateViews();
                         Log.Debug("Audio", $"FeedFm Widget - TaskCanceledException in AnimateMarquee {exception}");
                     }
                 }
 
                 viewTreeObserver.GlobalLayout += OnGlobalLayout;
-                var asyncResult = await taskCompletionSource.Task;
-                return asyncResult;
+                using (ctx.Register(() =>
+                {
+                    viewTreeObserver.GlobalLayout -= OnGlobalLayout;
+                    taskCompletionSource.TrySetCanceled();
+                }))
+                {
+                    var asyncResult = await taskCompletionSource.Task;
+                    return asyncResult;
+                }
             }
 
             // Scrolling covers only the overflow, plus the fading edge so the last characters
