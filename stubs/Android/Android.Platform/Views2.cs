@@ -238,7 +238,28 @@ namespace Android.Views
 	[Register ("android/view/TouchDelegate", DoNotGenerateAcw = true)]
 	public partial class TouchDelegate : Java.Lang.Object
 	{
-		public TouchDelegate (Rect bounds, View delegateView) { }
+		readonly Rect bounds;
+		readonly View delegateView;
+		bool delegateTargeted;
+
+		public TouchDelegate (Rect bounds, View delegateView)
+		{
+			this.bounds = bounds;
+			this.delegateView = delegateView;
+		}
+
+		/// <summary>A touch on the parent: a down inside the bounds sends that gesture, to its up or cancel, to the
+		/// delegate view (at its centre); true when the delegate view handled it.</summary>
+		public virtual bool OnTouchEvent (MotionEvent e)
+		{
+			var action = e.ActionMasked;
+			if (action == MotionEventActions.Down)
+				delegateTargeted = bounds.Contains ((int) e.GetX (), (int) e.GetY ());
+			var sendToDelegate = delegateTargeted;
+			if (action == MotionEventActions.Up || action == MotionEventActions.Cancel)
+				delegateTargeted = false;
+			return sendToDelegate && delegateView.DispatchTouchEvent (MotionEvent.Obtain (e.DownTime, e.EventTime, e.Action, delegateView.Width / 2f, delegateView.Height / 2f, 0));
+		}
 	}
 
 	/// <summary>An invisible placeholder that Inflate replaces with its layout.</summary>

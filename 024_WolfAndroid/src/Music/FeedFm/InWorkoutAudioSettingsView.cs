@@ -429,10 +429,10 @@ namespace Wolf.Android.Music.FeedFm
                 if (button != volumeMixerTabButton)
                     rect.Left -= increaseSize;
 
-                // A parent holds one TouchDelegate, so if both tabs share a parent the last one
-                // posted wins.
+                // A parent holds one TouchDelegate, so any delegate it already has (the other tab's)
+                // is kept and consulted after this tab's area.
                 if (button.Parent is View parent)
-                    parent.TouchDelegate = new TouchDelegate(rect, button);
+                    parent.TouchDelegate = new CombinedTouchDelegate(rect, button, parent.TouchDelegate);
             });
         }
 
@@ -478,6 +478,15 @@ namespace Wolf.Android.Music.FeedFm
             // The visibility animation request is completed at once, so anything awaiting the task
             // continues without waiting for an animation.
             e.Value?.Tcs?.TrySetResult(null);
+        }
+
+        private class CombinedTouchDelegate : TouchDelegate
+        {
+            private readonly TouchDelegate previous;
+
+            public CombinedTouchDelegate(Rect bounds, View delegateView, TouchDelegate previous) : base(bounds, delegateView) => this.previous = previous;
+
+            public override bool OnTouchEvent(MotionEvent e) => base.OnTouchEvent(e) || (previous?.OnTouchEvent(e) ?? false);
         }
     }
 }

@@ -361,10 +361,10 @@ namespace Wolf.Android.Music.FeedFm.Phone
                 if (button != volumeMixerTabButton)
                     r.Left -= increaseSize;
 
-                // A parent holds only one touch delegate, so if both buttons share a parent the
-                // later call replaces the earlier one.
+                // A parent holds only one touch delegate, so any delegate it already has is kept
+                // and consulted after this button's area.
                 if (button.Parent is View parentView)
-                    parentView.TouchDelegate = new TouchDelegate(r, button);
+                    parentView.TouchDelegate = new CombinedTouchDelegate(r, button, parentView.TouchDelegate);
             });
         }
 
@@ -411,5 +411,14 @@ namespace Wolf.Android.Music.FeedFm.Phone
         /// change is not left waiting.
         /// </summary>
         void OnVisibilityAnimationRequested(object sender, MvvmCross.Platform.Core.MvxValueEventArgs<InWorkoutAudioSettingsViewModel.VisibilityAnimationRequest> e) => e.Value?.Tcs?.TrySetResult(null);
+
+        class CombinedTouchDelegate : TouchDelegate
+        {
+            readonly TouchDelegate previous;
+
+            public CombinedTouchDelegate(Rect bounds, View delegateView, TouchDelegate previous) : base(bounds, delegateView) => this.previous = previous;
+
+            public override bool OnTouchEvent(MotionEvent e) => base.OnTouchEvent(e) || (previous?.OnTouchEvent(e) ?? false);
+        }
     }
 }
