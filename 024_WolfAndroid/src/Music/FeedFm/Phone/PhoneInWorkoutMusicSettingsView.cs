@@ -119,7 +119,11 @@ namespace Wolf.Android.Music.FeedFm.Phone {
 
       // Runs after the adapter and bindings are set, so item count and current station are
       // available.
-      HideScrollBarIfUnneeded();
+      stationList.Post(() => {
+        if ( adapter != null && stationList != null ) {
+          HideScrollBarIfUnneeded();
+        }
+      });
       ScrollToStation();
     }
 
@@ -134,8 +138,13 @@ namespace Wolf.Android.Music.FeedFm.Phone {
     private void StationListOnScrollChange(object sender, View.ScrollChangeEventArgs e) {
       // Maps the scroll offset to 1..100 for the indicator; an offset of 360 out of 720 gives 50.
       // The clamp's minimum of 1 means the bar never shows as empty.
+      int maximumOffset = StationChangerMaximumOffset;
+      if ( maximumOffset == 0 ) {
+        return;
+      }
+
       progressBar.Progress = Math.Clamp(
-        value: StationChangerOffset * 100 / StationChangerMaximumOffset,
+        value: StationChangerOffset * 100 / maximumOffset,
         min: 1,
         max: 100);
     }
