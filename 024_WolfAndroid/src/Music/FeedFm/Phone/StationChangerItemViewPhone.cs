@@ -85,7 +85,7 @@ namespace Wolf.Android.Music.FeedFm.Phone
                 selected = value;
                 itemView.Selected = selected;
                 // The pulse view stays hidden while loading, so a row selected during loading
-                // shows no pulse until Selected is set again.
+                // shows no pulse until loading ends.
                 animationView.Visibility = value && !IsLoading ? ViewStates.Visible : ViewStates.Gone;
                 stationName.SetTypeface(value ? FenrevioTypeface.GetCustomTypeface(FenrevioTypeface.Type.FranklinGothicLight) : FenrevioTypeface.GetCustomTypeface(FenrevioTypeface.Type.FranklinGothic), TypefaceStyle.Normal);
                 // Colours are recomputed here and in Enabled because each colour depends on both
@@ -93,19 +93,20 @@ namespace Wolf.Android.Music.FeedFm.Phone
                 stationName.SetTextColor(StationTextColor);
                 labelNew.SetTextColor(LabelNewTextColor);
 
-                // Selecting forces the enabled background even when Enabled is false; Enabled must
-                // be set after Selected to restore the disabled look.
+                // Selecting forces the enabled background even when Enabled is false; deselecting
+                // restores the background that matches Enabled.
                 if (value)
                 {
-                    // Each selection creates a new animator and replaces the field without
-                    // cancelling the previous one, so setting true twice leaves the first animator
-                    // running.
+                    // Each selection cancels the previous animator before creating a new one and
+                    // replacing the field.
+                    CancelPulseAnimation();
                     StartPulseAnimation();
                     backgroundView.Background = backgroundEnabledDrawable;
                 }
                 else
                 {
                     CancelPulseAnimation();
+                    backgroundView.Background = enabled ? backgroundEnabledDrawable : backgroundDisabledDrawable;
                 }
 
             }
@@ -143,14 +144,17 @@ namespace Wolf.Android.Music.FeedFm.Phone
             }
             set
             {
-                // Clearing IsLoading does not bring the pulse view back; only the Selected setter
-                // shows it again.
+                // Clearing IsLoading brings the pulse view back when the row is selected.
                 isLoading = value;
                 stationName.Visibility = isLoading ? ViewStates.Gone : ViewStates.Visible;
                 loadingView.Visibility = isLoading ? ViewStates.Visible : ViewStates.Gone;
                 if (value)
                 {
                     animationView.Visibility = ViewStates.Gone;
+                }
+                else if (selected)
+                {
+                    animationView.Visibility = ViewStates.Visible;
                 }
             }
         }
