@@ -121,8 +121,7 @@ namespace Wolf.Android.Music.FeedFm
                 selected = value;
                 itemView.Selected = selected;
                 // The pulse view only shows when the row is selected and not loading. IsLoading
-                // hides it again, but clearing loading does not bring it back until Selected is
-                // set once more.
+                // hides it again, and clearing loading brings it back for a selected row.
                 animationView.Visibility = value && !IsLoading ? ViewStates.Visible : ViewStates.Gone;
                 var attrs = itemView.Context?.ObtainStyledAttributes(R.Styleable.StationChangerButton);
                 try
@@ -138,8 +137,7 @@ namespace Wolf.Android.Music.FeedFm
                 }
 
                 // Selecting forces the enabled background even on a disabled row. Deselecting
-                // leaves the background as it is, so Enabled has to be set again to restore the
-                // disabled look.
+                // restores the background that matches Enabled.
                 if (value)
                 {
                     StartPulseAnimation();
@@ -148,6 +146,7 @@ namespace Wolf.Android.Music.FeedFm
                 else
                 {
                     CancelPulseAnimation();
+                    backgroundView.Background = enabled ? backgroundEnabledDrawable : backgroundDisabledDrawable;
                 }
             }
         }
@@ -181,6 +180,10 @@ namespace Wolf.Android.Music.FeedFm
                 if (value)
                 {
                     animationView.Visibility = ViewStates.Gone;
+                }
+                else if (selected)
+                {
+                    animationView.Visibility = ViewStates.Visible;
                 }
             }
         }
@@ -219,8 +222,10 @@ namespace Wolf.Android.Music.FeedFm
 
         private void StartPulseAnimation()
         {
-            // Each call builds a new animator and replaces the field without cancelling the
-            // previous one, so callers should cancel before selecting again.
+            // Each call cancels and releases the previous animator before building a new one
+            // and replacing the field.
+            CancelPulseAnimation();
+            objectAnimator = objectAnimator?.DisposeSafe();
             objectAnimator = ObjectAnimator.OfPropertyValuesHolder(
                 animationView,
                 PropertyValuesHolder.OfFloat("scaleX", 1.02f, 1.045f),
