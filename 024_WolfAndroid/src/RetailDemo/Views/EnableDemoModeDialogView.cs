@@ -152,9 +152,16 @@ namespace Wolf.Android.RetailDemo.Views
 
             if (attributes is not null)
             {
-                return attributes.GetColor(
-                    Resource.Styleable.SimpleConfirmationDialog_simpleConfirmationHeaderColorOverride,
-                    (int)contextThemeWrapper.GetColorCompat(Resource.Color.fenrevio_blue));
+                try
+                {
+                    return attributes.GetColor(
+                        Resource.Styleable.SimpleConfirmationDialog_simpleConfirmationHeaderColorOverride,
+                        (int)contextThemeWrapper.GetColorCompat(Resource.Color.fenrevio_blue));
+                }
+                finally
+                {
+                    attributes.Recycle();
+                }
             }
 
             return Context.GetColorCompat(Resource.Color.fenrevio_blue);
