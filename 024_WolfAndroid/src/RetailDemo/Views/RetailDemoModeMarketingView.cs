@@ -230,8 +230,8 @@ namespace Wolf.Android.RetailDemo.Views
             get => _darkScrollForBenefitsText;
             set
             {
-                // Skips repainting when the value is unchanged. As a result, the initial false
-                // never repaints the indicator until a true arrives.
+                // Skips repainting when the value is unchanged; SetupView paints the initial
+                // colours.
                 if (_darkScrollForBenefitsText == value) return;
                 _darkScrollForBenefitsText = value;
                 UpdateScrollIndicatorUI();
@@ -258,7 +258,7 @@ namespace Wolf.Android.RetailDemo.Views
             SetViewText();
             SetViewImagesForPageFour();
             SetPageHeights();
-            SetViewText();
+            UpdateScrollIndicatorUI();
 
             var scaleTypeConverter = new ImageScaleTypeConverter();
             var bindingSet = this.CreateBindingSet<RetailDemoModeMarketingView, RetailDemoModeMarketingViewModel>();
@@ -654,7 +654,7 @@ namespace Wolf.Android.RetailDemo.Views
             infoButtonText.Text = isVideoPlayButton
                 ? AppStrings.retail_demo_mode_watch_preview_button
                 : AppStrings.retail_demo_mode_start_demo_workout_button;
-            infoButtonText.TextSize = Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_infobutton_text_size);
+            infoButtonText.SetTextSize(ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_infobutton_text_size));
 
             if (!isVideoPlayButton)
                 return;
@@ -677,8 +677,8 @@ namespace Wolf.Android.RetailDemo.Views
             icon.LayoutParameters.Width = (int)Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_workout_experience_icon_size);
             icon.LayoutParameters.Height = (int)Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_workout_experience_icon_size);
 
-            title.TextSize = Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_workout_experience_title_size);
-            body.TextSize = Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_workout_experience_body_size);
+            title.SetTextSize(ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_workout_experience_title_size));
+            body.SetTextSize(ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.retail_demo_mode_vault_workout_experience_body_size));
 
             if (body.LayoutParameters is RelativeLayout.LayoutParams layoutParams)
             {
