@@ -488,6 +488,7 @@ namespace Wolf.Android.RetailDemo.Views
 			mainView = mainView?.DisposeSafe();
 			screensaverContainer = screensaverContainer?.DisposeSafe();
 			logo = logo?.DisposeSafe();
+			mainRing = mainRing?.DisposeSafe();
 			pulseRingOne = pulseRingOne?.DisposeSafe();
 			pulseRingTwo = pulseRingTwo?.DisposeSafe();
 			blueCircle = blueCircle?.DisposeSafe();
