@@ -286,6 +286,11 @@ namespace Wolf.Android.RetailDemo.Views.StrengthMirror
             fadeIn = fadeIn.DisposeSafe();
             fadeOut = fadeOut.DisposeSafe();
             scaleDown = scaleDown.DisposeSafe();
+            if (scaleUpMain != null)
+            {
+                scaleUpMain.AnimationEnd -= HandleScaleDownAnimationRepeat;
+            }
+            scaleUpMain = scaleUpMain.DisposeSafe();
             scaleUp = scaleUp.DisposeSafe();
             maskCircle = maskCircle.DisposeSafe();
             maskScaleUp = maskScaleUp.DisposeSafe();
