@@ -110,8 +110,8 @@ namespace Wolf.Android.Services.Theme
         public AndroidThemeService(IDeviceInformation deviceInfo, IFeatureFlagManager featureFlagManager, IBlobCacheService cacheService) : base(deviceInfo, featureFlagManager, cacheService) {
             // Keys are concrete view types and values are generated style resource ids. A type
             // with no key gets null, not an exception. OnboardingWebView<> is keyed by its open
-            // generic definition, so a lookup only matches a runtime type equal to that exact Type
-            // object.
+            // generic definition, which activity lookups match against the generic definition of
+            // the runtime type or of one of its base types.
             lightModeStyles = new Dictionary<Type, int>()
             {
                 {typeof(AppearanceSettingsView), Resource.Style.AppTheme},
@@ -550,7 +550,8 @@ namespace Wolf.Android.Services.Theme
         }
 
         /// <summary>
-        /// Returns null when the active theme has no map or the activity's exact type has no entry.
+        /// Returns null when the active theme has no map or neither the activity's exact type nor a
+        /// generic definition in its type hierarchy has an entry.
         /// Callers must treat null as leaving the activity's own theme in place. A null activity
         /// throws on GetType().
         /// </summary>
@@ -561,13 +562,22 @@ namespace Wolf.Android.Services.Theme
             if (themeMapping.TryGetValue(activeTheme, out var typeMap) == false)
                 return null;
 
-            // The lookup matches the exact runtime type only. A subclass of a listed activity is
-            // not found and gets null, so each concrete activity class needs its own key. The same
-            // exact-type rule applies to fragments and views below.
+            // The lookup matches the exact runtime type first, then any generic definition in its
+            // hierarchy. A subclass of a listed non-generic activity is not found and gets null.
+            // The exact-type rule applies to fragments and views below.
             if (typeMap.TryGetValue(activity.GetType(), out var activityThemeId) == false)
-                return null;
+                return FindGenericDefinitionStyle(typeMap, activity.GetType());
 
             return activityThemeId;
+        }
+
+        private static int? FindGenericDefinitionStyle(Dictionary<Type, int> typeMap, Type type) {
+            for (var current = type; current != null; current = current.BaseType) {
+                if (current.IsGenericType && typeMap.TryGetValue(current.GetGenericTypeDefinition(), out var styleId))
+                    return styleId;
+            }
+
+            return null;
         }
         
         
