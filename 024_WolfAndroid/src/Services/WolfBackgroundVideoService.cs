@@ -67,7 +67,12 @@ namespace Wolf.Android.Services
 			audioManager = (AudioManager)ApplicationContext.GetSystemService(Context.AudioService);
 
 			var focusRequest = RequestAudioFocus();
-			if (focusRequest != AudioFocusRequest.Granted)
+			if (focusRequest == AudioFocusRequest.Delayed)
+			{
+				// Silent, still holding the request, until the accepted delayed gain arrives.
+				OnAudioFocusChange(AudioFocus.LossTransient);
+			}
+			else if (focusRequest != AudioFocusRequest.Granted)
 			{
 				// Emulate an audio focus gone away if we couldn't get audio focus on start.
 				OnAudioFocusChange(AudioFocus.Loss);
@@ -274,7 +279,10 @@ namespace Wolf.Android.Services
 			base.OnDestroy();
 
 			// Unhooks the handler so this destroyed service no longer receives app-state events.
-			lifecycleService.AppStateChanged -= LifecycleService_AppStateChanged;
+			if (lifecycleService != null)
+			{
+				lifecycleService.AppStateChanged -= LifecycleService_AppStateChanged;
+			}
 
 			// Focus must be abandoned before the request object is disposed below.
 			ReleaseAudioFocus();
