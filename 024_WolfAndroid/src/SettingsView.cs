@@ -25,6 +25,7 @@ using Wolf.Core;namespace Wolf.Android.Views.Settings
         private ScrollView scrollview;
         private FrameLayout frameLayout;
         private LinearLayout settingsCollectionContainer;
+        private MvxSubscriptionToken toastToken;
 
         protected override int LayoutResId => IsTablet ? Resource.Layout.SettingsView_tablet : Resource.Layout.SettingsView_phone;
 
@@ -36,7 +37,7 @@ using Wolf.Core;namespace Wolf.Android.Views.Settings
             var messenger = MvvmCross.Platform.Mvx.Resolve<IMvxMessenger>();
             // Toasts from the messenger can arrive on any thread, so OnToastMessage posts them
             // back to the UI thread.
-            messenger.Subscribe<ToastMessage>(OnToastMessage);
+            toastToken = messenger.Subscribe<ToastMessage>(OnToastMessage);
 
 
 
@@ -118,6 +119,9 @@ using Wolf.Core;namespace Wolf.Android.Views.Settings
         protected override void CleanUp()
         {
             base.CleanUp();
+            toastToken?.Dispose();
+            toastToken = null;
+
             gestureOverlay?.Dispose();
             gestureOverlay = null;
 
