@@ -55,7 +55,7 @@ namespace Wolf.Android.Source.Services
         {
             // Inverse of the set mapping: step 8 of 15 gives 53.3, truncated to 53, so a set then
             // get may not return the same percentage.
-            var value = this.audioManager.GetStreamVolume(Stream.Music)/(float)this.maxSystemVolume/SystemVolumeMaxPercent*100;
+            var value = (this.audioManager?.GetStreamVolume(Stream.Music) ?? 0)/(float)this.maxSystemVolume/SystemVolumeMaxPercent*100;
             return (int)value;
         }
 
