@@ -43,7 +43,15 @@ namespace Wolf.Android.Util
 			builder.SetAlwaysShow(true);
 
 			// ConfigureAwait(false) means StartResolutionForResult may run off the UI thread.
-			var result = await LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build()).ConfigureAwait(false);
+			LocationSettingsResult result;
+			try
+			{
+				result = await LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build()).ConfigureAwait(false);
+			}
+			finally
+			{
+				googleApiClient.Disconnect();
+			}
 
 			var statusCode = result.Status.StatusCode;
 			if (statusCode == CommonStatusCodes.ResolutionRequired)
