@@ -83,7 +83,7 @@ namespace Wolf.Android.Views
                 {
                     ViewModelInitialized(this, EventArgs.Empty);
                 }
-                else
+                else if (disablableViewModel.ViewModelInitialized is not null)
                 {
                     // Removing before adding keeps a repeated OnViewCreated from subscribing
                     // twice.
@@ -130,6 +130,10 @@ namespace Wolf.Android.Views
             if (this.ViewModel is BaseDialogViewModel disablableViewModel)
             {
                 disablableViewModel.CanClose.Changed -= OnCanCloseChanged;
+                if (disablableViewModel.ViewModelInitialized is not null)
+                {
+                    disablableViewModel.ViewModelInitialized.Changed -= ViewModelInitialized;
+                }
             }
         }
 
