@@ -88,10 +88,10 @@ namespace Wolf.Android.Views
                     // on the UI thread.
                     RunOnUiThread(() =>
                     {
-                        skipButton.Visibility = ViewStates.Visible;
+                        skipButton.Visibility = _showSkipButton ? ViewStates.Visible : ViewStates.Invisible;
                         skipButton?
                             .Animate()?
-                            .Alpha(1.0f)?
+                            .Alpha(_showSkipButton ? 1.0f : 0.0f)?
                             .SetDuration(ViewModel.SkipButtonShownAnimationDuration);
                     });
                 }
