@@ -139,7 +139,7 @@ namespace Wolf.Android.Views
             whoopsViewError = null;
 
             whoopsView?.Dispose();
-            whoopsViewError = null;
+            whoopsView = null;
 
             tryAgainBtn?.Dispose();
             tryAgainBtn = null;
@@ -239,8 +239,9 @@ namespace Wolf.Android.Views
                 WebView.LoadUrl(ViewModel.GetUrlForViewSetup());
             }
 
-            // Each call subscribes again and replaces the field without disposing the old
-            // subscription. Only the last one is disposed in CleanUp.
+            // Each call disposes the previous subscription before subscribing again, so only one
+            // is active and it is disposed in CleanUp.
+            refreshWebview?.Dispose();
             refreshWebview = ViewModel.WhenRefreshWebview.Subscribe(ReloadWebView);
 
             var b = this.CreateBindingSet<BaseWebViewView<TViewModel>, BaseWebViewViewModel>();
