@@ -13,6 +13,7 @@ using Shire.Core.Converters;
 using Shire.Core.Services;
 using Splat;
 using System;
+using System.Globalization;
 using Wolf.Android.Services.Theme;
 using Wolf.Core.Converters;
 
@@ -146,10 +147,10 @@ namespace Wolf.Android.Views.Ble
             {
                 var set = this.CreateBindingSet<BleFoundListItem, Pelrenia.Core.Ble.Connection.IBleDevice>();
                 set.Bind((FenrevioTextView)signal).For((FenrevioTextView x) => x.Text).To((Pelrenia.Core.Ble.Connection.IBleDevice x) => x.StrengthPercentage).WithConversion(this.signalStrengthConverter, null);
-                // The visibility binds to a fixed string from isTablet rather than to the device,
-                // so the signal view's visibility is set once when the binding is applied.
-                set.Bind((FenrevioTextView)signal).For((FenrevioTextView x) => x.Visibility).To((string)this.isTablet.ToString())
-                    .WithConversion(new VisibilityGoneValueConverter(false), null);
+                // The visibility follows the fixed isTablet flag rather than the device, so the
+                // signal view's visibility is set once when the bindings are applied.
+                signal.Visibility = (ViewStates)new VisibilityGoneValueConverter(false)
+                    .Convert(this.isTablet, typeof(ViewStates), null, CultureInfo.CurrentUICulture);
                 // The whole device is bound, not one property, because the name converter builds
                 // the title from the device as a whole.
                 set.Bind((FenrevioTextView)titleView).For((FenrevioTextView x) => x.Text).To((Pelrenia.Core.Ble.Connection.IBleDevice x) => x)
