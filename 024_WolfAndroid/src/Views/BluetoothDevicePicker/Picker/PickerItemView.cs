@@ -80,6 +80,7 @@ namespace Wolf.Android.Views.BluetoothDevicePicker.Picker
                 stateView = stateView?.DisposeSafe();
                 itemView = itemView?.DisposeSafe();
                 selectedDeviceSeparator = selectedDeviceSeparator?.DisposeSafe();
+                pickerItemIcon = pickerItemIcon?.DisposeSafe();
             }
         }
     }
