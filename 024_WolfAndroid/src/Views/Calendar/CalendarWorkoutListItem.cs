@@ -146,20 +146,20 @@ namespace Wolf.Android.Views.Calendar
             {
                 distance.StatType = MetricType.Distance;
                 distance.Value = calendarWorkoutDistanceConverter.Convert(_workoutModel, typeof(string), null, Java.Util.Locale.Default.ToCultureInfo()).ToString();
-                distance.Units = _workoutModel?.Model.DistanceUnits.Value;
+                distance.Units = _workoutModel?.Model?.DistanceUnits.Value;
             }
 
             if(calories != null)
             {
                 calories.StatType = MetricType.Calories;
                 calories.Value = caloriesStringValueConverter.Convert(_workoutModel, typeof(string), null, Java.Util.Locale.Default.ToCultureInfo()).ToString(); ;
-                calories.Units = _workoutModel?.Model.CaloriesUnits.Value;
+                calories.Units = _workoutModel?.Model?.CaloriesUnits.Value;
             }
             
             if(time != null)
             {
                 time.StatType = MetricType.Time;
-                time.Value = _workoutModel?.Model.Duration.Value;
+                time.Value = _workoutModel?.Model?.Duration.Value;
                 time.Units = string.Empty;
             }
 
@@ -168,8 +168,8 @@ namespace Wolf.Android.Views.Calendar
                 elevation.StatType = MetricType.Elevation;
                 // The elevation converter is built with 0 as its first argument, and 0 is also
                 // passed as the parameter. The result is formatted in the device locale.
-                elevation.Value = ElevationCommaConverter.Convert(_workoutModel?.Model.Elevation.Value, typeof(string), 0, Java.Util.Locale.Default.ToCultureInfo()).ToString();
-                elevation.Units = _workoutModel?.Model.ElevationUnits.Value;
+                elevation.Value = ElevationCommaConverter.Convert(_workoutModel?.Model?.Elevation.Value, typeof(string), 0, Java.Util.Locale.Default.ToCultureInfo()).ToString();
+                elevation.Units = _workoutModel?.Model?.ElevationUnits.Value;
             }
         }
 
