@@ -263,6 +263,7 @@ namespace Wolf.Android.Views.Dashboard
                         // The treadmill overlay colour is the fallback when the theme does not
                         // define colorPalette for EquipmentSelectorScreen.
                         overlayColor = colorPaletteOverlay.GetColor(Resource.Styleable.EquipmentSelectorScreen_colorPalette, this.GetColorCompat(Resource.Color.modality_treadmill_overlay));
+                        colorPaletteOverlay.Recycle();
                     }
                 }
 
@@ -336,8 +337,11 @@ namespace Wolf.Android.Views.Dashboard
             ViewModel.NonconnectedConsoleTypeSwitch.SafeExecute(consoleType);
 
             // The overlay is closed and the status bar restored after every pick. On phone the
-            // overlay field is null, so only the status bar colour is reset.
-            CloseButton_Click(sender, e);
+            // overlay field is null, so the status bar colour is left as it is.
+            if (equipmentSelectionOverlay != null)
+            {
+                CloseButton_Click(sender, e);
+            }
         }
 
         private void UpdateCurrentNonconnectedConsoleButtonView()
@@ -404,7 +408,7 @@ namespace Wolf.Android.Views.Dashboard
         public void Dismiss()
         {
             // The launch extras are cleared before the navigation drawer dialog is dismissed.
-            Intent.Extras.Clear();
+            Intent?.ReplaceExtras(new Bundle());
             DismissNavigationDrawer(typeof(NavigationDrawerViewModel));
         }
 
