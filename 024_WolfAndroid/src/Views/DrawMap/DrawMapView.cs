@@ -203,6 +203,10 @@ namespace Wolf.Android.Views.DrawMap
             map.OnMapIsLoaded += OnMapIsLoaded;
             map.OnMapClicked += OnMapClicked;
             map.RoutePoints.CollectionChanged += PointsChanged;
+            if (navigateAwayCancellation.IsCancellationRequested)
+            {
+                navigateAwayCancellation = new CancellationTokenSource();
+            }
 
             smallBox.OnShown();
             largeBox.OnShown();
@@ -219,8 +223,8 @@ namespace Wolf.Android.Views.DrawMap
             smallBox.OnHidden();
             largeBox.OnHidden();
             fullSideBox.OnHidden();
-            // Cancelling this shared source is permanent; after one pause the check after a
-            // pending point add always sees cancellation.
+            // Cancelling lets a pending point add see that the screen paused; a fresh source is
+            // created on resume.
             navigateAwayCancellation.Cancel();
         }
 
@@ -365,7 +369,7 @@ namespace Wolf.Android.Views.DrawMap
             }
         }
 
-        private readonly CancellationTokenSource navigateAwayCancellation = new CancellationTokenSource();
+        private CancellationTokenSource navigateAwayCancellation = new CancellationTokenSource();
 
         private void OnAskLocationRequested(object sender, MvvmCross.Platform.Core.MvxValueEventArgs<object> e)
         {
