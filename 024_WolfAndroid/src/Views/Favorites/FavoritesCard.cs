@@ -203,7 +203,7 @@ namespace Wolf.Android.Views.Favorites
 		public void PrepareForOffsreen()
 		{
 			workoutImage.ImageUrl = null;
-			workoutImage.ResourceId = Resource.Id.small_cat_placeholder;
+			workoutImage.ResourceId = Resource.Drawable.small_cat_placeholder;
 		}
 
 		protected override void Dispose(bool disposing)
