@@ -113,7 +113,7 @@ namespace Wolf.Android.Views.Favorites
             viewsScrolled.Add(firstChild);
             var top = firstChild.Top;
             // If the first measurement gives a difference of zero, this block runs again on later
-            // scrolls and the division below has a zero divisor.
+            // scrolls and the text stays fully opaque until a non-zero difference is measured.
             if (startDelta == 0)
             {
                 descTextViewTop = descTextView.Top;
@@ -123,7 +123,7 @@ namespace Wolf.Android.Views.Favorites
             // Example: with startDelta 200 and the first cell 50 pixels above its start,
             // amountMoved is 150, alpha is 0.75 and refresh is disabled.
             var amountMoved = MathUtils.Clamp(top - descTextViewTop, 0, float.MaxValue);
-            var alpha = MathUtils.Clamp(amountMoved / startDelta, 0, 1);
+            var alpha = startDelta == 0 ? 1f : MathUtils.Clamp(amountMoved / startDelta, 0, 1);
             descTextView.Alpha = alpha;
             titleTextView.Alpha = alpha;
             swipeRefresh.Enabled = amountMoved >= startDelta;
