@@ -227,7 +227,7 @@ namespace Wolf.Android.Views.FenrevioProgressBar
         private class AnimateForegroundProgressAsync : AsyncTask<Void, int, Void>
         {
             /// <summary>
-            /// With one step, the loop publishes only its start position; later steps never run.
+            /// With one step, the loop publishes only the end position.
             /// </summary>
             private static int DurationMillis = 1;
 
@@ -283,7 +283,7 @@ namespace Wolf.Android.Views.FenrevioProgressBar
 
                 for (int i = 0; i < DurationMillis; i++)
                 {
-                    var progress = startPx + (i * incrementLength);
+                    var progress = startPx + ((i + 1) * incrementLength);
 
                     PublishProgress((int)progress);
                     try
