@@ -230,11 +230,13 @@ namespace Wolf.Android.Views.InWorkout
             // phone or tablet only when nothing is registered.
             if (Mvx.TryResolve(out IDeviceInformation deviceInformation))
             {
-                // Widths outside the min/max range are not clamped, so the size can fall below the
-                // minimum or rise above the maximum. Example: a phone width of 420 gives 16 + (420
+                // The size is clamped to the min/max font size, so widths outside the range give the
+                // minimum or the maximum. Example: a phone width of 420 gives 16 + (420
                 // - 360) / 12 = 21; a tablet width of 900 gives 22 + 300 / 68 = 26.
                 int bestFontSize = isTablet ? (minTabletFontSize + (deviceInformation.ScreenWidth - minTabletScreenWidth) / tabletScalingFactor)
                     : (minPhoneFontSize + (deviceInformation.ScreenWidth - minPhoneScreenWidth) / phoneScalingFactor);
+                bestFontSize = isTablet ? Math.Max(minTabletFontSize, Math.Min(maxTabletFontSize, bestFontSize))
+                    : Math.Max(minPhoneFontSize, Math.Min(maxPhoneFontSize, bestFontSize));
                     
                 Log.Trace(LogTag, $"{nameof(deviceInformation.ScreenWidth)} - {deviceInformation.ScreenWidth}");
                 Log.Trace(LogTag, $"{nameof(bestFontSize)} - {bestFontSize}");
