@@ -94,7 +94,7 @@ namespace Wolf.Android.Views.InWorkout
 			var infoButton = View.FindViewById<ImageButton>(Resource.Id.info_button);
 			var set = this.CreateBindingSet<HRZoneWidgetContainerView, HRZoneWidgetContainerViewModel>();
 			set.Bind(infoButton).For(MvxBindingHelpers.ClickEvent(infoButton)).To(vm => vm.InfoClicked);
-			set.Bind(pulseUpdateMessage).For(pulseUpdateMessage.Text).To(vm => vm.PulseStatusMessage);
+			set.Bind(pulseUpdateMessage).For(v => v.Text).To(vm => vm.PulseStatusMessage);
 			var messageContainer = View.FindViewById<LinearLayout>(Resource.Id.message_container);
 			set.Bind(messageContainer).For(v => v.Visibility)
 			   .To(vm => vm.StatusMessageVisible)
@@ -172,7 +172,8 @@ namespace Wolf.Android.Views.InWorkout
 
 		void StartAnimateHrWarmupLoadingIcon()
 		{
-			animationCts = new CancellationTokenSource();
+			var cts = new CancellationTokenSource();
+			animationCts = cts;
 			Activity.RunOnUiThread(async () =>
 			{
 				try
@@ -191,11 +192,11 @@ namespace Wolf.Android.Views.InWorkout
 												.Alpha(.54f)
 												.SetDuration(1000)
 												.SetInterpolator(new AccelerateDecelerateInterpolator())
-												.StartWithDisposal(animationCts.Token);
+												.StartWithDisposal(cts.Token);
 
 						// Checked between the two halves so a stop during the shrink ends the loop
 						// without growing the icon back.
-						if (animationCts.IsCancellationRequested) return;
+						if (cts.IsCancellationRequested) return;
 
 						await hrWarmupLoading.Animate()
 												.ScaleX(1f)
@@ -203,10 +204,10 @@ namespace Wolf.Android.Views.InWorkout
 												.Alpha(.8f)
 												.SetDuration(1000)
 												.SetInterpolator(new AccelerateDecelerateInterpolator())
-												.StartWithDisposal(animationCts.Token);
+												.StartWithDisposal(cts.Token);
 
 					}
-					while (!animationCts.IsCancellationRequested);
+					while (!cts.IsCancellationRequested);
 				}
 				catch (TaskCanceledException)
 				{ }
