@@ -464,9 +464,10 @@ namespace Wolf.Android.Views.InWorkout.Header.Pages
 			{
 			    // Runs on the thread pool and is not awaited, so callers return at once. The
 			    // controller is captured before the work starts, not re-checked.
+			    var controller = this.chartController;
 			    _ = Task.Run(async () =>
 			    {
-			        await chartController.ApplyChangesAndUpdate().ConfigureAwait(false);
+			        await controller.ApplyChangesAndUpdate().ConfigureAwait(false);
 			    });
 			}
         }
