@@ -22,9 +22,9 @@ namespace Wolf.Android.Views.InWorkout.Header.Pages
         #region Properties
 
         /// <summary>
-        /// This page reports the Stats type, the same one StatsHeaderPageView returns.
+        /// This page reports the Music type, distinct from the one StatsHeaderPageView returns.
         /// </summary>
-        public override InWorkoutHeaderHudType PageType => InWorkoutHeaderHudType.Stats;
+        public override InWorkoutHeaderHudType PageType => InWorkoutHeaderHudType.Music;
 
         protected override int LayoutId => Resource.Layout.MusicHeaderPageView;
 
