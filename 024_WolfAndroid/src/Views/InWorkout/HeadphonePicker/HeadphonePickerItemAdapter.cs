@@ -22,6 +22,11 @@ namespace Wolf.Android.Views.InWorkout.HeadphonePicker
             this.useHeadlessBikeTheme = useHeadlessBikeTheme;
         }
 
+        public HeadphonePickerItemAdapter(IntPtr javaReference, JniHandleOwnership transfer)
+            : this(javaReference, transfer, false)
+        {
+        }
+
         /// <summary>
         /// Constructor for wrapping an existing Java object; the theme flag still has to be given.
         /// </summary>
