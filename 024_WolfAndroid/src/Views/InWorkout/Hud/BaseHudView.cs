@@ -73,6 +73,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
             var view = base.OnCreateView(inflater, container, savedInstanceState);
             if (viewStubId != null)
             {
+                isInflated = false;
                 viewStub = view.FindViewById<ViewStub>(viewStubId.Value);
                 // The stub is inflated here only if the panel is already visible; otherwise the
                 // HudVisible setter does it later.
