@@ -300,10 +300,10 @@ namespace Wolf.Android.Views.InWorkout.HUD
             // The header page gets its own view model from the IoC container, not one derived from
             // this page's view model.
             statsView.ViewModel = MvvmCross.Platform.Mvx.IocConstruct<Wolf.Core.ViewModels.InWorkout.Header.Pages.StatsHeaderPageViewModel>();
-            var ft = FragmentManager.BeginTransaction();
+            var ft = ChildFragmentManager.BeginTransaction();
             // The fragment goes into headerContainer in this page's layout, through this
-            // fragment's FragmentManager.
-            ft.Add(Resource.Id.headerContainer, statsView);
+            // fragment's child FragmentManager, replacing any header placed there earlier.
+            ft.Replace(Resource.Id.headerContainer, statsView);
             ft.Commit();
         }
         void SetupSwitch(FenrevioSwitch toggle, System.Windows.Input.ICommand toggleCommand, string text)
