@@ -153,6 +153,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
                 inWorkoutChartHudTextColor = obtainStyledAttributes.GetColor(Resource.Styleable.InWorkoutChartsHud_inWorkoutChartHudTextColor, Activity.GetColorCompat(Resource.Color.IwChartHudTextColor));
                 inWorkoutChartAxisColor = obtainStyledAttributes.GetColor(Resource.Styleable.InWorkoutChartsHud_inWorkoutChartAxisColor, Activity.GetColorCompat(Resource.Color.IwChartAxisColorIosHack));
                 inWorkoutChartHudLimitColor = obtainStyledAttributes.GetColor(Resource.Styleable.InWorkoutChartsHud_inWorkoutChartHudLimitColor, Activity.GetColorCompat(Resource.Color.IwChartHudLimitColor));
+                obtainStyledAttributes.Recycle();
             } else
             {
                 inWorkoutChartHudTextColor = Activity?.GetColorCompat(Resource.Color.IwChartHudTextColor) ?? Color.Black;
@@ -405,8 +406,8 @@ namespace Wolf.Android.Views.InWorkout.Hud
             statsView.ViewModel = (Wolf.Core.ViewModels.InWorkout.Header.Pages.StatsHeaderPageViewModel)Mvx.IocConstruct(typeof(Wolf.Core.ViewModels.InWorkout.Header.Pages.StatsHeaderPageViewModel));
 
             // Commit is asynchronous, so statsView may not have a view yet right after this call.
-            var transaction = FragmentManager.BeginTransaction();
-            transaction.Add(Resource.Id.container, statsView);
+            var transaction = ChildFragmentManager.BeginTransaction();
+            transaction.Replace(Resource.Id.container, statsView);
             transaction.Commit();
         }
 
@@ -608,9 +609,10 @@ namespace Wolf.Android.Views.InWorkout.Hud
         {
             if (chartController != null)
             {
+                var controller = chartController;
                 Task.Run(async () =>
                 {
-                    await chartController.ApplyChangesAndUpdate().ConfigureAwait(false);
+                    await controller.ApplyChangesAndUpdate().ConfigureAwait(false);
                 });
             }
         }
