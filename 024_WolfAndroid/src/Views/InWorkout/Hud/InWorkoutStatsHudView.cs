@@ -235,8 +235,8 @@ namespace Wolf.Android.Views.InWorkout.Hud
     private void SetupAndBindRightSideMetrics(MvxFluentBindingDescriptionSet<InWorkoutStatsHudView, InWorkoutStatsHudViewModel> bindingSet, IMvxValueConverter goneConverter)
     {
       sideTopMetricText = View.FindViewById<FenrevioTextView>(Resource.Id.txtTopMetricText);
-      sideTopMetricMetric = View.FindViewById<FenrevioTextView>(Resource.Id.txtTopMetricDescription);
-      sideTopMetricLabel = View.FindViewById<FenrevioTextView>(Resource.Id.txtTopMetricMetric);
+      sideTopMetricMetric = View.FindViewById<FenrevioTextView>(Resource.Id.txtTopMetricMetric);
+      sideTopMetricLabel = View.FindViewById<FenrevioTextView>(Resource.Id.txtTopMetricDescription);
       sideBottomMetric1Text = View.FindViewById<FenrevioTextView>(Resource.Id.txtSideMetric1Value);
       sideBottomMetric1Metric = View.FindViewById<FenrevioTextView>(Resource.Id.txtSideMetric1Units);
       sideBottomMetric1Label = View.FindViewById<FenrevioTextView>(Resource.Id.txtSideMetric1Name);
@@ -352,7 +352,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
       if (isRemainingText1Animating || isDisposed)
         return;
 
-      animationCts = new CancellationTokenSource();
+      animationCts ??= new CancellationTokenSource();
       MarqueeText(remainingText1ScrollView, remainingText1, animationCts.Token, isFirstRemainingText: true);
     }
     
@@ -361,7 +361,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
       if (isRemainingText2Animating || isDisposed)
         return;
       
-      animationCts = new CancellationTokenSource();
+      animationCts ??= new CancellationTokenSource();
       MarqueeText(remainingText2ScrollView, remainingText2, animationCts.Token, isFirstRemainingText: false);
     }
 
@@ -438,7 +438,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
     }
 
     /// <summary>
-    /// Cancels whichever scroll registered its token last, then drops the source so it is not
+    /// Cancels every scroll sharing the current token, then drops the source so it is not
     /// cancelled twice.
     /// </summary>
     private void CancelAnimation()
