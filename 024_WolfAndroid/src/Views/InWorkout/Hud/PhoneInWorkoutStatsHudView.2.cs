@@ -171,6 +171,7 @@ namespace Wolf.Android.Views.InWorkout.HUD
             // Only flippers that exist go into the tap list. In the two-group layout the middle
             // container is absent and is skipped. The order here sets which flipper wins when a
             // tap falls inside more than one.
+            flippers.Clear();
             flippers.AddIfNotNull(leftTopWheel);
             flippers.AddIfNotNull(leftMiddleWheel);
             flippers.AddIfNotNull(leftBottomWheel);
@@ -247,9 +248,11 @@ namespace Wolf.Android.Views.InWorkout.HUD
                     // The down event is copied with Obtain because the system reuses the event
                     // object after dispatch. The copy is what the up event is later compared
                     // against.
+                    touchDownEvent?.Recycle();
                     touchDownEvent = MotionEvent.Obtain(e.Event);
                     break;
                 case MotionEventActions.Cancel:
+                    touchDownEvent?.Recycle();
                     touchDownEvent = null;
                     break;
                 case MotionEventActions.Up:
@@ -258,6 +261,7 @@ namespace Wolf.Android.Views.InWorkout.HUD
                     e.Handled = View.TouchesRepresentClick(touchDownEvent, e.Event) && EvaluateClick(e.Event);
                     // The down event is cleared after every up or cancel, so a later up cannot be
                     // paired with a stale down.
+                    touchDownEvent?.Recycle();
                     touchDownEvent = null;
                     break;
             }
