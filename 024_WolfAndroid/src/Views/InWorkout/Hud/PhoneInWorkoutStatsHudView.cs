@@ -183,6 +183,7 @@ namespace Wolf.Android.Views.InWorkout.Hud
                 case MotionEventActions.Down:
                     // Obtain copies the event, since Android reuses the one passed in after the
                     // handler returns.
+                    touchDownEvent?.Recycle();
                     touchDownEvent = Obtain(e.Event);
                     break;
                 case MotionEventActions.Up:
@@ -193,9 +194,11 @@ namespace Wolf.Android.Views.InWorkout.Hud
                         e.Handled = true;
                     else
                         e.Handled = false;
+                    touchDownEvent?.Recycle();
                     touchDownEvent = null;
                     break;
                 case MotionEventActions.Cancel:
+                    touchDownEvent?.Recycle();
                     touchDownEvent = null;
                     break;
             }
