@@ -106,6 +106,7 @@ namespace Wolf.Android.Views.InWorkout
         {
             // Runs 500 ms after a hold ends; the target is sent only if no new press replaced
             // lastTap in that time, so a burst of taps sends one value, the last one.
+            var vm = viewModel;
             Task.Run(async () =>
             {
                 // Captured before the delay so a press during the wait changes lastTap and
@@ -116,9 +117,13 @@ namespace Wolf.Android.Views.InWorkout
 
                 if (currentTap.Equals(lastTap))
                 {
-                    viewModel.SendConstantWattsTarget(_currentValue);
-                    Activity.RunOnUiThread(() =>
+                    vm?.SendConstantWattsTarget(_currentValue);
+                    Activity?.RunOnUiThread(() =>
                     {
+                        if (wattsValue == null || increaseButton == null || decreaseButton == null)
+                        {
+                            return;
+                        }
                         UpdateWattsLabel(_currentValue);
                         UpdateEnableStatus();
                     });
@@ -185,7 +190,7 @@ namespace Wolf.Android.Views.InWorkout
                     if (IsValueAtEndOfRange(buttonType))
                     {
                         SendCurrentValueAndRelease(buttonType);
-                        break;
+                        return;
                     }
 
                     // Counter wraps at 5, so the delay shrinks once every fifth step.
@@ -199,8 +204,8 @@ namespace Wolf.Android.Views.InWorkout
 
                     await Task.Delay(currentHoldDelay);
                 }
-                // Reached once the button is no longer held, or after an end-of-range break; both
-                // paths go through the delayed send.
+                // Reached once the button is no longer held; the end-of-range path sends through
+                // SendCurrentValueAndRelease instead.
                 IncrementDecrementButtonReleased();
             });
         }
