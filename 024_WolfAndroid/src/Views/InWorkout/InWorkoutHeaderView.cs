@@ -70,6 +70,7 @@ namespace Wolf.Android.Views.InWorkout
             {
                 chartsButton = attr.GetResourceId(Resource.Styleable.InWorkoutHeaderView_chartsButton, -1);
                 statsButton = attr.GetResourceId(Resource.Styleable.InWorkoutHeaderView_statsButton, -1);
+                attr.Recycle();
             }
             else
             {
@@ -108,19 +109,20 @@ namespace Wolf.Android.Views.InWorkout
                     return CreatePage(screenType);
                 }).ToList();
 
-                if (PageTypes.Contains(InWorkoutHeaderHudType.Stats))
-                {
-                    // Set before the adapter is attached, so the pager opens on Stats instead of
-                    // the first page.
-                    ViewPager.CurrentItem = PageTypes.IndexOf(InWorkoutHeaderHudType.Stats);
-                }
-
                 // Keeps every page alive off screen, so switching to charts does not recreate its
                 // fragment.
                 ViewPager.OffscreenPageLimit = fragmentInfos.Count;
                 adapter = new MvxViewPagerFragmentAdapter(Activity.ApplicationContext, fragmentInfos, FragmentManager);
 
                 ViewPager.Adapter = adapter;
+
+                if (PageTypes.Contains(InWorkoutHeaderHudType.Stats))
+                {
+                    // Set once the adapter is attached, so the pager opens on Stats instead of
+                    // the first page.
+                    ViewPager.CurrentItem = PageTypes.IndexOf(InWorkoutHeaderHudType.Stats);
+                }
+
                 // Removing first makes a repeated setup attach only one handler.
                 ViewPager.PageSelected -= PageSelected;
                 ViewPager.PageSelected += PageSelected;
@@ -239,7 +241,7 @@ namespace Wolf.Android.Views.InWorkout
 
         void RightPageButtonClicked(object sender, EventArgs e)
         {
-            if (ViewPager.CurrentItem < adapter.Count)
+            if (ViewPager.CurrentItem < adapter.Count - 1)
             {
                 ScrollViewPager(1);
             }
@@ -281,6 +283,8 @@ namespace Wolf.Android.Views.InWorkout
                 // The chart view is inflated only when its page is shown, and awaited before the
                 // chart is refreshed.
                 await chartFragment.InflateView();
+                if (PageTypes == null)
+                    return;
             }
 
             UpdateChartFragmentInvalidation(chartFragment);
