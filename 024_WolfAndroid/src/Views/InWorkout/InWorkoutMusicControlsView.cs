@@ -156,8 +156,6 @@ namespace Wolf.Android.Views.InWorkout
             set.Bind(systemVolumeSeekBar.SeekBar).For(x => x.Progress).To((vm) => vm.SystemVolume).WithConversion(converter, null).OneWay();
             set.Bind(systemVolumeSeekBar).For(x => x.Text).To((vm) => vm.SystemVolumeLabel).OneWay();
 
-            set.Bind(closeIcon).For(MvxBindingHelpers.ClickEvent(closeIcon)).To(vm => vm.CloseViewModel);
-
             if (ViewModel.IsUsingFeedFmService)
             {
                 set.Bind(staticFeedFmWidget).For(x => x.CurrentState).To(vm => vm.FeedFmMusicState).OneWay();
