@@ -234,6 +234,8 @@ namespace Wolf.Android.Views.InWorkout
 				navigationView = null;
 			}
 
+			UnloadLeaderboard();
+
 			if (leaderBoardContainer != null)
 			{
 				leaderBoardContainer.Dispose();
@@ -621,6 +623,9 @@ namespace Wolf.Android.Views.InWorkout
 
 			foreach (var hudView in HudFragments)
 			{
+                if (hudView == null)
+                    continue;
+
                 var isCurrentHud = ViewModel.HudScreenType.Value == hudView.PageType;
                 hudView.HudVisible = canBeVisible && isCurrentHud;
                 hudView.IsEnabled = isCurrentHud;
