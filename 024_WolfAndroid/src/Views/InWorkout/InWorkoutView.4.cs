@@ -348,8 +348,9 @@ namespace Wolf.Android.Views.InWorkout
 
 		private void HandleFeedFmWidgetTapped(object sender, View.TouchEventArgs e) 
 		{
-			// Any touch event opens the music controls, including the down and move events and not
-			// only taps. The 15 is passed through as given.
+			// Only the up event of a touch opens the music controls, so one tap opens them once.
+			// The 15 is passed through as given.
+			if (e.Event?.Action != MotionEventActions.Up) return;
 			ViewModel?.DoShowMusicControls(15, true);
 		}
 	}
