@@ -151,10 +151,10 @@ namespace Wolf.Android.Views.InWorkout
 
 		async Task HidePauseWithDelay()
 		{
-			await Task.Delay(AnimationDurationMS).ConfigureAwait(false);
+			await Task.Delay(AnimationDurationMS).ConfigureAwait(true);
 			// Runs after the overlay animation delay. The pause screen stays shown only if the
-			// resume/quit screen is also shown; otherwise this clears it. The continuation is not
-			// tied to the UI thread because of ConfigureAwait(false).
+			// resume/quit screen is also shown; otherwise this clears it. The continuation
+			// resumes on the UI thread because of ConfigureAwait(true).
 			PauseScreenShown &= ResumeQuitScreenShown;
 		}
 		
@@ -496,6 +496,9 @@ namespace Wolf.Android.Views.InWorkout
 
 			foreach (var f in HudFragments)
 			{
+				if (f == null)
+					continue;
+
 				var matches = ViewModel.HudScreenType.Value == f.PageType;
 				// Parsed as (matches && hudIsDown) || forceActive. forceActive makes every HUD
 				// page active whether or not the HUD is down.
