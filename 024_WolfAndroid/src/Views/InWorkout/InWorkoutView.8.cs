@@ -579,6 +579,7 @@ namespace Wolf.Android.Views.InWorkout
             {
                 return;
             }
+            slidingContainer.TranslationY = translationY;
             inWorkoutView?.WhenHudSwiped(true);
         }
 
@@ -638,7 +639,7 @@ namespace Wolf.Android.Views.InWorkout
             }
 
             //handling a click
-            if(e.DistanceX < clickRadius && e.DistanceY < clickRadius)
+            if(System.Math.Abs(e.DistanceX) < clickRadius && System.Math.Abs(e.DistanceY) < clickRadius)
             {
                 // The HUD view gets the tap first, and when it reports the tap as handled, the
                 // container and header never see it.
@@ -687,7 +688,14 @@ namespace Wolf.Android.Views.InWorkout
                     //this is good enough to avoid lateral scroll in ViewPager from Android
                     var cancel = MotionEvent.Obtain(e.Event);
                     cancel.Action = MotionEventActions.Cancel;
-                    inWorkoutHeaderView.ViewPager.OnTouchEvent(cancel);
+                    try
+                    {
+                        inWorkoutHeaderView.ViewPager.OnTouchEvent(cancel);
+                    }
+                    finally
+                    {
+                        cancel.Recycle();
+                    }
                     return;
                 }
 
