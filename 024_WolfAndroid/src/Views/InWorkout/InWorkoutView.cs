@@ -332,8 +332,8 @@ namespace Wolf.Android.Views.InWorkout
 
 					// Only the first type is checked: a list whose first page is the streaming
 					// video view model clears the pages instead of storing them, and an empty
-					// non-null list throws here because First() has no element to return.
-					if (!value.First().Equals(typeof(InWorkoutStreamingVideoViewModel)))
+					// non-null list is stored as an empty page list.
+					if (value.FirstOrDefault() != typeof(InWorkoutStreamingVideoViewModel))
 					{
 						_pages = value.ToList();
 					}
@@ -598,10 +598,11 @@ namespace Wolf.Android.Views.InWorkout
 							case MusicState.Unknown:
 							case MusicState.Error:
 							case MusicState.NetworkConnectionRequired:
+							case MusicState.Pending:
 								viewState = ViewStates.Invisible;
 								break;
 							default:
-								// Any music state not listed, including Pending, throws here; only
+								// Any music state not listed throws here; only
 								// Java exceptions are caught below, so this managed exception is
 								// not caught by this handler.
 								throw new ArgumentOutOfRangeException();
