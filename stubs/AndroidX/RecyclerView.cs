@@ -91,7 +91,14 @@ namespace AndroidX.RecyclerView.Widget
 			public abstract void OnBindViewHolder (ViewHolder holder, int position);
 
 			internal void Attach (RecyclerView view) => views.Add (view);
-			internal void Detach (RecyclerView view) => views.Remove (view);
+
+			internal void Detach (RecyclerView view)
+			{
+				views.Remove (view);
+				OnDetachedFromRecyclerView (view);
+			}
+
+			public virtual void OnDetachedFromRecyclerView (RecyclerView recyclerView) { }
 
 			void Changed ()
 			{

@@ -35,7 +35,7 @@ namespace Wolf.Android.Views.InWorkout.Leaderboard
                 LongClick = ItemLongClick
             };
             // The list only grows, since holders are never removed when they are recycled. It is
-            // cleared only by disposal.
+            // cleared when the adapter is detached from its recycler view or disposed.
             participants.Add(vh);
             return vh;
         }
@@ -43,6 +43,16 @@ namespace Wolf.Android.Views.InWorkout.Leaderboard
         protected override View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
         {
             return bindingContext.BindingInflate(Resource.Layout.view_inworkout_leaderboard_participant_item, parent, attachToRoot: false);
+        }
+
+        public override void OnDetachedFromRecyclerView(AndroidX.RecyclerView.Widget.RecyclerView recyclerView)
+        {
+            base.OnDetachedFromRecyclerView(recyclerView);
+            foreach (var vh in participants)
+            {
+                vh.DisposeIfDisposable();
+            }
+            participants.Clear();
         }
 
         protected override void Dispose(bool disposing){

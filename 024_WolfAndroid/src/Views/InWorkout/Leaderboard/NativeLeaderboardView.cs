@@ -144,6 +144,9 @@ namespace Wolf.Android.Views.InWorkout.Leaderboard
 
         protected override void CleanUp()
         {
+            // Detaching the adapter disposes the row holders it made, for this view and earlier ones.
+            if (participantList != null)
+                participantList.Adapter = null;
         }
     }
 }
