@@ -186,7 +186,7 @@ namespace Wolf.Android.Views.InWorkout.Pages
         {
             mapIsLoaded = true;
             map.CurrentMapType = MapType;
-            await map.SetRoute(ViewModel.Route).ConfigureAwait(false);
+            await map.SetRoute(ViewModel.Route).ConfigureAwait(true);
             // Zoom is fitted only after the route has been set, so it covers the whole route.
             map.SetZoomLevelFromRoute();
 
