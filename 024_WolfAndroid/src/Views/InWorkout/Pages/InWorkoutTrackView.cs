@@ -146,8 +146,8 @@ namespace Wolf.Android.Views.InWorkout.Pages
                     cs.Connect(Resource.Id.tmc_time, ConstraintSet.Top, _trackLayout.Id, ConstraintSet.Bottom);
                     cs.Connect(Resource.Id.tmc_laps, ConstraintSet.Top, _trackLayout.Id, ConstraintSet.Bottom);
 
-                    containerLayout.Label.SetTextSize(global::Android.Util.ComplexUnitType.Dip, Resources.GetDimension(Resource.Dimension.cancel_font_size));                    
-                    containerLayout.Value.SetTextSize(global::Android.Util.ComplexUnitType.Sp, Resources.GetDimension(Resource.Dimension.tracker_metrics_value_font_fullscreen));
+                    containerLayout.Label.SetTextSize(global::Android.Util.ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.cancel_font_size));                    
+                    containerLayout.Value.SetTextSize(global::Android.Util.ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.tracker_metrics_value_font_fullscreen));
                 }
                 else
                 {
@@ -161,8 +161,8 @@ namespace Wolf.Android.Views.InWorkout.Pages
                     cs.Connect(Resource.Id.tmc_time, ConstraintSet.Top, Resource.Id.guidelineFooterTop, ConstraintSet.Bottom);
                     cs.Connect(Resource.Id.tmc_laps, ConstraintSet.Top, Resource.Id.guidelineFooterTop, ConstraintSet.Bottom);
 
-                    containerLayout.Label.SetTextSize(global::Android.Util.ComplexUnitType.Dip, Resources.GetDimension(Resource.Dimension.tracker_metrics_header_font_placeholder));
-                    containerLayout.Value.SetTextSize(global::Android.Util.ComplexUnitType.Sp, Resources.GetDimension(Resource.Dimension.tracker_metrics_value_font_placeholder));
+                    containerLayout.Label.SetTextSize(global::Android.Util.ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.tracker_metrics_header_font_placeholder));
+                    containerLayout.Value.SetTextSize(global::Android.Util.ComplexUnitType.Px, Resources.GetDimension(Resource.Dimension.tracker_metrics_value_font_placeholder));
                 }
 
                 var topMarginGuideLine = View.FindViewById<Guideline>(Resource.Id.guidelineTopOfSafe);
