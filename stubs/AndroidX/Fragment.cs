@@ -223,6 +223,8 @@ namespace AndroidX.Fragment.App
 
 		public Fragment FindFragmentByTag (string tag) => added.LastOrDefault (f => f.Tag == tag);
 
+		public Fragment FindFragmentById (int id) => added.LastOrDefault (f => f.Id == id);
+
 		public bool ExecutePendingTransactions ()
 		{
 			var ran = pending.Count > 0;

@@ -60,14 +60,22 @@ namespace Wolf.Android.Views.InWorkout
             HeaderContainer.Touch -= HandleTouchEvent;
             HeaderContainer.Touch += HandleTouchEvent;
 
-            StatsView = new StatsHeaderPageView();
-            StatsView.ViewModel = (StatsHeaderPageViewModel)Mvx.IocConstruct(typeof(StatsHeaderPageViewModel));
-
-            // After recreation the fragment manager restores its own child, so the stats fragment
-            // is added only on a fresh start to avoid a duplicate.
-            if (savedInstanceState == null)
+            StatsView = ChildFragmentManager.FindFragmentById(Resource.Id.header_container) as StatsHeaderPageView;
+            var isNewStatsView = StatsView == null;
+            if (isNewStatsView)
             {
-                Activity.SupportFragmentManager.BeginTransaction()
+                StatsView = new StatsHeaderPageView();
+            }
+            if (StatsView.ViewModel == null)
+            {
+                StatsView.ViewModel = (StatsHeaderPageViewModel)Mvx.IocConstruct(typeof(StatsHeaderPageViewModel));
+            }
+
+            // The fragment manager keeps an existing stats fragment across recreation, so the stats
+            // fragment is added only when none is attached yet to avoid a duplicate.
+            if (isNewStatsView)
+            {
+                ChildFragmentManager.BeginTransaction()
                         .SetReorderingAllowed(true)
                         .Add(Resource.Id.header_container, StatsView)
                         .Commit();
@@ -85,16 +93,19 @@ namespace Wolf.Android.Views.InWorkout
                 case MotionEventActions.Down:
                     // Obtain copies the down event, because the system recycles the original once
                     // the handler returns.
+                    touchStartEvent?.Recycle();
                     touchStartEvent = MotionEvent.Obtain(e.Event);
                     return;
                 case MotionEventActions.Cancel:
                     // A cancelled gesture drops the start event so a later Up is not measured from
                     // a stale Down.
+                    touchStartEvent?.Recycle();
                     touchStartEvent = null;
                     return;
                 case MotionEventActions.Up:
                     //determine that touches represent a single click at same location on screen
                     e.Handled = View.TouchesRepresentClick(touchStartEvent, e.Event) && StatsView.EvaluateClick(touchStartEvent, e.Event);
+                    touchStartEvent?.Recycle();
                     touchStartEvent = null;
                     break;
                 // Moves and other actions stay unhandled; only an Up can mark the gesture handled.
