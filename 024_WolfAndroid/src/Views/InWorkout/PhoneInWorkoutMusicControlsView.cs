@@ -96,6 +96,11 @@ namespace Wolf.Android.Views.InWorkout
             get => currentAudioTrack;
             set
             {
+                if (isDisposed)
+                {
+                    return;
+                }
+
                 // A track with the same metadata is skipped only once the widget already holds a
                 // track; otherwise the widget still has to be filled.
                 if (currentAudioTrack != null
@@ -111,7 +116,7 @@ namespace Wolf.Android.Views.InWorkout
                 {
                     // Bindings may set this off the UI thread, and the widget and animators must
                     // be touched on it.
-                    Activity.RunOnUiThread(async () => { await UpdateCurrentAudioTrackAnimated(); });
+                    Activity?.RunOnUiThread(async () => { await UpdateCurrentAudioTrackAnimated(); });
                 }
             }
         }
