@@ -509,6 +509,12 @@ namespace Wolf.Android.Views.InWorkout
         /// </summary>
         private void HandleStaticFeedFmWidgetTapped(object sender, View.TouchEventArgs e)
         {
+            e.Handled = sender == staticFeedFmWidget;
+            if (e.Event?.ActionMasked != MotionEventActions.Up)
+            {
+                return;
+            }
+
             pauseScreenTimer?.Stop();
             FadeHidePauseResumeScreen(hideNotification: false);
 
@@ -769,7 +775,7 @@ namespace Wolf.Android.Views.InWorkout
             // SetupAndBindPauseResumeExit.
             if (pauseScreenTimer != null)
             {
-                pauseScreenTimer.Elapsed -= PauseResumeScreenDismiss;
+                pauseScreenTimer.Elapsed -= PauseResumeScreenDismissFromTimer;
                 pauseScreenTimer?.Dispose();
             }
 
@@ -1511,8 +1517,7 @@ namespace Wolf.Android.Views.InWorkout
         }
 
         /// <summary>
-        /// Rebuilds the pager from _pages. _pages must hold at least one type, since
-        /// fragmentInfos[0] is read right after the list is built.
+        /// Rebuilds the pager from _pages. With no page types, the pager is only cleared.
         /// </summary>
         private void RecreatePages()
         {
@@ -1532,6 +1537,11 @@ namespace Wolf.Android.Views.InWorkout
             }
 
             fragmentInfos = _pages.Select(CreatePage).ToList();
+            if (fragmentInfos.Count == 0)
+            {
+                fragmentAdapter?.NotifyDataSetChanged();
+                return;
+            }
 
             var map = fragmentInfos[0];
             var mapType = map.FragmentType;
@@ -1809,19 +1819,29 @@ namespace Wolf.Android.Views.InWorkout
                     }
 
                     //fade out staticFeedFmWidget, change the track info, then fade it back in.
+                    var fadeOutEnd = new ViewAnimatorEndAction();
+                    fadeOutEnd.AnimationEnd += (s, e) =>
+                    {
+                        if (staticFeedFmWidget == null || currentAudioTrack == null)
+                        {
+                            return;
+                        }
+
+                        staticFeedFmWidget.SetTrackInfo(currentAudioTrack);
+
+                        staticFeedFmWidget.Visibility = ViewStates.Visible;
+
+                        staticFeedFmWidget.Animate()?
+                                        .Alpha(1f)?
+                                        .SetDuration(200)?
+                                        .StartWithDisposal();
+                    };
+
                     staticFeedFmWidget.Animate()?
                                       .Alpha(0f)?
                                       .SetDuration(200)?
+                                      .WithEndAction(fadeOutEnd)?
                                       .StartWithDisposal();
-
-                    staticFeedFmWidget.SetTrackInfo(currentAudioTrack);
-
-                    staticFeedFmWidget.Visibility = ViewStates.Visible;
-
-                    staticFeedFmWidget.Animate()?
-                                    .Alpha(1f)?
-                                    .SetDuration(200)?
-                                    .StartWithDisposal();
 
                 });
             }
