@@ -40,22 +40,21 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Debug
             set.Bind(close).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(close)).To(vm => vm.CloseDebugView);
 
             var plus2 = view.FindViewById<TextView>(Resource.Id.DebugPlus2);
-            // The click event bound here and on the following controls is taken from the close
-            // view, so taps go through the close control rather than through the control named on
-            // the left.
-            set.Bind(plus2).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(close)).To(vm => vm.Plus2);
+            // The click event bound here and on the following controls is taken from the control
+            // named on the left, so taps go through that control.
+            set.Bind(plus2).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(plus2)).To(vm => vm.Plus2);
 
             var plus1 = view.FindViewById<TextView>(Resource.Id.DebugPlus1);
-            set.Bind(plus1).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(close)).To(vm => vm.Plus1);
+            set.Bind(plus1).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(plus1)).To(vm => vm.Plus1);
 
             var minus2 = view.FindViewById<TextView>(Resource.Id.DebugMinus2);
-            set.Bind(minus2).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(close)).To(vm => vm.Minus2);
+            set.Bind(minus2).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(minus2)).To(vm => vm.Minus2);
 
             var minus1 = view.FindViewById<TextView>(Resource.Id.DebugMinus1);
-            set.Bind(minus1).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(close)).To(vm => vm.Minus1);
+            set.Bind(minus1).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(minus1)).To(vm => vm.Minus1);
 
             var siderailTrigger = view.FindViewById<TextView>(Resource.Id.DebugSiderailTrigger);
-            set.Bind(siderailTrigger).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(close)).To(vm => vm.SiderailTrigger);
+            set.Bind(siderailTrigger).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(siderailTrigger)).To(vm => vm.SiderailTrigger);
 
             set.Apply();
         }
