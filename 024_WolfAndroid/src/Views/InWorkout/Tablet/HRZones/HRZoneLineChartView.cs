@@ -204,6 +204,8 @@ namespace Wolf.Android.Views.InWorkout.Tablet.HRZones
             {
                 ViewModel.ChartMinTime.Changed -= ChartMinTime_Changed;
                 ViewModel.ChartMaxTime.Changed -= ChartMaxTime_Changed;
+                if (ViewModel.ViewModelInitialized != null)
+                    ViewModel.ViewModelInitialized.Changed -= ApplyBindings;
             }
         }
     }

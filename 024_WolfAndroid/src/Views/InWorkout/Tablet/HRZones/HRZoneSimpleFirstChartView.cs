@@ -269,6 +269,8 @@ namespace Wolf.Android.Views.InWorkout.Tablet.HRZones
             {
                 ((HRZoneLineChartViewModel)ViewModel).ChartMinTime.Changed -= ChartMinTime_Changed;
                 ((HRZoneLineChartViewModel)ViewModel).ChartMaxTime.Changed -= ChartMaxTime_Changed;
+                if (((HRZoneLineChartViewModel)ViewModel).ViewModelInitialized != null)
+                    ((HRZoneLineChartViewModel)ViewModel).ViewModelInitialized.Changed -= ApplyBindings;
             }
             statusIcon?.Dispose();
             statusIcon = null;
