@@ -86,8 +86,8 @@ namespace Wolf.Android.Views.InWorkout.Tablet.HRZones
                 _inTargetZone = value;
                 if (_inTargetZone)
                 {
-                    // Uses the colour stored at this moment, so a later TargetZoneColor change
-                    // does not recolour these texts until InTargetZone is set again.
+                    // Uses the colour stored at this moment; a later TargetZoneColor change
+                    // reapplies it while still inside the zone.
                     TargetLabel.SetTextColor(_targetZoneColor.ToNative());
                     TargetValue.SetTextColor(_targetZoneColor.ToNative());
                     TargetZone.SetTextColor(_targetZoneColor.ToNative());
@@ -115,6 +115,8 @@ namespace Wolf.Android.Views.InWorkout.Tablet.HRZones
             {
                 _targetZoneColor = value;
                 CenterImage?.SetColorFilter(_targetZoneColor.ToNative(), PorterDuff.Mode.Multiply);
+                if (_inTargetZone)
+                    InTargetZone = _inTargetZone;
             }
         }
 
@@ -136,10 +138,10 @@ namespace Wolf.Android.Views.InWorkout.Tablet.HRZones
 
             // Bound against the base view model type so one binding set serves every subclass.
             var set = this.CreateBindingSet<HRZoneTargetBaseView<TViewModel>, HRZoneTargetBaseViewModel>();
-            // InTargetZone is bound before TargetZoneColor; if InTargetZone is applied first, its
-            // texts take the default colour until the next InTargetZone change.
-            set.Bind(this).For(x => x.InTargetZone).To(vm => vm.InTargetZone);
+            // TargetZoneColor is bound before InTargetZone, so the texts take the zone colour
+            // when first shown inside the zone.
             set.Bind(this).For(x => x.TargetZoneColor).To(vm => vm.TargetZoneColor);
+            set.Bind(this).For(x => x.InTargetZone).To(vm => vm.InTargetZone);
             set.Bind(this).For(x => x.CurrentLabelText).To(vm => vm.CurrentLabelText);
             set.Bind(this).For(x => x.CurrentValueText).To(vm => vm.CurrentValueText);
             set.Bind(this).For(x => x.TargetLabelText).To(vm => vm.TargetLabelText);
