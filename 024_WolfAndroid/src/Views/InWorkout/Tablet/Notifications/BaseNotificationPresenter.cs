@@ -166,6 +166,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
                 {
                     this.NotificationView.Dispose();
                     this.NotificationView.ViewModel.Dispose();
+                    this.NotificationView = null;
                 }
             }
         }
@@ -250,7 +251,8 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
                         }
 
                         this.OnShow(notificationData);
-                        this.animator?.MoveTo(WidgetState.On);
+                        if (this.animator != null)
+                            await this.animator.MoveTo(WidgetState.On);
                     }
                 }
                 catch (Exception e)
