@@ -216,7 +216,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
             // the main thread.
             MainThread.BeginInvokeOnMainThread(() =>
             {
-                this.trainerAvatar.SetImageDrawable(notificationImage);
+                this.trainerAvatar?.SetImageDrawable(notificationImage);
             });
         }
 
