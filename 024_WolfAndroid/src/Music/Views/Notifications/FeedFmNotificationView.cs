@@ -42,13 +42,14 @@ namespace Wolf.Android.Music.Views.Notifications
 
         feedFmWidget?.ShowAsNotification(ViewModel?.AudioTrack.Value);
         // The notification dismisses itself once the marquee scroll finishes.
+        feedFmWidgetMarqueeFinishedSub?.Dispose();
         feedFmWidgetMarqueeFinishedSub = feedFmWidget.WhenMarqueeIsFinished.Subscribe(DismissNotification);
       }
 
       BindControls();
-      // Set only after bindings are applied. A second OnViewCreated on the same instance would
-      // throw here, because SetResult cannot complete a task twice.
-      ViewCreated.SetResult(true);
+      // Set only after bindings are applied. A second OnViewCreated on the same instance leaves
+      // the already completed task as it is.
+      ViewCreated.TrySetResult(true);
     }
 
     private void HandleNotificationTapped(object sender, View.TouchEventArgs e)

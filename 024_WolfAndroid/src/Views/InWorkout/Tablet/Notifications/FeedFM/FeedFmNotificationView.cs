@@ -40,6 +40,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications.FeedFM
                 feedFmWidget?.ShowAsNotification(ViewModel?.AudioTrack.Value);
 
                 // When the scrolling title finishes, the notice asks to dismiss itself.
+                feedFmWidgetMarqueeFinishedSub?.Dispose();
                 feedFmWidgetMarqueeFinishedSub = feedFmWidget.WhenMarqueeIsFinished
                                                                 .Subscribe(DismissNotification);
             }
@@ -58,9 +59,9 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications.FeedFM
             }
 
             BindControls();
-            // Completed last so the presenter sees bindings already applied; a second call would
-            // throw because the source is already set.
-            WaitOnViewCreated.SetResult(true);
+            // Completed last so the presenter sees bindings already applied; a second call leaves
+            // the already set source as it is.
+            WaitOnViewCreated.TrySetResult(true);
         }
 
         private void HandleNotificationTapped(object sender, View.TouchEventArgs e)
