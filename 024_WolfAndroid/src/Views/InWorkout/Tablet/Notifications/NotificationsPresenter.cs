@@ -119,9 +119,9 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
             }
         }
 
-        private void MoveWidgetToOn()
+        private Task MoveWidgetToOn()
         {
-            notificationWidgetAnimator.MoveTo(WidgetState.On);
+            return notificationWidgetAnimator.MoveTo(WidgetState.On);
         }
 
         private void ShowCoachNotification(string guidId)
@@ -139,7 +139,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
                         OnShowCoachNotification(guidId);
                         SetupViewMarginTranslations(this.CoachingNotificationView.View);
                         SetupAnimator(guidId);
-                        MoveWidgetToOn();
+                        await MoveWidgetToOn();
                     }
                     else
                     {
@@ -151,7 +151,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
                         }
                         await ReloadNotification(guidId);
                         OnShowCoachNotification(guidId);
-                        MoveWidgetToOn();
+                        await MoveWidgetToOn();
                     }
                 }
                 catch (Exception e)
