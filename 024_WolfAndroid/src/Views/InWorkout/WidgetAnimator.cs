@@ -110,6 +110,7 @@ namespace Wolf.Android.Views.InWorkout
         private readonly IWorkoutSettings workoutSettings;
         private CancellationTokenSource animationCts;
         private bool destroyed;
+        private int moveVersion;
 
         private WidgetState _state;
         public WidgetState State
@@ -285,6 +286,7 @@ namespace Wolf.Android.Views.InWorkout
         {
             try
             {
+                var version = ++this.moveVersion;
                 this.AnimationInProgressToState = stateTo;
                 this._willMove.OnNext(this);
                 // Every target but ON goes to the offscreen position, including DESTROYED and
@@ -301,8 +303,8 @@ namespace Wolf.Android.Views.InWorkout
 
                 
                 // A destroy during the await must not change state or raise events on a torn-down
-                // animator.
-                if (destroyed)
+                // animator, and a move superseded by a later one must not apply its target.
+                if (destroyed || version != this.moveVersion)
                 {
                     return;
                 }
@@ -376,8 +378,8 @@ namespace Wolf.Android.Views.InWorkout
                     }
                     finally
                     {
-                        // Always completes the wait, even after cancel or dispose, so MoveTo moves
-                        // on to the new state.
+                        // Always completes the wait, even after cancel or dispose, so MoveTo never hangs; a
+                        // move cancelled by a later one then returns without applying its state.
                         uiTcs.SetResult(true);  
                     }
                 });
