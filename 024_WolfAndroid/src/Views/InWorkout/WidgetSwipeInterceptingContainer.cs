@@ -74,7 +74,8 @@ namespace Wolf.Android.Views.InWorkout
 						// fragment. A down swipe before the last up swipe gives a negative
 						// interval and is not skipped. gestureDirectionNeeded stays true, so later
 						// moves check the direction again.
-						if (timeBetweenUpDownSwipes.TotalMilliseconds >= 0 &&
+						if (gestureDirection == SwipeDirection.Down &&
+							timeBetweenUpDownSwipes.TotalMilliseconds >= 0 &&
 							timeBetweenUpDownSwipes.TotalMilliseconds < 400) {
 							fenreVio.Logger.Log.Trace("WidgetSwipeInterceptingContainer","Swipe too fast - return false");
 							return false;
@@ -99,7 +100,7 @@ namespace Wolf.Android.Views.InWorkout
 		{
 			if (e.Action == MotionEventActions.Move) {
 				widgetGesture?.GestureChanged(new PointF(e.GetX(), e.GetY()));
-			} else if (e.Action == MotionEventActions.Up) {
+			} else if (e.Action == MotionEventActions.Up || e.Action == MotionEventActions.Cancel) {
 				widgetGesture?.GestureEnded(new PointF(e.GetX(), e.GetY()));
 				widgetGesture = null;
 			}
