@@ -62,7 +62,7 @@ namespace Wolf.Android.Views.Library
 
             // True maps to the dimension and false maps to 0, so the shadow is toggled by changing
             // elevation.
-            var headerShadowConverter = new BoolToFloatValueConverter(Resources.GetDimension(Resource.Dimension.app_toolbar_height), 0);
+            var headerShadowConverter = new BoolToFloatValueConverter(Resources.GetDimension(Resource.Dimension.toolbar_elevation), 0);
             var footerShadowConverter = new BoolToFloatValueConverter(Resources.GetDimension(Resource.Dimension.wolf_main_toolbar_footer_elevation), 0);
 
             var set = this.CreateBindingSet<LibraryAthenaeumView, LibraryAthenaeumViewModel>();
