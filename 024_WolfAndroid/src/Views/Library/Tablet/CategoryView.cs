@@ -77,7 +77,7 @@ namespace Wolf.Android.Views.Library.Tablet
 			   .For(x => x.Visibility)
 			   .To(vm => vm.Loading)
 			   .OneWay()
-			   .WithConversion("MvxInvertedInvisibility");
+			   .WithConversion("InvertedVisibility");
 			set.Bind(googleMargin)
 			   .For(x => x.Visibility)
 			   .To(vm => vm.Loading)
