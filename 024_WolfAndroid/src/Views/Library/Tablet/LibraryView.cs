@@ -137,9 +137,8 @@ namespace Wolf.Android.Views.Library.Tablet
 			{
 				// Collapsed
 				title.SetTextColor(new Color(ResourcesCompat.GetColor(Resources, Resource.Color.library_title_collapsed, null)));
-				// The size is passed as a pixel count but applied as sp, so the resource's pixel
-				// value is used as an sp number.
-				title.SetTextSize(global::Android.Util.ComplexUnitType.Sp, Resources.GetDimensionPixelSize(Resource.Dimension.font_subheader));
+				// The size is passed as a pixel count and applied as pixels.
+				title.SetTextSize(global::Android.Util.ComplexUnitType.Px, Resources.GetDimensionPixelSize(Resource.Dimension.font_subheader));
 				title.BringToFront();
 				bannerLayout.SetBackgroundColor(new Color(ResourcesCompat.GetColor(Resources, Resource.Color.WHITE, null)));
 				// A light status bar is available only from API 23. It is set here so icons stay
@@ -153,7 +152,7 @@ namespace Wolf.Android.Views.Library.Tablet
 			{
 				// Expanded
 				title.SetTextColor(new Color(ResourcesCompat.GetColor(Resources, Resource.Color.WHITE, null)));
-				title.SetTextSize(global::Android.Util.ComplexUnitType.Sp, Resources.GetDimensionPixelSize(Resource.Dimension.font_top_page_title));
+				title.SetTextSize(global::Android.Util.ComplexUnitType.Px, Resources.GetDimensionPixelSize(Resource.Dimension.font_top_page_title));
 				bannerLayout.SetBackgroundColor(new Color(ResourcesCompat.GetColor(Resources, Resource.Color.library_background, null)));
 				if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.M)
 				{
