@@ -211,7 +211,7 @@ namespace Wolf.Android.Views.LogScreen
                 int maxRowCount = Resources.GetInteger(Resource.Integer.log_screen_stat_grid_column_count_phone);
                 // This only narrows the grid. With a resource value of 3, two stats give a span of
                 // 2, and three or more keep 3.
-                if (count < maxRowCount)
+                if (count > 0 && count < maxRowCount)
                 {
                     layoutManager.SpanCount = value.Count;
                 }
