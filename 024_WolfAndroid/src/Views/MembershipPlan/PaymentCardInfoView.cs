@@ -217,20 +217,31 @@ namespace Wolf.Android.Views.MembershipPlan
                 if (promoTimer != null)
                 {
                     promoTimer.Stop();
+                    promoTimer.Dispose();
                     promoTimer = null;
                 }
 
-                promoTimer = new System.Timers.Timer(3000);
+                var timer = new System.Timers.Timer(3000);
+                timer.AutoReset = false;
+                promoTimer = timer;
                 // System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread,
-                // because no SynchronizingObject is set. The command runs on that thread.
-                promoTimer.Elapsed += (sender, e) =>
+                // because no SynchronizingObject is set. The command is posted to the UI thread.
+                timer.Elapsed += (sender, e) =>
                 {
-                    ViewModel.VerifyPromoCodeComand.Execute(null);
-                    promoTimer.Stop();
-                    promoTimer = null;
+                    Activity?.RunOnUiThread(() =>
+                    {
+                        if (promoTimer != timer)
+                        {
+                            return;
+                        }
+
+                        promoTimer = null;
+                        timer.Dispose();
+                        ViewModel.VerifyPromoCodeComand.Execute(null);
+                    });
                 };
 
-                promoTimer.Start();
+                timer.Start();
             }
 
             public void BeforeTextChanged(Java.Lang.ICharSequence s, int start, int count, int after)
@@ -410,6 +421,13 @@ namespace Wolf.Android.Views.MembershipPlan
                 {
                     cardBrandSubscription?.Dispose();
                     cardBrandSubscription = null;
+
+                    if (promoTimer != null)
+                    {
+                        promoTimer.Stop();
+                        promoTimer.Dispose();
+                        promoTimer = null;
+                    }
 
                     promoCodeText.Click -= PromoCodeText_Click;
                     whyPaymentInfo.Click -= WhyPaymentInfo_Click;
