@@ -74,9 +74,8 @@ namespace Wolf.Android.Views.NavigationDrawer
 			set.Bind(manageAccounts).For(v => v.Visibility).To(x => x.IsFamilyPlan).WithConversion(visibiityConverter);
 			set.Bind(manageAccounts).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(manageAccounts)).To(x => x.NavManageAccounts);
 			set.Bind(addAccountLayout).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(addAccountLayout)).To(vm => vm.AddAccountClicked);
-			// The add-account text area and its image are bound to different commands,
-			// AddAccountClicked and OtherAccountsClicked.
-			set.Bind(addAccountImage).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(addAccountImage)).To(vm => vm.OtherAccountsClicked);
+			// The add-account text area and its image are both bound to AddAccountClicked.
+			set.Bind(addAccountImage).For(Shire.Android.Controls.MvxBindingHelpers.ClickEvent(addAccountImage)).To(vm => vm.AddAccountClicked);
 
 			set.Apply();
 		}
