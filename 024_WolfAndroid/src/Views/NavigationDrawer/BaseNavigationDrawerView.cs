@@ -122,15 +122,19 @@ namespace Wolf.Android.Views.NavigationDrawer
 
 		void OnAnimationEnd (object sender, EventArgs args)
 		{
-			if (dimDrawable is null) {
+			var fadedDrawable = (sender as ObjectAnimator)?.Target as ColorDrawable;
+			if (fadedDrawable is null) {
 				Log.Trace ("Navigation", "Not disposing dimDrawable as it was already null");
 				return;
 			}
 			Log.Trace("Navigation", $"Removing and disposing dimDrawable in {typeof (BaseNavigationDrawerView<>)}");
 			// The drawable is removed from the overlay only after the fade-out ends and is then
-			// disposed, leaving the field null.
-			root?.Overlay?.Remove (dimDrawable);
-			dimDrawable = dimDrawable.DisposeSafe();
+			// disposed, clearing the field if it still refers to that drawable.
+			root?.Overlay?.Remove (fadedDrawable);
+			if (ReferenceEquals (fadedDrawable, dimDrawable)) {
+				dimDrawable = null;
+			}
+			fadedDrawable.DisposeSafe();
 		}
 
 		void HideStatusBar ()
