@@ -603,7 +603,7 @@ namespace Wolf.Android.Views.NavigationDrawer
             if ((Mvx.TryResolve(out ILocalSettings settings) && settings.IsRoboRunMode)
                 || (Mvx.TryResolve(out IDeviceInformation di) && di.IsStrengthMirror))
             {
-                help.Visibility = ViewStates.Gone;
+                if (help != null) help.Visibility = ViewStates.Gone;
                 return;
             }
 
@@ -646,7 +646,7 @@ namespace Wolf.Android.Views.NavigationDrawer
             {
                 if (settings.IsRoboRunMode)
                 {
-                    loginLogout.Visibility = ViewStates.Gone;
+                    if (loginLogout != null) loginLogout.Visibility = ViewStates.Gone;
                     return;
                 }
             }
