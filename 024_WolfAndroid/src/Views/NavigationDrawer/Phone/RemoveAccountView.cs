@@ -12,10 +12,10 @@ using Wolf.Core.ViewModels.NavigationDrawer;
 namespace Wolf.Android.Views.NavigationDrawer.Phone
 {
     /// <summary>
-    /// Declaring orientation and keyboard changes as handled keeps this activity and its bindings
+    /// Declaring orientation, screen size and keyboard changes as handled keeps this activity and its bindings
     /// alive on rotation instead of recreating it.
     /// </summary>
-    [Activity(Theme = "@style/SettingsTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden)]
+    [Activity(Theme = "@style/SettingsTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden)]
     [Shire.Core.ShireMvx.PlatformAttribute(Shire.Core.ShireMvx.PlatformAttribute.FormFactorType.Mobile, typeof(RemoveAccountViewModel))]
     public class RemoveAccountView : BaseActivity<RemoveAccountViewModel>
     {
