@@ -87,6 +87,12 @@ namespace Wolf.Android.Views.NavigationDrawer.Tablet
             base.Dismiss();
         }
 
+        public override void OnDestroyView()
+        {
+            email.EditText.EditorAction -= DoInvite;
+            base.OnDestroyView();
+        }
+
         private void DoInvite(object sender, TextView.EditorActionEventArgs e)
         {
             // Other IME actions, such as Next, are ignored here.
