@@ -72,11 +72,9 @@ namespace Wolf.Android.Views.Onboarding.Wifi
                 set.Bind(ssid).For(x => x.Text).To(x => x.Ssid);
 
                 var wifiIconConverter = new WifiIconConverter();
-                // Auth is read once from the first data context; a row later reused for a network
-                // with other auth keeps this converter parameter.
-                var info = DataContext as WifiNetworkInfo;
-
-                set.Bind(level).For(x => x.ResourceId).To(x => x).WithConversion(wifiIconConverter, info?.Auth);
+                // No converter parameter: the converter reads Auth from the bound network itself, so
+                // a row reused for a network with other auth shows that network's lock icon.
+                set.Bind(level).For(x => x.ResourceId).To(x => x).WithConversion(wifiIconConverter, null);
 
                 set.Apply();
             });
