@@ -60,12 +60,12 @@ namespace Wolf.Android.Views.PreWorkout
 
         /// <summary>
         /// async void is required by the event signature, so exceptions here are not observed by
-        /// the caller. Because of ConfigureAwait(false), the zoom call may run off the UI thread.
+        /// the caller. The zoom call is posted to the UI thread after the route is set.
         /// </summary>
         private async void OnMapIsLoaded(object sender, MapIsReadyEventArgs e)
         {
             await map.SetRoute(ViewModel.Route).ConfigureAwait(false);
-            map.SetZoomLevelFromRoute();
+            Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() => map.SetZoomLevelFromRoute());
         }
 
         protected override void CleanUp()
