@@ -250,8 +250,8 @@ namespace Wolf.Android.Views.Prelogin
             }
             guestCardView?.Dispose();
             guestCardView = null;
-            // createAccount is read without a null check here, unlike the other views.
-            if (createAccount.Background != null)
+            // createAccount is read with a null check here, like the other views.
+            if (createAccount?.Background != null)
             {
                 createAccount.Background.Dispose();
                 createAccount.Background = null;
