@@ -20,7 +20,7 @@ namespace Wolf.Android.Views.ReleaseNotes
     /// Handling rotation itself keeps the WebView from reloading the page on each orientation
     /// change.
     /// </summary>
-    [Activity(Theme = "@style/SettingsTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.KeyboardHidden)]
+    [Activity(Theme = "@style/SettingsTheme", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden)]
     public class ReleaseNotesView : BaseActivity<ReleaseNotesViewModel>
     {
         View loading;
