@@ -88,8 +88,8 @@ namespace Wolf.Android.Views.Settings.EquipmentInfo
         #region Init
         void Init()
         {
-            // Nothing has been inflated into this layout before this lookup, so the item may not
-            // be found here.
+            // The row layout is inflated into this layout before the item is looked up.
+            Inflate(Context, TemplateId, this);
             var settingsItem = FindViewById<BaseSettingsItem>(Resource.Id.webview_flag_item);
 
             // The context must implement IMvxLayoutInflaterHolder, or this cast throws. The
