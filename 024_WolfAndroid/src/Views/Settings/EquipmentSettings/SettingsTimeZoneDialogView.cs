@@ -163,7 +163,10 @@ namespace Wolf.Android.Views.Settings.EquipmentSettings
             {
                 // Bindings are cleared before the base dispose, while the views they point at
                 // still exist.
-                BindingContext?.ClearAllBindings();
+                if (disposing)
+                {
+                    BindingContext?.ClearAllBindings();
+                }
                 base.Dispose(disposing);
             }
         }
