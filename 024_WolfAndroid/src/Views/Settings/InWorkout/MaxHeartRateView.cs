@@ -56,7 +56,7 @@ namespace Wolf.Android.Views.Settings.InWorkout
 			set.Bind(maxHrSpinner).For(x => x.Title).To(vm => vm.MyMaxHeartRateTitle);
 			set.Bind(maxHrSpinner.ActionItem).For(x => x.Text).To(vm => vm.MyMaxHeartRateReset);
 			set.Bind(maxHrSpinner.ActionItem).For(MvxBindingHelpers.ClickEvent(maxHrSpinner)).To(vm => vm.OnResetToDefaultClicked);
-			set.Bind(maxHrSpinner.Spinner).For(maxHrSpinner.Spinner.Text).To(vm => vm.SelectedMaxHeartRateText).OneWay();
+			set.Bind(maxHrSpinner.Spinner).For(x => x.Text).To(vm => vm.SelectedMaxHeartRateText).OneWay();
 			set.Bind(maxHrSpinner).For(spinner => spinner.Content).To(vm => vm.SelectedHRMax);
 			set.Bind(maxHrSpinner).For(x => x.SelectedValue).To(vm => vm.SelectedHRMax).OneWay().WithConversion(new HeartRateSpinnerModelValueConverter());
 
