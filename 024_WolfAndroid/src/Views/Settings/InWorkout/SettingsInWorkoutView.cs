@@ -419,6 +419,12 @@ namespace Wolf.Android.Views.Settings.InWorkout
             MaxTreadmillSpeedAdapter?.Dispose();
             MaxTreadmillSpeedAdapter = null;
 
+            captionLanguagePicker?.Dispose();
+            captionLanguagePicker = null;
+
+            CaptionLanguageAdapter?.Dispose();
+            CaptionLanguageAdapter = null;
+
             allContent?.Dispose();
             allContent = null;
 
