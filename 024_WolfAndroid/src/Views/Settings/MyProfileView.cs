@@ -417,7 +417,7 @@ namespace Wolf.Android.Views.Settings
                 weight.Click -= Weight_Clicked;
                 bio.Click -= Bio_Tablet_Clicked;
             }
-            else
+            else if (!IsBuiltIn)
             {
                 gender.ActionItem.Click -= Gender_Clicked;
                 height.ActionItem.Click -= Height_Clicked;
@@ -444,7 +444,7 @@ namespace Wolf.Android.Views.Settings
                 weight.Click -= Weight_Clicked;
                 weight.Click += Weight_Clicked;
             }
-            else
+            else if (!IsBuiltIn)
             {
                 saveBio.Click -= BioPhoneSave_Clicked;
                 saveBio.Click += BioPhoneSave_Clicked;
