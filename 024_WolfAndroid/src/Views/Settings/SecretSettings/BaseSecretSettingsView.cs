@@ -61,9 +61,20 @@ namespace Wolf.Android.Views.Settings.SecretSettings
 
             EmailLogsButton = FindViewById<TypefaceButton>(Resource.Id.EmailLogsButton).DisposeWith(Disposables);
             EmailLogsButton.Text = AppStrings.settings_secret_settings_email_logs;
-            // The async lambda means an exception thrown after the first await is raised on the UI
-            // context and is not caught here.
-            EmailLogsButton.Click += async (a, b) => await StartShareLogsIntent();
+            // The async lambda catches any exception from the share flow here, so it is logged and
+            // reported instead of being raised on the UI context.
+            EmailLogsButton.Click += async (a, b) =>
+            {
+                try
+                {
+                    await StartShareLogsIntent();
+                }
+                catch (Exception e)
+                {
+                    Log.Error("Settings", "Failed to share logs", e);
+                    ShowMessage("Log URLs were not available. Try again later.");
+                }
+            };
             TypefaceButton clearLogsButton = FindViewById<TypefaceButton>(Resource.Id.ClearLogsButton).DisposeWith(Disposables);
             clearLogsButton.Text = AppStrings.settings_secret_settings_clear_logs;
 
