@@ -168,7 +168,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
                 {
                     // Scrolls the row to the top so the soft keyboard does not cover the field
                     // being edited.
-                    flagsList.ScrollTo(0, this.Top);
+                    flagsList.SetSelectionFromTop(flagsList.GetPositionForView(this), 0);
                     flagValueView.Enabled = true;
                     flagValueView.RequestFocus();
                     (Context.GetSystemService(Context.InputMethodService) as InputMethodManager).ShowSoftInput(flagValueView, ShowFlags.Forced);
@@ -190,7 +190,6 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             flagNameView = null;
             flagValueView?.Dispose(); 
             flagValueView = null;
-            flagsList?.Dispose();
             flagsList = null;
         }
     }
