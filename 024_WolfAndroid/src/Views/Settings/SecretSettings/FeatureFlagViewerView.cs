@@ -108,7 +108,7 @@ namespace Wolf.Android.Views.Settings.SecretSettings
                 // throw here.
                 if (convertView == null || !convertView.Tag.ToString().Equals(position.ToString()))
                 {
-                    convertView = base.GetView(position, convertView, parent);
+                    convertView = base.GetView(position, null, parent);
                     convertView.Tag = position;
                 }
 
