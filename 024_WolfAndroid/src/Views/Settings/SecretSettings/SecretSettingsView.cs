@@ -211,9 +211,10 @@ namespace Wolf.Android.Views.Settings.SecretSettings
             // never holds a second subscription and the view model drops its reference while the
             // screen is in the background.
             apiText.EditText.EditorAction += EditTextView_EditorAction;
-            // The button state is only set when AllowSubmit changes; until the first change after
-            // resume, the button keeps whatever clickable and alpha values it already had.
+            // The button state is set from the current AllowSubmit value on resume and again
+            // whenever AllowSubmit changes.
             ViewModel.AllowSubmit.Changed += HandleAllowSubmitChanged;
+            HandleAllowSubmitChanged(this, EventArgs.Empty);
         }
 
         protected override void OnPause()
