@@ -161,6 +161,16 @@ namespace Com.Google.Android.Exoplayer2.Util
 
 		/// <summary>Whether the MIME type's top-level type is audio.</summary>
 		public static bool IsAudio (string mimeType) => mimeType != null && mimeType.StartsWith ("audio/", StringComparison.Ordinal);
+
+		/// <summary>The track type (a C.TrackType* value) that the MIME type's top-level type carries.</summary>
+		public static int GetTrackType (string mimeType) => (int) (IsVideo (mimeType) ? TrackType.Video : IsAudio (mimeType) ? TrackType.Audio
+			: IsText (mimeType) ? TrackType.Text : TrackType.Unknown);
+
+		/// <summary>Whether the MIME type is a text type: text/* or one of the caption and subtitle application types.</summary>
+		public static bool IsText (string mimeType) => mimeType != null && (mimeType.StartsWith ("text/", StringComparison.Ordinal)
+			|| Array.IndexOf (new [] { "application/cea-608", "application/cea-708", "application/x-mp4-cea-608", "application/x-subrip",
+				"application/ttml+xml", "application/x-quicktime-tx3g", "application/x-mp4-vtt", "application/x-rawcc", "application/vobsub",
+				"application/pgs", "application/dvbsubs" }, mimeType) >= 0);
 	}
 }
 

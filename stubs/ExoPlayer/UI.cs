@@ -57,6 +57,7 @@ namespace Com.Google.Android.Exoplayer2
 	{
 		public const int DataTypeMedia = 1;
 		public const int DataTypeManifest = 4;
+		public const int TrackTypeText = (int) TrackType.Text;
 
 		C () { }
 	}

@@ -1,6 +1,7 @@
 using Com.Google.Android.Exoplayer2;
 using Com.Google.Android.Exoplayer2.Source;
 using Com.Google.Android.Exoplayer2.Trackselection;
+using Com.Google.Android.Exoplayer2.Util;
 using fenreVio.Video;
 using fenreVio.Video.Android;
 using Java.Lang;
@@ -25,15 +26,20 @@ namespace Wolf.Core
                 return false;
             }
 
-            // A new source replaces any pending one, so an earlier caller still awaiting the old
-            // task is never completed by this detector.
-            tracksTcs = new TaskCompletionSource<bool>();
+            // A pending source is shared, so every caller awaiting it is completed by the same
+            // tracks change.
+            tracksTcs ??= new TaskCompletionSource<bool>();
             var simpleExoPlayer = combinedPlayer.VideoPlayer;
-            // The listener is added on each call and never removed here, so repeated calls
-            // register this object again.
+            // The listener is added for this call and removed once the tracks are reported.
             simpleExoPlayer.AddListener(this);
 
-            return await tracksTcs.Task;
+            bool hasCaptions = await tracksTcs.Task;
+            // A request made after this one was completed still needs the listener.
+            if (tracksTcs == null)
+            {
+                simpleExoPlayer.RemoveListener(this);
+            }
+            return hasCaptions;
         }
 
         public void OnTracksChanged(TrackGroupArray trackGroups, TrackSelectionArray trackSelections)
@@ -43,9 +49,15 @@ namespace Wolf.Core
             var currentTcs = tracksTcs;
             tracksTcs = null;
 
-            // A track group count of three or more is taken to mean captions exist, for example
-            // video, audio and one text group.
-            bool result = trackGroups.Length >= 3;
+            // Captions exist when any track group carries a text track.
+            bool result = false;
+            for (int i = 0; i < trackGroups.Length; i++)
+            {
+                if (MimeTypes.GetTrackType(trackGroups.Get(i).GetFormat(0).SampleMimeType) == C.TrackTypeText)
+                {
+                    result = true;
+                }
+            }
             currentTcs?.TrySetResult(result);
         }
 
