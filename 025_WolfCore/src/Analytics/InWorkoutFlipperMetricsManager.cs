@@ -261,7 +261,7 @@ namespace Wolf.Core.Analytics
             {
                 // Adds this interval to the stored total, e.g. 12 seconds shown plus 7 already
                 // stored gives 19.
-                var elapsedTime = stopTime.Subtract(startTime).TotalSeconds + inWorkoutMetric.Value;
+                var elapsedTime = stopTime.Subtract(startTime).TotalSeconds + inWorkoutMetric.DoubleValue;
 
                 // A negative total, as from a stop time before the start, is dropped and the timer
                 // keeps running.
