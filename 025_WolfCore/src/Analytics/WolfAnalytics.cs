@@ -164,12 +164,13 @@ namespace Wolf.Core.Analytics
             // The stored console is replaced even with null, so a disconnect clears it before
             // returning.
             Console = fitProConsole;
+            WhenConsoleInitializedSub?.Dispose();
             if (Console == null)
             {
                 return;
             }
 
-             // Replaces any earlier subscription handle without disposing it.
+             // Replaces the earlier subscription handle, which was disposed above.
              WhenConsoleInitializedSub = Console.WhenConsoleInitialized.Subscribe(OnConsoleInitialized);
         }
 
