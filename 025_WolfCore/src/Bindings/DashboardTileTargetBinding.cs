@@ -48,8 +48,8 @@ namespace Wolf.Core.Bindings
 
         public override void SetValue(object value)
         {
-            // value.GetType() is called before the type check, so a null value throws here.
-            Log.Trace(Tag, $"DashboardTileTargetBinding.SetValue called with an object of type {value.GetType()}");
+            // value?.GetType() is called before the type check, so a null value logs an empty type.
+            Log.Trace(Tag, $"DashboardTileTargetBinding.SetValue called with an object of type {value?.GetType()}");
 
             // Any IEnumerable of tiles is accepted, not only INCList; other values are ignored.
             var list = value as IEnumerable<DashboardTileModel>;
