@@ -558,7 +558,7 @@ namespace Wolf.Core
                     // settings are loaded again. If this second load also throws, the exception is
                     // not caught here.
                     nukeDb();
-                    if (Mvx.TryResolve(out BlobCacheService oldCache))
+                    if (Mvx.TryResolve(out IBlobCacheService resolvedCache) && resolvedCache is BlobCacheService oldCache)
                     {
                         oldCache.Dispose();
                     }
