@@ -182,8 +182,9 @@ namespace Wolf.Core.ConnectedApps.Services
             }
             catch(Exception e)
             {
-                // Errors are logged and swallowed, so callers get null instead of an exception.
+                // Errors are logged and rethrown, so callers see the original exception or cancellation.
                 fenreVio.Logger.Log.Error("Settings",$"Error getting authorization URL: {e.Message}");
+                throw;
             }
             finally
             {
