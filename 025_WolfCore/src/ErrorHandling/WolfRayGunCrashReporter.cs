@@ -68,9 +68,13 @@ namespace Wolf.Core.ErrorHandling
             {
                 Task<Dictionary<string, object>> recoveryTask = ProcessLastWorkout(blobCache);
                 workoutInfo = await recoveryTask;
-                // Added whenever the cache service resolves, even if no workout was found or the
-                // lookup timed out.
-                tags.Add("InWorkout");
+                // Added only when a workout was read from the cache, and only once.
+                if (workoutInfo.Count > 0
+                    && !workoutInfo.ContainsKey("WorkoutRecovery")
+                    && !workoutInfo.ContainsKey("IBlobCacheService")
+                    && !workoutInfo.ContainsKey("WorkoutRecoveryAttempt")
+                    && !tags.Contains("InWorkout"))
+                    tags.Add("InWorkout");
             }
             else
                 workoutInfo.Add("IBlobCacheService", "[Could not get IBlobCacheService]");
