@@ -56,11 +56,13 @@ namespace Wolf.Core.Hollywood.ClosedCaptions
 
             Log.Trace("ClosedCaptions", $"{nameof(StartMonitoringCaptions_VideoReady)}");
             
-            // Clears previous subscriptions so that one player does not raise events twice. This
-            // also disposes the VideoReady subscription.
+            // Clears previous subscriptions so that one player does not raise events twice. The
+            // VideoReady subscription is kept.
             if (newCaptionStringSub != null || playbackCompletedSub != null)
             {
-                StopMonitoringCaptions();
+                languageChangedSub?.Dispose();
+                newCaptionStringSub?.Dispose();
+                playbackCompletedSub?.Dispose();
             }
 
             // Weak subscriptions let the player be collected without this service having to
