@@ -94,6 +94,7 @@ namespace Wolf.Core.Hollywood.ClosedCaptions
                 if (_storedIsClosedCaptionsOn != value)
                 {
                     _storedIsClosedCaptionsOn = value;
+                    if (fenrevioApiService == null) return;
                     Flush();
                     TrySetAndRaiseCloseCaptionsOnChanged();
                 }
@@ -231,7 +232,9 @@ namespace Wolf.Core.Hollywood.ClosedCaptions
 
             } else if(string.IsNullOrWhiteSpace(settings.WorkoutCaptionLanguage))
             {
-                settings.WorkoutCaptionLanguage = GetLanguageCodeForUserSettings(GetDeviceLanguage().LanguageCode);
+                var deviceLanguage = GetDeviceLanguage();
+                if (deviceLanguage == null) return null;
+                settings.WorkoutCaptionLanguage = GetLanguageCodeForUserSettings(deviceLanguage.LanguageCode);
                 await user.UpdateSettings(fenrevioApiService);
                 Log.Trace(LogTag, "Device or cached language is used for CC.");
             }
