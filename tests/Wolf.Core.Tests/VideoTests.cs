@@ -42,6 +42,16 @@ namespace Wolf.Core.Tests
             Assert.Equal(2, typeof(VideoSyncService).GetField("minOffsetSeconds", flags).GetValue(sync));
         }
 
+        /// <summary>A video session starts (as the streaming video page does when it is made) before the pre-buffered player
+        /// exists: the buffer monitor gets no player settings instead of the start throwing.</summary>
+        [Fact]
+        public void AVideoSessionStartsBeforeThePlayerExists()
+        {
+            var sync = new VideoSyncService(new UsbSettings(), App.Null<Shire.Core.Hollywood.IVideoService>(), null, App.Null<IWolfAnalytics>(), null, null, null,
+                App.Null<Shire.Core.Services.ICurrentConsoleService>(), null, null, App.Null<Wolf.Core.Hollywood.Services.VideoBufferMonitoring.IVideoBufferMonitoringService>());
+            sync.VideoSessionStarted();
+        }
+
         /// <summary>Job 19: a video workout whose video lags the running console (FitPro1's running state, Running) moves the
         /// console's goal time by the lag: UpdateGoalTime went on only in WorkoutMode, a name the enum union added that no console
         /// reports, so the goal was never moved.</summary>

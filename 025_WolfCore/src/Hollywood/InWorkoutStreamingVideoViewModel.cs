@@ -129,9 +129,9 @@ namespace Wolf.Core.Hollywood
             videoErrorSub = VideoPlayer?.VideoErrorOccured?.SubscribeAsyncWithErrorLogging(ex => videoPlayerErrorHandler.HandleVideoPlayerError(ex));
             videoBufferStatusSub?.Dispose();
             videoBufferStatusSub = videoBufferService?.WhenVideoBufferStatusChanged?.SubscribeWithErrorLogging(HandleVideoBufferStatusChange);
-            // This assumes VideoPlayer is not null once a buffer service exists. Unlike the other
-            // calls here, it is not null-checked.
-            videoBufferService?.StartVideoBufferMonitoring(VideoPlayer.CurrentSettingsInfo);
+            // Without a pre-buffered player the service gets no settings and falls back to the VOD
+            // settings, and it polls only when it finds a player itself.
+            videoBufferService?.StartVideoBufferMonitoring(VideoPlayer?.CurrentSettingsInfo);
             // Called with no StateChange, so the switch falls back to the console's latest
             // reported state. Video that first appears mid-workout still starts, pauses or mutes
             // to match the machine.
