@@ -236,8 +236,9 @@ namespace Wolf.Core.Hollywood.Services.VideoBufferMonitoring
 
         private bool AllowSkip()
         {
-            // Throws if called when no player is set.
-            return videoPlayer.IsReadyToPlay();
+            // Reports false when no player is set.
+            var player = videoPlayer;
+            return player?.IsReadyToPlay() ?? false;
         }
 
         /// <summary>
