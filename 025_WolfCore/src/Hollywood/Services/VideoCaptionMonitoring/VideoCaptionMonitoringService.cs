@@ -52,6 +52,7 @@ namespace Wolf.Core.Hollywood.Services.VideoCaptionMonitoring
 
         private IDisposable timeChangedMetricSub;
         private IDisposable playbackCompletedSub;
+        private IDisposable videoReadySub;
         private string lastCaption;
         private int malformedCaptionCount;
 
@@ -101,9 +102,10 @@ namespace Wolf.Core.Hollywood.Services.VideoCaptionMonitoring
             if (player == null)
             {
                 Log.Trace("Video", "StartMonitoringCaptions: PreBufferedVideoPlayer is null, subscribing to VideoReady event");
-                // This subscription is never disposed, so each call made while the player is null
-                // adds another handler.
-                videoService.VideoReady.Subscribe(x =>
+                // Only one subscription is kept; each VideoReady rebinds to the new player until
+                // dispose releases it.
+                videoReadySub?.Dispose();
+                videoReadySub = videoService.VideoReady.Subscribe(x =>
                 {
                     player = x;
                     StartMonitoringCaptions_VideoReady();
@@ -131,12 +133,14 @@ namespace Wolf.Core.Hollywood.Services.VideoCaptionMonitoring
             // Fixes issue where Live workouts will break when the video quality changes due to poor connection midclass (on iPad at least)
             lastCaptionApplied = DateTime.Now.AddSeconds(-1);
             malformedCaptionCount = 0;
-            // The earlier playbackCompletedSub is not disposed here, so each restart adds another
-            // completion handler.
+            // The earlier playbackCompletedSub is disposed so each restart keeps one completion
+            // handler.
+            playbackCompletedSub?.Dispose();
             playbackCompletedSub = player.VideoPlaybackCompleted.Subscribe(b =>
             {
                 Log.Trace("Video", "VideoCaptionMonitoringService playback completed");
                 // This sends a fixed caption when playback ends, before monitoring stops.
+                lastCaptionApplied = DateTime.MinValue;
                 CaptionStringReceived(this, "-1,0,0,0,0,0,0,0,2");
                 StopMonitoringCaptions();
             });
@@ -195,6 +199,8 @@ namespace Wolf.Core.Hollywood.Services.VideoCaptionMonitoring
             _whenVideoCaptionStatusChanged.Dispose();
             playbackCompletedSub?.Dispose();
             playbackCompletedSub = null;
+            videoReadySub?.Dispose();
+            videoReadySub = null;
         }
     }
 }
