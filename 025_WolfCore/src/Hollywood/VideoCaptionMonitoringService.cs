@@ -38,6 +38,7 @@ namespace Wolf.Core.Hollywood
         private int malformedCaptionCount;
         private IDisposable timeChangedMetricSub;
         private IDisposable playbackCompletedSub;
+        private IDisposable videoReadySub;
         private string lastCaption;
 
         public BooleanCycle NoLongerFollowingWorkout { get; set; }
@@ -92,8 +93,9 @@ namespace Wolf.Core.Hollywood
             if (player == null)
             {
                 Log.Trace("Video", $"{nameof(StartMonitoringCaptions)}: PreBufferedVideoPlayer is null, subscribing to VideoReady event");
-                // The subscription is not kept, so it cannot be disposed later.
-                this.videoService.VideoReady.Subscribe((fenreVio.Video.ICombinedAudioVideoPlayer cavp) =>
+                // Only one subscription is kept, and it is released on dispose.
+                videoReadySub?.Dispose();
+                videoReadySub = this.videoService.VideoReady.Subscribe((fenreVio.Video.ICombinedAudioVideoPlayer cavp) =>
                 {
                     this.player = cavp;
                     StartMonitoringCaptions_VideoReady();
@@ -121,11 +123,13 @@ namespace Wolf.Core.Hollywood
             // applied at once.
             lastCaptionApplied = DateTime.Now.AddSeconds(-1); // Ensure the first caption is applied
             malformedCaptionCount = 0;
+            playbackCompletedSub?.Dispose();
             playbackCompletedSub = player.VideoPlaybackCompleted.Subscribe(b =>
             {
                 Log.Trace("Video", $"{nameof(VideoCaptionMonitoringService)} playback completed");
-                // On completion a final control string is sent before stopping. The throttle can
-                // still drop it if a caption was applied less than 750 ms earlier.
+                // On completion a final control string is sent before stopping. The throttle is
+                // reset first so it is always applied.
+                lastCaptionApplied = DateTime.MinValue;
                 this.CaptionStringReceived(this, "-1,0,0,0,0,0,0,0,2");
                 this.StopMonitoringCaptions();
             });
@@ -165,8 +169,8 @@ namespace Wolf.Core.Hollywood
             {
                 NoLongerFollowingWorkout.Changed -= NoLongerFollowingWorkoutChanged;
             }
-            // The playback-completed subscription stays alive here and is released only in
-            // Dispose, so a restart replaces it without disposing the old one.
+            // The playback-completed subscription stays alive here and is released on a
+            // restart, which disposes the old one, or in Dispose.
             timeChangedMetricSub?.Dispose();
             timeChangedMetricSub = null;
         }
@@ -193,6 +197,8 @@ namespace Wolf.Core.Hollywood
             this._whenVideoCaptionStatusChanged.Dispose();
             playbackCompletedSub?.Dispose();
             playbackCompletedSub = null;
+            videoReadySub?.Dispose();
+            videoReadySub = null;
         }
     }
 }
