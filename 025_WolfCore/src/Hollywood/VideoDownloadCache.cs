@@ -88,14 +88,13 @@ namespace Wolf.Core.Hollywood
             if (fileList.IsNullOrEmpty())
                 return false;
 
-            // Matching is by substring, so an id that is contained in another cached file's name
-            // counts as cached.
-            return fileList.Any(x => x.Name.Contains(videoId));
+            // Matching is by file name without extension, which must equal the id exactly.
+            return fileList.Any(x => Path.GetFileNameWithoutExtension(x.Name) == videoId);
         }
         private async Task<string> LoadCachedVideoPath(string videoId)
         {
             var fileList = await saveFolder.GetFilesAsync();
-            return fileList?.FirstOrDefault(x => x.Name.Contains(videoId))?.Path;
+            return fileList?.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x.Name) == videoId)?.Path;
         }
 
         private async Task<bool> DownloadVodVideo(string workoutId)
