@@ -67,7 +67,7 @@ namespace Wolf.Core.Hollywood
                     null,
                     async () =>
                     {
-                        await workoutSettings?.WorkoutContainer?.WorkoutRunner?.FinishWorkout();
+                        await (workoutSettings?.WorkoutContainer?.WorkoutRunner?.FinishWorkout() ?? Task.CompletedTask);
                     });
                 }
 
