@@ -113,13 +113,15 @@ namespace Wolf.Core.Hollywood
                 else
                     LoadControlType = LoadControlType.None;
 
-                (PlaybackBufferMs, MinBufferMs, MaxBufferMs) = VerifyBufferValues(PlaybackBufferMs, MinBufferMs, MaxBufferMs);
-                // This compares a millisecond value with a seconds value, so with the default of
-                // 10 seconds behind the edge, a live value of 7000 ms is lowered to 10.
-                if (LiveSettings != null && LiveSettings.PlaybackBufferAfterRebufferMs > LiveStreamSecondsBehindEdge)
+                (VodSettings.PlaybackBufferMs, VodSettings.MinBufferMs, VodSettings.MaxBufferMs) = VerifyBufferValues(VodSettings.PlaybackBufferMs, VodSettings.MinBufferMs, VodSettings.MaxBufferMs);
+                if (LiveSettings != null)
+                    (LiveSettings.PlaybackBufferMs, LiveSettings.MinBufferMs, LiveSettings.MaxBufferMs) = VerifyBufferValues(LiveSettings.PlaybackBufferMs, LiveSettings.MinBufferMs, LiveSettings.MaxBufferMs);
+                // The seconds behind the edge are converted to milliseconds before comparing, so with
+                // the default of 10 seconds behind the edge, a live value of 7000 ms is kept.
+                if (LiveSettings != null && LiveSettings.PlaybackBufferAfterRebufferMs > LiveStreamSecondsBehindEdge * 1000)
                 {
                     Log.Debug("Settings", $"LaunchDarkly attempted to set PlaybackBufferAfterRebufferMs to {LiveSettings.PlaybackBufferAfterRebufferMs}, which is more than LiveStreamSecondsBehindEdge {LiveStreamSecondsBehindEdge}, which would cause exoplayer to explode. Lowering the PlaybackBufferAfterRebufferMs value");
-                    LiveSettings.PlaybackBufferAfterRebufferMs = LiveStreamSecondsBehindEdge;
+                    LiveSettings.PlaybackBufferAfterRebufferMs = LiveStreamSecondsBehindEdge * 1000;
                 }
             }
 
