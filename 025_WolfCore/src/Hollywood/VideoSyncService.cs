@@ -116,7 +116,7 @@ namespace Wolf.Core.Hollywood
             videoBufferStatusSub?.Dispose();
             videoBufferStatusSub = videoBufferService?.WhenVideoBufferStatusChanged?
                 .SubscribeWithErrorLogging(HandleVideoBufferStatusChange);
-            videoBufferService?.StartVideoBufferMonitoring(combinedAudioVideoPlayer.CurrentSettingsInfo);
+            videoBufferService?.StartVideoBufferMonitoring(combinedAudioVideoPlayer?.CurrentSettingsInfo);
             // Forcing the last state to not buffering makes the synthetic buffering event below
             // count as a start, so the initial load is timed and the goal-time delay restarts.
             lastBufferingStatus.IsBuffering = false;
@@ -143,19 +143,27 @@ namespace Wolf.Core.Hollywood
 
                 // Runs without awaiting so stopping doesn't wait on the upload; the summary is
                 // posted even when no media analytics service is present, with an empty result.
+                var sessionData = analyticsDataObject;
                 Task.Run(async () =>
                 {
                     MediaAnalyticsData videoAnalyticsResult = MediaAnalyticsData.Empty;
                     if (videoAnalyticsService != null)
                     {
-                        var video = await videoAnalyticsService.FinishWorkoutAsync(analyticsDataObject).ConfigureAwait(false);
-                        videoAnalyticsResult = video;
-                        Log.Info("Video", $"Video log uploaded to: {videoAnalyticsResult?.VideoPlayerLogUrl}");
+                        try
+                        {
+                            var video = await videoAnalyticsService.FinishWorkoutAsync(sessionData).ConfigureAwait(false);
+                            videoAnalyticsResult = video;
+                            Log.Info("Video", $"Video log uploaded to: {videoAnalyticsResult?.VideoPlayerLogUrl}");
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("Video", "Unable to finish media analytics workout", ex);
+                        }
                     }
 
                     wolfAnalytics.PostWorkoutBufferingSummary(videoQualitySettings,
                         trackingService,
-                        analyticsDataObject,
+                        sessionData,
                         workoutSettings,
                         videoAnalyticsResult);
                 });
