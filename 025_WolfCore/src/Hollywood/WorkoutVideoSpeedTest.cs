@@ -70,10 +70,11 @@ namespace Wolf.Core.Hollywood
                                 var i = await contentStream.ReadAsync(buffer, 0, buffer.Length, token).ConfigureAwait(false);
 
                                 // A zero-byte read means end of stream. If the file ends before
-                                // the test duration, the default quality is returned instead of a
-                                // speed.
+                                // the test duration, the speed is measured from the bytes read so
+                                // far; the default quality is returned only if none were read.
                                 if (i == 0)
                                 {
+                                    if (totalBytesRead > 0) break;
                                     await wolfAnalytics.VideoSpeedTestFailure(ErrorCode.WorkoutVideoSpeedTestCannotReadBytes, "Could not read any bytes from the stream.").ConfigureAwait(false);
                                     return defaultQuality;
                                 }
