@@ -202,13 +202,13 @@ namespace Wolf.Core.Media.Analytics
 
             if (durationsBetweenStationChanges.IsEmpty() && firstStationPlayTime == null)
             {
-                firstStationPlayTime = (DateTime.Now.TimeOfDay);
+                firstStationPlayTime = (DateTime.Now);
                 return;
             }
 
-            // Uses time of day, so a change spanning midnight yields a negative duration.
-            var stationPlayTime = DateTime.Now.TimeOfDay - (TimeSpan)firstStationPlayTime;
-            firstStationPlayTime = DateTime.Now.TimeOfDay;
+            // Uses the full date and time, so a change spanning midnight still yields a positive duration.
+            var stationPlayTime = DateTime.Now - (DateTime)firstStationPlayTime;
+            firstStationPlayTime = DateTime.Now;
 
             ++numberOfStationChanges;
             durationsBetweenStationChanges.Add(stationPlayTime);
@@ -363,6 +363,7 @@ namespace Wolf.Core.Media.Analytics
             firstStationPlayTime = null;
             firstStationPlayTime = null;
             lastTimeEnabled = null;
+            isEnabled = false;
             tssFirstPlaybackForUser = false;
 
             workOutStartDateTime = DateTime.MinValue;
