@@ -62,6 +62,9 @@ namespace Pelrenia.Tests
             var single = one.RequestBytes;
             one.ResponsePackets.AddRange(single.Select(p => p.Concat(new byte[20 - p.Length]).ToArray()));
             Assert.Equal(shortReply, one.ResponseBytesClean);
+
+            // A 256-byte message is sent whole: its init packet and 15 of 18 bytes.
+            Assert.Equal(16, new FitProCommunicationGroup(new byte[256]).RequestBytes.Count());
         }
 
         [Fact]

@@ -193,11 +193,11 @@ namespace Pelrenia.FitPro1.Communication
         }
 
         /// <summary>
-        /// Below 256 bytes this is the ceiling of length/18, at least 1, so 40 bytes gives 3.
+        /// This is the ceiling of length/18, at least 1, so 40 bytes gives 3.
         /// </summary>
         protected static int TotalMessageCount(byte[] orig)
         {
-            return (byte) orig.Length > NumBytesPerPacket
+            return orig.Length > NumBytesPerPacket
                 ? (int) Math.Ceiling(orig.Length / 18d)
                 : 1;
         }

@@ -213,7 +213,7 @@ namespace Shire.Core.FitPro.Communication
 
 		protected static int TotalMessageCount(byte[] orig)
 		{
-			return (byte)orig.Length > NumBytesPerPacket ? (int)Math.Ceiling(orig.Length / 18.0) : 1;
+			return orig.Length > NumBytesPerPacket ? (int)Math.Ceiling(orig.Length / 18.0) : 1;
 		}
 
 		public string Markdown()
