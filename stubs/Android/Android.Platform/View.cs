@@ -380,7 +380,8 @@ namespace Android.Views
 			return OnTouchEvent (e);
 		}
 
-		public virtual bool OnTouchEvent (MotionEvent e) => false;
+		/// <summary>As Android's: a touch delegate set on this view gets the touch first.</summary>
+		public virtual bool OnTouchEvent (MotionEvent e) => TouchDelegate != null && TouchDelegate.OnTouchEvent (e);
 
 		public virtual bool OnInterceptTouchEvent (MotionEvent e) => false;
 
