@@ -49,9 +49,10 @@ namespace Wolf.Core.Media.Analytics
                 }
                 else
                 {
-                    // lastMutedTime is kept here, so a later Record without a new start would
-                    // count the same time again.
+                    // lastMutedTime is cleared here, so a later Record without a new start
+                    // adds nothing.
                     Record();
+                    EndTracking();
                 }
             }
             else
