@@ -76,10 +76,9 @@ namespace Wolf.Core.Models
         public double CalculateDistance()
         {
             // A zero result from the formula makes the division below infinite or NaN.
-            var calsPerHour = CalorieFormulas.Running(Weight, TimeSeconds, Speed, Incline);
-            // Uses TimeSeconds as already set, so callers must set the time they want before
-            // calling this.
-            return UnitUtil.Round(Calories / calsPerHour / 60d * Speed, 2);
+            var calsPerHour = CalorieFormulas.Running(Weight, 60 * 60, Speed, Incline);
+            // Hours needed to burn Calories at the hourly rate, times speed per hour.
+            return UnitUtil.Round(Calories / calsPerHour * Speed, 2);
         }
 
         public static GoalValues GetCalorieGoalValues(bool isMetric, double weight, double speed, double incline,
