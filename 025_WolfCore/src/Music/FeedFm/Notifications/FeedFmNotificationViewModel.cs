@@ -99,9 +99,8 @@ namespace Wolf.Core.Music.FeedFm.Notifications
 				WasFeedFmNotificationTapped.Value = true;
 
 				Log.Trace("Navigation", "Sending FeedFmNotificationTapped from Feed.FM notification.");
-				// mvxMessenger is optional in the constructor, yet it is dereferenced here without
-				// a null check.
-				mvxMessenger.Publish(new FeedFmNotificationTapped(this));
+				// mvxMessenger is optional in the constructor, so it is null-checked here.
+				mvxMessenger?.Publish(new FeedFmNotificationTapped(this));
 
 				// Drops any earlier dismissal subscription before subscribing again, so repeated
 				// taps never stack handlers.
@@ -115,7 +114,7 @@ namespace Wolf.Core.Music.FeedFm.Notifications
 					WasFeedFmNotificationTapped.Value = false;
 				});
 
-				feedFmAnalyticsService.AddAudioSettingsEntryPoint(FeedFmAnalytics.AudioSettingsEntryPoint.Notification);
+				feedFmAnalyticsService?.AddAudioSettingsEntryPoint(FeedFmAnalytics.AudioSettingsEntryPoint.Notification);
 			}
 		}
 
