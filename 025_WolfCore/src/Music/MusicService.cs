@@ -908,6 +908,7 @@ namespace Wolf.Core.Music
             ShouldListAllSelectableStationsFromSdk = false;
             initialTssPlaylistStartTime = 0;
             IsWorkoutContextScheduled = false;
+            HasInitializedAudioService = false;
 
             if (workoutSettings?.WorkoutContainer?.Workout != null)
             {
@@ -1542,19 +1543,19 @@ namespace Wolf.Core.Music
             {
                 case PauseMusicType.User:
                     FeedFmMusicState = MusicState.UserDisabled;
-                    await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+                    await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
                     break;
                 case PauseMusicType.VideoMusicRegion:
                     FeedFmMusicState = MusicState.VideoMusicRegion;
-                    await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+                    await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
                     break;
                 case PauseMusicType.Cooldown:
                     FeedFmMusicState = MusicState.CooldownPause;
-                    await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+                    await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
                     break;
                 case PauseMusicType.TssStartingSoon:
                     FeedFmMusicState = MusicState.TSSStartingSoonOrHolidayMix;
-                    await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+                    await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
                     break;
             }
         }
@@ -1585,7 +1586,7 @@ namespace Wolf.Core.Music
             {
                FeedFmMusicState = mediaSettings.HasDisabledFeedFmPlayback ? MusicState.UserDisabled : MusicState.Ready;
             }
-            await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+            await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
         }
 
         private async Task OnLoadingAsync()
@@ -1593,7 +1594,7 @@ namespace Wolf.Core.Music
             if (CurrentConsoleState != ConsoleState.VideoPaused)
             {
                 FeedFmMusicState = MusicState.Ready;
-                await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+                await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
             }
         }
 
@@ -1710,7 +1711,7 @@ namespace Wolf.Core.Music
 
             UpdateMusicAvailability();
 
-            await VolumeControl.UpdatePlayerVolumesFromSettingsAsync();
+            await (VolumeControl?.UpdatePlayerVolumesFromSettingsAsync() ?? Task.CompletedTask);
 
             UpdateAudioTrack(track);
         }
@@ -1929,6 +1930,12 @@ namespace Wolf.Core.Music
             feedFmPlaybackQueuedSub = null;
             consoleStateChangedSub?.Dispose();
             consoleStateChangedSub = null;
+            audioServiceWhenPlayStartedSub?.Dispose();
+            audioServiceWhenPlayStartedSub = null;
+            audioServiceWhenSkipRequestedSub?.Dispose();
+            audioServiceWhenSkipRequestedSub = null;
+            workoutCrossedMusicRegionThresholdSub?.Dispose();
+            workoutCrossedMusicRegionThresholdSub = null;
         }
 
         #endregion
