@@ -40,6 +40,7 @@ namespace Wolf.Core.Music.Stock
         public IObservable<IList<MusicTrack>> WhenMusicInfoChanged { get { return _whenMusicInfoChanged.AsObservable(); } }
 
         private List<CancellationTokenSource> cancellationTokenSources = new List<CancellationTokenSource>();
+        private readonly object ctsLock = new object();
         private readonly ISubject<IList<MusicTrack>> _whenMusicInfoChanged = new Subject<IList<MusicTrack>>();
         private bool isDisposed;
         private readonly IBlobCache cache;
@@ -72,7 +73,15 @@ namespace Wolf.Core.Music.Stock
             // cached list.
             var cacheKey = $"workoutmusictrackinfo-{trackFileId}";
             var newCts = new CancellationTokenSource();
-            cancellationTokenSources.Add(newCts);
+            lock (ctsLock)
+            {
+                if (cancellationTokenSources == null)
+                {
+                    newCts.Dispose();
+                    return;
+                }
+                cancellationTokenSources.Add(newCts);
+            }
 
             // Without a cache nothing is loaded and MusicTracks stays null.
             if (cache != null)
@@ -175,9 +184,12 @@ namespace Wolf.Core.Music.Stock
             if (disposing)
             {
                 // This cancels any downloads still running before their sources are disposed.
-                cancellationTokenSources?.DoForEach(t => { t?.Cancel(); t?.Dispose(); });
-                cancellationTokenSources?.Clear();
-                cancellationTokenSources = null;
+                lock (ctsLock)
+                {
+                    cancellationTokenSources?.DoForEach(t => { t?.Cancel(); t?.Dispose(); });
+                    cancellationTokenSources?.Clear();
+                    cancellationTokenSources = null;
+                }
                 _musicTracks?.Clear();
                 _musicTracks = null;
             }
