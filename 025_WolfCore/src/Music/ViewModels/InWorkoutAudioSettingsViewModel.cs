@@ -177,7 +177,7 @@ namespace Wolf.Core.Music.ViewModels
                 messageTokenMusicControlsAction = mvxMessenger?.Subscribe<InWorkoutVolumeMixerViewModel.InWorkoutVolumeMixerVolumeChangedMessage>(_ => 
                 {
                     VolumeMovedShouldLockDismiss = true;
-                    HandleExternalSettingsAction(false, false);
+                    HandleExternalSettingsAction(StationIsLoading, false);
                 });
                 messageTokenVolumeReleasedAction = mvxMessenger?.Subscribe<InWorkoutVolumeMixerViewModel.InWorkoutVolumeMixerVolumeReleasedMessage>(_ => VolumeMovedShouldLockDismiss = false);
                 if (autoDismissTimer != null)
