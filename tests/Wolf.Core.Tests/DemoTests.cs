@@ -94,6 +94,25 @@ namespace Wolf.Core.Tests
             Assert.Single(dialogs.Shown);
         }
 
+        /// <summary>The setup left while its download runs: the download is stopped, and the screen left goes nowhere.</summary>
+        [Fact]
+        public async Task TheSetupLeftMidDownloadStopsTheDownloadAndGoesNowhere()
+        {
+            var app = await App.Start("http://127.0.0.1:9/");
+            Mvx.RegisterSingleton(App.Null<Services.IWolfTrackingService>());
+            Mvx.RegisterSingleton<IDialogPresenter>(new Dialogs());
+            var download = new SetupDownloading();
+            var setup = new RetailDemoModeSetupViewModel(app.Settings, App.Null<RetailDemo.Services.IOldRetailDemoMode1Service>(), null,
+                App.Null<Services.IWolfTrackingService>(), download);
+
+            await setup.OnViewShown();
+            Assert.True(download.Started.Task.Wait(5000));
+            setup.Dispose();
+            Assert.True(download.Started.Task.Result.IsCancellationRequested);
+            await Task.Delay(500);
+            Assert.False(download.Left);
+        }
+
         [Fact]
         public async Task TheBoardsOwnVolumeDoesNotReplaceTheScreensaversVolume()
         {
@@ -164,6 +183,22 @@ namespace Wolf.Core.Tests
             public Task<System.IObservable<DownloadProgress>> StartDownloadAsync(System.Threading.CancellationToken cancellationToken) => null;
             public void DownloadCompleted() { }
             public void DownloadFailed(System.Exception exception) => Failed.TrySetResult(true);
+        }
+
+        /// <summary>A download that runs until its token is cancelled.</summary>
+        class SetupDownloading : RetailDemoModeSetupViewModel.IDelegate
+        {
+            public readonly TaskCompletionSource<System.Threading.CancellationToken> Started = new TaskCompletionSource<System.Threading.CancellationToken>();
+            public bool Left;
+            public Task<System.IObservable<DownloadProgress>> StartDownloadAsync(System.Threading.CancellationToken cancellationToken)
+            {
+                var progress = new System.Reactive.Subjects.Subject<DownloadProgress>();
+                cancellationToken.Register(() => progress.OnError(new System.OperationCanceledException(cancellationToken)));
+                Started.TrySetResult(cancellationToken);
+                return Task.FromResult<System.IObservable<DownloadProgress>>(progress);
+            }
+            public void DownloadCompleted() => Left = true;
+            public void DownloadFailed(System.Exception exception) => Left = true;
         }
 
         /// <summary>The dialogs asked for, kept unanswered.</summary>

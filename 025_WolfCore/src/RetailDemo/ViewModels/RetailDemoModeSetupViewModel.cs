@@ -495,6 +495,8 @@ namespace Wolf.Core.RetailDemo.ViewModels
 
         protected override void DisposeDisposableObjects()
         {
+            isNavigatingAway = true;
+            serviceSyncCTS?.Cancel();
             serviceSyncCTS?.Dispose();
             serviceSyncCTS = null;
 
@@ -524,7 +526,8 @@ namespace Wolf.Core.RetailDemo.ViewModels
 
             // The download task completes the first time the observable ends: with true on
             // completion, or with an exception on error.
-            _ = (await Delegate.StartDownloadAsync(serviceSyncCTS.Token)).Subscribe(
+            assetDownloadProgressSub?.Dispose();
+            assetDownloadProgressSub = (await Delegate.StartDownloadAsync(serviceSyncCTS.Token)).Subscribe(
                 progress => HandleServiceFileDownloadProgressChanged(progress.Status, progress.BytesReceived, progress.TotalBytes),
                 error => tcs.SetException(error),
                 () => tcs.SetResult(true)
@@ -533,6 +536,9 @@ namespace Wolf.Core.RetailDemo.ViewModels
             // On error this throws, and the token source below stays in place until the next sync
             // or disposal replaces it.
             var result = await tcs.Task;
+
+            assetDownloadProgressSub?.Dispose();
+            assetDownloadProgressSub = null;
 
             serviceSyncCTS?.Dispose();
             serviceSyncCTS = null;
