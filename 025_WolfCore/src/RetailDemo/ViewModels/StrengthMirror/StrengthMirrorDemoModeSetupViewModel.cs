@@ -382,8 +382,10 @@ public class StrengthMirrorDemoModeSetupViewModel : DemoModeViewModelBase
 
 	protected override void DisposeDisposableObjects()
 	{
-		// Disposes the token source and subscription if the view is torn down mid-sync; the sync's
-		// own finally then sees nulls.
+		// Cancels and disposes the token source and subscription if the view is torn down mid-sync;
+		// the sync's own finally then sees nulls.
+		isNavigatingAway = true;
+		serviceSyncCTS?.Cancel();
 		serviceSyncCTS?.Dispose();
 		serviceSyncCTS = null;
 		assetDownloadProgressSub?.Dispose();
