@@ -292,6 +292,7 @@ namespace Wolf.Core.Services
 			// from creating crazy mess of screens
 			if (!isNavigating)
 			{
+				isNavigating = true;
 				// Navigation runs in the background and this method returns true at once, so
 				// callers never see a failed show. A link that arrives while another is running is
 				// dropped, not queued.
