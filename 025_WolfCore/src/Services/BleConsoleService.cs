@@ -111,7 +111,7 @@ namespace Wolf.Core.Services
                 // A different console starts with fresh reset bookkeeping; otherwise a drop
                 // recorded for the old console would trigger Init on the new one.
                 needsConsoleReset = false;
-                hasConnectedOnce = false;
+                hasConnectedOnce = value != null && _connectionState == ConsoleConnectionState.Connected;
                 _console = value;
 
                 _whenConsoleChanged.OnNext(_console);
@@ -123,8 +123,6 @@ namespace Wolf.Core.Services
             get => _dataTimeoutSpan;
             set
             {
-                if (value.Equals(_dataTimeoutSpan))
-                    return;
                 // The previous watchdog is disposed before a new one is built, so only one timeout
                 // subscription is alive at a time.
                 receiveDataTimerSub?.Dispose();
@@ -480,7 +478,10 @@ namespace Wolf.Core.Services
                 Log.Error("Ble", $"ConsoleService scan/connect failed, ConnectionState={ConnectionState} CurrentDevice={current} Console={Console}", e);
             }
 
-            ConnectionState = ConsoleConnectionState.NotConnected;
+            if (Console == null)
+            {
+                ConnectionState = ConsoleConnectionState.NotConnected;
+            }
             return null;
         }
 
@@ -499,6 +500,7 @@ namespace Wolf.Core.Services
             if (wasImmediate == false)
                 ConnectionState = ConsoleConnectionState.Disconnecting;
 
+            var device = CurrentDevice;
             await LockIfNecessary();
 
             var succeeded = false;
@@ -525,7 +527,7 @@ namespace Wolf.Core.Services
                 localSettings.ForgetBleMachineId(CurrentDevice.Id);
             }
 
-            if (succeeded)
+            if (succeeded && ReferenceEquals(CurrentDevice, device))
             {
                 CleanUpAfterDisconnect();
             }
