@@ -160,6 +160,7 @@ namespace Wolf.Core.Services.BleOnboarding
 
             // Scans for 45 with the FitPro filter. Distinct drops repeat reports of the same
             // PairKey, so each key reaches AddDevice once per subscription.
+            deviceFoundSub?.Dispose();
             deviceFoundSub = scanner.ScanWithFilter(new FitProDeviceFilter(), 45)
                 .OfType<IBleDevice>().Distinct(x => x.PairKey)
                 .SubscribeAsyncWithErrorLogging(AddDevice);
