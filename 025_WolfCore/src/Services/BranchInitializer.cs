@@ -150,6 +150,7 @@ namespace Wolf.Core.Services
 
         public void IdentityRequestError(BranchError error)
         {
+            loginState = LoginState.LoggedOut;
             Log.Debug(Tag, $"Encountered error code {error.ErrorCode} trying to SetIdentity in Branch: {error.ErrorMessage}");
         }
     }
