@@ -26,6 +26,8 @@ namespace Wolf.Core.Services
 
         protected IDisposable stateChangeSub;
 
+        private IDisposable consoleChangedSub;
+
         protected ConsoleStateChangeHandler(IWorkoutSettings workoutSettings, IScreenSaverHandler screenSaverHandler, ICurrentConsoleService currentConsoleService, params ConsoleState[] states)
         {
             this.workoutSettings = workoutSettings;
@@ -36,7 +38,7 @@ namespace Wolf.Core.Services
             {
                 SubscribeToRelevantStateChanges();
             }
-            currentConsoleService.WhenConsoleChanged
+            consoleChangedSub = currentConsoleService.WhenConsoleChanged
                 .Subscribe(x =>
                 {
                     ConsoleChanged();
@@ -128,6 +130,8 @@ namespace Wolf.Core.Services
 
         protected virtual void Dispose(bool disposing)
         {
+            consoleChangedSub?.Dispose();
+            consoleChangedSub = null;
             stateChangeSub?.Dispose();
             // Nulled so a repeated Dispose does nothing.
             stateChangeSub = null;
