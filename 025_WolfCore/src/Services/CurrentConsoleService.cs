@@ -258,22 +258,43 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
         }
         Task.Run(() =>
         {
-            device
-                .WhenConnectionStateChanged
-                .Where(x => x)
-                .Take(1)
-                .Subscribe(x =>
-                {
-                    CurrentUsbMachine = device;
-                    var console = createConsoleFunc(device);
-                    console.WhenConsoleInitialized.Take(1).Subscribe((_) =>
+            try
+            {
+                device
+                    .WhenConnectionStateChanged
+                    .Where(x => x)
+                    .Take(1)
+                    .Subscribe(x =>
                     {
-                        PostConnect(console);
-                        tcsConnected?.TrySetResult(null);
-                    });
-                });
-            // Subscribed before Connect so a connection event raised during Connect is not missed.
-            device.Connect(deviceInformation.IsHeadlessBikeVault);
+                        try
+                        {
+                            CurrentUsbMachine = device;
+                            var console = createConsoleFunc(device);
+                            console.WhenConsoleInitialized.Take(1).Subscribe((_) =>
+                            {
+                                try
+                                {
+                                    PostConnect(console);
+                                    tcsConnected?.TrySetResult(null);
+                                }
+                                catch (Exception ex) when (tcsConnected != null)
+                                {
+                                    tcsConnected?.TrySetException(ex);
+                                }
+                            }, ex => tcsConnected?.TrySetException(ex));
+                        }
+                        catch (Exception ex) when (tcsConnected != null)
+                        {
+                            tcsConnected?.TrySetException(ex);
+                        }
+                    }, ex => tcsConnected?.TrySetException(ex));
+                // Subscribed before Connect so a connection event raised during Connect is not missed.
+                device.Connect(deviceInformation.IsHeadlessBikeVault);
+            }
+            catch (Exception ex) when (tcsConnected != null)
+            {
+                tcsConnected?.TrySetException(ex);
+            }
         });
     }
 
