@@ -516,6 +516,24 @@ namespace Wolf.Core.Tests
             again.Dispose();
         }
 
+        /// <summary>A built-in's fatality reported before its dialogs can show (no presenter yet) and recovered before the
+        /// handler's try again 2 s later: no restart dialog for the recovered fault.</summary>
+        [Fact]
+        public async Task AFatalityRecoveredBeforeItsDialogCouldShowBringsNoDialog()
+        {
+            var app = await App.Start(server.Url);
+            app.Settings.IsBuiltIn = true;
+            var fatality = new FatalityService();
+            new FatalityHandler(app.Settings, fatality);
+            fatality.ReportFatalEvent(new TimeoutException(), "Lost communication with the console");
+            fatality.RecoverIfNeeded(typeof(TimeoutException), "Communication restored");
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(Mvx.Resolve<IMvxViewDispatcher>());
+            await Task.Delay(3000);
+            Assert.Empty(dialogs.Shown);
+        }
+
         /// <summary>The Bluetooth console service as a workout sees it: the connection states it reports.</summary>
         internal class Link : App.NullProxy
         {

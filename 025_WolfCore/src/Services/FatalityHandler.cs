@@ -118,7 +118,10 @@ namespace Wolf.Core.Services
         {
             // Goes back through OnFatality, so a non-built-in console waits the five seconds again
             // before firing.
-            OnFatality(lastFatalEvent);
+            if (inFatalState)
+            {
+                OnFatality(lastFatalEvent);
+            }
         }
     }
 }
