@@ -217,9 +217,9 @@ namespace Wolf.Core.Services
             sb.Append(logsHeader).Append(NewLine);
             if (useZendesk)
             {
-                // Strips every ".txt" in the section, not just in URLs; it would throw if the
-                // upload returned null, because only the line above is null-guarded.
-                logsSection = logsSection.Replace(".txt", "");
+                // Strips every ".txt" in the section, not just in URLs; a null upload result
+                // stays null.
+                logsSection = logsSection?.Replace(".txt", "");
                 sb.Append("NOTE: Following URLs are missing .txt extensions due to Zendesk API bug").Append(NewLine);
             }
             sb.Append(logsSection);
