@@ -16,6 +16,7 @@ namespace Wolf.Core.Services.FitProBytesLog
         private readonly FenreVioProBytesLogger logger;
 
         private readonly ConcurrentQueue<(PacketType, byte[])> bytesToLog = new ConcurrentQueue<(PacketType, byte[])>();
+        private readonly ConcurrentDictionary<byte[], bool> retriedPackets = new ConcurrentDictionary<byte[], bool>();
 
         private bool Enabled;
 
@@ -56,6 +57,7 @@ namespace Wolf.Core.Services.FitProBytesLog
             if (FeatureFlagManager != null && !Enabled)
             {
                 bytesToLog.Clear();
+                retriedPackets.Clear();
                 return;
             }
 
@@ -65,7 +67,7 @@ namespace Wolf.Core.Services.FitProBytesLog
             }
 
             var failedToLog = new List<(PacketType, byte[])>();
-            // Packets that fail are set aside and re-queued after the loop, so a failing logger
+            // Packets that fail are set aside and re-queued once after the loop, so a failing logger
             // cannot make this loop spin forever.
             while (!bytesToLog.IsEmpty)
             {
@@ -77,9 +79,18 @@ namespace Wolf.Core.Services.FitProBytesLog
                 try
                 {
                     logger.LogBytes(pair.Item2, pair.Item1);
+                    retriedPackets.TryRemove(pair.Item2, out _);
                 }
                 catch (System.Exception e)
                 {
+                    if (retriedPackets.TryRemove(pair.Item2, out _))
+                    {
+                        var dropMessage = "Failed to log bytes again, packet dropped" + System.Environment.NewLine + e.Message;
+                        fenreVio.Logger.Log.Error("FitProBytesLogEnabledByFeatureFlag", dropMessage, e);
+                        continue;
+                    }
+
+                    retriedPackets[pair.Item2] = true;
                     failedToLog.Add(pair);
                     var message = "Failed to log bytes, enqueue to the end of queue" + System.Environment.NewLine + e.Message;
                     fenreVio.Logger.Log.Error("FitProBytesLogEnabledByFeatureFlag", message, e);
