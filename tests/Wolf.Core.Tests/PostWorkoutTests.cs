@@ -427,5 +427,43 @@ namespace Wolf.Core.Tests
 
             Assert.Contains("Workouts shorter than 26 Feet are not saved.", string.Join(" | ", ((Texts)(object)screen).Shown));
         }
+
+        /// <summary>Finished workouts kept for a later upload, past the cap of kept logs: the newest stay, newest on top, also
+        /// after a removal (the rebuilt stack came back reversed: the oldest on top, and the next trim dropped newer logs).</summary>
+        [Fact]
+        public async Task TheKeptLogsStayNewestFirstPastTheCap()
+        {
+            var app = await App.Start(server.Url);
+            var logs = Enumerable.Range(0, 4).Select(_ => new UploadWorkoutLogsServiceItem { Guid = Guid.NewGuid() }).ToList();
+            foreach (var log in logs.Take(3))
+                app.Settings.AddNewStackedActivityLog(log, 2);
+            Assert.Equal(new[] { logs[2].Guid, logs[1].Guid }, app.Settings.StackedActivityLogs.Select(x => x.Guid));
+            app.Settings.AddNewStackedActivityLog(logs[3], 3);
+            app.Settings.RemoveActivityLogByGuid(logs[1].Guid);
+            Assert.Equal(new[] { logs[3].Guid, logs[2].Guid }, app.Settings.StackedActivityLogs.Select(x => x.Guid));
+        }
+
+        /// <summary>The log repository as a disk or cache fault leaves it: each upload throws.</summary>
+        internal class ThrowingUpload : App.NullProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name == "AttemptToUploadLog"
+                ? Task.FromException<Wolf.Core.Services.UploadWorkoutLogs.DetailedUploadResult>(new InvalidOperationException("disk full"))
+                : base.Invoke(method, args);
+        }
+
+        /// <summary>The retry of a queued log throwing: later removals and adds still run (the failed retry kept the queue's
+        /// lock, and every later call waited forever).</summary>
+        [Fact]
+        public async Task AThrowingRetryOfAQueuedLogLeavesTheQueueUsable()
+        {
+            var app = await App.Start(server.Url);
+            Assert.Equal(LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
+            var monitor = new Wolf.Core.Services.UploadWorkoutLogs.FailedUploadMonitor(app.Settings, app.Api, Mvx.Resolve<Plugin.Connectivity.Abstractions.IConnectivity>(),
+                DispatchProxy.Create<Wolf.Core.Services.PostWorkout.IActivityLogRepository, ThrowingUpload>(), null, App.Null<IWorkoutSettings>(), "test", false);
+            await monitor.AddLogToQueue(new Wolf.Core.Services.UploadWorkoutLogs.UploadWorkoutLogItem { ActivityLog = new ActivityLog() });
+            await Assert.ThrowsAsync<InvalidOperationException>(() => monitor.AttemptToUploadOldLogs());
+            var remove = monitor.RemoveLogItem(Guid.NewGuid());
+            Assert.Same(remove, await Task.WhenAny(remove, Task.Delay(5000)));
+        }
     }
 }

@@ -241,7 +241,8 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
         void PostConnect(FenreVioProConsole console)
         {
             // A headless bike vault keeps its main console and treats the USB machine as the
-            // attached one; whenConsoleChanged is not raised on that path.
+            // attached one. Otherwise the Console setter re-points the manager, whose change
+            // WhenConsoleChanged passes on, so subscribers get this console once.
             if (deviceInformation.IsHeadlessBikeVault)
             {
                 AttachedConsole = console;
@@ -253,7 +254,6 @@ public class CurrentConsoleService : ICurrentConsoleService, IClubService
                 {
                     workoutSettings.ShowSliders = true;
                 }
-                whenConsoleChanged.OnNext(console);
             }
         }
         Task.Run(() =>

@@ -510,8 +510,8 @@ namespace Wolf.Core.Services
 							.Take(1)
 							.Subscribe(_ =>
 							{
-								// The Console setter already raises WhenConsoleChanged, so
-								// subscribers get this console twice per USB connect.
+								// The Console setter raises WhenConsoleChanged, so subscribers
+								// get this console once per USB connect.
 								Console = console;
 
 								if (console.ConsoleInfo.MachineType == ConsoleType.SpVirtual)
@@ -519,7 +519,6 @@ namespace Wolf.Core.Services
 									ShowSliders = true;
 								}
 
-								whenConsoleChanged.OnNext(console);
 								// TrySetResult rather than SetResult, so a completion source
 								// already completed elsewhere does not throw.
 								tcsConnected?.TrySetResult(null);
@@ -679,11 +678,11 @@ namespace Wolf.Core.Services
 				SettingValueUpdateLock.Wait();
 
 				// The newest log is on top. When the cap is exceeded, Take keeps the newest
-				// entries, but rebuilding a Stack from an enumeration reverses their order; e.g.
-				// cap 2 with top C, B, A yields top B, C. A cap of zero or less means unlimited.
+				// entries, and reversing them before rebuilding the Stack keeps their order; e.g.
+				// cap 2 with top C, B, A yields top C, B. A cap of zero or less means unlimited.
 				stackedActivityLogs.Push(activityLogItem);
 				if (stackedActivityLogs.Count > maximumStackedLogs && maximumStackedLogs > 0)
-					stackedActivityLogs = new Stack<UploadWorkoutLogsServiceItem>(stackedActivityLogs.Take(maximumStackedLogs));
+					stackedActivityLogs = new Stack<UploadWorkoutLogsServiceItem>(stackedActivityLogs.Take(maximumStackedLogs).Reverse());
 			}
 			finally
 			{
@@ -718,9 +717,9 @@ namespace Wolf.Core.Services
 			try
 			{
 				SettingValueUpdateLock.Wait();
-				// Rebuilding from the filtered sequence reverses the remaining order, just as in
-				// AddNewStackedActivityLog.
-				stackedActivityLogs = new Stack<UploadWorkoutLogsServiceItem>(stackedActivityLogs.Where(x => !x.Guid.Equals(guid)));
+				// Rebuilding from the reversed filtered sequence keeps the remaining order, just as
+				// in AddNewStackedActivityLog.
+				stackedActivityLogs = new Stack<UploadWorkoutLogsServiceItem>(stackedActivityLogs.Where(x => !x.Guid.Equals(guid)).Reverse());
 			}
 			finally
 			{
@@ -828,7 +827,7 @@ namespace Wolf.Core.Services
 		{
 			get =>
 				Mvx.TryResolve(out IHardwareInfo hardware)
-				&& hardware.OS == Acr.DeviceInfo.OperatingSystemType.IOS
+				&& hardware.OS == Acr.DeviceInfo.OperatingSystemType.Android
 				&& _showExoPlayerOverlay;
 			set => _showExoPlayerOverlay = value;
 		}
