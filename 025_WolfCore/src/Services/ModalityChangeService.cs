@@ -67,8 +67,8 @@ namespace Wolf.Core.Services
         private readonly IDeviceInformation deviceInformation;
 
         /// <summary>
-        /// Caches the Live-screen software number per default value so the equipment lookup runs
-        /// only once for each number; entries are never cleared.
+        /// Caches the Live-screen software number per default value and hybrid override so the
+        /// equipment lookup runs only once for each combination; entries are never cleared.
         /// </summary>
         private Dictionary<string, string> overriddenSoftwareNumbersForLive;
 
@@ -185,7 +185,7 @@ namespace Wolf.Core.Services
 
         /// <summary>
         /// Follows the same precedence as GetOverrideConsoleType, but the Live-screen result is
-        /// cached per default value.
+        /// cached per default value and hybrid override.
         /// </summary>
         public async Task<string> GetOverrideSoftwareNumber(string defaultValue)
         {
@@ -214,14 +214,15 @@ namespace Wolf.Core.Services
                 return overridden;
             }
 
-            if (!overriddenSoftwareNumbersForLive.ContainsKey(defaultValue))
+            var cacheKey = defaultValue + "|" + HybridConsoleTypeOverride + "|" + HybridSoftwareNumberOverride;
+            if (!overriddenSoftwareNumbersForLive.ContainsKey(cacheKey))
             {
                 Log.Trace(LogTag, "overriddenSoftwareNumbersForLive does not contain a value for " + defaultValue + " (we haven't checked it yet). Fetching equipment info now.");
                 // The fetched result is stored even when it equals the default value, so later
                 // calls skip the API.
-                overriddenSoftwareNumbersForLive[defaultValue] = await GetOverrideSoftwareNumberForLive(defaultValue);
+                overriddenSoftwareNumbersForLive[cacheKey] = await GetOverrideSoftwareNumberForLive(defaultValue);
             }
-            var overridden_default = overriddenSoftwareNumbersForLive[defaultValue];
+            var overridden_default = overriddenSoftwareNumbersForLive[cacheKey];
             Log.Trace(LogTag, "On live screen, returning " + overridden_default + " for software number " + defaultValue + ".");
             
             return overridden_default;
