@@ -134,10 +134,13 @@ namespace Wolf.Core.Services.PostWorkout
 
             Log.Trace("Api", $"ActivityLogRepository: Upload result was: {uploadResult}");
 
-            // Every attempt is recorded, whether it succeeded or failed and whether or not there
-            // was a network, along with the retry flag and the exception caught, which may be
-            // null.
-            await analytics.ActivityLogUploadAttempt(log, uploadResult, isRetry, exception);
+            // When analytics is supplied, every attempt is recorded, whether it succeeded or
+            // failed and whether or not there was a network, along with the retry flag and the
+            // exception caught, which may be null.
+            if (analytics != null)
+            {
+                await analytics.ActivityLogUploadAttempt(log, uploadResult, isRetry, exception);
+            }
 
             return uploadResult;
         }
@@ -413,7 +416,7 @@ namespace Wolf.Core.Services.PostWorkout
         {
             try
             {
-                var properties = analytics.ActivityLogProperties(activityLog);
+                var properties = analytics?.ActivityLogProperties(activityLog);
                 await crashReporter.ReportError($"{exception.GetType()}: {exception.Message} {content}",
                                                 new PostWorkoutLogUploadException(exception.Message, exception, content),
                                                 properties,
