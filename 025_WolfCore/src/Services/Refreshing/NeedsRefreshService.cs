@@ -157,6 +157,10 @@ namespace Wolf.Core.Services.Refreshing
             //in order to stagger any potential server load - delay a random amount of time between 0 and 2 hrs.
 
             await Task.Delay(DayChangedStaggerMilliseconds);
+            if (whenNeedsRefresh == null)
+            {
+                return;
+            }
             RequestRefresh(RefreshCause.DayChanged);
         }
         #endregion
