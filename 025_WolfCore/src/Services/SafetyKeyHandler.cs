@@ -21,6 +21,7 @@ namespace Wolf.Core.Services
         private readonly IScreenSaverHandler screenSaverHandler;
 
         private IDisposable dmkDemoStateChangeSub;
+        private IDisposable consoleChangedSub;
         public SafetyKeyHandler(ILocalSettings localSettings, IScreenSaverHandler screenSaverHandler)
         {
             this.localSettings = localSettings;
@@ -33,7 +34,7 @@ namespace Wolf.Core.Services
                 ConsoleChanged();
             }
 
-            localSettings?.WhenConsoleChanged.Subscribe(x =>
+            consoleChangedSub = localSettings?.WhenConsoleChanged.Subscribe(x =>
             {
                 ConsoleChanged();
             });
@@ -90,6 +91,7 @@ namespace Wolf.Core.Services
 
         public void Dispose()
         {
+            consoleChangedSub?.Dispose();
             dmkDemoStateChangeSub?.Dispose();
         }
     }
