@@ -1541,6 +1541,20 @@ namespace Wolf.Core.Tests
                 _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null,
             };
         }
+
+        /// <summary>The manual start asked twice within a bike's six-second pedalling watch: the first request ends (it is
+        /// replaced) and reports no start (its watch was dropped without an answer, and its caller waited forever).</summary>
+        [Fact]
+        public async Task AManualStartAskedAgainOnABikeEndsTheFirstRequest()
+        {
+            var app = await App.Start(server.Url);
+            var start = new StartWorkoutService(app.Settings);
+            var first = start.StartCyclicalManualWorkout(null, null);
+            var second = start.StartCyclicalManualWorkout(null, null);
+            Assert.Same(first, await Task.WhenAny(first, Task.Delay(3000)));
+            Assert.False(await first);
+            start.Dispose();
+        }
     }
 
     [CollectionDefinition("TimeZone", DisableParallelization = true)]

@@ -81,6 +81,7 @@ namespace Wolf.Core.Services
         const int MinimumRpmToStartCyclicalManualWorkout = 5;
         const int CyclicalManualWorkoutStartDelay = 5; // In seconds
         IDisposable maintainRpmToStartManualWorkoutSub;
+        TaskCompletionSource<bool> maintainRpmToStartManualWorkoutTcs;
 
         IDisposable startingWorkoutTimeoutSub;
 
@@ -204,7 +205,7 @@ namespace Wolf.Core.Services
 
             var result = await waitForConsoleReady(AppStrings.communicating_with_equipment, observable);
             // Either a ready console or a successful dialog result allows a second attempt.
-            if (localSettings.Console.ReadyToStart() || result.Success)
+            if (localSettings.Console?.ReadyToStart() == true || result.Success)
             {
                 if (TryStartWorkout(workoutId, analyticsSource))
                     return true;
@@ -258,6 +259,8 @@ namespace Wolf.Core.Services
         public async Task<bool> StartCyclicalManualWorkout(Func<string, IObservable<StateChange>, Task<ProgressDialogResult>> waitForConsoleReady, AnalyticsSource analyticsSource)
         {
             var tcs = new TaskCompletionSource<bool>();
+            maintainRpmToStartManualWorkoutTcs?.TrySetResult(false);
+            maintainRpmToStartManualWorkoutTcs = tcs;
             maintainRpmToStartManualWorkoutSub?.Dispose();
             // Skip(1) discards the first tick, so the RPM is checked at seconds 2 to 6, five
             // checks in all. The start goes ahead only if every check sees at least 5 RPM.
@@ -267,7 +270,7 @@ namespace Wolf.Core.Services
                 .Subscribe(x =>
                 {
                     // Cancel start if RPM dips below 5 at any point
-                    if (localSettings?.Console?.LatestBasicInfo.Rpm < MinimumRpmToStartCyclicalManualWorkout)
+                    if (localSettings?.Console?.LatestBasicInfo?.Rpm < MinimumRpmToStartCyclicalManualWorkout)
                     {
                         maintainRpmToStartManualWorkoutSub?.Dispose();
                         tcs.TrySetResult(false);
