@@ -30,6 +30,7 @@ namespace Wolf.Core.Services
         IDisposable touchWatchSub;
         IDisposable workoutStartingSub;
         IDisposable workoutEndingSub;
+        volatile bool disposed;
 
         /// <summary>
         /// Starts at construction time, so an idle count never begins from an unset value.
@@ -55,7 +56,13 @@ namespace Wolf.Core.Services
                         x => ConsoleChanged());                          
             } else {
                // Run in the background so the five-second delay does not block construction.
-               Task.Run(async () => { await ConsoleChanged().ConfigureAwait(false); });
+               Task.Run(async () => {
+                   try {
+                       await ConsoleChanged().ConfigureAwait(false);
+                   } catch (Exception e) {
+                       fenreVio.Logger.Log.Error("Ipc", "Failed starting touch monitoring.", e);
+                   }
+               });
             }
         }
 
@@ -89,6 +96,9 @@ namespace Wolf.Core.Services
                 Dispose();
                 return; // no need
             }
+
+            if (disposed)
+                return;
 
             // Raised before polling starts so listeners treat console arrival as activity.
             Touched?.Invoke(this, EventArgs.Empty);
@@ -164,6 +174,7 @@ namespace Wolf.Core.Services
         /// </summary>
         public void Dispose()
         {
+            disposed = true;
             touchWatchSub?.Dispose();
             consoleChangedSub?.Dispose();
             consoleStateChangedSub?.Dispose();
