@@ -212,12 +212,14 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
       if (!fenrevioApi.HasLoggedInUser)
       {
         Log.Trace("Api", $"{nameof(UploadWorkoutLogsService)} (instance: {InstanceName}): Logged in user required.");
+        ResetPeriodicTimer();
         return;
       }
 
       if (!IsAppropriateToUploadLogs())
       {
         Log.Trace("Api", $"{nameof(UploadWorkoutLogsService)} (instance: {InstanceName}): Inappropriate time to upload logs.");
+        ResetPeriodicTimer();
         return;
       }
 
@@ -225,6 +227,8 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
       // is enumerated.
       await attemptLock.WaitAsync();
       isAttempting = true;
+      try
+      {
       Log.Trace("Api", $"{nameof(UploadWorkoutLogsService)} (instance: {InstanceName}): Attempt loop began.");
       var guidsToRemove = new List<Guid>();
       foreach (UploadWorkoutLogItem logItem in queuedActivityLogs)
@@ -290,10 +294,14 @@ namespace Wolf.Core.Services.UploadWorkoutLogs
       }
 
       await SaveQueuedActivityLogsOntoDisk();
-      isAttempting = false;
-      attemptLock?.Release();
-      // After each pass the timer is rescheduled at the next, longer step.
-      ResetPeriodicTimer();
+      }
+      finally
+      {
+        isAttempting = false;
+        attemptLock?.Release();
+        // After each pass the timer is rescheduled at the next, longer step.
+        ResetPeriodicTimer();
+      }
       Log.Trace("Api", $"{nameof(UploadWorkoutLogsService)} (instance: {InstanceName}): Attempt loop ended.");
     }
 
