@@ -141,7 +141,7 @@ namespace Wolf.Core.Services.UploadWorkoutLogs.InWorkout
             // Walks the entries in offset order but removes them from the original list, so the
             // list's own order is unchanged.
             var statsSorted = stats.OrderBy(s => s.Offset).ToList();
-            var lastValue = stats.First().Value;
+            var lastValue = statsSorted.First().Value;
             
             foreach(var stat in statsSorted)
             {
