@@ -48,6 +48,7 @@ namespace Wolf.Core.Services
 
         private bool isAttempting;
         private IDisposable periodicTimerSub;
+        private readonly object syncRoot = new object();
 
         /// <summary>
         /// Retries wait 1, 5, 15, 30, then 60 minutes, and none runs while a workout is under way.
@@ -63,12 +64,15 @@ namespace Wolf.Core.Services
 
         virtual public void ResetPeriodicTimer()
         {
-            periodicTimerSub?.Dispose();
-            periodicTimerSub = Observable.Interval(PeriodBetweenWorkoutAttempts).SubscribeWithErrorLogging(_ => Task.Run(AttemptToSendOldLogs));
-            // Advances the backoff step for the next reset. The log message shows the step index,
-            // not minutes.
-            currentDelayPosition = (currentDelayPosition + 1).Clamp(0, delayMinutes.Length - 1);
-            Log.Trace("Wifi", $"UploadWorkoutLogsService: Periodic timer reset to {currentDelayPosition} minute(s).");
+            lock (syncRoot)
+            {
+                periodicTimerSub?.Dispose();
+                periodicTimerSub = Observable.Interval(PeriodBetweenWorkoutAttempts).SubscribeWithErrorLogging(_ => Task.Run(AttemptToSendOldLogs));
+                // Advances the backoff step for the next reset. The log message shows the step index,
+                // not minutes.
+                currentDelayPosition = (currentDelayPosition + 1).Clamp(0, delayMinutes.Length - 1);
+                Log.Trace("Wifi", $"UploadWorkoutLogsService: Periodic timer reset to {currentDelayPosition} minute(s).");
+            }
         }
 
         public async Task<Guid> AddLog(ActivityLog log)
@@ -111,25 +115,26 @@ namespace Wolf.Core.Services
             }
             Log.Trace("Api", "UploadWorkoutLogsService: Starting old log upload attempt...");
 
-            // isAttempting is checked before the lock is taken, so two callers can both pass this
-            // check; the semaphore then runs them one after the other.
-            if (isAttempting)
-            {
-                Log.Trace("Api", "UploadWorkoutLogsService: Already attempting right now.");
-                return;
-            }
             if (!IsAppropriateToUploadLogs())
             {
                 Log.Trace("Api", "UploadWorkoutLogsService: Inappropriate time to upload logs.");
                 return;
+            }
+            // isAttempting is checked and set together, so only one caller runs an attempt at a time.
+            lock (syncRoot)
+            {
+                if (isAttempting)
+                {
+                    Log.Trace("Api", "UploadWorkoutLogsService: Already attempting right now.");
+                    return;
+                }
+                isAttempting = true;
             }
 
             if (attemptLock != null)
             {
                 await attemptLock.WaitAsync();
             }
-
-            isAttempting = true;
 
             Log.Trace("Api", "UploadWorkoutLogsService: Attempt loop began.");
             var guidsToRemove = new List<Guid>();
@@ -162,12 +167,14 @@ namespace Wolf.Core.Services
                     Log.Error("Api", $"Error attempting to upload logs in UploadWorkoutLogsService for stored workout log: {logItem.Guid}", ex);
                 }
             }
-            // The removals are async void lambdas and are not awaited; each one waits for the lock
-            // that is released below, so they finish after this method moves on.
-            guidsToRemove.ForEach(async x => await RemoveLogFromStack(x));
-            isAttempting = false;
-
             attemptLock?.Release();
+
+            // The removals each wait for the lock released above and finish before the attempt ends.
+            foreach (var x in guidsToRemove)
+            {
+                await RemoveLogFromStack(x);
+            }
+            isAttempting = false;
 
             // Every attempt, successful or not, moves to the next, longer delay.
             ResetPeriodicTimer();
