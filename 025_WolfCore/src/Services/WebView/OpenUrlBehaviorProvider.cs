@@ -40,7 +40,7 @@ namespace Wolf.Core.Services.WebView
                 else
                 {
                     // Fallback to native browser functionality
-                    Browser.OpenAsync(url, BrowserLaunchMode.SystemPreferred);
+                    return Browser.OpenAsync(url, BrowserLaunchMode.SystemPreferred);
                 }
             }
 
