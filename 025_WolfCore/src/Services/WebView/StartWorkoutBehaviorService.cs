@@ -61,9 +61,8 @@ namespace Wolf.Core.Services.WebView
 
 			try
 			{
-				// The workout is disposed when this block ends, including after the pairing
-				// callback's await has finished.
-				using(var requestedWorkout = await GetRequestedWorkout(context, workoutId))
+				// The workout stays cached on the context, so it is not disposed here.
+				var requestedWorkout = await GetRequestedWorkout(context, workoutId);
 				{
 					// The context may have been disposed while the workout was loading.
 					if(CheckIfDisposed(context))
@@ -125,9 +124,15 @@ namespace Wolf.Core.Services.WebView
 			if (context.RequestedWorkout?.Id != workoutId)
 			{
 				context.SetIsLoading(true);
-				// If the fetch throws, the loading flag stays true.
-				context.RequestedWorkout = await workoutApiService.Get(workoutId).ConfigureAwait(false);
-				context.SetIsLoading(false);
+				// The loading flag is reset even if the fetch throws.
+				try
+				{
+					context.RequestedWorkout = await workoutApiService.Get(workoutId).ConfigureAwait(false);
+				}
+				finally
+				{
+					context.SetIsLoading(false);
+				}
 			}
 
 			return context.RequestedWorkout;
