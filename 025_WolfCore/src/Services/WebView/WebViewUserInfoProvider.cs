@@ -109,6 +109,10 @@ namespace Wolf.Core.Services.WebView
         {
             if (fenrevioApiService.CurrentlyAuthenticatedUser == null)
             {
+                if (uri.Host == IsLoggedInKeyString)
+                {
+                    return WebviewParamValues.WebviewParamValue(false);
+                }
                 throw new KeyNotSupportedException();
             }
             
