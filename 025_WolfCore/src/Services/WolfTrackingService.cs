@@ -150,6 +150,7 @@ namespace Wolf.Core.Services
             // Defaults to true so a fresh install counts as a first run.
             _firstRun = await cacheService.GetFromCache(nameof(_firstRun), defaultValue: true);
             _isFirstTime = await cacheService.GetFromCache<bool?>(nameof(_isFirstTime));
+            _FirstTimeAppLaunchedTimestamp = await cacheService.GetFromCache<DateTime?>(nameof(_FirstTimeAppLaunchedTimestamp));
             _lastRequestedVideoUrl = await cacheService.GetFromCache<string>(nameof(_lastRequestedVideoUrl));
             _lastReviewRequestDate = await cacheService.GetFromCache<DateTime>(nameof(_lastReviewRequestDate));
 
