@@ -137,6 +137,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Configurations
 			HudMetricGroup4?.Dispose();
 			HudMetricGroup5?.Dispose();
 			HudMetricGroup6?.Dispose();
+			HudMetricGroup7?.Dispose();
 			HudSideMetric1?.Dispose();
 			HudSideMetric2?.Dispose();
 			HudCornerMetric?.Dispose();
@@ -148,6 +149,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Configurations
 			HudWheelTotalProgress?.Dispose();
 			HudWheelLapProgress?.Dispose();
 			HudChart?.Dispose();
+			MainChart?.Dispose();
+			HeartRateMetric?.Dispose();
 			StreetView?.Dispose();
 
 			// UserUpdates is only set by subclasses and may be null or empty.
