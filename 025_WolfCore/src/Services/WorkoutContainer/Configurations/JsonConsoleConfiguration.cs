@@ -239,8 +239,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Configurations
         }
 
         /// <summary>
-        /// A group holds exactly three metrics, padded with blanks. A list longer than three names
-        /// throws IndexOutOfRange.
+        /// A group holds exactly three metrics, padded with blanks. Names past the third are
+        /// ignored.
         /// </summary>
         private IMetricGroup CreateHudStatsGroupFromTypeNames(IList<string> metricTypeNames)
         {
@@ -252,7 +252,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Configurations
             };
 
             int i;
-            for (i = 0; i < metricTypeNames.CountSafe(); i++)
+            for (i = 0; i < metricTypeNames.CountSafe() && i < defaultMetrics.Length; i++)
             {
                 defaultMetrics[i] = (CreateMetric(
                                          GetMetricTypeFromName(metricTypeNames[i])
