@@ -27,6 +27,7 @@ namespace Wolf.Core.Services.WorkoutContainer
         private readonly IPlatformMediaVolumeService platformMediaVolumeService;
         private readonly TimeSpan processingTimeout;
         private readonly SemaphoreSlim volumeLock = new SemaphoreSlim(1, 1);
+        private readonly object queueLock = new object();
         private bool _isProcessingVolumeChanges;
         private Subject<bool> _whenVolumeChangeCompleted = new Subject<bool>();
         private DateTime lastVolumeChange = DateTime.UtcNow;
@@ -80,7 +81,10 @@ namespace Wolf.Core.Services.WorkoutContainer
 
             // Every request starts a task, but the semaphore runs them one at a time, so a burst
             // of calls leads to at most one real change per batch.
-            volumeChangeQueue.Enqueue(volume);
+            lock (queueLock)
+            {
+                volumeChangeQueue.Enqueue(volume);
+            }
             Task.Run(ProcessVolumeQueue);
         }
 
@@ -104,8 +108,12 @@ namespace Wolf.Core.Services.WorkoutContainer
 
                 IsProcessingVolumeChanges = true;
                 // Intermediate values are dropped, for example queuing 30, 40 and 50 sets only 50.
-                var newVolume = volumeChangeQueue?.LastOrDefault();
-                volumeChangeQueue?.Clear();
+                int? newVolume;
+                lock (queueLock)
+                {
+                    newVolume = volumeChangeQueue?.LastOrDefault();
+                    volumeChangeQueue?.Clear();
+                }
 
                 if (newVolume != null)
                 {
@@ -159,6 +167,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             catch (Exception ex)
             {
                 Log.Error("FitPro", "InWorkoutSystemVolumeInteractor - Unable to set system volume", ex);
+                throw;
             }
             finally
             {
