@@ -25,7 +25,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.HeartRate
         /// </summary>
         protected override void SetValues(double? value = null)
         {
-            var currentPulse = value ?? workoutContainer.Console.LatestBasicInfo.CurrentPulse?.UserPulse ?? 0;
+            var currentPulse = value ?? workoutContainer?.Console?.LatestBasicInfo?.CurrentPulse?.UserPulse ?? 0;
 
             Metric = MetricString(currentPulse);
 
