@@ -4,8 +4,8 @@ using Wolf.Core.Resources;
 namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 {
 	/// <summary>
-	/// Shows the remaining distance as IntervalSize minus the total console distance, not the
-	/// distance inside the interval.
+	/// Shows the remaining distance as IntervalSize minus the distance covered inside the
+	/// current interval.
 	/// </summary>
 	public class IntervalDistanceRemainingMetric : IntervalMetricBase
 	{
@@ -30,7 +30,11 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 				return;
 			}
 			var current = this.workoutContainer?.Console?.LatestBasicInfo?.DistanceMeters ?? 0;
-			// Goes negative once the total distance passes IntervalSize.
+			// Distance covered inside the current interval.
+			if (this.IntervalSize > 0)
+			{
+				current = current % this.IntervalSize;
+			}
 			this.Metric = this.MetricString(this.IntervalSize - current);
 		}
 	}
