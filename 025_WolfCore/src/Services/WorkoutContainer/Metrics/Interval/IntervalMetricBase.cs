@@ -128,14 +128,24 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 			}
 			else
 			{
-				this.currentIntervalStartDistance = this.CurrentIntervalStart;
+				var startMeters = this.ToMeters(this.CurrentIntervalStart);
+				this.currentIntervalStartDistance = startMeters;
 				// For distance intervals it estimates the second at which the start distance was
-				// reached. CurrentIntervalStart is in miles for imperial users.
+				// reached. CurrentIntervalStart is in miles for imperial users, so it is taken in meters here.
 				this.currentIntervalStartSeconds = MathNet.Numerics.Interpolate.Linear(
 					distances,
 					times
-				).Interpolate(CurrentIntervalStart);
+				).Interpolate(startMeters);
 			}
+		}
+
+		private double ToMeters(double value)
+		{
+			if (this.workoutContainer == null || this.workoutContainer.IsMetric)
+			{
+				return value;
+			}
+			return value / UnitUtil.EnsureMiles(DistanceUnit.Meters, 1, -1);
 		}
 
 		public enum IntervalType
