@@ -32,6 +32,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Music
 
     private static readonly Regex trackFileIdRegex = new Regex(@"^https?\:\/\/s3\.amazonaws\.com\/example-music\/([a-z0-9]+)\.m4a$", RegexOptions.IgnoreCase);
     private readonly List<CancellationTokenSource> cancellationTokenSources = new List<CancellationTokenSource>();
+    private bool disposed;
     private readonly ISubject<IList<MusicTrack>> _whenMusicInfoChanged = new Subject<IList<MusicTrack>>();
 
     private IList<MusicTrack> _musicTracks;
@@ -73,7 +74,14 @@ namespace Wolf.Core.Services.WorkoutContainer.Music
         var key = $"workoutmusictrackinfo-{trackFileId}";
         var newCts = new CancellationTokenSource();
         // Kept so Dispose can cancel a download still in progress.
-        cancellationTokenSources.Add(newCts);
+        lock (cancellationTokenSources)
+        {
+          cancellationTokenSources.Add(newCts);
+          if (disposed)
+          {
+            newCts.Cancel();
+          }
+        }
 
         if (cache != null)
         {
@@ -147,15 +155,20 @@ namespace Wolf.Core.Services.WorkoutContainer.Music
 
     public void Dispose()
     {
-      cancellationTokenSources?.DoForEach(t =>
+      lock (cancellationTokenSources)
       {
-        t?.Cancel();
-        t?.Dispose();
-      }, false);
+        disposed = true;
+        cancellationTokenSources?.DoForEach(t =>
+        {
+          t?.Cancel();
+          t?.Dispose();
+        }, false);
 
-      cancellationTokenSources?.Clear();
+        cancellationTokenSources?.Clear();
+      }
       // Clears the list in place, so callers holding MusicTracks see it empty.
       MusicTracks?.Clear();
+      _whenMusicInfoChanged.OnCompleted();
     }
   }
 }
