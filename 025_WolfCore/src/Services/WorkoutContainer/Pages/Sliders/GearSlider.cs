@@ -21,7 +21,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
         {
             get
             {
-                return this.workoutContainer?.Console?.LatestBasicInfo.Gear.CurrentGear ?? 0;
+                return this.workoutContainer?.Console?.LatestBasicInfo.Gear?.CurrentGear ?? 0;
             }
         }
 
