@@ -422,7 +422,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Pages.Sliders
                             {
                                 timer.End(string.Format("Error performing {0} change from {1} to {2}: {3}", MetricType.ToString(), originalValue, newValue, error));
 
-                                this.SetUserInitiatedChangedPending(false, UserInitiatedChangePendingDefaultDelay);
+                                this.UserInitiatedChangePending = false;
 
                                 // revert back to current console value
                                 this.UpdateWithCurrentState();
