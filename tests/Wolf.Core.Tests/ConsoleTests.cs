@@ -236,6 +236,46 @@ namespace Wolf.Core.Tests
                 (coach.TriggerType.Value, coach.NotificationType.Value));
         }
 
+        /// <summary>A console the scan finds: its name, and its pair key (none where it advertises none).</summary>
+        internal class Found : App.NullProxy
+        {
+            public string Name, PairKey;
+            public Guid Id = Guid.NewGuid();
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+                => method.Name == "get_Name" ? Name : method.Name == "get_PairKey" ? PairKey : method.Name == "get_Id" ? Id : base.Invoke(method, args);
+        }
+
+        /// <summary>A radio whose scan finds the given consoles.</summary>
+        internal class Finds : App.NullProxy
+        {
+            public Pelrenia.Core.Ble.Connection.IDevice[] Consoles;
+
+            protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+                => method.Name == nameof(IScanner.ScanWithFilter) ? Consoles.ToObservable() : base.Invoke(method, args);
+        }
+
+        /// <summary>Two consoles nearby that advertise no pair key are both offered for pairing (the scan passed one console
+        /// per pair key: the second keyless one was never listed).</summary>
+        [Fact]
+        public async Task TwoConsolesWithoutAPairKeyAreBothOffered()
+        {
+            var (app, _, ble, developer) = await Start();
+            Pelrenia.Core.Ble.Connection.IBleDevice Console(string name)
+            {
+                var device = System.Reflection.DispatchProxy.Create<Pelrenia.Core.Ble.Connection.IBleDevice, Found>();
+                ((Found)(object)device).Name = name;
+                return device;
+            }
+            var scanner = System.Reflection.DispatchProxy.Create<IScanner, Finds>();
+            ((Finds)(object)scanner).Consoles = new Pelrenia.Core.Ble.Connection.IDevice[] { Console("Treadmill A"), Console("Treadmill B") };
+            var scanning = new BleOnboardingScanningService(app.Settings, ble, scanner, developer) { IsNewPairing = true };
+
+            await scanning.StartScan();
+            await WaitFor(() => scanning.Devices.ToList().Count(x => x.Name.StartsWith("Treadmill ")) == 2);
+            Assert.Equal(new[] { "Treadmill A", "Treadmill B" }, scanning.Devices.ToList().Select(x => x.Name).Where(x => x.StartsWith("Treadmill ")).OrderBy(x => x));
+        }
+
         [Fact]
         public async Task PairingTheVirtualConsoleConnectsToTheSimulatorAndItsInfoShows()
         {

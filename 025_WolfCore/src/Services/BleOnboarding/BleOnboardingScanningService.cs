@@ -159,10 +159,10 @@ namespace Wolf.Core.Services.BleOnboarding
             }
 
             // Scans for 45 with the FitPro filter. Distinct drops repeat reports of the same
-            // PairKey, so each key reaches AddDevice once per subscription.
+            // PairKey (or Id, when there is no pair key), so each reaches AddDevice once per subscription.
             deviceFoundSub?.Dispose();
             deviceFoundSub = scanner.ScanWithFilter(new FitProDeviceFilter(), 45)
-                .OfType<IBleDevice>().Distinct(x => x.PairKey)
+                .OfType<IBleDevice>().Distinct(x => x.PairKey.IsNotNullOrWhiteSpace() ? x.PairKey : "id:" + x.Id)
                 .SubscribeAsyncWithErrorLogging(AddDevice);
         }
 

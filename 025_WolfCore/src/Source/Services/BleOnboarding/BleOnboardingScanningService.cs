@@ -149,9 +149,10 @@ namespace Wolf.Core.Source.Services.BleOnboarding
             }
 
             // Scans with the FitPro filter and 45 as the second argument; Distinct passes each
-            // pair key through only once per subscription, so repeat adverts never reach
-            // AddDevice.
-            deviceFoundSub = scanner.ScanWithFilter(new FitProDeviceFilter(), 45).Distinct(x => x.PairKey).SubscribeAsyncWithErrorLogging(AddDevice);
+            // pair key (or Id, when there is no pair key) through only once per subscription, so
+            // repeat adverts never reach AddDevice.
+            deviceFoundSub?.Dispose();
+            deviceFoundSub = scanner.ScanWithFilter(new FitProDeviceFilter(), 45).Distinct(x => x.PairKey.IsNotNullOrWhiteSpace() ? x.PairKey : "id:" + x.Id).SubscribeAsyncWithErrorLogging(AddDevice);
         }
 
         public async Task AddDevice(IDevice device)
