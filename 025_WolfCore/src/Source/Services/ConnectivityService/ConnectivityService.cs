@@ -45,9 +45,11 @@ namespace Wolf.Core.Source.Services.ConnectivityService
             try
             {
                 // Any exception, including DNS failure or timeout, counts as not reachable.
-                var client = new HttpClient();
-                var response = await client.GetAsync(TestUrl);
-                return response.IsSuccessStatusCode;
+                using (var client = new HttpClient())
+                using (var response = await client.GetAsync(TestUrl))
+                {
+                    return response.IsSuccessStatusCode;
+                }
             } catch {
                 return false;
             }
