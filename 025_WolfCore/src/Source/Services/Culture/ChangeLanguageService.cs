@@ -90,9 +90,9 @@ namespace Wolf.Core.Source.Services.Culture
         private Subject<Language> _whenLanguageChanged = new Subject<Language>();
         private string GetCurrentLanguageTwoLetterISOCode()
         {
-            // Reads the process-wide default set by SetCurrentCultureInfo, not the calling
-            // thread's culture.
-            return CultureInfo.DefaultThreadCurrentCulture.TwoLetterISOLanguageName;
+            // Reads the process-wide default set by SetCurrentCultureInfo; until one is set, the
+            // calling thread's culture.
+            return (CultureInfo.DefaultThreadCurrentCulture ?? CultureInfo.CurrentCulture).TwoLetterISOLanguageName;
         }
 
         public ChangeLanguageService(ILocalSettings localSettings, IFeatureFlagManager featureFlagManager, IWolfAnalytics analytics,
@@ -145,7 +145,7 @@ namespace Wolf.Core.Source.Services.Culture
 
 			// Reports the culture actually applied next to the saved setting, which can differ
 			// after a fallback.
-			analytics.OnLanguageInitialized(CultureInfo.DefaultThreadCurrentCulture.TwoLetterISOLanguageName, languageToLanguageCodeDictionary
+			analytics.OnLanguageInitialized((CultureInfo.DefaultThreadCurrentCulture ?? CultureInfo.CurrentCulture).TwoLetterISOLanguageName, languageToLanguageCodeDictionary
                 .GetValueSafely(localSettings.CurrentLanguage, UnknownLanguage));
 
             _whenLanguageInitialized.OnNext(localSettings.CurrentLanguage);
