@@ -51,6 +51,7 @@ namespace Wolf.Core.Source.Services.InWorkout
         private readonly IMvxMainThreadDispatcher mainThreadDispatcher;
         private readonly IBlobCache cache;
         private readonly ICurrentConsoleService currentConsoleService;
+        private readonly IAppLifecycleService lifecycleService;
         protected Task savingTask;
         private Task writingTask;
         private IFitnessConsole console;
@@ -79,6 +80,7 @@ namespace Wolf.Core.Source.Services.InWorkout
             this.mainThreadDispatcher = mainThreadDispatcher;
             this.cache = cache ?? GetBlobCache();
             this.currentConsoleService = currentConsoleService;
+            this.lifecycleService = lifecycleService;
             // Starts reading the previous run's entry at construction. Saves await this task so
             // the old entry is reported before a new write replaces it under the same key.
             initialization = Task.Run(async () => await InitializeRecoveryInfo());
@@ -142,7 +144,9 @@ namespace Wolf.Core.Source.Services.InWorkout
             // savingTask doubles as a busy marker. Only a finished SaveInfoAsync resets it to
             // Task.CompletedTask by reference, so a tick or lifecycle event during a save is
             // dropped, not queued.
-            if (savingTask != Task.CompletedTask)
+            var run = new Task<Task>(SaveInfoAsync);
+            var saving = run.Unwrap();
+            if (System.Threading.Interlocked.CompareExchange(ref savingTask, saving, Task.CompletedTask) != Task.CompletedTask)
             {
                 return;
             }
@@ -152,7 +156,7 @@ namespace Wolf.Core.Source.Services.InWorkout
                 // Runs inside the main-thread action, so the view model name is read on the UI
                 // thread before the background write starts.
                 TryGetCurrentViewModelName();
-                savingTask = Task.Run(SaveInfoAsync);
+                run.Start(TaskScheduler.Default);
             });
         }
 
@@ -169,9 +173,10 @@ namespace Wolf.Core.Source.Services.InWorkout
 
         private async Task WriteToCacheTask()
         {
-            var info = CreateWorkoutRecoveryInfo();
+            Shire.Core.Source.Services.WorkoutRecoveryInfo info = null;
             try
             {
+                info = CreateWorkoutRecoveryInfo();
                 // Non-manual workouts with no video position are not written. Whatever entry is
                 // already cached stays as it was.
                 if (!info.IsManualWorkout && info.LastVideoTimeSeconds == null)
@@ -195,7 +200,7 @@ namespace Wolf.Core.Source.Services.InWorkout
             finally
             {
                 // The snapshot is disposed whether or not the write succeeded.
-                info.Dispose();
+                info?.Dispose();
             }
             Log.Trace("Workout", $"IShireRecoveryStateManager - SaveInfo end");
         }
@@ -325,6 +330,7 @@ namespace Wolf.Core.Source.Services.InWorkout
         private void VideoPlayerReady(ICombinedAudioVideoPlayer player)
         {
             // Keeps the latest resolution string, which each later save copies into the entry.
+            resolutionChangedSub?.Dispose();
             resolutionChangedSub = player.WhenVideoResolutionChanged.Subscribe(x => latestVideoResolution = x);
         }
 
@@ -377,7 +383,7 @@ namespace Wolf.Core.Source.Services.InWorkout
                 workoutPathoutService.TrackFromRecovery("recoveryParseFailed", null);
                 // Drops an unreadable entry so the next start does not hit the same failure.
                 // Clearing recoveryInfo makes GetRecoveryInfo fall back to manual info.
-                cache.Invalidate(CacheKey);
+                cache?.Invalidate(CacheKey);
                 recoveryInfo = null;
             }
             Log.Trace("Workout", $"IShireRecoveryStateManager - GetRecoveryInfo end");
@@ -402,7 +408,7 @@ namespace Wolf.Core.Source.Services.InWorkout
             }
             var calc = new EffortScoreCalculator(api?.CurrentlyAuthenticatedUser,
                 currentConsole,
-                featureFlagManager.IsLeaderboardDataUploadEnabledForWorkout(recoveryInfo.RunContext.Context),
+                featureFlagManager.IsLeaderboardDataUploadEnabledForWorkout((recoveryInfo.RunContext ?? WorkoutRunnerContext.DefaultOnDemandContext).Context),
                 wasInfoInvalid);
 
             var facade = new ConsoleStateStatsFacade((IMultiReadResultSetter)multiReadResultSetter, currentConsole?.FacadeRepository, currentConsoleService.FitnessConsoleManager);
@@ -426,6 +432,7 @@ namespace Wolf.Core.Source.Services.InWorkout
             }
             try
             {
+                await savingTask;
                 await cache.InvalidateObject<Shire.Core.Source.Services.WorkoutRecoveryInfo>(CacheKey);
                 await cache.Flush();
             }
@@ -485,6 +492,7 @@ namespace Wolf.Core.Source.Services.InWorkout
                 if (disposing)
                 {
                     // Dispose of managed resources here
+                    lifecycleService.AppStateChanged -= OnAppStateChanged;
                     saveInfoSub?.Dispose();
                     saveInfoSub = null;
                     videoReadySub?.Dispose();
