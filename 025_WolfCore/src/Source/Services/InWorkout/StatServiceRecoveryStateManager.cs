@@ -52,6 +52,7 @@ namespace Wolf.Core.Source.Services.InWorkout
         private const string WorkoutIdKey = "workoutId";
 
         private readonly IVideoService videoService;
+        private readonly IAppLifecycleService lifecycleService;
 
         private readonly IWolfAnalytics analytics;
         private readonly IWorkoutPathoutService workoutPathoutService;
@@ -89,6 +90,7 @@ namespace Wolf.Core.Source.Services.InWorkout
                                         IBlobCache cache = null)
         {
             this.videoService = videoService;
+            this.lifecycleService = lifecycleService;
             this.analytics = analytics;
             this.workoutPathoutService = workoutPathoutService;
             this.mainThreadDispatcher = mainThreadDispatcher;
@@ -265,7 +267,15 @@ namespace Wolf.Core.Source.Services.InWorkout
             {
                 Log.Trace("Workout", "IShireRecoveryStateManager - PrepareToShutdown");
                 isShuttingDown = true;
-                SaveInfo();
+                if (savingTask != Task.CompletedTask)
+                {
+                    // A save already under way may have read the flag before it was set, so save again after it.
+                    savingTask.ContinueWith(_ => { if (saveInfoSub != null) SaveInfo(); });
+                }
+                else
+                {
+                    SaveInfo();
+                }
             }
         }
 
@@ -519,6 +529,13 @@ namespace Wolf.Core.Source.Services.InWorkout
                 // recoveryInfo here is the record loaded at start or the manual one, not the
                 // running workout, so this deletes the stats file under that record's id.
                 await statRecoveryService.DeleteWorkoutRecoveryFile(recoveryInfo?.WolfGeneratedId);
+
+                // The running workout's stats file is deleted under its own id as well.
+                var currentGeneratedId = container?.WorkoutRunner?.WolfGeneratedId;
+                if (currentGeneratedId != recoveryInfo?.WolfGeneratedId)
+                {
+                    await statRecoveryService.DeleteWorkoutRecoveryFile(currentGeneratedId);
+                }
             }
             catch (Exception e)
             {
@@ -603,6 +620,7 @@ namespace Wolf.Core.Source.Services.InWorkout
                 {
                     saveInfoSub?.Dispose();
                     saveInfoSub = null;
+                    lifecycleService.AppStateChanged -= OnAppStateChanged;
                     videoReadySub?.Dispose();
                     videoReadySub = null;
                     resolutionChangedSub?.Dispose();
