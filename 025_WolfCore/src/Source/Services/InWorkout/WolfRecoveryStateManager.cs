@@ -20,6 +20,7 @@ using Pelrenia.Core.Console;
 using Pelrenia.Core.Util;
 using Pelrenia.Core.Util.Calories;
 using Pelrenia.Core.Facades;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Reactive;
 using System.Reactive.Linq;
@@ -52,8 +53,10 @@ namespace Wolf.Core.Source.Services.InWorkout
 		private readonly IMvxMainThreadDispatcher mainThreadDispatcher;
 		private readonly IBlobCache cache;
 		private readonly ICurrentConsoleService currentConsoleService;
+		private readonly IAppLifecycleService lifecycleService;
 		protected readonly Task initialization;
 		protected Task savingTask;
+		private int saveInProgress;
 		private Pelrenia.Core.Console.IFitnessConsole console;
 		private Task writingTask;
 		private Wolf.Core.Services.WorkoutContainer.IWorkoutContainer container;
@@ -75,6 +78,7 @@ namespace Wolf.Core.Source.Services.InWorkout
 			this.mainThreadDispatcher = mainThreadDispatcher;
 			this.cache = cache ?? GetBlobCache();
 			this.currentConsoleService = currentConsoleService;
+			this.lifecycleService = lifecycleService;
 
 			// Runs on the thread pool. GetRecoveryInfo and SaveInfoAsync both await this task
 			// before touching the record.
@@ -135,7 +139,7 @@ namespace Wolf.Core.Source.Services.InWorkout
 		{
 			// A save requested while another is in flight is dropped, not queued. This includes
 			// the one from PrepareToShutdown.
-			if (savingTask != Task.CompletedTask)
+			if (Interlocked.CompareExchange(ref saveInProgress, 1, 0) != 0)
 			{
 				return;
 			}
@@ -154,14 +158,26 @@ namespace Wolf.Core.Source.Services.InWorkout
 		{
 			// Wait for the startup read first, so the previous session's record is read before
 			// this session overwrites it.
-			await initialization;
-			// Writes run one at a time; a new write starts only after the previous one has
-			// finished.
-			await writingTask;
-			writingTask = Task.Run(WriteToCacheTask);
-			await writingTask;
-			// Reopens the gate in SaveInfo; until this runs, every other save request is ignored.
-			savingTask = Task.CompletedTask;
+			try
+			{
+				await initialization;
+				// Writes run one at a time; a new write starts only after the previous one has
+				// finished.
+				await writingTask;
+				writingTask = Task.Run(WriteToCacheTask);
+				await writingTask;
+			}
+			catch (Exception e)
+			{
+				Log.Error("Workout", $"{nameof(IShireRecoveryStateManager)} - Error when saving recovery info", e);
+				writingTask = Task.CompletedTask;
+			}
+			finally
+			{
+				// Reopens the gate in SaveInfo; until this runs, every other save request is ignored.
+				savingTask = Task.CompletedTask;
+				Interlocked.Exchange(ref saveInProgress, 0);
+			}
 		}
 
 		private async Task WriteToCacheTask()
@@ -285,6 +301,7 @@ namespace Wolf.Core.Source.Services.InWorkout
 
 		private void VideoPlayerReady(ICombinedAudioVideoPlayer player)
 		{
+			resolutionChangedSub?.Dispose();
 			resolutionChangedSub = player.WhenVideoResolutionChanged.Subscribe(x => { latestVideoResolution = x; });
 		}
 
@@ -327,7 +344,7 @@ namespace Wolf.Core.Source.Services.InWorkout
 			{
 				Log.Error("Workout", $"{nameof(IShireRecoveryStateManager)} - Caught {e.GetType()} while initializing recovery info", e);
 				workoutPathoutService.TrackFromRecovery("recoveryParseFailed", null);
-				cache.Invalidate(CacheKey);
+				cache?.Invalidate(CacheKey);
 				recoveryInfo = null;
 			}
 			Log.Trace("Workout", $"{nameof(IShireRecoveryStateManager)} - GetRecoveryInfo end");
@@ -413,6 +430,7 @@ namespace Wolf.Core.Source.Services.InWorkout
 					videoReadySub = null;
 					resolutionChangedSub?.Dispose();
 					resolutionChangedSub = null;
+					lifecycleService.AppStateChanged -= OnAppStateChanged;
 
 					container = null;
 				}
