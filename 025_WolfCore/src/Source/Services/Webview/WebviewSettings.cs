@@ -18,6 +18,7 @@ namespace Wolf.Core.Source.Services.Webview
         protected override string Key => webviewSettingsCacheKey;
         private bool _isWebviewVerboseMode;
         private bool _ignoreOutdatedWebviewEngine;
+        private bool _isWebviewCacheDisabled;
 
         /// <summary>
         /// Starts true so the first load fetches stat data.
@@ -73,8 +74,16 @@ namespace Wolf.Core.Source.Services.Webview
 
         public bool IsWebviewCacheDisabled
         {
-            get;
-            set;
+            get => _isWebviewCacheDisabled;
+            set
+            {
+                // Writes to storage only when the value changes.
+                if (IsWebviewCacheDisabled != value)
+                {
+                    _isWebviewCacheDisabled = value;
+                    Flush();
+                }
+            }
         }
 
         [JsonIgnore]
