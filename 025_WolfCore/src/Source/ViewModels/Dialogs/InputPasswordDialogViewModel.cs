@@ -105,6 +105,7 @@ namespace Wolf.Core.Source.ViewModels.Dialogs
             else
             {
                 // On false the dialog stays open and shows the stored error text.
+                doNotSetResult = false;
                 HasError.Value = true;
                 ErrorMessage.Value = errorMessage;
             }
