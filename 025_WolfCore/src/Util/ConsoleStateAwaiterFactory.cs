@@ -67,10 +67,6 @@ namespace Wolf.Core.Util
 
             public async Task Run()
             {
-                // The command runs before the subscription is made, so a state change raised
-                // synchronously inside it is not seen.
-                startCommand?.Invoke();
-
                 ICurrentConsoleService currentConsoleService = Mvx.Resolve<ICurrentConsoleService>();
 
                 // Completes on the first change whose current state equals startingConsoleState,
@@ -80,6 +76,10 @@ namespace Wolf.Core.Util
                     .Take(1)
                     .Timeout(timeout)
                     .ToTask();
+
+                // The command runs after the subscription is made, so a state change raised
+                // synchronously inside it is seen.
+                startCommand?.Invoke();
 
                 // The wait is awaited only when skipCondition is true; otherwise Run returns
                 // straight after the command without waiting.

@@ -13,7 +13,7 @@ namespace Wolf.Core.Util {
         IConsoleStateAwaiter AfterConsoleCommand(Action action);
         IConsoleStateAwaiter WithTimeout(TimeSpan timeSpan);
         /// <summary>
-        /// When the condition is true, Run is expected to finish without waiting.
+        /// Run waits only when the condition is true; when it is false, Run finishes without waiting.
         /// </summary>
         IConsoleStateAwaiter WithSkipCondition(bool condition);
         Task Run();
