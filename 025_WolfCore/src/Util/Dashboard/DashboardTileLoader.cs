@@ -242,11 +242,14 @@ namespace Wolf.Core.Util.Dashboard
                         // Inserting at 0 puts the workout of the day first, shifting the featured
                         // tiles down by one.
                         tileModelData?.Insert(0, tileModel);
-                        wotd.Dispose();
                     }
                     catch (Exception e)
                     {
                         Log.Error(Tag, $"Failed to add workout to tileModelData.  Exception: {e.GetBaseException()}");
+                    }
+                    finally
+                    {
+                        wotd?.Dispose();
                     }
                 }
 
