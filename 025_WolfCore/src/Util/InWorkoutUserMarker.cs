@@ -31,6 +31,8 @@ namespace Wolf.Core.Util
                 return;
             }
 
+            try
+            {
             if (userMap.ContainsKey(userUpdate.UserId))
             {
                 // Existing markers are moved in place rather than re-added.
@@ -61,9 +63,15 @@ namespace Wolf.Core.Util
                                       0.75f);
                 }
 
-                // Added only after AddMarker completes; if it throws, the semaphore is never
-                // released.
+                // Added only after AddMarker completes; if it throws, the catch below releases
+                // the semaphore.
                 userMap.Add(userUpdate.UserId, marker);
+            }
+            }
+            catch
+            {
+                addMarkerSemaphore.Release();
+                throw;
             }
 
             addMarkerSemaphore.Release();
