@@ -295,6 +295,17 @@ namespace Wolf.Core.Tests
             Assert.Equal(150, power, 6);
         }
 
+        /// <summary>A log that has only its summary (no sample series) shows the summary's average heart rate on the log
+        /// screen (the missing series threw, and the heart rate stat was dropped).</summary>
+        [Fact]
+        public void ALogWithOnlyASummaryShowsItsHeartRate()
+        {
+            var log = new ActivityLog { Duration = 600000, Summary = new ActivityLog.StatSummary { AverageBpm = 120 } };
+
+            var model = Wolf.Core.Util.LogScreenStatModelHelper.Create(Wolf.Core.ControlModels.StatInfoLabelType.HeartRate, log, true);
+            Assert.Equal("120", model?.MainValue);
+        }
+
         /// <summary>A built-in guest's summary of a run whose log was posted (anonymously): its stats are the run's, as the
         /// guest cannot read the posted log back (401; the summary showed only its title).</summary>
         [Fact]

@@ -53,7 +53,7 @@ namespace Wolf.Core.Util
                     case StatInfoLabelType.HeartRate:
                         // Zero readings are dropped before averaging so gaps in sensor contact do
                         // not drag the average down, but the max still scans every sample.
-                        if (log.Stats.Bpm != null)
+                        if (log.Stats?.Bpm != null)
                         {
                             List<fenreVio.Api.DataObjects.ActivityLog.StatGroup.Stat> stats = log.Stats.Bpm.Where(x => !x.Value.Value.AlmostEqual(0)).ToList();
                             return GetHeartRateStats(model, (int) GetAverage(stats), (int) GetMax(log.Stats.Bpm));
@@ -74,7 +74,7 @@ namespace Wolf.Core.Util
                     case StatInfoLabelType.Elevation:
                         double elevationGain;
                         double elevationLoss;
-                        if (log.Stats.Elevation != null)
+                        if (log.Stats?.Elevation != null)
                         {
                             // An empty sample list yields no elevation stat at all, rather than
                             // falling back to the summary totals.
@@ -97,7 +97,7 @@ namespace Wolf.Core.Util
                     case StatInfoLabelType.Cadence:
                         return GetCadenceStats(model, (int)GetAverage(log.Stats?.Rpm), (int)GetMax(log.Stats?.Rpm));
                     case StatInfoLabelType.VerticalGain:
-                        var verticalGain = log.Stats.Elevation.Any() ? log.Stats?.Elevation.Max(x => x.Value) ?? 0 : 0;
+                        var verticalGain = log.Stats?.Elevation?.Any() == true ? log.Stats.Elevation.Max(x => x.Value) ?? 0 : 0;
                         return GetVerticalGainStats(model, GetElevationInUnits(isMetric, verticalGain));
                     case StatInfoLabelType.Grade:
                         return GetGradeStats(model, GetMax(log.Stats?.Incline));
