@@ -39,12 +39,17 @@ namespace Wolf.Core.Util{
         }
 
         public override void Dispose() {
-            delayTimerSub?.Dispose();
-            delayTimerSub = null;
-            this.itemReceived.Dispose();
+            lock (this.lockObj) {
+                delayTimerSub?.Dispose();
+                delayTimerSub = null;
+                this.itemReceived.Dispose();
+            }
         }
         public override void OnCompleted() {
-            this.itemReceived.OnCompleted();
+            lock (this.lockObj) {
+                this.DelayTimerOnNext();
+                this.itemReceived.OnCompleted();
+            }
         }
 
         public override void OnError(Exception error) {
@@ -91,6 +96,9 @@ namespace Wolf.Core.Util{
 
         private void DelayTimerOnNext() {
             lock (this.lockObj) {
+                if (this.itemReceived.IsDisposed) {
+                    return;
+                }
                 this.delayTimerSub?.Dispose();
                 this.delayTimerSub = null;
 
