@@ -19,6 +19,7 @@ namespace Wolf.Core.Util
             using (cancellationToken.Register(x => ((TaskCompletionSource<bool>)x).TrySetResult(true), tcs))
                 if (task != await Task.WhenAny(task, tcs.Task))
                     throw new OperationCanceledException(cancellationToken);
+            await task;
         }
 
         /// <summary>
