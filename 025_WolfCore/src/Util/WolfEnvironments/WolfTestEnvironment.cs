@@ -50,7 +50,7 @@ namespace Wolf.Core.Util.WolfEnvironments
         public override void ConfigureViperSettings(string endpoint)
         {
             base.ConfigureViperSettings(endpoint);
-            this.OnboardingMarketingUrl = "https://wolf-marketing.fitness.example";
+            this.OnboardingMarketingUrl = "https://wolf-marketing-site.fitness-test.example";
             this.OnboardingClientId = "<nonprod-onboarding-client-id>";
             this.OnboardingClientSecret = "<nonprod-onboarding-client-secret>";
         }
