@@ -151,7 +151,7 @@ namespace Wolf.Core.ViewModels
                     return new Dictionary<string, string>();
                 }
                 // Leaderboard stays off when there is no feature flag manager.
-                var leaderBoardEnabled = featureFlagManager?.IsLeaderboardFeatureEnabledForWorkout(RecordContext) ?? false;
+                var leaderBoardEnabled = FeatureFlagManager?.IsLeaderboardFeatureEnabledForWorkout(RecordContext) ?? false;
                 // The config is built on the main thread.
                 return
                     await this.InvokeOnMainThreadAsync(() =>
