@@ -196,8 +196,8 @@ namespace Wolf.Core.ViewModels.Ble
         
         protected void HandleSoftwareNumberError(Exception ex)
         {
-        	// A failed lookup of supported versions drops the machine link. The no-internet dialog
-        	// appears only when offline, and once reconnected it offers Try Again.
+        	// A failed lookup of supported versions drops the machine link and offers Try Again; when
+        	// offline, the no-internet dialog comes first and offers it once reconnected.
         	bleConsoleService?.DisconnectImmediate(false);
         	if (!aiq.IsConnected) {
         		// If disconnected, allow the user to connect to WIFi
@@ -209,6 +209,10 @@ namespace Wolf.Core.ViewModels.Ble
 			        	AfterConnected = ShowTryAgainViewModel
 		        	});
 	        	});
+			}
+			else
+			{
+				ShowTryAgainViewModel();
 			}
         }
 		
