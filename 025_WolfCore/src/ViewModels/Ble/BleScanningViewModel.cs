@@ -207,8 +207,8 @@ namespace Wolf.Core.ViewModels.Ble
 				return;
 
 			// No device found: try-again appears only if the user did not dismiss this dialog
-			// while waiting.
-			if (!wasDismissed)
+			// while waiting and no device connected meanwhile.
+			if (!wasDismissed && !deviceAdded)
 				NavigateToTryAgainViewModel ();
 		}
 
