@@ -29,6 +29,13 @@ namespace Wolf.Core.ViewModels.Calendar
                     (item as INotifyPropertyChanged).PropertyChanged -= OnCalendarDayChanged;
         }
 
+        protected override void ClearItems()
+        {
+            foreach (var item in this)
+                (item as INotifyPropertyChanged).PropertyChanged -= OnCalendarDayChanged;
+            base.ClearItems();
+        }
+
         void OnCalendarDayChanged(object sender, PropertyChangedEventArgs e)
         {
             // A Reset makes bound views re-read the whole list, so a property change on any single
