@@ -217,6 +217,7 @@ namespace Wolf.Core.ViewModels.Dashboard
             if (IsBuiltInClubUnit)
             {
                 // Only built-in club consoles watch for logout.
+                loggingOutSub?.Dispose();
                 loggingOutSub = fenrevioApi.WhenLoggingOut
                     .Subscribe(_ => RemoveNeedsRefreshSub());
             }
