@@ -354,7 +354,7 @@ namespace Wolf.Core.ViewModels.Dashboard
 			if (updateDashboardLock == null)
 				updateDashboardLock = new SemaphoreSlim(1);
 			
-			updateDashboardCount++;
+			Interlocked.Increment(ref updateDashboardCount);
 			IsLoadingData.Value = true;
 			// Serializes tile reloads from metric changes, connectivity checks and console
 			// initialization, so only one ReloadTiles runs at a time. Dispose nulls this
@@ -369,13 +369,12 @@ namespace Wolf.Core.ViewModels.Dashboard
 			finally
 			{
 				updateDashboardLock?.Release();
+				// Counts overlapping UpdateDashboard calls, so the loading flag only clears when the
+				// last one finishes. Two overlapping calls go 0→1→2, then 2→1 keeps it true and 1→0
+				// clears it. The decrement sits inside the finally, so an exception from ReloadTiles
+				// still lowers the count.
+				IsLoadingData.Value = Interlocked.Decrement(ref updateDashboardCount) != 0;
 			}
-			// Counts overlapping UpdateDashboard calls, so the loading flag only clears when the
-			// last one finishes. Two overlapping calls go 0→1→2, then 2→1 keeps it true and 1→0
-			// clears it. The decrement sits outside the finally, so an exception from ReloadTiles
-			// leaves the count raised and the flag stuck true.
-			updateDashboardCount--;
-			IsLoadingData.Value = updateDashboardCount != 0;
 
 			Log.Trace(LogTag, $"UpdateDashboard done, loadingData={IsLoadingData.Value} loadingTiles={IsLoadingTiles.Value}");
 		}
