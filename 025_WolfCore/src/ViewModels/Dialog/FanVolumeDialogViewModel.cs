@@ -43,7 +43,11 @@ namespace Wolf.Core.ViewModels.Dialog
             // Applies the update that opened the dialog first, so the initial level and the
             // countdown are set before any timer tick.
             if (ArbitraryData is FanVolumeUpdate update)
+            {
                 PerformUpdate(update);
+                if (update.IsUnknownFanUpdate)
+                    return base.OnViewShown();
+            }
 
             // Old subscriptions are disposed before new ones, so showing the view again never
             // leaves two timers or handlers running.
