@@ -91,7 +91,7 @@ namespace Wolf.Core.ViewModels.Dialogs
 
         /// <summary>
         /// The dialog always closes and the busy flag always clears, including on a wrong password
-        /// or an exception. Exceptions are swallowed, so failures give no message.
+        /// or an exception. Exceptions are logged, but failures give no message to the user.
         /// </summary>
         private async Task DeleteAccountAsync()
         {
@@ -121,8 +121,9 @@ namespace Wolf.Core.ViewModels.Dialogs
                     }
                 }
             }
-            catch
+            catch (Exception e)
             {
+                Log.Error("Api", "Exception encountered while deleting account", e);
             }
             finally
             {
