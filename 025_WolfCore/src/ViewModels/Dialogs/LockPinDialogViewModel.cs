@@ -213,7 +213,7 @@ namespace Wolf.Core.ViewModels.Dialogs
         private void SetUpLockPinState()
         {
             Title.Value = changingLockPin ? lock_pin_dialog_create_new_pin_title : lock_pin_dialog_create_pin_title;
-            SubTitle.Value = lock_pin_dialog_pin_do_not_match;
+            SubTitle.Value = string.Empty;
             ButtonConfirmText.Value = set_up_pin_button_text;
             LockPinNumberConfirmation.Value = string.Empty;
             IsConfirming.Value = false;
