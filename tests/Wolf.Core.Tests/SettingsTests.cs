@@ -303,6 +303,46 @@ namespace Wolf.Core.Tests
             Assert.Contains(typeof(NoWifiDialogViewModel), ((Dialogs)dialogs).Shown);
         }
 
+        /// <summary>Job 15: the no-Wi-Fi dialog runs its AfterConnected once for a connection gained while it shows (not again
+        /// as it closes and is disposed), and once when it is closed with none (the pairing screen behind it goes on).</summary>
+        [Fact]
+        public async Task TheNoWifiDialogRunsItsAfterConnectedOnce()
+        {
+            var app = await App.Start(server.Url);
+            var network = new Network();
+            Mvx.RegisterSingleton<Plugin.Connectivity.Abstractions.IConnectivity>(network);
+            var runs = 0;
+            var dialog = new NoWifiDialogViewModel(app.Settings, App.Null<IAppLauncherService>())
+                { ArbitraryData = new NoWifiDialogViewModel.DisplayData { AfterConnected = () => runs++ } };
+            dialog.IsVisible = true;
+            network.Connect();
+            dialog.IsVisible = false;
+            dialog.Dispose();
+            Assert.Equal(1, runs);
+
+            network.IsConnected = false;
+            var dismissed = new NoWifiDialogViewModel(app.Settings, App.Null<IAppLauncherService>())
+                { ArbitraryData = new NoWifiDialogViewModel.DisplayData { AfterConnected = () => runs++ } };
+            dismissed.IsVisible = true;
+            dismissed.IsVisible = false;
+            dismissed.Dispose();
+            Assert.Equal(2, runs);
+        }
+
+        /// <summary>A network that is lost until the test connects it.</summary>
+        class Network : Plugin.Connectivity.Abstractions.IConnectivity
+        {
+            public bool IsConnected { get; set; }
+            public event Plugin.Connectivity.Abstractions.ConnectivityChangedEventHandler ConnectivityChanged;
+            public void Connect()
+            {
+                IsConnected = true;
+                ConnectivityChanged?.Invoke(this, new Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs { IsConnected = true });
+            }
+            public Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000) => Task.FromResult(IsConnected);
+            public void Dispose() { }
+        }
+
         /// <summary>A Wi-Fi radio whose network state changes when the test says.</summary>
         internal class Wifi : App.NullProxy
         {

@@ -228,7 +228,7 @@ namespace Wolf.Core.ViewModels.Dialogs
         }
 
         /// <summary>
-        /// Disconnect events are ignored. Only a gained connection closes the dialog and runs
+        /// Disconnect events are ignored. A gained connection closes the dialog and runs
         /// AfterConnected.
         /// </summary>
         protected void ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
@@ -240,13 +240,30 @@ namespace Wolf.Core.ViewModels.Dialogs
 
             MessageToUser.Value = Resources.AppStrings.wifi_connected_toast;
             DoClose();
+            RunAfterConnected();
+        }
+
+        /// <summary>
+        /// AfterConnected runs once: on a gained connection, or when the dialog is first hidden
+        /// (closed without a connection, or left for the Wi-Fi settings), so a caller behind it
+        /// can go on; later hides (the close after a connection, the dispose) do not run it again.
+        /// </summary>
+        private void RunAfterConnected()
+        {
+            if (afterConnectedRun)
+            {
+                return;
+            }
+            afterConnectedRun = true;
             Data?.AfterConnected?.Invoke();
         }
+
+        private bool afterConnectedRun;
 
         protected override void OnViewHidden()
         {
             base.OnViewHidden();
-            Data?.AfterConnected?.Invoke();
+            RunAfterConnected();
             // Unsubscribing here stops a hidden dialog from reacting to later connectivity
             // changes.
             aiq.ConnectivityChanged -= ConnectivityChanged;
