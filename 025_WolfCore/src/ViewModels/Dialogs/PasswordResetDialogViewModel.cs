@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using fenreVio.Logger;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
 using Wolf.Core.Analytics;
@@ -81,12 +82,20 @@ namespace Wolf.Core.ViewModels.Dialogs
 
             try
             {
-                // Exceptions from the action, including cancellation, are swallowed so that the
-                // dialog still closes.
-                await Task.Run(() => onConfirmFunc(token), token);
+                // Cancellation, or no action, still closes the dialog; any other failure is logged
+                // and shown, and the dialog stays open.
+                if (onConfirmFunc != null)
+                    await Task.Run(() => onConfirmFunc(token), token);
             }
-            catch
+            catch (OperationCanceledException)
             {           }
+            catch (Exception ex)
+            {
+                Log.Error("Api", "Exception thrown while running the password reset action.", ex);
+                MessageText.Value = Resources.AppStrings.unable_to_reset;
+                ActivityIndicatorVisible.SetFalse();
+                return;
+            }
 
             DoClose();
         }
