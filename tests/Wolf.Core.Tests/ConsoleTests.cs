@@ -785,6 +785,23 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>Job 7: the progress dialog a start waits on, whose console stream ends with no state, closes and answers the
+        /// wait with an error (it waited for ever).</summary>
+        [Fact]
+        public async Task AProgressDialogWhoseStreamEndsWithNoValueAnswersWithAnError()
+        {
+            var app = await App.Start(server.Url);
+            var tcs = new TaskCompletionSource<Wolf.Core.ViewModels.Dialogs.Progress.ProgressDialogResult>();
+            var progress = new Wolf.Core.ViewModels.Dialogs.Progress.ProgressDialogViewModel(app.Settings, null)
+            {
+                ArbitraryData = new Wolf.Core.ViewModels.Dialogs.Progress.ProgressInitializationData("", Observable.Empty<object>(), null, null, tcs, TimeSpan.Zero)
+            };
+            await progress.OnViewShown();
+
+            Assert.Same(tcs.Task, await Task.WhenAny(tcs.Task, Task.Delay(5000)));
+            Assert.False(tcs.Task.Result.Success);
+        }
+
         /// <summary>Job 7: the console's Start key on a workout's pre-workout screen shown again (its activity paused and resumed)
         /// starts that workout, as at its first showing (hiding it turned the key and its request off, and nothing turned them on again).</summary>
         [Fact]

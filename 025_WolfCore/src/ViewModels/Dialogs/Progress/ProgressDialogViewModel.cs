@@ -52,13 +52,13 @@ namespace Wolf.Core.ViewModels.Dialogs.Progress
                     {
                         observableSubscriber = ArbitraryData.Observable
                                                             .Timeout(ArbitraryData.Timeout)
-                                                            .Take(1)
+                                                            .FirstAsync()
                                                             .Subscribe(OnNext, OnError);
                     }
                     else
                     {
                         observableSubscriber = ArbitraryData.Observable
-                                                            .Take(1)
+                                                            .FirstAsync()
                                                             .Subscribe(OnNext, OnError);
                     }
                 }
