@@ -97,22 +97,22 @@ namespace Wolf.Core.ViewModels.Dialogs.TryAgain
         public bool HasErrorTip5 => !deviceInfo.IsBuiltIn && !string.IsNullOrWhiteSpace(ErrorTip5.Value);
 
         /// <summary>
-        /// Each link flag depends on its tip field rather than its link field, so a change to the
-        /// link alone does not raise a notification.
+        /// Each link flag depends on its link field, so a change to the link raises a
+        /// notification.
         /// </summary>
-        [DependsOn(nameof(ErrorTip1))]
+        [DependsOn(nameof(ErrorTipLink1))]
         public bool HasErrorTipLink1 => !string.IsNullOrWhiteSpace(ErrorTipLink1.Value);
 
-        [DependsOn(nameof(ErrorTip2))]
+        [DependsOn(nameof(ErrorTipLink2))]
         public bool HasErrorTipLink2 => !string.IsNullOrWhiteSpace(ErrorTipLink2.Value);
 
-        [DependsOn(nameof(ErrorTip3))]
+        [DependsOn(nameof(ErrorTipLink3))]
         public bool HasErrorTipLink3 => !string.IsNullOrWhiteSpace(ErrorTipLink3.Value);
 
-        [DependsOn(nameof(ErrorTip4))]
+        [DependsOn(nameof(ErrorTipLink4))]
         public bool HasErrorTipLink4 => !string.IsNullOrWhiteSpace(ErrorTipLink4.Value);
 
-        [DependsOn(nameof(ErrorTip5))]
+        [DependsOn(nameof(ErrorTipLink5))]
         public bool HasErrorTipLink5 => !deviceInfo.IsBuiltIn && !string.IsNullOrWhiteSpace(ErrorTipLink5.Value);
 
         protected TryAgainDialogInitializationData ArbitraryData => 
