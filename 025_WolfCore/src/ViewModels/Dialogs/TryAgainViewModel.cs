@@ -106,25 +106,25 @@ namespace Wolf.Core.ViewModels.Dialogs
             get { return !localSettings.IsBuiltIn && !string.IsNullOrWhiteSpace(ErrorTip5.Value); }
         }
 
-        [DependsOn(nameof(ErrorTip1))]
+        [DependsOn(nameof(ErrorTipLink1))]
         public bool HasErrorTipLink1
         {
             get { return !string.IsNullOrWhiteSpace(ErrorTipLink1.Value); }
         }
 
-        [DependsOn(nameof(ErrorTip2))]
+        [DependsOn(nameof(ErrorTipLink2))]
         public bool HasErrorTipLink2
         {
             get { return !string.IsNullOrWhiteSpace(ErrorTipLink2.Value); }
         }
 
-        [DependsOn(nameof(ErrorTip3))]
+        [DependsOn(nameof(ErrorTipLink3))]
         public bool HasErrorTipLink3
         {
             get { return !string.IsNullOrWhiteSpace(ErrorTipLink3.Value); }
         }
 
-        [DependsOn(nameof(ErrorTip4))]
+        [DependsOn(nameof(ErrorTipLink4))]
         public bool HasErrorTipLink4
         {
             get { return !string.IsNullOrWhiteSpace(ErrorTipLink4.Value); }
@@ -134,7 +134,7 @@ namespace Wolf.Core.ViewModels.Dialogs
         /// Like the fifth tip, the fifth link is suppressed whenever localSettings.IsBuiltIn is
         /// true.
         /// </summary>
-        [DependsOn(nameof(ErrorTip5))]
+        [DependsOn(nameof(ErrorTipLink5))]
         public bool HasErrorTipLink5
         {
             get { return !localSettings.IsBuiltIn && !string.IsNullOrWhiteSpace(ErrorTipLink5.Value); }
