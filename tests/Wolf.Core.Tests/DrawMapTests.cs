@@ -95,6 +95,26 @@ namespace Wolf.Core.Tests
             }
         }
 
+        /// <summary>A drawn route saved without controls whose elevation lookup fails (no network): the save ends with its
+        /// error shown; the failure escaped the save and left it saving.</summary>
+        [Fact]
+        public async Task ASaveWhoseElevationLookupFailsShowsTheErrorAndStopsSaving()
+        {
+            var app = await App.Start(server.Url);
+            var save = new SaveDrawMapViewModel(app.Settings, app.Api, null, new FailingElevation(), new PreferenceResolver(app.Settings, app.Api));
+            save.Init(new SaveDrawMapViewModel.NavObject { WorkoutTitle = "Loop", JsonLatLng = "[{\"lat\":47.0,\"lng\":8.0},{\"lat\":47.009,\"lng\":8.0}]" });
+            try { await save.SaveWorkout.ExecuteAsync(); } catch (System.Net.Http.HttpRequestException) { }
+            Assert.True(save.SaveError.Value);
+            Assert.False(save.IsSaving.Value);
+        }
+
+        class FailingElevation : IElevationGainWorkoutControlService
+        {
+            public IRouteElevationService RouteElevationService => null;
+            public Task<Shire.Core.ElevationGainWorkoutControlResult> CalculateElevationGainAndWorkoutControls(List<LatLng> routeCoordinates, bool isMetric, double? initialSpeed = null)
+                => Task.FromException<Shire.Core.ElevationGainWorkoutControlResult>(new System.Net.Http.HttpRequestException("no network"));
+        }
+
         /// <summary>The maps service's elevation lookup over a plain terrain: 10 m higher each 0.001 degree north
         /// of 47; its other lookups find nothing.</summary>
         class Terrain : IGoogleApiService, IGoogleApi

@@ -99,6 +99,8 @@ namespace Wolf.Core.ViewModels.DrawMap
 			// the route when none came through.
 			if (workoutControls.CountSafe() == 0)
 			{
+				try
+				{
 				var result = workoutCoordinates.CountSafe() > 0
 					? await _elevationGainWorkoutControlService.CalculateElevationGainAndWorkoutControls(
 						workoutCoordinates,
@@ -111,6 +113,14 @@ namespace Wolf.Core.ViewModels.DrawMap
 					workoutControls = result.WorkoutControls.ToList();
 				else
 				{
+					SaveError.Value = true;
+					IsSaving.Value = false;
+					return;
+				}
+				}
+				catch (Exception e)
+				{
+					fenreVio.Logger.Log.Error("DrawMap", $"Exception thrown while calculating draw map workout controls - {e.Message}", null);
 					SaveError.Value = true;
 					IsSaving.Value = false;
 					return;
