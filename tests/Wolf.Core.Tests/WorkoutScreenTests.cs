@@ -176,6 +176,29 @@ namespace Wolf.Core.Tests
             Assert.All(dialogs.Shown, d => Assert.Equal(Wolf.Core.Resources.AppStrings.internet_connection_error_try_again, d.Message));
         }
 
+        /// <summary>A calendar item whose link has no id opens nothing and leaves the feed's items to tap: its lookup threw and
+        /// every later tap was ignored.</summary>
+        [Fact]
+        public async Task ACalendarItemTappedAfterOneWithoutAnIdStillOpens()
+        {
+            var app = await App.Start(server.Url);
+            var dialogs = new Dialogs();
+            Mvx.RegisterSingleton<IDialogPresenter>(dialogs);
+            Mvx.RegisterSingleton(App.Null<IAppLinking>());
+            var feed = new Wolf.Core.ViewModels.Feed.FeedViewModel(app.Settings, App.Null<Shire.Core.Util.Hardware.IHardwareInfo>(), app.Api,
+                App.Null<Shire.Core.Wifi.IWifiIconService>(), Mvx.Resolve<IFeatureFlagManager>());
+            var bridge = new JavascriptBridge { CallJavascript = _ => { } };
+            feed.BuildBridge(bridge);
+
+            try { bridge.HandleMessage("{\"methodName\":\"FeedItemSelected\",\"appDeepLink\":\"ifitcardio://log\",\"isHistorical\":\"true\"}"); }
+            catch (System.Collections.Generic.KeyNotFoundException) { }
+            // No one signed in: the second item's log screen is not shown, the internet error is.
+            bridge.HandleMessage("{\"methodName\":\"FeedItemSelected\",\"appDeepLink\":\"ifitcardio://log?id=log-100\",\"isHistorical\":\"true\",\"feedItemId\":\"log-100\"}");
+            await Until(() => dialogs.Shown.Count == 1);
+
+            Assert.Equal(Wolf.Core.Resources.AppStrings.internet_connection_error_try_again, Assert.Single(dialogs.Shown).Message);
+        }
+
         /// <summary>The pause screen's Training Mode switch is SmartAdjust: on in a smart-adjust workout, off to the workout's
         /// own levels.</summary>
         [Fact]

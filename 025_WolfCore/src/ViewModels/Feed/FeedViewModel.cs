@@ -117,9 +117,10 @@ namespace Wolf.Core.ViewModels.Feed
             }
             feedItemSelected = true;
 
-            // The isHistorical key is read without a check; when it is missing the indexer throws.
+            // The isHistorical key is checked before it is read.
             // Non-historical "ifitcardio" links open pre-workout with the feed item id.
-            if(methodParams[OnFeedItemSelectedIsHistoricalKey] == "false" && 
+            if(methodParams.ContainsKey(OnFeedItemSelectedIsHistoricalKey) &&
+               methodParams[OnFeedItemSelectedIsHistoricalKey] == "false" && 
                methodParams.ContainsKey(OnFeedItemSelectedAppDeepLinkKey) &&
                methodParams[OnFeedItemSelectedAppDeepLinkKey].StartsWith("ifitcardio"))
             {
@@ -180,10 +181,18 @@ namespace Wolf.Core.ViewModels.Feed
             // The scheme test ignores case, unlike the StartsWith test in OnFeedItemSelected.
             string isWolf = appDeepLinking.ToLowerInvariant().StartsWith("ifitcardio", StringComparison.Ordinal) ? "true" : "false";
 
+            string activityLogId;
+            if (!nvp.TryGetValue("id", out activityLogId))
+            {
+                Log.Trace("MvxTrace", $"Feed WebView selected an item with no id via \"{appDeepLinking}\".");
+                feedItemSelected = false;
+                return;
+            }
+
             // Hooray legacy flags!
             var navObject = new BaseLogScreenViewModel.LogScreenNavObject() 
             {
-                ActivityLogId = nvp["id"],
+                ActivityLogId = activityLogId,
                 FromFeed = true,
                 FromWolf = isWolf == "true"
             };
@@ -211,6 +220,7 @@ namespace Wolf.Core.ViewModels.Feed
                 if(methodParams.TryGetValue(OnFeedItemSelectedFeedItemIdKey, out itemId))
                 {
                     string appName = methodParams[OnFeedItemSelectedAppNameKey];
+                    methodParams.TryGetValue(OnFeedItemSelectedStoreLinkKey, out storeLink);
                     Log.Trace("MvxTrace", $"Feed WebView selected legacy version feed item {itemId}.");
 
                     // For the URL, converted as true or as false.
@@ -220,7 +230,7 @@ namespace Wolf.Core.ViewModels.Feed
 
                     if (linkService != null)
                     {
-                        // storeLink is always empty here, so the fixed store URL is always the
+                        // When the page sends no store link, the fixed store URL is the
                         // fallback.
                         linkService.OpenLinkUrl(feedLink, string.IsNullOrEmpty(storeLink) ?
                                                            "https://www.vendor.example" : storeLink);
