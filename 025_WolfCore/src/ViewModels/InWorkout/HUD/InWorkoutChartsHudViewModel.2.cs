@@ -237,7 +237,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
                         ElevationScaler = new ElevationAxisScaler(LeftMax.Value - 1, LeftMin.Value,
                             max, min, false);
                     }
-                    catch (NullReferenceException e)
+                    catch (Exception e) when (e is NullReferenceException || e is InvalidOperationException)
                     {
                         Log.Error("Charting",
                             "InWorkoutChartsHudViewModel.AsyncOnShow Null Reff Exception", e);
