@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Wolf.Core.Controls;
 using Wolf.Core.Models;
@@ -48,6 +49,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HUD {
 
         #region BOILERPLATE
         private readonly IPreferenceResolver preferences;
+        private readonly SemaphoreSlim initLock = new SemaphoreSlim(1, 1);
         #endregion
 
         #region CONSTRUCTOR
@@ -81,7 +83,12 @@ namespace Wolf.Core.ViewModels.InWorkout.HUD {
         public override async Task OnViewShown() {
             // Runs setup on a background thread so the view is not blocked while preferences are
             // read.
-            await Task.Run(AsyncOnShow);
+            await initLock.WaitAsync();
+            try {
+                await Task.Run(AsyncOnShow);
+            } finally {
+                initLock.Release();
+            }
         }
 
         private async Task AsyncOnShow() {
