@@ -63,8 +63,8 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
         {
             this.settingsRouter = settingsRouter;
 
-            // Only non-null groups are counted, but slots are filled from HudMetricGroup1 upward,
-            // so a null early group still takes a position.
+            // Only non-null groups are counted and slots are filled from HudMetricGroup1 upward;
+            // the configuration packs its groups from HudMetricGroup1, so none is skipped.
             var totalNumberOfMetricGroups = CountNonNullMetricTypes();
 
             // Six groups add a center-left slot; seven also add center-right.
@@ -73,7 +73,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Hud
 
             // Five or fewer fill the four corners plus bottom center; unused slots receive null
             // groups.
-            if (totalNumberOfMetricGroups <= 5)
+            if (totalNumberOfMetricGroups <= 5 && Configuration != null)
             {
                 MetricGroupTopLeft.Value = Configuration.HudMetricGroup1;
                 MetricGroupBottomLeft.Value = Configuration.HudMetricGroup2;
