@@ -108,7 +108,7 @@ namespace Wolf.Core.ViewModels.InWorkout.HUD {
             // The left center slot is used from 6 groups up and the right center slot only at 7.
             ShowThreeMetricGroupsLeft.Value = (metricCount >= 6); // 6 or 7 metrics only
             ShowThreeMetricGroupsRight.Value = (metricCount >= 7); // 7 metrics only
-            if (metricCount <= 5) {
+            if (metricCount <= 5 && Configuration != null) {
                 // Groups are copied by position, so a null group among 1 to 5 leaves its slot
                 // empty while a later group still fills its own slot.
                 MetricGroupTopLeft.Value = Configuration.HudMetricGroup1;
