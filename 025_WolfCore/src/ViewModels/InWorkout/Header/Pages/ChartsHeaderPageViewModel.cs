@@ -402,7 +402,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
             {
                 // Belt machines always get both speed series; other machines add speed only when
                 // supported and never get max speed.
-                if (localSettings.Console.ConsoleInfo.MachineType.IsBeltBasedMachine()) // Treadmill
+                if (localSettings.Console?.ConsoleInfo?.MachineType.IsBeltBasedMachine() == true) // Treadmill
                 {
                     // Call order decides slot order: each call fills the first slot that is not
                     // yet enabled.
