@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -28,6 +29,8 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
         public readonly IMetric MainMetric;
         public readonly IMetric TopSubMetric;
         public readonly IMetric BottomSubMetric;
+
+        private int _artworkRequestId;
         
         #endregion
 
@@ -82,9 +85,9 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
             NextButtonEnabled.Value = true;
             IsPlayingMusic.Value = false;
 
-            // This call is not awaited, so Loading is set before the artwork has loaded.
+            // This call is not awaited, so Available is set before the artwork has loaded.
             SetTestingArtwork("https://upload.wikimedia.org/wikipedia/en/4/42/Beatles_-_Abbey_Road.jpg");
-            MusicAvailability.Value = AvailabilityStatus.Loading;
+            MusicAvailability.Value = AvailabilityStatus.Available;
         }
 
         /// <summary>
@@ -120,6 +123,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
         {
             // The old artwork is cleared first, so nothing stale shows while the new image loads.
             IBitmap image = null;
+            var requestId = Interlocked.Increment(ref _artworkRequestId);
             SongArtwork.Value = image;
             IsLoadingArtwork.Value = true;
             await Task.Delay(1000);
@@ -140,8 +144,11 @@ namespace Wolf.Core.ViewModels.InWorkout.Header.Pages
             }
             finally
             {
-                SongArtwork.Value = image;
-                IsLoadingArtwork.Value = false;
+                if (requestId == Volatile.Read(ref _artworkRequestId))
+                {
+                    SongArtwork.Value = image;
+                    IsLoadingArtwork.Value = false;
+                }
             }
         }
         #endregion
