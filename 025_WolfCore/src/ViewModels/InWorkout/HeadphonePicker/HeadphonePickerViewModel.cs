@@ -111,11 +111,14 @@ namespace Wolf.Core.ViewModels.InWorkout.HeadphonePicker
             }
             else
             {
-                foundDevices.Add(device);
-                if (addFoundDevicesTimerSub == null)
+                lock (foundDevices)
                 {
-                    var timerStart = lastFoundDeviceUpdate + MinimumFoundDeviceUpdateInterval;
-                    addFoundDevicesTimerSub = Observable.Timer(timerStart).Subscribe(_ => AddFoundDevicesAndDisposeTimerOnMainThread());
+                    foundDevices.Add(device);
+                    if (addFoundDevicesTimerSub == null)
+                    {
+                        var timerStart = lastFoundDeviceUpdate + MinimumFoundDeviceUpdateInterval;
+                        addFoundDevicesTimerSub = Observable.Timer(timerStart).Subscribe(_ => AddFoundDevicesAndDisposeTimerOnMainThread());
+                    }
                 }
             }
         }
@@ -154,19 +157,22 @@ namespace Wolf.Core.ViewModels.InWorkout.HeadphonePicker
         /// </summary>
         private void AddFoundDevicesAndDisposeTimerOnMainThread() => InvokeOnMainThread(() =>
             {
-                while (foundDevices.Any())
+                lock (foundDevices)
                 {
-                    var nextDevice = foundDevices[0];
-                    foundDevices.RemoveAt(0);
-                    AddDevice(nextDevice);
+                    while (foundDevices.Any())
+                    {
+                        var nextDevice = foundDevices[0];
+                        foundDevices.RemoveAt(0);
+                        AddDevice(nextDevice);
+                    }
+
+                    Devices.SortDevices();
+
+                    addFoundDevicesTimerSub?.Dispose();
+                    addFoundDevicesTimerSub = null;
+                    // Restarts the throttle window from the flush, not from the last immediate update.
+                    lastFoundDeviceUpdate = DateTime.UtcNow;
                 }
-
-                Devices.SortDevices();
-
-                addFoundDevicesTimerSub?.Dispose();
-                addFoundDevicesTimerSub = null;
-                // Restarts the throttle window from the flush, not from the last immediate update.
-                lastFoundDeviceUpdate = DateTime.UtcNow;
             });
 
         /// <summary>
@@ -219,6 +225,8 @@ namespace Wolf.Core.ViewModels.InWorkout.HeadphonePicker
         {
             deviceFoundSub?.Dispose();
             deviceFoundSub = null;
+
+            ConnectionHelper.ScanEnded -= OnScanEnded;
 
             addFoundDevicesTimerSub?.Dispose();
             addFoundDevicesTimerSub = null;
