@@ -60,6 +60,7 @@ namespace Wolf.Core.ViewModels.InWorkout
         private const int BufferDisplayCutoff = 26;
 
         private volatile bool navigatedAway;
+        private readonly object navigateLock = new object();
         private bool workoutEntered;
         private bool cooldownEntered;
         private bool suppressBufferMessage;
@@ -409,10 +410,9 @@ namespace Wolf.Core.ViewModels.InWorkout
             {
                 this.previousConnectionState = state;
                 this.BLEDisconnectTimeoutSecondsRemaining.Value = BleReconnectTimeoutSeconds;
-                // This await lasts until the countdown reaches zero or is cancelled. The reconnect
-                // banner logic below therefore runs only after the countdown has finished, for
-                // this event.
-                await StartBleDisconnectTimerTicking();
+                // The countdown runs in the background until it reaches zero or is cancelled. The
+                // reconnect banner logic below runs right away for this event.
+                _ = StartBleDisconnectTimerTicking();
             }
             else if (state == ConsoleConnectionState.Connected)
             {
@@ -1114,13 +1114,16 @@ namespace Wolf.Core.ViewModels.InWorkout
                 Log.Trace("Workout", $"Leaving the workout for {caller}");
             }
 
-            // navigatedAway is volatile, and this check then set is not atomic. It is the guard
+            // navigatedAway is checked and set under a lock. It is the guard
             // that lets several end-of-workout triggers share one navigation.
-            if (navigatedAway)
-            {   // no need to do anything here, it's already in progress on another thread so we can go ahead and exit
-                return;
+            lock (navigateLock)
+            {
+                if (navigatedAway)
+                {   // no need to do anything here, it's already in progress on another thread so we can go ahead and exit
+                    return;
+                }
+                navigatedAway = true;
             }
-            navigatedAway = true;
 
             this.UploadingLogsAndCleaningWorkout.Value = workoutEntered;
             await Services.WorkoutContainer.RecoveryStateManager.ClearRecoveryInfo();
