@@ -161,11 +161,11 @@ namespace Wolf.Core.ViewModels.InWorkout.Notifications
             
             try
             {
-                // ToUpper below throws if actionMessage is null; the catch logs it and leaves the
-                // remaining fields unset.
+                // ToUpper below is skipped if actionMessage is null, which leaves the action label
+                // null and hidden.
                 var (message, actionMessage) = Data.Message(howlService);
                 Message.Value = message;
-                ActionMessage.Value = actionMessage.ToUpper();
+                ActionMessage.Value = actionMessage?.ToUpper();
 
                 IsActionVisible.Value = !string.IsNullOrEmpty(actionMessage);
 
