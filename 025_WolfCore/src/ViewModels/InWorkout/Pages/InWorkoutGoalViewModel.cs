@@ -33,25 +33,35 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             dispatcher = dispatch;
 
             double goalVal = 0;
-            // This loop never ends and is not cancelled, so it keeps posting updates for the life
-            // of the process.
+            var self = new WeakReference<InWorkoutGoalViewModel>(this);
+            // This loop holds the view model only weakly and ends once the view model has been
+            // collected.
             new Task(async () =>
             {
-                while (true)
+                while (IsAlive(self))
                 {
                     await Task.Delay(100);
                     // Both goalVal and the bound values change only on the main thread, so there
                     // is no race on them.
-                    dispatcher.RequestMainThreadAction(() =>
+                    dispatch.RequestMainThreadAction(() =>
                     {
+                        InWorkoutGoalViewModel vm;
+                        if (!self.TryGetTarget(out vm))
+                            return;
                         goalVal += 0.01;
-                        CurrentGoalValue.Value = goalVal.ToString("N2");
+                        vm.CurrentGoalValue.Value = goalVal.ToString("N2");
                         // Steps by 10 and wraps to 0 once past 100, so the value goes 0, 10, ...
                         // 100, 0.
-                        ProgressPercentComplete.Value = ProgressPercentComplete.Value + 10 > 100 ? 0 : ProgressPercentComplete.Value + 10;
+                        vm.ProgressPercentComplete.Value = vm.ProgressPercentComplete.Value + 10 > 100 ? 0 : vm.ProgressPercentComplete.Value + 10;
                     });
                 }
             }).Start();
+        }
+
+        private static bool IsAlive(WeakReference<InWorkoutGoalViewModel> reference)
+        {
+            InWorkoutGoalViewModel target;
+            return reference.TryGetTarget(out target);
         }
     }
 }
