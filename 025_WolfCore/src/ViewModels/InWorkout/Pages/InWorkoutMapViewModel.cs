@@ -334,7 +334,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             mapCycleTimerSubscription?.Dispose();
             mapCycleTimerSubscription = mapCycleTimer.SubscribeWithErrorLogging(_ =>
             {
-                MapCycleTimerUpdate();
+                mainThreadDispatcher.RequestMainThreadAction(MapCycleTimerUpdate);
             });
         }
     }
