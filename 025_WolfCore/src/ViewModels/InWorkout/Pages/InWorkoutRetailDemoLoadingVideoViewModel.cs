@@ -134,6 +134,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
             videoBufferStatusSub?.Dispose();
             videoBufferStatusSub = null;
 
+            VideoBufferService?.Dispose();
             VideoBufferService = null;
 
             base.Dispose();
