@@ -73,6 +73,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
         private IDisposable videoErrorSub;
         private IDisposable stateChangeSub;
         private IDisposable videoBufferStatusSub;
+        private int popMixLoopGeneration;
 
         public InWorkoutStreamingVideoViewModel(
             ILocalSettings localSettings, 
@@ -232,6 +233,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
 
         protected async Task StartNotifyingPopMix()
         {
+            var generation = ++popMixLoopGeneration;
             var popMix = localSettings?.WorkoutContainer?.RecommendedPopMix;
             if (popMix == null)
             {
@@ -247,17 +249,24 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
                 // A radio station has no fixed track list, so its status is polled every 3
                 // seconds. A track is reported only when its id differs from the last one
                 // reported.
-                while (localSettings.Console?.LatestBasicInfo.CurrentState == ConsoleState.Running)
+                while (generation == popMixLoopGeneration && localSettings.Console?.LatestBasicInfo.CurrentState == ConsoleState.Running)
                 {
-                    var status = await Mix.GetMixStatus(fenrevioApi, popMix.Id);
-
-                    if (status != null)
+                    try
                     {
-                        if (lastPlayedTrack == null || lastPlayedTrack.Id != status.Id)
+                        var status = await Mix.GetMixStatus(fenrevioApi, popMix.Id);
+
+                        if (status != null)
                         {
-                            lastPlayedTrack = status;
-                            MixTrack.NotifyMixTrackPlayed(fenrevioApi, status.Id);
+                            if (lastPlayedTrack == null || lastPlayedTrack.Id != status.Id)
+                            {
+                                lastPlayedTrack = status;
+                                MixTrack.NotifyMixTrackPlayed(fenrevioApi, status.Id);
+                            }
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("Video", $"Failed to update radio station track. Exception: {ex.GetBaseException()}");
                     }
 
                     await Task.Delay(3000);
@@ -268,39 +277,53 @@ namespace Wolf.Core.ViewModels.InWorkout.Pages
                 Log.Trace("Updating","Starting to update API with pop mix tracks.");
                 var tracksIdsPlayed = new List<string>();
 
-                foreach (var track in popMix.Tracks)
+                try
                 {
-                    // Tracks that began more than 10 seconds before the current audio position are
-                    // marked played without being reported. For example, at audio position 100, a
-                    // track at 85 is skipped but one at 95 is still reported.
-                    if (track.Track != null && track.At + VideoConsoleTimeDifferenceSmallGap < Convert.ToInt32(VideoPlayer.AudioPosition))
+                    foreach (var track in popMix.Tracks)
                     {
-                        tracksIdsPlayed.Add(track.Track.Id);
+                        // Tracks that began more than 10 seconds before the current audio position are
+                        // marked played without being reported. For example, at audio position 100, a
+                        // track at 85 is skipped but one at 95 is still reported.
+                        if (track.Track != null && track.At + VideoConsoleTimeDifferenceSmallGap < Convert.ToInt32(VideoPlayer.AudioPosition))
+                        {
+                            tracksIdsPlayed.Add(track.Track.Id);
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("Video", $"Failed to read pop mix audio position. Exception: {ex.GetBaseException()}");
                 }
 
 
                 // Once per second, every track whose start time has been reached is reported, once
                 // per track id.
-                while (localSettings.Console?.LatestBasicInfo.CurrentState == ConsoleState.Running)
+                while (generation == popMixLoopGeneration && localSettings.Console?.LatestBasicInfo.CurrentState == ConsoleState.Running)
                 {
-                    foreach (var track in popMix.Tracks)
+                    try
                     {
-                        if(track.Track != null)
+                        foreach (var track in popMix.Tracks)
                         {
-                            if (Convert.ToInt32(VideoPlayer.AudioPosition) >= track.At)
+                            if(track.Track != null)
                             {
-                                if (!tracksIdsPlayed.Contains(track.Track.Id))
+                                if (Convert.ToInt32(VideoPlayer.AudioPosition) >= track.At)
                                 {
-                                    tracksIdsPlayed.Add(track.Track.Id);
-                                    MixTrack.NotifyMixTrackPlayed(fenrevioApi, track.Track.Id);
+                                    if (!tracksIdsPlayed.Contains(track.Track.Id))
+                                    {
+                                        tracksIdsPlayed.Add(track.Track.Id);
+                                        MixTrack.NotifyMixTrackPlayed(fenrevioApi, track.Track.Id);
+                                    }
                                 }
                             }
+                            else
+                            {
+                                Log.Error("Video","Pop mix track existed in list, but data object was null.");
+                            }
                         }
-                        else
-                        {
-                            Log.Error("Video","Pop mix track existed in list, but data object was null.");
-                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("Video", $"Failed to update pop mix tracks. Exception: {ex.GetBaseException()}");
                     }
 
                     await Task.Delay(1000);
