@@ -287,6 +287,8 @@ namespace Wolf.Core.ViewModels.InWorkout
                 // These subscriptions are made after the start flow has been set in motion. A
                 // pause on the console stops the workout, and a return to idle closes to the
                 // dashboard; both also happen after a back press.
+                if (hasClosed)
+                    return;
                 enteredPaused = localSettings.Console?.WhenStateChanged.Where(x
                     => x.Current == ConsoleState.Paused).Subscribe(x =>
                     {
@@ -367,8 +369,8 @@ namespace Wolf.Core.ViewModels.InWorkout
 
             if (showPromptForStartButton)
             {
-                // A missing observable is only logged here when not in strict mode. Execution then
-                // continues to the support check below.
+                // A missing observable is only logged here when not in strict mode. The workout
+                // then starts without the prompt.
                 if (localSettings.Console.ChangeManager?.WhenKeyCodeObserved == null)
                 {
                     Log.Error("Workout", "WhenKeyCodeObserved observable in console's change manager is null.", null);
@@ -379,6 +381,9 @@ namespace Wolf.Core.ViewModels.InWorkout
                         OnError(AppStrings.start_workout_error);
                         return;
                     }
+
+                    await StartWorkout();
+                    return;
                 }
             }
 
