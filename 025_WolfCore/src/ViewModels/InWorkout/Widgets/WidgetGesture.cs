@@ -211,6 +211,7 @@ namespace Wolf.Core.ViewModels.InWorkout.Widgets
             // cant swipe out of fullscreen
             if (area == ScreenArea.RightSide && validSwipeDirection == SwipeDirection.Left && widgetManager.IsFullScreen.Value)
             {
+                CompleteOrCancelGesture(false);
                 return;
             }
 
