@@ -408,7 +408,7 @@ namespace Wolf.Core.ViewModels.Library
         }
 
         public ICommand HWBackClicked =>
-            new MvxCommand(() => DoBackClicked());
+            new MvxCommand(() => _whenBackClicked.OnNext(null));
 
         public ICommand HamburgerButtonClicked =>
             new MvxCommand(() => OnHamburgerButtonClicked());
