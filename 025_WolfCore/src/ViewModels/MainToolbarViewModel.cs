@@ -304,9 +304,9 @@ namespace Wolf.Core.ViewModels
 		protected virtual void SetupHeaderToolbar()
 		{
 			var text = AppStrings.dashboard_unauthenticated_welcome;
-			// An empty or missing user id keeps the unauthenticated welcome, so the formatted
-			// greeting never shows without a first name.
-			if (!string.IsNullOrWhiteSpace(LoggedInUser.Value?.Id))
+			// An empty or missing user id or first name keeps the unauthenticated welcome, so the
+			// formatted greeting never shows without a first name.
+			if (!string.IsNullOrWhiteSpace(LoggedInUser.Value?.Id) && !string.IsNullOrWhiteSpace(LoggedInUser.Value.Firstname))
 			{
 				text = string.Format(
 				AppStrings.dashboard_authenticated_welcome,
@@ -618,7 +618,7 @@ namespace Wolf.Core.ViewModels
 		public void SubscribeToUpdate()
 		{
 			// Only non-built-in apps watch for updates. Built-in apps instead call
-			// RequestEnableBluetooth(false) after OnViewShown has already passed true.
+			// RequestEnableBluetooth(false), which, like the true request, does nothing on built-in.
 			if (!localSettings.IsBuiltIn)
 			{
 				if (Mvx.TryResolve<IUpdater>(out var updater))
