@@ -532,7 +532,9 @@ namespace Wolf.Core.ViewModels.Onboarding
         {
             try
             {
-                iapService.CloseConnection();
+                iapService.CloseConnection().ContinueWith(
+                    t => Log.Error(Tag, "Error closing IAP Service connection", t.Exception),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception e)
             {

@@ -207,7 +207,9 @@ namespace Wolf.Core.ViewModels.Onboarding
 			// Make sure that we aren't in a billing state
 			try
 			{
-				iapService?.CloseConnection();
+				iapService?.CloseConnection().ContinueWith(
+					t => Log.Error(Tag, "Could not close IAP Service connection", t.Exception),
+					TaskContinuationOptions.OnlyOnFaulted);
 			}
 			catch (Exception ex)
 			{
