@@ -284,7 +284,7 @@ namespace Wolf.Core.ViewModels.Onboarding.FirmwareUpdate
 
         private void RetryUpdate()
         {
-            DoClose();
+            RestartFirmwareUpdate();
         }
 
         /// <summary>
@@ -315,7 +315,14 @@ namespace Wolf.Core.ViewModels.Onboarding.FirmwareUpdate
             updateCompleted = true;
             UpdateFirmwareTimer.End("Done updating firmware");
             await Task.Delay(TimeSpan.FromSeconds(2));
-            await bleConsoleService.ConnectToCachedConsole();
+            try
+            {
+                await bleConsoleService.ConnectToCachedConsole();
+            }
+            catch (Exception e)
+            {
+                Log.Trace("Updating", "Reconnect to cached console failed: " + e.Message);
+            }
             ShowUpdateCompleted();
             await Task.Delay(TimeSpan.FromSeconds(1));
             NavigateToNext();
