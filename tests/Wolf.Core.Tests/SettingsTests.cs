@@ -87,6 +87,20 @@ namespace Wolf.Core.Tests
             };
         }
 
+        /// <summary>Job 14's units step of the set-up: a unit picked on its list is still the saved one when the step is shown
+        /// again (the step wrote back the unit it was made with).</summary>
+        [Fact]
+        public async Task TheSetUpsPickedUnitIsKeptWhenItsStepIsShownAgain()
+        {
+            var app = await App.Start(server.Url);
+            app.Settings.IsMetric = false;
+            var units = new ViewModels.Onboarding.Measurements.MeasurementSelectionViewModel(app.Settings);
+            await units.OnViewShown();
+            units.SelectUnit.Execute(units.Measurements[1]);
+            await units.OnViewShown();
+            Assert.True(app.Settings.IsMetric);
+        }
+
         [Fact]
         public async Task TheLockScreensWorkoutEndsInFollowsThePausedConsolesCountdown()
         {

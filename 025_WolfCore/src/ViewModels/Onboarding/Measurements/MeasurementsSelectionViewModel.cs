@@ -92,6 +92,7 @@ namespace Wolf.Core.ViewModels.Onboarding.Measurements
         public override Task OnViewShown()
         {
             Measurements = new List<MeasurementInfo> { Std, Met };
+            IsMetric.Value = localSettings.IsMetric;
             SetMeasurements();
             DoSelectUnit(Measurements.Where(x => x.SelectedMeasurement).Select(x => x).FirstOrDefault());
             return base.OnViewShown();
