@@ -256,9 +256,9 @@ namespace Wolf.Core.ViewModels.Onboarding
             }
             else
             {
-                // Add throws if "bearerToken" is already present, for example when it arrived
+                // Overwrites any "bearerToken" already present, for example one that arrived
                 // through the data dictionary.
-                configs.Add("bearerToken", await ApiService.GetToken());
+                configs["bearerToken"] = await ApiService.GetToken();
             }
 
             return configs;
