@@ -52,6 +52,7 @@ namespace Wolf.Core.ViewModels
             HasStarted.Value = true;
             if (localSettings.Console != null)
             {
+                StopCalibrationMonitoring();
                 localSettings.Console.StartCalibrateIncline();
                 // The subscription is kept so it can be disposed once Success or Fail arrives, or
                 // when the view model is disposed.
