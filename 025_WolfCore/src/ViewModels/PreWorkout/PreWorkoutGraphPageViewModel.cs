@@ -55,11 +55,12 @@ namespace Wolf.Core.ViewModels.PreWorkout {
         }
 
         private async Task CreateChart(Workout workout) {
+            ChartDataProcessor chartDataProcessor = null;
             try {
                 IsMetric.Value = await preferences.IsMetric();
                 var userWeight = await preferences.UserWeightKgs();
                 var userHeight = await preferences.UserHeightMeters();
-                var chartDataProcessor = new ChartDataProcessor(workout, IsMetric.Value, localSettings.Console, userWeight, userHeight);
+                chartDataProcessor = new ChartDataProcessor(workout, IsMetric.Value, localSettings.Console, userWeight, userHeight);
                 XAxisFormatter = new WorkoutChartLabelUtil(workout.Target);
                 MaxXValue.Value = workout.TargetValue;
                 await chartDataProcessor.ProcessControls();
@@ -94,9 +95,9 @@ namespace Wolf.Core.ViewModels.PreWorkout {
                     // route.
                     var minElevationDistance = (localSettings.Console.ConsoleInfo.MinIncline / 100) * chartDataProcessor.PredictedDistance;
                     var maxElevationDistance = (localSettings.Console.ConsoleInfo.MaxIncline / 100) * chartDataProcessor.PredictedDistance;
-                    // The top bound is passed minus 1 to match the extra unit that can be added to
+                    // The top bound is passed minus the extra unit when one was added to
                     // MaxValue above.
-                    ElevationScalar = new ElevationAxisScaler(MaxValue.Value - 1, MinValue.Value, maxElevationDistance, minElevationDistance);
+                    ElevationScalar = new ElevationAxisScaler(MaxValue.Value - (max - min < 1.5 ? 1 : 0), MinValue.Value, maxElevationDistance, minElevationDistance);
                     
                     // The elevation profile starts at distance 0 with zero elevation so the
                     // alternate series begins at the chart origin.
@@ -114,6 +115,7 @@ namespace Wolf.Core.ViewModels.PreWorkout {
                 chartDataProcessor = null;
             } catch (Exception ex) {
                 Log.Error("Charting", "PreWorkoutGraphPageViewModel -> chart not initialized correctly", ex);
+                chartDataProcessor?.Dispose();
             }
         }
     }
