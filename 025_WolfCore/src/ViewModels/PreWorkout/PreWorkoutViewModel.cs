@@ -729,6 +729,7 @@ namespace Wolf.Core.ViewModels.PreWorkout
 
             // Fires immediately and then every ImageSwapInterval seconds until the subscription is
             // disposed in Dispose or OnViewHidden.
+            streetImagesSubscriber?.Dispose();
             streetImagesSubscriber = Observable.Timer(TimeSpan.FromSeconds(0), TimeSpan.FromSeconds(ImageSwapInterval))
                     .SubscribeAsync(x => Task.Run(DoSwapBannerImageAsync));
         }
