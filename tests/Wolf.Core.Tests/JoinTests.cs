@@ -37,5 +37,21 @@ namespace Wolf.Core.Tests
             await ((IMvxAsyncCommand)details.NextCommand).ExecuteAsync();
             Assert.Equal(AppStrings.fenrevio_login_page_unable_to_create_user, details.ErrorMessage.Value);
         }
+
+        /// <summary>Job 4 with no network: the join's user details say so (they showed nothing).</summary>
+        [Fact]
+        public async Task AJoinWithNoNetworkSaysSo()
+        {
+            var app = await App.Start(server.Url);
+            DependencySetup.InitializeDependencySupport();
+            var offline = App.Null<IConnectivity>();
+            var details = new JoinUserDetailsViewModel(app.Settings, app.Api, App.Null<IMembershipSettings>(),
+                new FenrevioJoinService(app.Api, offline, new FenrevioUserExistenceService(app.Api, offline)));
+            details.Init(new JoinUserDetailsViewModel.Parameters { Email = "olga@example.com", Firstname = "Olga", Lastname = "Offline", Birthday = "1990-05-01" });
+            Mvx.GetSingleton<INotifyChangedRegistrar>().InitializeNotifyChangeCallbacks(details);
+            details.Password.Value = "long-enough-1";
+            await ((IMvxAsyncCommand)details.NextCommand).ExecuteAsync();
+            Assert.Equal(AppStrings.no_network_connectivity, details.ErrorMessage.Value);
+        }
     }
 }

@@ -290,9 +290,15 @@ namespace Wolf.Core.ViewModels.Prelogin.Join
                     ErrorMessage.Value = AppStrings.fenrevio_login_page_unable_to_create_user;
                     break;
 
-                // These results leave ErrorMessage as it was, so no new message is shown.
                 case LoginResult.NetworkError:
+                    ErrorMessage.Value = AppStrings.no_network_connectivity;
+                    break;
+
                 case LoginResult.ServerError:
+                    ErrorMessage.Value = AppStrings.unable_to_join;
+                    break;
+
+                // These results leave ErrorMessage as it was, so no new message is shown.
                 case LoginResult.InvalidEmail:
                 case LoginResult.InvalidName:
                 default:
