@@ -94,6 +94,7 @@ namespace Wolf.Core.ViewModels.Prelogin
             if (!CheckNetworkState())
                 return;
             ShowLoginViewModel(new LoginFenrevioViewModel.NavObject { UserName = UserNameParam }, ShireViewParams.ChildView<LoginFenrevioViewModel>(), true);
+            UserNameParam = null;
         }
 
         protected override void DoGoToJoin()

@@ -100,6 +100,7 @@ namespace Wolf.Core.ViewModels.PreLogin
                 // The stored user name is forwarded so the login screen opens with the email
                 // already filled in. It may be null.
                 ShowLoginViewModel(new Prelogin.Login.LoginFenrevioViewModel.NavObject { UserName = UserNameParam }, ShireViewParams.ChildView<Prelogin.Login.LoginFenrevioViewModel>());
+                UserNameParam = null;
             }
         }
 
