@@ -21,6 +21,7 @@ namespace Wolf.Core.ViewModels.RateWorkout
 
         private readonly IFenrevioApiService fenrevioApi;
         protected readonly IWolfAnalytics analytics;
+        private readonly object ratingSaveLock = new object();
 
         public string WorkoutId { get; set; }
 
@@ -108,23 +109,35 @@ namespace Wolf.Core.ViewModels.RateWorkout
             // Only one save runs at a time; a request made while RatingLoading is set is dropped.
             if (string.IsNullOrWhiteSpace(WorkoutId)) return;
 
-            if (RatingLoading.Value) return;
+            lock (ratingSaveLock)
+            {
+                if (RatingLoading.Value) return;
+                RatingLoading.SetTrue();
+            }
 
             ShouldShowRatingWindow.SetFalse();
-            RatingLoading.SetTrue();
 
             string workoutIdToSetRatingFor = null;
+            var rating = UserWorkoutRating.Value;
 
             try
             {
                 // Workout is null until UpdateRatingFromApi has loaded it; if it is null here, the
                 // exception goes to the catch below.
                 workoutIdToSetRatingFor = await Workout.DetermineWorkoutIdToUse(fenrevioApi);
-                await fenreVio.Api.DataObjects.Workout.SetWorkoutRating(fenrevioApi, workoutIdToSetRatingFor, UserWorkoutRating.Value);
+                await fenreVio.Api.DataObjects.Workout.SetWorkoutRating(fenrevioApi, workoutIdToSetRatingFor, rating);
                 // Reloading refreshes the average and clears RatingLoading on the success path.
                 await UpdateRatingFromApi();
-                if (analytics != null) await analytics.RatedWorkout(Workout, UserWorkoutRating.Value);
-                PromptUserForAppRatingIfAppropriate(UserWorkoutRating.Value);
+                UserWorkoutRating.Value = rating;
+                try
+                {
+                    if (analytics != null) await analytics.RatedWorkout(Workout, rating);
+                }
+                catch (Exception analyticsException)
+                {
+                    Log.Trace("Workout", $"Could not report workout rating for {workoutIdToSetRatingFor}: {analyticsException.Message}");
+                }
+                PromptUserForAppRatingIfAppropriate(rating);
             }
             catch (Exception exception)
             {
