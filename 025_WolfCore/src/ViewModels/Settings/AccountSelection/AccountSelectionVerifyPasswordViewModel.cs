@@ -540,17 +540,19 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
                                 await personalTrainingSettings.RefreshUserSettings();
                             ClearCookies();
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
-                            // When the switch throws, the forgot-password flow opens, and
-                            // navigation below still runs.
+                            // When the switch throws, the error is logged, the forgot-password
+                            // flow opens, and navigation below is skipped.
+                            Log.Error(LogTag, "Switching user failed", e);
                             ForgotPasswordCommand.Execute(null);
+                            return;
                         }
                     }
 
-                    // Navigation happens on every successful sign-in, including the case where the
-                    // selected user was already logged in. The lock pin screen opens automatically
-                    // afterwards.
+                    // Navigation happens on every successful sign-in whose account switch did not
+                    // fail, including the case where the selected user was already logged in. The
+                    // lock pin screen opens automatically afterwards.
                     NavigateToDashboardViewModel();
                     ShowViewModel<SettingsViewModel>();
                     ShowViewModel<LockPinSettingsViewModel>(new LockPinSettingsArbitraryData { AutomaticShowLockPin = true });
