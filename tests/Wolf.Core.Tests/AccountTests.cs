@@ -115,6 +115,18 @@ namespace Wolf.Core.Tests
             }
         }
 
+        /// <summary>The account selection's invitation opens the add-account dialog (it opened another account selection).</summary>
+        [Fact]
+        public async Task TheAccountSelectionsInvitationOpensTheAddAccountDialog()
+        {
+            var app = await App.Start(server.Url);
+            DependencySetup.InitializeDependencySupport();
+            var selection = new AccountSelectionViewModel(app.Settings, app.Api, App.Null<IDialogPresenter>(), App.Null<IFailedUploadMonitor>(),
+                new SecondaryUsersService(app.Api), App.Null<IScreenSaverHandler>());
+            selection.InviteCommand.Execute(null);
+            Assert.Equal(typeof(ViewModels.Settings.ManageAccounts.AddAccountViewModel), app.ShownTypes.Last());
+        }
+
         [Fact]
         public async Task AnInvitationRefusedOnTheForgotPinAccountListLeavesItsUsersAsTheyAre()
         {

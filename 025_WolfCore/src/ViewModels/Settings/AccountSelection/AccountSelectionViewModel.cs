@@ -168,7 +168,7 @@ namespace Wolf.Core.ViewModels.Settings.AccountSelection
 
         private void InviteUser()
         {
-            ShowViewModel<AccountSelectionViewModel>(
+            ShowViewModel<AddAccountViewModel>(
                 new
                 {
                     CloseWithViewModelName = nameof(AccountSelectionViewModel)
