@@ -63,6 +63,7 @@ namespace Wolf.Core.ViewModels.Settings.Appearance {
 			} else {
 				// Non-Android path applies at once with no confirmation.
 				themeService.AppTheme = SelectedTheme.Value;
+				UpdateThemeBools();
 				themeService.NotifyAppThemeChanged(themeService.CurrentTheme());
 				// URL is read before dispatching so the flush acts on the page shown when the
 				// theme changed.
