@@ -190,6 +190,7 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
         {
             base.Dispose();
             UnregisterChangeHandlers();
+            closeCts.Dispose();
         }
     }
 
