@@ -35,6 +35,7 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
         private IConnectedAppContainer connectedAppContainer;
         private bool isDisconnectAction;
         private bool isDisconnecting;
+        private bool isDeauthorized;
 
         private IDisposable whenIsUpdatingPermissionsChangedSub;
 
@@ -143,6 +144,7 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
                 Log.Trace(LogTag, "DisconnectAsync Disconnecting non URL service");
                 await connectedAppContainer.AuthorizationService.DeauthorizeAsync(CancellationToken.None)
                     .ConfigureAwait(false);
+                isDeauthorized = true;
                 return;
             }
             
@@ -180,7 +182,9 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
                 await connectedAppContainer.AuthorizationService.DeauthorizeAsync(CancellationToken.None)
                     .ConfigureAwait(false);
                 
-                // Closing here also runs DoClose, which may push permission changes.
+                isDeauthorized = true;
+
+                // Closing here also runs DoClose, which skips permission changes once the app is deauthorized.
                 CloseViewModel.Execute();
             }
             catch (Exception ex)
@@ -206,7 +210,8 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
             
             // Not awaited, so closing does not wait for the server; UpdatePermissionsAsync catches
             // its own errors and reports them with a toast.
-            UpdatePermissionsAsync();
+            if (!isDeauthorized)
+                UpdatePermissionsAsync();
 
             base.DoClose();
         }
