@@ -123,7 +123,7 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
                 // The spinner shows only if loading takes more than 1000 ms, so quick loads don't
                 // flicker. For example, a load done in 300 ms shows no spinner.
                 await Task.WhenAny(Task.Delay(1000), loadStatusesTask)
-                          .ConfigureAwait(false);
+                          .ConfigureAwait(true);
 
                 if (loadStatusesTask.IsCompleted == false)
                     IsLoading.Value = true;
@@ -132,7 +132,7 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
 
                 // Any failure of the update surfaces here and goes to the catches below, which
                 // leaves the rows disabled.
-                await loadStatusesTask.ConfigureAwait(false);
+                await loadStatusesTask.ConfigureAwait(true);
 
                 shouldDisableList = false;
                 RefreshItemList();
@@ -189,8 +189,14 @@ namespace Wolf.Core.ViewModels.Settings.ConnectedApps
         {
             // ToList runs the lazy filter once, so ReplaceWith receives a complete, fixed set.
             var newItems = CreateItems().ToList();
+            var oldItems = ConnectedAppsItemList.ToList();
 
             ConnectedAppsItemList.ReplaceWith(newItems);
+
+            foreach (var oldItem in oldItems)
+            {
+                oldItem.Dispose();
+            }
         }
 
         /// <summary>
