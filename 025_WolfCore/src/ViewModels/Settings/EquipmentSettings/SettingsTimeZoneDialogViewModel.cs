@@ -50,7 +50,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentSettings
 			}
 			catch (Exception ex)
 			{
-				Logger.Log.Error("DeviceAdmin", $"Error setting time zone named: ${timeZone?.AndroidName}", ex);
+				Logger.Log.Error("DeviceAdmin", $"Error setting time zone named: {timeZone?.AndroidName}", ex);
 			}
 		}
 
