@@ -75,6 +75,8 @@ namespace Wolf.Core.Tests
             await ((MvxAsyncCommand)screen.Send).ExecuteAsync();
             Assert.Equal(AppStrings.feedback_error_sending, screen.SendFeedbackMessage.Value);
             Assert.Equal(count, server.Store.Tickets.Count);
+            // The refused send can be tried again.
+            Assert.True(screen.CanSendFeedback);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace Wolf.Core.ViewModels.Settings.Feedback
 			get
 			{
 				// sendStarted stays true after a successful or cancelled send, so feedback can be
-				// sent only once per instance; only an exception clears it.
+				// sent only once per instance; only a failed send clears it.
 				return !String.IsNullOrWhiteSpace(FeedbackText.Value)
 						&& !ShowActivityIndicator.Value
 						&& !sendStarted;
@@ -165,6 +165,7 @@ namespace Wolf.Core.ViewModels.Settings.Feedback
 				else
 				{
 					SendFeedbackMessage.Value = AppStrings.feedback_error_sending;
+					sendStarted = false;
 				}
 			}
 			catch (TaskCanceledException)
