@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.FieldBinding;
@@ -14,7 +15,7 @@ namespace Wolf.Core.ViewModels.Settings.Firmware
 {
     /// <summary>
     /// Drives its progress state from a loop started in the constructor, not from any real update
-    /// source; Cancel only closes the dialog.
+    /// source; Cancel stops the loop and closes the dialog, and disposing stops it too.
     /// </summary>
     public class FirmwareUpdatingDialogViewModel : BaseViewModel
     {
@@ -33,19 +34,21 @@ namespace Wolf.Core.ViewModels.Settings.Firmware
 
         public ICommand Cancel => new MvvmCross.Core.ViewModels.MvxCommand(DoCancel);
 
+        private readonly CancellationTokenSource _loopCts = new CancellationTokenSource();
+
 
         public FirmwareUpdatingDialogViewModel(ILocalSettings localSettings) : base(localSettings)
         {
             ProgressMessage.Value = AppStrings.downloading_firmware_title_text;
 
-            // The loop runs on the thread pool and never ends, so it keeps setting these fields
-            // after the dialog closes.
+            // The loop runs on the thread pool until Cancel or Dispose stops it.
             Task.Run(TestLoop);
         }
 
         private async Task TestLoop()
         {
-            while (true)
+            var token = _loopCts.Token;
+            while (!token.IsCancellationRequested)
             {
                 if(IndeterminateProgressShown.Value)
                 {
@@ -54,7 +57,7 @@ namespace Wolf.Core.ViewModels.Settings.Firmware
                     DeterminateProgress.Value = 0;
                     // Float steps of 0.05 from 0 take about twenty passes of 100 ms to reach 1,
                     // roughly two seconds of motion.
-                    while (DeterminateProgress.Value < 1)
+                    while (DeterminateProgress.Value < 1 && !token.IsCancellationRequested)
                     {
                         DeterminateProgress.Value += 0.05f;
                         await Task.Delay(100);
@@ -73,7 +76,14 @@ namespace Wolf.Core.ViewModels.Settings.Firmware
 
         void DoCancel()
         {
+            _loopCts.Cancel();
             DoClose();
+        }
+
+        public override void Dispose()
+        {
+            _loopCts.Cancel();
+            base.Dispose();
         }
 
 
