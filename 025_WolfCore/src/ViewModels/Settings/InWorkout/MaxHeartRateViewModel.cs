@@ -177,7 +177,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 
         private async Task SaveMaxHeartRate()
         {
-            if (!allowMaxHeartRateSave || SelectedHRMax.Value == null)
+            if (!allowMaxHeartRateSave || SelectedHRMax.Value == null || user == null)
             {
                 return;
             }
@@ -195,20 +195,29 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             }
 
             IsLoading.Value = true;
+            var previousMaxHeartRate = user.HeartRateSettings.MaxHeartRate;
+            var saved = false;
             try
             {
-                // The user object is updated before the API call, so it keeps the new value even
-                // if the save throws.
+                // The user object is updated before the API call and restored if the save throws.
                 user.HeartRateSettings.MaxHeartRate = SelectedHRMax.Value.Bpm;
                 await user.UpdateHeartRateSettings(apiService);
+                saved = true;
             }
             catch (Exception ex)
             {
                 Log.Error("Settings", "Unable to save max heart rate: [" + ex.Message + "]", ex);
+                user.HeartRateSettings.MaxHeartRate = previousMaxHeartRate;
             }
 
             // Runs after both success and a logged failure, so the loading state never stays on.
             IsLoading.Value = false;
+
+            // Only a changed selection is reverted; reverting to the same value would save it again.
+            if (!saved && SelectedHRMax.Value?.Bpm != previousMaxHeartRate)
+            {
+                SetHeartRateMax(previousMaxHeartRate);
+            }
         }
     }
 }
