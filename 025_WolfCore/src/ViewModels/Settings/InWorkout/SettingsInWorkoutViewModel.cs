@@ -118,6 +118,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 
         private bool shouldIgnoreThemeChange;
         private IDisposable selectedCaptionLanguageChangedSubscription;
+        private IDisposable userSettingsRefreshedSubscription;
         private readonly IClosedCaptionsSettings closedCaptionsSettings;
 
         /// <summary>
@@ -145,7 +146,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
                 PopulateMaxTreadmillOptions();
                 // Settings that come from services
                 UpdateWithUserSettings(null);
-                personalTrainingSettings?.UserSettingsRefreshed.SubscribeWithErrorLogging(UpdateWithUserSettings);
+                userSettingsRefreshedSubscription = personalTrainingSettings?.UserSettingsRefreshed.SubscribeWithErrorLogging(UpdateWithUserSettings);
                 IsBuiltIn.Value = deviceInfo.IsBuiltIn;
 
                 // Settings saved in localSettings
@@ -162,7 +163,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
                 ShowSliders.Value = currentConsoleService.CurrentConsoleType != ConsoleType.SPINNING_BIKE_CONSOLE && !currentConsoleService.IsBuiltinClub && !deviceInfo.IsStrengthMirror && !deviceInfo.UseHeadlessBikeTheme;
                 WorkoutClosedCaptionsTitle.Value = AppStrings.workout_closed_captions;
                 TvClosedCaptionsTitle.Value = AppStrings.tv_closed_captions_default;
-                ShowSliders.Value = currentConsoleService.CurrentConsoleType != ConsoleType.SPINNING_BIKE_CONSOLE && !currentConsoleService.IsBuiltinClub && !deviceInfo.IsStrengthMirror;
+                ShowSliders.Value = currentConsoleService.CurrentConsoleType != ConsoleType.SPINNING_BIKE_CONSOLE && !currentConsoleService.IsBuiltinClub && !deviceInfo.IsStrengthMirror && !deviceInfo.UseHeadlessBikeTheme;
                 ShowWarmupSeparator.Value = ShowSliders.Value || ShowQuality.Value || (televisionTunerService.IsAvailable == true);
                 // Max Speed
                 SelectedMaxTreadmillSpeed.Changed += OnMaxTreadmillSpeedChanged;
@@ -463,6 +464,8 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
             SelectedWarmup.Changed -= OnWarmupChanged;
             selectedCaptionLanguageChangedSubscription.Dispose();
             selectedCaptionLanguageChangedSubscription = null;
+            userSettingsRefreshedSubscription?.Dispose();
+            userSettingsRefreshedSubscription = null;
             SelectedMaxTreadmillSpeed.Changed -= OnMaxTreadmillSpeedChanged;
             WarmupData?.Clear();
             MaxTreadmillSpeedData?.Clear();
