@@ -20,6 +20,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
     public class SettingsRestingHRViewModel : BaseViewModel
     {
         private readonly IFenrevioApiService apiService;
+        private int savedRestHR = DefaultRestHR;
 
         [DependsOn(nameof(SelectedHeartRateRest))]
         public string SelectedRestHeartRateText => SelectedHeartRateRest?.Value?.Caption ?? string.Format("{0} BPM", DefaultRestHR);
@@ -53,6 +54,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
         public void Init(UserHeartRateSettings settings)
         {
             // update display
+            savedRestHR = settings.RestingHeartRate;
             SelectedHeartRateRest.Value = HeartRateRestData?.FirstOrDefault(md => md.Bpm == settings.RestingHeartRate);
         }
 
@@ -77,12 +79,19 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
                     DoSetRestingHR(user.HeartRateSettings.RestingHeartRate.ToString());
                     return;
                 }
-                user.HeartRateSettings.RestingHeartRate = SelectedHeartRateRest.Value.Bpm;
+                var bpmToSave = SelectedHeartRateRest.Value.Bpm;
+                user.HeartRateSettings.RestingHeartRate = bpmToSave;
                 await user.UpdateHeartRateSettings(apiService);
+                savedRestHR = bpmToSave;
             }
             catch (Exception ex)
             {
                 Log.Error("Settings", ex.Message, null);
+                if (SelectedHeartRateRest.Value != null && SelectedHeartRateRest.Value.Bpm != savedRestHR)
+                {
+                    this.ShowSimpleConfirmationDialog(AppStrings.error, ex.Message);
+                    DoSetRestingHR(savedRestHR.ToString());
+                }
             }
         }
 
