@@ -86,6 +86,13 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
             Close(this);
         }
 
+        public override void Dispose()
+        {
+            secondaryServiceSubscription?.Dispose();
+            secondaryServiceSubscription = null;
+            base.Dispose();
+        }
+
 
     }
 }

@@ -48,6 +48,8 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
             if (string.IsNullOrEmpty(InviteText.Value))
             {
                 (secondaryUserService.SecondaryOpStatus as Subject<SecondaryOperationResult>)?.OnNext(SecondaryOperationResult.ErrorInviteInvalidEmailAddress);
+                secondaryServiceSubscription?.Dispose();
+                secondaryServiceSubscription = null;
                 Close(this);
                 return;
             }
@@ -77,7 +79,16 @@ namespace Wolf.Core.ViewModels.Settings.ManageAccounts
                     break;
             }
 
+            secondaryServiceSubscription?.Dispose();
+            secondaryServiceSubscription = null;
             DoClose();
+        }
+
+        public override void Dispose()
+        {
+            secondaryServiceSubscription?.Dispose();
+            secondaryServiceSubscription = null;
+            base.Dispose();
         }
     }
 }
