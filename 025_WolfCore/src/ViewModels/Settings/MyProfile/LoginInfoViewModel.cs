@@ -198,11 +198,12 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
                 userMe.Email = Email.Value;
 
                 await userMe.Update(fenrevioApi);
+                FailedSettingsUpdate.Value = false;
             }
             catch (Exception ex)
             {
                 Log.Error("Settings", ex.Message);
-                // Stays true after a later save succeeds, because nothing here clears it.
+                // Stays true until a later save succeeds.
                 FailedSettingsUpdate.Value = true;
             }
         }

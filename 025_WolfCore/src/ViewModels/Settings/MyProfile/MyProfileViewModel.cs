@@ -569,6 +569,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
                 // The cached user is dropped after the update so later reads fetch the saved
                 // profile.
                 await fenrevioApi.InvalidateUserMemoryCache();
+                FailedSettingsUpdate.Value = false;
             }
             catch ( Exception e )
             {

@@ -119,11 +119,12 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
                 userMe.Settings.PrivateProfile = PrivateAccount.Value;
 
                 await userMe.UpdateSettings(fenrevioApi);
+                FailedSettingsUpdate.Value = false;
             }
             catch (Exception ex)
             {
                 Log.Error("Settings", ex.Message);
-                // Stays true once set, because nothing here resets it.
+                // Stays true until a later save succeeds.
                 FailedSettingsUpdate.Value = true;
             }
         }
