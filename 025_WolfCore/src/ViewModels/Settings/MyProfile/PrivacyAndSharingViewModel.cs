@@ -27,6 +27,11 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
         /// straight back.
         /// </summary>
         private bool initData;
+
+        /// <summary>
+        /// True once the server values have been shown, so a save never sends defaults over them.
+        /// </summary>
+        private bool userLoaded;
         public ICommand OpenSocialPostingScreen
         {
             get
@@ -85,6 +90,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
                 // A setting the server has not set (null) is shown as off.
                 AutoShareWorkouts.Value = userMe.Settings.ShareAutomatically ?? false;
                 PrivateAccount.Value = userMe.Settings.PrivateProfile ?? false;
+                userLoaded = true;
             }
             catch (Exception ex)
             {
@@ -102,6 +108,13 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             // Skips the save started by the load in UpdateViewModelWithUser.
             if (initData)
             {
+                return;
+            }
+
+            // Without loaded server values, the other toggle would be sent as its default.
+            if (!userLoaded)
+            {
+                FailedSettingsUpdate.Value = true;
                 return;
             }
 
