@@ -349,9 +349,10 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
 
         protected virtual async Task ResetEnvironment() {
             // BuildNumber is zeroed while the API reset runs and restored afterwards. If
-            // api.ResetEnvironment throws, it stays 0 and EnvironmentToUse keeps the old value.
+            // api.ResetEnvironment throws, it is still restored and EnvironmentToUse keeps the old value.
             var buildNumber = localSettings.BuildNumber;
             localSettings.BuildNumber = 0;
+            try {
             Log.Trace("DeviceAdmin", $"Settings swapping to environment {SelectedEnvironment.Value}");
 
             Log.Trace("DeviceAdmin", "Reseting environment users and cache");
@@ -362,8 +363,9 @@ namespace Wolf.Core.ViewModels.Settings.SecretSettings {
             // reset, and before the app setup reads the settings again.
             localSettings.EnvironmentToUse = SelectedEnvironment.Value;
             CommonWolfAppSetup.UpdateEnvironment(localSettings);
-
+            } finally {
             localSettings.BuildNumber = buildNumber;
+            }
         }
 
 
