@@ -95,7 +95,7 @@ namespace Wolf.Core.WebView
                     // zero after 9 ticks and is removed on the 10th, about 50 seconds.
                     if (pair.Value.TtlRemaining <= 0)
                     {
-                        Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() => CleanStorePair(pair));
+                        Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() => { lock (storeLock) CleanStorePair(pair); });
                     }
                     else
                     {
@@ -177,12 +177,15 @@ namespace Wolf.Core.WebView
                         });
                         // Set after fetching because FetchOrCreate may return an existing holder
                         // whose TTL came from an earlier request.
-                        s.TtlRequested = ttlSeconds;
-                        s.TtlRemaining = ttlSeconds;
-                        Log.Trace(LogTag, $"Adding {s?.Url ?? "null"} to WebViewStore");
+                        lock (storeLock)
+                        {
+                            s.TtlRequested = ttlSeconds;
+                            s.TtlRemaining = ttlSeconds;
+                            Log.Trace(LogTag, $"Adding {s?.Url ?? "null"} to WebViewStore");
 
-                        Store[webviewStoreKey] = s;
-                        Log.Trace(LogTag, $"WVS stored url: {webviewStoreKey}");
+                            Store[webviewStoreKey] = s;
+                            Log.Trace(LogTag, $"WVS stored url: {webviewStoreKey}");
+                        }
                     });
                 }
                 else
@@ -411,13 +414,18 @@ namespace Wolf.Core.WebView
                 {
                     // Captured now, so the dispatched check tests the webview stored at request
                     // time even if the key is replaced before it runs.
-                    var storedWebView = Store[webviewStoreKey].WebView;
+                    var storedHolder = Store[webviewStoreKey];
+                    var storedWebView = storedHolder.WebView;
                     Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                     {
                         if (storedWebView?.ShouldFlush(storedWebView) == true)
                         {
-                            Store[webviewStoreKey].Dispose();
-                            Store.Remove(webviewStoreKey);
+                            lock (storeLock)
+                            {
+                                storedHolder.Dispose();
+                                if (Store.TryGetValue(webviewStoreKey, out WebviewHolder currentHolder) && ReferenceEquals(currentHolder, storedHolder))
+                                    Store.Remove(webviewStoreKey);
+                            }
                             Log.Trace(LogTag, $"Flushing WVS for url: {url} Base:{webviewStoreKey}");
                         }
                         else
