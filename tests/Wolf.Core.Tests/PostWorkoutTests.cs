@@ -197,12 +197,19 @@ namespace Wolf.Core.Tests
             Assert.Empty(dialogs.Shown);
         }
 
-        class Network : Plugin.Connectivity.Abstractions.IConnectivity
+        /// <summary>A network that is lost until the test connects it.</summary>
+        internal class Network : Plugin.Connectivity.Abstractions.IConnectivity
         {
-            public bool IsConnected => false;
-            public Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000) => Task.FromResult(false);
+            public bool IsConnected { get; set; }
+            public Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000) => Task.FromResult(IsConnected);
             public event Plugin.Connectivity.Abstractions.ConnectivityChangedEventHandler ConnectivityChanged;
-            public void Lose() => ConnectivityChanged?.Invoke(this, new Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs { IsConnected = false });
+            public void Lose() => Change(false);
+            public void Connect() => Change(true);
+            void Change(bool connected)
+            {
+                IsConnected = connected;
+                ConnectivityChanged?.Invoke(this, new Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs { IsConnected = connected });
+            }
             public void Dispose() { }
         }
 

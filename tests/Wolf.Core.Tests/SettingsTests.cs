@@ -323,7 +323,7 @@ namespace Wolf.Core.Tests
         public async Task TheNoWifiDialogRunsItsAfterConnectedOnce()
         {
             var app = await App.Start(server.Url);
-            var network = new Network();
+            var network = new PostWorkoutTests.Network();
             Mvx.RegisterSingleton<Plugin.Connectivity.Abstractions.IConnectivity>(network);
             var runs = 0;
             var dialog = new NoWifiDialogViewModel(app.Settings, App.Null<IAppLauncherService>())
@@ -341,20 +341,6 @@ namespace Wolf.Core.Tests
             dismissed.IsVisible = false;
             dismissed.Dispose();
             Assert.Equal(2, runs);
-        }
-
-        /// <summary>A network that is lost until the test connects it.</summary>
-        class Network : Plugin.Connectivity.Abstractions.IConnectivity
-        {
-            public bool IsConnected { get; set; }
-            public event Plugin.Connectivity.Abstractions.ConnectivityChangedEventHandler ConnectivityChanged;
-            public void Connect()
-            {
-                IsConnected = true;
-                ConnectivityChanged?.Invoke(this, new Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs { IsConnected = true });
-            }
-            public Task<bool> IsRemoteReachable(string host, int port = 80, int msTimeout = 5000) => Task.FromResult(IsConnected);
-            public void Dispose() { }
         }
 
         /// <summary>A Wi-Fi radio whose network state changes when the test says.</summary>
