@@ -262,7 +262,7 @@ namespace AndroidHost.Tests
         {
             using var board = new ConsoleSimulator.TreadmillBoard();
             board.Start(0);
-            // the flag server turns on the screens behind flags (issue 18): the drawer's shop and what's new, the toolbar's trophy
+            // the flag server turns on the screens behind flags: the drawer's shop and what's new, the toolbar's trophy
             // case and live classes, connected apps and Strava
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, $"{{\"WolfDashboardWebviewUrl\": \"{api.Url}dashboard\", \"WolfAthenaeumWebViewUrl\": \"{api.Url}library\", \"LiveScheduleWebViewUrl\": " +
