@@ -106,7 +106,7 @@ namespace AndroidHost.Tests
                 var changed = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "screen", "click EquipmentInfoView_unitsOfMeasurementItem", "wait 3", "screen",
                                                                "back", "wait 2", "click cell_text=My Profile", "wait 4", "click gender_settings_item_with_action", "wait 1",
                                                                "click text1=Female", "wait 1", "back", "wait 3", "click cell_text=My Profile", "wait 4", "screen",
-                                                               // job 4: the membership's Manage Membership, on a device with no browser
+                                                               // the membership's Manage Membership, on a device with no browser
                                                                "click membership", "wait 2", "click membershipButton", "wait 2", "back", "wait 2",
                                                                "back", "wait 2", "click cell_text=In-Workout", "wait 3", "click main_settings_inworkout_street_view", "wait 1",
                                                                "back", "wait 2", "back", "wait 2",
@@ -114,17 +114,17 @@ namespace AndroidHost.Tests
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_appearance", "wait 3", "click appearanceDarkTheme", "wait 2",
                                                                "click ok_btn", "waitfor: host: start Wolf.Android.Views.LaunchScreen.LaunchScreenView", toEquipmentInfo[0], "click cancel_btn", "wait 1",
                                                                "js {\"methodName\":\"GetData\",\"keys\":\"userinfo://is-metric,userinfo://unit-preference\"}", "wait 2",
-                                                               // job 14: a lock PIN set, then changed: a wrong password first, then the right one
+                                                               // a lock PIN set, then changed: a wrong password first, then the right one
                                                                "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2",
                                                                .. Pin("1234"), .. Pin("1234"), "wait 2", "screen", "click fragment_clear_wod_delete_button", "wait 3",
                                                                "click cell_text=Lock PIN", "wait 2", "click LockPinSettingsIem", "wait 2",
-                                                               // job 2: the password prompt's Forgot Password, an unknown e-mail, then the user's
+                                                               // the password prompt's Forgot Password, an unknown e-mail, then the user's
                                                                "click buttonForgotPassword", "wait 2", "text editemail nobody@example.com", "click reset_button", "wait 3",
                                                                "screen", "click ok_btn", "wait 2", "text editemail runner@example.com", "click reset_button", "wait 4",
                                                                "screen", "click close_type_face_button", "wait 2", "click LockPinSettingsIem", "wait 2", "text password_edit_text 9999",
                                                                "click confirm_button", "wait 3", "text password_edit_text stride-4-miles", "click confirm_button", "wait 3",
                                                                .. Pin("5678"), .. Pin("5678"), "wait 3", "screen",
-                                                               // job 14: a language picked last, kept over the restart
+                                                               // a language picked last, kept over the restart
                                                                // (the saved PIN's message closed, the app opens the dashboard, settings and Lock PIN again)
                                                                "back", "waitfor: [Trace:Dashboard] OnViewShown done", "back", "wait 2", "click cell_text=Languages", "wait 3", "click textViewLanguage=Deutsch",
                                                                "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3", "quit"]);
@@ -139,7 +139,7 @@ namespace AndroidHost.Tests
                 Assert.Contains("No browser to open https://www.fitness-maker.example/membership", changed);
                 // the tablet's profile holds none of the phone's rows (they showed empty: its code gives them no text)
                 Assert.DoesNotContain("save_bio  SettingsItem", changed);
-                // job 14: a settings screen's toolbar shows its title and its back button (our layouts set no items before)
+                // a settings screen's toolbar shows its title and its back button (our layouts set no items before)
                 Assert.Matches("toolbarBackButton  ImageView  shown  image drawable/back_to_x\n(    .*\n)*?    toolbarTitleText  TextSwitcher  shown  \"Equipment Info\"", changed);
                 // the page's own SetUnits goes back to metric
                 var again = HostRun.OutputWith(data, api.Url, flags, [.. toEquipmentInfo, "click EquipmentInfoView_appInfoItem", "wait 2", "screen", "back", "wait 2",
@@ -211,7 +211,7 @@ namespace AndroidHost.Tests
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
                 host.Run(HostRun.ToDashboard(board.Port));
-                // job 14: the PIN set in the settings, then the drawer's lock: a wrong PIN, then the right one
+                // the PIN set in the settings, then the drawer's lock: a wrong PIN, then the right one
                 host.Run(["wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=Lock PIN", "wait 2", .. Pin("1234"), .. Pin("1234"), "wait 2",
                           "click fragment_clear_wod_delete_button", "wait 3", "back", "waitfor: DashboardView is being resumed", "wait 2", "click dashboard_side_menu", "wait 2",
                           "click nav_item_lock_screen", "wait 3", "click btnNumber9", "click btnNumber9", "click btnNumber9", "click btnNumber9", "wait 2", "screen"]);
@@ -228,7 +228,7 @@ namespace AndroidHost.Tests
                 Assert.Contains("activity Wolf.Android.Views.Dashboard.DashboardView", right);
                 Assert.DoesNotContain("LockScreenDialogView shown", right);
 
-                // job 11: the flags' treadmills show settings -> In-Workout's My HR Zones; a resting HR picked is saved, a max HR
+                // the flags' treadmills show settings -> In-Workout's My HR Zones; a resting HR picked is saved, a max HR
                 // under it refused, one over it saved, and both shown again when the zones reopen
                 host.Run("wait 2", "click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 2", "click cell_text=In-Workout", "wait 3", "screen",
                          "click main_settings_inworkout_heartrate_zone", "wait 4", "click valueTextViewDescriptionResting", "wait 4",
@@ -315,7 +315,7 @@ namespace AndroidHost.Tests
                 Assert.Empty(api.Store.User("u4")["integrations"].AsArray());
             Assert.DoesNotContain("could not be", unlinked);
             File.Delete(flags);
-            // job 2: the coach removes the walker from the membership (settings -> Manage Accounts, the walker's row)
+            // the coach removes the walker from the membership (settings -> Manage Accounts, the walker's row)
             host.Run("click dashboard_side_menu", "wait 2", "click nav_item_settings", "wait 3", "click cell_text=Manage Accounts", "wait 3",
                      "click titleText=Wade Walker", "wait 3", "screen", "click remove", "waitfor: host: toast The user was removed.");
             var removed = host.Sync("removed");
@@ -351,25 +351,25 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", host.Output);
         }
 
-        /// <summary>Job 3 on a built-in with the flags' SmartAdjust treadmill: the coach, switched back to from the walker on the
+        /// <summary>On a built-in with the flags' SmartAdjust treadmill: the coach, switched back to from the walker on the
         /// account selection (drawer -> Switch Profile), shows the coach's SmartAdjust (on) in settings -> In-Workout, not the walker's.</summary>
         [Fact]
         public void AfterASwitchOnTheAccountSelectionTheInWorkoutSettingsShowTheAccountsSmartAdjust() =>
             AfterTheWalkerTheCoachsSmartAdjustShows("click nav_item_switch_profile", "wait 4", "click title=Cora Coach", "waitfor: DashboardView is being resumed", "wait 3");
 
-        /// <summary>Job 2 on a built-in with the flags' SmartAdjust treadmill: the walker signed out with the drawer's Log Out leaves
+        /// <summary>On a built-in with the flags' SmartAdjust treadmill: the walker signed out with the drawer's Log Out leaves
         /// the coach signed in, and settings -> In-Workout shows the coach's SmartAdjust (on), not the walker's.</summary>
         [Fact]
         public void AfterASignOutToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust() =>
             AfterTheWalkerTheCoachsSmartAdjustShows("click nav_item_login_logout", "wait 2", "click ok_btn", "wait 5");
 
-        /// <summary>Job 2 on a built-in with the flags' SmartAdjust treadmill: the walker signed out by the dashboard page's Logout
+        /// <summary>On a built-in with the flags' SmartAdjust treadmill: the walker signed out by the dashboard page's Logout
         /// (RunBehavior) leaves the coach signed in, and settings -> In-Workout shows the coach's SmartAdjust (on), not the walker's.</summary>
         [Fact]
         public void AfterThePagesLogOutToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust() =>
             AfterTheWalkerTheCoachsSmartAdjustShows("js {\"methodName\":\"RunBehavior\",\"key\":\"Logout\"}", "waitfor: DashboardView is being resumed", "wait 3");
 
-        /// <summary>Job 14 on a built-in with the flags' SmartAdjust treadmill: the walker's PIN set and the drawer's lock screen's Forgot PIN,
+        /// <summary>On a built-in with the flags' SmartAdjust treadmill: the walker's PIN set and the drawer's lock screen's Forgot PIN,
         /// the coach picked there with her password shows the coach's SmartAdjust (on) in settings -> In-Workout, not the walker's.</summary>
         [Fact]
         public void AfterTheLockScreensForgotPinToTheOtherAccountTheInWorkoutSettingsShowItsSmartAdjust()
@@ -420,7 +420,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 3 on a tablet with the flags' SmartAdjust treadmill: the runner, switched back to from the coach in the
+        /// <summary>On a tablet with the flags' SmartAdjust treadmill: the runner, switched back to from the coach in the
         /// drawer's Other Accounts, shows the runner's SmartAdjust (on) in settings -> In-Workout, not the coach's.</summary>
         [Fact]
         public void AfterASwitchInTheDrawersOtherAccountsTheInWorkoutSettingsShowTheAccountsSmartAdjust()

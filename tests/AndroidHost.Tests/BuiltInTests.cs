@@ -6,11 +6,11 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 3's log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
+    /// <summary>The log-in on a built-in console (after the first run, the pre-login pages' Log In signs in with
     /// e-mail and password against the API stand-in), its console on USB (the simulator's board in Machine Info, the console system's version in App Info), then
-    /// job 14's lock PIN from the built-in's settings, then job 15's board update offered in Maintenance, and the USB board update (the console's system app starts it):
+    /// the lock PIN from the built-in's settings, then the board update offered in Maintenance, and the USB board update (the console's system app starts it):
     /// a file for another chip stops at the board's bootloader, the right one is programmed and the console comes back; then
-    /// job 16's hung board on USB: the error dialog.</summary>
+    /// the hung board on USB: the error dialog.</summary>
     public class BuiltInTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -46,7 +46,7 @@ namespace AndroidHost.Tests
                 "click registration_login_button", "wait 2", "text usernameEditText runner@example.com",
                 "text loginEditText wrong-one", "click nextButton", "waitfor: LoginFenrevioViewModel user unable to login: WrongCredentials",
                 "text loginEditText stride-4-miles", "click nextButton", "waitfor: DashboardView is being resumed", "wait 2", "ipc GetConsoleState", "wait 1");
-            // job 15: with a newer board version on the server, Maintenance offers it and its update opens the console
+            // with a newer board version on the server, Maintenance offers it and its update opens the console
             // system's update screen
             var board374677 = api.Store.Seed["brainboard_updates"].AsArray().Single(u => u["software_numbers"].AsArray().Any(n => (int)n == 374677));
             lock (api.Store.Gate)
@@ -59,7 +59,7 @@ namespace AndroidHost.Tests
             lock (api.Store.Gate)
                 board374677["version"] = "1.1";
             host.Run(
-                // job 11: the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (at once, with no
+                // the drawer's Bluetooth accessories (the heart-rate strap picker) turns the radio on (at once, with no
                 // wait for it to go off) and scans; back closes it
                 "click dashboard_side_menu", "wait 1", "click nav_item_bluetooth_accessories", "waitfor: [Trace:Ble] Scanning for", "back", "wait 1",
                 // with no newer board on the server, Maintenance's Update Firmware (not clickable) opens nothing
@@ -76,7 +76,7 @@ namespace AndroidHost.Tests
                 $"ipc BeginUsbBrainBoardUpdate \"{otherChip}\"", "wait 8", "ipc GetBrainBoardUpdateStatus", "wait 1",
                 $"ipc BeginUsbBrainBoardUpdate \"{firmware}\"", "waitfor: (BBUpdate) Creating and sending exit bootloader packet", "waitfor: [Trace:FitPro] Console Initialized",
                 "ipc GetBrainBoardUpdateStatus", "wait 1");
-            // job 16 on USB: once the app has started again on the board (its dashboard shown), the board hangs; five replies
+            // on USB: once the app has started again on the board (its dashboard shown), the board hangs; five replies
             // lost within the adapter's decay are fatal, its restart dialog shows
             var exited = host.Output.LastIndexOf("(BBUpdate) Creating and sending exit bootloader packet", StringComparison.Ordinal);
             host.WaitFor("[Trace:Dashboard] OnViewShown done", exited);
@@ -122,7 +122,7 @@ namespace AndroidHost.Tests
             Assert.True(output.IndexOf("shown  \"Argon - MTK\"", machine, StringComparison.Ordinal) > 0, "Machine Info does not show the built-in type");
             var on = output.IndexOf("[Trace:Ble] Enabling Bluetooth", picker, StringComparison.Ordinal);
             Assert.True(on > 0 && output.IndexOf("[Trace:Ble] Scanning for", on, StringComparison.Ordinal) > 0, "the radio turned on gave no scan");
-            // job 15: the board's bootloader refuses the other chip's rows; the right file's four rows are programmed, the
+            // the board's bootloader refuses the other chip's rows; the right file's four rows are programmed, the
             // bootloader exits and the console is back
             var failed = output.IndexOf("\\\"CurrentState\\\":\\\"FailedToUploadFirmware\\\"", StringComparison.Ordinal);
             Assert.True(failed > 0 && output.IndexOf("host: USB permission for /dev/bus/usb/001/002 (213C:0003): OK", StringComparison.Ordinal) > 0, "the other chip's file was not refused by the bootloader");
@@ -140,7 +140,7 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>Job 3 with the flags' SmartAdjust treadmill: the account's SmartAdjust (on) shows in settings -> In-Workout
+        /// <summary>With the flags' SmartAdjust treadmill: the account's SmartAdjust (on) shows in settings -> In-Workout
         /// right after the built-in's Log In, not only once the app is started again.</summary>
         [Fact]
         public void AfterTheBuiltInsLogInTheInWorkoutSettingsShowTheAccountsSmartAdjust()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 17 on a built-in: the welcome screen's retail demo (NorraNex) downloads its assets and loops its
+    /// <summary>On a built-in: the welcome screen's retail demo (NorraNex) downloads its assets and loops its
     /// screensaver; a tap opens the marketing page, whose menu sets the screensaver's volume (kept) and returns to the
     /// screensaver; the app started again in demo mode comes back to the screensaver at that volume, and leaving the demo
     /// with its content deleted goes back to the welcome screen. With the console's board on USB (its traffic keeps the host

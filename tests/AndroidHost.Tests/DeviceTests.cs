@@ -6,10 +6,10 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 3 on a built-in: the Wi-Fi screen's list once its scan ends, a wrong password refused with its message, a scanned network joined (settings -> Wi-Fi shows it); the time zone chosen on the first run's time-zone screen is the device's, shown in
+    /// <summary>On a built-in: the Wi-Fi screen's list once its scan ends, a wrong password refused with its message, a scanned network joined (settings -> Wi-Fi shows it); the time zone chosen on the first run's time-zone screen is the device's, shown in
     /// equipment settings after the app is started again (its row's check icon moves to it at once); the Wi-Fi the first
     /// run's Wi-Fi screen turned on stays on; a software number spoofed in the secret settings is still the device's; a language
-    /// picked in the settings goes to the console's system and the dashboard opens (job 14).</summary>
+    /// picked in the settings goes to the console's system and the dashboard opens.</summary>
     public class DeviceTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;
@@ -23,7 +23,7 @@ namespace AndroidHost.Tests
         public void ABuiltInsTimeZoneAndWiFiAreKeptAfterARestart()
         {
             var data = HostRun.NewDataFolder();
-            // the flag server turns on the languages (job 14)
+            // the flag server turns on the languages
             var builtIn = new[] { "--built-in", "MTKArgon", "--wifi", Path.Combine(data, "wifi.txt"), "--flags", Path.Combine(data, "flags.json") };
             try
             {
@@ -44,7 +44,7 @@ namespace AndroidHost.Tests
                     "text spoofedSoftwareNumberText 401123", "wait 1", "quit");
                 var output = HostRun.OutputWith(data, api.Url, builtIn, "wait 8", "click dashboard_side_menu", "wait 1", "click nav_item_settings", "wait 2",
                     "click cell_text=Equipment Settings", "wait 2", "screen", "back", "wait 1", "click cell_text=Wi-Fi", "wait 3", "screen", "back", "wait 1",
-                    // job 14: a language picked is sent to the console's system, and the dashboard opens in it
+                    // a language picked is sent to the console's system, and the dashboard opens in it
                     "click cell_text=Languages", "wait 2", "screen", "click textViewLanguage=Deutsch", "wait 4", "quit");
 
                 // the Wi-Fi screen's scan ended: its list (the --wifi file's networks) in place of the loading indicator
@@ -134,7 +134,7 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>Job 5: the toolbar's dashboard asked for with no network opens the no-Wi-Fi screen, which goes on to the
+        /// <summary>The toolbar's dashboard asked for with no network opens the no-Wi-Fi screen, which goes on to the
         /// dashboard once the network is back: the second time as the first.</summary>
         [Fact]
         public void TheNoWifiScreenShownASecondTimeGoesOnToTheDashboardWhenTheNetworkIsBack()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 16 through the host: on the dashboard, the simulator's safety key pulled and put back, then a
+    /// <summary>Through the host: on the dashboard, the simulator's safety key pulled and put back, then a
     /// console fault (the board stops answering); a fault in a workout too.</summary>
     public class KeyTests : IClassFixture<ApiServerFixture>
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 12 through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
+    /// <summary>Through the host: with Feed.fm's flags on, the premium runner's workout with music (w-hill-2) sets up
     /// the Feed.fm player, which, once available, plays the workout's station by itself; the pause screen's audio settings list the account's
     /// stations, another station picked is asked of the player and goes on playing, the MUSIC switch turned off pauses the
     /// player (the music service hears it) and on plays it again, and the volume mixer's music slider sets the player's volume. (The free account's gate:

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 7 through the host: a new user signs in, finishes the profile and pairs the virtual console (the
+    /// <summary>Through the host: a new user signs in, finishes the profile and pairs the virtual console (the
     /// console simulator) the app's way, through the secret settings' mock devices and the address prompt.</summary>
     public class PairingTests : IClassFixture<ApiServerFixture>
     {

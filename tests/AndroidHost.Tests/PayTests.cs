@@ -4,7 +4,7 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 4 on a built-in: the pre-login Join refuses a taken e-mail and takes a new one on to the user details, where
+    /// <summary>On a built-in: the pre-login Join refuses a taken e-mail and takes a new one on to the user details, where
     /// a password too short is refused and good details make the free account; then its plan screen -> billing address -> card (a Discover card, sent as one); the card payment
     /// gateway's stand-in answers unpaid, so the payment error shows and nothing opens behind the wall.</summary>
     public class PayTests : IClassFixture<ApiServerFixture>

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Sign-in's other outcomes through the host (job 2's refused token, job 4's free account), the dashboard's page
-    /// from the flag file (then job 20's feedback ticket), and job 3, the built-in console's first run.</summary>
+    /// <summary>Sign-in's other outcomes through the host (the refused token, the free account), the dashboard's page
+    /// from the flag file (then the feedback ticket), and the built-in console's first run.</summary>
     public class SignInTests : IClassFixture<ApiServerFixture>, IDisposable
     {
         readonly ApiServerFixture api;
@@ -84,7 +84,7 @@ namespace AndroidHost.Tests
             File.WriteAllText(flags, "{\"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
 
             // sign in, the profile's completion, then the virtual console (the secret settings' mock devices) at the simulator
-            // then job 20: the drawer's Feedback, a ticket with the feedback typed
+            // then the drawer's Feedback, a ticket with the feedback typed
             var output = HostRun.OutputWith(data, api.Url, new[] { "--flags", flags }, HostRun.ToDashboard(board.Port, "click dashboard_side_menu", "wait 2",
                 "click nav_item_feedback", "waitfor: FeedbackView is being resumed", "wait 1", "text feedbackContainer The belt slips.",
                 "click toolbarRightButton", "waitfor: Requesting close of FeedbackViewModel", "quit"));
@@ -108,7 +108,7 @@ namespace AndroidHost.Tests
                 "click measurementSelection_metricBox", "click measurementSelection_nextButton", "wait 2", "click timezone_title",
                 "click skip_wifi_button", "waitfor: RegisterEquipmentView is being resumed", "screen", "text input_email owner@example.com",
                 "click register_button", "waitfor: PreLoginPagerView is being resumed",
-                // job 2: the login page's Forgot Password, an unknown e-mail, then a known one
+                // the login page's Forgot Password, an unknown e-mail, then a known one
                 "click registration_login_button", "wait 2", "click ForgotPasswordLink", "wait 3", "text emailAddressEditTextContainer nobody@example.com",
                 "click nextButton", "wait 3", "click ok_btn", "wait 2", "text emailAddressEditTextContainer runner@example.com", "click nextButton", "wait 3", "quit");
             var again = HostRun.OutputWith(data, api.Url, new[] { "--built-in", "MTKArgon" }, "waitfor: [Trace:Welcome] First run:", "quit");

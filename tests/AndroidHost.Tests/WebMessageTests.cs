@@ -5,8 +5,8 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Jobs 5 and 6 through the host: with the virtual console paired, the dashboard page's messages open
-    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name (job 13: a log from
+    /// <summary>Through the host: with the virtual console paired, the dashboard page's messages open
+    /// the native screens they ask for, with the workouts of the API stand-in, and the paths they name (a log from
     /// history, shared, deleted); on the
     /// draw-a-route screen, taps on the map make a route.</summary>
     public class WebMessageTests : IClassFixture<ApiServerFixture>

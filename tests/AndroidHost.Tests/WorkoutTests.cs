@@ -7,9 +7,9 @@ using Xunit;
 
 namespace AndroidHost.Tests
 {
-    /// <summary>Job 8 through the host: a manual workout from the dashboard on the console simulator, its live values on the
-    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating; then job 10: back on the dashboard, the console's
-    /// start key starts the next manual workout. Before it, job 11: a birthday picked in the profile gives the zones the
+    /// <summary>Through the host: a manual workout from the dashboard on the console simulator, its live values on the
+    /// in-workout screen, ended at the console (stop, stop), then the post-workout log screen with the log posted, and its rating; then, back on the dashboard, the console's
+    /// start key starts the next manual workout. Before it: a birthday picked in the profile gives the zones the
     /// workout's HR widget shows.</summary>
     public class WorkoutTests : IClassFixture<ApiServerFixture>
     {
@@ -29,7 +29,7 @@ namespace AndroidHost.Tests
         {
             using var board = new TreadmillBoard();
             board.Start(0);
-            // job 11: the runner holds the grips (no strap): their pulse is the workout's heart rate
+            // the runner holds the grips (no strap): their pulse is the workout's heart rate
             board.Input("pulse hand");
             var flags = Path.Combine(Path.GetTempPath(), "flags-" + Guid.NewGuid().ToString("N") + ".json");
             File.WriteAllText(flags, "{\"LogScreenWebviewV2Url\": \"" + api.Url + "web/log\", \"WolfDashboardWebviewUrl\": \"" + api.Url + "dashboard\"}");
@@ -37,7 +37,7 @@ namespace AndroidHost.Tests
             {
                 using var host = new HostSession(api.Url, "--flags", flags);
                 host.Run(HostRun.ToDashboard(board.Port, "click cancel_btn"));
-                // job 11: with no max heart rate of the runner's own, the birthday picked in the profile (saved as the
+                // with no max heart rate of the runner's own, the birthday picked in the profile (saved as the
                 // profile closes) gives the zones of the workout's HR widget: 220 - age at the top
                 lock (api.Store.Gate)
                     api.Store.User("u1")["heart_rate"] = new System.Text.Json.Nodes.JsonObject { ["resting_heart_rate"] = 58 };
@@ -61,7 +61,7 @@ namespace AndroidHost.Tests
                 // the header's stats show the grips' pulse (70 + 6 per kph)
                 Assert.Matches("flipperTextViewLabel  TextView  shown  \"Heart Rate \\(bpm\\)\"\n.*\n *flipperTextViewValue  TextView  shown  \"1\\d\\d\"", host.Sync("stats"));
                 // a tap on the workout: the pause screen, still up for the next command (it closes itself after 6 s); a manual
-                // workout has no audio track, so no audio button (job 12's music controls: a workout with one, w-hill-2)
+                // workout has no audio track, so no audio button (the music controls: a workout with one, w-hill-2)
                 host.Send("click pauseOverlay", "screen");
                 host.WaitFor("Showing PauseResumeScreen from ViewPagerClicked");
                 // the header swiped on to its next page (the charts) while the HUD is up, then the HUD pulled down over it: the
@@ -104,7 +104,7 @@ namespace AndroidHost.Tests
                 // keeps the log screen then), and the page's rating goes to the log's workout
                 host.WaitFor("host: start Wolf.Android.Views.LogScreen.LogScreenView");
                 host.Send("wait 8", "js {\"methodName\":\"logViewPostWorkoutUserRating\",\"rating\":\"4\"}", "wait 3", "screen");
-                // job 10 after it: back on the dashboard the start key asks the app again, and pressed again starts a manual workout
+                // after it: back on the dashboard the start key asks the app again, and pressed again starts a manual workout
                 host.Run("back", "waitfor: [Trace:Dashboard] OnViewShown done", "wait 3");
                 host.Sync("dashboard");
                 var atDashboard = host.Output.Length;
@@ -145,7 +145,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 14 in a workout: the pause screen's Lock Screen is not offered while the console runs (a FitPro1 console's
+        /// <summary>In a workout: the pause screen's Lock Screen is not offered while the console runs (a FitPro1 console's
         /// Running, as a FitPro2 one's Workout: it locked the screen over the running belt) and locks it once the console is paused.</summary>
         [Fact]
         public void ThePauseScreensLockIsRefusedWhileTheConsoleRunsAndLocksItPaused()
@@ -186,7 +186,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 11: the workout's heart-rate badge shows the strap the console receives connected, and lost once the runner
+        /// <summary>The workout's heart-rate badge shows the strap the console receives connected, and lost once the runner
         /// takes the grips (the helper's link lost, no strap pulse: it went on showing the monitor connected).</summary>
         [Fact]
         public void TheHeartRateBadgeShowsTheStrapLostOnceTheGripsTakeOver()
@@ -212,7 +212,7 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("Heart rate monitor connected", hand);
         }
 
-        /// <summary>Job 8: a page's workout stopped at the console within its first second (no time read yet: no stats) ends as
+        /// <summary>A page's workout stopped at the console within its first second (no time read yet: no stats) ends as
         /// one too short to be saved, as a longer short one does; it stayed on "Finishing workout...".</summary>
         [Fact]
         public void AWorkoutStoppedInItsFirstSecondEndsAsTooShortToBeSaved()
@@ -237,7 +237,7 @@ namespace AndroidHost.Tests
             Assert.DoesNotContain("the app crashed", output);
         }
 
-        /// <summary>Job 13: with the post-workout page's flag, a workout whose log was posted ends on that page, whose link to an
+        /// <summary>With the post-workout page's flag, a workout whose log was posted ends on that page, whose link to an
         /// Amazon Halo workout does not open it as a Strava activity.</summary>
         [Fact]
         public void WithItsFlagAWorkoutEndsOnThePostWorkoutPage()
@@ -276,7 +276,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 19: a video workout starts the background video service and buffer polling, which the workout's end (the
+        /// <summary>A video workout starts the background video service and buffer polling, which the workout's end (the
         /// console's stop in its warm-up) stops; with the flag's buffer analytics, the video session's end posts its buffering summary.</summary>
         [Fact]
         public void AVideoWorkoutsBackgroundServiceStopsWhenTheWorkoutEnds()
@@ -320,7 +320,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 19: the console's start key in a video workout's warm-up runs the workout, and the video plays in its page.</summary>
+        /// <summary>The console's start key in a video workout's warm-up runs the workout, and the video plays in its page.</summary>
         [Fact]
         public void AVideoWorkoutsVideoPlaysWhenTheConsoleRuns()
         {
@@ -359,7 +359,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 11: with the flags' SmartAdjust and ActivePulse treadmills, a video workout's pause screen offers Training
+        /// <summary>With the flags' SmartAdjust and ActivePulse treadmills, a video workout's pause screen offers Training
         /// Mode (the workout is the feature service's), off as the user's setting is, and its switch turns it on and saves it to the account.</summary>
         [Fact]
         public void AVideoWorkoutsPauseScreenTurnsTrainingModeOn()
@@ -407,7 +407,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 9 on a bike (the simulator's bike board): a ride's in-workout screen's resistance slider steps the board's
+        /// <summary>On a bike (the simulator's bike board): a ride's in-workout screen's resistance slider steps the board's
         /// level, its watts flipper shows, its charts page opens with the cadence line, and its follow button takes the ride's level back.</summary>
         [Fact]
         public void ABikesWorkoutStepsItsResistanceAndShowsItsWattsAndCadence()
@@ -446,7 +446,7 @@ namespace AndroidHost.Tests
             }
         }
 
-        /// <summary>Job 9 on a bike: the in-workout screen's constant watts widget (the navigation's Watts) holds its controls, as its
+        /// <summary>On a bike: the in-workout screen's constant watts widget (the navigation's Watts) holds its controls, as its
         /// fragment goes into the in-workout layout's constantWattsFragmentContainer, and its + steps the target from 100 to 105.</summary>
         [Fact]
         public void ABikesConstantWattsWidgetHoldsItsControls()

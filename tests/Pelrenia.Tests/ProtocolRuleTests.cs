@@ -35,7 +35,7 @@ namespace Pelrenia.Tests
         [Fact]
         public void ASpeedOrInclineIsWrittenInItsOwnHundredths()
         {
-            // job 9: 19.9 kph and 2.3 % (19.9 * 100 is 1989.99... as a double) went to the board as 19.89 and 2.29
+            // 19.9 kph and 2.3 % (19.9 * 100 is 1989.99... as a double) went to the board as 19.89 and 2.29
             Assert.Equal(BitConverter.GetBytes((ushort) 1990), BitField.Kph.GetConverter().DataToBytes(19.9));
             Assert.Equal(BitConverter.GetBytes((short) 230), BitField.Grade.GetConverter().DataToBytes(2.3));
         }

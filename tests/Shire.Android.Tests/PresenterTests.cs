@@ -17,7 +17,7 @@ namespace Shire.Android.Tests
 			protected override void Show(Intent intent) => Started++;
 		}
 
-		/// <summary>Jobs 2, 14: a settings row tapped twice in a burst (two plain requests, no presentation values) opens its
+		/// <summary>A settings row tapped twice in a burst (two plain requests, no presentation values) opens its
 		/// screen once, as the presenter's request helper drops a repeat within its 500 ms.</summary>
 		[Fact]
 		public void A_screen_asked_for_twice_at_once_is_shown_once()

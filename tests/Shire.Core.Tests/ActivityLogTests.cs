@@ -34,7 +34,7 @@ namespace Shire.Core.Tests
             }
         }
 
-        /// <summary>Job 8's 500 m split chart on a rower already rowing as its workout starts: the split in minutes the running stats
+        /// <summary>The 500 m split chart on a rower already rowing as its workout starts: the split in minutes the running stats
         /// begin with is the split over 60 (a split of 97 s began the line at 1, the whole minutes).</summary>
         [Fact]
         public async System.Threading.Tasks.Task ARowersSplitInMinutesStartsWithItsFractionOfAMinute()
@@ -45,7 +45,7 @@ namespace Shire.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8's posted log of a bike ride: the running stats begin with the board's watts as the ride starts (a ride of
+        /// <summary>The posted log of a bike ride: the running stats begin with the board's watts as the ride starts (a ride of
         /// 30 s at 15 W then 40 s at 150 W posted average_watts 150, its watts list holding only the change at 30 s).</summary>
         [Fact]
         public async System.Threading.Tasks.Task ABikesWattsStartWithTheRide()
@@ -59,7 +59,7 @@ namespace Shire.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 9 on the secret settings' mock elliptical (no gears): its watts follow the resistance, cadence times level, as
+        /// <summary>On the secret settings' mock elliptical (no gears): its watts follow the resistance, cadence times level, as
         /// its speed does (at level 5 they stayed at 50, the cadence times the gear 1 the start sets).</summary>
         [Fact]
         public async System.Threading.Tasks.Task AnEllipticalsWattsFollowItsResistance()

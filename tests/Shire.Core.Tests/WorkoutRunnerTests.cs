@@ -94,7 +94,7 @@ namespace Shire.Core.Tests
             }
         }
 
-        /// <summary>Job 8: the in-workout time remaining is the estimate of what is left of the workout, not the whole
+        /// <summary>The in-workout time remaining is the estimate of what is left of the workout, not the whole
         /// workout's estimate the pre-workout screen cached under its id.</summary>
         [Fact]
         public async Task TheTimeRemainingFollowsTheWorkoutPastTheCachedEstimate()

@@ -18,7 +18,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Job 2: a family account's primary user invites a secondary user from Manage Accounts, the secondary
+    /// <summary>A family account's primary user invites a secondary user from Manage Accounts, the secondary
     /// one (once it accepted) signs in and shares the membership, and the primary one removes it.</summary>
     public class AccountTests : IClassFixture<ApiServerFixture>
     {
@@ -167,7 +167,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(typeof(ViewModels.Onboarding.Wifi.WifiSelectionViewModel).FullName, setup.PresentationValues?["childViewModel"]);
         }
 
-        /// <summary>Jobs 3 and 14 on a phone: the runner (SmartAdjust on), switched back to from the coach (off) in the accounts
+        /// <summary>On a phone: the runner (SmartAdjust on), switched back to from the coach (off) in the accounts
         /// drawer's list, is the account whose SmartAdjust settings -> In-Workout reads, not the coach's.</summary>
         [Fact]
         public async Task AfterASwitchInThePhonesAccountsDrawerTheInWorkoutSettingsReadTheAccountsSmartAdjust()

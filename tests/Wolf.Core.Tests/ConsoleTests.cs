@@ -384,7 +384,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 9 in a warm-up: the workout's speed slider follows the belt's key and its + steps up from it (it stayed
+        /// <summary>In a warm-up: the workout's speed slider follows the belt's key and its + steps up from it (it stayed
         /// at 0.0, so + slowed a 5 kph belt to 0.8).</summary>
         [Fact]
         public async Task InAWarmUpTheSpeedSliderFollowsTheBeltAndStepsUpFromIt()
@@ -404,7 +404,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 9 in a cool-down: the speed slider takes the cool-down's speed and the belt's key, and its + steps up
+        /// <summary>In a cool-down: the speed slider takes the cool-down's speed and the belt's key, and its + steps up
         /// from it (it held the run's last 7.9, so + took a 6 kph belt to 8).</summary>
         [Fact]
         public async Task InACoolDownTheSpeedSliderFollowsTheBeltAndStepsUpFromIt()
@@ -426,7 +426,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 9: a console disposed as its warm-up runs on into the workout, before the speed slider, the workout's
+        /// <summary>A console disposed as its warm-up runs on into the workout, before the speed slider, the workout's
         /// remaining estimates and its runner hear of it (the race a console disposed on the test's thread met on the board's
         /// timer), leaves them quiet (each read the disposed console's metrics, null, and the throw on the timer ended the app).</summary>
         [Fact]
@@ -447,7 +447,7 @@ namespace Wolf.Core.Tests
             Assert.True(disposed);
         }
 
-        /// <summary>Job 8: the HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
+        /// <summary>The HUD's lap counter (an interval metric) counts the laps run while the console runs (it waited for
         /// a state no console reports: LAP 0 the whole workout).</summary>
         [Fact]
         public async Task TheLapCounterCountsWhileTheBeltRuns()
@@ -464,7 +464,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 7: a page's console type once the simulator's treadmill is paired (it asked the current console
+        /// <summary>A page's console type once the simulator's treadmill is paired (it asked the current console
         /// service, which the pairing never told: Undefined).</summary>
         [Fact]
         public async Task APagesConsoleTypeIsThePairedConsoles()
@@ -478,7 +478,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 9 on a bike (the simulator's FitnessBike, 20 levels): the resistance slider sets the board's level, one past
+        /// <summary>On a bike (the simulator's FitnessBike, 20 levels): the resistance slider sets the board's level, one past
         /// its top is held at it, and the rider's resistance key shows on the slider.</summary>
         [Fact]
         public async Task TheResistanceSliderDrivesABikesLevelWithinItsRangeAndFollowsItsKey()
@@ -604,7 +604,7 @@ namespace Wolf.Core.Tests
             ((Link)(object)ble).States.OnNext(ConsoleConnectionState.Connected);
         }
 
-        /// <summary>Job 14: settings -> In-Workout's Show Sliders, switched on and off again, is what the next workout's
+        /// <summary>Settings -> In-Workout's Show Sliders, switched on and off again, is what the next workout's
         /// screen reads to set up its sliders.</summary>
         [Fact]
         public async Task TheShowSlidersSwitchSetsTheWorkoutsSliders()
@@ -648,7 +648,7 @@ namespace Wolf.Core.Tests
             Assert.InRange(workout.BLEDisconnectTimeoutSecondsRemaining.Value, left, 600);
         }
 
-        /// <summary>Job 16's screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
+        /// <summary>The screensaver (a built-in's: the system app reports version 1.0.47): no touch for its 300 s
         /// shows it once the console is in a state its rule takes (here the key pulled), not while the belt runs;
         /// a touch on it closes it and the screen is bright again; shown again, the key put back closes it.</summary>
         [Fact]
@@ -785,7 +785,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 7: the progress dialog a start waits on, whose console stream ends with no state, closes and answers the
+        /// <summary>The progress dialog a start waits on, whose console stream ends with no state, closes and answers the
         /// wait with an error (it waited for ever).</summary>
         [Fact]
         public async Task AProgressDialogWhoseStreamEndsWithNoValueAnswersWithAnError()
@@ -802,7 +802,7 @@ namespace Wolf.Core.Tests
             Assert.False(tcs.Task.Result.Success);
         }
 
-        /// <summary>Job 7: the console's Start key on a workout's pre-workout screen shown again (its activity paused and resumed)
+        /// <summary>The console's Start key on a workout's pre-workout screen shown again (its activity paused and resumed)
         /// starts that workout, as at its first showing (hiding it turned the key and its request off, and nothing turned them on again).</summary>
         [Fact]
         public async Task TheStartKeyOnThePreWorkoutScreenShownAgainStartsItsWorkout()
@@ -833,7 +833,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Jobs 7 and 15: a pairing dialog shown again (its activity paused and resumed) still swaps to the update
+        /// <summary>A pairing dialog shown again (its activity paused and resumed) still swaps to the update
         /// screen when a console's update starts, as at its first showing (hiding it dropped its watch of the updater).</summary>
         [Fact]
         public async Task ATryAgainDialogShownAgainOpensTheUpdateScreenWhenAnUpdateStarts()
@@ -897,7 +897,7 @@ namespace Wolf.Core.Tests
             await WaitFor(() => console.LatestBasicInfo.CurrentState == Pelrenia.Core.Console.ConsoleState.Running);
         }
 
-        /// <summary>Job 16: in the warm-up the console's stop key pauses the workout (it ended it at once), and the safety key pulled and
+        /// <summary>In the warm-up the console's stop key pauses the workout (it ended it at once), and the safety key pulled and
         /// put back leaves it paused (it ran the belt as a workout the app never counted as entered: its log was lost); each time the
         /// start key resumes the warm-up.</summary>
         [Fact]
@@ -969,7 +969,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8: a walk at the belt's least speed (0.8 kph) averages over an hour a km; the Avg Pace flipper shows it
+        /// <summary>A walk at the belt's least speed (0.8 kph) averages over an hour a km; the Avg Pace flipper shows it
         /// as hours and minutes, and its unit says hours, as the Pace flipper's does.</summary>
         [Fact]
         public async Task TheAveragePaceOfASlowWalkIsInHoursPerKm()
@@ -988,7 +988,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 11: the Avg HR flipper (a treadmill's heart-rate flippers) follows the board's pulse as it rises with the speed,
+        /// <summary>The Avg HR flipper (a treadmill's heart-rate flippers) follows the board's pulse as it rises with the speed,
         /// as the Max HR flipper does.</summary>
         [Fact]
         public async Task TheAverageHeartRateFollowsTheBoardsPulse()
@@ -1009,7 +1009,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8: w-hill-2's 3000 m at a slow 2 kph leave more than an hour: its Remaining Time shows hours, minutes and
+        /// <summary>w-hill-2's 3000 m at a slow 2 kph leave more than an hour: its Remaining Time shows hours, minutes and
         /// seconds (the workout clocks show hours and minutes only from 10 hours on, where their "hrs" label starts), not "1:29",
         /// which reads as a minute and a half.</summary>
         [Fact]
@@ -1029,7 +1029,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8: the HUD's lap count of a time workout (w-hill-1, 20 minutes) is its current lap alone: it showed "1/3",
+        /// <summary>The HUD's lap count of a time workout (w-hill-1, 20 minutes) is its current lap alone: it showed "1/3",
         /// the 1200 s target counted as 1200 m of 400 m laps.</summary>
         [Fact]
         public async Task ATimeWorkoutsHudLapCountHasNoTotalFromItsSeconds()
@@ -1048,7 +1048,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8 on a rower (the secret settings' mock devices): the Avg 500M Split flipper shows the console's average split
+        /// <summary>On a rower (the secret settings' mock devices): the Avg 500M Split flipper shows the console's average split
         /// as it comes, as the 500M Split flipper shows the split.</summary>
         [Fact]
         public async Task ARowersAverageSplitIsShown()
@@ -1062,7 +1062,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8 on a rower (the secret settings' mock rower): the charts page's 500 m split line, the rower's first chart, starts
+        /// <summary>On a rower (the secret settings' mock rower): the charts page's 500 m split line, the rower's first chart, starts
         /// switched on, its board reporting the split (it waited for a field no board reports, and started off).</summary>
         [Fact]
         public async Task ARowersSplitChartStartsSwitchedOn()
@@ -1099,7 +1099,7 @@ namespace Wolf.Core.Tests
             return (index, hud.ChartData.MetricModels[index].DataConfig);
         }
 
-        /// <summary>Job 8 on a treadmill and an elliptical (the mock consoles): the charts page draws the incline line at the
+        /// <summary>On a treadmill and an elliptical (the mock consoles): the charts page draws the incline line at the
         /// console's grade on the left axis, whose range the page sets from the console's grades (it went through the elevation
         /// scaler, made for metres climbed, onto the heart rate's right axis).</summary>
         [Fact]
@@ -1118,7 +1118,7 @@ namespace Wolf.Core.Tests
             }
         }
 
-        /// <summary>Job 8 on a bike, an incline bike and a rower (the mock consoles): the charts page draws the resistance line on the left
+        /// <summary>On a bike, an incline bike and a rower (the mock consoles): the charts page draws the resistance line on the left
         /// axis, whose range the page sets from the console's levels, and a bike's RPM on the right one (they were the other way round:
         /// the RPM ran off the top of the left axis, the levels lay flat at the foot of the right).</summary>
         [Fact]
@@ -1136,7 +1136,7 @@ namespace Wolf.Core.Tests
             }
         }
 
-        /// <summary>Job 8 on each machine (the mock consoles): the charts page draws the heart rate on the right axis, the heart-rate
+        /// <summary>On each machine (the mock consoles): the charts page draws the heart rate on the right axis, the heart-rate
         /// zones' one, with its zone lines shown (no chart group was the heart rate's, so neither was drawn).</summary>
         [Fact]
         public async Task TheHeartRateIsChartedOnTheRightAxisWithItsZones()
@@ -1166,7 +1166,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 8 on an elliptical and a spin bike (the secret settings' mock devices): the Calories / Hour flipper
+        /// <summary>On an elliptical and a spin bike (the secret settings' mock devices): the Calories / Hour flipper
         /// works out the rate from the machine's watts, as on a bike.</summary>
         [Fact]
         public async Task AnEllipticalsAndASpinBikesCaloriesPerHourAreShown()
@@ -1251,7 +1251,7 @@ namespace Wolf.Core.Tests
             }
         }
 
-        /// <summary>Jobs 8 and 9, a program workout: its warm-up page counts down the board's warm-up clock, and a pause there resumes the warm-up; each segment sets the board's speed and incline when the workout's time
+        /// <summary>A program workout: its warm-up page counts down the board's warm-up clock, and a pause there resumes the warm-up; each segment sets the board's speed and incline when the workout's time
         /// reaches it (the board's read-back of what the app wrote is no key pressed), the person's own speed key holds over
         /// the next segment while its incline still follows, and the workout goes to its cool-down by itself at its length.</summary>
         [Fact]
@@ -1301,7 +1301,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 6's map workout (w-map-1, a route) on the simulator: the runner's place on the map (the current user's
+        /// <summary>The map workout (w-map-1, a route) on the simulator: the runner's place on the map (the current user's
         /// position update, which moves the in-workout map's marker) goes along the route with the distance the board reports.</summary>
         [Fact]
         public async Task AMapWorkoutsRunnerGoesAlongItsRouteWithTheBoardsDistance()
@@ -1324,7 +1324,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 11: the pulse of the chest strap the board receives is the workout's live heart rate (the
+        /// <summary>The pulse of the chest strap the board receives is the workout's live heart rate (the
         /// workout's strap helper passes it on, the stats page shows its heart-rate flippers); the hand grips' pulse is,
         /// by the helper's rule, no strap link.</summary>
         [Fact]
@@ -1353,7 +1353,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 11: the workout's strap connected reaches the feature service, whose scaling mode turns ActivePulse on
+        /// <summary>The workout's strap connected reaches the feature service, whose scaling mode turns ActivePulse on
         /// with it (Smart HR Training on): nothing told it, so a video workout's ActivePulse stayed off with the strap's pulse shown.
         /// The idle board's first pulse (no source) counts, by the helper's rule, as a link, so the grips' pulse comes first.</summary>
         [Fact]
@@ -1380,7 +1380,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 17: the demo's marketing page's workout start, through its presenter as the demo service makes
+        /// <summary>The demo's marketing page's workout start, through its presenter as the demo service makes
         /// it, with the simulator's idle board paired: the demo's stored workout goes to the start.</summary>
         [Fact]
         public async Task TheDemoWorkoutStartsOnTheIdleConsole()
@@ -1418,7 +1418,7 @@ namespace Wolf.Core.Tests
             System.IO.Directory.Delete(folder, true);
         }
 
-        /// <summary>Job 12 on a built-in: in a video workout the console's own volume keys bring up the music controls
+        /// <summary>On a built-in: in a video workout the console's own volume keys bring up the music controls
         /// (the board reports its volume as MetricType.Volume).</summary>
         [Fact]
         public async Task ABuiltInsVolumeKeyInAVideoWorkoutShowsTheMusicControls()
@@ -1449,7 +1449,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 12: a tap on the Feed.fm notification in a workout brings up the music controls (the notification
+        /// <summary>A tap on the Feed.fm notification in a workout brings up the music controls (the notification
         /// asks for them by a message).</summary>
         [Fact]
         public async Task ATapOnTheFeedFmNotificationInAWorkoutShowsTheMusicControls()
@@ -1480,7 +1480,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 16, job 13: the post-workout page opened with the safety key out asks for the key (the consoles report
+        /// <summary>The post-workout page opened with the safety key out asks for the key (the consoles report
         /// the key out as Dmk).</summary>
         [Fact]
         public async Task ThePostWorkoutPageAsksForTheSafetyKeyLeftOut()
@@ -1498,7 +1498,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 11, job 8: as the console goes into its cool-down, the in-workout heart-rate widget is taken down
+        /// <summary>As the console goes into its cool-down, the in-workout heart-rate widget is taken down
         /// (WidgetManager.DestroyWidgetsForCooldown; the consoles report the cool-down as CoolDown).</summary>
         [Fact]
         public async Task TheCoolDownTakesDownTheHeartRateWidget()
@@ -1520,7 +1520,7 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
-        /// <summary>Job 16: the screensaver shown again (its screen hidden and shown) moves its picture once each 30 s
+        /// <summary>The screensaver shown again (its screen hidden and shown) moves its picture once each 30 s
         /// (its intervals were made again at each showing, the old ones kept, so it moved twice).</summary>
         [Fact]
         public async Task TheScreenSaverShownAgainMovesItsPictureOnceEachTime()
@@ -1539,7 +1539,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(1, saver.CurrentPositionIndex.Value);
         }
 
-        /// <summary>Job 16: a built-in's safety-key alert shown again (its screen hidden and shown) counts its 300 s down a
+        /// <summary>A built-in's safety-key alert shown again (its screen hidden and shown) counts its 300 s down a
         /// second a second (its countdown was started again at each showing, the old one kept, so it fell two a second).</summary>
         [Fact]
         public async Task TheSafetyKeyAlertShownAgainCountsDownOneASecond()

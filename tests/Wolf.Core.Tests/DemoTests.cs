@@ -21,7 +21,7 @@ using Xunit;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// Retail demo mode (job 17): a touch on the screensaver opens the marketing page, which returns to the
+    /// Retail demo mode: a touch on the screensaver opens the marketing page, which returns to the
     /// looping screensaver; leaving (confirmed in the exit dialog, assets deleted) clears the stored demo flag and
     /// goes back to the start. A demo workout's end goes back to the loop's screensaver (unlogged). The setup screen's
     /// Exit on its no-Wi-Fi dialog leaves without trying again. The screensaver's volume is the console's volume key's,
@@ -134,7 +134,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { 0.4f }, volumes.Changed);
         }
 
-        /// <summary>Job 17: the first demo mode's marketing page shown again (its activity paused and resumed)
+        /// <summary>The first demo mode's marketing page shown again (its activity paused and resumed)
         /// lists each of its pictures once (its lists were filled again at each showing, so each came twice).</summary>
         [Fact]
         public async Task TheMarketingPageShownAgainListsEachPictureOnce()

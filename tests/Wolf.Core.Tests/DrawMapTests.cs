@@ -18,7 +18,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// Job 6, draw a route: the points drawn on the route-drawing screen give the route's distance, its
+    /// Draw a route: the points drawn on the route-drawing screen give the route's distance, its
     /// elevation gain and the workout's incline controls.
     /// </summary>
     public class DrawMapTests : IClassFixture<ApiServerFixture>

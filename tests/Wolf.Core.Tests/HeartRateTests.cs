@@ -15,7 +15,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// Heart rate (job 11): the heart-rate zone screen shows the zones of the user's settings; a resting heart rate
+    /// Heart rate: the heart-rate zone screen shows the zones of the user's settings; a resting heart rate
     /// chosen in settings is saved and the zones follow it; one outside the list is refused; with no max heart rate of
     /// its own, a user's zones (the in-workout widget's) follow the birthday picked in the profile.
     /// </summary>
@@ -84,7 +84,7 @@ namespace Wolf.Core.Tests
             Assert.True(saved);
         }
 
-        /// <summary>Jobs 14 and 11: units turned to standard in settings, then Smart HR Training turned on: the account keeps
+        /// <summary>Units turned to standard in settings, then Smart HR Training turned on: the account keeps
         /// both (the training switches' save sent the settings the user held from before the units' change).</summary>
         [Fact]
         public async Task SmartHrTrainingTurnedOnAfterAUnitsChangeKeepsTheUnits()
@@ -127,7 +127,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(220 - (DateTime.Today.Year - 1960 - (DateTime.Today < new DateTime(DateTime.Today.Year, 5, 1) ? 1 : 0)), zones.Zone5.Value.Zone.MaxBpm);
         }
 
-        /// <summary>Job 11: in ActivePulse's scaling mode (Smart HR Training on, a strap connected) the HR widget's pages take a
+        /// <summary>In ActivePulse's scaling mode (Smart HR Training on, a strap connected) the HR widget's pages take a
         /// zone update as ActivePulse's (its warm-up counting down): they read the mode as RawBpn, a name the enum union added
         /// that the state machine never sets, and showed 'ActivePulse is off.'.</summary>
         [Fact]
@@ -161,7 +161,7 @@ namespace Wolf.Core.Tests
             };
         }
 
-        /// <summary>Job 11: with Smart HR Training on and no heart-rate monitor (the hand grips), ActivePulse's turn on leaves the
+        /// <summary>With Smart HR Training on and no heart-rate monitor (the hand grips), ActivePulse's turn on leaves the
         /// workout in SmartAdjust's scaling, and the HR widget's ActivePulse page asks for a monitor: it read that mode as
         /// ZoneRange, a name the enum union added that the state machine never sets, and offered 'Enable ActivePulse' (which did nothing).</summary>
         [Fact]
@@ -174,7 +174,7 @@ namespace Wolf.Core.Tests
             Assert.False(page.ActivePulseDisabled.Value);
         }
 
-        /// <summary>Job 11: with no heart-rate settings of the user's (none signed in, as a built-in's guest), the HR widget's zones
+        /// <summary>With no heart-rate settings of the user's (none signed in, as a built-in's guest), the HR widget's zones
         /// are the training service's defaults (max 185, resting 65), whose heart-rate reserve was left at zero: the zone updates
         /// carried it, and the widget's percentage page divides by it.</summary>
         [Fact]

@@ -12,7 +12,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Job 4: the Join's user details when the account cannot be made.</summary>
+    /// <summary>The Join's user details when the account cannot be made.</summary>
     public class JoinTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;
@@ -38,7 +38,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(AppStrings.fenrevio_login_page_unable_to_create_user, details.ErrorMessage.Value);
         }
 
-        /// <summary>Job 4 with no network: the join's user details say so (they showed nothing).</summary>
+        /// <summary>With no network: the join's user details say so (they showed nothing).</summary>
         [Fact]
         public async Task AJoinWithNoNetworkSaysSo()
         {

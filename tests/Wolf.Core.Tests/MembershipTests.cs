@@ -13,7 +13,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Job 4: the membership plan screen's prices from the stand-in's embedded SKUs, and the premium account's plan name.</summary>
+    /// <summary>The membership plan screen's prices from the stand-in's embedded SKUs, and the premium account's plan name.</summary>
     public class MembershipTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;
@@ -38,7 +38,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(AppStrings.fenrevio_coach_individual, SettingsExtensions.SubscriptionTypeToStringMap(app.Api));
         }
 
-        /// <summary>Job 3: on a built-in with no console yet, the free account's plan (after its log-in) goes back to the dashboard,
+        /// <summary>On a built-in with no console yet, the free account's plan (after its log-in) goes back to the dashboard,
         /// not to the BLE pairing a built-in does not have (an empty screen whose Back opened the plan again).</summary>
         [Fact]
         public async Task OnABuiltInThePlansBackAfterTheLogInOpensTheDashboard()
@@ -66,7 +66,7 @@ namespace Wolf.Core.Tests
             Assert.DoesNotContain("is active", dialog[1]);
         }
 
-        /// <summary>Job 4: the billing screen shown again (the card's Back) lists each state and country once, the state chosen
+        /// <summary>The billing screen shown again (the card's Back) lists each state and country once, the state chosen
         /// kept (the lists were filled again at each showing, so the pickers held every state and country twice).</summary>
         [Fact]
         public async Task TheBillingScreenShownAgainListsEachStateOnce()

@@ -27,7 +27,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// Music (job 12): with Feed.fm's flags on, the premium account gets the Feed.fm station and the station-changing
+    /// Music: with Feed.fm's flags on, the premium account gets the Feed.fm station and the station-changing
     /// audio settings in place of the plain music controls; the free account stays behind the premium gate.
     /// </summary>
     public class MusicTests : IClassFixture<ApiServerFixture>

@@ -19,7 +19,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Job 13: after a workout, its rating and its log reach the stand-in through the app's own screens.</summary>
+    /// <summary>After a workout, its rating and its log reach the stand-in through the app's own screens.</summary>
     public class PostWorkoutTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;
@@ -391,7 +391,7 @@ namespace Wolf.Core.Tests
             Assert.Equal("cycle", (await translator.ToActivityLog(stats)).Type);
         }
 
-        /// <summary>Job 13: a treadmill's run whose pulse (the console's strap) climbed from 118 to 142 within one second of the board's
+        /// <summary>A treadmill's run whose pulse (the console's strap) climbed from 118 to 142 within one second of the board's
         /// clock and held there: the log posted keeps the pulse that held, max 142 (it kept the second's first reading, max_bpm 130).</summary>
         [Fact]
         public async Task ALogKeepsThePulseThatHeldAfterASecondOfReadings()

@@ -19,7 +19,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// Settings (job 14): a change is saved and shown; the lock PIN set in settings opens the lock screen, a wrong
+    /// Settings: a change is saved and shown; the lock PIN set in settings opens the lock screen, a wrong
     /// one does not.
     /// </summary>
     public class SettingsTests : IClassFixture<ApiServerFixture>
@@ -87,7 +87,7 @@ namespace Wolf.Core.Tests
             };
         }
 
-        /// <summary>Job 14's units step of the set-up: a unit picked on its list is still the saved one when the step is shown
+        /// <summary>The units step of the set-up: a unit picked on its list is still the saved one when the step is shown
         /// again (the step wrote back the unit it was made with).</summary>
         [Fact]
         public async Task TheSetUpsPickedUnitIsKeptWhenItsStepIsShownAgain()
@@ -155,7 +155,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(3.5, (await (await User.GetMe(app.Api, true, true)).GetWorkoutScalingSettings(app.Api)).MaxTreadmillMPS);
         }
 
-        /// <summary>Job 14: My Profile's height picked in centimetres (a metric account) is the one shown when it is opened
+        /// <summary>My Profile's height picked in centimetres (a metric account) is the one shown when it is opened
         /// again (201 cm, saved as 2.01 m, came back as 200 cm: 2.01 * 100 is 200.99999999999997, cut to its whole part).</summary>
         [Fact]
         public async Task MyProfilesHeightInCentimetresIsTheOneSaved()
@@ -291,7 +291,7 @@ namespace Wolf.Core.Tests
             Assert.Equal(Resources.AppStrings.authentication_invalid_user_pass, wifi.ErrorMsg.Value);
         }
 
-        /// <summary>Jobs 14 and 15: settings -> Maintenance shown again (its activity paused and resumed) tells of a Wi-Fi
+        /// <summary>Settings -> Maintenance shown again (its activity paused and resumed) tells of a Wi-Fi
         /// lost for ten seconds, as at its first showing (hiding it dropped its watch of the network, made only once).</summary>
         [Fact]
         public async Task TheMaintenanceScreenShownAgainTellsOfAWifiLostForTenSeconds()
@@ -317,7 +317,7 @@ namespace Wolf.Core.Tests
             Assert.Contains(typeof(NoWifiDialogViewModel), ((Dialogs)dialogs).Shown);
         }
 
-        /// <summary>Job 15: the no-Wi-Fi dialog runs its AfterConnected once for a connection gained while it shows (not again
+        /// <summary>The no-Wi-Fi dialog runs its AfterConnected once for a connection gained while it shows (not again
         /// as it closes and is disposed), and once when it is closed with none (the pairing screen behind it goes on).</summary>
         [Fact]
         public async Task TheNoWifiDialogRunsItsAfterConnectedOnce()

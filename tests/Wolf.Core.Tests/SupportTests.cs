@@ -20,7 +20,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Jobs 14, 15 and 20: the feedback ticket, the country lookup and the update check against the stand-in.</summary>
+    /// <summary>The feedback ticket, the country lookup and the update check against the stand-in.</summary>
     public class SupportTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;

@@ -18,7 +18,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
 namespace Wolf.Core.Tests
 {
-    /// <summary>Job 19: a video workout's sources come from the stand-in's video service; the best one is fetched and kept.</summary>
+    /// <summary>A video workout's sources come from the stand-in's video service; the best one is fetched and kept.</summary>
     public class VideoTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;
@@ -52,7 +52,7 @@ namespace Wolf.Core.Tests
             sync.VideoSessionStarted();
         }
 
-        /// <summary>Job 19: a video workout whose video lags the running console (FitPro1's running state, Running) moves the
+        /// <summary>A video workout whose video lags the running console (FitPro1's running state, Running) moves the
         /// console's goal time by the lag: UpdateGoalTime went on only in WorkoutMode, a name the enum union added that no console
         /// reports, so the goal was never moved.</summary>
         [Fact]

@@ -21,7 +21,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// Jobs 5 and 6: the dashboard's and library's page messages open the pre-workout screen, which shows the
+    /// The dashboard's and library's page messages open the pre-workout screen, which shows the
     /// workout from the stand-in with its estimate.
     /// </summary>
     public class WorkoutScreenTests : IClassFixture<ApiServerFixture>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace fenreVio.Api.Tests
 {
-    /// <summary>Jobs 1-4 through FenrevioApiService and the data objects, against the stand-in server.</summary>
+    /// <summary>Sign-in, the user's settings, the workouts and the environment through FenrevioApiService and the data objects, against the stand-in server.</summary>
     public class FenrevioApiServiceTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace fenreVio.Api.Tests
 {
-    /// <summary>Job 5: the helpdesk ticket, a video's sources and the country, each through its part's client.</summary>
+    /// <summary>The helpdesk ticket, a video's sources and the country, each through its part's client.</summary>
     public class ServicesTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture server;

@@ -97,7 +97,7 @@ namespace fenreVio.Video.Android.Tests
 			Assert.Equal(42, player.LastVideoPositionSeconds);
 		}
 
-		/// <summary>Job 19: a screen gives the player a video id; the player is there at once (the screen attaches it) and
+		/// <summary>A screen gives the player a video id; the player is there at once (the screen attaches it) and
 		/// loads the source the lookup answers; a video without sources leaves it without one, the load failed.</summary>
 		[Fact]
 		public async Task A_video_id_loads_the_looked_up_source_into_the_players_made_at_once()
