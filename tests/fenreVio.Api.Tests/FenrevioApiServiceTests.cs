@@ -19,7 +19,7 @@ namespace fenreVio.Api.Tests
         public FenrevioApiServiceTests(ApiServerFixture server) => this.server = server;
 
         [Fact]
-        public async Task Job1_sign_in_keeps_and_refreshes_the_token_and_a_wrong_password_is_refused()
+        public async Task Sign_in_keeps_and_refreshes_the_token_and_a_wrong_password_is_refused()
         {
             var api = TestSupport.NewService(server.Url);
             Assert.Equal(LoginResult.InvalidPassword, await api.Login("runner@example.com", "wrong"));
@@ -45,7 +45,7 @@ namespace fenreVio.Api.Tests
         }
 
         [Fact]
-        public async Task Job2_me_settings_preferences_sign_out_and_accounts_kept_apart()
+        public async Task Me_settings_preferences_sign_out_and_accounts_kept_apart()
         {
             var api = TestSupport.NewService(server.Url);
             Assert.Equal(LoginResult.Success, await api.Login("runner", "stride-4-miles"));
@@ -75,7 +75,7 @@ namespace fenreVio.Api.Tests
         }
 
         [Fact]
-        public async Task Job3_console_workouts_and_workouts_by_id_come_from_the_cache_the_second_time()
+        public async Task Console_workouts_and_workouts_by_id_come_from_the_cache_the_second_time()
         {
             var api = TestSupport.NewService(server.Url);
             var console = await ConsoleWorkouts.Get(api, 392570);
@@ -105,7 +105,7 @@ namespace fenreVio.Api.Tests
         }
 
         [Fact]
-        public async Task Job4_switch_environment_to_the_stand_in_and_reset_it()
+        public async Task Switch_environment_to_the_stand_in_and_reset_it()
         {
             // A port nothing listens on: sign-in fails until the switch.
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
