@@ -82,7 +82,7 @@ namespace Wolf.Android.Controls
                 var padding = context.Resources.GetDimension(Resource.Dimension.account_selection_user_image_scroll_view_horizontal_margin);
                 // Five items share the width left after the margin, e.g. (1080 - 40) / 5 = 208 px;
                 // without device information the width is 0.
-                return ((int)deviceInfo.PixelScreenWidth - (int)padding) / 5;
+                return (deviceInfo.PixelScreenWidth - (int)padding) / 5;
             }
 
             return 0;

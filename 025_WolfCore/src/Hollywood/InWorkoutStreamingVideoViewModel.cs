@@ -291,7 +291,7 @@ namespace Wolf.Core.Hollywood
                 // The console volume is the louder of the capped music and the player's current
                 // video volume, scaled to 0..100 and rounded. The video volume is read after
                 // SetVideoVolume, so it reflects the new value.
-                var consoleVolume = (int)MathUtils.RoundToNearest(100 * Math.Max(clampedHeadphoneSafeVolume, VideoPlayer.VideoVolume), 1);
+                var consoleVolume = MathUtils.RoundToNearest(100 * Math.Max(clampedHeadphoneSafeVolume, VideoPlayer.VideoVolume), 1);
                 workoutSettings.WorkoutContainer?.InWorkoutSystemVolumeInteractor?.SetConsoleVolume(consoleVolume);
             }
         }

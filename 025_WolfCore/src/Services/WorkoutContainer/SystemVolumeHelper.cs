@@ -26,7 +26,7 @@ namespace Wolf.Core.Services.WorkoutContainer
         {
             // We only want to round to ten percent because the system may not support it
             // exactly on all platforms, if any.
-            return (int)MathUtils.RoundToNearest(volume * 100, MinSystemVolumeChange);
+            return MathUtils.RoundToNearest(volume * 100, MinSystemVolumeChange);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Wolf.Core.Services.WorkoutContainer
             var console = deviceInformation.IsBuiltIn ? currentConsoleService.PhysicalConsole : currentConsoleService.Console;
             // For example, a console at 47 rounds to 50, so a mapped volume of 50 causes no
             // change.
-            var consoleVolume = (int)MathUtils.RoundToNearest(console.LatestBasicInfo.Volume, MinSystemVolumeChange);
+            var consoleVolume = MathUtils.RoundToNearest(console.LatestBasicInfo.Volume, MinSystemVolumeChange);
 
             if (System.Math.Abs(mappedVolume - consoleVolume) < MinSystemVolumeChange && !force)
             {

@@ -283,7 +283,7 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics
             if (ShouldTruncateValue)
                 roundedValue = UnitUtil.Truncate(metricValue, DecimalDigits);
 
-            return roundedValue.ToString($"F{(int)DecimalDigits}");
+            return roundedValue.ToString($"F{DecimalDigits}");
         }
 
         /// <summary>

@@ -166,8 +166,8 @@ namespace Wolf.Android.Views.InWorkout.Tablet.HRZones
             };
             // Left axis spans 1 bpm below the lowest zone's minimum to 1 bpm above the highest
             // zone's maximum; with no zones it falls back to 65–195.
-            chartController.LeftAxisMin = (int?)ViewModel.UserHRZones.FirstOrDefault()?.MinBpm - 1 ?? 65;
-            chartController.LeftAxisMax = (int?)ViewModel.UserHRZones.LastOrDefault()?.MaxBpm + 1 ?? 195;
+            chartController.LeftAxisMin = ViewModel.UserHRZones.FirstOrDefault()?.MinBpm - 1 ?? 65;
+            chartController.LeftAxisMax = ViewModel.UserHRZones.LastOrDefault()?.MaxBpm + 1 ?? 195;
         }
 
         void ChartMinTime_Changed(object sender, EventArgs e)
