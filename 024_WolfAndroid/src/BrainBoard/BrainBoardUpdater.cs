@@ -53,8 +53,7 @@ namespace Wolf.Android.BrainBoard
 			{
 			    // Any exception from the steps below ends the update with ExceptionDuringUpdate
 			    // and clears the busy flag, so a later call can start again.
-			    var success = await BeginUpdate(filePath);
-				return success;
+			    return await BeginUpdate(filePath);
 			}
 		    catch (Exception)
 		    {

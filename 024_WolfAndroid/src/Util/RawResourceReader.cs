@@ -14,8 +14,7 @@ namespace Wolf.Android.Util
             // Reads the whole resource as one string; the stream is disposed with the reader.
             using (var streamReader = new StreamReader(context.Resources.OpenRawResource(resourceId)))
             {
-                var line = streamReader.ReadToEnd();
-                return line;
+                return streamReader.ReadToEnd();
             }
         }
     }

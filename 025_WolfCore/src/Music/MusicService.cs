@@ -1425,8 +1425,7 @@ namespace Wolf.Core.Music
 
         public bool ShouldWorkoutStartWithFeedFm(bool enteringRunningFromWarmup, bool doesWorkoutStartInMusicRegion, bool isVideoCurrentlyInsideMusicRegion)
         {
-            var retVal = (!mediaSettings.HasDisabledFeedFmPlayback) && !WorkoutStartingInMusicRegion(enteringRunningFromWarmup, doesWorkoutStartInMusicRegion, isVideoCurrentlyInsideMusicRegion);
-            return retVal;
+            return (!mediaSettings.HasDisabledFeedFmPlayback) && !WorkoutStartingInMusicRegion(enteringRunningFromWarmup, doesWorkoutStartInMusicRegion, isVideoCurrentlyInsideMusicRegion);
         }
  
 

@@ -11,8 +11,7 @@ namespace Wolf.Android.Ipc.Methods
 		public async Task<float?> GetCurrentScreenBrightnessAsync()
 		{
 			// A null result from the companion service passes straight to the caller.
-			float? value = await ExecuteRemoteMethod<float?>(MethodName, null);
-			return value;
+			return await ExecuteRemoteMethod<float?>(MethodName, null);
 		}
 	}
 }

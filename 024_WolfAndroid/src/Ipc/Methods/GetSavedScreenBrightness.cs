@@ -11,8 +11,7 @@ namespace Wolf.Android.Ipc.Methods
 		public async Task<float> GetSavedScreenBrightnessAsync()
 		{
 			// The value is passed through unchanged.
-			float value = await ExecuteRemoteMethod<float>(MethodName, null);
-			return value;
+			return await ExecuteRemoteMethod<float>(MethodName, null);
 		}
 	}
 }

@@ -420,8 +420,7 @@ namespace Wolf.Android.Music.FeedFm
                     taskCompletionSource.TrySetCanceled();
                 }))
                 {
-                    var asyncResult = await taskCompletionSource.Task;
-                    return asyncResult;
+                    return await taskCompletionSource.Task;
                 }
             }
 

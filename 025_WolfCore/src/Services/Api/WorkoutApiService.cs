@@ -93,8 +93,7 @@ namespace Wolf.Core.Services.Api
 
         public async Task<string> Create(Workout workout)
         {
-            var response = await workout.Create(api);
-            return response;
+            return await workout.Create(api);
         }
 
         /// <summary>

@@ -205,8 +205,7 @@ namespace Wolf.Core.Services.PostWorkout
         {
             try
             {
-                var activityLog = await ActivityLog.Get(fenrevioApi, activityLogId, force);
-                return activityLog;
+                return await ActivityLog.Get(fenrevioApi, activityLogId, force);
             }
             catch (Exception ex)
             {

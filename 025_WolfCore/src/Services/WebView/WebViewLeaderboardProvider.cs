@@ -132,8 +132,7 @@ namespace Wolf.Core.Services.WebView
                       { "challengers", challengers }
                   };
 
-                  string jstring = JsonConvert.SerializeObject(dict);
-                  return jstring;
+                  return JsonConvert.SerializeObject(dict);
               }
     }
 

@@ -63,8 +63,7 @@ namespace Wolf.Core.Source.Services
                 }));
             });
 
-            var result = await tcs.Task;
-            return result;
+            return await tcs.Task;
         }
 
         protected void ProcessIpAddress(IDevice device, string ipAddress, TaskCompletionSource<bool> tcs)

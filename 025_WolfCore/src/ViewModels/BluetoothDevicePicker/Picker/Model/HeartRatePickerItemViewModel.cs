@@ -105,8 +105,7 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker.Model
             try
             {
                 // One retry: at most two connection attempts before reporting failure with null.
-                var result = await CreateConnectionAsyncInternal(1);
-                return result;
+                return await CreateConnectionAsyncInternal(1);
             }
             finally
             {
