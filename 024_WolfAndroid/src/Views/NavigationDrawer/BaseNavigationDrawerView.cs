@@ -114,7 +114,7 @@ namespace Wolf.Android.Views.NavigationDrawer
 			// the fade-in delay jumps to full dim first.
 			var temp = ObjectAnimator.OfPropertyValuesHolder (dimDrawable as ColorDrawable, PropertyValuesHolder.OfInt ("alpha", 255, 0));
 			temp.SetTarget (dimDrawable);
-			temp.SetDuration (200);
+			temp.SetDuration (FadeAnimationDuration);
 			temp.AnimationEnd += OnAnimationEnd;
 			Log.Trace("Navigation", $"Starting HideOverlay animation in {typeof (BaseNavigationDrawerView<>)}");
 			temp.Start ();

@@ -123,7 +123,7 @@ namespace Wolf.Core.ViewModels.InWorkout
                         {
                             // Rounded to tens to match the values that are written. For example,
                             // 67 is shown as 0.7.
-                            var roundedVolume = MathUtils.RoundToNearest(x.Current, 10);
+                            var roundedVolume = MathUtils.RoundToNearest(x.Current, MinSystemVolumeChange);
                             this.SystemVolume.Value = Convert.ToSingle(roundedVolume / 100.0);
                         }
                         UpdateDismissSub();
@@ -214,8 +214,8 @@ namespace Wolf.Core.ViewModels.InWorkout
 
             // The 0 to 1 slider value is scaled to 0 to 100 and rounded to tens. For example, 0.43
             // becomes 40.
-            var rounded = MathUtils.RoundToNearest(this.SystemVolume.Value * 100, 10);
-            var current = MathUtils.RoundToNearest(this.localSettings.Console.LatestBasicInfo.Volume, 10);
+            var rounded = MathUtils.RoundToNearest(this.SystemVolume.Value * 100, MinSystemVolumeChange);
+            var current = MathUtils.RoundToNearest(this.localSettings.Console.LatestBasicInfo.Volume, MinSystemVolumeChange);
             if (Math.Abs(rounded - current) < MinSystemVolumeChange && !force) // Let's not update the volume too much or else we can cause BLE EEPROM write fails.
             {
                 return;

@@ -625,10 +625,10 @@ namespace Wolf.Core.ViewModels.InWorkout
             Log.Trace("Workout", "...Pausing WorkoutRunner");
             this.localSettings?.WorkoutContainer?.WorkoutRunner?.Pause();
             Log.Trace("Workout", "...WorkoutRunner paused");
-            // The 26 here must match BufferDisplayCutoff. If the buffer is already at or above the
+            // If the buffer is already at or above the
             // cutoff when the user pauses, the next buffer update hides the message instead of
             // keeping it up.
-            suppressBufferMessage = videoBufferService?.CheckBufferPercentage() >= 26;
+            suppressBufferMessage = videoBufferService?.CheckBufferPercentage() >= BufferDisplayCutoff;
             Log.Trace("Workout", $"...suppressBufferMessage: {suppressBufferMessage}");
             if (wasInPauseOverride)
             {

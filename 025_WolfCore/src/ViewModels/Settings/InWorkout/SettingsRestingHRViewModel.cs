@@ -127,9 +127,8 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 
         public void ResetRestingHeartRate()
         {
-            // The literal 30 must stay equal to MinimumRestHR, or the index no longer matches the
-            // BPM; 65 - 30 = 35 gives the 65 BPM entry.
-            SelectedHeartRateRest.Value = HeartRateRestData[DefaultRestHR - 30];
+            // The index is the BPM less MinimumRestHR; 65 - 30 = 35 gives the 65 BPM entry.
+            SelectedHeartRateRest.Value = HeartRateRestData[DefaultRestHR - MinimumRestHR];
             // Keeps the spinner's index binding in step with the reset value, which
             // DoResetRestingHR does not do.
             SelectedHeartRateRestIndex.Value = HeartRateRestData.IndexOf(SelectedHeartRateRest.Value);
@@ -137,7 +136,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 
         public void DoResetRestingHR()
         {
-            SelectedHeartRateRest.Value = HeartRateRestData[DefaultRestHR - 30];
+            SelectedHeartRateRest.Value = HeartRateRestData[DefaultRestHR - MinimumRestHR];
         }
 
         public void DoSetRestingHR(string bpm)
@@ -147,7 +146,7 @@ namespace Wolf.Core.ViewModels.Settings.InWorkout
 
             // A value outside 30..120 gives an index outside 0..90 and is ignored, leaving the
             // selection unchanged.
-            var bpmInd = bpmInt - 30;
+            var bpmInd = bpmInt - MinimumRestHR;
             if ((bpmInd <= (MaximumRestHR - MinimumRestHR)) && bpmInd >= 0)
             {
                 SelectedHeartRateRest.Value = HeartRateRestData[bpmInd];
