@@ -23,7 +23,7 @@ public class GlobalErrorHandler : IGlobalErrorHandler
     {
         // Logging and logout run after the dialog is confirmed when a dialog is shown, otherwise
         // straight away.
-        void toDo()
+        void LogAndLogOutIfForced()
         {
             Log.Error(tag, $"Global error reported: {error.Message}. ForceLogout={error.ForceLogout}");
 
@@ -55,7 +55,7 @@ public class GlobalErrorHandler : IGlobalErrorHandler
             {
                 var initObject = new ConfirmationInitializationData(AppStrings.global_error_title, error.Message, async (a) =>
                 {
-                    toDo();
+                    LogAndLogOutIfForced();
                     return Task.CompletedTask;
                 }, false, null, null, AppStrings.ok, OnConfirmActionTiming.AfterClose);
                 // Dialogs must be shown on the main thread, while errors may arrive on any thread.
@@ -67,7 +67,7 @@ public class GlobalErrorHandler : IGlobalErrorHandler
         }
         else
         {
-            toDo();
+            LogAndLogOutIfForced();
         }
     }
 }
