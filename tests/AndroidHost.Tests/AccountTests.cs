@@ -8,7 +8,7 @@ using Xunit;
 namespace AndroidHost.Tests
 {
     /// <summary>Accounts, membership and settings run through the host against the API stand-in, the app started
-    /// again on the same device where a job needs it.</summary>
+    /// again on the same device where a test needs it.</summary>
     public class AccountTests : IClassFixture<ApiServerFixture>
     {
         readonly ApiServerFixture api;

@@ -34,7 +34,7 @@ using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 namespace Wolf.Core.Tests
 {
     /// <summary>
-    /// The console jobs through the app's own services and view models, against the console simulator's
+    /// Console use through the app's own services and view models, against the console simulator's
     /// board on a free port of 127.0.0.1.
     /// </summary>
     public class ConsoleTests : IClassFixture<ApiServerFixture>
