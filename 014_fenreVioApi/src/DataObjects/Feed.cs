@@ -112,8 +112,8 @@ namespace fenreVio.Api.DataObjects
         public static async Task<List<Feed>> FetchFeeds( IFenrevioApiService api, FeedGroup type, string id, Query query )
         {
             // DateTime is never null, so a bound left at its default value is not sent.
-            var before = query != null && query.Before != default(DateTime) ? (long?)DateTimeToUnix( query.Before ) : null;
-            var after = query != null && query.After != default(DateTime) ? (long?)DateTimeToUnix( query.After ) : null;
+            var before = query != null && query.Before != default(DateTime) ? DateTimeToUnix( query.Before ) : null;
+            var after = query != null && query.After != default(DateTime) ? DateTimeToUnix( query.After ) : null;
             // Filter types are sent by their wire names joined with commas, e.g. Sleep and Water
             // become "sleep,water".
             var filter = query?.Filter == null ? null : string.Join( ",", query.Filter.Select( f => f.GetAttribute<EnumMemberAttribute>().Value ) );

@@ -106,7 +106,7 @@ namespace Shire.Android.Controls
                 ViewGroup.LayoutParams.WrapContent)
             {
                 MarginStart = ratingBarMarginStart,
-                Gravity = (GravityFlags)GravityFlags.CenterVertical
+                Gravity = GravityFlags.CenterVertical
             };
             ratingBar.LayoutParameters = layoutParams;
 

@@ -107,7 +107,7 @@ namespace Shire.Core.Services
             // type.
             if (IsVideo && CombinedAudioVideoPlayer != null)
             {
-                return (int)CombinedAudioVideoPlayer.LastVideoPositionSeconds;
+                return CombinedAudioVideoPlayer.LastVideoPositionSeconds;
             }
 
             switch (keyType)

@@ -77,7 +77,7 @@ namespace Shire.Core.Services.Playback
 				GetFirstValues(WarmUp, IsMetric, out var firstKph, out var firstIncline, out var firstResistance,
 					out var firstGear);
 
-				Console?.StartWarmUp(firstKph, firstIncline, firstResistance, (int) firstGear);
+				Console?.StartWarmUp(firstKph, firstIncline, firstResistance, firstGear);
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace Shire.Core.Services.Playback
 				Console?.StartWorkout(kphToSet,
 					inclineToSet,
 					resistanceToSet,
-					(int) gearToSend);
+					gearToSend);
 				// Overrides are disabled after the start command so the plan, not the user, holds
 				// the controls from the first second.
 				DisableUserOverrides(false);
@@ -156,7 +156,7 @@ namespace Shire.Core.Services.Playback
 			{
 				GetFirstValues(CoolDown, IsMetric, out var firstKph, out var firstIncline, out var firstResistance,
 					out var firstGear);
-				Console?.StartCoolDown(firstKph, firstIncline, firstResistance, (int) firstGear);
+				Console?.StartCoolDown(firstKph, firstIncline, firstResistance, firstGear);
 			}
 		}
 

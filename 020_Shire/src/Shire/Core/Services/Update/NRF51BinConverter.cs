@@ -105,7 +105,7 @@ namespace Shire.Core.Services.Update
                                 return (length);
                             }
                         }
-                        readAddress = (uint)highReadAddress << 16;
+                        readAddress = highReadAddress << 16;
                         break;
 					case 0x02:
                         // A segment address is a paragraph number times 16, so 0x1000 becomes base
@@ -113,7 +113,7 @@ namespace Shire.Core.Services.Update
                         uint baseAddress = ((uint)ReadAddress(hex, index)) << 4;
 						if (length > 0)
 						{
-                            uint computedBaseAddress = (uint)(baseAddress >> 16);
+                            uint computedBaseAddress = baseAddress >> 16;
                             uint expectedBaseAddress = (readAddress >> 16) + 1;
 							if (computedBaseAddress != expectedBaseAddress)
 							{
@@ -208,7 +208,7 @@ namespace Shire.Core.Services.Update
 						index += 4;
 						if (size > 0)
 						{
-                            uint computedBaseAddress = (uint)(baseAddress >> 16);
+                            uint computedBaseAddress = baseAddress >> 16;
                             uint expectedBaseAddress = (readAddress >> 16) + 1;
 							if (computedBaseAddress != expectedBaseAddress)
 							{

@@ -13,8 +13,8 @@ namespace Shire.Core.Source.Util.SystemResources
 	    /// Percent is truncated; 3 GB free of 64 GB gives 4.68, reported as 4. A zero total yields
 	    /// NaN or infinity before the cast.
 	    /// </summary>
-	    public ulong InternalPercentFreeDiskSpace => (ulong)((InternalFreeDiskSpace * 1.0 / (((ulong)InternalTotalDiskSpace) * 1.0)) * 100);
-		public ulong ExternalPercentFreeDiskSpace => (ulong)((ExternalFreeDiskSpace * 1.0 / (((ulong)ExternalTotalDiskSpace) * 1.0)) * 100);
+	    public ulong InternalPercentFreeDiskSpace => (ulong)((InternalFreeDiskSpace * 1.0 / (InternalTotalDiskSpace * 1.0)) * 100);
+		public ulong ExternalPercentFreeDiskSpace => (ulong)((ExternalFreeDiskSpace * 1.0 / (ExternalTotalDiskSpace * 1.0)) * 100);
 	}
 
     public static class BytesExtensions
