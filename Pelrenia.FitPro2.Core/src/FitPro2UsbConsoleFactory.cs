@@ -15,8 +15,7 @@ namespace Pelrenia.FitPro2.Core
 			// on one set of values.
 			var consoleInfo = new FitPro2ConsoleBasicInfo();
 			var communicationAdapter = new FitProUsbConsoleCommunicationAdapter(consoleInfo, connection, fatalityService, fitProBytesLogger);
-			var console = new FitPro2Console(communicationAdapter, consoleInfo, fitnessConsoleManager);
-			return console;
+			return new FitPro2Console(communicationAdapter, consoleInfo, fitnessConsoleManager);
 		}
 	}
 }

@@ -115,8 +115,7 @@ namespace fenreVio.Api.Brightcove
                 {
                     var response = await httpClient.PostAsync(oauthEndpoint, content);
                     var body = await response.Content.ReadAsStringAsync();
-                    var result = JsonConvert.DeserializeObject<BrightcoveAuthToken>(body, jsonSettings);
-                    return result;
+                    return JsonConvert.DeserializeObject<BrightcoveAuthToken>(body, jsonSettings);
                 });
             }
         }

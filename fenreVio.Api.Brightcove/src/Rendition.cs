@@ -56,8 +56,7 @@ namespace fenreVio.Api.Brightcove
 
             var res = await api.Cache.GetOrFetchObject(videoId, async () =>
             {
-                var renditions = await api.Service.GetVideoRenditions(api.AccountId, videoId);
-                return renditions;
+                return await api.Service.GetVideoRenditions(api.AccountId, videoId);
             },
             DateTimeOffset.Now.AddHours(6));
 
@@ -107,8 +106,7 @@ namespace fenreVio.Api.Brightcove
 
             var res = await api.Cache.GetOrFetchObject("sources_" + videoId, async () =>
             {
-                var sources = await FetchSourcesForVideo(api, videoId);
-                return sources;
+                return await FetchSourcesForVideo(api, videoId);
             },
             DateTimeOffset.Now.AddHours(6));
 
@@ -143,8 +141,7 @@ namespace fenreVio.Api.Brightcove
         {
             if (sources == null || sources.Count == 0) return null;
             // The query is lazy, so each Count or Element call below re-runs the filter and sort.
-            var mp4s = sources.Where(x => x.Container == "MP4" && !string.IsNullOrWhiteSpace(x.Src) && x.Src.Contains("https://")).OrderBy(x => x.Size);
-            return mp4s;
+            return sources.Where(x => x.Container == "MP4" && !string.IsNullOrWhiteSpace(x.Src) && x.Src.Contains("https://")).OrderBy(x => x.Size);
         }
 
         /// <summary>

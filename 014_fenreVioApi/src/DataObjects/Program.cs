@@ -100,8 +100,7 @@ namespace fenreVio.Api.DataObjects
                 await api.Cache.InvalidateObject<Program>(id);
             
             // The fetched program is stored under its id and expires 30 days after this call.
-            var p = await api.Cache.GetOrFetchObject(id, () => FetchProgram(api, id), DateTimeOffset.Now.AddDays(30));
-            return p;
+            return await api.Cache.GetOrFetchObject(id, () => FetchProgram(api, id), DateTimeOffset.Now.AddDays(30));
         }
 
         /// <summary>

@@ -285,8 +285,7 @@ namespace fenreVio.Api.DataObjects
                 await api.Cache.InvalidateObject<Recipe>(id);
             
             // A recipe is stored under its id and kept for 90 days, longer than a program's 30.
-            var p = await api.Cache.GetOrFetchObject(id, () => FetchRecipe(api, id), DateTimeOffset.Now.AddDays(90));
-            return p;
+            return await api.Cache.GetOrFetchObject(id, () => FetchRecipe(api, id), DateTimeOffset.Now.AddDays(90));
         }
 
         /// <summary>

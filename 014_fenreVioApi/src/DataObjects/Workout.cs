@@ -456,8 +456,7 @@ namespace fenreVio.Api.DataObjects
             {
                 // Failures are logged and turned into a null result, so callers must handle a
                 // missing image instead of an exception.
-                var img = await cache.LoadImageFromUrl(ImageUri, force, expiration: DateTimeOffset.Now.AddDays(WorkoutDataCacheDays));
-                return img;
+                return await cache.LoadImageFromUrl(ImageUri, force, expiration: DateTimeOffset.Now.AddDays(WorkoutDataCacheDays));
             }
             catch (Exception e)
             {

@@ -261,8 +261,7 @@ namespace Pelrenia.Core.Ble.Connection
 
 		public async Task<List<IService>> GetServices ()
 		{
-			var items = await GetServicesNative ();
-			return items;
+			return await GetServicesNative ();
 		}
 
 		public virtual async Task<bool> DiscoverCharacteristics(System.Threading.CancellationToken token)
