@@ -28,8 +28,7 @@ namespace Shire.Android.Ipc
                 return ipcObj;
             }
                 
-            var myIpcObj = await Execute(ipcObj);
-            return myIpcObj;
+            return await Execute(ipcObj);
         }
 
         protected abstract bool DeserializeDataJson(string json);

@@ -19,8 +19,7 @@ namespace Shire.Android.Ipc
         public static Messenger GetMessenger()
         {
             // Each messenger gets its own handler and method handler instance.
-            var serviceMessenger = new Messenger(new IpcHandler());
-            return serviceMessenger;
+            return new Messenger(new IpcHandler());
         }
 
         public override void HandleMessage(Message msg)

@@ -184,8 +184,7 @@ namespace Shire.Android.LaunchDarkly
         {
             try
             {
-                var response = client.StringVariation(key, defaultValue);
-                return response;
+                return client.StringVariation(key, defaultValue);
             }
             catch (Exception e)
             {

@@ -178,8 +178,7 @@ namespace Shire.Android.ShireMvx
 			var viewModelType = ViewModelAssembly.GetType(dialogFragmentViewModel);
 			// Also true for a short while after ShowDialog, before the fragment is added under its
 			// tag, so quick repeat checks see it as shown.
-			var result = fragment != null || dialogViewModelRequestHelper.WasRecentlyShown(viewModelType);
-			return result;
+			return fragment != null || dialogViewModelRequestHelper.WasRecentlyShown(viewModelType);
 		}
 
 		public TDialogViewModel CurrentDialogViewModel<TDialogViewModel>() where TDialogViewModel : ShireBaseViewModel

@@ -84,8 +84,7 @@ namespace Shire.Android.Util
 
             try
             {
-                var decodedImage = await BitmapFactory.DecodeByteArrayAsync(bytes, 0, bytes.Length);
-                return decodedImage;
+                return await BitmapFactory.DecodeByteArrayAsync(bytes, 0, bytes.Length);
             }
             catch (Exception ex)
             {
@@ -118,8 +117,7 @@ namespace Shire.Android.Util
             // left alone.
             await cache.InvalidateObject<byte[]>(key);
             var fetchKey = $"{key}_{reqWidth}x{reqHeight}";
-            byte[] bytes = await cache.GetOrFetchObject<byte[]>(fetchKey, () => Fetch(client, imageUri.AbsoluteUri, reqWidth, reqHeight), keyExpires);
-            return bytes;
+            return await cache.GetOrFetchObject<byte[]>(fetchKey, () => Fetch(client, imageUri.AbsoluteUri, reqWidth, reqHeight), keyExpires);
         }
 
         private static async Task<byte[]> Fetch(HttpClient client, string url, int reqWidth, int reqHeight)

@@ -206,8 +206,7 @@ namespace Shire.Android.Usb.Firmware
 				.Subscribe(x => { tcs.TrySetResult(x); });
 
 			connection.SendPacket(new SendPacket(bytes, true, false, default));
-			var result = await tcs.Task;
-			return result;
+			return await tcs.Task;
 		}
 
 		private void SendPacket(Packet packet)

@@ -688,8 +688,7 @@ namespace fenreVio.Api
                 ClientSecret = clientSecret,
                 RefreshToken = Token.RefreshToken
             };
-            var refreshTokenResponse = await Service.RefreshToken(request);
-            return refreshTokenResponse;
+            return await Service.RefreshToken(request);
         }
 
         private async Task AddAuthenticatedUserToCache(AuthToken token)

@@ -25,8 +25,7 @@ namespace Shire.Core.Hollywood
 
         public static async Task<Dictionary<string, string>> Ping(IFenrevioApiService api, string echo)
         {
-            var response = await api.GetGatewayService<IIFitVideoServiceApi>().Ping(echo);
-            return response;
+            return await api.GetGatewayService<IIFitVideoServiceApi>().Ping(echo);
         }
 
         /// <summary>
@@ -40,8 +39,7 @@ namespace Shire.Core.Hollywood
                 var key = $"videoForSlug:{slug}";
                 var video = await api.Cache.GetOrFetchObject(key, async () =>
                 {
-                    var apiVideo = await api.GetGatewayService<IIFitVideoServiceApi>().GetVideo(slug);
-                    return apiVideo;
+                    return await api.GetGatewayService<IIFitVideoServiceApi>().GetVideo(slug);
                 }, DateTimeOffset.Now.AddHours(1));
 
                 return video;
@@ -120,8 +118,7 @@ namespace Shire.Core.Hollywood
 
         public static async Task<Dictionary<string, string>> Ping(IFenrevioApiService api, string echo)
         {
-            var response = await api.GetGatewayService<IIFitVideoServiceApi>().Ping(echo);
-            return response;
+            return await api.GetGatewayService<IIFitVideoServiceApi>().Ping(echo);
         }
 
         /// <summary>
@@ -135,8 +132,7 @@ namespace Shire.Core.Hollywood
                 var key = $"videoForWorkout:{workoutId}:{context}";
                 var video = await api.Cache.GetOrFetchObject(key, async () =>
                 {
-                    var apiVideo = await api.GetGatewayService<IIFitVideoServiceApi>().GetWorkoutVideo(workoutId, context);
-                    return apiVideo;
+                    return await api.GetGatewayService<IIFitVideoServiceApi>().GetWorkoutVideo(workoutId, context);
                 }, DateTimeOffset.Now.AddHours(1));
 
                 return video;

@@ -22,8 +22,7 @@ namespace Shire.Core.LaunchDarkly
         /// </summary>
         public static async Task<LaunchDarklyAttributes> GetLaunchDarklyAttributes(IFenrevioApiService api, string userId)
         {
-            var ldAttributes = await api.GatewayService.GetLaunchDarklyAttributes(userId);
-            return ldAttributes;
+            return await api.GatewayService.GetLaunchDarklyAttributes(userId);
         }
     }
 }

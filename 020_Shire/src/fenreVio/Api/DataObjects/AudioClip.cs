@@ -36,8 +36,7 @@ namespace fenreVio.Api.DataObjects
         {
             var result = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var audioClip = await api.Service.GetAudioClip(id);
-                return audioClip;
+                return await api.Service.GetAudioClip(id);
             });
             return result;
         }
@@ -52,8 +51,7 @@ namespace fenreVio.Api.DataObjects
 
             var result = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var audioClips = await api.Service.GetAudioClips(_ids);
-                return audioClips;
+                return await api.Service.GetAudioClips(_ids);
             });
             return result;
         }

@@ -15,8 +15,7 @@ namespace fenreVio.Api.DataObjects
         {
             var authToken = await WebDataObject.DefaultPolicy.ExecuteAsync(async () =>
             {
-                var result = await api.Service.AuthPasswordFlow(this);
-                return result;
+                return await api.Service.AuthPasswordFlow(this);
             });
             // The new token replaces the one on the service before being returned; a failure after
             // all retries throws and leaves the old token in place.

@@ -25,8 +25,7 @@ namespace fenreVio.Api.DataObjects
         {
             var brainboardUpdate = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var workoutHistory = await api.Service.GetBrainboardUpdates(softwareNumber);
-                return workoutHistory;
+                return await api.Service.GetBrainboardUpdates(softwareNumber);
             });
             return brainboardUpdate;
         }
@@ -39,8 +38,7 @@ namespace fenreVio.Api.DataObjects
         {
             var brainboardUpdate = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var update = await api.GatewayService.GatewayGetBrainboardUpdate(id);
-                return update;
+                return await api.GatewayService.GatewayGetBrainboardUpdate(id);
             });
             return brainboardUpdate;
         }
@@ -53,8 +51,7 @@ namespace fenreVio.Api.DataObjects
         {
             var update = await DefaultPolicy.ExecuteAsync(async () => 
             {
-                var result = await api.GetGatewayService<Gateway.IJalneRexUpdatesApi>().GatewayDetermineBrainboardUpdate(userKey, softwareNumber);
-                return result;
+                return await api.GetGatewayService<Gateway.IJalneRexUpdatesApi>().GatewayDetermineBrainboardUpdate(userKey, softwareNumber);
             });
             return update;
         }
@@ -66,8 +63,7 @@ namespace fenreVio.Api.DataObjects
         {
             var updates = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var result = await api.GatewayService.GatewayListBrainboardUpdates();
-                return result;
+                return await api.GatewayService.GatewayListBrainboardUpdates();
             });
             return updates;
         }

@@ -18,8 +18,7 @@ namespace fenreVio.Api.DataObjects
         {
             var user = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var target = await api.Service.GetCalorieTargets(id);
-                return target;
+                return await api.Service.GetCalorieTargets(id);
             });
             return user;
         }       

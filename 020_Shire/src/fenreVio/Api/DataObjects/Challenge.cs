@@ -54,8 +54,7 @@ namespace fenreVio.Api.DataObjects
         {
             var result = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var challenge = await api.Service.GetChallenge(id);
-                return challenge;
+                return await api.Service.GetChallenge(id);
             });
             return result;
         }
@@ -131,8 +130,7 @@ namespace fenreVio.Api.DataObjects
 
             var result = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var challenges = await api.Service.GetChallenges(ids, query?.Created, query?.Public, query?.WorkoutId, query?.Type);
-                return challenges;
+                return await api.Service.GetChallenges(ids, query?.Created, query?.Public, query?.WorkoutId, query?.Type);
             });
             return result;
         }
@@ -145,8 +143,7 @@ namespace fenreVio.Api.DataObjects
         {
             var result = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var challenge = await api.Service.CreateChallenge(this);
-                return challenge;
+                return await api.Service.CreateChallenge(this);
             });
             return result;
         }

@@ -20,8 +20,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var r = await api.Service.GetConversation(id);
-                return r;
+                return await api.Service.GetConversation(id);
             });
             return ret;
         }
@@ -37,8 +36,7 @@ namespace fenreVio.Api.DataObjects
             {
                 // Subscribed is a plain bool, so any non-null query always sends it, false
                 // included; only a null query leaves it out.
-                var r = await api.Service.GetConversations(_ids, query?.Subscribed, _since);
-                return r;
+                return await api.Service.GetConversations(_ids, query?.Subscribed, _since);
             });
             return ret;
         }
@@ -92,8 +90,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync<Conversation>(async () =>
             {
-                var ret = await api.Service.CreateConversation(this);
-                return ret;
+                return await api.Service.CreateConversation(this);
             });
             return ret;
         }

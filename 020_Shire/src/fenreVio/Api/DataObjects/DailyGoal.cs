@@ -22,8 +22,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync<List<DailyGoal>>(async () =>
             {
-                var ret = await api.Service.GetDailyGoals();
-                return ret;
+                return await api.Service.GetDailyGoals();
             });
             return ret;
 

@@ -28,8 +28,7 @@ namespace fenreVio.Api.DataObjects
             var ret = await api.Cache.GetOrFetchObject<List<EquipmentFeaturedContent>>(key,
                     async () =>
                     {
-                        var r = await Fetch(api, softwareNumber);
-                        return r;
+                        return await Fetch(api, softwareNumber);
                     }, DateTimeOffset.Now.AddHours(1));
             return ret;
         }
@@ -38,8 +37,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync<List<EquipmentFeaturedContent>>(async () =>
             {
-                var ret = await api.Service.GetEquipmentFeaturedContent(softwareNumber);
-                return ret;
+                return await api.Service.GetEquipmentFeaturedContent(softwareNumber);
             });
 
             return ret;

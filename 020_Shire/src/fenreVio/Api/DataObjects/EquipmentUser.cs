@@ -19,8 +19,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var r = await api.Service.GetEquipmentUser(Id);
-                return r;
+                return await api.Service.GetEquipmentUser(Id);
             });
             return ret;
         }
@@ -32,8 +31,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var r = await api.Service.RegisterEquipmentUser(this);
-                return r;
+                return await api.Service.RegisterEquipmentUser(this);
             });
             return ret;
         }
@@ -43,8 +41,7 @@ namespace fenreVio.Api.DataObjects
             var ret = await DefaultPolicy.ExecuteAsync(async () =>
             {
                 // Id picks the record to update, so it must be set, normally from Get or Register.
-                var r = await api.Service.UpdateEquipmentUser(this, Id);
-                return r;
+                return await api.Service.UpdateEquipmentUser(this, Id);
             });
             return ret;
         }

@@ -112,8 +112,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync<Event>(async () =>
             {
-                var r = await api.Service.GetEvent(id);
-                return r;
+                return await api.Service.GetEvent(id);
             });
             return ret;
         }
@@ -145,8 +144,7 @@ namespace fenreVio.Api.DataObjects
         {
             var ret = await DefaultPolicy.ExecuteAsync<Event>(async () =>
             {
-                var r = await api.Service.CreateEvent(this);
-                return r;
+                return await api.Service.CreateEvent(this);
             });
             return ret;
         }
@@ -178,8 +176,7 @@ namespace fenreVio.Api.DataObjects
             {
                 // Id is the route key, so it must be set before calling; the server's returned
                 // copy is what comes back.
-                var r = await api.Service.UpdateEvent(Id, this);
-                return r;
+                return await api.Service.UpdateEvent(Id, this);
             });
             return ret;
         }

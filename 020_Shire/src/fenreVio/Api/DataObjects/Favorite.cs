@@ -93,8 +93,7 @@ namespace fenreVio.Api.DataObjects
             {
                 // The service takes the EnumMember value, e.g. "workouts", not the enum name.
                 var model = EnumExtensions.GetAttribute<EnumMemberAttribute>(relatedModel).Value;
-                var response = await api.Service.CreateFavorite(model, relatedId);
-                return response;
+                return await api.Service.CreateFavorite(model, relatedId);
             });
             return response;
         }
@@ -145,8 +144,7 @@ namespace fenreVio.Api.DataObjects
             // key, e.g. user "42" gets "42-favorites-workouts".
             var userId = api?.CurrentlyAuthenticatedUserId ?? "nouser";
             var model = (favoriteModel == Model.Workouts) ? "workouts" : string.Empty;
-            var key = userId + "-favorites-" + model;
-            return key;
+            return userId + "-favorites-" + model;
         }
     }
 }

@@ -59,8 +59,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<Kudo> Get(IFenrevioApiService api, Entities entity, string entityId)
         {
             var result = await DefaultPolicy.ExecuteAsync(async () => {
-                var res = await api.Service.GetKudo(entity.GetAttribute<System.Runtime.Serialization.EnumMemberAttribute>().Value, entityId);
-                return res;
+                return await api.Service.GetKudo(entity.GetAttribute<System.Runtime.Serialization.EnumMemberAttribute>().Value, entityId);
             });
             return result;
         }
@@ -84,8 +83,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<Kudo> Create(IFenrevioApiService api, Entities entity, string entityId)
         {
             var result = await DefaultPolicy.ExecuteAsync(async () => {
-                var res = await api.Service.CreateKudo(entity.GetAttribute<System.Runtime.Serialization.EnumMemberAttribute>().Value, entityId);
-                return res;
+                return await api.Service.CreateKudo(entity.GetAttribute<System.Runtime.Serialization.EnumMemberAttribute>().Value, entityId);
             });
             return result;
         }

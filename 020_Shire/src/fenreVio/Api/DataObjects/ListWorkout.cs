@@ -88,8 +88,7 @@ namespace fenreVio.Api.DataObjects
         protected static async Task<ListWorkout> FetchListWorkout(IFenrevioApiService api, string id)
         {
             var result = await DefaultPolicy.ExecuteAsync(async () => {
-                var res = await api.Service.GetListWorkout(id);
-                return res;
+                return await api.Service.GetListWorkout(id);
             });
             return result;
         }
@@ -115,8 +114,7 @@ namespace fenreVio.Api.DataObjects
         protected static async Task<ListWorkout> FetchListWorkoutPreview(IFenrevioApiService api)
         {
             var result = await DefaultPolicy.ExecuteAsync(async () => {
-                var res = await api.Service.GetListWorkoutFreePreview();
-                return res;
+                return await api.Service.GetListWorkoutFreePreview();
             });
             return result;
         }
@@ -130,8 +128,7 @@ namespace fenreVio.Api.DataObjects
             string _ids = ids == null ? null : String.Join(",", ids);
 
             var result = await DefaultPolicy.ExecuteAsync(async () => {
-                var res = await api.Service.GetListWorkouts(_ids);
-                return res;
+                return await api.Service.GetListWorkouts(_ids);
             });
 
             return result;
@@ -156,8 +153,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<ListWorkoutLikeStatus> FetchListWorkoutComments(IFenrevioApiService api, string id)
         {
             var result = await DefaultPolicy.ExecuteAsync(async () => {
-                var res = await api.Service.GetListWorkoutLikeStatus(id);
-                return res;
+                return await api.Service.GetListWorkoutLikeStatus(id);
             });
 
             return result;

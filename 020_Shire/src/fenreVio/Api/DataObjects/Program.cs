@@ -30,16 +30,14 @@ namespace fenreVio.Api.DataObjects
 				await api.Cache.InvalidateObject<Program>(id);
 
 			// A fetched program stays cached for 30 days from this call unless force is used.
-			var program = await api.Cache.GetOrFetchObject<Program>(id, async () => await FetchProgram(api, id), DateTimeOffset.Now.AddDays(30));
-			return program;
+			return await api.Cache.GetOrFetchObject<Program>(id, async () => await FetchProgram(api, id), DateTimeOffset.Now.AddDays(30));
 		}
 
 		protected async static Task<Program> FetchProgram(IFenrevioApiService api, string id)
 		{
 			var program = await DefaultPolicy.ExecuteAsync(async () =>
 			{
-				var result = await api.Service.GetProgram(id);
-				return result;
+				return await api.Service.GetProgram(id);
 			});
 
 
@@ -90,8 +88,7 @@ namespace fenreVio.Api.DataObjects
 							tcs.TrySetException(ex);
 					});
 
-			var program = await tcs.Task;
-			return program;
+			return await tcs.Task;
 		}
 
 		public static async Task<List<Program>> FetchPrograms(IFenrevioApiService api, Query query)
@@ -102,8 +99,7 @@ namespace fenreVio.Api.DataObjects
 
 			var program = await DefaultPolicy.ExecuteAsync(async () =>
 			{
-				var result = await api.Service.GetPrograms(_ids);
-				return result;
+				return await api.Service.GetPrograms(_ids);
 			});
 
 

@@ -22,8 +22,7 @@ namespace fenreVio.Api.DataObjects
 				var upnext = await DefaultPolicy.ExecuteAsync(async () =>
 				{
 					// The software number is sent as a string.
-					var result = await api.GetGatewayService<fenreVio.Api.Gateway.IIFitPsychicApi>().GetUpNext(softwareNumber: $"{softwareNumber}", limit);
-					return result;
+					return await api.GetGatewayService<fenreVio.Api.Gateway.IIFitPsychicApi>().GetUpNext(softwareNumber: $"{softwareNumber}", limit);
 				});
 
 

@@ -22,8 +22,7 @@ namespace fenreVio.Api.DataObjects
 			if (force)
 				await api.Cache.InvalidateObject<Recipe>(id);
 
-			var workout = await api.Cache.GetOrFetchObject<Recipe>(id, async () => await FetchRecipe(api, id), DateTimeOffset.Now.AddDays(90));
-			return workout;
+			return await api.Cache.GetOrFetchObject<Recipe>(id, async () => await FetchRecipe(api, id), DateTimeOffset.Now.AddDays(90));
 		}
 
 		/// <summary>
@@ -34,8 +33,7 @@ namespace fenreVio.Api.DataObjects
 		{
 			var recipe = await DefaultPolicy.ExecuteAsync(async () =>
 			{
-				var result = await api.Service.GetRecipe(id);
-				return result;
+				return await api.Service.GetRecipe(id);
 			});
 
 
@@ -53,8 +51,7 @@ namespace fenreVio.Api.DataObjects
 
 			var recipe = await DefaultPolicy.ExecuteAsync(async () =>
 			{
-				var result = await api.Service.GetRecipes(_ids);
-				return result;
+				return await api.Service.GetRecipes(_ids);
 			});
 
 

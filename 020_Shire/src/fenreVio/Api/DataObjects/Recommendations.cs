@@ -27,8 +27,7 @@ namespace fenreVio.Api.DataObjects
             // method here depends on it being one.
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () =>
            {
-               var lrt = await api.Service.GetMealRecommendations(calories);
-               return lrt;
+               return await api.Service.GetMealRecommendations(calories);
            });
 
             return result;
@@ -41,8 +40,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<List<ListWorkout>> GetListWorkouts(IFenrevioApiService api, bool force = false)
         {
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () => {
-                var lrt = await api.Service.GetListWorkoutRecommendations();
-                return lrt;
+                return await api.Service.GetListWorkoutRecommendations();
             });
 
             return result;
@@ -55,8 +53,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<RecommendationWorkouts> GetWorkouts(IFenrevioApiService api, bool force = false)
         {
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () => {
-                var lrt = await api.Service.GetWorkoutRecommendations();
-                return lrt;
+                return await api.Service.GetWorkoutRecommendations();
             });
 
             // This endpoint's result is turned into the typed object here with Json.NET, after the
@@ -71,8 +68,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<RecommendationSleep> GetSleep(IFenrevioApiService api, bool force = false)
         {
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () => {
-                var lrt = await api.Service.GetSleepRecommendations();
-                return lrt;
+                return await api.Service.GetSleepRecommendations();
             });
 
             return result;
@@ -85,8 +81,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<RecommendationActivity> GetActivity(IFenrevioApiService api, bool force = false)
         {
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () => {
-                var lrt = await api.Service.GetActivityRecommendations();
-                return lrt;
+                return await api.Service.GetActivityRecommendations();
             });
 
             return result;
@@ -103,8 +98,7 @@ namespace fenreVio.Api.DataObjects
                 // Reads _weights, which is declared further down; this works only because the
                 // function is invoked after that assignment, so keep the ExecuteAsync call below
                 // it.
-                var lrt = await api.Service.GetCalorieGoalRecommendations(_weights?.Weight, _weights?.TargetWeightChange.GetAttribute<EnumMemberAttribute>().Value);
-                return lrt;
+                return await api.Service.GetCalorieGoalRecommendations(_weights?.Weight, _weights?.TargetWeightChange.GetAttribute<EnumMemberAttribute>().Value);
             }
 
             // Weight and target change are sent together or not at all: if either is missing, both
@@ -129,8 +123,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<RecommendationSteps> GetSteps(IFenrevioApiService api, bool force = false)
         {
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () => {
-                var lrt = await api.Service.GetStepsRecommendations();
-                return lrt;
+                return await api.Service.GetStepsRecommendations();
             });
 
             return result;
@@ -143,8 +136,7 @@ namespace fenreVio.Api.DataObjects
         public static async Task<RecommendationWater> GetWater(IFenrevioApiService api, bool force = false)
         {
             var result = await ((AsyncPolicy)DefaultPolicy).ExecuteAsync(async () => {
-                var lrt = await api.Service.GetWaterRecommendations();
-                return lrt;
+                return await api.Service.GetWaterRecommendations();
             });
 
             return result;

@@ -120,8 +120,7 @@ namespace fenreVio.Api.DataObjects
 				}
 			}, ex => tcs.TrySetException(ex));
 
-			var model = await tcs.Task;
-			return model;
+			return await tcs.Task;
 		}
 
 		public static async Task<UserStandings> FetchStandings(IFenrevioApiService api, Query query=null)

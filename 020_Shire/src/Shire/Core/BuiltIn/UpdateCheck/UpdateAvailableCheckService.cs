@@ -256,8 +256,7 @@ namespace Shire.Core.BuiltIn.UpdateCheck
 			try
 			{
 				Log.Info("UpdateCheck", "Getting Current Brainboard Version");
-				string? currentBrainboardVersion = await platformCurrentVersion.GetCurrentBrainboardVersion();
-				return currentBrainboardVersion;
+				return await platformCurrentVersion.GetCurrentBrainboardVersion();
 			}
 			catch (Exception e)
 			{

@@ -275,8 +275,7 @@ namespace Shire.Core.FitPro.Wearable
 			await this.adapter.Fetch (comm);
 
 			//Create workout object from communications
-			Workout wo = new Workout (comm);
-			return wo;
+			return new Workout (comm);
 		}
 
 		public virtual async Task<List<Workout>> GetWorkouts()

@@ -65,8 +65,7 @@ namespace Shire.Core.Services.Login
                 // server login fails.
                 accessToken = token;
 
-                var result = await AuthenticateWithProviderToken(accessToken, LoginProvider.Facebook);
-                return result;
+                return await AuthenticateWithProviderToken(accessToken, LoginProvider.Facebook);
             }
             catch (System.Exception e)
             {

@@ -98,8 +98,7 @@ namespace Shire.Core.Services.Update
             await folderTcs.Task;
             // OpenIfExists means a missing file is created empty rather than returned as null, so
             // callers' null checks do not detect absent files.
-            var file = await SaveFolder.CreateFileAsync(path,  CreationCollisionOption.OpenIfExists);
-            return file;
+            return await SaveFolder.CreateFileAsync(path,  CreationCollisionOption.OpenIfExists);
         }
 
         public async Task<List<Tuple<string, int>>> GetSetOfPreviouslyConnectedMachines()
@@ -168,8 +167,7 @@ namespace Shire.Core.Services.Update
             var versionFileString = await ReadFile(VersionFileName, versionSS);
             // An empty version file (created by ReadFile on first read) is passed straight to the
             // factory; a null result means no update is pending.
-            var version = UpdateVersion.Factory(versionFileString);
-            return version;
+            return UpdateVersion.Factory(versionFileString);
         }
 
         public async Task<IFirmware> GetCurrentUpdateFirmware()
@@ -338,8 +336,7 @@ namespace Shire.Core.Services.Update
                 await folderTcs.Task;
                 await ss.WaitAsync();
                 var file = await SaveFolder.CreateFileAsync(fileName, CreationCollisionOption.OpenIfExists);
-                var text = await file.ReadAllTextAsync();
-                return text;
+                return await file.ReadAllTextAsync();
 
             }
             catch (Exception ex)

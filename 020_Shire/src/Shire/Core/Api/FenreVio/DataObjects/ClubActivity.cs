@@ -20,8 +20,7 @@ namespace Shire.Core.Api.FenreVio.DataObjects
         {
             var result = await DefaultPolicy.ExecuteAsync(async () =>
             {
-                var result = await gatewayApi.CreateClubActivity(new ClubActivity(email));
-                return result;
+                return await gatewayApi.CreateClubActivity(new ClubActivity(email));
             });
             return result;
         }

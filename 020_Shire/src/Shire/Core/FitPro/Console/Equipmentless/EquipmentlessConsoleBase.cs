@@ -104,8 +104,7 @@ namespace Shire.Core.FitPro.Console.Equipmentless
 
 		public async Task<CmdStatus> CalibrateIncline()
 		{
-			CmdStatus status = await Task.FromResult(CmdStatus.Done).ConfigureAwait(false);
-			return status;
+			return await Task.FromResult(CmdStatus.Done).ConfigureAwait(false);
 		}
 
 		public void ChangeActivationLock(ActivationLockState lockState)
