@@ -1,4 +1,4 @@
-// Stand-in for the AndroidX members that 024's in-workout pages (inw2) override and the rest of stubs/AndroidX
+// Stand-in for the AndroidX members that 024's in-workout pages override and the rest of stubs/AndroidX
 // does not hold yet. What the rest of stubs/AndroidX comes to hold leaves this file.
 namespace AndroidX.Fragment.App
 {

@@ -1,4 +1,4 @@
-// Stand-in for the Mono.Android members that 024's in-workout views (inw2) call and the rest of stubs/Android does
+// Stand-in for the Mono.Android members that 024's in-workout views call and the rest of stubs/Android does
 // not hold yet. What the rest of stubs/Android comes to hold leaves this file.
 namespace Android.Graphics
 {
