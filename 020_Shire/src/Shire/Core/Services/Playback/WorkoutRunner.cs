@@ -837,36 +837,36 @@ namespace Shire.Core.Services.Playback
         {
             // This speed is used when there is no time-0 speed control: 2 kph for metric users,
             // otherwise 1 mph converted to kph (about 1.609).
-            var defaultKphEne1 = isMetric ? 2 : UnitUtil.EnsureKph(SpeedUnit.Mph, 1.0);
+            var defaultKph = isMetric ? 2 : UnitUtil.EnsureKph(SpeedUnit.Mph, 1.0);
             // Only controls at time 0 count as starting values; if several of one type sit at 0,
             // LastOrDefault makes the last one win. Each chosen control is flagged HasBeenSent.
-            var firstSpeedEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Mps && x.At.AlmostEqual(0));
-            var firstInclineEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Incline && x.At.AlmostEqual(0));
-            var firstResistanceEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Resistance && x.At.AlmostEqual(0));
-            var firstGearEne1 = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Gear && x.At.AlmostEqual(0));
-            if (null != firstSpeedEne1)
+            var firstSpeedControl = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Mps && x.At.AlmostEqual(0));
+            var firstInclineControl = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Incline && x.At.AlmostEqual(0));
+            var firstResistanceControl = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Resistance && x.At.AlmostEqual(0));
+            var firstGearControl = workout?.Controls?.LastOrDefault(x => x.Type == Workout.Control.ControlType.Gear && x.At.AlmostEqual(0));
+            if (null != firstSpeedControl)
             {
-                firstSpeedEne1.HasBeenSent = true;
+                firstSpeedControl.HasBeenSent = true;
             }
-            if (null != firstInclineEne1)
+            if (null != firstInclineControl)
             {
-                firstInclineEne1.HasBeenSent = true;
+                firstInclineControl.HasBeenSent = true;
             }
-            if (null != firstResistanceEne1)
+            if (null != firstResistanceControl)
             {
-                firstResistanceEne1.HasBeenSent = true;
+                firstResistanceControl.HasBeenSent = true;
             }
-            if (null != firstGearEne1)
+            if (null != firstGearControl)
             {
-                firstGearEne1.HasBeenSent = true;
+                firstGearControl.HasBeenSent = true;
             }
             // Workout speed controls hold m/s and are converted to kph here. For example, 2.5 m/s
             // gives 9 kph.
-            firstKph = firstSpeedEne1 == null ? defaultKphEne1 : UnitUtil.EnsureKph(SpeedUnit.Mps, (double) firstSpeedEne1.Value);
+            firstKph = firstSpeedControl == null ? defaultKph : UnitUtil.EnsureKph(SpeedUnit.Mps, (double) firstSpeedControl.Value);
             // Defaults when no time-0 control exists: incline 0, resistance 1, gear 1.
-            firstIncline = firstInclineEne1?.Value ?? 0;
-            firstResistance = firstResistanceEne1?.Value ?? 1;
-            firstGear = (int)(firstGearEne1?.Value ?? 1);
+            firstIncline = firstInclineControl?.Value ?? 0;
+            firstResistance = firstResistanceControl?.Value ?? 1;
+            firstGear = (int)(firstGearControl?.Value ?? 1);
         }
 
         private void HandleOverrideDecoratorChanged(object sender, PropertyChangedEventArgs e)
