@@ -214,11 +214,11 @@ namespace Shire.Core.Services.Playback
 			firstKph = firstSpeedControl == null
 				? defaultKph
 				: UnitUtil.EnsureKph(SpeedUnit.Mps, firstSpeedControl.Value);
-			firstIncline = firstInclineControl?.Value ?? 0;
-			firstResistance = firstResistanceControl?.Value ?? 1;
+			firstIncline = firstInclineControl?.Value ?? Workout.DefaultIncline;
+			firstResistance = firstResistanceControl?.Value ?? Workout.DefaultResistance;
 			// Gear and resistance default to 1 and incline to 0 when the session has no control at
 			// time zero.
-			firstGear = (int) (firstGearControl?.Value ?? 1);
+			firstGear = (int) (firstGearControl?.Value ?? Workout.DefaultGear);
 		}
 
 		protected override void CleanUp()

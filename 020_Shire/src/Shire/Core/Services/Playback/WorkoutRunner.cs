@@ -864,9 +864,9 @@ namespace Shire.Core.Services.Playback
             // gives 9 kph.
             firstKph = firstSpeedControl == null ? defaultKph : UnitUtil.EnsureKph(SpeedUnit.Mps, (double) firstSpeedControl.Value);
             // Defaults when no time-0 control exists: incline 0, resistance 1, gear 1.
-            firstIncline = firstInclineControl?.Value ?? 0;
-            firstResistance = firstResistanceControl?.Value ?? 1;
-            firstGear = (int)(firstGearControl?.Value ?? 1);
+            firstIncline = firstInclineControl?.Value ?? Workout.DefaultIncline;
+            firstResistance = firstResistanceControl?.Value ?? Workout.DefaultResistance;
+            firstGear = (int)(firstGearControl?.Value ?? Workout.DefaultGear);
         }
 
         private void HandleOverrideDecoratorChanged(object sender, PropertyChangedEventArgs e)
