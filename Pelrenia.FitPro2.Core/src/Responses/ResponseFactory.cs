@@ -26,7 +26,7 @@ internal static class ResponseFactory
         var payloadLength = bytes[2];
 
         var payload = bytes
-            .Skip(3)
+            .Skip(ResponseOverhead)
             .Take(payloadLength)
             .ToArray();
 

@@ -221,18 +221,18 @@ namespace Shire.Core.FitPro.Communication
 			int num = requestLength;
 			// Splits the read into 64-byte packets, e.g. 662 bytes gives 11 packets, the last 22
 			// bytes long.
-			int num2 = (int)Math.Ceiling((double)requestLength / 64.0);
+			int num2 = (int)Math.Ceiling((double)requestLength / BytesPerRequestLimit);
 			int num3 = startIndex;
 			for (int i = 0; i < num2; i++)
 			{
-				int num4 = num3 + 64;
-				int length = Math.Min(num, 64);
+				int num4 = num3 + BytesPerRequestLimit;
+				int length = Math.Min(num, BytesPerRequestLimit);
 				FitProCommunicationGroup item = new FitProCommunicationGroup(isRead, fileIndex, num3, length);
 				Groups.Add(item);
 				// Each later packet starts 64 bytes after the previous one, so offsets stay
 				// contiguous from startIndex.
 				num3 = num4;
-				num -= 64;
+				num -= BytesPerRequestLimit;
 			}
 		}
 

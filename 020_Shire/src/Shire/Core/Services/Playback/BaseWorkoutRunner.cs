@@ -102,7 +102,7 @@ namespace Shire.Core.Services.Playback
 
 		protected readonly int DefaultWarmUpTimeoutSeconds = (int)TimeSpan.FromMinutes(3).TotalSeconds;
 		protected readonly int DefaultCoolDownTimeoutSeconds = (int)TimeSpan.FromMinutes(3).TotalSeconds;
-		protected readonly int DefaultPauseTimeoutSeconds = (int)TimeSpan.FromMinutes(10).TotalSeconds;
+		protected readonly int DefaultPauseTimeoutSeconds = (int)TimeSpan.FromMinutes(DefaultPauseTimeMinutes).TotalSeconds;
 		protected readonly int MinimumWarmUpTimeoutSeconds = (int)TimeSpan.FromMinutes(1).TotalSeconds;
 		protected readonly int MinimumCoolDownTimeoutSeconds = (int)TimeSpan.FromMinutes(1).TotalSeconds;
 		protected readonly int MinimumPauseTimeoutSeconds = (int)TimeSpan.FromMinutes(1).TotalSeconds;
