@@ -862,7 +862,7 @@ namespace Shire.Core.Services.Playback
             }
             // Workout speed controls hold m/s and are converted to kph here. For example, 2.5 m/s
             // gives 9 kph.
-            firstKph = firstSpeedControl == null ? defaultKph : UnitUtil.EnsureKph(SpeedUnit.Mps, (double) firstSpeedControl.Value);
+            firstKph = firstSpeedControl == null ? defaultKph : UnitUtil.EnsureKph(SpeedUnit.Mps, firstSpeedControl.Value);
             // Defaults when no time-0 control exists: incline 0, resistance 1, gear 1.
             firstIncline = firstInclineControl?.Value ?? Workout.DefaultIncline;
             firstResistance = firstResistanceControl?.Value ?? Workout.DefaultResistance;
