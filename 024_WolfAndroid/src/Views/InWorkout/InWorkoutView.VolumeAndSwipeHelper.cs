@@ -345,8 +345,8 @@ namespace Wolf.Android.Views.InWorkout
                                             ViewModel.WorkoutID,
                                             ViewModel.IsLiveWorkout,
                                             ViewModel.OnWebViewRenderProcessGone,
-                                            return_IsInFullscreenMode,
-                                            return_workoutModeValue,
+                                            GetIsInFullscreenMode,
+                                            GetWorkoutMode,
                                             leaderboardAnalytics);
             var interfacer = Mvx.Resolve<IWebviewHolderFactory>() as WebviewHolderFactory;
             // The holder is looked up by URL, so a cached web view for the same page can be
@@ -360,8 +360,8 @@ namespace Wolf.Android.Views.InWorkout
             webviewHolder.WebviewFinishedNavigating += ClearLeaderboardBackground;
             webviewHolder.WebviewErrorLoading += leaderboardWebViewDelegate.OnWebViewErrorLoading;
             leaderboardWebView = webviewHolder.WebView as ShireWebView;
-            leaderboardWebViewDelegate.GetViewUrl = return_leaderboardWebViewUrl;
-            leaderboardWebViewDelegate.RetryLoadWebView = call_RetryLoadLeaderboard;
+            leaderboardWebViewDelegate.GetViewUrl = GetLeaderboardWebViewUrl;
+            leaderboardWebViewDelegate.RetryLoadWebView = RetryLoadLeaderboardOnUiThread;
             leaderboardWebView.HideLoadingViewWhenWebViewIsReady = false;
             leaderboardWebView.EnableChromeDebugging(leaderboardWebViewDelegate.EnableChromeDebugging);
             leaderboardWebViewDelegate.BuildBridge(webviewHolder.WebView.Bridge);
@@ -377,13 +377,13 @@ namespace Wolf.Android.Views.InWorkout
                 ViewGroup.LayoutParams.MatchParent);
             leaderBoardContainer?.AddView(leaderboardWebView, leaderboardLayoutParams);
         }
-        private bool return_IsInFullscreenMode()
+        private bool GetIsInFullscreenMode()
                                             => IsInFullscreenMode;
-        private ConsoleState return_workoutModeValue()
+        private ConsoleState GetWorkoutMode()
                                             => ViewModel.WorkoutMode.Value;
-        private string return_leaderboardWebViewUrl()
+        private string GetLeaderboardWebViewUrl()
                                                 => leaderboardWebView?.Url;
-        private void call_RetryLoadLeaderboard()
+        private void RetryLoadLeaderboardOnUiThread()
         {
             // The retry can be called from outside the UI thread, but the view work below must run
             // on it.
