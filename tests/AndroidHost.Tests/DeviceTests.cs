@@ -52,8 +52,9 @@ namespace AndroidHost.Tests
                 Assert.Contains("found_network_text  FenrevioTextView  shown  \"Cafe\"", firstRun);
                 var refused = firstRun.IndexOf("When Connecting Network Authentication Error", StringComparison.Ordinal);
                 Assert.True(refused > 0 && firstRun.IndexOf("Wifi connected with internet", refused, StringComparison.Ordinal) > 0, "the wrong password was not refused, or the right one joined nothing");
-                // the dialog closes on the refusal with its message
-                Assert.Contains("host: toast Could not connect to the Wi-Fi network.", firstRun.Substring(refused));
+                // the dialog closes on the refusal with its message (shown on the main loop, so it may come before the refusal's log line)
+                var toast = firstRun.IndexOf("host: toast Could not connect to the Wi-Fi network.", firstRun.IndexOf("SettingsOtherWifiDialogView is being resumed", StringComparison.Ordinal), StringComparison.Ordinal);
+                Assert.True(toast > 0 && toast < firstRun.IndexOf("Wifi connected with internet", refused, StringComparison.Ordinal), "the refused join showed no message");
                 // settings -> Wi-Fi: the network joined, and the others found
                 Assert.Matches("wifi_selected  SettingsItem  shown\\s+si_content[^\\n]*\\s+si_icon[^\\n]*\\s+si_title  FenrevioTextView  shown  \"Home Net\"", firstRun);
                 Assert.Contains("si_title  FenrevioTextView  shown  \"Cafe\"", firstRun);
