@@ -9,6 +9,7 @@ using Pelrenia.Core.Ble.Service;
 using Shire.Core.Services;
 using Shire.Core.ShireMvx;
 using Wolf.Core.Analytics;
+using Wolf.Core.ControlModels;
 using Wolf.Core.Services;
 using Wolf.Core.Util.Dashboard;
 using Wolf.Core.ViewModels;
@@ -210,6 +211,19 @@ namespace Wolf.Core.Tests
             Assert.True(modes.IsModeEnabled(ScalingMode.TrainingMode));
             modes.TurnMode(ScalingMode.TrainingMode, false);
             Assert.Equal(ScalingMode.Legacy, modes.Current);
+        }
+
+        /// <summary>A live metric reads its own console value: the time left is the goal's time less the time run, the
+        /// speed the speed, the climb the metres gained.</summary>
+        [Fact]
+        public void EachLiveMetricReadsItsOwnConsoleValue()
+        {
+            var info = MusicTests.Answers.Of<Shire.Core.FitPro.Console.IConsoleBasicInfo>(new System.Collections.Generic.Dictionary<string, object>
+                { ["GoalTime"] = 1800, ["TimeSeconds"] = 600.0, ["Calories"] = 90.0, ["Kph"] = 8.0, ["Grade"] = 2.0, ["VerticalMetersGain"] = 30.0 });
+
+            Assert.Equal(1200, MetricType.TimeLeft.GetValueFromBasicInfo(info));
+            Assert.Equal(8, MetricType.Speed.GetValueFromBasicInfo(info));
+            Assert.Equal(30, MetricType.VerticalGain.GetValueFromBasicInfo(info));
         }
 
         /// <summary>With the colour scheme on, a workout page's address is the workouts flag's address and its route, the

@@ -221,6 +221,8 @@ namespace Wolf.Core.ControlModels
                     return info.LapTimeSeconds;
 
                 case MetricType.TimeLeft:
+                    return info.GoalTime - info.TimeSeconds;
+
                 case MetricType.Calories:
                     return info.Calories;
 
@@ -246,9 +248,13 @@ namespace Wolf.Core.ControlModels
                 case MetricType.Resistance:
                     return info.Resistance;
 
-                case MetricType.AverageSpeed:
                 case MetricType.Speed:
+                    return info.Kph;
+
                 case MetricType.VerticalGain:
+                    return info.VerticalMetersGain;
+
+                case MetricType.AverageSpeed:
                 case MetricType.Incline:
                     return info.Grade;
 
