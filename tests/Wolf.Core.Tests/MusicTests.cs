@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reactive.Subjects;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -6,6 +7,8 @@ using Akavache;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Util;
 using MvvmCross.Core.ViewModels;
+using Pelrenia.Core.Ble.Connection;
+using Shire.Core.Ble.Headphone;
 using Shire.Core.Music.FeedFm;
 using Shire.Core.Services;
 using Shire.Core.Services.InAppNotifications;
@@ -21,6 +24,8 @@ using Wolf.Core.Music.ViewModelResolvers;
 using Wolf.Core.Music.ViewModels;
 using Wolf.Core.Services;
 using Wolf.Core.Util;
+using Wolf.Core.ViewModels.BluetoothDevicePicker.Picker;
+using Wolf.Core.ViewModels.BluetoothDevicePicker.Picker.Model;
 using Xunit;
 using ApiServerFixture = fenreVio.Api.Tests.ApiServerFixture;
 
@@ -177,6 +182,72 @@ namespace Wolf.Core.Tests
             workout.UpdateVolume.Execute(0.3f);
             workout.CommitVolumeChange.Execute(null);
             Assert.Equal(0.3f, workout.LastMasterVolume);
+        }
+
+        /// <summary>A time-targeted workout whose video is one music region from start to end is entirely within music.</summary>
+        [Fact]
+        public async Task AMusicRegionOverAWholeTimedWorkoutCoversIt()
+        {
+            var app = await App.Start(server.Url);
+            var flags = new FeatureFlagManager(app.Api, null);
+            flags.ToggleFeature(FeatureFlags.WolfFeedFMIntroOutro, true);
+            MvvmCross.Platform.Mvx.RegisterSingleton<IFeatureFlagManager>(flags);
+            var music = DispatchProxy.Create<IMusicService, Regions>();
+            var media = new MediaService(App.Null<Shire.Core.Hollywood.IVideoService>(), music, null, null, null, null, null, null, null);
+
+            media.SetWorkoutVideo(new Workout { Target = Workout.TargetType.Seconds, TargetValue = 1200 }, new Shire.Core.Hollywood.WorkoutVideo
+                { VideoMusicRegions = new List<Shire.Core.Hollywood.WorkoutVideo.Timestamp> { new Shire.Core.Hollywood.WorkoutVideo.Timestamp(0, 1200) } });
+
+            Assert.True(music.WorkoutRegions.IsEntirelyWithinMusicRegion);
+        }
+
+        class Regions : App.NullProxy
+        {
+            WorkoutMusicRegions regions;
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == "set_WorkoutRegions")
+                    regions = (WorkoutMusicRegions)args[0];
+                return targetMethod.Name == "get_WorkoutRegions" ? regions : base.Invoke(targetMethod, args);
+            }
+        }
+
+        /// <summary>A headphone scan's end drops the listed headphones it did not find and keeps the one it found.</summary>
+        [Fact]
+        public async Task AHeadphoneFoundInTheScanStaysListedAfterIt()
+        {
+            var app = await App.Start(server.Url);
+            var helper = new Headphones();
+            var picker = new PickerViewModel(app.Settings, helper, App.Null<IHeartRateService>(), null, null);
+            var found = Answers.Of<IHeadphone>(new Dictionary<string, object> { ["Id"] = System.Guid.NewGuid(), ["Name"] = "found" });
+            foreach (var name in new[] { "found", "gone" })
+                picker.OtherAccessories.Add(new HeadphoneBasePickerItemViewModel(helper, name == "found" ? found
+                    : Answers.Of<IHeadphone>(new Dictionary<string, object> { ["Id"] = System.Guid.NewGuid(), ["Name"] = name })));
+
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(PickerViewModel).GetMethod("OnFoundHeadphoneDevice", flags).Invoke(picker, new object[] { found });
+            typeof(PickerViewModel).GetMethod("OnScanEnded", flags).Invoke(picker, new object[] { null, System.EventArgs.Empty });
+
+            Assert.Equal(new[] { "found" }, picker.OtherAccessories.Select(x => x.Name));
+        }
+
+        class Headphones : HeadphoneConnectionHelperBase
+        {
+            public Headphones() : base(null, null, null, null) { }
+            public override event System.EventHandler ScanEnded { add { } remove { } }
+            public override bool IsConnected() => false;
+            protected override ConnectionState GetConnectionState(IHeadphone headphone) => default;
+            protected override bool IsReceivingBroadcasts() => false;
+            protected override Task DoStart() => Task.CompletedTask;
+            protected override void PopulateBondedDevices() { }
+            protected override bool CreateBond(IHeadphone headphone) => false;
+            protected override Task<bool> TryConnect(IHeadphone headphone, bool retry) => Task.FromResult(false);
+            protected override System.IObservable<System.Guid> GetBondingHeadphoneIds() => null;
+            protected override System.IObservable<IHeadphone> GetConnectingHeadphones() => null;
+            protected override Task Bounce() => Task.CompletedTask;
+            public override Task<bool> UnbondWithDevice(IHeadphone headphone) => Task.FromResult(false);
+            protected override IEnumerable<IHeadphone> GetBondedHeadphones() => new IHeadphone[0];
         }
 
         class Volumes : App.NullProxy

@@ -168,7 +168,7 @@ namespace Wolf.Core.Media
             Music.WorkoutRegions = new WorkoutMusicRegions {
                 BeginsWithMusicRegion = collapsedMusicRegions.Any(x => x.Start <= 6),
                 ContainsMusicRegions = collapsedMusicRegions.Count > 0,
-                IsEntirelyWithinMusicRegion = workout?.Target == Workout.TargetType.Meters && collapsedMusicRegions.Any(x => x.Start <= 6 && x.End >= workout.TargetValue - 6),
+                IsEntirelyWithinMusicRegion = workout?.Target == Workout.TargetType.Seconds && collapsedMusicRegions.Any(x => x.Start <= 6 && x.End >= workout.TargetValue - 6),
             };
         }
 

@@ -190,6 +190,8 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
 					OtherAccessories,
 					scannedDevices,
 					type);
+				// The bag is cleared once both lists are pruned against it.
+				scannedDevices.Clear();
 			});
 		}
 
@@ -204,9 +206,6 @@ namespace Wolf.Core.ViewModels.BluetoothDevicePicker.Picker
 				list.Remove(item);
 				item.Dispose();
 			}
-			// The bag is cleared for each list, so the second call in the main-thread block works
-			// on an already empty bag.
-			scannedDevices.Clear();
 		}
 
 		async Task DoHandleConnection(BasePickerItemViewModel model)
