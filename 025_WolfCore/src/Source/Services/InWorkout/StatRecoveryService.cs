@@ -84,6 +84,8 @@ namespace Wolf.Core.Source.Services.InWorkout
             this.streamCancellationToken = new CancellationTokenSource();
 
             this.Stream = await File.OpenAsync(FileAccess.ReadWrite, streamCancellationToken.Token);
+            // New records go after the ones already saved for this workout.
+            this.Stream.Seek(0, SeekOrigin.End);
             this.Writer = new BinaryWriter(this.Stream);
         }
 
