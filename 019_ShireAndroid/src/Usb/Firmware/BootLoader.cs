@@ -23,6 +23,7 @@ namespace Shire.Android.Usb.Firmware
 		private FitProUsbConsoleConnection connection;
 		private readonly FenreVioProConsole console;
 		private const string logPrefix = "(BBUpdate)";
+		private readonly TimeSpan bootLoaderConnectTimeout = TimeSpan.FromSeconds(30);
 
 		/// <summary>
 		/// When built with a console, the connection stays null until ResetBrainBoard reconnects.
@@ -49,8 +50,8 @@ namespace Shire.Android.Usb.Firmware
 			await console.ResetBrainboard();
 
 			WriteLine("Waiting for reconnection to brainboard");
-			// Replaces any connection with the new bootloader device. This completes only once
-			// that device reports connected.
+			// Replaces any connection with the new bootloader device. This completes once that
+			// device reports connected, or with null when it has not within the timeout.
 			connection = await ConnectToBootLoader();
 
 			WriteLine("Did connect: " + (connection!=null));
@@ -186,6 +187,7 @@ namespace Shire.Android.Usb.Firmware
 				
 				// Connect is called after subscribing, so the connected event cannot be missed.
 				device.Connect();
+				Observable.Timer(bootLoaderConnectTimeout).Subscribe(_ => tcs.TrySetResult(null));
 			});
 			return await tcs.Task;
 		}
