@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Api.Gateway.DataObjects;
 using MvvmCross.Platform;
+using Pelrenia.Core.Ble.KnownTypes;
+using Gatt = Pelrenia.Core.Ble.Connection;
 using Shire.Core.Services;
 using MvvmCross.Core.ViewModels;
 using Wolf.Core.ViewModels.Dialogs;
@@ -185,6 +188,50 @@ namespace Wolf.Core.Tests
             var defaults = await training.CalculateDefaultHRSettings();
             Assert.Equal(185, defaults.MaxHeartRate);
             Assert.Equal(120, defaults.HeartRateReserve);
+        }
+
+        /// <summary>A chest strap's body sensor location is the value it reads (1, chest), not its read property bit.</summary>
+        [Fact]
+        public async Task AStrapsBodyLocationIsTheValueItReads()
+        {
+            T Part<T>(Guid id, object children = null, byte[] value = null) where T : class
+            {
+                var part = DispatchProxy.Create<T, Strap>();
+                ((Strap)(object)part).Set(id, children, value);
+                return part;
+            }
+            var location = Part<Gatt.ICharacteristic>(KnownCharacteristics.BodySensorLocation.Id, value: new byte[] { 1 });
+            var measurement = Part<Gatt.ICharacteristic>(KnownCharacteristics.HeartRateMeasurement.Id);
+            var service = Part<Gatt.IService>(KnownServices.HeartRate.Id, Task.FromResult(new List<Gatt.ICharacteristic> { location, measurement }));
+            var device = Part<Gatt.IBleDevice>(Guid.NewGuid(), Task.FromResult(new List<Gatt.IService> { service }));
+            using var connection = new Pelrenia.Core.HeartRate.HeartRateConnection(device, null);
+            for (var tries = 0; tries < 100 && !connection.Initialized; tries++)
+                await Task.Delay(50);
+            Assert.True(connection.Initialized);
+            Assert.Equal(Pelrenia.Core.HeartRate.HeartRateBodyLocation.Chest, connection.BodyLocation);
+        }
+
+        /// <summary>A connected heart-rate strap, its service or one of its characteristics (readable, its value given).</summary>
+        public class Strap : DispatchProxy
+        {
+            Guid id;
+            object children;
+            byte[] value;
+
+            public void Set(Guid id, object children, byte[] value) => (this.id, this.children, this.value) = (id, children, value);
+
+            protected override object Invoke(MethodInfo method, object[] args) => method.Name switch
+            {
+                "get_Id" => id,
+                "get_State" => Gatt.DeviceState.Connected,
+                "get_WhenStateChanged" => System.Reactive.Linq.Observable.Never<Gatt.DeviceState>(),
+                "get_WhenDataChanged" => System.Reactive.Linq.Observable.Never<byte[]>(),
+                "get_PropertiesRaw" => (int)Gatt.CharacteristicPropertyType.Read,
+                "GetServices" or "GetCharacteristics" => children,
+                "Read" => Task.FromResult(value),
+                "StartUpdates" => Task.CompletedTask,
+                _ => method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null
+            };
         }
 
         /// <summary>The feature service of a workout, its mode not changing.</summary>

@@ -116,7 +116,8 @@ namespace Pelrenia.Core.HeartRate {
 
                 var heartRateBodyLocationCharacteristic = characteristics.FirstOrDefault( x => x.Id.Equals( KnownCharacteristics.BodySensorLocation.Id ) );
                 if ( heartRateBodyLocationCharacteristic != null ) {
-                    BodyLocation = ( HeartRateBodyLocation ) heartRateBodyLocationCharacteristic.PropertiesRaw;
+                    var bodyLocation = await heartRateBodyLocationCharacteristic.Read();
+                    BodyLocation = bodyLocation?.Length > 0 ? ( HeartRateBodyLocation ) bodyLocation[ 0 ] : HeartRateBodyLocation.Other;
                 }
 
                 hrDataCharacteristic = characteristics.FirstOrDefault( x => x.Id.Equals( KnownCharacteristics.HeartRateMeasurement.Id ) );
