@@ -178,6 +178,26 @@ namespace Shire.Core.Tests
             Assert.InRange(stats.Calories, flat.Calories + 1, 2000);
         }
 
+        /// <summary>A ride estimated at the pace of the bike's watts table, then one at its own speeds, is estimated as by a fresh estimator.</summary>
+        [Fact]
+        public async Task AnEstimateAtItsOwnSpeedsAfterOneAtTheTablesPaceKeepsNoTable()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            var bike = new MockBikeFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(10) });
+            await WaitFor(() => bike.IsInitialized);
+            AerobicWatts.Tables.Add(bike.ConsoleInfo.PartNumber, new AerobicWatts.Table(new[] { 0.0, 100.0 }, new[] { 400.0, 400.0 }, 10));
+            var ride = new Workout { Target = Workout.TargetType.Seconds, TargetValue = 600, Controls = new List<Workout.Control> {
+                new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 5 },
+                new Workout.Control { At = 0, Type = Workout.Control.ControlType.Resistance, Value = bike.ConsoleInfo.MaxResistanceLevel / 2 } } };
+            var estimator = WorkoutEstimator.Factory(bike, 70, 1.75, isMetric: true);
+            await estimator.Estimate(ride, 10 * 0.44704, false);
+
+            var stats = await estimator.Estimate(ride, null, false);
+
+            Assert.Equal((await WorkoutEstimator.Factory(bike, 70, 1.75, isMetric: true).Estimate(ride, null, false)).Calories, stats.Calories, 6);
+        }
+
         [Fact]
         public async Task AnEstimateOfARowOnTheRowerCountsItsStrokes()
         {

@@ -221,13 +221,13 @@ namespace Shire.Core.Util
         AerobicWatts.Table? aerobicWattsTable;
         private void SetAerobicWattsTableIfNeeded(double? constantMps)
         {
+            // console may change, or be null, so clear any cached table
+            aerobicWattsTable = null;
             // The table only applies to aerobic machines estimated at a constant speed; otherwise
-            // the previous table is kept.
+            // none is used.
             if (!type.IsAerobicMachine() || !constantMps.HasValue)
                 return;
 
-            // console may change, or be null, so clear any cached table
-            aerobicWattsTable = null;
             AerobicWatts.Table table;
             if (AerobicWatts.Tables.TryGetValue(ConsolePartNumber, out table))
             {
