@@ -269,6 +269,49 @@ namespace Shire.Core.Tests
             }
         }
 
+        private class HeldWebViewStore : Shire.Core.WebView.BaseWebViewStore
+        {
+            public readonly ManualResetEventSlim Creating = new ManualResetEventSlim(), Created = new ManualResetEventSlim(true);
+            public HeldWebViewStore() : base(null) { }
+            public int Count => Store.Count;
+            public void Tick() => TimerElapsedEvent();
+            protected override Shire.Core.WebView.IWebView CreateAndLoadWebViewByUrl(string url) { Creating.Set(); Created.Wait(); return System.Reflection.DispatchProxy.Create<Shire.Core.WebView.IWebView, Nothing>(); }
+            protected override Shire.Core.WebView.IWebView CreateAndLoadWebViewByHtml(string html) => CreateAndLoadWebViewByUrl(html);
+            public override void ClearWebViewCache() { }
+            protected override void TimerStart() { }
+            protected override void TimerStop() { }
+        }
+
+        private class QueuedMainThread : IMvxMainThreadDispatcher
+        {
+            public readonly List<Action> Actions = new List<Action>();
+            public bool RequestMainThreadAction(Action action, bool maskExceptions = true) { Actions.Add(action); return true; }
+        }
+
+        /// <summary>An expired web view's removal, run on the main thread, waits for a preload under way on another thread.</summary>
+        [Fact]
+        public async Task AnExpiredWebViewIsRemovedOnlyAfterAPreloadUnderWay()
+        {
+            Mvx.ResetContainer();
+            var main = new QueuedMainThread();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(main);
+            var store = new HeldWebViewStore();
+            store.PreloadWebView("https://a.example/", null, 0);
+            store.Tick();
+            store.Creating.Reset();
+            store.Created.Reset();
+            var preload = Task.Run(() => store.PreloadWebView("https://b.example/", null));
+            store.Creating.Wait();
+
+            var removal = Task.Run(Assert.Single(main.Actions));
+            var removedDuringPreload = removal.Wait(300);
+            store.Created.Set();
+            await Task.WhenAll(preload, removal);
+
+            Assert.False(removedDuringPreload);
+            Assert.Equal(1, store.Count);
+        }
+
         /// <summary>A service that does nothing and answers no.</summary>
         public class Nothing : System.Reflection.DispatchProxy
         {

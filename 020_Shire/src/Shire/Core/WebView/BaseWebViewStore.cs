@@ -78,18 +78,21 @@ namespace Shire.Core.WebView
                         /// checking in order to make sure this never happens
                         Mvx.Resolve<IMvxMainThreadDispatcher>().RequestMainThreadAction(() =>
                         {
-                            if (!pair.Value.WebView.ViewHasSuperview)
+                            lock (storeLock)
                             {
-                                // remove reference to the viewmodel...
-                                pair.Value.WebView.DidNavigateDelegate = null;
-
-                                Store.Remove(pair.Key);
-                                Log.Trace(LogConstants.WebView, string.Format("TTL is up: Removing webview from store: {0}", pair.Key));
-                                if (Store.Count == 0)
+                                if (!pair.Value.WebView.ViewHasSuperview)
                                 {
-                                    // The timer stops only when the store empties; PreloadWebView
-                                    // restarts it.
-                                    TimerStop();
+                                    // remove reference to the viewmodel...
+                                    pair.Value.WebView.DidNavigateDelegate = null;
+
+                                    Store.Remove(pair.Key);
+                                    Log.Trace(LogConstants.WebView, string.Format("TTL is up: Removing webview from store: {0}", pair.Key));
+                                    if (Store.Count == 0)
+                                    {
+                                        // The timer stops only when the store empties; PreloadWebView
+                                        // restarts it.
+                                        TimerStop();
+                                    }
                                 }
                             }
                         });
