@@ -13,6 +13,7 @@ using Shire.Core.Services.InAppNotifications;
 using Shire.Core.Services.Playback;
 using Shire.Core.Services.Playback.Decorators;
 using Shire.Core.Util;
+using Shire.Core.Util.EffortScore;
 using Xunit;
 
 // The tests share MvvmCross's one IoC container.
@@ -310,6 +311,20 @@ namespace Shire.Core.Tests
 
             Assert.False(removedDuringPreload);
             Assert.Equal(1, store.Count);
+        }
+
+        /// <summary>A manual workout gets no effort score, though leaderboard uploads are on.</summary>
+        [Fact]
+        public void AManualWorkoutGetsNoEffortScore()
+        {
+            var calculator = new EffortScoreCalculator(null, null, System.Reflection.DispatchProxy.Create<IFeatureFlagManager, Yes>(), Workout.ManualWorkout(true));
+            Assert.False(calculator.EffortScoreEnabled);
+        }
+
+        /// <summary>A service that answers yes.</summary>
+        public class Yes : System.Reflection.DispatchProxy
+        {
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) => true;
         }
 
         /// <summary>A service that does nothing and answers no.</summary>

@@ -23,11 +23,13 @@ namespace Shire.Core.Util.EffortScore
 
         public EffortScoreCalculator(User user,
                                      FenreVioProConsole console,
-                                     IFeatureFlagManager featureFlagManager)
+                                     IFeatureFlagManager featureFlagManager,
+                                     Workout workout = null)
         {
             this.user = user;
             this.console = console;
             this.featureFlagManager = featureFlagManager;
+            this.workout = workout;
         }
 
         public double CalculateForCurrentTime(double calories, double lycanLevel)
