@@ -175,5 +175,14 @@ namespace fenreVio.Api.Tests
             Assert.Null(api.Token);
             Assert.Empty(await api.GetAuthenticatedUsers());
         }
+
+        [Fact]
+        public void A_workouts_music_whose_default_names_no_station_still_gives_a_default_mix()
+        {
+            var music = new CeolWorkoutMusicInfo { Default = "jazz-v1", MusicDisabled = true,
+                AvailableStations = new List<CeolWorkoutStation> { new CeolWorkoutStation { Title = "Rock", InternalStationName = "rock-v1", StreamType = "FeedFM" } } };
+            var mix = music.DefaultToFeedFmMix();
+            Assert.Equal(("Rock", true), (mix.Title, mix.MusicDuringWorkoutDisabled));
+        }
     }
 }

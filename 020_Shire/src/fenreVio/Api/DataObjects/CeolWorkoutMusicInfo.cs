@@ -16,9 +16,8 @@ namespace fenreVio.Api.DataObjects
         /// </summary>
         public Mix DefaultToFeedFmMix()
         {
-            // If no station matches Default, null is passed on and CreateMixFromStation throws
-            // when reading its fields.
-            var defaultStation = this.AvailableStations.FirstOrDefault(x => x.InternalStationName == this.Default);
+            // If no station matches Default, the first available station is taken.
+            var defaultStation = this.AvailableStations.FirstOrDefault(x => x.InternalStationName == this.Default) ?? this.AvailableStations.FirstOrDefault();
             return CreateMixFromStation(defaultStation);
         }
 
