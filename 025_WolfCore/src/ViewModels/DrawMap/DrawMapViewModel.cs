@@ -49,13 +49,11 @@ namespace Wolf.Core.ViewModels.DrawMap {
         [DependsOn(nameof(WorkoutControls))]
         public double AverageGrade {
             get {
-                // This guards against an empty control list, because Average throws on an empty
-                // sequence. If every control is a non-incline or NaN, the filtered sequence is
-                // still empty and Average throws.
+                // No controls, or none that is a non-NaN incline, give a grade of 0.
                 if(WorkoutControls.Value == null || WorkoutControls.Value.Count == 0) {
                     return 0;
                 }
-                return WorkoutControls.Value.Where(x => x.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.Incline && !double.IsNaN(x.Value)).Average(x => x.Value);
+                return WorkoutControls.Value.Where(x => x.Type == fenreVio.Api.DataObjects.Workout.Control.ControlType.Incline && !double.IsNaN(x.Value)).Average(x => (double?)x.Value) ?? 0;
             }
         }
 
