@@ -535,7 +535,6 @@ namespace Wolf.Core.Music.ViewModels
             messageTokenMusicControlsAction = null;
             messageTokenVolumeReleasedAction = null;
 
-            connectedBluetoothAccessories.Dispose();
             MusicStateService?.Dispose();
             MusicStateService = null;
             UnregisterChangeHandlers();

@@ -294,9 +294,8 @@ namespace Wolf.Core.ViewModels.NavigationDrawer
 				connectivity.ConnectivityChanged -= OnConnectivityChanged;
 			needsRefreshSubscription?.Dispose();
 			needsRefreshSubscription = null;
-			// This disposes the injected accessories service as well as this view model's
-			// subscription to it.
-			connectedBluetoothAccessories.Dispose();
+			// The injected accessories service is shared; only this view model's subscription to
+			// it is disposed.
 			connectedAccessoriesCountChangedSub.Dispose();
 			
 			base.Dispose();
