@@ -134,14 +134,14 @@ namespace Wolf.Android.Adapters
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
-
             PageSelected -= OnPageSelected;
             if (source?.CurrentPage != null)
                 source.CurrentPage.Changed -= SourcePageChanged;
             source = null;
             // Adapter is set to whatever DisposeSafe returns.
             Adapter = Adapter.DisposeSafe();
+
+            base.Dispose(disposing);
         }
     }
 }
