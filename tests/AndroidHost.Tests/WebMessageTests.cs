@@ -101,6 +101,20 @@ namespace AndroidHost.Tests
         }
 
         [Fact]
+        public void TheDrawMapSearchBarBindsItsProgressBar()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+
+            // the search bar's progress indicator, bound to the search running
+            var output = HostRun.Output(api.Url, HostRun.ToDashboard(board.Port, "click cancel_btn",
+                "js {\"methodName\":\"DrawMap\"}", "waitfor: host: start Wolf.Android.Views.DrawMap.DrawMapView", "wait 2", "quit"));
+
+            Assert.DoesNotContain("target binding for CurrentTextSearching", output);
+            Assert.DoesNotContain("the app crashed", output);
+        }
+
+        [Fact]
         public void DetailsAskedForAWorkoutTheApiDoesNotHaveShowTheLoadErrorWhoseCloseGoesBack()
         {
             using var board = new TreadmillBoard();

@@ -177,6 +177,8 @@ namespace Wolf.Android.Controls
 
             mapTools = FindViewById<ImageButton>(Resource.Id.drawmapsearchbar_maptools);
 
+            searchProgress = FindViewById<ProgressBar>(Resource.Id.drawmapsearchbar_progress);
+
             Adapter = new LocationResultsAdapter(Context, Resource.Layout.drawmapsearchbar_item, new List<LocationResultsJavaObj>());
             
             InputEditText.Adapter = Adapter;
