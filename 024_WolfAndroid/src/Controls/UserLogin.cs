@@ -25,15 +25,14 @@ namespace Wolf.Android.Controls
             get { return _user; }
             set 
             {
-                // value.Equals is called on the incoming object, so assigning null throws a
-                // NullReferenceException.
-                if (value.Equals(_user))
+                // A null user clears the name.
+                if (Equals(value, _user))
                     return;
 
                 _user = value;
 
                 // Only Firstname is copied; the image view is never filled in here.
-                username.Text = _user.Firstname;
+                username.Text = _user?.Firstname;
             }
         }
 
