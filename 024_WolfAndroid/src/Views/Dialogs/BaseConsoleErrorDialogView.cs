@@ -42,7 +42,7 @@ namespace Wolf.Android.Views.Dialogs
             titleLabel = view.FindViewById<FenrevioTextView>(2131429490);
             titleLabel.Text = AppStrings.safety_key_title;
             subtitleLabel = view.FindViewById<FenrevioTextView>(2131429394);
-            dismissButton = view.FindViewById<FenrevioTextView>(Resource.Id.see_treadmill_dialog_body);
+            dismissButton = view.FindViewById<FenrevioTextView>(Resource.Id.dismiss_button);
             dismissButton.Text = AppStrings.dismiss_btn_text;
 
             // Sizes are converted to dp before the base call, which may read them when laying out
