@@ -111,7 +111,7 @@ namespace Wolf.Android.Views.InWorkout.Pages
             base.OnViewCreated(view, savedInstanceState);
 
 			// This is the header offset used when leaving fullscreen. See the summary above.
-			_workoutHeaderHeightPixels = Resources.GetDimensionPixelSize(Resource.Dimension.base_margin_gutter);
+			_workoutHeaderHeightPixels = Resources.GetDimensionPixelSize(Resource.Dimension.warmup_header_height);
 
             _root = View.FindViewById<ConstraintLayout>(Resource.Id.layout_warmup);
 
