@@ -5,8 +5,8 @@ using Wolf.Core.ViewModels.InWorkout.Widgets;
 namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
 {
     /// <summary>
-    /// Slides notifications down from above. It uses the same middle footer container as the bottom
-    /// presenter but a negative offset and the MiddleHeader area.
+    /// Slides notifications down from above into the middle header container, with a negative offset
+    /// and the MiddleHeader area.
     /// </summary>
     public class TopNotificationPresenter : NotificationsPresenter
     {
@@ -15,7 +15,7 @@ namespace Wolf.Android.Views.InWorkout.Tablet.Notifications
         public TopNotificationPresenter(InWorkoutView inWorkoutView, int notificationDismissHeight) : base(inWorkoutView)
         {
             this.notificationDismissHeight = notificationDismissHeight;
-            parentView = inWorkoutView.FindViewById<LinearLayout>(Resource.Id.middle_footer_container);
+            parentView = inWorkoutView.FindViewById<LinearLayout>(Resource.Id.middle_header_container);
             notificationOffscreenPosition = -notificationDismissHeight;
             notificationScreenArea = WidgetLocation.MiddleHeader;
         }
