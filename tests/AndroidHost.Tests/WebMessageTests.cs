@@ -86,6 +86,8 @@ namespace AndroidHost.Tests
             Assert.Contains("workout_title_et  FenrevioEditTextView  shown  \"Logan\"", output);
             Assert.Matches("distance  FenrevioTextView  shown  \"0\\.[5-9]\"", output);
             Assert.Matches("verticalGain  FenrevioTextView  shown  \"[1-9][0-9]*\"", output);
+            // The search box's progress bar is found, so the search's running state has a view to show it.
+            Assert.DoesNotContain("target binding for CurrentTextSearching", output);
             // From history (the feed page's item): the log screen of the earlier log; its page's share on Twitter (no Twitter app
             // here) opens the tweet's web dialog, which Back closes, and the next share opens it again with no error
             Assert.Contains("fragment Shire.Android.Dialogs.TwitterShareDialogFragment", output);
@@ -98,20 +100,6 @@ namespace AndroidHost.Tests
             Assert.Contains("Dashboard is showing an external URL: https://www.fitness-app.example/live-schedule", output);
             Assert.DoesNotContain("the app crashed", output);
             Directory.Delete(data, true);
-        }
-
-        [Fact]
-        public void TheDrawMapSearchBarBindsItsProgressBar()
-        {
-            using var board = new TreadmillBoard();
-            board.Start(0);
-
-            // the search bar's progress indicator, bound to the search running
-            var output = HostRun.Output(api.Url, HostRun.ToDashboard(board.Port, "click cancel_btn",
-                "js {\"methodName\":\"DrawMap\"}", "waitfor: host: start Wolf.Android.Views.DrawMap.DrawMapView", "wait 2", "quit"));
-
-            Assert.DoesNotContain("target binding for CurrentTextSearching", output);
-            Assert.DoesNotContain("the app crashed", output);
         }
 
         [Fact]
