@@ -232,9 +232,11 @@ namespace Wolf.Core.Tests
             Assert.Equal(new[] { "found" }, picker.OtherAccessories.Select(x => x.Name));
         }
 
-        class Headphones : HeadphoneConnectionHelperBase
+        /// <summary>Headphones that none are bonded to, that connect when the test says.</summary>
+        internal class Headphones : HeadphoneConnectionHelperBase
         {
             public Headphones() : base(null, null, null, null) { }
+            public void Connect() => _OnConnected.OnNext(true);
             public override event System.EventHandler ScanEnded { add { } remove { } }
             public override bool IsConnected() => false;
             protected override ConnectionState GetConnectionState(IHeadphone headphone) => default;

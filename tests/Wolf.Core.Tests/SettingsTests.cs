@@ -349,7 +349,7 @@ namespace Wolf.Core.Tests
         public async Task ADrawerOpenedAgainCountsAConnectedHeadphone()
         {
             var app = await App.Start(server.Url);
-            var headphones = new Headphones();
+            var headphones = new MusicTests.Headphones();
             var accessories = new Wolf.Core.Ble.ConnectedBluetoothAccessories.ConnectedBluetoothAccessories(
                 System.Reflection.DispatchProxy.Create<Wolf.Core.Services.IHeartRateService, ConsoleTests.NoStrap>(), headphones);
             Wolf.Core.ViewModels.NavigationDrawer.NavigationContentViewModel Drawer() => new Wolf.Core.ViewModels.NavigationDrawer.NavigationContentViewModel(
@@ -358,26 +358,6 @@ namespace Wolf.Core.Tests
             var drawer = Drawer();
             headphones.Connect();
             Assert.Equal(1, drawer.BluetoothAccessoriesCount.Value);
-        }
-
-        /// <summary>Headphones that connect when the test says.</summary>
-        class Headphones : Shire.Core.Ble.Headphone.HeadphoneConnectionHelperBase
-        {
-            public Headphones() : base(null, null, null, null) { }
-            public void Connect() => _OnConnected.OnNext(true);
-            public override event System.EventHandler ScanEnded { add { } remove { } }
-            public override bool IsConnected() => false;
-            protected override Shire.Core.Ble.Headphone.ConnectionState GetConnectionState(Shire.Core.Ble.Headphone.IHeadphone headphone) => default;
-            protected override bool IsReceivingBroadcasts() => false;
-            protected override Task DoStart() => Task.CompletedTask;
-            protected override void PopulateBondedDevices() { }
-            protected override bool CreateBond(Shire.Core.Ble.Headphone.IHeadphone headphone) => false;
-            protected override Task<bool> TryConnect(Shire.Core.Ble.Headphone.IHeadphone headphone, bool retry) => Task.FromResult(false);
-            protected override System.IObservable<System.Guid> GetBondingHeadphoneIds() => null;
-            protected override System.IObservable<Shire.Core.Ble.Headphone.IHeadphone> GetConnectingHeadphones() => null;
-            protected override Task Bounce() => Task.CompletedTask;
-            public override Task<bool> UnbondWithDevice(Shire.Core.Ble.Headphone.IHeadphone headphone) => Task.FromResult(false);
-            protected override System.Collections.Generic.IEnumerable<Shire.Core.Ble.Headphone.IHeadphone> GetBondedHeadphones() => null;
         }
 
         /// <summary>A Wi-Fi radio whose network state changes when the test says.</summary>
