@@ -214,16 +214,18 @@ namespace Wolf.Core.Tests
         }
 
         /// <summary>A live metric reads its own console value: the time left is the goal's time less the time run, the
-        /// speed the speed, the climb the metres gained.</summary>
+        /// speed the speed, the climb the metres gained, the average speed the distance over the time run.</summary>
         [Fact]
         public void EachLiveMetricReadsItsOwnConsoleValue()
         {
             var info = MusicTests.Answers.Of<Shire.Core.FitPro.Console.IConsoleBasicInfo>(new System.Collections.Generic.Dictionary<string, object>
-                { ["GoalTime"] = 1800, ["TimeSeconds"] = 600.0, ["Calories"] = 90.0, ["Kph"] = 8.0, ["Grade"] = 2.0, ["VerticalMetersGain"] = 30.0 });
+                { ["GoalTime"] = 1800, ["TimeSeconds"] = 600.0, ["Calories"] = 90.0, ["Kph"] = 8.0, ["Grade"] = 2.0, ["VerticalMetersGain"] = 30.0,
+                  ["DistanceMeters"] = 1500.0, ["RunningTime"] = 600.0 });
 
             Assert.Equal(1200, MetricType.TimeLeft.GetValueFromBasicInfo(info));
             Assert.Equal(8, MetricType.Speed.GetValueFromBasicInfo(info));
             Assert.Equal(30, MetricType.VerticalGain.GetValueFromBasicInfo(info));
+            Assert.Equal(9, MetricType.AverageSpeed.GetValueFromBasicInfo(info), 6);
         }
 
         /// <summary>With the colour scheme on, a workout page's address is the workouts flag's address and its route, the

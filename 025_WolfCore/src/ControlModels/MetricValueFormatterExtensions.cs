@@ -255,6 +255,9 @@ namespace Wolf.Core.ControlModels
                     return info.VerticalMetersGain;
 
                 case MetricType.AverageSpeed:
+                    // The distance over the running time, in kph like Speed: 1500 metres in 600 seconds gives 9.
+                    return info.RunningTime > 0 ? info.DistanceMeters / info.RunningTime * 3.6 : 0;
+
                 case MetricType.Incline:
                     return info.Grade;
 
