@@ -177,6 +177,25 @@ namespace Wolf.Core.Tests
             Assert.Equal("you", user.Subtitle.Value);
         }
 
+        /// <summary>The native leaderboard shown again for a normal competition after a map workout gets the participants'
+        /// updates.</summary>
+        [Fact]
+        public async Task TheNativeLeaderboardShownForACompetitionAfterAMapWorkoutGetsItsUpdates()
+        {
+            var app = await App.Start(server.Url);
+            var updates = new System.Reactive.Subjects.Subject<bool>();
+            var values = new Dictionary<string, object> { ["IsGoogleMap"] = true, ["ParticipantsUpdated"] = updates,
+                ["Participants"] = new List<Shire.Core.Services.Competition.CompetitionParticipant> { new Shire.Core.Services.Competition.CompetitionParticipant { Name = "Sam R." } } };
+            var leaderboard = new Wolf.Core.ViewModels.InWorkout.NativeLeaderboardViewModel(app.Settings,
+                MusicTests.Answers.Of<Shire.Core.Services.Competition.INativeCompetitionService>(values), null);
+            leaderboard.IsVisible = true;
+            leaderboard.IsVisible = false;
+            values["IsGoogleMap"] = false;
+            leaderboard.IsVisible = true;
+            updates.OnNext(true);
+            Assert.Equal("Sam R.", Assert.Single(leaderboard.Participants).Name.Value);
+        }
+
         /// <summary>The in-workout leaderboard's page that never loads: once its reloader's tries are spent (Fail), the
         /// leaderboard asks for its web view to be built again.</summary>
         [Fact]

@@ -74,9 +74,9 @@ namespace Wolf.Core.ViewModels.InWorkout
 	        competitionUpdatedSub?.Dispose();
 	        competitionUpdatedSub = null;
 
-	        // Checks the map-workout flag from the previous show, before it is refreshed below, so
-	        // on the first show the subscription is always made.
-	        if (!IsMapWorkout.Value)
+	        // Reads the competition's map-workout flag as it is now, so only a normal competition
+	        // gets participant updates, whatever the previous show was.
+	        if (!competitionService.IsGoogleMap)
 	        {
 		        competitionUpdatedSub = competitionService.ParticipantsUpdated.SubscribeWithErrorLogging(OnNext);
 	        }
