@@ -170,6 +170,19 @@ namespace Wolf.Core.Tests
             Assert.Equal(201, profile.SelectedHeight.Value.Height);
         }
 
+        /// <summary>My Profile's name dialog accepted with the last name left empty, the profile not loaded (its names
+        /// null): the invalid name error.</summary>
+        [Fact]
+        public async Task MyProfilesNameDialogWithAnEmptyLastNameShowsTheError()
+        {
+            var app = await App.Start(server.Url);
+            var profile = new Wolf.Core.ViewModels.Settings.MyProfile.MyProfileViewModel(app.Settings, app.Api, new Wolf.Core.Services.PreferenceResolver(app.Settings, app.Api));
+            profile.OpenDialog.Execute(Wolf.Core.ViewModels.Settings.MyProfile.MyProfileViewModel.DialogType.DisplayNameDialog);
+            profile.InputText1.Value = "Rae";
+            profile.AcceptButtonCommand.Execute(null);
+            Assert.True(profile.ShowError.Value);
+        }
+
         [Fact]
         public async Task TheSecretSettingsHermesScreenIsKeptOverARestart()
         {

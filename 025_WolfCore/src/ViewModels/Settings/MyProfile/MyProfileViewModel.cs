@@ -594,7 +594,7 @@ namespace Wolf.Core.ViewModels.Settings.MyProfile
             switch ( dialogType )
             {
                 case DialogType.DisplayNameDialog:
-                    if ( HumanNameConverter.IsValidFirstLast( InputText1.Value.Trim(), InputText2.Value.Trim() ) )
+                    if ( HumanNameConverter.IsValidFirstLast( InputText1.Value, InputText2.Value ) )
                     {
                         FirstName.Value = InputText1.Value.Trim();
                         LastName.Value = InputText2.Value.Trim();
