@@ -330,6 +330,22 @@ namespace Wolf.Core.Tests
             Assert.Contains(typeof(NoWifiDialogViewModel), ((Dialogs)dialogs).Shown);
         }
 
+        /// <summary>The set-up's Wi-Fi step: an open network joined moves on to the next step once, not again when the
+        /// radio then tells of the connection.</summary>
+        [Fact]
+        public async Task TheSetUpsWifiStepMovesOnOnceForANetworkJoined()
+        {
+            var app = await App.Start(server.Url);
+            var wifi = System.Reflection.DispatchProxy.Create<IWifiService, Wifi>();
+            ((Wifi)wifi).Connects = WifiConnectionResults.Success;
+            var step = new ViewModels.Onboarding.Wifi.WifiSelectionViewModel(app.Settings, wifi, new PostWorkoutTests.Network { IsConnected = true });
+            var cafe = new WifiNetworkInfo(false, "Cafe", WifiNetworkInfo.SecurityType.None, -75);
+            await step.DoConnect(cafe);
+            ((Wifi)wifi).Active = cafe;
+            ((Wifi)wifi).States.OnNext(WifiNetworkState.Connected);
+            Assert.Single(app.ShownTypes, t => t == typeof(ViewModels.Onboarding.OnBoardingSetupViewModel));
+        }
+
         /// <summary>The no-Wi-Fi dialog runs its AfterConnected once for a connection gained while it shows (not again
         /// as it closes and is disposed), and once when it is closed with none (the pairing screen behind it goes on).</summary>
         [Fact]
@@ -377,8 +393,16 @@ namespace Wolf.Core.Tests
         internal class Wifi : App.NullProxy
         {
             public readonly System.Reactive.Subjects.Subject<WifiNetworkState> States = new System.Reactive.Subjects.Subject<WifiNetworkState>();
-            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) =>
-                targetMethod.Name == "get_WhenNetworkStateChanged" ? States : base.Invoke(targetMethod, args);
+            /// <summary>The network it is on, and what its connect answers.</summary>
+            public WifiNetworkInfo Active;
+            public WifiConnectionResults Connects;
+            protected override object Invoke(System.Reflection.MethodInfo targetMethod, object[] args) => targetMethod.Name switch
+            {
+                "get_WhenNetworkStateChanged" => States,
+                "get_ActiveNetworkInfo" => Active,
+                "ConnectToNetwork" => Task.FromResult(Connects),
+                _ => base.Invoke(targetMethod, args),
+            };
         }
 
         /// <summary>The dialogs shown over a main screen.</summary>

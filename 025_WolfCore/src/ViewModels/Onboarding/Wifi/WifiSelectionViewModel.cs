@@ -170,6 +170,7 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
             // screen.
             if (wifi == wifiService.ActiveNetworkInfo)
             {
+                wifiStateChanged?.Dispose();
                 ShowNextOnboardingViewModel();
                 return;
             }
@@ -199,6 +200,7 @@ namespace Wolf.Core.ViewModels.Onboarding.Wifi
                     }
                     else if (connected == WifiConnectionResults.Success)
                     {
+                        wifiStateChanged?.Dispose();
                         ShowNextOnboardingViewModel();
                         DoClose();
                     }
