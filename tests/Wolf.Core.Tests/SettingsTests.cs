@@ -32,6 +32,14 @@ namespace Wolf.Core.Tests
         public async Task AUnitChangeIsSavedAndShownAndOnlyTheRightLockPinOpens()
         {
             var app = await App.Start(server.Url);
+
+            // With no one signed in the row flips the units this device keeps.
+            var guestInfo = new EquipmentInfoViewModel(app.Settings, app.Api);
+            await guestInfo.Init();
+            var guestMetric = app.Settings.IsMetric;
+            await ((IMvxAsyncCommand)guestInfo.DoUnitOfMeasurement).ExecuteAsync();
+            Assert.Equal(!guestMetric, app.Settings.IsMetric);
+
             Assert.Equal(fenreVio.Api.LoginResult.Success, await app.Api.Login("runner@example.com", "stride-4-miles"));
 
             // Units: the equipment info's row flips them; the row shows the new unit, the app and the account keep it.

@@ -97,15 +97,13 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 
 		private async Task ToggleUnitOfMeasurement()
 		{
-			// The new value is derived from local settings, which change only after the server
-			// update succeeds; a failed update leaves IsMetric untouched, so the next toggle
-			// computes the same value again.
+			// The new value is derived from local settings, which take it at once, as the label
+			// does, so the next toggle flips it back.
 			bool isMetric = !localSettings.IsMetric;
-			// The label is updated before the user check and the server call, so it shows the new
-			// unit even when there is no user or the update throws.
 			UnitOfMeasurementContent.Value = FormattedUnitOfMeasurement(isMetric);
+			localSettings.IsMetric = isMetric;
 			// CurrentUser stays null when Init found no authenticated user or failed to load one;
-			// then nothing is saved and no reload flags are set.
+			// then the unit is kept on this device only and no reload flags are set.
 			if (CurrentUser != null)
 			{
 				CurrentUser.IsMetric = isMetric;
@@ -113,9 +111,7 @@ namespace Wolf.Core.ViewModels.Settings.EquipmentInfo
 				try
 				{
 					await UpdateUserSettings();
-					// Local state and the reload flags are set only after the server accepts the
-					// change, so views reload only for a saved unit.
-					localSettings.IsMetric = isMetric;
+					// The reload flags are set only after the server accepts the change.
 					localSettings.ReloadDashboard = true;
 					localSettings.ReloadStatData = true;
 					localSettings.ReloadFeedData = true;
