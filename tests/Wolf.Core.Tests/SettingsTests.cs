@@ -191,6 +191,17 @@ namespace Wolf.Core.Tests
             Assert.True(profile.ShowError.Value);
         }
 
+        /// <summary>Legal: the content screen's terms of use and privacy policy open those pages.</summary>
+        [Fact]
+        public async Task TheContentScreensTermsAndPrivacyOpenThosePages()
+        {
+            var app = await App.Start(server.Url);
+            var content = new ViewModels.Settings.Legal.ContentDisplayViewModel(app.Settings);
+            content.OpenTermsofUseScreen.Execute(null);
+            content.OpenPrivacyPolicyScreen.Execute(null);
+            Assert.Equal(new[] { typeof(ViewModels.Settings.Legal.TermsOfUseViewModel), typeof(ViewModels.Settings.Legal.PrivacyPolicyViewModel) }, app.ShownTypes);
+        }
+
         [Fact]
         public async Task TheSecretSettingsHermesScreenIsKeptOverARestart()
         {

@@ -89,13 +89,12 @@ namespace Wolf.Core.ViewModels.Settings.Legal
 
         private void DoOpenTermsofUseScreen()
         {
-            // Passes no NavObject, so the new screen falls back to WhatToDisplay's default.
-            ShowViewModel<ContentDisplayViewModel>();
+            ShowViewModel<TermsOfUseViewModel>();
         }
 
         private void DoOpenPrivacyPolicyScreen()
         {
-            ShowViewModel<ContentDisplayViewModel>();
+            ShowViewModel<PrivacyPolicyViewModel>();
         }
 
         private void DoOpenMedicalDisclaimerScreen()
