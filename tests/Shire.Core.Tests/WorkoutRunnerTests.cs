@@ -161,6 +161,13 @@ namespace Shire.Core.Tests
             Assert.Equal(1200, stats.Seconds, 0);
         }
 
+        /// <summary>A workout with no controls converts its relative resistance to none, as the other converters do.</summary>
+        [Fact]
+        public void AWorkoutWithoutControlsConvertsItsRelativeResistanceToNone()
+        {
+            Assert.Null(Shire.Core.Extensions.WorkoutExtensions.ConvertRelativeResistanceControlsToResistance(new Workout { Controls = null }));
+        }
+
         [Fact]
         public async Task AnEstimateOfARideAtTheBikesPaceGivesItsCaloriesFromTheResistance()
         {

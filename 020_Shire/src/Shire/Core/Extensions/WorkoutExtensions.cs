@@ -320,6 +320,11 @@ namespace Shire.Core.Extensions
         /// <returns></returns>
         public static List<Workout.Control> ConvertRelativeResistanceToResistance(this IEnumerable<Workout.Control> controls, IConsoleInfo consoleInfo)
         {
+            if (controls == null)
+            {
+                return null;
+            }
+
             var minResistance = consoleInfo?.MinResistanceLevel ?? 1;
             // A max level of 0 or a missing console falls back to 26, so the conversion always has
             // a usable range.
