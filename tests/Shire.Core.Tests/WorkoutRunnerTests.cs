@@ -277,6 +277,31 @@ namespace Shire.Core.Tests
             }
         }
 
+        /// <summary>A workout whose target is calories starts, in the app's runner and in the newer ones.</summary>
+        [Fact]
+        public async Task AWorkoutWithACaloriesTargetStarts()
+        {
+            Mvx.ResetContainer();
+            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(new MvxImmediateMainThreadDispatcher());
+            Mvx.RegisterSingleton<IHRTrainingService>(System.Reflection.DispatchProxy.Create<IHRTrainingService, Nothing>());
+            var console = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(100) });
+            var other = new MockTreadmillFitProConsole(new MockFitProConsoleOptions { TickTimeSpan = TimeSpan.FromMilliseconds(100) });
+            await WaitFor(() => console.IsInitialized && other.IsInitialized);
+            Workout Burn() => new Workout { Id = "w1", Target = Workout.TargetType.Calories, TargetValue = 100,
+                Controls = new List<Workout.Control> { new Workout.Control { At = 0, Type = Workout.Control.ControlType.Mps, Value = 2.5 } } };
+            using (var runner = new WorkoutRunner(console, true, 70, Burn(), null))
+            {
+                await ((IWorkoutRunner)runner).Start();
+                Assert.True(runner.HasStartedWorkout);
+            }
+            using (var runner = new OnDemandWorkoutRunner(other, true, 70, Burn(), WorkoutRunnerContext.DefaultOnDemandContext, null, null,
+                System.Reflection.DispatchProxy.Create<IWorkoutFeatureService, Nothing>()))
+            {
+                runner.Init();
+                Assert.True(await runner.Start());
+            }
+        }
+
         private class HeldWebViewStore : Shire.Core.WebView.BaseWebViewStore
         {
             public readonly ManualResetEventSlim Creating = new ManualResetEventSlim(), Created = new ManualResetEventSlim(true);

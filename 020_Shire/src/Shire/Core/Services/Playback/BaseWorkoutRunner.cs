@@ -82,7 +82,8 @@ namespace Shire.Core.Services.Playback
 		protected readonly Dictionary<TargetType, WorkoutGoal> TargetToGoalType = new Dictionary<TargetType, WorkoutGoal>
 		{
 			{TargetType.Meters, WorkoutGoal.Meters},
-			{TargetType.Seconds, WorkoutGoal.Seconds}
+			{TargetType.Seconds, WorkoutGoal.Seconds},
+			{TargetType.Calories, WorkoutGoal.Calories}
 		};
 
 		protected readonly IDictionary<TargetType, double> FollowWorkoutMarginTable =
@@ -427,8 +428,8 @@ namespace Shire.Core.Services.Playback
 			double maxAllowableWeight = Console?.ConsoleInfo?.MaxWeight ?? 136.078; //No console passed in unit tests.  Just default a console to 300 lbs.
 
 			// The weight sent is clamped between 45.36 kg and the console maximum. For example,
-			// 200 kg with a 136.078 limit sends 136.078. TargetToGoalType only has Meters and
-			// Seconds, so any other target throws here.
+			// 200 kg with a 136.078 limit sends 136.078. TargetToGoalType has Meters, Seconds
+			// and Calories, so an Unknown target throws here.
 			Console?.SetPreWorkoutInfo(IsMetric, MathUtils.Clamp(UserWeightKgs, 45.36, maxAllowableWeight), (int)Workout.TargetValue, TargetToGoalType[Workout.Target],
 				warmupTimeout, cooldownTimeout, pauseTimeout);
 			

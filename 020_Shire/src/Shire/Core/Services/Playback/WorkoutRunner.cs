@@ -89,7 +89,8 @@ namespace Shire.Core.Services.Playback
             <Workout.TargetType, WorkoutGoal>
         {
             {Workout.TargetType.Meters, WorkoutGoal.Meters},
-            {Workout.TargetType.Seconds, WorkoutGoal.Seconds}
+            {Workout.TargetType.Seconds, WorkoutGoal.Seconds},
+            {Workout.TargetType.Calories, WorkoutGoal.Calories}
         };
 
         private readonly List<ConsoleState> acceptableStartWarmUpStates = new List<ConsoleState>
