@@ -302,6 +302,19 @@ namespace Shire.Core.Tests
             }
         }
 
+        /// <summary>A wearable's seven days are read from its day file, not its goal file.</summary>
+        [Fact]
+        public void TheSevenDaysAreReadFromTheDayFile()
+        {
+            var index = new Shire.Core.FitPro.DataObjects.Index();
+            index.AddIndex(3, Shire.Core.FitPro.DataObjects.Index.FileType.Goal);
+            index.AddIndex(5, Shire.Core.FitPro.DataObjects.Index.FileType.Day);
+            var comm = (Pelrenia.FitPro1.Communication.FitProCommunication)Shire.Core.RenneRix.DataObjects.DailyDays.CreateReadRequest(index);
+            comm.CreateRequest();
+            // the file slot is the fifth byte of the request, in its first data packet after the packet's two header bytes
+            Assert.Equal(5, comm.Groups[0].RequestBytes[1][2 + 4]);
+        }
+
         private class HeldWebViewStore : Shire.Core.WebView.BaseWebViewStore
         {
             public readonly ManualResetEventSlim Creating = new ManualResetEventSlim(), Created = new ManualResetEventSlim(true);

@@ -24,7 +24,7 @@ namespace Shire.Core.RenneRix.DataObjects
 
         public static FenreVioProCommunication CreateReadRequest(Index index)
         {
-            return new FitProCommunication(index.GetIndexesForFileType(Index.FileType.Goal)[0],
+            return new FitProCommunication(index.GetIndexesForFileType(Index.FileType.Day)[0],
                 true,
                 Offset,
                 7 * DailyDay.LengthOfDay);
