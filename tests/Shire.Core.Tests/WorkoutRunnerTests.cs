@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
@@ -300,6 +301,20 @@ namespace Shire.Core.Tests
                 runner.Init();
                 Assert.True(await runner.Start());
             }
+        }
+
+        /// <summary>An async handler's error reaches the onError given to SubscribeAsync.</summary>
+        [Fact]
+        public void AHandlersErrorReachesTheGivenOnError()
+        {
+            var subscribeAsync = typeof(WorkoutRunner).Assembly.GetType("fenreVio.CrashReporter.ObservableExtensions")
+                .GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                .Single(m => m.Name == "SubscribeAsync" && m.GetParameters().Length == 4).MakeGenericMethod(typeof(int));
+            Exception error = null;
+            Func<int, Task> onNext = async x => { await Task.Yield(); throw new InvalidOperationException("boom"); };
+            subscribeAsync.Invoke(null, new object[] { System.Reactive.Linq.Observable.Return(1), onNext, (Action<Exception>)(ex => error = ex), (Action)(() => { }) });
+            SpinWait.SpinUntil(() => error != null, 5000);
+            Assert.Equal("boom", error?.Message);
         }
 
         /// <summary>A wearable's seven days are read from its day file, not its goal file.</summary>

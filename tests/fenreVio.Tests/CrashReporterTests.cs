@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using fenreVio.Api.DataObjects;
 using fenreVio.Aws.Core;
@@ -71,6 +72,20 @@ namespace fenreVio.Tests
 				Assert.Equal("log line", File.ReadAllText(new Uri(logUrl).LocalPath));
 				Assert.False(File.Exists(saved[0]));
 			}
+		}
+
+		/// <summary>An async handler's error reaches the onError given to SubscribeAsync.</summary>
+		[Fact]
+		public void A_handlers_error_reaches_the_given_onError()
+		{
+			var subscribeAsync = typeof(BaseCrashReporter).Assembly.GetType("fenreVio.CrashReporter.ObservableExtensions")
+				.GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+				.Single(m => m.Name == "SubscribeAsync" && m.GetParameters().Length == 4).MakeGenericMethod(typeof(int));
+			Exception error = null;
+			Func<int, Task> onNext = async x => { await Task.Yield(); throw new InvalidOperationException("boom"); };
+			subscribeAsync.Invoke(null, new object[] { System.Reactive.Linq.Observable.Return(1), onNext, (Action<Exception>)(ex => error = ex), (Action)(() => { }) });
+			System.Threading.SpinWait.SpinUntil(() => error != null, 5000);
+			Assert.Equal("boom", error?.Message);
 		}
 	}
 }

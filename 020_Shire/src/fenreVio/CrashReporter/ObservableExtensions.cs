@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading;
 
@@ -28,14 +29,15 @@ namespace fenreVio.CrashReporter
 			Action<Exception> onError,
 			Action onCompleted)
 		{
-			// Select wraps each item in an un-awaited Task, so an exception thrown inside onNext
-			// goes to that task and never reaches onError; only errors from the source stream do.
+			// SelectMany awaits each item's Task while others may still run, so an exception thrown
+			// inside onNext reaches onError, as errors from the source stream do.
 			return observable
-				.Select(async x =>
+				.SelectMany(async x =>
 				{
 					await onNext(x);
+					return Unit.Default;
 				})
-				.Subscribe(EmptyAction, onError, onCompleted);
+				.Subscribe(_ => { }, onError, onCompleted);
 		}
 
 		internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable,
@@ -43,11 +45,12 @@ namespace fenreVio.CrashReporter
 			Action<Exception> onError)
 		{
 			return observable
-				.Select(async x =>
+				.SelectMany(async x =>
 				{
 					await onNext(x);
+					return Unit.Default;
 				})
-				.Subscribe(EmptyAction, onError);
+				.Subscribe(_ => { }, onError);
 		}
 
 		internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable,

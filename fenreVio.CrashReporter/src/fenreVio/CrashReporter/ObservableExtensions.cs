@@ -21,14 +21,14 @@ namespace fenreVio.CrashReporter
 
         internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable, Func<T, Task> onNext, Action<Exception> onError, Action onCompleted)
         {
-            // Select turns each item into a Task that is never awaited, so handlers can overlap
-            // and any exception they throw never reaches onError.
-            return observable.Select(async x => await onNext(x)).Subscribe(EmptyAction, onError, onCompleted);
+            // SelectMany awaits each item's Task while others may still run, so handlers can
+            // overlap and any exception they throw reaches onError.
+            return observable.SelectMany(async x => { await onNext(x); return Unit.Default; }).Subscribe(_ => { }, onError, onCompleted);
         }
 
         internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable, Func<T, Task> onNext, Action<Exception> onError)
         {
-            return observable.Select(async x => await onNext(x)).Subscribe(EmptyAction, onError);
+            return observable.SelectMany(async x => { await onNext(x); return Unit.Default; }).Subscribe(_ => { }, onError);
         }
 
         internal static IDisposable SubscribeAsync<T>(this IObservable<T> observable, Func<T, Task> onNext, Action onCompleted)
