@@ -167,6 +167,25 @@ namespace fenreVio.Api.Tests
             });
         }
 
+        /// <summary>A query date in local time on a device west of UTC (Denver) goes out as the instant it names.</summary>
+        [Fact]
+        public void A_local_query_date_goes_out_as_the_instant_it_names()
+        {
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "America/Denver");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var local = new DateTime(2025, 12, 1, 8, 0, 0, DateTimeKind.Local);
+                Assert.Equal(new DateTimeOffset(2025, 12, 1, 15, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds(), WebDataObject.DateTimeToUnix(local));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
         [Fact]
         public async Task A_premium_non_equipment_account_is_refused_and_not_kept()
         {

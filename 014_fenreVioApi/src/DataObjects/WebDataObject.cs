@@ -15,11 +15,11 @@ namespace fenreVio.Api.DataObjects {
     public class WebDataObject {
         /// <summary>
         /// Kind is Unspecified, so Subtract ignores time zones; a local DateTime passed in is
-        /// measured as if it were UTC.
+        /// turned into UTC first, so it is measured as the instant it names.
         /// </summary>
         protected static DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0);
         public static long? DateTimeToUnix(DateTime dateTime) {
-            return (long)dateTime.Subtract(Epoch).TotalMilliseconds;
+            return (long)(dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime).Subtract(Epoch).TotalMilliseconds;
         }
 
         protected async Task CheckPendingCreateConnectivity<T>(IBlobCache cache, string userId, bool ifDisconnectedTryAgainLater) where T : WebDataObject, IPendingCreate {
