@@ -70,9 +70,11 @@ namespace fenreVio.Api.DataObjects
 		/// </summary>
 		public static async Task<ObservableCollection<Notification>> MyNotifications(IFenrevioApiService api, Query query = null, bool force = false)
 		{
-			// The cache key is per user, so one account never sees another's cached list, but it
-			// ignores the query, so differently filtered calls share one entry.
+			// The cache key is per user, so one account never sees another's cached list, and,
+			// when given, per query, so differently filtered calls keep separate entries.
 			string key = api.CurrentlyAuthenticatedUserId + "-notifications";
+			if (query != null)
+				key += $"-{string.Join(",", query.Ids ?? new string[0])}-{query.Type}-{query.Viewed}";
 			if (force)
 			{
 				await api.Cache.InvalidateObject<List<Notification>> (key);
