@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using ConsoleSimulator;
 using fenreVio.Api.Tests;
 using Xunit;
@@ -28,10 +29,10 @@ namespace AndroidHost.Tests
                                  $"text inputLayout 127.0.0.1:{board.Port}", "click confirmBtn", "waitfor: [Trace:Dashboard] OnViewShown done", "screen",
                                  // settings -> equipment info -> machine info, from the drawer
                                  "click ok_btn", "click dashboard_side_menu", "click nav_item_settings", "click cell_text=Equipment Info",
-                                 "click EquipmentInfoView_uiInfoItem", "screen", "quit"]);
+                                 "click EquipmentInfoView_uiInfoItem", "screen", "ipc GetConsoleInfo", "wait 1", "quit"]);
             // The app started again: the saved machine's scan does not find the virtual console; the scan's list (mock
             // devices still on) lists it, and its address prompt offers the last address.
-            var again = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingPersonalizationView is being resumed", "js {\"methodName\":\"OnboardingCompleted\"}",
+            var again = HostRun.OutputIn(data, api.Url, "waitfor: OnboardingPersonalizationView is being resumed", "ipc GetConsoleInfo", "wait 1", "js {\"methodName\":\"OnboardingCompleted\"}",
                                          "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Ble.BleFoundView", "click ble_device_name_text_view=Virtual Console",
                                          "waitfor: Setting dialog visibility to: True for: Wolf.Android.Views.Dialogs.PromptForInputDialogView", "click confirmBtn",
                                          "waitfor: [Trace:Dashboard] OnViewShown done", "quit");
@@ -54,6 +55,11 @@ namespace AndroidHost.Tests
                                                 ("maxIncline", "15"), ("minIncline", "-3"), ("version", $"{TreadmillBoard.MasterLibraryVersion}.12") })
                 Assert.Contains($"  {id}  SettingsSimpleTwoTextsItem  shown\n    setting_content_text_view  FenrevioTextView  shown  \"{value}\"", output);
             Assert.DoesNotContain("the app crashed", output);
+            // The console's system app asks for the console's info: the simulator's, and, started again with no
+            // console yet, the same from the saved copy.
+            var info = output.Split('\n').Single(line => line.StartsWith("host: ipc answer"));
+            Assert.Contains($"\\\"PartNumber\\\":{TreadmillBoard.PartNumber}", info);
+            Assert.Contains(info, again);
             Assert.Contains("Successfully connected to and initialized device Virtual Console", again);
             Assert.Contains("host: start Wolf.Android.Views.Dashboard.DashboardView", again);
         }

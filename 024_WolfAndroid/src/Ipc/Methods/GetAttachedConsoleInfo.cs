@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Shire.Android.Ipc;
 using Shire.Core.Services;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Mock;
 
 namespace Wolf.Android.Ipc.Methods
 {
@@ -56,6 +57,19 @@ namespace Wolf.Android.Ipc.Methods
             public int FirmwareVersion { get; set; }
             public int PartNumber { get; set; }
             public string BrainboardSerialNumber { get; set; }
+        }
+
+        /// <summary>
+        /// A saved entry read back: the saved values are set on it, the brainboard serial number
+        /// too (MockConsoleInfo would take it from its console).
+        /// </summary>
+        class SavedConsoleInfo : MockConsoleInfo, IConsoleInfo
+        {
+            public SavedConsoleInfo() : base(null)
+            {
+            }
+
+            public new string BrainboardSerialNumber { get; set; }
         }
 
         protected override Task<IpcObject> Execute(IpcObject ipcObject)
@@ -141,7 +155,7 @@ namespace Wolf.Android.Ipc.Methods
 
             try
             {
-                return JsonConvert.DeserializeObject<IConsoleInfo>(consoleInfoSaved);
+                return JsonConvert.DeserializeObject<SavedConsoleInfo>(consoleInfoSaved);
             }
             catch (System.Exception)
             {
@@ -155,7 +169,7 @@ namespace Wolf.Android.Ipc.Methods
 
             try
             {
-                return JsonConvert.DeserializeObject<IConsoleInfo>(masterConsoleInfoSaved);
+                return JsonConvert.DeserializeObject<SavedConsoleInfo>(masterConsoleInfoSaved);
             }
             catch (System.Exception)
             {

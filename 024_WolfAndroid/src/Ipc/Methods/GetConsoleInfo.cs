@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Shire.Android.Ipc;
 using Shire.Core.Services;
 using Pelrenia.Core.Console;
+using Pelrenia.Core.Mock;
 
 namespace Wolf.Android.Ipc.Methods
 {
@@ -41,6 +42,19 @@ namespace Wolf.Android.Ipc.Methods
             public int MasterLibraryBuild { get; set; }
             public int PartNumber { get; set; }
             public string FirmwareVersion { get; set; }
+        }
+
+        /// <summary>
+        /// The saved entry read back: the saved values are set on it, the firmware version too
+        /// (MockConsoleInfo would make it from the library version and build).
+        /// </summary>
+        class SavedConsoleInfo : MockConsoleInfo, IConsoleInfo
+        {
+            public SavedConsoleInfo() : base(null)
+            {
+            }
+
+            public new string FirmwareVersion { get; set; }
         }
 
         protected override Task<IpcObject> Execute(IpcObject ipcObject)
@@ -99,7 +113,7 @@ namespace Wolf.Android.Ipc.Methods
 
             try
             {
-                return JsonConvert.DeserializeObject<IConsoleInfo>(consoleInfoSaved);
+                return JsonConvert.DeserializeObject<SavedConsoleInfo>(consoleInfoSaved);
             }
             catch (System.Exception)
             {
