@@ -247,8 +247,8 @@ namespace Wolf.Android.Views.InWorkout
 
         private void ShiftView(View view, float finalTranslation, bool viewShiftedLeft, bool isAnimated = false, bool runEndAction = false)
         {
-            // Animation end actions can still fire after disposal, so every shift is dropped once
-            // disposed.
+            // Every shift is dropped once disposed; an end action can still fire after disposal,
+            // so it checks again.
             if (isDisposed) return;
 
             // Callers pass a positive distance and a direction; left shifts become negative
@@ -259,6 +259,8 @@ namespace Wolf.Android.Views.InWorkout
             {
                 view.Animate().TranslationX(trans).WithEndAction(new Runnable(() =>
                 {
+                    if (isDisposed) return;
+
                     // Open state is derived from where content actually ended up, so any shift
                     // that does not land exactly at the drawer width reports closed.
                     IsDrawerOpen = Precision.AlmostEqual(
