@@ -483,6 +483,23 @@ namespace Wolf.Core.Tests
             console.Dispose();
         }
 
+        /// <summary>A time interval's distance is the metres run in the current interval (it took the interval's start
+        /// second from the metres run, so it grew with the workout).</summary>
+        [Fact]
+        public async Task ATimeIntervalsDistanceIsTheMetresRunInIt()
+        {
+            using var board = new TreadmillBoard();
+            board.Start(0);
+            var (app, dialogs, ble, developer) = await Start();
+            var console = await Pair(app, dialogs, ble, developer, board.Port);
+            var distance = new Wolf.Core.Services.WorkoutContainer.Metrics.Interval.IntervalDistanceMetric(Container.For(console), 3,
+                Wolf.Core.Services.WorkoutContainer.Metrics.Interval.IntervalMetricBase.IntervalType.Time);
+            console.StartWorkout(12, 0, 0, 0);
+            await WaitFor(() => console.LatestBasicInfo.TimeSeconds >= 13);
+            Assert.InRange(double.Parse(distance.Metric, System.Globalization.CultureInfo.InvariantCulture), 0, 11);
+            console.Dispose();
+        }
+
         /// <summary>A page's console type once the simulator's treadmill is paired (it asked the current console
         /// service, which the pairing never told: Undefined).</summary>
         [Fact]

@@ -28,9 +28,8 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 				return;
 			}
 			var current = this.workoutContainer?.Console?.LatestBasicInfo?.DistanceMeters ?? 0;
-			// CurrentIntervalStart is in the user's units, so for imperial it is subtracted from
-			// meters as it stands.
-			this.Metric = this.MetricString(current - this.CurrentIntervalStart);
+			// The interval's start distance is in meters for time and distance intervals alike.
+			this.Metric = this.MetricString(current - this.currentIntervalStartDistance);
 		}
 	}
 }

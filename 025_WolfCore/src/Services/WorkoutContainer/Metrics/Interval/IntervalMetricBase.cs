@@ -120,10 +120,12 @@ namespace Wolf.Core.Services.WorkoutContainer.Metrics.Interval
 			{
 				this.currentIntervalStartSeconds = this.CurrentIntervalStart;
 				// For time intervals it estimates the distance reached at the start second from
-				// the samples.
+				// the samples. The console counts whole seconds, so several samples share a time;
+				// only the first of each second is taken, as shared times make the line's slope infinite.
+				var firstOfEachSecond = this.CurrentStateStats.DistanceChanges.GroupBy(x => x.Item1).Select(x => x.First()).ToList();
 				this.currentIntervalStartDistance = MathNet.Numerics.Interpolate.Linear(
-					times,
-					distances
+					firstOfEachSecond.Select(x => x.Item1),
+					firstOfEachSecond.Select(x => x.Item2)
 				).Interpolate(CurrentIntervalStart);
 			}
 			else
