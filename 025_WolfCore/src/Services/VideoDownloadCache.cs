@@ -47,8 +47,8 @@ namespace Wolf.Core.Services
                     saveFolder = await FileSystem.Current.LocalStorage.CreateFolderAsync(Path.Combine(baseDir, SaveFolderName), CreationCollisionOption.OpenIfExists);
                 }
 
-                // Any file whose name contains the video id counts as cached, so a partly written
-                // file or another id containing this one would also match.
+                // Only a file named by the video id counts as cached; a download is given that
+                // name once complete, so a partly written file or another id never matches.
                 if (!await HasCachedVideo(videoId))
                 {
                     if (!await DownloadVideo(videoId))
@@ -76,13 +76,13 @@ namespace Wolf.Core.Services
                 return false;
             }
 
-            return folderContents.Any(x => x.Name.Contains(videoId));
+            return folderContents.Any(x => Path.GetFileNameWithoutExtension(x.Name) == videoId);
         }
 
         private async Task<string> LoadCachedVideoPath(string videoId)
         {
             var folderContents = await saveFolder.GetFilesAsync();
-            return folderContents?.FirstOrDefault(x => x.Name.Contains(videoId))?.Path;
+            return folderContents?.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x.Name) == videoId)?.Path;
         }
 
         private async Task<bool> DownloadVideo(string videoId)
@@ -114,8 +114,16 @@ namespace Wolf.Core.Services
 
             var downloadResult = await fileDownloader.DownloadFiles(urlStr.ItemAsList());
 
-            // A single URL is requested, so success means exactly one file was saved.
-            return downloadResult.FilesDownloaded == 1;
+            // A single URL is requested, so success means exactly one file was saved; only then is
+            // it named by the video id, which is what marks it as cached.
+            if (downloadResult.FilesDownloaded != 1)
+            {
+                return false;
+            }
+
+            var downloadedFile = downloadResult.Files[0].DestinationFile;
+            await downloadedFile.RenameAsync(videoId + Path.GetExtension(downloadedFile.Name), NameCollisionOption.ReplaceExisting);
+            return true;
         }
                         
         public void Dispose()
