@@ -31,6 +31,8 @@ namespace Wolf.Core.Source.Services.InWorkout
 
         private CancellationTokenSource streamCancellationToken;
 
+        private IDisposable statsChangedSub;
+
         private readonly IFileSystem fileSystem;
 
         public StatRecoveryService(IFileSystem fileSystem)
@@ -42,6 +44,9 @@ namespace Wolf.Core.Source.Services.InWorkout
         {
             try
             {
+                // The earlier stats object's readings stop here, so none reach this workout's file.
+                statsChangedSub?.Dispose();
+
                 // The stream is only closed when switching to a different workout; for the same
                 // workout the existing file is reopened below.
                 if (this.Stream != null && File != null && !File.Name.Contains(workoutId))
@@ -62,9 +67,9 @@ namespace Wolf.Core.Source.Services.InWorkout
 
                 await OpenStream();
 
-                // The subscription is not kept, so calling this again for the same stats object
-                // adds another subscriber and each reading would be written once per subscription.
-                consoleStateStats.ConsoleStateStatsChanged.Subscribe(OnNextConsoleStatsChanged);
+                // The subscription is kept and replaced on the next call, so each reading is written
+                // once; CloseGracefully ends it.
+                statsChangedSub = consoleStateStats.ConsoleStateStatsChanged.Subscribe(OnNextConsoleStatsChanged);
             }
             catch (Exception ex)
             {
@@ -110,6 +115,8 @@ namespace Wolf.Core.Source.Services.InWorkout
         public void CloseGracefully()
         {
             this.streamCancellationToken?.Cancel();
+            statsChangedSub?.Dispose();
+            statsChangedSub = null;
 
             // The stream is flushed and released before the writer; bytes still buffered in the
             // writer are not included in that flush.
