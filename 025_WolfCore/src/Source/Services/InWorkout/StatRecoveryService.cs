@@ -140,10 +140,9 @@ namespace Wolf.Core.Source.Services.InWorkout
                 SaveFolder = await GetSaveFolder();
             }
 
-            // Replaces the current File reference, so a later delete by a matching id acts on this
-            // file.
-            File = await SaveFolder.GetFileAsync(workoutId, token);
-            if (File == null)
+            // Read through its own reference, so File stays the recording workout's file.
+            var file = await SaveFolder.GetFileAsync(workoutId, token);
+            if (file == null)
             {
                 Log.Error(LogTag, "RecoverStats - File named " + workoutId + " could not be found.");
                 return stats;
@@ -151,7 +150,7 @@ namespace Wolf.Core.Source.Services.InWorkout
 
             try
             {
-                using (var fileStream = await File.OpenAsync(FileAccess.Read, token))
+                using (var fileStream = await file.OpenAsync(FileAccess.Read, token))
                 using (var reader = new BinaryReader(fileStream))
                 {
                     // A record cut short by an interruption ends the loop with
@@ -193,15 +192,16 @@ namespace Wolf.Core.Source.Services.InWorkout
                 SaveFolder = await GetSaveFolder();
             }
 
-            File = await SaveFolder.GetFileAsync(id);
-            if (File == null)
+            // Another workout's file is deleted through its own reference, so File keeps tracking
+            // the open one.
+            var file = await SaveFolder.GetFileAsync(id);
+            if (file == null)
             {
                 Log.Error(LogTag, "DeleteWorkout - File named " + id + " could not be found.");
                 return;
             }
 
-            await File.DeleteAsync();
-            File = null;
+            await file.DeleteAsync();
         }
 
         public async Task DeleteAllWorkoutRecoveryFiles()
