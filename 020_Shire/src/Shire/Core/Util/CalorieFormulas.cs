@@ -153,7 +153,7 @@ namespace Shire.Core.Util
             return (0.0289 * vo2 * Math.Pow(kg, 2.0) / 1000.0) * 5.0 * seconds;
         }
 
-        private static double OxygenConsumedToCalories(double vo2, double kg, double seconds)
+        public static double OxygenConsumedToCalories(double vo2, double kg, double seconds)
         {
             // vo2 * kg gives ml per second; /1000 gives litres and 5 kcal per litre gives
             // kilocalories. E.g. vo2 0.2, 70 kg, 60 s gives 4.2 kcal.
