@@ -93,14 +93,6 @@ namespace fenreVio.Api.DataObjects
 
         public static async Task<RecommendationCalorieGoals> GetCalorieGoals(IFenrevioApiService api, UserWeight weights = null, bool force = false)
         {
-            async Task<RecommendationCalorieGoals> ExecuteAsync()
-            {
-                // Reads _weights, which is declared further down; this works only because the
-                // function is invoked after that assignment, so keep the ExecuteAsync call below
-                // it.
-                return await api.Service.GetCalorieGoalRecommendations(_weights?.Weight, _weights?.TargetWeightChange.GetAttribute<EnumMemberAttribute>().Value);
-            }
-
             // Weight and target change are sent together or not at all: if either is missing, both
             // query values go out as null rather than a half-filled request.
             var _weights = (weights?.TargetWeightChange != null && weights?.Weight != null) ? new UserWeight()
@@ -108,6 +100,11 @@ namespace fenreVio.Api.DataObjects
                 TargetWeightChange = weights.TargetWeightChange,
                 Weight = weights.Weight
             } : null;
+
+            async Task<RecommendationCalorieGoals> ExecuteAsync()
+            {
+                return await api.Service.GetCalorieGoalRecommendations(_weights?.Weight, _weights?.TargetWeightChange.GetAttribute<EnumMemberAttribute>().Value);
+            }
 
             // The policy is given the local function as the action, so each retry re-reads the
             // captured _weights.
