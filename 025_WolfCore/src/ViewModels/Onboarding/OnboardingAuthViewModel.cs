@@ -52,7 +52,7 @@ namespace Wolf.Core.ViewModels.Onboarding
             base.Dispose();
         }
 
-        public override void BuildBridge(JavascriptBridge bridge)
+        public override void BuildBridge(IJavascriptBridge bridge)
         {
             base.BuildBridge(bridge);
             // The casts select the delegate type the bridge exposes to the page.
